@@ -1,0 +1,21 @@
+namespace Devart.Data.ReportingServices {
+    using Microsoft.ReportingServices.DataProcessing;
+
+    /// <summary>
+    /// Adds a settable list of values on top of the single-value parameter wrapper; the list is
+    /// held here, not passed to the underlying parameter.
+    /// </summary>
+    internal class MultiValueParameter : DataParameter, IDataMultiValueParameter {
+        public MultiValueParameter(System.Data.IDataParameter parameter) : base(parameter) {
+        }
+
+        object[] IDataMultiValueParameter.Values {
+            get {
+                return w;
+            }
+            set {
+                w = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace Devart.Common.Entity {
+    internal class ColumnNode : UnaryNode {
+        public ColumnNode(ExpressionKind2 kind, SqlExpression operand) 
+            : base(kind, operand) {}
+        
+        public override void Accept2(SqlTreeVisitor visitor) {
+            visitor.Visit(this);
+        }
+        
+        public override TResultType Accept<TResultType>(IEntityVisitor<TResultType> visitor) {
+            return visitor.Visit(this);
+        }
+        
+        public override SqlExpression Evaluate(IEntityEvaluator visitor) {
+            return visitor.Accept(this);
+        }
+    }
+}

@@ -1,0 +1,52 @@
+namespace Devart.Data.SQLite.Entity
+{
+  using Microsoft.EntityFrameworkCore.Infrastructure;
+  using Microsoft.EntityFrameworkCore.Storage;
+  using Microsoft.Extensions.DependencyInjection;
+
+  internal static class SQLiteServiceCollectionExtensions
+  {
+    /// <summary>
+    /// Registers provider services with TryAdd, so services registered earlier by the application
+    /// win over these defaults.
+    /// </summary>
+    public static IServiceCollection AddSQLite(this IServiceCollection serviceCollection)
+    {
+      Devart.Common.Entity.Check.NotNull(serviceCollection, "serviceCollection");
+
+      var builder = new EntityFrameworkRelationalServicesBuilder(serviceCollection);
+      // Query translation and model convention services come from the shared entity layer, except
+      // the convention set builder.
+      builder
+        .TryAdd<Microsoft.EntityFrameworkCore.Metadata.Conventions.Internal.IConventionSetBuilder, SQLiteConventionSetBuilder>()
+        .TryAdd<Microsoft.EntityFrameworkCore.Query.ExpressionTranslators.IMemberTranslator, Devart.Common.Entity.EntityCompositeMemberTranslator>()
+        .TryAdd<Microsoft.EntityFrameworkCore.Query.ExpressionTranslators.ICompositeMethodCallTranslator, Devart.Common.Entity.EntityCompositeMethodCallTranslator>()
+        .TryAdd<Microsoft.EntityFrameworkCore.Query.Expressions.ISelectExpressionFactory, Devart.Common.Entity.EntitySelectExpressionFactory>();
+
+      // relational
+      builder
+        .TryAdd<IRelationalTypeMapper, SQLiteProviderManifest>()
+        .TryAdd<IDatabaseProvider, DatabaseProvider<SQLiteOptionsExtension>>()
+        .TryAdd<Microsoft.EntityFrameworkCore.ValueGeneration.IValueGeneratorSelector, Devart.Common.Entity.EntityValueGeneratorSelector>()
+        .TryAdd<Microsoft.EntityFrameworkCore.ValueGeneration.IValueGeneratorCache, SQLiteValueGeneratorCache>()
+        .TryAdd<ISqlGenerationHelper, SQLiteEntitySqlGeneratorHelper>()
+        .TryAdd<Microsoft.EntityFrameworkCore.Infrastructure.IModelSource, SQLiteModelSource>()
+        .TryAdd<Microsoft.EntityFrameworkCore.Migrations.IMigrationsAnnotationProvider, Microsoft.EntityFrameworkCore.Migrations.SQLiteMigrationsAnnotationProvider>()
+        .TryAdd<Microsoft.EntityFrameworkCore.Infrastructure.IModelValidator, SQLiteModelValidator>()
+        .TryAdd<Microsoft.EntityFrameworkCore.Update.IUpdateSqlGenerator, SQLiteEntityDmlGenerator>()
+        .TryAdd<Microsoft.EntityFrameworkCore.Update.IModificationCommandBatchFactory, SQLiteModificationCommandBatchFactory>()
+        .TryAdd<IRelationalConnection, SQLiteRelationalConnection>()
+        .TryAdd<Microsoft.EntityFrameworkCore.Migrations.IMigrationsSqlGenerator, Devart.Data.SQLite.Entity.Migrations.SQLiteEntityMigrationSqlGenerator>()
+        .TryAdd<IRelationalDatabaseCreator, SQLiteEntityScriptGenerator>()
+        .TryAdd<Microsoft.EntityFrameworkCore.Migrations.IHistoryRepository, SQLiteHistoryRepository>()
+        .TryAdd<Microsoft.EntityFrameworkCore.Query.Sql.IQuerySqlGeneratorFactory, SQLiteEntitySqlGeneratorFactory>()
+        .TryAdd<Microsoft.EntityFrameworkCore.Infrastructure.ISingletonOptions, Devart.Common.Entity.IEntityOptions>(p => new SQLiteOptions())
+        .TryAddProviderSpecificServices(map => map.TryAddScoped<Devart.Common.Entity.IEntityOptions, SQLiteOptions>());
+
+      // core
+      builder.TryAddCoreServices();
+
+      return serviceCollection;
+    }
+  }
+}

@@ -1,0 +1,11 @@
+namespace Devart.Shell
+{
+    /// <summary>
+    /// Contexts in which shortcut keys apply.
+    /// </summary>
+    internal static class ShortcutContexts
+    {
+        public const string TextEditor = "TextEditor";
+        public const string Global = "Global";
+    }
+}

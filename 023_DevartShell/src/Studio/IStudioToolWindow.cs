@@ -1,0 +1,14 @@
+using System;
+using Devart.Shell.Interfaces;
+
+namespace Devart.Shell.Studio
+{
+    /// <summary>
+    /// A tool window with a unique name and an option to load it as tabbed.
+    /// </summary>
+    public interface IStudioToolWindow : IToolWindow, IWindow, IDisposable
+    {
+        bool ForceTabbedOnLoad { get; set; }
+        string UniqueName { get; }
+    }
+}

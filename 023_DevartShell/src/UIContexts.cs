@@ -1,0 +1,10 @@
+namespace Devart.Shell
+{
+    /// <summary>
+    /// UI context names.
+    /// </summary>
+    internal static class UIContexts
+    {
+        public const string Text = "Text";
+    }
+}

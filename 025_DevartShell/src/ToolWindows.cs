@@ -1,0 +1,24 @@
+using System;
+
+namespace Devart.Shell
+{
+	internal static class ToolWindows
+	{
+		/// <summary>
+		/// Initialize looks up this window, and only in NonConsole GUI mode. Changing the GUID
+		/// leaves the service without a window.
+		/// </summary>
+		public static readonly Guid ProjectManager = new Guid("{3AE79031-E1BC-11D0-8F78-00A0C9110057}");
+		public static readonly Guid ObjectView = new Guid("{D08E2AFE-44CE-4F20-85EB-139366571570}");
+		public static readonly Guid StartPage = new Guid("{22FAD0BA-CC6D-49EE-9C0C-0A12BA977E93}");
+		public static readonly Guid Output = new Guid("{34E76E81-EE4A-11D0-AE2E-00A0C90FFFC3}");
+		public static readonly Guid Outline = new Guid("{25F7E850-FFA1-11D0-B63F-00A0C922E851}");
+		public static readonly Guid PropertyBrowser = new Guid("{EEFA5220-E298-11D0-8F78-00A0C9110057}");
+		public static readonly Guid ErrorList = new Guid("{D78612C7-9962-4B83-95D9-268046DAD23A}");
+		public static readonly Guid FindReplace = new Guid("{6B756468-B215-4468-8EEC-53A50F1E4FED}");
+		public static readonly Guid FindResults = new Guid("{EE938E4B-A05F-41CE-AA85-35B9636AD8C5}");
+		public static readonly Guid CallStack = new Guid("{0504FF91-9D61-11D0-A794-00A0C9110051}");
+		public static readonly Guid Breakpoints = new Guid("{1274EDA1-BEF5-4A3A-AC87-F018350E3CDE}");
+		public static readonly Guid Watches = new Guid("{7C52F745-814E-474D-AC62-55448C2145FA}");
+	}
+}

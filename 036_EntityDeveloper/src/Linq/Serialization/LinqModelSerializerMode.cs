@@ -1,0 +1,8 @@
+namespace EntityDeveloper.Linq.Serialization
+{
+    public enum LinqModelSerializerMode
+    {
+        Model,
+        XmlMapping
+    }
+}

@@ -1,0 +1,10 @@
+namespace EntityDeveloper.NetShell
+{
+  internal class LinqSearchTargetProvider : SearchTargetProvider
+  {
+    public LinqSearchTargetProvider(EntityDeveloper.ContextModel model)
+      : base(model)
+    {
+    }
+  }
+}

@@ -1,0 +1,21 @@
+namespace EntityDeveloper.NHibernate
+{
+    using System.ComponentModel;
+
+    /// <summary>
+    /// Limits the cascade choices in the property grid to None and SaveUpdate.
+    /// </summary>
+    internal class RelationCascadeConverter2 : EnumConverter
+    {
+        public RelationCascadeConverter2() : base(typeof(HibernateRelationCascade))
+        {
+        }
+
+        public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
+        {
+            // Only these values appear in the drop-down; other enum members are omitted.
+            HibernateRelationCascade[] cascades = new HibernateRelationCascade[] { HibernateRelationCascade.None, HibernateRelationCascade.SaveUpdate };
+            return new StandardValuesCollection(cascades);
+        }
+    }
+}

@@ -1,0 +1,759 @@
+using System;
+using System.Globalization;
+
+namespace Devart.Data.SQLite
+{
+	using Devart.Common.Devart.Data.SQLite522648;
+	using System.Transactions;
+	using System.Data;
+	using System.Data.Common;
+	using System.IO;
+
+	internal sealed class SqliteProviderConnection : ProviderConnectionBase
+	{
+		private NativeDatabase database;
+		private string clientVersion;
+		private string databaseName;
+		private string dataSource;
+
+		public SqliteProviderConnection(ConnectionOptions2 what)
+		{
+			base.baz = what;
+			if (this.IsClosed())
+				this.OpenDatabase();
+		}
+		/// <summary>
+		/// Errors raised while closing during disposal are swallowed so that disposal itself never
+		/// throws.
+		/// </summary>
+		protected override void Dispose(bool arg)
+		{
+			try
+			{
+				if(arg)
+				{
+					base.a(0);
+					this.TerminateConnection();
+				}
+			}
+			catch
+			{
+				// ignore exceptions in Close while closing
+			}
+		}
+
+		/// <summary>
+		/// Order matters: open the file, then apply the key or cipher settings, then attach
+		/// databases, then query_only, then extensions. Attached files and later statements need
+		/// the main database to be readable first, which an encrypted file is not until keyed.
+		/// </summary>
+		public void OpenDatabase()
+		{
+			try
+			{
+				if(this.GetOptions().u() != 3)
+					throw new NotSupportedException("Only SQLite Version 3 is supported at this time");
+				global::d.le.SqliteTrace.b(0);
+
+				this.dataSource = this.GetOptions().ag();
+				// Any casing of ":memory:" is normalized to the exact lowercase form that the
+				// later exact comparisons test for; a null data source becomes an empty string so
+				// the string calls below never see null.
+				if(string.Compare(this.dataSource, ":memory:", StringComparison.OrdinalIgnoreCase) == 0)
+					this.dataSource = ":memory:";
+				else if(this.dataSource == null)
+					this.dataSource = "";
+
+
+				try
+				{
+					this.database = new NativeDatabase(this.GetOptions().e(), this.GetOptions().am());
+					bool isFileUri = this.dataSource.TrimStart(new char[] { ' ' }).StartsWith("file:", StringComparison.OrdinalIgnoreCase);
+					string fileName = this.dataSource;
+					// A database counts as in-memory for ":memory:", for "file::memory:" and for a
+					// file URI whose text contains "mode=memory" once spaces are removed. Example:
+					// "file:x?mode = memory" still matches. In-memory sources skip path
+					// resolution, the existence check and page_size.
+					bool isMemoryDatabase = !String.IsNullOrEmpty(this.dataSource) && (string.Equals(this.dataSource, ":memory:") ||
+						this.dataSource.TrimStart(new char[] { ' ' }).StartsWith("file::memory:", StringComparison.OrdinalIgnoreCase) ||
+						(isFileUri && dataSource.Replace(" ", "").IndexOf("mode=memory", StringComparison.OrdinalIgnoreCase) >= 0));
+
+					// Only a non-empty on-disk name is resolved to a full path. For a file URI the
+					// URI itself is still what gets opened, and only dataSource is replaced by the
+					// resolved path.
+					if (!String.IsNullOrEmpty(this.dataSource) && !isMemoryDatabase)
+					{
+						this.dataSource = SqliteHelper.ResolveFilePath(this.dataSource);
+						if (!isFileUri)
+							fileName = this.dataSource;
+					}
+
+					// In this mode the name passed to the native open is prefixed with
+					// ":cerod:<key>:". A plain path uses the resolved path, and a URI keeps its
+					// URI form.
+					if (this.GetOptions().q() == EncryptionMode.j)
+						if (!isFileUri)
+							fileName = string.Format(":cerod:{0}:", this.GetOptions().bmd()) + this.dataSource;
+						else
+							fileName = string.Format(":cerod:{0}:", this.GetOptions().bmd()) + fileName;
+
+					// When this option is set, the file is first opened read-only with shared
+					// read/write access so that a missing or inaccessible file fails here with
+					// "Unable to open database file". The stream stays open during the native open
+					// and is released right after.
+					if (this.GetOptions().n() && !String.IsNullOrEmpty(this.dataSource) && !isMemoryDatabase)
+					{
+						try
+						{
+							using (System.IO.FileStream f = new FileStream(this.dataSource, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
+							{
+								this.database.a(fileName, this.GetOptions().q(), this.GetOptions().bmd(), this.GetOptions().v());
+							}
+						}
+						catch (Exception e)
+						{
+							throw new SQLiteException("Unable to open database file", e);
+						}
+					}
+					else
+					{
+						this.database.a(fileName, this.GetOptions().q(), this.GetOptions().bmd(), this.GetOptions().v());
+					}
+
+					if (this.GetOptions().q() == EncryptionMode.b || this.GetOptions().q() == EncryptionMode.c || this.GetOptions().q() == EncryptionMode.d || this.GetOptions().q() == EncryptionMode.e || this.GetOptions().q() == EncryptionMode.f || this.GetOptions().q() == EncryptionMode.g || this.GetOptions().q() == EncryptionMode.h)
+					{
+						if (this.GetOptions().bmd() != null)
+						{
+							global::d.le.SqliteTrace.b(2);
+							
+							this.SetEncryption(this.GetOptions().q());
+							this.database.b(this.GetOptions().bmd());
+						}
+					}
+					else if (this.GetOptions().q() == EncryptionMode.i)
+					{
+						if (this.GetOptions().bmd() != null)
+							this.database.b(this.GetOptions().bmd());
+					}
+					else if (this.GetOptions().q() == EncryptionMode.k)
+					{
+						// An empty key is not sent. In mode k the key goes first and the license
+						// second; in mode l the cipher license goes before the key.
+						if (!string.IsNullOrEmpty(this.GetOptions().bmd()))
+							this.SetKey(this.GetOptions().bmd());
+						if (this.GetOptions().ad() != null)
+							this.SetLicense(this.GetOptions().ad());
+					}
+					else if (this.GetOptions().q() == EncryptionMode.l)
+					{
+						if (this.GetOptions().ad() != null)
+							this.SetCipherLicense(this.GetOptions().ad());
+						if (!string.IsNullOrEmpty(this.GetOptions().bmd()))
+							this.SetKey(this.GetOptions().bmd());
+					}
+
+					// The attach list is split on ';'. Empty entries and the reserved schema names
+					// "main" and "temp" are skipped. Each file is attached under its file name
+					// without extension, so two files with the same base name collide on one
+					// alias.
+					if (this.GetOptions().@as() != string.Empty)
+					{
+						string[] attachDatabases = this.GetOptions().@as().Split(new char[] { ';' });
+						foreach (string fileNameElement in attachDatabases)
+						{
+							if (fileNameElement != string.Empty && String.Compare(fileNameElement, "main", StringComparison.OrdinalIgnoreCase) != 0 && String.Compare(fileNameElement, "temp", StringComparison.OrdinalIgnoreCase) != 0)
+							{
+								SalesforceConnection2 command = new SalesforceConnection2(this);
+								command.a(string.Format(CultureInfo.InvariantCulture, "ATTACH DATABASE '{0}' AS {1}", EscapeLiteral(fileNameElement), SqliteHelper.QuoteString(Path.GetFileNameWithoutExtension(fileNameElement))));
+								// In mode i, an attached file gets the same key as the main
+								// database through a KEY clause appended to the ATTACH text.
+								if (this.GetOptions().q() == EncryptionMode.i && !String.IsNullOrEmpty(this.GetOptions().bmd()))
+									command.a(command.g() + " KEY '" + EscapeLiteral(this.GetOptions().bmd()) + "'");
+								
+								command.b(this.GetOptions().w());
+
+								command.e();
+								command.Dispose();
+							}
+						}
+					}
+
+					// query_only is set only when both of these options hold and after the
+					// attaches, so the attach statements above are still allowed to run.
+					if (this.GetOptions().v() && this.GetOptions().e())
+					{
+						SalesforceConnection2 command = new SalesforceConnection2(this);
+						command.a("PRAGMA query_only=True");
+						command.b(this.GetOptions().w());
+						command.e();
+						command.Dispose();
+					}
+
+					// Extension loading is switched on before each ';'-separated entry is loaded;
+					// empty entries are skipped.
+					if (!String.IsNullOrEmpty(this.GetOptions().k()) && this.GetOptions().ar())
+					{
+						this.database.a(true);
+						foreach (string funcDesc in this.GetOptions().k().Split(new char[] { ';' }))
+							if (!String.IsNullOrEmpty(funcDesc))
+								this.database.a(funcDesc, null);
+					}
+
+					// The database name is the file name without extension; for an empty or
+					// in-memory source it comes from that text as given.
+					this.databaseName = System.IO.Path.GetFileNameWithoutExtension(this.dataSource);
+				}
+				catch (SQLiteException nce)
+				{
+					// Rethrowing with "throw e" resets the stack trace to this frame.
+					throw nce;
+				}
+			}
+			catch(Exception e)
+			{
+				throw e;
+			}
+		}
+
+		private void ApplyPragmas()
+		{
+			try
+			{
+				SalesforceConnection2 command;
+				if (this.GetOptions().s() != 0)
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA auto_vacuum={0}", (int)this.GetOptions().s()));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().av() != 2000)
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA cache_size={0}", this.GetOptions().av()));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().ap())
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA case_sensitive_like ={0}", Convert.ToInt32(this.GetOptions().ap())));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().ah() > 0)
+				{
+					this.GetStore().a(this.GetOptions().ah());
+				}
+				if (!this.GetOptions().ao())
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA count_changes={0}", Convert.ToInt32(!this.GetOptions().ao())));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().az())
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA full_column_names={0}", Convert.ToInt32(this.GetOptions().az())));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().aa())
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA fullfsync={0}", Convert.ToInt32(this.GetOptions().aa())));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				command = new SalesforceConnection2(this);
+				command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA legacy_file_format={0}", this.GetOptions().l() ? "ON" : "OFF"));
+				command.b(this.GetOptions().w());
+				command.e();
+				command.Dispose();
+				if (this.GetOptions().f() != 0)
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA locking_mode={0}", (SqliteConnectionStringBuilder.FormatLockingMode(this.GetOptions().f()))));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().p() != 1024)
+				{
+					// page_size is skipped for in-memory and empty data sources, using the same
+					// in-memory test as in OpenDatabase.
+					bool isMemoryDatabase = !String.IsNullOrEmpty(this.dataSource) && (string.Equals(this.dataSource, ":memory:") ||
+						this.dataSource.TrimStart(new char[] { ' ' }).StartsWith("file::memory:", StringComparison.OrdinalIgnoreCase) ||
+						(this.dataSource.TrimStart(new char[] { ' ' }).StartsWith("file:", StringComparison.OrdinalIgnoreCase) && this.dataSource.Replace(" ", "").IndexOf("mode=memory", StringComparison.OrdinalIgnoreCase) >= 0));
+					if (this.dataSource != string.Empty && !isMemoryDatabase)
+					{
+						command = new SalesforceConnection2(this);
+						command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA page_size={0}", (this.GetOptions().p())));
+						command.b(this.GetOptions().w());
+						command.e();
+						command.Dispose();
+					}
+				}
+				if (this.GetOptions().al() != 0)
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA max_page_count={0}", this.GetOptions().al()));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().ak())
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA read_uncommitted={0}", Convert.ToInt32(this.GetOptions().ak())));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().i())
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA short_column_names={0}", Convert.ToInt32(this.GetOptions().i())));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().x() != SynchronousMode.c)
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA synchronous={0}", SqliteConnectionStringBuilder.FormatSynchronousMode(this.GetOptions().x())));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().ab() != 0)
+				{
+					command = new SalesforceConnection2(this);
+					if (String.Compare(this.ServerVersion(), "03.06") >= 0)
+						command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA sqlite_temp_store={0}", SqliteConnectionStringBuilder.FormatTempStoreMode(this.GetOptions().ab())));
+					else
+						command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA temp_store={0}", SqliteConnectionStringBuilder.FormatTempStoreMode(this.GetOptions().ab())));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().a0() != string.Empty)
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA temp_store_directory='{0}'", EscapeLiteral(this.GetOptions().a0())));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				// Extension loading is enabled again here, whatever the extension list holds.
+				if (this.GetOptions().ar())
+					this.database.a(true);
+
+
+				if (this.GetOptions().au() != 0)
+				{
+					command = new SalesforceConnection2(this);
+					command.a(String.Format(CultureInfo.InvariantCulture, "PRAGMA journal_mode={0}", SqliteConnectionStringBuilder.FormatJournalMode(this.GetOptions().au()).ToUpper()));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+					// wal_autocheckpoint is sent only when WAL mode is chosen and the value is not
+					// 1000.
+					if (this.GetOptions().au() == JournalMode.g)
+					{
+						if (this.GetOptions().m() != 1000)
+						{
+							command = new SalesforceConnection2(this);
+							command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA wal_autocheckpoint={0}", this.GetOptions().m().ToString()));
+							command.b(this.GetOptions().w());
+							command.e();
+							command.Dispose();
+						}
+					}
+				}
+				if (!this.GetOptions().an())
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA automatic_index={0}", this.GetOptions().an().ToString()));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().ax())
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA checkpoint_fullfsync={0}", this.GetOptions().ax().ToString()));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().ac() != 0)
+				{
+					command = new SalesforceConnection2(this);
+					command.a(String.Format(CultureInfo.InvariantCulture, "PRAGMA foreign_keys={0}", SqliteConnectionStringBuilder.FormatForeignKeyMode(this.GetOptions().ac()).ToUpper()));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().g())
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA ignore_check_constraints={0}", this.GetOptions().g().ToString()));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().ae())
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA recursive_triggers={0}", this.GetOptions().ae().ToString()));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().t())
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA reverse_unordered_selects={0}", this.GetOptions().t().ToString()));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().aw() != 0)
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA secure_delete={0}", SqliteConnectionStringBuilder.FormatSecureDeleteMode(this.GetOptions().aw())));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().z())
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA writable_schema={0}", this.GetOptions().z().ToString()));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().o())
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA cell_size_check={0}", this.GetOptions().o().ToString()));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (!this.GetOptions().at())
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA cache_spill={0}", this.GetOptions().at().ToString()));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().r() != -1)
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA journal_size_limit={0}", this.GetOptions().r().ToString()));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+				if (this.GetOptions().aq() != 0)
+				{
+					command = new SalesforceConnection2(this);
+					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA threads={0}", this.GetOptions().aq().ToString()));
+					command.b(this.GetOptions().w());
+					command.e();
+					command.Dispose();
+				}
+			}
+			catch (Exception e)
+			{
+				SQLiteDbMonitor.TraceError(e, this);
+				throw e;
+			}
+		}
+
+		/// <summary>
+		/// Disconnect is reported to the monitor before and after the native close, and only when
+		/// an owner object exists. A close failure is wrapped as SQLiteException, and in that case
+		/// the after-event is not reported.
+		/// </summary>
+		internal void TerminateConnection()
+		{
+			if (base.p != null)
+				SQLiteDbMonitor.TraceDisconnect(Devart.Common.MonitorTracePoint.BeforeEvent, base.p);
+
+			if (!this.IsClosed())
+			{
+				try
+				{
+					this.database.h();
+				}
+				catch (Exception e)
+				{
+					throw new SQLiteException("Terminate Connection error.", e);
+				}
+			}
+
+			if (base.p != null)
+				SQLiteDbMonitor.TraceDisconnect(Devart.Common.MonitorTracePoint.AfterEvent, base.p);
+		}
+
+		/// <summary>
+		/// Returns null instead of throwing when there is no owner connection but ar() is set;
+		/// otherwise a missing owner is an error.
+		/// </summary>
+		private SQLiteConnection GetOwnerConnection()
+		{
+			SQLiteConnection ois = (SQLiteConnection)this.v();
+			if(ois == null)
+			{
+				if (!ReferenceEquals(ar(), null) == true)
+					return null;
+				throw new InvalidOperationException(Devart.Common.Devart.Data.SQLite522648.a.bch("InternalConnectionWithoutProxy"));
+			}
+			return ois;
+		}
+
+		protected override void OnOpen()
+		{
+			this.ApplyPragmas();
+			base.OnOpen();
+		}
+		public override DbTransaction BeginDbTransaction(System.Data.IsolationLevel what)
+		{
+			// Serializable maps to an immediate transaction and every other level to a deferred
+			// one.
+			return(new SQLiteTransaction(this.GetOwnerConnection(), what == System.Data.IsolationLevel.Serializable ? TransactionBehavior.Immediate : TransactionBehavior.Deferred));
+		}
+	
+		/// <summary>
+		/// Serializable uses BEGIN IMMEDIATE to take the write lock at once; other levels use a
+		/// plain BEGIN. The stored id is then reset to Guid.Empty.
+		/// </summary>
+		public override void BeginSystemTransaction(Guid id, System.Transactions.IsolationLevel level)
+		{
+			base.b(this.v());
+			this.ExecuteCommand(level == System.Transactions.IsolationLevel.Serializable ? "BEGIN IMMEDIATE" : "BEGIN");
+			this.bax = Guid.Empty;
+		}
+		public override void RollbackTransaction()
+		{
+			this.ExecuteCommand("ROLLBACK");
+		}
+		public override void CommitTransaction()
+		{
+			this.ExecuteCommand("COMMIT");
+		}
+
+		private ConnectionOptions2 GetOptions()
+		{
+			return (ConnectionOptions2)(this.ap());
+		}
+
+		/// <summary>
+		/// Runs one statement with monitor events before and after it. The after-event is not
+		/// raised if execution throws; the error is traced and rethrown with its stack trace
+		/// intact.
+		/// </summary>
+		private void ExecuteCommand(string cmdText)
+		{
+			try
+			{ 
+				SQLiteDbMonitor.TraceExecute(Devart.Common.MonitorTracePoint.BeforeEvent, new SQLiteDbCommand(cmdText, this.GetOwnerConnection()), cmdText, -1);
+
+				using (SalesforceConnection2 command = new SalesforceConnection2(this))
+				{ 
+					command.a(cmdText);
+					command.b(this.GetOptions().w());
+					command.e();
+				}
+
+				SQLiteDbMonitor.TraceExecute(Devart.Common.MonitorTracePoint.AfterEvent, new SQLiteDbCommand(cmdText, this.GetOwnerConnection()), cmdText, -1);
+			}
+			catch (Exception e)
+			{
+				SQLiteDbMonitor.TraceError(e, this);
+				throw;
+			}
+		}
+
+		protected override bool IsPoolingEnabled()
+		{
+			return this.GetOptions().d();
+		}
+
+		/// <summary>
+		/// With ar() set, the connection is marked and given back through the proxy instead of
+		/// being closed. Otherwise an active transaction is rolled back first, when ae() is also
+		/// set.
+		/// </summary>
+		public override void Close()
+		{
+			ProxyConnection ois = (ProxyConnection)this.v();
+			if(ois == null)
+				return;
+			if (!ReferenceEquals(this.ar(), null) == true)
+			{
+				this.c(true);
+				ois.a(ConnectionStatus.bcc, true);
+				Devart.Common.Utils.SetWeakTarget(ref this.baq, null);
+			}
+			else
+			{
+				SQLiteConnection connection = (SQLiteConnection)(object)ois;
+				if((connection.GetActiveTransaction() != null) && (this.ae() != null))
+					connection.GetActiveTransaction().Rollback();
+				base.Close();
+			}
+		}
+
+		protected override void ReleaseResources()
+		{
+		}
+		protected override void OnBeforeClose()
+		{
+		}
+		protected override void OnStateChanged(object where)
+		{
+		}
+		internal void SetEncryption(EncryptionMode x)
+		{
+			SalesforceConnection2 command = new SalesforceConnection2(this);
+			command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA encryption={0}", SqliteConnectionStringBuilder.FormatEncryptionMode(x)));
+			command.b(this.GetOptions().w());
+			command.e();
+			command.Dispose();
+		}
+		
+		internal void SetKey(string text)
+		{
+			SalesforceConnection2 command = new SalesforceConnection2(this);
+			command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA key='{0}'", EscapeLiteral(text)));
+			command.b(this.GetOptions().w());
+			command.e();
+			command.Dispose();
+		}
+
+		internal void SetLicense(string text)
+		{
+			SalesforceConnection2 command = new SalesforceConnection2(this);
+			command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA lic='{0}'", EscapeLiteral(text)));
+			command.b(this.GetOptions().w());
+			command.e();
+			command.Dispose();
+		}
+
+		internal void ChangeKey(string newKey)
+		{
+			SalesforceConnection2 command = new SalesforceConnection2(this);
+			// A null or empty new key sends rekey with an empty literal.
+			command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA rekey='{0}'", !string.IsNullOrEmpty(newKey) ? EscapeLiteral(newKey) : ""));
+			command.b(this.GetOptions().w());
+			command.e();
+			command.Dispose();
+		}
+
+		internal void SetCipherLicense(string kx)
+		{
+			SalesforceConnection2 command = new SalesforceConnection2(this);
+			command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA cipher_license='{0}'", EscapeLiteral(kx)));
+			command.b(this.GetOptions().w());
+			command.e();
+			command.Dispose();
+		}
+
+		/// <summary>
+		/// Doubles single quotes so a value can sit inside a '...' SQL literal; null stays null.
+		/// </summary>
+		private static string EscapeLiteral(string value)
+		{
+			return value == null ? null : value.Replace("'", "''");
+		}
+
+		/// <summary>
+		/// Returns true only for a SQLiteException that the converter classifies this way, after
+		/// the connection has been closed.
+		/// </summary>
+		internal bool HandleConnectionError(Exception e)
+		{
+			SQLiteException sqle = e as SQLiteException;
+			if(sqle != null)
+			{
+				if(SqliteTypeConverter.IsNullState(sqle))
+				{
+					this.az();
+					this.Close(); // close connection
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// A connection with no native handle counts as closed.
+		/// </summary>
+		private bool IsClosed()
+		{
+			if(this.database != null)
+				return this.database.k();
+			return true;
+		}
+
+		/// <summary>
+		/// The native version string is read once and cached.
+		/// </summary>
+		public override string ClientVersion()
+		{
+			if(this.clientVersion == null)
+				this.clientVersion = NativeDatabase.c();
+			return this.clientVersion;
+		}
+
+		public override string ServerVersion()
+		{
+			return SqliteHelper.NormalizeVersion(this.ClientVersion());
+		}
+
+		/// <summary>
+		/// Always reports Open, whatever the state of the handle.
+		/// </summary>
+		public override ConnectionState State()
+		{
+			return ConnectionState.Open;
+		}
+
+		public DateTimeFormatMode GetEngineSettings()
+		{
+			return this.GetOptions().am();
+		}
+
+		public bool IsSharedCacheEnabled()
+		{
+			return this.GetOptions().h();
+		}
+
+		public string GetDatabaseFile()
+		{
+			return this.GetOptions().ag();
+		}
+
+		public NativeDatabase GetStore()
+		{
+			return this.database;
+		}
+		public bool IsLoaded()
+		{
+			return this.GetOptions().e();
+		}
+	}
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Xml.Serialization;
+using System.Diagnostics;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace Devart.Data.Salesforce.Bulk.Api
+{
+	[Serializable]
+	[GeneratedCode("xsd", "4.0.30319.18020")]
+	[XmlRoot("result-list", Namespace = "http://www.force.com/2009/06/asyncapi/dataload", IsNullable = false)]
+	[XmlType(Namespace = "http://www.force.com/2009/06/asyncapi/dataload")]
+	[DesignerCategory("code")]
+	[DebuggerStepThrough]
+	public class QueryResultList
+	{
+		private string[] resultField;
+
+		[XmlElement("result", IsNullable = true)]
+		public string[] result
+		{
+			get
+			{
+				return resultField;
+			}
+			set
+			{
+				resultField = value;
+			}
+		}
+	}
+}

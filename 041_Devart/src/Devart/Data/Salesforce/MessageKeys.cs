@@ -1,0 +1,25 @@
+using System.Resources;
+using Devart.Common;
+
+namespace Devart.Data.Salesforce
+{
+	/// <summary>
+	/// Resource keys for localized parser and read-only source error messages.
+	/// </summary>
+	internal class MessageKeys : Devart.Common.Localizer
+	{
+		internal const string ParserCommonError = "Parser_CommonError";
+
+		internal const string ParserIncompleteIdentifier = "Parser_IncompleteIdentifier";
+
+		internal const string ParserIncompleteStatement = "Parser_IncompleteStatement";
+
+		internal const string ParserMismatchedSymbol = "Parser_MismatchedSymbol";
+
+		internal const string ParserUnexpectedSymbol = "Parser_UnexpectedSymbol";
+
+		internal const string CommandReadonlySource = "Command_ReadonlySource";
+
+		internal const string LoaderReadonlySource = "Loader_ReadonlySource";
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+using DbProvider = System.Data.Common.DbProviderFactory;
+
+namespace EntityDeveloper.DbMetaData.Specific
+{
+  public class SalesforceMetaDataProviderFactory : IMetaDataProviderFactory
+  {
+    public MetaDataProvider Create(Version version, System.Data.Common.DbConnection connection, System.Data.Common.DbConnectionStringBuilder connectionStringBuilder)
+    {
+      // The version and the connection string builder are ignored; Salesforce always uses the
+      // shared cloud provider.
+      return new CloudMetaDataProvider(SalesforceServerInfo.Instance, connection);
+    }
+  }
+}

@@ -1,0 +1,17 @@
+using System.Data.Common;
+using EntityDeveloper.DbMetaData;
+using Devart.Data.Zoho;
+
+namespace EntityDeveloper.DbMetaData.Specific
+{
+  public class ZohoDeskMetaDataProviderFactory : IMetaDataProviderFactory
+  {
+    /// <summary>
+    /// The version and builder arguments are ignored; only the connection is passed on.
+    /// </summary>
+    public MetaDataProvider Create(System.Version version, DbConnection connection, DbConnectionStringBuilder connectionStringBuilder)
+    {
+      return new ZohoMetaDataProvider(ZohoServerInfo.Instance, connection);
+    }
+  }
+}

@@ -1,0 +1,10 @@
+namespace EntityDeveloper.EditorDialogs
+{
+	enum TemplateBlock
+	{
+		Definition,
+		Statement,
+		Expression,
+		Method
+	}
+}

@@ -1,0 +1,31 @@
+using Devart.Common;
+using Devart.ObjectModel;
+using EntityDeveloper.eSql;
+using EntityDeveloper.eSql.Functions;
+
+namespace EntityDeveloper
+{
+	#region Enums
+
+	/// <summary>
+	/// Referential action run on a related row when the parent row is deleted or updated.
+	/// </summary>
+	public enum DbChangeAction
+	{
+		None,
+		Cascade,
+		Restrict,
+		NoAction,
+		SetNULL,
+		SetDefault
+	}
+
+	public enum FunctionType
+	{
+		StoredProcedure,
+		ScalarValuedFunction,
+		TableValuedFunction,
+		PipelinedFunction
+	}
+	#endregion	
+}

@@ -1,0 +1,7 @@
+namespace EntityDeveloper
+{
+	public interface ICloudVendor
+	{
+		void RefreshCacheMetadata();
+	}
+}

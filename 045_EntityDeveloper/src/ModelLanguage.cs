@@ -1,0 +1,9 @@
+namespace EntityDeveloper
+{
+	public enum ModelLanguage
+	{
+		CS,
+		VB,
+		Unknown
+	}
+}

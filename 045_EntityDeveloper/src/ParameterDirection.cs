@@ -1,0 +1,12 @@
+namespace EntityDeveloper
+{
+	public enum ParameterDirection
+	{
+		/// <summary>
+		/// Values start at 1, and InputOutput (3) equals Input | Output.
+		/// </summary>
+		Input = 1,
+		Output = 2,
+		InputOutput = 3,
+	}
+}

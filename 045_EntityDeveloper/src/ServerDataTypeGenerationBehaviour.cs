@@ -1,0 +1,16 @@
+using System;
+
+namespace EntityDeveloper
+{
+	/// <summary>
+	/// Bit flags, so they can be combined; for example GenerateDimensions | IncludeDefault is 0x05.
+	/// </summary>
+	[Flags]
+	public enum ServerDataTypeGenerationBehaviour
+	{
+		None = 0x00,
+		GenerateDimensions = 0x01,
+		GenerateDetails = 0x02,
+		IncludeDefault = 0x04,
+	}
+}

@@ -1,0 +1,8 @@
+namespace EntityDeveloper.TemplateEngine
+{
+	public interface IModelProjectPathProvider
+	{
+		string GetActiveModelProjectPath();
+		string GetActiveModelProjectFolder();
+	}
+}

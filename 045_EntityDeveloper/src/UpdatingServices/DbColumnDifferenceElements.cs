@@ -1,0 +1,42 @@
+using System;
+
+namespace EntityDeveloper.UpdatingServices
+{
+	/// <summary>
+	/// Bit flags; 0x40 is not used. Several values can be combined, for example Nullable |
+	/// Collation is 0x202.
+	/// </summary>
+	[Flags]
+	public enum DbColumnDifferenceElements
+	{
+		None = 0x00,
+		ServerDataType = 0x01,
+		Nullable = 0x02,
+		Identity = 0x04,
+		IsExpression = 0x08,
+		IsRowVersion = 0x10,
+		IsReadOnly = 0x20,
+		IsUnique = 0x80,
+		Unicode = 0x100,
+		Collation = 0x200,
+
+		/// <summary>
+		/// Occurs when only precison differs.
+		/// </summary>
+		Precision = 0x400,
+
+		/// <summary>
+		/// Occurs when only scale differs.
+		/// </summary>
+		Scale = 0x800,
+
+		/// <summary>
+		/// Occurs when only maxLength (size) differs.
+		/// </summary>
+		MaxLength = 0x1000,
+		DefaultValue = 0x2000,
+		IsUnsigned = 0x4000,
+
+		Comment = 0x8000,
+	}
+}

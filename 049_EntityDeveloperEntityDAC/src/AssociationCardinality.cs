@@ -1,0 +1,12 @@
+namespace EntityDeveloper.EntityDAC
+{
+  /// <summary>
+  /// Multiplicity between the two ends of an association.
+  /// </summary>
+  public enum AssociationCardinality
+  {
+    OneToMany,
+    OneToOne,
+    ManyToMany
+  }
+}

@@ -1,0 +1,34 @@
+namespace EntityDeveloper.EntityDAC.EditorDialogs
+{
+    partial class EntityDacComplexTypeFrame
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        protected override void Dispose(bool disposing)
+        {
+            if ( disposing && (components != null) )
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+        /// <summary>
+        /// Required method for Designer support - do not modify
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.SuspendLayout();
+            // 
+            // EntityDacComplexTypeFrame
+            // 
+            this.Name = "EntityDacComplexTypeFrame";
+            this.ResumeLayout( false );
+            this.PerformLayout();
+
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,16 @@
+namespace EntityDeveloper
+{
+	using Devart.Diagram;
+	using Devart.Shell.DotNetEditor;
+
+	/// <summary>
+	/// Adds no behaviour of its own; it exists so base-class shapes get a distinct handler type.
+	/// </summary>
+	internal class AddBaseClassCommentCommandHandler : AddCommentCommandHandler
+	{
+		public AddBaseClassCommentCommandHandler(Controller controller, ControllerService controllerService)
+			: base(controller, controllerService)
+		{
+		}
+	}
+}

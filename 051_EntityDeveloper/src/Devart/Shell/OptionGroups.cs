@@ -1,0 +1,12 @@
+namespace Devart.Shell
+{
+    /// <summary>
+    /// These names divide the settings into Shell and Text, and they must match the group names
+    /// already in stored settings.
+    /// </summary>
+    internal static class OptionGroups
+    {
+        public const string Shell = "Shell";
+        public const string Text = "Text";
+    }
+}

@@ -1,0 +1,12 @@
+namespace Devart.Shell
+{
+    /// <summary>
+    /// Global and TextEditor are the scopes in which shortcuts apply. TextEditor has the same
+    /// string value as CommandGroups.TextEditor.
+    /// </summary>
+    internal static class ShortcutContexts
+    {
+        public const string Global = "Global";
+        public const string TextEditor = "TextEditor";
+    }
+}

@@ -1,0 +1,26 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Storage;
+using Microsoft.EntityFrameworkCore.Metadata;
+using Devart.Common.Entity;
+
+namespace Devart.Data.FreshBooks.Entity
+{
+  /// <summary>
+  /// Type mapper registered under the "FreshBooks" token name.
+  /// </summary>
+  internal class FreshBooksTypeMapper : ProviderTypeMapper
+  {
+    public FreshBooksTypeMapper(RelationalTypeMapperDependencies dependencies)
+      : base(dependencies, "FreshBooks")
+    {
+    }
+
+    /// <summary>
+    /// The store column type comes from the property's FreshBooks-specific metadata.
+    /// </summary>
+    protected override string GetColumnType(IProperty property)
+    {
+      return property.FreshBooks().ColumnType;
+    }
+  }
+}

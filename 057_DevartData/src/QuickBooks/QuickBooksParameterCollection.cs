@@ -1,0 +1,17 @@
+using Devart.Common;
+using System.ComponentModel;
+
+namespace Devart.Data.QuickBooks
+{
+  /// <summary>
+  /// Parameter collection tied to one command; only this assembly can create it.
+  /// </summary>
+  [ListBindable(ListBindableType.False)]
+  public sealed class QuickBooksParameterCollection : SqlShimParameterCollection<QuickBooksParameter>
+  {
+    internal QuickBooksParameterCollection(QuickBooksCommand command)
+      : base((DbCommandBase) command)
+    {
+    }
+  }
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Entity;
+using Devart.Common.Entity;
+
+namespace Devart.Data.Expressions 
+{
+	/// <summary>
+	/// Maps query aliases to their inputs; keys are upper-cased, so lookups ignore case.
+	/// </summary>
+	internal sealed class AliasRegistry
+	{
+		private Dictionary<string, SqlInput> scope = new Dictionary<string, SqlInput>();
+		
+		internal void Register(SqlInput input)
+		{
+			// Inputs with no alias are not tracked. Registering the same alias twice throws,
+			// because Dictionary.Add rejects duplicate keys.
+			if (!string.IsNullOrEmpty(input.Alias))
+				scope.Add(input.Alias.ToUpper(), input);
+		}
+
+		internal void Register(string alias, SqlInput input)
+		{
+			if (!string.IsNullOrEmpty(alias))
+				scope.Add(alias.ToUpper(), input);
+		}
+
+		internal void Unregister(SqlInput input)
+		{
+			if (!string.IsNullOrEmpty(input.Alias))
+				scope.Remove(input.Alias.ToUpper());
+
+			// Walks nested inputs so that aliases registered inside a select, join or union are
+			// released along with the outer one.
+			switch (input.Type)
+			{
+				case SqlExpressionType.SelectClause:
+					SqlSelect clause = (SqlSelect)input;
+					if (clause.From != null)
+						Unregister(clause.From);
+					break;
+				case SqlExpressionType.JoinClause:
+					SqlJoin join = (SqlJoin)input;
+					Unregister(join.Left);
+					Unregister(join.Right);
+					break;
+				case SqlExpressionType.UnionClause:
+					SqlUnion union = (SqlUnion)input;
+					Unregister(union.Left);
+					Unregister(union.Right);
+					break;
+			}
+		}
+
+		internal SqlInput Find(string alias)
+		{
+			SqlInput result;
+			// Returns null when the alias is unknown. A null alias throws on ToUpper.
+			scope.TryGetValue(alias.ToUpper(), out result);
+			return result;
+		}
+	}
+}

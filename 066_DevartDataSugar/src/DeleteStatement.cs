@@ -1,0 +1,20 @@
+using Devart.Connectivity.Sql.Expressions;
+
+namespace Devart.Data.Sugar
+{
+  internal sealed partial class DeleteStatement : Devart.Connectivity.Sql.d<ISugarSchemaProvider, JsonUpdateBuilder>
+  {
+    internal DeleteStatement(ISugarSchemaProvider provider, SqlDelete delete)
+      : base(provider, delete)
+    {
+    }
+
+    /// <summary>
+    /// Deletes run through the nested executor that is built for the provider.
+    /// </summary>
+    protected override Devart.Connectivity.m CreateExecutor(SqlDelete delete)
+    {
+      return (Devart.Connectivity.m) new DeleteStatement.az(this.g(), delete);
+    }
+  }
+}

@@ -1,0 +1,25 @@
+using Devart.Connectivity.Sql.Expressions;
+
+namespace Devart.Data.Sugar
+{
+  internal sealed partial class InsertStatement : Devart.Connectivity.Sql.g<ISugarSchemaProvider, JsonUpdateBuilder>
+  {
+    internal InsertStatement(ISugarSchemaProvider provider, SqlInsert insert)
+      : base(provider, insert)
+    {
+    }
+
+    protected override Devart.Connectivity.m CreateExecutor(SqlInsert insert)
+    {
+      return (Devart.Connectivity.m) new InsertStatement.bf(this.g(), insert);
+    }
+
+    /// <summary>
+    /// Inserts report that they do not return an identity value.
+    /// </summary>
+    protected override bool SupportsIdentityReturn()
+    {
+      return false;
+    }
+  }
+}

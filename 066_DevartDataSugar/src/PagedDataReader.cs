@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using JArray = Newtonsoft.Json.Linq.o;
+using JObject = Newtonsoft.Json.Linq.n;
+using JToken = Newtonsoft.Json.Linq.f;
+using JValue = Newtonsoft.Json.Linq.g;
+
+namespace Devart.Data.Sugar
+{
+  /// <summary>
+  /// Reads a query result page by page: each page is fetched with the stored offset, and the
+  /// next_offset the service returns decides whether another page follows.
+  /// </summary>
+  internal class PagedDataReader : Devart.Connectivity.be
+  {
+    private SugarConnection2 connection;
+    private string query;
+    private int offset;
+    private int pageSize;
+    private Devart.Connectivity.v table;
+
+    internal PagedDataReader(string query, ISugarSchemaProvider provider, Devart.Connectivity.v table, Devart.Connectivity.bd columns)
+      : base(columns, 0, (string) null)
+    {
+      this.connection = (SugarConnection2) provider;
+      this.query = query;
+      this.table = table;
+      // Each request asks for at most 500 records; the offset starts at zero and the first page is
+      // loaded before the constructor returns.
+      this.pageSize = 500;
+      this.offset = 0;
+      this.Read();
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+      this.connection = (SugarConnection2) null;
+      base.b(disposing);
+    }
+
+    public override string GetString(int ordinal)
+    {
+      Devart.Connectivity.aa column = this.table.b(this.p()[ordinal].a());
+      // Type code 14 holds a JSON array; each element is converted alone, so one element comes
+      // back bare and several come back as "[{a},{b}]".
+      if (((Devart.Connectivity.y) column).ad() == 14)
+      {
+        List<string> list = new List<string>();
+        foreach (JToken jtoken in (JArray) this.j(ordinal))
+          list.Add(this.c((Devart.Connectivity.y) column, jtoken.ToString()));
+        if (list.Count == 1)
+          return list[0];
+        return "[" + string.Join(",", list.Select<string, string>((Func<string, string>) (t => "{" + t + "}")).ToArray<string>()) + "]";
+      }
+      if (((Devart.Connectivity.y) column).ad() == 13 || ((Devart.Connectivity.y) column).ad() == 15)
+        return this.b((Devart.Connectivity.y) column, this.j(ordinal).ToString());
+      // team_name may arrive as an array of team objects, returned here as their ids joined by
+      // commas.
+      if (this.p()[ordinal].a() == "team_name" && this.j(ordinal).a1() == JTokenType.Array)
+        return this.JoinTeamIds((JArray) this.j(ordinal));
+      return base.v(ordinal);
+    }
+
+    public override DateTime GetDateTime(int ordinal)
+    {
+      JToken jtoken = this.j(ordinal);
+      if (jtoken.a1() != JTokenType.Date)
+      {
+        DateTime result;
+        DateTime.TryParse(((object) jtoken).ToString(), (IFormatProvider) CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out result);
+        return result;
+      }
+      if (((JValue) jtoken).f() is DateTimeOffset)
+        return JToken.aj(jtoken).UtcDateTime;
+      if (((JValue) jtoken).f() is DateTime)
+        return JToken.q(jtoken).ToUniversalTime();
+      // Any other date value keeps its ticks and is only relabelled as UTC, with no conversion.
+      return new DateTime(JToken.q(jtoken).Ticks, DateTimeKind.Utc);
+    }
+
+    private string JoinTeamIds(JArray teams)
+    {
+      string ids = "";
+      foreach (JToken team in teams)
+      {
+        // Commas go only between ids, so two teams give "a,b" with no trailing comma.
+        if (!string.IsNullOrEmpty(ids))
+          ids = ids + ",";
+        ids = ids + JToken.i(team.n((object) "id"));
+      }
+      return ids;
+    }
+
+    protected override bool Read()
+    {
+      // Resets the row position so reading starts again at the first record of the new page.
+      base.d = -1;
+      JObject page = this.FetchPage(this.offset, this.pageSize);
+      if (page != null)
+      {
+        // A negative next_offset means the last page; it also turns off further page reads.
+        this.offset = JToken.ab(page.c("next_offset"));
+        base.e = this.offset > -1;
+        // A single record object is wrapped in an array so the row count and indexing below work
+        // the same for one record as for many.
+        if ((object) page.c("records") is JObject)
+          base.a = new JArray((object) page.c("records"));
+        else
+          base.a = (JArray) (object) page.c("records");
+        base.c = ((Newtonsoft.Json.Linq.k) base.a).Count;
+      }
+      else
+      {
+        base.c = 0;
+        base.e = false;
+      }
+      // Returns false when the page is empty or no page came back.
+      return base.c > 0;
+    }
+
+    private JObject FetchPage(int pageOffset, int count)
+    {
+      // The query already contains a "?", so paging is appended with "&"; for example, offset 500
+      // adds "&offset=500&max_num=500".
+      string resource = this.query + string.Format("&offset={0}&max_num={1}", (object) pageOffset, (object) count);
+      return (JObject) (object) this.connection.GetResource(resource);
+    }
+  }
+}

@@ -1,0 +1,36 @@
+using Devart.Connectivity.Sql.Expressions;
+
+namespace Devart.Data.Sugar
+{
+  internal sealed partial class SelectStatement : Devart.Connectivity.Sql.h<ISugarSchemaProvider, JsonUpdateBuilder>
+  {
+    internal SelectStatement(ISugarSchemaProvider provider, SqlUnion union, bool flag)
+      : base(provider, union, flag, (Devart.Connectivity.q) null)
+    {
+    }
+
+    internal SelectStatement(ISugarSchemaProvider provider, SqlSelect select, bool flag)
+      : base(provider, select, flag, (Devart.Connectivity.q) null)
+    {
+    }
+
+    /// <summary>
+    /// Both rewrites use the same rewriter; the flag tells it whether deleted records may be
+    /// included.
+    /// </summary>
+    protected override SqlSelect RewriteSelect(SqlSelect select)
+    {
+      return SelectRewriter.RewriteSelect(this.h(), select, false);
+    }
+
+    protected override SqlSelect RewriteSelectIncludingDeleted(SqlSelect select)
+    {
+      return SelectRewriter.RewriteSelect(this.h(), select, true);
+    }
+
+    protected override Devart.Connectivity.Sql.b CreateCommand(SqlSelect select)
+    {
+      return (Devart.Connectivity.Sql.b) new SelectStatement.bh(this.g(), select);
+    }
+  }
+}

@@ -1,0 +1,40 @@
+#region Using Directives
+
+using System.Data.Common;
+using System.Linq.Expressions;
+
+using Devart.Connectivity;
+using Devart.Connectivity.Sql;
+using Devart.Connectivity.Sql.Expressions;
+
+#endregion
+
+namespace Devart.Data.Sugar
+{
+    /// <summary>
+    /// Builds update commands for the service, using the schema provider and producing JSON update
+    /// payloads.
+    /// </summary>
+    internal sealed class SqlUpdateBuilder : Devart.Connectivity.Sql.l<ISugarSchemaProvider, JsonUpdateBuilder>
+	{
+		internal SqlUpdateBuilder(ISugarSchemaProvider provider, SqlUpdate update) : base(provider, update)
+		{
+		}
+
+		protected override m CreateUpdateCommand(SqlUpdate update)
+		{
+			return new SqlUpdateBuilder.bn(base.g(), update);
+		}
+
+		/// <summary>
+		/// Commands built here never return values through output parameters.
+		/// </summary>
+		protected override bool UsesOutputParameters
+		{
+			get
+			{
+				return false;
+			}
+		}
+	}
+}

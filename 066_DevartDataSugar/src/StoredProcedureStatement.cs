@@ -1,0 +1,232 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Devart.Connectivity.Sql.Expressions;
+
+namespace Devart.Data.Sugar
+{
+  /// <summary>
+  /// Supports two procedures: getuserid and getdeleted. Names are compared in lower case.
+  /// </summary>
+  internal sealed class StoredProcedureStatement : Devart.Connectivity.Sql.c<ISugarSchemaProvider>
+  {
+    private const string GetUserIdProcedure = "getuserid";
+    private const string GetDeletedProcedure = "getdeleted";
+
+    public StoredProcedureStatement(ISugarSchemaProvider provider, SqlStoredProcedure procedure)
+      : base(provider, procedure)
+    {
+    }
+
+    protected override List<Devart.Connectivity.ac> GetProcedureColumns(string name)
+    {
+      string lower = name.ToLower();
+      if (lower == GetUserIdProcedure)
+        return Devart.Connectivity.Sql.c<ISugarSchemaProvider>.a;
+      if (lower == GetDeletedProcedure)
+      {
+        List<Devart.Connectivity.ac> parameters = new List<Devart.Connectivity.ac>();
+        Devart.Connectivity.h tableName = new Devart.Connectivity.h();
+        tableName.a(System.Data.DbType.String);
+        parameters.Add((Devart.Connectivity.ac) tableName);
+        Devart.Connectivity.h fromDate = new Devart.Connectivity.h();
+        fromDate.a(System.Data.DbType.DateTime);
+        parameters.Add((Devart.Connectivity.ac) fromDate);
+        Devart.Connectivity.h toDate = new Devart.Connectivity.h();
+        toDate.a(System.Data.DbType.DateTime);
+        parameters.Add((Devart.Connectivity.ac) toDate);
+        Devart.Connectivity.h includeFromDate = new Devart.Connectivity.h();
+        includeFromDate.a(System.Data.DbType.Boolean);
+        // By default the lower date bound is inclusive (>=) and the upper bound exclusive (<), so
+        // back-to-back ranges do not overlap.
+        includeFromDate.b("true");
+        includeFromDate.a(true);
+        parameters.Add((Devart.Connectivity.ac) includeFromDate);
+        Devart.Connectivity.h includeToDate = new Devart.Connectivity.h();
+        includeToDate.a(System.Data.DbType.Boolean);
+        includeToDate.b("false");
+        includeToDate.a(true);
+        parameters.Add((Devart.Connectivity.ac) includeToDate);
+        Devart.Connectivity.h excludedUserId = new Devart.Connectivity.h();
+        excludedUserId.a(System.Data.DbType.String);
+        excludedUserId.a(true);
+        parameters.Add((Devart.Connectivity.ac) excludedUserId);
+        return parameters;
+      }
+      return (List<Devart.Connectivity.ac>) null;
+    }
+
+    protected override Devart.Connectivity.m CreateExecutor(SqlStoredProcedure procedure)
+    {
+      return (Devart.Connectivity.m) new StoredProcedureStatement.ProcedureExecutor(this.g(), procedure);
+    }
+
+    private sealed class ProcedureExecutor : Devart.Connectivity.p
+    {
+      private ISugarSchemaProvider provider;
+      private string procedureName;
+      private string[] argumentNames;
+
+      internal ProcedureExecutor(ISugarSchemaProvider provider, SqlStoredProcedure procedure)
+      {
+        this.provider = provider;
+        this.procedureName = procedure.Name.ToLower();
+        this.argumentNames = Enumerable.ToArray<string>(Enumerable.Select<SqlNode, string>((IEnumerable<SqlNode>) procedure.Arguments, (Func<SqlNode, string>) (t => ((SqlParameter) t).Name)));
+        // Unsupported names fail here, when the executor is built, rather than when it runs.
+        if (this.procedureName.ToLowerInvariant() != GetDeletedProcedure && this.procedureName.ToLowerInvariant() != "getuserid")
+          throw new NotSupportedException(string.Format("Stored procedure '{0}' clause is not supported.", (object) this.procedureName));
+      }
+
+      public override Devart.Connectivity.bb Execute(Devart.Connectivity.an context)
+      {
+        string str = this.procedureName;
+        string sql;
+        if (str == "getuserid")
+        {
+          // The provider's GetConnectionString result is returned as the single Id value of a
+          // one-row result.
+          sql = this.provider.GetConnectionString();
+          Devart.Connectivity.bd column = new Devart.Connectivity.bd();
+          column.a("Id", (string) null, (string) null, System.Data.DbType.String);
+          column.b();
+          return new Devart.Connectivity.ba<string>(column, 0, new string[1]
+          {
+            sql
+          });
+        }
+        if (!(str == GetDeletedProcedure))
+          throw new InvalidOperationException(this.procedureName);
+        string tableName = (string) context.a(this.argumentNames[0]).c();
+        DateTime? fromDate = new DateTime?();
+        // A null date argument leaves that side of the range open.
+        if (context.a(this.argumentNames[1]).c() != null)
+          fromDate = new DateTime?(Convert.ToDateTime(context.a(this.argumentNames[1]).c()));
+        DateTime? toDate = new DateTime?();
+        if (context.a(this.argumentNames[2]).c() != null)
+          toDate = new DateTime?(Convert.ToDateTime(context.a(this.argumentNames[2]).c()));
+        // Trailing arguments may be left out; the flags then fall back to the same defaults as the
+        // declared parameters.
+        bool includeFromDate = Enumerable.Count<string>((IEnumerable<string>) this.argumentNames) > 3 ? Convert.ToBoolean(context.a(this.argumentNames[3]).c()) : true;
+        bool includeToDate = Enumerable.Count<string>((IEnumerable<string>) this.argumentNames) > 4 ? Convert.ToBoolean(context.a(this.argumentNames[4]).c()) : false;
+        string excludedUserId = (string) null;
+        if (this.argumentNames.Length > 5 && context.a(this.argumentNames[5]).c() != null)
+          excludedUserId = context.a(this.argumentNames[5]).c().ToString();
+        Devart.Connectivity.v table = ((Devart.Data.d) this.provider).a().a(tableName);
+        // Single throws if the table has no key column or has more than one.
+        Devart.Connectivity.aa keyColumn = Enumerable.Single<Devart.Connectivity.aa>((IEnumerable<Devart.Connectivity.aa>) table.l(), (Func<Devart.Connectivity.aa, bool>) (t => t.ao()));
+        // A table without a deleted column gives an empty result that has only the key column.
+        if (!table.a("deleted"))
+          return new Devart.Connectivity.ba<string>(Devart.Connectivity.by.a((IEnumerable<Devart.Connectivity.aa>) new Devart.Connectivity.aa[1]
+          {
+            keyColumn
+          }), 0, new string[0]);
+        SqlBinary sqlBinary = new SqlBinary(BinaryOperation.Equal)
+        {
+          Left = (SqlNode) new SqlColumn()
+          {
+            Name = "deleted",
+            TableName = table.a()
+          },
+          Right = (SqlNode) new SqlConstant()
+          {
+            Value = (object) true,
+            ValueType = SqlDataType.Boolean
+          }
+        };
+        // Records last modified by the excluded user are left out only when the table has
+        // modified_user_id.
+        if (!string.IsNullOrEmpty(excludedUserId) && table.a("modified_user_id"))
+        {
+          SqlBinary left = sqlBinary;
+          SqlBinary right = new SqlBinary(BinaryOperation.NotEqual)
+          {
+            Left = (SqlNode) new SqlColumn()
+            {
+              Name = "modified_user_id",
+              TableName = table.a()
+            },
+            Right = (SqlNode) new SqlConstant()
+            {
+              Value = (object) excludedUserId,
+              ValueType = SqlDataType.String
+            }
+          };
+          sqlBinary = new SqlBinary(BinaryOperation.And)
+          {
+            Left = (SqlNode) left,
+            Right = (SqlNode) right
+          };
+        }
+        // Each date bound is ANDed onto the existing condition, so the tree nests to the left:
+        // ((deleted AND user) AND from) AND to.
+        if (fromDate.HasValue)
+        {
+          SqlBinary left = sqlBinary;
+          SqlBinary right = new SqlBinary(includeFromDate ? BinaryOperation.GreaterThanOrEqual : BinaryOperation.GreaterThan)
+          {
+            Left = (SqlNode) new SqlColumn()
+            {
+              Name = "date_modified",
+              TableName = table.a()
+            },
+            Right = (SqlNode) new SqlConstant()
+            {
+              Value = (object) fromDate.Value,
+              ValueType = SqlDataType.Date
+            }
+          };
+          sqlBinary = new SqlBinary(BinaryOperation.And)
+          {
+            Left = (SqlNode) left,
+            Right = (SqlNode) right
+          };
+        }
+        if (toDate.HasValue)
+        {
+          SqlBinary left = sqlBinary;
+          SqlBinary right = new SqlBinary(includeToDate ? BinaryOperation.LessThanOrEqual : BinaryOperation.LessThan)
+          {
+            Left = (SqlNode) new SqlColumn()
+            {
+              Name = "date_modified",
+              TableName = table.a()
+            },
+            Right = (SqlNode) new SqlConstant()
+            {
+              Value = (object) toDate.Value,
+              ValueType = SqlDataType.Date
+            }
+          };
+          sqlBinary = new SqlBinary(BinaryOperation.And)
+          {
+            Left = (SqlNode) left,
+            Right = (SqlNode) right
+          };
+        }
+        SqlSelect select = new SqlSelect()
+        {
+          From = new SqlTable(table.a()),
+          Columns = new List<SqlColumn>()
+          {
+            new SqlColumn()
+            {
+              Name = ((Devart.Connectivity.z) keyColumn).a()
+            }
+          },
+          Where = (SqlNode) sqlBinary
+        };
+        // The generated SELECT returns only the key column and is run through the normal select
+        // path with the flag set to true.
+        return new SelectStatement(this.provider, select, true).a((Devart.Connectivity.an) null, default(Devart.Connectivity.Sql.ag));
+      }
+
+      protected override void Dispose(bool disposing)
+      {
+        // The provider reference is cleared only for explicit disposal.
+        if (!disposing)
+          return;
+        this.provider = (ISugarSchemaProvider) null;
+      }
+    }
+  }
+}

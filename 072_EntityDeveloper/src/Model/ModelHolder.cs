@@ -1,0 +1,9 @@
+namespace EntityDeveloper.Model
+{
+    /// <summary>
+    /// An empty class with no members.
+    /// </summary>
+    class ModelHolder
+    {
+    }
+}
