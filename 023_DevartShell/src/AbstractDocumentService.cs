@@ -9,10 +9,7 @@ using System.Drawing.Design;
 using Devart.Shell.Utils;
 using System.Text;
 using When = System.ComponentModel.DesignerSerializationVisibility;
-using Devart.Shell.PlugInManager;
 using System.ComponentModel;
-using Devart.Shell.CommonRes;
-
 namespace Devart.Shell
 {
     internal abstract class AbstractDocumentService : CollectionBase, IDocumentService, ICacheable
@@ -101,7 +98,7 @@ namespace Devart.Shell
                     if (includeAnyFilterInAll && (filter.Usage & FilterUsages.IncludeFilterInCommonFilesMask) == FilterUsages.IncludeFilterInCommonFilesMask)
                     {
                         if (anyFilters == null)
-                            anyFilters = CommonRes.GlossaryRes.GenericFileFilter + "|";
+                            anyFilters = GlossaryRes.GenericFileFilter + "|";
                         else
                             anyFilters += ";";
                         // Flagged filters "SQL files|*.sql" and "Text|*.txt" give
@@ -123,7 +120,7 @@ namespace Devart.Shell
             if ((usageMask & FilterUsages.Open) != FilterUsages.Open)
             {
                 if (count != 0) result += "|";
-                result += CommonRes.GlossaryRes.AnyFileFilter;
+                result += GlossaryRes.AnyFileFilter;
             }
 
            IProjectService pm = ServiceManager.IsServiceRegistered<IProjectService>() ? ServiceManager.Projects : null;
@@ -1040,7 +1037,7 @@ namespace Devart.Shell
         /// OnFileChanged switches on. Reordering them changes which answers reload.
         /// </summary>
         private readonly string[] fileChangeButtons = new string[] 
-        { CommonRes.GlossaryRes.YesButton, CommonRes.GlossaryRes.YesToAllButton, CommonRes.GlossaryRes.NoButton, CommonRes.GlossaryRes.NoToAllButton};
+        { GlossaryRes.YesButton, GlossaryRes.YesToAllButton, GlossaryRes.NoButton, GlossaryRes.NoToAllButton};
 
         private ArrayList fileEvents = new ArrayList();
 

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using System.IO;
-using Devart.Shell.AddIn;
-
 namespace Devart.Shell
 {
   /// <summary>

@@ -230,7 +230,7 @@ namespace Devart.Shell
 				controls.Add(control);
 				CreateControlItem(control);
 				if (command != null)
-					((Studio.Command)command).OnControlAdded(control);
+					((Command)command).OnControlAdded(control);
 			}
 			return control;
 		}
@@ -251,7 +251,7 @@ namespace Devart.Shell
 			int index = controls.IndexOf(control);
 			controls.Remove(control);
 			if (control.Command != null)
-				((Studio.Command)control.Command).OnControlRemoved(control);
+				((Command)control.Command).OnControlRemoved(control);
 
 			UpdateControlGroup((IInternalBarControl)controls[index],
 				(IInternalBarControl)controls[index - 1],
@@ -264,7 +264,7 @@ namespace Devart.Shell
 			foreach (ICommandBarControl control in controls)
 			{
 				if (control.Command != null)
-					((Studio.Command)control.Command).OnControlRemoved(control);
+					((Command)control.Command).OnControlRemoved(control);
 			}
 			// Links are cleared while controls still lists them; only then is the list emptied and
 			// the bar unregistered.

@@ -11,5 +11,6 @@ namespace Devart.Shell
         public const string Tools = "Tools";
         public const string Window = "Window";
         public const string Help = "Help";
+        public const string Web = "Web";
     }
 }

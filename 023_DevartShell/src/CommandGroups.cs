@@ -6,5 +6,7 @@ namespace Devart.Shell
      internal static class CommandGroups
     {
         public const string Standard = "Standard";
+        public const string WebBrowser = "WebBrowser";
+        public const string Help = "Help";
     }
 }

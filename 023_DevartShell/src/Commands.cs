@@ -145,5 +145,24 @@ namespace Devart.Shell
          //==================  designer commands  ======================
 
          public const string NoCommands = "NoCommands";
+         public const string FontSize = "FontSize";
+         public const string Home = "Home";
+         public const string NavigateBack = "NavigateBack";
+         public const string NavigateForward = "NavigateForward";
+         public const string NewWindow = "NewWindow";
+         public const string RefreshBrowser = "RefreshBrowser";
+         public const string ShowWebBrowser = "ShowWebBrower";
+         public const string StopBrowser = "StopBrowser";
+         public const string Url = "Url";
+         public const string WebSearch = "WebSearch";
+         public const string HelpShowContents = "ShowContents";
+         public const string HelpShowIndex = "ShowIndex";
+         public const string HelpShowSearch = "ShowSearch";
+         public const string HelpShowIndexResults = "ShowIndexResults";
+         public const string HelpShowSearchResults = "ShowSearchResults";
+         public const string HelpPrevTopic = "PrevTopic";
+         public const string HelpNextTopic = "NextTopic";
+         public const string HelpSyncContents = "SyncContents";
+         public const string HelpDymanicHelp = "DynamicHelp";
      }
 }

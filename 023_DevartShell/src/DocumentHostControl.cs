@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.ComponentModel;
 using Crownwood.DotNetMagic.Controls;
-using Devart.Shell.ToolWindow;
-using Devart.Shell.UI.VisualStyle;
 using Devart.Shell.Utils;
 using TabControl = Crownwood.DotNetMagic.Controls.TabControl;
 using TabPage = Crownwood.DotNetMagic.Controls.TabPage;

@@ -6,18 +6,8 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using Devart.Shell.Controls;
 using Microsoft.Win32;
-
-using Devart.XBars;
-using Devart.Shell.Panels;
-using Devart.Shell.Forms;
 using Devart.Common;
-using Devart.XUtils;
-using Devart.Ole.UndoManager;
-
 using Devart.Shell.Utils;
-using Devart.Shell.Documents;
-using Devart.Shell.InstallUtil;
-
 namespace Devart.Shell
 {
 	public class EnvShortcutOptions : Devart.Shell.Controls.BaseOptionsControl

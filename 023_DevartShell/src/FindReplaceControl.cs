@@ -9,9 +9,7 @@ using System.Drawing;
 using System.Globalization;
 using System.ComponentModel;
 using System.IO;
-using Devart.Shell.CommonRes;
 using Devart.Shell.Utils;
-using Devart.Shell.Interfaces;
 using Devart.Shell.Controls;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
@@ -19,13 +17,6 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 
 namespace Devart.Shell {
-  internal enum SearchMode {
-    Find,
-    FindInFiles,
-    Replace,
-    ReplaceInFiles
-  }
-
   /// <summary>
   /// Represents a control that can search and replace a text in a document.
   /// </summary>
@@ -1184,11 +1175,11 @@ namespace Devart.Shell {
             break;
         }
         if (target != null) {
-          btnFind.Enabled = (target.SupportedOperations & SearchOperationType.FindNext) == SearchOperationType.FindNext;
-          btnFindAll.Enabled = (target.SupportedOperations & SearchOperationType.FindAll) == SearchOperationType.FindAll;
+          btnFind.Enabled = (target.SupportedOperations & FindReplaceOperations.Find) == FindReplaceOperations.Find;
+          btnFindAll.Enabled = (target.SupportedOperations & FindReplaceOperations.FindAll) == FindReplaceOperations.FindAll;
           // Replace and Replace All share the ReplaceAll capability check.
-          btnReplaceAll.Enabled = (btnReplace.Enabled = (target.SupportedOperations & SearchOperationType.ReplaceAll) == SearchOperationType.ReplaceAll);
-          btnMark.Enabled = (target.SupportedOperations & SearchOperationType.MarkAll) == SearchOperationType.MarkAll;
+          btnReplaceAll.Enabled = (btnReplace.Enabled = (target.SupportedOperations & FindReplaceOperations.ReplaceAll) == FindReplaceOperations.ReplaceAll);
+          btnMark.Enabled = (target.SupportedOperations & FindReplaceOperations.MarkAll) == FindReplaceOperations.MarkAll;
           UpdateUseBox();
           return;
         }
@@ -1202,8 +1193,8 @@ namespace Devart.Shell {
     /// </summary>
     private void UpdateUseBox() {
       ISearchable target = FindReplaceHelper.SearchTarget;
-      bool support_BE = (target.SupportedOperations & SearchOperationType.RegularExpressions) == SearchOperationType.RegularExpressions;
-      bool support_W = (target.SupportedOperations & SearchOperationType.Wildcards) == SearchOperationType.Wildcards;
+      bool support_BE = (target.SupportedOperations & FindReplaceOperations.RegularExpressions) == FindReplaceOperations.RegularExpressions;
+      bool support_W = (target.SupportedOperations & FindReplaceOperations.Wildcards) == FindReplaceOperations.Wildcards;
       chkUse.Enabled = support_BE | support_W;
       cbUse.Enabled = chkUse.Checked;
       cbUse.Properties.Items.Clear();

@@ -1,7 +1,5 @@
 using System;
 using DevExpress.XtraBars;
-using Devart.Shell.Interfaces;
-
 namespace Devart.Shell
 {
     /// <summary>

@@ -96,5 +96,24 @@ namespace Devart.Shell
         public const int SortAlphabetical = StripIdPropertyBrowser;
         public const int SortCategorized = StripIdPropertyBrowser + 1;
         public const int ShowDescription = StripIdPropertyBrowser + 2;
+        private const int StripIdWebBrowser = 600;
+        public const int WebBrowser = StripIdWebBrowser;
+        public const int NavigateBack = StripIdWebBrowser + 1;
+        public const int NavigateForward = StripIdWebBrowser + 2;
+        public const int StopBrowser = StripIdWebBrowser + 3;
+        public const int RefreshBrowser = StripIdWebBrowser + 4;
+        public const int Home = StripIdWebBrowser + 5;
+        public const int WebSearch = StripIdWebBrowser + 6;
+        public const int FontSize = StripIdWebBrowser + 7;
+        public const int SyncContents = StripIdWebBrowser + 12;
+        public const int PreviousTopic = StripIdWebBrowser + 13;
+        public const int NextTopic = StripIdWebBrowser + 14;
+        public const int NewWindow = StripIdWebBrowser + 15;
+        private const int StripIdHelp = 500;
+        public const int HelpContents = StripIdHelp;
+        public const int HelpIndex = StripIdHelp + 1;
+        public const int HelpSearch = StripIdHelp + 2;
+        public const int HelpSearchResults = StripIdHelp + 3;
+        public const int HelpIndexResults = StripIdHelp + 4;
     }
 }

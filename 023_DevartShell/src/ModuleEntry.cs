@@ -1,6 +1,4 @@
 using System;
-using Devart.Shell.AddIn;
-using Devart.Shell.CommonRes;
 using Devart.Shell.Utils;
 using System.Reflection;
 

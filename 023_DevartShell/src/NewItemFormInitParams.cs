@@ -1,6 +1,4 @@
 using System.Drawing;
-using Devart.Shell.Interfaces;
-
 namespace Devart.Shell
 {
     /// <summary>

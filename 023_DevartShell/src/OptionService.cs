@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using System.Collections;
-
-using Devart.Shell.Interfaces;
 using Microsoft.Win32;
 using System.Xml;
 using System.Globalization;

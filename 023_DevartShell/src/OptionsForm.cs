@@ -11,8 +11,6 @@ using Microsoft.Win32;
 using Devart.Shell.Controls;
 using Devart.Shell.Utils;
 using Devart.Common;
-using Devart.Shell.CommonRes;
-
 namespace Devart.Shell
 {
 	internal class OptionsForm: SizeableDialog {

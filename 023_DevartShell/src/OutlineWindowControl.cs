@@ -2,12 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Devart.Shell.Controls;
-using Devart.Shell.Interfaces.Services;
-using Devart.Shell.Interfaces.Shell;
-using Devart.Shell.Interfaces.Windows;
 using Devart.Shell.Utils;
-using Devart.Shell.Utils.Interfaces;
-
 namespace Devart.Shell
 {
 	/// <summary>

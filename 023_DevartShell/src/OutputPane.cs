@@ -1,5 +1,4 @@
 using System;
-using Devart.Shell.Interfaces;
 using System.Drawing;
 using System.Windows.Forms;
 using Devart.Shell.Utils;

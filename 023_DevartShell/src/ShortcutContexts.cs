@@ -7,5 +7,6 @@ namespace Devart.Shell
     {
         public const string TextEditor = "TextEditor";
         public const string Global = "Global";
+        public const string WebBrowser = "WebBrowser";
     }
 }

@@ -3,7 +3,6 @@ using System.Xml;
 using System.Windows.Forms;
 using System.Globalization;
 using Devart.Shell.Utils;
-using Devart.Shell.Commands;
 using Devart.Shell.Controls;
 
 namespace Devart.Shell

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
-using Devart.Shell.Interfaces.Shell;
 using Devart.Shell.Utils;
-using Devart.Shell.Interfaces.Data;
 
 namespace Devart.Shell
 {

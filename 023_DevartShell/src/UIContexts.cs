@@ -6,5 +6,6 @@ namespace Devart.Shell
     internal static class UIContexts
     {
         public const string Text = "Text";
+        public const string Web = "Web";
     }
 }

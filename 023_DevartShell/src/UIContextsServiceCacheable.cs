@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Collections;
 using Devart.Shell.Utils;
-using Devart.Shell.Commands;
 using Devart.Shell.Controls;
 
 namespace Devart.Shell

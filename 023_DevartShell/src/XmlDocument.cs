@@ -1,9 +1,7 @@
 using System;
 using System.Text;
 using System.Collections;
-using Devart.Shell.Interfaces.Shell;
 using Devart.Shell.Utils;
-using Devart.Shell.Interfaces.Data;
 
 namespace Devart.Shell
 {
@@ -28,7 +26,7 @@ namespace Devart.Shell
 		{
 			get
 			{
-				if (ServiceManager.Shell.IdeType != Interfaces.IdeType.VisualStudio)
+				if (ServiceManager.Shell.IdeType != IdeType.VisualStudio)
 					return TextEditorType.CodeEditor;
 				else
 					return base.EditorType;

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Devart.Common;
 using Devart.Shell.LanguageService;
-using Devart.Shell.CommonRes;
 using Devart.Shell.Controls;
 using Devart.Shell.Repository;
 using DevExpress.XtraEditors;

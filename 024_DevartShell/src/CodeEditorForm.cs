@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Devart.Shell.Controls;
 using Devart.Shell.LanguageService;
-using Devart.Shell.CommonRes;
-
 namespace Devart.Shell
 {
   /// <summary>

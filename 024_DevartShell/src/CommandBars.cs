@@ -13,6 +13,7 @@ namespace Devart.Shell
         /// attribute arguments.
         /// </summary>
         public const string MenuMain = "CRMainMenu";
+        public const string ToolbarWeb = "Web";
         public const string MenuFile = "CRFileMenu";
         public const string MenuFileNew = "CRFileNew";
         public const string MenuFileRecentFiles = "CRRecentFilesMenu";

@@ -6,14 +6,10 @@ using System.Text.RegularExpressions;
 
 using Devart.Shell;
 using VelneNo.Editor;
-using Devart.Shell.Document.TextView;
 using System.Windows.Forms;
-using Devart.Shell.Editor.TextEditor;
 using Devart.Shell.Utils;
-using Devart.Shell.Services;
 using VelneNo.Common;
 using System.Drawing;
-using Devart.Shell.Editor;
 using System.Xml;
 using System.Collections;
 

@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using Devart.Ole.UndoManager;
-
 #region Shell
 
 namespace Devart.Shell 
@@ -109,6 +107,16 @@ namespace Devart.Shell
 		public const string HierarchyPropertyAllowDelete		= "AllowDelete";
 		public const string HierarchyPropertyAllowRefresh		= "AllowRefresh";
 		public const string HierarchyPropertyAllowProperties	= "AllowProperties";
+		public const string WizardPropertyResultState = "ResultState";
+		public const string WizardPropertyProgressType = "ProgressType";
+		public const string WizardPropertyResultMessageHeader = "ResultMessageHeader";
+		public const string WizardPropertyResultMessage = "ResultMessage";
+		public const string WizardPropertyCheckText = "CheckText";
+		public const string WizardPropertyVisibleOpenResult = "VisibleOpenResult";
+		public const string WizardPropertyEnabledOpenResult = "EnabledOpenResult";
+		public const string WizardPropertyOpenResultDescription = "OpenResultDescription";
+		public const string WizardPropertyOpenResult = "OpenResult";
+		public static readonly Guid ModuleIdHelp = new Guid("2C4783A1-9CD5-47D8-BDE6-F36E537381D4");
 	}
 }
 #endregion

@@ -5,7 +5,6 @@ using Devart.Shell;
 using Devart.Shell.Controls;
 using Devart.Shell.Utils;
 using Environment = System.Environment;
-using Devart.Shell.CommonRes;
 using System.Collections;
 using System.Runtime.InteropServices;
 

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Globalization;
 using Devart.Shell.Utils;
 using Devart.Shell.Controls;
-using Devart.Shell.Interfaces;
 
 namespace Devart.Shell
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Data;
-using Devart.Data;
 using Devart.Shell.Utils;
 
 namespace Devart.Shell.Controls

@@ -16,8 +16,6 @@ using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
 using System.Collections.Generic;
 using Devart.Shell.Utils;
-using Devart.Shell.Interfaces;
-
 namespace Devart.Shell.Controls {
   public class CheckColumnGridView : CustomGridView {
     #region protected methods

@@ -17,9 +17,6 @@ using DevExpress.XtraGrid.Views.Card;
 using DevExpress.XtraGrid.Views.Card.ViewInfo;
 using DevExpress.XtraGrid.Views.Card.Handler;
 using Devart.Shell.Utils;
-using Devart.Shell.Controls.Resources;
-
-
 namespace Devart.Shell.Controls
 {
   public class CustomGridHandler: DevExpress.XtraGrid.Views.Grid.Handler.GridHandler

@@ -3,9 +3,6 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 
 using System.ComponentModel.Design;
-
-using Devart.Shell.Interfaces.ED;
-
 using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.Utils.Drawing;

@@ -6,8 +6,6 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Popup;
-using Devart.Shell.CommonRes;
-
 namespace Devart.Shell.Controls {
 
 	#region MemoEditForm (internal class)

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Devart.Shell.Utils;
-using Devart.Shell.UI;
 using DevExpress.XtraEditors.ViewInfo;
 using DevExpress.XtraEditors.Registrator;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;

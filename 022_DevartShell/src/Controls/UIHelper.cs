@@ -11,8 +11,6 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraGrid.Views.Grid;
-using Devart.Shell.Services;
-
 namespace Devart.Shell.Controls
 {
     public static class UIHelper

@@ -7,7 +7,6 @@ using System.Text;
 using System.Windows.Forms;
 
 using Devart.Common;
-using Devart.Licensing;
 using Devart.Shell.Controls;
 using Devart.Shell.Utils;
 using Microsoft.Win32;

@@ -9,12 +9,9 @@ using System.Text;
 using System.Windows.Forms;
 using Devart.Common;
 using Devart.Shell;
-using Devart.Shell.CommonRes;
 using Devart.Shell.Utils;
 using System.Threading;
 using Devart.Shell.Studio;
-using Devart.Shell.Interfaces;
-
 namespace Devart.Shell.ErrorReport
 {
   /// <summary>

@@ -1,6 +1,4 @@
 using System;
-using Devart.Shell.Interfaces;
-
 namespace Devart.Shell.LanguageService
 {
     /// <summary>

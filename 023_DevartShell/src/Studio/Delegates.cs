@@ -1,6 +1,4 @@
 using System.Windows.Forms;
-using Devart.Shell.Interfaces;
-
 namespace Devart.Shell.Studio
 {
     /// <summary>

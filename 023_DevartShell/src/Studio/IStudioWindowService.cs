@@ -1,6 +1,4 @@
 using System.Collections;
-using Devart.Shell.Interfaces;
-
 namespace Devart.Shell.Studio
 {
     /// <summary>

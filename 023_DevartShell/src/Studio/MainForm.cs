@@ -12,7 +12,7 @@ using Crownwood.DotNetMagic.Controls;
 using Devart.Common;
 using Devart.Shell.Controls;
 using Devart.Shell.Utils;
-using Devart.Shell.Wizard;
+using Devart.Shell.Wizards;
 
 namespace Devart.Shell.Studio
 {

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Devart.Shell.Controls;
 using Devart.Shell.Utils;
-using Devart.Shell.Interfaces;
 using Devart.Shell;
 
 namespace Devart.Shell.Studio {

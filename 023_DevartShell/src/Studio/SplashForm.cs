@@ -5,8 +5,6 @@ using System.Globalization;
 
 using Devart.Common;
 using Devart.Shell.Utils;
-using Devart.Common.Security;
-
 namespace Devart.Shell.Studio
 {
 	/// <summary>

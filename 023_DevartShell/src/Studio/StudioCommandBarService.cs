@@ -1,6 +1,5 @@
 using System;
 using Devart.Shell;using Devart.Shell.Controls;
-using Devart.Shell.Interfaces;
 using Devart.Shell.Utils;
 using XtraBars = DevExpress.XtraBars;
 

@@ -292,7 +292,7 @@ namespace Devart.Shell.Studio
                 contentTabbedVisible = contentVisible;
             }
 
-            xmlOut.WriteAttributeString("Visibility", WindowVisibilityTypeConverter.ConvertToInvariantString(content.Visibility));
+            xmlOut.WriteAttributeString("Visibility", WindowVisibilityTypeConverter.ConvertToInvariantString((WindowVisibility)content.Visibility));
             xmlOut.WriteAttributeString("Visible", contentVisible.ToString());
             xmlOut.WriteAttributeString("Docked", content.Docked.ToString());
             xmlOut.WriteAttributeString("AutoHidden", content.AutoHidden.ToString());
@@ -941,7 +941,7 @@ namespace Devart.Shell.Studio
             content.AutoHidden = Convert.ToBoolean(autoHidden, System.Globalization.CultureInfo.InvariantCulture);
 
             if (!String.IsNullOrEmpty(visibility))
-                content.Visibility = (WindowVisibility)WindowVisibilityTypeConverter.ConvertFromInvariantString(visibility);
+                content.Visibility = (int)(WindowVisibility)WindowVisibilityTypeConverter.ConvertFromInvariantString(visibility);
             content.Visible = Convert.ToBoolean(visible, System.Globalization.CultureInfo.InvariantCulture);
 
             // The four restore elements must come in the same order SaveContentToXml writes them:

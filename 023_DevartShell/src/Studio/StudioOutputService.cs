@@ -6,8 +6,6 @@ using System.Text;
 using Devart.Shell.Utils;
 using System.Timers;
 using System.Drawing;
-
-using Devart.Shell.Interfaces;
 using System.ComponentModel;
 
 namespace Devart.Shell.Studio {

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Devart.Shell;
 using Devart.Shell.Controls;
-using Devart.Shell.Interfaces;
 using Devart.Shell.Utils;
 using XtraBars = DevExpress.XtraBars;
 

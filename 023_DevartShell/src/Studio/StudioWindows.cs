@@ -8,6 +8,8 @@ using Crownwood.DotNetMagic.Common;
 using Crownwood.DotNetMagic.Controls;
 using Crownwood.DotNetMagic.Docking;
 using Devart.Shell.Utils;
+using TabControl = Crownwood.DotNetMagic.Controls.TabControl;
+using TabPage = Crownwood.DotNetMagic.Controls.TabPage;
 
 namespace Devart.Shell.Studio
 {
@@ -42,7 +44,7 @@ namespace Devart.Shell.Studio
     /// </summary>
     public StudioToolWindow(StudioWindowService windows, Guid windowId, string caption, Image icon): base(windows)
     {
-      dockingManager = windows.DockingManager;
+      dockingManager = (DockingManager)windows.DockingManager;
       id = windowId;
       this.icon = icon;
 
@@ -317,8 +319,8 @@ namespace Devart.Shell.Studio
     
     public WindowVisibility Visibility
     {
-      get { return content.Visibility; }
-      set { content.Visibility = value; }
+      get { return (WindowVisibility)content.Visibility; }
+      set { content.Visibility = (int)value; }
     }    
 
     #region IWindow members

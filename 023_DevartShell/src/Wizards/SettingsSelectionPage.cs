@@ -8,7 +8,7 @@ using Crownwood.DotNetMagic.Controls;
 
 using Devart.Shell;
 using Devart.Shell.Utils;
-using Devart.Shell.Wizard;
+using Devart.Shell.Wizards;
 
 using CheckState = Crownwood.DotNetMagic.Controls.CheckState;
 

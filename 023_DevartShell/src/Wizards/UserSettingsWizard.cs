@@ -5,7 +5,7 @@ using System.IO;
 using Microsoft.Win32;
 using Devart.Shell.Utils;
 using Devart.Shell;
-using Devart.Shell.Wizard;
+using Devart.Shell.Wizards;
 
 namespace Devart.Shell.Wizards
 {

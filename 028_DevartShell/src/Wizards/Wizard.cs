@@ -6,8 +6,6 @@ using System.Text;
 using System.Windows.Forms;
 
 using Devart.Shell.Utils;
-using Devart.XUtils.Obsolete;
-
 namespace Devart.Shell.Wizards
 {
 	public enum WizardButtons
@@ -31,7 +29,9 @@ namespace Devart.Shell.Wizards
 		Success = 0x1,
 		Action = 0x2,
 		Aborted = 0x4,
-		Failed = 0x8
+		Failed = 0x8,
+		Warning = 0x10,
+		Error = 0x20
 	}
 
 	public abstract class Wizard : IWizard, IDisposable, IPropertyProvider

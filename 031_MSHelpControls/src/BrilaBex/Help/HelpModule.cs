@@ -86,7 +86,7 @@ namespace BrilaBex.Help
 
     public object GetService(Guid serviceId) {
       // Only IHelpService is served; it is null before Attach and after Detach.
-      if (serviceId == typeof(IHelpService).GUID)
+      if (serviceId == typeof(Devart.Shell.IHelpService).GUID)
         return helpService;
       else
         return null;

@@ -1,5 +1,4 @@
 using Devart.Shell;
-using Devart.Shell.CommonRes;
 using Devart.Shell.Utils;
 
 namespace BrilaBex.Help

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Devart.Shell.Commands;
-using Devart.Shell.Services;
 using MSHelpServices;
 using Microsoft.Win32;
 
@@ -109,7 +107,7 @@ namespace Devart.Shell
 				activeContextCollection.Add(toolWindow.HelpContext);
 			}
 
-			IDocumentWindow docWindow = windowService.ActiveDocumentWindow;
+			IDocumentWindow docWindow = windowService.ActiveDocumentWindow as IDocumentWindow;
 			if (docWindow != null && docWindow.HelpContext != null)
 			{
 				docWindow.HelpContext.Priority = HelpContextPriority.ActiveDocumentWindow;

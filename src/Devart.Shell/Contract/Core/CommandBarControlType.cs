@@ -1,0 +1,18 @@
+namespace Devart.Shell
+{
+    public enum CommandBarControlType
+    {
+        Button,
+        ToggleButton,
+        SplitButton,
+        SplitDropDownButton,
+        PopupMenu,
+        SubMenu = PopupMenu,
+        ComboBox,
+        DropDownComboBox,
+        EditComboBox,
+        EditBox,
+        Edit,
+        MRUEdit
+    }
+}

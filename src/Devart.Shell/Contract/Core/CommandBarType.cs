@@ -1,0 +1,13 @@
+namespace Devart.Shell
+{
+    public enum CommandBarType
+    {
+        ToolBar,
+        Toolbar = ToolBar,
+        MenuBar,
+        Menu = MenuBar,
+        PopupMenu,
+        PopupList,
+        List = PopupList
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+
+namespace Devart.Shell
+{
+    [Flags]
+    public enum CommandBehaviour
+    {
+        None = 0,
+        Always = None,
+        Disabled = 0x1,
+        Disable = Disabled,
+        Invisible = 0x2,
+        Hide = Invisible,
+        Checked = 0x4,
+        CanChangeText = 0x8,
+        CanChangeToolTip = 0x10,
+        ResetText = 0x20,
+        IsList = 0x40,
+        DynamicHelp = 0x80,
+        KeepShortcut = 0x100
+    }
+}

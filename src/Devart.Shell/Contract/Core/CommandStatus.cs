@@ -1,0 +1,19 @@
+namespace Devart.Shell
+{
+    /// Result of asking a command target to update or invoke a command. The handled spellings
+    /// share one value, as do the not-handled ones.
+    public enum CommandStatus
+    {
+        NotSupported = 0,
+        Ignored = NotSupported,
+        NotImplemented = NotSupported,
+        Complete = 1,
+        Supported = Complete,
+        Handled = Complete,
+        OK = Complete,
+        ResultSuccess = Complete,
+        Enabled = Complete,
+        Disabled = 2,
+        Error = 3
+    }
+}

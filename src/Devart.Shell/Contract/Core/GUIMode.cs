@@ -1,0 +1,9 @@
+namespace Devart.Shell
+{
+    public enum GUIMode
+    {
+        Default,
+        Normal = Default,
+        MdiWindows
+    }
+}

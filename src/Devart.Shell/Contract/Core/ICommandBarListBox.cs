@@ -1,0 +1,17 @@
+using System;
+
+namespace Devart.Shell
+{
+    /// A bar control that shows a list of strings.
+    public interface ICommandBarListBox : ICommandBarControl
+    {
+        string this[int index] { get; }
+        int ItemCount { get; }
+        int SelectedIndex { get; set; }
+        object HighlightItem { get; set; }
+        int AddItem(string item);
+        void RemoveItem(int index);
+        void ClearItems();
+        event EventHandler Change;
+    }
+}

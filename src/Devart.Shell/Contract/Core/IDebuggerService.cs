@@ -1,0 +1,7 @@
+namespace Devart.Shell
+{
+    public interface IDebuggerService
+    {
+        bool HasDebugSession { get; }
+    }
+}

@@ -1,0 +1,15 @@
+namespace Devart.Shell
+{
+    public interface IOptionService
+    {
+        void EditOptions(string navigateTo);
+        void EditOptions(string navigateTo, bool showIconInForm);
+        object GetDefaultValue(string groupId, string optionName);
+        object GetValue(string groupId, string optionName);
+        void SetValue(string groupId, string optionName, object value);
+        IOptionGroup GetOptionGroup(string groupId);
+        IOptionGroup StartEditGroup(string groupId);
+        bool FinishEditGroup(string groupId, bool applyChanges);
+        event OptionsChangedEventHandler OptionsChanged;
+    }
+}

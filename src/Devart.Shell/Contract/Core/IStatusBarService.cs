@@ -1,0 +1,14 @@
+using System.Drawing;
+
+namespace Devart.Shell
+{
+    public interface IStatusBarService
+    {
+        Bitmap Animation { get; set; }
+        void SetText(string text);
+        void SetText(string text, Color foreColor, Color backColor);
+        void SetLineColumnChar(int line, int column, int character);
+        void Progress(bool inProgress, string label, int complete, int total);
+        void Clear();
+    }
+}

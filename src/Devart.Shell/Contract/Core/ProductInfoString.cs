@@ -1,0 +1,29 @@
+namespace Devart.Shell
+{
+    /// Texts a product describes itself with.
+    public enum ProductInfoString
+    {
+        ID,
+        Name,
+        Title,
+        Product,
+        ProductName,
+        Edition,
+        EditionCategory,
+        Version,
+        Company,
+        DeveloperName,
+        Copyright,
+        Site,
+        WebSite,
+        WebSiteUrl,
+        Support,
+        SupportEmail,
+        SupportForum,
+        UpgradeUrl,
+        HelpHomeFile,
+        HelpNamespace,
+        InstallationReport,
+        LicenseKey
+    }
+}

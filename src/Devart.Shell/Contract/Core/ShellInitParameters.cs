@@ -1,0 +1,16 @@
+using System;
+
+namespace Devart.Shell
+{
+    /// What the hosting program tells the shell when it starts it.
+    public class ShellInitParameters
+    {
+        public IProductInfo ProductInfo;
+        public IdeType IdeType;
+        public Version IdeVersion;
+        public string IdeEdition;
+        public string RegistryRoot;
+        public string ConfigFolderName;
+        public ShellFeatures Features = new ShellFeatures();
+    }
+}

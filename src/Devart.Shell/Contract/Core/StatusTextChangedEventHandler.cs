@@ -1,0 +1,4 @@
+namespace Devart.Shell
+{
+    public delegate void StatusTextChangedEventHandler(IAsyncUIOperation operation, string statusText);
+}

@@ -1,0 +1,8 @@
+namespace Devart.Shell
+{
+    public interface INode
+    {
+        string Name { get; }
+        IHierarchy ParentHierarchy { get; }
+    }
+}

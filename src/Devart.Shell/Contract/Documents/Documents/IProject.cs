@@ -1,0 +1,10 @@
+namespace Devart.Shell
+{
+    public interface IProject : IHierarchy
+    {
+        bool IsNew { get; }
+        bool Modified { get; }
+        INode GetItemByMoniker(string moniker, bool create);
+        void OnClosing(ref SaveOptions saveOptions);
+    }
+}

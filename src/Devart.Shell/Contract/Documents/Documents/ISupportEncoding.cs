@@ -1,0 +1,9 @@
+using System.Text;
+
+namespace Devart.Shell
+{
+    public interface ISupportEncoding
+    {
+        Encoding Encoding { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Devart.Shell
+{
+    public interface ITextAddress
+    {
+        int StartOffset { get; set; }
+        int EndOffset { get; set; }
+        TextSpan TextSpan { get; set; }
+    }
+}

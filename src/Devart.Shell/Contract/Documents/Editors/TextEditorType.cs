@@ -1,0 +1,10 @@
+namespace Devart.Shell
+{
+    public enum TextEditorType
+    {
+        Plain,
+        RtfTextBox,
+        CodeEditor,
+        Hex
+    }
+}

@@ -1,0 +1,10 @@
+namespace Devart.Shell
+{
+    public enum ErrorCategory
+    {
+        Information,
+        Warning,
+        Error,
+        Critical
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Devart.Shell.LanguageService
+{
+    public interface ILanguageService : IDisposable
+    {
+    }
+}

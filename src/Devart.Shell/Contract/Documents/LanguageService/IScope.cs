@@ -1,0 +1,8 @@
+namespace Devart.Shell.Repository
+{
+    public interface IScope
+    {
+        IScope RootScope { get; }
+        void Navigate(IDeclaration declaration);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Devart.Shell
+{
+    public interface IOutlineAdvanced : IOutline
+    {
+        bool AutoRefresh { get; set; }
+        void Refresh();
+    }
+}

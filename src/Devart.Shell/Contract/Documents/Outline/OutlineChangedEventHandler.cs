@@ -1,0 +1,4 @@
+namespace Devart.Shell
+{
+    public delegate void OutlineChangedEventHandler(IOutlineNode node, bool buildDelay, string errorMessage);
+}

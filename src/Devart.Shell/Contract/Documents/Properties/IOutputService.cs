@@ -1,0 +1,15 @@
+namespace Devart.Shell
+{
+    public interface IOutputService
+    {
+        string ActivePane { get; set; }
+        IWindow Window { get; }
+        void OutputString(string paneName, string text);
+        void OutputString(string paneName, string text, bool activatePane);
+        void OutputErrorString(string paneName, string text, IError error);
+        void Clear(string paneName);
+        void SetScroll(string paneName, bool enabled);
+        void StartGroup(string paneName, string startText, bool activatePane);
+        void EndGroup(string paneName, string endText, bool activatePane);
+    }
+}

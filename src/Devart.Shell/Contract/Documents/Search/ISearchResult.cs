@@ -1,0 +1,8 @@
+namespace Devart.Shell
+{
+    public interface ISearchResult : ITextAddress
+    {
+        string Moniker { get; }
+        string LocationInfo { get; }
+    }
+}

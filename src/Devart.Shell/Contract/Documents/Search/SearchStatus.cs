@@ -1,0 +1,10 @@
+namespace Devart.Shell
+{
+    public enum SearchStatus
+    {
+        Continue,
+        End,
+        NotFound,
+        SearchFinished
+    }
+}

@@ -1,0 +1,4 @@
+namespace Devart.Shell.Wizards
+{
+    public delegate void ItemClickedHandler(WizardListBox sender, int index);
+}

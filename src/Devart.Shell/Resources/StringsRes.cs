@@ -1,0 +1,31 @@
+using System.Globalization;
+using System.Resources;
+
+namespace Devart.Shell
+{
+  // Texts of Resources/StringsRes.resx (embedded as Devart.Shell.StringsRes.resources).
+  internal static class StringsRes
+  {
+    private static ResourceManager resourceManager;
+
+    internal static ResourceManager ResourceManager
+    {
+      get { return resourceManager ?? (resourceManager = new ResourceManager("Devart.Shell.StringsRes", typeof(StringsRes).Assembly)); }
+    }
+
+    internal static CultureInfo Culture { get; set; }
+
+    internal static string AdditionalCancel { get { return ResourceManager.GetString("AdditionalCancel", Culture); } }
+    internal static string CardCaptionFormat { get { return ResourceManager.GetString("CardCaptionFormat", Culture); } }
+    internal static string DevartCopyrightFormat { get { return ResourceManager.GetString("DevartCopyrightFormat", Culture); } }
+    internal static string DockingManager_HideAll { get { return ResourceManager.GetString("DockingManager_HideAll", Culture); } }
+    internal static string DockingManager_ShowAll { get { return ResourceManager.GetString("DockingManager_ShowAll", Culture); } }
+    internal static string FilteredObjects { get { return ResourceManager.GetString("FilteredObjects", Culture); } }
+    internal static string FindStatus { get { return ResourceManager.GetString("FindStatus", Culture); } }
+    internal static string FolderNotExistWarning { get { return ResourceManager.GetString("FolderNotExistWarning", Culture); } }
+    internal static string NotFoundStatus { get { return ResourceManager.GetString("NotFoundStatus", Culture); } }
+    internal static string PassedEnd { get { return ResourceManager.GetString("PassedEnd", Culture); } }
+    internal static string SaveReadOnlyFileCaption { get { return ResourceManager.GetString("SaveReadOnlyFileCaption", Culture); } }
+    internal static string SaveReadOnlyFileText { get { return ResourceManager.GetString("SaveReadOnlyFileText", Culture); } }
+  }
+}

@@ -1,0 +1,8 @@
+// Stand-in for Crownwood DotNetMagic (not available here), written from its callers.
+namespace Crownwood.DotNetMagic.Controls
+{
+  public enum OfficeStyle
+  {
+    Light, SoftWhite, HeavyRoundedTab
+  }
+}

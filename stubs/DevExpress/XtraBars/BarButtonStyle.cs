@@ -1,0 +1,5 @@
+// Stand-in for DevExpress XtraBars (not available here), written from its callers.
+namespace DevExpress.XtraBars
+{
+  public enum BarButtonStyle { Default, Check, DropDown }
+}

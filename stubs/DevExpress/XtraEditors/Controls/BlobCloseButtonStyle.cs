@@ -1,0 +1,5 @@
+// Stand-in for DevExpress XtraEditors (not available here), written from its callers.
+namespace DevExpress.XtraEditors.Controls
+{
+    public enum BlobCloseButtonStyle { None, Glyph, Caption }
+}

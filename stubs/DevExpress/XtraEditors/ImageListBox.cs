@@ -1,0 +1,7 @@
+// Stand-in for DevExpress XtraEditors (not available here), written from its callers.
+namespace DevExpress.XtraEditors
+{
+    public class ImageListBox : BaseImageListBoxControl
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for DevExpress XtraEditors (not available here), written from its callers.
+namespace DevExpress.XtraEditors.Mask
+{
+    public class MaskProperties
+    {
+        public AutoCompleteType AutoComplete { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for DevExpress XtraEditors (not available here), written from its callers.
+using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Popup;
+using DevExpress.XtraEditors.Registrator;
+using DevExpress.XtraEditors.Repository;
+
+namespace DevExpress.XtraEditors
+{
+    // A popup editor that drops down the PopupContainerControl set in Properties.PopupControl.
+    public class PopupContainerEdit : PopupBaseEdit
+    {
+        protected override EditorClassInfo EditorClassInfo { get { return RepositoryItemPopupContainerEdit.PopupContainerInfo; } }
+        public new RepositoryItemPopupContainerEdit Properties { get { return (RepositoryItemPopupContainerEdit)base.Properties; } }
+
+        protected override PopupBaseForm CreatePopupForm()
+        {
+            return Properties.PopupControl == null ? null : new PopupContainerForm(this);
+        }
+    }
+}

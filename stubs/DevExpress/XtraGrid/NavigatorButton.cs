@@ -1,0 +1,36 @@
+// Stand-in for DevExpress XtraGrid (not available here), written from its callers.
+using System;
+
+namespace DevExpress.XtraGrid
+{
+  public enum NavigatorButtonType { First, Prev, Next, Last, Append, Remove, EndEdit, CancelEdit }
+
+  // A button of a grid's record navigator; its action runs on the grid's focused view.
+  public class NavigatorButton
+  {
+    private readonly GridControlNavigator owner;
+
+    internal NavigatorButton(GridControlNavigator owner, NavigatorButtonType type)
+    {
+      this.owner = owner;
+      ButtonType = type;
+    }
+
+    public NavigatorButtonType ButtonType { get; private set; }
+    public bool DefaultEnabled { get; set; } = true;
+    public bool Enabled { get { return owner.IsButtonEnabled(this); } }
+    public bool Visible { get; set; } = true;
+  }
+
+  public class NavigatorButtonClickEventArgs : EventArgs
+  {
+    public NavigatorButtonClickEventArgs(NavigatorButton button) { Button = button; }
+    public NavigatorButton Button { get; private set; }
+    public bool Handled { get; set; }
+  }
+
+  public interface INavigatorOwner
+  {
+    void OnButtonClick(NavigatorButtonClickEventArgs e);
+  }
+}
