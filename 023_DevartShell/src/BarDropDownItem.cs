@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Docking;
 using DevExpress.Utils.Menu;
 
 namespace Devart.Shell

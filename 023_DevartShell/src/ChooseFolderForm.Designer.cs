@@ -597,7 +597,7 @@ namespace Devart.Shell
 		{
 			int count, index;
 			SimpleButton linkedButton;
-			ListBox lstSender = sender as ListBox;
+			System.Windows.Forms.ListBox lstSender = sender as System.Windows.Forms.ListBox;
 			if (lstSender != null)
 			{
 				count = lstSender.Items.Count;

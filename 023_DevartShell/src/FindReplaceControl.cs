@@ -141,7 +141,7 @@ namespace Devart.Shell {
         ServiceManager.Projects.ProjectRemoved += new ProjectEventHandler(Projects_ProjectEventsHandler);
       }
 
-      HelpKeyword = Devart.Shell.Utils.CommonHelpKeywords.FindReplaceForm;
+      HelpKeyword = CommonHelpKeywords.FindReplaceForm;
       RegisterCommandHandlers("FindNext", "Standard", new CommandHandler(this.FindNext_Invoke), new CommandHandler(this.FindNext_Update));
     }
 
@@ -1282,11 +1282,11 @@ namespace Devart.Shell {
       this.lbLookIn = new System.Windows.Forms.Label();
       this.barManager = new DevExpress.XtraBars.BarManager(this.components);
       this.searchTools = new DevExpress.XtraBars.Bar();
-      this.biSwitchFind = new DevExpress.XtraBars.BarDropDownItem();
+      this.biSwitchFind = new BarDropDownItem();
       this.findPopup = new DevExpress.XtraBars.PopupMenu(this.components);
       this.biFind = new DevExpress.XtraBars.BarButtonItem();
       this.biFindInFiles = new DevExpress.XtraBars.BarButtonItem();
-      this.biSwitchReplace = new DevExpress.XtraBars.BarDropDownItem();
+      this.biSwitchReplace = new BarDropDownItem();
       this.replacePopup = new DevExpress.XtraBars.PopupMenu(this.components);
       this.biReplace = new DevExpress.XtraBars.BarButtonItem();
       this.biReplaceInFiles = new DevExpress.XtraBars.BarButtonItem();

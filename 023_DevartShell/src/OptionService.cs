@@ -107,7 +107,7 @@ namespace Devart.Shell
 
 		public OptionService()
 		{
-            optionGroups = new Hashtable(32);
+            optionGroups = new Hashtable(32, StringComparer.OrdinalIgnoreCase);
             LoadGroups();
 		}
 

@@ -30,7 +30,7 @@ namespace Devart.Shell.Controls
 		// ==[ controls ]===============================================================
 		private DevExpress.XtraEditors.TextEdit edDescription;
 		private System.Windows.Forms.TreeView tvCategories;
-		private Devart.Shell.Controls.ImageListView lvNewItems;
+		private Devart.Shell.ImageListView lvNewItems;
 		private System.Windows.Forms.ToolTip toolTip;
 		private ButtonWithStyle btSmallIcons;
 		private ButtonWithStyle btLargeIcons;
@@ -557,7 +557,7 @@ namespace Devart.Shell.Controls
 			this.edDescription = new DevExpress.XtraEditors.TextEdit();
 			this.lbCategories = new System.Windows.Forms.Label();
 			this.lbTemplates = new System.Windows.Forms.Label();
-			this.lvNewItems = new Devart.Shell.Controls.ImageListView();
+			this.lvNewItems = new Devart.Shell.ImageListView();
 			this.btSmallIcons = new Crownwood.DotNetMagic.Controls.ButtonWithStyle();
 			this.btLargeIcons = new Crownwood.DotNetMagic.Controls.ButtonWithStyle();
 			this.toolTip = new System.Windows.Forms.ToolTip();

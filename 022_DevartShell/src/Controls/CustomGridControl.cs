@@ -863,7 +863,7 @@ namespace Devart.Shell.Controls
             base.OnMouseDown(e);
 		}
 		public override bool PreProcessMessage(ref Message msg) {
-			if (msg.Msg == (int)Shell.Interop.Msgs.WM_KEYDOWN) {
+			if (msg.Msg == (int)Devart.Shell.Interop.Msgs.WM_KEYDOWN) {
 				Keys key = (Keys)(int)msg.WParam;
 				if (key == Keys.Escape) {
 					NavigatorButton btn = this.EmbeddedNavigator.Buttons.CancelEdit;
@@ -1146,7 +1146,7 @@ namespace Devart.Shell.Controls
 		protected override void WndProc(ref Message m) {
 			// LParam of -1 means the menu was opened from the keyboard, so it is shown at the
 			// control's top-left corner.
-			if (m.Msg == (int)Shell.Interop.Msgs.WM_CONTEXTMENU && m.LParam.ToInt32() == unchecked((int)0xFFFFFFFF)) {
+			if (m.Msg == (int)Devart.Shell.Interop.Msgs.WM_CONTEXTMENU && m.LParam.ToInt32() == unchecked((int)0xFFFFFFFF)) {
 				this.ShowPopupMenu(this.PointToScreen(Point.Empty));
 			} else {
 				base.WndProc(ref m);

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using System.Drawing;
-using DevExpress.Data.Controls;
 using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
 using DevExpress.XtraEditors.ViewInfo;

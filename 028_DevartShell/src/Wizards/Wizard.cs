@@ -14,14 +14,21 @@ namespace Devart.Shell.Wizards
 		Next = 0x2,
 		Finish = 0x4,
 		Cancel = 0x8,
-		Action = 0x10
+		Action = 0x10,
+		AllowTemplate = 0x20
 	}
 
 	public enum UISequenceSteps
 	{
+		DataSource = 0x0,
+		Next = 0x1,
+		Execute = 0x2,
 		Last = 0x40,
 		Finish = 0x4,
-		NoCancel = 0x8
+		NoCancel = 0x8,
+		Restart = 0x10,
+		Close = 0x20,
+		ExecutionOptions = Finish
 	}
 
 	public enum WizardResult

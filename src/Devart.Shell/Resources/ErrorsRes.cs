@@ -27,5 +27,6 @@ namespace Devart.Shell
     internal static string InvalidValue { get { return ResourceManager.GetString("InvalidValue", Culture); } }
     internal static string OutOfMemoryMessage { get { return ResourceManager.GetString("OutOfMemoryMessage", Culture); } }
     internal static string Startup_UnknownError { get { return ResourceManager.GetString("Startup_UnknownError", Culture); } }
+    internal static string AppStartupFailed { get { return ResourceManager.GetString("AppStartupFailed", Culture); } }
   }
 }

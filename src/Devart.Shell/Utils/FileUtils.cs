@@ -82,9 +82,9 @@ namespace Devart.Shell.Utils
     private const int MaxShortPathLength = 50;
 
     // A long path keeps its root and its last parts, the middle folders become "...".
-    public static string GetShortPath(string path)
+    public static string GetShortPath(string path, int maxLength = MaxShortPathLength)
     {
-      if (path == null || path.Length <= MaxShortPathLength)
+      if (path == null || path.Length <= maxLength)
         return path;
       char separator = path.IndexOf('\\') >= 0 ? '\\' : '/';
       string[] parts = path.Split(separator);
@@ -95,7 +95,7 @@ namespace Devart.Shell.Utils
       for (int i = parts.Length - 2; i > 0; i--)
       {
         string longer = parts[i] + separator + tail;
-        if (head.Length + 4 + longer.Length > MaxShortPathLength)
+        if (head.Length + 4 + longer.Length > maxLength)
           break;
         tail = longer;
       }

@@ -62,6 +62,14 @@ namespace Devart.Shell.Utils
       Clipboard.SetDataObject(text, copy);
     }
 
+    // Puts the text on the clipboard in the given format (a DataFormats name); it stays after exit.
+    public static void SetDataToClipboard(string text, string format)
+    {
+      DataObject data = new DataObject();
+      data.SetData(format, text);
+      Clipboard.SetDataObject(data, true);
+    }
+
     public static void DoWhenServiceCreated<T>(Action<T> action) where T : class
     {
       Guid id = typeof(T).GUID;

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Text;
 
 namespace Devart.Shell.Utils
@@ -77,6 +78,31 @@ namespace Devart.Shell.Utils
     {
       int length = ReadInt(stream);
       return length <= 0 ? null : new MemoryStream(ReadBytes(stream, length));
+    }
+
+    // Writes all of data (from its start) after its length; ReadStream reads it back.
+    public static void WriteStream(Stream stream, Stream data)
+    {
+      WriteInt(stream, (int)data.Length);
+      data.Position = 0;
+      data.CopyTo(stream);
+    }
+
+    // A blittable structure as its raw bytes (Marshal layout).
+    public static void WriteStructure(Stream stream, object value)
+    {
+      byte[] bytes = new byte[Marshal.SizeOf(value)];
+      GCHandle handle = GCHandle.Alloc(bytes, GCHandleType.Pinned);
+      try { Marshal.StructureToPtr(value, handle.AddrOfPinnedObject(), false); }
+      finally { handle.Free(); }
+      stream.Write(bytes, 0, bytes.Length);
+    }
+
+    public static object ReadStructure(Stream stream, Type type)
+    {
+      GCHandle handle = GCHandle.Alloc(ReadBytes(stream, Marshal.SizeOf(type)), GCHandleType.Pinned);
+      try { return Marshal.PtrToStructure(handle.AddrOfPinnedObject(), type); }
+      finally { handle.Free(); }
     }
 
     public static Image ReadImage(Stream stream)

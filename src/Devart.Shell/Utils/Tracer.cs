@@ -80,6 +80,9 @@ namespace Devart.Shell.Utils
 
     public static void End(int token) { Stop("End", token); }
 
+    // Marks the start of a program run in the log.
+    public static void WriteStartLine() { Write("Start", Process.GetCurrentProcess().MainModule.FileName + " " + Environment.Version); }
+
     public static void WriteLine(string text) { Write("Info", text); }
 
     public static void WriteInfoLine(string text) { Write("Info", text); }

@@ -63,6 +63,15 @@ namespace Devart.Shell.Utils
       return Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.Is64BitOperatingSystem;
     }
 
+    // Enables or disables a window-menu command of a form. Only SC_CLOSE (0xF060) is known: with
+    // it disabled the form has no close box, so the user has to answer by one of its buttons.
+    public static void EnableMenuItem(IntPtr handle, int command, bool enable)
+    {
+      Form form = Control.FromHandle(handle) as Form;
+      if (form != null && command == 0xF060)
+        form.ControlBox = enable;
+    }
+
     public static Icon LoadStdIcon(MessageBoxIcon icon)
     {
       switch (icon)

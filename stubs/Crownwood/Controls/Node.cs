@@ -108,6 +108,7 @@ namespace Crownwood.DotNetMagic.Controls
     public void Expand() { Expanded = true; }
     public void Collapse() { Expanded = false; }
     public void Toggle() { Expanded = !expanded; }
+    public void Remove() { if (ParentCollection != null) ParentCollection.Remove(this); }
 
     internal void Attach(NodeCollection collection, Node parent)
     {

@@ -5,13 +5,10 @@ using System.Windows.Forms;
 
 namespace DevExpress.XtraBars
 {
-  // A button; Check style makes it a toggle (Down), DropDown style adds an arrow that opens the
+  // A button; Check style makes it a toggle, DropDown style adds an arrow that opens the
   // DropDownControl.
-  public class BarButtonItem : BarItem
+  public class BarButtonItem : BarBaseButtonItem
   {
-    BarButtonStyle buttonStyle = BarButtonStyle.Default;
-    bool down;
-
     public BarButtonItem()
     {
     }
@@ -28,33 +25,6 @@ namespace DevExpress.XtraBars
 
     public event EventHandler BeforePopup;
 
-    public BarButtonStyle ButtonStyle
-    {
-      get { return buttonStyle; }
-      set
-      {
-        if (buttonStyle == value)
-          return;
-        buttonStyle = value;
-        Recreate();
-      }
-    }
-
-    // Whether the button can show the down (pressed) state.
-    public virtual bool CanDown => buttonStyle == BarButtonStyle.Check;
-
-    public bool Down
-    {
-      get { return down; }
-      set
-      {
-        if (down == value)
-          return;
-        down = value;
-        Update();
-      }
-    }
-
     public bool DropDownEnabled { get; set; } = true;
 
     public PopupControl DropDownControl { get; set; }
@@ -63,7 +33,7 @@ namespace DevExpress.XtraBars
 
     internal override ToolStripItem CreateToolItem(BarItemLink link, LinkPlace place)
     {
-      if (IsMenu(place) || buttonStyle != BarButtonStyle.DropDown)
+      if (IsMenu(place) || ButtonStyle != BarButtonStyle.DropDown)
         return base.CreateToolItem(link, place);
       DownSplitButton button = new DownSplitButton();
       // The own drop-down stays empty: it only gets a placeholder so that the arrow opens, and its
@@ -73,18 +43,6 @@ namespace DevExpress.XtraBars
       button.DropDownOpening += (s, e) => OpenDropDown(link);
       button.DropDown.Opening += (s, e) => e.Cancel = true;
       return button;
-    }
-
-    internal override void UpdateToolItem(BarItemLink link, ToolStripItem tool, LinkPlace place)
-    {
-      base.UpdateToolItem(link, tool, place);
-      bool shownDown = down && CanDown;
-      if (tool is ToolStripButton)
-        ((ToolStripButton)tool).Checked = shownDown;
-      else if (tool is ToolStripMenuItem)
-        ((ToolStripMenuItem)tool).Checked = shownDown;
-      else if (tool is DownSplitButton)
-        ((DownSplitButton)tool).Down = shownDown;
     }
 
     void OpenDropDown(BarItemLink link)
@@ -97,13 +55,6 @@ namespace DevExpress.XtraBars
       if (popup == null || tool?.Owner == null)
         return;
       popup.ShowPopup(tool.Owner.PointToScreen(new Point(tool.Bounds.Left, tool.Bounds.Bottom)));
-    }
-
-    internal override void OnClick(BarItemLink link)
-    {
-      if (buttonStyle == BarButtonStyle.Check)
-        Down = !down;
-      base.OnClick(link);
     }
   }
 }

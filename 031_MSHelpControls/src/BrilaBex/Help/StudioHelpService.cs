@@ -401,7 +401,7 @@ namespace BrilaBex.Help
       // file opens in its own viewer, or a warning is shown when neither is available.
       if (!TryActivateToolWindow(contents))
         if (ChmFileName != "")
-          Help.ShowHelp(helpParentForm, ChmFileName, HelpNavigator.TableOfContents);
+          System.Windows.Forms.Help.ShowHelp(helpParentForm, ChmFileName, HelpNavigator.TableOfContents);
         else
           ServiceManager.Messages.ShowWarning(null, ErrorsRes.DocumentationNotAvailable);
     }
@@ -410,7 +410,7 @@ namespace BrilaBex.Help
     {
       if (!TryActivateToolWindow(index))
         if (ChmFileName != "")
-          Help.ShowHelp(helpParentForm, ChmFileName, HelpNavigator.Index);
+          System.Windows.Forms.Help.ShowHelp(helpParentForm, ChmFileName, HelpNavigator.Index);
         else
           ServiceManager.Messages.ShowWarning(null, ErrorsRes.DocumentationNotAvailable);
     }
@@ -419,7 +419,7 @@ namespace BrilaBex.Help
     {
       if (!TryActivateToolWindow(search))
         if (ChmFileName != "")
-          Help.ShowHelp(helpParentForm, ChmFileName, HelpNavigator.Find, "");
+          System.Windows.Forms.Help.ShowHelp(helpParentForm, ChmFileName, HelpNavigator.Find, "");
         else
           ServiceManager.Messages.ShowWarning(null, ErrorsRes.DocumentationNotAvailable);
     }
@@ -567,7 +567,7 @@ namespace BrilaBex.Help
       }
       else
         if (ChmFileName != "")
-          Help.ShowHelp(helpParentForm, ChmFileName, HelpNavigator.Index, keyword);
+          System.Windows.Forms.Help.ShowHelp(helpParentForm, ChmFileName, HelpNavigator.Index, keyword);
         else
           ServiceManager.Messages.ShowWarning(null, ErrorsRes.DocumentationNotAvailable);
     }

@@ -3,6 +3,7 @@ namespace Devart.Shell
     public enum CommandBarControlType
     {
         Button,
+        Command = Button,
         ToggleButton,
         SplitButton,
         SplitDropDownButton,

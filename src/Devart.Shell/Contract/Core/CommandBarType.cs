@@ -7,6 +7,7 @@ namespace Devart.Shell
         MenuBar,
         Menu = MenuBar,
         PopupMenu,
+        LocalContext = PopupMenu,
         PopupList,
         List = PopupList
     }

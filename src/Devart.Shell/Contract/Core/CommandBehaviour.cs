@@ -17,6 +17,10 @@ namespace Devart.Shell
         ResetText = 0x20,
         IsList = 0x40,
         DynamicHelp = 0x80,
-        KeepShortcut = 0x100
+        KeepShortcut = 0x100,
+        Invokable = 0x200,
+        Updatable = 0x400,
+        Checkable = 0x800,
+        HideInMenuBar = 0x1000
     }
 }

@@ -11,9 +11,11 @@ namespace Devart.Shell
         Supported = Complete,
         Handled = Complete,
         OK = Complete,
+        Ok = Complete,
         ResultSuccess = Complete,
         Enabled = Complete,
         Disabled = 2,
-        Error = 3
+        Error = 3,
+        Invisible = 4
     }
 }

@@ -2,6 +2,7 @@ using System;
 
 namespace Devart.Shell
 {
+    [System.Runtime.InteropServices.Guid("7475B875-0B2A-5A9C-B5DC-63E077E2C6C9")]
     public interface IAsyncOperationService
     {
         IAsyncOperation this[string name] { get; }

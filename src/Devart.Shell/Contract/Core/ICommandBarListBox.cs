@@ -1,5 +1,3 @@
-using System;
-
 namespace Devart.Shell
 {
     /// A bar control that shows a list of strings.
@@ -8,10 +6,8 @@ namespace Devart.Shell
         string this[int index] { get; }
         int ItemCount { get; }
         int SelectedIndex { get; set; }
-        object HighlightItem { get; set; }
         int AddItem(string item);
         void RemoveItem(int index);
         void ClearItems();
-        event EventHandler Change;
     }
 }

@@ -2,6 +2,7 @@ using System;
 
 namespace Devart.Shell
 {
+    [System.Runtime.InteropServices.Guid("E1DBD3F4-0431-540F-A80A-ABE85EB1C962")]
     public interface ICommandBarService
     {
         int Count { get; }
@@ -10,6 +11,6 @@ namespace Devart.Shell
         ICommandBar AddCommandBar(CommandBarType type, string name, string displayName, string parentName, int position,
             bool defaultVisible, string commandName, string commandGroup, Guid id);
         ICommandBarControl AddBarControl(CommandBarControlType type, string commandName, string commandGroup,
-            string commandBarName, int position, string attachedCommandBarName);
+            string commandBarName, int position, string attachedCommandBarName = null);
     }
 }

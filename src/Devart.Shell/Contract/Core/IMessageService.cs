@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 namespace Devart.Shell
 {
+    [System.Runtime.InteropServices.Guid("C98B264C-2025-5DD2-A054-C3451B3C3105")]
     public interface IMessageService
     {
         string DefaultCaption { get; }

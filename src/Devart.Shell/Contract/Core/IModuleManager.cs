@@ -2,6 +2,7 @@ using System;
 
 namespace Devart.Shell
 {
+    [System.Runtime.InteropServices.Guid("3EA49C3E-C707-5F18-A62B-4EEA46F0D469")]
     public interface IModuleManager
     {
         Guid[] GetModuleList();

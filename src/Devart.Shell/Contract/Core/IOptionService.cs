@@ -1,5 +1,6 @@
 namespace Devart.Shell
 {
+    [System.Runtime.InteropServices.Guid("71650D89-00EF-5609-A906-612B02C4212B")]
     public interface IOptionService
     {
         void EditOptions(string navigateTo);

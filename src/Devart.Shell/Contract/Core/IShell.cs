@@ -2,6 +2,7 @@ using System.Globalization;
 
 namespace Devart.Shell
 {
+    [System.Runtime.InteropServices.Guid("F3A9ACC6-028F-5A5F-BA92-4B3962E1444E")]
     public interface IShell
     {
         string ApplicationName { get; }

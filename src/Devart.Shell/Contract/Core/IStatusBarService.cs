@@ -2,6 +2,7 @@ using System.Drawing;
 
 namespace Devart.Shell
 {
+    [System.Runtime.InteropServices.Guid("FAB6FE78-FE3D-55A7-A621-0C55E4253548")]
     public interface IStatusBarService
     {
         Bitmap Animation { get; set; }

@@ -9,7 +9,7 @@ namespace Devart.Shell
         Guid Id { get; }
         Guid ModuleId { get; }
         Image Icon { get; }
-        string FullCaption { get; }
+        string FullCaption { get; set; }
         bool AutoHides { get; set; }
         bool IsFloating { get; }
         bool Linkable { get; set; }

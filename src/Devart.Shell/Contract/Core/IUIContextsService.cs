@@ -2,6 +2,7 @@ using System;
 
 namespace Devart.Shell
 {
+    [System.Runtime.InteropServices.Guid("19192138-33C5-54F8-8081-A944A92AB6C9")]
     public interface IUIContextsService
     {
         IUIContextCollection ActiveContexts { get; }

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 namespace Devart.Shell
 {
+    [System.Runtime.InteropServices.Guid("DF7AE453-29AA-55B4-BCEA-F63C7552CBCC")]
     public interface IWindowService : ICollection
     {
         IWindow this[int index] { get; }

@@ -11,6 +11,7 @@ namespace Devart.Shell
         Edition,
         EditionCategory,
         Version,
+        ProductRelease,
         Company,
         DeveloperName,
         Copyright,

@@ -7,5 +7,12 @@ namespace Devart.Shell
         public bool ForceShowAtTaskBar;
         public bool EnableDuplicateMonikers;
         public bool SearchHiddenTextByDefault;
+        public bool FindReplace = true;
+        public bool DocumentOutline = true;
+        public bool OutputWindow = true;
+        public bool ErrorList = true;
+        public bool PropertyBrowser = true;
+        public bool SettingsManagment = true;
+        public bool OptionsWindow = true;
     }
 }

@@ -12,5 +12,6 @@ namespace Devart.Shell
         public string RegistryRoot;
         public string ConfigFolderName;
         public ShellFeatures Features = new ShellFeatures();
+        public ShellUIParameters UI = new ShellUIParameters();
     }
 }

@@ -64,7 +64,7 @@ namespace Devart.Common
     {
       public int lbStyle;
       public int lbColor;
-      public IntPtr lbHatch;
+      public int lbHatch;
     }
 
     [StructLayout(LayoutKind.Sequential)]

@@ -413,13 +413,13 @@ namespace Devart.Common
       }
     }
 
-    public static short GetKeyState(int virtualKey)
+    public static ushort GetKeyState(int virtualKey)
     {
       Keys modifiers = Control.ModifierKeys;
       bool down = virtualKey == NativeMethods.VK_SHIFT ? (modifiers & Keys.Shift) != 0 :
         virtualKey == NativeMethods.VK_CONTROL ? (modifiers & Keys.Control) != 0 :
         virtualKey == NativeMethods.VK_MENU && (modifiers & Keys.Alt) != 0;
-      return down ? unchecked((short)0x8000) : (short)0;
+      return down ? (ushort)0x8000 : (ushort)0;
     }
 
     #endregion

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 
 namespace Devart.Shell
 {
-    public class DocumentViewCollection : Collection<IDocumentView>
+    public class DocumentViewCollection : Collection<IDocumentView>, IDocumentViewCollection
     {
         public IDocumentView this[string name]
         {

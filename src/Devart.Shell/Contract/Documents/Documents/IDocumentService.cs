@@ -5,6 +5,7 @@ using System.Text;
 
 namespace Devart.Shell
 {
+    [System.Runtime.InteropServices.Guid("E704B38A-3208-5741-9EC9-E0B677EC40E8")]
     public interface IDocumentService : IList
     {
         IDocument this[int index] { get; }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 namespace Devart.Shell
 {
+    [System.Runtime.InteropServices.Guid("3669F987-FB1E-5942-A38A-E66829BF25DD")]
     public interface IProjectService
     {
         IList<IProject> Projects { get; }

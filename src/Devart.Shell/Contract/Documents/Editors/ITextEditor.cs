@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace Devart.Shell
 {
-    public interface ITextEditor : IPropertyProvider
+    public interface ITextEditor : IPropertyProvider, ICommandTarget
     {
         string Text { get; set; }
         bool ReadOnly { get; set; }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 namespace Devart.Shell
 {
+    [System.Runtime.InteropServices.Guid("25FCCC9D-455F-54AD-B5D3-8C03C75AFB63")]
     public interface IErrorListService
     {
         object SyncRoot { get; }

@@ -2,6 +2,7 @@ using System.Collections;
 
 namespace Devart.Shell
 {
+    [System.Runtime.InteropServices.Guid("85911348-C55A-5C76-B1A9-DE781F25149B")]
     public interface IHelpService
     {
         void AddKeywordMap(Hashtable keywordTable);

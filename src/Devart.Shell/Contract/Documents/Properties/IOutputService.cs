@@ -1,5 +1,6 @@
 namespace Devart.Shell
 {
+    [System.Runtime.InteropServices.Guid("19135ADC-1DA6-551A-8644-BE4709007001")]
     public interface IOutputService
     {
         string ActivePane { get; set; }

@@ -3,6 +3,7 @@ using System.Collections;
 
 namespace Devart.Shell
 {
+    [System.Runtime.InteropServices.Guid("BAD77579-A13E-588B-B7B9-73A3141A3843")]
     public interface IPropertyBrowserService
     {
         bool AllowShowDescription { get; set; }

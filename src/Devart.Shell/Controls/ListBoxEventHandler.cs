@@ -1,0 +1,4 @@
+namespace Devart.Shell.Controls
+{
+  public delegate void ListBoxEventHandler(object sender, ListBoxEventArgs e);
+}

@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using Microsoft.Win32;
+using Devart.Shell.Utils;
+
+namespace Devart.Shell
+{
+	// The options of the product update dialog. They are kept under the user's
+	// <RegistryRoot>Options\Update key, where the option service keeps an "Update" group.
+	public class UpdateOptionGroup : SimpleOptionGroup
+	{
+		public const string GroupId = "Update";
+
+		public UpdateOptionGroup()
+		{
+			AddOption("ProductUpdateFolder", Path.GetTempPath());
+			AddOption("CanAutoUpdate", true);
+			AddOption("ProductSaveInstallation", false);
+			AddOption("ProductJustDownload", false);
+			AddOption("ProductSaveLoginInfo", false);
+			AddOption("ProductUserLogin", string.Empty);
+			AddOption("ProductUserPassword", string.Empty);
+			AddOption("ProductUpdatePath", string.Empty);
+			AddOption("DownloadedProductVersion", string.Empty);
+			AddOption("IsRegisteredProduct", false);
+		}
+
+		public static void SaveUpdateOptions(UpdateOptionGroup options)
+		{
+			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ServiceManager.Shell.RegistryRoot + Constants.RegKeyOptions + GroupId))
+				options.Save(key);
+		}
+	}
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Diagnostics;
+using System.Text;
+
+namespace Devart.Shell.Utils
+{
+  // Opens a new message in the user's mail program (through a mailto: address). A mailto: message
+  // cannot carry files, so the files to attach (filesPath: one path a line) are listed at its end.
+  public static class SendMail
+  {
+    public static void Send(string toAddress, string toName, string fromName, string subject, string noteText, string filesPath, IntPtr parentHandle)
+    {
+      string to = string.IsNullOrEmpty(toName) ? toAddress : toName + " <" + toAddress + ">";
+      StringBuilder body = new StringBuilder(noteText);
+      if (!string.IsNullOrEmpty(filesPath))
+      {
+        body.AppendLine().AppendLine().AppendLine(StringsRes.SendMailAttachFiles);
+        foreach (string file in filesPath.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+          body.AppendLine(file);
+      }
+      if (!string.IsNullOrEmpty(fromName))
+        body.AppendLine().Append(fromName);
+      string uri = "mailto:" + Uri.EscapeDataString(to) + "?subject=" + Uri.EscapeDataString(subject ?? string.Empty) +
+        "&body=" + Uri.EscapeDataString(body.ToString());
+      try
+      {
+        Process.Start(new ProcessStartInfo(uri) { UseShellExecute = true });
+      }
+      catch (Exception ex)
+      {
+        Tracer.WriteException(ex);
+      }
+    }
+  }
+}

@@ -1,7 +1,0 @@
-// Stand-in for DevExpress XtraEditors (not available here), written from its callers.
-namespace DevExpress.XtraEditors
-{
-    public class ImageListBox : BaseImageListBoxControl
-    {
-    }
-}

@@ -1,0 +1,8 @@
+// Stand-in for the VelneNo editor and syntax library (not available here), written from its callers.
+namespace VelneNo.Editor
+{
+  public enum DrawStage
+  {
+    Before
+  }
+}

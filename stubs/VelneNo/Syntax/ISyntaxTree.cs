@@ -1,0 +1,8 @@
+// Stand-in for the VelneNo editor and syntax library (not available here), written from its callers.
+namespace VelneNo.Syntax
+{
+  public interface ISyntaxTree
+  {
+    ISyntaxNode Root { get; }
+  }
+}
