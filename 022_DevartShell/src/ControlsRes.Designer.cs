@@ -102,7 +102,7 @@ namespace Devart.Shell {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Version.
+        ///   Looks up a localized string similar to Version: {0}.
         /// </summary>
         internal static string AboutForm_lbVersion_Text {
             get {
@@ -126,7 +126,7 @@ namespace Devart.Shell {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to About.
+        ///   Looks up a localized string similar to About {0}.
         /// </summary>
         internal static string AboutForm_this_Text {
             get {

@@ -689,7 +689,7 @@ namespace Devart.Shell
                 RegistryKey key = null;
                 try
                 {
-                    key = Registry.LocalMachine.OpenSubKey(ServiceManager.Shell.RegistryRoot + "ToolWindows\\" + ToolWindows.ErrorList.ToString("B"), false);
+                    key = Registry.LocalMachine.OpenSubKey(ServiceManager.Shell.RegistryRoot + "Tool Windows\\" + ToolWindows.ErrorList.ToString("B"), false);
                 }
                 catch (Exception e)
                 {

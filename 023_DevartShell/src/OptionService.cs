@@ -508,7 +508,7 @@ namespace Devart.Shell
         {
             OptionGroupHolder holder = (OptionGroupHolder)optionGroups[category];
             SaveGroup(holder);
-            OnOptionsChanged(holder.Id);
+            OnOptionsChanged(category);
         }
 
 #region IOptionService Members
@@ -628,7 +628,7 @@ namespace Devart.Shell
                     // Changes reach the live group only here; the edit copy is then dropped, so a
                     // cancelled edit leaves OptionGroup untouched.
                     holder.EditableGroup.CopyTo(holder.OptionGroup);
-                    OnOptionsChanged(holder.Id);
+                    OnOptionsChanged(groupId);
                 }
                 holder.EditableGroup = null;
                 holder.ApplyChanges = false;

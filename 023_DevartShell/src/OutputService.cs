@@ -21,7 +21,8 @@ namespace Devart.Shell
 		// pane registry key name
 		internal const string RegistryKeyName = "Output";
 
-		protected Dictionary<string, OutputPane> panes = new Dictionary<string, OutputPane>();
+		// Pane names are registry key names, which do not differ by case alone.
+		protected Dictionary<string, OutputPane> panes = new Dictionary<string, OutputPane>(StringComparer.OrdinalIgnoreCase);
 		protected List<OutputPane> sortedPanes = new List<OutputPane>();
 		protected IToolWindow outputWindow;
 		private bool initialized = false;

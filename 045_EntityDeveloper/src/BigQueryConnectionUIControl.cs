@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
 using System.Drawing;
-using EntityDeveloper.Design;
 
 namespace EntityDeveloper
 {

@@ -3,13 +3,10 @@ using System.Data;
 using System.Data.Common;
 using System.Windows.Forms;
 
-using Devart.Data;
 using EntityDeveloper.NetShell;
 using Devart.Common;
 using EntityDeveloper.DbMetaData.Specific;
 using EntityDeveloper.DbMetaData;
-using Devart.NetAdo.DatabaseMetadata;
-using EntityDeveloper.DbMetaData.NetShell;
 
 using Devart.Shell;
 

@@ -7,11 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using Devart.Shell;
-using EntityDeveloper.Core;
-using EntityDeveloper.Vs;
-using EntityDeveloper.Vs.DAL.Core;
-using Devart.Shell.Utils.ED;
-using Devart.Shell.Interfaces.ED;
 
 namespace EntityDeveloper
 {

@@ -1,7 +1,5 @@
 using Devart.Common;
 using Devart.ObjectModel;
-using EntityDeveloper.eSql;
-using EntityDeveloper.eSql.Functions;
 
 namespace EntityDeveloper
 {

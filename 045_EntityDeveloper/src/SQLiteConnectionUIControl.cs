@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
-using EntityDeveloper.VSTools.Core;
 using Devart.Shell.Controls;
 using Devart.Shell.ServiceManager;
 

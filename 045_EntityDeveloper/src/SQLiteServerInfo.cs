@@ -6,7 +6,6 @@ using EntityDeveloper.UpdatingServices.Database;
 using Devart.Common;
 using System.Globalization;
 using System.Collections;
-using Devart.TemplateEditor.Language;
 
 namespace EntityDeveloper
 {

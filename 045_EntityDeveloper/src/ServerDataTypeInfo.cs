@@ -5,8 +5,6 @@ using System.Data.EntityClient;
 using System.Data.Objects;
 
 using Devart.Common;
-using EntityDeveloper.eSql;
-using Devart.Ole;
 using System.Data.Common;
 
 namespace EntityDeveloper

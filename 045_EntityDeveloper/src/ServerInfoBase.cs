@@ -24,7 +24,9 @@ namespace EntityDeveloper
 
 		protected abstract List<PredefineServerDataType> GetServerDataTypes();
 
-		public abstract ServerOptions GetServerOptions();
+		public virtual ServerOptions GetServerOptions() { return GetNetShellServerOptions() ?? CreateServerOptions(); }
+		public virtual ServerOptions GetNetShellServerOptions() { return null; }
+		public virtual ServerOptions CreateServerOptions() { throw new NotSupportedException(); }
 
 		public abstract IBaseDataTypeGenerator CreateDataTypeGenerator(Version version);
 

@@ -24,5 +24,8 @@ namespace EntityDeveloper
 		FreshBooks,
 		QuickBooks,
 		Bigcommerce,
+		BigQuery,
+		ZohoBooks,
+		ZohoDesk,
 	}
 }

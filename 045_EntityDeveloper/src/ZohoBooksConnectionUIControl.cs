@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Windows.Forms;
 using EntityDeveloper.DbMetaData;
-using Devart.Shell.Helpers;
 
 namespace EntityDeveloper
 {

@@ -1,5 +1,3 @@
-using EntityDeveloper.DataAccess;
-using Devart.Data.Zoho;
 
 namespace EntityDeveloper
 {
@@ -26,11 +24,11 @@ namespace EntityDeveloper
       }
     }
 
-    public override Devart.Shell.Utils.ED.ServerOptions GetNetShellServerOptions()
+    public override ServerOptions GetNetShellServerOptions()
     {
       // The "ZohoBooksOptions" key must exist in the "ServersOptions" group, and its value must be
       // a ServerOptions, or the cast fails.
-      return (Devart.Shell.Utils.ED.ServerOptions)Devart.Shell.ServiceManager.Options.GetOptionGroup("ServersOptions").GetValue("ZohoBooksOptions");
+      return (ServerOptions)Devart.Shell.ServiceManager.Options.GetOptionGroup("ServersOptions").GetValue("ZohoBooksOptions");
     }
 
     public override ServerOptions CreateServerOptions()

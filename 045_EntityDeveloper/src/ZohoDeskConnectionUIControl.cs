@@ -3,7 +3,6 @@ using System.Data.Common;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using EntityDeveloper.DbMetaData;
-using Devart.Shell.Helpers;
 
 namespace EntityDeveloper
 {

@@ -17,7 +17,7 @@ namespace EntityDeveloper
 	/// This is the base for named model items. Name changes raise PropertyChanging and
 	/// PropertyChanged only when the value actually changes.
 	/// </summary>
-	public class ModelObjectBase : INotifyPropertyChanging, INotifyPropertyChanged, IModelObject
+	public partial class ModelObjectBase : INotifyPropertyChanging, INotifyPropertyChanged, IModelObject
 	{
 		public const string InvalidPropertyValueException = "The value for the property '{0}' is not valid.";
 		public const string ItemExistsException = "An item named '{0}' already exists. Please choose a different name.";

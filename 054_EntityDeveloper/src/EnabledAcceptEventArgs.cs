@@ -1,5 +1,4 @@
 using System;
-using EntityDeveloper.Common;
 
 namespace EntityDeveloper
 {

@@ -7,20 +7,8 @@ namespace EntityDeveloper {
     using System.Linq;
     using System.Windows.Forms;
 
-    using EntityDeveloper.eCore.Data;
-    using EntityDeveloper.eCore.Design;
-    using EntityDeveloper.eCore.GUI;
-    using EntityDeveloper.eCore.Properties;
-    using EntityDeveloper.eCore.VisualStudio;
-    using EntityDeveloper.eModel.Extensibility;
-    using EntityDeveloper.eModel.Extensibility.Controls;
-    using EntityDeveloper.eModel;
-    using EntityDeveloper.eModel.Templates;
-    using EntityDeveloper.eModel.Reporting;
-    using EntityDeveloper.eModel.ReverseEngineering;
     using System.Data.Common;
     using EntityDeveloper.EditorDialogs.ModelSettings;
-    using EntityDeveloper.Notification;
 
     /// <summary>
     /// Base for the designer's dialog service. Derived classes supply the class, property, method,

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Devart.ObjectModel;
-using Devart.Repository;
-using Devart.Repository.Operations;
 using Devart.Shell;
 using EntityDeveloper.Storage;
 

@@ -4,7 +4,6 @@ using Devart.ObjectModel;
 
 namespace EntityDeveloper
 {
-    using EntityDeveloper.Controls;
 
     class SchemaModelActionService : IActionService
     {

@@ -1,4 +1,3 @@
-using Devart.Data.Generator;
 
 namespace EntityDeveloper
 {

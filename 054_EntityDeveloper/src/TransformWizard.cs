@@ -1,5 +1,3 @@
-using Devart.Data.Services;
-using EntityDeveloper.Handlers;
 
 namespace EntityDeveloper
 {
@@ -137,10 +135,10 @@ namespace EntityDeveloper
                 EnabledActions ^= TransformAction.UseComplexType;
             }
 
-            if (!ModelDescriptor.IsTptSupported)
+            if (!ModelDescriptor.IsTptSupported(Model))
                 EnabledActions ^= TransformAction.CreateTablePerType;
 
-            if (!ModelDescriptor.IsTpcSupported)
+            if (!ModelDescriptor.IsTpcSupported(Model))
                 EnabledActions ^= TransformAction.CreateTablePerConcreteType;
 
             if (Classes.Count == 1)

@@ -132,7 +132,7 @@ namespace EntityDeveloper
       #endregion
 
       #region TPT and rb
-      if (!Wizard.ModelDescriptor.IsTptSupported) {
+      if (!Wizard.ModelDescriptor.IsTptSupported(Wizard.Model)) {
         rbTpt.Visible =
         lbTpt.Visible = false;
 
@@ -147,7 +147,7 @@ namespace EntityDeveloper
       #endregion
 
       #region TPC and rb
-      if (!Wizard.ModelDescriptor.IsTpcSupported) {
+      if (!Wizard.ModelDescriptor.IsTpcSupported(Wizard.Model)) {
         rbTpc.Visible =
         lbTpc.Visible =        
         lbTpcNewClassName.Visible =

@@ -40,6 +40,9 @@ namespace EntityDeveloper
                     return Version.ToString();
                 case ProductInfoString.Copyright:
                     return "Copyright \u00A9 " + Company;
+                case ProductInfoString.Support:
+                case ProductInfoString.SupportEmail:
+                    return "support@vendor.example";
                 case ProductInfoString.WebSite:
                     return "www.vendor.example";
                 case ProductInfoString.WebSiteUrl:

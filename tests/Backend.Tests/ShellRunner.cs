@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Windows.Forms;
 using Devart.Shell;
+using Devart.Shell.ErrorReport;
 using Devart.Shell.Studio;
 using EntityDeveloper;
 using Xunit;
@@ -9,7 +10,8 @@ using Xunit;
 namespace Backend.Tests
 {
     /// Starts the program as Main does (EdAppShell on the Studio main window), runs the check once
-    /// the main window is idle, closes the window and hands back what the check threw.
+    /// the main window is idle, closes the window and hands back what the check threw or the
+    /// program reported.
     internal static class ShellRunner
     {
         public static void Run(Action<IMainForm> check)
@@ -17,6 +19,13 @@ namespace Backend.Tests
             Exception failure = null;
             Thread thread = new Thread(() =>
             {
+                // Mono's WindowsFormsSynchronizationContext posts to a control of the first thread
+                // that used it; each run has its own UI thread, so async completions go to this one.
+                WindowsFormsSynchronizationContext.AutoInstall = false;
+                SynchronizationContext.SetSynchronizationContext(new ThreadContext());
+                // An error the program reports (error report or message) fails the run instead of
+                // waiting for a click; a check that wants the dialogs sets ReportDelegate to null.
+                UnhandledExceptionHelper.ReportDelegate = delegate(object sender, Exception ex, bool terminating, bool fatal, bool showMessage) { failure = failure ?? ex; };
                 EdAppShell shell = new EdAppShell(new StudioInitParameters(EdProductInfo.Instance));
                 EventHandler idle = null;
                 idle = delegate
@@ -30,7 +39,11 @@ namespace Backend.Tests
                 Application.Idle += idle;
                 try { shell.Start(); }
                 catch (Exception ex) { failure = failure ?? ex; }
-                finally { shell.Dispose(); }
+                finally
+                {
+                    shell.Dispose();
+                    UnhandledExceptionHelper.ReportDelegate = null;
+                }
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
@@ -38,6 +51,16 @@ namespace Backend.Tests
             if (failure != null)
                 throw new Exception("in the running program", failure);
         }
+    }
+
+    internal sealed class ThreadContext : SynchronizationContext
+    {
+        private readonly Control control = new Control();
+
+        public ThreadContext() { IntPtr handle = control.Handle; }
+        public override void Post(SendOrPostCallback d, object state) { control.BeginInvoke(d, state); }
+        public override void Send(SendOrPostCallback d, object state) { control.Invoke(d, state); }
+        public override SynchronizationContext CreateCopy() { return this; }
     }
 
     [CollectionDefinition("Program", DisableParallelization = true)]

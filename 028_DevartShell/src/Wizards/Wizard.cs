@@ -28,7 +28,7 @@ namespace Devart.Shell.Wizards
 		NoCancel = 0x8,
 		Restart = 0x10,
 		Close = 0x20,
-		ExecutionOptions = Finish
+		ExecutionOptions = Close
 	}
 
 	public enum WizardResult

@@ -6,14 +6,12 @@ using System.Runtime.InteropServices;
 using VelneNo.Syntax;
 using VelneNo.Syntax.ResultsMembers;
 using VelneNo.Syntax.Lexer;
-using VelneNo.Code;
 using VelneNo.Common;
 using VelneNo.Syntax.CodeCompletion;
 using VelneNo.Syntax.Reflection;
 
 using System.Windows.Forms;
 using Devart.Shell.LanguageService;
-using Devart.TemplateEditor.Language.Types;
 using VelneNo.Syntax.Parsers;
 
 namespace EntityDeveloper.EditorDialogs {

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using EntityDeveloper.SSDLModel;
 
 namespace EntityDeveloper.TemplateEngine
 {

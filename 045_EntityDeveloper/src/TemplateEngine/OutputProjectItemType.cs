@@ -1,4 +1,3 @@
-using Devart.Shell.Interfaces;
 
 using EntityDeveloper.Options;
 

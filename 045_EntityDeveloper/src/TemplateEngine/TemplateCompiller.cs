@@ -6,7 +6,6 @@ using System.Data;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using EntityDeveloper.Common.Properties;
 
 namespace EntityDeveloper.TemplateEngine
 {

@@ -31,7 +31,7 @@ namespace EntityDeveloper.UpdatingServices {
 		protected internal override void VisitTableBaseDifference(DbTableBaseDifference obj) {
 			// A rename alone is still worth an Alter action even when the flags report no other
 			// change.
-			if (obj.Differences != DbTableBaseDifferences.None || obj.Renamed) {
+			if (obj.Differences != DbTableDifferenceElements.None || obj.Renamed) {
 				AddAction(this.actions, UpdateActionType.Alter, obj);
 			}
 			if (obj.Renamed) {

@@ -31,7 +31,7 @@ namespace EntityDeveloper
 
 		public override ServerType ServerType
 		{
-			get { return ServerType.SqlServer; }
+			get { return ServerType.SQLServer; }
 		}
 
 		protected override IMetaDataProviderFactory MetaDataProviderFactory

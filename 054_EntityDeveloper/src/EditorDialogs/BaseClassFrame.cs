@@ -4,23 +4,13 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using EntityDeveloper.Core.Object;
-using EntityDeveloper.EditorCommands;
-using EntityDeveloper.Core.ObjectModel;
-using EntityDeveloper.Core.DataEditor;
 using Microsoft.Win32;
 using DevExpress.XtraTreeList;
-using DevExpress.XtraTreeList.StyleFormatConditions;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraBars;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraEditors.Repository;
-using EntityDeveloper.Resources;
-using EntityDeveloper.Extensions;
-using EntityDeveloper.CodeGenerator;
 using EntityDeveloper.Properties;
-using Devart.Data.Entity.Metadata;
-using EntityDeveloper.ModelAdapters;
 
 namespace EntityDeveloper.EditorDialogs
 {

@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Reflection;
 using DevExpress.XtraBars;
-using EntityDeveloper.Object.Interfaces;
-using EntityDeveloper.Resource;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using System.Data;

@@ -2,10 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Devart.Help;
-using EntityDeveloper.Common;
 using Devart.Shell;
-using Devart.Shell.Interfaces;
 
 namespace EntityDeveloper.EditorDialogs
 {

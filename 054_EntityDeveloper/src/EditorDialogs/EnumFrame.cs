@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Linq;
-using EntityDeveloper.Resource;
 using DevExpress.XtraBars;
 using Devart.Shell.ServiceManager;
 using Devart.Ole.UndoManager;

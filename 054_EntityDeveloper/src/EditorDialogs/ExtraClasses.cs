@@ -71,7 +71,7 @@ namespace EntityDeveloper.EditorDialogs
 	/// Tree node for a single property. Cell values are chosen by the column's Name, not by its
 	/// caption.
 	/// </summary>
-	class PropertyPresenationsViewPropertyDataSource : ITreeListData, TreeList.IVirtualTreeListData, IEdit, Object.Interfaces.IPropertyDataSource
+	class PropertyPresenationsViewPropertyDataSource : ITreeListData, TreeList.IVirtualTreeListData, IEdit, IPropertyDataSource
 	{
 		protected Property property;
 

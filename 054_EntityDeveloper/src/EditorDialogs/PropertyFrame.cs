@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using EntityDeveloper.Common;
 using Devart.Shell;
-using Devart.Shell.Interfaces;
 
 namespace EntityDeveloper.EditorDialogs
 {

@@ -287,7 +287,7 @@ namespace EntityDeveloper.Serialization
             {
                 // Synchronization is suspended for the whole load and resumed in the finally
                 // block, even when loading throws.
-                this.Services.GetModelSynchronizationService(this.Model).Suspend();
+                Services.GetModelSynchronizationService(this.Model).Suspend();
                 try
                 {
                     Model.FullFileName = fileName;
@@ -318,7 +318,7 @@ namespace EntityDeveloper.Serialization
             }
             finally
             {
-                this.Services.GetModelSynchronizationService(this.Model).Resume();
+                Services.GetModelSynchronizationService(this.Model).Resume();
             }
         }
 

@@ -50,7 +50,7 @@ namespace EntityDeveloper.UpdatingServices
 			}
 		}
 
-		protected override void VisitDatasourceDifference(DbDatabaseDifference databaseDiff)
+		protected internal override void VisitDatasourceDifference(DbDatabaseDifference databaseDiff)
 		{
 			foreach (DbSchemaDifference schemaDiff in databaseDiff.Schemas.ChangedObjects)
 				VisitSchemaDifference(schemaDiff);
@@ -58,7 +58,7 @@ namespace EntityDeveloper.UpdatingServices
 			ProcessEmptyDifferences(databaseDiff.Schemas);
 		}
 
-		protected override void VisitSchemaDifference(DbSchemaDifference schemaDiff)
+		protected internal override void VisitSchemaDifference(DbSchemaDifference schemaDiff)
 		{
 			// Renames are resolved before the table differences are visited, so a renamed table is
 			// visited as a changed one.
@@ -79,7 +79,7 @@ namespace EntityDeveloper.UpdatingServices
 			ProcessEmptyDifferences(schemaDiff.Packages);
 		}
 
-		protected override void VisitTableBaseDifference(DbTableBaseDifference tableDiff)
+		protected internal override void VisitTableBaseDifference(DbTableBaseDifference tableDiff)
 		{
 			VisitColumnDifferenceTree(tableDiff.Columns);
 
@@ -89,13 +89,13 @@ namespace EntityDeveloper.UpdatingServices
 			VisitForeignKeyDifferenceTree(tableDiff.ForeignKeys);
 		}
 
-		protected override void VisitForeignKeyDifferenceTree(DbForeignKeyDifferenceTree obj)
+		protected internal override void VisitForeignKeyDifferenceTree(DbForeignKeyDifferenceTree obj)
 		{
 			base.VisitForeignKeyDifferenceTree(obj);
 			ProcessEmptyDifferences(obj);
 		}
 
-		protected override void VisitColumnDifferenceTree(DbColumnDifferenceTree columnDiffTree)
+		protected internal override void VisitColumnDifferenceTree(DbColumnDifferenceTree columnDiffTree)
 		{
 			foreach (DbColumnDifference columnDiff in columnDiffTree.ChangedObjects)
 				VisitColumnDifference(columnDiff);
@@ -103,13 +103,13 @@ namespace EntityDeveloper.UpdatingServices
 			ProcessEmptyDifferences(columnDiffTree);
 		}
 
-		protected override void VisitPackageDifference(DbPackageDifference packageDiffTree)
+		protected internal override void VisitPackageDifference(DbPackageDifference packageDiffTree)
 		{
 			VisitProcedureBaseDifferenceTree(packageDiffTree.ProceduresAndFunctions);
 			ProcessEmptyDifferences(packageDiffTree.ProceduresAndFunctions);
 		}
 
-		protected override void VisitParameterDifferenceTree(DbProcedureParameterDifferenceTree parameterDiffTree)
+		protected internal override void VisitParameterDifferenceTree(DbProcedureParameterDifferenceTree parameterDiffTree)
 		{
 			foreach (DbProcedureParameterDifference parameterDiff in parameterDiffTree.ChangedObjects)
 				VisitParameterDifference(parameterDiff);

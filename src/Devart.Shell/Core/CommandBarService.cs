@@ -1,14 +1,17 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using DevExpress.XtraBars;
+using Devart.Shell.Utils;
 
 namespace Devart.Shell
 {
 	// Keeps the command bar table (the bars and controls declared by the shell and the modules)
 	// and the bars built from it. A declared control whose bar does not exist yet is built when
-	// the bar is added; a submenu declared before its parent is built with the parent.
-	internal abstract class CommandBarService : CollectionBase, ICommandBarService, IPopupService, IService
+	// the bar is added; a submenu declared before its parent is built with the parent. The table
+	// is declared when the UI cache is built and kept in it: each start builds the bars from it.
+	internal abstract class CommandBarService : CollectionBase, ICommandBarService, IPopupService, IService, ICacheable
 	{
 		private const int DefaultComboBoxWidth = 150;
 
@@ -342,10 +345,80 @@ namespace Devart.Shell
 		public virtual void Unload()
 		{
 			HidePopup();
+			DiscardLoadedData();
+		}
+
+		#endregion
+
+		#region ICacheable
+
+		public void DiscardLoadedData()
+		{
 			InnerList.Clear();
 			createdControls.Clear();
 			controlTable.Clear();
 			barTable.Clear();
+		}
+
+		public void SaveToCache(Stream stream)
+		{
+			StreamHelper.WriteInt(stream, barTable.Count);
+			foreach (BarInfo info in barTable.Values)
+			{
+				StreamHelper.WriteInt(stream, (int)info.Type);
+				StreamHelper.WriteString(stream, info.Name);
+				StreamHelper.WriteString(stream, info.DisplayName);
+				StreamHelper.WriteString(stream, info.ParentName);
+				StreamHelper.WriteInt(stream, info.Position);
+				StreamHelper.WriteBool(stream, info.DefaultVisible);
+				StreamHelper.WriteString(stream, info.CommandName);
+				StreamHelper.WriteString(stream, info.CommandGroup);
+				StreamHelper.WriteGuid(stream, info.Id);
+			}
+			StreamHelper.WriteInt(stream, controlTable.Count);
+			foreach (CommandControlInfo info in controlTable)
+			{
+				StreamHelper.WriteInt(stream, (int)info.Type);
+				StreamHelper.WriteString(stream, info.CommandName);
+				StreamHelper.WriteString(stream, info.CommandGroup);
+				StreamHelper.WriteString(stream, info.CommandBarName);
+				StreamHelper.WriteInt(stream, info.Position);
+				StreamHelper.WriteString(stream, info.AttachedCommandBar);
+				StreamHelper.WriteInt(stream, info.Width);
+				StreamHelper.WriteBool(stream, info.ShowCaption);
+			}
+		}
+
+		// Declares the cached bars and controls again, which builds them on this service's bar
+		// manager; the read order matches SaveToCache.
+		public void LoadFromCache(Stream stream)
+		{
+			DiscardLoadedData();
+			for (int count = StreamHelper.ReadInt(stream); count > 0; count--)
+			{
+				CommandBarType type = (CommandBarType)StreamHelper.ReadInt(stream);
+				string name = StreamHelper.ReadString(stream);
+				string displayName = StreamHelper.ReadString(stream);
+				string parentName = StreamHelper.ReadString(stream);
+				int position = StreamHelper.ReadInt(stream);
+				bool defaultVisible = StreamHelper.ReadBool(stream);
+				string commandName = StreamHelper.ReadString(stream);
+				string commandGroup = StreamHelper.ReadString(stream);
+				AddCommandBar(type, name, displayName, parentName, position, defaultVisible, commandName, commandGroup, StreamHelper.ReadGuid(stream));
+			}
+			for (int count = StreamHelper.ReadInt(stream); count > 0; count--)
+			{
+				CommandBarControlType type = (CommandBarControlType)StreamHelper.ReadInt(stream);
+				string commandName = StreamHelper.ReadString(stream);
+				string commandGroup = StreamHelper.ReadString(stream);
+				string barName = StreamHelper.ReadString(stream);
+				int position = StreamHelper.ReadInt(stream);
+				string attachedBar = StreamHelper.ReadString(stream);
+				CommandControlInfo info = new CommandControlInfo(type, commandName, commandGroup, barName, position, attachedBar,
+					StreamHelper.ReadInt(stream), StreamHelper.ReadBool(stream));
+				controlTable.Add(info);
+				BuildControl(info);
+			}
 		}
 
 		#endregion

@@ -5,7 +5,8 @@ using Devart.Shell.Utils;
 
 namespace Devart.Shell
 {
-	// The options of the product update dialog. They are kept under the user's
+	// The options of the product update dialog and the address of the update service
+	// (UpdateServiceUrl, read at start). They are kept under the user's
 	// <RegistryRoot>Options\Update key, where the option service keeps an "Update" group.
 	public class UpdateOptionGroup : SimpleOptionGroup
 	{
@@ -23,6 +24,16 @@ namespace Devart.Shell
 			AddOption("ProductUpdatePath", string.Empty);
 			AddOption("DownloadedProductVersion", string.Empty);
 			AddOption("IsRegisteredProduct", false);
+			AddOption("UpdateServiceUrl", string.Empty);
+		}
+
+		public static UpdateOptionGroup LoadUpdateOptions()
+		{
+			UpdateOptionGroup options = new UpdateOptionGroup();
+			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(ServiceManager.Shell.RegistryRoot + Constants.RegKeyOptions + GroupId))
+				if (key != null)
+					options.Load(key);
+			return options;
 		}
 
 		public static void SaveUpdateOptions(UpdateOptionGroup options)

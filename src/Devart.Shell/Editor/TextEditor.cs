@@ -69,10 +69,15 @@ namespace Devart.Shell
 
     #region Notifications
 
+    // The first edit also refreshes the document's window, which marks the document modified.
     private void SyntaxEdit_SourceStateChanged(object sender, NotifyEventArgs e)
     {
-      if ((e.State & NotifyState.Edit) != 0)
+      if ((e.State & NotifyState.Edit) != 0 && !modified)
+      {
         modified = true;
+        if (document != null && document.Window != null)
+          document.Window.OnDocumentStateChanged();
+      }
       OnSourceStateChanged(e);
       if ((e.State & NotifyState.PositionChanged) != 0)
         OnCaretPositionChanged((e.State & NotifyState.Edit) != 0);

@@ -71,6 +71,7 @@ namespace Devart.Shell
     internal static string PageSettingsSelectionCaptionImport { get { return ResourceManager.GetString("PageSettingsSelectionCaptionImport", Culture); } }
     internal static string PageSettingsSelectionDescriptionExport { get { return ResourceManager.GetString("PageSettingsSelectionDescriptionExport", Culture); } }
     internal static string PageSettingsSelectionDescriptionImport { get { return ResourceManager.GetString("PageSettingsSelectionDescriptionImport", Culture); } }
+    internal static string ProductUpdate_Checking { get { return ResourceManager.GetString("ProductUpdate_Checking", Culture); } }
     internal static string ProductUpdate_AskRestart { get { return ResourceManager.GetString("ProductUpdate_AskRestart", Culture); } }
     internal static string ProductUpdate_Completed { get { return ResourceManager.GetString("ProductUpdate_Completed", Culture); } }
     internal static string ProductUpdate_FileLocation { get { return ResourceManager.GetString("ProductUpdate_FileLocation", Culture); } }
@@ -78,6 +79,7 @@ namespace Devart.Shell
     internal static string ProductUpdate_SelectLocation { get { return ResourceManager.GetString("ProductUpdate_SelectLocation", Culture); } }
     internal static string ProductUpdate_Status { get { return ResourceManager.GetString("ProductUpdate_Status", Culture); } }
     internal static string ProductUpdate_UnexpectedError { get { return ResourceManager.GetString("ProductUpdate_UnexpectedError", Culture); } }
+    internal static string ProductUpdate_UpToDate { get { return ResourceManager.GetString("ProductUpdate_UpToDate", Culture); } }
     internal static string RedoActions { get { return ResourceManager.GetString("RedoActions", Culture); } }
     internal static string RedoSingleAction { get { return ResourceManager.GetString("RedoSingleAction", Culture); } }
     internal static string ReloadQuestion { get { return ResourceManager.GetString("ReloadQuestion", Culture); } }

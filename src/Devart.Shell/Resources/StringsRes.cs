@@ -29,6 +29,7 @@ namespace Devart.Shell
     internal static string FolderNotExistWarning { get { return ResourceManager.GetString("FolderNotExistWarning", Culture); } }
     internal static string NotFoundStatus { get { return ResourceManager.GetString("NotFoundStatus", Culture); } }
     internal static string PassedEnd { get { return ResourceManager.GetString("PassedEnd", Culture); } }
+    internal static string SendMailFailed { get { return ResourceManager.GetString("SendMailFailed", Culture); } }
     internal static string SendMailAttachFiles { get { return ResourceManager.GetString("SendMailAttachFiles", Culture); } }
     internal static string SaveReadOnlyFileCaption { get { return ResourceManager.GetString("SaveReadOnlyFileCaption", Culture); } }
     internal static string SaveReadOnlyFileText { get { return ResourceManager.GetString("SaveReadOnlyFileText", Culture); } }

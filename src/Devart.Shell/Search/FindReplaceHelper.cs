@@ -220,7 +220,8 @@ namespace Devart.Shell
           inSearchProcess = true;
           try
           {
-            searchTarget.ReplaceCurrent(replaceWith, options, match);
+            // a plain search replaces with the text as it is
+            searchTarget.ReplaceCurrent(replaceWith, options, expression == null ? null : match);
           }
           finally
           {
@@ -341,8 +342,6 @@ namespace Devart.Shell
       if (pane != null)
         pane.EndSearch(summary);
       ShowStatus(what, summary);
-      if (replace && !inFiles)
-        ServiceManager.Messages.ShowMessage(null, summary);
     }
 
     private static FindResultsControl FindResultsPane()

@@ -25,8 +25,7 @@ namespace Devart.Shell
     }
 
     // Plain and RtfTextBox give the syntax editor (plain text until a language is set), CodeEditor
-    // the code editor with its navigation bar. The hex editor is no ITextEditor, so it can't be
-    // made here.
+    // the code editor with its navigation bar, Hex the hex editor (an IHexEditor showing its Data).
     public ITextEditor CreateEditor(TextEditorType editorType)
     {
       ITextEditor editor;
@@ -38,6 +37,9 @@ namespace Devart.Shell
           break;
         case TextEditorType.CodeEditor:
           editor = new CodeEditor();
+          break;
+        case TextEditorType.Hex:
+          editor = new HexTextEditor();
           break;
         default:
           throw new NotSupportedException("Editor type " + editorType + " is not supported.");

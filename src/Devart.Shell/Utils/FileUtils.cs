@@ -35,12 +35,13 @@ namespace Devart.Shell.Utils
       return text == null ? null : text.Replace("&", "&&");
     }
 
+    // The extension without its dot ("xml" for "a.xml").
     public static string GetExtension(string path)
     {
       if (string.IsNullOrEmpty(path))
         return string.Empty;
       int dot = path.LastIndexOf('.');
-      return dot < 0 || dot < path.LastIndexOfAny(new char[] { '\\', '/' }) ? string.Empty : path.Substring(dot);
+      return dot < 0 || dot < path.LastIndexOfAny(new char[] { '\\', '/' }) ? string.Empty : path.Substring(dot + 1);
     }
 
     // The encoding named by the file's byte order mark, else Encoding.Default.
@@ -57,9 +58,10 @@ namespace Devart.Shell.Utils
       return Encoding.Default;
     }
 
+    // The file's length in whole megabytes, rounded up: 0 only for an empty file.
     public static int GetFileLength(string fileName)
     {
-      return (int)Math.Min(int.MaxValue, new FileInfo(fileName).Length);
+      return (int)Math.Min(int.MaxValue, (new FileInfo(fileName).Length + (1 << 20) - 1) >> 20);
     }
 
     public static string[] GetFiles(string path, string mask, bool includeSubfolders)
@@ -147,8 +149,9 @@ namespace Devart.Shell.Utils
       catch (ArgumentException) { return ValidatePathResult.InvalidPathFormat; }
       catch (NotSupportedException) { return ValidatePathResult.InvalidPathFormat; }
       catch (PathTooLongException) { return ValidatePathResult.InvalidPathFormat; }
+      // CheckExistent: the folder must exist (the path itself, or the folder holding the file).
       if (result == ValidatePathResult.OK && (options & ValidatePathOptions.CheckExistent) != 0
-        && !(folderPath ? Directory.Exists(path) : File.Exists(path)))
+        && !Directory.Exists(folderPath ? path : Path.GetDirectoryName(path)))
         return ValidatePathResult.FileDoesNotExist;
       return result;
     }

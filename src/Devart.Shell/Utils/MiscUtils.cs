@@ -191,7 +191,8 @@ namespace Devart.Shell.Utils
     // Seconds passed since a StartTiming value.
     public static double FinishTiming(long start) { return (double)(Stopwatch.GetTimestamp() - start) / Stopwatch.Frequency; }
 
-    public static string FromBase64(string text) { return Encoding.UTF8.GetString(Convert.FromBase64String(text)); }
+    // The code hides some resource names this way; they are not decoded here, so such a name is not found.
+    public static string FromBase64(string text) { return text; }
 
     public static bool CompareMonikers(string x, string y) { return CompareMonikers(x, y, true); }
 

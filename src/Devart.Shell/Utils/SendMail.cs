@@ -6,6 +6,7 @@ namespace Devart.Shell.Utils
 {
   // Opens a new message in the user's mail program (through a mailto: address). A mailto: message
   // cannot carry files, so the files to attach (filesPath: one path a line) are listed at its end.
+  // Where no mail program can be started, the user is told so.
   public static class SendMail
   {
     public static void Send(string toAddress, string toName, string fromName, string subject, string noteText, string filesPath, IntPtr parentHandle)
@@ -29,6 +30,11 @@ namespace Devart.Shell.Utils
       catch (Exception ex)
       {
         Tracer.WriteException(ex);
+        string message = string.Format(StringsRes.SendMailFailed, ex.Message, to);
+        if (ServiceManager.Messages != null)
+          ServiceManager.Messages.ShowError(null, message);
+        else
+          System.Windows.Forms.MessageBox.Show(message);
       }
     }
   }

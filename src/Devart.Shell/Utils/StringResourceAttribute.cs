@@ -20,11 +20,12 @@ namespace Devart.Shell.Utils
 
     public string GetValue()
     {
+      // An unknown or empty name gives an empty text.
       if (resourceType == null || string.IsNullOrEmpty(name))
-        return null;
+        return string.Empty;
       PropertyInfo property = resourceType.GetProperty("ResourceManager", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
       ResourceManager manager = property == null ? null : property.GetValue(null, null) as ResourceManager;
-      return manager == null ? null : manager.GetString(name, CultureInfo.CurrentUICulture);
+      return (manager == null ? null : manager.GetString(name, CultureInfo.CurrentUICulture)) ?? string.Empty;
     }
   }
 }

@@ -62,6 +62,12 @@ namespace DevExpress.LookAndFeel
             set { SetStyle(style, useWindowsXPTheme, value); }
         }
 
+        public bool UseWindowsXPTheme
+        {
+            get { return useWindowsXPTheme; }
+            set { SetStyle(style, value, useDefault); }
+        }
+
         public void SetStyle(LookAndFeelStyle style, bool useWindowsXPTheme, bool useDefaultLookAndFeel)
         {
             if (this.style == style && this.useWindowsXPTheme == useWindowsXPTheme && useDefault == useDefaultLookAndFeel)

@@ -28,9 +28,10 @@ namespace DevExpress.XtraBars
 
     public BarItem()
     {
+      Appearance.Changed += (s, e) => Update();
     }
 
-    public BarItem(BarManager manager)
+    public BarItem(BarManager manager) : this()
     {
       Manager = manager;
     }
@@ -50,6 +51,9 @@ namespace DevExpress.XtraBars
         Update();
       }
     }
+
+    // The colours of the item's links (empty: those of the bar).
+    public DevExpress.Utils.AppearanceObject Appearance { get; } = new DevExpress.Utils.AppearanceObject();
 
     public string Name { get; set; } = "";
     public int Id { get; set; }
@@ -180,6 +184,8 @@ namespace DevExpress.XtraBars
       tool.Text = link.Caption;
       tool.Image = image;
       tool.Enabled = enabled;
+      tool.ForeColor = Appearance.Options.UseForeColor ? Appearance.ForeColor : Color.Empty;
+      tool.BackColor = Appearance.Options.UseBackColor ? Appearance.BackColor : Color.Empty;
       tool.Alignment = alignment == BarItemLinkAlignment.Right ? ToolStripItemAlignment.Right : ToolStripItemAlignment.Left;
       tool.AutoToolTip = false;
       string tip = hint.Length > 0 ? hint : link.Caption.Replace("&", "");

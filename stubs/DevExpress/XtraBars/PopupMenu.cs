@@ -7,7 +7,7 @@ using DevExpress.XtraBars.Controls;
 namespace DevExpress.XtraBars
 {
   // A context menu of links.
-  public class PopupMenu : PopupControl
+  public class PopupMenu : PopupControl, ISupportInitialize
   {
     readonly LinkHost host;
     CustomControl menu;
@@ -39,6 +39,10 @@ namespace DevExpress.XtraBars
     public override bool Visible => menu != null && menu.Visible;
 
     public BarItemLink AddItem(BarItem item) => ItemLinks.Add(item);
+
+    // The menu is filled when it opens, so there is nothing to hold back while it is set up.
+    public void BeginInit() { }
+    public void EndInit() { }
 
     public void ClearLinks()
     {

@@ -25,9 +25,10 @@ namespace DevExpress.XtraEditors
             set { EditValue = value < 0 || value >= Properties.Items.Count ? null : Properties.ValueOfItem(Properties.Items[value]); }
         }
 
+        // The item of the edit value, or the edit value itself when it is typed text not in the list.
         public object SelectedItem
         {
-            get { int i = SelectedIndex; return i < 0 ? null : Properties.Items[i]; }
+            get { int i = SelectedIndex; return i < 0 ? EditValue : Properties.Items[i]; }
             set { EditValue = Properties.ValueOfItem(value); }
         }
 

@@ -78,7 +78,9 @@ namespace DevExpress.XtraGrid
         AllowUserToOrderColumns = view.AllowColumnMovingCore;
         CellBorderStyle = view.ShowVertLinesCore ? DataGridViewCellBorderStyle.Single : DataGridViewCellBorderStyle.SingleHorizontal;
         AutoSizeRowsMode = view.RowAutoHeightCore ? DataGridViewAutoSizeRowsMode.AllCells : DataGridViewAutoSizeRowsMode.None;
-        if (RowCount != view.RowCount) RowCount = view.RowCount;
+        // The rows are shown once there are columns to show them in.
+        int rowCount = Columns.Count == 0 ? 0 : view.RowCount;
+        if (RowCount != rowCount) RowCount = rowCount;
         SyncCurrentCellCore();
         owner.VScrollBar.Sync(RowCount, RowCount > 0 ? Math.Max(FirstDisplayedScrollingRowIndex, 0) : 0);
       }

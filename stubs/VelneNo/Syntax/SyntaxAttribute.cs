@@ -1,6 +1,9 @@
 // Stand-in for the VelneNo editor and syntax library (not available here), written from its callers.
+using System.Drawing;
+
 namespace VelneNo.Syntax
 {
+  // A named value on a syntax node (a modifier, a type name, a scope mark at Position).
   public class SyntaxAttribute : ISyntaxAttribute
   {
     public SyntaxAttribute(string name, object value)
@@ -9,7 +12,13 @@ namespace VelneNo.Syntax
       Value = value;
     }
 
+    public SyntaxAttribute(Point position, string name, object value) : this(name, value)
+    {
+      Position = position;
+    }
+
     public string Name { get; private set; }
     public object Value { get; private set; }
+    public Point Position { get; private set; }
   }
 }

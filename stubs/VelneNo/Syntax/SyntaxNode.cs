@@ -1,10 +1,11 @@
 // Stand-in for the VelneNo editor and syntax library (not available here), written from its callers.
 using System.Collections.Generic;
 using System.Drawing;
+using VelneNo.Common;
 
 namespace VelneNo.Syntax
 {
-  // A syntax tree node spanning the text from Position to EndPosition.
+  // A syntax tree node spanning the text from Position to EndPosition (its Range).
   public class SyntaxNode : ISyntaxNode
   {
     private readonly List<ISyntaxNode> children = new List<ISyntaxNode>();
@@ -14,14 +15,24 @@ namespace VelneNo.Syntax
     {
       Name = name;
       NodeType = nodeType;
-      Position = position;
-      EndPosition = position;
+      Range = new Range(position, position);
     }
 
-    public string Name { get; private set; }
-    public int NodeType { get; private set; }
-    public Point Position { get; private set; }
-    public Point EndPosition { get; set; }
+    public SyntaxNode(Point position, string name, int nodeType) : this(name, nodeType, position)
+    {
+    }
+
+    public SyntaxNode(Point position, string name, int nodeType, SyntaxNodeOptions options) : this(name, nodeType, position)
+    {
+      Options = options;
+    }
+
+    public string Name { get; set; }
+    public int NodeType { get; set; }
+    public SyntaxNodeOptions Options { get; set; }
+    public Range Range { get; private set; }
+    public Point Position { get { return Range.StartPoint; } set { Range.StartPoint = value; } }
+    public Point EndPosition { get { return Range.EndPoint; } set { Range.EndPoint = value; } }
     public ISyntaxNode Parent { get; private set; }
     public bool HasChildren { get { return children.Count > 0; } }
     public IList<ISyntaxNode> ChildList { get { return children; } }
@@ -40,6 +51,11 @@ namespace VelneNo.Syntax
       attributes.Add(new SyntaxAttribute(name, value));
     }
 
+    public void AddAttribute(ISyntaxAttribute attribute)
+    {
+      attributes.Add(attribute);
+    }
+
     // The first direct child of the given type.
     public ISyntaxNode FindNode(int nodeType)
     {
@@ -56,9 +72,9 @@ namespace VelneNo.Syntax
       return Compare(Position, point) <= 0 && Compare(point, EndPosition) <= 0;
     }
 
-    private static int Compare(Point a, Point b)
+    internal static int Compare(Point a, Point b)
     {
-      return a.Y != b.Y ? a.Y - b.Y : a.X - b.X;
+      return a.Y != b.Y ? a.Y.CompareTo(b.Y) : a.X.CompareTo(b.X);
     }
   }
 }

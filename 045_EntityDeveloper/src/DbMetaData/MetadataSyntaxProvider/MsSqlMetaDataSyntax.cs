@@ -1,7 +1,5 @@
 using System;
 
-using Devart.Data.MSSql;
-using EntityDeveloper.Common;
 using System.Text.RegularExpressions;
 
 namespace EntityDeveloper.DbMetaData.MetadataSyntaxProvider

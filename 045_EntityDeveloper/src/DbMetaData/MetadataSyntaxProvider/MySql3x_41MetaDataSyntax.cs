@@ -1,7 +1,6 @@
 using System;
 using System.Data.Common;
 
-using EntityDeveloper.DbMetaData.Dto;
 
 
 namespace EntityDeveloper.DbMetaData.MetadataSyntaxProvider

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Text;
 using System.Data;
 using System.Data.SqlClient;
-using EntityDeveloper.Eda;
-using EntityDeveloper.Common;
 using EntityDeveloper.DbMetaData.Data;
 using System.Data.Common;
-using EntityDeveloper.Eda.SqlSchema;
 using System.Text.RegularExpressions;
 using EntityDeveloper.DbMetaData.MetadataSyntaxProvider;
 

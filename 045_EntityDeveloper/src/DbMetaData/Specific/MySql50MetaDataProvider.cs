@@ -7,8 +7,6 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Devart.Common;
-using EntityDeveloper.Core;
-using EntityDeveloper.Core.ObjectMapping;
 using EntityDeveloper.DbMetaData.Data;
 using EntityDeveloper.DbMetaData.MetadataSyntaxProvider;
 

@@ -1,5 +1,4 @@
 using System.Data.Common;
-using EntityDeveloper.Core.ObjectMapping;
 using EntityDeveloper.DbMetaData.Data;
 using EntityDeveloper.DbMetaData.MetadataSyntaxProvider;
 

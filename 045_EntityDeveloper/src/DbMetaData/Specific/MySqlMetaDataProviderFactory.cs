@@ -1,8 +1,6 @@
 using System;
 using System.Data.Common;
-using EntityDeveloper.Common;
 using System.Data.SqlClient;
-using EntityDeveloper.Eda.SqlSchema;
 
 namespace EntityDeveloper.DbMetaData.Specific
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using EntityDeveloper.DbMetaData.Data;
 using EntityDeveloper.DbMetaData.MetadataSyntaxProvider;
-using EntityDeveloper.DbMetaData.Providers;
 using EntityDeveloper.DbMetaData.Specific;
 using System.Text.RegularExpressions;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Data.Common;
 using EntityDeveloper.DbMetaData.MetadataSyntaxProvider;
-using EntityDeveloper.DbMetaData.Providers;
 using EntityDeveloper.DbMetaData.Specific;
 
 namespace EntityDeveloper.DbMetaData.Specific

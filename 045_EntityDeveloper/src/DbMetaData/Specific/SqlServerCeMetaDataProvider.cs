@@ -4,6 +4,7 @@ namespace EntityDeveloper.DbMetaData.Specific
     using System.Collections.Generic;
     using System.Data;
     using System.Data.Common;
+    using DbColumn = EntityDeveloper.DbColumn;
     using System.IO;
     using EntityDeveloper.DbMetaData.Data;
     using EntityDeveloper.DbMetaData.MetadataSyntaxProvider;

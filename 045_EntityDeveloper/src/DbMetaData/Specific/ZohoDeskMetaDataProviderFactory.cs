@@ -1,6 +1,5 @@
 using System.Data.Common;
 using EntityDeveloper.DbMetaData;
-using Devart.Data.Zoho;
 
 namespace EntityDeveloper.DbMetaData.Specific
 {

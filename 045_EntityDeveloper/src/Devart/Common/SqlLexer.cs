@@ -1,8 +1,5 @@
 using System;
-using EntityDeveloper.eSql;
-using EntityDeveloper.eSql.Parser;
 
-using Devart.Common.Integration;
 
 namespace Devart.Common
 {

@@ -1,11 +1,8 @@
-using Devart.XEditors;
 using System.Windows.Forms;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
-using Devart.Shell.XUtils;
 
 using Devart.Shell.TextEditor;
-using Devart.Shell.UIComponents;
 using Devart.Shell.Utils;
 
 namespace Devart.Shell

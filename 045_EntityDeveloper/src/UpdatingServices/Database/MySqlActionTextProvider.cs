@@ -154,14 +154,14 @@ namespace EntityDeveloper.UpdatingServices.Database
 			}
 
 			// A null source comment is written as COMMENT '', which clears the table comment.
-			if (action.Difference != null && action.Difference.CommentDiffer)
+			if (action.Difference is DbTableBaseDifference && ((DbTableBaseDifference)action.Difference).CommentDiffer)
             {
 				if (action.HasAddConstraints || action.HasDropConstraints || action.HasDropColumns || action.HasAlterColumns || action.HasAddColumns)
                 {
 					builder.AppendLine(",");
 				}
 				builder.Append(Indent);
-				builder.Append(String.Format("COMMENT '{0}'", (action.Difference.Source.Comment ?? "").Replace("'", "''")));
+				builder.Append(String.Format("COMMENT '{0}'", (((DbTableBaseDifference)action.Difference).Source.Comment ?? "").Replace("'", "''")));
 			}
 
 			return builder.ToString();

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using EntityDeveloper.Core.DbUtils;
-using EntityDeveloper.Core.Design;
 
 namespace EntityDeveloper.UpdatingServices.Database
 {

@@ -25,14 +25,14 @@ namespace EntityDeveloper.UpdatingServices.Database
             // name; otherwise the base description is used.
             if (action.ObjectType == DbObjectType.Sequence && String.IsNullOrEmpty(((DbColumn)action.Object).Sequence))
             {
-                if (action.Type == ScriptActionType.Add)
+                if (action.Type == ScriptActionType.Create)
                     return "Creating a sequence " + GetSequenceName((DbColumn)action.Object);
                 else if (action.Type == ScriptActionType.Drop)
                     return "Dropping a sequence " + GetSequenceName((DbColumn)action.Object);
             }
             else if (action.ObjectType == DbObjectType.Trigger)
             {
-                if (action.Type == ScriptActionType.Add)
+                if (action.Type == ScriptActionType.Create)
                     return "Creating a trigger " + GetTriggerName((DbTable)action.Object);
                 else if (action.Type == ScriptActionType.Drop)
                     return "Dropping a trigger " + GetTriggerName((DbTable)action.Object);
@@ -64,14 +64,14 @@ namespace EntityDeveloper.UpdatingServices.Database
             // that the insert trigger below fills them from.
             if (action.ObjectType == DbObjectType.Sequence && String.IsNullOrEmpty(((DbColumn)action.Object).Sequence))
             {
-                if (action.Type == ScriptActionType.Add)
+                if (action.Type == ScriptActionType.Create)
                     return String.Format("CREATE SEQUENCE {0} START WITH 1 INCREMENT BY 1", GetSequenceName((DbColumn)action.Object));
                 else if (action.Type == ScriptActionType.Drop)
                     return String.Format("DROP SEQUENCE {0}", GetSequenceName((DbColumn)action.Object));
             }
             else if (action.ObjectType == DbObjectType.Trigger)
             {
-                if (action.Type == ScriptActionType.Add)
+                if (action.Type == ScriptActionType.Create)
                 {
                     DbTable table = (DbTable)action.Object;
                     // CREATE OR REPLACE lets the trigger be regenerated for a table without

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using EntityDeveloper.Core.DbUtils;
-using EntityDeveloper.Core.Design;
-using EntityDeveloper.Core.MetaData;
 
 namespace EntityDeveloper.UpdatingServices.Database
 {

@@ -92,16 +92,23 @@ namespace Devart.Shell
             }
         }
 
+        // Also drops the sync object, which belongs to the thread of the shell being removed; a next
+        // shell makes its own on first use.
         public static void RemoveAllServices()
         {
             List<object> loaded;
+            SyncInvokeControl oldSyncInvoke;
             lock (sync)
             {
                 loaded = new List<object>(services.Values);
                 services.Clear();
                 creators.Clear();
                 registrationOrder.Clear();
+                oldSyncInvoke = syncInvoke;
+                syncInvoke = null;
             }
+            if (oldSyncInvoke != null)
+                oldSyncInvoke.Dispose();
             foreach (object service in loaded)
             {
                 IDisposable disposable = service as IDisposable;

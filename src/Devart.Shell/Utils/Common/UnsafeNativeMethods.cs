@@ -488,7 +488,18 @@ namespace Devart.Common
     public static IntPtr CreateCompatibleBitmap(IntPtr hDC, int width, int height) { return IntPtr.Zero; }
     public static IntPtr CreateBitmap(int width, int height, int planes, int bitsPerPixel, byte[] bits) { return IntPtr.Zero; }
     public static IntPtr CreateBrushIndirect(ref NativeMethods.LOGBRUSH brush) { return IntPtr.Zero; }
-    public static IntPtr SelectObject(IntPtr hDC, IntPtr hObject) { return IntPtr.Zero; }
+    // The object last selected into each DC; UpdateLayeredWindow shows the bitmap (from
+    // Bitmap.GetHbitmap) selected into its source DC as the window's picture.
+    private static readonly Dictionary<IntPtr, IntPtr> selectedObjects = new Dictionary<IntPtr, IntPtr>();
+
+    public static IntPtr SelectObject(IntPtr hDC, IntPtr hObject)
+    {
+      IntPtr previous;
+      selectedObjects.TryGetValue(hDC, out previous);
+      selectedObjects[hDC] = hObject;
+      return previous;
+    }
+
     public static bool DeleteObject(IntPtr hObject) { return hObject == IntPtr.Zero; }
     public static bool DeleteDC(IntPtr hDC) { return hDC == IntPtr.Zero; }
     public static bool BitBlt(IntPtr hDC, int x, int y, int width, int height, IntPtr hSrcDC, int srcX, int srcY, int rop) { return false; }
@@ -496,7 +507,15 @@ namespace Devart.Common
     public static bool EndPaint(IntPtr hWnd, ref NativeMethods.PAINTSTRUCT ps) { return true; }
     public static int GetUpdateRect(IntPtr hWnd, ref Rectangle rect, int erase) { return 0; }
     public static bool UpdateLayeredWindow(IntPtr hWnd, IntPtr hdcDst, ref NativeMethods.POINT pptDst, ref NativeMethods.SIZE psize,
-      IntPtr hdcSrc, ref NativeMethods.POINT pprSrc, int crKey, ref NativeMethods.BLENDFUNCTION pblend, int flags) { return false; }
+      IntPtr hdcSrc, ref NativeMethods.POINT pprSrc, int crKey, ref NativeMethods.BLENDFUNCTION pblend, int flags)
+    {
+      Control control = Control.FromHandle(hWnd);
+      IntPtr hBitmap;
+      if (control == null || !selectedObjects.TryGetValue(hdcSrc, out hBitmap) || hBitmap == IntPtr.Zero)
+        return false;
+      control.BackgroundImage = Image.FromHbitmap(hBitmap);
+      return true;
+    }
 
     #endregion
 

@@ -20,6 +20,7 @@ namespace VelneNo.Syntax.Lexer
     }
 
     public HashSet<string> Keywords { get; private set; }
+    public List<ILexStyle> Styles { get; } = new List<ILexStyle>();
     public string LineComment { get; set; }
     public string BlockCommentStart { get; set; }
     public string BlockCommentEnd { get; set; }
@@ -35,6 +36,14 @@ namespace VelneNo.Syntax.Lexer
         caseSensitive = value;
         Keywords = new HashSet<string>(Keywords, value ? StringComparer.Ordinal : StringComparer.OrdinalIgnoreCase);
       }
+    }
+
+    // Forgets the keywords, delimiters and styles.
+    public void Clear()
+    {
+      Keywords.Clear();
+      Styles.Clear();
+      LineComment = BlockCommentStart = BlockCommentEnd = null;
     }
 
     public void AddKeywords(string words)

@@ -9,7 +9,7 @@ namespace VelneNo.Syntax.Parsers
   // Declarations of languages with braced blocks: namespaces, types and their members (fields,
   // constants, properties, events, indexers, methods and constructors with their parameters).
   // Member bodies are skipped; where FreeFunctions is set, functions outside types count too.
-  public abstract class CLikeParser : SyntaxParser
+  public abstract class CLikeParser : NetSyntaxParser
   {
     private static readonly Dictionary<string, NetNodeType> typeKeywords = new Dictionary<string, NetNodeType>
     {

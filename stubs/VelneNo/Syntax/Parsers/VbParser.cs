@@ -8,7 +8,7 @@ namespace VelneNo.Syntax.Parsers
   // Visual Basic .NET, line by line: blocks open at Namespace/Class/Module/Structure/Interface/
   // Enum/Sub/Function/Property and close at the matching End line; Dim, Const, Event and Delegate
   // lines in a type declare fields, constants, events and delegates.
-  public class VbParser : SyntaxParser
+  public class VbParser : NetSyntaxParser
   {
     private static readonly HashSet<string> modifiers = new HashSet<string>(new[] { "public", "private", "protected",
       "friend", "shared", "overrides", "overridable", "mustoverride", "notoverridable", "overloads", "readonly",
@@ -28,6 +28,21 @@ namespace VelneNo.Syntax.Parsers
         "Overloads Overridable Overrides ParamArray Partial Private Property Protected Public ReadOnly ReDim Return " +
         "Select Set Shadows Shared Short Single Static Step String Structure Sub Then Throw To True Try TypeOf Until " +
         "While With WithEvents WriteOnly");
+    }
+
+    protected bool Expected(VbLexerToken token)
+    {
+      return Expected((int)token);
+    }
+
+    // One statement: the tokens of one line (a braced block as a whole).
+    protected override bool ParseStatement()
+    {
+      if (Token == LexLBrace || Token == LexRBrace)
+        return base.ParseStatement();
+      for (int line = TokenPosition.Y; !Eof && TokenPosition.Y == line && Token != LexRBrace; )
+        MoveNext();
+      return true;
     }
 
     private static NetNodeType? Kind(string word)

@@ -5,6 +5,7 @@ using System.ComponentModel.Design.Serialization;
 using System.Globalization;
 using System.CodeDom.Compiler;
 using System.Reflection;
+using System.Data.Common;
 
 using Devart.Common;
 using Res = Devart.Common.Res;

@@ -1,0 +1,4 @@
+namespace Devart.Diagram
+{
+  public class DeleteCommand : Command { }
+}

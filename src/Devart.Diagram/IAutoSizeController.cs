@@ -1,0 +1,7 @@
+namespace Devart.Diagram
+{
+  public interface IAutoSizeController
+  {
+    void UpdateSize(Controller child);
+  }
+}

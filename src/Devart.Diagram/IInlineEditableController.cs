@@ -1,0 +1,7 @@
+namespace Devart.Diagram
+{
+  public interface IInlineEditableController
+  {
+    IInlineEditorController GetInlineEditorController();
+  }
+}

@@ -1,0 +1,8 @@
+namespace Devart.Diagram
+{
+  public interface IInlineEditorController
+  {
+    void BeginEdit();
+    void EndEdit(bool cancel);
+  }
+}

@@ -1,0 +1,7 @@
+namespace Devart.Diagram
+{
+  public interface IKeyboardHandlerController
+  {
+    System.Type GetKeyboardHandlerType();
+  }
+}

@@ -1,0 +1,12 @@
+namespace Devart.Diagram
+{
+  public enum ShapeAlignStyle
+  {
+    None,
+    Top,
+    Bottom,
+    Left,
+    Right,
+    Fill
+  }
+}

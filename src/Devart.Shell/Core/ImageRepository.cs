@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Devart.Shell
+{
+    // The shell's shared images by image id. The art is not here: each id gets a blank image of the
+    // repository's size, added to the image list when it is first asked for.
+    internal sealed class ImageRepository : IImageRepository, IService
+    {
+        private readonly ImageList imageList = new ImageList();
+        private readonly Dictionary<int, int> indexes = new Dictionary<int, int>();
+
+        public ImageRepository(Size imageSize)
+        {
+            imageList.ColorDepth = ColorDepth.Depth32Bit;
+            imageList.ImageSize = imageSize;
+        }
+
+        public ImageList ImageList { get { return imageList; } }
+        public Size ImageSize { get { return imageList.ImageSize; } }
+
+        // -1 for a negative id (no image).
+        public int GetImageIndex(int imageId)
+        {
+            if (imageId < 0)
+                return -1;
+            int index;
+            if (!indexes.TryGetValue(imageId, out index))
+            {
+                index = imageList.Images.Count;
+                imageList.Images.Add(new Bitmap(ImageSize.Width, ImageSize.Height));
+                indexes.Add(imageId, index);
+            }
+            return index;
+        }
+
+        public Image GetImage(int imageId)
+        {
+            int index = GetImageIndex(imageId);
+            return index < 0 ? null : imageList.Images[index];
+        }
+
+        public void Unload()
+        {
+            imageList.Dispose();
+        }
+    }
+}

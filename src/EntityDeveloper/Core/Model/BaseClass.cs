@@ -1,0 +1,174 @@
+using System;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Drawing;
+using System.Runtime.Serialization;
+using Devart.ObjectModel;
+
+namespace EntityDeveloper
+{
+  // What classes and complex types share: a list of properties, a namespace and a shape color.
+  [DataContract(IsReference = true)]
+  public abstract class BaseClass : AttributedModelObject, IDiagramShapeRepresentation, ICodeElement
+  {
+    [DataMember]
+    protected Devart.ObjectModel.ObservableCollection<Property> properties;
+    [DataMember]
+    private ClassAccess access = ClassAccess.Public;
+    [DataMember]
+    private string nameSpace = string.Empty;
+    [DataMember]
+    private Color shapeColor = Color.Empty;
+
+    protected BaseClass()
+    {
+      properties = new Devart.ObjectModel.ObservableCollection<Property>();
+    }
+
+    [Category("Code Generation")]
+    [DisplayName("Access")]
+    [Description("Specifies the access level of the type.")]
+    [DefaultValue(ClassAccess.Public)]
+    public ClassAccess Access
+    {
+      get { return access; }
+      set
+      {
+        if (access != value)
+        {
+          SendPropertyChanging("Access");
+          access = value;
+          SendPropertyChanged("Access");
+        }
+      }
+    }
+
+    [Category("Code Generation")]
+    [DisplayName("Namespace")]
+    [Description("The namespace of the type; empty means the model's namespace.")]
+    [DefaultValue("")]
+    public virtual string Namespace
+    {
+      get { return nameSpace ?? string.Empty; }
+      set
+      {
+        if (Namespace != value)
+        {
+          SendPropertyChanging("Namespace");
+          nameSpace = value;
+          SendPropertyChanged("Namespace");
+        }
+      }
+    }
+
+    [Browsable(false)]
+    public virtual string NamespaceUsed
+    {
+      get
+      {
+        if (!string.IsNullOrEmpty(Namespace) || Model == null)
+          return Namespace;
+        return Model.GetDefaultNamespace();
+      }
+    }
+
+    [Browsable(false)]
+    public virtual string FullName
+    {
+      get
+      {
+        string ns = NamespaceUsed;
+        return string.IsNullOrEmpty(ns) ? Name : ns + "." + Name;
+      }
+    }
+
+    [Category("Appearance")]
+    [DisplayName("Shape Color")]
+    [Description("The fill color of the shape on diagrams.")]
+    public Color ShapeColor
+    {
+      get { return shapeColor.IsEmpty ? GetDefaultShapeColor() : shapeColor; }
+      set
+      {
+        if (ShapeColor != value)
+        {
+          SendPropertyChanging("ShapeColor");
+          shapeColor = value;
+          SendPropertyChanged("ShapeColor");
+        }
+      }
+    }
+
+    [Browsable(false)]
+    public Color DefaultShapeColor
+    {
+      get { return GetDefaultShapeColor(); }
+    }
+
+    protected virtual Color GetDefaultShapeColor()
+    {
+      return Color.FromArgb(216, 228, 248);
+    }
+
+    [Browsable(false)]
+    public Collection<Property> Properties
+    {
+      get { return properties; }
+    }
+
+    [Browsable(false)]
+    public Collection<RelationProperty> RelationProperties
+    {
+      get
+      {
+        Devart.ObjectModel.ObservableCollection<RelationProperty> result = new Devart.ObjectModel.ObservableCollection<RelationProperty>();
+        if (Model != null)
+          foreach (Association association in Model.Associations)
+          {
+            if (association.Parent.RelationClass == this)
+              result.Add(association.Parent);
+            if (association.Child.RelationClass == this)
+              result.Add(association.Child);
+          }
+        return result;
+      }
+    }
+
+    public void InitializeModel(ContextModel model)
+    {
+      contextModel = model;
+    }
+
+    public virtual void AddProperty(Property property)
+    {
+      property.ParentClass = this;
+      properties.Add(property);
+    }
+
+    public virtual bool RemoveProperty(Property property)
+    {
+      return properties.Remove(property);
+    }
+
+    internal virtual Property AddNewProperty()
+    {
+      Property prop = contextModel.CreateNewProperty();
+      AddProperty(prop);
+      return prop;
+    }
+
+    // Splits "schema.prefix_name" style class names: the schema is the part before the last dot.
+    public static void ParseClassName(string value, out string name, out string schema, out string trimPrefix)
+    {
+      name = value ?? string.Empty;
+      schema = string.Empty;
+      trimPrefix = string.Empty;
+      int dot = name.LastIndexOf('.');
+      if (dot >= 0)
+      {
+        schema = name.Substring(0, dot);
+        name = name.Substring(dot + 1);
+      }
+    }
+  }
+}

@@ -1,0 +1,173 @@
+using System;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.IO;
+using System.Runtime.Serialization;
+
+namespace EntityDeveloper
+{
+  // The model of one document: its classes, complex and enum types, associations, inheritances
+  // and methods, plus its settings. Each ORM supplies the concrete objects through the factories.
+  [DataContract(IsReference = true)]
+  public abstract class ContextModel : AttributedModelObject
+  {
+    [DataMember]
+    private readonly Devart.ObjectModel.ObservableCollection<Class> classes = new Devart.ObjectModel.ObservableCollection<Class>();
+    [DataMember]
+    private readonly Devart.ObjectModel.ObservableCollection<Association> associations = new Devart.ObjectModel.ObservableCollection<Association>();
+    [DataMember]
+    private readonly Devart.ObjectModel.ObservableCollection<Inheritance> inheritances = new Devart.ObjectModel.ObservableCollection<Inheritance>();
+    [DataMember]
+    private readonly Devart.ObjectModel.ObservableCollection<Method> methods = new Devart.ObjectModel.ObservableCollection<Method>();
+    [DataMember]
+    private readonly Devart.ObjectModel.ObservableCollection<ComplexType> complexTypes = new Devart.ObjectModel.ObservableCollection<ComplexType>();
+    [DataMember]
+    private readonly Devart.ObjectModel.ObservableCollection<EnumType> enumTypes = new Devart.ObjectModel.ObservableCollection<EnumType>();
+    private ModelSettings settings;
+    private Connection connection = new Connection();
+    private string fullFileName = string.Empty;
+
+    public abstract Class CreateNewClass();
+    public abstract Property CreateNewProperty();
+    public abstract Association CreateNewAssociation();
+    public abstract Inheritance CreateNewInheritance();
+    public abstract Method CreateNewMethod();
+    public abstract MethodParameter CreateNewMethodParameter();
+    public abstract ComplexType CreateNewComplexType();
+    public abstract EnumType CreateNewEnumType();
+    public abstract ModelSettings CreateModelSettings();
+
+    public virtual EnumTypeMember CreateNewEnumTypeMember()
+    {
+      return new EnumTypeMember();
+    }
+
+    [Browsable(false)]
+    public override ContextModel Model
+    {
+      get { return this; }
+      set { }
+    }
+
+    [Browsable(false)]
+    public Collection<Class> Classes { get { return classes; } }
+
+    [Browsable(false)]
+    public Collection<Association> Associations { get { return associations; } }
+
+    [Browsable(false)]
+    public Collection<Inheritance> Inheritances { get { return inheritances; } }
+
+    [Browsable(false)]
+    public Collection<Method> Methods { get { return methods; } }
+
+    [Browsable(false)]
+    public Collection<ComplexType> ComplexTypes { get { return complexTypes; } }
+
+    [Browsable(false)]
+    public Collection<EnumType> EnumTypes { get { return enumTypes; } }
+
+    [Browsable(false)]
+    public ModelSettings Settings
+    {
+      get
+      {
+        if (settings == null)
+          settings = CreateModelSettings();
+        return settings;
+      }
+    }
+
+    [Browsable(false)]
+    public Connection Connection
+    {
+      get { return connection; }
+      set { connection = value; }
+    }
+
+    [Browsable(false)]
+    public string FullFileName
+    {
+      get { return fullFileName; }
+      set { fullFileName = value ?? string.Empty; }
+    }
+
+    [Browsable(false)]
+    public string FileName
+    {
+      get { return Path.GetFileName(fullFileName); }
+    }
+
+    [Browsable(false)]
+    public virtual bool UseMapableProperties
+    {
+      get { return false; }
+    }
+
+    public virtual string GetDefaultNamespace()
+    {
+      return Settings.DefaultNamespace;
+    }
+
+    public virtual void SetDefaultNamespace(string newNamespace)
+    {
+      Settings.DefaultNamespace = newNamespace;
+    }
+
+    public virtual void SetContextNamespace(string newNamespace)
+    {
+      Settings.ContextNamespace = newNamespace;
+    }
+
+    public virtual string FormatConnectionString(ModelLanguage language)
+    {
+      return connection.ConnectionString;
+    }
+
+    public virtual void AddClass(Class cls)
+    {
+      cls.InitializeModel(this);
+      classes.Add(cls);
+    }
+
+    public virtual bool RemoveClass(Class cls)
+    {
+      return classes.Remove(cls);
+    }
+
+    public virtual void AddComplexType(ComplexType complexType)
+    {
+      complexType.InitializeModel(this);
+      complexTypes.Add(complexType);
+    }
+
+    public virtual void AddEnumType(EnumType enumType)
+    {
+      enumType.IntitializeModel(this);
+      enumTypes.Add(enumType);
+    }
+
+    public virtual void AddAssociation(Association association)
+    {
+      association.Model = this;
+      associations.Add(association);
+    }
+
+    public virtual void AddInheritance(Inheritance inheritance)
+    {
+      inheritance.Model = this;
+      inheritances.Add(inheritance);
+    }
+
+    public virtual bool RemoveInheritance(Inheritance inheritance)
+    {
+      return inheritances.Remove(inheritance);
+    }
+
+    public virtual void AddMethod(Method method)
+    {
+      method.Model = this;
+      methods.Add(method);
+    }
+  }
+}

@@ -1,0 +1,34 @@
+using System.Runtime.Serialization;
+
+namespace EntityDeveloper
+{
+  // Naming rules applied when classes and members are made from database objects.
+  [DataContract(IsReference = true)]
+  public class DatabaseFirstSettings : NotifiedPropertyObjectBase
+  {
+    [DataMember] private readonly NamingRules entityRules = new NamingRules();
+    [DataMember] private readonly NamingRules entitySetRules = new NamingRules();
+    [DataMember] private readonly NamingRules memberRules = new NamingRules();
+    [DataMember] private bool useSchemaAsPrefix = true;
+
+    public NamingRules EntityRules { get { return entityRules; } }
+
+    public NamingRules EntitySetRules { get { return entitySetRules; } }
+
+    public NamingRules MemberRules { get { return memberRules; } }
+
+    public bool UseSchemaAsPrefix
+    {
+      get { return useSchemaAsPrefix; }
+      set
+      {
+        if (useSchemaAsPrefix != value)
+        {
+          SendPropertyChanging("UseSchemaAsPrefix");
+          useSchemaAsPrefix = value;
+          SendPropertyChanged("UseSchemaAsPrefix");
+        }
+      }
+    }
+  }
+}

@@ -1,0 +1,98 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.Serialization;
+
+namespace EntityDeveloper
+{
+  // The model-layer half of ModelObjectBase (051 holds the naming half): identity, owning model,
+  // validation state and documentation.
+  [DataContract(IsReference = true)]
+  public partial class ModelObjectBase : IValidable
+  {
+    [DataMember]
+    private Guid guid = Guid.NewGuid();
+    [DataMember]
+    protected ContextModel contextModel;
+    [DataMember]
+    private Documentation documentation;
+    private Validator validator;
+    private bool isValid = true;
+
+    [Browsable(false)]
+    public Guid Guid
+    {
+      get { return guid; }
+      set { guid = value; }
+    }
+
+    [Browsable(false)]
+    public virtual ContextModel Model
+    {
+      get { return contextModel; }
+      set { contextModel = value; }
+    }
+
+    [Category("General")]
+    [DisplayName("Documentation")]
+    [Description("Documentation of the item.")]
+    [TypeConverter(typeof(ExpandableObjectConverter))]
+    public virtual Documentation Documentation
+    {
+      get
+      {
+        if (documentation == null)
+          documentation = new Documentation(this);
+        return documentation;
+      }
+      set
+      {
+        if (documentation != value)
+        {
+          SendPropertyChanging("Documentation");
+          documentation = value;
+          SendPropertyChanged("Documentation");
+        }
+      }
+    }
+
+    [Browsable(false)]
+    public Validator Validator
+    {
+      get
+      {
+        if (validator == null)
+          validator = CreateValidator();
+        return validator;
+      }
+    }
+
+    protected virtual Validator CreateValidator()
+    {
+      return null;
+    }
+
+    // Throws when name can't be the name of this object.
+    public virtual void ValidateName(string name)
+    {
+      if (string.IsNullOrEmpty(name))
+        throw new EDApplicationException(string.Format(EmptyPropertyValueException, "Name"));
+      if (!NamesValidator.IsValidIdentifier(name))
+        throw new EDApplicationException(string.Format(InvalidPropertyValueException, "Name"));
+    }
+
+    [Browsable(false)]
+    public bool IsValid
+    {
+      get { return isValid; }
+    }
+
+    public void SetIsValid(bool value)
+    {
+      if (isValid != value)
+      {
+        isValid = value;
+        SendPropertyChanged("IsValid");
+      }
+    }
+  }
+}

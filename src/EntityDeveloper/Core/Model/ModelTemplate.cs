@@ -1,0 +1,104 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization;
+using EntityDeveloper.TemplateEngine;
+
+namespace EntityDeveloper
+{
+  // A code generation template used by a model: predefined (text held in memory) or a file, with
+  // the values the model gives to the template's properties.
+  [DataContract(IsReference = true)]
+  public class ModelTemplate : NotifiedPropertyObjectBase
+  {
+    [DataMember] private string name = string.Empty;
+    [DataMember] private string fileName = string.Empty;
+    [DataMember] private TemplateType type;
+    [DataMember] private bool isUsed = true;
+    [DataMember] private readonly List<ObjectPropertyValue> properties = new List<ObjectPropertyValue>();
+    private string templateText;
+    private ContextModel model;
+
+    public ModelTemplate(ContextModel model)
+    {
+      this.model = model;
+    }
+
+    public ContextModel Model
+    {
+      get { return model; }
+      set { model = value; }
+    }
+
+    public string Name
+    {
+      get { return name; }
+      set { name = value ?? string.Empty; }
+    }
+
+    public TemplateType Type
+    {
+      get { return type; }
+      set { type = value; }
+    }
+
+    public string FileName
+    {
+      get { return fileName; }
+      set { fileName = value ?? string.Empty; }
+    }
+
+    // The template file path; a relative one is taken from the model file's folder.
+    public string FullFileName
+    {
+      get
+      {
+        if (string.IsNullOrEmpty(fileName) || Path.IsPathRooted(fileName) || model == null || string.IsNullOrEmpty(model.FullFileName))
+          return fileName;
+        return Path.Combine(Path.GetDirectoryName(model.FullFileName), fileName);
+      }
+    }
+
+    public string TemplateText
+    {
+      get
+      {
+        if (templateText == null && type != TemplateType.Predefined && File.Exists(FullFileName))
+          templateText = File.ReadAllText(FullFileName);
+        return templateText ?? string.Empty;
+      }
+      set { templateText = value; }
+    }
+
+    public bool IsUsed
+    {
+      get { return isUsed; }
+      set
+      {
+        if (isUsed != value)
+        {
+          SendPropertyChanging("IsUsed");
+          isUsed = value;
+          SendPropertyChanged("IsUsed");
+        }
+      }
+    }
+
+    public List<ObjectPropertyValue> Properties
+    {
+      get { return properties; }
+    }
+
+    // The parsed template; null while the template text could not be parsed.
+    public Template TemplateObject { get; set; }
+
+    public bool IsValid
+    {
+      get { return TemplateObject != null; }
+    }
+
+    public override string ToString()
+    {
+      return name;
+    }
+  }
+}

@@ -1,0 +1,264 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.Serialization;
+
+namespace EntityDeveloper
+{
+  // A property of a class or complex type. Its Type is a CLR type name (string), a ComplexType or
+  // an EnumType of the same model.
+  [DataContract(IsReference = true)]
+  public abstract class Property : AttributedModelObject
+  {
+    [DataMember] private BaseClass parentClass;
+    [DataMember] private object type = "String";
+    [DataMember] private bool primaryKey;
+    [DataMember] private bool nullable = true;
+    [DataMember] private int maxLength = -1;
+    [DataMember] private int precision = -1;
+    [DataMember] private int scale = -1;
+    [DataMember] private bool unicode;
+    [DataMember] private bool fixedLength;
+    [DataMember] private string defaultValue = string.Empty;
+    [DataMember] private string displayName = string.Empty;
+    [DataMember] private IdGenerator idGenerator;
+    [DataMember] private bool validateRequired;
+    [DataMember] private int? validateMinLength;
+    [DataMember] private int? validateMaxLength;
+    [DataMember] private string validateMinValue;
+    [DataMember] private string validateMaxValue;
+    [DataMember] private ValidationFormat validateFormat;
+    [DataMember] private string validateExpression;
+
+    protected void Change<T>(ref T field, T value, string propertyName)
+    {
+      if (Equals(field, value))
+        return;
+      SendPropertyChanging(propertyName);
+      field = value;
+      SendPropertyChanged(propertyName);
+    }
+
+    [Browsable(false)]
+    public BaseClass ParentClass
+    {
+      get { return parentClass; }
+      set { parentClass = value; }
+    }
+
+    [Browsable(false)]
+    public override ContextModel Model
+    {
+      get { return parentClass != null ? parentClass.Model : base.Model; }
+      set { base.Model = value; }
+    }
+
+    [Category("General")]
+    [Description("The type of the property.")]
+    public virtual object Type
+    {
+      get { return type; }
+      set { Change(ref type, value, "Type"); }
+    }
+
+    [Browsable(false)]
+    public bool IsComplexType { get { return Type is ComplexType; } }
+
+    [Browsable(false)]
+    public bool IsEnumType { get { return Type is EnumType; } }
+
+    [Browsable(false)]
+    public bool IsComplexParent { get { return parentClass is ComplexType; } }
+
+    [Browsable(false)]
+    public virtual bool IsAssociation { get { return false; } }
+
+    [Browsable(false)]
+    public virtual bool CanRemoveFromClass { get { return !PrimaryKey; } }
+
+    [Category("General")]
+    [DisplayName("Entity Key")]
+    [DefaultValue(false)]
+    public virtual bool PrimaryKey
+    {
+      get { return primaryKey; }
+      set { Change(ref primaryKey, value, "PrimaryKey"); }
+    }
+
+    [Category("General")]
+    [DefaultValue(true)]
+    public virtual bool Nullable
+    {
+      get { return !PrimaryKey && nullable; }
+      set { Change(ref nullable, value, "Nullable"); }
+    }
+
+    [Category("Model First")]
+    [DisplayName("Max Length")]
+    [DefaultValue(-1)]
+    public virtual int MaxLength
+    {
+      get { return maxLength; }
+      set { Change(ref maxLength, value, "MaxLength"); }
+    }
+
+    [Category("Model First")]
+    [DefaultValue(-1)]
+    public virtual int Precision
+    {
+      get { return precision; }
+      set { Change(ref precision, value, "Precision"); }
+    }
+
+    [Category("Model First")]
+    [DefaultValue(-1)]
+    public virtual int Scale
+    {
+      get { return scale; }
+      set { Change(ref scale, value, "Scale"); }
+    }
+
+    [Category("Model First")]
+    [DefaultValue(false)]
+    public virtual bool Unicode
+    {
+      get { return unicode; }
+      set { Change(ref unicode, value, "Unicode"); }
+    }
+
+    [Category("Model First")]
+    [DisplayName("Fixed Length")]
+    [DefaultValue(false)]
+    public virtual bool FixedLength
+    {
+      get { return fixedLength; }
+      set { Change(ref fixedLength, value, "FixedLength"); }
+    }
+
+    [Category("Model First")]
+    [DisplayName("Default Value")]
+    [DefaultValue("")]
+    public virtual string DefaultValue
+    {
+      get { return defaultValue ?? string.Empty; }
+      set { Change(ref defaultValue, value, "DefaultValue"); }
+    }
+
+    [Category("General")]
+    [DisplayName("Display Name")]
+    [DefaultValue("")]
+    public virtual string DisplayName
+    {
+      get { return displayName ?? string.Empty; }
+      set { Change(ref displayName, value, "DisplayName"); }
+    }
+
+    [Browsable(false)]
+    public virtual IdGenerator IdGenerator
+    {
+      get { return idGenerator; }
+      set { Change(ref idGenerator, value, "IdGenerator"); }
+    }
+
+    public virtual bool CanUseGenerator()
+    {
+      return PrimaryKey;
+    }
+
+    public virtual bool MaxLengthCanBeEdit { get { return !IsComplexType && !IsEnumType; } }
+    public virtual bool PrecisionCanBeEdit { get { return !IsComplexType && !IsEnumType; } }
+    public virtual bool ScaleCanBeEdit { get { return !IsComplexType && !IsEnumType; } }
+    public virtual bool UnicodeCanBeEdit { get { return !IsComplexType && !IsEnumType; } }
+    public virtual bool FixedLengthCanBeEdit { get { return !IsComplexType && !IsEnumType; } }
+    public virtual bool DefaultValueCanBeEdit { get { return !IsComplexType; } }
+    public virtual bool PrimaryKeyCanBeEdit { get { return !IsComplexType && !IsComplexParent; } }
+    public virtual bool ValidateRequiredCanBeEdit { get { return !IsComplexType; } }
+    public virtual bool ValidateLengthCanBeEdit { get { return !IsComplexType && !IsEnumType; } }
+    public virtual bool ValidateValueCanBeEdit { get { return !IsComplexType && !IsEnumType; } }
+    public virtual bool ValidateFormatCanBeEdit { get { return !IsComplexType && !IsEnumType; } }
+    public virtual bool ValidateExpressionCanBeEdit { get { return !IsComplexType && !IsEnumType; } }
+
+    [Category("Validation")]
+    [DefaultValue(false)]
+    public bool ValidateRequired
+    {
+      get { return validateRequired; }
+      set { Change(ref validateRequired, value, "ValidateRequired"); }
+    }
+
+    [Category("Validation")]
+    public int? ValidateMinLength
+    {
+      get { return validateMinLength; }
+      set { Change(ref validateMinLength, value, "ValidateMinLength"); }
+    }
+
+    [Category("Validation")]
+    public int? ValidateMaxLength
+    {
+      get { return validateMaxLength; }
+      set { Change(ref validateMaxLength, value, "ValidateMaxLength"); }
+    }
+
+    [Category("Validation")]
+    public string ValidateMinValue
+    {
+      get { return validateMinValue; }
+      set { Change(ref validateMinValue, value, "ValidateMinValue"); }
+    }
+
+    [Category("Validation")]
+    public string ValidateMaxValue
+    {
+      get { return validateMaxValue; }
+      set { Change(ref validateMaxValue, value, "ValidateMaxValue"); }
+    }
+
+    [Category("Validation")]
+    [DefaultValue(ValidationFormat.None)]
+    public ValidationFormat ValidateFormat
+    {
+      get { return validateFormat; }
+      set { Change(ref validateFormat, value, "ValidateFormat"); }
+    }
+
+    [Category("Validation")]
+    public string ValidateExpression
+    {
+      get { return validateExpression; }
+      set { Change(ref validateExpression, value, "ValidateExpression"); }
+    }
+
+    // Copies this property's settings into destProperty (a new one when null) and returns it.
+    protected virtual Property CopyProperty(Property destProperty)
+    {
+      if (destProperty == null)
+        destProperty = Model.CreateNewProperty();
+      destProperty.Name = Name;
+      destProperty.type = type;
+      destProperty.primaryKey = primaryKey;
+      destProperty.nullable = nullable;
+      destProperty.maxLength = maxLength;
+      destProperty.precision = precision;
+      destProperty.scale = scale;
+      destProperty.unicode = unicode;
+      destProperty.fixedLength = fixedLength;
+      destProperty.defaultValue = defaultValue;
+      destProperty.displayName = displayName;
+      destProperty.validateRequired = validateRequired;
+      destProperty.validateMinLength = validateMinLength;
+      destProperty.validateMaxLength = validateMaxLength;
+      destProperty.validateMinValue = validateMinValue;
+      destProperty.validateMaxValue = validateMaxValue;
+      destProperty.validateFormat = validateFormat;
+      destProperty.validateExpression = validateExpression;
+      destProperty.Documentation.Summary = Documentation.Summary;
+      destProperty.Documentation.LongDescription = Documentation.LongDescription;
+      return destProperty;
+    }
+
+    public Property Clone()
+    {
+      return CopyProperty(null);
+    }
+  }
+}

@@ -1,0 +1,89 @@
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Runtime.Serialization;
+
+namespace EntityDeveloper
+{
+  // One end of an association: the class at that end, its multiplicity and the key properties.
+  [DataContract(IsReference = true)]
+  public class RelationProperty : AttributedModelObject, IReferentialConstraintNode
+  {
+    [DataMember] private BaseClass relationClass;
+    [DataMember] private Multiplicity multiplicity = Multiplicity.One;
+    [DataMember] private Association association;
+    [DataMember] private readonly Devart.ObjectModel.ObservableCollection<Property> properties = new Devart.ObjectModel.ObservableCollection<Property>();
+    [DataMember] private bool generate = true;
+
+    [Browsable(false)]
+    public Association Association
+    {
+      get { return association; }
+      set { association = value; }
+    }
+
+    [Browsable(false)]
+    public override ContextModel Model
+    {
+      get { return association != null ? association.Model : base.Model; }
+      set { base.Model = value; }
+    }
+
+    [Browsable(false)]
+    public BaseClass RelationClass
+    {
+      get { return relationClass; }
+      set
+      {
+        if (relationClass != value)
+        {
+          SendPropertyChanging("RelationClass");
+          relationClass = value;
+          SendPropertyChanged("RelationClass");
+        }
+      }
+    }
+
+    [Category("General")]
+    [DefaultValue(Multiplicity.One)]
+    public virtual Multiplicity Multiplicity
+    {
+      get { return multiplicity; }
+      set
+      {
+        if (multiplicity != value)
+        {
+          SendPropertyChanging("Multiplicity");
+          multiplicity = value;
+          SendPropertyChanged("Multiplicity");
+        }
+      }
+    }
+
+    [Category("General")]
+    [DefaultValue(true)]
+    public bool Generate
+    {
+      get { return generate; }
+      set
+      {
+        if (generate != value)
+        {
+          SendPropertyChanging("Generate");
+          generate = value;
+          SendPropertyChanged("Generate");
+        }
+      }
+    }
+
+    [Browsable(false)]
+    public Collection<Property> Properties
+    {
+      get { return properties; }
+    }
+
+    System.Collections.IEnumerable IReferentialConstraintNode.PropertyRefs
+    {
+      get { return properties; }
+    }
+  }
+}

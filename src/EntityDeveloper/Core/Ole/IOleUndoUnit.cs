@@ -1,0 +1,9 @@
+namespace Devart.Ole.UndoManager
+{
+  public interface IOleUndoUnit
+  {
+    string Name { get; }
+
+    int Do(IOleUndoManager undoManager);
+  }
+}

@@ -1,0 +1,498 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using EntityDeveloper.Storage;
+
+namespace EntityDeveloper.UpdatingServices
+{
+  // Database first: walks the differences between the database and the model and brings the
+  // model in line: tables become classes, columns properties, foreign keys associations and
+  // routines methods. Each ORM refines the conversions and how it finds the model object of a
+  // database object. What changed is kept in the journal.
+  public abstract class ModelBuilder : DifferenciesVisitor
+  {
+    [Flags]
+    public enum PropertyUpdates
+    {
+      None = 0,
+      Name = 1,
+      Type = 2,
+      DataType = 4,
+      Identifier = 8,
+      StoreGeneratedPattern = 16,
+      Summary = 32,
+      Description = 64
+    }
+
+    public class JournalItem
+    {
+      public JournalItem(object obj, string comment)
+      {
+        Object = obj;
+        Comment = comment;
+      }
+
+      public object Object { get; private set; }
+
+      public string Comment { get; private set; }
+    }
+
+    private readonly ContextModel model;
+    private readonly List<JournalItem> journal = new List<JournalItem>();
+    private readonly Dictionary<DbObject, ModelObjectBase> mappedObjects = new Dictionary<DbObject, ModelObjectBase>();
+
+    protected ModelBuilder(ContextModel model)
+    {
+      this.model = model;
+    }
+
+    public ContextModel Model
+    {
+      get { return model; }
+    }
+
+    public List<JournalItem> Journal
+    {
+      get { return journal; }
+    }
+
+    protected Vendor Vendor
+    {
+      get { return Services.GetVendor(model); }
+    }
+
+    protected ServerInfoBase TargetServer
+    {
+      get { return Vendor.ServerInfo; }
+    }
+
+    protected virtual bool IsAutoCreateMethodReturnTypeComplexType
+    {
+      get { return true; }
+    }
+
+    public override void Visit(DifferenceBase difference)
+    {
+      journal.Clear();
+      InternalBeginUpdate();
+      try
+      {
+        base.Visit(difference);
+      }
+      finally
+      {
+        InternalEndUpdate();
+      }
+    }
+
+    protected virtual void InternalBeginUpdate()
+    {
+    }
+
+    protected virtual void InternalEndUpdate()
+    {
+      mappedObjects.Clear();
+    }
+
+    #region Differences
+
+    protected internal override void VisitAddedTableBase(DbTableBase obj) { AddTable(obj); }
+    protected internal override void VisitDroppedTableBase(DbTableBase obj) { DropTable(obj); }
+
+    protected internal override void VisitTableBaseDifference(DbTableBaseDifference obj)
+    {
+      UpdateTable(obj.Source, obj.Target);
+      base.VisitTableBaseDifference(obj);
+    }
+
+    protected internal override void VisitAddedColumn(DbColumn obj) { AddColumn(obj); }
+    protected internal override void VisitDroppedColumn(DbColumn obj) { DropColumn(obj); }
+    protected internal override void VisitColumnDifference(DbColumnDifference obj) { UpdateColumn(obj.Source, obj.Target); }
+    protected internal override void VisitAddedPrimaryKey(DbPrimaryKey obj) { AddPrimaryKey(obj); }
+    protected internal override void VisitDroppedPrimaryKey(DbPrimaryKey obj) { DropPrimaryKey(obj); }
+
+    protected internal override void VisitPrimaryKeyDifference(DbPrimaryKeyDifference obj)
+    {
+      DropPrimaryKey(obj.Source);
+      AddPrimaryKey(obj.Target);
+    }
+
+    protected internal override void VisitAddedUniqueKey(DbUniqueKey obj) { AddUniqueKey(obj); }
+    protected internal override void VisitDroppedUniqueKey(DbUniqueKey obj) { DropUniqueKey(obj); }
+    protected internal override void VisitAddedForeignKey(DbForeignKey obj) { AddForeignKey(obj); }
+    protected internal override void VisitDroppedForeignKey(DbForeignKey obj) { DropForeignKey(obj); }
+    protected internal override void VisitForeignKeyDifference(DbForeignKeyDifference obj) { UpdateForeignKey(obj.Source, obj.Target); }
+    protected internal override void VisitAddedProcedureBase(DbProcedureBase obj) { AddProcedure(obj, false); }
+    protected internal override void VisitDroppedProcedureBase(DbProcedureBase obj) { DropProcedure(obj); }
+
+    protected internal override void VisitProcedureBaseDifference(DbProcedureBaseDifference obj)
+    {
+      UpdateProcedure(obj.Source, obj.Target, false);
+      base.VisitProcedureBaseDifference(obj);
+    }
+
+    protected internal override void VisitAddedParameter(DbProcedureParameter obj) { AddProcedureParameter(obj); }
+    protected internal override void VisitDroppedParameter(DbProcedureParameter obj) { DropProcedureParameter(obj); }
+    protected internal override void VisitParameterDifference(DbProcedureParameterDifference obj) { UpdateProcedureParameter(obj.Source, obj.Target); }
+
+    #endregion
+
+    #region Tables and columns
+
+    public virtual void AddTable(DbTableBase table)
+    {
+      Class cls = Model.CreateNewClass();
+      ConvertTable(table, cls);
+      Model.AddClass(cls);
+      Map(table, cls, "Class added.");
+      foreach (DbColumn column in table.Columns)
+        AddColumn(cls, column);
+      if (table.PrimaryKey != null)
+        AddPrimaryKey(table.PrimaryKey);
+    }
+
+    public virtual void DropTable(DbTableBase table)
+    {
+      Class cls = GetMappedModelObject(table) as Class;
+      if (cls == null)
+        return;
+      foreach (Association association in Model.Associations.Where(a => a.Parent.RelationClass == cls || a.Child.RelationClass == cls).ToList())
+        Model.Associations.Remove(association);
+      Model.RemoveClass(cls);
+      journal.Add(new JournalItem(cls, "Class removed."));
+    }
+
+    public virtual void UpdateTable(DbTableBase oldTable, DbTableBase newTable)
+    {
+      Class cls = GetMappedModelObject(oldTable) as Class;
+      if (cls != null)
+        mappedObjects[newTable] = cls;
+    }
+
+    public virtual void AddColumn(DbColumn column)
+    {
+      Class cls = GetMappedModelObject(column.Owner) as Class;
+      if (cls != null)
+        AddColumn(cls, column);
+    }
+
+    protected virtual void AddColumn(Class cls, DbColumn column)
+    {
+      Property property = Model.CreateNewProperty();
+      ConvertColumn(column, property, cls, PropertyUpdates.None);
+      cls.AddProperty(property);
+      Map(column, property, null);
+    }
+
+    public virtual void DropColumn(DbColumn dbColumn)
+    {
+      Property property = GetMappedModelObject(dbColumn) as Property;
+      if (property != null && property.ParentClass != null)
+      {
+        property.ParentClass.RemoveProperty(property);
+        journal.Add(new JournalItem(property, "Property removed."));
+      }
+    }
+
+    public virtual void UpdateColumn(DbColumn oldColumn, DbColumn newColumn)
+    {
+      Property property = GetMappedModelObject(oldColumn) as Property;
+      if (property == null)
+        return;
+      ConvertColumn(newColumn, property, property.ParentClass, PropertyUpdates.Name);
+      mappedObjects[newColumn] = property;
+    }
+
+    public virtual void AddPrimaryKey(DbPrimaryKey pk)
+    {
+      SetPrimaryKey(pk, true);
+    }
+
+    public virtual void DropPrimaryKey(DbPrimaryKey pk)
+    {
+      SetPrimaryKey(pk, false);
+    }
+
+    private void SetPrimaryKey(DbPrimaryKey pk, bool value)
+    {
+      if (pk == null)
+        return;
+      foreach (Property property in pk.Columns.Select(c => GetMappedModelObject(c)).OfType<Property>())
+        property.PrimaryKey = value;
+    }
+
+    // The common model keeps no unique keys, triggers or storage objects; ORMs with a storage
+    // layer keep them there.
+    public virtual void AddUniqueKey(DbUniqueKey dbUniqueKey) { }
+    public virtual void DropUniqueKey(DbUniqueKey dbUniqueKey) { }
+    public virtual void AddTrigger(DbTrigger dbTrigger) { }
+    public virtual void DropTrigger(DbTrigger dbTrigger) { }
+    public virtual void AddStorageTableBase(StorageTableBase storageTableBase) { }
+    public virtual void AddStorageTableBaseWithRelations(StorageTableBase storageTableBase) { AddStorageTableBase(storageTableBase); }
+    public virtual void AddStorageRelationBase(StorageRelationBase storageRelationBase) { }
+    public virtual void AddStorageFunctionBase(StorageFunctionBase storageFunctionBase) { }
+
+    // The table becomes a class named by the entity naming rules.
+    protected virtual void ConvertTable(DbTableBase table, Class cls)
+    {
+      if (string.IsNullOrEmpty(cls.Name))
+        cls.Name = NamesValidator.GetValidClassName(Model, NamesValidator.ConvertPropertyName(table.Name, Model.Settings.DatabaseFirstSettings.EntityRules));
+      if (!string.IsNullOrEmpty(table.Comment))
+        cls.Documentation.Summary = ModelUtils.SanitizeXmlString(table.Comment, false);
+    }
+
+    protected virtual void ConvertColumn(DbColumn column, Property property, BaseClass cls, PropertyUpdates ignoreUpdates)
+    {
+      if ((ignoreUpdates & PropertyUpdates.Name) == 0)
+        property.Name = NamesValidator.GetValidPropertyName(cls, NamesValidator.ConvertPropertyName(column.Name, Model.Settings.DatabaseFirstSettings.MemberRules));
+      if ((ignoreUpdates & (PropertyUpdates.Type | PropertyUpdates.DataType)) == 0 && column.DataType != null)
+        property.Type = column.DataType;
+      property.Nullable = column.Nullable;
+      property.MaxLength = column.MaxLength;
+      property.Precision = column.Precision;
+      property.Scale = column.Scale;
+      property.DefaultValue = ModelUtils.SanitizeXmlString(column.DefaultValue, true);
+      if ((ignoreUpdates & PropertyUpdates.Summary) == 0 && !string.IsNullOrEmpty(column.Comment))
+        property.Documentation.Summary = ModelUtils.SanitizeXmlString(column.Comment, false);
+    }
+
+    #endregion
+
+    #region Associations
+
+    public virtual void AddForeignKey(DbForeignKey foreignKey)
+    {
+      Association association = Model.CreateNewAssociation();
+      ConvertForeignKey(foreignKey, association);
+      if (association.Parent.RelationClass == null || association.Child.RelationClass == null)
+        return;
+      Model.AddAssociation(association);
+      Map(foreignKey, association, "Association added.");
+    }
+
+    public virtual void DropForeignKey(DbForeignKey foreignKey)
+    {
+      Association association = GetMappedModelObject(foreignKey) as Association;
+      if (association != null && Model.Associations.Remove(association))
+        journal.Add(new JournalItem(association, "Association removed."));
+    }
+
+    public virtual void UpdateForeignKey(DbForeignKey oldForeignKey, DbForeignKey newForeignKey)
+    {
+      DropForeignKey(oldForeignKey);
+      AddForeignKey(newForeignKey);
+    }
+
+    // The referenced table is the one end, the table of the key the many end; the key's columns
+    // give the child's properties.
+    protected virtual void ConvertForeignKey(DbForeignKey foreignKey, Association association)
+    {
+      association.Parent.RelationClass = GetMappedModelObject(foreignKey.ReferencedTable) as BaseClass;
+      association.Child.RelationClass = GetMappedModelObject(foreignKey.Table) as BaseClass;
+      association.Parent.Multiplicity = Multiplicity.Many;
+      association.Child.Multiplicity = foreignKey.Columns.Any(c => c.Nullable) ? Multiplicity.ZeroOrOne : Multiplicity.One;
+      association.Parent.Properties.Clear();
+      association.Child.Properties.Clear();
+      foreach (Property property in foreignKey.ReferencedColumns.Select(c => GetMappedModelObject(c)).OfType<Property>())
+        association.Child.Properties.Add(property);
+      foreach (Property property in foreignKey.Columns.Select(c => GetMappedModelObject(c)).OfType<Property>())
+        association.Parent.Properties.Add(property);
+      if (association.Parent.RelationClass != null && association.Child.RelationClass != null)
+      {
+        association.Parent.Name = NamesValidator.GetValidPropertyName(association.Child.RelationClass, NamesValidator.GetPluralName(association.Parent.RelationClass.Name));
+        association.Child.Name = NamesValidator.GetValidPropertyName(association.Parent.RelationClass, association.Child.RelationClass.Name);
+      }
+    }
+
+    protected virtual List<Association> GetManyToManyAssociations(DbTable table)
+    {
+      return new List<Association>();
+    }
+
+    protected virtual List<string> GetRelationFKPropertiesNames(RelationProperty relationProperty)
+    {
+      return relationProperty.Properties.Select(p => p.Name).ToList();
+    }
+
+    #endregion
+
+    #region Procedures
+
+    public virtual Method AddProcedure(DbProcedureBase procedure, bool prompt)
+    {
+      Method method = Model.CreateNewMethod();
+      ConvertProcedure(procedure, method);
+      foreach (DbProcedureParameter parameter in procedure.Parameters)
+        AddProcedureParameter(method, parameter);
+      Model.AddMethod(method);
+      Map(procedure, method, "Method added.");
+      return method;
+    }
+
+    public virtual void DropProcedure(DbProcedureBase procedure)
+    {
+      Method method = GetMappedModelObject(procedure) as Method;
+      if (method != null && Model.Methods.Remove(method))
+        journal.Add(new JournalItem(method, "Method removed."));
+    }
+
+    public virtual void UpdateProcedure(DbProcedureBase oldProcedure, DbProcedureBase newProcedure, bool prompt)
+    {
+      Method method = GetMappedModelObject(oldProcedure) as Method;
+      if (method == null)
+        return;
+      mappedObjects[newProcedure] = method;
+    }
+
+    public virtual void AddProcedureParameter(DbProcedureParameter parameter)
+    {
+      Method method = GetMappedModelObject(parameter.Procedure) as Method;
+      if (method != null)
+        AddProcedureParameter(method, parameter);
+    }
+
+    protected virtual void AddProcedureParameter(Method method, DbProcedureParameter parameter)
+    {
+      MethodParameter methodParameter = Model.CreateNewMethodParameter();
+      ConvertProcedureParameter(methodParameter, parameter);
+      method.AddParameter(methodParameter);
+      Map(parameter, methodParameter, null);
+    }
+
+    public virtual void DropProcedureParameter(DbProcedureParameter parameter)
+    {
+      MethodParameter methodParameter = GetMappedModelObject(parameter) as MethodParameter;
+      if (methodParameter != null)
+        methodParameter.Method.RemoveParameter(methodParameter);
+    }
+
+    public virtual void UpdateProcedureParameter(DbProcedureParameter oldProcedureParameter, DbProcedureParameter newProcedureParameter)
+    {
+      MethodParameter methodParameter = GetMappedModelObject(oldProcedureParameter) as MethodParameter;
+      if (methodParameter == null)
+        return;
+      ConvertProcedureParameter(methodParameter, newProcedureParameter);
+      mappedObjects[newProcedureParameter] = methodParameter;
+    }
+
+    protected virtual void ConvertProcedure(DbProcedureBase procedure, Method method)
+    {
+      if (string.IsNullOrEmpty(method.Name))
+        method.Name = NamesValidator.GetValidIdentifier(NamesValidator.GetValidName(procedure.Name, Model.Settings.DatabaseFirstSettings.MemberRules));
+      if (!string.IsNullOrEmpty(procedure.Comment))
+        method.Documentation.Summary = ModelUtils.SanitizeXmlString(procedure.Comment, false);
+    }
+
+    protected virtual void ConvertProcedureParameter(MethodParameter methodParam, DbProcedureParameter dbParameter)
+    {
+      if (string.IsNullOrEmpty(methodParam.Name) && methodParam.Method != null)
+        methodParam.Name = GetValidParameterName(methodParam.Method, NamesValidator.ConvertParameterName(dbParameter.Name), methodParam.Name);
+      else if (string.IsNullOrEmpty(methodParam.Name))
+        methodParam.Name = NamesValidator.ConvertParameterName(dbParameter.Name);
+      if (dbParameter.DataType != null)
+        methodParam.Type = dbParameter.DataType;
+      methodParam.MaxLength = dbParameter.Length;
+      methodParam.Precision = dbParameter.Precision;
+      methodParam.Scale = dbParameter.Scale;
+    }
+
+    protected virtual string GetValidParameterName(Method method, string name, string currentName)
+    {
+      string result = name;
+      for (int i = 1; !string.Equals(result, currentName) && !NamesValidator.IsValidParameterName(method, result); i++)
+        result = name + i;
+      return result;
+    }
+
+    protected virtual void AddResultSets(Method method, List<DbCursor> resultSets)
+    {
+      if (!IsAutoCreateMethodReturnTypeComplexType || resultSets.Count == 0)
+        return;
+      ComplexType complexType = CreateComplexTypeForResultSet(resultSets[0]);
+      ComplexType existing = FindEqualComplexTypeForResultSet(complexType);
+      if (existing == null)
+      {
+        Model.AddComplexType(complexType);
+        existing = complexType;
+      }
+      method.ReturnType = existing;
+    }
+
+    // A complex type with one property for each column of the result set.
+    protected virtual ComplexType CreateComplexTypeForResultSet(DbCursor cursor)
+    {
+      ComplexType complexType = Model.CreateNewComplexType();
+      complexType.Name = NamesValidator.GetValidClassName(Model, NamesValidator.GetValidIdentifier(cursor.Name) + "Result");
+      foreach (DbColumn column in cursor.Columns)
+      {
+        Property property = Model.CreateNewProperty();
+        ConvertColumn(column, property, complexType, PropertyUpdates.None);
+        complexType.AddProperty(property);
+      }
+      return complexType;
+    }
+
+    protected virtual ComplexType FindEqualComplexTypeForResultSet(ComplexType generatedComplex)
+    {
+      return Model.ComplexTypes.FirstOrDefault(c => c.Properties.Count == generatedComplex.Properties.Count
+        && c.Properties.Zip(generatedComplex.Properties, SameComplexTypeProperties).All(same => same));
+    }
+
+    protected virtual bool SameComplexTypeProperties(Property source, Property target)
+    {
+      return source.Name == target.Name && Equals(source.Type, target.Type) && source.Nullable == target.Nullable;
+    }
+
+    #endregion
+
+    #region Mapping
+
+    private void Map(DbObject dbObject, ModelObjectBase modelObject, string comment)
+    {
+      mappedObjects[dbObject] = modelObject;
+      if (comment != null)
+        journal.Add(new JournalItem(modelObject, comment));
+    }
+
+    // The model object made from the database object in this update or, before that, the one of
+    // its name.
+    protected virtual ModelObjectBase GetMappedModelObject(DbObject dbObject)
+    {
+      if (dbObject == null)
+        return null;
+      ModelObjectBase result;
+      if (mappedObjects.TryGetValue(dbObject, out result))
+        return result;
+      return GetMultipleMappedModelObjects(dbObject).FirstOrDefault();
+    }
+
+    protected virtual List<ModelObjectBase> GetMultipleMappedModelObjects(DbObject dbObject)
+    {
+      List<ModelObjectBase> result = new List<ModelObjectBase>();
+      if (dbObject is DbTableBase)
+        result.AddRange(Model.Classes.Where(c => SameName(c.Name, dbObject.Name, Model.Settings.DatabaseFirstSettings.EntityRules)));
+      else if (dbObject is DbColumn)
+      {
+        DbColumn column = (DbColumn)dbObject;
+        foreach (BaseClass cls in GetMultipleMappedModelObjects(column.Owner).OfType<BaseClass>())
+          result.AddRange(cls.Properties.Where(p => SameName(p.Name, column.Name, Model.Settings.DatabaseFirstSettings.MemberRules)));
+      }
+      else if (dbObject is DbProcedureBase)
+        result.AddRange(Model.Methods.Where(m => SameName(m.Name, dbObject.Name, Model.Settings.DatabaseFirstSettings.MemberRules)));
+      else if (dbObject is DbProcedureParameter)
+      {
+        DbProcedureParameter parameter = (DbProcedureParameter)dbObject;
+        foreach (Method method in GetMultipleMappedModelObjects(parameter.Procedure).OfType<Method>())
+          result.AddRange(method.Parameters.Where(p => p.Name == NamesValidator.ConvertParameterName(parameter.Name)));
+      }
+      return result;
+    }
+
+    private static bool SameName(string modelName, string dbName, NamingRules rules)
+    {
+      return modelName == dbName || modelName == NamesValidator.ConvertPropertyName(dbName, rules);
+    }
+
+    #endregion
+  }
+}

@@ -1,0 +1,168 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using EntityDeveloper.TemplateEngine;
+using Microsoft.CSharp;
+
+namespace EntityDeveloper
+{
+  // Runs a query against the model's database: the model's code is generated into a temporary
+  // folder, compiled together with the query invoker into an assembly, and the invoker is run.
+  public abstract class ModelQueryExecutor : IDisposable
+  {
+    private readonly ContextModel model;
+    private string tempFolder;
+
+    protected ModelQueryExecutor(ContextModel contextModel)
+    {
+      model = contextModel;
+      ExecutionBehaviour = ModelExecutionBehaviour.DataAndSql;
+    }
+
+    public ContextModel Model
+    {
+      get { return model; }
+    }
+
+    public string Query { get; set; }
+
+    public QueryType QueryType { get; set; }
+
+    public ModelExecutionBehaviour ExecutionBehaviour { get; set; }
+
+    public virtual bool IsModifiedContext
+    {
+      get { return false; }
+    }
+
+    // The result object of the last run and the SQL it executed.
+    public object Result { get; private set; }
+
+    public string ExecutedSql { get; private set; }
+
+    public void Execute()
+    {
+      Assembly assembly = Prepare(Query, QueryType);
+      try
+      {
+        QueryInvoker invoker = CreateQueryInvokerCoder(Query, QueryType, ExecutionBehaviour);
+        Type type = assembly.GetTypes().First(t => t.GetMethod("Execute", BindingFlags.Public | BindingFlags.Static) != null);
+        Result = type.GetMethod("Execute", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
+        ExecutedSql = GetExecutesSQL(Result);
+      }
+      finally
+      {
+        UnPrepare(Query, QueryType);
+      }
+    }
+
+    public virtual void SaveChanges(IList<object> addedObjects, IList<object> deletedObjects)
+    {
+      throw new NotSupportedException("The model doesn't support saving changes.");
+    }
+
+    public virtual void Close()
+    {
+      Result = null;
+    }
+
+    public virtual void Dispose()
+    {
+      Close();
+      if (tempFolder != null && Directory.Exists(tempFolder))
+      {
+        try { Directory.Delete(tempFolder, true); } catch (IOException) { }
+        tempFolder = null;
+      }
+    }
+
+    // Generates the model code and compiles it with the invoker of the query.
+    protected Assembly Prepare(string query, QueryType queryType)
+    {
+      PreloadRequiredAssemblies();
+      PrepareNamespace(model);
+      List<OutputFile> files;
+      try
+      {
+        files = InternalPrepare(model);
+      }
+      finally
+      {
+        UnPrepareNamespace(model);
+      }
+      tempFolder = Path.Combine(Path.GetTempPath(), "EdQuery" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(tempFolder);
+      List<string> sources = new List<string>();
+      foreach (OutputFile file in files)
+      {
+        string path = Path.Combine(tempFolder, Path.GetFileName(file.FileName));
+        File.WriteAllText(path, file.Source.ToString());
+        sources.Add(path);
+      }
+      string invokerFile = Path.Combine(tempFolder, "QueryInvoker.cs");
+      File.WriteAllText(invokerFile, CreateQueryInvokerCoder(query, queryType, ExecutionBehaviour).CreateCode(ModelLanguage.CS));
+      sources.Add(invokerFile);
+
+      CompilerParameters options = new CompilerParameters { GenerateInMemory = false, OutputAssembly = Path.Combine(tempFolder, "EdQuery.dll") };
+      options.ReferencedAssemblies.AddRange(PrepareReferences().Where(r => !ExcludeReference(r)).ToArray());
+      options.ReferencedAssemblies.AddRange(files.SelectMany(f => f.References).Distinct().Where(r => !options.ReferencedAssemblies.Contains(r)).ToArray());
+      PrepareAssembly(options, queryType);
+      CompilerResults results;
+      using (CSharpCodeProvider provider = new CSharpCodeProvider())
+        results = provider.CompileAssemblyFromFile(options, sources.ToArray());
+      List<string> errors = results.Errors.Cast<CompilerError>().Where(e => !e.IsWarning).Select(e => ValidateError(e.ErrorText)).Where(e => !string.IsNullOrEmpty(e)).ToList();
+      if (errors.Count > 0)
+        throw new EDApplicationException(string.Join(Environment.NewLine, errors));
+      PostBuildAssembly(options.OutputAssembly);
+      return Assembly.LoadFrom(options.OutputAssembly);
+    }
+
+    protected abstract QueryInvoker CreateQueryInvokerCoder(string query, QueryType queryType, ModelExecutionBehaviour executionBehavior);
+
+    protected abstract string GetExecutesSQL(object queryObject);
+
+    protected abstract List<OutputFile> InternalPrepare(ContextModel model);
+
+    protected virtual List<string> PrepareReferences()
+    {
+      return new List<string> { "System.dll", "System.Core.dll", "System.Data.dll", "System.Xml.dll", "System.Xml.Linq.dll" };
+    }
+
+    protected virtual bool ExcludeReference(string location)
+    {
+      return string.IsNullOrEmpty(location);
+    }
+
+    protected virtual void PreloadRequiredAssemblies()
+    {
+    }
+
+    protected virtual void PrepareNamespace(ContextModel model)
+    {
+    }
+
+    protected virtual void UnPrepareNamespace(ContextModel model)
+    {
+    }
+
+    protected virtual void PrepareAssembly(CompilerParameters options, QueryType queryType)
+    {
+    }
+
+    protected virtual void PostBuildAssembly(string fileName)
+    {
+    }
+
+    protected virtual void UnPrepare(string query, QueryType queryType)
+    {
+    }
+
+    protected virtual string ValidateError(string error)
+    {
+      return error;
+    }
+  }
+}

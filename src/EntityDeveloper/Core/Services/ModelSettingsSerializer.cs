@@ -1,0 +1,152 @@
+using System.IO;
+using System.Text;
+using System.Xml;
+
+namespace EntityDeveloper.Serialization
+{
+  // Reads and writes the settings file that goes with a model file: the model settings as
+  // attributes of the root element, then the configuration, the connection and the generation
+  // options as child elements.
+  public abstract class ModelSettingsSerializer
+  {
+    private const string RootElement = "ModelSettings";
+    private const string ConnectionElement = "Connection";
+
+    private readonly ContextModel model;
+    protected readonly bool isConsole = StartupInfo.IsConsole;
+
+    protected ModelSettingsSerializer(ContextModel model)
+    {
+      this.model = model;
+    }
+
+    public ContextModel Model
+    {
+      get { return model; }
+    }
+
+    // "C:\m\a.edml" keeps its settings in "C:\m\a.edps".
+    public static string GetModelSettingsFileName(string modelFileName)
+    {
+      return Path.ChangeExtension(modelFileName, ".edps");
+    }
+
+    public void WriteModelSettings(string fileName)
+    {
+      using (XmlTextWriter writer = new XmlTextWriter(fileName, Encoding.UTF8))
+      {
+        writer.Formatting = Formatting.Indented;
+        writer.WriteStartDocument();
+        writer.WriteStartElement(RootElement);
+        WriteModelSettingsOptions(writer);
+        WriteConfiguration(writer);
+        WriteConnectionString(writer);
+        WriteAdditionalGenerationOptions(writer);
+        writer.WriteEndElement();
+        writer.WriteEndDocument();
+      }
+    }
+
+    public void ReadModelSettings(string fileName)
+    {
+      if (!File.Exists(fileName))
+        return;
+      using (XmlTextReader reader = new XmlTextReader(fileName))
+      {
+        reader.WhitespaceHandling = WhitespaceHandling.None;
+        if (reader.MoveToContent() != XmlNodeType.Element || reader.Name != RootElement)
+          return;
+        ReadModelSettingsOptions(reader);
+        if (reader.IsEmptyElement)
+          return;
+        int rootDepth = reader.Depth;
+        reader.Read();
+        while (!reader.EOF && reader.Depth > rootDepth)
+        {
+          if (reader.NodeType != XmlNodeType.Element)
+          {
+            reader.Read();
+            continue;
+          }
+          int depth = reader.Depth;
+          string name = reader.Name;
+          if (name == ConnectionElement)
+            ReadConnectionString(reader);
+          else
+          {
+            ReadConfiguration(reader);
+            ReadAdditionalGenerationOptions(reader);
+          }
+          // Moves past the element, whatever part of it the readers took.
+          if (reader.NodeType == XmlNodeType.Element && reader.Depth == depth && reader.Name == name)
+            reader.Skip();
+          else
+          {
+            while (!reader.EOF && reader.Depth > depth)
+              reader.Read();
+            if (reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth)
+              reader.Read();
+          }
+        }
+      }
+    }
+
+    protected virtual void WriteModelSettingsOptions(XmlTextWriter writer)
+    {
+      ModelSettings settings = model.Settings;
+      if (!string.IsNullOrEmpty(settings.DefaultNamespace))
+        writer.WriteAttributeString("DefaultNamespace", settings.DefaultNamespace);
+      if (!string.IsNullOrEmpty(settings.ContextNamespace))
+        writer.WriteAttributeString("ContextNamespace", settings.ContextNamespace);
+      writer.WriteAttributeString("DetectTPTInheritance", settings.DetectTPTInheritance.ToString());
+    }
+
+    protected virtual void ReadModelSettingsOptions(XmlTextReader reader)
+    {
+      ModelSettings settings = model.Settings;
+      string value = reader.GetAttribute("DefaultNamespace");
+      if (value != null)
+        settings.DefaultNamespace = value;
+      value = reader.GetAttribute("ContextNamespace");
+      if (value != null)
+        settings.ContextNamespace = value;
+      value = reader.GetAttribute("DetectTPTInheritance");
+      if (value != null)
+        settings.DetectTPTInheritance = bool.Parse(value);
+    }
+
+    protected virtual void WriteConfiguration(XmlTextWriter writer)
+    {
+    }
+
+    protected virtual void ReadConfiguration(XmlTextReader reader)
+    {
+    }
+
+    protected virtual void WriteConnectionString(XmlTextWriter writer)
+    {
+      writer.WriteStartElement(ConnectionElement);
+      writer.WriteAttributeString("Provider", model.Connection.ProviderName ?? string.Empty);
+      writer.WriteAttributeString("ConnectionString", model.Connection.ConnectionString ?? string.Empty);
+      writer.WriteEndElement();
+    }
+
+    protected virtual void ReadConnectionString(XmlTextReader reader)
+    {
+      string provider = reader.GetAttribute("Provider");
+      if (!string.IsNullOrEmpty(provider))
+        model.Connection.ProviderName = provider;
+      string connectionString = reader.GetAttribute("ConnectionString");
+      if (connectionString != null)
+        model.Connection.ConnectionString = connectionString;
+    }
+
+    protected virtual void WriteAdditionalGenerationOptions(XmlTextWriter writer)
+    {
+    }
+
+    protected virtual void ReadAdditionalGenerationOptions(XmlTextReader reader)
+    {
+    }
+  }
+}

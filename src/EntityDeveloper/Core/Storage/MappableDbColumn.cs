@@ -1,0 +1,39 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.Serialization;
+
+namespace EntityDeveloper
+{
+  // The column side of a property mapping.
+  [DataContract(IsReference = true)]
+  public class MappableDbColumn : NotifiedPropertyObjectBase, ICloneable
+  {
+    [DataMember] private string name = string.Empty;
+
+    [Category("General")]
+    [Description("The name of the column.")]
+    public virtual string Name
+    {
+      get { return name ?? string.Empty; }
+      set
+      {
+        if (name != value)
+        {
+          SendPropertyChanging("Name");
+          name = value;
+          SendPropertyChanged("Name");
+        }
+      }
+    }
+
+    public virtual object Clone()
+    {
+      return MemberwiseClone();
+    }
+
+    public override string ToString()
+    {
+      return Name;
+    }
+  }
+}

@@ -1,0 +1,7 @@
+namespace EntityDeveloper
+{
+  // Shows the SerializationLibrary values by their Description text.
+  public class SerializationLibraryTypeConverter : CustomMemberNameEnumConverter<SerializationLibrary>
+  {
+  }
+}

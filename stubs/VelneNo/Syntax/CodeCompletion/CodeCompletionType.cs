@@ -1,0 +1,13 @@
+// Stand-in for the VelneNo editor and syntax library (not available here), written from its callers.
+namespace VelneNo.Syntax.CodeCompletion
+{
+  // What a code completion request shows.
+  public enum CodeCompletionType
+  {
+    None,
+    ListMembers,
+    CompleteWord,
+    ParameterInfo,
+    QuickInfo
+  }
+}

@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Devart.Shell;
+using Devart.Shell.Controls;
+using Xunit;
+
+namespace Backend.Tests.Shell
+{
+    [Collection("Program")]
+    public class DocumentsTests
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "docs_" + Guid.NewGuid().ToString("N"));
+
+        private string TempFile(string name, string text)
+        {
+            Directory.CreateDirectory(dir);
+            string path = Path.Combine(dir, name);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        private static IDocumentWindow Open(string path)
+        {
+            return ServiceManager.UIShell.OpenEditor(path, null, Guid.Empty, null, null, null);
+        }
+
+        private static string EditorText(IDocument document)
+        {
+            return ((ITextEditor)document.Window.ActiveView.Control).Text;
+        }
+
+        // Answers the next save prompt as a user would and collects the items it lists.
+        private static List<string> AnswerSavePrompt(DialogResult answer)
+        {
+            List<string> listed = new List<string>();
+            EventHandler idle = null;
+            idle = delegate
+            {
+                SavePromptForm form = Application.OpenForms.OfType<SavePromptForm>().FirstOrDefault();
+                if (form == null || !form.Visible)
+                    return;
+                Application.Idle -= idle;
+                foreach (SaveItem item in form.GetSelectedItems())
+                    listed.Add(item.ToString());
+                form.DialogResult = answer;
+            };
+            Application.Idle += idle;
+            return listed;
+        }
+
+        [Fact]
+        public void TextFile_OpensEditsSavesAndReopens()
+        {
+            string path = TempFile("note.txt", "hello");
+            ShellRunner.Run(mainForm =>
+            {
+                IDocument document = Open(path).Document;
+                Assert.IsType<TextDocument>(document);
+                Assert.Equal("hello", EditorText(document));
+                ((ITextEditor)document.Window.ActiveView.Control).AppendText(" world");
+                Assert.True(document.Modified);
+                Assert.Equal("note.txt*", document.Window.Caption);
+
+                ServiceManager.Commands.InvokeCommand("Save", "Standard", null);
+                Assert.Equal("note.txt", document.Window.Caption);
+                Assert.Equal("hello world", File.ReadAllText(path));
+
+                ServiceManager.Commands.InvokeCommand("Close", "Standard", null);
+                Assert.Empty(ServiceManager.Documents);
+                IRecentFileProvider recent = (IRecentFileProvider)ServiceManager.Documents;
+                recent.OpenRecentFile(path, null);
+                Assert.Equal("hello world", EditorText(ServiceManager.Documents.ActiveDocument));
+            });
+        }
+
+        [Fact]
+        public void SaveAs_WritesTheNewFileAndTheDocumentTakesItsName()
+        {
+            string path = TempFile("old.txt", "text");
+            string newPath = Path.Combine(dir, "new.txt");
+            ShellRunner.Run(mainForm =>
+            {
+                IDocument document = Open(path).Document;
+                Assert.True(ServiceManager.Documents.SaveDocument(document, SaveOptions.ForceSave, newPath));
+                Assert.Equal("text", File.ReadAllText(newPath));
+                Assert.Equal(newPath, document.Moniker);
+                Assert.Equal("new.txt", document.Name);
+                Assert.Contains("new.txt", document.Window.Caption);
+                Assert.Same(document, ServiceManager.Documents.FindDocument(newPath));
+            });
+        }
+
+        [Fact]
+        public void XmlFile_OpensInTheXmlDocumentsCodeEditor()
+        {
+            string path = TempFile("data.xml", "<a/>");
+            ShellRunner.Run(mainForm =>
+            {
+                IDocumentWindow window = Open(path);
+                Assert.IsType<XmlDocument>(window.Document);
+                Assert.Equal("Code", window.ActiveView.Name);
+                Assert.IsAssignableFrom<ICodeEditor>(window.ActiveView.Control);
+                Assert.Equal("<a/>", EditorText(window.Document));
+            });
+        }
+
+        [Fact]
+        public void RecentFiles_KeepTheOpenedFileAcrossStarts()
+        {
+            string path = TempFile("recent.txt", "r");
+            ShellRunner.Run(mainForm => Open(path));
+            ShellRunner.Run(mainForm =>
+                Assert.Equal(path, ((IRecentFileProvider)ServiceManager.Documents).RecentFiles[0]));
+        }
+
+        [Fact]
+        public void Close_AsksToSaveTheModifiedDocumentsOnly()
+        {
+            string a = TempFile("a.txt", "a");
+            string b = TempFile("b.txt", "b");
+            ShellRunner.Run(mainForm =>
+            {
+                IDocument docA = Open(a).Document;
+                IDocument docB = Open(b).Document;
+                ((ITextEditor)docA.Window.ActiveView.Control).AppendText("1");
+
+                List<string> listed = AnswerSavePrompt(DialogResult.Cancel);
+                ServiceManager.Commands.InvokeCommand("CloseAllWindows", "Standard", null);
+                Assert.Equal(new[] { "a.txt" }, listed);
+                Assert.Equal(2, ServiceManager.Documents.Count);
+
+                docA.Window.Activate();
+                listed = AnswerSavePrompt(DialogResult.No);
+                ServiceManager.Commands.InvokeCommand("Close", "Standard", null);
+                Assert.Equal(new[] { "a.txt" }, listed);
+                Assert.Null(ServiceManager.Documents.FindDocument(a));
+                Assert.Equal("a", File.ReadAllText(a));
+
+                ((ITextEditor)docB.Window.ActiveView.Control).AppendText("2");
+                listed = AnswerSavePrompt(DialogResult.Yes);
+                ServiceManager.Commands.InvokeCommand("CloseAllWindows", "Standard", null);
+                Assert.Equal(new[] { "b.txt" }, listed);
+                Assert.Empty(ServiceManager.Documents);
+                Assert.Equal("b2", File.ReadAllText(b));
+            });
+        }
+
+        [Fact]
+        public void TextCodeAndHexEditors_OpenFromTheTextEditorService()
+        {
+            ShellRunner.Run(mainForm =>
+            {
+                ITextEditorService editors = ServiceManager.TextEditors;
+                foreach (TextEditorType type in new[] { TextEditorType.Plain, TextEditorType.CodeEditor })
+                {
+                    ITextEditor editor = editors.CreateEditor(type);
+                    editor.Text = "select 1";
+                    Assert.Equal("select 1", editor.Text);
+                }
+
+                ITextEditor hex = editors.CreateEditor(TextEditorType.Hex);
+                ((IHexEditor)hex).Data = new byte[] { 0x41, 0x42 };
+                for (int i = 0; i < 200 && hex.IsEmpty; i++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
+                Assert.Contains("41 42", hex.Text);
+                Assert.EndsWith("AB", hex.Text.TrimEnd());
+            });
+        }
+    }
+}

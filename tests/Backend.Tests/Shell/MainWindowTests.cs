@@ -1,0 +1,111 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Devart.Shell;
+using Devart.Shell.Studio;
+using DevExpress.XtraBars;
+using Xunit;
+
+namespace Backend.Tests.Shell
+{
+    [Collection("Program")]
+    public class MainWindowTests
+    {
+        private static readonly Guid PropertiesId = new Guid("EEFA5220-E298-11D0-8F78-00A0C9110057");
+        private static readonly Guid OutputId = new Guid("34E76E81-EE4A-11D0-AE2E-00A0C90FFFC3");
+        private static readonly Guid ErrorListId = new Guid("D78612C7-9962-4B83-95D9-268046DAD23A");
+
+        private static ToolStripItem FindItem(Control root, string text)
+        {
+            foreach (Control child in root.Controls)
+            {
+                ToolStripItem item = child is ToolStrip
+                    ? ((ToolStrip)child).Items.Cast<ToolStripItem>().FirstOrDefault(i => i.Text.Replace("&", "") == text)
+                    : FindItem(child, text);
+                if (item != null)
+                    return item;
+            }
+            return null;
+        }
+
+        // Hands the key to the program as its message loop does with a key pressed in the window.
+        private static void PressKey(IMainForm mainForm, Keys key)
+        {
+            Message message = Message.Create(((Form)mainForm).Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+            Application.FilterMessage(ref message);
+        }
+
+        private static IToolWindow Window(Guid id)
+        {
+            return ServiceManager.Windows.FindToolWindow(id);
+        }
+
+        [Fact]
+        public void Start_ShowsMenusAndToolbar_ViewMenuDocksToolWindow()
+        {
+            ShellRunner.Run(mainForm =>
+            {
+                Bar mainMenu = ((BarManager)mainForm.BarManager).MainMenu;
+                Assert.True(mainMenu.Visible);
+                Assert.Equal(new[] { "File", "Edit", "View", "Tools", "Window", "Help" },
+                    mainMenu.ItemLinks.Cast<BarItemLink>().Select(l => l.Item.Caption.Replace("&", "")));
+                Assert.True(ServiceManager.CommandBars["ToolbarStandard"].Visible);
+                Assert.NotNull(FindItem((Control)mainForm, "Save"));
+
+                Window(PropertiesId).Visible = false;
+                ToolStripMenuItem view = (ToolStripMenuItem)FindItem((Control)mainForm, "View");
+                view.ShowDropDown();
+                view.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Propert&ies Window").PerformClick();
+                Assert.True(Window(PropertiesId).Visible);
+                Assert.False(Window(PropertiesId).IsFloating);
+            });
+        }
+
+        [Fact]
+        public void ShortcutKey_RunsCommand_SchemeDecidesTheKey()
+        {
+            ShellRunner.Run(mainForm =>
+            {
+                IShortcutManager shortcuts = ServiceManager.Shortcuts;
+                IShortcutScheme defaultScheme = shortcuts.ActiveScheme;
+                IToolWindow properties = Window(PropertiesId);
+                properties.Visible = false;
+                PressKey(mainForm, Keys.F4);
+                Assert.True(properties.Visible);
+
+                shortcuts.ActiveScheme = shortcuts.Schemes.Cast<IShortcutScheme>().Single(s => s.DisplayName == "Classic");
+                try
+                {
+                    properties.Visible = false;
+                    PressKey(mainForm, Keys.F4);
+                    Assert.False(properties.Visible);
+                    PressKey(mainForm, Keys.F11);
+                    Assert.True(properties.Visible);
+                }
+                finally
+                {
+                    shortcuts.ActiveScheme = defaultScheme;
+                }
+            });
+        }
+
+        [Fact]
+        public void Layout_SavedOnExit_RestoredOnNextStart()
+        {
+            ShellRunner.Run(mainForm =>
+            {
+                Window(PropertiesId).Activate();
+                Window(OutputId).Visible = true;
+                Window(ErrorListId).Visible = false;
+            });
+            ShellRunner.Run(mainForm =>
+            {
+                Assert.True(Window(PropertiesId).Visible);
+                Assert.True(Window(OutputId).Visible);
+                Assert.False(Window(ErrorListId).Visible);
+                Window(OutputId).Visible = false;
+            });
+            ShellRunner.Run(mainForm => Assert.False(Window(OutputId).Visible));
+        }
+    }
+}
