@@ -65,7 +65,7 @@ namespace EntityDeveloper
 		}
 	}
 
-	public class DbColumn : DbObject
+	public partial class DbColumn : DbObject
 	{
 		private DbSchemaObject owner;
 		private Type dataType;

@@ -237,7 +237,7 @@ namespace EntityDeveloper
 				string configFilePath = solutionStructureProvider.GetConfigurationFile();
 				if (!String.IsNullOrEmpty(configFilePath) && File.Exists(configFilePath))
 				{
-					XmlDocument doc = new XmlDocument();
+					System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
 					// Loads without resolving outside entities or DTDs.
 					doc.XmlResolver = null;
 					doc.Load(configFilePath);

@@ -13,5 +13,7 @@ namespace EntityDeveloper
 		Assembly ResolveReferencedAssembly(string assemblyName);
 		string GetReferencedAssemblyPath(string assemblyName);
 		string GetModelProjectDirectory(string fullModelFileName);
+		string GetConfigurationFile();
+		string[] GetReferencedAssemblyPaths();
 	}
 }

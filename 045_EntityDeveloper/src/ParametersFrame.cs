@@ -67,11 +67,11 @@ namespace EntityDeveloper
                 cbDataType.Items.Add(valuess.GetValue(i));
             }
 
-            foreach (ParameterDirection e in Enum.GetValues(typeof(ParameterDirection)))
+            foreach (System.Data.ParameterDirection e in Enum.GetValues(typeof(System.Data.ParameterDirection)))
             {
                 // ReturnValue is not offered as a choice, matching FillControls, which does not
                 // list such parameters.
-                if (e == ParameterDirection.ReturnValue)
+                if (e == System.Data.ParameterDirection.ReturnValue)
                     continue;
 
                 cbDirection.Items.Add(e);
@@ -209,7 +209,7 @@ namespace EntityDeveloper
             {
                 for (int i = 0; i < FCommand.Parameters.Count; i++)
                 {
-                    if (((IDbDataParameter)FCommand.Parameters[i]).Direction == ParameterDirection.ReturnValue)
+                    if (((IDbDataParameter)FCommand.Parameters[i]).Direction == System.Data.ParameterDirection.ReturnValue)
                         continue;
                     
                     lvParamName.Items.Add(((IDbDataParameter)FCommand.Parameters[i]).ParameterName);
@@ -639,10 +639,10 @@ namespace EntityDeveloper
                 // this falls back to the last selected parameter, and returns true if there was
                 // none.
                 if (SelectedParameter != null)
-                    return (SelectedParameter.Direction == ParameterDirection.Input ||
-                        SelectedParameter.Direction == ParameterDirection.InputOutput);
+                    return (SelectedParameter.Direction == System.Data.ParameterDirection.Input ||
+                        SelectedParameter.Direction == System.Data.ParameterDirection.InputOutput);
                 else
-                    return LastSelectedParameter == null || (LastSelectedParameter.Direction == ParameterDirection.Input || LastSelectedParameter.Direction == ParameterDirection.InputOutput);
+                    return LastSelectedParameter == null || (LastSelectedParameter.Direction == System.Data.ParameterDirection.Input || LastSelectedParameter.Direction == System.Data.ParameterDirection.InputOutput);
             }
         }
 
@@ -668,7 +668,7 @@ namespace EntityDeveloper
 
             // Changing the direction to Output disables value editing, so the enabled state is
             // recomputed.
-            SelectedParameter.Direction = (ParameterDirection)(cbDirection.Items[cbDirection.SelectedIndex]);
+            SelectedParameter.Direction = (System.Data.ParameterDirection)(cbDirection.Items[cbDirection.SelectedIndex]);
 
             EnabledValueControls(EnabledEditing);
         }

@@ -4,7 +4,7 @@ using System.Data.Common;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 
 namespace EntityDeveloper
 {

@@ -10,7 +10,7 @@ namespace EntityDeveloper
     /// Maps ADO.NET provider invariant names to server kinds, display names and vendor handlers;
     /// every provider the designer can work with must have an entry in the servers table.
     /// </summary>
-    public static class ProvidersManager
+    public static partial class ProvidersManager
     {
         #region Constants
 

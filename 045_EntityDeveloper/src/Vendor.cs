@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Reflection;
 
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using System.IO;
 using EntityDeveloper.DbMetaData;
 

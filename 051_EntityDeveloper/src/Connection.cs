@@ -89,7 +89,7 @@ namespace EntityDeveloper
         get
         {
             if (ProvidersManager.IsSupportProvider(providerName, false))
-                return ProvidersManager.GetVendor(this.providerName, "").ClassName;
+                return ProvidersManager.GetVendor(this.providerName, "").LinqConnectClassName;
             else
                 return string.Empty;
         }

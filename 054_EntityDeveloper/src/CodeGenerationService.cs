@@ -115,7 +115,7 @@ namespace EntityDeveloper
 				// An existing file with any mode other than Always or Merge is left untouched.
 				switch (overwriteMode)
 				{
-					case OverwriteMode.Always:
+					case OverwriteMode.Overwrite:
 						// The read-only flag is cleared first, since writing to a read-only file
 						// would throw.
 						ModelUtils.CleanReadOnlyAttribute(fileName);
@@ -143,7 +143,7 @@ namespace EntityDeveloper
 				var file = newFiles.Where(f => CompareGeneratedFiles(previousFile, f)).FirstOrDefault();
 				// Only files written with OverwriteMode.Always are removed; merged files may hold
 				// hand-written code and are kept.
-				if (file == null && previousFile.OverwriteMode == OverwriteMode.Always)
+				if (file == null && previousFile.OverwriteMode == OverwriteMode.Overwrite)
 					CleanUp(previousFile);
 			}
 		}

@@ -5,7 +5,7 @@ using System.Security.AccessControl;
 
 namespace EntityDeveloper
 {
-  public static class EdConfiguration
+  public static partial class EdConfiguration
   {
     static EdGenericConfiguration instance = EdGenericConfiguration.Instance;
 

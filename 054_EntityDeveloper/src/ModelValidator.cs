@@ -76,7 +76,7 @@ namespace EntityDeveloper
 
                 // An empty result still produces one message entry stating the model is valid.
                 if (result.IsEmpty)
-                    Services.GetErrorListService().AddModelEntry(ContextModel, "The model is valid. No errors found.", ErrorCategory.Message, null);
+                    Services.GetErrorListService().AddModelEntry(ContextModel, "The model is valid. No errors found.", ErrorCategory.Information, null);
                 else foreach (ValidationError ve in result)
                     {
                         ErrorCategory ec = ErrorCategory.Error;
@@ -215,9 +215,9 @@ namespace EntityDeveloper
                     CheckCaseErrorsForVB();
                     CheckNamingWarnings(ModelLanguage.VB);
                 }
-                else if (ContextModel.Settings.Templates.FirstOrDefault(t => t.IsValid && t.TemplateObject.Language == ModelLanguage.C) != null)
+                else if (ContextModel.Settings.Templates.FirstOrDefault(t => t.IsValid && t.TemplateObject.Language == ModelLanguage.CS) != null)
                 {
-                    CheckNamingWarnings(ModelLanguage.C);
+                    CheckNamingWarnings(ModelLanguage.CS);
                 }
             }
             catch (EDApplicationException ex)

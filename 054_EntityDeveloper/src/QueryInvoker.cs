@@ -11,9 +11,9 @@ namespace EntityDeveloper {
 
     public string CreateCode(ModelLanguage language) {
       switch (language) {
-        case ModelLanguage.CSharp:
+        case ModelLanguage.CS:
           return CreateCsCode();
-        case ModelLanguage.VisualBasic:
+        case ModelLanguage.VB:
           return CreateVbCode();
       }
       throw new NotSupportedException("Model language is not supported.");

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Devart.Shell;
-using Devart.Shell.ServiceManager;
 
 using EntityDeveloper.Properties;
 
@@ -20,7 +19,7 @@ namespace EntityDeveloper
 
 			AutoScaleDimensions = new System.Drawing.SizeF(imageShift, 13F);
 			AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-			HelpKeyword = Help.Keywords.TransformWizard.ChooseMethodProperties;
+			HelpKeyword = HelpKeywords.TransformWizardPropertiesPage;
 
 			IsFinish = true;
 
@@ -127,7 +126,7 @@ namespace EntityDeveloper
 						// (0 == 0).
 						if (notCheckedNodes.Count == Wizard.ExtractedProperties.Count)
 						{
-							Messages.ShowError(Windows.DialogOwner, "To create a new complex type, you must select at least one property.");
+							ServiceManager.Messages.ShowError(ServiceManager.Windows.DialogOwner, "To create a new complex type, you must select at least one property.");
 							tvProperties.Focus();
 							return false;
 						}

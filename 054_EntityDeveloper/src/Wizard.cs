@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 
 namespace EntityDeveloper
 {

@@ -103,10 +103,10 @@ namespace EntityDeveloper.Editors
 
     #region Control overrides.
 
-    protected override void CreateRepositoryItem()
+    protected override RepositoryItem CreateRepositoryItem()
     {
       // Swaps in the custom repository item so the editor's properties use the advanced type.
-      fProperties = new AdvRepositoryItemButtonEdit(this);
+      return new AdvRepositoryItemButtonEdit(this);
     }
 
     #endregion Control overrides.

@@ -175,8 +175,8 @@ namespace EntityDeveloper.EditorDialogs
 
         protected bool CanAddForeignPropertiesChecked()
         {
-            if ((ModifiedAssociation.Parent.Multiplicity != Multiplicity.None)
-                && (ModifiedAssociation.Child.Multiplicity == Multiplicity.None))
+            if ((ModifiedAssociation.Parent.Multiplicity != Multiplicity.Many)
+                && (ModifiedAssociation.Child.Multiplicity == Multiplicity.Many))
                 return true;
             else
                 return false;
@@ -334,7 +334,7 @@ namespace EntityDeveloper.EditorDialogs
             dgViewProperties.Rows.Clear();
 
             // This only disables the grid. It is re-enabled only through the checkbox.
-            if ((ModifiedAssociation.Parent.Multiplicity == Multiplicity.None)
+            if ((ModifiedAssociation.Parent.Multiplicity == Multiplicity.Many)
                 || CheckAddForeignProperty())
             {
                 InitReleationPropertiesGridState(false);
@@ -454,7 +454,7 @@ namespace EntityDeveloper.EditorDialogs
             base.Controls.Add(this.dgViewProperties);
             base.Controls.Add(this.lbAssProp);
 
-            base.HelpKeyword = HelpKeywords.EditorPropertiesDlg;
+            base.HelpKeyword = HelpKeywords.Properties;
             this.MinimumSize = new Size(531, 339);
             base.Name = "AssociationFrame";
             base.Size = new Size(551, 339);

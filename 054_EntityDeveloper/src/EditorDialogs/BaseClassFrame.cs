@@ -500,7 +500,7 @@ namespace EntityDeveloper.EditorDialogs
 			// 
 			// srcClass
 			// 
-			this.srcClass.DataSource = typeof(EntityDeveloper.Core.ObjectModel.BaseClass);
+			this.srcClass.DataSource = typeof(EntityDeveloper.BaseClass);
 			this.srcClass.BindingComplete += new System.Windows.Forms.BindingCompleteEventHandler(this.srcClass_BindingComplete);
 			// 
 			// lbName

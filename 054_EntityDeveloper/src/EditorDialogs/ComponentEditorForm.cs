@@ -14,7 +14,7 @@ namespace EntityDeveloper.EditorDialogs
 		internal System.Windows.Forms.Button btCancel;
 		protected System.Windows.Forms.Button btOK;
 		private System.ComponentModel.Container components = null;
-		private EntityDeveloper.Common.FixedPanel pnFrame;
+		private EntityDeveloper.FixedPanel pnFrame;
 		protected BaseDialogFrame uControl;
 		protected System.Windows.Forms.Button btDocumentation;
 		protected bool acceptedClosing = false;
@@ -27,7 +27,7 @@ namespace EntityDeveloper.EditorDialogs
 		{
 			this.btCancel = new System.Windows.Forms.Button();
 			this.btOK = new System.Windows.Forms.Button();
-			this.pnFrame = new EntityDeveloper.Common.FixedPanel();
+			this.pnFrame = new EntityDeveloper.FixedPanel();
 			this.btDocumentation = new System.Windows.Forms.Button();
 			this.SuspendLayout();
 			// 
@@ -198,7 +198,7 @@ namespace EntityDeveloper.EditorDialogs
 
 		protected override void ShowContextHelp()
 		{
-			if (uControl.HelpKeyword != HelpKeywords.Unknown)
+			if (uControl.HelpKeyword != HelpKeywords.None)
 			{
 				HelpKeywordProvider.ShowHelpFromKeyword(uControl.HelpKeyword);
 			}

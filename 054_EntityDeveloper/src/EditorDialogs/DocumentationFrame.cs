@@ -105,7 +105,7 @@ namespace EntityDeveloper.EditorDialogs
             // 
             // srcDocumentation
             // 
-            this.srcDocumentation.DataSource = typeof(Devart.Common.Documentation);
+            this.srcDocumentation.DataSource = typeof(EntityDeveloper.Documentation);
             // 
             // longDescriptionTextBox
             // 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Linq;
 using DevExpress.XtraBars;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using Devart.Ole.UndoManager;
 using System.Drawing;
 
@@ -55,7 +55,7 @@ namespace EntityDeveloper.EditorDialogs
 			// (e.g. System.Int32 shows as Int32). AcceptChanges maps back by SelectedIndex, so
 			// this order must stay the same.
 			cbUnderlyingType.Items.AddRange(EnumUnderlyingTypeConverter.Values.Select(i => i.ToString().Replace("System.", "")).ToArray());
-			this.HelpKeyword = HelpKeywords.EnumEditor;
+			this.HelpKeyword = HelpKeywords.EnumTypeEditor;
 		}
 
 		#region Properties

@@ -30,7 +30,7 @@ namespace EntityDeveloper.EditorDialogs
         {
             this.InitializeComponent();
 
-            this.HelpKeyword = HelpKeywords.Index_SetStoredProcedureResultMapping;
+            this.HelpKeyword = HelpKeywords.MethodResultTypeMappingEditor;
         }
 
         public Method Method

@@ -327,7 +327,7 @@ namespace EntityDeveloper.EditorDialogs
 			// 
 			// srcProperty
 			// 
-			this.srcProperty.DataSource = typeof(EntityDeveloper.Common.Property);
+			this.srcProperty.DataSource = typeof(EntityDeveloper.Property);
 			this.srcProperty.BindingComplete += new System.Windows.Forms.BindingCompleteEventHandler(this.srcProperty_BindingComplete);
 			// 
 			// cbInheritanceModifier

@@ -20,6 +20,7 @@ namespace DevExpress.XtraBars
     bool enabled = true;
     BarItemVisibility visibility = BarItemVisibility.Always;
     BarShortcut shortcut;
+    string shortcutText;
     BarItemPaintStyle paintStyle = BarItemPaintStyle.Standard;
     BarItemLinkAlignment alignment = BarItemLinkAlignment.Default;
     ImageList cachedList;
@@ -132,6 +133,17 @@ namespace DevExpress.XtraBars
       }
     }
 
+    // Text shown as the item's shortcut in menus and tips instead of ItemShortcut (e.g. "Del").
+    public string ShortcutKeyDisplayString
+    {
+      get { return shortcutText; }
+      set
+      {
+        shortcutText = value;
+        Update();
+      }
+    }
+
     public BarShortcut ItemShortcut
     {
       get { return shortcut; }
@@ -189,12 +201,13 @@ namespace DevExpress.XtraBars
       tool.Alignment = alignment == BarItemLinkAlignment.Right ? ToolStripItemAlignment.Right : ToolStripItemAlignment.Left;
       tool.AutoToolTip = false;
       string tip = hint.Length > 0 ? hint : link.Caption.Replace("&", "");
-      if (shortcut != null && (manager == null || manager.ShowShortcutInScreenTips))
-        tip += " (" + shortcut + ")";
+      string shortcutShown = !string.IsNullOrEmpty(shortcutText) ? shortcutText : shortcut != null ? shortcut.ToString() : null;
+      if (shortcutShown != null && (manager == null || manager.ShowShortcutInScreenTips))
+        tip += " (" + shortcutShown + ")";
       tool.ToolTipText = tip;
       ToolStripMenuItem menuItem = tool as ToolStripMenuItem;
       if (menuItem != null)
-        menuItem.ShortcutKeyDisplayString = place == LinkPlace.Menu && shortcut != null ? shortcut.ToString() : null;
+        menuItem.ShortcutKeyDisplayString = place == LinkPlace.Menu ? shortcutShown : null;
       if (!IsMenu(place))
       {
         BarItemPaintStyle style = link.PaintStyle;

@@ -53,6 +53,8 @@ namespace DevExpress.XtraBars
     public int MaxItemId { get; set; }
     public AnimationType MenuAnimationType { get; set; } = AnimationType.System;
     public bool UseF10KeyForMenu { get; set; } = true;
+    public bool UseAltKeyForMenu { get; set; } = true;
+    public bool DockingEnabled { get; set; } = true;
     public bool AllowCustomization { get; set; } = true;
     public bool AllowItemAnimatedHighlighting { get; set; } = true;
     public bool AllowMoveBarOnToolbar { get; set; } = true;

@@ -29,6 +29,7 @@ namespace DevExpress.XtraEditors
         protected virtual EditorClassInfo EditorClassInfo { get { return RepositoryItem.BaseInfo; } }
         protected virtual RepositoryItem CreateRepositoryItem() { return EditorClassInfo.CreateRepositoryItem(); }
         public RepositoryItem Properties { get { return properties; } }
+        public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get { return properties.LookAndFeel; } }
         public bool EnterMoveNextControl { get; set; }
         public BorderStyles BorderStyle { get { return properties.BorderStyle; } set { properties.BorderStyle = value; } }
 

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
 
-using Devart.Shell.TextEditor;
 using Devart.Shell.Utils;
 
 namespace Devart.Shell

@@ -78,8 +78,8 @@ namespace EntityDeveloper.EditorDialogs.ModelSettings {
 		    lbComplexTypeColumns.Visible = Services.GetModelDescriptor(model).IsComplexTypeSupported;
 		    tbComplexTypeColumns.Visible = Services.GetModelDescriptor(model).IsComplexTypeSupported;
 
-		    lbTPTPrimaryKeyColumnRule.Visible = Services.GetModelDescriptor(model).IsTptSupported;
-		    tbTPTPrimaryKeyColumnRule.Visible = Services.GetModelDescriptor(model).IsTptSupported;
+		    lbTPTPrimaryKeyColumnRule.Visible = Services.GetModelDescriptor(model).IsTptSupported(model);
+		    tbTPTPrimaryKeyColumnRule.Visible = Services.GetModelDescriptor(model).IsTptSupported(model);
 
 		    lbTPHDiscriminatorColumnRule.Visible = Services.GetModelDescriptor(model).IsTphDescriminatorAdvancedNamingSupported;
 		    tbTPHDiscriminatorColumnRule.Visible = Services.GetModelDescriptor(model).IsTphDescriminatorAdvancedNamingSupported;
@@ -129,7 +129,7 @@ namespace EntityDeveloper.EditorDialogs.ModelSettings {
         }
 
         private void tbTPTPrimaryKeyColumnRule_Enter(object sender, EventArgs e) {
-            lbTPTPKKeywords.Visible = Services.GetModelDescriptor(Model).IsTptSupported;
+            lbTPTPKKeywords.Visible = Services.GetModelDescriptor(Model).IsTptSupported(Model);
         }
 
         private void tbTPHDiscriminatorColumnRule_Leave(object sender, EventArgs e) {

@@ -20,7 +20,7 @@ namespace EntityDeveloper.EditorDialogs.ModelSettings
     public ModelAttributesPage()
     {
       InitializeComponent();
-      HelpKeyword = HelpKeywords.ModelAttributesPage;
+      HelpKeyword = HelpKeywords.ModelSettingsAttributesPage;
       fullAssemblies = new Dictionary<AttributeAssembly, AttributeAssembly>();
       lvwColumnSorter = new ListViewColumnSorter();
       lvwColumnSorter.SortColumn = 0;

@@ -6,7 +6,7 @@ namespace EntityDeveloper
   [DataContract(IsReference = true)]
   public class AttributeConstructor
   {
-    [DataMember] private readonly AttributeType attributeType;
+    [DataMember] private AttributeType attributeType;
     [DataMember] private readonly List<ObjectProperty> constructorParameters = new List<ObjectProperty>();
 
     public AttributeConstructor(AttributeType attributeType)
@@ -17,6 +17,7 @@ namespace EntityDeveloper
     public AttributeType AttributeType
     {
       get { return attributeType; }
+      set { attributeType = value; }
     }
 
     public List<ObjectProperty> ConstructorParameters

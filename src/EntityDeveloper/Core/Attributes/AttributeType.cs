@@ -11,7 +11,7 @@ namespace EntityDeveloper
   public class AttributeType
   {
     [DataMember] private readonly AttributeAssembly assembly;
-    [DataMember] private readonly string fullName;
+    [DataMember] private string fullName;
     [DataMember] private readonly List<AttributeConstructor> constructors = new List<AttributeConstructor>();
     [DataMember] private readonly List<ObjectProperty> properties = new List<ObjectProperty>();
 
@@ -19,11 +19,18 @@ namespace EntityDeveloper
     {
       this.assembly = assembly;
       this.fullName = fullName;
+      ValidOn = AttributeTargets.All;
     }
 
     public AttributeType(AttributeAssembly assembly, Type type)
       : this(assembly, type.FullName)
     {
+      AttributeUsageAttribute usage = (AttributeUsageAttribute)Attribute.GetCustomAttribute(type, typeof(AttributeUsageAttribute), true);
+      if (usage != null)
+      {
+        AllowMultiple = usage.AllowMultiple;
+        ValidOn = usage.ValidOn;
+      }
       foreach (ConstructorInfo info in type.GetConstructors())
       {
         AttributeConstructor constructor = new AttributeConstructor(this);
@@ -45,6 +52,23 @@ namespace EntityDeveloper
     {
       get { return fullName; }
     }
+
+    // The namespace part of the full name; setting it moves the type to another namespace.
+    public string Namespace
+    {
+      get
+      {
+        int dot = fullName.LastIndexOf('.');
+        return dot >= 0 ? fullName.Substring(0, dot) : string.Empty;
+      }
+      set { fullName = string.IsNullOrEmpty(value) ? Name : value + "." + Name; }
+    }
+
+    [DataMember]
+    public bool AllowMultiple { get; set; }
+
+    [DataMember]
+    public AttributeTargets ValidOn { get; set; }
 
     public string Name
     {

@@ -20,6 +20,7 @@ namespace EntityDeveloper
     public string Name
     {
       get { return name; }
+      set { name = value; }
     }
 
     public Type PropertyType

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.ComponentModel;
 using System.IO;
 using System.Runtime.Serialization;
@@ -26,6 +28,7 @@ namespace EntityDeveloper
     private ModelSettings settings;
     private Connection connection = new Connection();
     private string fullFileName = string.Empty;
+    private ExtendedPropertiesStorage extendedPropertiesStorage;
 
     public abstract Class CreateNewClass();
     public abstract Property CreateNewProperty();
@@ -168,6 +171,88 @@ namespace EntityDeveloper
     {
       method.Model = this;
       methods.Add(method);
+    }
+
+    // The extended properties the model defines for its objects.
+    [Browsable(false)]
+    public ExtendedPropertiesStorage ExtendedPropertiesStorage
+    {
+      get { return extendedPropertiesStorage ?? (extendedPropertiesStorage = new ExtendedPropertiesStorage()); }
+    }
+
+    // Brings the mappings in line when a property's type changes; each ORM keeps its own mappings.
+    public virtual void SyncChangeType(Property property, object oldType, object newType)
+    {
+    }
+
+    // The model and every object of it that can carry attributes.
+    protected virtual IEnumerable<AttributedModelObject> GetAttributedObjects()
+    {
+      yield return this;
+      foreach (BaseClass cls in classes.Cast<BaseClass>().Concat(complexTypes))
+      {
+        yield return cls;
+        foreach (Property property in cls.Properties)
+          yield return property;
+        foreach (RelationProperty property in cls.RelationProperties)
+          yield return property;
+      }
+      foreach (EnumType enumType in enumTypes)
+      {
+        yield return enumType;
+        foreach (EnumTypeMember member in enumType.Members)
+          yield return member;
+      }
+      foreach (Association association in associations)
+        yield return association;
+      foreach (Inheritance inheritance in inheritances)
+        yield return inheritance;
+      foreach (Method method in methods)
+      {
+        yield return method;
+        foreach (MethodParameter parameter in method.Parameters)
+          yield return parameter;
+      }
+    }
+
+    private bool IsReferenced(System.Func<AttributeValue, bool> match)
+    {
+      return GetAttributedObjects().Any(o => o.Attributes.Any(match));
+    }
+
+    private void RemoveAttributes(System.Func<AttributeValue, bool> match)
+    {
+      foreach (AttributedModelObject obj in GetAttributedObjects())
+        foreach (AttributeValue value in obj.Attributes.Where(match).ToList())
+          obj.Attributes.Remove(value);
+    }
+
+    public bool IsReferencedAttributeType(AttributeType type)
+    {
+      return IsReferenced(v => v.Constructor.AttributeType == type);
+    }
+
+    public bool IsReferencedAttributeAssembly(AttributeAssembly assembly)
+    {
+      return IsReferenced(v => v.Constructor.AttributeType.Assembly == assembly);
+    }
+
+    // Takes off every attribute of the type from the model's objects.
+    public void RemoveAttributeType(AttributeType type)
+    {
+      RemoveAttributes(v => v.Constructor.AttributeType == type);
+    }
+
+    public void RemoveAttributeConstructor(AttributeConstructor constructor)
+    {
+      RemoveAttributes(v => v.Constructor == constructor);
+    }
+
+    // Removes the assembly from the settings and the attributes of its types from the model's objects.
+    public void RemoveAttributeAssembly(AttributeAssembly assembly)
+    {
+      RemoveAttributes(v => v.Constructor.AttributeType.Assembly == assembly);
+      Settings.AttributeAssemblies.Remove(assembly);
     }
   }
 }

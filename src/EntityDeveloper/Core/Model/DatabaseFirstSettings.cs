@@ -10,6 +10,7 @@ namespace EntityDeveloper
     [DataMember] private readonly NamingRules entitySetRules = new NamingRules();
     [DataMember] private readonly NamingRules memberRules = new NamingRules();
     [DataMember] private bool useSchemaAsPrefix = true;
+    [DataMember] private bool pluralizeCollectionNavigationPropertyName = true;
 
     public NamingRules EntityRules { get { return entityRules; } }
 
@@ -27,6 +28,21 @@ namespace EntityDeveloper
           SendPropertyChanging("UseSchemaAsPrefix");
           useSchemaAsPrefix = value;
           SendPropertyChanged("UseSchemaAsPrefix");
+        }
+      }
+    }
+  
+    // Whether a navigation property on the many side gets the plural of the related class name.
+    public bool PluralizeCollectionNavigationPropertyName
+    {
+      get { return pluralizeCollectionNavigationPropertyName; }
+      set
+      {
+        if (pluralizeCollectionNavigationPropertyName != value)
+        {
+          SendPropertyChanging("PluralizeCollectionNavigationPropertyName");
+          pluralizeCollectionNavigationPropertyName = value;
+          SendPropertyChanged("PluralizeCollectionNavigationPropertyName");
         }
       }
     }

@@ -26,6 +26,13 @@ namespace EntityDeveloper
       get { return parameters; }
     }
 
+    // Whether the generator has settings the user may edit (its browsable properties).
+    [Browsable(false)]
+    public virtual bool AllowCustomizationProperties
+    {
+      get { return TypeDescriptor.GetProperties(this, new System.Attribute[] { BrowsableAttribute.Yes }).Count > 0; }
+    }
+
     public override string ToString()
     {
       return name;

@@ -10,16 +10,32 @@ namespace EntityDeveloper
   public partial class ModelObjectBase : IValidable
   {
     [DataMember]
-    private Guid guid = Guid.NewGuid();
+    private string guid = System.Guid.NewGuid().ToString();
     [DataMember]
     protected ContextModel contextModel;
     [DataMember]
     private Documentation documentation;
     private Validator validator;
     private bool isValid = true;
+    [DataMember]
+    private System.Collections.Generic.List<CustomAttribute> customAttributes;
 
+    // The unknown XML attributes read with the object.
     [Browsable(false)]
-    public Guid Guid
+    public System.Collections.Generic.List<CustomAttribute> CustomAttributes
+    {
+      get { return customAttributes ?? (customAttributes = new System.Collections.Generic.List<CustomAttribute>()); }
+    }
+
+    // The extended properties the model defines for this kind of object; null when it has none.
+    public ExtendedObjectProperties GetExtendedProperties()
+    {
+      return Model != null ? Model.ExtendedPropertiesStorage.GetProperties(this) : null;
+    }
+
+    // The object's identity as text; it stays the same when the object is renamed or moved.
+    [Browsable(false)]
+    public string Guid
     {
       get { return guid; }
       set { guid = value; }

@@ -19,6 +19,7 @@ namespace EntityDeveloper
     [DataMember] private readonly Devart.ObjectModel.ObservableCollection<AttributeAssembly> attributeAssemblies = new Devart.ObjectModel.ObservableCollection<AttributeAssembly>();
     [DataMember] private readonly Devart.ObjectModel.ObservableCollection<Property> newClassProperties = new Devart.ObjectModel.ObservableCollection<Property>();
     [DataMember] private readonly List<GeneratedFile> generatedFiles = new List<GeneratedFile>();
+    private Devart.ObjectModel.ObservableCollection<ModelDiagram> diagrams;
 
     private void Change<T>(ref T field, T value, string propertyName)
     {
@@ -81,6 +82,12 @@ namespace EntityDeveloper
     public Devart.ObjectModel.ObservableCollection<Property> NewClassProperties
     {
       get { return newClassProperties; }
+    }
+
+    // The diagrams of the model (their layouts live in view files beside the model).
+    public Devart.ObjectModel.ObservableCollection<ModelDiagram> Diagrams
+    {
+      get { return diagrams ?? (diagrams = new Devart.ObjectModel.ObservableCollection<ModelDiagram>()); }
     }
 
     public List<GeneratedFile> GeneratedFiles

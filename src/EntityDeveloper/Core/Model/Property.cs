@@ -171,6 +171,42 @@ namespace EntityDeveloper
     public virtual bool FixedLengthCanBeEdit { get { return !IsComplexType && !IsEnumType; } }
     public virtual bool DefaultValueCanBeEdit { get { return !IsComplexType; } }
     public virtual bool PrimaryKeyCanBeEdit { get { return !IsComplexType && !IsComplexParent; } }
+    public virtual bool NullableCanBeEdit { get { return !IsComplexType && !PrimaryKey; } }
+    // Whether the property, with its present type, may be part of the key.
+    public virtual bool CanBePrimaryKey { get { return PrimaryKeyCanBeEdit; } }
+
+    // The value of an extended property of this name, else of the ordinary property of this name.
+    public object GetProperty(string name)
+    {
+      ExtendedObjectProperty extended = FindExtendedProperty(name);
+      if (extended != null)
+        return extended.GetValue(this);
+      PropertyDescriptor descriptor = TypeDescriptor.GetProperties(this)[name];
+      return descriptor != null ? descriptor.GetValue(this) : null;
+    }
+
+    // Sets the extended property of this name, else the ordinary property of this name.
+    public void SetExtendedProperty(string name, object value)
+    {
+      ExtendedObjectProperty extended = FindExtendedProperty(name);
+      if (extended != null)
+      {
+        SendPropertyChanging(name);
+        extended.SetValue(this, value);
+        SendPropertyChanged(name);
+        return;
+      }
+      PropertyDescriptor descriptor = TypeDescriptor.GetProperties(this)[name];
+      if (descriptor == null || descriptor.IsReadOnly)
+        throw new EDApplicationException(string.Format(InvalidPropertyValueException, name));
+      descriptor.SetValue(this, value);
+    }
+
+    private ExtendedObjectProperty FindExtendedProperty(string name)
+    {
+      ExtendedObjectProperties properties = GetExtendedProperties();
+      return properties != null ? properties.FindProperty(name) : null;
+    }
     public virtual bool ValidateRequiredCanBeEdit { get { return !IsComplexType; } }
     public virtual bool ValidateLengthCanBeEdit { get { return !IsComplexType && !IsEnumType; } }
     public virtual bool ValidateValueCanBeEdit { get { return !IsComplexType && !IsEnumType; } }

@@ -69,6 +69,8 @@ namespace EntityDeveloper
     public virtual bool IsQueryExecutionSupported { get { return false; } }
     public virtual bool GetMethodColumnWithParameters { get { return false; } }
     public virtual bool SupportOutProviders { get { return false; } }
+    // The configuration section listing the database providers of this ORM (set by the configuration).
+    public string ConfigurationSectionName { get; internal set; }
     public virtual bool ConnectionStringInAppConfig { get { return false; } }
 
     public virtual bool IsTptSupported(ContextModel model) { return false; }
@@ -140,6 +142,8 @@ namespace EntityDeveloper
       if (serviceType == typeof(ISearchService)) return CreateSearchService();
       if (serviceType == typeof(ModelQueryExecutorService)) return CreateQueryExecutorService();
       if (serviceType == typeof(UndoHelper)) return new UndoHelper();
+      if (serviceType == typeof(SelectionService)) return new SelectionService();
+      if (serviceType == typeof(NotificationService)) return new NotificationService();
       if (serviceType == typeof(ModelBuilder)) return CreateModelBuilder(model);
       if (serviceType == typeof(ModelSynchronizator)) return CreateModelSynchronizator(model);
       if (serviceType == typeof(ModelMappingSyncService))

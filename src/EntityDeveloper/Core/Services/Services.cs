@@ -72,6 +72,11 @@ namespace EntityDeveloper
       return GetService<Serialization.ModelSerializer>(model);
     }
 
+    public static SelectionService GetSelectionService(this ContextModel model)
+    {
+      return GetService<SelectionService>(model);
+    }
+
     public static ModelSynchronizator GetModelSynchronizationService(ContextModel model)
     {
       return GetService<ModelSynchronizator>(model);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 namespace EntityDeveloper.Mapping
@@ -10,6 +11,12 @@ namespace EntityDeveloper.Mapping
     [DataMember] private readonly Class owner;
     [DataMember] private readonly MapableProperty property;
     [DataMember] private MappableDbColumn column;
+    [DataMember] private ColumnMappingState mappingState;
+
+    public PropertyMappingValue(PropertyMappingKey mappingKey, Class owner, MapableProperty property)
+      : this(mappingKey, owner, property, null)
+    {
+    }
 
     public PropertyMappingValue(PropertyMappingKey mappingKey, Class owner, MapableProperty property, MappableDbColumn column)
     {
@@ -17,6 +24,28 @@ namespace EntityDeveloper.Mapping
       this.owner = owner;
       this.property = property;
       this.column = column;
+      mappingState = column != null ? ColumnMappingState.Custom : ColumnMappingState.Default;
+    }
+
+    // Custom: mapped to Column; Default: to the property's default column; None: not mapped.
+    public ColumnMappingState MappingState
+    {
+      get { return mappingState; }
+      set
+      {
+        if (mappingState != value)
+        {
+          SendPropertyChanging("MappingState");
+          mappingState = value;
+          SendPropertyChanged("MappingState");
+        }
+      }
+    }
+
+    // The mapped column as a list (empty when there is none), for walking the model tree.
+    public List<MappableDbColumn> Columns
+    {
+      get { return column != null ? new List<MappableDbColumn> { column } : new List<MappableDbColumn>(); }
     }
 
     public PropertyMappingKey MappingKey

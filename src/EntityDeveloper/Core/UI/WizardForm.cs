@@ -45,7 +45,7 @@ namespace EntityDeveloper
       return button;
     }
 
-    public string HelpKeyword { get; set; }
+    public HelpKeywords HelpKeyword { get; set; } = HelpKeywords.None;
 
     public void UpdateButtonsState()
     {
@@ -60,7 +60,7 @@ namespace EntityDeveloper
     protected override void OnHelpRequested(HelpEventArgs hevent)
     {
       base.OnHelpRequested(hevent);
-      if (!hevent.Handled && MiscUtils.ShowHelpFromF1Keyword(HelpKeyword))
+      if (!hevent.Handled && HelpKeyword != HelpKeywords.None && MiscUtils.ShowHelpFromF1Keyword(HelpKeywordProvider.GetFullKeyword(HelpKeyword)))
         hevent.Handled = true;
     }
 

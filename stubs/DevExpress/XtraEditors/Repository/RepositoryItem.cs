@@ -2,6 +2,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
+using DevExpress.LookAndFeel;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Drawing;
@@ -36,6 +37,8 @@ namespace DevExpress.XtraEditors.Repository
         public string Name { get { return name; } set { name = value ?? string.Empty; } }
         public object Tag { get; set; }
         public AppearanceObject Appearance { get; private set; }
+        UserLookAndFeel lookAndFeel;
+        public UserLookAndFeel LookAndFeel { get { return lookAndFeel ?? (lookAndFeel = new UserLookAndFeel(this)); } }
         public bool ReadOnly { get { return readOnly; } set { readOnly = value; OnPropertiesChanged(); } }
         public bool AutoHeight { get { return autoHeight; } set { autoHeight = value; OnPropertiesChanged(); } }
         public bool AllowFocused { get { return allowFocused; } set { allowFocused = value; OnPropertiesChanged(); } }
@@ -98,6 +101,7 @@ namespace DevExpress.XtraEditors.Repository
                 name = item.name; nullText = item.nullText; readOnly = item.readOnly; autoHeight = item.autoHeight;
                 allowFocused = item.allowFocused; borderStyle = item.borderStyle; firingMode = item.firingMode; Tag = item.Tag;
                 Appearance.Assign(item.Appearance);
+                if (item.lookAndFeel != null) LookAndFeel.Assign(item.lookAndFeel);
                 Events.AddHandlers(item.Events);
             }
             finally { EndUpdate(); }

@@ -118,7 +118,7 @@ namespace System.Data.SqlServerCe
       return keywords.ContainsKey(keyword);
     }
 
-    public override bool EquivalentTo(DbConnectionStringBuilder connectionStringBuilder, bool loginOnly)
+    public virtual bool EquivalentTo(DbConnectionStringBuilder connectionStringBuilder, bool loginOnly)
     {
       // Only an instance of exactly this type can match; a derived type gives false. With
       // loginOnly, only DataSource is compared.

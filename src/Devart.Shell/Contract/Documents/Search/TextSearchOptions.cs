@@ -7,6 +7,7 @@ namespace Devart.Shell
     {
         None = 0,
         MatchCase = 0x1,
+        CaseSensitive = MatchCase,
         MatchWholeWord = 0x2,
         SearchUp = 0x4,
         FindUp = SearchUp,

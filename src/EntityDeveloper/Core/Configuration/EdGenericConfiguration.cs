@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Linq;
+using System.Reflection;
+
+namespace EntityDeveloper
+{
+  // Reads the program's configuration (section "entityDeveloper"): makes the ORM descriptors from the
+  // types their plug-ins register and the vendors of the configured database providers.
+  public class EdGenericConfiguration
+  {
+    public const string SectionName = "entityDeveloper";
+    public static readonly EdGenericConfiguration Instance = new EdGenericConfiguration();
+
+    private readonly Dictionary<string, object> ormProviders = new Dictionary<string, object>();
+
+    private EdConfigurationSection Section
+    {
+      get { return (ConfigurationManager.GetSection(SectionName) as EdConfigurationSection) ?? new EdConfigurationSection(); }
+    }
+
+    // The descriptor registered under the name; null when none is, or when its plug-in isn't installed.
+    public object GetOrmProvider(string name)
+    {
+      lock (ormProviders)
+      {
+        object provider;
+        if (ormProviders.TryGetValue(name, out provider))
+          return provider;
+        ProviderElement element = Section.OrmProviders[name];
+        if (element == null)
+          return null;
+        Type type = Type.GetType(element.Type, false);
+        if (type != null)
+        {
+          provider = Activator.CreateInstance(type, true);
+          ModelDescriptor descriptor = provider as ModelDescriptor;
+          if (descriptor != null)
+            descriptor.ConfigurationSectionName = element.Section;
+        }
+        ormProviders[name] = provider;
+        return provider;
+      }
+    }
+
+    public IEnumerable<object> GetOrmProviders()
+    {
+      return Section.OrmProviders.Names.Select(GetOrmProvider).Where(p => p != null).ToList();
+    }
+
+    // The invariant names of all database providers the program serves.
+    public List<string> GetDatabaseProviders()
+    {
+      return Section.DatabaseProviders.Names;
+    }
+
+    // The providers the named ORM section lists; all served providers when there is no such section.
+    public List<string> GetDatabaseProviders(string sectionName)
+    {
+      DatabaseProvidersSection section = string.IsNullOrEmpty(sectionName) ? null : ConfigurationManager.GetSection(sectionName) as DatabaseProvidersSection;
+      if (section == null)
+        return GetDatabaseProviders();
+      List<string> served = GetDatabaseProviders();
+      return section.Providers.Names.Where(served.Contains).ToList();
+    }
+
+    // A new vendor of the provider for the connection string.
+    public Vendor GetDatabaseProvider(string providerName, string connectionString)
+    {
+      ProviderElement element = Section.DatabaseProviders[providerName];
+      if (element == null)
+        throw new EDApplicationException(string.Format("Provider '{0}' is not configured.", providerName));
+      Type type = Type.GetType(element.Type, true);
+      return (Vendor)Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { connectionString }, null);
+    }
+  }
+}
