@@ -263,15 +263,15 @@ namespace EntityDeveloper
       if (string.IsNullOrEmpty(name))
         return name;
 
-      // A name equal to the whole prefix list is left alone. Only the first listed prefix that
-      // matches is removed, so list order matters: with "tbl;t" and "tblUser" the result is
-      // "User".
+      // A name equal to the whole prefix list, or to one prefix, is left alone. Only the first
+      // listed prefix that matches is removed, so list order matters: with "tbl;t" and "tblUser"
+      // the result is "User".
       if (!string.IsNullOrEmpty(RemovePrefixes) && RemovePrefixes != name)
       {
         string[] str = RemovePrefixes.Split(Separator);
         foreach (string s in str)
         {
-          if (s != string.Empty && name.StartsWith(s))
+          if (s != string.Empty && name.StartsWith(s) && name.Length > s.Length)
           {
             name = name.Remove(0, s.Length);
             break;
@@ -279,14 +279,14 @@ namespace EntityDeveloper
         }
       }
 
-      // As with prefixes, only the first matching suffix is removed. A suffix can cut the name to
-      // empty; Pluralize and Singularize would then throw ArgumentNullException.
+      // As with prefixes, only the first matching suffix is removed, and never the whole name
+      // (Pluralize and Singularize reject an empty name).
       if (!string.IsNullOrEmpty(RemoveSuffixes) && RemoveSuffixes != name)
       {
         string[] str = RemoveSuffixes.Split(Separator);
         foreach (string s in str)
         {
-          if (s != string.Empty && name.EndsWith(s))
+          if (s != string.Empty && name.EndsWith(s) && name.Length > s.Length)
           {
             int lastpos = name.Length - s.Length;
             name = name.Remove(lastpos);

@@ -1,9 +1,12 @@
 using Devart.Shell;
 using Devart.Shell.Studio;
+using EntityDeveloper.Options;
+using Microsoft.Win32;
 
 namespace EntityDeveloper
 {
     /// The program's standalone shell; its splash shows the placeholder art Images/Splash.png.
+    /// It serves the program's option groups, registered under its own module as an installer would.
     public class EdAppShell : StudioShell
     {
         public EdAppShell(StudioInitParameters parameters)
@@ -11,6 +14,14 @@ namespace EntityDeveloper
         {
             parameters.SplashSettings.ImageResourceAssembly = typeof(EdAppShell).Assembly;
             parameters.SplashSettings.ImageResourceName = "Images.Splash.png";
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(RegistryRoot + @"Options\Groups\" + EntityDeveloperOptionGroups.ServersOptions))
+                if (key.GetValue(null) == null)
+                    key.SetValue(null, typeof(ShellBase).GUID.ToString("B"));
+        }
+
+        public override IOptionGroup CreateOptionGroup(string id)
+        {
+            return id == EntityDeveloperOptionGroups.ServersOptions ? new ServersOptionGroup() : base.CreateOptionGroup(id);
         }
 
         public static void GetService<T>(out T service) where T : class

@@ -16,6 +16,7 @@ namespace EntityDeveloper
     [DataMember] private bool isUsed = true;
     [DataMember] private readonly List<ObjectPropertyValue> properties = new List<ObjectPropertyValue>();
     private string templateText;
+    private Template template;
     private ContextModel model;
 
     public ModelTemplate(ContextModel model)
@@ -88,8 +89,26 @@ namespace EntityDeveloper
       get { return properties; }
     }
 
-    // The parsed template; null while the template text could not be parsed.
-    public Template TemplateObject { get; set; }
+    // The parsed template: parsed from TemplateText on first read (includes are taken from the
+    // template file's folder) and kept; null while the template text could not be parsed.
+    public Template TemplateObject
+    {
+      get
+      {
+        if (template == null)
+        {
+          try
+          {
+            template = TemplateTranslator.Instance.Parse(TemplateText, string.IsNullOrEmpty(FullFileName) ? null : Path.GetDirectoryName(FullFileName));
+          }
+          catch (TemplateParsingException)
+          {
+          }
+        }
+        return template;
+      }
+      set { template = value; }
+    }
 
     public bool IsValid
     {
