@@ -34,6 +34,8 @@ namespace Backend.Tests
                     IMainForm mainForm = (IMainForm)ServiceManager.GetService(typeof(IMainForm));
                     try { check(mainForm); }
                     catch (Exception ex) { failure = ex; }
+                    // What the check left modified is discarded, so closing asks nothing.
+                    ServiceManager.Documents.CloseDocuments(null, SaveOptions.NoSave);
                     ((Form)mainForm).Close();
                 };
                 Application.Idle += idle;

@@ -66,7 +66,8 @@ namespace Devart.Shell.Studio
 
         private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            if (!CanClose())
+            // Modified documents are offered for saving; Cancel there keeps the program open.
+            if (!CanClose() || !ServiceManager.Documents.CloseDocuments(null, SaveOptions.None))
                 e.Cancel = true;
             else
                 StudioLayoutManager.SaveLayout(GetApplicationCode(), ServiceManager.Windows.ActiveWindow as IToolWindow);
