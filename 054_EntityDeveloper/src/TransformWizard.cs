@@ -489,7 +489,8 @@ namespace EntityDeveloper
                 case TransformAction.ExtractComplexType:
                     // The first class gets the new complex type through the move. The others are
                     // switched to it by matching ExtractedProperties, which belong to that first
-                    // class.
+                    // class. Both run as one undo step.
+                    Services.GetUndoHelper(Model).ExecuteInTransaction("Extract Complex Type", () => {
                     var firstClass = Classes.First();
 
                     ComplexType newComplexType;
@@ -497,7 +498,8 @@ namespace EntityDeveloper
                     ActionProvider.MovePropertiesExtractingComplexType(extractedProperties, firstClass, NewComplexTypeName, out newComplexType);
 
                     var classesForComplexProperties = Classes.Where(cls => cls != firstClass);
-                    ActionProvider.TransformClassesUsingComplexType(ExtractedProperties, classesForComplexProperties, newComplexType);
+                    return ActionProvider.TransformClassesUsingComplexType(ExtractedProperties, classesForComplexProperties, newComplexType);
+                    });
                     break;
                 case TransformAction.UseComplexType:
                     var complex = ExistingComplexType;

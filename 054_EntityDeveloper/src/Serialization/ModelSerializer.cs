@@ -294,7 +294,7 @@ namespace EntityDeveloper.Serialization
                     // The settings file is the model path with its extension replaced by ".edps",
                     // e.g. "C:\m\a.edml" gives "C:\m\a.edps". It is read before the model, and a
                     // missing or unreadable one is ignored.
-                    LoadModelSettings(Path.GetDirectoryName(fileName) + "\\" + Path.GetFileNameWithoutExtension(fileName) + ".edps");
+                    LoadModelSettings(ModelSettingsSerializer.GetModelSettingsFileName(fileName));
                 }
                 catch { }
                 try
