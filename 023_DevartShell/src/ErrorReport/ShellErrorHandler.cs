@@ -242,7 +242,7 @@ namespace Devart.Shell.ErrorReport {
 			text.AppendFormat("{1}Loaded Assemblies{2}{0}", Environment.NewLine, DelimiterTop, DelimiterBottom);
 			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies()) {
 				AssemblyName name = assembly.GetName();
-				text.AppendFormat("{0} {1} {2} {3}", name.FullName, name.Version, name.CodeBase.Replace("file:///", string.Empty), Environment.NewLine);
+				text.AppendFormat("{0} {1} {2} {3}", name.FullName, name.Version, (name.CodeBase ?? string.Empty).Replace("file:///", string.Empty), Environment.NewLine);
 			}
 		}
 

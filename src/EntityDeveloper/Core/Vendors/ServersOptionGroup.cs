@@ -9,6 +9,10 @@ namespace EntityDeveloper
     public ServersOptionGroup()
     {
       AddOption(Options.EntityDeveloperOptions.SQLiteOptions, new SQLiteServerOptions());
+      // The part's PgSqlServerOptions fills its stock rules only on Reset.
+      PgSqlServerOptions pgSql = new PgSqlServerOptions();
+      pgSql.Reset();
+      AddOption(Options.EntityDeveloperOptions.PgSqlOptions, pgSql);
     }
   }
 }
