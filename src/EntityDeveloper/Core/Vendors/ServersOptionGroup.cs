@@ -9,10 +9,13 @@ namespace EntityDeveloper
     public ServersOptionGroup()
     {
       AddOption(Options.EntityDeveloperOptions.SQLiteOptions, new SQLiteServerOptions());
-      // The part's PgSqlServerOptions fills its stock rules only on Reset.
+      // The part's PgSqlServerOptions and MySqlServerOptions fill its stock rules only on Reset.
       PgSqlServerOptions pgSql = new PgSqlServerOptions();
       pgSql.Reset();
       AddOption(Options.EntityDeveloperOptions.PgSqlOptions, pgSql);
+      MySqlServerOptions mySql = new MySqlServerOptions();
+      mySql.Reset();
+      AddOption(Options.EntityDeveloperOptions.MySqlOptions, mySql);
     }
   }
 }
