@@ -36,8 +36,11 @@ namespace EntityDeveloper
                 case ProductInfoString.DeveloperName:
                     return Company;
                 case ProductInfoString.Version:
-                case ProductInfoString.ProductRelease:
                     return Version.ToString();
+                case ProductInfoString.ProductRelease:
+                    // The release names the build (the UI cache is tied to it): the version and the
+                    // build ids of the program and of the shell.
+                    return Version + " " + typeof(EdProductInfo).Module.ModuleVersionId + " " + typeof(IProductInfo).Module.ModuleVersionId;
                 case ProductInfoString.Copyright:
                     return "Copyright \u00A9 " + Company;
                 case ProductInfoString.Support:
