@@ -102,16 +102,26 @@ namespace Backend.Tests.Core
             ShellRunner.Run(main =>
             {
                 Vendor vendor = server.NewDatabase(
-                    "CREATE TABLE customers (id int AUTO_INCREMENT PRIMARY KEY, name varchar(50) NOT NULL, born datetime, photo blob, rate double) ENGINE=InnoDB;" +
+                    "CREATE TABLE customers (id int AUTO_INCREMENT PRIMARY KEY, name varchar(50) NOT NULL, born datetime, photo blob, rate double, UNIQUE KEY uq_customers_name (name)) ENGINE=InnoDB;" +
                     "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL, total decimal(10,2), FOREIGN KEY (customer_id) REFERENCES customers(id) ON DELETE CASCADE) ENGINE=InnoDB;" +
-                    "CREATE VIEW big_orders AS SELECT id, total FROM orders WHERE total > 100;");
+                    "CREATE VIEW big_orders AS SELECT id, total FROM orders WHERE total > 100;" +
+                    "CREATE FUNCTION order_count(customer int) RETURNS bigint READS SQL DATA RETURN (SELECT count(*) FROM orders WHERE customer_id = customer);" +
+                    "CREATE PROCEDURE orders_of(IN customer int, OUT total_sum decimal(10,2)) SELECT SUM(total) INTO total_sum FROM orders WHERE customer_id = customer;");
                 Assert.Equal(ServerType.MySQL, vendor.ServerType);
 
                 DbObjectsProvider.ShowExceptions = true;
-                var source = new LazyDbDataSource(vendor, false);
+                var source = new LazyDbDataSource(vendor, true);
                 DbSchema schema = Assert.Single(source.Schemas, s => s.Name == vendor.Connection.Database);
                 Assert.Equal(new[] { "customers", "orders" }, schema.Tables.Select(t => t.Name).OrderBy(n => n));
                 Assert.Equal("big_orders", Assert.Single(schema.Views).Name);
+                Assert.Equal(new[] { "id", "total" }, schema.Views[0].Columns.Select(c => c.Name));
+                DbFunction count = Assert.Single(schema.Functions);
+                Assert.Equal("order_count", count.Name);
+                Assert.Equal(typeof(long), count.ReturnDataType);
+                Assert.Equal(typeof(int), Assert.Single(count.Parameters).DataType);
+                DbProcedure ordersOf = Assert.Single(schema.Procedures);
+                Assert.Equal("orders_of", ordersOf.Name);
+                Assert.Equal("Input Output", string.Join(" ", ordersOf.Parameters.Select(p => p.ParameterDirection)));
 
                 DbTable customers = schema.Tables.Single(t => t.Name == "customers");
                 Assert.Equal(new[] { typeof(int), typeof(string), typeof(DateTime), typeof(byte[]), typeof(double) }, customers.Columns.Select(c => c.DataType));
@@ -122,6 +132,9 @@ namespace Backend.Tests.Core
                 DbColumn id = Assert.Single(customers.PrimaryKey.Columns);
                 Assert.Equal("id", id.Name);
                 Assert.True(id.IsIdentity);
+                DbUniqueKey unique = Assert.Single(customers.UniqueKeys);
+                Assert.Equal("uq_customers_name", unique.Name);
+                Assert.Same(name, Assert.Single(unique.Columns));
 
                 DbTable orders = schema.Tables.Single(t => t.Name == "orders");
                 Assert.Equal(typeof(decimal), orders.Columns.Single(c => c.Name == "total").DataType);

@@ -95,14 +95,25 @@ namespace Backend.Tests.Core
                     "CREATE TABLE customers (id serial PRIMARY KEY, name varchar(50) NOT NULL, born timestamp, photo bytea, rate float8);" +
                     "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id) ON DELETE CASCADE, total numeric(10,2));" +
                     "CREATE INDEX ix_orders_customer ON orders(customer_id);" +
-                    "CREATE VIEW big_orders AS SELECT id, total FROM orders WHERE total > 100;");
+                    "ALTER TABLE customers ADD CONSTRAINT uq_customers_name UNIQUE (name);" +
+                    "CREATE VIEW big_orders AS SELECT id, total FROM orders WHERE total > 100;" +
+                    "CREATE FUNCTION order_count(customer int) RETURNS bigint LANGUAGE sql AS 'SELECT count(*) FROM orders WHERE customer_id = customer';" +
+                    "CREATE PROCEDURE add_order(o int, c int) LANGUAGE sql AS 'INSERT INTO orders (id, customer_id) VALUES (o, c)';");
                 Assert.Equal(ServerType.PostgreSQL, vendor.ServerType);
 
                 DbObjectsProvider.ShowExceptions = true;
-                var source = new LazyDbDataSource(vendor, false);
+                var source = new LazyDbDataSource(vendor, true);
                 DbSchema schema = Assert.Single(source.Schemas, s => s.Name == "public");
                 Assert.Equal(new[] { "customers", "orders" }, schema.Tables.Select(t => t.Name).OrderBy(n => n));
                 Assert.Equal("big_orders", Assert.Single(schema.Views).Name);
+                Assert.Equal(new[] { "id", "total" }, schema.Views[0].Columns.Select(c => c.Name));
+                // Every PostgreSQL routine is a DbFunction; a procedure is one of type StoredProcedure.
+                Assert.Equal(new[] { "add_order", "order_count" }, schema.Functions.Select(f => f.Name).OrderBy(n => n));
+                Assert.Equal(FunctionType.StoredProcedure, schema.Functions.Single(f => f.Name == "add_order").FunctionType);
+                DbFunction count = schema.Functions.Single(f => f.Name == "order_count");
+                Assert.Equal(FunctionType.ScalarValuedFunction, count.FunctionType);
+                Assert.Equal(typeof(long), count.ReturnDataType);
+                Assert.Equal(typeof(int), Assert.Single(count.Parameters).DataType);
 
                 DbTable customers = schema.Tables.Single(t => t.Name == "customers");
                 Assert.Equal(new[] { typeof(int), typeof(string), typeof(DateTime), typeof(byte[]), typeof(double) }, customers.Columns.Select(c => c.DataType));
@@ -113,6 +124,9 @@ namespace Backend.Tests.Core
                 DbColumn id = Assert.Single(customers.PrimaryKey.Columns);
                 Assert.Equal("id", id.Name);
                 Assert.True(id.IsIdentity);
+                DbUniqueKey unique = Assert.Single(customers.UniqueKeys);
+                Assert.Equal("uq_customers_name", unique.Name);
+                Assert.Same(name, Assert.Single(unique.Columns));
 
                 DbTable orders = schema.Tables.Single(t => t.Name == "orders");
                 Assert.Equal(typeof(decimal), orders.Columns.Single(c => c.Name == "total").DataType);

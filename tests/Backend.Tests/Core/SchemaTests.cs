@@ -39,6 +39,7 @@ namespace Backend.Tests.Core
                 DbSchema schema = Assert.Single(source.Schemas, s => s.Name == "main");
                 Assert.Equal(new[] { "Customers", "Orders" }, schema.Tables.Select(t => t.Name).OrderBy(n => n));
                 Assert.Equal("BigOrders", Assert.Single(schema.Views).Name);
+                Assert.Equal(new[] { "Id", "Total" }, schema.Views[0].Columns.Select(c => c.Name));
 
                 DbTable customers = schema.Tables.Single(t => t.Name == "Customers");
                 DbColumn name = customers.Columns.Single(c => c.Name == "Name");

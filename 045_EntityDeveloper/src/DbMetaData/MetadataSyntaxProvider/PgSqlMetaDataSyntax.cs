@@ -439,7 +439,7 @@ AND
                       JOIN pg_language LNG ON LNG.oid = prolang
                       LEFT OUTER JOIN pg_description des ON des.objoid = pr.oid
                       LEFT OUTER JOIN pg_type TYP ON TYP.oid = prorettype
-                    WHERE proisagg = FALSE 
+                    WHERE " + (serverVersion.Major >= 11 ? "pr.prokind <> 'a'" : "proisagg = FALSE") + @" 
                      AND NOT TYPNS.nspname LIKE " + FormatObjectNameLikePattern("pg_temp_%%") + @"
                      AND NOT TYPNS.nspname like " + FormatObjectNameLikePattern("pg_%") + @"
                      AND NOT TYPNS.nspname like " + FormatObjectNameLikePattern("information_schema") + @"

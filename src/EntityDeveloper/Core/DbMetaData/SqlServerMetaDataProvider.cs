@@ -180,13 +180,22 @@ namespace EntityDeveloper.DbMetaData.Specific
 			}
 		}
 
-		// One record per constraint, its rows carry the column pairs in key order.
+		// One record per constraint, its rows carry the column pairs in key order. The schema names
+		// go to the command as parameters; the syntax gets the list of their placeholders.
 		protected override List<CrossSchemaRelationRecord> GetCrossSchemaRelations(List<DbSchema> schemas)
 		{
 			List<CrossSchemaRelationRecord> records = new List<CrossSchemaRelationRecord>();
-			string names = "(" + string.Join(", ", schemas.Select(s => "N'" + Syntax.EscapeTheName(s.Name) + "'")) + ")";
 			IDbCommand command = Connection.CreateCommand();
-			command.CommandText = QueryTextProvider.GetCrossSchemaRelationDescribeSql(Database, names);
+			List<string> names = new List<string>();
+			foreach (DbSchema schema in schemas)
+			{
+				IDbDataParameter parameter = command.CreateParameter();
+				parameter.ParameterName = "@schema" + names.Count;
+				parameter.Value = schema.Name;
+				command.Parameters.Add(parameter);
+				names.Add(parameter.ParameterName);
+			}
+			command.CommandText = QueryTextProvider.GetCrossSchemaRelationDescribeSql(Database, "(" + string.Join(", ", names) + ")");
 			using (IDataReader reader = command.ExecuteReader())
 			{
 				CrossSchemaRelationRecord record = null;
