@@ -185,6 +185,20 @@ namespace EntityDeveloper
 		FreshBooksOptions = 7021,
 		QuickBooksOptions = 7022,
 		BigcommerceOptions = 7023,
+		tBigQuery = 7024,
+		ZohoBooksOptionsPage = 7025,
+		ZohoDeskOptionsPage = 7026,
+		ComplexTypeEditor = 7027,
+		EntityFrameworkCore_EntityModelPropertiesFrame = 7028,
+		EntityFxJoinTablesEditor = 7029,
+		HEntityColumnFrame = 7030,
+		SqlQueryEditor = 7031,
+		ed_EFCore_s_editmodelonelogicalnamingrules = 7032,
+		ed_EFCore_s_editmodeldblogicalnamingrules = 7033,
+		ed_EFCore_s_editmodelsynchronizationrules = 7034,
+		ed_EFCore_s_editmodelgenerationrules = 7035,
+		ed_EFCore_s_editmodeldefaultsettings = 7036,
+		F77 = 7037,
 	}
 
 }

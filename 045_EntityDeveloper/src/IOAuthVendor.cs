@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Data.Common;
 
 namespace EntityDeveloper
 {
@@ -8,8 +9,8 @@ namespace EntityDeveloper
 		/// Returns the sign-in link and fills parameters. The same dictionary is later given to
 		/// OAuthQueryToConnectionString.
 		/// </summary>
-		string GetOAuthLink(out Dictionary<string, string> parameters);
+		string GetOAuthLink(DbConnectionStringBuilder strBuilder, out Dictionary<string, string> parameters);
 		string OAuthDestinationHost { get; }
-		string OAuthQueryToConnectionString(string query, Dictionary<string, string> parameters);
+		string OAuthQueryToConnectionString(DbConnectionStringBuilder strBuilder, string query, Dictionary<string, string> parameters);
 	}
 }

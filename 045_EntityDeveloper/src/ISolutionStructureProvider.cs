@@ -4,6 +4,7 @@ using EntityDeveloper.TemplateEngine;
 
 namespace EntityDeveloper
 {
+	[System.Runtime.InteropServices.Guid("C6A31E87-07AE-49CF-9002-E3CAB1690A62")]
 	public interface ISolutionStructureProvider
 	{
 		/// <summary>

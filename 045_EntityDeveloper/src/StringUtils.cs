@@ -23,7 +23,7 @@ namespace EntityDeveloper
         /// <summary>
         /// Accepts digits, '.', ',' and a leading '-', and then requires a successful double parse.
         /// </summary>
-        public static bool IsNumeric(string value)
+        public static bool IsNumeric(this string value)
         {
             // Null and empty input are not numeric.
             if (string.IsNullOrEmpty(value))

@@ -17,7 +17,7 @@ namespace EntityDeveloper
   /// schema. Open and Close reset the version and schema caches; Reconnect and a changed
   /// ConnectionString reset the metadata provider.
   /// </summary>
-  abstract public class Vendor
+  abstract public partial class Vendor
   {
     protected DbProviderFactory providerFactory;
     protected DbConnection connection;

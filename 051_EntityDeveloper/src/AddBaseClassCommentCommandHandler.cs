@@ -1,7 +1,6 @@
 namespace EntityDeveloper
 {
 	using Devart.Diagram;
-	using Devart.Shell.DotNetEditor;
 
 	/// <summary>
 	/// Adds no behaviour of its own; it exists so base-class shapes get a distinct handler type.

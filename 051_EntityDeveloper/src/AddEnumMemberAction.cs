@@ -1,5 +1,4 @@
 using Devart.Diagram;
-using EntityDeveloper.Service;
 
 namespace EntityDeveloper
 {

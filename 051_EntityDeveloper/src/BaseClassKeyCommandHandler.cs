@@ -3,7 +3,6 @@ namespace EntityDeveloper
 	using System.Windows.Forms;
 
 	using Devart.Diagram;
-	using Devart.Shell.DotNetEditor;
 
 	internal class BaseClassKeyCommandHandler : PropertyKeyCommandHandler
 	{

@@ -171,7 +171,7 @@ namespace EntityDeveloper
 					}
 				}
 			}
-			string text2 = OAuthTokenClient.a(refreshToken, ClientId, ClientSecret, ClientRedirectUrl, AccessTokenUri, "refresh_token", "application/x-www-form-urlencoded;charset=\"utf-8\"", false, null);
+			string text2 = Core.OAuthTokenProvider.GetRefreshToken(refreshToken, ClientId, ClientSecret, ClientRedirectUrl, AccessTokenUri, "refresh_token", "application/x-www-form-urlencoded;charset=\"utf-8\"", false, null);
 			// A fresh builder is used, so only the three keys below end up in the result and any
 			// earlier values are dropped.
 			DbConnectionStringBuilder dbConnectionStringBuilder = this.CreateConnectionStringBuilder();

@@ -169,7 +169,7 @@ namespace EntityDeveloper
                     var controller = ControllerService.GetControllerForModel(classViewModel);
                     if (controller != null)
                     {
-                        ((ShapeControllerBase)controller).IsAssign = hide;
+                        ((ShapeObjectControllerBase)controller).IsAssign = hide;
                         controller.Refresh(true);
                     }
                 }
@@ -242,7 +242,7 @@ namespace EntityDeveloper
             // The caption shapes exist only if a skin was in use when shapes were created.
             // UpdateShapes uses them under the same flag, so the flag has to match between the two
             // calls.
-            if (Skin.UseSkin)
+            if (Skin.ShowShapeLabel)
             {
                 iconShape = new TransparentImageShape(this.ControllerService.ViewService, this);
                 iconShape.BeginUpdate();
@@ -278,7 +278,7 @@ namespace EntityDeveloper
         {
             base.UpdateShapes(shape);
 
-            if (Skin.UseSkin)
+            if (Skin.ShowShapeLabel)
             {
                 iconShape.BeginUpdate();
                 textShape.BeginUpdate();

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Drawing;
 using Devart.Diagram;
-using EntityDeveloper.ModelTools.Shapes;
-using EntityDeveloper.Service;
 
 namespace EntityDeveloper
 {
@@ -63,7 +61,7 @@ namespace EntityDeveloper
                         Controller controller = ControllerService.GetControllerForModel(iModel);
                         if (controller != null)
                         {
-                            ((ModelController)controller).IsAssign = assign;
+                            ((ShapeObjectControllerBase)controller).IsAssign = assign;
                             controller.Refresh(true);
                         }
                     }
@@ -76,7 +74,7 @@ namespace EntityDeveloper
                         Controller controllerForModel1 = ControllerService.GetControllerForModel(vwModelForProperty);
                         if (controllerForModel1 != null)
                         {
-                            ((ModelController)controllerForModel1).IsAssign = assign;
+                            ((ShapeObjectControllerBase)controllerForModel1).IsAssign = assign;
                             controllerForModel1.Refresh(true);
                         }
                     }
@@ -101,7 +99,7 @@ namespace EntityDeveloper
                         Controller controllerForModel1 = ControllerService.GetControllerForModel(vwModelForProperty);
                         if (controllerForModel1 != null)
                         {
-                            ((RelationController)controllerForModel1).SetIsAssign(assign);
+                            ((RelationPropertyController)controllerForModel1).SetIsAssign(assign);
                             controllerForModel1.Refresh(true);
                         }
                     }
@@ -111,7 +109,7 @@ namespace EntityDeveloper
                         Controller controllerForModel1 = ControllerService.GetControllerForModel(vwModelForProperty);
                         if (controllerForModel1 != null)
                         {
-                            ((RelationController)controllerForModel1).SetIsAssign(assign);
+                            ((RelationPropertyController)controllerForModel1).SetIsAssign(assign);
                             controllerForModel1.Refresh(true);
                         }
                     }
@@ -127,7 +125,7 @@ namespace EntityDeveloper
                     Controller controller = ControllerService.GetControllerForModel(iModel);
                     if (controller != null)
                     {
-                        ((ModelController)controller).IsAssign = assign;
+                        ((ShapeObjectControllerBase)controller).IsAssign = assign;
                         controller.Refresh(true);
                     }
                 }

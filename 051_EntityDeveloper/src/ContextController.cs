@@ -2,10 +2,6 @@ using System;
 using System.Drawing;
 using Devart.Diagram;
 using Devart.Shell;
-using Devart.XUtils;
-using EntityDeveloper.Engine;
-using EntityDeveloper.Engine.Operations;
-using EntityDeveloper.Forms;
 using EntityDeveloper.Options.Diagram;
 
 namespace EntityDeveloper

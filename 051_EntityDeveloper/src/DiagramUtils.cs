@@ -134,8 +134,9 @@ namespace EntityDeveloper
         }
         foreach (RelationProperty associationEnd in domainElement.RelationProperties)
         {
-          if (!addedClasses.Contains(associationEnd.RelationClass) && !addingClasses.Contains(associationEnd.RelationClass))
-            addingClasses.Add(associationEnd.RelationClass);
+          BaseClass relatedClass = associationEnd == associationEnd.Association.Parent ? associationEnd.Association.Child.RelationClass : associationEnd.Association.Parent.RelationClass;
+          if (!addedClasses.Contains(relatedClass) && !addingClasses.Contains(relatedClass))
+            addingClasses.Add(relatedClass);
         }
 
         // Only Class takes part in inheritance, so complex types skip this loop.

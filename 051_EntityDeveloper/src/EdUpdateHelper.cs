@@ -5,6 +5,7 @@ using System.Reflection;
 
 using Devart.Shell;
 using Devart.Shell.Utils;
+using Devart.Common;
 using System.Windows.Forms;
 using Microsoft.Win32;
 

@@ -4,8 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using EntityDeveloper;
 using Devart.Diagram;
-using Devart.Diagram.GraphicObjects;
-using Devart.XGrid.Data;
+using Devart.Diagram.Theme;
 using System.Windows.Forms;
 
 namespace EntityDeveloper
@@ -86,7 +85,7 @@ namespace EntityDeveloper
 
         protected internal override Devart.Diagram.Action GetAddChildAction(bool showEditor)
         {
-            return new AddEnumTypeMemberAction(ControllerService);
+            return new AddEnumMemberAction(ControllerService);
         }
 
         protected override Documentation GetDocumentation()

@@ -18,7 +18,7 @@ namespace EntityDeveloper
         {
             LayoutInfo = Devart.Shell.Utils.LayoutInfo.AlignAll;
             SizeGripStyle = SizeGripStyle.Hide;
-            HelpKeyword = HelpKeywordProvider.GetFullKeyword(HelpKeywords.Hyperlink);
+            HelpKeyword = HelpKeywordProvider.GetFullKeyword(HelpKeywords.HyperlinkEditor);
             // The large-font minimum is set after InitializeComponent, because that call sets
             // 410x170 and would overwrite it.
             InitializeComponent();

@@ -4,7 +4,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Data.Common;
 
-using Devart.Data.MailChimp;
 
 using EntityDeveloper.DbMetaData;
 using EntityDeveloper.Common;
@@ -92,7 +91,7 @@ namespace EntityDeveloper
 		/// Builds an authorization-code request URL. The parameters output is always null, because
 		/// nothing has to be kept between the link and the callback.
 		/// </summary>
-		public string GetOAuthLink(out Dictionary<string, string> parameters)
+		public string GetOAuthLink(DbConnectionStringBuilder strBuilder, out Dictionary<string, string> parameters)
 		{
 			parameters = null;
 
@@ -114,7 +113,7 @@ namespace EntityDeveloper
 		/// Takes the code value from the redirect query, exchanges it for an access token, and
 		/// stores that token as APIKey in the connection string.
 		/// </summary>
-		public string OAuthQueryToConnectionString(string query, Dictionary<string, string> parameters)
+		public string OAuthQueryToConnectionString(DbConnectionStringBuilder strBuilder, string query, Dictionary<string, string> parameters)
 		{
 			string code = null;
 

@@ -4,7 +4,6 @@ namespace EntityDeveloper
 	using System.Windows.Forms;
 
 	using Devart.Diagram;
-	using Devart.Shell.DotNetEditor;
 
 	internal class PropertyKeyCommandHandler : CommandHandler
 	{
@@ -30,7 +29,7 @@ namespace EntityDeveloper
 					// Assumes the property controller sits two levels below its shape controller;
 					// the cast throws otherwise.
 					ShapeObjectControllerBase owner = (ShapeObjectControllerBase)parent.Parent;
-					AddChildAction action = owner.GetAddChildAction(!(eventArgs.KeyCode == Keys.Insert));
+					Devart.Diagram.Action action = owner.GetAddChildAction(!(eventArgs.KeyCode == Keys.Insert));
 					action.Execute(parent.Parent);
 					eventArgs.Handled = true;
 				}

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Devart.Diagram;
 using Devart.ObjectModel;
-using EntityDeveloper.Common.Infrastructure;
 
 namespace EntityDeveloper
 {

@@ -85,7 +85,7 @@ namespace EntityDeveloper
 		/// Fetches a request token and returns the authorize URL; the token and its secret go back
 		/// through parameters for OAuthQueryToConnectionString.
 		/// </summary>
-		public string GetOAuthLink(out Dictionary<string, string> parameters)
+		public string GetOAuthLink(DbConnectionStringBuilder strBuilder, out Dictionary<string, string> parameters)
 		{
 			// Must agree with OAuthDestinationHost so the redirect to this host can be caught.
 			string redirectUri = "http://localhost";
@@ -114,7 +114,7 @@ namespace EntityDeveloper
 		/// Reads oauth_token, oauth_verifier and realmId from the redirect query and exchanges them
 		/// for an access token.
 		/// </summary>
-		public string OAuthQueryToConnectionString(string query, Dictionary<string, string> parameters)
+		public string OAuthQueryToConnectionString(DbConnectionStringBuilder strBuilder, string query, Dictionary<string, string> parameters)
 		{
 			string token = null, verifier = null, realmId = null;
             if (!string.IsNullOrEmpty(query))

@@ -5,9 +5,6 @@ using Devart.Common;
 using Devart.Diagram;
 using Devart.Diagram.Theme;
 using Devart.ObjectModel;
-using Devart.ObjectModel.Subjects;
-using EntityDeveloper.Diagram.Common;
-using EntityDeveloper.Common.Infrastructure;
 
 namespace EntityDeveloper
 {

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using Devart.Shell.Utils;
 
-using EntityDeveloper.Common.Data;
 using Devart.Shell.Controls;
 using EntityDeveloper.DbMetaData.Specific;
 

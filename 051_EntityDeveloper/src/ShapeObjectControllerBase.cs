@@ -456,7 +456,7 @@ namespace EntityDeveloper {
         Class.Name = command.Text;
     }
 
-    protected internal abstract Action GetAddChildAction(bool showEditor);
+    protected internal abstract Devart.Diagram.Action GetAddChildAction(bool showEditor);
 
     protected virtual void OnAddChild(object sender, CommandExecuteEventArgs e) {
       var command = e.Command as AddChildCommand;
@@ -489,7 +489,7 @@ namespace EntityDeveloper {
       // Handled is checked and then set, so a double click is handled once even when several
       // handlers see it.
       if (!((MouseDoubleClickCommand)e.Command).Handled) {
-        Action action = ControllerService.InteractionService.ActionService.GetAction<ShapeObjectEditAction>();
+        Devart.Diagram.Action action = ControllerService.InteractionService.ActionService.GetAction<ShapeObjectEditAction>();
         action.Execute(this);
         ((MouseDoubleClickCommand)e.Command).Handled = true;
       }

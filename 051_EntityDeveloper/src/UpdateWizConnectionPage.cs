@@ -24,13 +24,13 @@ namespace EntityDeveloper {
 			// only be built for these three modes.
 			switch (Wizard.WizardMode) {
 				case UpdateWizardMode.CreateNewModel: 
-					HelpKeyword = HelpKeywords.EntityDeveloper_NewModelWizard_ConnectionPage;
+					HelpKeyword = HelpKeywords.CreateWizardConnectionDialog;
 					break;
 				case UpdateWizardMode.UpdateFromDatabase: 
-					HelpKeyword = HelpKeywords.EntityDeveloper_UpdateFromDatabase_ConnectionPage;
+					HelpKeyword = HelpKeywords.UpdateFromDatabaseConnectionDialog;
 					break;
 				case UpdateWizardMode.UpdateToDatabase: 
-					HelpKeyword = HelpKeywords.EntityDeveloper_UpdateToDatabase_ConnectionPage;
+					HelpKeyword = HelpKeywords.UpdateToDatabaseConnectionDialog;
 					break;
 				default:
 					throw new NotSupportedException("Wizard.WizardMode");

@@ -27,7 +27,7 @@ namespace EntityDeveloper {
 			InitializeComponent();
             AutoScaleDimensions = new SizeF(6, 13);
             AutoScaleMode = AutoScaleMode.Font;
-			HelpKeyword = HelpKeywords.EntityDeveloper_ModelWizard_DatabaseFirstGeneratePage;
+			HelpKeyword = HelpKeywords.CreateWizardDatabaseFirst;
 		}
 
 		protected override bool OnActivate(bool forward) {

@@ -24,13 +24,13 @@ namespace EntityDeveloper {
 			// when the page is constructed.
 			switch (Wizard.WizardMode) {
 				case UpdateWizardMode.CreateNewModel: 
-					HelpKeyword = HelpKeywords.EntityDeveloper_ModelWizard_UpdatingNamingRulesPage;
+					HelpKeyword = HelpKeywords.CreateWizardDbObjectNamingRules;
 					break;
 				case UpdateWizardMode.UpdateToDatabase: 
-					HelpKeyword = HelpKeywords.EntityDeveloper_UpdateToDatabase_NamingRulesPage;
+					HelpKeyword = HelpKeywords.UpdateToDatabaseDbObjectNamingRules;
 					break;
 				case UpdateWizardMode.GenerateCreateScript: 
-					HelpKeyword = HelpKeywords.EntityDeveloper_GenerateImplementationScriptWizard_NamingRulesPage;
+					HelpKeyword = HelpKeywords.GenerateScriptWizardDbObjectNamingRules;
 					break;
                 case UpdateWizardMode.ImportLanguage:
                 case UpdateWizardMode.ImportDatabase:

@@ -30,7 +30,7 @@ namespace EntityDeveloper {
             AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			AutoScaleMode = AutoScaleMode.Font;
 
-			HelpKeyword = HelpKeywords.EntityDeveloper_ModelWizard_UpdatingDiagramPage;
+			HelpKeyword = HelpKeywords.CreateWizardDiagramPage;
 		}
 
 		protected override bool OnActivate(bool forward) {

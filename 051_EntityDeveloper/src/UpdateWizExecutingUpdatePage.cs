@@ -203,11 +203,11 @@ namespace EntityDeveloper
                     // error list service exists.
                     if (Services.GetErrorListService() != null)
                     {
-                        foreach (ModelBuilderJournalItem item in
+                        foreach (ModelBuilder.JournalItem item in
                             Services.GetModelBuilder(Wizard.Model).Journal.Where(i => !string.IsNullOrEmpty(i.Comment)))
                         {
                             Services.GetErrorListService().AddModelEntry(
-                                Wizard.Model, item.Comment, Devart.Shell.ErrorCategory.Info, item.Object);
+                                Wizard.Model, item.Comment, Devart.Shell.ErrorCategory.Information, item.Object);
                         }
                     }
                 }

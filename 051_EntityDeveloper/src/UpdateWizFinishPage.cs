@@ -35,29 +35,29 @@ namespace EntityDeveloper
                 case UpdateWizardMode.CreateNewModel:
                     {
                         this.pbResult.Visible = false;
-                        HelpKeyword = (Wizard.WizardMode == UpdateWizardMode.CreateNewModel) ? HelpKeywords.CreateNewModelWizardFinish : HelpKeywords.UpdateWizFinish;
+                        HelpKeyword = (Wizard.WizardMode == UpdateWizardMode.CreateNewModel) ? HelpKeywords.CreateWizardFinishedSuccessfully : HelpKeywords.UpdateFromDatabaseFinishedSuccessfully;
                         break;
                     }
                 case UpdateWizardMode.UpdateFromDatabase:
                     {
                         this.pbResult.Visible = false;
-                        HelpKeyword = (Wizard.WizardMode == UpdateWizardMode.CreateNewModel) ? HelpKeywords.CreateNewModelWizardFinish : HelpKeywords.UpdateWizFinish;
+                        HelpKeyword = (Wizard.WizardMode == UpdateWizardMode.CreateNewModel) ? HelpKeywords.CreateWizardFinishedSuccessfully : HelpKeywords.UpdateFromDatabaseFinishedSuccessfully;
                         break;
                     }
                 case UpdateWizardMode.UpdateToDatabase:
                     {
-                        HelpKeyword = HelpKeywords.UpdateToDatabaseWizardFinish;
-                        this.pbImage.BeginInit();
+                        HelpKeyword = HelpKeywords.UpdateToDatabaseFinishedSuccessfully;
+                        ((System.ComponentModel.ISupportInitialize)this.pbImage).BeginInit();
                         this.pbImage.Image = global::EntityDeveloper.Properties.Resources.UpdateToDatabaseWizardTitle;
-                        this.pbImage.EndInit();
+                        ((System.ComponentModel.ISupportInitialize)this.pbImage).EndInit();
                         break;
                     }
                 case UpdateWizardMode.GenerateCreateScript:
                     {
-                        HelpKeyword = HelpKeywords.UpdateToDatabaseWizardFinish;
-                        this.pbImage.BeginInit();
+                        HelpKeyword = HelpKeywords.UpdateToDatabaseFinishedSuccessfully;
+                        ((System.ComponentModel.ISupportInitialize)this.pbImage).BeginInit();
                         this.pbImage.Image = global::EntityDeveloper.Properties.Resources.GenerateScriptWizardTitle;
-                        this.pbImage.EndInit();
+                        ((System.ComponentModel.ISupportInitialize)this.pbImage).EndInit();
                         break;
                     }
                 default:
@@ -113,7 +113,7 @@ namespace EntityDeveloper
                                     "NuGet Package Manager is not available. " +
                                     "Can't load NuGet package '{0}'.", nuGetEventArgs.PackageName);
                                 ErrorList.AddModelEntry(nuGetEventArgs.Model, message,
-                                    Devart.Shell.ErrorCategory.Info, null);
+                                    Devart.Shell.ErrorCategory.Information, null);
                             }
                         }
                         else

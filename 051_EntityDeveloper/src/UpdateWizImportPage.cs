@@ -109,7 +109,7 @@ namespace EntityDeveloper
             // UpdateWizImportPage
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-            this.HelpKeyword = HelpKeywords.UpdateWizImport;
+            this.HelpKeyword = HelpKeywords.HibernateCreateWizardImport;
             this.Name = "UpdateWizImportPage";
             this.pnHeader.ResumeLayout(false);
             this.pnHeader.PerformLayout();

@@ -79,7 +79,7 @@ namespace EntityDeveloper {
 			// 
 			// UpdateWizNamingRulesPage
 			// 
-			this.HelpKeyword = HelpKeywords.UpdateWizardNamingRules;
+			this.HelpKeyword = HelpKeywords.CreateWizardNamingRules;
 			this.Name = "UpdateWizNamingRulesPage";
 			this.pnHeader.ResumeLayout(false);
 			this.pnHeader.PerformLayout();

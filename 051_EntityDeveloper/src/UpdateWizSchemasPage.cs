@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Devart.Shell.Interfaces;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 
 namespace EntityDeveloper {
 	internal class UpdateWizSchemasPage : UpdateWizardPageBase {
@@ -18,10 +18,10 @@ namespace EntityDeveloper {
 			lbHeaderSubtitle.Text = "Choose database schemas to compare with the model.";
 			switch (this.Wizard.WizardMode) {
 				case UpdateWizardMode.UpdateFromDatabase:
-					HelpKeyword = HelpKeywords.UpdateWizardSelectShemas;
+					HelpKeyword = HelpKeywords.UpdateFromDatabaseChooseDatabaseSchemas;
 					break;
 				case UpdateWizardMode.UpdateToDatabase:
-					HelpKeyword = HelpKeywords.UpdateToDatabaseWizardSelectShemas;
+					HelpKeyword = HelpKeywords.UpdateToDatabaseChooseDatabaseSchemas;
 					break;
 				case UpdateWizardMode.GenerateCreateScript:
 					break;

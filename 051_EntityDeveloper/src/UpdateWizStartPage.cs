@@ -54,7 +54,7 @@ namespace EntityDeveloper
             switch (Wizard.WizardMode)
             {
                 case UpdateWizardMode.CreateNewModel:
-                    HelpKeyword = HelpKeywords.NewModelFromDatabaseTutorial;
+                    HelpKeyword = HelpKeywords.CreateWizardReference;
                     lbChooseWay.Visible = true;
                     rbDatabaseFirst.Visible = true;
                     lbDatabaseFirst.Visible = true;
@@ -66,7 +66,7 @@ namespace EntityDeveloper
                     lbImport.Visible = Services.GetModelDescriptor(Wizard.Model).IsCreateWizardImportSupported;
                     break;
                 case UpdateWizardMode.UpdateFromDatabase:
-                    HelpKeyword = HelpKeywords.UpdateModelFromDatabaseTutorial;
+                    HelpKeyword = HelpKeywords.UpdateFromDatabaseWizardReference;
                     chkQuestion.Text        = "&Recreate Model";
                     lbQuestionDescription.Text = "If the Recreate Model check box is selected, your model will be cleared and rebuilt.";
                     chkQuestion.Visible     = true;
@@ -77,19 +77,19 @@ namespace EntityDeveloper
 
                     // The image is swapped between BeginInit and EndInit, the same bracketing the
                     // designer code uses.
-                    this.pbImage.BeginInit();
+                    ((System.ComponentModel.ISupportInitialize)this.pbImage).BeginInit();
                     if (Wizard.WizardMode == UpdateWizardMode.UpdateToDatabase) {
                         this.pbImage.Image = Resources.UpdateToDatabaseWizardTitle;
                     } else {
                         this.pbImage.Image = Resources.GenerateScriptWizardTitle;
                     }
-                    this.pbImage.EndInit();
+                    ((System.ComponentModel.ISupportInitialize)this.pbImage).EndInit();
 
                     if (Wizard.WizardMode == UpdateWizardMode.UpdateToDatabase) {
-                        HelpKeyword = HelpKeywords.CreateDatabaseFromModelTutorial;
+                        HelpKeyword = HelpKeywords.UpdateToDatabaseWizardReference;
                         lbWarning.Text     = String.Format("{0} creates database objects based on the existing storage part and mapping of your model.\r\nModel must have valid storage part and mapping.", Wizard.WizardName);
                     } else {
-                        HelpKeyword = HelpKeywords.GenerateDatabaseScriptTutorial;
+                        HelpKeyword = HelpKeywords.GenerateScriptWizardReference;
                         lbWarning.Text = String.Format("{0} creates database objects script based on the existing storage part and mapping of your model.\r\nModel must have valid storage part and mapping.", Wizard.WizardName);
                     }
 

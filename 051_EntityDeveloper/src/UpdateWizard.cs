@@ -63,7 +63,7 @@ namespace EntityDeveloper
       this.wizardMode = wizardMode;
       this.updateService = null;
       this.AddedClasses = new List<Class>();
-      this.DefaultModelTemplateLanguage = ModelLanguage.CSharp;
+      this.DefaultModelTemplateLanguage = ModelLanguage.CS;
     }
     #endregion
 
@@ -231,10 +231,10 @@ namespace EntityDeveloper
           }
           // Comment differences count only when the model uses database comments and the server
           // supports them.
-          if (!Model.Settings.UseDatabaseСomments || !TargetServer.IsCommentSupported)
+          if (!Model.Settings.UseDatabaseComments || !TargetServer.IsCommentSupported)
           {
-            comparisonOptions.IgnoreColumnDifferenceElements |= DbColumnDifferenceElements.IsComment;
-            comparisonOptions.IgnoreTableDifferenceElements |= DbTableDifferenceElements.IsComment;
+            comparisonOptions.IgnoreColumnDifferenceElements |= DbColumnDifferenceElements.Comment;
+            comparisonOptions.IgnoreTableDifferenceElements |= DbTableDifferenceElements.Comment;
           }
           this.DbDatabaseDifference = DbDatabaseDifference.GetDifference(this.DatabaseDataSource, this.ModelDataSource, comparisonOptions);
           break;
@@ -247,11 +247,11 @@ namespace EntityDeveloper
           comparisonOptions1.ComparePackages = false;
           // This assignment replaces any default column flags before the comment flags are added.
           // Primary key definition differences are always ignored in these modes.
-          comparisonOptions1.IgnoreColumnDifferenceElements = DbColumnDifferenceElements.IsPrimaryKeyDefinition;
-          if (!Model.Settings.UseDatabaseСomments || !TargetServer.IsCommentSupported)
+          comparisonOptions1.IgnoreColumnDifferenceElements = DbColumnDifferenceElements.None;
+          if (!Model.Settings.UseDatabaseComments || !TargetServer.IsCommentSupported)
           {
-            comparisonOptions1.IgnoreColumnDifferenceElements |= DbColumnDifferenceElements.IsComment;
-            comparisonOptions1.IgnoreTableDifferenceElements |= DbTableDifferenceElements.IsComment;
+            comparisonOptions1.IgnoreColumnDifferenceElements |= DbColumnDifferenceElements.Comment;
+            comparisonOptions1.IgnoreTableDifferenceElements |= DbTableDifferenceElements.Comment;
           }
 
           this.DbDatabaseDifference = DbDatabaseDifference.GetDifference(this.ModelDataSource, this.DatabaseDataSource, comparisonOptions1);

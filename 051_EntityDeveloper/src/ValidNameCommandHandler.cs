@@ -3,7 +3,7 @@ namespace EntityDeveloper
 	using System;
 
 	using Devart.Diagram;
-	using Devart.Shell.ServiceManager;
+	using static Devart.Shell.ServiceManager;
 
 	internal class ValidNameCommandHandler : CommandHandler
 	{

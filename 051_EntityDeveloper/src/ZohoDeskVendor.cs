@@ -8,9 +8,7 @@ using EntityDeveloper.Core;
 using EntityDeveloper.DbMetaData;
 using EntityDeveloper.DbMetaData.Specific;
 using EntityDeveloper.ModelServices;
-using EntityDeveloper.MsBuildFileGenerator;
 using EntityDeveloper.Common;
-using EntityDeveloper.Strings;
 
 namespace EntityDeveloper
 {

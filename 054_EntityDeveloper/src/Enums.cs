@@ -50,7 +50,8 @@ namespace EntityDeveloper
         Override,
         Virtual,
         [Description("Sealed Override")]
-        SealedOverride
+        SealedOverride,
+        Abstract
     }
 
     /// <summary>

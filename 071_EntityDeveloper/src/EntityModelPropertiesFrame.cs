@@ -1,5 +1,5 @@
 using Devart.Data.Entity.Design.Utils;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using EntityDeveloper.EditorDialogs.EntityFramework;
 using EntityDeveloper.EntityFramework;
 using EntityDeveloper.EntityFramework.UpdatingServices;
@@ -68,7 +68,7 @@ namespace EntityDeveloper
                 EntityContextModel entityContextModel = (EntityContextModel)base.Model;
                 entityContextModel.EntityContainerName = this.edDataContextName.Text;
                 entityContextModel.Namespace = this.edNamespace.Text;
-                entityContextModel.Settings.EntityFrameworkVersion = EditorDialogs.EntityFramework.EntityModelPropertiesFrame.ParseVersionDescription(this.cbEfVersion.Text);
+                entityContextModel.Settings.EntityFrameworkVersion = EditorDialogs.EntityFramework.EntityModelPropertiesFrame.GetEntityFrameworkVersion(this.cbEfVersion.Text);
                 // With Version1, the stored IncludeForeignKeysInModel value is left as it was.
                 if (entityContextModel.Settings.EntityFrameworkVersion != EntityFrameworkVersion.Version1)
                 {
@@ -188,7 +188,7 @@ namespace EntityDeveloper
                 }
                 // Setting Text selects the matching item, which raises
                 // cbEfVersion_SelectedIndexChanged and updates the foreign key checkbox.
-                this.cbEfVersion.Text = EditorDialogs.EntityFramework.EntityModelPropertiesFrame.GetVersionDescription(entityContextModel.Settings.EntityFrameworkVersion);
+                this.cbEfVersion.Text = EditorDialogs.EntityFramework.EntityModelPropertiesFrame.GetEntityFrameworkDescription(entityContextModel.Settings.EntityFrameworkVersion);
                 // The checkbox state is not loaded from the settings for Version1.
                 if (entityContextModel.Settings.EntityFrameworkVersion != EntityFrameworkVersion.Version1)
                 {

@@ -5,7 +5,7 @@ namespace EntityDeveloper
     /// <summary>
     /// The private constructor leaves Instance as the only object of this type.
     /// </summary>
-    internal class EntityFrameworkCoreProvider : PackageIdentifier
+    internal class EntityFrameworkCoreProvider : OrmLicenseBase
     {
         private EntityFrameworkCoreProvider()
         {
@@ -22,7 +22,7 @@ namespace EntityDeveloper
             get { return "EFCore"; }
         }
 
-        public override string GetProviderIdentifier()
+        public override string GetRegistryValueName()
         {
             return "EFCoreProviderID";
         }

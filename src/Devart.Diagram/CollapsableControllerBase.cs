@@ -29,6 +29,19 @@ namespace Devart.Diagram
       return outer;
     }
 
+    // A box stands free on its parent: it is selected first (with a resize grip when the select
+    // handler's BoundResize is set), comes to the front when selected, is moved and resized, and
+    // is deleted from the diagram with its connectors.
+    protected override void RegisterCommandHandlers()
+    {
+      CommandHandlers.Add(new SelectCommandHandler(this, ControllerService));
+      CommandHandlers.Add(new ZOrderCommandHandler(this, ControllerService));
+      CommandHandlers.Add(new MoveCommandHandler(this, ControllerService));
+      CommandHandlers.Add(new ResizeCommandHandler(this, ControllerService));
+      CommandHandlers.Add(new DeleteCommandHandler(this, ControllerService));
+      base.RegisterCommandHandlers();
+    }
+
     protected virtual IShape CreateOuterShape() { return new PanelShape(ControllerService.ViewService, this); }
 
     protected virtual void PopulateInnerShapes(IShape outerShape, IShape fixedShape, IShape collapsedShape) { }

@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
 
 namespace Devart.Diagram
 {
@@ -40,7 +42,34 @@ namespace Devart.Diagram
       }
       var e = new CommandExecuteEventArgs(command);
       OnCommandExecuted(this, e);
+      DispatchKey(command, e);
       return e.Result;
+    }
+
+    // A key handler receives the key commands in its own OnKeyDown(KeyEventArgs) and
+    // OnKeyPress(KeyPressEventArgs) methods, the most derived one of each; a key it marks Handled
+    // handles the command.
+    private void DispatchKey(Command command, CommandExecuteEventArgs e)
+    {
+      var down = command as KeyDownCommand;
+      var press = command as KeyPressCommand;
+      if (down == null && press == null) return;
+      object args = down != null ? (object)down.EventArgs : press.EventArgs;
+      string name = down != null ? "OnKeyDown" : "OnKeyPress";
+      for (Type t = GetType(); t != null && t != typeof(CommandHandler); t = t.BaseType)
+      {
+        var method = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
+          null, new[] { args.GetType() }, null);
+        if (method == null) continue;
+        try { method.Invoke(this, new[] { args }); }
+        catch (TargetInvocationException ex) { ExceptionDispatchInfo.Capture(ex.InnerException).Throw(); }
+        break;
+      }
+      if (down != null ? down.EventArgs.Handled : press.EventArgs.Handled)
+      {
+        ((HandlableCommand)command).Handled = true;
+        e.Result = true;
+      }
     }
 
     protected virtual void OnCommandValidate(object sender, CommandValidateEventArgs e) { }

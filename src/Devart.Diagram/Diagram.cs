@@ -152,6 +152,23 @@ namespace Devart.Diagram
       return false;
     }
 
+    private bool IsOnGrip(Controller c, PointF p)
+    {
+      var b = c.Shape.SelectBounds;
+      return Math.Abs(p.X - b.Right) <= 4 / scale && Math.Abs(p.Y - b.Bottom) <= 4 / scale;
+    }
+
+    // Only controllers whose select handler asks for it (BoundResize) get the resize grip.
+    private static bool HasResizeGrip(Controller c)
+    {
+      foreach (var h in c.CommandHandlers.GetHandlers(typeof(SelectCommand)))
+      {
+        var select = h as SelectCommandHandler;
+        if (select != null && select.BoundResize) return true;
+      }
+      return false;
+    }
+
     // The nearest selectable controller at or above the shape's controller.
     private Controller Selectable(IShape shape)
     {
@@ -181,10 +198,10 @@ namespace Devart.Diagram
           if (c.Shape is LinkShape) continue;
           IShape response;
           if (!responses.TryGetValue(c, out response)) responses[c] = response = c.CreateResponse(Response.Select);
-          if (response != null) { response.Draw(canvas); continue; }
           var r = c.Shape.SelectBounds;
-          g.DrawRectangle(pen, r.X - 2, r.Y - 2, r.Width + 4, r.Height + 4);
-          g.FillRectangle(SystemBrushes.Highlight, r.Right - 2, r.Bottom - 2, 5, 5);
+          if (response != null) response.Draw(canvas);
+          else g.DrawRectangle(pen, r.X - 2, r.Y - 2, r.Width + 4, r.Height + 4);
+          if (HasResizeGrip(c)) g.FillRectangle(SystemBrushes.Highlight, r.Right - 2, r.Bottom - 2, 5, 5);
         }
         if (DragFeedback != null)
           foreach (var r in DragFeedback) g.DrawRectangle(pen, r.X, r.Y, r.Width, r.Height);
@@ -219,16 +236,20 @@ namespace Devart.Diagram
       Focus();
       PointF p = ToWorld(e.Location);
       var sel = ControllerService.SelectionService;
-      var c = Selectable(HitTest(p));
+      // The resize grip of a selected shape lies half outside the shape, so it is looked for
+      // before the shape under the mouse.
+      var gripped = sel.Selections.FirstOrDefault(s => HasResizeGrip(s) && IsOnGrip(s, p));
+      var c = gripped ?? Selectable(HitTest(p));
       downPoint = e.Location;
       downController = c;
-      downShape = HitTest(p);
-      resizeGrip = false;
+      downShape = gripped != null ? gripped.Shape : HitTest(p);
+      resizeGrip = gripped != null;
       if (c == null) { sel.SetSelection(); sel.FocusedController = null; return; }
-      var b = c.Shape.SelectBounds;
-      resizeGrip = sel.IsSelected(c) && Math.Abs(p.X - b.Right) <= 4 / scale && Math.Abs(p.Y - b.Bottom) <= 4 / scale;
-      if ((ModifierKeys & Keys.Control) != 0) { if (sel.IsSelected(c)) sel.Remove(c); else sel.Add(c); }
-      else if (!sel.IsSelected(c)) sel.SetSelection(c);
+      if (!resizeGrip)
+      {
+        if ((ModifierKeys & Keys.Control) != 0) { if (sel.IsSelected(c)) sel.Remove(c); else sel.Add(c); }
+        else if (!sel.IsSelected(c)) sel.SetSelection(c);
+      }
       sel.FocusedController = c;
     }
 
@@ -245,6 +266,9 @@ namespace Devart.Diagram
         var handler = (own != null && !resizeGrip ? own.GetInteractionHandler(cmd) : null) ?? downController.GetInteractionHandler(cmd)
           ?? (resizeGrip ? (InteractionHandler)new ResizeInteractionHandler(downController, ControllerService, (ResizeCommand)cmd) : new MoveInteractionHandler(downController, ControllerService));
         interaction.Start(handler);
+        // The gesture starts where the button went down, not where the drag threshold was passed.
+        PointF down = ToWorld(downPoint);
+        handler.MouseMove(new InteractionEventArgs(new MouseEventArgs(e.Button, 0, downPoint.X, downPoint.Y, 0), down, HitTest(down)));
       }
       if (interaction.CurrentHandler != null) { interaction.CurrentHandler.MouseMove(new InteractionEventArgs(e, p, HitTest(p))); return; }
       var shape = HitTest(p);

@@ -66,6 +66,17 @@ namespace Devart.Diagram
       }
     }
 
+    // Called once the whole tree has been read back (after OnDeserialize), then on the children, so a
+    // model can restore parts that older saved diagrams lack.
+    public virtual void OnDeserialized()
+    {
+      foreach (var c in children.ToArray())
+      {
+        var m = c as Model;
+        if (m != null) m.OnDeserialized();
+      }
+    }
+
     public void BeginUpdate() { updateCount++; }
 
     public void BeginUpdate(ModelChange change)

@@ -24,6 +24,8 @@ namespace Devart.Diagram
 
     public PointF ToPointF(MeasureConverter converter) { return new PointF(X.ToFloat(converter), Y.ToFloat(converter)); }
     public static PointD FromPointF(PointF p) { return new PointD(p.X, p.Y, MeasurementUnits.PixelUnit); }
+    // A drawing-space point (pixels at 100% zoom, as mouse events carry) taken as a diagram point.
+    public static implicit operator PointD(PointF p) { return FromPointF(p); }
 
     public static PointD operator +(PointD a, PointD b) { return new PointD(a.X + b.X, a.Y + b.Y); }
     public static PointD operator -(PointD a, PointD b) { return new PointD(a.X - b.X, a.Y - b.Y); }

@@ -59,13 +59,14 @@ namespace Devart.Diagram
         Bounds = new Rectangle((int)(r.X * scale) + diagram.AutoScrollPosition.X, (int)(r.Y * scale) + diagram.AutoScrollPosition.Y,
           Math.Max(40, (int)(r.Width * scale)), Math.Max(Multiline ? 40 : 0, (int)(r.Height * scale) + 2))
       };
-      editor.KeyDown += EditorKeyDown;
-      editor.LostFocus += (s, e) => EndEdit(false);
-      diagram.Controls.Add(editor);
-      editor.Focus();
-      if (initialText != null) editor.Select(editor.TextLength, 0);
-      else if (SelectOnEdit) editor.SelectAll();
-      else editor.Select(editor.TextLength, 0);
+      var box = editor;
+      box.KeyDown += EditorKeyDown;
+      box.LostFocus += (s, e) => { if (editor == box) EndEdit(false); };
+      diagram.Controls.Add(box);
+      box.Focus();
+      if (initialText != null) box.Select(box.TextLength, 0);
+      else if (SelectOnEdit) box.SelectAll();
+      else box.Select(box.TextLength, 0);
     }
 
     private void EditorKeyDown(object sender, KeyEventArgs e)
@@ -80,9 +81,12 @@ namespace Devart.Diagram
       if (box == null) return;
       editor = null;
       string text = box.Text;
+      // Ended by a key the editor had the focus, which goes back to the diagram; ended because the
+      // focus moved on (to another editor, say), it stays where it went.
+      bool focused = box.Focused;
       box.Parent.Controls.Remove(box);
       box.Dispose();
-      ControllerService.Diagram.Focus();
+      if (focused) ControllerService.Diagram.Focus();
       if (cancel || text == Text) return;
       var command = new SetTextCommand(text);
       var target = Parent ?? this;

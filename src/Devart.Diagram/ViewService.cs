@@ -14,6 +14,8 @@ namespace Devart.Diagram
       FontHelper = new FontHelper();
       MeasureConverter = new MeasureConverter();
       DrawService = new DrawService(diagram);
+      // Boxes are drawn in the default skin until the document's options choose another.
+      AddService(typeof(ShapeSkin), ShapeSkin.DefaultSkin);
     }
 
     public Palette Palette { get; }

@@ -14,6 +14,8 @@ namespace EntityDeveloper
         {
             parameters.SplashSettings.ImageResourceAssembly = typeof(EdAppShell).Assembly;
             parameters.SplashSettings.ImageResourceName = "Images.Splash.png";
+            // The designer's module registers itself (and its editors, tool windows and options) as an installer would.
+            EntityDeveloper.NetShell.EntityDeveloperModule.Register(RegistryRoot);
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(RegistryRoot + @"Options\Groups\" + EntityDeveloperOptionGroups.ServersOptions))
                 if (key.GetValue(null) == null)
                     key.SetValue(null, typeof(ShellBase).GUID.ToString("B"));

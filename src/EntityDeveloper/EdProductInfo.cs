@@ -31,11 +31,13 @@ namespace EntityDeveloper
                 case ProductInfoString.Title:
                 case ProductInfoString.Product:
                 case ProductInfoString.ProductName:
+                case ProductInfoString.ShortName:
                     return Product;
                 case ProductInfoString.Company:
                 case ProductInfoString.DeveloperName:
                     return Company;
                 case ProductInfoString.Version:
+                case ProductInfoString.ProductVersion:
                     return Version.ToString();
                 case ProductInfoString.ProductRelease:
                     // The release names the build (the UI cache is tied to it): the version and the

@@ -101,11 +101,13 @@ namespace Devart.Shell.Studio
         case CommandBarControlType.ComboBox:
         case CommandBarControlType.DropDownComboBox:
         case CommandBarControlType.EditComboBox:
+        case CommandBarControlType.MRUEdit:
           result = new CommandBarComboBox(this, type, command, position);
           break;
         case CommandBarControlType.Button:
         case CommandBarControlType.PopupMenu:
         case CommandBarControlType.ToggleButton:
+        case CommandBarControlType.SplitButton:
           result = new CommandBarButton(this, type, command, position);
           break;
         default:

@@ -71,7 +71,7 @@ namespace EntityDeveloper.EditorDialogs
 			// Predefined templates have no file of their own, so fileName stays empty and include
 			// lookup falls back to the model store path.
 			this.fileName = modelTemplate.Type != EntityDeveloper.TemplateType.Predefined ? modelTemplate.FullFileName : string.Empty;
-			this.HelpKeyword = EntityDeveloper.HelpKeywords.ModelSettingsTemplateEditor;
+			this.HelpKeyword = EntityDeveloper.HelpKeywords.TemplateDocument;
 			this.textEditor.ReadOnly = modelTemplate.Type == EntityDeveloper.TemplateType.Predefined;
 			this.textEditor.KeyDown += this.textEditor_KeyDown;
 		}
@@ -89,7 +89,7 @@ namespace EntityDeveloper.EditorDialogs
 			this.CreateCodeEditor();
 			this.textEditor.Text = File.ReadAllText(fileName);
 			this.fileName = fileName;
-			this.HelpKeyword = EntityDeveloper.HelpKeywords.ModelSettingsTemplateEditor;
+			this.HelpKeyword = EntityDeveloper.HelpKeywords.TemplateDocument;
 			this.textEditor.ReadOnly = false;
 			this.textEditor.KeyDown += this.textEditor_KeyDown;
 		}
@@ -150,7 +150,7 @@ namespace EntityDeveloper.EditorDialogs
 		{
 			if (e.MouseAction == TextMouseAction.Up && e.Button == MouseButtons.Right)
 			{
-				this.vsThemeService.ShowContextMenu(ContextMenuKind.Code, (short)e.X, (short)e.Y);
+				this.vsThemeService.ShowContextMenu(ContextMenuKind.TemplateEditor, (short)e.X, (short)e.Y);
 			}
 		}
 
@@ -182,10 +182,10 @@ namespace EntityDeveloper.EditorDialogs
 				switch (((TemplateParser)(this.textEditor.Source as TemplateTextSource).Lexer).CodeType)
 				{
 					case ContainedCodeType.CS:
-						language = EntityDeveloper.ModelLanguage.CSharp;
+						language = EntityDeveloper.ModelLanguage.CS;
 						break;
 					case ContainedCodeType.VB:
-						language = EntityDeveloper.ModelLanguage.VisualBasic;
+						language = EntityDeveloper.ModelLanguage.VB;
 						break;
 				}
 
@@ -550,7 +550,7 @@ namespace EntityDeveloper.EditorDialogs
 		private System.ComponentModel.IContainer components;
 		private Parser csParser;
 		private Parser vbParser;
-		private TextSource textSource;
+		private VelneNo.Editor.TextSource.TextSource textSource;
 		private Parser parserNoLanguage;
 		private System.Windows.Forms.Control rtbText;
 		/// <summary>

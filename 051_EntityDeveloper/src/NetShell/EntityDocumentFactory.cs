@@ -6,7 +6,6 @@ using Devart.Shell.Controls;
 using System.Drawing.Design;
 using Devart.Shell.Utils;
 using System.Windows.Forms;
-using Devart.Shell.Views;
 using EntityDeveloper.Project;
 
 namespace EntityDeveloper.NetShell

@@ -21,7 +21,7 @@ namespace EntityDeveloper.NetShell {
 				return res;
 			}
 			res = new PreviewDataDocument(moniker, moniker, executor);
-			res.Initialize(executor.Model);
+			((IModelContainer)res).Initialize(executor.Model);
 			DocumentUtils.CreateDocumentWindow(res);
 			return res;
 		}
@@ -37,7 +37,7 @@ namespace EntityDeveloper.NetShell {
 				return res;
 			}
 			res = new PreviewDataDocument(fullName, moniker, dataAdapter);
-			res.Initialize(contextModel);
+			((IModelContainer)res).Initialize(contextModel);
 			DocumentUtils.CreateDocumentWindow(res);
 			return res;
 		}

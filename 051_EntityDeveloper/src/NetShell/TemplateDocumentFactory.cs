@@ -9,7 +9,6 @@ using Devart.Shell.Controls;
 using System.Drawing.Design;
 using Devart.Shell.Utils;
 using System.Windows.Forms;
-using Devart.Shell.Views;
 using EntityDeveloper.Project;
 
 namespace EntityDeveloper.NetShell
@@ -102,8 +101,8 @@ namespace EntityDeveloper.NetShell
                 foreach (var t in project.Model.Settings.Templates)
                 {
                     if (string.Compare(t.FullFileName, moniker, StringComparison.InvariantCultureIgnoreCase) == 0 ||
-                            t.Type != TemplateType.Database && string.Compare(t.FullFileName, moniker_file_name, StringComparison.InvariantCultureIgnoreCase) == 0 ||
-                            t.Type == TemplateType.Database && string.Compare(t.Name, moniker_file_name_wo_ex, StringComparison.InvariantCultureIgnoreCase) == 0)
+                            t.Type != TemplateType.Predefined && string.Compare(t.FullFileName, moniker_file_name, StringComparison.InvariantCultureIgnoreCase) == 0 ||
+                            t.Type == TemplateType.Predefined && string.Compare(t.Name, moniker_file_name_wo_ex, StringComparison.InvariantCultureIgnoreCase) == 0)
                     {
                         template = t;
                         break;

@@ -1,6 +1,5 @@
 using Devart.Shell.Service;
 using System.Windows.Forms;
-using EntityDeveloper.Resources;
 using System.Xml.Serialization;
 using EntityDeveloper.NetShell;
 using Devart.Shell;

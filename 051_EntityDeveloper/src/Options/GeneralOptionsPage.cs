@@ -81,7 +81,7 @@ namespace EntityDeveloper.Options
 
     public override string HelpKeyword
     {
-      get { return HelpKeywordProvider.GetFullKeyword(HelpKeywords.GeneralOptionsPage); }
+      get { return HelpKeywordProvider.GetFullKeyword(HelpKeywords.GeneralOptions); }
     }
 
     public override void ValidateControls()

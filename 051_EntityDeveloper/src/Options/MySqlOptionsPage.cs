@@ -25,7 +25,7 @@ namespace EntityDeveloper.Options
 
     public override string HelpKeyword
     {
-      get { return HelpKeywordProvider.GetFullKeyword(HelpKeywords.MySqlOptionsPage); }
+      get { return HelpKeywordProvider.GetFullKeyword(HelpKeywords.MySqlOptions); }
     }
 
     protected override ServerOptions GetServerOptions(ServersOptionsGroup serversOptionsGroup)

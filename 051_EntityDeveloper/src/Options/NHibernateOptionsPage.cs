@@ -27,7 +27,7 @@ namespace EntityDeveloper.Options {
 
     public override string HelpKeyword {
       get {
-        return HelpKeywordProvider.GetFullKeyword(HelpKeywords.Options_NHibernateSettings);
+        return HelpKeywordProvider.GetFullKeyword(HelpKeywords.NHibernateOptions);
       }
     }
 

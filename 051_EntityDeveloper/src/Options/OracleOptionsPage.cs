@@ -27,7 +27,7 @@ namespace EntityDeveloper.Options
         {
             get
             {
-                return HelpKeywordProvider.GetFullKeyword(HelpKeywords.oracleOptions);
+                return HelpKeywordProvider.GetFullKeyword(HelpKeywords.OracleOptions);
             }
         }
 

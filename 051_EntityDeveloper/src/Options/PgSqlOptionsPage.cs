@@ -21,7 +21,7 @@ namespace EntityDeveloper.Options
 
     public override string HelpKeyword
     {
-      get { return HelpKeywordProvider.GetFullKeyword(HelpKeywords.PgSqlOptionsPage); }
+      get { return HelpKeywordProvider.GetFullKeyword(HelpKeywords.PgSqlOptions); }
     }
 
     /// <summary>

@@ -24,7 +24,7 @@ namespace EntityDeveloper.Options
 
     public override string HelpKeyword
     {
-      get { return HelpKeywordProvider.GetFullKeyword(HelpKeywords.SQLiteOptionsPage); }
+      get { return HelpKeywordProvider.GetFullKeyword(HelpKeywords.SQLiteOptions); }
     }
 
     protected override ServerOptions GetServerOptions(ServersOptionsGroup serversOptionsGroup)

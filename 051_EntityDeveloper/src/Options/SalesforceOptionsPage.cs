@@ -20,7 +20,7 @@ namespace EntityDeveloper.Options
 
     public override string HelpKeyword
     {
-      get { return HelpKeywordProvider.GetFullKeyword(HelpKeywords.SalesforceOptionsPage); }
+      get { return HelpKeywordProvider.GetFullKeyword(HelpKeywords.SalesforceOptions); }
     }
 
     /// <summary>

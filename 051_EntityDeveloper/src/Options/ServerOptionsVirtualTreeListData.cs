@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DevExpress.XtraTreeList;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 
 namespace EntityDeveloper.Options
 {

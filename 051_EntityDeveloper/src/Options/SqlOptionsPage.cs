@@ -19,7 +19,7 @@ namespace EntityDeveloper.Options
 
     public override string HelpKeyword
     {
-      get { return HelpKeywordProvider.GetFullKeyword(HelpKeywords.SqlOptionsPage); }
+      get { return HelpKeywordProvider.GetFullKeyword(HelpKeywords.SqlOptions); }
     }
 
     /// <summary>

@@ -22,7 +22,7 @@ namespace EntityDeveloper.Options
       this.newRule = newRule;
       this.serverOptions = serverOptions;
 
-      this.helpKeyword = HelpKeywordProvider.GetFullKeyword(HelpKeywords.TypeMappingRuleEditorForm);      
+      this.helpKeyword = HelpKeywordProvider.GetFullKeyword(HelpKeywords.TypeMappingRuleForm);      
 
       lbNetType.Text = "&Type:";
       this.cbNetType.Properties.Items.AddRange(Enum.GetNames(typeof(EntityDataType)));
@@ -266,8 +266,8 @@ namespace EntityDeveloper.Options
     }
 
     private void InitializeComponent() {
-      this.btCancel = new EntityDeveloper.FixedButton();
-      this.btOk = new EntityDeveloper.FixedButton();
+      this.btCancel = new FixedButton();
+      this.btOk = new FixedButton();
       this.chbEnabled = new DevExpress.XtraEditors.CheckEdit();
       this.gbServerType = new DevExpress.XtraEditors.GroupControl();
       this.gbPrecision = new DevExpress.XtraEditors.GroupControl();

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using EntityDeveloper.Resources;
 using EntityDeveloper.NetShell;
 
 namespace EntityDeveloper.StartPage

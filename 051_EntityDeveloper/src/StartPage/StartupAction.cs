@@ -1,4 +1,3 @@
-using EntityDeveloper.Resources;
 using EntityDeveloper.NetShell;
 
 namespace EntityDeveloper.StartPage

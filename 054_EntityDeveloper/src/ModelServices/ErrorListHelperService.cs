@@ -7,6 +7,7 @@ namespace EntityDeveloper.ModelServices
     /// One overload builds a preview from a query executor; the other from a data adapter for a
     /// schema and name in a context model.
     /// </summary>
+    [System.Runtime.InteropServices.Guid("0CC348AD-7575-476D-9FCB-B82A783C220A")]
     public interface IPreviewDocumentFactoryService
     {
         void CreateDocument(string objectName, ModelQueryExecutor executor);
@@ -18,6 +19,7 @@ namespace EntityDeveloper.ModelServices
     /// Clear empties the error list, and ActivateErrorWindow brings it forward; each entry carries
     /// a category and a tag object.
     /// </summary>
+    [System.Runtime.InteropServices.Guid("0D3A105E-A49B-41D0-8DFA-93351B5043C4")]
     public interface IErrorListHelperService
     {
         void Clear();

@@ -195,7 +195,7 @@ namespace EntityDeveloper.EntityFramework
 					AutoParameterMapping(MappingStrategy.Ordinal, parameterMappings, properties);
 				}
 
-				else if (Behavior == ClassMethodMappingBehavior.DeleteMethod)
+				else if (Behavior == ClassMethodMappingBehavior.Delete)
 				{
 					// match key properties for delete action
 					List<KeyValuePair<Property, List<Property>>> keyProperties = properties.Where(v => v.Key.PrimaryKey).ToList();
@@ -255,7 +255,7 @@ namespace EntityDeveloper.EntityFramework
 				EntityProperty entityProperty = (EntityProperty)property;
 				// Identity and computed values are filtered out only for update mappings and only
 				// when dataSubset is set.
-				if (dataSubset && this.Behavior == ClassMethodMappingBehavior.UpdateMethod)
+				if (dataSubset && this.Behavior == ClassMethodMappingBehavior.Update)
 				{
 					// do not add identity or computed properties to the list
 					if (entityProperty.StoreGeneratedPattern == StoreGeneratedPattern.Identity || entityProperty.StoreGeneratedPattern == StoreGeneratedPattern.Computed)

@@ -18,7 +18,7 @@ namespace EntityDeveloper.EntityFramework
 		/// <summary>
 		/// Static and filled lazily, so it is shared by all instances. There is no locking.
 		/// </summary>
-		private static List<Storage.StoragePrimitiveType> _providerManifest;
+		private static List<StoragePrimitiveType> _providerManifest;
 
 		#endregion
 
@@ -35,7 +35,7 @@ namespace EntityDeveloper.EntityFramework
             get { return "DB2, " + DefaultManifestToken; }
 		}
 
-		public override List<Storage.StoragePrimitiveType> EdmPrimitiveTypes
+		public override List<StoragePrimitiveType> EdmPrimitiveTypes
 		{
 			get
 			{
@@ -52,7 +52,7 @@ namespace EntityDeveloper.EntityFramework
         #region functions
 
         #region reverse
-		public override Storage.StoragePrimitiveType GetEdmPrimitiveType(EntityDataType primitiveTypeKind)
+		public override StoragePrimitiveType GetEdmPrimitiveType(EntityDataType primitiveTypeKind)
 		{
 			switch (primitiveTypeKind)
 			{
@@ -89,7 +89,7 @@ namespace EntityDeveloper.EntityFramework
 		}
 		#endregion
 
-		public override Storage.StoragePrimitiveType ManifestizeDataType(Storage.DbColumn dbColumn)
+		public override StoragePrimitiveType ManifestizeDataType(DbColumn dbColumn)
 		{
 			string serverDataType = dbColumn.ServerDataType;
 			Type type = dbColumn.DataType;

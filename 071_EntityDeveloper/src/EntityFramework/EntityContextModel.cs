@@ -33,9 +33,9 @@ namespace EntityDeveloper.EntityFramework
       // Web projects, and runs outside Visual Studio, default to embedding the metadata; other
       // projects copy it locally.
       if (StartupInfo.IsWebProject || !StartupInfo.IsUnderVs)
-        _metadataArtifactProcessing = MetadataArtifactProcessing.Embed;
+        _metadataArtifactProcessing = MetadataArtifactProcessing.EmbedInOutputAssembly;
       else
-        _metadataArtifactProcessing = MetadataArtifactProcessing.CopyLocal;
+        _metadataArtifactProcessing = MetadataArtifactProcessing.CopyToOutputDirectory;
       _lazyLoading = true;
       _storageModel = new EntityStorageModel(this);
       Validator = new ModelValidator(this);
@@ -539,7 +539,7 @@ namespace EntityDeveloper.EntityFramework
 
     [Description("Determines how the mapping and model files are processed at build time.")]
     [Browsable(true)]
-    [DefaultValue(MetadataArtifactProcessing.CopyLocal)]
+    [DefaultValue(MetadataArtifactProcessing.CopyToOutputDirectory)]
     [RefreshProperties(RefreshProperties.Repaint)]
     [Category("Connection")]
     [DisplayName("Metadata Artifact Processing")]
@@ -629,14 +629,14 @@ namespace EntityDeveloper.EntityFramework
 
       string metadata = string.Empty;
 
-      if (MetadataArtifactProcessing == MetadataArtifactProcessing.CopyLocal)
+      if (MetadataArtifactProcessing == MetadataArtifactProcessing.CopyToOutputDirectory)
       {
         // Embedded resources are addressed from the resource root. The model's folder relative to
         // the project is appended when it can be worked out.
         metadata = "res://*/";
         try
         {
-          if (Devart.Shell.StartupInfo.IsUnderVs)
+          if (StartupInfo.IsUnderVs)
           {
             ISolutionStructureProvider solutionStructureProvider = Devart.Shell.ServiceManager.GetService<ISolutionStructureProvider>();
             if (solutionStructureProvider != null)

@@ -12,7 +12,7 @@ using EntityDeveloper.EntityFramework.UpdatingServices;
 using EntityDeveloper.Mapping;
 using EntityDeveloper.Storage;
 using Devart.Common;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using EntityDeveloper.EntityFramework.Util;
 
 namespace EntityDeveloper.EntityFramework
@@ -27,7 +27,7 @@ namespace EntityDeveloper.EntityFramework
 
 		public override EnumType AddNewEnumType()
 		{
-			if (Model.Settings.EntityFrameworkVersion < EntityFrameworkVersion.EntityFramework50)
+			if (Model.Settings.EntityFrameworkVersion < EntityFrameworkVersion.Version5)
 				throw new EDApplicationException("Enum Types are supported in Entity Framework starting with version 5.0." +
 					" Specify the Entity Framework version that supports this model object type in the Model Settings dialog.");
 			return base.AddNewEnumType();
@@ -84,19 +84,19 @@ namespace EntityDeveloper.EntityFramework
 						insertMapping.Function = null;
 						insertMapping.RowsAffectedParameter = null;
 						// Resets argument mappings to match the now-empty function.
-						insertMapping.InitArgumentMappings();
+						insertMapping.InitializeArguments();
 						insertMapping.ResultBindings.Clear();
 
 						EntityClassMethodMapping updateMapping = (EntityClassMethodMapping)cls.UpdateMethodMapping;
 						updateMapping.Function = null;
 						updateMapping.RowsAffectedParameter = null;
-						updateMapping.InitArgumentMappings();
+						updateMapping.InitializeArguments();
 						updateMapping.ResultBindings.Clear();
 
 						EntityClassMethodMapping deleteMapping = (EntityClassMethodMapping)cls.DeleteMethodMapping;
 						deleteMapping.Function = null;
 						deleteMapping.RowsAffectedParameter = null;
-						deleteMapping.InitArgumentMappings();
+						deleteMapping.InitializeArguments();
 						deleteMapping.ResultBindings.Clear();
 					}
 					return true;
@@ -272,7 +272,7 @@ namespace EntityDeveloper.EntityFramework
 				foreach (EntityClassMethodMapping fm in newCls.MethodMappings)
 				{
 					if (fm.Function != null)
-						fm.ReplaceProperty(sourceProperty, targetProperty);
+						fm.ReplacePropertyReferences(sourceProperty, targetProperty);
 				}
 			}
 		}
@@ -427,9 +427,9 @@ namespace EntityDeveloper.EntityFramework
 
 		public override string GetSelectClass(Class cls, QueryType queryType)
 		{
-			if (queryType == QueryType.ESQLQuery)
+			if (queryType == QueryType.Text)
 			{
-				return ESQLQueryInvoker.GetSelectClass(cls);
+				return QueryInvokerCodeGenerator.BuildEntitySetQuery(cls);
 			}
 			return base.GetSelectClass(cls, queryType);
 		}

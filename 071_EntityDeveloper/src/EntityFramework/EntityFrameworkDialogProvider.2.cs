@@ -3,7 +3,7 @@ using EntityDeveloper.EditorDialogs;
 using EntityDeveloper.EditorDialogs.EntityFramework;
 using EntityDeveloper.EditorDialogs.EntityFramework.Storage;
 using EntityDeveloper.EditorDialogs.EntityFramework.Storage.MappingDetails;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using EntityDeveloper.Storage;
 using System.Windows.Forms;
 using EntityDeveloper.EditorDialogs.EntityFramework.MappingDetails;
@@ -226,7 +226,7 @@ namespace EntityDeveloper.EntityFramework
 			if (queryExecutor != null)
 			{
 				queryExecutor.QueryType = QueryType.Regular;
-				queryExecutor.Query = ESQLQueryInvoker.GetSelectClass(cls);
+				queryExecutor.Query = QueryInvokerCodeGenerator.BuildEntitySetQuery(cls);
 				Services.GetPreviewDocumentFactoryService().CreateDocument(cls.Name, queryExecutor);
 			}
 		}
@@ -327,15 +327,15 @@ namespace EntityDeveloper.EntityFramework
 
 		public override BaseDialogFrame CreateModelPropertiesFrame()
 		{
-			EntityModelPropertiesFrame form = new EntityModelPropertiesFrame();
+			EntityDeveloper.EditorDialogs.EntityFramework.EntityModelPropertiesFrame form = new EntityDeveloper.EditorDialogs.EntityFramework.EntityModelPropertiesFrame();
 			form.ModifiedLEntityContextModel = Model;
 			return form;
 		}
 
 		public override REWizBaseFrame CreateREWizardPropertiesFrame(bool isModelFirstMode)
 		{
-			REWizEntityModelPropertiesFrame form = new REWizEntityModelPropertiesFrame();
-			form.SetImportMethodsEnabled(!isModelFirstMode);
+			EntityDeveloper.EntityModelPropertiesFrame form = new EntityDeveloper.EntityModelPropertiesFrame();
+			form.SetImportProceduresEnabled(!isModelFirstMode);
 			return form;
 		}
 

@@ -28,7 +28,7 @@ namespace EntityDeveloper.EntityFramework
 		/// </summary>
 		public EntityFrameworkModelDescriptor()
 		{
-			NativeInterop.InvokeGuidMethod();
+			UnsafeNativeMethods.InitializeTrialProtection();
 		}
 
 		public override System.Collections.Generic.List<string> GetDatabaseProviders()
@@ -114,7 +114,7 @@ namespace EntityDeveloper.EntityFramework
 		/// <returns></returns>
 		protected override SchemaModelServices CreateModelServices(ContextModel contextModel)
 		{
-			return new EntitySchemaModelServices(contextModel);
+			return new EntityModelServices(contextModel);
 		}
 
 		/// <summary>
@@ -270,7 +270,7 @@ namespace EntityDeveloper.EntityFramework
 		    // Default is widened to a full, global-qualified name so generated code cannot collide
 		    // with user types of the same short name.
 		    if (behavior == TypeNameBehavior.Default)
-		        behavior = TypeNameBehavior.FullName | TypeNameBehavior.Global;
+		        behavior = TypeNameBehavior.UseGlobalAlias;
 
 			return modelCodeProvider.GetNullableType(nullable, typeName, behavior);
 		}
@@ -435,7 +435,7 @@ namespace EntityDeveloper.EntityFramework
 
 		public override string GetDefaultTemplateName(ModelLanguage language)
 		{
-			return (language == ModelLanguage.VisualBasic ? "Entity Visual Basic" : "Entity C#");
+			return (language == ModelLanguage.VB ? "Entity Visual Basic" : "Entity C#");
 		}
 
 		public override List<PredefinedTemplateDescriptor> GetPredefinedTemplates()

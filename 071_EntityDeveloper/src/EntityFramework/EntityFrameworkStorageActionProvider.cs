@@ -314,7 +314,7 @@ namespace EntityDeveloper.EntityFramework
 			EntityContextModel contextModel = entity.StorageModel != null ? entity.StorageModel.EntityContextModel : null;
 			if (contextModel != null)
 			{
-				List<EntityTableMapping> mappings = entity.StorageModel.GetEntityMappings(entity);
+				List<EntityTableMapping> mappings = entity.StorageModel.GetTableMappings(entity);
 				string question = string.Empty;
 				if (mappings.Count > 0)
 				{
@@ -576,7 +576,7 @@ namespace EntityDeveloper.EntityFramework
 
 				if (function.StorageModel != null && function.StorageModel.EntityContextModel != null)
 				{
-					SchemaConfiguration cfg = function.StorageModel.EntityContextModel.Connection;
+					Connection cfg = function.StorageModel.EntityContextModel.Connection;
 					if (Services.GetVendor(function.StorageModel.EntityContextModel) != null &&
 						function.StorageModel.EntityContextModel.ManifestProvider.EdmPrimitiveTypes.Count > 0)
 					{

@@ -98,7 +98,7 @@ namespace EntityDeveloper.EntityFramework
 				// relation.
 				if (changedAttribute == "InheritanceModifier" && entityClass.IsAbstract)
 				{
-					if (entityClass.DerivedInheritances.Count == 0 || entityClass.DerivedInheritances[0].Type != InheritanceType.TablePerType)
+					if (entityClass.DerivedInheritances.Count == 0 || entityClass.DerivedInheritances[0].Type != InheritanceType.TPT)
 						RemoveClassMapping(cls);
 				}
 
@@ -107,7 +107,7 @@ namespace EntityDeveloper.EntityFramework
 				if (entityClass.IsAbstract)
 				{
 					if (entityClass.DerivedInheritances.Count == 0 ||
-						entityClass.DerivedInheritances[0].Type != InheritanceType.TablePerType)
+						entityClass.DerivedInheritances[0].Type != InheritanceType.TPT)
 						return;
 				}
 
@@ -327,7 +327,7 @@ namespace EntityDeveloper.EntityFramework
 				StorageColumn column = entityProperty.GetStorageColumn(classMapping);
 				if (column != null)
 					removedcolumns.Add(column);
-				removedcolumns.AddRange(EntityFrameworkActionProvider.GetStorageColumns(entityProperty, classMapping));
+				removedcolumns.AddRange(EntityFrameworkActionProvider.GetComplexTypePropertyMappedStorageColumns(entityProperty, classMapping));
 
 				foreach (StorageColumn c in removedcolumns)
 				{
@@ -488,7 +488,7 @@ namespace EntityDeveloper.EntityFramework
 
 			switch (inheritance.Type)
 			{
-				case InheritanceType.TablePerHierarchy:
+				case InheritanceType.TPH:
 					{
 						// The derived class already shares the base table, so there is nothing to
 						// merge.
@@ -586,7 +586,7 @@ namespace EntityDeveloper.EntityFramework
 						derviedClass.ClassMapping.TableMappings.Add(newDerivedBaseTable);
 						break;
 					}
-				case InheritanceType.TablePerType:
+				case InheritanceType.TPT:
 					{
 						if (baseTableMapping == null)
 							return;
@@ -610,7 +610,7 @@ namespace EntityDeveloper.EntityFramework
 							baseTableMapping.StorageEntity.Columns.Where(c => c.PrimaryKey).OfType<StorageColumn>().ToList());
 						break;
 					}
-				case InheritanceType.TablePerConcreteType:
+				case InheritanceType.TPC:
 					{
 						TableMapping newBaseTableMapping = derviedClass.ClassMapping.GetDefaultTableMapping();
 						if (newBaseTableMapping == null)
@@ -688,7 +688,7 @@ namespace EntityDeveloper.EntityFramework
 
 			switch (inheritanceType)
 			{
-				case InheritanceType.TablePerHierarchy:
+				case InheritanceType.TPH:
 					// Leaving table-per-hierarchy gives the derived class a new table of its own,
 					// with its own properties' columns moved out of the shared table.
 					EntityTableMapping newTableMapping = CreateTableMapping(entityDerviedClass);
@@ -696,7 +696,7 @@ namespace EntityDeveloper.EntityFramework
 					{
 						// An abstract base left without a table reclaims the shared table, taking
 						// the mappings of its own properties from the derived mapping.
-						if (baseClass.InheritanceType != InheritanceType.TablePerHierarchy || Model.Inheritances.Count(b => b.BaseClass == baseClass) == 0)
+						if (baseClass.InheritanceType != InheritanceType.TPH || Model.Inheritances.Count(b => b.BaseClass == baseClass) == 0)
 						{
 							if (baseTableMapping == null)
 							{
@@ -729,7 +729,7 @@ namespace EntityDeveloper.EntityFramework
 					_storageModel.AddEntity(newTableMapping.StorageEntity);
 					break;
 
-				case InheritanceType.TablePerType:
+				case InheritanceType.TPT:
 					if (baseTableMapping == null || baseTableMapping.StorageEntity == null || derviedStorageEntity == null)
 						return;
 					// The key relation from table-per-type is found by table pair and by covering
@@ -746,7 +746,7 @@ namespace EntityDeveloper.EntityFramework
 					}
 					break;
 
-				case InheritanceType.TablePerConcreteType:
+				case InheritanceType.TPC:
 					// The inherited columns are removed from the concrete table; a base with no
 					// table and no remaining derived classes gets its own table again.
 					foreach (EntityProperty property in baseClass.Properties)
@@ -990,7 +990,7 @@ namespace EntityDeveloper.EntityFramework
 					columns.Add(column);
 
 				if (property.IsComplexType)
-					columns.AddRange(EntityFrameworkActionProvider.GetStorageColumns(property, ((EntityClass)property.ParentClass).ClassMapping));
+					columns.AddRange(EntityFrameworkActionProvider.GetComplexTypePropertyMappedStorageColumns(property, ((EntityClass)property.ParentClass).ClassMapping));
 			}
 			return columns;
 		}
@@ -1004,13 +1004,13 @@ namespace EntityDeveloper.EntityFramework
 			StorageEntity childStorageEntity = null;
 			// When one side is a table-per-concrete-type derivation of the other, the table roles
 			// are swapped, matching AddSimpleAssociationMapping.
-			if (childClass.BaseInheritance != null && childClass.BaseInheritance.Type == InheritanceType.TablePerConcreteType && childClass.BaseInheritance.BaseClass == parentClass)
+			if (childClass.BaseInheritance != null && childClass.BaseInheritance.Type == InheritanceType.TPC && childClass.BaseInheritance.BaseClass == parentClass)
 				childStorageEntity = ((EntityClass)association.Child.RelationClass).ClassMapping.GetDefaultStorageEntity();
 			else
 				childStorageEntity = ((EntityClass)association.Parent.RelationClass).ClassMapping.GetDefaultStorageEntity();
 
 			StorageEntity parenStorageEntity = null;
-			if (parentClass.BaseInheritance != null && parentClass.BaseInheritance.Type == InheritanceType.TablePerConcreteType && parentClass.BaseInheritance.BaseClass == childClass)
+			if (parentClass.BaseInheritance != null && parentClass.BaseInheritance.Type == InheritanceType.TPC && parentClass.BaseInheritance.BaseClass == childClass)
 				parenStorageEntity = ((EntityClass)association.Parent.RelationClass).ClassMapping.GetDefaultStorageEntity();
 			else
 				parenStorageEntity = ((EntityClass)association.Child.RelationClass).ClassMapping.GetDefaultStorageEntity();
@@ -1029,8 +1029,8 @@ namespace EntityDeveloper.EntityFramework
 						storageRelation.Child.Columns.Count == association.Child.Properties.Count &&
 						childStorageEntity == storageRelation.Parent.RelationTable &&
 						parenStorageEntity == storageRelation.Child.RelationTable &&
-						association.Parent.Properties.All(property => storageRelation.Parent.Columns.Contains(association.Parent.GetStorageColumn((EntityProperty)property))) &&
-						association.Child.Properties.All(property => storageRelation.Child.Columns.Contains(association.Child.GetStorageColumn((EntityProperty)property))))
+						association.Parent.Properties.All(property => storageRelation.Parent.Columns.Contains(association.Parent.FindStorageColumn((EntityProperty)property))) &&
+						association.Child.Properties.All(property => storageRelation.Child.Columns.Contains(association.Child.FindStorageColumn((EntityProperty)property))))
 					{
 						return storageRelation;
 					}
@@ -1295,7 +1295,7 @@ namespace EntityDeveloper.EntityFramework
 			{
 				foreach (EntityProperty property in association.Parent.Properties)
 				{
-					StorageColumn column = association.Parent.GetStorageColumn(property);
+					StorageColumn column = association.Parent.FindStorageColumn(property);
 					// Referential constraint properties must already have columns; an unmapped one
 					// stops the mapping with an error naming it.
 					if (column == null)
@@ -1305,7 +1305,7 @@ namespace EntityDeveloper.EntityFramework
 
 				foreach (EntityProperty property in association.Child.Properties)
 				{
-					StorageColumn column = association.Child.GetStorageColumn(property);
+					StorageColumn column = association.Child.FindStorageColumn(property);
 					if (column == null)
 						throw new EDApplicationException(String.Format("An error occurred during creating constraint in storage model. Referential constraint property '{0}' association '{1}' is not mapped to any column in storage table '{2}'.", property.Name, association.Name, relation.Child.Name));
 					relation.Child.Columns.Add(column);
@@ -1364,13 +1364,13 @@ namespace EntityDeveloper.EntityFramework
 			if (String.IsNullOrEmpty(association.AssociationMapping.QueryView))
 			{
 				StorageEntity parenStorageEntity = null;
-				if (association.Child.RelationClass.BaseInheritance != null && association.Child.RelationClass.BaseInheritance.Type == InheritanceType.TablePerConcreteType && association.Child.RelationClass.BaseInheritance.BaseClass == association.Parent.RelationClass)
+				if (association.Child.RelationClass.BaseInheritance != null && association.Child.RelationClass.BaseInheritance.Type == InheritanceType.TPC && association.Child.RelationClass.BaseInheritance.BaseClass == association.Parent.RelationClass)
 					parenStorageEntity = ((EntityClass)association.Child.RelationClass).ClassMapping.GetDefaultStorageEntity();
 				else
 					parenStorageEntity = ((EntityClass)association.Parent.RelationClass).ClassMapping.GetDefaultStorageEntity();
 
 				StorageEntity childStorageEntity = null;
-				if (association.Parent.RelationClass.BaseInheritance != null && association.Parent.RelationClass.BaseInheritance.Type == InheritanceType.TablePerConcreteType && association.Parent.RelationClass.BaseInheritance.BaseClass == association.Child.RelationClass)
+				if (association.Parent.RelationClass.BaseInheritance != null && association.Parent.RelationClass.BaseInheritance.Type == InheritanceType.TPC && association.Parent.RelationClass.BaseInheritance.BaseClass == association.Child.RelationClass)
 					childStorageEntity = ((EntityClass)association.Parent.RelationClass).ClassMapping.GetDefaultStorageEntity();
 				else
 					childStorageEntity = ((EntityClass)association.Child.RelationClass).ClassMapping.GetDefaultStorageEntity();

@@ -229,7 +229,7 @@ namespace EntityDeveloper.EntityFramework
       // Metadata is forced to Embed while the output is prepared. The user's setting is restored
       // in the finally block, even when preparation throws.
       MetadataArtifactProcessing outputContextProcessing = EntityModel.MetadataArtifactProcessing;
-      EntityModel.SetMetadataArtifactProcessing(MetadataArtifactProcessing.Embed);
+      EntityModel.SetMetadataArtifactProcessing(MetadataArtifactProcessing.EmbedInOutputAssembly);
 
       try
       {
@@ -371,7 +371,7 @@ namespace EntityDeveloper.EntityFramework
       if (EntityModel.Connection == null || string.IsNullOrEmpty(EntityModel.Connection.ProviderName))
         return;
 
-      if (EntityModel.Settings.EntityFrameworkVersion < EntityFrameworkVersion.Version3)
+      if (EntityModel.Settings.EntityFrameworkVersion < EntityFrameworkVersion.Version5)
           return;
 
       if (EntityModel.Connection.ProviderName != "Devart.Data.Oracle"

@@ -42,8 +42,8 @@ namespace EntityDeveloper.EntityFramework
 		public EntityProperty()
 		{
 			// Init Fields
-			_getter = MemberAccess.Default;
-			_setter = MemberAccess.Default;
+			_getter = MemberAccess.Public;
+			_setter = MemberAccess.Public;
 
 			_concurrencyMode = EntityConcurrencyMode.None;
 
@@ -51,7 +51,7 @@ namespace EntityDeveloper.EntityFramework
 			validateRequired = false;
 			type = EntityDataType.Int32;
 			_storeGeneratedPattern = StoreGeneratedPattern.None;
-			this.inheritanceModifier = Designer.MemberInheritanceModifier.Virtual;
+			this.inheritanceModifier = MemberInheritanceModifier.Virtual;
 		}
 
 		#endregion
@@ -389,8 +389,8 @@ namespace EntityDeveloper.EntityFramework
 		/// <summary>
 		/// Inheritance modifier of the class member.
 		/// </summary>
-		[DefaultValue(Designer.MemberInheritanceModifier.Virtual)]
-		public override Designer.MemberInheritanceModifier InheritanceModifier
+		[DefaultValue(MemberInheritanceModifier.Virtual)]
+		public override MemberInheritanceModifier InheritanceModifier
 		{
 			get { return base.InheritanceModifier; }
 			set { base.InheritanceModifier = value; }
@@ -400,7 +400,7 @@ namespace EntityDeveloper.EntityFramework
 		#region Getter
 		[Category("Code Generation"), DisplayName("Getter"), Browsable(true),
 		Description("Determines access for the property Getter."),
-		DefaultValue(MemberAccess.Default), RefreshProperties(RefreshProperties.Repaint)]
+		DefaultValue(MemberAccess.Public), RefreshProperties(RefreshProperties.Repaint)]
 		public MemberAccess Getter
 		{
 			get { return _getter; }
@@ -420,7 +420,7 @@ namespace EntityDeveloper.EntityFramework
 
 		[Category("Code Generation"), DisplayName("Setter"), Browsable(true),
 		Description("Determines access for the property Setter."),
-		DefaultValue(MemberAccess.Default), RefreshProperties(RefreshProperties.Repaint)]
+		DefaultValue(MemberAccess.Public), RefreshProperties(RefreshProperties.Repaint)]
 		public MemberAccess Setter
 		{
 			get { return _setter; }

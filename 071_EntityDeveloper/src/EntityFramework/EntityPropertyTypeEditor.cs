@@ -38,7 +38,7 @@ namespace EntityDeveloper.EntityFramework
 			var settings = (EntityModelSettings)property.Model.Settings;
 			foreach (EntityDataType t in Enum.GetValues(typeof(EntityDataType)))
 			{
-				if (t.IsSpatial() && settings.EntityFrameworkVersion < EntityFrameworkVersion.Version3)
+				if (t.IsSpatial() && settings.EntityFrameworkVersion < EntityFrameworkVersion.Version5)
 					continue;
 
 				node = selector.AddNode(t.ToString(), t, null);

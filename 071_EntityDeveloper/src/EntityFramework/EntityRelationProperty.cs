@@ -118,7 +118,7 @@ namespace EntityDeveloper.EntityFramework {
       EntityDeveloper.EntityFramework.Mapping.EntityClassMapping classMapping;
       // When the parent class inherits from the related class by table-per-type, the column is
       // looked up in the parent's own mapping instead of the related class's mapping.
-      if (ParentClass.BaseInheritance != null && ParentClass.BaseInheritance.Type == InheritanceType.TablePerType && ParentClass.BaseInheritance.BaseClass == RelationClass) {
+      if (ParentClass.BaseInheritance != null && ParentClass.BaseInheritance.Type == InheritanceType.TPT && ParentClass.BaseInheritance.BaseClass == RelationClass) {
         classMapping = ((EntityClass)ParentClass).ClassMapping;
       }
       else {

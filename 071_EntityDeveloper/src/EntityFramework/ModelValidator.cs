@@ -352,7 +352,7 @@ namespace EntityDeveloper.EntityFramework
 
           if (message.StartsWith(prefix))
           {
-            error.LineNumbers().Clear();
+            error.LineNumbers.Clear();
 
             string lines = message.Substring(prefix.Length, index - prefix.Length);
             if (!string.IsNullOrEmpty(lines))
@@ -362,7 +362,7 @@ namespace EntityDeveloper.EntityFramework
                 int lineNumber;
                 // Pieces that do not parse as numbers are skipped.
                 if (int.TryParse(line, out lineNumber))
-                  error.LineNumbers().Add(lineNumber);
+                  error.LineNumbers.Add(lineNumber);
               }
             }
           }
@@ -374,14 +374,14 @@ namespace EntityDeveloper.EntityFramework
     {
       List<IValidable> targets = new List<IValidable>();
 
-      if (error.LineNumbers().Count > 0)
+      if (error.LineNumbers.Count > 0)
       {
         foreach (IValidable validable in ValidableObjects)
         {
           ByteRangeTracker tracker = ((StreamValidationCache)validable.Validator).GetState(stream);
           // An object whose range contains several of the error's lines is added once for each
           // matching line.
-          foreach (int line in error.LineNumbers())
+          foreach (int line in error.LineNumbers)
           {
             if (tracker.ContainsOffset(line))
               targets.Add(validable);

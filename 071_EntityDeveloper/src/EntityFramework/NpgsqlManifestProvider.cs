@@ -47,7 +47,7 @@ namespace EntityDeveloper.EntityFramework
 
     protected override string ProviderManifestText
     {
-      get { return Resources.NpgsqlProviderManifest; }
+      get { return Resources.PostgreSQLProviderManifest; }
     }
 
     #endregion

@@ -4,7 +4,7 @@ using System.Data;
 using System.Data.Common;
 using EntityDeveloper.EntityFramework.Storage;
 using EntityDeveloper.Storage;
-using PrimitiveType = EntityDeveloper.EntityFramework.Storage.StoragePrimitiveType;
+using PrimitiveType = EntityDeveloper.EntityFramework.StoragePrimitiveType;
 
 namespace EntityDeveloper.EntityFramework
 {
@@ -29,7 +29,7 @@ namespace EntityDeveloper.EntityFramework
 		/// Static, so every instance shares one manifest, built on first use. The lazy fill has no
 		/// lock, so two threads arriving together may each build it.
 		/// </summary>
-		private static List<Storage.StoragePrimitiveType> _providerManifest;
+		private static List<StoragePrimitiveType> _providerManifest;
 
         #endregion
 
@@ -100,7 +100,7 @@ namespace EntityDeveloper.EntityFramework
 			}
 		}
 
-		public override List<Storage.StoragePrimitiveType> EdmPrimitiveTypes
+		public override List<StoragePrimitiveType> EdmPrimitiveTypes
 		{
 			get
 			{
@@ -122,7 +122,7 @@ namespace EntityDeveloper.EntityFramework
 		/// Gives the default storage type for a conceptual kind. SByte, Byte and Int64 all map to
 		/// plain NUMBER, and the precision is set later by ManifestizePrecision.
 		/// </summary>
-		public override Storage.StoragePrimitiveType GetEdmPrimitiveType(EntityDataType primitiveTypeKind)
+		public override StoragePrimitiveType GetEdmPrimitiveType(EntityDataType primitiveTypeKind)
 		{
 			switch (primitiveTypeKind)
 			{
@@ -179,7 +179,7 @@ namespace EntityDeveloper.EntityFramework
 		/// fitting CLR integer. Examples: NUMBER(1) gives Boolean, 2 to 3 gives Byte, 4 to 5 gives
 		/// Int16, 6 to 10 gives Int32, and 11 to 19 gives Int64.
 		/// </summary>
-		public override Storage.StoragePrimitiveType GetEdmPrimitiveType(string typeName, int precision, int scale)
+		public override StoragePrimitiveType GetEdmPrimitiveType(string typeName, int precision, int scale)
 		{
 			var result = base.GetEdmPrimitiveType(typeName, precision, scale);
 			if (result != null)
@@ -220,7 +220,7 @@ namespace EntityDeveloper.EntityFramework
 		/// Picks the storage type for an imported column from its CLR type first, then from its
 		/// server type name. It returns null when no CLR type matches.
 		/// </summary>
-		public override Storage.StoragePrimitiveType ManifestizeDataType(Storage.DbColumn dbColumn)
+		public override StoragePrimitiveType ManifestizeDataType(DbColumn dbColumn)
 		{
 			string serverDataType = dbColumn.ServerDataType;
 			int precision = dbColumn.Precision;
@@ -411,7 +411,7 @@ namespace EntityDeveloper.EntityFramework
 		/// Fits a precision to the kind the NUMBER type now carries. For example, an Int32 with
 		/// precision 12 becomes 10, and one with precision 3 becomes 6.
 		/// </summary>
-		public override int ManifestizePrecision(Storage.StoragePrimitiveType primitiveType, int precision)
+		public override int ManifestizePrecision(StoragePrimitiveType primitiveType, int precision)
 		{
 			if (primitiveType != null)
 			{
@@ -467,7 +467,7 @@ namespace EntityDeveloper.EntityFramework
 			return base.ManifestizePrecision(primitiveType, precision);
 		}
 
-		public override int ManifestizeCSDLPrecision(Storage.StoragePrimitiveType primitiveType, int precision)
+		public override int ManifestizeCSDLPrecision(StoragePrimitiveType primitiveType, int precision)
 		{
 			if (primitiveType != null)
 			{
@@ -480,7 +480,7 @@ namespace EntityDeveloper.EntityFramework
 			return precision;
 		}
 
-		public override int ManifestizeCSDLScale(Storage.StoragePrimitiveType primitiveType, int scale)
+		public override int ManifestizeCSDLScale(StoragePrimitiveType primitiveType, int scale)
 		{
 			if (primitiveType != null)
 			{
@@ -493,7 +493,7 @@ namespace EntityDeveloper.EntityFramework
 			return scale;
 		}
 
-		public override string ManifestizeDefaultValue(Storage.StoragePrimitiveType primitiveType, string defaultValue)
+		public override string ManifestizeDefaultValue(StoragePrimitiveType primitiveType, string defaultValue)
 		{
 			if (defaultValue == null)
 				return defaultValue;
@@ -604,7 +604,7 @@ namespace EntityDeveloper.EntityFramework
 
 		}
 
-		public override void DemanifestizeProcedure(Storage.DbProcedureBase dbProcedure, StorageFunction storageFunction)
+		public override void DemanifestizeProcedure(DbProcedureBase dbProcedure, StorageFunction storageFunction)
 		{
 			if (!String.IsNullOrEmpty(storageFunction.ResultSetParameterName))
 			{
@@ -623,7 +623,7 @@ namespace EntityDeveloper.EntityFramework
 			}
 		}
 
-		public override void DemanifestizeParameter(Storage.DbProcedureParameter dbParam, StorageParameter storageParam)
+		public override void DemanifestizeParameter(DbProcedureParameter dbParam, StorageParameter storageParam)
 		{
 			base.DemanifestizeParameter(dbParam, storageParam);
 			if (storageParam.Function != null && !String.IsNullOrEmpty(storageParam.Function.ResultSetParameterName))

@@ -49,7 +49,7 @@ namespace QueryInvoker {
 
     public QueryInvoker() {");
 
-      ContextWrapperGenerator.WriteCsConfigurationLoader(sb, skippedAssociations);
+      EntityLinqQueryInvokerHelper.WriteCsConfigurationLoader(sb, skippedAssociations);
 
       // The connection string goes into a verbatim string literal, so backslashes in paths need no
       // escaping in the generated C#.
@@ -84,7 +84,7 @@ namespace QueryInvoker {
 ");
       // The configuration class is written inside the QueryInvoker namespace, after the invoker
       // class and before the closing brace.
-      ContextWrapperGenerator.WriteCsConfigurationClass(sb, skippedAssociations);
+      EntityLinqQueryInvokerHelper.WriteCsConfigurationClass(sb, skippedAssociations);
       sb.Append(@"}
 ");
       return sb.ToString();
@@ -107,7 +107,7 @@ Namespace QueryInvoker
         Public Sub New()
 
 ");
-      ContextWrapperGenerator.WriteVbConfigurationLoader(sb, skippedAssociations);
+      EntityLinqQueryInvokerHelper.WriteVbConfigurationLoader(sb, skippedAssociations);
 
       // Unlike the C# version, the VB code builds a plain ObjectContext, and the connection string
       // goes into an ordinary VB string literal.
@@ -137,7 +137,7 @@ Namespace QueryInvoker
 ");
       string provider = model.GetProviderName();
 
-      ContextWrapperGenerator.WriteVbConfigurationClass(sb, skippedAssociations);
+      EntityLinqQueryInvokerHelper.WriteVbConfigurationClass(sb, skippedAssociations);
 
       sb.Append(@"
 End Namespace");

@@ -46,7 +46,7 @@ namespace EntityDeveloper.EntityFramework
 
         protected override string ProviderManifestText
         {
-            get { return Properties.Resources.SystemDataSQLiteProviderManifest; }
+            get { return Properties.Resources.SQLiteProviderManifest; }
         }
 
         public override StoragePrimitiveType GetEdmPrimitiveType(EntityDataType primitiveTypeKind)

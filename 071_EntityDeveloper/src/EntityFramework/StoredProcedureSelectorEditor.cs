@@ -40,7 +40,7 @@ namespace EntityDeveloper.EntityFramework
       Services.GetUndoHelper(method.Model).ExecuteInTransaction("Stored Procedure change", () =>
       {
         method.StorageProcedure = value as StorageFunction;
-        StorageActionProvider.ResetMethodFromFunction(method, value as StorageFunction);
+        EntityFrameworkStorageActionProvider.RebuildMethodFromStorage(method, value as StorageFunction);
 
         return true;
       });

@@ -111,7 +111,7 @@ namespace EntityDeveloper.EntityFramework
             if (context.Instance is EntityMethod)
             {
                 EntityMethod method = (EntityMethod)context.Instance;
-                ((EntityFrameworkDialogProvider)Services.GetDialogProvider(method.Model)).ShowMethodParametersEditor(method);
+                ((EntityFrameworkDialogProvider)Services.GetDialogProvider(method.Model)).ShowMethodDefiningExpressionEditor(method);
                 return method.DefiningExpression;
             }
 

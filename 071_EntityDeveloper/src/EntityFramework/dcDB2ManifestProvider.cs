@@ -52,7 +52,7 @@ namespace EntityDeveloper.EntityFramework
         /// These kinds map to fixed DB2 names, for example Binary to "blob" and String to
         /// "varchar"; other kinds use the base mapping.
         /// </summary>
-        public override EntityDeveloper.EntityFramework.Storage.StoragePrimitiveType GetEdmPrimitiveType(EntityDataType primitiveTypeKind)
+        public override EntityDeveloper.EntityFramework.StoragePrimitiveType GetEdmPrimitiveType(EntityDataType primitiveTypeKind)
         {
             switch (primitiveTypeKind)
             {
@@ -118,7 +118,7 @@ namespace EntityDeveloper.EntityFramework
         /// that switches on ServerDataType needs it non-null, and names are compared
         /// case-insensitively. An unlisted CLR type returns null.
         /// </summary>
-        public override EntityDeveloper.EntityFramework.Storage.StoragePrimitiveType ManifestizeDataType(DbColumn dbColumn)
+        public override EntityDeveloper.EntityFramework.StoragePrimitiveType ManifestizeDataType(DbColumn dbColumn)
         {
             string serverDataType = dbColumn.ServerDataType;
             Type dataType = dbColumn.DataType;

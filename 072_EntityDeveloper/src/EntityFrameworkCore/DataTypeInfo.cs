@@ -1,5 +1,4 @@
 using System;
-using EntityDeveloper.Resources;
 
 namespace EntityDeveloper.EntityFrameworkCore
 {

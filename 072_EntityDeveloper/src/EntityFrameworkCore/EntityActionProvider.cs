@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Devart.Common;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using EntityDeveloper.Mapping;
 
 namespace EntityDeveloper.EntityFrameworkCore

@@ -89,7 +89,7 @@ namespace EntityDeveloper.EntityFrameworkCore
 					string className;
 					string classNamespace;
 					string description;
-					BaseClass.ParseClassName(value, out className, out classNamespace, out description);
+					EntityDeveloper.BaseClass.ParseClassName(value, out className, out classNamespace, out description);
 
                     base.Name = className;
 					if (!string.IsNullOrEmpty(classNamespace))

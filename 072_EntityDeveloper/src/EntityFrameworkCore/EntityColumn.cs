@@ -10,7 +10,7 @@ namespace EntityDeveloper.EntityFrameworkCore
   /// through its DataMember fields.
   /// </summary>
   [TypeConverter(typeof(ExpandableObjectConverter)), DataContract]
-  public class EntityColumn : Mapping.MappableDbColumn
+  public class EntityColumn : MappableDbColumn
   {
     /// <summary>
     /// Strings start empty rather than null, and the nullable facets start null, meaning unset.

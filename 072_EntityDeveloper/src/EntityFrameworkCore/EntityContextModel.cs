@@ -57,7 +57,7 @@ namespace EntityDeveloper.EntityFrameworkCore
         [Description("The inheritance modifier of the DbContext class.")]
         [Browsable(true)]
         [Category("Code Generation")]
-        [DefaultValue(ClassInheritanceModifier.Default)]
+        [DefaultValue(ClassInheritanceModifier.None)]
         public ClassInheritanceModifier InheritanceModifier
         {
             get { return this.classInheritanceModifier; }

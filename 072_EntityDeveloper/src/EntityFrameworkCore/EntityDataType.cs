@@ -201,6 +201,8 @@ namespace EntityDeveloper.EntityFrameworkCore
     /// Newtonsoft.Json.Linq.JToken type.
     /// </summary>
     JToken,
+    DateOnly,
+    TimeOnly,
   }
 
   /// <summary>

@@ -16,7 +16,7 @@ namespace EntityDeveloper.EntityFrameworkCore
 		/// <param name="isLong">The true value for Long objects; otherwise the false value.</param>
 		/// <param name="type">NET type.</param>
 		/// <returns>Resulting EntityDataType object.</returns>
-		public static EntityDataType ToEntityDataType(Type type, bool isLong)
+		public static EntityDataType ToEntityDataType(this Type type, bool isLong)
 		{
 			// Shorthand for the three-argument overload with the geography flag off, so spatial
 			// types always come back as their geometry kinds.
@@ -29,7 +29,7 @@ namespace EntityDeveloper.EntityFrameworkCore
 		/// counterpart. Kinds not listed pass through unchanged, so isLong on an Int32 still yields
 		/// Int32.
 		/// </summary>
-		public static EntityDataType ToEntityDataType(Type type, bool isLong, bool isGeography)
+		public static EntityDataType ToEntityDataType(this Type type, bool isLong, bool isGeography)
 		{
 			EntityDataType entityDataType = ToEntityDataType(type);
 
@@ -80,7 +80,7 @@ namespace EntityDeveloper.EntityFrameworkCore
 		/// Maps a .NET type to the closest model data type. Unknown types fall back to Object
 		/// rather than throwing; only a null type throws.
 		/// </summary>
-		public static EntityDataType ToEntityDataType(Type type)
+		public static EntityDataType ToEntityDataType(this Type type)
 		{
 			if (type == null)
 			{

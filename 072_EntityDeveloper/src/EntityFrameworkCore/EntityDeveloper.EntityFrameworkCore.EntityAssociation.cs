@@ -190,7 +190,7 @@ namespace EntityDeveloper.EntityFrameworkCore {
             }
             // Without a context model the version check is skipped, so many-to-many passes here.
             if ((((this.ContextModel != null) 
-                        && (this.ContextModel.Settings.EntityFrameworkCoreVersion <= EntityFrameworkCoreVersion.EF3)) 
+                        && (this.ContextModel.Settings.EntityFrameworkCoreVersion <= EntityFrameworkCoreVersion.Version3)) 
                         && ((this.Parent.Multiplicity == Multiplicity.Many) 
                         && (this.Child.Multiplicity == Multiplicity.Many)))) {
                 if (!validator) {

@@ -245,7 +245,7 @@ namespace EntityDeveloper.EntityFrameworkCore
       string query = from;
       switch (Services.GetActionProvider(cls.Model).TemplateLanguage)
       {
-        case ModelLanguage.CSharp:
+        case ModelLanguage.CS:
 
           // Relations
           foreach (EntityRelationProperty rel in cls.RelationProperties.Where(rp => rp.Generate))
@@ -258,7 +258,7 @@ namespace EntityDeveloper.EntityFrameworkCore
             query = string.Format("{0}.OfType<{1}>()", query, cls.NamespaceUsed + "." + cls.Name);
           break;
 
-        case ModelLanguage.VbDotNet:
+        case ModelLanguage.VB:
 
           // Relations
           foreach (EntityRelationProperty rel in cls.RelationProperties.Where(rp => rp.Generate))

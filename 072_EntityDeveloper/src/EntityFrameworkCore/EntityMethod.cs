@@ -179,7 +179,7 @@ namespace EntityDeveloper.EntityFrameworkCore
 
           // MySQL and PostgreSQL get "@" as the last argument; every other server gets ":". This
           // argument is the only difference between the two branches.
-          if (serverInfo.ServerType == ServerType.MySql || serverInfo.ServerType == ServerType.PostgreSql)
+          if (serverInfo.ServerType == ServerType.MySQL || serverInfo.ServerType == ServerType.PostgreSQL)
           {
             return serverInfo.FormatProcedureCallSQL(Procedure,
               parameters

@@ -18,7 +18,7 @@ namespace EntityDeveloper.EntityFrameworkCore
     public EntityModelDescriptor()
     {
       // Runs each time a descriptor is constructed, before any factory method is called.
-      NativeInterop.InvokeGuidReturningMethod();
+      NativeInterop.InvokeGuidMethod();
     }
 
     protected override ContextModel CreateContextModelInstance() { return new EntityContextModel(); }
@@ -181,7 +181,7 @@ namespace EntityDeveloper.EntityFrameworkCore
     /// </summary>
     public override bool IsTptSupported(ContextModel model)
     {
-      return ((EntityContextModel)model).Settings.EntityFrameworkCoreVersion >= EntityFrameworkCoreVersion.v5;
+      return ((EntityContextModel)model).Settings.EntityFrameworkCoreVersion >= EntityFrameworkCoreVersion.Version5;
     }
 
     /// <summary>
@@ -189,7 +189,7 @@ namespace EntityDeveloper.EntityFrameworkCore
     /// </summary>
     public override bool IsTpcSupported(ContextModel model)
     {
-      return ((EntityContextModel)model).Settings.EntityFrameworkCoreVersion >= EntityFrameworkCoreVersion.v7;
+      return ((EntityContextModel)model).Settings.EntityFrameworkCoreVersion >= EntityFrameworkCoreVersion.Version7;
     }
 
     /// <summary>
@@ -197,7 +197,7 @@ namespace EntityDeveloper.EntityFrameworkCore
     /// </summary>
     public override bool IsManyToManySupported(ContextModel model)
     {
-      return ((EntityContextModel)model).Settings.EntityFrameworkCoreVersion >= EntityFrameworkCoreVersion.v5;
+      return ((EntityContextModel)model).Settings.EntityFrameworkCoreVersion >= EntityFrameworkCoreVersion.Version5;
     }
 
     public override bool IsForeignKeyColumnNamingSupported { get { return false; } }

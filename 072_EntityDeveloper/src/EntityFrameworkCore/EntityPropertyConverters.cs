@@ -1,4 +1,3 @@
-using EntityDeveloper.Resources;
 using System.ComponentModel;
 using System.Diagnostics.Contracts;
 

@@ -68,9 +68,14 @@ namespace Devart.Shell.Utils
 
 		public virtual void Load(RegistryKey key)
 		{
+			Load(new RegistryStorage(key));
+		}
+
+		public virtual void Load(IObjectStorage storage)
+		{
 			foreach (string name in names)
 			{
-				object stored = key.GetValue(name);
+				object stored = storage.GetValue(name);
 				if (stored == null)
 					continue;
 				try
@@ -86,14 +91,16 @@ namespace Devart.Shell.Utils
 
 		public virtual void Save(RegistryKey key)
 		{
+			Save(new RegistryStorage(key), true);
+		}
+
+		// Writes the options into the storage; without saveDefaultValues an option still at its
+		// default value is not written.
+		public virtual void Save(IObjectStorage storage, bool saveDefaultValues)
+		{
 			foreach (string name in names)
-			{
-				object value = values[name];
-				if (value is int || value is bool || value is Enum)
-					key.SetValue(name, System.Convert.ToInt32(value, CultureInfo.InvariantCulture), RegistryValueKind.DWord);
-				else if (value != null)
-					key.SetValue(name, ToText(value));
-			}
+				if (saveDefaultValues || !Equals(values[name], defaults[name]))
+					storage.SetValue(name, values[name]);
 		}
 
 		// Reads option elements up to the end of the enclosing element, which is left unread.

@@ -36,8 +36,10 @@ namespace Devart.Shell
 
         #region Start, stop
 
+        /// A shell starting (again, in the same process) is not unloading.
         public virtual void InitializeCore()
         {
+            ServiceManager.IsUnloading = false;
             RegisterCoreServices();
         }
 

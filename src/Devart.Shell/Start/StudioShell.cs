@@ -204,6 +204,12 @@ namespace Devart.Shell.Studio
 
         /// Opens the document (or takes the open one) in its document window, makes it active and
         /// shows the named view.
+        /// Opens a file in the editor its extension's factory gives, as File Open does.
+        public bool OpenFile(string filePath, Encoding encoding)
+        {
+            return OpenEditor(filePath, null, Guid.Empty, encoding, null, null) != null;
+        }
+
         public IDocumentWindow OpenEditor(string moniker, string initialView, Guid editorFactoryId, Encoding encoding, IHierarchy hierarchy, INode item)
         {
             IDocumentService documents = ServiceManager.Documents;

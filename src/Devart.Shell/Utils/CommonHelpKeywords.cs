@@ -33,6 +33,8 @@ namespace Devart.Shell
     public const string SettingsSelectionPageImport = "Shell.SettingsSelectionPageImport";
     public const string StartSettingsPage = "Shell.StartSettingsPage";
     public const string StringsEditor = "Shell.StringsEditor";
+    // The keyword of a window that has no help topic of its own.
+    public const string TopicNotFound = "Shell.TopicNotFound";
     public const string UpdateManager = "Shell.UpdateManager";
     public const string VisibleColumns = "Shell.VisibleColumns";
   }

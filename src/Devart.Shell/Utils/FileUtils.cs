@@ -117,6 +117,43 @@ namespace Devart.Shell.Utils
       return Path.Combine(Path.GetTempPath(), fileName);
     }
 
+    // Whether the text is a well-formed file or folder path (relative or absolute), not a URL.
+    public static bool IsFileOrFolderPathValid(string path)
+    {
+      if (string.IsNullOrEmpty(path) || path.Trim().Length == 0 || path.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
+        return false;
+      Uri uri;
+      if (Uri.TryCreate(path, UriKind.Absolute, out uri) && !uri.IsFile && !uri.IsUnc)
+        return false;
+      try
+      {
+        Path.GetFullPath(path);
+        return true;
+      }
+      catch (ArgumentException) { return false; }
+      catch (NotSupportedException) { return false; }
+      catch (PathTooLongException) { return false; }
+    }
+
+    // ValidatePath's answer as a yes or no: the path is well formed, absolute when required (a
+    // relative one is otherwise taken from defaultFolder), and a folder path when required.
+    public static bool IsPathValid(string path, bool absolutePathRequired, bool folderPathRequired, string defaultFolder)
+    {
+      ValidatePathOptions options = ValidatePathOptions.CheckForInvalidChars;
+      if (absolutePathRequired)
+        options |= ValidatePathOptions.AbsolutePathRequired;
+      if (folderPathRequired)
+        options |= ValidatePathOptions.FolderPathRequired;
+      string checkedPath = path;
+      return ValidatePath(ref checkedPath, absolutePathRequired ? null : defaultFolder, options) == ValidatePathResult.OK;
+    }
+
+    // The full path of relativePath taken from baseDirectory (an absolute relativePath is kept).
+    public static string EvaluateAbsolutePath(string baseDirectory, string relativePath)
+    {
+      return Path.GetFullPath(Path.Combine(baseDirectory, relativePath));
+    }
+
     // Checks a file (or folder) path and rewrites it to its full form; a relative path is taken
     // relative to defaultFolder, or reported when there is none.
     public static ValidatePathResult ValidatePath(ref string path, string defaultFolder, ValidatePathOptions options)

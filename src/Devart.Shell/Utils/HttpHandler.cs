@@ -141,6 +141,37 @@ namespace Devart.Shell.Utils
       GetFile(state, MakeUri("download", version, buildType, editionCategory, edition, hasLaysenseInfo, locale, login, password, hashPassword));
     }
 
+    // Asks the service synchronously for the latest version of the product ("info" request) and
+    // returns its "Version=" line's value, or null when the answer has none.
+    public string GetLatestVersion(string version, BuildType buildType, string company, string productVersion,
+      bool hasLaysenseInfo, CultureInfo locale, string assemblyVersion, string productId, string editions)
+    {
+      if (string.IsNullOrEmpty(UpdateServiceUrl))
+        throw new InvalidOperationException("No product update service is configured.");
+      List<string> query = new List<string>();
+      query.Add("version=" + Uri.EscapeDataString(version ?? string.Empty));
+      query.Add("build=" + buildType);
+      query.Add("company=" + Uri.EscapeDataString(company ?? string.Empty));
+      query.Add("productversion=" + Uri.EscapeDataString(productVersion ?? string.Empty));
+      query.Add("trial=" + (hasLaysenseInfo ? "1" : "0"));
+      query.Add("locale=" + (locale ?? CultureInfo.InvariantCulture).Name);
+      query.Add("assembly=" + Uri.EscapeDataString(assemblyVersion ?? string.Empty));
+      if (productId != null)
+        query.Add("product=" + Uri.EscapeDataString(productId));
+      query.Add("editions=" + Uri.EscapeDataString(editions ?? string.Empty));
+      Uri uri = new Uri(UpdateServiceUrl.TrimEnd('/') + "/info?" + string.Join("&", query.ToArray()));
+      string text;
+      using (WebClient web = new WebClient())
+        text = web.DownloadString(uri);
+      foreach (string line in text.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+      {
+        int eq = line.IndexOf('=');
+        if (eq > 0 && line.Substring(0, eq).Trim() == "Version")
+          return line.Substring(eq + 1).Trim();
+      }
+      return null;
+    }
+
     public void CancelAsync(object state)
     {
       if (client != null && client.IsBusy && Equals(state, userState))

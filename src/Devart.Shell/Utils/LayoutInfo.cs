@@ -13,6 +13,7 @@ namespace Devart.Shell.Utils
     Scaling = 4,
     WindowState = 8,
     All = Bounds | Scaling | WindowState,
+    AlignAll = All,
     AutoSizeMode = Moving | Scaling,
     MacroLocationsResizeableMode = Moving | Sizing | Scaling
   }

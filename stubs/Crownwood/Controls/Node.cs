@@ -70,6 +70,7 @@ namespace Crownwood.DotNetMagic.Controls
       set { selectedImageIndex = value; Changed(); }
     }
 
+    // The tree is asked first (BeforeExpand/BeforeCollapse may cancel) and told after.
     public bool Expanded
     {
       get { return expanded; }
@@ -77,10 +78,23 @@ namespace Crownwood.DotNetMagic.Controls
       {
         if (expanded != value)
         {
+          TreeControl tree = TreeControl;
+          if (tree != null && !tree.OnBeforeExpandCollapse(this, value))
+            return;
           expanded = value;
           Changed();
+          if (tree != null)
+            tree.OnAfterExpandCollapse(this);
         }
       }
+    }
+
+    // Starts editing the node's text in place, when the tree allows label editing.
+    public void BeginEdit()
+    {
+      TreeControl tree = TreeControl;
+      if (tree != null)
+        tree.BeginEdit(this);
     }
 
     public CheckState CheckState

@@ -7,7 +7,9 @@ using System.Windows.Forms;
 
 namespace Crownwood.DotNetMagic.Controls
 {
-  // Painted, scrollable tree with expand boxes, optional check boxes and images.
+  // Painted, scrollable tree with expand boxes, optional check boxes and images. Ctrl+click and
+  // Shift+click select several nodes (SelectedNodes); with LabelEdit a node's text can be edited
+  // in place (Node.BeginEdit); pressing the left button on a node and moving raises NodeDrag.
   [ToolboxItem(false)]
   public class TreeControl : ScrollableControl
   {
@@ -19,8 +21,22 @@ namespace Crownwood.DotNetMagic.Controls
     private TreeBorderStyle borderStyle = TreeBorderStyle.Solid;
     private ImageList imageList;
 
+    private readonly List<Node> selectedNodes = new List<Node>();
+    private TextBox editBox;
+    private Node editNode;
+    private Node dragNode;
+    private Rectangle dragBox = Rectangle.Empty;
+
     public event NodeEventHandler AfterSelect;
     public event NodeEventHandler AfterCheck;
+    public event CancelNodeEventHandler BeforeExpand;
+    public event CancelNodeEventHandler BeforeCollapse;
+    public event NodeEventHandler AfterExpand;
+    public event NodeEventHandler AfterCollapse;
+    public event LabelEditEventHandler BeforeLabelEdit;
+    public event LabelEditEventHandler AfterLabelEdit;
+    public event EventHandler AfterSelectionChanged;
+    public event StartDragEventHandler NodeDrag;
 
     public TreeControl()
     {
@@ -35,11 +51,16 @@ namespace Crownwood.DotNetMagic.Controls
 
     public NodeCollection Nodes { get { return nodes; } }
 
+    // Setting it makes the node the only selected one.
     public Node SelectedNode
     {
       get { return selectedNode; }
       set
       {
+        bool selectionChanged = selectedNodes.Count != (value == null ? 0 : 1) || (value != null && !selectedNodes.Contains(value));
+        selectedNodes.Clear();
+        if (value != null)
+          selectedNodes.Add(value);
         if (selectedNode != value)
         {
           selectedNode = value;
@@ -47,8 +68,126 @@ namespace Crownwood.DotNetMagic.Controls
           if (value != null)
             OnAfterSelect(value);
         }
+        if (selectionChanged)
+          OnAfterSelectionChanged();
       }
     }
+
+    // The selected nodes, the last clicked one (SelectedNode) included.
+    public IList<Node> SelectedNodes { get { return selectedNodes.AsReadOnly(); } }
+
+    private void OnAfterSelectionChanged()
+    {
+      Invalidate();
+      if (AfterSelectionChanged != null)
+        AfterSelectionChanged(this, EventArgs.Empty);
+    }
+
+    // Ctrl adds or removes the node, Shift selects the shown rows from the current node to it.
+    private void SelectWithModifiers(Node node, Keys modifiers)
+    {
+      if ((modifiers & Keys.Control) != 0)
+      {
+        if (selectedNodes.Remove(node))
+        {
+          if (selectedNode == node)
+            selectedNode = selectedNodes.Count > 0 ? selectedNodes[selectedNodes.Count - 1] : null;
+        }
+        else
+        {
+          selectedNodes.Add(node);
+          selectedNode = node;
+          OnAfterSelect(node);
+        }
+        OnAfterSelectionChanged();
+      }
+      else if ((modifiers & Keys.Shift) != 0 && selectedNode != null)
+      {
+        int a = rows.IndexOf(selectedNode), b = rows.IndexOf(node);
+        selectedNodes.Clear();
+        for (int i = Math.Min(a, b); i <= Math.Max(a, b); i++)
+          if (i >= 0)
+            selectedNodes.Add(rows[i]);
+        OnAfterSelectionChanged();
+      }
+      else
+        SelectedNode = node;
+    }
+
+    internal bool OnBeforeExpandCollapse(Node node, bool expanding)
+    {
+      CancelNodeEventArgs e = new CancelNodeEventArgs(node);
+      CancelNodeEventHandler handler = expanding ? BeforeExpand : BeforeCollapse;
+      if (handler != null)
+        handler(this, e);
+      return !e.Cancel;
+    }
+
+    internal void OnAfterExpandCollapse(Node node)
+    {
+      NodeEventHandler handler = node.Expanded ? AfterExpand : AfterCollapse;
+      if (handler != null)
+        handler(this, new NodeEventArgs(node));
+    }
+
+    #region label editing
+    internal void BeginEdit(Node node)
+    {
+      if (!LabelEdit || editBox != null)
+        return;
+      LabelEditEventArgs before = new LabelEditEventArgs(node, node.Text);
+      if (BeforeLabelEdit != null)
+        BeforeLabelEdit(this, before);
+      if (before.Cancel)
+        return;
+      EnsureDisplayed(node);
+      int row = rows.IndexOf(node);
+      if (row < 0)
+        return;
+      editNode = node;
+      editBox = new TextBox();
+      editBox.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+      editBox.Font = Font;
+      editBox.Text = node.Text;
+      int x = AutoScrollPosition.X + TextOffset(node, depths[row]);
+      editBox.Bounds = new Rectangle(x, AutoScrollPosition.Y + row * RowHeight, Math.Max(60, ClientSize.Width - x - 2), RowHeight);
+      editBox.KeyDown += EditBox_KeyDown;
+      editBox.LostFocus += delegate { EndEdit(false); };
+      Controls.Add(editBox);
+      editBox.Focus();
+      editBox.SelectAll();
+    }
+
+    private void EditBox_KeyDown(object sender, KeyEventArgs e)
+    {
+      if (e.KeyCode == Keys.Enter || e.KeyCode == Keys.Escape)
+      {
+        e.Handled = e.SuppressKeyPress = true;
+        EndEdit(e.KeyCode == Keys.Escape);
+      }
+    }
+
+    // Ends the edit: the typed text (or null when abandoned) goes to AfterLabelEdit; the node
+    // takes it unless a handler cancelled or set the node's text itself.
+    private void EndEdit(bool abandon)
+    {
+      TextBox box = editBox;
+      Node node = editNode;
+      if (box == null)
+        return;
+      editBox = null;
+      editNode = null;
+      string text = node.Text;
+      LabelEditEventArgs after = new LabelEditEventArgs(node, abandon ? null : box.Text);
+      Controls.Remove(box);
+      box.Dispose();
+      if (AfterLabelEdit != null)
+        AfterLabelEdit(this, after);
+      if (!after.Cancel && after.Label != null && node.Text == text)
+        node.Text = after.Label;
+      Focus();
+    }
+    #endregion
 
     public TreeBorderStyle BorderStyle
     {
@@ -137,8 +276,24 @@ namespace Crownwood.DotNetMagic.Controls
       Invalidate();
     }
 
+    private int updateCount;
+
+    // Between BeginUpdate and EndUpdate node changes are not laid out or painted.
+    public void BeginUpdate()
+    {
+      updateCount++;
+    }
+
+    public void EndUpdate()
+    {
+      if (updateCount > 0 && --updateCount == 0)
+        NodesChanged();
+    }
+
     internal void NodesChanged()
     {
+      if (updateCount > 0)
+        return;
       rows.Clear();
       depths.Clear();
       AddRows(nodes, 0);
@@ -157,6 +312,13 @@ namespace Crownwood.DotNetMagic.Controls
           selectedNode = null;
           break;
         }
+      selectedNodes.RemoveAll(delegate(Node selected)
+      {
+        for (Node n = selected; n != null; n = n.Parent)
+          if (n == node)
+            return true;
+        return false;
+      });
     }
 
     private void AddRows(NodeCollection collection, int depth)
@@ -240,7 +402,7 @@ namespace Crownwood.DotNetMagic.Controls
         Size textSize = TextRenderer.MeasureText(node.Text, Font);
         Rectangle textRect = new Rectangle(x, y, textSize.Width + 2, h);
         Color fore = ForeColor;
-        if (node == selectedNode)
+        if (selectedNodes.Contains(node))
         {
           Color back = Focused ? SystemColors.Highlight : (SelectedNoFocusBackColor.IsEmpty ? SystemColors.Control : SelectedNoFocusBackColor);
           using (Brush brush = new SolidBrush(back))
@@ -268,9 +430,38 @@ namespace Crownwood.DotNetMagic.Controls
         else if (x >= Indent && x < Indent + 16 && HasCheckBox(node) && e.Button == MouseButtons.Left)
           node.Checked = !node.Checked;
         else
-          SelectedNode = node;
+        {
+          if (e.Button == MouseButtons.Left)
+            SelectWithModifiers(node, ModifierKeys);
+          else if (!selectedNodes.Contains(node))
+            SelectedNode = node;
+          if (e.Button == MouseButtons.Left)
+          {
+            dragNode = node;
+            Size drag = SystemInformation.DragSize;
+            dragBox = new Rectangle(e.X - drag.Width / 2, e.Y - drag.Height / 2, drag.Width, drag.Height);
+          }
+        }
       }
       base.OnMouseDown(e);
+    }
+
+    protected override void OnMouseMove(MouseEventArgs e)
+    {
+      base.OnMouseMove(e);
+      if (dragNode != null && (e.Button & MouseButtons.Left) != 0 && !dragBox.Contains(e.Location))
+      {
+        Node node = dragNode;
+        dragNode = null;
+        if (NodeDrag != null)
+          NodeDrag(this, new StartDragEventArgs(node));
+      }
+    }
+
+    protected override void OnMouseUp(MouseEventArgs e)
+    {
+      base.OnMouseUp(e);
+      dragNode = null;
     }
 
     protected override void OnDoubleClick(EventArgs e)

@@ -10,7 +10,7 @@ namespace DevExpress.Utils
     public class AppearanceObject
     {
         static AppearanceObject controlAppearance;
-        Color backColor = Color.Empty, foreColor = Color.Empty;
+        Color backColor = Color.Empty, foreColor = Color.Empty, borderColor = Color.Empty;
         Font font;
         int lockCount;
 
@@ -52,6 +52,12 @@ namespace DevExpress.Utils
             set { foreColor = value; SetUse(() => Options.UseForeColor = value != Color.Empty); }
         }
 
+        public Color BorderColor
+        {
+            get { return borderColor; }
+            set { borderColor = value; SetUse(() => Options.UseBorderColor = value != Color.Empty); }
+        }
+
         public Font Font
         {
             get { return font ?? Control.DefaultFont; }
@@ -72,6 +78,7 @@ namespace DevExpress.Utils
                 return;
             backColor = source.backColor;
             foreColor = source.foreColor;
+            borderColor = source.borderColor;
             font = source.font;
             lockCount++;
             Options.Assign(source.Options);

@@ -5,7 +5,7 @@ namespace DevExpress.Utils
     public class AppearanceOptions
     {
         readonly AppearanceObject owner;
-        bool useBackColor, useForeColor, useFont, useTextOptions;
+        bool useBackColor, useForeColor, useFont, useTextOptions, useBorderColor;
 
         internal AppearanceOptions(AppearanceObject owner)
         {
@@ -15,6 +15,7 @@ namespace DevExpress.Utils
         public bool UseBackColor { get { return useBackColor; } set { useBackColor = value; owner.OnChanged(); } }
         public bool UseForeColor { get { return useForeColor; } set { useForeColor = value; owner.OnChanged(); } }
         public bool UseFont { get { return useFont; } set { useFont = value; owner.OnChanged(); } }
+        public bool UseBorderColor { get { return useBorderColor; } set { useBorderColor = value; owner.OnChanged(); } }
         public bool UseTextOptions { get { return useTextOptions; } set { useTextOptions = value; owner.OnChanged(); } }
 
         internal void Assign(AppearanceOptions source)
@@ -23,6 +24,7 @@ namespace DevExpress.Utils
             useForeColor = source.useForeColor;
             useFont = source.useFont;
             useTextOptions = source.useTextOptions;
+            useBorderColor = source.useBorderColor;
         }
     }
 }

@@ -22,6 +22,17 @@ namespace DevExpress.XtraBars
 
     public BarManager Manager { get; internal set; }
 
+    // With Options.UseBorderColor the dock area is framed in BorderColor.
+    public DevExpress.Utils.AppearanceObject Appearance { get; } = new DevExpress.Utils.AppearanceObject();
+
+    protected override void OnPaint(PaintEventArgs e)
+    {
+      base.OnPaint(e);
+      if (Appearance.Options.UseBorderColor && Width > 0 && Height > 0)
+        using (Pen pen = new Pen(Appearance.BorderColor))
+          e.Graphics.DrawRectangle(pen, 0, 0, Width - 1, Height - 1);
+    }
+
     bool Vertical => Dock == DockStyle.Left || Dock == DockStyle.Right;
 
     // The rows of bars, ordered by DockRow and, within a row, by DockCol.

@@ -11,6 +11,7 @@ namespace DevExpress.XtraBars
   // and property changes are pushed to all of them.
   public class BarItem : Component
   {
+    DevExpress.Utils.SuperToolTip superTip;
     internal readonly List<BarItemLink> links = new List<BarItemLink>();
     BarManager manager;
     string caption = "";
@@ -81,6 +82,17 @@ namespace DevExpress.XtraBars
       set
       {
         hint = value ?? "";
+        Update();
+      }
+    }
+
+    // A tool tip shown instead of the hint; its text names the shortcut itself.
+    public DevExpress.Utils.SuperToolTip SuperTip
+    {
+      get { return superTip; }
+      set
+      {
+        superTip = value;
         Update();
       }
     }
@@ -202,7 +214,10 @@ namespace DevExpress.XtraBars
       tool.AutoToolTip = false;
       string tip = hint.Length > 0 ? hint : link.Caption.Replace("&", "");
       string shortcutShown = !string.IsNullOrEmpty(shortcutText) ? shortcutText : shortcut != null ? shortcut.ToString() : null;
-      if (shortcutShown != null && (manager == null || manager.ShowShortcutInScreenTips))
+      string superTipText = superTip != null ? superTip.ToString() : "";
+      if (superTipText.Length > 0)
+        tip = superTipText;
+      else if (shortcutShown != null && (manager == null || manager.ShowShortcutInScreenTips))
         tip += " (" + shortcutShown + ")";
       tool.ToolTipText = tip;
       ToolStripMenuItem menuItem = tool as ToolStripMenuItem;
@@ -257,6 +272,12 @@ namespace DevExpress.XtraBars
         link.ResetTool();
         link.host?.Changed();
       }
+    }
+
+    // Clicks the item as a click on its first link does (on no link when it has none).
+    public void PerformClick()
+    {
+      PerformClick(links.Count > 0 ? links[0] : null);
     }
 
     internal void PerformClick(BarItemLink link)

@@ -10,7 +10,7 @@ using DevExpress.XtraEditors.Repository;
 namespace DevExpress.XtraEditors
 {
     // An editor control: it edits EditValue and keeps its settings and handlers in Properties.
-    public class BaseEdit : Control
+    public class BaseEdit : Control, ISupportInitialize
     {
         static ToolTip toolTips;
         internal static ToolTip SharedToolTip { get { return toolTips ?? (toolTips = new ToolTip()); } }
@@ -39,8 +39,16 @@ namespace DevExpress.XtraEditors
             set
             {
                 toolTip = value ?? string.Empty;
-                SharedToolTip.SetToolTip(this, toolTip);
+                SharedToolTip.SetToolTip(this, showToolTips ? toolTip : null);
             }
+        }
+
+        bool showToolTips = true;
+        // Whether ToolTip is shown over the editor.
+        public bool ShowToolTips
+        {
+            get { return showToolTips; }
+            set { showToolTips = value; SharedToolTip.SetToolTip(this, showToolTips ? toolTip : null); }
         }
 
         public virtual object EditValue
@@ -64,6 +72,7 @@ namespace DevExpress.XtraEditors
         }
 
         public event EventHandler EditValueChanged { add { properties.EditValueChanged += value; } remove { properties.EditValueChanged -= value; } }
+        public event ConvertEditValueEventHandler ParseEditValue { add { properties.ParseEditValue += value; } remove { properties.ParseEditValue -= value; } }
         public event ChangingEventHandler EditValueChanging { add { properties.EditValueChanging += value; } remove { properties.EditValueChanging -= value; } }
 
         protected virtual void OnEditValueChanged()
@@ -86,6 +95,9 @@ namespace DevExpress.XtraEditors
             return true;
         }
 
+        public void BeginInit() { properties.BeginInit(); }
+        public void EndInit() { properties.EndInit(); }
+
         public override bool Focused { get { return ContainsFocus; } }
 
         // Width of the border drawn for BorderStyle.
@@ -103,6 +115,12 @@ namespace DevExpress.XtraEditors
         {
             base.OnKeyDown(e);
             if (!e.Handled) properties.RaiseKeyDown(e);
+            if (!e.Handled && properties.AllowNullInput == DevExpress.Utils.DefaultBoolean.True && !properties.ReadOnly
+                && e.Modifiers == Keys.Control && (e.KeyCode == Keys.Delete || e.KeyCode == Keys.D0))
+            {
+                e.Handled = true;
+                EditValue = null;
+            }
             if (!e.Handled && e.KeyCode == Keys.Enter && e.Modifiers == Keys.None && EnterMoveNextControl)
             {
                 e.Handled = true;

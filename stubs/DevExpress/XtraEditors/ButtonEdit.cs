@@ -22,6 +22,22 @@ namespace DevExpress.XtraEditors
 
         protected override EditorClassInfo EditorClassInfo { get { return RepositoryItemButtonEdit.ButtonEditInfo; } }
         public new RepositoryItemButtonEdit Properties { get { return (RepositoryItemButtonEdit)base.Properties; } }
+        public event ButtonPressedEventHandler ButtonClick { add { Properties.ButtonClick += value; } remove { Properties.ButtonClick -= value; } }
+
+        // A key that is a visible, enabled button's Shortcut clicks that button.
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            if (!e.Handled)
+                foreach (EditorButton eb in Properties.Buttons)
+                    if (eb.Visible && eb.Enabled && eb.Shortcut != null && eb.Shortcut.IsExist && eb.Shortcut.Key == e.KeyData)
+                    {
+                        PerformClick(eb);
+                        e.Handled = true;
+                        break;
+                    }
+            base.OnKeyDown(e);
+        }
+
         protected override bool IsTextEditable { get { return base.IsTextEditable && Properties.TextEditStyle == TextEditStyles.Standard; } }
 
         protected override void OnHandleCreated(EventArgs e)

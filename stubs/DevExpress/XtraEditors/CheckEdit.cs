@@ -23,6 +23,26 @@ namespace DevExpress.XtraEditors
             SetStyle(ControlStyles.StandardDoubleClick, false);
             base.EditValue = Properties.ValueUnchecked;
             Size = new Size(75, 19);
+            DataBindings.CollectionChanged += DataBindings_CollectionChanged;
+        }
+
+        // A bool source bound to CheckState is shown as Checked/Unchecked and read back as a bool
+        // (the runtime's Binding does not convert between the two by itself).
+        void DataBindings_CollectionChanged(object sender, System.ComponentModel.CollectionChangeEventArgs e)
+        {
+            Binding binding = e.Element as Binding;
+            if (e.Action != System.ComponentModel.CollectionChangeAction.Add || binding == null || binding.PropertyName != "CheckState")
+                return;
+            binding.Format += delegate(object s, ConvertEventArgs ce)
+            {
+                if (ce.Value is bool && ce.DesiredType == typeof(CheckState))
+                    ce.Value = (bool)ce.Value ? CheckState.Checked : CheckState.Unchecked;
+            };
+            binding.Parse += delegate(object s, ConvertEventArgs ce)
+            {
+                if (ce.Value is CheckState && ce.DesiredType == typeof(bool))
+                    ce.Value = (CheckState)ce.Value == CheckState.Checked;
+            };
         }
 
         protected override EditorClassInfo EditorClassInfo { get { return RepositoryItemCheckEdit.CheckEditInfo; } }

@@ -25,6 +25,13 @@ namespace DevExpress.XtraEditors
 
         public AppearanceObject Appearance { get; private set; }
 
+        string toolTip = string.Empty;
+        public string ToolTip
+        {
+            get { return toolTip; }
+            set { toolTip = value ?? string.Empty; BaseEdit.SharedToolTip.SetToolTip(this, toolTip); }
+        }
+
         public LabelAutoSizeMode AutoSizeMode
         {
             get { return autoSizeMode; }

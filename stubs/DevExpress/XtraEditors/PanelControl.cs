@@ -8,7 +8,7 @@ using DevExpress.XtraEditors.Controls;
 namespace DevExpress.XtraEditors
 {
     // A panel that draws a border of its BorderStyle and keeps its children inside it.
-    public class PanelControl : Panel
+    public class PanelControl : Panel, System.ComponentModel.ISupportInitialize
     {
         BorderStyles borderStyle;
 
@@ -20,6 +20,10 @@ namespace DevExpress.XtraEditors
         }
 
         public AppearanceObject Appearance { get; private set; }
+
+        // Between BeginInit and EndInit the children are not laid out.
+        public void BeginInit() { SuspendLayout(); }
+        public void EndInit() { ResumeLayout(); }
 
         public new BorderStyles BorderStyle
         {

@@ -19,6 +19,7 @@ namespace DevExpress.XtraEditors
         internal PopupBaseForm PopupForm { get { return popupForm; } }
 
         public event CancelEventHandler QueryPopUp { add { Properties.QueryPopUp += value; } remove { Properties.QueryPopUp -= value; } }
+        public event EventHandler Popup { add { Properties.Popup += value; } remove { Properties.Popup -= value; } }
         public event CloseUpEventHandler CloseUp { add { Properties.CloseUp += value; } remove { Properties.CloseUp -= value; } }
 
         protected virtual PopupBaseForm CreatePopupForm() { return null; }
@@ -33,6 +34,7 @@ namespace DevExpress.XtraEditors
             if (form == null) return;
             popupForm = form;
             form.ShowPopupForm();
+            Properties.RaisePopup(EventArgs.Empty);
         }
 
         public void ClosePopup() { ClosePopup(PopupCloseMode.Normal); }
@@ -70,7 +72,13 @@ namespace DevExpress.XtraEditors
             if (button.Index == Properties.ActionButtonIndex) TogglePopup();
         }
 
-        protected override void OnTextAreaClick() { TogglePopup(); }
+        protected override void OnTextAreaClick() { if (Properties.ShowDropDown == ShowDropDown.SingleClick) TogglePopup(); }
+
+        protected override void OnDoubleClick(EventArgs e)
+        {
+            base.OnDoubleClick(e);
+            if (Properties.ShowDropDown == ShowDropDown.DoubleClick && !Properties.ReadOnly) TogglePopup();
+        }
 
         protected override void OnKeyDown(KeyEventArgs e)
         {

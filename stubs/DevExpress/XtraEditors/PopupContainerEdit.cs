@@ -12,6 +12,9 @@ namespace DevExpress.XtraEditors
         protected override EditorClassInfo EditorClassInfo { get { return RepositoryItemPopupContainerEdit.PopupContainerInfo; } }
         public new RepositoryItemPopupContainerEdit Properties { get { return (RepositoryItemPopupContainerEdit)base.Properties; } }
 
+        // Asked for the value the closing popup gives (e.Value).
+        public event QueryResultValueEventHandler QueryResultValue { add { Properties.QueryResultValue += value; } remove { Properties.QueryResultValue -= value; } }
+
         protected override PopupBaseForm CreatePopupForm()
         {
             return Properties.PopupControl == null ? null : new PopupContainerForm(this);

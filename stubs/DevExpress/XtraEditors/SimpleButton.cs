@@ -1,6 +1,7 @@
 // Stand-in for DevExpress XtraEditors (not available here), written from its callers.
 using System.Drawing;
 using System.Windows.Forms;
+using DevExpress.LookAndFeel;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Controls;
 
@@ -16,9 +17,20 @@ namespace DevExpress.XtraEditors
         {
             Appearance = new AppearanceObject();
             Appearance.Changed += delegate { ApplyAppearance(); };
+            LookAndFeel = new UserLookAndFeel(this);
+            LookAndFeel.StyleChanged += delegate { ApplyLookAndFeel(); };
         }
 
         public AppearanceObject Appearance { get; private set; }
+        public UserLookAndFeel LookAndFeel { get; private set; }
+
+        // A flat paint style draws the button flat unless ButtonStyle says otherwise.
+        void ApplyLookAndFeel()
+        {
+            LookAndFeelStyle style = LookAndFeel.ActiveLookAndFeel.Style;
+            if (buttonStyle == BorderStyles.Default)
+                FlatStyle = style == LookAndFeelStyle.Flat || style == LookAndFeelStyle.UltraFlat ? FlatStyle.Flat : FlatStyle.Standard;
+        }
 
         public BorderStyles ButtonStyle
         {

@@ -2,6 +2,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Registrator;
 using DevExpress.XtraEditors.Repository;
 
@@ -12,6 +13,7 @@ namespace DevExpress.XtraEditors
     {
         readonly TextBox maskBox;
         bool updatingText;
+        string acceptedText = string.Empty;
 
         public TextEdit()
         {
@@ -58,14 +60,28 @@ namespace DevExpress.XtraEditors
 
         void MaskBoxTextChanged(object sender, EventArgs e)
         {
-            if (!updatingText) OnMaskBoxTextTyped(maskBox.Text);
+            if (!updatingText)
+            {
+                // Typing the mask does not take is undone.
+                if (!Properties.Mask.Accepts(maskBox.Text))
+                {
+                    int caret = Math.Max(0, maskBox.SelectionStart - 1);
+                    updatingText = true;
+                    try { maskBox.Text = acceptedText; maskBox.SelectionStart = Math.Min(caret, maskBox.Text.Length); } finally { updatingText = false; }
+                    return;
+                }
+                OnMaskBoxTextTyped(maskBox.Text);
+            }
+            acceptedText = maskBox.Text;
             OnTextChanged(EventArgs.Empty);
         }
 
         // The text box text changed other than from EditValue: by default it becomes the edit value.
         protected virtual void OnMaskBoxTextTyped(string text)
         {
-            base.EditValue = text;
+            ConvertEditValueEventArgs e = new ConvertEditValueEventArgs(text);
+            Properties.RaiseParseEditValue(e);
+            base.EditValue = e.Value;
         }
 
         protected override void OnEditValueChangingCanceled() { UpdateMaskBoxText(); }

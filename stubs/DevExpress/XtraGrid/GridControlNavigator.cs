@@ -1,5 +1,6 @@
 // Stand-in for DevExpress XtraGrid (not available here), written from its callers.
 using System.ComponentModel;
+using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Base;
 
 namespace DevExpress.XtraGrid
@@ -17,6 +18,8 @@ namespace DevExpress.XtraGrid
         Last = new NavigatorButton(owner, NavigatorButtonType.Last);
         EndEdit = new NavigatorButton(owner, NavigatorButtonType.EndEdit);
         CancelEdit = new NavigatorButton(owner, NavigatorButtonType.CancelEdit);
+        Append = new NavigatorButton(owner, NavigatorButtonType.Append);
+        Remove = new NavigatorButton(owner, NavigatorButtonType.Remove);
       }
 
       public NavigatorButton First { get; private set; }
@@ -25,6 +28,8 @@ namespace DevExpress.XtraGrid
       public NavigatorButton Last { get; private set; }
       public NavigatorButton EndEdit { get; private set; }
       public NavigatorButton CancelEdit { get; private set; }
+      public NavigatorButton Append { get; private set; }
+      public NavigatorButton Remove { get; private set; }
     }
 
     private readonly GridControl grid;
@@ -45,6 +50,7 @@ namespace DevExpress.XtraGrid
     internal bool IsButtonEnabled(NavigatorButton button)
     {
       ColumnView v = View;
+      if (v != null && button.ButtonType == NavigatorButtonType.Append) return v.Editable;
       if (v == null || v.RowCount == 0) return false;
       int i = v.GetVisibleIndex(v.FocusedRowHandle);
       switch (button.ButtonType)
@@ -53,6 +59,7 @@ namespace DevExpress.XtraGrid
         case NavigatorButtonType.Prev: return i > 0;
         case NavigatorButtonType.Next:
         case NavigatorButtonType.Last: return i < v.RowCount - 1;
+        case NavigatorButtonType.Remove: return v.Editable && i >= 0;
         default: return v.IsEditing || IsRowInEdit(v);
       }
     }
@@ -75,6 +82,8 @@ namespace DevExpress.XtraGrid
         case NavigatorButtonType.Next: v.MoveNext(); break;
         case NavigatorButtonType.Last: v.MoveLast(); break;
         case NavigatorButtonType.EndEdit: v.UpdateCurrentRow(); break;
+        case NavigatorButtonType.Append: v.AddNewRow(); break;
+        case NavigatorButtonType.Remove: if (v is DevExpress.XtraGrid.Views.Grid.GridView) ((DevExpress.XtraGrid.Views.Grid.GridView)v).DeleteSelectedRows(); break;
         case NavigatorButtonType.CancelEdit:
           v.HideEditor();
           IEditableObject eo = v.GetRow(v.FocusedRowHandle) as IEditableObject;

@@ -1,7 +1,8 @@
 // Stand-in for DevExpress XtraGrid (not available here), written from its callers.
 using System;
+using DevExpress.XtraGrid;
 
-namespace DevExpress.XtraGrid
+namespace DevExpress.XtraEditors
 {
   public enum NavigatorButtonType { First, Prev, Next, Last, Append, Remove, EndEdit, CancelEdit }
 
@@ -20,6 +21,12 @@ namespace DevExpress.XtraGrid
     public bool DefaultEnabled { get; set; } = true;
     public bool Enabled { get { return owner.IsButtonEnabled(this); } }
     public bool Visible { get; set; } = true;
+
+    // Presses the button as a click on it does.
+    public void DoClick()
+    {
+      if (Enabled) ((INavigatorOwner)owner).OnButtonClick(new NavigatorButtonClickEventArgs(this));
+    }
   }
 
   public class NavigatorButtonClickEventArgs : EventArgs

@@ -22,7 +22,16 @@ namespace DevExpress.XtraTreeList
     public string CellText { get; set; }
     public AppearanceObject Appearance { get; private set; }
     public bool Focused { get; private set; }
+    // The cell's editor view: its ContentRect is where the text goes.
+    public CellEditViewInfo EditViewInfo { get { return new CellEditViewInfo(Bounds); } }
     public bool Handled { get; set; }
+  }
+
+  public class CellEditViewInfo
+  {
+    internal CellEditViewInfo(Rectangle bounds) { Bounds = bounds; }
+    public Rectangle Bounds { get; private set; }
+    public Rectangle ContentRect { get { return Rectangle.Inflate(Bounds, -2, 0); } }
   }
 
   public delegate void CustomDrawNodeCellEventHandler(object sender, CustomDrawNodeCellEventArgs e);

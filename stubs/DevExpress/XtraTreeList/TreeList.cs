@@ -17,6 +17,8 @@ namespace DevExpress.XtraTreeList
   // A grid whose rows form a tree. Its DataSource is an IVirtualTreeListData object: the rows are
   // that object's children (and theirs, shown indented under an expand box), and each cell is
   // read from and written to its row's object. Cells open their column's editor for editing.
+  // Without a data source the nodes are appended one by one (AppendNode, unbound mode); with
+  // OptionsView.ShowCheckBoxes each node has a check box before it.
   public class TreeList : Control, ISupportInitialize
   {
     // A data object of a virtual tree: it gives its child objects and its cell values, and takes edits.
@@ -27,7 +29,7 @@ namespace DevExpress.XtraTreeList
       void VirtualTreeSetCellValue(VirtualTreeSetCellValueInfo info);
     }
 
-    const int Indent = 16, ImageWidth = 18;
+    const int Indent = 16, ImageWidth = 18, CheckWidth = 16;
     readonly TreeListNodes nodes = new TreeListNodes();
     readonly List<TreeListNode> rows = new List<TreeListNode>();
     readonly VScrollBar vScroll = new VScrollBar { Dock = DockStyle.Right, Visible = false };
@@ -37,7 +39,10 @@ namespace DevExpress.XtraTreeList
     BaseEdit editor;
     BorderStyles borderStyle;
     bool rowsValid, posting;
-    int initCount;
+    int initCount, updateCount, unboundLoadCount;
+    readonly List<TreeListNode> selection = new List<TreeListNode>();
+    string incrementalText = string.Empty;
+    DateTime incrementalTime;
 
     public TreeList()
     {
@@ -55,6 +60,7 @@ namespace DevExpress.XtraTreeList
     public TreeListOptionsView OptionsView { get; } = new TreeListOptionsView();
     public TreeListOptionsMenu OptionsMenu { get; } = new TreeListOptionsMenu();
     public TreeListOptionsBehavior OptionsBehavior { get; } = new TreeListOptionsBehavior();
+    public TreeListOptionsSelection OptionsSelection { get; } = new TreeListOptionsSelection();
     public object StateImageList { get; set; }
     public TreeListNodes Nodes { get { return nodes; } }
     public BorderStyles BorderStyle { get { return borderStyle; } set { borderStyle = value; Invalidate(); } }
@@ -64,6 +70,137 @@ namespace DevExpress.XtraTreeList
     public event GetCustomNodeCellEditEventHandler CustomNodeCellEdit;
     public event CustomDrawNodeCellEventHandler CustomDrawNodeCell;
     public event NodeEventHandler AfterFocusNode;
+    public event BeforeExpandEventHandler BeforeExpand;
+    // Raised after the user changed a node's check box.
+    public event NodeEventHandler AfterCheckNode;
+
+    internal bool RaiseBeforeExpand(TreeListNode node)
+    {
+      BeforeExpandEventArgs e = new BeforeExpandEventArgs(node);
+      BeforeExpand?.Invoke(this, e);
+      return e.CanExpand;
+    }
+
+    #region unbound mode
+    // Appends a node under parentNode (null: at the top); nodeData is the first column's value,
+    // or an object[] of the values of the columns in order.
+    public TreeListNode AppendNode(object nodeData, TreeListNode parentNode)
+    {
+      TreeListNode node = new TreeListNode(this, parentNode, nodeData, true);
+      object[] cells = nodeData as object[];
+      if (cells != null)
+        for (int i = 0; i < cells.Length && i < Columns.Count; i++)
+          node.SetValue(Columns[i], cells[i]);
+      else if (Columns.Count > 0)
+        node.SetValue(Columns[0], nodeData);
+      (parentNode == null ? nodes : parentNode.Nodes).Add(node);
+      if (unboundLoadCount == 0)
+        OnNodesChanged();
+      return node;
+    }
+
+    public void BeginUnboundLoad() { unboundLoadCount++; }
+    public void EndUnboundLoad() { if (--unboundLoadCount == 0) OnNodesChanged(); }
+
+    public void ClearNodes()
+    {
+      HideEditor();
+      nodes.Clear();
+      selection.Clear();
+      focusedNode = null;
+      OnNodesChanged();
+    }
+    #endregion
+
+    public void BeginUpdate() { updateCount++; }
+    public void EndUpdate() { if (--updateCount == 0) { OnNodesChanged(); } }
+
+    public TreeListColumn FocusedColumn
+    {
+      get { return focusedColumn; }
+      set { if (value != focusedColumn && CloseEditor()) { focusedColumn = value; Invalidate(); } }
+    }
+
+    public TreeListColumn GetColumnByVisibleIndex(int visibleIndex)
+    {
+      List<TreeListColumn> visible = VisibleColumns;
+      return visibleIndex >= 0 && visibleIndex < visible.Count ? visible[visibleIndex] : null;
+    }
+
+    // Sets each column's width (but FixedWidth ones) to what its widest shown cell needs.
+    public void BestFitColumns()
+    {
+      using (Graphics g = CreateGraphics())
+        foreach (TreeListColumn column in VisibleColumns)
+        {
+          if (column.OptionsColumn.FixedWidth)
+            continue;
+          int width = TextRenderer.MeasureText(g, column.Caption, Font).Width + 8;
+          foreach (TreeListNode node in Rows)
+          {
+            object value = node.GetValue(column);
+            string text = GetEditItem(node, column, value).GetDisplayText(value);
+            width = Math.Max(width, TextIndent(node, column) + TextRenderer.MeasureText(g, text, Font).Width + 8);
+          }
+          column.Width = Math.Max(column.MinWidth, width);
+        }
+    }
+
+    #region selection
+    internal bool IsNodeSelected(TreeListNode node)
+    {
+      return OptionsSelection.MultiSelect ? selection.Contains(node) : node != null && node == focusedNode;
+    }
+
+    // Moving the focus by keys makes the focused node the selection.
+    void SelectFocused()
+    {
+      if (!OptionsSelection.MultiSelect || focusedNode == null)
+        return;
+      selection.Clear();
+      selection.Add(focusedNode);
+      Invalidate();
+    }
+
+    // A click selects the node (Ctrl adds or removes it, Shift selects the rows from the focused one).
+    void SelectOnClick(TreeListNode node, Keys modifiers)
+    {
+      if (!OptionsSelection.MultiSelect)
+        return;
+      if ((modifiers & Keys.Control) != 0)
+      {
+        if (!selection.Remove(node))
+          selection.Add(node);
+      }
+      else if ((modifiers & Keys.Shift) != 0 && focusedNode != null)
+      {
+        List<TreeListNode> all = Rows;
+        int a = all.IndexOf(focusedNode), b = all.IndexOf(node);
+        selection.Clear();
+        for (int i = Math.Min(a, b); i <= Math.Max(a, b); i++)
+          if (i >= 0) selection.Add(all[i]);
+      }
+      else
+      {
+        selection.Clear();
+        selection.Add(node);
+      }
+      Invalidate();
+    }
+    #endregion
+
+    // The user's click on a node's check box: Unchecked becomes Checked, Checked Unchecked, and
+    // Indeterminate stays so with AllowIndeterminateCheckState (else it becomes Checked).
+    void ToggleCheck(TreeListNode node)
+    {
+      switch (node.CheckState)
+      {
+        case CheckState.Unchecked: node.CheckState = CheckState.Checked; break;
+        case CheckState.Checked: node.CheckState = CheckState.Unchecked; break;
+        default: node.CheckState = OptionsBehavior.AllowIndeterminateCheckState ? CheckState.Indeterminate : CheckState.Checked; break;
+      }
+      AfterCheckNode?.Invoke(this, new NodeEventArgs(node));
+    }
 
     public object DataSource
     {
@@ -151,6 +288,8 @@ namespace DevExpress.XtraTreeList
     internal void OnNodesChanged()
     {
       rowsValid = false;
+      if (updateCount > 0 || unboundLoadCount > 0)
+        return;
       UpdateScrollBar();
       Invalidate();
     }
@@ -191,7 +330,7 @@ namespace DevExpress.XtraTreeList
 
     #region layout
     int RowHeight { get { return Font.Height + 6; } }
-    int HeaderHeight { get { return RowHeight + 2; } }
+    int HeaderHeight { get { return OptionsView.ShowColumns ? RowHeight + 2 : 0; } }
     int VisibleRowCount { get { return Math.Max(1, (ClientSize.Height - HeaderHeight) / RowHeight); } }
 
     List<TreeListColumn> VisibleColumns
@@ -268,7 +407,7 @@ namespace DevExpress.XtraTreeList
     // Room left of a cell's text: in the first column the indentation, expand box and state image.
     int TextIndent(TreeListNode node, TreeListColumn column)
     {
-      return IsFirstColumn(column) ? (node.Level + 1) * Indent + (StateImageIndex(node) >= 0 ? ImageWidth : 0) : 0;
+      return IsFirstColumn(column) ? (node.Level + 1) * Indent + (OptionsView.ShowCheckBoxes ? CheckWidth : 0) + (StateImageIndex(node) >= 0 ? ImageWidth : 0) : 0;
     }
 
     int StateImageIndex(TreeListNode node)
@@ -276,7 +415,7 @@ namespace DevExpress.XtraTreeList
       ImageList images = StateImageList as ImageList;
       if (images == null || !Appearance.Row.Options.UseImage)
         return -1;
-      GetStateImageEventArgs e = new GetStateImageEventArgs(node, -1);
+      GetStateImageEventArgs e = new GetStateImageEventArgs(node, node.StateImageIndex);
       GetStateImage?.Invoke(this, e);
       return e.NodeImageIndex < images.Images.Count ? e.NodeImageIndex : -1;
     }
@@ -286,6 +425,8 @@ namespace DevExpress.XtraTreeList
     protected override void OnPaint(PaintEventArgs e)
     {
       base.OnPaint(e);
+      if (updateCount > 0)
+        return;
       Graphics g = e.Graphics;
       List<KeyValuePair<TreeListColumn, Rectangle>> columns = ColumnBounds();
       List<TreeListNode> all = Rows;
@@ -294,7 +435,7 @@ namespace DevExpress.XtraTreeList
         for (int i = vScroll.Value, y = HeaderHeight; i < all.Count && y < ClientSize.Height; i++, y += RowHeight)
         {
           TreeListNode node = all[i];
-          bool focused = node == focusedNode;
+          bool focused = OptionsSelection.MultiSelect ? node.Selected : node == focusedNode;
           TreeListAppearanceObject look = focused ? Appearance.FocusedRow : Appearance.Row;
           Color back = focused ? (look.Options.UseBackColor ? look.BackColor : (Focused ? SystemColors.Highlight : SystemColors.Control)) : BackColor;
           Color fore = focused && Focused && !look.Options.UseForeColor ? SystemColors.HighlightText : (look.Options.UseForeColor ? look.ForeColor : ForeColor);
@@ -307,6 +448,14 @@ namespace DevExpress.XtraTreeList
               indent = (node.Level + 1) * Indent;
               if (node.HasChildren)
                 DrawExpandBox(g, new Rectangle(cell.X + node.Level * Indent + 3, y + (RowHeight - 9) / 2, 9, 9), node.Expanded);
+              if (OptionsView.ShowCheckBoxes)
+              {
+                ButtonState bs = ButtonState.Flat | (node.CheckState == CheckState.Unchecked ? ButtonState.Normal : ButtonState.Checked);
+                if (node.CheckState == CheckState.Indeterminate)
+                  bs |= ButtonState.Inactive;
+                ControlPaint.DrawCheckBox(g, new Rectangle(cell.X + indent + 1, y + (RowHeight - 13) / 2, 13, 13), bs);
+                indent += CheckWidth;
+              }
               int image = StateImageIndex(node);
               if (image >= 0)
               {
@@ -318,13 +467,17 @@ namespace DevExpress.XtraTreeList
             using (Brush b = new SolidBrush(back))
               g.FillRectangle(b, content);
             DrawCell(g, content, node, cb.Key, focused, look, fore);
-            g.DrawLine(grid, cell.Right - 1, y, cell.Right - 1, y + RowHeight - 1);
+            if (OptionsView.ShowVertLines)
+              g.DrawLine(grid, cell.Right - 1, y, cell.Right - 1, y + RowHeight - 1);
           }
-          g.DrawLine(grid, 0, y + RowHeight - 1, ClientSize.Width, y + RowHeight - 1);
+          if (OptionsView.ShowHorzLines)
+            g.DrawLine(grid, 0, y + RowHeight - 1, ClientSize.Width, y + RowHeight - 1);
         }
       }
       foreach (KeyValuePair<TreeListColumn, Rectangle> cb in columns)
       {
+        if (HeaderHeight == 0)
+          break;
         Rectangle h = new Rectangle(cb.Value.X, 0, cb.Value.Width, HeaderHeight);
         g.FillRectangle(SystemBrushes.Control, h);
         ControlPaint.DrawBorder3D(g, h, Border3DStyle.Etched, Border3DSide.Right | Border3DSide.Bottom);
@@ -369,7 +522,7 @@ namespace DevExpress.XtraTreeList
     #region editing
     RepositoryItem GetEditItem(TreeListNode node, TreeListColumn column, object value)
     {
-      RepositoryItem item = column.ColumnEdit ?? (value is bool ? (RepositoryItem)new RepositoryItemCheckEdit() : new RepositoryItemTextEdit());
+      RepositoryItem item = column.ColumnEdit ?? (value is bool || column.UnboundType == DevExpress.XtraTreeList.Data.UnboundColumnType.Boolean ? (RepositoryItem)new RepositoryItemCheckEdit() : new RepositoryItemTextEdit());
       GetCustomNodeCellEditEventArgs e = new GetCustomNodeCellEditEventArgs(node, column, item);
       CustomNodeCellEdit?.Invoke(this, e);
       return e.RepositoryItem ?? item;
@@ -505,6 +658,13 @@ namespace DevExpress.XtraTreeList
             node.Expanded = !node.Expanded;
           return;
         }
+        if (IsFirstColumn(cb.Key) && OptionsView.ShowCheckBoxes && e.X < cb.Value.Left + (node.Level + 1) * Indent + CheckWidth)
+        {
+          if (e.Button == MouseButtons.Left && CloseEditor())
+            ToggleCheck(node);
+          return;
+        }
+        SelectOnClick(node, ModifierKeys);
         bool again = node == focusedNode && cb.Key == focusedColumn;
         SetFocusedNode(node);
         if (focusedNode != node)
@@ -543,12 +703,46 @@ namespace DevExpress.XtraTreeList
         focusedColumn = VisibleColumns[0];
       switch (e.KeyCode)
       {
-        case Keys.Up: if (row > 0) SetFocusedNode(all[row - 1]); break;
-        case Keys.Down: if (row + 1 < all.Count) SetFocusedNode(all[row + 1]); break;
+        case Keys.Up: if (row > 0) { SetFocusedNode(all[row - 1]); SelectFocused(); } break;
+        case Keys.Down: if (row + 1 < all.Count) { SetFocusedNode(all[row + 1]); SelectFocused(); } break;
         case Keys.Left: if (focusedNode != null) { if (focusedNode.Expanded) focusedNode.Expanded = false; else if (focusedNode.ParentNode != null) SetFocusedNode(focusedNode.ParentNode); } break;
         case Keys.Right: if (focusedNode != null && focusedNode.HasChildren) focusedNode.Expanded = true; break;
-        case Keys.F2: case Keys.Enter: case Keys.Space: ShowEditor(); break;
+        case Keys.Space:
+          if (OptionsView.ShowCheckBoxes && focusedNode != null) ToggleCheck(focusedNode);
+          else ShowEditor();
+          break;
+        case Keys.F2: case Keys.Enter: ShowEditor(); break;
         default: return;
+      }
+      e.Handled = true;
+    }
+
+    // With AllowIncrementalSearch typed letters find the next shown node whose text starts with them.
+    protected override void OnKeyPress(KeyPressEventArgs e)
+    {
+      base.OnKeyPress(e);
+      if (e.Handled || !OptionsBehavior.AllowIncrementalSearch || char.IsControl(e.KeyChar) || editor != null)
+        return;
+      TreeListColumn column = focusedColumn ?? GetColumnByVisibleIndex(0);
+      if (column == null)
+        return;
+      if ((DateTime.Now - incrementalTime).TotalSeconds > 1)
+        incrementalText = string.Empty;
+      incrementalTime = DateTime.Now;
+      incrementalText += e.KeyChar;
+      List<TreeListNode> all = Rows;
+      int start = Math.Max(0, all.IndexOf(focusedNode));
+      for (int k = 0; k < all.Count; k++)
+      {
+        TreeListNode node = all[(start + k) % all.Count];
+        object value = node.GetValue(column);
+        string text = GetEditItem(node, column, value).GetDisplayText(value);
+        if (text.StartsWith(incrementalText, StringComparison.CurrentCultureIgnoreCase))
+        {
+          SetFocusedNode(node);
+          if (OptionsSelection.MultiSelect) { selection.Clear(); selection.Add(node); }
+          break;
+        }
       }
       e.Handled = true;
     }

@@ -21,6 +21,5 @@ namespace DevExpress.XtraTreeList
   {
     internal TreeListAppearanceOptions(AppearanceObject owner) : base(owner) { }
     public bool UseImage { get; set; } = true;
-    public bool UseBorderColor { get; set; }
   }
 }

@@ -26,6 +26,11 @@ namespace VelneNo.Editor
     private EditBorderStyle borderStyle = EditBorderStyle.NotSet;
     private bool painting;
 
+    public SyntaxEdit(System.ComponentModel.IContainer container) : this()
+    {
+      container.Add(this);
+    }
+
     public SyntaxEdit()
     {
       WordWrap = false;

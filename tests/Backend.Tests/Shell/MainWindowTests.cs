@@ -47,7 +47,7 @@ namespace Backend.Tests.Shell
             {
                 Bar mainMenu = ((BarManager)mainForm.BarManager).MainMenu;
                 Assert.True(mainMenu.Visible);
-                Assert.Equal(new[] { "File", "Edit", "View", "Tools", "Window", "Help" },
+                Assert.Equal(new[] { "File", "Edit", "View", "Model", "Tools", "Window", "Help" },
                     mainMenu.ItemLinks.Cast<BarItemLink>().Select(l => l.Item.Caption.Replace("&", "")));
                 Assert.True(ServiceManager.CommandBars["ToolbarStandard"].Visible);
                 Assert.NotNull(FindItem((Control)mainForm, "Save"));

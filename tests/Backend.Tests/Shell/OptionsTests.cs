@@ -56,12 +56,12 @@ namespace Backend.Tests.Shell
             ShellRunner.Run(mainForm =>
             {
                 header = (bool)ServiceManager.Options.GetValue("Text", "PrintTextHeader");
-                string changedGroup = null;
-                ServiceManager.Options.OptionsChanged += id => changedGroup = id;
+                var changedGroups = new System.Collections.Generic.List<string>();
+                ServiceManager.Options.OptionsChanged += id => changedGroups.Add(id);
                 Func<Exception> result = Answer(f => f.Name == "OptionsForm", form =>
                 {
                     TreeView tree = Find<TreeView>(form, "treeView");
-                    Assert.Equal(new[] { "Environment", "Text Editor" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    Assert.Equal(new[] { "Environment", "Text Editor", "Entity Developer" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
                     Assert.Equal("Keyboard", tree.Nodes[0].Nodes[0].Text);
                     tree.SelectedNode = tree.Nodes[1].Nodes.Cast<TreeNode>().Single(n => n.Text == "Printing");
                     Find<CheckEdit>(form, "chkPrintHeader").Checked = !header;
@@ -69,7 +69,7 @@ namespace Backend.Tests.Shell
                 });
                 ServiceManager.Commands.InvokeCommand("Options", "Standard", null);
                 Assert.Null(result());
-                Assert.Equal("Text", changedGroup);
+                Assert.Contains("Text", changedGroups);
             });
             ShellRunner.Run(mainForm => Assert.Equal(!header, ServiceManager.Options.GetValue("Text", "PrintTextHeader")));
         }

@@ -108,6 +108,8 @@ namespace Backend.Tests.Shell
             File.WriteAllText(Path.Combine(dir, "sub", "c.txt"), "no Needles, needle");
             ShellRunner.Run(mainForm =>
             {
+                // The designer enables the search commands only over a document that can be searched.
+                new TestDocument("notes.test", (IDocumentViewControl)ServiceManager.TextEditors.CreateEditor(TextEditorType.Plain)).Open();
                 ServiceManager.Commands.InvokeCommand("FindInFiles", "Standard", null);
                 Control find = ServiceManager.Windows.FindToolWindow(FindReplaceId).HostedControl;
                 Child<MRUEdit>(find, "cbFind").Text = "n?edle";
@@ -339,6 +341,7 @@ namespace Backend.Tests.Shell
                 ServiceManager.Commands.InvokeCommand("Find", "Standard", null);
                 Control find = ServiceManager.Windows.FindToolWindow(FindReplaceId).HostedControl;
                 Child<MRUEdit>(find, "cbFind").Text = "order";
+                Child<CheckEdit>(find, "chkCase").Checked = false;
                 SimpleButton findNext = Child<SimpleButton>(find, "btnFind");
                 GridView view = (GridView)host.Grid.MainView;
                 findNext.PerformClick();

@@ -10,12 +10,12 @@ namespace Devart.Shell
 	/// Option group, option and context names below are lookup keys. Renaming a value breaks
 	/// lookups under the old name, even when the C# member name stays the same.
 	/// </summary>
-	static class OptionGroups
+	static partial class OptionGroups
 	{
 		public const string Text = "Text";
 	}
 
-	static class Options
+	static partial class Options
 	{
 		public const string ShowLineNumbers = "ShowLineNumbers";
 		public const string ShowWhiteSpaces = "ShowWhiteSpaces";
@@ -51,7 +51,7 @@ namespace Devart.Shell
 		public const string PrintWhitespace = "PrintWhitespace";
 	}
 
-	static class ShortcutContexts
+	static partial class ShortcutContexts
 	{
 		public const string TextEditor = "TextEditor";
 	}

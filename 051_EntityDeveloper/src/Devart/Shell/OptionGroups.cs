@@ -4,9 +4,8 @@ namespace Devart.Shell
     /// These names divide the settings into Shell and Text, and they must match the group names
     /// already in stored settings.
     /// </summary>
-    internal static class OptionGroups
+    internal static partial class OptionGroups
     {
         public const string Shell = "Shell";
-        public const string Text = "Text";
     }
 }

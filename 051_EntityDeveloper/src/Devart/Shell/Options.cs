@@ -4,7 +4,7 @@ namespace Devart.Shell
     /// Each value is the key of a stored setting. Changing a value orphans any setting already
     /// saved under the old key, so users lose that value.
     /// </summary>
-    internal static class Options
+    internal static partial class Options
     {
         public const string MruItemsCount = "MruItemsCount";
         public const string ShowSplash = "ShowSplash";
@@ -34,43 +34,5 @@ namespace Devart.Shell
         public const string VisualStyle = "VisualStyle";
 
         public const string TraceLevel = "TraceLevel";
-
-        public const string ShowLineNumbers = "ShowLineNumbers";
-        public const string ShowWhiteSpaces = "ShowWhiteSpaces";
-        public const string WordWrap = "WordWrap";
-        public const string ShowIndicatorMargin = "ShowIndicatorMargin";
-        public const string ShowVScroll = "ShowVScroll";
-        public const string ShowHScroll = "ShowHScroll";
-        public const string AllowNavigationBar = "AllowNavigationBar";
-        public const string ShowNavigationBar = "ShowNavigationBar";
-        public const string HideNavigationBarIfEmpty = "HideNavigationBarIfEmpty";
-
-        public const string IndentStyle = "IndentStyle";
-        public const string IndentSize = "IndentSize";
-        public const string TabSize = "TabSize";
-        public const string VirtualWhitespace = "VirtualWhitespace";
-        public const string KeepTabs = "KeepTabs";
-        /// <summary>
-        /// The field is named TextElements, but the stored key is "FontColorsOptions". Code that
-        /// reads the key by its literal string must use that key.
-        /// </summary>
-        public const string TextElements = "FontColorsOptions";
-
-        public const string BracketMatching = "BracketMatching";
-
-        public const string AutoListMembers = "AutoListMembers";
-        public const string ShowAfterFirstCharTyped = "ShowAfterFirstCharTyped";
-        public const string ShowParameterInfo = "ShowParameterInfo";
-        public const string ShowQuickInfo = "ShowQuickInfo";
-        public const string BreakAfterCommit = "BreakAfterCommit";
-        public const string CommittedBySpace = "CommittedBySpace";
-
-        public const string PrintTextHeader = "PrintTextHeader";
-        /// <summary>
-        /// The value has a lowercase n ("PrintLinenumbers"), unlike the field name. Keys are looked
-        /// up by exact string, so this spelling must stay.
-        /// </summary>
-        public const string PrintLineNumbers = "PrintLinenumbers";
-        public const string PrintWhitespace = "PrintWhitespace";
     }
 }

@@ -4,9 +4,8 @@ namespace Devart.Shell
     /// Global and TextEditor are the scopes in which shortcuts apply. TextEditor has the same
     /// string value as CommandGroups.TextEditor.
     /// </summary>
-    internal static class ShortcutContexts
+    internal static partial class ShortcutContexts
     {
         public const string Global = "Global";
-        public const string TextEditor = "TextEditor";
     }
 }

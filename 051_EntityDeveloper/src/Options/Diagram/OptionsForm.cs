@@ -9,7 +9,7 @@ namespace EntityDeveloper.Options.Diagram
     #region Diag
     using Devart.Diagram;
     using Devart.Shell.Controls;
-    using Devart.Shell.ServiceManager;
+    using static Devart.Shell.ServiceManager;
     using Devart.Shell.Utils;
     #endregion
 
@@ -330,11 +330,11 @@ namespace EntityDeveloper.Options.Diagram
             {
                 switch (optionsForm.tabControl.SelectedTabPageIndex)
                 {
-                    case 0: return HelpKeywordProvider.GetFullKeyword(HelpKeywords.DiagramNotationOptions);
-                    case 1: return HelpKeywordProvider.GetFullKeyword(HelpKeywords.DiagramGeneralOptions);
-                    case 2: return HelpKeywordProvider.GetFullKeyword(HelpKeywords.DiagramPageOptions);
-                    case 3: return HelpKeywordProvider.GetFullKeyword(HelpKeywords.DiagramPrintOptions);
-                    default: return CommonHelpKeywords.TopicNotFound;
+                    case 0: return HelpKeywordProvider.GetFullKeyword(HelpKeywords.OptionsDiagramNotation);
+                    case 1: return HelpKeywordProvider.GetFullKeyword(HelpKeywords.OptionsDiagramGeneral);
+                    case 2: return HelpKeywordProvider.GetFullKeyword(HelpKeywords.OptionsDiagramPage);
+                    case 3: return HelpKeywordProvider.GetFullKeyword(HelpKeywords.OptionsDiagramPrint);
+                    default: return Devart.Shell.CommonHelpKeywords.TopicNotFound;
                 }
             }
 

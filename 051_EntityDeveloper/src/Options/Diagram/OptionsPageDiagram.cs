@@ -44,7 +44,7 @@ namespace EntityDeveloper.Options.Diagram
     {
       get
       {
-        return HelpKeywordProvider.GetFullKeyword(HelpKeywords.OptionsDiagramPage);
+        return HelpKeywordProvider.GetFullKeyword(HelpKeywords.OptionsDiagramGeneral);
       }
     }
 

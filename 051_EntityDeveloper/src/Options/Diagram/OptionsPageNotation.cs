@@ -42,7 +42,7 @@ namespace EntityDeveloper.Options.Diagram
     {
       get
       {
-        return HelpKeywordProvider.GetFullKeyword(HelpKeywords.OptionsDiagramNotationPage);
+        return HelpKeywordProvider.GetFullKeyword(HelpKeywords.OptionsDiagramNotation);
       }
     }
 

@@ -41,7 +41,7 @@ namespace EntityDeveloper.Options.Diagram
     {
       get
       {
-        return HelpKeywordProvider.GetFullKeyword(HelpKeywords.OptionsDiagramPagePage);
+        return HelpKeywordProvider.GetFullKeyword(HelpKeywords.OptionsDiagramPage);
       }
     }
 

@@ -45,7 +45,7 @@ namespace EntityDeveloper.Options.Diagram
     {
       get
       {
-        return HelpKeywordProvider.GetFullKeyword(HelpKeywords.OptionsDiagramPrintPage);
+        return HelpKeywordProvider.GetFullKeyword(HelpKeywords.OptionsDiagramPrint);
       }
     }
 

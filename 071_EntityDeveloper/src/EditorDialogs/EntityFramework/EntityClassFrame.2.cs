@@ -126,7 +126,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
       {
          cbStorage.Properties.BeginUpdate();
          cbStorage.Properties.EndUpdate();
-         ((EntityPropertyGrid)propertyMappingsViewGrid).UpdateStorageColumnEditor();
+         ((EntityPropertyGrid)propertyMappingsViewGrid).RefreshStorageColumnEditor();
       }
 
       private void RefreshStorageCombobox()

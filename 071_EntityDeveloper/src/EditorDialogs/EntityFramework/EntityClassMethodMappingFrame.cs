@@ -14,7 +14,7 @@ using EntityDeveloper;
 using EntityDeveloper.EntityFramework;
 using EntityDeveloper.EntityFramework.Storage;
 using EntityDeveloper.Mapping;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using EntityDeveloper.Properties;
 using EntityDeveloper.Storage;
 using Property = EntityDeveloper.Property;
@@ -608,7 +608,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
           {
             currentClassMethodMapping.Function = selectedItem.Function;
             currentClassMethodMapping.RowsAffectedParameter = null;
-            currentClassMethodMapping.InitArgumentMappings();
+            currentClassMethodMapping.InitializeArguments();
             currentClassMethodMapping.ResultBindings.Clear();
           }
 
@@ -626,7 +626,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
           {
             currentClassMethodMapping.Function = null;
             currentClassMethodMapping.RowsAffectedParameter = null;
-            currentClassMethodMapping.InitArgumentMappings();
+            currentClassMethodMapping.InitializeArguments();
             if (currentClassMethodMapping.ResultBindings.Count > 0) { currentClassMethodMapping.ResultBindings.Clear(); }
           }
 

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using DevExpress.XtraEditors;
 using EntityDeveloper.EntityFramework;
 using EntityDeveloper.EntityFramework.Storage;

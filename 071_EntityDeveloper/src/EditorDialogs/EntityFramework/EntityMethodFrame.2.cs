@@ -285,7 +285,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
             {
                 // CreateCodeEditor may replace the control through ref, so the Enter handler is
                 // attached afterwards, to whichever control results.
-                EntityDeveloper.NetShell.DocumentUtils.CreateCodeEditor(ref tbDefiningExpression, ParserType.SqlServer);
+                EntityDeveloper.NetShell.DocumentUtils.CreateCodeEditor(ref tbDefiningExpression, NetShell.ParserType.SqlServer);
             }
             tbDefiningExpression.Enter += tbDefiningExpression_Enter;
         }

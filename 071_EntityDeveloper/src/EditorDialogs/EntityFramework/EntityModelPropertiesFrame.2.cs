@@ -93,9 +93,9 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
                 TargetFramework targetFramework = entityContextModel.Settings.TargetFramework;
                 // The hidden checkbox still keeps its Checked value, and AcceptChanges saves it
                 // for these targets too.
-                chbConnectionStringInAppConfig.Visible = targetFramework != TargetFramework.WindowsPhone
+                chbConnectionStringInAppConfig.Visible = targetFramework != TargetFramework.WinPhone
                     && targetFramework != TargetFramework.Silverlight
-                    && targetFramework != TargetFramework.WindowsStore;
+                    && targetFramework != TargetFramework.Metro;
                 tbConnectionStringName.Visible = chbConnectionStringInAppConfig.Visible;
                 // These lines cover the case where setting Checked above leaves the value
                 // unchanged and so raises no CheckedChanged event.

@@ -8,6 +8,7 @@ using DevExpress.Utils;
 using DevExpress.XtraEditors.Repository;
 using EntityDeveloper.EntityFramework;
 using EntityDeveloper.EntityFramework.Mapping;
+using EntityDeveloper.Mapping;
 using EntityDeveloper.EntityFramework.Storage;
 using Microsoft.Win32;
 

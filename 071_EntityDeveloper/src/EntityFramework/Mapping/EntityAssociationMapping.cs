@@ -114,7 +114,7 @@ namespace EntityDeveloper.EntityFramework.Mapping {
       // With a zero-or-one parent, each nullable child column gets an IsNotNull condition, so only
       // rows with the key set count as association rows. Existing conditions are kept and not
       // cleared first.
-      if (storageRelation != null && storageRelation.Parent.Multiplicity == Multiplicity.ZeroOne) {
+      if (storageRelation != null && storageRelation.Parent.Multiplicity == Multiplicity.ZeroOrOne) {
         foreach (StorageColumn column in storageRelation.Child.Columns) {
           if (column.Nullable) {
             ConditionMapping isNullCondition = new ConditionMapping();

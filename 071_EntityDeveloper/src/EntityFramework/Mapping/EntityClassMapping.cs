@@ -42,7 +42,7 @@ namespace EntityDeveloper.EntityFramework.Mapping
 			if (property == null)
 			{
 				// check, to be sure, derived types
-				if (MappingClass.DerivedInheritances.All(delegate(Inheritance item) { return item.Type == InheritanceType.TablePerHierarchy; }))
+				if (MappingClass.DerivedInheritances.All(delegate(Inheritance item) { return item.Type == InheritanceType.TPH; }))
 				{
 					foreach (Class cl in MappingClass.DerivedClasses)
 					{
@@ -74,7 +74,7 @@ namespace EntityDeveloper.EntityFramework.Mapping
 		{
 			base.RemoveColumnMapping(column);
 			// update mappings in derived classes
-			if (MappingClass.DerivedInheritances.All(delegate(Inheritance item) { return item.Type == InheritanceType.TablePerHierarchy; }))
+			if (MappingClass.DerivedInheritances.All(delegate(Inheritance item) { return item.Type == InheritanceType.TPH; }))
 			{
 				foreach (Class cl in MappingClass.DerivedClasses)
 				{

@@ -202,8 +202,8 @@ namespace EntityDeveloper.EntityFramework.Serialization
 								if (String.IsNullOrEmpty(val))
 									throw new EdmException(String.Format(AttributeMissingError, "EntityType", "EntitySet", reader.LineNumber));
 
-								entitySetPrototype.Source(val);
-								entitySetPrototype.Target(schemaScope.Unqualify(val));
+								entitySetPrototype.Source = val;
+								entitySetPrototype.Target = schemaScope.Unqualify(val);
 
 								entitySetPrototypes.Add(entitySetPrototype);
 							}
@@ -1032,7 +1032,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 				// Entity sets may be declared before their entity type, so the set name is matched
 				// here from the prototypes that have already been collected. If an entity set
 				// comes after its type, this lookup does not find it.
-				if (entitySetPrototype.Target() == cls.Name)
+				if (entitySetPrototype.Target == cls.Name)
 				{
 					cls.EntitySet = entitySetPrototype.Name;
 					break;
@@ -1640,7 +1640,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			this.writer = writer;
 
 			// The Schema namespace depends on the configured Entity Framework version.
-			writer.WriteStartElement("Schema", edmx.VersionDescriptors[edmx.Context.Settings.EntityFrameworkVersion].d());
+			writer.WriteStartElement("Schema", edmx.VersionDescriptors[edmx.Context.Settings.EntityFrameworkVersion].Fourth);
 			writer.WriteAttributeString("Namespace", schemaScope.GetNamespace());
 			writer.WriteAttributeString("Alias", schemaScope.GetAlias());
 			writer.WriteAttributeString("ViewGeneration", DevartConceptualExtensionsXmlns, context.ViewGeneration.ToString().ToLower());
@@ -1655,7 +1655,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			writer.WriteAttributeString("xmlns", "devart", null, DevartConceptualExtensionsXmlns);
 			writer.WriteAttributeString("xmlns", "ed", null, "http://devart.com/schemas/EntityDeveloper/1.0");
 			// Version 3 and later always write UseStrongSpatialTypes="false".
-			if (edmx.Context.Settings.EntityFrameworkVersion >= EntityFrameworkVersion.Version3)
+			if (edmx.Context.Settings.EntityFrameworkVersion >= EntityFrameworkVersion.Version5)
 			{
 				writer.WriteAttributeString("UseStrongSpatialTypes", XmlnsEdmAnnotation, "false");
 			}
@@ -2258,7 +2258,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 				writer.WriteStartElement("FunctionImport");
 				MarkValidationStart(function);
 				writer.WriteAttributeString("Name", function.Name);
-				if (function.StorageProcedure != null && function.StorageProcedure.IsComposable && function.StorageProcedure.ResultColumns.Count > 0 && function.Model.Settings.EntityFrameworkVersion >= EntityFrameworkVersion.Version3)
+				if (function.StorageProcedure != null && function.StorageProcedure.IsComposable && function.StorageProcedure.ResultColumns.Count > 0 && function.Model.Settings.EntityFrameworkVersion >= EntityFrameworkVersion.Version5)
 				{
 					writer.WriteAttributeString("IsComposable", "true");
 				}

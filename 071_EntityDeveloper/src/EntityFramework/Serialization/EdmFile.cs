@@ -63,7 +63,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
             // reaches the line-counting wrapper; otherwise the recorded start line would fall
             // short of where the element really begins.
             this.writer.Flush();
-            ((StreamValidationCache)validable.Validator).GetState(this.writer.BaseStream).SetStart(streamWriterWrapper.GetNewlineCount() + 1);
+            ((StreamValidationCache)validable.Validator).GetState(this.writer.BaseStream).BeginRange(streamWriterWrapper.GetNewlineCount() + 1);
         }
 
         internal void MarkValidationEnd(ModelObjectBase element)
@@ -76,7 +76,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
             // Same flush as in MarkValidationStart, so the end line covers everything written for
             // the element.
             this.writer.Flush();
-            ((StreamValidationCache)validable.Validator).GetState(this.writer.BaseStream).SetEnd(streamWriterWrapper.GetNewlineCount() + 1);
+            ((StreamValidationCache)validable.Validator).GetState(this.writer.BaseStream).EndRange(streamWriterWrapper.GetNewlineCount() + 1);
         }
 
         public string FileName

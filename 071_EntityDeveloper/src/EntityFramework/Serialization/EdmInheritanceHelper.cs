@@ -58,9 +58,9 @@ namespace EntityDeveloper.EntityFramework.Serialization
 		{
 			switch (type)
 			{
-				case InheritanceType.TablePerHierarchy:
-				case InheritanceType.TablePerType:
-				case InheritanceType.TablePerConcreteType:
+				case InheritanceType.TPH:
+				case InheritanceType.TPT:
+				case InheritanceType.TPC:
 					return strings[(int)type];
 			}
 			// Any other value, including an out-of-range cast, throws instead of indexing past the
@@ -79,7 +79,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 		public static bool TryParse(string value, out InheritanceType type)
 		{
 			// On failure type is left as TablePerHierarchy and false is returned.
-			type = InheritanceType.TablePerHierarchy;
+			type = InheritanceType.TPH;
 			if (strings.Contains(value))
 			{
 				type = (InheritanceType)strings.IndexOf(value);

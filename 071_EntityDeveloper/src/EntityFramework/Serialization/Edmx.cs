@@ -6,7 +6,7 @@ using System.Text;
 using System.Xml;
 using System.Xml.Linq;
 using Devart.Common;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using EntityDeveloper.OrmObjects;
 using EntityDeveloper.EntityFramework.Common;
 
@@ -94,12 +94,12 @@ namespace EntityDeveloper.EntityFramework.Serialization
     }
 
     /// <summary>
-    /// The writer is built over EncodingStreamWriter with UTF-8. The caller keeps that wrapper and
+    /// The writer is built over LineCountingWriter with UTF-8. The caller keeps that wrapper and
     /// hands it to the section serializer together with the stream.
     /// </summary>
-    private static XmlTextWriter SetupXmlTextWriter(MemoryStream ms, out EncodingStreamWriter tw)
+    private static XmlTextWriter SetupXmlTextWriter(MemoryStream ms, out LineCountingWriter tw)
     {
-      tw = new EncodingStreamWriter(ms, Encoding.UTF8);
+      tw = new LineCountingWriter(ms, Encoding.UTF8);
       return SetupXmlTextWriter(new XmlTextWriter(tw));
     }
 
@@ -187,7 +187,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
                 // Matching uses only the first element of each descriptor, the edmx Version
                 // attribute. The namespaces are not checked here.
                 List<KeyValuePair<EntityFrameworkVersion, TextQuintet>> localVersions =
-                    VersionDescriptors.Where(kvp => kvp.Value.First() == version).ToList();
+                    VersionDescriptors.Where(kvp => kvp.Value.First == version).ToList();
 
                 // Versions 5 and 6 share the descriptor for "3.0", so a "3.0" file matches two
                 // entries. The version already set on the context is kept when it is one of them.
@@ -281,7 +281,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
       finally
       {
         if (ssdl != null)
-          Context.StorageModel.Name = this.Ssdl.Schema.Name;
+          Context.StorageModel.Name = this.Ssdl.Schema.GetNamespace();
 
         reader.Close();
       }
@@ -343,9 +343,9 @@ namespace EntityDeveloper.EntityFramework.Serialization
               // are Plural, so the flag round-trips.
               if (optionsPart && designerPropertyName == "EnablePluralization" && bool.Parse(designerPropertyValue))
               {
-                context.Settings.DatabaseFirstSettings.MemberRules.Pluralization = Pluralization.Plural;
-                context.Settings.DatabaseFirstSettings.EntitySetRules.Pluralization = Pluralization.Plural;
-                context.Settings.DatabaseFirstSettings.EntityRules.Pluralization = Pluralization.Plural;
+                context.Settings.DatabaseFirstSettings.MemberRules.Pluralization = Pluralization.Pluralize;
+                context.Settings.DatabaseFirstSettings.EntitySetRules.Pluralization = Pluralization.Pluralize;
+                context.Settings.DatabaseFirstSettings.EntityRules.Pluralization = Pluralization.Pluralize;
               }
             }
             else if (EdmxNames.NameMatches(name, "edmx:Diagrams"))
@@ -380,8 +380,8 @@ namespace EntityDeveloper.EntityFramework.Serialization
       
       // The Version attribute and the edmx namespace come from the context's configured version. A
       // version missing from VersionDescriptors throws KeyNotFoundException.
-      writer.WriteAttributeString("Version", VersionDescriptors[Context.Settings.EntityFrameworkVersion].First());
-      writer.WriteAttributeString("xmlns:edmx", VersionDescriptors[Context.Settings.EntityFrameworkVersion].Second());
+      writer.WriteAttributeString("Version", VersionDescriptors[Context.Settings.EntityFrameworkVersion].First);
+      writer.WriteAttributeString("xmlns:edmx", VersionDescriptors[Context.Settings.EntityFrameworkVersion].Second);
       SaveRuntime(writer);
 
       SaveDesigner(writer);
@@ -453,7 +453,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
       streaming = true;
 
       MemoryStream stream = new MemoryStream();
-      EncodingStreamWriter tw;
+      LineCountingWriter tw;
       XmlTextWriter writer = SetupXmlTextWriter(stream, out tw);
       this.ssdl = new Ssdl(this);
       ssdl.Stream = stream;
@@ -517,7 +517,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
       xml.WriteStartElement("edmx:Designer");
 
       // The Designer element gets the same edmx namespace as its default xmlns.
-      xml.WriteAttributeString("xmlns", VersionDescriptors[Context.Settings.EntityFrameworkVersion].Second());
+      xml.WriteAttributeString("xmlns", VersionDescriptors[Context.Settings.EntityFrameworkVersion].Second);
 
       // Connection
       xml.WriteStartElement("edmx:Connection");
@@ -538,9 +538,9 @@ namespace EntityDeveloper.EntityFramework.Serialization
         xml.WriteEndElement();
         xml.WriteStartElement("DesignerProperty");
           xml.WriteAttributeString("Name", "EnablePluralization");
-          xml.WriteAttributeString("Value", (context.Settings.DatabaseFirstSettings.EntityRules.Pluralization == Pluralization.Plural 
-                && context.Settings.DatabaseFirstSettings.EntitySetRules.Pluralization == Pluralization.Plural
-                && context.Settings.DatabaseFirstSettings.MemberRules.Pluralization == Pluralization.Plural)
+          xml.WriteAttributeString("Value", (context.Settings.DatabaseFirstSettings.EntityRules.Pluralization == Pluralization.Pluralize 
+                && context.Settings.DatabaseFirstSettings.EntitySetRules.Pluralization == Pluralization.Pluralize
+                && context.Settings.DatabaseFirstSettings.MemberRules.Pluralization == Pluralization.Pluralize)
             .ToString().ToLower());
         xml.WriteEndElement();
         xml.WriteStartElement("DesignerProperty");

@@ -20,7 +20,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
         /// </summary>
         public override void SaveXmlMappingFiles()
         {
-            if (GetContextModel().MetadataArtifactProcessing != MetadataArtifactProcessing.Embedded)
+            if (GetContextModel().MetadataArtifactProcessing != MetadataArtifactProcessing.EmbedInOutputAssembly)
                 Edmx.SaveXmlMappingToFiles(GetContextModel(), Path.GetDirectoryName(GetContextModel().FullFileName));
         }
 

@@ -17,9 +17,9 @@ namespace EntityDeveloper.EntityFramework.Serialization
         {
             switch (inheritanceType)
             {
-                case InheritanceType.TablePerHierarchy:
-                case InheritanceType.TablePerType:
-                case InheritanceType.TablePerConcreteType:
+                case InheritanceType.TPH:
+                case InheritanceType.TPT:
+                case InheritanceType.TPC:
                     return _inheritanceTypes[(int) inheritanceType];
             }
 
@@ -38,7 +38,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
         public static bool TryParseInheritanceType(string inheritanceType, out InheritanceType result)
         {
             // Falls back to TablePerHierarchy when parsing fails.
-            result = InheritanceType.TablePerHierarchy;
+            result = InheritanceType.TPH;
             if (_inheritanceTypes.Contains(inheritanceType))
             {
                 result = (InheritanceType)_inheritanceTypes.IndexOf(inheritanceType);

@@ -146,7 +146,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 				FixDerivedClasses(subEntityClass);
 			}
 
-			if ((entityClass.BaseClass != null) && (entityClass.BaseClass.InheritanceType == InheritanceType.TablePerHierarchy))
+			if ((entityClass.BaseClass != null) && (entityClass.BaseClass.InheritanceType == InheritanceType.TPH))
 			{
 				foreach (TableMapping tableMapping in entityClass.ClassMapping.TableMappings)
 				{
@@ -176,7 +176,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			EntityClass baseClass = (EntityClass)entityClass.BaseClass;
 			// The search climbs the base chain only while each ancestor is table-per-hierarchy. It
 			// returns false as soon as a base uses another strategy or the chain ends.
-			while ((baseClass != null) && (baseClass.InheritanceType == InheritanceType.TablePerHierarchy))
+			while ((baseClass != null) && (baseClass.InheritanceType == InheritanceType.TPH))
 			{
 				foreach (TableMapping tableMapping in baseClass.ClassMapping.TableMappings)
 				{
@@ -261,7 +261,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 								// With a TypeName, the query view applies to the named class
 								// rather than the set's root class. The name is resolved through
 								// Schema.i and then compared with class names.
-								string typeType = edmx.Csdl.Schema.i(typeName);
+								string typeType = edmx.Csdl.Schema.UnwrapIsTypeOf(typeName);
 								queryViewType = null;
 								foreach (EntityClass item in model.Classes)
 								{
@@ -283,22 +283,22 @@ namespace EntityDeveloper.EntityFramework.Serialization
 						{
 							ParseMappingFragment(queryViewClass, ref mappingFragment, ref storageEntity);
 							// Table Per Type inheritance detection
-							if ((entityClass.InheritanceType != InheritanceType.TablePerConcreteType) && (entityClass != queryViewClass)
+							if ((entityClass.InheritanceType != InheritanceType.TPC) && (entityClass != queryViewClass)
 								&& storageEntity != null && entityClass.ClassMapping.GetDefaultStorageEntity() != null
 								&& entityClass.ClassMapping.GetDefaultStorageEntity() != storageEntity)
 							{
 								// The base class is marked too, because inheritance type is read
 								// from the base when deciding how derived mappings are written.
-								entityClass.InheritanceType = InheritanceType.TablePerType;
+								entityClass.InheritanceType = InheritanceType.TPT;
 								if (entityClass.BaseClass != null)
 								{
-									entityClass.BaseClass.InheritanceType = InheritanceType.TablePerType;
+									entityClass.BaseClass.InheritanceType = InheritanceType.TPT;
 								}
 								// queryViewClass is not null here: ParseMappingFragment has just
 								// thrown if it was.
 								if (queryViewClass.BaseClass != null)
 								{
-									queryViewClass.BaseClass.InheritanceType = InheritanceType.TablePerType;
+									queryViewClass.BaseClass.InheritanceType = InheritanceType.TPT;
 								}
 							}
 						}
@@ -412,7 +412,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			string typeName = reader.GetAttribute("TypeName");
 			if (string.IsNullOrEmpty(typeName))
 				throw new EdmException(string.Format(AttributeMissingError, "TypeName", "EntityTypeMapping", reader.LineNumber));
-			string typeNameType = edmx.Csdl.Schema.i(typeName);
+			string typeNameType = edmx.Csdl.Schema.UnwrapIsTypeOf(typeName);
 
 			if (firstEntityTypeMapping)
 			{
@@ -420,7 +420,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 				// The first EntityTypeMapping decides firstMappingFragment. When Schema.h is false
 				// for the type name, the class's BaseType decides instead, so a derived class
 				// counts as true.
-				firstMappingFragment = edmx.Csdl.Schema.h(typeName);
+				firstMappingFragment = edmx.Csdl.Schema.IsTypeOfWrapped(typeName);
 
 				if (!firstMappingFragment)
 				{
@@ -530,7 +530,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			{
 				// An explicit TypeName takes priority over the property's declared type when
 				// choosing the complex type.
-				string complexTypeName = edmx.Csdl.Schema.a(typeName);
+				string complexTypeName = edmx.Csdl.Schema.Unqualify(typeName);
 				foreach (ComplexType complexColType in model.ComplexTypes)
 				{
 					if (complexColType.Name == complexTypeName)
@@ -571,7 +571,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 							string functionName = reader.GetAttribute("FunctionName");
 							if (string.IsNullOrEmpty(functionName))
 								throw new EdmException(string.Format(AttributeMissingError, "FunctionName", reader.Name, reader.LineNumber));
-							string storageFunctionName = edmx.Ssdl.Schema.a(functionName);
+							string storageFunctionName = edmx.Ssdl.Schema.Unqualify(functionName);
 
 							function = storageModel.Functions.FirstOrDefault(item => item.Name == storageFunctionName) as StorageFunction;
 							if (function == null)
@@ -720,7 +720,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 							string functionName = reader.GetAttribute("FunctionName");
 							if (string.IsNullOrEmpty(functionName))
 								throw new EdmException(string.Format(AttributeMissingError, "FunctionName", reader.Name, reader.LineNumber));
-							string storageFunctionName = edmx.Ssdl.Schema.a(functionName);
+							string storageFunctionName = edmx.Ssdl.Schema.Unqualify(functionName);
 
 							function = null;
 							foreach (StorageFunction storageFunction in storageModel.Functions)
@@ -943,7 +943,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			string typeName = reader.GetAttribute("TypeName");
 			if (string.IsNullOrEmpty(typeName))
 				throw new EdmException(string.Format(AttributeMissingError, "TypeName", "AssociationSetMapping", reader.LineNumber));
-			typeName = edmx.Csdl.Schema.a(typeName);
+			typeName = edmx.Csdl.Schema.Unqualify(typeName);
 
 			AssociationDescriptor associationPrototype = null;
 			foreach (AssociationDescriptor associationPrototypeItem in this.edmx.Csdl.AssociationPrototypes)
@@ -981,7 +981,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 				if (storageEntity == null)
 					throw new EdmException(string.Format(UnexpectedAttributeValueFoundError, "StoreEntitySet", "AssociationSetMapping", storeEntitySetName, reader.LineNumber));
 			}
-			ArtifactInfo? associationSet = edmx.Csdl.tz.FirstOrDefault(item => (item.FirstText == association.AssociationSet));
+			ArtifactInfo? associationSet = edmx.Csdl.associationSets.FirstOrDefault(item => (item.FirstText == association.AssociationSet));
 			EntityAssociationMapping associationMapping = association.AssociationMapping;
 			// Both ends share the set's storage entity, which is null when the set is defined by a
 			// QueryView.
@@ -1281,7 +1281,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			functionImportName = reader.GetAttribute("FunctionName");
 			if (!string.IsNullOrEmpty(functionImportName))
 			{
-				functionImportName = edmx.Ssdl.Schema.a(functionImportName);
+				functionImportName = edmx.Ssdl.Schema.Unqualify(functionImportName);
 				StorageFunction storageFunction = null;
 				foreach (StorageFunction item in storageModel.Functions)
 				{
@@ -1364,7 +1364,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 
 			this.writer = writer;
 			// The namespace comes from the descriptor of the model's configured framework version.
-			writer.WriteStartElement("Mapping", this.edmx.VersionDescriptors[this.edmx.Context.Settings.EntityFrameworkVersion].e());
+			writer.WriteStartElement("Mapping", this.edmx.VersionDescriptors[this.edmx.Context.Settings.EntityFrameworkVersion].Fifth);
 			writer.WriteAttributeString("Space", MappingSpace);
 
 			writer.WriteStartElement("EntityContainerMapping");
@@ -1414,17 +1414,17 @@ namespace EntityDeveloper.EntityFramework.Serialization
 
 		private void WriteComplexColumnMappingBeginTag(MappingPartition complexColumnMapping)
 		{
-			if (complexColumnMapping.IsRoot() == false)
+			if (complexColumnMapping.IsRoot == false)
 			{
 				writer.WriteStartElement("ComplexProperty");
-				writer.WriteAttributeString("Name", complexColumnMapping.LastProperty().Name);
-				writer.WriteAttributeString("TypeName", edmx.Csdl.Schema.e(complexColumnMapping.LastProperty().Type.ToString()));
+				writer.WriteAttributeString("Name", complexColumnMapping.LastProperty.Name);
+				writer.WriteAttributeString("TypeName", edmx.Csdl.Schema.QualifyWithNamespace(complexColumnMapping.LastProperty.Type.ToString()));
 			}
 		}
 
 		private void WriteComplexColumnMappingEndTag(MappingPartition complexColumnMapping)
 		{
-			if (complexColumnMapping.IsRoot() == false)
+			if (complexColumnMapping.IsRoot == false)
 			{
 				writer.WriteEndElement();
 			}
@@ -1433,11 +1433,11 @@ namespace EntityDeveloper.EntityFramework.Serialization
 		private void WriteComplexTypeColumnMapping(ColumnMappingPartition complexColumnMapping)
 		{
 			WriteComplexColumnMappingBeginTag((MappingPartition)complexColumnMapping);
-			foreach (ColumnMapping columnMapping in complexColumnMapping.Items())
+			foreach (ColumnMapping columnMapping in complexColumnMapping.Items)
 			{
 				WriteColumnMapping(columnMapping);
 			}
-			foreach (ColumnMappingPartition complexType in complexColumnMapping.Children())
+			foreach (ColumnMappingPartition complexType in complexColumnMapping.Children)
 			{
 				WriteComplexTypeColumnMapping(complexType);
 			}
@@ -1461,9 +1461,9 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			// An abstract table-per-hierarchy root with derived classes gets no fragment of its
 			// own unless writeTypeOf holds.
 			bool tablePerType = (mappingClass.InheritanceModifier == ClassInheritanceModifier.Abstract)
-				&& (mappingClass.InheritanceType == InheritanceType.TablePerHierarchy) && (mappingClass.DerivedClasses.Count > 0);
+				&& (mappingClass.InheritanceType == InheritanceType.TPH) && (mappingClass.DerivedClasses.Count > 0);
 
-			bool writeTypeOf = ((mappingClass.BaseClass != null) && (mappingClass.BaseClass.InheritanceType == InheritanceType.TablePerHierarchy)
+			bool writeTypeOf = ((mappingClass.BaseClass != null) && (mappingClass.BaseClass.InheritanceType == InheritanceType.TPH)
 				&& (mappingClass.InheritanceModifier != ClassInheritanceModifier.Abstract));
 			bool mappingFragmentEmpty1 = ((mappingClass.ClassMapping.TableMappings.Count > 0) && (tablePerType == false)) || (writeTypeOf);
 
@@ -1473,7 +1473,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 				writer.WriteStartElement("QueryView");
 				if (queryViewClass != mappingClass)
 				{
-					writer.WriteAttributeString("TypeName", edmx.Csdl.Schema.e(mappingClass.Name));
+					writer.WriteAttributeString("TypeName", edmx.Csdl.Schema.QualifyWithNamespace(mappingClass.Name));
 				}
 				writer.WriteValue(mappingClass.ClassMapping.QueryView);
 				writer.WriteEndElement();
@@ -1486,13 +1486,13 @@ namespace EntityDeveloper.EntityFramework.Serialization
 				// Two different Schema helpers produce the TypeName: g for non-hierarchy types and
 				// abstract leaves, e otherwise. Which one is used must match what
 				// ParseEntityTypeMapping expects on read.
-				if (mappingClass.InheritanceType != InheritanceType.TablePerHierarchy || (mappingClass.InheritanceModifier == ClassInheritanceModifier.Abstract && mappingClass.DerivedClasses.Count == 0))
+				if (mappingClass.InheritanceType != InheritanceType.TPH || (mappingClass.InheritanceModifier == ClassInheritanceModifier.Abstract && mappingClass.DerivedClasses.Count == 0))
 				{
-					writer.WriteAttributeString("TypeName", edmx.Csdl.Schema.g(mappingClass.Name));
+					writer.WriteAttributeString("TypeName", edmx.Csdl.Schema.WrapInIsTypeOf(mappingClass.Name));
 				}
 				else
 				{
-					writer.WriteAttributeString("TypeName", edmx.Csdl.Schema.e(mappingClass.Name));
+					writer.WriteAttributeString("TypeName", edmx.Csdl.Schema.QualifyWithNamespace(mappingClass.Name));
 				}
 				foreach (EntityTableMapping tableMapping in mappingClass.ClassMapping.TableMappings)
 				{
@@ -1503,7 +1503,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 					// inherited column mappings inside its own fragment. On read,
 					// FixDerivedClasses strips those repeated mappings again, so a save and load
 					// returns the same model.
-					if ((mappingClass.BaseType != null) && (mappingClass.BaseType.InheritanceType == InheritanceType.TablePerHierarchy))
+					if ((mappingClass.BaseType != null) && (mappingClass.BaseType.InheritanceType == InheritanceType.TPH))
 					{
 						baseMappings = GetBaseColumnMappings(mappingClass.ClassMapping, tableMapping.StorageEntity);
 						if ((baseMappings != null) && (baseMappings.Count > 0))
@@ -1526,7 +1526,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 				WriteEntitySetMapping(queryViewClass, ref firstMappingFragment);
 
 				writer.WriteStartElement("EntityTypeMapping");
-				writer.WriteAttributeString("TypeName", edmx.Csdl.Schema.e(mappingClass.Name));
+				writer.WriteAttributeString("TypeName", edmx.Csdl.Schema.QualifyWithNamespace(mappingClass.Name));
 				writer.WriteStartElement("ModificationFunctionMapping");
 				WriteConceptualEntityMethodMapping(mappingClass.InsertMethodMapping);
 				WriteConceptualEntityMethodMapping(mappingClass.UpdateMethodMapping);
@@ -1552,7 +1552,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			EntityClass baseClass = entityClassMapping.MappingClass.BaseType;
 			// The walk stops at the first base class that is not table-per-hierarchy. Columns
 			// above that point belong to another table and are not repeated here.
-			while ((baseClass != null) && (baseClass.InheritanceType == InheritanceType.TablePerHierarchy))
+			while ((baseClass != null) && (baseClass.InheritanceType == InheritanceType.TPH))
 			{
 				foreach (EntityTableMapping tableMapping in baseClass.ClassMapping.TableMappings)
 				{
@@ -1599,7 +1599,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 					writer.WriteStartElement("DeleteFunction");
 					break;
 			}
-			writer.WriteAttributeString("FunctionName", edmx.Ssdl.Schema.e(methodMapping.Function.Name));
+			writer.WriteAttributeString("FunctionName", edmx.Ssdl.Schema.QualifyWithNamespace(methodMapping.Function.Name));
 			if (methodMapping.RowsAffectedParameter != null)
 			{
 				writer.WriteAttributeString("RowsAffectedParameter", methodMapping.RowsAffectedParameter.Name);
@@ -1632,7 +1632,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			{
 				return;
 			}
-			writer.WriteAttributeString("FunctionName", edmx.Ssdl.Schema.e(entityAssociationFunctionMapping.Function.Name));
+			writer.WriteAttributeString("FunctionName", edmx.Ssdl.Schema.QualifyWithNamespace(entityAssociationFunctionMapping.Function.Name));
 			if (entityAssociationFunctionMapping.RowsAffectedParameter != null)
 			{
 				writer.WriteAttributeString("RowsAffectedParameter", entityAssociationFunctionMapping.RowsAffectedParameter.Name);
@@ -1670,7 +1670,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 		{
 			WriteComplexColumnMappingBeginTag(complexParameter);
 
-			foreach (EntityFuctionMappingArgument functionImportArgument in complexParameter.Items())
+			foreach (EntityFuctionMappingArgument functionImportArgument in complexParameter.Items)
 			{
 				if (functionImportArgument.Property != null)
 				{
@@ -1696,7 +1696,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 				}
 			}
 
-			foreach (FunctionArgumentPartition complexColumnParameter in complexParameter.Children())
+			foreach (FunctionArgumentPartition complexColumnParameter in complexParameter.Children)
 			{
 				WriteConceptualEntityMethodMappingComplexParameter(complexColumnParameter, behavior); // recursion
 			}
@@ -1706,7 +1706,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 		private void WriteConceptualEntityMethodMappingComplexResult(ClassMethodPartition complexResult)
 		{
 			WriteComplexColumnMappingBeginTag(complexResult);
-			foreach (EntityClassMethodMappingResult result in complexResult.Items())
+			foreach (EntityClassMethodMappingResult result in complexResult.Items)
 			{
 				writer.WriteStartElement("ResultBinding");
 				writer.WriteAttributeString("Name", result.Property.Name);
@@ -1714,7 +1714,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 				writer.WriteEndElement();
 			}
 			// Complex result bindings cannot be written, so saving fails for them.
-			if (complexResult.Children().Count > 0)
+			if (complexResult.Children.Count > 0)
 			{
 				throw new EDApplicationException("Complex types in Result Binding is not supported");
 			}
@@ -1752,7 +1752,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 						writer.WriteStartElement("AssociationSetMapping");
 						base.MarkValidationStart(association);
 						writer.WriteAttributeString("Name", association.AssociationSet);
-						writer.WriteAttributeString("TypeName", edmx.Csdl.Schema.e(association.Name));
+						writer.WriteAttributeString("TypeName", edmx.Csdl.Schema.QualifyWithNamespace(association.Name));
 						if (!string.IsNullOrEmpty(association.AssociationMapping.QueryView))
 						{
 							writer.WriteStartElement("QueryView");
@@ -1844,14 +1844,14 @@ namespace EntityDeveloper.EntityFramework.Serialization
 
 					if (entityMethod.StorageProcedure != null)
 					{
-						writer.WriteAttributeString("FunctionName", edmx.Ssdl.Schema.e(entityMethod.StorageProcedure.Name));
+						writer.WriteAttributeString("FunctionName", edmx.Ssdl.Schema.QualifyWithNamespace(entityMethod.StorageProcedure.Name));
 					}
 
 					if (Services.GetModelDescriptor(model).GetMethodResultTypeMappingDetailsSupported(model) && entityMethod.IsResultTypeMappingDetailsEnabled)
 					{
 						// ResultMapping is written only if at least one property maps to a column
 						// with a different name.
-						if (entityMethod.ResultTypeMapping.GetResultPropertyMappings().FirstOrDefault(item => item.Property.Name != item.Column) != null)
+						if (entityMethod.ResultTypeMapping.ResultPropertyMappings.FirstOrDefault(item => item.Property.Name != item.Column) != null)
 						{
 							writer.WriteStartElement("ResultMapping");
 							BaseClass returnType = (BaseClass)entityMethod.ReturnType;
@@ -1863,9 +1863,9 @@ namespace EntityDeveloper.EntityFramework.Serialization
 							{
 								writer.WriteStartElement("ComplexTypeMapping");
 							}
-							writer.WriteAttributeString("TypeName", edmx.Csdl.Schema.e(returnType.Name));
+							writer.WriteAttributeString("TypeName", edmx.Csdl.Schema.QualifyWithNamespace(returnType.Name));
 
-							foreach (MethodResultPropertyMapping result in entityMethod.ResultTypeMapping.GetResultPropertyMappings())
+							foreach (MethodResultPropertyMapping result in entityMethod.ResultTypeMapping.ResultPropertyMappings)
 							{
 								if (!string.IsNullOrEmpty(result.GetCustomPropertyMapping()))
 								{

@@ -52,7 +52,7 @@ namespace EntityDeveloper.EntityFramework.Serialization {
 			this.edmx = edmx;
 
 			storageModel = edmx.Context.StorageModel;
-			schemaScope = new SchemaScope( storageModel.Name, this.Alias );
+			schemaScope = new SchemaScope( storageModel.Name, Alias );
 
 			Initialize( edmx.Context );
 
@@ -248,11 +248,11 @@ namespace EntityDeveloper.EntityFramework.Serialization {
 					"EntityType", "EntitySet", reader.LineNumber ));
 			}
 
-			set.Source( attribute );
+			set.Source = attribute;
 			// Target holds the unqualified type name that EntityType later matches against, so
 			// EntitySet elements must be parsed before the EntityType they describe or the entity
 			// gets no set data.
-			set.Target( schemaScope.Unqualify( attribute ) );
+			set.Target = schemaScope.Unqualify( attribute );
 
 			attribute = reader.GetAttribute( "Schema", NamespaceStoreSchemaGenerator );
 			if ( attribute != null ) { set.TableName = attribute; }
@@ -291,7 +291,7 @@ namespace EntityDeveloper.EntityFramework.Serialization {
 			// Only the first set whose target matches is used; entities with no matching set keep
 			// their default schema, set name, kind and source.
 			foreach ( StorageEntityDescriptor set in EntitySets ) {
-				if ( set.Target( ) == entity.Name ) {
+				if ( set.Target == entity.Name ) {
 					entity.Schema = set.TableName;
 					entity.EntitySet = set.Name;
 
@@ -720,7 +720,7 @@ namespace EntityDeveloper.EntityFramework.Serialization {
 
 			this.writer = writer;
 
-			writer.WriteStartElement("Schema", edmx.VersionDescriptors[edmx.Context.Settings.EntityFrameworkVersion].GetStorageNamespace());
+			writer.WriteStartElement("Schema", edmx.VersionDescriptors[edmx.Context.Settings.EntityFrameworkVersion].Third);
 			writer.WriteAttributeString("Namespace", schemaScope.GetNamespace());
 			writer.WriteAttributeString("Alias", schemaScope.GetAlias());
 			
@@ -1116,7 +1116,7 @@ namespace EntityDeveloper.EntityFramework.Serialization {
 
 				// Result-column row types are written only for Entity Framework version 3 and
 				// later; earlier versions lose the result columns on save.
-				if ( ((EntityContextModel)Model).Settings.EntityFrameworkVersion >= EntityFrameworkVersion.Version3 &&
+				if ( ((EntityContextModel)Model).Settings.EntityFrameworkVersion >= EntityFrameworkVersion.Version5 &&
 					function.ResultColumns.Count > 0 ) {
 
 						writer.WriteStartElement("ReturnType");

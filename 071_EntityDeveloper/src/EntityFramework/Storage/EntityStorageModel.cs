@@ -16,12 +16,12 @@ namespace EntityDeveloper.EntityFramework.Storage {
     /// </summary>
     private string containerName;
     private EntityContextModel modelDesignation;
-    private StorageActionProvider actionProvider;
+    private EntityFrameworkStorageActionProvider actionProvider;
 
     public EntityStorageModel(EntityContextModel contextModel) {
       this.modelDesignation = contextModel;
       this.containerName = string.Empty;
-      this.actionProvider = new StorageActionProvider(this);
+      this.actionProvider = new EntityFrameworkStorageActionProvider(this);
     }
 
     /// <summary>
@@ -246,7 +246,7 @@ namespace EntityDeveloper.EntityFramework.Storage {
       get { return this.actionProvider; }
     }
 
-    internal StorageActionProvider EntityActionProvider {
+    internal EntityFrameworkStorageActionProvider EntityActionProvider {
       get { return this.actionProvider; }
     }
   }

@@ -36,7 +36,7 @@ namespace EntityDeveloper.EntityFramework.Storage
 					// An EF6+ composable function with result columns returns a table, so its
 					// empty return type reads as table-valued.
 					if (func != null && func.IsComposable && func.ResultColumns.Count > 0 &&
-					    func.StorageModel.EntityContextModel.Settings.EntityFrameworkVersion >= EntityFrameworkVersion.EF6)
+					    func.StorageModel.EntityContextModel.Settings.EntityFrameworkVersion >= EntityFrameworkVersion.Version6)
 						return "(Table-Valued)";
 				}
 
@@ -72,7 +72,7 @@ namespace EntityDeveloper.EntityFramework.Storage
 			foreach (var func in funcs)
 			{
 				if (func.IsComposable && func.ResultColumns.Count > 0 &&
-				    func.StorageModel.EntityContextModel.Settings.EntityFrameworkVersion >= EntityFrameworkVersion.EF6)
+				    func.StorageModel.EntityContextModel.Settings.EntityFrameworkVersion >= EntityFrameworkVersion.Version6)
 					return false;
 			}
 

@@ -20,7 +20,7 @@ namespace EntityDeveloper.EntityFramework.Storage
         private Documentation fDocumentation;
 
         [DataMember]
-        private EntityDataType fEntityDataType = null;
+        private EntityDataType fEntityDataType;
 
         Validator fValidator = null;
 

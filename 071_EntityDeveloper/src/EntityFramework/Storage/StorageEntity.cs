@@ -422,7 +422,7 @@ namespace EntityDeveloper.EntityFramework.Storage
         /// Gets the defining query.
         /// </summary>
         /// <value>The defining query.</value>
-        [Editor(typeof(StorageDefinitionEditor), typeof(UITypeEditor))]
+        [Editor(typeof(SqlEditor), typeof(UITypeEditor))]
         [Description("The Defining Query of the Entity Set that contains DB specific SQL.")]
         [Category("General")]
         [Browsable(true)]

@@ -419,7 +419,7 @@ namespace EntityDeveloper.EntityFramework.Storage {
 		string commandText;
 		[Category("General")]
 		[Browsable(true)]
-		[Editor(typeof(StorageDefinitionEditor), typeof(UITypeEditor))]
+		[Editor(typeof(SqlEditor), typeof(UITypeEditor))]
 		[DisplayName("Command Text")]
 		[Description("The Command Text of the stored procedure that contains DB specific SQL.")]
 		[ReadOnly(true)]

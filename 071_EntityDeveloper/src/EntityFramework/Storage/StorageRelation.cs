@@ -71,12 +71,12 @@ namespace EntityDeveloper.EntityFramework.Storage {
     [DefaultValue(ChangeAction.None)]
     public ChangeAction DeleteAction {
       // A many-to-many constraint always reports None, whatever action is stored in the field.
-      get { return Parent.Multiplicity == Multiplicity.ZeroMany && Child.Multiplicity == Multiplicity.ZeroMany ? ChangeAction.None : deleteAction; }
+      get { return Parent.Multiplicity == Multiplicity.Many && Child.Multiplicity == Multiplicity.Many ? ChangeAction.None : deleteAction; }
       set {
         if (deleteAction != value) {
           // The check runs only when the new value differs from the stored one, so assigning None
           // always succeeds.
-          if (value != ChangeAction.None && Parent.Multiplicity == Multiplicity.ZeroMany && Child.Multiplicity == Multiplicity.ZeroMany) {
+          if (value != ChangeAction.None && Parent.Multiplicity == Multiplicity.Many && Child.Multiplicity == Multiplicity.Many) {
             throw new EDApplicationException("Cannot set Delete Action property for Many To Many constraint.");
           }
           SendPropertyChanging("DeleteAction");

@@ -15,7 +15,7 @@ namespace EntityDeveloper.EntityFramework.Storage
     /// </summary>
     [DataContract(IsReference = true)]
     [TypeConverter(typeof(ExpandableObjectConverter))]
-	public class StorageRole : StorageModelObjectBase, EntityDeveloper.EntityFramework.IReferentialConstraintNode, IStorageRole
+	public class StorageRole : StorageModelObjectBase, EntityDeveloper.IReferentialConstraintNode, IStorageRole
 	{
 		#region Variables
 

@@ -34,7 +34,7 @@ namespace EntityDeveloper.EntityFramework.Storage
           var function = context.Instance as StorageFunction;
           // This mirrors the table-valued test in NeedConvert. Both must change together, or the
           // display will disagree with editability.
-          if (function != null && function.IsComposable && function.ResultColumns.Count > 0 && function.StorageModel.EntityContextModel.Settings.EntityFrameworkVersion >= EntityFrameworkVersions.Version3) 
+          if (function != null && function.IsComposable && function.ResultColumns.Count > 0 && function.StorageModel.EntityContextModel.Settings.EntityFrameworkVersion >= EntityFrameworkVersion.Version5) 
             return "(Table-Valued)";
         }
         return "(None)";
@@ -70,7 +70,7 @@ namespace EntityDeveloper.EntityFramework.Storage
       // One table-valued function in a multi-selection disables editing for the whole selection.
       foreach (var storageFunction in functionList)
       {
-        if (storageFunction.IsComposable && storageFunction.ResultColumns.Count > 0 && storageFunction.StorageModel.EntityContextModel.Settings.EntityFrameworkVersion >= EntityFrameworkVersions.Version3)
+        if (storageFunction.IsComposable && storageFunction.ResultColumns.Count > 0 && storageFunction.StorageModel.EntityContextModel.Settings.EntityFrameworkVersion >= EntityFrameworkVersion.Version5)
           return false;
       }
 

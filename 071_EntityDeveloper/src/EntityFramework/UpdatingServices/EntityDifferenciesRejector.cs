@@ -57,12 +57,12 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 			if (columnDiff.CheckDifference(DbColumnDifferenceElements.Name)
 				|| columnDiff.CheckDifference(DbColumnDifferenceElements.Precision)
 				|| columnDiff.CheckDifference(DbColumnDifferenceElements.Scale)
-				|| columnDiff.CheckDifference(DbColumnDifferenceElements.Length)
+				|| columnDiff.CheckDifference(DbColumnDifferenceElements.MaxLength)
 				|| columnDiff.CheckDifference(DbColumnDifferenceElements.Unicode)
 				|| columnDiff.CheckDifference(DbColumnDifferenceElements.DefaultValue)
-				|| columnDiff.CheckDifference(DbColumnDifferenceElements.Expression)
-				|| columnDiff.CheckDifference(DbColumnDifferenceElements.AutoIncrement)
-				|| columnDiff.CheckDifference(DbColumnDifferenceElements.ReadOnly)
+				|| columnDiff.CheckDifference(DbColumnDifferenceElements.IsExpression)
+				|| columnDiff.CheckDifference(DbColumnDifferenceElements.Identity)
+				|| columnDiff.CheckDifference(DbColumnDifferenceElements.IsReadOnly)
 				|| columnDiff.CheckDifference(DbColumnDifferenceElements.Default)
                 || columnDiff.CheckDifference(DbColumnDifferenceElements.PrimaryKey))
 			{
@@ -149,11 +149,11 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 						}
 					}
 
-					if (columnDiff.CheckDifference(DbColumnDifferenceElements.Length))
+					if (columnDiff.CheckDifference(DbColumnDifferenceElements.MaxLength))
 					{
 						if (manifestColumn.MaxLength == null)
 						{
-							columnDiff.ResetDifference(DbColumnDifferenceElements.Length);
+							columnDiff.ResetDifference(DbColumnDifferenceElements.MaxLength);
 						}
 						else
 						{
@@ -165,7 +165,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 								|| ((columnDiff.Target.MaxLength == manifestColumn.MaxLength.MaxValue) && (columnDiff.Source.MaxLength > manifestColumn.MaxLength.MaxValue))
 								|| ((columnDiff.Target.MaxLength == manifestColumn.MaxLength.MinValue) && (columnDiff.Source.MaxLength < manifestColumn.MaxLength.MinValue))))
 							{
-								columnDiff.ResetDifference(DbColumnDifferenceElements.Length);
+								columnDiff.ResetDifference(DbColumnDifferenceElements.MaxLength);
 							}
 						}
 					}
@@ -194,21 +194,21 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 						}
 					}
 
-					if (columnDiff.CheckDifference(DbColumnDifferenceElements.Expression))
+					if (columnDiff.CheckDifference(DbColumnDifferenceElements.IsExpression))
 					{
 						// Computed-expression differences are always dropped once the EDM types
 						// match.
-						columnDiff.ResetDifference(DbColumnDifferenceElements.Expression);
+						columnDiff.ResetDifference(DbColumnDifferenceElements.IsExpression);
 					}
 
-					if (columnDiff.CheckDifference(DbColumnDifferenceElements.AutoIncrement))
+					if (columnDiff.CheckDifference(DbColumnDifferenceElements.Identity))
 					{
 						// AutoIncrement is ignored if either side has a default value or both
 						// columns are read-only.
 						if (!String.IsNullOrEmpty(columnDiff.Source.DefaultValue) || !String.IsNullOrEmpty(columnDiff.Target.DefaultValue)
 							|| columnDiff.Source.IsReadOnly && columnDiff.Target.IsReadOnly)
 						{
-							columnDiff.ResetDifference(DbColumnDifferenceElements.AutoIncrement);
+							columnDiff.ResetDifference(DbColumnDifferenceElements.Identity);
 						}
 					}
 
@@ -229,9 +229,9 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 			}
 
 			// ReadOnly differences are dropped for every column, even when the EDM types differ.
-			if (columnDiff.CheckDifference(DbColumnDifferenceElements.ReadOnly))
+			if (columnDiff.CheckDifference(DbColumnDifferenceElements.IsReadOnly))
 			{
-				columnDiff.ResetDifference(DbColumnDifferenceElements.ReadOnly);
+				columnDiff.ResetDifference(DbColumnDifferenceElements.IsReadOnly);
 			}
 		}
 
@@ -255,7 +255,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 				parameterDiff.CheckDifference(DbProcedureParameterDifferenceElements.Precision) ||
 				parameterDiff.CheckDifference(DbProcedureParameterDifferenceElements.Scale) ||
 				parameterDiff.CheckDifference(DbProcedureParameterDifferenceElements.Length) ||
-				parameterDiff.CheckDifference(DbProcedureParameterDifferenceElements.DataType) ||
+				parameterDiff.CheckDifference(DbProcedureParameterDifferenceElements.ServerDataType) ||
 				parameterDiff.CheckDifference(DbProcedureParameterDifferenceElements.Position))
 			{
 				if (parameterDiff.CheckDifference(DbProcedureParameterDifferenceElements.Position))
@@ -364,9 +364,9 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 
 					// Once both parameters map to the same EDM type, a raw data type difference
 					// does not matter.
-					if (parameterDiff.CheckDifference(DbProcedureParameterDifferenceElements.DataType))
+					if (parameterDiff.CheckDifference(DbProcedureParameterDifferenceElements.ServerDataType))
 					{
-						parameterDiff.ResetDifference(DbProcedureParameterDifferenceElements.DataType);
+						parameterDiff.ResetDifference(DbProcedureParameterDifferenceElements.ServerDataType);
 					}
 				}
 			}

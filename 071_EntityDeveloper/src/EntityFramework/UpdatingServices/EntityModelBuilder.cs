@@ -183,7 +183,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     /// <exception cref="ApplicationException">This exception throws if connection wasn't initialized.</exception>
     public EntityClass CreateClass(StorageEntity storageEntity)
     {
-      if (this.Services.GetVendor((ContextModel) this.Model) == null)
+      if (Services.GetVendor((ContextModel) this.Model) == null)
           throw new EDApplicationException("Connection must be initialized for this operation.");
       EntityClass entityClass = new EntityClass();
 
@@ -198,7 +198,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       EntityTableMapping entityTableMapping = new EntityTableMapping(entityClass, storageEntity);
       foreach (StorageColumn column in storageEntity.Columns)
       {
-        Property property = this.CreateProperty(column, (BaseClass) entityClass, this.Services.GetVendor((ContextModel) this.Model));
+        Property property = this.CreateProperty(column, (BaseClass) entityClass, Services.GetVendor((ContextModel) this.Model));
 
         entityClass.Properties.Add(property);
           entityTableMapping.ColumnMappings.Add(new EntityDeveloper.Mapping.ColumnMapping(column, property));
@@ -266,20 +266,20 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
             Property property1 = (Property) null;
             // In table-per-hierarchy the property goes on the root class, created once per root
             // even when several derived classes map the table.
-            if (entityClass.BaseClass != null && entityClass.InheritanceType == InheritanceType.TablePerHierarchy)
+            if (entityClass.BaseClass != null && entityClass.InheritanceType == InheritanceType.TPH)
             {
               while (targetClass.BaseClass != null)
                 targetClass = (EntityClass)targetClass.BaseClass;
               Property property2 = propertyList.FirstOrDefault<Property>((Func<Property, bool>) (p => p.ParentClass == targetClass));
               if (property2 == null)
               {
-                property2 = (Property) this.CreateProperty(storageColumn, (BaseClass) targetClass, this.Services.GetVendor((ContextModel) this.Model));
+                property2 = (Property) this.CreateProperty(storageColumn, (BaseClass) targetClass, Services.GetVendor((ContextModel) this.Model));
                 propertyList.Add(property2);
               }
                 property1 = property2;
             }
             else
-                property1 = (Property) this.CreateProperty(storageColumn, (BaseClass) targetClass, this.Services.GetVendor((ContextModel) this.Model));
+                property1 = (Property) this.CreateProperty(storageColumn, (BaseClass) targetClass, Services.GetVendor((ContextModel) this.Model));
             if (!targetClass.Properties.Contains(property1))
             {
               // The property is placed at the column's position when that position exists in the
@@ -333,7 +333,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
           ignoreUpdates |= ModelBuilder.PropertyUpdates.StoreGeneratedPattern;
         if (longDescription != property.Documentation.LongDescription)
           ignoreUpdates |= ModelBuilder.PropertyUpdates.Description;
-        if (summary1 != ((StoragePropertyBase)property).Documentation.Summary)
+        if (summary1 != ((Property)property).Documentation.Summary)
           ignoreUpdates |= ModelBuilder.PropertyUpdates.Summary;
         // Properties with a non-primitive type, such as an enum or complex type, keep their type.
         if (!(property.Type is EntityDataType))
@@ -616,7 +616,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     {
       // If the entity was logged earlier as having a calculated key, that message is replaced,
       // since a real primary key now exists.
-      ModelBuilderJournalItem builderJournalItem = ((IEnumerable<ModelBuilderJournalItem>) this.Journal).Where<ModelBuilderJournalItem>((Func<ModelBuilderJournalItem, bool>) (itm => itm.Object == storageEntity && itm.Comment != null && itm.Comment.Contains("has no primary key"))).FirstOrDefault<ModelBuilderJournalItem>();
+      JournalItem builderJournalItem = ((IEnumerable<JournalItem>) this.Journal).Where<JournalItem>((Func<JournalItem, bool>) (itm => itm.Object == storageEntity && itm.Comment != null && itm.Comment.Contains("has no primary key"))).FirstOrDefault<JournalItem>();
       if (builderJournalItem != null)
       {
           this.LogAction((ModelObjectBase)storageEntity, string.Empty);
@@ -857,7 +857,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       {
         foreach (StorageColumn column in relation.Child.Columns)
         {
-          EntityProperty entityProperty = ((EntityClass)ass.Child.RelationClass).ClassMapping.FindMappedProperty(column) as EntityProperty;
+          EntityProperty entityProperty = ((EntityClass)ass.Child.RelationClass).ClassMapping.FindProperty(column) as EntityProperty;
           if (entityProperty != null && !entityProperty.PrimaryKey)
           {
             ((EntityClass)ass.Child.RelationClass).ClassMapping.RemoveColumnMapping(column);
@@ -992,7 +992,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         if (entityClass1.ClassMapping.TableMappings.Count == 1 && ((EntityTableMapping) entityClass1.ClassMapping.TableMappings[0]).StorageEntity == storageEntity)
         {
           EntityClass entityClass2 = entityClass1;
-          if (entityClass1.BaseInheritance != null && entityClass1.BaseInheritance.Type == InheritanceType.TablePerHierarchy)
+          if (entityClass1.BaseInheritance != null && entityClass1.BaseInheritance.Type == InheritanceType.TPH)
           {
             while (entityClass2.BaseClass != null)
               entityClass2 = (EntityClass) entityClass2.BaseClass;
@@ -1049,7 +1049,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         foreach (StorageParameter storageParameter in (Collection<StorageParameterBase>) storageFunction.Parameters)
         {
           MethodParameter methodParameter = (MethodParameter) this.CreateParameter((EntityMethod) method, storageParameter);
-          methodParameter.ParentMethod = (Method) method;
+          methodParameter.Method = (Method) method;
           method.Parameters.Add(methodParameter);
         }
 
@@ -1138,7 +1138,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
           DbFunction func = dbFunction;
         // Functions returning columns become composable table-valued functions from Version3 on.
         // Otherwise a function with a scalar return type is composable and returns early.
-        if (this.Model.Settings.EntityFrameworkVersion >= EntityFrameworkVersion.Version3 && func.ResultColumns.Count > 0)
+        if (this.Model.Settings.EntityFrameworkVersion >= EntityFrameworkVersion.Version5 && func.ResultColumns.Count > 0)
         {
           storageFunc.IsComposable = true;
           storageFunc.ReturnType = string.Empty;
@@ -1186,7 +1186,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     /// <exception cref="ApplicationException">Connection must be initialized for this operation. </exception>
     public void InitMethod(EntityMethod method, StorageFunction storageFunction, bool propmt)
     {
-      if (this.Services.GetVendor((ContextModel) this.Model) == null)
+      if (Services.GetVendor((ContextModel) this.Model) == null)
         throw new EDApplicationException("Connection must be initialized for this operation.");
       method.StorageProcedure = storageFunction;
       string schemaName;
@@ -1196,14 +1196,14 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       foreach (StorageParameter storageParameter in (Collection<StorageParameterBase>) storageFunction.Parameters)
       {
         MethodParameter methodParameter = (MethodParameter) this.CreateParameter(method, storageParameter);
-        methodParameter.ParentMethod = (Method) method;
+        methodParameter.Method = (Method) method;
         ((Method)method).Parameters.Add(methodParameter);
       }
 
       SetMethodNames(method, storageFunction, schemaName, funcName);
       // For table-valued functions, a temporary database procedure is built from the stored result
       // columns so result set creation can reuse the database-side path without a live query.
-      if (storageFunction.IsComposable && storageFunction.ResultColumns.Count > 0 && this.Model.Settings.EntityFrameworkVersion >= EntityFrameworkVersion.Version3)
+      if (storageFunction.IsComposable && storageFunction.ResultColumns.Count > 0 && this.Model.Settings.EntityFrameworkVersion >= EntityFrameworkVersion.Version5)
       {
         DbSchema schema = new DbDataSource().AddNewSchema();
         schema.Name = schemaName;
@@ -1245,11 +1245,11 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 
     private void SetMethodNames(EntityMethod method, StorageFunction storageFunction, string schemaName, string funcName)
     {
-      if (this.Services.GetVendor((ContextModel) this.Model) == null)
+      if (Services.GetVendor((ContextModel) this.Model) == null)
         throw new EDApplicationException("Connection must be initialized for this operation.");
       // A composable function can become a method only when it returns columns under Version3 or
       // later; scalar functions are refused.
-      if (storageFunction.IsComposable && (storageFunction.ResultColumns.Count <= 0 || this.Model.Settings.EntityFrameworkVersion < EntityFrameworkVersion.Version3))
+      if (storageFunction.IsComposable && (storageFunction.ResultColumns.Count <= 0 || this.Model.Settings.EntityFrameworkVersion < EntityFrameworkVersion.Version5))
         throw new EDApplicationException($"Cannot create method for a storage function '{storageFunction.Name}' that can be composed. Only stored procedures may be mapped.");
 
       method.Name = ModelBuilder.GetValidMethodName(this.Model, schemaName, funcName, (Method) method);
@@ -1299,7 +1299,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       foreach (EntityMethod entityMethod in this.GetEntityMethodsByStorageFunction(storageFunction))
       {
           EntityMethodParameter methodParameter = this.CreateParameter(entityMethod, storageParameter);
-          methodParameter.ParentMethod = (Method)entityMethod;
+          methodParameter.Method = (Method)entityMethod;
           int index = ((Collection<StorageParameterBase>) storageFunction.Parameters).IndexOf((StorageParameterBase) storageParameter);
         if (index >= 0 && index < entityMethod.Parameters.Count)
             entityMethod.Parameters.Insert(index, (MethodParameter) methodParameter);
@@ -1403,14 +1403,14 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     public EntityMethodParameter CreateParameter(EntityMethod method, StorageParameter storageParam)
     {
       EntityMethodParameter entityMethodParameter = new EntityMethodParameter();
-      entityMethodParameter.ParentMethod = (Method)method;
+      entityMethodParameter.Method = (Method)method;
       this.SetEntityMethodParameterPeroperties(entityMethodParameter, storageParam);
       return entityMethodParameter;
     }
 
     private void SetEntityMethodParameterPeroperties(EntityMethodParameter parameter, StorageParameter storageParam)
     {
-        parameter.Name = GetValidParameterName(parameter.ParentMethod, storageParam.Name, parameter.Name);
+        parameter.Name = GetValidParameterName(parameter.Method, storageParam.Name, parameter.Name);
         parameter.Direction = storageParam.Direction;
       if (storageParam.StoragePrimitiveType == null && this.Vendor != null)
           storageParam.StoragePrimitiveType = this.Model.ManifestProvider.GetEdmPrimitiveType(storageParam.Type, storageParam.Precision, storageParam.Scale);
@@ -1540,7 +1540,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
             this.Model.RemoveClass((Class) joinClass);
             // Journal entries for the removed join class are dropped so the log does not report an
             // addition that no longer exists in the model.
-            this.Journal.RemoveAll((Predicate<ModelBuilderJournalItem>) (j => j.Object == joinClass));
+            this.Journal.RemoveAll((Predicate<JournalItem>) (j => j.Object == joinClass));
           }
         }
       }

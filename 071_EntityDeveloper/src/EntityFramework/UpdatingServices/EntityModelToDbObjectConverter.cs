@@ -219,7 +219,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 			{
 				// Falls back to the configured provider for the model-first settings when the
 				// model has none.
-				return Model.ManifestProvider ?? EfConfiguration.Instance.GetManifestProvider(Model.Settings.ModelFirstSettings);
+				return Model.ManifestProvider ?? EfConfiguration.Instance.GetManifestProvider(Model.Settings.ModelFirstSettings, Model.Settings.EntityFrameworkVersion);
 			}
 		}
 

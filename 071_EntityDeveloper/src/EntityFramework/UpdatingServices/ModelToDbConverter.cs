@@ -209,7 +209,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
                 if (isFunction)
                 {
                     procedure = schema.AddNewFunction();
-                    procedure.FunctionType = FunctionType.ScalarFunction;
+                    procedure.FunctionType = FunctionType.ScalarValuedFunction;
                 }
                 else
                 {
@@ -222,7 +222,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
                 if (isFunction)
                 {
                     procedure = package.AddNewFunction();
-                    procedure.FunctionType = FunctionType.ScalarFunction;
+                    procedure.FunctionType = FunctionType.ScalarValuedFunction;
                 }
                 else
                 {

@@ -4,7 +4,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs {
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
-    using Devart.Shell.ServiceManager;
+    using static Devart.Shell.ServiceManager;
 
     public class EntityAssociationFrame : EntityDeveloper.EditorDialogs.AssociationFrame {
         private IContainer components;

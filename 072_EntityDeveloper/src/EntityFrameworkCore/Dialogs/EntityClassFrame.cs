@@ -272,7 +272,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 			// EntityClassFrame
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-			this.HelpKeyword = EntityDeveloper.EditorDialogs.HelpKeywords.ClassEditor;
+			this.HelpKeyword = HelpKeywords.EntityClassEditor;
 			this.Name = "EntityClassFrame";
 			this.Size = new System.Drawing.Size(571, 390);
 			((System.ComponentModel.ISupportInitialize)(this.srcClass)).EndInit();

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Linq;
 using DevExpress.XtraTreeList;
-using DevExpress.XtraTreeList.TreeList;
+using static DevExpress.XtraTreeList.TreeList;
 using EntityDeveloper.EditorDialogs;
 using EntityDeveloper.Mapping;
 

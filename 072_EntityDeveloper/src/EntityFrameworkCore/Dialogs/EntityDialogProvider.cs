@@ -121,16 +121,16 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
       return new REWizEntityModelPropertiesFrame();
     }
 
-    public override EntityDeveloper.Interfaces.HelpKeywords ModelSettingsModelFirstNamingRulesHelpKeyword { get { return EntityDeveloper.Interfaces.HelpKeywords.ed_EFCore_s_editmodelonelogicalnamingrules; } }
+    public override HelpKeywords ModelSettingsModelFirstNamingRulesHelpKeyword { get { return HelpKeywords.ed_EFCore_s_editmodelonelogicalnamingrules; } }
 
-    public override EntityDeveloper.Interfaces.HelpKeywords ModelSettingsDatabaseFirstNamingRulesHelpKeyword { get { return EntityDeveloper.Interfaces.HelpKeywords.ed_EFCore_s_editmodeldblogicalnamingrules; } }
+    public override HelpKeywords ModelSettingsDatabaseFirstNamingRulesHelpKeyword { get { return HelpKeywords.ed_EFCore_s_editmodeldblogicalnamingrules; } }
 
-    public override EntityDeveloper.Interfaces.HelpKeywords ModelSettingsSynchronizationHelpKeyword { get { return EntityDeveloper.Interfaces.HelpKeywords.ed_EFCore_s_editmodelsynchronizationrules; } }
+    public override HelpKeywords ModelSettingsSynchronizationHelpKeyword { get { return HelpKeywords.ed_EFCore_s_editmodelsynchronizationrules; } }
 
-    public override EntityDeveloper.Interfaces.HelpKeywords ModelSettingsAdvancedDatabaseRulesHelpKeyword { get { return EntityDeveloper.Interfaces.HelpKeywords.ed_EFCore_s_editmodelgenerationrules; } }
+    public override HelpKeywords ModelSettingsAdvancedDatabaseRulesHelpKeyword { get { return HelpKeywords.ed_EFCore_s_editmodelgenerationrules; } }
 
-    public override EntityDeveloper.Interfaces.HelpKeywords ModelSettingsAdvancedDefaultsSettingsHelpKeyword { get { return EntityDeveloper.Interfaces.HelpKeywords.ed_EFCore_s_editmodeldefaultsettings; } }
+    public override HelpKeywords ModelSettingsAdvancedDefaultsSettingsHelpKeyword { get { return HelpKeywords.ed_EFCore_s_editmodeldefaultsettings; } }
 
-    public override EntityDeveloper.Interfaces.HelpKeywords MigratePropertiesHelpKeyword { get { return EntityDeveloper.Interfaces.HelpKeywords.F77; } }
+    public override HelpKeywords MigratePropertiesHelpKeyword { get { return HelpKeywords.F77; } }
   }
 }

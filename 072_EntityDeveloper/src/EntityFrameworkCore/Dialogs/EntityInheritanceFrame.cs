@@ -47,7 +47,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 		private GroupBox gbDiscriminatorValue;
 		private GroupBox gbGeneral;
 		private GroupBox gbKey;
-		private FixedPanel pnKeyColumns;
+		private EntityDeveloper.FixedPanel pnKeyColumns;
 		private Label lbDiscriminatorColumn;
 
 		public EntityInheritanceFrame() : base("Inheritance Editor")
@@ -125,14 +125,14 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 			EntityModelSettings modelSettings = (EntityModelSettings)inheritance.Model.Settings;
 			// The choices in cbType are a prefix of TypeDescriptions, so SelectedIndex can be cast
 			// straight to InheritanceType. Older versions get a fixed, disabled list.
-			if (modelSettings.EntityFrameworkCoreVersion >= EntityFrameworkCoreVersion.Entity_Framework_7_0_0)
+			if (modelSettings.EntityFrameworkCoreVersion >= EntityFrameworkCoreVersion.Version7)
 			{
 				// the full range of supported inheritance relationships
 				cbType.Items.AddRange(Inheritance.TypeDescriptions);
 				cbType.SelectedIndex = (int)inheritance.Type;
 				cbType.Enabled = true;
 			}
-			else if (modelSettings.EntityFrameworkCoreVersion >= EntityFrameworkCoreVersion.Entity_Framework_5_0_0)
+			else if (modelSettings.EntityFrameworkCoreVersion >= EntityFrameworkCoreVersion.Version5)
 			{
 				// supported inheritance relationships do not include the Table per Hierarchy Context without entity classes scenario
 				if (inheritance.Type != InheritanceType.TablePerHierarchyContextWithoutEntity)
@@ -523,7 +523,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 			this.gbDiscriminatorValue = new System.Windows.Forms.GroupBox();
 			this.gbGeneral = new System.Windows.Forms.GroupBox();
 			this.gbKey = new System.Windows.Forms.GroupBox();
-			this.pnKeyColumns = new FixedPanel();
+			this.pnKeyColumns = new EntityDeveloper.FixedPanel();
 			this.gbDiscriminator.SuspendLayout();
 			this.gbDiscriminatorValue.SuspendLayout();
 			this.gbGeneral.SuspendLayout();
@@ -743,7 +743,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 			this.Controls.Add(this.gbGeneral);
 			this.Controls.Add(this.gbDiscriminatorValue);
 			this.Controls.Add(this.gbDiscriminator);
-			this.HelpKeyword = Devart.DataTools.VisualDesign.HelpKeywords.CLR_Derived_Type_Dialog;
+			this.HelpKeyword = HelpKeywords.EntityInheritanceEditor;
 			this.Name = "EntityInheritanceFrame";
 			this.Size = new System.Drawing.Size(350, 450);
 			this.gbDiscriminator.ResumeLayout(false);

@@ -32,7 +32,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
                 // The cast on null picks the constructor overload taking a sequence; the key is
                 // tied to this inheritance link.
                 PropertyMappingKey baseAssociationEndMappingKey = new PropertyMappingKey((IEnumerable<object>)null, inheritance);
-                info.Children.Add(new ForeignKeyMappingsDataSource(owner, (EntityClass)inheritance.BaseClass, baseAssociationEndMappingKey));
+                info.Children.Add(new ForeignKeyTreeData(owner, (EntityClass)inheritance.BaseClass, baseAssociationEndMappingKey));
             }
         }
 

@@ -38,8 +38,8 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 
 			// Execute follows the frame's commit-enabled state, so it is enabled only while the
 			// frame reports it can run.
-			viewer.a(new EnabledCommitEventHandler(this.OnEnabledCommitChanged));
-			this.btExecute.Click += new System.EventHandler(viewer.b);
+			viewer.AddEnabledCommitHandler(new EnabledCommitEventHandler(this.OnEnabledCommitChanged));
+			this.btExecute.Click += new System.EventHandler(viewer.PreviewQuery);
 
 			// Aligns Execute with OK on the same row at the same size, whatever the designer
 			// layout gives.
@@ -69,7 +69,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 			}
 			// Only a Cancel-style close (Cancel button or window close) with pending changes and
 			// an enabled OK asks. An OK close has already tried Apply in OnOKClick.
-			if (viewer.g() && btOK.Enabled && DialogResult == DialogResult.Cancel)
+			if (viewer.IsModified() && btOK.Enabled && DialogResult == DialogResult.Cancel)
 			{
 				var result = Devart.Shell.ServiceManager.Messages.ShowCustomMessage(Devart.Shell.ServiceManager.Windows.DialogOwner,
 					"Apply changes to model?",
@@ -96,7 +96,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 
 		private void OnOKClick(object sender, EventArgs e)
 		{
-			if (viewer.g() && (!Apply()))
+			if (viewer.IsModified() && (!Apply()))
 			{
 				cancelClosing = true;
 			}
@@ -111,7 +111,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 			bool result = false;
 			try
 			{
-				result = viewer.ec();
+				result = viewer.Commit();
 				if (result)
 					DialogResult = DialogResult.OK;
 			}
@@ -134,7 +134,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 					result = true;
 					if (button == 0)
 					{
-						viewer.ed();
+						viewer.UpdateModel();
 						DialogResult = DialogResult.OK;
 					}
 
@@ -149,7 +149,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 
 		private void OnShown(object sender, EventArgs e)
 		{
-			viewer.h();
+			viewer.FocusEditor();
 		}
 
 		/// <summary>

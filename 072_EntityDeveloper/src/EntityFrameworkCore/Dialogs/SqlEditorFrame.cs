@@ -5,7 +5,7 @@ using System.Data;
 using EntityDeveloper.EditorDialogs;
 using Devart.Shell;
 using EntityDeveloper.NetShell;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 
 namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 {

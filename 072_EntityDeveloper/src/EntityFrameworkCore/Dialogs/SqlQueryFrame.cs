@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using System.Text;
 using System.Data.Common;
 using EntityDeveloper.EditorDialogs;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 
 namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 {

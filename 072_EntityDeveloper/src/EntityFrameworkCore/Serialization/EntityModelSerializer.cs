@@ -1061,7 +1061,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Serialization
       if (!relationProperty.Generate)
         writer.WriteAttributeString("generate", relationProperty.Generate.ToString());
       // Constrained is written unless the end is ZeroToMany.
-      if (relationProperty.Multiplicity != Multiplicity.ZeroToMany)
+      if (relationProperty.Multiplicity != Multiplicity.Many)
         writer.WriteAttributeString("constrained", relationProperty.Constrained.ToString());
       writer.WriteAttributeString("lazy", relationProperty.Lazy.ToString());
       // Virtual is the default for relation properties, unlike ordinary properties, which default
@@ -2600,8 +2600,8 @@ namespace EntityDeveloper.EntityFrameworkCore.Serialization
           EntityContextModel entityContextModel = (EntityContextModel)Model;
           if (modelHeader.SchemaName != entityContextModel.DefaultSchema && string.IsNullOrEmpty(assoc.JoinTableSchema))
             assoc.JoinTableSchema = modelHeader.SchemaName;
-          assoc.Parent.Multiplicity = Multiplicity.ZeroToMany;
-          assoc.Child.Multiplicity = Multiplicity.ZeroToMany;
+          assoc.Parent.Multiplicity = Multiplicity.Many;
+          assoc.Child.Multiplicity = Multiplicity.Many;
         }
 
         ReadNestedNodes(reader, delegate
@@ -2856,7 +2856,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Serialization
     /// <summary>
     /// Reads attributes of node with error log object handling.
     /// </summary>
-    protected void ReadAttributes(XmlReader reader, ModelSerializerBase.a action)
+    protected void ReadAttributes(XmlReader reader, ModelSerializerBase.ReadAttributesAction action)
     {
       if (!reader.HasAttributes)
         return;
@@ -2885,7 +2885,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Serialization
     /// <summary>
     /// Reads child nodes of node with error log object handling.
     /// </summary>
-    protected void ReadNestedNodes(XmlReader reader, ModelSerializerBase.a action)
+    protected void ReadNestedNodes(XmlReader reader, ModelSerializerBase.ReadAttributesAction action)
     {
       // Moving back to the element first makes IsEmptyElement reflect the element when the reader
       // was left on an attribute.

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
-using EntityDeveloper.Model;
 using EntityDeveloper.Mapping;
-using Devart.Data.Model;
 using EntityDeveloper.Common;
-using EntityDeveloper.Extensions;
 using EntityDeveloper.UpdatingServices;
 using Devart.Common;
 
@@ -648,7 +645,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 			    IsUniqueRelationEnd(association.Parent) && IsUniqueRelationEnd(association.Child))
 			{
 				association.Parent.Multiplicity = Multiplicity.One;
-				association.Child.Multiplicity = Multiplicity.ZeroOne;
+				association.Child.Multiplicity = Multiplicity.ZeroOrOne;
 			}
 
 			// The dependent is the end of the many side; if neither end is Many it is the child.
@@ -663,7 +660,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 			case DbChangeAction.Restrict:
 				association.OnDelete = EntityDeleteBehavior.Restrict;
 				break;
-			case DbChangeAction.SetNull:
+			case DbChangeAction.SetNULL:
 				association.OnDelete = EntityDeleteBehavior.SetNull;
 				break;
 			}

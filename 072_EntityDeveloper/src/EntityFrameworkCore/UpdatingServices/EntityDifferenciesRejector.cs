@@ -253,8 +253,8 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
       if (parameterDiff.CheckDifference(DbProcedureParameterDifferenceElements.Direction)) {
         // Output and InputOutput count as the same direction; any other direction change stays
         // reported.
-        if ((parameterDiff.Source.ParameterDirection == System.Data.ParameterDirection.Output && parameterDiff.Target.ParameterDirection == System.Data.ParameterDirection.InputOutput)
-            || (parameterDiff.Source.ParameterDirection == System.Data.ParameterDirection.InputOutput && parameterDiff.Target.ParameterDirection == System.Data.ParameterDirection.Output)) {
+        if ((parameterDiff.Source.ParameterDirection == ParameterDirection.Output && parameterDiff.Target.ParameterDirection == ParameterDirection.InputOutput)
+            || (parameterDiff.Source.ParameterDirection == ParameterDirection.InputOutput && parameterDiff.Target.ParameterDirection == ParameterDirection.Output)) {
           parameterDiff.ResetDifference(DbProcedureParameterDifferenceElements.Direction);
         }
       }

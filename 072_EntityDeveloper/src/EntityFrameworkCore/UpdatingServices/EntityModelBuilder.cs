@@ -7,7 +7,6 @@ using System.Data.SqlTypes;
 using System.Resources;
 using EntityDeveloper.UpdatingServices;
 using EntityDeveloper;
-using EntityDeveloper.Vendors;
 using EntityDeveloper.Mapping;
 using EntityDeveloper.ObjectRelationalMapping;
 

@@ -5,9 +5,7 @@ using EntityDeveloper;
 using System.Data;
 using EntityDeveloper.UpdatingServices;
 using EntityDeveloper.Mapping;
-using EntityDeveloper.Settings;
 using Microsoft.Win32;
-using EntityDeveloper.UI;
 using EntityDeveloper.Common;
 using Devart.Common;
 using System.Windows.Forms;
@@ -473,7 +471,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices {
           foreignKey.DeleteAction = DbChangeAction.Restrict;
           break;
         case EntityDeleteBehavior.SetNull:
-          foreignKey.DeleteAction = DbChangeAction.SetDbNull;
+          foreignKey.DeleteAction = DbChangeAction.SetNULL;
           break;
       }
     }  
@@ -929,7 +927,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices {
 
         // On servers other than SQLite, national type lengths are halved. For example, a length of
         // 100 on a national type becomes 50.
-        if (length > 0 && this.TargetServer.GetIsNational(sqlDataType) && this.TargetServer.ServerType != Devart.Data.ServerType.SQLite) {
+        if (length > 0 && this.TargetServer.GetIsNational(sqlDataType) && this.TargetServer.ServerType != ServerType.SQLite) {
           length /= 2;
         }
 

@@ -7,6 +7,8 @@ namespace Devart.Shell
         ToggleButton,
         SplitButton,
         SplitDropDownButton,
+        // A button with the list of its attached popup bar as its drop-down (Undo, Redo).
+        Combo = SplitButton,
         PopupMenu,
         SubMenu = PopupMenu,
         ComboBox,
@@ -14,6 +16,7 @@ namespace Devart.Shell
         EditComboBox,
         EditBox,
         Edit,
-        MRUEdit
+        MRUEdit,
+        MRUCombo = MRUEdit
     }
 }

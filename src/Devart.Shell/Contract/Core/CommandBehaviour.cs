@@ -16,11 +16,18 @@ namespace Devart.Shell
         CanChangeToolTip = 0x10,
         ResetText = 0x20,
         IsList = 0x40,
+        // The command drives a combo of values (a list command).
+        MultiCombo = IsList,
         DynamicHelp = 0x80,
         KeepShortcut = 0x100,
         Invokable = 0x200,
         Updatable = 0x400,
         Checkable = 0x800,
-        HideInMenuBar = 0x1000
+        HideInMenuBar = 0x1000,
+        // Hints for a host that runs commands from its own menus: run the command after the
+        // menu has closed (DelayedExec), and do not run it again while it runs (SingleUse).
+        // The Studio shell's command service runs every command at once and once.
+        DelayedExec = 0x2000,
+        SingleUse = 0x4000
     }
 }

@@ -8,6 +8,7 @@ namespace Devart.Shell
     public interface IUIShell
     {
         GUIMode GUIMode { get; }
+        bool OpenFile(string filePath, Encoding encoding);
         IDocumentWindow OpenEditor(string moniker, string initialView, Guid editorFactoryId, Encoding encoding, IHierarchy hierarchy, INode item);
     }
 }

@@ -25,6 +25,8 @@ namespace Devart.Shell
         HelpHomeFile,
         HelpNamespace,
         InstallationReport,
-        LicenseKey
+        LicenseKey,
+        ShortName,
+        ProductVersion
     }
 }

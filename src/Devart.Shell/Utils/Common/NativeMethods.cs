@@ -13,6 +13,7 @@ namespace Devart.Common
       WM_KEYDOWN = 0x0100, WM_SYSCOMMAND = 0x0112, WM_MOUSEACTIVATE = 0x0021, WM_CLOSE = 0x0010,
       WM_ACTIVATEAPP = 0x001C, WM_SHOWWINDOW = 0x0018;
     public const int SC_CONTEXTHELP = 0xF180;
+    public const int S_OK = 0;
     public const int SW_HIDE = 0, SW_PARENTCLOSING = 1;
     public const int VK_SHIFT = 0x10, VK_CONTROL = 0x11, VK_MENU = 0x12;
     public const int AC_SRC_OVER = 0, AC_SRC_ALPHA = 1, ULW_ALPHA = 2;

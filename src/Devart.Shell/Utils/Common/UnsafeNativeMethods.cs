@@ -642,5 +642,49 @@ namespace Devart.Common
     }
 
     #endregion
+
+    #region Printer settings memory and driver dialog
+
+    // The device-mode blocks of PrinterSettings.GetHdevmode. On Windows they are movable global
+    // memory (kernel32 locks and frees them); elsewhere the block is fixed memory, so the handle
+    // is its own address.
+    private static bool OnWindows { get { return Environment.OSVersion.Platform == PlatformID.Win32NT; } }
+
+    [DllImport("kernel32.dll", EntryPoint = "GlobalLock")]
+    private static extern IntPtr Win32GlobalLock(IntPtr hMem);
+    [DllImport("kernel32.dll", EntryPoint = "GlobalUnlock")]
+    private static extern bool Win32GlobalUnlock(IntPtr hMem);
+    [DllImport("kernel32.dll", EntryPoint = "GlobalFree")]
+    private static extern IntPtr Win32GlobalFree(IntPtr hMem);
+    [DllImport("winspool.drv", EntryPoint = "DocumentPropertiesW", CharSet = CharSet.Unicode)]
+    private static extern int Win32DocumentProperties(IntPtr hWnd, IntPtr hPrinter, string deviceName, IntPtr devModeOutput, IntPtr devModeInput, int mode);
+
+    public static IntPtr GlobalLock(IntPtr hMem)
+    {
+      return OnWindows ? Win32GlobalLock(hMem) : hMem;
+    }
+
+    public static bool GlobalUnlock(IntPtr hMem)
+    {
+      return OnWindows ? Win32GlobalUnlock(hMem) : true;
+    }
+
+    public static IntPtr GlobalFree(IntPtr hMem)
+    {
+      if (OnWindows)
+        return Win32GlobalFree(hMem);
+      if (hMem != IntPtr.Zero)
+        Marshal.FreeHGlobal(hMem);
+      return IntPtr.Zero;
+    }
+
+    // The printer driver's settings dialog (mode DM_IN_PROMPT...): IDOK (1) when the user accepted.
+    // Without a Windows printer driver there is no such dialog: the answer is "failed" (-1).
+    public static int DocumentProperties(IntPtr hWnd, IntPtr hPrinter, string deviceName, IntPtr devModeOutput, IntPtr devModeInput, int mode)
+    {
+      return OnWindows ? Win32DocumentProperties(hWnd, hPrinter, deviceName, devModeOutput, devModeInput, mode) : -1;
+    }
+
+    #endregion
   }
 }

@@ -52,6 +52,11 @@ namespace EntityDeveloper
       return result;
     }
 
+    public List<string> CheckAssociation(bool validator)
+    {
+      return CheckAssociation(validator, true);
+    }
+
     public virtual List<string> GetWarnings()
     {
       return new List<string>();

@@ -127,6 +127,38 @@ namespace EntityDeveloper
       return connection.ConnectionString;
     }
 
+    // True while the model has no types, associations or methods.
+    [Browsable(false)]
+    public virtual bool IsEmpty
+    {
+      get { return classes.Count == 0 && complexTypes.Count == 0 && enumTypes.Count == 0 && associations.Count == 0 && methods.Count == 0; }
+    }
+
+    // The folder of the model file; empty while the model has no file.
+    public string GetModelStorePath()
+    {
+      return string.IsNullOrEmpty(fullFileName) ? string.Empty : Path.GetDirectoryName(fullFileName);
+    }
+
+    // The include templates the model's ORM offers ready made.
+    [Browsable(false)]
+    public IEnumerable<PredefinedTemplateDescriptor> PredefinedIncludeTemplates
+    {
+      get { return Services.GetModelDescriptor(this).GetPrepefinedIncludeTemplates(); }
+    }
+
+    // Empties the model before it is made anew (from the database); ORMs clear their own parts
+    // (storage, mappings) too.
+    public virtual void Clear()
+    {
+      associations.Clear();
+      inheritances.Clear();
+      methods.Clear();
+      classes.Clear();
+      complexTypes.Clear();
+      enumTypes.Clear();
+    }
+
     public virtual void AddClass(Class cls)
     {
       cls.InitializeModel(this);

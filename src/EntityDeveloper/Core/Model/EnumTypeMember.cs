@@ -13,7 +13,15 @@ namespace EntityDeveloper
     public EnumType ParentEnum
     {
       get { return parentEnum; }
-      set { parentEnum = value; }
+      set
+      {
+        if (parentEnum != value)
+        {
+          SendPropertyChanging("ParentEnum");
+          parentEnum = value;
+          SendPropertyChanged("ParentEnum");
+        }
+      }
     }
 
     [Browsable(false)]

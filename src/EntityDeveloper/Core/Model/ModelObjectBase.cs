@@ -102,7 +102,7 @@ namespace EntityDeveloper
       get { return isValid; }
     }
 
-    public void SetIsValid(bool value)
+    public virtual void SetIsValid(bool value)
     {
       if (isValid != value)
       {

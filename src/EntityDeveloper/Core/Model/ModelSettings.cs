@@ -11,6 +11,8 @@ namespace EntityDeveloper
   public class ModelSettings : NotifiedPropertyObjectBase
   {
     [DataMember] protected bool detectTPTInheritance = true;
+    [DataMember] private bool migrateDatabaseServer;
+    [DataMember] private bool useDatabaseComments;
     [DataMember] private string defaultNamespace = string.Empty;
     [DataMember] private string contextNamespace = string.Empty;
     [DataMember] private DatabaseFirstSettings databaseFirstSettings = new DatabaseFirstSettings();
@@ -39,6 +41,21 @@ namespace EntityDeveloper
     {
       get { return detectTPTInheritance; }
       set { Change(ref detectTPTInheritance, value, "DetectTPTInheritance"); }
+    }
+
+    // On regenerating the storage, the model is carried over from its previous target server.
+    public bool MigrateDatabaseServer
+    {
+      get { return migrateDatabaseServer; }
+      set { Change(ref migrateDatabaseServer, value, "MigrateDatabaseServer"); }
+    }
+
+    // The model takes its documentation from the database comments, so comment changes count as
+    // differences when the model and the database are compared.
+    public bool UseDatabaseComments
+    {
+      get { return useDatabaseComments; }
+      set { Change(ref useDatabaseComments, value, "UseDatabaseComments"); }
     }
 
     public string DefaultNamespace
@@ -88,6 +105,11 @@ namespace EntityDeveloper
     public Devart.ObjectModel.ObservableCollection<ModelDiagram> Diagrams
     {
       get { return diagrams ?? (diagrams = new Devart.ObjectModel.ObservableCollection<ModelDiagram>()); }
+    }
+
+    public void AddDiagram(ModelDiagram diagram)
+    {
+      Diagrams.Add(diagram);
     }
 
     public List<GeneratedFile> GeneratedFiles

@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using EntityDeveloper.TemplateEngine;
 
@@ -15,13 +17,20 @@ namespace EntityDeveloper
     [DataMember] private TemplateType type;
     [DataMember] private bool isUsed = true;
     [DataMember] private readonly List<ObjectPropertyValue> properties = new List<ObjectPropertyValue>();
-    private string templateText;
-    private Template template;
+    protected string templateText;
+    protected Template template;
     private ContextModel model;
 
     public ModelTemplate(ContextModel model)
     {
       this.model = model;
+    }
+
+    public ModelTemplate(string name, TemplateType type, ContextModel model)
+      : this(model)
+    {
+      Name = name;
+      this.type = type;
     }
 
     public ContextModel Model
@@ -97,6 +106,7 @@ namespace EntityDeveloper
       {
         if (template == null)
         {
+          TemplateTranslator.Instance.TemplateTextResolve += Instance_TemplateTextResolve;
           try
           {
             template = TemplateTranslator.Instance.Parse(TemplateText, string.IsNullOrEmpty(FullFileName) ? null : Path.GetDirectoryName(FullFileName));
@@ -104,10 +114,25 @@ namespace EntityDeveloper
           catch (TemplateParsingException)
           {
           }
+          finally
+          {
+            TemplateTranslator.Instance.TemplateTextResolve -= Instance_TemplateTextResolve;
+          }
         }
         return template;
       }
       set { template = value; }
+    }
+
+    // The text of an include that is one of the model's predefined include templates (matched
+    // by name, without extension); null for the others, which are read from their files.
+    protected string Instance_TemplateTextResolve(object sender, TemplateTextResolveEventArgs args)
+    {
+      if (model == null)
+        return null;
+      string name = Path.GetFileNameWithoutExtension(args.FileName);
+      PredefinedTemplateDescriptor include = model.PredefinedIncludeTemplates.FirstOrDefault(t => string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase));
+      return include != null ? include.TemplateText : null;
     }
 
     public bool IsValid

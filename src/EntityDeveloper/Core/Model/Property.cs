@@ -12,6 +12,7 @@ namespace EntityDeveloper
     [DataMember] private BaseClass parentClass;
     [DataMember] private object type = "String";
     [DataMember] private bool primaryKey;
+    [DataMember] private MemberInheritanceModifier inheritanceModifier;
     [DataMember] private bool nullable = true;
     [DataMember] private int maxLength = -1;
     [DataMember] private int precision = -1;
@@ -42,7 +43,8 @@ namespace EntityDeveloper
     public BaseClass ParentClass
     {
       get { return parentClass; }
-      set { parentClass = value; }
+      // Notified, so undoing a move between classes gives the property its class back.
+      set { Change(ref parentClass, value, "ParentClass"); }
     }
 
     [Browsable(false)]
@@ -82,6 +84,16 @@ namespace EntityDeveloper
     {
       get { return primaryKey; }
       set { Change(ref primaryKey, value, "PrimaryKey"); }
+    }
+
+    // How the generated property overrides or hides the one of the base class.
+    [Category("Code Generation")]
+    [DisplayName("Inheritance Modifier")]
+    [DefaultValue(MemberInheritanceModifier.None)]
+    public virtual MemberInheritanceModifier InheritanceModifier
+    {
+      get { return inheritanceModifier; }
+      set { Change(ref inheritanceModifier, value, "InheritanceModifier"); }
     }
 
     [Category("General")]

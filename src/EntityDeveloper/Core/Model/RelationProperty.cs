@@ -43,6 +43,14 @@ namespace EntityDeveloper
       }
     }
 
+    // The class that holds this end as its navigation property: the end's own class (see
+    // BaseClass.RelationProperties).
+    [Browsable(false)]
+    public BaseClass ParentClass
+    {
+      get { return relationClass; }
+    }
+
     [Category("General")]
     [DefaultValue(Multiplicity.One)]
     public virtual Multiplicity Multiplicity
@@ -61,7 +69,7 @@ namespace EntityDeveloper
 
     [Category("General")]
     [DefaultValue(true)]
-    public bool Generate
+    public virtual bool Generate
     {
       get { return generate; }
       set

@@ -23,6 +23,12 @@ namespace EntityDeveloper
       }
     }
 
+    // The data type generator of the target server at the target version; none without a server.
+    public IBaseDataTypeGenerator DataTypeGenerator
+    {
+      get { return targetServer != null ? targetServer.CreateDataTypeGenerator(targetServer.GetVersion(TargetVersion)) : null; }
+    }
+
     public string TargetVersion
     {
       get { return targetVersion ?? string.Empty; }

@@ -5,5 +5,7 @@ namespace Devart.Ole.UndoManager
     string Name { get; }
 
     int Do(IOleUndoManager undoManager);
+
+    int GetDescription(out string description);
   }
 }

@@ -18,9 +18,22 @@ namespace Devart.Ole.UndoManager
       unitState = state;
     }
 
+    // The text shown for the step in the undo and redo lists.
+    public int GetDescription(out string description)
+    {
+      description = Name;
+      return 0;
+    }
+
+    // Runs the step, then hands it back to the manager as the opposite step (undo becomes redo).
     public virtual int Do(IOleUndoManager undoManager)
     {
       DoActionInternal(undoManager);
+      if (undoManager != null)
+      {
+        SetUnitState(UnitState == UndoState.Undo ? UndoState.Redo : UndoState.Undo);
+        undoManager.Add(this);
+      }
       return 0;
     }
 

@@ -15,11 +15,225 @@ namespace EntityDeveloper
       Property property = null;
       UndoHelper.ExecuteInTransaction("Add Property", () =>
       {
-        property = Model.CreateNewProperty();
+        property = CreateNewProperty(cls);
         cls.AddProperty(property);
         return true;
       });
       return property;
+    }
+
+    // Points the model at another database: its provider and connection string, as one undo step.
+    // Services.GetVendor then makes the vendor of the new connection.
+    public virtual bool ConnectionChanged(string invariantProviderName, string connectionString)
+    {
+      return UndoHelper.ExecuteInTransaction("Connection Changed", () =>
+      {
+        Model.Connection.ProviderName = invariantProviderName;
+        Model.Connection.ConnectionString = connectionString;
+        return true;
+      });
+    }
+
+    // The AddNew... edits add a new object named uniquely, as one undo step; with the editor shown
+    // the object stays only when the editor is confirmed. They return null when nothing is added.
+    public virtual Class AddNewClass(bool showEditor)
+    {
+      Class cls = Model.CreateNewClass();
+      cls.Name = NamesValidator.GetValidClassName(Model);
+      return UndoHelper.ExecuteInTransaction("Add Class", () =>
+      {
+        Model.AddClass(cls);
+        return !showEditor || DialogProvider.ShowClassEditor(cls, false, false, true);
+      }) ? cls : null;
+    }
+
+    public virtual ComplexType AddNewComplexType(bool showEditor)
+    {
+      ComplexType complexType = Model.CreateNewComplexType();
+      complexType.Name = NamesValidator.GetNewComplexTypeName(Model);
+      return UndoHelper.ExecuteInTransaction("Add Complex Type", () =>
+      {
+        Model.AddComplexType(complexType);
+        return !showEditor || DialogProvider.ShowComplexTypeEditor(complexType, false, false);
+      }) ? complexType : null;
+    }
+
+    public virtual EnumType AddNewEnumType(bool showEditor)
+    {
+      EnumType enumType = Model.CreateNewEnumType();
+      enumType.Name = NamesValidator.GetNewEnumTypeName(Model);
+      return UndoHelper.ExecuteInTransaction("Add Enum", () =>
+      {
+        Model.AddEnumType(enumType);
+        return !showEditor || DialogProvider.ShowEnumTypeEditor(enumType, false);
+      }) ? enumType : null;
+    }
+
+    // The association editor opens on a new association, which joins the model when confirmed.
+    public virtual Association AddNewAssociation()
+    {
+      Association association = Model.CreateNewAssociation();
+      association.Model = Model;
+      return UndoHelper.ExecuteInTransaction("Add Association", () =>
+      {
+        if (!DialogProvider.ShowAssociationEditor(association, true))
+          return false;
+        if (!Model.Associations.Contains(association))
+          Model.AddAssociation(association);
+        return true;
+      }) ? association : null;
+    }
+
+    public virtual Inheritance AddNewInheritance()
+    {
+      Inheritance inheritance = Model.CreateNewInheritance();
+      inheritance.Model = Model;
+      return UndoHelper.ExecuteInTransaction("Add Inheritance", () =>
+      {
+        if (!DialogProvider.ShowInheritanceEditor(inheritance, false, null, true))
+          return false;
+        if (!Model.Inheritances.Contains(inheritance))
+          Model.AddInheritance(inheritance);
+        return true;
+      }) ? inheritance : null;
+    }
+
+    // The new property a class gets; an ORM may make one that fits the class.
+    protected virtual Property CreateNewProperty(BaseClass cls)
+    {
+      return Model.CreateNewProperty();
+    }
+
+    public virtual EnumType AddNewEnumType()
+    {
+      return AddNewEnumType(true);
+    }
+
+    // The hooks below are where an ORM with a storage part keeps it in step with the model edits;
+    // the model alone has no storage, so they do nothing.
+    public virtual bool DeleteStorageObjects(object o, bool completeDelete)
+    {
+      return false;
+    }
+
+    protected virtual void MovePropertyMapping(Property baseProperty, Property destProperty, Property parentProperty)
+    {
+    }
+
+    protected virtual void CopyColumnMapping(Property source, Property target, Class targetBaseClass, bool update)
+    {
+    }
+
+    protected virtual bool SplitTable(Class source, Class dest, IList<Property> properties)
+    {
+      return false;
+    }
+
+    protected virtual void AddPastedDependentObjects(CopiedObjectInfo[] copiedObjects)
+    {
+    }
+
+    protected virtual void ClearCopedStorage(CopiedObjectInfo[] copiedObjects)
+    {
+    }
+
+    // The objects that go with an association when it is copied or deleted.
+    protected virtual List<object> GetAssociationDependencyObjects(Association association)
+    {
+      return new List<object>();
+    }
+
+    // The query text that selects the class's objects.
+    public virtual string GetSelectClass(Class cls, QueryType queryType)
+    {
+      return LinqQueryInvoker.GetSelectClass(cls);
+    }
+
+    // A new member at the end of the enum, named "Member1", "Member2"...; null when not added.
+    public virtual EnumTypeMember AddNewEnumTypeMember(EnumType enumType)
+    {
+      EnumTypeMember member = Model.CreateNewEnumTypeMember();
+      member.Name = NamesValidator.GetNewEnumTypeMemberName(enumType);
+      return UndoHelper.ExecuteInTransaction("Add Enum Member", () =>
+      {
+        enumType.AddMember(member);
+        return true;
+      }) ? member : null;
+    }
+
+    // Properties dropped on the empty diagram: they move into a new class, which the diagram
+    // then shows (createShapeObject).
+    public virtual bool MoveProperties(List<ModelObjectBase> properties, out BaseClass targetClass, out bool createShapeObject)
+    {
+      Class created = Model.CreateNewClass();
+      created.Name = NamesValidator.GetValidClassName(Model);
+      bool result = UndoHelper.ExecuteInTransaction("Properties migration", () =>
+      {
+        Model.AddClass(created);
+        return MoveProperties(properties, created, -1) != null;
+      });
+      targetClass = result ? created : null;
+      createShapeObject = result;
+      return result;
+    }
+
+    // Moves properties (and navigation properties: their association ends) into the class, the
+    // plain ones at index (-1: at the end) in their order. Returns the moved objects; null when
+    // none moved.
+    public virtual List<ModelObjectBase> MoveProperties(List<ModelObjectBase> properties, BaseClass target, int index)
+    {
+      List<ModelObjectBase> moved = new List<ModelObjectBase>();
+      UndoHelper.ExecuteInTransaction("Properties migration", () =>
+      {
+        foreach (ModelObjectBase item in properties)
+        {
+          Property property = item as Property;
+          if (property != null)
+          {
+            BaseClass source = property.ParentClass;
+            int position = source.Properties.IndexOf(property);
+            // Set while the property is still in the model, so the undo step records it.
+            property.ParentClass = target;
+            source.RemoveProperty(property);
+            if (source == target && index > position)
+              index--;
+            if (index < 0 || index >= target.Properties.Count)
+              target.AddProperty(property);
+            else
+              target.Properties.Insert(index++, property);
+            moved.Add(property);
+          }
+          else if (item is RelationProperty)
+          {
+            ((RelationProperty)item).RelationClass = target;
+            moved.Add(item);
+          }
+        }
+        return moved.Count > 0;
+      });
+      return moved.Count > 0 ? moved : null;
+    }
+
+    // Moves enum members into the enum at index (-1: at the end), in their order.
+    public virtual void MoveEnumTypeMembers(List<EnumTypeMember> members, EnumType target, int index)
+    {
+      UndoHelper.ExecuteInTransaction("Enum members migration", () =>
+      {
+        foreach (EnumTypeMember member in members)
+        {
+          EnumType source = member.ParentEnum;
+          int position = source.Members.IndexOf(member);
+          member.ParentEnum = target;
+          source.Members.Remove(member);
+          if (source == target && index > position)
+            index--;
+          if (index < 0 || index >= target.Members.Count)
+            target.AddMember(member);
+          else
+            target.Members.Insert(index++, member);
+        }
+        return members.Count > 0;
+      });
     }
 
     // A property that is a key of an association end can't be deleted.

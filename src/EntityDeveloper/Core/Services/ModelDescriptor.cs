@@ -83,6 +83,18 @@ namespace EntityDeveloper
     public virtual string GetDefaultTemplateName(ModelLanguage language) { return null; }
     public virtual string GetWindowsPhoneTemplateName(ModelLanguage language) { return null; }
 
+    // The type name a property of the type gets in generated code, nullable when asked for.
+    public virtual string GetNullableType(bool nullable, object targetType, TypeNameBehavior behavior, TemplateEngine.ModelCodeProvider modelCodeProvider)
+    {
+      return modelCodeProvider.GetNullableType(nullable, targetType as string ?? ((Type)targetType).FullName, behavior);
+    }
+
+    // A property's default value written as code of the type; none when defaults aren't written.
+    public virtual string FormatPropertyValue(object targetType, object value, TemplateEngine.ModelCodeProvider modelCodeProvider, DefaultValueBehavior behavior)
+    {
+      return behavior == DefaultValueBehavior.None ? null : modelCodeProvider.FormatValue(targetType as string ?? ((Type)targetType).FullName, value);
+    }
+
     // The model's provider as its file records it; none when the file doesn't say.
     public virtual string GetProviderFromStream(Stream stream) { return null; }
 

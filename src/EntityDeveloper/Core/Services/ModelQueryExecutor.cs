@@ -124,7 +124,12 @@ namespace EntityDeveloper
 
     protected abstract string GetExecutesSQL(object queryObject);
 
-    protected abstract List<OutputFile> InternalPrepare(ContextModel model);
+    // The files the model's templates in use generate: the code the query runs against.
+    protected virtual List<OutputFile> InternalPrepare(ContextModel model)
+    {
+      ModelActionProvider actions = Services.GetActionProvider(model);
+      return ModelActionProvider.TranslateTemplates(model, actions.ImplicitTemplateReferences, model.Settings.Templates.Where(t => t.IsUsed));
+    }
 
     protected virtual List<string> PrepareReferences()
     {

@@ -99,6 +99,10 @@ namespace EntityDeveloper.Serialization
       if (!string.IsNullOrEmpty(settings.ContextNamespace))
         writer.WriteAttributeString("ContextNamespace", settings.ContextNamespace);
       writer.WriteAttributeString("DetectTPTInheritance", settings.DetectTPTInheritance.ToString());
+      if (settings.MigrateDatabaseServer)
+        writer.WriteAttributeString("MigrateDatabaseServer", bool.TrueString);
+      if (settings.UseDatabaseComments)
+        writer.WriteAttributeString("UseDatabaseComments", bool.TrueString);
     }
 
     protected virtual void ReadModelSettingsOptions(XmlTextReader reader)
@@ -113,6 +117,12 @@ namespace EntityDeveloper.Serialization
       value = reader.GetAttribute("DetectTPTInheritance");
       if (value != null)
         settings.DetectTPTInheritance = bool.Parse(value);
+      value = reader.GetAttribute("MigrateDatabaseServer");
+      if (value != null)
+        settings.MigrateDatabaseServer = bool.Parse(value);
+      value = reader.GetAttribute("UseDatabaseComments");
+      if (value != null)
+        settings.UseDatabaseComments = bool.Parse(value);
     }
 
     protected virtual void WriteConfiguration(XmlTextWriter writer)

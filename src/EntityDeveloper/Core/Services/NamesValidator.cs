@@ -128,6 +128,11 @@ namespace EntityDeveloper
       return GetUniqueName("ComplexType", 1, n => !IsClassExists(model, n));
     }
 
+    public static string GetNewEnumTypeName(ContextModel model)
+    {
+      return GetUniqueName("EnumType", 1, n => !IsClassExists(model, n));
+    }
+
     public static string GetValidMethodElementTypeName(ContextModel model, string name)
     {
       return GetValidClassName(model, name);

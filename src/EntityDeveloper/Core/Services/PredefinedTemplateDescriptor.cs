@@ -17,6 +17,9 @@ namespace EntityDeveloper
 
     public string Name { get; set; }
 
+    // The code language of the template's output.
+    public ModelLanguage Language { get; set; }
+
     public string DisplayName { get; set; }
 
     public string Description { get; set; }

@@ -15,6 +15,8 @@ namespace EntityDeveloper
     {
       public ModelDescriptor Descriptor;
       public readonly Dictionary<Type, object> Instances = new Dictionary<Type, object>();
+      public Vendor Vendor;
+      public string VendorProvider, VendorConnectionString;
     }
 
     private static readonly ConditionalWeakTable<ContextModel, ModelServices> models = new ConditionalWeakTable<ContextModel, ModelServices>();
@@ -47,17 +49,17 @@ namespace EntityDeveloper
       return (T)service;
     }
 
-    public static ModelDescriptor GetModelDescriptor(ContextModel model)
+    public static ModelDescriptor GetModelDescriptor(this ContextModel model)
     {
       return GetService<ModelDescriptor>(model);
     }
 
-    public static ModelActionProvider GetActionProvider(ContextModel model)
+    public static ModelActionProvider GetActionProvider(this ContextModel model)
     {
       return GetService<ModelActionProvider>(model);
     }
 
-    public static ModelDialogProvider GetDialogProvider(ContextModel model)
+    public static ModelDialogProvider GetDialogProvider(this ContextModel model)
     {
       return GetService<ModelDialogProvider>(model);
     }
@@ -110,9 +112,24 @@ namespace EntityDeveloper
       return ServiceManager.GetService<IPreviewDocumentFactoryService>();
     }
 
-    public static Vendor GetVendor(ContextModel model)
+    // The vendor of the model's connection; the same one (and its open connection) until the
+    // model's provider or connection string changes.
+    public static Vendor GetVendor(this ContextModel model)
     {
-      return ProvidersManager.GetVendor(model.Connection);
+      ModelServices services;
+      if (!models.TryGetValue(model, out services))
+        return ProvidersManager.GetVendor(model.Connection);
+      Connection connection = model.Connection;
+      if (services.Vendor == null || services.VendorProvider != connection.ProviderName || services.VendorConnectionString != connection.ConnectionString)
+      {
+        Vendor vendor = ProvidersManager.GetVendor(connection);
+        if (services.Vendor != null)
+          services.Vendor.Close();
+        services.Vendor = vendor;
+        services.VendorProvider = connection.ProviderName;
+        services.VendorConnectionString = connection.ConnectionString;
+      }
+      return services.Vendor;
     }
   }
 }

@@ -30,6 +30,10 @@ namespace EntityDeveloper
     // true.
     public bool ExecuteInTransaction(string description, bool forceTransaction, BoolMethodInvoker methodInvoker)
     {
+      // A model not yet open in a project (the one the create wizard builds) has no undo history:
+      // its edits just run.
+      if (NotificationMediator == null)
+        return methodInvoker();
       IOleParentUndoUnit unit = null;
       bool own = false;
       if (NotificationMediator.IsInTransaction)

@@ -9,6 +9,7 @@ namespace EntityDeveloper.Storage
   {
     [DataMember] private string name = string.Empty;
     private StorageModelBase storageModel;
+    private bool isValid = true;
 
     [Browsable(false)]
     protected string InternalName
@@ -45,6 +46,21 @@ namespace EntityDeveloper.Storage
     {
       if (string.IsNullOrEmpty(name))
         throw new EDApplicationException(string.Format(ModelObjectBase.EmptyPropertyValueException, "Name"));
+    }
+
+    [Browsable(false)]
+    public bool IsValid
+    {
+      get { return isValid; }
+    }
+
+    public virtual void SetIsValid(bool value)
+    {
+      if (isValid != value)
+      {
+        isValid = value;
+        SendPropertyChanged("IsValid");
+      }
     }
 
     public override string ToString()

@@ -54,7 +54,7 @@ namespace EntityDeveloper
       if (oauth == null)
         return;
       Dictionary<string, string> parameters;
-      string link = oauth.GetOAuthLink(out parameters);
+      string link = oauth.GetOAuthLink(ConnectionStringBuilder, out parameters);
       string query = null;
       using (Form form = new Form { Text = btOAuthConnect.Text.Replace("&", "").TrimEnd('.'), Size = new Size(800, 600), StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false })
       {
@@ -72,7 +72,7 @@ namespace EntityDeveloper
         if (form.ShowDialog(this) != DialogResult.OK || query == null)
           return;
       }
-      MergeAuthConnectConnectionString(oauth.OAuthQueryToConnectionString(query, parameters));
+      MergeAuthConnectConnectionString(oauth.OAuthQueryToConnectionString(ConnectionStringBuilder, query, parameters));
     }
   }
 }

@@ -12,6 +12,7 @@ namespace DevExpress.XtraEditors.Controls
         public object this[int index] { get { return List[index]; } set { List[index] = value; } }
         public int Add(object item) { return List.Add(item); }
         public void AddRange(object[] items) { BeginUpdate(); try { foreach (object o in items) List.Add(o); } finally { EndUpdate(); } }
+        public void AddRange(ICollection items) { BeginUpdate(); try { foreach (object o in items) List.Add(o); } finally { EndUpdate(); } }
         public void Insert(int index, object item) { List.Insert(index, item); }
         public void Remove(object item) { List.Remove(item); }
         public bool Contains(object item) { return List.Contains(item); }

@@ -25,6 +25,8 @@ namespace DevExpress.XtraEditors.Controls
         public string Caption { get { return caption; } set { caption = value ?? string.Empty; OnChanged(); } }
         public string ToolTip { get { return toolTip; } set { toolTip = value ?? string.Empty; OnChanged(); } }
         public Image Image { get { return image; } set { image = value; OnChanged(); } }
+        // Pressing this key in the editor clicks the button.
+        public KeyShortcut Shortcut { get; set; }
         public ImageLocation ImageLocation { get { return imageLocation; } set { imageLocation = value; OnChanged(); } }
         // -1 means the width follows the kind and the caption.
         public int Width { get { return width < 0 ? 18 : width; } set { width = value; OnChanged(); } }
@@ -59,6 +61,7 @@ namespace DevExpress.XtraEditors.Controls
             Kind = source.Kind; enabled = source.enabled; visible = source.visible; caption = source.caption;
             toolTip = source.toolTip; width = source.width; image = source.image; imageLocation = source.imageLocation;
             Tag = source.Tag;
+            Shortcut = source.Shortcut;
             Appearance.Assign(source.Appearance);
         }
 

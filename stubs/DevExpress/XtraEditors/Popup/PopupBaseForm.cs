@@ -16,7 +16,16 @@ namespace DevExpress.XtraEditors.Popup
             StartPosition = FormStartPosition.Manual;
             KeyPreview = true;
             Font = ownerEdit.Font;
+            if (ownerEdit.Properties.PopupSizeable)
+            {
+                FormBorderStyle = FormBorderStyle.SizableToolWindow;
+                ControlBox = false;
+                Text = string.Empty;
+            }
         }
+
+        // Where a sizeable popup keeps the size the user gave it (in the item's PropertyStore).
+        protected virtual string PopupSizeKey { get { return "PopupSize"; } }
 
         public PopupBaseEdit OwnerEdit { get; private set; }
         // The value the popup gives the editor when closed with acceptance.
@@ -25,6 +34,8 @@ namespace DevExpress.XtraEditors.Popup
         // The popup's size: Properties.PopupFormSize where set, at least the editor's width.
         protected virtual Size CalcFormSize(Size contentSize)
         {
+            if (OwnerEdit.Properties.PopupSizeable && OwnerEdit.Properties.PropertyStore[PopupSizeKey] is Size)
+                return (Size)OwnerEdit.Properties.PropertyStore[PopupSizeKey];
             Size s = OwnerEdit.Properties.PopupFormSize;
             int w = s.Width > 0 ? s.Width : Math.Max(contentSize.Width, OwnerEdit.Width);
             int h = s.Height > 0 ? s.Height : contentSize.Height;
@@ -46,7 +57,12 @@ namespace DevExpress.XtraEditors.Popup
             Activate();
         }
 
-        public virtual void HidePopupForm() { Hide(); }
+        public virtual void HidePopupForm()
+        {
+            if (OwnerEdit.Properties.PopupSizeable)
+                OwnerEdit.Properties.PropertyStore[PopupSizeKey] = Size;
+            Hide();
+        }
 
         protected override void OnDeactivate(EventArgs e)
         {

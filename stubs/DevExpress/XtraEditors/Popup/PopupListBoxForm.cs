@@ -10,7 +10,6 @@ namespace DevExpress.XtraEditors.Popup
     // The dropdown of a combo box: a list of its items; a click or Enter picks one.
     public class PopupListBoxForm : PopupBaseForm
     {
-        const int DropDownRows = 7;
         readonly ListBox list;
 
         public PopupListBoxForm(ComboBoxEdit ownerEdit) : base(ownerEdit)
@@ -36,6 +35,8 @@ namespace DevExpress.XtraEditors.Popup
             Controls.Add(list);
         }
 
+        protected override string PopupSizeKey { get { return "ComboPopupSize"; } }
+
         public new ComboBoxEdit OwnerEdit { get { return (ComboBoxEdit)base.OwnerEdit; } }
         ImageList Images { get { RepositoryItemImageComboBox p = OwnerEdit.Properties as RepositoryItemImageComboBox; return p == null ? null : p.SmallImages as ImageList; } }
 
@@ -44,7 +45,7 @@ namespace DevExpress.XtraEditors.Popup
 
         protected override Size ContentSize
         {
-            get { return new Size(OwnerEdit.Width, Math.Max(1, Math.Min(list.Items.Count, DropDownRows)) * list.ItemHeight + 2); }
+            get { return new Size(OwnerEdit.Width, Math.Max(1, Math.Min(list.Items.Count, Math.Max(1, OwnerEdit.Properties.DropDownRows))) * list.ItemHeight + 2); }
         }
 
         void ListDrawItem(object sender, DrawItemEventArgs e)

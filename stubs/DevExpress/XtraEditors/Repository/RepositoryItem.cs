@@ -18,13 +18,19 @@ namespace DevExpress.XtraEditors.Repository
         internal static readonly EditorClassInfo BaseInfo = new EditorClassInfo("BaseEdit", typeof(BaseEdit), typeof(RepositoryItem), typeof(BaseEditViewInfo), new BaseEditPainter(), false);
         static readonly object editValueChanged = new object(), editValueChanging = new object(), keyDown = new object(),
             keyUp = new object(), keyPress = new object(), enter = new object(), leave = new object(), validating = new object(),
-            click = new object(), doubleClick = new object(), mouseDown = new object(), mouseUp = new object();
+            click = new object(), doubleClick = new object(), mouseDown = new object(), mouseUp = new object(), parseEditValue = new object();
 
         string name = string.Empty, nullText = string.Empty;
         bool readOnly, autoHeight = true, allowFocused = true;
         BorderStyles borderStyle;
+        DefaultBoolean allowNullInput = DefaultBoolean.Default;
         EditValueChangedFiringMode firingMode;
         int updateCount;
+
+        System.Collections.Specialized.HybridDictionary propertyStore;
+        // Settings kept by name for the editor's parts (a sizeable combo popup keeps its size here
+        // as "ComboPopupSize").
+        internal System.Collections.Specialized.HybridDictionary PropertyStore { get { return propertyStore ?? (propertyStore = new System.Collections.Specialized.HybridDictionary()); } }
 
         public RepositoryItem()
         {
@@ -44,6 +50,8 @@ namespace DevExpress.XtraEditors.Repository
         public bool AllowFocused { get { return allowFocused; } set { allowFocused = value; OnPropertiesChanged(); } }
         public string NullText { get { return nullText; } set { nullText = value ?? string.Empty; OnPropertiesChanged(); } }
         public BorderStyles BorderStyle { get { return borderStyle; } set { borderStyle = value; OnPropertiesChanged(); } }
+        // With True, Ctrl+Delete and Ctrl+0 clear the editor's value to null.
+        public DefaultBoolean AllowNullInput { get { return allowNullInput; } set { allowNullInput = value; } }
         public EditValueChangedFiringMode EditValueChangedFiringMode { get { return firingMode; } set { firingMode = value; } }
 
         public event EventHandler EditValueChanged { add { Events.AddHandler(editValueChanged, value); } remove { Events.RemoveHandler(editValueChanged, value); } }
@@ -58,6 +66,8 @@ namespace DevExpress.XtraEditors.Repository
         public event EventHandler DoubleClick { add { Events.AddHandler(doubleClick, value); } remove { Events.RemoveHandler(doubleClick, value); } }
         public event MouseEventHandler MouseDown { add { Events.AddHandler(mouseDown, value); } remove { Events.RemoveHandler(mouseDown, value); } }
         public event MouseEventHandler MouseUp { add { Events.AddHandler(mouseUp, value); } remove { Events.RemoveHandler(mouseUp, value); } }
+        // Raised when typed text becomes the edit value; a handler may give the value itself.
+        public event ConvertEditValueEventHandler ParseEditValue { add { Events.AddHandler(parseEditValue, value); } remove { Events.RemoveHandler(parseEditValue, value); } }
         internal event EventHandler PropertiesChanged;
 
         // The editor an event is raised for: the owning editor, else the item itself.
@@ -72,12 +82,14 @@ namespace DevExpress.XtraEditors.Repository
             else if (d is KeyEventHandler) ((KeyEventHandler)d)(sender, (KeyEventArgs)e);
             else if (d is KeyPressEventHandler) ((KeyPressEventHandler)d)(sender, (KeyPressEventArgs)e);
             else if (d is MouseEventHandler) ((MouseEventHandler)d)(sender, (MouseEventArgs)e);
+            else if (d is ConvertEditValueEventHandler) ((ConvertEditValueEventHandler)d)(sender, (ConvertEditValueEventArgs)e);
             else if (d is ChangingEventHandler) ((ChangingEventHandler)d)(sender, (ChangingEventArgs)e);
             else d.DynamicInvoke(sender, e);
         }
 
         protected internal virtual void RaiseEditValueChanged(EventArgs e) { RaiseEvent(editValueChanged, e); }
         protected internal virtual void RaiseEditValueChanging(ChangingEventArgs e) { RaiseEvent(editValueChanging, e); }
+        protected internal virtual void RaiseParseEditValue(ConvertEditValueEventArgs e) { RaiseEvent(parseEditValue, e); }
         protected internal virtual void RaiseKeyDown(KeyEventArgs e) { RaiseEvent(keyDown, e); }
         protected internal virtual void RaiseKeyUp(KeyEventArgs e) { RaiseEvent(keyUp, e); }
         protected internal virtual void RaiseKeyPress(KeyPressEventArgs e) { RaiseEvent(keyPress, e); }
@@ -99,7 +111,7 @@ namespace DevExpress.XtraEditors.Repository
             try
             {
                 name = item.name; nullText = item.nullText; readOnly = item.readOnly; autoHeight = item.autoHeight;
-                allowFocused = item.allowFocused; borderStyle = item.borderStyle; firingMode = item.firingMode; Tag = item.Tag;
+                allowFocused = item.allowFocused; borderStyle = item.borderStyle; allowNullInput = item.allowNullInput; firingMode = item.firingMode; Tag = item.Tag;
                 Appearance.Assign(item.Appearance);
                 if (item.lookAndFeel != null) LookAndFeel.Assign(item.lookAndFeel);
                 Events.AddHandlers(item.Events);

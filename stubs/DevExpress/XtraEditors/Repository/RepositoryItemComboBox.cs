@@ -25,6 +25,8 @@ namespace DevExpress.XtraEditors.Repository
         // Typing completes the text with the first item that starts with it.
         public bool AutoComplete { get { return autoComplete; } set { autoComplete = value; } }
         public bool CaseSensitiveSearch { get; set; }
+        // How many items the dropdown shows before it scrolls.
+        public int DropDownRows { get; set; } = 7;
 
         public event EventHandler SelectedIndexChanged { add { Events.AddHandler(selectedIndexChanged, value); } remove { Events.RemoveHandler(selectedIndexChanged, value); } }
         public event EventHandler SelectedValueChanged { add { Events.AddHandler(selectedValueChanged, value); } remove { Events.RemoveHandler(selectedValueChanged, value); } }

@@ -21,7 +21,7 @@ namespace DevExpress.XtraEditors.Repository
             RepositoryItemTextEdit source = item as RepositoryItemTextEdit;
             if (source == null) return;
             ValidateOnEnterKey = source.ValidateOnEnterKey;
-            Mask.AutoComplete = source.Mask.AutoComplete;
+            Mask.Assign(source.Mask);
         }
     }
 }

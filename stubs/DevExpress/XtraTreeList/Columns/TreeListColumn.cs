@@ -18,6 +18,8 @@ namespace DevExpress.XtraTreeList.Columns
     public int MinWidth { get; set; } = 20;
     public int Width { get { return width; } set { width = value; Changed(); } }
     public RepositoryItem ColumnEdit { get; set; }
+    // The type of the column's values (Boolean: edited with a check box).
+    public DevExpress.XtraTreeList.Data.UnboundColumnType UnboundType { get; set; }
     public TreeListOptionsColumn OptionsColumn { get; } = new TreeListOptionsColumn();
 
     public bool Visible

@@ -8,6 +8,8 @@ namespace DevExpress.XtraTreeList.Columns
     public bool AllowMove { get; set; } = true;
     public bool AllowSort { get; set; } = true;
     public bool ReadOnly { get; set; }
+    // BestFitColumns leaves the width of such a column as it is.
+    public bool FixedWidth { get; set; }
     public bool AllowMoveToCustomizationForm { get; set; } = true;
     public bool ShowInCustomizationForm { get; set; } = true;
   }

@@ -8,8 +8,9 @@ namespace VelneNo.Editor.TextSource
 {
   // The text shown by one or more edits, with its lexer, line styles, notifications and undo
   // history. Changes are found by comparing the text before and after each edit, so typing and
-  // programmatic edits are recorded alike.
-  public class TextSource : ITextNotify
+  // programmatic edits are recorded alike. A text source made as a component of a form (not by
+  // an edit) keeps its text itself.
+  public class TextSource : TextUndoManager, ITextNotify
   {
     private sealed class Change
     {
@@ -26,11 +27,18 @@ namespace VelneNo.Editor.TextSource
     private string lastText = string.Empty;
     private bool undoing;
     private SyntaxLexer lexer;
+    private string ownText = string.Empty;
+
+    public TextSource(System.ComponentModel.IContainer container) : this((SyntaxEdit)null)
+    {
+      container.Add(this);
+    }
 
     public TextSource(SyntaxEdit owner)
     {
       this.owner = owner;
-      edits.Add(owner);
+      if (owner != null)
+        edits.Add(owner);
       Lines = new SyntaxStrings(this);
       LineStyles = new LineStyles(this);
       State = NotifyState.Undo;
@@ -41,7 +49,32 @@ namespace VelneNo.Editor.TextSource
     public LineStyles LineStyles { get; private set; }
     public NotifyState State { get; set; }
     public int UpdateCount { get; private set; }
-    public string Text { get { return owner.Text; } }
+    public string Text
+    {
+      get { return owner != null ? owner.Text : ownText; }
+      set
+      {
+        if (owner != null)
+          owner.Text = value;
+        else
+        {
+          ownText = value ?? string.Empty;
+          OnTextChanged();
+        }
+      }
+    }
+
+    // The index of the last undo entry (-1 when there is nothing to undo) and what it did.
+    public override int GetLastUndoDescription(out string description)
+    {
+      description = null;
+      if (undoStack.Count == 0)
+        return -1;
+      List<Change> group = undoStack.Peek();
+      bool inserted = group.Exists(c => c.Inserted.Length > 0), removed = group.Exists(c => c.Removed.Length > 0);
+      description = inserted && removed ? "Replace" : removed ? "Delete" : "Insert";
+      return undoStack.Count - 1;
+    }
     public bool CanUndo { get { return undoStack.Count > 0; } }
     public bool CanRedo { get { return redoStack.Count > 0; } }
 
@@ -159,7 +192,15 @@ namespace VelneNo.Editor.TextSource
         for (int i = 0; i < group.Count; i++)
         {
           Change c = group[undo ? group.Count - 1 - i : i];
-          owner.ReplaceRange(c.Offset, (undo ? c.Inserted : c.Removed).Length, undo ? c.Removed : c.Inserted);
+          int length = (undo ? c.Inserted : c.Removed).Length;
+          string replacement = undo ? c.Removed : c.Inserted;
+          if (owner != null)
+            owner.ReplaceRange(c.Offset, length, replacement);
+          else
+          {
+            ownText = ownText.Remove(c.Offset, length).Insert(c.Offset, replacement);
+            OnTextChanged();
+          }
         }
       }
       finally

@@ -27,7 +27,7 @@ namespace VelneNo.Syntax.Lexer
     // The text source this lexer is attached to.
     internal TextSource Source { get; set; }
 
-    public IList<LexToken> Tokenize(string text)
+    public virtual IList<LexToken> Tokenize(string text)
     {
       List<LexToken> tokens = new List<LexToken>();
       int i = 0, line = 0, lineStart = 0;

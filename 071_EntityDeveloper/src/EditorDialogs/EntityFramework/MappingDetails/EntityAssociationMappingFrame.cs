@@ -27,7 +27,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.MappingDetails {
 			if ( !this.DesignMode ) {
 				// The code editor replaces the designer control through the ref argument, and the
 				// TextChanged handler is passed so it is attached to the new editor.
-				NetShell.DocumentUtils.CreateCodeEditor(ref tbQueryView, Devart.Shell.ParserType.Sql, new EventHandler<TextChangedEventArgs>(tbQueryView_TextChanged));
+				NetShell.DocumentUtils.CreateCodeEditor(ref tbQueryView, NetShell.ParserType.Sql, new EventHandler<TextChangedEventArgs>(tbQueryView_TextChanged));
 			}
 			// This is subscribed after the swap, so it binds to the control now held in
 			// tbQueryView.

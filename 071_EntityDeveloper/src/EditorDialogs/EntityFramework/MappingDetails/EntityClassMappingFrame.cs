@@ -12,7 +12,6 @@ using EntityDeveloper.EntityFramework.Mapping;
 using EntityDeveloper.EntityFramework.Storage;
 using EntityDeveloper.Mapping;
 using Devart.Shell;
-using Devart.Shell.TextEditor;
 using EntityDeveloper.NetShell;
 
 namespace EntityDeveloper.EditorDialogs.EntityFramework.MappingDetails {
@@ -56,7 +55,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.MappingDetails {
       // The syntax editor is created only outside the designer. It is passed by ref, so the field
       // may point to a different control afterwards.
       if (!DesignMode)
-        DocumentUtils.CreateCodeEditor(ref tbQueryView, ParserType.Sql, tbQueryView_TextChanged);
+        DocumentUtils.CreateCodeEditor(ref tbQueryView, NetShell.ParserType.Sql, tbQueryView_TextChanged);
 
       // Attached after CreateCodeEditor so that the handler lands on whichever control the field
       // holds once creation is done.

@@ -124,7 +124,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
             // mappings.
             if (columnsRegenerated)
             {
-                List<EntityTableMapping> mappings = EntityContextModel.StorageModel.GetEntityMappings(entity);
+                List<EntityTableMapping> mappings = EntityContextModel.StorageModel.GetTableMappings(entity);
                 foreach (EntityTableMapping mapping in mappings)
                     mapping.MappingClass.ClassMapping.TableMappings.Remove(mapping);
             }
@@ -135,7 +135,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
             StorageEntity queryEntity;
             if (!IsEqualColumns(isClosing, out queryEntity))
             {
-                List<EntityTableMapping> mappings = EntityContextModel.StorageModel.GetEntityMappings(entity);
+                List<EntityTableMapping> mappings = EntityContextModel.StorageModel.GetTableMappings(entity);
                 
                 string message;
 

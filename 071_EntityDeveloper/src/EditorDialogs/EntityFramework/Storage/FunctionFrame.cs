@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using System.Linq;
 using EntityDeveloper.Storage;
 using EntityDeveloper.EntityFramework.Storage;

@@ -8,7 +8,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Devart.Shell.Utils;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using System.Linq;
 
 using EntityDeveloper.EntityFramework;

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Data;
 using System.Windows.Forms;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using EntityDeveloper.EntityFramework.Storage;
 
 namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
@@ -65,8 +65,8 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
 
             // When both ends are ZeroOrMore the delete action is disabled and not loaded from the
             // relation.
-            if (ModifiedRelation.Parent.Multiplicity == Multiplicity.ZeroOrMore &&
-                ModifiedRelation.Child.Multiplicity == Multiplicity.ZeroOrMore)
+            if (ModifiedRelation.Parent.Multiplicity == Multiplicity.Many &&
+                ModifiedRelation.Child.Multiplicity == Multiplicity.Many)
             {
                 cbDeleteAction.Enabled = false;
                 lbDeleteAction.Enabled = false;
@@ -293,7 +293,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
         {
             // This refuses a many-to-many link. Resetting to the stored multiplicity raises this
             // handler again, and that value passes the check.
-            if (cbMultiplicity1.SelectedIndex == 0 && ModifiedRelation.Child.Multiplicity == Multiplicity.ZeroOrMore)
+            if (cbMultiplicity1.SelectedIndex == 0 && ModifiedRelation.Child.Multiplicity == Multiplicity.Many)
             {
                  Messages.ShowError(Windows.DialogOwner, "Cannot create many to many constraint.");
                  cbMultiplicity1.SelectedIndex = (int) ModifiedRelation.Parent.Multiplicity;
@@ -301,8 +301,8 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
             }
             ModifiedRelation.Parent.Multiplicity = (Multiplicity)cbMultiplicity1.SelectedIndex;
 
-            if (ModifiedRelation.Parent.Multiplicity == Multiplicity.ZeroOrMore &&
-                ModifiedRelation.Child.Multiplicity == Multiplicity.ZeroOrMore)
+            if (ModifiedRelation.Parent.Multiplicity == Multiplicity.Many &&
+                ModifiedRelation.Child.Multiplicity == Multiplicity.Many)
             {
                 // A link with no single owning end gets no delete action.
                 cbDeleteAction.Text = ChangeAction.None.ToString();
@@ -319,7 +319,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
 
         private void cbMultiplicity2_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (cbMultiplicity2.SelectedIndex == 0 && ModifiedRelation.Parent.Multiplicity == Multiplicity.ZeroOrMore)
+            if (cbMultiplicity2.SelectedIndex == 0 && ModifiedRelation.Parent.Multiplicity == Multiplicity.Many)
             {
                 Messages.ShowError(Windows.DialogOwner, "Cannot create many to many constraint.");
                 cbMultiplicity2.SelectedIndex = (int)ModifiedRelation.Child.Multiplicity;
@@ -328,8 +328,8 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
 
             ModifiedRelation.Child.Multiplicity = (Multiplicity)cbMultiplicity2.SelectedIndex;
 
-            if (ModifiedRelation.Parent.Multiplicity == Multiplicity.ZeroOrMore &&
-                ModifiedRelation.Child.Multiplicity == Multiplicity.ZeroOrMore)
+            if (ModifiedRelation.Parent.Multiplicity == Multiplicity.Many &&
+                ModifiedRelation.Child.Multiplicity == Multiplicity.Many)
             {
                 cbDeleteAction.Text = ChangeAction.None.ToString();
                 cbDeleteAction.Enabled = false;

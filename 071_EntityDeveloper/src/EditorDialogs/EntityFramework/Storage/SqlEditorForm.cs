@@ -3,8 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using EntityDeveloper;
-using Devart.Shell.ServiceManager;
-using Devart.Shell.ServiceManager.Interfaces;
+using static Devart.Shell.ServiceManager;
 
 namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
 {

@@ -419,13 +419,13 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage {
         ApplyViewMode();
         GetCurrentColumnsViewGrid().RefreshDataSource();
         if (currentSelectedColumn != null) {
-          ((IStorageColumnsGrid)(GetCurrentColumnsViewGrid())).SetSelection(currentSelectedColumn);
+          ((IColumnSelector)(GetCurrentColumnsViewGrid())).SetSelection(currentSelectedColumn);
         }
       }
     }
 
     private StorageColumn GetSelectedColumn() {
-      return ((IStorageColumnsGrid)GetCurrentColumnsViewGrid()).SelectedObject as StorageColumn;
+      return ((IColumnSelector)GetCurrentColumnsViewGrid()).SelectedObject as StorageColumn;
     }
 
     private TreeList GetCurrentColumnsViewGrid() {

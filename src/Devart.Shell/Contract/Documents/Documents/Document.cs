@@ -56,6 +56,11 @@ namespace Devart.Shell
         public bool ReadOnly { get; set; }
         public virtual bool Virtual { get { return false; } }
         public virtual bool CanUndo { get { return Modified; } }
+        // A document without an undo manager of its own keeps no redo history and undoes nothing
+        // by itself; documents that keep one override these.
+        public virtual bool CanRedo { get { return false; } }
+        public virtual void Undo() { }
+        public virtual void Redo() { }
         public virtual int ImageId { get { return -1; } }
         public virtual object UndoManager { get { return null; } }
         public virtual Control OutlineControl { get { return null; } }

@@ -13,6 +13,7 @@ namespace Devart.Shell
         bool ReadOnly { get; set; }
         bool Virtual { get; }
         bool CanUndo { get; }
+        bool CanRedo { get; }
         int ImageId { get; }
         object UndoManager { get; }
         Control OutlineControl { get; }
@@ -27,6 +28,8 @@ namespace Devart.Shell
         void Reload(string fileName);
         void Save();
         void SetModified(bool modified);
+        void Undo();
+        void Redo();
         void OpenView(IDocumentView view);
         void OnActiveViewChanging(IDocumentView view, ref bool cancel);
         void OnActiveViewChanged(IDocumentView view);

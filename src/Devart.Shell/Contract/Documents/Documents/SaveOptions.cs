@@ -8,6 +8,8 @@ namespace Devart.Shell
     {
         None = 0,
         SaveIfDirty = 0,
+        // On closing, the user is asked whether to save a modified document.
+        Prompt = SaveIfDirty,
         ProvideNewName = 1,
         ForceSave = 2,
         SaveChanges = ForceSave,

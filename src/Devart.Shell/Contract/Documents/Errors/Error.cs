@@ -24,6 +24,7 @@ namespace Devart.Shell
         public int Column { get { return Span.IsEmpty ? 0 : Span.Start.X + 1; } }
         public Guid EditorFactoryId { get; set; }
         public IErrorProvider ErrorProvider { get; set; }
+        public object Tag { get; set; }
 
         public override string ToString()
         {

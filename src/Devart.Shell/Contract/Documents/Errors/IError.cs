@@ -13,5 +13,7 @@ namespace Devart.Shell
         int Column { get; }
         Guid EditorFactoryId { get; }
         IErrorProvider ErrorProvider { get; set; }
+        // What the error is about (its provider navigates to it).
+        object Tag { get; set; }
     }
 }

@@ -95,7 +95,11 @@ namespace DevExpress.XtraGrid.Views.Base
     protected override void OnGridControlChanged()
     {
       dataController.SetDataSource(GridControl == null ? null : GridControl.DataSource);
+      if (GridControl != null) InitializeDataParameters();
     }
+
+    // The view was given its grid and data: a derived view hooks what it needs of the grid here.
+    protected virtual void InitializeDataParameters() { }
 
     internal void SetDataSource(object source) { dataController.SetDataSource(source); }
 
@@ -187,6 +191,26 @@ namespace DevExpress.XtraGrid.Views.Base
     public void SetRowCellValue(int rowHandle, string fieldName, object value) { SetRowCellValue(rowHandle, Columns[fieldName] ?? TempColumn(fieldName), value); }
     public void SetFocusedRowCellValue(GridColumn column, object value) { SetRowCellValue(focusedRowHandle, column, value); }
     public void SetFocusedRowCellValue(string fieldName, object value) { SetRowCellValue(focusedRowHandle, fieldName, value); }
+
+    // Adds a row to the bound list and focuses it.
+    public virtual void AddNewRow()
+    {
+      if (!UpdateCurrentRow()) return;
+      IBindingList list = dataController.ListSource as IBindingList;
+      if (list == null || !list.AllowNew) return;
+      object row = list.AddNew();
+      dataController.Refresh();
+      int h = GetRowHandle(dataController.ListSource.IndexOf(row));
+      if (h != GridControl.InvalidRowHandle) FocusedRowHandle = h;
+      Invalidate();
+    }
+
+    // Sets the focused cell: the open editor's value when one is open, else the cell itself.
+    public void SetFocusedValue(object value)
+    {
+      if (activeEditor != null) EditingValue = value;
+      else SetRowCellValue(focusedRowHandle, focusedColumn, value);
+    }
 
     // The current row's edit is committed; false when the active editor holds an invalid value.
     public virtual bool UpdateCurrentRow()
@@ -820,18 +844,24 @@ namespace DevExpress.XtraGrid.Views.Base
           TextRenderer.DrawText(g, "...", SystemFonts.DefaultFont, btn, SystemColors.ControlText);
           r.Width -= 19;
         }
-        using (StringFormat sf = app.GetStringFormat())
-        {
-          if (app.TextOptions.WordWrap != WordWrap.Wrap) sf.FormatFlags |= StringFormatFlags.NoWrap;
-          sf.LineAlignment = app.TextOptions.WordWrap == WordWrap.Wrap ? StringAlignment.Near : StringAlignment.Center;
-          cache.DrawString(GetRowCellDisplayText(rowHandle, column), app.GetFont(), cache.GetSolidBrush(app.GetForeColor()), r, sf);
-        }
+        RowCellCustomDrawEventArgs ce = new RowCellCustomDrawEventArgs(cache, r, app, rowHandle, column, value, GetRowCellDisplayText(rowHandle, column));
+        RaiseCustomDrawCell(ce);
+        if (!ce.Handled)
+          using (StringFormat sf = app.GetStringFormat())
+          {
+            if (app.TextOptions.WordWrap != WordWrap.Wrap) sf.FormatFlags |= StringFormatFlags.NoWrap;
+            sf.LineAlignment = app.TextOptions.WordWrap == WordWrap.Wrap ? StringAlignment.Near : StringAlignment.Center;
+            cache.DrawString(ce.DisplayText ?? string.Empty, app.GetFont(), cache.GetSolidBrush(app.GetForeColor()), r, sf);
+          }
       }
       Pen line = cache.GetPen(SystemColors.ControlLight);
       g.DrawLine(line, bounds.Left, bounds.Bottom - 1, bounds.Right - 1, bounds.Bottom - 1);
       if (ShowVertLinesCore) g.DrawLine(line, bounds.Right - 1, bounds.Top, bounds.Right - 1, bounds.Bottom - 1);
       if (focusedCell && controlFocused && ShowFocusRect) ControlPaint.DrawFocusRectangle(g, new Rectangle(bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1));
     }
+
+    // A text cell is about to be painted (GridView raises CustomDrawCell).
+    internal virtual void RaiseCustomDrawCell(RowCellCustomDrawEventArgs e) { }
 
     internal virtual bool ShowFocusRect { get { return true; } }
     internal virtual bool ShowCellButtons(int rowHandle, GridColumn column) { return rowHandle == focusedRowHandle; }

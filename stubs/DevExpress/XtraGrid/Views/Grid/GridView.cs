@@ -74,6 +74,7 @@ namespace DevExpress.XtraGrid.Views.Grid
     public event EventHandler StartGrouping;
     public event EventHandler EndGrouping;
     public event RowCellStyleEventHandler RowCellStyle;
+    public event RowCellCustomDrawEventHandler CustomDrawCell;
     public event CustomRowCellEditEventHandler CustomRowCellEdit;
     public event RowObjectCustomDrawEventHandler CustomDrawGroupRow;
     public event ColumnHeaderCustomDrawEventHandler CustomDrawColumnHeader;
@@ -236,6 +237,8 @@ namespace DevExpress.XtraGrid.Views.Grid
     internal override bool ShowVertLinesCore { get { return OptionsView.ShowVertLines; } }
     internal override bool RowAutoHeightCore { get { return OptionsView.RowAutoHeight; } }
     internal override bool AllowColumnMovingCore { get { return OptionsCustomization.AllowColumnMoving; } }
+    internal override void RaiseCustomDrawCell(RowCellCustomDrawEventArgs e) { if (CustomDrawCell != null) CustomDrawCell(this, e); }
+
     internal override bool ShowFocusRect { get { return FocusRectStyle == DrawFocusRectStyle.CellFocus && OptionsSelection.EnableAppearanceFocusedCell; } }
 
     internal override bool ShowCellButtons(int rowHandle, GridColumn column)

@@ -1,0 +1,13 @@
+namespace Devart.Common.Design
+{
+  // The Visual Studio version installed, as far as the program needs it (its help system).
+  public enum VsVersion
+  {
+    Unknown,
+    Vs2008,
+    Vs2010,
+    Vs2012,
+    Vs2013,
+    Vs2015
+  }
+}

@@ -1,0 +1,160 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
+using Devart.Shell;
+using Backend.Tests.Core;
+using EntityDeveloper;
+using EntityDeveloper.NetShell;
+using EntityDeveloper.Options;
+using EntityDeveloper.Options.Diagram;
+using EntityDeveloper.Project;
+using Xunit;
+
+namespace Backend.Tests.UI
+{
+    // The designer's pages of Tools > Options: edited in the dialog, kept after OK and read back by
+    // a new start.
+    [Collection("Program")]
+    public class OptionsTests
+    {
+        // Answers the first visible modal form of this thread that fits, once it shows.
+        private static Func<Exception> Answer(Func<Form, bool> fits, Action<Form> answer)
+        {
+            Exception failure = null;
+            bool answered = false;
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => !f.InvokeRequired && f.Modal && f.Visible && fits(f));
+                if (form == null)
+                    return;
+                timer.Dispose();
+                answered = true;
+                try { answer(form); }
+                catch (Exception ex) { failure = ex; form.Close(); }
+            };
+            timer.Start();
+            return () => failure ?? (answered ? null : new Exception("the dialog was not shown"));
+        }
+
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).Single();
+        }
+
+        // Opens Tools > Options, lets edit change the designer's pages (selected by their path
+        // under the designer's node) and confirms with OK.
+        private static void EditOptions(Action<Form, Action<string>> edit)
+        {
+            Func<Exception> result = Answer(f => f.Name == "OptionsForm", form =>
+            {
+                TreeView tree = Find<TreeView>(form, "treeView");
+                TreeNode root = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Entity Developer");
+                edit(form, path =>
+                {
+                    TreeNode node = root;
+                    foreach (string part in path.Split('\\'))
+                        node = node.Nodes.Cast<TreeNode>().Single(n => n.Text == part);
+                    tree.SelectedNode = node;
+                });
+                Find<Button>(form, "btOK").PerformClick();
+            });
+            ServiceManager.Commands.InvokeCommand("Options", "Standard", null);
+            Assert.Null(result());
+        }
+
+        [Fact]
+        public void ServerPage_FlagAndNewTypeMappingRule_AreKeptForNextStart()
+        {
+            int rules = 0;
+            ShellRunner.Run(mainForm => EditOptions((form, select) =>
+            {
+                select(@"Servers\MySQL");
+                rules = ((ServersOptionsGroup)ServiceManager.Options.GetOptionGroup("ServersOptions")).MySqlServerOptions.TypeMappingRules.Count;
+                Find<CheckEdit>(form, "chbCaseSensitive").Checked = true;
+                Func<Exception> ruleForm = Answer(f => f.Name == "TypeMappingRuleForm", dialog =>
+                {
+                    Find<ComboBoxEdit>(dialog, "cbServerType").Text = "tinytext";
+                    Find<ComboBoxEdit>(dialog, "cbNetType").Text = "String";
+                    Find<Button>(dialog, "btOk").PerformClick();
+                });
+                Find<Button>(form, "btAddRule").PerformClick();
+                Assert.Null(ruleForm());
+            }));
+            ShellRunner.Run(mainForm =>
+            {
+                MySqlServerOptions mySql = ((ServersOptionsGroup)ServiceManager.Options.GetOptionGroup("ServersOptions")).MySqlServerOptions;
+                Assert.True(mySql.IdentifierCaseSensitive);
+                Assert.Equal(rules + 1, mySql.TypeMappingRules.Count);
+                Assert.Equal(typeof(string), mySql.TypeMappingRules.Last().Type);
+            });
+        }
+
+        [Fact]
+        public void GeneralAndNHibernatePages_ChangesAreKeptForNextStart()
+        {
+            bool checkUpdates = true;
+            ShellRunner.Run(mainForm => EditOptions((form, select) =>
+            {
+                select("General");
+                CheckEdit check = Find<CheckEdit>(form, "chkCheckUpdates");
+                checkUpdates = !check.Checked;
+                check.Checked = checkUpdates;
+                select("NHibernate");
+                Find<TextEdit>(form, "tbNhibernateAssembliesPath").Text = "/opt/nhibernate";
+            }));
+            ShellRunner.Run(mainForm =>
+            {
+                Assert.Equal(checkUpdates, ServiceManager.Options.GetValue("GeneralOptions", "CheckUpdatesOnStartup"));
+                Assert.Equal("/opt/nhibernate", ServiceManager.Options.GetValue("NHibernateOptions", "NHibernateAssembliesPath"));
+            });
+        }
+
+        [Fact]
+        public void DiagramPages_NotationAndPageDefaults_AreKeptForNextStart()
+        {
+            ShellRunner.Run(mainForm => EditOptions((form, select) =>
+            {
+                select(@"Diagram\General");
+                select(@"Diagram\Page");
+                Find<CheckEdit>(form, "chbLandscape").Checked = true;
+                select(@"Diagram\Print");
+                select(@"Diagram\Default Document");
+                Find<ComboBoxEdit>(form, "cbSkin").SelectedIndex = (int)SkinType.Classic;
+            }));
+            ShellRunner.Run(mainForm =>
+            {
+                EdDiagramOptionsGroup group = (EdDiagramOptionsGroup)ServiceManager.Options.GetOptionGroup("Diagram");
+                Assert.Equal(SkinType.Classic, group.DocumentOptions.SkinType);
+                Assert.True(group.PageOptions.IsLandscape);
+            });
+        }
+
+        [Fact]
+        public void DiagramOptionsCommand_DialogChangesTheActiveDiagramOnOk()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "op_" + Guid.NewGuid().ToString("N") + ".stm");
+            ShellRunner.Run(mainForm =>
+            {
+                ContextModel model = new StoreDescriptor().CreateContextModel();
+                model.Name = "Shop";
+                Services.GetModelSerializer(model).Save(file);
+                ModelProjectManager.Current.CreateProject(file, model, false).CreateDiagram("ShopDiagram", model.Classes.ToList(), true);
+                EdDiagramOptions options = ((EdDocument)ServiceManager.Documents.ActiveDocument).Diagram.GetService<EdDiagramOptions>();
+                Assert.NotEqual(SkinType.Simple, options.SkinType);
+                Func<Exception> result = Answer(f => f.GetType().Name == "OptionsForm", form =>
+                {
+                    Find<ComboBoxEdit>(form, "cbSkin").SelectedIndex = (int)SkinType.Simple;
+                    Find<Button>(form, "btOk").PerformClick();
+                });
+                ServiceManager.Commands.InvokeCommand("DiagramOptions", "EdDiagramCommands", null);
+                Assert.Null(result());
+                Assert.Equal(SkinType.Simple, options.SkinType);
+            });
+            foreach (string f in Directory.GetFiles(Path.GetDirectoryName(file), Path.GetFileNameWithoutExtension(file) + "*"))
+                File.Delete(f);
+        }
+    }
+}
