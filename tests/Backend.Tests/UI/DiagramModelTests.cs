@@ -181,21 +181,18 @@ namespace Backend.Tests.UI
             {
                 ContextModel model = project.Model;
                 ControllerService controllers = diagram.ControllerService;
-                ActionService actions = controllers.InteractionService.ActionService;
-                // Cut takes the shape off the diagram (the class stays in the model); Paste puts it back.
+                // Edit > Cut takes the shape off the diagram (the class stays in the model); Paste puts it back.
                 controllers.SelectionService.SetSelection(Shape(diagram, "Customer"));
-                Assert.True(actions.GetAction<CutAction>().Execute(Shape(diagram, "Customer")));
+                Invoke("Cut", "Standard");
                 Assert.Null(Shape(diagram, "Customer"));
-                Assert.True(actions.GetAction<EdPasteAction>().Execute(controllers.RootController));
+                Assert.Contains(model.Classes, c => c.Name == "Customer");
+                Invoke("Paste", "Standard");
                 Assert.NotNull(Shape(diagram, "Customer"));
 
-                // Edit > Find in Model opens the Find window.
-                Invoke("Find", "EdEditCommands");
-                Assert.True(FindReplaceHelper.FindReplaceWindow.Visible);
-
-                // Delete removes the class from the model with its shape; Undo and Redo (Edit menu)
+                // Edit > Delete removes the selected class from the model with its shape; Undo and Redo
                 // bring it back and take it away again.
-                Assert.True(Shape(diagram, "Customer").Execute(new DomainDeleteCommand(false)));
+                controllers.SelectionService.SetSelection(Shape(diagram, "Customer"));
+                Invoke("Delete", "Standard");
                 Assert.DoesNotContain(model.Classes, c => c.Name == "Customer");
                 Assert.Null(Shape(diagram, "Customer"));
                 Assert.Equal(CommandStatus.Handled, Invoke("Undo", "Standard"));
@@ -204,6 +201,14 @@ namespace Backend.Tests.UI
                 Assert.Equal(CommandStatus.Handled, Invoke("Redo", "Standard"));
                 Assert.DoesNotContain(model.Classes, c => c.Name == "Customer");
                 Assert.Null(Shape(diagram, "Customer"));
+
+                // Edit > Find in Model: the Find window searches the names in the model.
+                Invoke("Find", "EdEditCommands");
+                Assert.True(FindReplaceHelper.FindReplaceWindow.Visible);
+                typeof(FindReplaceControl).GetProperty("FindWhat", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(FindReplaceHelper.FindReplaceControl, "order");
+                var found = new System.Collections.Generic.List<ISearchResult>();
+                FindReplaceHelper.FindAll(found);
+                Assert.Equal(new[] { "Order", "OrderId" }, found.Cast<Devart.Shell.Utils.SearchResult>().Select(r => r.LineText));
             });
         }
     }

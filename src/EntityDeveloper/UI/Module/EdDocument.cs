@@ -51,6 +51,34 @@ namespace EntityDeveloper.NetShell
             RegisterAction<AddStampAction>("AddStamp", "EdModelCommands");
             RegisterAction<SelectAssociationAction>("SelectAssociation", "EdModelCommands");
             RegisterAction<SelectRelationClassAction>("SelectRelationClass", "EdModelCommands");
+            // Edit > Cut, Copy, Paste act on the diagram's shapes; Delete deletes their elements from the model.
+            RegisterAction<CutAction>("Cut", "Standard");
+            RegisterAction<CopyAction>("Copy", "Standard");
+            RegisterCommandHandlers("Paste", "Standard",
+                delegate(ICommand command, ref CommandStatus status, object instance) { Actions.GetAction<EdPasteAction>().Execute(control.Diagram.ControllerService.RootController); },
+                delegate(ICommand command, ref CommandStatus status, object instance) { Enable(command, ref status, Actions.GetAction<EdPasteAction>().IsEnabled(control.Diagram.ControllerService.RootController)); });
+            RegisterCommandHandlers("Delete", "Standard", Delete_Invoke,
+                delegate(ICommand command, ref CommandStatus status, object instance) { Enable(command, ref status, DeletableSelection().Any()); });
+        }
+
+        // While a name is typed in place on the diagram the commands are left to the text box.
+        private void Enable(ICommand command, ref CommandStatus status, bool enabled)
+        {
+            if (control.Diagram.Controls.OfType<TextBox>().Any(t => t.Focused))
+                status = CommandStatus.NotHandled;
+            else
+                command.Enabled = enabled;
+        }
+
+        private Controller[] DeletableSelection()
+        {
+            return control.Diagram.ControllerService.SelectionService.Selections.Where(c => c.IsCommandSupported(new DomainDeleteCommand())).ToArray();
+        }
+
+        private void Delete_Invoke(ICommand command, ref CommandStatus status, object instance)
+        {
+            foreach (Controller c in DeletableSelection())
+                c.Execute(new DomainDeleteCommand(false));
         }
 
         // A command that runs a diagram action on the primary selection, enabled as the action says.
@@ -60,7 +88,7 @@ namespace EntityDeveloper.NetShell
                 delegate(ICommand command, ref CommandStatus status, object instance) { Actions.ExecuteAction<T>(); },
                 delegate(ICommand command, ref CommandStatus status, object instance)
                 {
-                    command.Enabled = Actions.GetAction<T>().IsEnabled(control.Diagram.ControllerService.SelectionService.PrimarySelection);
+                    Enable(command, ref status, Actions.GetAction<T>().IsEnabled(control.Diagram.ControllerService.SelectionService.PrimarySelection));
                 });
         }
 
@@ -211,14 +239,16 @@ namespace EntityDeveloper.NetShell
         }
 
         // The view of the document: the diagram control filling the window.
-        private sealed class DiagramViewControl : UserControl, IDocumentViewControl
+        private sealed class DiagramViewControl : UserControl, IDocumentViewControl, ITextSearchProvider
         {
             private readonly EdDocument document;
             private readonly Diagram diagram = new Diagram();
+            private readonly ModelSearch search;
 
             public DiagramViewControl(EdDocument document)
             {
                 this.document = document;
+                search = new ModelSearch(document);
                 diagram.Dock = DockStyle.Fill;
                 Controls.Add(diagram);
             }
@@ -252,6 +282,12 @@ namespace EntityDeveloper.NetShell
             void IDocumentViewControl.SaveToXml(XmlWriter writer)
             {
             }
+
+            // Find searches the names in the model (Find in Model).
+            int ITextSearchProvider.ItemCount { get { return 1; } }
+            ITextSearchProvider ITextSearchProvider.NextTarget { get { return null; } }
+            ITextSearchProvider ITextSearchProvider.SearchTarget { get { return search; } }
+            void ITextSearchProvider.SetSearchFilter(string filter) { }
 
             event EventHandler IDocumentViewControl.Changed
             {

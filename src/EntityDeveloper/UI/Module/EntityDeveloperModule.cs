@@ -105,6 +105,8 @@ namespace EntityDeveloper.NetShell
             commandTarget.RegisterCommandHandlers("UpdateToDatabase", "EdModelCommands", UpdateWizard_Invoke, ActiveProject_Update);
             commandTarget.RegisterCommandHandlers("GenerateDatabaseScript", "EdModelCommands", UpdateWizard_Invoke, ActiveProject_Update);
             commandTarget.RegisterCommandHandlers("ModelSettings", "EdModelCommands", ModelSettings_Invoke, ActiveProject_Update);
+            commandTarget.RegisterCommandHandlers("Validate", "EdModelCommands", Validate_Invoke, ActiveProject_Update);
+            commandTarget.RegisterCommandHandlers("Generate", "EdModelCommands", Generate_Invoke, ActiveProject_Update);
             ((IFilterCommands)ServiceManager.Shell).AddCommandsFilter(commandTarget);
 
             ServiceManager.Documents.DocumentActivated += Documents_DocumentActivated;
@@ -216,6 +218,34 @@ namespace EntityDeveloper.NetShell
             ModelProject project = ModelProjectManager.Current.ActiveProject;
             if (project != null)
                 project.Model.GetDialogProvider().ShowModelSettingsDialog();
+        }
+
+        // Model > Validate: the model's validator lists its errors and warnings in the Error List.
+        private static void Validate_Invoke(ICommand command, ref CommandStatus status, object instance)
+        {
+            ModelProject project = ModelProjectManager.Current.ActiveProject;
+            if (project == null)
+                return;
+            project.Model.Validator.Validate();
+            Services.GetErrorListService().ActivateErrorWindow();
+        }
+
+        // Model > Generate Code: the model's used templates write their files beside the model.
+        private static void Generate_Invoke(ICommand command, ref CommandStatus status, object instance)
+        {
+            ModelProject project = ModelProjectManager.Current.ActiveProject;
+            if (project != null)
+                new ModelCodeGenerationService(project.Model).Generate();
+        }
+
+        private sealed class ModelCodeGenerationService : StandaloneCodeGenerationService
+        {
+            public ModelCodeGenerationService(ContextModel model) : base(model) { }
+
+            public void Generate()
+            {
+                Generate(true, Model.Settings.Templates.Where(t => t.IsUsed));
+            }
         }
 
         // The project of the active model document becomes the active project.
