@@ -9,7 +9,7 @@ namespace EntityDeveloper.UpdatingServices
 	/// </summary>
 	public abstract class DifferenciesRejector : DifferenciesVisitor
 	{
-		public virtual void Visit(DbDatabaseDifference databaseDiff, ContextModel model, ModelToDbObjectConverterBase converter)
+		public virtual void Visit(DbDatabaseDifference databaseDiff, ContextModel model, ModelToDbObjectConverterBase converter, bool isDatabaseSource = false)
 		{
 			if (databaseDiff == null)
 				throw new System.ArgumentNullException("databaseDiff");

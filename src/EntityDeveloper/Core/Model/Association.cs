@@ -8,8 +8,8 @@ namespace EntityDeveloper
   [DataContract(IsReference = true)]
   public abstract class Association : AttributedModelObject, IReferentialConstraint
   {
-    [DataMember] private RelationProperty parent;
-    [DataMember] private RelationProperty child;
+    [DataMember] protected RelationProperty parent;
+    [DataMember] protected RelationProperty child;
 
     protected Association()
     {
@@ -60,6 +60,12 @@ namespace EntityDeveloper
     public virtual List<string> GetWarnings()
     {
       return new List<string>();
+    }
+
+    // Called before the association leaves the model. Its ends are derived from the model's
+    // associations and go with it; an ORM drops here what else refers to them (mappings).
+    public virtual void RemoveRelationProperties()
+    {
     }
 
     public virtual bool CanBeConvertedToInheritance()

@@ -26,7 +26,7 @@ namespace EntityDeveloper
     [DataMember]
     private readonly Devart.ObjectModel.ObservableCollection<EnumType> enumTypes = new Devart.ObjectModel.ObservableCollection<EnumType>();
     private ModelSettings settings;
-    private Connection connection = new Connection();
+    protected Connection connection = new Connection();
     private string fullFileName = string.Empty;
     private ExtendedPropertiesStorage extendedPropertiesStorage;
 
@@ -270,6 +270,12 @@ namespace EntityDeveloper
     }
 
     // Takes off every attribute of the type from the model's objects.
+    // Called for each member of a removed complex type that a class's property newProperty takes
+    // over (complexProperty: the class's property of that type); an ORM moves its mappings.
+    protected virtual void ProcessClassWhenRemovedComplexType(Class cls, Property complexProperty, Property processedProperty, Property newProperty)
+    {
+    }
+
     public void RemoveAttributeType(AttributeType type)
     {
       RemoveAttributes(v => v.Constructor.AttributeType == type);

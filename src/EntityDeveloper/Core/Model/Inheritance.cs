@@ -8,8 +8,8 @@ namespace EntityDeveloper
   [DataContract(IsReference = true)]
   public abstract class Inheritance : AttributedModelObject
   {
-    [DataMember] private Class baseClass;
-    [DataMember] private Class derivedClass;
+    [DataMember] protected Class baseClass;
+    [DataMember] protected Class derivedClass;
 
     [Browsable(false)]
     public Class BaseClass

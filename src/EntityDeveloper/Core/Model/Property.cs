@@ -10,10 +10,10 @@ namespace EntityDeveloper
   public abstract class Property : AttributedModelObject
   {
     [DataMember] private BaseClass parentClass;
-    [DataMember] private object type = "String";
-    [DataMember] private bool primaryKey;
-    [DataMember] private MemberInheritanceModifier inheritanceModifier;
-    [DataMember] private bool nullable = true;
+    [DataMember] protected object type = "String";
+    [DataMember] protected bool primaryKey;
+    [DataMember] protected MemberInheritanceModifier inheritanceModifier;
+    [DataMember] protected bool nullable = true;
     [DataMember] private int maxLength = -1;
     [DataMember] private int precision = -1;
     [DataMember] private int scale = -1;
@@ -22,7 +22,7 @@ namespace EntityDeveloper
     [DataMember] private string defaultValue = string.Empty;
     [DataMember] private string displayName = string.Empty;
     [DataMember] private IdGenerator idGenerator;
-    [DataMember] private bool validateRequired;
+    [DataMember] protected bool validateRequired;
     [DataMember] private int? validateMinLength;
     [DataMember] private int? validateMaxLength;
     [DataMember] private string validateMinValue;

@@ -12,7 +12,7 @@ namespace EntityDeveloper
     [DataMember] private Multiplicity multiplicity = Multiplicity.One;
     [DataMember] private Association association;
     [DataMember] private readonly Devart.ObjectModel.ObservableCollection<Property> properties = new Devart.ObjectModel.ObservableCollection<Property>();
-    [DataMember] private bool generate = true;
+    [DataMember] protected bool generate = true;
 
     [Browsable(false)]
     public Association Association

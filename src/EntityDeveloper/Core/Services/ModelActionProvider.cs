@@ -323,6 +323,34 @@ namespace EntityDeveloper
       return files;
     }
 
+    // Adds the database objects (tables and views, procedures and functions) to the model through
+    // its model builder, as one undo step; returns the classes and methods made.
+    public virtual List<ModelObjectBase> AddDbObjectsToModel(List<DbSchemaObject> dbObjects)
+    {
+      List<ModelObjectBase> added = new List<ModelObjectBase>();
+      UpdatingServices.ModelBuilder builder = Services.GetModelBuilder(Model);
+      UndoHelper.ExecuteInTransaction("Add Objects From Database", () =>
+      {
+        int journalStart = builder.Journal.Count;
+        List<DbTableBase> tables = dbObjects.OfType<DbTableBase>().ToList();
+        foreach (DbTableBase table in tables)
+          builder.AddTable(table);
+        foreach (DbForeignKey foreignKey in tables.OfType<DbTable>().SelectMany(t => t.ForeignKeys).Where(fk => tables.Contains(fk.ReferencedTable)))
+          builder.AddForeignKey(foreignKey);
+        foreach (DbProcedureBase procedure in dbObjects.OfType<DbProcedureBase>())
+          builder.AddProcedure(procedure, false);
+        added.AddRange(builder.Journal.Skip(journalStart).Select(item => item.Object).OfType<ModelObjectBase>().Where(o => o is BaseClass || o is Method).Distinct());
+        return added.Count > 0;
+      });
+      return added;
+    }
+
+    // Adds the database objects to the model's storage part; a model without one adds nothing.
+    public virtual List<ModelObjectBase> AddDbObjectsToStorageModel(List<DbSchemaObject> dbObjects)
+    {
+      return new List<ModelObjectBase>();
+    }
+
     // Removes a model object with what depends on it, as one undo step.
     public virtual bool DeleteObject(object o, bool deleteWithStorage)
     {
@@ -342,7 +370,10 @@ namespace EntityDeveloper
         if (o is EnumType)
           return Model.EnumTypes.Remove((EnumType)o);
         if (o is Association)
+        {
+          ((Association)o).RemoveRelationProperties();
           return Model.Associations.Remove((Association)o);
+        }
         if (o is Inheritance)
           return Model.RemoveInheritance((Inheritance)o);
         if (o is Method)

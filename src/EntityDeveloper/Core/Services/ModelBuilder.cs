@@ -447,6 +447,12 @@ namespace EntityDeveloper.UpdatingServices
 
     #region Mapping
 
+    // Adds the object with the comment (empty when there is nothing to say) to the journal.
+    protected void LogAction(object obj, string comment)
+    {
+      journal.Add(new JournalItem(obj, comment));
+    }
+
     private void Map(DbObject dbObject, ModelObjectBase modelObject, string comment)
     {
       mappedObjects[dbObject] = modelObject;

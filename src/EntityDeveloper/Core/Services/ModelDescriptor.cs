@@ -22,6 +22,9 @@ namespace EntityDeveloper
     protected virtual ISearchService CreateSearchService() { return null; }
     protected virtual ModelQueryExecutorService CreateQueryExecutorService() { return null; }
     protected virtual ModelBuilder CreateModelBuilder(ContextModel contextModel) { return null; }
+    // The object-model services (walker, Oids, delete action) of a model of this ORM.
+    protected virtual SchemaModelServices CreateModelServices(ContextModel contextModel) { return new SchemaModelServices(contextModel); }
+    public SchemaModelServices GetModelServices(ContextModel contextModel) { return CreateModelServices(contextModel); }
 
     public abstract ModelMapper CreateModelMapper(ContextModel contextModel);
     public abstract ModelClassesSorter CreateModelClassesSorter(ContextModel model);

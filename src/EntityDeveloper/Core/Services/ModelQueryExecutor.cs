@@ -15,6 +15,7 @@ namespace EntityDeveloper
   {
     private readonly ContextModel model;
     private string tempFolder;
+    private static int executionCount;
 
     protected ModelQueryExecutor(ContextModel contextModel)
     {
@@ -40,6 +41,11 @@ namespace EntityDeveloper
 
     // The result object of the last run and the SQL it executed.
     public object Result { get; private set; }
+
+    protected int ExecutionCount
+    {
+      get { return executionCount; }
+    }
 
     public string ExecutedSql { get; private set; }
 
@@ -83,6 +89,7 @@ namespace EntityDeveloper
     protected Assembly Prepare(string query, QueryType queryType)
     {
       PreloadRequiredAssemblies();
+      System.Threading.Interlocked.Increment(ref executionCount);
       PrepareNamespace(model);
       List<OutputFile> files;
       try

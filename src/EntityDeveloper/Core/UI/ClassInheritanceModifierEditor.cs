@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Forms;
@@ -10,6 +12,15 @@ namespace EntityDeveloper
   // property's converter names it.
   public class ClassInheritanceModifierEditor : UITypeEditor
   {
+    // The classes being edited (several when more are selected in the property grid).
+    protected List<Class> parents = new List<Class>();
+
+    // Applies the chosen modifier; the property grid sets it when this does nothing, an ORM applies
+    // it through its action provider.
+    public virtual void SetValue(object value)
+    {
+    }
+
     public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
     {
       return UITypeEditorEditStyle.DropDown;
@@ -29,7 +40,12 @@ namespace EntityDeveloper
       list.SelectedItem = value;
       list.Click += (s, e) => service.CloseDropDown();
       service.DropDownControl(list);
-      return list.SelectedItem ?? value;
+      object selected = list.SelectedItem ?? value;
+      object[] instances = context != null ? (context.Instance as object[] ?? new[] { context.Instance }) : new object[0];
+      parents = instances.OfType<Class>().ToList();
+      if (!Equals(selected, value))
+        SetValue(selected);
+      return selected;
     }
   }
 }
