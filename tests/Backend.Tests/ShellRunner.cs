@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using Devart.Shell;
@@ -14,6 +15,16 @@ namespace Backend.Tests
     /// program reported.
     internal static class ShellRunner
     {
+        // Each test run starts from a new install: its own machine registry (Mono reads
+        // MONO_REGISTRY_PATH when first used) and config folder, and no user settings of the program.
+        static ShellRunner()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "backend-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(dir, "registry"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dir, "config"));
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(@"Software\Vendor\ORM Model Designer", false);
+        }
+
         public static void Run(Action<IMainForm> check)
         {
             Exception failure = null;
