@@ -15,7 +15,8 @@ namespace EntityDeveloper
 		Restrict,
 		NoAction,
 		SetNULL,
-		SetDefault
+		SetDefault,
+		SetNull = SetNULL
 	}
 
 	public enum FunctionType
@@ -23,7 +24,11 @@ namespace EntityDeveloper
 		StoredProcedure,
 		ScalarValuedFunction,
 		TableValuedFunction,
-		PipelinedFunction
+		PipelinedFunction,
+		ScalarFunction = ScalarValuedFunction,
+		TableValuedCollectionFunction = TableValuedFunction,
+		CollectionFunction,
+		InlineTableValuedFunction
 	}
 	#endregion	
 }

@@ -12,5 +12,9 @@ namespace EntityDeveloper
 		GenerateDimensions = 0x01,
 		GenerateDetails = 0x02,
 		IncludeDefault = 0x04,
+		OverrideLength = 0x08,
+		OverridePrecision = 0x10,
+		SkipZeroLength = 0x20,
+		ConvertMaxLengthPropertyType = 0x40,
 	}
 }

@@ -6,6 +6,7 @@ namespace EntityDeveloper
 	public enum ConnectionStorage
 	{
 		Model = 0,
+		ModelFile = Model,
 		EntityDeveloper = 1,
 		EnvironmentVariable = 2
 	}

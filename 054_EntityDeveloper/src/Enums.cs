@@ -27,14 +27,16 @@ namespace EntityDeveloper
         ProtectedInternal,
         Internal,
         Protected,
-        Private
+        Private,
+        Never
     }
 
     public enum ClassInheritanceModifier
     {
         None,
         Abstract,
-        Sealed
+        Sealed,
+        NoneAndFinal
     }
 
     /// <summary>
@@ -51,7 +53,8 @@ namespace EntityDeveloper
         Virtual,
         [Description("Sealed Override")]
         SealedOverride,
-        Abstract
+        Abstract,
+        Unchanged
     }
 
     /// <summary>
@@ -76,7 +79,14 @@ namespace EntityDeveloper
     {
         TPH,
         TPT,
-        TPC
+        TPC,
+        // Spellings the EF Core plug-in uses for the same three kinds.
+        TablePerHierarchy = TPH,
+        TablePerType = TPT,
+        TablePerConcreteType = TPC,
+        TablePerClassHierarchy = TPH,
+        // TPH whose base class is left out of the context's entity sets.
+        TablePerHierarchyContextWithoutEntity
     }
 
     public enum MethodType
@@ -85,21 +95,47 @@ namespace EntityDeveloper
         ScalarResult,
         EntityResult,
         ValueTypeResult,
-        MultipleResult
+        MultipleResult,
+        // Spellings the ORM plug-ins use: the same kinds under their names, and kinds of their own.
+        Void = Procedure,
+        NoResult = Procedure,
+        Execute = Procedure,
+        Scalar = ScalarResult,
+        ExecuteScalar = ScalarResult,
+        EntityType = EntityResult,
+        PrimitiveType = ValueTypeResult,
+        MultiEntityType = MultipleResult,
+        MultipleResults = MultipleResult,
+        ExecuteMultiStoreQuery = MultipleResult,
+        ComplexType,
+        Function,
+        Collection,
+        ExecuteReader,
+        ExecuteStoreQuery
     }
 
     public enum Multiplicity
     {
         Many,
         ZeroOrOne,
-        One
+        One,
+        // One or many (1..*).
+        OneToMany
     }
 
     public enum Cardinality
     {
         OneToMany,
         OneToOne,
-        ManyToMany
+        ManyToMany,
+        // The EF Core plug-in's finer kinds (which end may be empty) and its unset values.
+        ZeroOrOneToZeroOrOne,
+        ZeroOrOneToZeroOrMany,
+        ZeroOrManyToZeroOrMany,
+        OneOrOne,
+        ManyOrMany,
+        None,
+        Unknown
     }
 
     /// <summary>
@@ -152,7 +188,8 @@ namespace EntityDeveloper
     public enum RowVersion
     {
         Current,
-        Original
+        Original,
+        None
     }
 
     public enum ValidationFormat
@@ -184,7 +221,9 @@ namespace EntityDeveloper
     public enum TemplateDescriptorAction
     {
         Link,
-        Copy
+        Copy,
+        Generate,
+        Add
     }
 
     public enum NameCase
@@ -197,20 +236,86 @@ namespace EntityDeveloper
         Upper
     }
     
+    /// <summary>
+    /// Numbered so that later versions compare greater: the .NET Framework versions first, then the
+    /// other platforms, then .NET Core and .NET.
+    /// </summary>
     public enum TargetFramework
     {
-        Net35,
-        Net40,
-        Net45,
-        WinPhone,
-        Silverlight,
-        Metro,
+        NetFx30 = 0,
+        Net35 = 1,
+        NetFx40Client = 2,
+        Net40 = 3,
+        Net45 = 4,
+        NetFramework451 = 5,
+        Framework4_6 = 6,
+        NetFramework4_8 = 7,
+        WinPhone = 20,
+        Silverlight = 21,
+        Metro = 22,
+        NetCore10 = 30,
+        NetCore20 = 31,
+        NetCore21 = 32,
+        NetCore30 = 33,
+        Net5 = 34,
+        Net6 = 35,
+        Net7 = 36,
+        Net8 = 37,
+        NetFx35 = Net35,
+        NetFramework4_0 = Net40,
+        NetFramework4_5 = Net45,
+        NetFramework45 = Net45,
+        NetFx45 = Net45,
+        DotNetFramework46 = Framework4_6,
+        DotNetFramework451 = NetFramework451,
+        DotNetDefault = NetFramework4_8,
+        NetCore = NetCore30,
+        Net5_0 = Net5,
+        Net6_0 = Net6,
+        Net7_0 = Net7,
+        Net8_0 = Net8,
+        DotNet5 = Net5,
+        DotNet6 = Net6,
+        DotNet7 = Net7,
+        DotNet8 = Net8
+    }
+
+    public static class TargetFrameworkExtensions
+    {
+        // .NET Core 1.0 up to .NET 8.
+        public static bool IsNetCore(this TargetFramework targetFramework)
+        {
+            return targetFramework >= TargetFramework.NetCore10 && targetFramework <= TargetFramework.Net8;
+        }
+
+        // The full .NET Framework (not Silverlight, Windows Phone, Windows Store or .NET Core).
+        public static bool IsDotNet(this TargetFramework targetFramework)
+        {
+            switch (targetFramework)
+            {
+                case TargetFramework.Net35:
+                case TargetFramework.Net40:
+                case TargetFramework.Net45:
+                case TargetFramework.NetFx30:
+                case TargetFramework.NetFx40Client:
+                case TargetFramework.NetFramework451:
+                case TargetFramework.Framework4_6:
+                case TargetFramework.NetFramework4_8:
+                    return true;
+                default:
+                    return false;
+            }
+        }
     }
 
     public enum QueryType
     {
         LINQ,
-        Text
+        Text,
+        Linq = LINQ,
+        Sql = Text,
+        Regular = Text,
+        EntitySql
     }
 
     /// <summary>
@@ -220,6 +325,9 @@ namespace EntityDeveloper
     {
         DataAndSql = 1,
         CodeFirstMetadata,
+        ReturnResult,
+        AlreadyOpenRawTypesOnly,
+        EntityFrameworkCore
     }
 
     public enum ValidationErrorSerevity

@@ -38,5 +38,17 @@ namespace EntityDeveloper.UpdatingServices
 		IsUnsigned = 0x4000,
 
 		Comment = 0x8000,
+		PrimaryKey = 0x10000,
+		Name = 0x20000,
+		SequenceName = 0x40000,
+		IdentityIncrement = 0x80000,
+		ComputedColumnExpression = 0x100000,
+
+		// Spellings the ORM plug-ins use for the elements above.
+		DataType = ServerDataType,
+		IsNullable = Nullable,
+		IsUnicode = Unicode,
+		Length = MaxLength,
+		Default = DefaultValue,
 	}
 }

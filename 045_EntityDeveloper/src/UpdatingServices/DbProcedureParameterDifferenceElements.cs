@@ -17,5 +17,7 @@ namespace EntityDeveloper.UpdatingServices
 		Position = 0x20,
 		IsUnsigned = 0x40,
 		Comment = 0x80,
+		Name = 0x100,
+		Direction = ParameterDirection,
 	}
 }

@@ -95,7 +95,7 @@ namespace EntityDeveloper.EditorDialogs
 		/// Assigns the text box's text to a public instance property found by name through
 		/// reflection.
 		/// </summary>
-		protected void CheckPropertyFromTextBox(object obj, string propertyName, TextBox after, string customText)
+		protected void CheckPropertyFromTextBox(object obj, string propertyName, TextBox after, string customText = null)
 		{
 			try
 			{

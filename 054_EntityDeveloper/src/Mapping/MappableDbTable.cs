@@ -10,7 +10,9 @@ namespace EntityDeveloper.Mapping
     {
         Custom,
         Default,
-        None
+        None,
+        NotMapped = None,
+        Remove
     }
 
     /// <summary>

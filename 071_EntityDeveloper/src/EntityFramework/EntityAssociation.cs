@@ -50,7 +50,7 @@ namespace EntityDeveloper.EntityFramework
             // End 1 starts with multiplicity OneMany; End 2 keeps its default.
             parent = new EntityRelationProperty(this)
             {
-                Multiplicity = Multiplicity.OneMany
+                Multiplicity = Multiplicity.OneToMany
             };
             child = new EntityRelationProperty(this);
             c = new EntityAssociationMapping(this);

@@ -67,7 +67,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
                 chbPreserveSchemaName.Checked = entityContextModel.Settings.PreserveSchemaName;
                 cbDetectManyToMany.Checked = entityContextModel.Settings.DetectManyToManyAssociations;
                 chbDetectTPTInheritance.Checked = entityContextModel.Settings.DetectTPTInheritance;
-                chbUseDatabaseComments.Checked = entityContextModel.Settings.UseDatabaseСomments;
+                chbUseDatabaseComments.Checked = entityContextModel.Settings.UseDatabaseComments;
                 chbDetectFunctionBasedColumnDefault.Checked = entityContextModel.Settings.DetectFunctionBasedColumnDefault;
                 chbValidateOnBuild.Checked = entityContextModel.ValidateOnBuild;
 
@@ -140,7 +140,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
             entityContextModel.Settings.PreserveSchemaName = chbPreserveSchemaName.Checked;
             entityContextModel.Settings.DetectManyToManyAssociations = cbDetectManyToMany.Checked;
             entityContextModel.Settings.DetectTPTInheritance = chbDetectTPTInheritance.Checked;
-            entityContextModel.Settings.UseDatabaseСomments = chbUseDatabaseComments.Checked;
+            entityContextModel.Settings.UseDatabaseComments = chbUseDatabaseComments.Checked;
             // The version is written before the check below, so that check uses the newly chosen
             // version. Empty text, when nothing is selected, throws NotSupportedException.
             entityContextModel.Settings.EntityFrameworkVersion = GetEntityFrameworkVersion(cbEfVersion.Text);

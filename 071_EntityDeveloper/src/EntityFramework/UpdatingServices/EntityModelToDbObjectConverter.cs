@@ -71,7 +71,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 			else
 				table.Name = storageEntity.Name;
 
-			if (Model.Settings.UseDatabaseСomments)
+			if (Model.Settings.UseDatabaseComments)
 				table.Comment = storageEntity.Documentation.Summary;
 
 			storageObjectsMap.Add(storageEntity, table);
@@ -89,7 +89,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 					column.Collation = storageColumn.Collation;
 				column.Precision = storageColumn.Precision;
 				column.Scale = storageColumn.Scale;
-				if (Model.Settings.UseDatabaseСomments)
+				if (Model.Settings.UseDatabaseComments)
 					column.Comment = storageColumn.Documentation.Summary;
 				if (storageColumn.StoreGeneratedPattern == StoreGeneratedPattern.Identity)
 				{
@@ -185,7 +185,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 
 			procedure.Name = procOrFuncName;
 
-            if (Model.Settings.UseDatabaseСomments)
+            if (Model.Settings.UseDatabaseComments)
                 procedure.Comment = storageFunction.Documentation.Summary;
 
 			// Parameter positions are 1-based in declaration order, e.g. three parameters get

@@ -7,5 +7,8 @@ namespace EntityDeveloper
     public bool IsFixedLength { get; set; }
 
     public bool IsCaseSensitive { get; set; }
+
+    // The spatial reference id of a geometry or geography column; 0 for other columns.
+    public int Srid { get; set; }
   }
 }

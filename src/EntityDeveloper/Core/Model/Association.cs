@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.Serialization;
@@ -66,6 +68,27 @@ namespace EntityDeveloper
     // associations and go with it; an ORM drops here what else refers to them (mappings).
     public virtual void RemoveRelationProperties()
     {
+    }
+
+    // A name from name that no other association of the model has: name, else name1, name2...
+    public string GetValidName(string name)
+    {
+      string baseName = NamesValidator.GetValidIdentifier(name);
+      string result = baseName;
+      for (int i = 1; Model != null && Model.Associations.Any(a => a != this && string.Equals(a.Name, result, StringComparison.OrdinalIgnoreCase)); i++)
+        result = baseName + i;
+      return result;
+    }
+
+    // A new association (one not yet in its model) takes its name from its classes, as
+    // "Parent_Child", again whenever an end's class changes in the editor.
+    public virtual void RefreshNewName()
+    {
+      if (Model != null && Model.Associations.Contains(this))
+        return;
+      if (parent.RelationClass == null || child.RelationClass == null)
+        return;
+      Name = GetValidName(parent.RelationClass.Name + "_" + child.RelationClass.Name);
     }
 
     public virtual bool CanBeConvertedToInheritance()

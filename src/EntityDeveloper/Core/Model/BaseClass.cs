@@ -73,6 +73,14 @@ namespace EntityDeveloper
     }
 
     [Browsable(false)]
+    // The name qualified with its namespace, or with defaultNamespace when the namespace is empty.
+    public static string GetFullName(string name, string ns, string defaultNamespace = null)
+    {
+      if (string.IsNullOrEmpty(ns))
+        ns = defaultNamespace;
+      return string.IsNullOrEmpty(ns) ? name : ns + "." + name;
+    }
+
     public virtual string FullName
     {
       get
@@ -136,13 +144,19 @@ namespace EntityDeveloper
 
     public void InitializeModel(ContextModel model)
     {
-      contextModel = model;
+      IntitializeModel(model);
     }
 
     public virtual void AddProperty(Property property)
     {
       property.ParentClass = this;
       properties.Add(property);
+    }
+
+    public virtual void InsertProperty(int index, Property property)
+    {
+      property.ParentClass = this;
+      properties.Insert(index, property);
     }
 
     public virtual bool RemoveProperty(Property property)

@@ -79,6 +79,7 @@ namespace EntityDeveloper
           settings = CreateModelSettings();
         return settings;
       }
+      set { settings = value; }
     }
 
     [Browsable(false)]
@@ -161,7 +162,7 @@ namespace EntityDeveloper
 
     public virtual void AddClass(Class cls)
     {
-      cls.InitializeModel(this);
+      cls.IntitializeModel(this);
       classes.Add(cls);
     }
 
@@ -172,7 +173,7 @@ namespace EntityDeveloper
 
     public virtual void AddComplexType(ComplexType complexType)
     {
-      complexType.InitializeModel(this);
+      complexType.IntitializeModel(this);
       complexTypes.Add(complexType);
     }
 
@@ -192,6 +193,78 @@ namespace EntityDeveloper
     {
       inheritance.Model = this;
       inheritances.Add(inheritance);
+    }
+
+    // Adds the association; with validateName it first gets a name no other association has
+    // (readers and builders that set the names themselves pass false).
+    public virtual void AddAssociation(Association association, bool validateName)
+    {
+      if (validateName)
+        association.Name = NamesValidator.GetValidAssociationName(this, association);
+      AddAssociation(association);
+    }
+
+    public virtual bool RemoveMethod(Method method)
+    {
+      return methods.Remove(method);
+    }
+
+    public UpdatingServices.ModelBuilder GetModelBuilder()
+    {
+      return Services.GetModelBuilder(this);
+    }
+
+    public ModelMappingSyncService GetModelMappingSyncService()
+    {
+      return Services.GetModelMappingSyncService(this);
+    }
+
+    public virtual bool RemoveAssociation(Association association)
+    {
+      return associations.Remove(association);
+    }
+
+    // The ADO.NET provider of the model's connection.
+    public virtual string GetProviderName()
+    {
+      return Connection != null ? Connection.ProviderName : null;
+    }
+
+    private ClassAccess access = ClassAccess.Public;
+    [DataMember] private string database;
+
+    // The name of the database the model was made from; names derived from it (the model's
+    // namespace) are used while the model has none of its own.
+    [Browsable(false)]
+    public string Database
+    {
+      get { return database; }
+      set
+      {
+        if (database != value)
+        {
+          SendPropertyChanging("Database");
+          database = value;
+          SendPropertyChanged("Database");
+        }
+      }
+    }
+
+    // Access modifier of the generated context class.
+    [Category("Code Generation")]
+    [DefaultValue(ClassAccess.Public)]
+    public virtual ClassAccess Access
+    {
+      get { return access; }
+      set
+      {
+        if (access != value)
+        {
+          SendPropertyChanging("Access");
+          access = value;
+          SendPropertyChanged("Access");
+        }
+      }
     }
 
     public virtual bool RemoveInheritance(Inheritance inheritance)

@@ -27,11 +27,6 @@ namespace EntityDeveloper
       SendPropertyChanged(propertyName);
     }
 
-    public void IntitializeModel(ContextModel model)
-    {
-      contextModel = model;
-    }
-
     [Category("Code Generation")]
     [DefaultValue(ClassAccess.Public)]
     public ClassAccess Access
@@ -108,6 +103,21 @@ namespace EntityDeveloper
     public Collection<EnumTypeMember> Members
     {
       get { return members; }
+    }
+
+    // The enum's errors: its member names must be identifiers, each used once.
+    public virtual System.Collections.Generic.List<string> CheckEnumType()
+    {
+      System.Collections.Generic.List<string> result = new System.Collections.Generic.List<string>();
+      System.Collections.Generic.HashSet<string> names = new System.Collections.Generic.HashSet<string>(System.StringComparer.Ordinal);
+      foreach (EnumTypeMember member in Members)
+      {
+        if (!NamesValidator.IsValidIdentifier(member.Name))
+          result.Add(string.Format("Enum type '{0}' member name '{1}' is not a valid identifier.", Name, member.Name));
+        else if (!names.Add(member.Name))
+          result.Add(string.Format("Enum type '{0}' has more than one member named '{1}'.", Name, member.Name));
+      }
+      return result;
     }
 
     public void AddMember(EnumTypeMember member)

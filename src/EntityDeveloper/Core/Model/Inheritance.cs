@@ -41,6 +41,42 @@ namespace EntityDeveloper
       }
     }
 
+    [DataMember] private InheritanceType type;
+
+    // Display texts of the inheritance kinds, indexed by InheritanceType (TPH, TPT, TPC).
+    public static readonly string[] TypeDescriptions = new string[]
+    {
+      "Table Per Hierarchy",
+      "Table Per Type",
+      "Table Per Concrete Type"
+    };
+
+    // How the hierarchy is stored; kept on the derived class as well, whose InheritanceType the
+    // mapping services read.
+    public InheritanceType Type
+    {
+      get { return derivedClass != null ? derivedClass.InheritanceType : type; }
+      set
+      {
+        if (Type != value)
+        {
+          SendPropertyChanging("Type");
+          type = value;
+          if (derivedClass != null)
+            derivedClass.InheritanceType = value;
+          SendPropertyChanged("Type");
+        }
+      }
+    }
+
+    // Throws when the inheritance can't join model as it is (the first of its errors).
+    public virtual void CheckAddInheritance(ContextModel model)
+    {
+      List<string> errors = CheckInheritance(false);
+      if (errors.Count > 0)
+        throw new EDApplicationException(errors[0]);
+    }
+
     public virtual List<string> CheckInheritance(bool validator)
     {
       List<string> result = new List<string>();

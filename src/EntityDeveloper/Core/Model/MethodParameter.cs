@@ -8,7 +8,7 @@ namespace EntityDeveloper
   {
     [DataMember] private Method method;
     [DataMember] private object type = "String";
-    [DataMember] private ParameterDirection direction = ParameterDirection.Input;
+    [DataMember] protected ParameterDirection direction = ParameterDirection.Input;
     [DataMember] private int maxLength = -1;
     [DataMember] private int precision = -1;
     [DataMember] private int scale = -1;
@@ -22,6 +22,29 @@ namespace EntityDeveloper
       SendPropertyChanging(propertyName);
       field = value;
       SendPropertyChanged(propertyName);
+    }
+
+    protected MethodParameter()
+    {
+    }
+
+    protected MethodParameter(string name)
+    {
+      Name = name;
+    }
+
+    [Browsable(false)]
+    public bool IsEnumType
+    {
+      get { return type is EnumType; }
+    }
+
+    // The method the parameter belongs to (the same as Method).
+    [Browsable(false)]
+    public Method ParentMethod
+    {
+      get { return Method; }
+      set { Method = value; }
     }
 
     [Browsable(false)]

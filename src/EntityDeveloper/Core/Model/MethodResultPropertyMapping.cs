@@ -31,6 +31,17 @@ namespace EntityDeveloper
       set { column = value == GetDefaultColumnName() ? null : value; }
     }
 
+    // The column set by hand; null when the property takes its default column.
+    public string GetCustomPropertyMapping()
+    {
+      return column;
+    }
+
+    public void SetCustomPropertyMapping(string columnName)
+    {
+      Column = columnName;
+    }
+
     protected virtual string GetDefaultColumnName()
     {
       return property.Name;

@@ -26,6 +26,11 @@ namespace EntityDeveloper
       get { return resultPropertyMappings; }
     }
 
+    public List<MethodResultPropertyMapping> GetResultPropertyMappings()
+    {
+      return resultPropertyMappings;
+    }
+
     protected virtual MethodResultPropertyMapping CreateMethodResultPropertyMapping(Property property, PropertyMappingKey mappingKey)
     {
       return new MethodResultPropertyMapping(property, mappingKey);

@@ -48,6 +48,18 @@ namespace EntityDeveloper
       set { contextModel = value; }
     }
 
+    // Renames the object without events or name checks.
+    public void SetInternalName(string name)
+    {
+      InternalSetName = name;
+    }
+
+    // Joins the object to its model without any other change (used while a model is read).
+    public void IntitializeModel(ContextModel model)
+    {
+      contextModel = model;
+    }
+
     [Category("General")]
     [DisplayName("Documentation")]
     [Description("Documentation of the item.")]
@@ -80,6 +92,7 @@ namespace EntityDeveloper
           validator = CreateValidator();
         return validator;
       }
+      protected set { validator = value; }
     }
 
     protected virtual Validator CreateValidator()

@@ -117,6 +117,139 @@ namespace EntityDeveloper
       get { return generatedFiles; }
     }
 
+    [DataMember] private TargetFramework targetFramework = TargetFramework.Net45;
+    [DataMember] private bool preserveSchemaName = true;
+    [DataMember] private bool detectManyToManyAssociations = true;
+    [DataMember] private bool connectionStringInAppConfig = true;
+    [DataMember] private string appConnectionStringName;
+    [DataMember] private bool regenareteConnectionStringInAppConfig = true;
+    [DataMember] private bool validateOnBuild = true;
+    [DataMember] private bool executeProcedures;
+    [DataMember] private bool addComplexTypesToDiagram;
+    [DataMember] private bool? useNullParameterValues;
+    [DataMember] private bool saveConnection = true;
+    [DataMember] private ConnectionStorage connectionStorage = ConnectionStorage.Model;
+    [DataMember] private bool defaultUnicode;
+    [DataMember] private int? defaultLength;
+    [DataMember] private int? defaultPrecision;
+    [DataMember] private int? defaultScale;
+
+    // The framework the generated code is built for.
+    public TargetFramework TargetFramework
+    {
+      get { return targetFramework; }
+      set { Change(ref targetFramework, value, "TargetFramework"); }
+    }
+
+    // Classes made from tables keep the table's schema name.
+    public bool PreserveSchemaName
+    {
+      get { return preserveSchemaName; }
+      set { Change(ref preserveSchemaName, value, "PreserveSchemaName"); }
+    }
+
+    // Link tables holding only the keys of two tables become many-to-many associations.
+    public bool DetectManyToManyAssociations
+    {
+      get { return detectManyToManyAssociations; }
+      set { Change(ref detectManyToManyAssociations, value, "DetectManyToManyAssociations"); }
+    }
+
+    // The connection string is written to the project's config file under AppConnectionStringName.
+    public bool ConnectionStringInAppConfig
+    {
+      get { return connectionStringInAppConfig; }
+      set { Change(ref connectionStringInAppConfig, value, "ConnectionStringInAppConfig"); }
+    }
+
+    public string AppConnectionStringName
+    {
+      get { return appConnectionStringName; }
+      set { Change(ref appConnectionStringName, value, "AppConnectionStringName"); }
+    }
+
+    // The config file's connection string is written again on each generation.
+    public bool RegenareteConnectionStringInAppConfig
+    {
+      get { return regenareteConnectionStringInAppConfig; }
+      set { Change(ref regenareteConnectionStringInAppConfig, value, "RegenareteConnectionStringInAppConfig"); }
+    }
+
+    // The model is validated before its code is generated.
+    public bool ValidateOnBuild
+    {
+      get { return validateOnBuild; }
+      set { Change(ref validateOnBuild, value, "ValidateOnBuild"); }
+    }
+
+    // Procedures are run when the model is made from the database, to learn their result sets.
+    public bool ExecuteProcedures
+    {
+      get { return executeProcedures; }
+      set { Change(ref executeProcedures, value, "ExecuteProcedures"); }
+    }
+
+    public bool AddComplexTypesToDiagram
+    {
+      get { return addComplexTypesToDiagram; }
+      set { Change(ref addComplexTypesToDiagram, value, "AddComplexTypesToDiagram"); }
+    }
+
+    // Null: not decided (the caller's default applies).
+    public bool? UseNullParameterValues
+    {
+      get { return useNullParameterValues; }
+      set { Change(ref useNullParameterValues, value, "UseNullParameterValues"); }
+    }
+
+    // The model's connection is kept, in the place ConnectionStorage names.
+    public bool SaveConnection
+    {
+      get { return saveConnection; }
+      set { Change(ref saveConnection, value, "SaveConnection"); }
+    }
+
+    public ConnectionStorage ConnectionStorage
+    {
+      get { return connectionStorage; }
+      set { Change(ref connectionStorage, value, "ConnectionStorage"); }
+    }
+
+    // Defaults for generated database columns (model first).
+    public bool DefaultUnicode
+    {
+      get { return defaultUnicode; }
+      set { Change(ref defaultUnicode, value, "DefaultUnicode"); }
+    }
+
+    public int? DefaultLength
+    {
+      get { return defaultLength; }
+      set { Change(ref defaultLength, value, "DefaultLength"); }
+    }
+
+    public int? DefaultPrecision
+    {
+      get { return defaultPrecision; }
+      set { Change(ref defaultPrecision, value, "DefaultPrecision"); }
+    }
+
+    public int? DefaultScale
+    {
+      get { return defaultScale; }
+      set { Change(ref defaultScale, value, "DefaultScale"); }
+    }
+
+    // The version of the program that wrote the model file; null when the file does not say.
+    [Browsable(false)]
+    public System.Version EntityDeveloperVersion { get; set; }
+
+    // The connection string name offered for a model that has none yet.
+    public static string GetDefaultAppConnectionStringName(string modelName)
+    {
+      return (modelName ?? string.Empty) + "ConnectionString";
+    }
+
     // Set when the model file was written by a version older than 3.50, whose files the
     // serializers read with the old rules.
     [Browsable(false)]

@@ -93,6 +93,13 @@ namespace EntityDeveloper
       }
     }
 
+    // Whether the template runs on generation (the same switch as IsUsed).
+    public bool Enabled
+    {
+      get { return IsUsed; }
+      set { IsUsed = value; }
+    }
+
     public List<ObjectPropertyValue> Properties
     {
       get { return properties; }

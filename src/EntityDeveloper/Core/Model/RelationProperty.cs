@@ -13,6 +13,73 @@ namespace EntityDeveloper
     [DataMember] private Association association;
     [DataMember] private readonly Devart.ObjectModel.ObservableCollection<Property> properties = new Devart.ObjectModel.ObservableCollection<Property>();
     [DataMember] protected bool generate = true;
+    [DataMember] protected MemberInheritanceModifier inheritanceModifier = MemberInheritanceModifier.None;
+    [DataMember] private string displayName;
+
+    public RelationProperty()
+    {
+    }
+
+    public RelationProperty(Association association)
+    {
+      this.association = association;
+    }
+
+    [Category("Code Generation")]
+    [DisplayName("Inheritance Modifier")]
+    public virtual MemberInheritanceModifier InheritanceModifier
+    {
+      get { return inheritanceModifier; }
+      set
+      {
+        if (inheritanceModifier != value)
+        {
+          SendPropertyChanging("InheritanceModifier");
+          inheritanceModifier = value;
+          SendPropertyChanged("InheritanceModifier");
+        }
+      }
+    }
+
+    // The text shown for this end instead of its name; empty when it has none.
+    [Category("General")]
+    [DisplayName("Display Name")]
+    public virtual string DisplayName
+    {
+      get { return displayName; }
+      set
+      {
+        if (displayName != value)
+        {
+          SendPropertyChanging("DisplayName");
+          displayName = value;
+          SendPropertyChanged("DisplayName");
+        }
+      }
+    }
+
+    // A name from name that no other member of the class holding this end has (this end's own
+    // name counts as free).
+    public string GetValidRelationPropertyName(string name)
+    {
+      string baseName = NamesValidator.GetValidIdentifier(name);
+      string result = baseName;
+      for (int i = 1; !string.Equals(result, Name) && (ParentClass != null && !NamesValidator.IsValidPropertyName(ParentClass, result)); i++)
+        result = baseName + i;
+      return result;
+    }
+
+    // The other end of the same association.
+    [Browsable(false)]
+    public RelationProperty OppositeRelationProperty
+    {
+      get
+      {
+        if (association == null)
+          return null;
+        return association.Parent == this ? association.Child : association.Parent;
+      }
+    }
 
     [Browsable(false)]
     public Association Association

@@ -5,6 +5,9 @@ namespace EntityDeveloper
   // The text of a method parameter's direction in the ORMs' model files: "In", "Out", "InOut".
   public static class ParameterDirectionConverter
   {
+    // The texts in the order of the directions (Input, Output, InputOutput), for choosing one.
+    public static readonly string[] Strings = { "In", "Out", "InOut" };
+
     public static string ToString(ParameterDirection direction)
     {
       switch (direction)

@@ -10,6 +10,18 @@ namespace EntityDeveloper
   // Each edit is one undo step.
   public abstract class ModelActionProvider : ModelService
   {
+    // The language of the model's code: that of its first used template; C# when it has none.
+    public ModelLanguage TemplateLanguage
+    {
+      get
+      {
+        foreach (ModelTemplate template in Model.Settings.Templates)
+          if (template.IsUsed && template.TemplateObject != null)
+            return template.TemplateObject.Language;
+        return ModelLanguage.CS;
+      }
+    }
+
     public virtual Property AddNewProperty(BaseClass cls, bool undoable)
     {
       Property property = null;
@@ -84,6 +96,21 @@ namespace EntityDeveloper
       }) ? association : null;
     }
 
+    // Adds an association made by the caller, after the association editor when showEditor is set;
+    // false when the editor was cancelled.
+    public virtual bool AddNewAssociation(Association association, bool showEditor)
+    {
+      association.Model = Model;
+      return UndoHelper.ExecuteInTransaction("Add Association", () =>
+      {
+        if (showEditor && !DialogProvider.ShowAssociationEditor(association, true))
+          return false;
+        if (!Model.Associations.Contains(association))
+          Model.AddAssociation(association);
+        return true;
+      });
+    }
+
     public virtual Inheritance AddNewInheritance()
     {
       Inheritance inheritance = Model.CreateNewInheritance();
@@ -114,6 +141,41 @@ namespace EntityDeveloper
     public virtual bool DeleteStorageObjects(object o, bool completeDelete)
     {
       return false;
+    }
+
+    // Puts a copy of source into dest at position (at the end when position is -1), under a name
+    // free in dest; with copyMapping the copy is mapped as source is (update: into dest's existing
+    // mapping). Returns the copy.
+    protected virtual Property CopyProperty(Property source, BaseClass dest, Property parentProperty, bool copyMapping, int position, bool update)
+    {
+      Property copy = source.Clone();
+      copy.Name = NamesValidator.GetValidPropertyName(dest, source.Name);
+      InsertProperty(dest, copy, position);
+      if (copyMapping)
+        CopyColumnMapping(source, copy, dest as Class, update);
+      return copy;
+    }
+
+    // Moves source into dest at position (at the end when position is -1): dest gets a copy that
+    // takes over source's mapping when moveMapping is set, and source leaves its class.
+    protected virtual void MoveProperty(Property source, BaseClass dest, Property parentProperty, bool moveMapping, int position)
+    {
+      BaseClass owner = source.ParentClass;
+      Property moved = source.Clone();
+      if (owner != null)
+        owner.RemoveProperty(source);
+      moved.Name = NamesValidator.GetValidPropertyName(dest, source.Name);
+      InsertProperty(dest, moved, position);
+      if (moveMapping)
+        MovePropertyMapping(source, moved, parentProperty);
+    }
+
+    private static void InsertProperty(BaseClass cls, Property property, int position)
+    {
+      if (position >= 0 && position < cls.Properties.Count)
+        cls.InsertProperty(position, property);
+      else
+        cls.AddProperty(property);
     }
 
     protected virtual void MovePropertyMapping(Property baseProperty, Property destProperty, Property parentProperty)

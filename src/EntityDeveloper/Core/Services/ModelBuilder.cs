@@ -85,6 +85,18 @@ namespace EntityDeveloper.UpdatingServices
       }
     }
 
+    // For updates made outside Visit: opens the update (a new journal) until EndUpdate.
+    public void BeginUpdate()
+    {
+      journal.Clear();
+      InternalBeginUpdate();
+    }
+
+    public void EndUpdate()
+    {
+      InternalEndUpdate();
+    }
+
     protected virtual void InternalBeginUpdate()
     {
     }
@@ -394,6 +406,66 @@ namespace EntityDeveloper.UpdatingServices
       methodParam.MaxLength = dbParameter.Length;
       methodParam.Precision = dbParameter.Precision;
       methodParam.Scale = dbParameter.Scale;
+    }
+
+    // A database object's name with its schema in front when the settings ask for that.
+    private static string PrefixWithSchema(ContextModel model, string schema, string name)
+    {
+      if (model.Settings.DatabaseFirstSettings.UseSchemaAsPrefix && !string.IsNullOrEmpty(schema))
+        return schema + "_" + name;
+      return name;
+    }
+
+    // A free class name for the table schema.name, built by the entity naming rules.
+    public static string GetValidClassName(ContextModel model, string schema, string name)
+    {
+      return NamesValidator.GetValidClassName(model, NamesValidator.ConvertPropertyName(PrefixWithSchema(model, schema, name), model.Settings.DatabaseFirstSettings.EntityRules));
+    }
+
+    // As above, but currentName (the class's own name) counts as free.
+    protected virtual string GetValidClassName(string schema, string name, string currentName)
+    {
+      string baseName = NamesValidator.ConvertPropertyName(PrefixWithSchema(Model, schema, name), Model.Settings.DatabaseFirstSettings.EntityRules);
+      string result = baseName;
+      for (int i = 1; !string.Equals(result, currentName) && !NamesValidator.IsValidClassName(Model, result); i++)
+        result = baseName + i;
+      return result;
+    }
+
+    // A method name for the routine schema.name that no method with the same parameter types has.
+    public static string GetValidMethodName(ContextModel model, string schema, string name, Method method)
+    {
+      string baseName = NamesValidator.ConvertPropertyName(PrefixWithSchema(model, schema, name), model.Settings.DatabaseFirstSettings.MemberRules);
+      string result = baseName;
+      for (int i = 1; !NamesValidator.IsValidMethodName(model, result, method.Parameters); i++)
+        result = baseName + i;
+      return result;
+    }
+
+    // A free property name in cls; currentName (the property's own name) counts as free.
+    protected virtual string GetValidPropertyName(BaseClass cls, string name, string currentName)
+    {
+      string baseName = NamesValidator.GetValidIdentifier(name);
+      string result = baseName;
+      for (int i = 1; !string.Equals(result, currentName) && !NamesValidator.IsValidPropertyName(cls, result); i++)
+        result = baseName + i;
+      return result;
+    }
+
+    // Moves item to the given index of list (clamped to the list), as a database object's position changed.
+    protected void UpdateObjectPosition(System.Collections.IList list, object item, int position)
+    {
+      int index = list.IndexOf(item);
+      if (index < 0)
+        return;
+      if (position < 0)
+        position = 0;
+      if (position >= list.Count)
+        position = list.Count - 1;
+      if (index == position)
+        return;
+      list.RemoveAt(index);
+      list.Insert(position, item);
     }
 
     protected virtual string GetValidParameterName(Method method, string name, string currentName)

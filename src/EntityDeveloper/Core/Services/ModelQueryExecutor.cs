@@ -39,10 +39,14 @@ namespace EntityDeveloper
       get { return false; }
     }
 
+    // The context object of the last run: the compiled invoker, which derives from the model's
+    // context class (saving changes goes through it); null when the invoker has no instance.
+    protected object context;
+
     // The result object of the last run and the SQL it executed.
     public object Result { get; private set; }
 
-    protected int ExecutionCount
+    public static int ExecutionCount
     {
       get { return executionCount; }
     }
@@ -56,7 +60,17 @@ namespace EntityDeveloper
       {
         QueryInvoker invoker = CreateQueryInvokerCoder(Query, QueryType, ExecutionBehaviour);
         Type type = assembly.GetTypes().First(t => t.GetMethod("Execute", BindingFlags.Public | BindingFlags.Static) != null);
-        Result = type.GetMethod("Execute", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
+        // The invoker's static Execute makes an instance and asks it for the result; doing the same
+        // here keeps the instance as the context.
+        MethodInfo getResult = type.GetMethod(ExecutionBehaviour == ModelExecutionBehaviour.CodeFirstMetadata ? "GetCodeFirstMetadata" : "GetResult",
+          BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
+        if (getResult != null && type.GetConstructor(Type.EmptyTypes) != null)
+        {
+          context = Activator.CreateInstance(type);
+          Result = getResult.Invoke(context, null);
+        }
+        else
+          Result = type.GetMethod("Execute", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
         ExecutedSql = GetExecutesSQL(Result);
       }
       finally
@@ -73,6 +87,10 @@ namespace EntityDeveloper
     public virtual void Close()
     {
       Result = null;
+      IDisposable disposable = context as IDisposable;
+      if (disposable != null)
+        disposable.Dispose();
+      context = null;
     }
 
     public virtual void Dispose()

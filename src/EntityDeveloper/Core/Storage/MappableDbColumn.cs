@@ -26,6 +26,10 @@ namespace EntityDeveloper
       }
     }
 
+    // What the column is held by (a property mapping value or a discriminator).
+    [Browsable(false)]
+    public object Owner { get; set; }
+
     public virtual object Clone()
     {
       return MemberwiseClone();

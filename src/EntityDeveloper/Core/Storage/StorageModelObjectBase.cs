@@ -3,13 +3,13 @@ using System.Runtime.Serialization;
 
 namespace EntityDeveloper.Storage
 {
-  // A named object of the storage (database) part of a model.
+  // A named object of the storage (database) part of a model; a model object like the conceptual
+  // ones (documentation, validation state), named by the database's rules.
   [DataContract(IsReference = true)]
-  public abstract class StorageModelObjectBase : NotifiedPropertyObjectBase
+  public abstract class StorageModelObjectBase : ModelObjectBase
   {
     [DataMember] private string name = string.Empty;
     private StorageModelBase storageModel;
-    private bool isValid = true;
 
     [Browsable(false)]
     protected string InternalName
@@ -20,7 +20,7 @@ namespace EntityDeveloper.Storage
 
     [Category("General")]
     [Description("The name of the object in the database.")]
-    public virtual string Name
+    public override string Name
     {
       get { return name; }
       set
@@ -42,25 +42,10 @@ namespace EntityDeveloper.Storage
       set { storageModel = value; }
     }
 
-    public virtual void ValidateName(string name)
+    public override void ValidateName(string name)
     {
       if (string.IsNullOrEmpty(name))
         throw new EDApplicationException(string.Format(ModelObjectBase.EmptyPropertyValueException, "Name"));
-    }
-
-    [Browsable(false)]
-    public bool IsValid
-    {
-      get { return isValid; }
-    }
-
-    public virtual void SetIsValid(bool value)
-    {
-      if (isValid != value)
-      {
-        isValid = value;
-        SendPropertyChanged("IsValid");
-      }
     }
 
     public override string ToString()
