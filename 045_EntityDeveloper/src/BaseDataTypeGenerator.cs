@@ -11,7 +11,7 @@ namespace EntityDeveloper
 	/// Plain value holder for one column's or parameter's type details; being a struct, callers
 	/// that change a property change only their own copy.
 	/// </summary>
-	public struct ServerDataTypeInfo
+	public partial struct ServerDataTypeInfo
 	{
 		private string _name;
 		private int _maxLength;

@@ -6,7 +6,7 @@ namespace EntityDeveloper
     /// Common base for tables and views: an optional primary key and a schema-qualified display
     /// name.
     /// </summary>
-    public class DbTableBase : DbCursor
+    public partial class DbTableBase : DbCursor
     {
         private DbPrimaryKey primaryKey;
 

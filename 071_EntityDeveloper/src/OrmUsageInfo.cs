@@ -288,7 +288,7 @@ namespace EntityDeveloper
                     buildType = " " + productInfo.BuildType.ToString();
 
                 string licPath = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), 
-                                                                Path.Combine(productInfo.GetString(ProductInfoString.VendorName), "Entity Developer" + buildType)),
+                                                                Path.Combine(productInfo.GetString(ProductInfoString.Company), "Entity Developer" + buildType)),
                                                                  string.Format("{0}{1}{2}{3}{4}", vendorCode, laiCode, siteCode, laiCode, fileSuffix));
 
 

@@ -102,7 +102,7 @@ namespace EntityDeveloper.UpdatingServices
         DbObject IDifference.Target { get { return this.Target; } }
     }
 
-    public class DbColumnDifference : Difference<DbColumn>
+    public partial class DbColumnDifference : Difference<DbColumn>
     {
         private const string DifferenceContentFormat = "(old='{0}', new='{1}')";
 

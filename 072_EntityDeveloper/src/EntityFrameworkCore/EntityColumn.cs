@@ -305,7 +305,7 @@ namespace EntityDeveloper.EntityFrameworkCore
           return ((EntityProperty)((Mapping.PropertyMappingValue)Owner).Property).GetDefaultColumnName();
         }
         case EntityColumnUsage.Discriminator:
-          return ((EntityDiscriminator)Owner).Owner.GetDefaultColumnName();
+          return ((EntityDiscriminator)Owner).Owner.GetDiscriminatorColumnName();
         default:
           // Only Property and Discriminator usages can resolve a name.
           throw new InvalidOperationException();

@@ -22,7 +22,7 @@ namespace EntityDeveloper.EntityFrameworkCore
         public EntityContextModel() 
         {
             // Each model gets its own Validator bound to this instance.
-            this.Validator = new Validator(this);
+            this.Validator = new EntityValidator(this);
         }
 
         public override void AddComplexType(ComplexType complexType)

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using EntityDeveloper;
 using EntityDeveloper.EntityFrameworkCore;
+using EntityDeveloper.Serialization;
 using Xunit;
 
 namespace Backend.Tests.Orm

@@ -200,7 +200,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 					mappingValue = obj.MapableProperty.PropertyMapping.SpecificSource[obj.PropertyKeyMapping];
 					if (mappingValue == null)
 					{
-						mappingValue = new PropertyMappingValue(obj.PropertyKeyMapping, obj.MappedClass, obj.MapableProperty);
+						mappingValue = new PropertyMappingValue(obj.PropertyKeyMapping, (Class)obj.MappedClass, obj.MapableProperty);
 						externalMapping = true;
 					}
 					dialog.MappingValue = mappingValue;

@@ -48,7 +48,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 			{
 				// Outside design mode the designer's text box is replaced by a SQL code editor
 				// wired to the same text-changed handler.
-				DocumentUtils.CreateCodeEditor(ref this.sqlTextBox, ParserType.SQL, new EventHandler<TextChangedEventArgs>(this.OnSqlTextChanged));
+				DocumentUtils.CreateCodeEditor(ref this.sqlTextBox, NetShell.ParserType.Sql, new EventHandler<TextChangedEventArgs>(this.OnSqlTextChanged));
 			}
 
 			this.sqlTextBox.Enter += new EventHandler(this.OnSqlTextBoxEnter);

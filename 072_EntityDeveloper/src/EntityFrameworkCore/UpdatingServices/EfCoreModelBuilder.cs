@@ -60,7 +60,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 				if (string.IsNullOrEmpty(schemaName) && TargetServer.IsSchemasSupported)
 					schemaName = !string.IsNullOrEmpty(GetEntityModel().Settings.ModelFirstSettings.TargetSchema)
 						? GetEntityModel().Settings.ModelFirstSettings.TargetSchema
-						: this.Services.GetVendor(GetEntityModel()).CurrentSchema;
+						: Services.GetVendor(GetEntityModel()).CurrentSchema;
 
 				string tableName = entityClass.Table;
 
@@ -82,7 +82,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
             // must not call GetMappedClasses.
             classTables.Clear();
 
-			if (this.Services.GetModelDescriptor(GetEntityModel()).IsManyToManySupported(GetEntityModel()) &&
+			if (Services.GetModelDescriptor(GetEntityModel()).IsManyToManySupported(GetEntityModel()) &&
 				GetEntityModel().Settings.DetectManyToManyAssociations)
 			{
 				ProcessManyToManyAssociations();
@@ -1155,7 +1155,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 				// Schema falls back to the model default and then to the vendor's current schema,
 				// as in InternalBeginUpdate.
 				if (string.IsNullOrEmpty(schemaName))
-					schemaName = this.Services.GetVendor(GetEntityModel()).CurrentSchema;
+					schemaName = Services.GetVendor(GetEntityModel()).CurrentSchema;
 
 				string tableName = association.JoinTable;
 

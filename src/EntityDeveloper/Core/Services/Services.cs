@@ -102,6 +102,15 @@ namespace EntityDeveloper
       return service == null ? null : service.CreateExecutor();
     }
 
+    // The Express Edition limit: while the product is not licensed a model holds at most
+    // ExpressMaxEntityCount entities, so adding another is refused.
+    public static bool ExpressConditionValid(ContextModel model)
+    {
+      if (EdProductInfo.Instance.LaysenseStatus != Devart.Common.LaysenseStatus.Error)
+        return true;
+      return model.Classes.Count < EntityDeveloperConstants.ExpressMaxEntityCount;
+    }
+
     public static IErrorListHelperService GetErrorListService()
     {
       return ServiceManager.GetService<IErrorListHelperService>();

@@ -24,6 +24,8 @@ namespace EntityDeveloper.Mapping
       this.owner = owner;
       this.property = property;
       this.column = column;
+      if (column != null)
+        column.Owner = this;
       mappingState = column != null ? ColumnMappingState.Custom : ColumnMappingState.Default;
     }
 
@@ -73,6 +75,8 @@ namespace EntityDeveloper.Mapping
         {
           SendPropertyChanging("Column");
           column = value;
+          if (column != null)
+            column.Owner = this;
           SendPropertyChanged("Column");
         }
       }
