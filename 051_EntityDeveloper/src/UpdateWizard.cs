@@ -247,7 +247,7 @@ namespace EntityDeveloper
           comparisonOptions1.ComparePackages = false;
           // This assignment replaces any default column flags before the comment flags are added.
           // Primary key definition differences are always ignored in these modes.
-          comparisonOptions1.IgnoreColumnDifferenceElements = DbColumnDifferenceElements.None;
+          comparisonOptions1.IgnoreColumnDifferenceElements = DbColumnDifferenceElements.PrimaryKey;
           if (!Model.Settings.UseDatabaseComments || !TargetServer.IsCommentSupported)
           {
             comparisonOptions1.IgnoreColumnDifferenceElements |= DbColumnDifferenceElements.Comment;

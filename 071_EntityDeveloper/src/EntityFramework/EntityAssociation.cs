@@ -47,7 +47,7 @@ namespace EntityDeveloper.EntityFramework
         {
             hk = string.Empty;
             hl = false;
-            // End 1 starts with multiplicity OneMany; End 2 keeps its default.
+            // End 1 starts with multiplicity OneToMany; End 2 keeps its default.
             parent = new EntityRelationProperty(this)
             {
                 Multiplicity = Multiplicity.OneToMany
