@@ -21,8 +21,8 @@ namespace EntityDeveloper.EntityFrameworkCore
 
         public EntityContextModel() 
         {
-            // Each model gets its own Validator bound to this instance.
-            this.Validator = new EntityValidator(this);
+            // Each model gets its own model validator bound to this instance.
+            this.Validator = new EntityModelValidator(this);
         }
 
         public override void AddComplexType(ComplexType complexType)

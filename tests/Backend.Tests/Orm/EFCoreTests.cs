@@ -1,19 +1,44 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Devart.Shell;
+using EntityDeveloper.Project;
 using EntityDeveloper;
 using EntityDeveloper.EntityFrameworkCore;
+using EntityDeveloper.EntityFrameworkCore.Configuration;
 using EntityDeveloper.Serialization;
+using EntityDeveloper.UpdatingServices;
 using Xunit;
 
 namespace Backend.Tests.Orm
 {
-    // Job 1 of the EF Core plug-in (part 072): a model made through the plug-in's descriptor is
-    // saved as .efml (with its settings file) and opens back with its classes, properties and
-    // EF Core version.
+    // The EF Core plug-in (part 072), job by job.
     [Collection("Program")]
     public class EFCoreTests
     {
+        // The program's configuration (EntityDeveloper.exe.config, read in a domain of its own as the
+        // program reads it) names the plug-in's descriptor and holds its section entityDeveloper/EFCore.
+        [Fact]
+        public void ProgramConfigurationReachesThePlugin()
+        {
+            string exe = typeof(EdGenericConfiguration).Assembly.Location;
+            AppDomain domain = AppDomain.CreateDomain("program", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = exe + ".config" });
+            try { domain.DoCallBack(ReadProgramConfiguration); }
+            finally { AppDomain.Unload(domain); }
+        }
+
+        private static void ReadProgramConfiguration()
+        {
+            Assert.IsType<EntityModelDescriptor>(EdGenericConfiguration.Instance.GetOrmProvider("EF Core"));
+            Assert.Contains("System.Data.SqlClient", EdGenericConfiguration.Instance.GetDatabaseProviders());
+            Assert.IsType<EntityConfigurationSection>(ProductInfo.OpenConfiguration().GetSection("entityDeveloper/EFCore"));
+        }
+
+        // Job 1: a model made through the plug-in's descriptor is saved as .efml (with its settings
+        // file) and opens back with its classes, properties and EF Core version.
         [Fact]
         public void ModelSavesAndOpens()
         {
@@ -49,6 +74,233 @@ namespace Backend.Tests.Orm
                 File.Delete(file);
                 File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
             }
+        }
+
+        private static readonly PropertyInfo CanNext = typeof(WizardPage).GetProperty("CanNext", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+
+        // Presses Next whenever the page allows it, until the wizard closes; gives the pages shown.
+        private static List<string> ClickThrough(ContextModel model, UpdateWizardMode mode)
+        {
+            List<string> pages = new List<string>();
+            using (UpdateWizard wizard = new UpdateWizard(model, mode))
+            using (Timer timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += delegate
+                {
+                    WizardPage page = wizard.Current;
+                    if (page == null)
+                        return;
+                    if (pages.LastOrDefault() != page.GetType().Name)
+                        pages.Add(page.GetType().Name);
+                    if ((bool)CanNext.GetValue(page))
+                        wizard.Next();
+                };
+                timer.Start();
+                Assert.Equal(DialogResult.OK, wizard.ShowWizard());
+            }
+            return pages;
+        }
+
+        private static string NewSQLiteDatabase(string dir, string sql)
+        {
+            string cs = "Data Source=" + Path.Combine(dir, "shop.db");
+            Vendor setup = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+            setup.Open();
+            using (var cmd = setup.Connection.CreateCommand())
+            {
+                cmd.CommandText = sql;
+                cmd.ExecuteNonQuery();
+            }
+            setup.Close();
+            return cs;
+        }
+
+        // Job 2: Update Model From Database on an EF Core model over SQLite makes entity classes with
+        // their keys, typed properties and the association of the foreign key.
+        [Fact]
+        public void DatabaseFirstFromSQLite()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "efc2_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string cs = NewSQLiteDatabase(dir, "CREATE TABLE Customers (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL);" +
+                    "CREATE TABLE Orders (Id INTEGER PRIMARY KEY, CustomerId INTEGER NOT NULL REFERENCES Customers(Id), Total REAL)");
+                ShellRunner.Run(main =>
+                {
+                    EntityContextModel model = (EntityContextModel)new EntityModelDescriptor().CreateContextModel();
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = cs;
+                    ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
+                    Assert.Equal(new[] { "Customers", "Orders" }, model.Classes.Select(c => c.Name).OrderBy(n => n));
+                    Class order = model.Classes.Single(c => c.Name == "Orders");
+                    Assert.Equal(new[] { "Id", "CustomerId", "Total" }, order.Properties.Select(p => p.Name));
+                    Assert.True(order.Properties[0].PrimaryKey);
+                    Assert.Single(model.Associations);
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        private static string Package(string id, string version, string file)
+        {
+            string root = Environment.GetEnvironmentVariable("NUGET_PACKAGES") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".nuget", "packages");
+            return Path.Combine(root, id.ToLowerInvariant(), version, "lib", "netstandard2.0", file);
+        }
+
+        // Job 5: Model > Generate Code with the plug-in's "EF Core C#" template writes the context and
+        // entity classes, which compile against EF Core 3.1.
+        [Fact]
+        public void GeneratedCodeCompilesAgainstEFCore31()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "efc5_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    EntityModelDescriptor descriptor = new EntityModelDescriptor();
+                    EntityContextModel model = (EntityContextModel)descriptor.CreateContextModel();
+                    model.Name = "ShopContext";
+                    model.FullFileName = Path.Combine(dir, "Shop.efml");
+                    Class order = model.CreateNewClass();
+                    model.AddClass(order);
+                    order.Name = "Order";
+                    foreach (var p in new[] { Tuple.Create("Id", EntityDataType.Int32, false), Tuple.Create("Note", EntityDataType.String, false), Tuple.Create("Total", EntityDataType.Decimal, true) })
+                    {
+                        Property property = model.CreateNewProperty();
+                        order.AddProperty(property);
+                        property.Name = p.Item1;
+                        property.Type = p.Item2;
+                        property.Nullable = p.Item3;
+                        property.PrimaryKey = p.Item1 == "Id";
+                    }
+                    PredefinedTemplateDescriptor template = descriptor.GetPredefinedTemplates().Single(t => t.Name == descriptor.GetDefaultTemplateName(ModelLanguage.CS));
+                    model.Settings.Templates.Add(new ModelTemplate(template.Name, TemplateType.Predefined, model) { TemplateText = template.TemplateText });
+                    ModelProjectManager.Current.CreateProject(model.FullFileName, model, false).CreateDiagram("Shop", model.Classes.ToList(), true);
+                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
+                });
+                string code = Path.Combine(dir, "ShopContext.cs");
+                Assert.Contains("public virtual System.Decimal? Total", File.ReadAllText(code));
+                var parameters = new System.CodeDom.Compiler.CompilerParameters { OutputAssembly = Path.Combine(dir, "Shop.dll") };
+                parameters.ReferencedAssemblies.AddRange(new[] { "System.dll", "System.Core.dll",
+                    Path.Combine(Path.GetDirectoryName(typeof(object).Assembly.Location), "Facades", "netstandard.dll"),
+                    Package("Microsoft.EntityFrameworkCore", "3.1.32", "Microsoft.EntityFrameworkCore.dll"),
+                    Package("Microsoft.EntityFrameworkCore.Relational", "3.1.32", "Microsoft.EntityFrameworkCore.Relational.dll"),
+                    Package("Microsoft.EntityFrameworkCore.Abstractions", "3.1.32", "Microsoft.EntityFrameworkCore.Abstractions.dll"),
+                    Package("Microsoft.Bcl.AsyncInterfaces", "1.1.1", "Microsoft.Bcl.AsyncInterfaces.dll") });
+                using (var compiler = new Microsoft.CSharp.CSharpCodeProvider())
+                {
+                    var results = compiler.CompileAssemblyFromFile(parameters, code);
+                    Assert.Empty(results.Errors.Cast<System.CodeDom.Compiler.CompilerError>().Where(e => !e.IsWarning).Select(e => e.ToString()));
+                    Assert.True(File.Exists(parameters.OutputAssembly));
+                }
+            }
+            finally
+            {
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        // Job 4: Model > Validate checks the model against its EF Core version: a DateOnly property
+        // over SQLite is an error for EF Core 5 and valid for EF Core 8.
+        [Fact]
+        public void ValidationFollowsTheEFCoreVersion()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "efc4_" + Guid.NewGuid().ToString("N") + ".efml");
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    EntityContextModel model = (EntityContextModel)new EntityModelDescriptor().CreateContextModel();
+                    model.Name = "Calendar";
+                    model.FullFileName = file;
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    Class day = model.CreateNewClass();
+                    model.AddClass(day);
+                    day.Name = "Holiday";
+                    foreach (var p in new[] { Tuple.Create("Id", EntityDataType.Int32), Tuple.Create("Day", EntityDataType.DateOnly) })
+                    {
+                        Property property = model.CreateNewProperty();
+                        day.AddProperty(property);
+                        property.Name = p.Item1;
+                        property.Type = p.Item2;
+                        property.PrimaryKey = p.Item1 == "Id";
+                    }
+                    ModelProjectManager.Current.CreateProject(file, model, false).CreateDiagram("Calendar", model.Classes.ToList(), true);
+                    Func<EntityFrameworkCoreVersion, string[]> validate = version =>
+                    {
+                        model.Settings.EntityFrameworkCoreVersion = version;
+                        Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Validate", "EdModelCommands", null));
+                        IErrorListService errors = ServiceManager.ErrorList;
+                        return Enumerable.Range(0, errors.Count).Where(i => errors[i].Category == ErrorCategory.Error).Select(i => errors[i].Description).ToArray();
+                    };
+                    Assert.Equal(new[] { "Invalid class 'Holiday': The property 'Day' is not valid. Type 'DateOnly' is not supported by Entity Framework Core 1, 2, 3, and 5." },
+                        validate(EntityFrameworkCoreVersion.Version5));
+                    Assert.Empty(validate(EntityFrameworkCoreVersion.Version8));
+                });
+            }
+            finally
+            {
+                File.Delete(Path.ChangeExtension(file, ".edps"));
+            }
+        }
+
+        // Job 3: Update Database From Model on a model-first EF Core model creates its table (named after the class set) in SQLite,
+        // then adds the column of a new property.
+        [Fact]
+        public void UpdateDatabaseFromModel()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "efc3_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string cs = NewSQLiteDatabase(dir, "CREATE TABLE Other (Id INTEGER PRIMARY KEY)");
+                ShellRunner.Run(main =>
+                {
+                    EntityContextModel model = (EntityContextModel)new EntityModelDescriptor().CreateContextModel();
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = cs;
+                    Class product = model.CreateNewClass();
+                    model.AddClass(product);
+                    product.Name = "Product";
+                    Func<string, EntityDataType, Property> add = (name, type) =>
+                    {
+                        Property property = model.CreateNewProperty();
+                        product.AddProperty(property);
+                        property.Name = name;
+                        property.Type = type;
+                        return property;
+                    };
+                    add("Id", EntityDataType.Int32).PrimaryKey = true;
+                    add("Name", EntityDataType.String);
+                    Assert.Contains("UpdateWizScriptPage", ClickThrough(model, UpdateWizardMode.UpdateToDatabase));
+                    Assert.Equal(new[] { "Id", "Name" }, Table(cs, "Products").Columns.Select(c => c.Name));
+                    add("Price", EntityDataType.Decimal).Nullable = true;
+                    ClickThrough(model, UpdateWizardMode.UpdateToDatabase);
+                    Assert.Equal(new[] { "Id", "Name", "Price" }, Table(cs, "Products").Columns.Select(c => c.Name));
+                    Assert.NotNull(Table(cs, "Other"));
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        private static DbTable Table(string cs, string name)
+        {
+            Vendor vendor = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+            vendor.Open();
+            try { return new LazyDbDataSource(vendor, false).Schemas.Single().Tables.SingleOrDefault(t => t.Name == name); }
+            finally { vendor.Close(); }
         }
     }
 }
