@@ -4,11 +4,12 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Backend.Tests.Core;
 using Devart.Shell;
-using EntityDeveloper.Project;
 using EntityDeveloper;
 using EntityDeveloper.EntityFrameworkCore;
 using EntityDeveloper.EntityFrameworkCore.Configuration;
+using EntityDeveloper.Project;
 using EntityDeveloper.Serialization;
 using EntityDeveloper.UpdatingServices;
 using Xunit;
@@ -115,32 +116,48 @@ namespace Backend.Tests.Orm
             return cs;
         }
 
-        // Job 2: Update Model From Database on an EF Core model over SQLite makes entity classes with
-        // their keys, typed properties and the association of the foreign key.
-        [Fact]
-        public void DatabaseFirstFromSQLite()
+        // Job 2: Update Model From Database on an EF Core model makes entity classes with their keys,
+        // typed properties and the association of the foreign key, from SQLite and from PostgreSQL.
+        [Theory]
+        [InlineData("SQLite")]
+        [InlineData("PostgreSQL")]
+        public void DatabaseFirst(string server)
         {
             string dir = Path.Combine(Path.GetTempPath(), "efc2_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
+            PgSqlServer pg = server == "PostgreSQL" ? new PgSqlServer() : null;
             try
             {
-                string cs = NewSQLiteDatabase(dir, "CREATE TABLE Customers (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL);" +
-                    "CREATE TABLE Orders (Id INTEGER PRIMARY KEY, CustomerId INTEGER NOT NULL REFERENCES Customers(Id), Total REAL)");
+                string provider = ProvidersManager.SQLiteDPInvariantName, cs;
+                if (pg == null)
+                    cs = NewSQLiteDatabase(dir, "CREATE TABLE customers (id INTEGER PRIMARY KEY, name TEXT NOT NULL);" +
+                        "CREATE TABLE orders (id INTEGER PRIMARY KEY, customer_id INTEGER NOT NULL REFERENCES customers(id), total REAL)");
+                else
+                {
+                    Vendor vendor = pg.NewDatabase("CREATE TABLE customers (id int PRIMARY KEY, name varchar(50) NOT NULL);" +
+                        "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id), total numeric(10,2))");
+                    provider = ProvidersManager.NPgSQLInvariantName;
+                    cs = vendor.Connection.ConnectionString;
+                    vendor.Close();
+                }
                 ShellRunner.Run(main =>
                 {
                     EntityContextModel model = (EntityContextModel)new EntityModelDescriptor().CreateContextModel();
-                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ProviderName = provider;
                     model.Connection.ConnectionString = cs;
                     ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
-                    Assert.Equal(new[] { "Customers", "Orders" }, model.Classes.Select(c => c.Name).OrderBy(n => n));
-                    Class order = model.Classes.Single(c => c.Name == "Orders");
-                    Assert.Equal(new[] { "Id", "CustomerId", "Total" }, order.Properties.Select(p => p.Name));
+                    Assert.Equal(new[] { "customers", "orders" }, model.Classes.Select(c => c.Name).OrderBy(n => n));
+                    Class order = model.Classes.Single(c => c.Name == "orders");
+                    Assert.Equal(new[] { "id", "customer_id", "total" }, order.Properties.Select(p => p.Name));
+                    // SQLite's INTEGER is 64-bit, PostgreSQL's int 32-bit.
+                    Assert.Equal(pg == null ? EntityDataType.Int64 : EntityDataType.Int32, order.Properties[1].Type);
                     Assert.True(order.Properties[0].PrimaryKey);
                     Assert.Single(model.Associations);
                 });
             }
             finally
             {
+                pg?.Dispose();
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
                 try { Directory.Delete(dir, true); } catch (IOException) { }
