@@ -165,6 +165,10 @@ namespace EntityDeveloper
                 }
             }
 
+            // A failed step is reported as a failed update is, on the UI thread.
+            if (stepError != null)
+                Invoke((MethodInvoker)delegate { wizard.ShowError(stepError.Message); });
+
             // Polled on every step, so closing the wizard stops the update at the next step.
             cancelExecution = cancelled;
         }

@@ -195,15 +195,15 @@ namespace Devart.Shell.Studio {
     #region low-level API handling
 
     /// <summary>
-    /// Only a button or combo box outside a popup gets a popup menu or popup list attached as its
-    /// dropdown; popup bars themselves are never given another popup.
+    /// Only a button or split button outside a popup gets a popup menu or popup list attached as
+    /// its dropdown; the controls of popup bars themselves are never given another popup.
     /// </summary>
     protected override void AttachCommandBarToControl(ICommandBar commandBar, ICommandBarControl commandControl) {
       if (((commandControl.Type == CommandBarControlType.Button) || 
-        (commandControl.Type == CommandBarControlType.ComboBox)) &&
+        (commandControl.Type == CommandBarControlType.SplitButton)) &&
         ((commandBar.Type == CommandBarType.PopupMenu) || (commandBar.Type == CommandBarType.PopupList)) && 
         (commandControl is CommandBarButton) && 
-        !((commandBar is PopupMenuBar) || (commandBar is PopupListBar)))
+        !((commandControl.ParentBar is PopupMenuBar) || (commandControl.ParentBar is PopupListBar)))
         ((CommandBarButton)commandControl).AttachCommandBar(commandBar);
     }
 

@@ -98,6 +98,10 @@ namespace Devart.Shell.Studio
             cmds.AddCommand("CloseAllButThis", Group, "Window", "Close All But This", null, -1, CommandBehaviour.Updatable);
             cmds.AddCommand("CloseAllWindows", Group, "Window", "Close All Documents", null, -1, CommandBehaviour.Updatable);
             cmds.AddCommand("Windows", Group, "Window", "&Windows...", null, -1, CommandBehaviour.Updatable);
+            // The lists of the Undo and Redo drop-downs (the popup list bars "PopupUndoList" and
+            // "PopupRedoList" that a module declares and attaches to its Undo and Redo buttons).
+            cmds.AddCommand("UndoListPopup", Group, "Edit", "Undo List", null, -1, CommandBehaviour.Updatable | CommandBehaviour.IsList);
+            cmds.AddCommand("RedoListPopup", Group, "Edit", "Redo List", null, -1, CommandBehaviour.Updatable | CommandBehaviour.IsList);
 
             // The menus share one group of positions (500-599): the menus of the modules go between
             // them (a Model menu at 525, a Project menu at 550) without group separators.

@@ -110,7 +110,8 @@ namespace DevExpress.XtraEditors
             }
             List<int> before = new List<int>(selected);
             selected.Clear();
-            foreach (object o in wasSelected) { int i = shown.IndexOf(o); if (i >= 0 && !selected.Contains(i)) selected.Add(i); }
+            // Equal items (two entries with the same text) each keep their own selection.
+            foreach (object o in wasSelected) { int i = -1; do i = shown.IndexOf(o, i + 1); while (i >= 0 && selected.Contains(i)); if (i >= 0) selected.Add(i); }
             selected.Sort();
             focusedIndex = wasFocused == null ? -1 : shown.IndexOf(wasFocused);
             MeasureItems();

@@ -61,6 +61,24 @@ namespace Backend.Tests.UI
             public override ModelToDbObjectConverterBase CreateModelToDbObjectConverter(ContextModel m) { return new SyncConverter(m); }
         }
 
+        // A builder that can't map the column "Note".
+        private class FailingBuilder : ModelBuilder
+        {
+            public FailingBuilder(ContextModel m) : base(m) { }
+
+            protected override void AddColumn(Class cls, DbColumn column)
+            {
+                if (column.Name == "Note")
+                    throw new InvalidOperationException("Column Note can't be mapped.");
+                base.AddColumn(cls, column);
+            }
+        }
+
+        private class FailingDescriptor : SyncDescriptor
+        {
+            protected override ModelBuilder CreateModelBuilder(ContextModel m) { return new FailingBuilder(m); }
+        }
+
         private static readonly PropertyInfo CanNext = typeof(WizardPage).GetProperty("CanNext", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 
         // Presses Next whenever the page allows it, until the wizard closes; gives the pages shown.
@@ -92,6 +110,57 @@ namespace Backend.Tests.UI
             vendor.Open();
             try { return new LazyDbDataSource(vendor, false).Schemas.Single().Tables.SingleOrDefault(t => t.Name == name); }
             finally { vendor.Close(); }
+        }
+
+        [Fact]
+        public void UpdateModelFromDatabase_AFailedStepIsShown()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "uw3_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string cs = "Data Source=" + Path.Combine(dir, "shop.db");
+            try
+            {
+                Vendor setup = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+                setup.Open();
+                using (var cmd = setup.Connection.CreateCommand())
+                {
+                    cmd.CommandText = "CREATE TABLE Customers (Id INTEGER PRIMARY KEY, Note TEXT)";
+                    cmd.ExecuteNonQuery();
+                }
+                setup.Close();
+
+                ShellRunner.Run(main =>
+                {
+                    ContextModel model = new FailingDescriptor().CreateContextModel();
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = cs;
+                    List<string> shown = new List<string>();
+                    EventHandler idle = delegate
+                    {
+                        Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "CustomMessageForm");
+                        if (box == null)
+                            return;
+                        shown.Add(box.Controls.OfType<Panel>().SelectMany(p => p.Controls.OfType<TextBox>()).Single().Text);
+                        box.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == "OK").PerformClick();
+                    };
+                    Application.Idle += idle;
+                    try
+                    {
+                        Assert.Contains("UpdateWizFinishPage", ClickThrough(model, UpdateWizardMode.UpdateFromDatabase));
+                    }
+                    finally
+                    {
+                        Application.Idle -= idle;
+                    }
+                    Assert.Equal(new[] { "Column Note can't be mapped." }, shown);
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
         }
 
         [Fact]
