@@ -9,6 +9,7 @@ using Devart.Shell;
 using EntityDeveloper.Common.Diagrams;
 using EntityDeveloper.ModelServices;
 using EntityDeveloper.Project;
+using EntityDeveloper.StartPage;
 using Microsoft.Win32;
 
 namespace EntityDeveloper.NetShell
@@ -72,6 +73,7 @@ namespace EntityDeveloper.NetShell
                     SetValues(editor + @"\Extensions", extension, 10);
             }
             SetValues(registryRoot + @"Tool Windows\" + ToolWindows.ModelExplorer.ToString("B"), null, moduleId, "Name", "Model Explorer");
+            SetValues(registryRoot + @"Tool Windows\" + ToolWindows.StartPage.ToString("B"), null, moduleId, "Name", "Start Page");
             EntityDeveloper.Options.EdOptionPages.Register(registryRoot, typeof(EntityDeveloperModule).GUID, "Entity Developer");
         }
 
@@ -117,6 +119,28 @@ namespace EntityDeveloper.NetShell
             // are loaded.
             if (!StartupInfo.IsUnderVs)
                 Application.Idle += CheckUpdates_Idle;
+            Form mainForm = ServiceManager.MainWindow as Form;
+            if (!StartupInfo.IsUnderVs && mainForm != null)
+                mainForm.Shown += MainForm_Shown;
+        }
+
+        // Once the main window is up, the General option "At startup" is followed: the Start Page,
+        // the last model of the recent files list, or an empty environment.
+        private static void MainForm_Shown(object sender, EventArgs e)
+        {
+            ((Form)sender).Shown -= MainForm_Shown;
+            switch ((StartupAction)ServiceManager.Options.GetValue("GeneralOptions", "StartupAction"))
+            {
+                case StartupAction.ShowStartupPage:
+                    ActivateToolWindow(ToolWindows.StartPage);
+                    break;
+                case StartupAction.LoadLastModel:
+                    IRecentFileProvider recentFiles = ServiceManager.Documents as IRecentFileProvider;
+                    string last = recentFiles != null ? recentFiles.RecentFiles.FirstOrDefault() : null;
+                    if (last != null && File.Exists(last))
+                        recentFiles.OpenRecentFile(last, null);
+                    break;
+            }
         }
 
         private static void CheckUpdates_Idle(object sender, EventArgs e)
@@ -151,6 +175,8 @@ namespace EntityDeveloper.NetShell
         {
             if (id == ToolWindows.ModelExplorer)
                 return modelExplorerControl = new ModelExplorerControl();
+            if (id == ToolWindows.StartPage)
+                return new StartPageControl();
             return null;
         }
 
@@ -311,8 +337,8 @@ namespace EntityDeveloper.NetShell
             }
         }
 
-        // A tool window registered with the shell; the others (Database Explorer, Diagram Overview,
-        // Start Page) are not served by this program, so their commands do nothing.
+        // A tool window registered with the shell; the others (Database Explorer, Diagram Overview)
+        // are not served by this program, so their commands do nothing.
         internal static void ActivateToolWindow(Guid id)
         {
             IToolWindow window = ServiceManager.Windows.FindToolWindow(id);
