@@ -68,7 +68,8 @@ namespace EntityDeveloper
           form.DialogResult = DialogResult.OK;
         };
         form.Controls.Add(browser);
-        form.Shown += (s, a) => browser.Navigate(link);
+        // A source whose sign-in server is replaced (see OAuthServers) signs in there.
+        form.Shown += (s, a) => browser.Navigate(EntityDeveloper.Core.OAuthServers.Map(link));
         if (form.ShowDialog(this) != DialogResult.OK || query == null)
           return;
       }

@@ -111,6 +111,7 @@ namespace EntityDeveloper.NetShell
             commandTarget.RegisterCommandHandlers("Generate", "EdModelCommands", Generate_Invoke, ActiveProject_Update);
             ((IFilterCommands)ServiceManager.Shell).AddCommandsFilter(commandTarget);
 
+            EntityDeveloper.Core.OAuthServers.Load();
             ServiceManager.Documents.DocumentActivated += Documents_DocumentActivated;
             ServiceManager.Documents.DocumentClosed += Documents_DocumentClosed;
 
