@@ -74,6 +74,8 @@ namespace EntityDeveloper.NetShell
             }
             SetValues(registryRoot + @"Tool Windows\" + ToolWindows.ModelExplorer.ToString("B"), null, moduleId, "Name", "Model Explorer");
             SetValues(registryRoot + @"Tool Windows\" + ToolWindows.StartPage.ToString("B"), null, moduleId, "Name", "Start Page");
+            SetValues(registryRoot + @"Tool Windows\" + ToolWindows.DiagramOverview.ToString("B"), null, moduleId, "Name", "Diagram Overview");
+            SetValues(registryRoot + @"Tool Windows\" + ToolWindows.DatabaseExplorer.ToString("B"), null, moduleId, "Name", "Database Explorer");
             EntityDeveloper.Options.EdOptionPages.Register(registryRoot, typeof(EntityDeveloperModule).GUID, "Entity Developer");
         }
 
@@ -178,6 +180,10 @@ namespace EntityDeveloper.NetShell
                 return modelExplorerControl = new ModelExplorerControl();
             if (id == ToolWindows.StartPage)
                 return new StartPageControl();
+            if (id == ToolWindows.DiagramOverview)
+                return new DiagramOverviewControl();
+            if (id == ToolWindows.DatabaseExplorer)
+                return new DatabaseExplorerControl();
             return null;
         }
 
@@ -338,8 +344,7 @@ namespace EntityDeveloper.NetShell
             }
         }
 
-        // A tool window registered with the shell; the others (Database Explorer, Diagram Overview)
-        // are not served by this program, so their commands do nothing.
+        // A tool window registered with the shell.
         internal static void ActivateToolWindow(Guid id)
         {
             IToolWindow window = ServiceManager.Windows.FindToolWindow(id);
