@@ -374,7 +374,7 @@ namespace EntityDeveloper.NetShell
             service.AddBarControl(CommandBarControlType.Button, "ZoomInDiagram", "EdDiagramCommands", "EdDiagramToolbar", 20, null);
             service.AddBarControl(CommandBarControlType.Button, "ZoomOutDiagram", "EdDiagramCommands", "EdDiagramToolbar", 25, null);
             service.AddBarControl(CommandBarControlType.Button, "LayoutDiagram", "EdDiagramCommands", "EdDiagramToolbar", 40, null);
-            service.AddBarControl(CommandBarControlType.Button, "DiagramOverview", "EdDiagramCommands", "EdDiagramToolbar", 120, null);
+            service.AddBarControl(CommandBarControlType.Button, "DiagramOverview", "EdViewCommands", "EdDiagramToolbar", 120, null);
             service.AddBarControl(CommandBarControlType.Button, "ShowPrintMarkupDiagram", "EdDiagramCommands", "EdDiagramToolbar", 220, null);
 
 

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Backend.Tests.Core;
 using Devart.Diagram;
 using Devart.Shell;
+using DevExpress.XtraBars;
 using EntityDeveloper;
 using EntityDeveloper.NetShell;
 using EntityDeveloper.Project;
@@ -14,7 +15,7 @@ using Xunit;
 
 namespace Backend.Tests.UI
 {
-    // View > Diagram Overview: the active diagram drawn small; a click on it scrolls the diagram there.
+    // Diagram Overview (View menu, Diagram toolbar): the active diagram drawn small; a click on it scrolls the diagram there.
     [Collection("Program")]
     public class DiagramOverviewTests
     {
@@ -41,7 +42,8 @@ namespace Backend.Tests.UI
                     diagram.Scale = 5f;
                     Assert.Equal(Point.Empty, diagram.AutoScrollPosition);
 
-                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("DiagramOverview", "EdViewCommands", null));
+                    // The Diagram toolbar's button opens it.
+                    ((BarManager)mainForm.BarManager).Items.OfType<BarButtonItem>().Single(i => i.Name == "EdViewCommands.DiagramOverview").PerformClick();
                     IToolWindow window = ServiceManager.Windows.FindToolWindow(ToolWindows.DiagramOverview);
                     DiagramOverviewControl overview = (DiagramOverviewControl)window.HostedControl;
                     Assert.Same(diagram, overview.Diagram);
