@@ -8,5 +8,7 @@ namespace EntityDeveloper
 		Input = 1,
 		Output = 2,
 		InputOutput = 3,
+		// The value a function returns, where a server reports it as a parameter.
+		ReturnValue = 6,
 	}
 }

@@ -193,7 +193,7 @@ namespace EntityDeveloper
             base.Controls.Add(this.lbDataContextClassName);
             base.Controls.Add(this.edNamespace);
             base.Controls.Add(this.lbNamespace);
-            base.HelpKeyword = Devart.Data.Entity.Design.Utils.HelpKeywords.EntityFramework_DbContext_ModelProperties;
+            base.HelpKeyword = HelpKeywords.EntityFramework_DbContext_ModelProperties;
             base.Name = "REWizEntityModelPropertiesFrame";
             base.Size = new System.Drawing.Size(507, 395);
             base.ResumeLayout(false);

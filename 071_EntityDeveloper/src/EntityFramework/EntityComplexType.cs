@@ -49,13 +49,13 @@ namespace EntityDeveloper.EntityFramework
 				// Function mappings are only updated for classes that have an insert, update or
 				// delete function assigned.
 				if (classModel.InsertMethodMapping.Function != null)
-					classModel.InsertMethodMapping.RemoveProperty(property);
+					classModel.InsertMethodMapping.RemovePropertyReferences(property);
 
 				if (classModel.UpdateMethodMapping.Function != null)
-					classModel.UpdateMethodMapping.RemoveProperty(property);
+					classModel.UpdateMethodMapping.RemovePropertyReferences(property);
 
 				if (classModel.DeleteMethodMapping.Function != null)
-					classModel.DeleteMethodMapping.RemoveProperty(property);
+					classModel.DeleteMethodMapping.RemovePropertyReferences(property);
 			}
 			return true;
 		}

@@ -207,9 +207,9 @@ namespace EntityDeveloper.EntityFramework
         {
           // Insert, update and delete function mappings can reference the property in the same
           // way, so they are cleared for it on the same condition.
-          cls.InsertMethodMapping.RemoveMappedProperty(property);
-          cls.UpdateMethodMapping.RemoveMappedProperty(property);
-          cls.DeleteMethodMapping.RemoveMappedProperty(property);
+          cls.InsertMethodMapping.RemovePropertyReferences(property);
+          cls.UpdateMethodMapping.RemovePropertyReferences(property);
+          cls.DeleteMethodMapping.RemovePropertyReferences(property);
         }
       }
     }
@@ -322,15 +322,15 @@ namespace EntityDeveloper.EntityFramework
       {
         //remove insert manipulation mapping for this column
         if (cls.InsertMethodMapping.Function != null)
-          cls.InsertMethodMapping.RemoveMappedProperty(property);
+          cls.InsertMethodMapping.RemovePropertyReferences(property);
 
         //remove update manipulation mapping for this column
         if (cls.UpdateMethodMapping.Function != null)
-          cls.UpdateMethodMapping.RemoveMappedProperty(property);
+          cls.UpdateMethodMapping.RemovePropertyReferences(property);
 
         //remove delete manipulation mapping for this column
         if (cls.DeleteMethodMapping.Function != null)
-          cls.DeleteMethodMapping.RemoveMappedProperty(property);
+          cls.DeleteMethodMapping.RemovePropertyReferences(property);
       }
       #endregion
     }
@@ -726,8 +726,8 @@ namespace EntityDeveloper.EntityFramework
             (relation.Parent.Columns.Count == association.Parent.Properties.Count && relation.Child.Columns.Count == association.Child.Properties.Count) &&
             (parentClass.ClassMapping.TableMappings.FirstOrDefault().Table == relation.Parent.RelationTable &&
               childClass.ClassMapping.TableMappings.FirstOrDefault().Table == relation.Child.RelationTable) &&
-            (association.Parent.Properties.All(p => relation.Parent.Columns.Contains(association.Parent.GetAssociationProperty((EntityProperty)p))) &&
-             association.Child.Properties.All(p => relation.Child.Columns.Contains(association.Child.GetAssociationProperty((EntityProperty)p))))
+            (association.Parent.Properties.All(p => relation.Parent.Columns.Contains(association.Parent.FindStorageColumn((EntityProperty)p))) &&
+             association.Child.Properties.All(p => relation.Child.Columns.Contains(association.Child.FindStorageColumn((EntityProperty)p))))
              )
             objects.Add(association);
         }

@@ -37,5 +37,6 @@ namespace EntityDeveloper.EntityFramework
         Single, 
         String,
         Time,
+        Unknown,
   }
 }

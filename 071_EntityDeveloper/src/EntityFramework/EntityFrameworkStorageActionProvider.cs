@@ -226,7 +226,7 @@ namespace EntityDeveloper.EntityFramework
 						// class mapping is created first; the false argument is passed only on
 						// this path.
 						if (FindStorageObjects(prop.ParentClass).Count == 0)
-							mapper.AddClassMapping((Class)prop.ParentClass, false);
+							mapper.MapClass((Class)prop.ParentClass, false);
 
 						mapper.AddPropertyMapping(prop);
 					}

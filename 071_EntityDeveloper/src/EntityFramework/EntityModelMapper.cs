@@ -1325,7 +1325,7 @@ namespace EntityDeveloper.EntityFramework
 
 			if ((!association.IsReferentialConstraintExist && !isManyToManyRelationMapping) || ms.EntityFrameworkVersion == EntityFrameworkVersion.Version1)
 			{
-				association.AssociationMapping.AddAssociationMapping(relation.Child, relation.Parent, relation);
+				association.AssociationMapping.MapRelation(relation.Child, relation.Parent, relation);
 			}
 		}
 
@@ -1485,7 +1485,7 @@ namespace EntityDeveloper.EntityFramework
 			StorageRelation childRelation = CreateStorageRelation(childStorageEntity, linkEntity, childColumns);
 			// For a self-association both link relations share a table, so the child relation's
 			// parent role is passed to tell them apart.
-			association.AssociationMapping.AddAssociationMapping(parentRelation.Child, childRelation.Child, parentStorageEntity == childStorageEntity ? childRelation.Parent : null);
+			association.AssociationMapping.MapRoles(parentRelation.Child, childRelation.Child, parentStorageEntity == childStorageEntity ? childRelation.Parent : null);
 		}
 
 		#endregion

@@ -278,7 +278,7 @@ namespace EntityDeveloper.EntityFramework
 
     public override void ManifestizeColumn(EntityStorageColumnBase storageColumn, DbColumn dbColumn)
     {
-      if (storageColumn.EntityDataType == EntityDataType.Guid)
+      if (((EntityDeveloper.EntityFramework.Storage.StorageColumn)storageColumn).EntityDataType == EntityDataType.Guid)
       {
         storageColumn.DataType = "guid";
         storageColumn.MaxLength = -1;

@@ -8,7 +8,7 @@ namespace EntityDeveloper.Mapping
     /// sits under.
     /// </summary>
     [DataContract]
-    public abstract class ItemMapping : NotifiedPropertyObjectBase
+    public abstract partial class ItemMapping : NotifiedPropertyObjectBase
     {
         /// <summary>
         /// Only the property is serialized; ParentProperties is not.

@@ -435,12 +435,13 @@ namespace DevExpress.XtraTreeList
         for (int i = vScroll.Value, y = HeaderHeight; i < all.Count && y < ClientSize.Height; i++, y += RowHeight)
         {
           TreeListNode node = all[i];
-          bool focused = OptionsSelection.MultiSelect ? node.Selected : node == focusedNode;
-          TreeListAppearanceObject look = focused ? Appearance.FocusedRow : Appearance.Row;
-          Color back = focused ? (look.Options.UseBackColor ? look.BackColor : (Focused ? SystemColors.Highlight : SystemColors.Control)) : BackColor;
-          Color fore = focused && Focused && !look.Options.UseForeColor ? SystemColors.HighlightText : (look.Options.UseForeColor ? look.ForeColor : ForeColor);
+          bool rowFocused = OptionsSelection.MultiSelect ? node.Selected : node == focusedNode;
           foreach (KeyValuePair<TreeListColumn, Rectangle> cb in columns)
           {
+            bool focused = rowFocused && (!OptionsSelection.InvertSelection || cb.Key == focusedColumn);
+            TreeListAppearanceObject look = focused ? Appearance.FocusedRow : Appearance.Row;
+            Color back = focused ? (look.Options.UseBackColor ? look.BackColor : (Focused ? SystemColors.Highlight : SystemColors.Control)) : BackColor;
+            Color fore = focused && Focused && !look.Options.UseForeColor ? SystemColors.HighlightText : (look.Options.UseForeColor ? look.ForeColor : ForeColor);
             Rectangle cell = new Rectangle(cb.Value.X, y, cb.Value.Width, RowHeight);
             int indent = 0;
             if (IsFirstColumn(cb.Key))

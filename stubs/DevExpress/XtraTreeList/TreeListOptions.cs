@@ -36,5 +36,7 @@ namespace DevExpress.XtraTreeList
   public class TreeListOptionsSelection
   {
     public bool MultiSelect { get; set; }
+    // The focused look is drawn on the focused cell only, not on the whole focused row.
+    public bool InvertSelection { get; set; }
   }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using EntityDeveloper;
+using EntityDeveloper.EntityFramework;
 using EntityDeveloper.Serialization;
 using Xunit;
 
@@ -10,7 +11,7 @@ namespace Backend.Tests.Orm
 {
     // Job 1 of the Entity Framework plug-in (part 071, assembly EntityDeveloper.Orm.EntityFramework): the
     // descriptor the program's configuration names for "Entity Framework" makes a model that is saved as
-    // .edml and as .edmx (CSDL, SSDL, MSL, designer settings) and opens back. The plug-in is reached as the
+    // .edml and as .edmx (SSDL, CSDL, MSL, designer settings) and opens back. The plug-in is reached as the
     // program reaches it, by the type name in EntityDeveloper.exe.config.
     [Collection("Program")]
     public class EntityFrameworkTests
@@ -33,25 +34,31 @@ namespace Backend.Tests.Orm
             {
                 ModelDescriptor descriptor = CreateDescriptor();
                 Assert.Contains(extension, descriptor.FileExtensions);
-                object int32 = Enum.Parse(descriptor.GetType().Assembly.GetType("EntityDeveloper.EntityFramework.EntityDataType", true), "Int32");
-                ContextModel model = descriptor.CreateContextModel();
-                model.Name = "ShopModel";
+                EntityContextModel model = (EntityContextModel)descriptor.CreateContextModel();
+                // The names the new-model wizard's model page sets (EntityModelPropertiesFrame.OnDeactivate).
+                model.EntityContainerName = "ShopEntities";
+                model.Namespace = "ShopModel";
                 Class order = model.CreateNewClass();
                 model.AddClass(order);
                 order.Name = "Order";
                 Property id = model.CreateNewProperty();
                 order.AddProperty(id);
                 id.Name = "Id";
-                id.Type = int32;
+                id.Type = EntityDataType.Int32;
                 Services.GetModelSerializer(model).Save(file);
-                Assert.Contains("Order", File.ReadAllText(file));
+                XNamespace edmx = "http://schemas.microsoft.com/ado/2009/11/edmx";
+                XElement runtime = XDocument.Load(file).Root.Element(edmx + "Runtime");
+                Assert.NotNull(runtime.Element(edmx + "StorageModels"));
+                Assert.Contains(runtime.Element(edmx + "ConceptualModels").Descendants(), e => e.Name.LocalName == "EntityType" && (string)e.Attribute("Name") == "Order");
+                Assert.NotNull(runtime.Element(edmx + "Mappings"));
 
-                ContextModel loaded = descriptor.CreateContextModel();
+                EntityContextModel loaded = (EntityContextModel)descriptor.CreateContextModel();
                 Services.GetModelSerializer(loaded).Load(file);
                 Assert.Equal(file, loaded.FullFileName);
+                Assert.Equal("ShopEntities", loaded.EntityContainerName);
                 Property idLoaded = loaded.Classes.Single(c => c.Name == "Order").Properties.Single();
                 Assert.Equal("Id", idLoaded.Name);
-                Assert.Equal(int32, idLoaded.Type);
+                Assert.Equal(EntityDataType.Int32, idLoaded.Type);
             }
             finally
             {

@@ -1215,7 +1215,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
       List<EntityProperty> requiredProperties;
       List<EntityProperty> optionalProperties;
 
-      var properties = this.currentClassMethodMapping.GetAllProperties().Select(p => (EntityProperty)p.Key).ToList<EntityProperty>();
+      var properties = this.currentClassMethodMapping.GetPropertyBindings().Select(p => (EntityProperty)p.Key).ToList<EntityProperty>();
       var propertiesCount = properties.Count;
       var requiredPropertiesCount = 0;
 
@@ -1246,7 +1246,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
           throw new InvalidOperationException();
       }
 
-      // Example: suppose GetAllProperties yields Id (Int32, store-generated), Qty (Int16) and
+      // Example: suppose GetPropertyBindings yields Id (Int32, store-generated), Qty (Int16) and
       // Price (Double) for an Insert. That gives 2 required and 3 total, so a procedure with 1 or
       // 4 input parameters is rejected before any type matching.
       if (resultParams.Count < requiredPropertiesCount || resultParams.Count > propertiesCount)
@@ -1309,7 +1309,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
     /// </summary>
     private bool IsStorageFunctionMapped(StorageFunction function)
     {
-      foreach (var method in modifiedClass.Model.Methods)
+      foreach (EntityMethod method in modifiedClass.Model.Methods)
       {
         if (method.StorageProcedure == function)
         {
@@ -1317,7 +1317,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
         }
       }
 
-      foreach (var entityClass in modifiedClass.Model.Classes)
+      foreach (EntityClass entityClass in modifiedClass.Model.Classes)
       {
         if (entityClass.InsertMethodMapping.Function == function || entityClass.UpdateMethodMapping.Function == function || entityClass.DeleteMethodMapping.Function == function)
         {

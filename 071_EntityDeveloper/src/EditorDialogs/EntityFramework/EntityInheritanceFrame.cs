@@ -595,17 +595,17 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
     {
       Property prop = null;
       EntityClass redClass = (EntityClass)baseClass.RootClass;
-      prop = redClass.GetMappedProperty(column);
+      prop = redClass.FindPropertyForColumn(column);
       if (prop == null)
       {
         foreach (EntityClass dClass in redClass.DerivedClasses)
         {
-          prop = dClass.GetMappedProperty(column);
+          prop = dClass.FindPropertyForColumn(column);
           if (prop != null)
             break;
         }
         if (prop == null && derivedClass != null)
-          prop = derivedClass.GetMappedProperty(column);
+          prop = derivedClass.FindPropertyForColumn(column);
       }
       return prop;
     }
@@ -646,7 +646,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
         if (column != null)
         {
           cbStorage.Properties.BeginUpdate();
-          ((Storage.IStorageDialogProvider)Services.GetDialogProvider(Model)).ShowColumnEditor(column, true);
+          ((EntityDeveloper.Storage.IStorageDialogProvider)Services.GetDialogProvider(Model)).ShowColumnEditor(column, true);
           cbStorage.Properties.EndUpdate();
         }
       }

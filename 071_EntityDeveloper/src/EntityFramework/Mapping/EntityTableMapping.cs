@@ -26,7 +26,7 @@ namespace EntityDeveloper.EntityFramework.Mapping
         /// Rebuilds all column mappings from scratch. Columns already mapped to the same table by
         /// any base class are skipped, so inherited columns are not mapped twice.
         /// </summary>
-        internal void MapUnmappedColumns()
+        internal void FindColumnMappings()
         {
             this.ColumnMappings.Clear();
             var properties = new List<EntityProperty>();

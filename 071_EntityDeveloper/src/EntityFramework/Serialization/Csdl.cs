@@ -1722,7 +1722,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 
 				writer.WriteAttributeString("Name", cls.EntitySet);
 				writer.WriteAttributeString("EntityType", schemaScope.QualifyWithNamespace(cls.Name));
-				if (cls.Access == ClassAccess.Protected)
+				if (cls.Access != ClassAccess.Public)
 				{
 					writer.WriteAttributeString("GetterAccess", ConceptualGeneratorXmlns, cls.Access.ToString());
 				}

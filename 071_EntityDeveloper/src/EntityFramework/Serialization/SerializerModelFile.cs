@@ -180,7 +180,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			bool hasDependent = false;
 			AssociationDescriptor association = new AssociationDescriptor();
 
-			ModelSerializerBase.AttributeHandler attrCallback = delegate
+			ModelSerializerBase.ReadAttributesAction attrCallback = delegate
 			{
 				switch (this.reader.LocalName)
 				{

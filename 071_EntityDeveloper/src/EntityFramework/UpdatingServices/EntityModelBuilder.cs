@@ -359,7 +359,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       if (storageRelation.DeleteAction == this.TranslateChangeAction(newForeignKey.DeleteAction))
         return;
         storageRelation.DeleteAction = this.TranslateChangeAction(newForeignKey.DeleteAction);
-      foreach (EntityAssociation entityAssociation in this.Model.GetStorageRelationMappedObjects((StorageRelationBase) storageRelation))
+      foreach (EntityAssociation entityAssociation in this.Model.GetStorageRelationMappedObjects(storageRelation))
           entityAssociation.DeleteCascaded = storageRelation.DeleteAction == ChangeAction.Cascade;
     }
 
@@ -380,7 +380,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         if (storageRelation.Child.Columns.Contains(updatedStorageColumn) || storageRelation.Parent.Columns.Contains(updatedStorageColumn))
         {
           EntityModelBuilder.CalcStorageRelationMultiplicities(storageRelation);
-          foreach (EntityAssociation entityAssociation in updatedStorageColumn.StorageModel.EntityContextModel.GetStorageRelationMappedObjects((StorageRelationBase)storageRelation))
+          foreach (EntityAssociation entityAssociation in ((EntityStorageModel)updatedStorageColumn.StorageModel).EntityContextModel.GetStorageRelationMappedObjects(storageRelation))
           {
             entityAssociation.Child.Multiplicity = storageRelation.Child.Multiplicity;
             entityAssociation.Parent.Multiplicity = storageRelation.Parent.Multiplicity;
@@ -393,8 +393,8 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
             // the Entity Framework version is Version1; otherwise the referential constraint
             // stands in for it. The same rule appears in CreateAssociation and
             // InitReferentialConstraint.
-            if (!entityAssociation.Model.Settings.IncludeForeignKeysInModel || entityAssociation.Model.Settings.EntityFrameworkVersion == EntityFrameworkVersion.Version1)
-              entityAssociation.AssociationMapping.Create(storageRelation.Child, storageRelation.Parent, (StorageRelationBase)storageRelation);
+            if (!((EntityContextModel)entityAssociation.Model).Settings.IncludeForeignKeysInModel || ((EntityContextModel)entityAssociation.Model).Settings.EntityFrameworkVersion == EntityFrameworkVersion.Version1)
+              entityAssociation.AssociationMapping.MapRelation(storageRelation.Child, storageRelation.Parent, storageRelation);
             EntityModelBuilder.InitReferentialConstraint(entityAssociation, storageRelation);
           }
         }
@@ -765,7 +765,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         entityAssociation.Name = entityAssociation.GetValidName(NamesValidator.GetValidIdentifier(str));
       }
       if (!context.Settings.IncludeForeignKeysInModel || context.Settings.EntityFrameworkVersion == EntityFrameworkVersion.Version1)
-        entityAssociation.AssociationMapping.Create(relation.Child, relation.Parent, (StorageRelationBase) relation);
+        entityAssociation.AssociationMapping.MapRelation(relation.Child, relation.Parent, relation);
       EntityModelBuilder.InitReferentialConstraint(entityAssociation, relation);
       return entityAssociation;
     }
@@ -853,7 +853,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       // Without foreign key properties in the model, non-key child properties mapped to foreign
       // key columns are removed, so each column is represented only through the association. Key
       // properties are kept because they still form the entity key.
-      if (ass.Model.Settings.EntityFrameworkVersion == EntityFrameworkVersion.Version1 || !ass.Model.Settings.IncludeForeignKeysInModel)
+      if (((EntityContextModel)ass.Model).Settings.EntityFrameworkVersion == EntityFrameworkVersion.Version1 || !((EntityContextModel)ass.Model).Settings.IncludeForeignKeysInModel)
       {
         foreach (StorageColumn column in relation.Child.Columns)
         {
@@ -1231,7 +1231,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
           if (primitiveType != null)
             dbColumn.DataType = ModelToDbConverter.ToClrType(primitiveType.EntityDataType);
           dbColumn.ServerDataType = column.DataType;
-          this.Model.ManifestProvider.DemanifestizeColumn(dbColumn, (StorageColumnBase) column);
+          this.Model.ManifestProvider.DemanifestizeColumn(dbColumn, column);
           dbColumn.IsLong = this.TargetServer.GetIsLong(dbColumn.ServerDataType);
         }
         this.AddResultSets((Method)method, ((DbProcedureBase)dbSp).ResultSets);
@@ -1321,7 +1321,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         this.UpdateObjectPosition((IList) storageFunction.Parameters, (object) storageParameter, newProcedureParameter.Position - 1);
       foreach (EntityMethod entityMethod in this.GetEntityMethodsByStorageFunction(storageFunction))
       {
-          EntityMethodParameter methodParameter = entityMethod.FindMethodParameter((StorageParameterBase) storageParameter);
+          EntityMethodParameter methodParameter = entityMethod.FindMethodParameter(storageParameter);
           this.SetEntityMethodParameterPeroperties((EntityMethodParameter) methodParameter, storageParameter);
           this.UpdateObjectPosition((IList) entityMethod.Parameters, (object)methodParameter, newProcedureParameter.Position - 1);
       }
@@ -1529,7 +1529,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
               ((Association)relation).Child.RelationClass = entityClass2;
               ((Association)relation).Child.Multiplicity = Multiplicity.Many;
               ((Association)relation).Parent.Multiplicity = Multiplicity.Many;
-              relation.AssociationMapping.Create(storageRole1, storageRole2, storageRole3);
+              relation.AssociationMapping.MapRoles(storageRole1, storageRole2, storageRole3);
               this.Model.AddAssociation((Association) relation);
           }
           // The link table's classes are removed even when no new association was created, because

@@ -133,6 +133,7 @@ namespace EntityDeveloper
     [DataMember] private int? defaultLength;
     [DataMember] private int? defaultPrecision;
     [DataMember] private int? defaultScale;
+    [DataMember] private bool defaultConcurrencyCheck;
 
     // The framework the generated code is built for.
     public TargetFramework TargetFramework
@@ -238,6 +239,13 @@ namespace EntityDeveloper
     {
       get { return defaultScale; }
       set { Change(ref defaultScale, value, "DefaultScale"); }
+    }
+
+    // New properties take part in the optimistic concurrency check.
+    public bool DefaultConcurrencyCheck
+    {
+      get { return defaultConcurrencyCheck; }
+      set { Change(ref defaultConcurrencyCheck, value, "DefaultConcurrencyCheck"); }
     }
 
     // The version of the program that wrote the model file; null when the file does not say.

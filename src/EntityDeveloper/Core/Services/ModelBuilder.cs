@@ -476,6 +476,49 @@ namespace EntityDeveloper.UpdatingServices
       return result;
     }
 
+    // Database first asks before it runs a procedure to learn its result sets.
+    public bool PromptToObtainProcedureResultSet { get; set; } = true;
+
+    // Only the storage part of the model is updated from the database; no classes or methods are
+    // made from the storage objects.
+    public bool UpdateStorageModelOnly { get; set; }
+
+    // The result sets of the procedure (run to learn them, after asking when prompt is set) give
+    // the method its return type.
+    protected void AddResultSets(Method method, DbProcedureBase procedure, bool prompt)
+    {
+      AddResultSets(method, procedure.GetResultSets(prompt));
+    }
+
+    // The same for a routine known by its names only (schema, package, name; a function when it
+    // has a return type): it is run through the model's connection; source says where the names
+    // come from, for the journal.
+    protected void AddResultSets(Method method, string schemaName, string packageName, string name, string returnType, string source, bool prompt)
+    {
+      DbSchema schema = new DbDataSource().AddNewSchema();
+      schema.Name = schemaName;
+      DbPackage package = null;
+      if (!string.IsNullOrEmpty(packageName))
+      {
+        package = schema.AddNewPackage();
+        package.Name = packageName;
+      }
+      DbProcedureBase procedure;
+      if (string.IsNullOrEmpty(returnType))
+        procedure = package == null ? (DbProcedureBase)schema.AddNewProcedure() : package.AddNewProcedure();
+      else
+      {
+        DbFunction function = package == null ? schema.AddNewFunction() : package.AddNewFunction();
+        function.ReturnType = returnType;
+        procedure = function;
+      }
+      procedure.Name = name;
+      DbObjectsProvider.FillProcedureResultSets(Vendor, procedure, prompt);
+      if (procedure.ResultSets.Count > 0)
+        LogAction(method, "Result set " + source);
+      AddResultSets(method, procedure.ResultSets);
+    }
+
     protected virtual void AddResultSets(Method method, List<DbCursor> resultSets)
     {
       if (!IsAutoCreateMethodReturnTypeComplexType || resultSets.Count == 0)

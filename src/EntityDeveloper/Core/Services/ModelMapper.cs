@@ -26,6 +26,17 @@ namespace EntityDeveloper
       get { return ModelFirstSettings.TargetServerInfo.TargetServer; }
     }
 
+    // The default schema of the model's database connection, in which new tables are made; empty
+    // while the connection is not open.
+    protected string CurrentSchema
+    {
+      get
+      {
+        Vendor vendor = Services.GetVendor(model);
+        return vendor == null ? string.Empty : vendor.CurrentSchema;
+      }
+    }
+
     protected string GetDbObjectName(string name, NamingRules rules)
     {
       return NamesValidator.GetValidName(name, rules);

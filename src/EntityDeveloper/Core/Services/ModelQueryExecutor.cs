@@ -79,6 +79,15 @@ namespace EntityDeveloper
       }
     }
 
+    // The model the compiled context describes (the EDMX its ORM writes from the code), or null
+    // when the ORM's invoker tells none.
+    public Stream RetrieveCodeFirstMetadata()
+    {
+      ExecutionBehaviour = ModelExecutionBehaviour.CodeFirstMetadata;
+      Execute();
+      return Result as Stream;
+    }
+
     public virtual void SaveChanges(IList<object> addedObjects, IList<object> deletedObjects)
     {
       throw new NotSupportedException("The model doesn't support saving changes.");

@@ -20,6 +20,31 @@ namespace EntityDeveloper
         default: return "*";
       }
     }
+
+    // The text an editor lists for a multiplicity: its sign and its name.
+    public static string Description(Multiplicity multiplicity)
+    {
+      switch (multiplicity)
+      {
+        case Multiplicity.One: return "1 (One)";
+        case Multiplicity.ZeroOrOne: return "0..1 (Zero or One)";
+        case Multiplicity.OneToMany: return "1..* (One or Many)";
+        default: return "* (Many)";
+      }
+    }
+
+    // The multiplicity a model file writes as "1", "0..1", "*" or "1..*".
+    public static Multiplicity Parse(string value)
+    {
+      switch (value)
+      {
+        case "1": return Multiplicity.One;
+        case "0..1": return Multiplicity.ZeroOrOne;
+        case "*": return Multiplicity.Many;
+        case "1..*": return Multiplicity.OneToMany;
+        default: throw new System.FormatException("'" + value + "' is not a multiplicity.");
+      }
+    }
   }
 
   // The diamond drawn at an association end of a one-to-one association, with its multiplicity

@@ -16,8 +16,16 @@ namespace DevExpress.XtraEditors.Controls
 
         public EditorButton() : this(ButtonPredefines.Ellipsis) { }
         public EditorButton(ButtonPredefines kind) { Kind = kind; Appearance = new AppearanceObject(); }
+        public EditorButton(ButtonPredefines kind, string caption, int width, bool enabled, bool visible, bool isLeft, ImageLocation imageLocation, Image image)
+            : this(kind)
+        {
+            this.caption = caption ?? string.Empty; this.width = width; this.enabled = enabled; this.visible = visible;
+            IsLeft = isLeft; this.imageLocation = imageLocation; this.image = image;
+        }
 
         public ButtonPredefines Kind { get; set; }
+        // The button sits at the left edge of the editor instead of the right.
+        public bool IsLeft { get; set; }
         public AppearanceObject Appearance { get; private set; }
         public object Tag { get; set; }
         public bool Enabled { get { return enabled; } set { enabled = value; OnChanged(); } }
@@ -60,7 +68,7 @@ namespace DevExpress.XtraEditors.Controls
         {
             Kind = source.Kind; enabled = source.enabled; visible = source.visible; caption = source.caption;
             toolTip = source.toolTip; width = source.width; image = source.image; imageLocation = source.imageLocation;
-            Tag = source.Tag;
+            Tag = source.Tag; IsLeft = source.IsLeft;
             Shortcut = source.Shortcut;
             Appearance.Assign(source.Appearance);
         }

@@ -29,6 +29,10 @@ namespace VelneNo.Editor.TextSource
     private SyntaxLexer lexer;
     private string ownText = string.Empty;
 
+    public TextSource() : this((SyntaxEdit)null)
+    {
+    }
+
     public TextSource(System.ComponentModel.IContainer container) : this((SyntaxEdit)null)
     {
       container.Add(this);

@@ -28,7 +28,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
 			// The child list is rebuilt on every call, with a new wrapper per column in
 			// Entity.Columns order.
 			info.Children = new List<TreeList.IVirtualTreeListData>();
-			foreach (var property in Entity.Columns)
+			foreach (StorageColumn property in Entity.Columns)
 				info.Children.Add(new ColumnFasetsDataSource(property, owner));
 		}
 

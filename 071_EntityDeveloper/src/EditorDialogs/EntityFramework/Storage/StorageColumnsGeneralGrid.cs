@@ -354,7 +354,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
 			// current Columns.
 			info.Children = new List<TreeList.IVirtualTreeListData>();
 
-			foreach (var column in this.GetEntity().Columns)
+			foreach (StorageColumn column in this.GetEntity().Columns)
 			{
 				info.Children.Add(new ColumnNodeData(column, this._parent));
 			}
