@@ -1,15 +1,20 @@
 using System;
+using System.CodeDom.Compiler;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
+using Devart.Shell;
 using EntityDeveloper;
+using EntityDeveloper.Project;
 using EntityDeveloper.EntityFramework;
 using EntityDeveloper.Serialization;
+using Microsoft.CSharp;
 using Xunit;
 
 namespace Backend.Tests.Orm
 {
-    // Job 1 of the Entity Framework plug-in (part 071, assembly EntityDeveloper.Orm.EntityFramework): the
+    // Jobs 1 and 5 of the Entity Framework plug-in (part 071, assembly EntityDeveloper.Orm.EntityFramework): the
     // descriptor the program's configuration names for "Entity Framework" makes a model that is saved as
     // .edml and as .edmx (SSDL, CSDL, MSL, designer settings) and opens back. The plug-in is reached as the
     // program reaches it, by the type name in EntityDeveloper.exe.config.
@@ -64,6 +69,58 @@ namespace Backend.Tests.Orm
             {
                 File.Delete(file);
                 File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
+            }
+        }
+
+        // Job 5: Model > Generate Code in the running program with the template the descriptor offers
+        // first ("Entity C#", EntityObject classes and their ObjectContext); the code compiles against
+        // Entity Framework 6, the version a new model targets here.
+        [Fact]
+        public void GenerateCode_EntityTemplate_Compiles()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "efgen_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "Shop.edml");
+            try
+            {
+                ShellRunner.Run(mainForm =>
+                {
+                    ModelDescriptor descriptor = CreateDescriptor();
+                    EntityContextModel model = (EntityContextModel)descriptor.CreateContextModel();
+                    model.EntityContainerName = "ShopEntities";
+                    model.Namespace = "ShopModel";
+                    model.FullFileName = file;
+                    Class order = model.CreateNewClass();
+                    model.AddClass(order);
+                    order.Name = "Order";
+                    Property id = model.CreateNewProperty();
+                    order.AddProperty(id);
+                    id.Name = "Id";
+                    id.Type = EntityDataType.Int32;
+                    id.PrimaryKey = true;
+                    PredefinedTemplateDescriptor first = descriptor.GetPredefinedTemplates().First();
+                    Assert.Equal("Entity C#", first.Name);
+                    model.Settings.Templates.Add(new ModelTemplate(first.Name, TemplateType.Predefined, model) { TemplateText = first.TemplateText });
+                    ModelProjectManager.Current.CreateProject(file, model, false).CreateDiagram("ShopDiagram", model.Classes.ToList(), true);
+
+                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
+                    ServiceManager.Documents.CloseDocuments(null, Devart.Shell.SaveOptions.NoSave);
+                });
+
+                string code = Path.Combine(dir, "ShopEntities.cs");
+                CompilerParameters options = new CompilerParameters { GenerateInMemory = false, OutputAssembly = Path.Combine(dir, "Shop.dll") };
+                options.ReferencedAssemblies.AddRange(new[] { "System.dll", "System.Core.dll", "System.Data.dll", "System.Runtime.Serialization.dll",
+                    Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EntityFramework.dll") });
+                CompilerResults results;
+                using (CSharpCodeProvider provider = new CSharpCodeProvider())
+                    results = provider.CompileAssemblyFromFile(options, code);
+                Assert.Empty(results.Errors.Cast<CompilerError>().Where(e => !e.IsWarning).Select(e => e.ToString()));
+                Type context = Assembly.LoadFrom(options.OutputAssembly).GetType("ShopModel.ShopEntities", true);
+                Assert.NotNull(context.GetProperty("Order"));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
             }
         }
     }

@@ -2,13 +2,11 @@ using System.Configuration;
 
 namespace EntityDeveloper
 {
-  // The program's own section: the ORM descriptors and the database providers (vendors) it serves.
+  // A list of the program's section group "entityDeveloper": the ORM descriptors (ormProviders) or the
+  // database providers (vendors) it serves (databaseProviders), as <add/> lines.
   public class EdConfigurationSection : ConfigurationSection
   {
-    [ConfigurationProperty("ormProviders")]
-    public ProviderElementCollection OrmProviders { get { return (ProviderElementCollection)this["ormProviders"]; } }
-
-    [ConfigurationProperty("databaseProviders")]
-    public ProviderElementCollection DatabaseProviders { get { return (ProviderElementCollection)this["databaseProviders"]; } }
+    [ConfigurationProperty("", IsDefaultCollection = true)]
+    public ProviderElementCollection Providers { get { return (ProviderElementCollection)this[""]; } }
   }
 }

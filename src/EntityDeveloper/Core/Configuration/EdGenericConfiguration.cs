@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace EntityDeveloper
 {
-  // Reads the program's configuration (section "entityDeveloper"): makes the ORM descriptors from the
+  // Reads the program's configuration (section group "entityDeveloper"): makes the ORM descriptors from the
   // types their plug-ins register and the vendors of the configured database providers.
   public class EdGenericConfiguration
   {
@@ -15,9 +15,9 @@ namespace EntityDeveloper
 
     private readonly Dictionary<string, object> ormProviders = new Dictionary<string, object>();
 
-    private EdConfigurationSection Section
+    private ProviderElementCollection GetSection(string name)
     {
-      get { return (ConfigurationManager.GetSection(SectionName) as EdConfigurationSection) ?? new EdConfigurationSection(); }
+      return ((ConfigurationManager.GetSection(SectionName + "/" + name) as EdConfigurationSection) ?? new EdConfigurationSection()).Providers;
     }
 
     // The descriptor registered under the name; null when none is, or when its plug-in isn't installed.
@@ -28,7 +28,7 @@ namespace EntityDeveloper
         object provider;
         if (ormProviders.TryGetValue(name, out provider))
           return provider;
-        ProviderElement element = Section.OrmProviders[name];
+        ProviderElement element = GetSection("ormProviders")[name];
         if (element == null)
           return null;
         Type type = Type.GetType(element.Type, false);
@@ -46,13 +46,13 @@ namespace EntityDeveloper
 
     public IEnumerable<object> GetOrmProviders()
     {
-      return Section.OrmProviders.Names.Select(GetOrmProvider).Where(p => p != null).ToList();
+      return GetSection("ormProviders").Names.Select(GetOrmProvider).Where(p => p != null).ToList();
     }
 
     // The invariant names of all database providers the program serves.
     public List<string> GetDatabaseProviders()
     {
-      return Section.DatabaseProviders.Names;
+      return GetSection("databaseProviders").Names;
     }
 
     // The providers the named ORM section lists; all served providers when there is no such section.
@@ -68,7 +68,7 @@ namespace EntityDeveloper
     // A new vendor of the provider for the connection string.
     public Vendor GetDatabaseProvider(string providerName, string connectionString)
     {
-      ProviderElement element = Section.DatabaseProviders[providerName];
+      ProviderElement element = GetSection("databaseProviders")[providerName];
       if (element == null)
         throw new EDApplicationException(string.Format("Provider '{0}' is not configured.", providerName));
       Type type = Type.GetType(element.Type, true);
