@@ -1,9 +1,10 @@
 namespace EntityDeveloper.EntityFramework.Storage
 {
   // The validator of one storage-model object (table, column, constraint, function result column):
-  // the model's validator puts the errors it finds for the object into Result, and Finish sets the
-  // object's valid state from them.
-  public class StorageValidator : Validator
+  // while the model is written for validation it keeps the lines of the object in the SSDL stream
+  // (StreamValidationCache), the model's validator puts the errors found on those lines into
+  // Result, and Finish sets the object's valid state from them.
+  internal class StorageValidator : StreamValidationCache
   {
     public StorageValidator(IValidable owner) : base(owner)
     {
@@ -11,18 +12,19 @@ namespace EntityDeveloper.EntityFramework.Storage
 
     public override void Finish()
     {
+      base.Finish();
       UpdateStatus();
     }
   }
 
-  public class StorageRelationValidator : StorageValidator
+  internal class StorageRelationValidator : StorageValidator
   {
     public StorageRelationValidator(IValidable owner) : base(owner)
     {
     }
   }
 
-  public class StorageModelObjectValidator : StorageValidator
+  internal class StorageModelObjectValidator : StorageValidator
   {
     public StorageModelObjectValidator(IValidable owner) : base(owner)
     {

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Backend.Tests.Orm
 {
-    // Jobs 1 and 5 of the Entity Framework plug-in (part 071, assembly EntityDeveloper.Orm.EntityFramework): the
+    // Jobs 1, 4 and 5 of the Entity Framework plug-in (part 071, assembly EntityDeveloper.Orm.EntityFramework): the
     // descriptor the program's configuration names for "Entity Framework" makes a model that is saved as
     // .edml and as .edmx (SSDL, CSDL, MSL, designer settings) and opens back. The plug-in is reached as the
     // program reaches it, by the type name in EntityDeveloper.exe.config.
@@ -69,6 +69,45 @@ namespace Backend.Tests.Orm
             {
                 File.Delete(file);
                 File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
+            }
+        }
+
+        // Job 4: Model > Validate in the running program on an EF model: the plug-in's validator lists
+        // a storage table no entity maps as a warning, and, as the model names no data provider whose
+        // EF6 provider services it could load, says that EF6 validation isn't available for it.
+        [Fact]
+        public void Validate_WarnsOfUnmappedTable_AndOfNoProvider()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "efval_" + Guid.NewGuid().ToString("N") + ".edml");
+            try
+            {
+                ShellRunner.Run(mainForm =>
+                {
+                    EntityContextModel model = (EntityContextModel)CreateDescriptor().CreateContextModel();
+                    model.EntityContainerName = "ShopEntities";
+                    model.Namespace = "ShopModel";
+                    model.FullFileName = file;
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = "Data Source=" + Path.ChangeExtension(file, ".db");
+                    Class order = model.CreateNewClass();
+                    model.AddClass(order);
+                    order.Name = "Order";
+                    EntityDeveloper.EntityFramework.Storage.StorageEntity table = new EntityDeveloper.EntityFramework.Storage.StorageEntity { StorageModel = model.StorageModel };
+                    table.Name = "Customers";
+                    model.StorageModel.Entities.Add(table);
+                    ModelProjectManager.Current.CreateProject(file, model, false).CreateDiagram("ShopDiagram", model.Classes.ToList(), true);
+
+                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Validate", "EdModelCommands", null));
+                    IErrorListService errors = ServiceManager.ErrorList;
+                    IError[] items = Enumerable.Range(0, errors.Count).Select(i => errors[i]).ToArray();
+                    Assert.Contains(items, e => e.Category == ErrorCategory.Warning && e.Description == "The storage table 'Customers' in the storage model is not mapped to any entity in the conceptual model.");
+                    Assert.Contains(items, e => e.Category == ErrorCategory.Warning && e.Description.StartsWith("Model validation for Entity Framework 6 is not supported for the "));
+                    ServiceManager.Documents.CloseDocuments(null, Devart.Shell.SaveOptions.NoSave);
+                });
+            }
+            finally
+            {
+                File.Delete(Path.ChangeExtension(file, ".edps"));
             }
         }
 
