@@ -274,10 +274,10 @@ namespace EntityDeveloper
 				// Trial builds use the bare folder name. Other builds append the build type, for
 				// example " Professional".
 				string productEdition = "";
-				if (pi.BuildType != Devart.Shell.BuildType.Trial)
+				if (pi.BuildType != Devart.Shell.BuildType.Release)
 					productEdition = " " + pi.BuildType.ToString();
 
-				string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), Path.Combine(pi.GetString(Devart.Shell.ProductInfoString.Company_Name), "Entity Developer" + productEdition));
+				string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), Path.Combine(pi.GetString(Devart.Shell.ProductInfoString.Company), "Entity Developer" + productEdition));
 				string licenseFileName = Path.Combine(path, string.Format("{0}{1}{2}{3}{4}", l, i, c, i, lssFileName));
 
 				ism[3] = licenseFileName;

@@ -19,7 +19,7 @@ namespace EntityDeveloper
 		/// Base deactivation runs first, and its result is what is returned. The checkbox values
 		/// are saved even when that result is false.
 		/// </summary>
-		public override bool SaveToModel()
+		public override bool OnDeactivate()
 		{
 			bool result = base.OnDeactivate();
 
@@ -36,9 +36,9 @@ namespace EntityDeveloper
 		/// <summary>
 		/// The base activation result is ignored, and this method always reports success.
 		/// </summary>
-		public override bool LoadFromModel()
+		public override bool OnActivate()
 		{
-			OnActivate();
+			base.OnActivate();
 
 			if (Model != null)
 			{

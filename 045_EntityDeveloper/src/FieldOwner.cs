@@ -27,6 +27,8 @@ namespace EntityDeveloper
 		PipelinedFunction,
 		ScalarFunction = ScalarValuedFunction,
 		TableValuedCollectionFunction = TableValuedFunction,
+		ValueFunction = ScalarValuedFunction,
+		TableValueFunction = TableValuedFunction,
 		CollectionFunction,
 		InlineTableValuedFunction
 	}

@@ -106,6 +106,22 @@ namespace EntityDeveloper
 		LinqModelSettingsSynchronizationPage = 3081,
 		LinqModelSettingsAdvancedDatabaseRulesPage = 3082,
 		LinqModelSettingsAdvancedDefaultsSettingsPage = 3083,
+		// The LINQ editors name these topics so.
+		LinqClassDialog = LinqClassEditor,
+		LinqClassMappingDialog = LinqClassMappingDetails,
+		LinqMap = LinqConfigureBehavior,
+		LinqComplexType = LinqComplexTypeEditor,
+		Linq_ModelProperties_Model = LinqModelSettings,
+		LinqConnectMapping = LinqClassMappingDetails,
+		LinqConnect_InheritanceMapping = LinqConnectInheritanceEditor,
+		Linq_View_ModelPropertiesDialog = LinqConnectModelSettings,
+		REWizLinqConnectModelPropertiesFrame = LinqConnectCreateWizardModelProperties,
+		STDlgDataContext10 = MSLinqCreateWizardModelProperties,
+		ModelSettingsLinqDatabaseFirstNamingRules = LinqModelSettingsDatabaseFirstNamingRulesPage,
+		ModelSettingsLinqModelFirstNamingRules = LinqModelSettingsModelFirstNamingRulesPage,
+		ModelSettingsLinqSynchronization = LinqModelSettingsSynchronizationPage,
+		ModelSettingsLinqAdvancedDatabaseRules = LinqModelSettingsAdvancedDatabaseRulesPage,
+		ModelSettingsLinqAdvancedDefaultsSettings = LinqModelSettingsAdvancedDefaultsSettingsPage,
 
 
 		EntityAssociationEditor = 4001,

@@ -16,5 +16,8 @@ namespace EntityDeveloper
 		OverridePrecision = 0x10,
 		SkipZeroLength = 0x20,
 		ConvertMaxLengthPropertyType = 0x40,
+		// What the LINQ plug-ins ask for a model-first column and for a procedure parameter.
+		ForModelFirst = GenerateDimensions | GenerateDetails,
+		ForProcedureParameter = GenerateDimensions,
 	}
 }

@@ -84,6 +84,10 @@ namespace EntityDeveloper
         TablePerHierarchy = TPH,
         TablePerType = TPT,
         TablePerConcreteType = TPC,
+        // Spellings the LINQ plug-ins use; ChildTableAndBaseTableView maps the derived class to a view over the child and base tables.
+        SingleTable = TPH,
+        TablePerClass = TPC,
+        ChildTableAndBaseTableView,
         TablePerClassHierarchy = TPH,
         // TPH whose base class is left out of the context's entity sets.
         TablePerHierarchyContextWithoutEntity
@@ -106,12 +110,32 @@ namespace EntityDeveloper
         PrimitiveType = ValueTypeResult,
         MultiEntityType = MultipleResult,
         MultipleResults = MultipleResult,
+        // The LINQ plug-ins' spellings of these kinds.
+        ReturnNonQuery = Procedure,
+        ReturnClass = EntityResult,
+        ReturnComplexType = ComplexType,
+        ReturnMultipleClass = MultipleResult,
+        NonQuery = Procedure,
+        None = Procedure,
+        SprocWrapper = EntityResult,
+        FunctionWrapper = Function,
+        MultipleSprocWrapper = MultipleResult,
+        SPA = ScalarResult,
+        SPRS = EntityResult,
+        TVFRS = Function,
+        SPMRS = MultipleResult,
         ExecuteMultiStoreQuery = MultipleResult,
         ComplexType,
         Function,
         Collection,
         ExecuteReader,
-        ExecuteStoreQuery
+        ExecuteStoreQuery,
+        // Kinds of the LINQ plug-ins: a user-defined method, a pipelined table, one result set (Values, ArraySwitch) or a list of them.
+        User,
+        ReturnPirelinedTable,
+        Values,
+        ArraySwitch,
+        List
     }
 
     public enum Multiplicity
@@ -120,7 +144,9 @@ namespace EntityDeveloper
         ZeroOrOne,
         One,
         // One or many (1..*).
-        OneToMany
+        OneToMany,
+        // The LINQ plug-ins' spelling of ZeroOrOne.
+        Optional = ZeroOrOne
     }
 
     public enum Cardinality
@@ -251,6 +277,15 @@ namespace EntityDeveloper
         Framework4_6 = 6,
         NetFramework4_8 = 7,
         WinPhone = 20,
+        // Platforms the LINQ plug-ins offer beside these.
+        UnityTouch = 23,
+        SQLite = 24,
+        VistaDB = 25,
+        Firebird = 26,
+        WindowsPhone71 = 40,
+        WindowsPhone8 = 41,
+        WindowsPhoneSilverlight = 42,
+        Silverlight4 = 43,
         Silverlight = 21,
         Metro = 22,
         NetCore10 = 30,
@@ -261,6 +296,12 @@ namespace EntityDeveloper
         Net6 = 35,
         Net7 = 36,
         Net8 = 37,
+        WindowsPhone = WinPhone,
+        WindowsPhone7 = WinPhone,
+        Silverlight5 = Silverlight,
+        NetCore3 = NetCore30,
+        Default = NetFramework4_8,
+        DotNet40 = Net40,
         NetFx35 = Net35,
         NetFramework4_0 = Net40,
         NetFramework4_5 = Net45,
@@ -312,6 +353,8 @@ namespace EntityDeveloper
     {
         LINQ,
         Text,
+        ObjectQuery = LINQ,
+        ESqlQuery = EntitySql,
         Linq = LINQ,
         Sql = Text,
         Regular = Text,
@@ -327,7 +370,9 @@ namespace EntityDeveloper
         CodeFirstMetadata,
         ReturnResult,
         AlreadyOpenRawTypesOnly,
-        EntityFrameworkCore
+        EntityFrameworkCore,
+        // Runs the query through compiled code (the LINQ plug-ins' execution).
+        CodeExecution
     }
 
     public enum ValidationErrorSerevity

@@ -7,16 +7,6 @@ namespace EntityDeveloper.Linq
     ManyToMany
   }
 
-  /// <summary>
-  /// Attributes puts the mapping in code attributes; File uses a separate XML mapping file, which
-  /// query execution embeds.
-  /// </summary>
-  public enum LinqModelMappingMode
-  {
-    Attributes,
-    File
-  }
-
   public enum LinqPropertyAutoSync
   {
     Never,

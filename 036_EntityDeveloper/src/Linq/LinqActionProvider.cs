@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using EntityDeveloper.TemplateEngine;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 
 namespace EntityDeveloper.Linq {
 	/// <summary>
@@ -11,7 +11,7 @@ namespace EntityDeveloper.Linq {
 	/// references.
 	/// </summary>
 	public class LinqActionProvider : ModelActionProvider {
-		public override ComplexType AddNewComplexType() {
+		public override ComplexType AddNewComplexType(bool showEditor) {
 			return null;
 		}
 

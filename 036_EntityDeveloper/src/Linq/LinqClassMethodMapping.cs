@@ -40,7 +40,7 @@ namespace EntityDeveloper.Linq
           argumentMappings.Add(new LinqClassMethodMappingArgument(
             (LinqMethodParameter)parameterIndex,
             (LinqProperty)property,
-            RowVersion.CurrentValue));
+            RowVersion.Current));
         }
       }
     }
@@ -57,6 +57,14 @@ namespace EntityDeveloper.Linq
     #endregion
 
     #region Public methods
+    /// <summary>
+    /// Starts the argument mappings (with their row-version overrides) over for the current method.
+    /// </summary>
+    internal void InitUpdateCheckOverride()
+    {
+      RebuildArgumentMappings();
+    }
+
     public void RemoveProperty(LinqProperty property)
     {
       // Backwards iteration keeps indexes valid while entries are removed.

@@ -17,7 +17,7 @@ namespace EntityDeveloper.Linq
         {
             parameter = null;
             property = null;
-            rowVersion = RowVersion.CurrentValue;
+            rowVersion = RowVersion.Current;
         }
         public LinqClassMethodMappingArgument(LinqMethodParameter parameter, LinqProperty property, RowVersion rowVersion)
         {
@@ -65,7 +65,7 @@ namespace EntityDeveloper.Linq
             }
         }
 
-        [DefaultValue(RowVersion.CurrentValue)]
+        [DefaultValue(RowVersion.Current)]
         public RowVersion RowVersion
         {
             get { return rowVersion; }

@@ -198,7 +198,7 @@ namespace EntityDeveloper.Linq
         }
       }
 
-      return this.methods.Remove(met);
+      return base.RemoveMethod(met);
     }
 
     /// <summary>
@@ -373,7 +373,7 @@ namespace EntityDeveloper.Linq
     [DisplayName("Inheritance Modifier")]
     [Description("The inheritance modifier of the DataContext class.")]
     [Category("Code Generation")]
-    [DefaultValue(ClassInheritanceModifier.Default)]
+    [DefaultValue(ClassInheritanceModifier.None)]
     public ClassInheritanceModifier InheritanceModifier
     {
       get { return this.inheritanceModifier; }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using EntityDeveloper.EditorDialogs;
 using EntityDeveloper.EditorDialogs.Linq;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 
 namespace EntityDeveloper.Linq {
 	/// <summary>
@@ -21,7 +21,7 @@ namespace EntityDeveloper.Linq {
 		/// </summary>
 		protected override bool ShowClassMappingDitailsDialog(Class cls, bool undoable) {
 			var dlgFrame = new LinqClassMappingFrame();
-			dlgFrame.SetCurrentClass((LinqClass) cls);
+			dlgFrame.CurrentClass = (LinqClass) cls;
 			return ShowDialog(dlgFrame , "Class Mapping edit", undoable);
 		}
 
@@ -134,7 +134,7 @@ namespace EntityDeveloper.Linq {
 
 		public override HelpKeywords MigratePropertiesHelpKeyword {
 			get {
-				return HelpKeywords.MigrateProperties;
+				return HelpKeywords.LinqMigrateProperties;
 			}
 		}
     }

@@ -34,13 +34,13 @@ namespace EntityDeveloper.Linq
                     // A mapping with no method has no parameters to clear; the cast assumes every
                     // parameter of this method is a LinqMethodParameter.
                     if (classType.InsertMethodMapping.Method != null)
-                        classType.InsertMethodMapping.RemoveParameter((LinqMethodParameter)parameter);
+                        classType.InsertMethodMapping.ClearArgumentsFor((LinqMethodParameter)parameter);
 
                     if (classType.UpdateMethodMapping.Method != null)
-                        classType.UpdateMethodMapping.RemoveParameter((LinqMethodParameter)parameter);
+                        classType.UpdateMethodMapping.ClearArgumentsFor((LinqMethodParameter)parameter);
 
                     if (classType.DeleteMethodMapping.Method != null)
-                        classType.DeleteMethodMapping.RemoveParameter((LinqMethodParameter)parameter);
+                        classType.DeleteMethodMapping.ClearArgumentsFor((LinqMethodParameter)parameter);
                 }
 			}
         }

@@ -52,7 +52,7 @@ namespace EntityDeveloper.Linq
 
     protected override void PrepareAssembly(CompilerParameters options, QueryType queryType)
     {
-      if (Model.Settings.MappingMode == LinqModelMappingMode.File)
+      if (Model.Settings.MappingMode == LinqModelMappingMode.XmlMappingFile)
       {
         // The file path is fixed, so two executions at once would overwrite each other's mapping
         // file.

@@ -8,7 +8,7 @@ namespace EntityDeveloper.Linq
   public class LinqRelationProperty : RelationProperty
 	{
     [DataMember]
-    private RelationPropertyAccess access = RelationPropertyAccess.Default;
+    private RelationPropertyAccess access = RelationPropertyAccess.Public;
     #region Ctors
     public LinqRelationProperty(LinqAssociation association)
       : base(association)
@@ -33,7 +33,7 @@ namespace EntityDeveloper.Linq
 
       [Description("Specifies the access level of the property.")]
       [RefreshProperties(RefreshProperties.Repaint)]
-      [DefaultValue(RelationPropertyAccess.Default)]
+      [DefaultValue(RelationPropertyAccess.Public)]
       [Browsable(true)]
       [DisplayName("Access")]
       [Category("Code Generation")]

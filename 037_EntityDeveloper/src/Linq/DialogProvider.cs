@@ -12,7 +12,7 @@ namespace EntityDeveloper.Linq
 	/// </summary>
 	internal class DialogProvider : LinqDialogProvider
 	{	
-		public override bool EditMethod(Method method, bool option, bool toParameterPage)
+		public override bool ShowMethodEditor(Method method, bool option, bool toParameterPage)
 		{
 			if (method != null)
 			{
@@ -29,7 +29,7 @@ namespace EntityDeveloper.Linq
 			return false;
 		}
 
-		public override bool EditAssociation(Association association, bool isNew)
+		public override bool ShowAssociationEditor(Association association, bool isNew)
 		{
 			if (association != null)
 			{
@@ -50,7 +50,7 @@ namespace EntityDeveloper.Linq
 			return false;
 		}
 
-		public override bool EditInheritance(Inheritance inheritance, bool option, List<BaseClass> classes, bool editableEnds)
+		public override bool ShowInheritanceEditor(Inheritance inheritance, bool option, List<BaseClass> classes, bool editableEnds)
 		{
 			if (inheritance != null)
 			{
@@ -79,12 +79,12 @@ namespace EntityDeveloper.Linq
 		/// The option argument is ignored, and a new frame with the detection checkboxes is always
 		/// returned.
 		/// </summary>
-		public override REWizBaseFrame CreateWizardModelPropertiesFrame(bool option)
+		public override REWizBaseFrame CreateREWizardPropertiesFrame(bool option)
 		{
 			return new ModelPropertiesWizardFrame();
 		}
 
-		public override HelpKeywords GetHelpKeyword()
+		public HelpKeywords GetHelpKeyword()
 		{
 			return EntityDeveloper.HelpKeywords.LinqConnectMapping;
 		}

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Devart.Data.Linq;
+using System.Data.Linq;
 using EntityDeveloper;
 
 namespace EntityDeveloper.Linq
@@ -28,12 +28,12 @@ namespace EntityDeveloper.Linq
           return TypeHelpers.MakeNullable(TypeHelpers.GetFakeType(ReturnType.ToString()));
         case MethodType.SprocWrapper:
         case MethodType.FunctionWrapper:
-          outputType = ReturnType.Name;
+          outputType = ((ModelObjectBase)ReturnType).Name;
           // The return type is qualified with its namespace only when it differs from the context
           // namespace, which falls back to the model name when empty.
           modelNamespace = string.IsNullOrEmpty(((LinqContextModel) Model).ContextNamespace) ? Model.Name : ((LinqContextModel) Model).ContextNamespace;
-          if (modelNamespace != ReturnType.NamespaceUsed)
-            outputType = ReturnType.NamespaceUsed + "." + outputType;
+          if (modelNamespace != ((BaseClass)ReturnType).NamespaceUsed)
+            outputType = ((BaseClass)ReturnType).NamespaceUsed + "." + outputType;
           // Pipelined methods expose an IQueryable of the result type; other wrappers return a
           // single result set.
           if (this.Pipelined)

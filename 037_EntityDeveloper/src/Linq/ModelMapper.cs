@@ -173,7 +173,7 @@ namespace EntityDeveloper.Linq
 				// If the parent source cannot be parsed, the current schema and a name derived
 				// from the class name are used instead.
 				try { ServerInfo.ParseTableName(parentClass.Source, out schemaName, out parentTableName); }
-				catch { schemaName = CurrentSchema; parentTableName = GetDbObjectName(parentClass.Name, Model.Settings.ModelFirstSettings.DbObjectRules); }
+				catch { schemaName = ModelFirstSettings.TargetSchema; parentTableName = GetDbObjectName(parentClass.Name, Model.Settings.ModelFirstSettings.DbObjectRules); }
 			}
 			else
 				parentTableName = GetDbObjectName(parentClass.Name, Model.Settings.ModelFirstSettings.DbObjectRules);

@@ -11,7 +11,7 @@ namespace EntityDeveloper.ModelServices
     /// <summary>
     /// The cast throws if the model is not a LinqConnectContextModel.
     /// </summary>
-    public override ModelQueryExecutor CreateQueryExecutor()
+    public override ModelQueryExecutor CreateExecutor()
     {
       return new LinqConnectQueryExecutor((LinqConnectContextModel)Model);
     }

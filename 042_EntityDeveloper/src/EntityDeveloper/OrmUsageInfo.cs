@@ -79,7 +79,7 @@ namespace EntityDeveloper
         {
             // The input is XOR'd with this assembly's public key, read from its last byte
             // backward. The key must be at least as long as the input, or indexing throws.
-            byte[] key = typeof(by).Assembly.GetName().GetPublicKey();
+            byte[] key = typeof(PublicKeyAnchor).Assembly.GetName().GetPublicKey();
             byte[] data = new byte[isk.Length];
 
             for (int i = 0; i < data.Length; i++)
@@ -229,10 +229,10 @@ namespace EntityDeveloper
                 string bt = "";
                 // Each non-Standard build type gets its own folder, named with the build type
                 // after a space.
-                if (pi.BuildType != BuildType.Standard)
+                if (pi.BuildType != BuildType.Release)
                     bt = " " + pi.BuildType.ToString();
                 string s = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                    Path.Combine(pi.GetString(ProductInfoString.ProductVendor), "Entity Developer" + bt));
+                    Path.Combine(pi.GetString(ProductInfoString.Company), "Entity Developer" + bt));
 
                 // The file name is "data" followed by the status suffix.
                 state[3] = Path.Combine(s, string.Format("{0}{1}{2}{3}{4}", c, e, t, e, this.statusSuffix));

@@ -50,5 +50,11 @@ namespace EntityDeveloper.UpdatingServices
 		IsUnicode = Unicode,
 		Length = MaxLength,
 		Default = DefaultValue,
+		IsRequired = Nullable,
+		IsPrimaryKey = PrimaryKey,
+		Description = Comment,
+		// The caption and semantic type that the LINQ plug-ins compare beside the elements above.
+		Caption = 0x200000,
+		SemanticType = 0x400000,
 	}
 }

@@ -4,11 +4,10 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Devart.Shell;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using EntityDeveloper;
 using EntityDeveloper.Common;
 using EntityDeveloper.Linq;
-using Messages = Devart.Shell.ServiceManager.Messages;
 
 namespace EntityDeveloper.EditorDialogs.Linq
 {

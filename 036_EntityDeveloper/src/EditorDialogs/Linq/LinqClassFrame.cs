@@ -1,12 +1,11 @@
 using System;
 using System.Windows.Forms;
 using Devart.Shell;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using EntityDeveloper;
 using EntityDeveloper.Common;
 using EntityDeveloper.Linq;
 using DialogResult = System.Windows.Forms.DialogResult;
-using Messages = Devart.Shell.ServiceManager.Messages;
 
 namespace EntityDeveloper.EditorDialogs.Linq
 {

@@ -62,7 +62,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
                 }
                 else
                 {
-                    tbConnectionStringName.Text = ModelSettings.GetDefaultAppConnectionStringName(value.Name);
+                    tbConnectionStringName.Text = EntityDeveloper.ModelSettings.GetDefaultAppConnectionStringName(value.Name);
                 }
                 chbResaveConnection.Checked = value.Settings.RegenareteConnectionStringInAppConfig;
 

@@ -20,7 +20,7 @@ namespace EntityDeveloper.EditorDialogs.Linq {
 		public override void VirtualTreeGetCellValue(VirtualTreeGetCellValueInfo info) {
 			string columnName = info.Column.Name;
 			switch (columnName) {
-				case tlcType: { //"Type" edit column
+				case "tlcType": { //"Type" edit column
 					if (prop.IsComplexType || prop.IsEnumType) {
 						info.CellData = prop.Type;
 					} else {
@@ -32,11 +32,11 @@ namespace EntityDeveloper.EditorDialogs.Linq {
 					}
 					break;
 				}
-				case tlcReadOnly: {
+				case "tlcReadOnly": {
 					info.CellData = ((LinqProperty)prop).ReadOnly;
 					break;
 				}
-				case tlcServerDataType: {
+				case "tlcServerDataType": {
 					var src = GetSource();
 					// No mapped column object means the server type cell is left empty and, on
 					// set, the edit is dropped.
@@ -54,7 +54,7 @@ namespace EntityDeveloper.EditorDialogs.Linq {
 		public override void VirtualTreeSetCellValue(VirtualTreeSetCellValueInfo info) {
 			string columnName = info.Column.Name;
 			switch (columnName) {
-				case tlcType: { //"Type" edit column
+				case "tlcType": { //"Type" edit column
 					// Grid rows depend on whether the type is complex, so the grid is rebuilt when
 					// switching to or from a complex type.
 					if (info.NewCellData is ComplexType) {
@@ -81,11 +81,11 @@ namespace EntityDeveloper.EditorDialogs.Linq {
 					}
 					break;
 				}
-				case tlcReadOnly: {
+				case "tlcReadOnly": {
 					((LinqProperty) prop).ReadOnly = (bool) info.NewCellData;
 					break;
 				}
-				case tlcServerDataType: {
+				case "tlcServerDataType": {
 					var src = GetSource();
 					if (src == null) break;
 					((LinqMappingColumnObject)src).DbType = info.NewCellData.ToString();

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using EntityDeveloper;
 using EntityDeveloper.Linq;
 using Binding = System.Windows.Forms.Binding;
@@ -374,7 +374,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
             this.Controls.Add(label3);
             this.Controls.Add(this.lbUpdateCheck);
             this.Controls.Add(this.lbAutoSync);
-            this.HelpKeyword = EntityDeveloper.HelpKeywords.PropertyMapping;
+            this.HelpKeyword = EntityDeveloper.HelpKeywords.LinqPropertyEditor;
             this.Name = "LinqPropertyFrame";
             this.Size = new System.Drawing.Size(350, 318);
             this.Controls.SetChildIndex(this.lbAutoSync, 0);

@@ -91,10 +91,10 @@ namespace EntityDeveloper.Linq.Serialization
 
                 rw.WriteAttributeString("Class", Model.Name);
 
-                if (Model.Access != ClassAccess.Default)
+                if (Model.Access != ClassAccess.Public)
                     rw.WriteAttributeString("AccessModifier", Enum.GetName(typeof(ClassAccess), Model.Access));
 
-                if (Model.InheritanceModifier != ClassInheritanceModifier.Default)
+                if (Model.InheritanceModifier != ClassInheritanceModifier.None)
                     rw.WriteAttributeString("Modifier", Enum.GetName(typeof(ClassInheritanceModifier), Model.InheritanceModifier));
 
                 if (Model.BaseClass != DefaultBaseClass)
@@ -155,7 +155,7 @@ namespace EntityDeveloper.Linq.Serialization
 
                 if (serializeMode == LinqModelSerializerMode.Model)
                 {
-                    if (linqClass.Access != ClassAccess.Default)
+                    if (linqClass.Access != ClassAccess.Public)
                         rw.WriteAttributeString("AccessModifier", "Internal");
                 }
 
@@ -259,10 +259,10 @@ namespace EntityDeveloper.Linq.Serialization
 
             if (serializeMode == LinqModelSerializerMode.Model)
             {
-                if (linqClass.Access != ClassAccess.Default)
+                if (linqClass.Access != ClassAccess.Public)
                     rw.WriteAttributeString("AccessModifier", "Internal");
 
-                if (linqClass.InheritanceModifier != ClassInheritanceModifier.Default)
+                if (linqClass.InheritanceModifier != ClassInheritanceModifier.None)
                     rw.WriteAttributeString("Modifier", Enum.GetName(typeof(ClassInheritanceModifier), linqClass.InheritanceModifier));
 
                 // A class gets an Id when it is a method return type, or when an ancestor got one,
@@ -363,10 +363,10 @@ namespace EntityDeveloper.Linq.Serialization
 
             if (serializeMode == LinqModelSerializerMode.Model)
             {
-                if (property.Access != MemberAccess.Default)
+                if (property.Access != MemberAccess.Public)
                     writer.WriteAttributeString("AccessModifier", Enum.GetName(typeof(MemberAccess), property.Access));
 
-                if (property.InheritanceModifier != MemberInheritanceModifier.Default)
+                if (property.InheritanceModifier != MemberInheritanceModifier.None)
                     writer.WriteAttributeString("Modifier", Enum.GetName(typeof(MemberInheritanceModifier), property.InheritanceModifier));
             }
 
@@ -580,10 +580,10 @@ namespace EntityDeveloper.Linq.Serialization
 
                         if (serializeMode == LinqModelSerializerMode.Model)
                         {
-                            if (association.Child.Access != RelationPropertyAccess.Default)
+                            if (association.Child.Access != RelationPropertyAccess.Public)
                                 rw.WriteAttributeString("AccessModifier", Enum.GetName(typeof(RelationPropertyAccess), association.Child.Access));
 
-                            if (association.Child.InheritanceModifier != MemberInheritanceModifier.Default)
+                            if (association.Child.InheritanceModifier != MemberInheritanceModifier.None)
                                 rw.WriteAttributeString("Modifier", Enum.GetName(typeof(MemberInheritanceModifier), association.Child.InheritanceModifier));
                         }
 
@@ -677,10 +677,10 @@ namespace EntityDeveloper.Linq.Serialization
 
                         if (serializeMode == LinqModelSerializerMode.Model)
                         {
-                            if (association.Parent.Access != RelationPropertyAccess.Default)
+                            if (association.Parent.Access != RelationPropertyAccess.Public)
                                 rw.WriteAttributeString("AccessModifier", Enum.GetName(typeof(RelationPropertyAccess), association.Parent.Access));
 
-                            if (association.Parent.InheritanceModifier != MemberInheritanceModifier.Default)
+                            if (association.Parent.InheritanceModifier != MemberInheritanceModifier.None)
                                 rw.WriteAttributeString("Modifier", Enum.GetName(typeof(MemberInheritanceModifier), association.Parent.InheritanceModifier));
                         }
 
@@ -767,10 +767,10 @@ namespace EntityDeveloper.Linq.Serialization
             
             if (serializeMode == LinqModelSerializerMode.Model)
             {
-                if (method.Access != MemberAccess.Default)
+                if (method.Access != MemberAccess.Public)
                     wr.WriteAttributeString("AccessModifier", Enum.GetName(typeof(MemberAccess), method.Access));
 
-                if (method.InheritanceModifier != MemberInheritanceModifier.Default)
+                if (method.InheritanceModifier != MemberInheritanceModifier.None)
                     wr.WriteAttributeString("Modifier", Enum.GetName(typeof(MemberInheritanceModifier), method.InheritanceModifier));
 
                 WriteExtendedAttributes(wr, method);
@@ -991,7 +991,7 @@ namespace EntityDeveloper.Linq.Serialization
                                 {
                                     if (rdr.Name == "Database")
                                     {
-                                        ReadAttributes(rdr, new ModelSerializerBase.AttributeReadHandler(delegate()
+                                        ReadAttributes(rdr, new ModelSerializerBase.ReadAttributesAction(delegate()
                                         {
                                             switch (rdr.Name)
                                             {
@@ -1374,7 +1374,7 @@ namespace EntityDeveloper.Linq.Serialization
                 // can be ignored for TPT links.
                 bool tptInheritance = IsTPTInheritance(rdr);
 
-                ReadAttributes(rdr, new ModelSerializerBase.AttributeReadHandler(delegate()
+                ReadAttributes(rdr, new ModelSerializerBase.ReadAttributesAction(delegate()
                 {
                     switch (rdr.LocalName)
                     {
@@ -1609,7 +1609,7 @@ namespace EntityDeveloper.Linq.Serialization
                 linqAssociation.Parent.InternalRelationClass = cls;
                 linqAssociation.Child.Generate = true;
 
-                ReadAttributes(rdr, new ModelSerializerBase.AttributeReadHandler(delegate()
+                ReadAttributes(rdr, new ModelSerializerBase.ReadAttributesAction(delegate()
                 {
                     switch (rdr.Name)
                     {
@@ -1657,7 +1657,7 @@ namespace EntityDeveloper.Linq.Serialization
                 linqAssociation.Child.InternalRelationClass = cls;
                 linqAssociation.Parent.Generate = true;
 
-                ReadAttributes(rdr, new ModelSerializerBase.AttributeReadHandler(delegate()
+                ReadAttributes(rdr, new ModelSerializerBase.ReadAttributesAction(delegate()
                 {
                     switch (rdr.Name)
                     {
@@ -1758,7 +1758,7 @@ namespace EntityDeveloper.Linq.Serialization
             if (linqAssociation == null)
                 return;
 
-            ReadAttributes(rdr, new ModelSerializerBase.AttributeReadHandler(delegate()
+            ReadAttributes(rdr, new ModelSerializerBase.ReadAttributesAction(delegate()
             {
                 // Guid and Name identify the association and are not stored again as extended
                 // attributes.
@@ -1805,7 +1805,7 @@ namespace EntityDeveloper.Linq.Serialization
 
             LinqProperty discrimProperty = null;
 
-            ReadAttributes(rdr, new ModelSerializerBase.AttributeReadHandler(delegate()
+            ReadAttributes(rdr, new ModelSerializerBase.ReadAttributesAction(delegate()
             {
                 switch (rdr.Name)
                 {
@@ -2065,7 +2065,7 @@ namespace EntityDeveloper.Linq.Serialization
             {
                 bool isTableFunction = false;
 
-                ReadAttributes(rdr, new ModelSerializerBase.AttributeReadHandler(delegate()
+                ReadAttributes(rdr, new ModelSerializerBase.ReadAttributesAction(delegate()
                 {
                     switch (rdr.Name)
                     {
@@ -2115,7 +2115,7 @@ namespace EntityDeveloper.Linq.Serialization
                                         param.ParentMethod = method;
                                         param.Direction = ParameterDirection.Input;
 
-                                        ReadAttributes(rdr, new ModelSerializerBase.AttributeReadHandler(delegate()
+                                        ReadAttributes(rdr, new ModelSerializerBase.ReadAttributesAction(delegate()
                                         {
                                             switch (rdr.Name)
                                             {

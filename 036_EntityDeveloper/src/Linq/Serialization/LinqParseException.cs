@@ -2,7 +2,7 @@ namespace EntityDeveloper.Linq.Serialization
 {
   using System;
 
-  using Devart.Common;
+  using EntityDeveloper.Serialization;
 
   internal class LinqParseException : ParseException
   {

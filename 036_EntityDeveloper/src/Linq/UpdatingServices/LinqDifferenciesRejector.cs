@@ -2,7 +2,6 @@ namespace EntityDeveloper.Linq.UpdatingServices
 {
   using System;
   using System.Collections.Generic;
-  using System.Data.Common;
 
   using Devart.Common;
 

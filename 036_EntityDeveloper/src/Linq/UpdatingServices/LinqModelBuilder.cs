@@ -272,7 +272,7 @@ namespace EntityDeveloper.Linq.UpdatingServices
       }
     }
 
-    protected override void ConvertProcedure(DBSchema.DbProcedureBase procedure, Method method)
+    protected override void ConvertProcedure(DbProcedureBase procedure, Method method)
     {
       base.ConvertProcedure(procedure, method);
 
@@ -324,7 +324,7 @@ namespace EntityDeveloper.Linq.UpdatingServices
         && Equals(src.Type, tgt.Type);
     }
 
-    protected override void AddProcedureParameter(Method method, DBSchema.DbProcedureParameter parameter)
+    protected override void AddProcedureParameter(Method method, DbProcedureParameter parameter)
     {
       // REF CURSOR parameters are never added to the method.
       if (string.Equals(parameter.ServerDataType, "REF CURSOR", StringComparison.InvariantCultureIgnoreCase))
@@ -333,7 +333,7 @@ namespace EntityDeveloper.Linq.UpdatingServices
       base.AddProcedureParameter(method, parameter);
     }
 
-    protected override void ConvertProcedureParameter(MethodParameter methodParam, DBSchema.DbProcedureParameter dbParameter)
+    protected override void ConvertProcedureParameter(MethodParameter methodParam, DbProcedureParameter dbParameter)
     {
       base.ConvertProcedureParameter(methodParam, dbParameter);
       var linqMethodParameter = (LinqMethodParameter) methodParam;

@@ -13,7 +13,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
     /// Lists the model's complex types sorted by name for the method result choice; an empty model
     /// gives an empty list.
     /// </summary>
-    protected override List<ComplexType> GetComplexTypes()
+    protected override List<ComplexType> GetComplexTypesList()
     {
       var items = new List<ComplexType>();
       var complexTypes = ModifiedMethod.Model.ComplexTypes;

@@ -11,7 +11,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
     /// Clears the settings of the mapping type not chosen, so only the selected one (TPH or TPT) is
     /// kept on the inheritance.
     /// </summary>
-    protected override void AcceptInheritanceChanges()
+    protected override void AcceptFrameChanges()
     {
       switch (TypeFromText((string)cbInheritenceType.SelectedItem))
       {
@@ -36,13 +36,13 @@ namespace EntityDeveloper.EditorDialogs.Linq
     /// <summary>
     /// The TPT frame is told after the shared refresh, so it sees the new base class.
     /// </summary>
-    protected override void OnBaseClassChanged(LinqClass baseClass)
+    protected override void RefreshFrameWhenBaseClassChanged(LinqClass baseClass)
     {
       base.RefreshFrameWhenBaseClassChanged(baseClass);
       TPTInheritanceFrame.BaseClassChanged(baseClass);
     }
 
-    protected override void OnDerivedClassChanged(LinqClass derivedClass)
+    protected override void RefreshFrameWhenDerivedClassChanged(LinqClass derivedClass)
     {
       base.RefreshFrameWhenDerivedClassChanged(derivedClass);
       TPTInheritanceFrame.DerivedClassChanged(derivedClass);

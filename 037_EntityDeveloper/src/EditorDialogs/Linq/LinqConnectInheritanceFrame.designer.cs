@@ -69,7 +69,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
       throw new System.NotSupportedException("InheritanceType");
     }
 
-    public override void ApplyChanges()
+    public override void AcceptChanges()
     {
       base.AcceptChanges();
       ModifiedInheritance.Type = TypeFromText((string)cbInheritenceType.SelectedItem);

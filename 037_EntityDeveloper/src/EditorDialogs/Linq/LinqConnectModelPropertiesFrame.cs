@@ -5,10 +5,11 @@ using System.ComponentModel.Design;
 using System.Windows.Forms;
 using EntityDeveloper;
 using System.Data.Common;
-using EntityDeveloper.Services.Dte;
+using EntityDeveloper.Linq;
 
 namespace EntityDeveloper.EditorDialogs.Linq
 {
+	using ModelSettings = EntityDeveloper.ModelSettings;
 	public class LinqConnectModelPropertiesFrame : LinqModelPropertiesFrame
 	{
 		#region Static

@@ -23,13 +23,13 @@ namespace EntityDeveloper.Linq.Serialization
 		/// The Provider attribute is written only when a vendor is resolved for the model. Extended
 		/// is written only in Original mode, so code-generation output never carries it.
 		/// </summary>
-		protected override void WriteProviderAttributes(XmlTextWriter writer)
+		protected override void WriteDatabaseExtras(XmlTextWriter writer)
 		{
 			if (Services.GetVendor(base.Model) != null)
 			{
 				writer.WriteAttributeString("Provider", string.Format("{0}, {1}", Services.GetVendor(base.Model).LinqConnectClassName, Services.GetVendor(base.Model).LinqConnectClassAssembly));
 			}
-			if (this.serializeMode == LinqModelSerializerMode.Original)
+			if (this.serializeMode == LinqModelSerializerMode.Model)
 			{
 				writer.WriteAttributeString("Extended", "true");
 			}
@@ -96,7 +96,7 @@ namespace EntityDeveloper.Linq.Serialization
 		protected override void SaveComplexType(XmlTextWriter writer, EntityDeveloper.Linq.LinqComplexType typeObj)
 		{
 			writer.WriteStartElement("Type");
-			if (this.serializeMode == LinqModelSerializerMode.CodeGeneration)
+			if (this.serializeMode == LinqModelSerializerMode.XmlMapping)
 			{
 				writer.WriteAttributeString("Name", EntityDeveloper.BaseClass.GetFullName(typeObj.Name, typeObj.NamespaceUsed, ""));
 			}
@@ -104,7 +104,7 @@ namespace EntityDeveloper.Linq.Serialization
 			{
 				writer.WriteAttributeString("Name", typeObj.Name);
 			}
-			if (this.serializeMode == LinqModelSerializerMode.Original)
+			if (this.serializeMode == LinqModelSerializerMode.Model)
 			{
 				if (!string.IsNullOrEmpty(typeObj.Namespace))
 				{
@@ -113,7 +113,7 @@ namespace EntityDeveloper.Linq.Serialization
 					writer.WriteAttributeString("Namespace", "http://devart.com/schemas/EntityDeveloper/1.0", typeObj.Namespace);
 				}
 				// Any access other than Default is saved as Internal.
-				if (typeObj.Access != ClassAccess.Default)
+				if (typeObj.Access != ClassAccess.Public)
 				{
 					writer.WriteAttributeString("AccessModifier", "Internal");
 				}
@@ -136,7 +136,7 @@ namespace EntityDeveloper.Linq.Serialization
 		protected override void SaveComplexTypeReturnTypeMethod(XmlTextWriter writer, EntityDeveloper.Linq.LinqComplexType complexType)
 		{
 			writer.WriteStartElement("ElementType");
-			if (this.serializeMode == LinqModelSerializerMode.CodeGeneration)
+			if (this.serializeMode == LinqModelSerializerMode.XmlMapping)
 			{
 				writer.WriteAttributeString("Type", EntityDeveloper.BaseClass.GetFullName(complexType.Name, complexType.NamespaceUsed, ""));
 			}
@@ -411,7 +411,7 @@ namespace EntityDeveloper.Linq.Serialization
 		/// Provider and Extended are LinqConnect-specific root attributes that the base reader must
 		/// accept rather than treat as unknown.
 		/// </summary>
-		protected override bool __n668c405ac3a99bead991db4f(XmlTextReader rdr)
+		protected override bool ReadDatabaseExtraAttribute(XmlTextReader rdr)
 		{
 			if (rdr.LocalName == "Provider")
 			{

@@ -38,7 +38,7 @@ namespace EntityDeveloper.Linq.UpdatingServices
         {
             // A candidate link class is the child in exactly two optional many-to-one associations
             // and the parent in none.
-            var q = Model.Associations.OfType<LinqAssociation>().GroupBy(a => a.Child.RelationClass).Where(ag => ag.Count(a => a.Cardinality == LinqCardinality.ManyToOneOptional) == 2).Select(g => new
+            var q = Model.Associations.OfType<LinqAssociation>().GroupBy(a => a.Child.RelationClass).Where(ag => ag.Count(a => a.Cardinality == LinqCardinality.OneToMany) == 2).Select(g => new
             {
                 Class = g.Key,
                 ParentRelations = g.ToList(),
@@ -84,7 +84,7 @@ namespace EntityDeveloper.Linq.UpdatingServices
                 LinqConnectAssociation newAssociation = (LinqConnectAssociation)Model.CreateNewAssociation();
 
                 // GetManyToManyAssociations later matches this source against the table name.
-                newAssociation.JoinTable = item.Class.Source;
+                newAssociation.JoinTable = ((LinqClass)item.Class).Source;
                 newAssociation.Cardinality = LinqCardinality.ManyToMany;
 
                 newAssociation.Parent.RelationClass = class1;

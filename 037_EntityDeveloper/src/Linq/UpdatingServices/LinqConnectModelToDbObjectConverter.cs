@@ -284,7 +284,7 @@ namespace EntityDeveloper.Linq.UpdatingServices
       return schema.Tables.First(t => ((!TargetServer.IsSchemasSupported || string.Compare(schemaName, t.Schema.Name, !caseSensitive) == 0) && string.Compare(tableName, t.Name, !caseSensitive) == 0));
     }
 
-    private static bool CheckLinkColumns(RelationProperty relationProperty)
+    private static bool CheckLinkColumns(LinqConnectRelationProperty relationProperty)
     {
       if (!relationProperty.Properties.Any() || relationProperty.Properties.Count() != relationProperty.LinkColumns.Count)
         return false;
@@ -292,7 +292,7 @@ namespace EntityDeveloper.Linq.UpdatingServices
       return true;
     }
 
-    private static bool CheckCollidingColumns(DbTable table, RelationProperty relationProperty)
+    private static bool CheckCollidingColumns(DbTable table, LinqConnectRelationProperty relationProperty)
     {
       int columns = table.Columns.Where(c => c.IsPrimaryKey).
         Count();

@@ -142,6 +142,20 @@ namespace EntityDeveloper
       }
     }
 
+    // True when a method of the model returns this class (alone or in its list of result types).
+    [Browsable(false)]
+    public bool IsMethodReturnType
+    {
+      get
+      {
+        if (Model != null)
+          foreach (Method method in Model.Methods)
+            if (method.ReturnType == this || (method.ReturnType is System.Collections.IList && ((System.Collections.IList)method.ReturnType).Contains(this)))
+              return true;
+        return false;
+      }
+    }
+
     public void InitializeModel(ContextModel model)
     {
       IntitializeModel(model);

@@ -32,6 +32,18 @@ namespace EntityDeveloper
 
     public abstract Class CreateNewClass();
     public abstract Property CreateNewProperty();
+
+    // Gives a new property the model's default facets (model first) where the settings set them.
+    protected void InitPropertyDefaultFacetsValues(Property property)
+    {
+      property.Unicode = Settings.DefaultUnicode;
+      if (Settings.DefaultLength.HasValue)
+        property.MaxLength = Settings.DefaultLength.Value;
+      if (Settings.DefaultPrecision.HasValue)
+        property.Precision = Settings.DefaultPrecision.Value;
+      if (Settings.DefaultScale.HasValue)
+        property.Scale = Settings.DefaultScale.Value;
+    }
     public abstract Association CreateNewAssociation();
     public abstract Inheritance CreateNewInheritance();
     public abstract Method CreateNewMethod();

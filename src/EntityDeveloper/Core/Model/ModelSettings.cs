@@ -13,6 +13,7 @@ namespace EntityDeveloper
     [DataMember] protected bool detectTPTInheritance = true;
     [DataMember] private bool migrateDatabaseServer;
     [DataMember] private bool useDatabaseComments;
+    [DataMember] private bool defaultConcurrencyCheck;
     [DataMember] private string defaultNamespace = string.Empty;
     [DataMember] private string contextNamespace = string.Empty;
     [DataMember] private DatabaseFirstSettings databaseFirstSettings = new DatabaseFirstSettings();
@@ -213,6 +214,13 @@ namespace EntityDeveloper
     {
       get { return connectionStorage; }
       set { Change(ref connectionStorage, value, "ConnectionStorage"); }
+    }
+
+    // Whether new properties take part in the concurrency (update) check.
+    public bool DefaultConcurrencyCheck
+    {
+      get { return defaultConcurrencyCheck; }
+      set { Change(ref defaultConcurrencyCheck, value, "DefaultConcurrencyCheck"); }
     }
 
     // Defaults for generated database columns (model first).

@@ -17,5 +17,11 @@ namespace EntityDeveloper
     {
       return generator.GetServerDataTypeDefinition(column, details, false);
     }
+
+    // The procedure parameter's server data type with its dimensions.
+    public static string GetServerDataType(this IBaseDataTypeGenerator generator, DbProcedureParameter parameter)
+    {
+      return generator.GetServerDataTypeDefinition(parameter);
+    }
   }
 }
