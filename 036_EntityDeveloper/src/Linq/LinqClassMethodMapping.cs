@@ -25,7 +25,7 @@ namespace EntityDeveloper.Linq
     /// <summary>
     /// Parameters are matched to the first property whose name or source is a substring of the
     /// parameter name. For example parameter "p_CustomerId" matches a property named "CustomerId".
-    /// Unmatched parameters get a null property. Every argument starts with CurrentValue.
+    /// Unmatched parameters get a null property. Every argument starts with Current.
     /// </summary>
     internal void RebuildArgumentMappings()
     {

@@ -94,8 +94,8 @@ namespace EntityDeveloper.Linq
         
         /// <summary>
         /// Multiplicity is derived from the association cardinality, not stored. OneToMany: the
-        /// child side is One, the parent side Many. OneToOne: both sides Many. ManyToMany: both
-        /// sides One. With no association the result is Many.
+        /// child side is One, the parent side Many. OneToOne: both sides One. ManyToMany: both
+        /// sides Many. With no association the result is Many.
         /// </summary>
         [Browsable(false)]
         public override Multiplicity Multiplicity
@@ -111,9 +111,9 @@ namespace EntityDeveloper.Linq
                         return Multiplicity.One;
                       return Multiplicity.Many;
                     case LinqCardinality.OneToOne:
-                      return Multiplicity.Many;
-                    case LinqCardinality.ManyToMany:
                       return Multiplicity.One;
+                    case LinqCardinality.ManyToMany:
+                      return Multiplicity.Many;
                     default:
                       break;
                   }
@@ -121,8 +121,8 @@ namespace EntityDeveloper.Linq
                 return Multiplicity.Many;
             }
             // Setting a side rewrites the shared cardinality from this value and the opposite
-            // side's. Many or Optional against Many/Optional gives OneToOne, against One gives
-            // OneToMany; One against Many/Optional gives OneToMany, against One gives ManyToMany.
+            // side's. Many against Many gives ManyToMany, against One/Optional gives OneToMany;
+            // One or Optional against Many gives OneToMany, against One/Optional gives OneToOne.
             // Without an opposite property the value is ignored.
             set
             {
@@ -130,20 +130,18 @@ namespace EntityDeveloper.Linq
                 {
                     switch (value)
                     {
-                        case Multiplicity.Optional:
                         case Multiplicity.Many:
-                            if (OppositeRelationProperty.Multiplicity == Multiplicity.Many ||
-                                OppositeRelationProperty.Multiplicity == Multiplicity.Optional)
-                                ((LinqAssociation)Association).Cardinality = LinqCardinality.OneToOne;
+                            if (OppositeRelationProperty.Multiplicity == Multiplicity.Many)
+                                ((LinqAssociation)Association).Cardinality = LinqCardinality.ManyToMany;
                             else
                                 ((LinqAssociation)Association).Cardinality = LinqCardinality.OneToMany;
                             break;
+                        case Multiplicity.Optional:
                         case Multiplicity.One:
-                            if (OppositeRelationProperty.Multiplicity == Multiplicity.Many ||
-                                OppositeRelationProperty.Multiplicity == Multiplicity.Optional)
+                            if (OppositeRelationProperty.Multiplicity == Multiplicity.Many)
                               ((LinqAssociation)Association).Cardinality = LinqCardinality.OneToMany;
                             else
-                                ((LinqAssociation)Association).Cardinality = LinqCardinality.ManyToMany;
+                                ((LinqAssociation)Association).Cardinality = LinqCardinality.OneToOne;
                             break;
                     }
                 }

@@ -91,5 +91,59 @@ namespace Backend.Tests.Orm
         File.Delete(file);
       }
     }
+
+    // A many-to-many association (both ends Many, as the database-first builder makes it from a
+    // link table) keeps its cardinality and is saved with its link table and columns.
+    [Fact]
+    public void LinqConnectManyToManyAssociationKeepsLinkTable()
+    {
+      string file = Path.Combine(Path.GetTempPath(), "linqconnect_" + Guid.NewGuid().ToString("N") + ".lqml");
+      try
+      {
+        LinqConnectModelDescriptor descriptor = new LinqConnectModelDescriptor();
+        LinqConnectContextModel model = (LinqConnectContextModel)descriptor.CreateContextModel();
+        model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+        LinqClass student = AddKeyedClass(model, "Student");
+        LinqClass course = AddKeyedClass(model, "Course");
+        LinqConnectAssociation association = (LinqConnectAssociation)model.CreateNewAssociation();
+        association.JoinTable = "student_course";
+        association.Parent.RelationClass = student;
+        association.Parent.Multiplicity = Multiplicity.Many;
+        association.Parent.Properties.Add(student.Properties[0]);
+        association.Parent.LinkColumns.Add("student_id");
+        association.Child.RelationClass = course;
+        association.Child.Multiplicity = Multiplicity.Many;
+        association.Child.Properties.Add(course.Properties[0]);
+        association.Child.LinkColumns.Add("course_id");
+        model.AddAssociation(association);
+        Assert.Equal(LinqCardinality.ManyToMany, association.Cardinality);
+        Services.GetModelSerializer(model).Save(file);
+
+        LinqConnectContextModel loaded = (LinqConnectContextModel)descriptor.CreateContextModel();
+        Services.GetModelSerializer(loaded).Load(file);
+        LinqConnectAssociation loadedAssociation = (LinqConnectAssociation)loaded.Associations.Single();
+        Assert.Equal(LinqCardinality.ManyToMany, loadedAssociation.Cardinality);
+        Assert.Equal("student_course", loadedAssociation.JoinTable);
+        Assert.Equal(new[] { "student_id" }, loadedAssociation.Parent.LinkColumns);
+        Assert.Equal(new[] { "course_id" }, loadedAssociation.Child.LinkColumns);
+      }
+      finally
+      {
+        File.Delete(file);
+      }
+    }
+
+    private static LinqClass AddKeyedClass(LinqContextModel model, string name)
+    {
+      LinqClass cls = (LinqClass)model.CreateNewClass();
+      model.AddClass(cls);
+      cls.Name = name;
+      LinqProperty id = (LinqProperty)model.CreateNewProperty();
+      cls.AddProperty(id);
+      id.Name = "Id";
+      id.Type = "System.Int32";
+      id.PrimaryKey = true;
+      return cls;
+    }
   }
 }
