@@ -16,6 +16,9 @@ namespace EntityDeveloper
 		OverridePrecision = 0x10,
 		SkipZeroLength = 0x20,
 		ConvertMaxLengthPropertyType = 0x40,
+		// The EntityDAC plug-in's spellings: a type with its default size; identity needs no own rule here.
+		GenerateDefaultSize = GenerateDimensions,
+		IdentityIsTable = None,
 		// What the LINQ plug-ins ask for a model-first column and for a procedure parameter.
 		ForModelFirst = GenerateDimensions | GenerateDetails,
 		ForProcedureParameter = GenerateDimensions,

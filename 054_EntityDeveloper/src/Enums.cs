@@ -28,7 +28,11 @@ namespace EntityDeveloper
         Internal,
         Protected,
         Private,
-        Never
+        Never,
+        // The EntityDAC plug-in's spellings: accessor access that follows the property's, and VB's name for Internal.
+        Inherit,
+        Default = Inherit,
+        Friend = Internal
     }
 
     public enum ClassInheritanceModifier
@@ -54,7 +58,10 @@ namespace EntityDeveloper
         [Description("Sealed Override")]
         SealedOverride,
         Abstract,
-        Unchanged
+        Unchanged,
+        // The EntityDAC plug-in's spellings of no modifier.
+        Default = None,
+        Normal = None
     }
 
     /// <summary>
@@ -90,7 +97,8 @@ namespace EntityDeveloper
         ChildTableAndBaseTableView,
         TablePerClassHierarchy = TPH,
         // TPH whose base class is left out of the context's entity sets.
-        TablePerHierarchyContextWithoutEntity
+        TablePerHierarchyContextWithoutEntity,
+        Tpt = TPT
     }
 
     public enum MethodType
@@ -116,7 +124,6 @@ namespace EntityDeveloper
         ReturnComplexType = ComplexType,
         ReturnMultipleClass = MultipleResult,
         NonQuery = Procedure,
-        None = Procedure,
         SprocWrapper = EntityResult,
         FunctionWrapper = Function,
         MultipleSprocWrapper = MultipleResult,
@@ -130,12 +137,20 @@ namespace EntityDeveloper
         Collection,
         ExecuteReader,
         ExecuteStoreQuery,
+        // The EntityDAC plug-in's spellings (no result, one entity or complex type, a list of result types) and its query methods.
+        None = Procedure,
+        SingleResult = EntityResult,
+        StoreFunction = EntityResult,
+        ComplexResult = ComplexType,
+        UserDefinedTableFunction = ComplexType,
+        StoredProcedure = Collection,
+        Query,
         // Kinds of the LINQ plug-ins: a user-defined method, a pipelined table, one result set (Values, ArraySwitch) or a list of them.
-        User,
-        ReturnPirelinedTable,
-        Values,
-        ArraySwitch,
-        List
+        User = 20,
+        ReturnPirelinedTable = 21,
+        Values = 22,
+        ArraySwitch = 23,
+        List = 24
     }
 
     public enum Multiplicity
@@ -145,6 +160,8 @@ namespace EntityDeveloper
         One,
         // One or many (1..*).
         OneToMany,
+        ZeroOrMany = Many,
+        ZeroOrMore = Many,
         // The LINQ plug-ins' spelling of ZeroOrOne.
         Optional = ZeroOrOne
     }
@@ -215,7 +232,10 @@ namespace EntityDeveloper
     {
         Current,
         Original,
-        None
+        None,
+        // The EntityDAC plug-in's spellings of no row version.
+        Inherit = None,
+        Default = None
     }
 
     public enum ValidationFormat
@@ -259,7 +279,9 @@ namespace EntityDeveloper
         FirstLetterUppercase,
         FirstLetterLowercase,
         Lower,
-        Upper
+        Upper,
+        // The EntityDAC plug-in's name for each word starting upper case, the rest kept.
+        PascalCase = FirstLetterUppercase
     }
     
     /// <summary>

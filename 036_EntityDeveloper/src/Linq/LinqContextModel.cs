@@ -198,7 +198,7 @@ namespace EntityDeveloper.Linq
         }
       }
 
-      return base.RemoveMethod(met);
+      return this.methods.Remove(met);
     }
 
     /// <summary>

@@ -50,8 +50,10 @@ namespace EntityDeveloper.UpdatingServices
 		IsUnicode = Unicode,
 		Length = MaxLength,
 		Default = DefaultValue,
-		IsRequired = Nullable,
 		IsPrimaryKey = PrimaryKey,
+		AutoIncrement = Identity,
+		IsGenerated = IsExpression,
+		IsRequired = Nullable,
 		Description = Comment,
 		// The caption and semantic type that the LINQ plug-ins compare beside the elements above.
 		Caption = 0x200000,

@@ -20,7 +20,7 @@ namespace EntityDeveloper
     [DataMember]
     private readonly Devart.ObjectModel.ObservableCollection<Inheritance> inheritances = new Devart.ObjectModel.ObservableCollection<Inheritance>();
     [DataMember]
-    private readonly Devart.ObjectModel.ObservableCollection<Method> methods = new Devart.ObjectModel.ObservableCollection<Method>();
+    protected readonly Devart.ObjectModel.ObservableCollection<Method> methods = new Devart.ObjectModel.ObservableCollection<Method>();
     [DataMember]
     private readonly Devart.ObjectModel.ObservableCollection<ComplexType> complexTypes = new Devart.ObjectModel.ObservableCollection<ComplexType>();
     [DataMember]
@@ -33,7 +33,7 @@ namespace EntityDeveloper
     public abstract Class CreateNewClass();
     public abstract Property CreateNewProperty();
 
-    // Gives a new property the model's default facets (model first) where the settings set them.
+    // A new property takes the model's default facets (model first), where they are set.
     protected void InitPropertyDefaultFacetsValues(Property property)
     {
       property.Unicode = Settings.DefaultUnicode;

@@ -13,7 +13,6 @@ namespace EntityDeveloper
     [DataMember] protected bool detectTPTInheritance = true;
     [DataMember] private bool migrateDatabaseServer;
     [DataMember] private bool useDatabaseComments;
-    [DataMember] private bool defaultConcurrencyCheck;
     [DataMember] private string defaultNamespace = string.Empty;
     [DataMember] private string contextNamespace = string.Empty;
     [DataMember] private DatabaseFirstSettings databaseFirstSettings = new DatabaseFirstSettings();
@@ -57,6 +56,15 @@ namespace EntityDeveloper
     {
       get { return useDatabaseComments; }
       set { Change(ref useDatabaseComments, value, "UseDatabaseComments"); }
+    }
+
+    // The same setting under the spelling of its file attribute (its C is Cyrillic), which the
+    // EntityDAC plug-in uses.
+    [Browsable(false)]
+    public bool UseDatabaseСomments
+    {
+      get { return UseDatabaseComments; }
+      set { UseDatabaseComments = value; }
     }
 
     public string DefaultNamespace
@@ -134,6 +142,7 @@ namespace EntityDeveloper
     [DataMember] private int? defaultLength;
     [DataMember] private int? defaultPrecision;
     [DataMember] private int? defaultScale;
+    [DataMember] private bool defaultConcurrencyCheck;
 
     // The framework the generated code is built for.
     public TargetFramework TargetFramework
@@ -216,7 +225,7 @@ namespace EntityDeveloper
       set { Change(ref connectionStorage, value, "ConnectionStorage"); }
     }
 
-    // Whether new properties take part in the concurrency (update) check.
+    // New properties take part in the concurrency check (optimistic locking).
     public bool DefaultConcurrencyCheck
     {
       get { return defaultConcurrencyCheck; }

@@ -110,7 +110,7 @@ namespace EntityDeveloper
       }
     }
 
-    // Sets the end's class without change notification (while a model file is read).
+    // Sets the end's class without a change notice, as a serializer does while it reads the model.
     [Browsable(false)]
     public BaseClass InternalRelationClass
     {
