@@ -16,7 +16,9 @@ namespace EntityDeveloper
 		NoAction,
 		SetNULL,
 		SetDefault,
-		SetNull = SetNULL
+		SetNull = SetNULL,
+		// The action a key takes when none is given.
+		Default = None
 	}
 
 	public enum FunctionType
@@ -27,8 +29,12 @@ namespace EntityDeveloper
 		PipelinedFunction,
 		ScalarFunction = ScalarValuedFunction,
 		TableValuedCollectionFunction = TableValuedFunction,
+		ValueFunction = ScalarValuedFunction,
+		TableValueFunction = TableValuedFunction,
 		CollectionFunction,
-		InlineTableValuedFunction
+		InlineTableValuedFunction,
+		Pipelined = PipelinedFunction,
+		Scalar = ScalarValuedFunction
 	}
 	#endregion	
 }

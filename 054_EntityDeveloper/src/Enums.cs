@@ -28,7 +28,11 @@ namespace EntityDeveloper
         Internal,
         Protected,
         Private,
-        Never
+        Never,
+        // The EntityDAC plug-in's spellings: accessor access that follows the property's, and VB's name for Internal.
+        Inherit,
+        Default = Inherit,
+        Friend = Internal
     }
 
     public enum ClassInheritanceModifier
@@ -54,7 +58,10 @@ namespace EntityDeveloper
         [Description("Sealed Override")]
         SealedOverride,
         Abstract,
-        Unchanged
+        Unchanged,
+        // The EntityDAC plug-in's spellings of no modifier.
+        Default = None,
+        Normal = None
     }
 
     /// <summary>
@@ -84,9 +91,14 @@ namespace EntityDeveloper
         TablePerHierarchy = TPH,
         TablePerType = TPT,
         TablePerConcreteType = TPC,
+        // Spellings the LINQ plug-ins use; ChildTableAndBaseTableView maps the derived class to a view over the child and base tables.
+        SingleTable = TPH,
+        TablePerClass = TPC,
+        ChildTableAndBaseTableView,
         TablePerClassHierarchy = TPH,
         // TPH whose base class is left out of the context's entity sets.
-        TablePerHierarchyContextWithoutEntity
+        TablePerHierarchyContextWithoutEntity,
+        Tpt = TPT
     }
 
     public enum MethodType
@@ -106,12 +118,39 @@ namespace EntityDeveloper
         PrimitiveType = ValueTypeResult,
         MultiEntityType = MultipleResult,
         MultipleResults = MultipleResult,
+        // The LINQ plug-ins' spellings of these kinds.
+        ReturnNonQuery = Procedure,
+        ReturnClass = EntityResult,
+        ReturnComplexType = ComplexType,
+        ReturnMultipleClass = MultipleResult,
+        NonQuery = Procedure,
+        SprocWrapper = EntityResult,
+        FunctionWrapper = Function,
+        MultipleSprocWrapper = MultipleResult,
+        SPA = ScalarResult,
+        SPRS = EntityResult,
+        TVFRS = Function,
+        SPMRS = MultipleResult,
         ExecuteMultiStoreQuery = MultipleResult,
         ComplexType,
         Function,
         Collection,
         ExecuteReader,
-        ExecuteStoreQuery
+        ExecuteStoreQuery,
+        // The EntityDAC plug-in's spellings (no result, one entity or complex type, a list of result types) and its query methods.
+        None = Procedure,
+        SingleResult = EntityResult,
+        StoreFunction = EntityResult,
+        ComplexResult = ComplexType,
+        UserDefinedTableFunction = ComplexType,
+        StoredProcedure = Collection,
+        Query,
+        // Kinds of the LINQ plug-ins: a user-defined method, a pipelined table, one result set (Values, ArraySwitch) or a list of them.
+        User = 20,
+        ReturnPirelinedTable = 21,
+        Values = 22,
+        ArraySwitch = 23,
+        List = 24
     }
 
     public enum Multiplicity
@@ -120,7 +159,11 @@ namespace EntityDeveloper
         ZeroOrOne,
         One,
         // One or many (1..*).
-        OneToMany
+        OneToMany,
+        ZeroOrMany = Many,
+        ZeroOrMore = Many,
+        // The LINQ plug-ins' spelling of ZeroOrOne.
+        Optional = ZeroOrOne
     }
 
     public enum Cardinality
@@ -189,7 +232,10 @@ namespace EntityDeveloper
     {
         Current,
         Original,
-        None
+        None,
+        // The EntityDAC plug-in's spellings of no row version.
+        Inherit = None,
+        Default = None
     }
 
     public enum ValidationFormat
@@ -233,7 +279,9 @@ namespace EntityDeveloper
         FirstLetterUppercase,
         FirstLetterLowercase,
         Lower,
-        Upper
+        Upper,
+        // The EntityDAC plug-in's name for each word starting upper case, the rest kept.
+        PascalCase = FirstLetterUppercase
     }
     
     /// <summary>
@@ -251,6 +299,15 @@ namespace EntityDeveloper
         Framework4_6 = 6,
         NetFramework4_8 = 7,
         WinPhone = 20,
+        // Platforms the LINQ plug-ins offer beside these.
+        UnityTouch = 23,
+        SQLite = 24,
+        VistaDB = 25,
+        Firebird = 26,
+        WindowsPhone71 = 40,
+        WindowsPhone8 = 41,
+        WindowsPhoneSilverlight = 42,
+        Silverlight4 = 43,
         Silverlight = 21,
         Metro = 22,
         NetCore10 = 30,
@@ -261,6 +318,12 @@ namespace EntityDeveloper
         Net6 = 35,
         Net7 = 36,
         Net8 = 37,
+        WindowsPhone = WinPhone,
+        WindowsPhone7 = WinPhone,
+        Silverlight5 = Silverlight,
+        NetCore3 = NetCore30,
+        Default = NetFramework4_8,
+        DotNet40 = Net40,
         NetFx35 = Net35,
         NetFramework4_0 = Net40,
         NetFramework4_5 = Net45,
@@ -312,6 +375,8 @@ namespace EntityDeveloper
     {
         LINQ,
         Text,
+        ObjectQuery = LINQ,
+        ESqlQuery = EntitySql,
         Linq = LINQ,
         Sql = Text,
         Regular = Text,
@@ -327,7 +392,9 @@ namespace EntityDeveloper
         CodeFirstMetadata,
         ReturnResult,
         AlreadyOpenRawTypesOnly,
-        EntityFrameworkCore
+        EntityFrameworkCore,
+        // Runs the query through compiled code (the LINQ plug-ins' execution).
+        CodeExecution
     }
 
     public enum ValidationErrorSerevity
