@@ -16,7 +16,9 @@ namespace EntityDeveloper
 		NoAction,
 		SetNULL,
 		SetDefault,
-		SetNull = SetNULL
+		SetNull = SetNULL,
+		// The action a key takes when none is given.
+		Default = None
 	}
 
 	public enum FunctionType
@@ -28,7 +30,9 @@ namespace EntityDeveloper
 		ScalarFunction = ScalarValuedFunction,
 		TableValuedCollectionFunction = TableValuedFunction,
 		CollectionFunction,
-		InlineTableValuedFunction
+		InlineTableValuedFunction,
+		Pipelined = PipelinedFunction,
+		Scalar = ScalarValuedFunction
 	}
 	#endregion	
 }

@@ -199,6 +199,20 @@ namespace EntityDeveloper
 		ed_EFCore_s_editmodelgenerationrules = 7035,
 		ed_EFCore_s_editmodeldefaultsettings = 7036,
 		F77 = 7037,
+
+		// EntityDAC editors and model settings pages.
+		EntityDac_class_properties = 8002,
+		EntityDacInheritanceDialog = 8003,
+		MethodDialog = 8004,
+		EntityDacPropertyFrame = 8005,
+		EntityDacModelPropertiesFrame = 8006,
+		ClassMapping = 8007,
+		dialogFrame_MigrateFrame = 8014,
+		dialogFrame_ModelSettingsDatabaseFirstNamingRulesFrame = 8302,
+		dialogFrame_ModelSettingsModelFirstNamingRulesFrame = 8303,
+		dialogFrame_ModelSettingsSynchronizationFrame = 8304,
+		dialogFrame_ModelSettingsAdvancedDatabaseRulesFrame = 8305,
+		dialogFrame_ModelSettingsAdvancedDefaultsSettingsFrame = 8306,
 	}
 
 }

@@ -16,5 +16,8 @@ namespace EntityDeveloper
 		OverridePrecision = 0x10,
 		SkipZeroLength = 0x20,
 		ConvertMaxLengthPropertyType = 0x40,
+		// The EntityDAC plug-in's spellings: a type with its default size; identity needs no own rule here.
+		GenerateDefaultSize = GenerateDimensions,
+		IdentityIsTable = None,
 	}
 }

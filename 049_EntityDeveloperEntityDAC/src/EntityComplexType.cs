@@ -17,7 +17,7 @@ namespace EntityDeveloper.EntityDAC {
 
     public EntityComplexType() { }
 
-    protected override Devart.Data.Entity.Design.Validator CreateValidator() {
+    protected override EntityDeveloper.Validator CreateValidator() {
       return new EntityDacValidator(this);
     }
 
@@ -59,7 +59,7 @@ namespace EntityDeveloper.EntityDAC {
     }
 
     [Browsable(false)]
-    public new System.Collections.ObjectModel.Collection<Devart.ObjectModel.AttributeValue> Attributes {
+    public new System.Collections.ObjectModel.Collection<EntityDeveloper.AttributeValue> Attributes {
       get { return base.Attributes; }
     }
 

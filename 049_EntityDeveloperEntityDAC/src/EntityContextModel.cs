@@ -43,13 +43,13 @@ namespace EntityDeveloper.EntityDAC {
     /// Each factory binds the new item to this model before returning it, so it is ready for use
     /// before it is added.
     /// </summary>
-    public override Devart.Data.Entity.Design.Class CreateNewClass() {
+    public override EntityDeveloper.Class CreateNewClass() {
       EntityClass entityClass = new EntityClass();
       entityClass.IntitializeModel(this);
       return entityClass;
     }
 
-    public override Devart.Data.Entity.Design.Inheritance CreateNewInheritance() {
+    public override EntityDeveloper.Inheritance CreateNewInheritance() {
       EntityInheritance entityInheritance = new EntityInheritance();
       entityInheritance.IntitializeModel(this);
       return entityInheritance;
@@ -60,7 +60,7 @@ namespace EntityDeveloper.EntityDAC {
       InitPropertyDefaultFacetsValues(entityProperty);
       // New properties take their concurrency check from the global setting: on gives Always, off
       // gives Never.
-      entityProperty.UpdateCheck = Devart.Data.Entity.Design.Settings.DefaultConcurrencyCheck ? EntityUpdateCheck.Always : EntityUpdateCheck.Never;
+      entityProperty.UpdateCheck = Settings.DefaultConcurrencyCheck ? EntityUpdateCheck.Always : EntityUpdateCheck.Never;
       return entityProperty;
     }
 
@@ -88,7 +88,7 @@ namespace EntityDeveloper.EntityDAC {
       return new EntityEnumType();
     }
 
-    public override Devart.Data.Entity.Design.ModelSettings CreateModelSettings() {
+    public override EntityDeveloper.ModelSettings CreateModelSettings() {
       return new EntityModelSettings();
     }
 
@@ -99,13 +99,13 @@ namespace EntityDeveloper.EntityDAC {
     public override void AddClass(Class cls) {
       // Adding a class or method is refused with an exception when the edition condition fails,
       // before the base collection is touched.
-      if (!Devart.Data.Entity.Design.Services.ExpressConditionValid(this))
+      if (!EntityDeveloper.Services.ExpressConditionValid(this))
         throw new EDApplicationException(EntityDeveloperConstants.CantAddClassExpress);
       base.AddClass(cls);
     }
 
     public override void AddMethod(Method method) {
-      if (!Devart.Data.Entity.Design.Services.ExpressConditionValid(this))
+      if (!EntityDeveloper.Services.ExpressConditionValid(this))
         throw new EDApplicationException(EntityDeveloperConstants.CantAddMethodExpress);
       base.AddMethod(method);
     }
@@ -335,12 +335,12 @@ namespace EntityDeveloper.EntityDAC {
     #endregion
 
     #region Overrides
-    public override string FormatConnectionString(Devart.Data.Entity.Design.ModelLanguage language) {
+    public override string FormatConnectionString(EntityDeveloper.ModelLanguage language) {
       return ModelUtils.GetQuotedString(Connection.ConnectionString);
     }
 
     [Browsable(false)]
-    public new System.Collections.ObjectModel.Collection<Devart.ObjectModel.AttributeValue> Attributes {
+    public new System.Collections.ObjectModel.Collection<EntityDeveloper.AttributeValue> Attributes {
       get { return base.Attributes; }
     }
 

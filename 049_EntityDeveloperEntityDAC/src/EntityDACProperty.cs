@@ -143,7 +143,7 @@ namespace EntityDeveloper.EntityDAC {
 			// The normalized type replaces the raw ServerDataType and overwrites the out values
 			// taken from MaxLength, Precision and Scale, so rule matching uses the facets parsed
 			// from the type text rather than the stored ones.
-			serverDataType = dataTypeGenerator.GetNormalizedServerDataType(this.ServerDataType, out maxLength, out precision, out scale);
+			serverDataType = dataTypeGenerator.GetNormalizedServerDataType(this.ServerDataType, ref maxLength, ref precision, ref scale);
 
 			// The shared server options are cloned before Reset so the reset to stock mapping
 			// rules never alters the user's configured options; the configured rules are only
@@ -480,7 +480,7 @@ namespace EntityDeveloper.EntityDAC {
 							dataTypeGenerator = this.Model.Settings.ModelFirstSettings.TargetServerInfo.DataTypeGenerator;
 						}
 						if (dataTypeGenerator != null && serverInfo != null) {
-							string normalizedServerDataType = dataTypeGenerator.GetNormalizedServerDataType(value, out maxLength, out precision, out scale);
+							string normalizedServerDataType = dataTypeGenerator.GetNormalizedServerDataType(value, ref maxLength, ref precision, ref scale);
 							this.MaxLength = maxLength;
 							this.Scale = scale;
 							this.Precision = precision;

@@ -316,9 +316,9 @@ namespace EntityDeveloper.EntityDAC
       get { return false; }
     }
 
-    public override bool IsTpcSupported
+    public override bool IsTpcSupported(ContextModel model)
     {
-      get { return false; }
+      return false;
     }
 
     public override bool IsTpcDifferentColumnMappingsSupported
@@ -345,7 +345,7 @@ namespace EntityDeveloper.EntityDAC
     /// The nullable flag is ignored and the type's ToString text is returned unchanged. A null
     /// target gives an empty string.
     /// </summary>
-    public override string GetNullableType(bool nullable, object targetType, ModelCodeProvider modelCodeProvider)
+    public override string GetNullableType(bool nullable, object targetType, TypeNameBehavior behavior, ModelCodeProvider modelCodeProvider)
     { 
       if (targetType == null)
         return string.Empty;

@@ -35,6 +35,7 @@ namespace EntityDeveloper.EntityDAC
     WideMemo,
     WideString,
     Word,
-    XML
+    XML,
+    Unknown
   }
 }

@@ -4,8 +4,8 @@ using System;
 using System.Collections.ObjectModel;
 using System.Runtime.Serialization;
 
-using Devart.Data.Entity.Design;
-using Validator = Devart.Data.Entity.Design.Validator;
+using EntityDeveloper;
+using Validator = EntityDeveloper.Validator;
 
 #endregion
 
@@ -87,7 +87,7 @@ namespace EntityDeveloper.EntityDAC {
     }
 
     [System.ComponentModel.Browsable(false)]
-    public new System.Collections.ObjectModel.Collection<Devart.ObjectModel.AttributeValue> Attributes {
+    public new System.Collections.ObjectModel.Collection<EntityDeveloper.AttributeValue> Attributes {
       get { return base.Attributes; }
     }
 

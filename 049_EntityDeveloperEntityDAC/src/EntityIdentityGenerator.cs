@@ -3,7 +3,7 @@ namespace EntityDeveloper.EntityDAC {
   /// <summary>
   /// Identity generator with no settings beyond the base type's.
   /// </summary>
-  public class EntityIdentityGenerator : Devart.Data.Entity.Design.IdentityGenerator {
+  public class EntityIdentityGenerator : EntityDeveloper.IdentityGenerator {
 
     #region Constructors
 

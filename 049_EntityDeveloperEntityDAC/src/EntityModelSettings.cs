@@ -11,8 +11,8 @@ namespace EntityDeveloper.EntityDAC {
 	{
             this.allowNullableStringTypes = false;
             this.allowNullableBytesTypes = false;
-            this.DatabaseFirstSettings.EntityRules.CodeCase = Devart.ObjectModel.NameCase.PascalCase;
-            this.DatabaseFirstSettings.MemberRules.CodeCase = Devart.ObjectModel.NameCase.PascalCase;
+            this.DatabaseFirstSettings.EntityRules.CodeCase = NameCase.PascalCase;
+            this.DatabaseFirstSettings.MemberRules.CodeCase = NameCase.PascalCase;
 	}
 
         public bool AllowNullableStringTypes {

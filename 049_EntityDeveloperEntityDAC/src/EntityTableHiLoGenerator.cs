@@ -3,7 +3,7 @@
 using System;
 using System.ComponentModel;
 
-using Devart.Data.Entity.Design;
+using EntityDeveloper;
 
 #endregion
 

@@ -28,7 +28,11 @@ namespace EntityDeveloper
         Internal,
         Protected,
         Private,
-        Never
+        Never,
+        // The EntityDAC plug-in's spellings: accessor access that follows the property's, and VB's name for Internal.
+        Inherit,
+        Default = Inherit,
+        Friend = Internal
     }
 
     public enum ClassInheritanceModifier
@@ -54,7 +58,10 @@ namespace EntityDeveloper
         [Description("Sealed Override")]
         SealedOverride,
         Abstract,
-        Unchanged
+        Unchanged,
+        // The EntityDAC plug-in's spellings of no modifier.
+        Default = None,
+        Normal = None
     }
 
     /// <summary>
@@ -86,7 +93,8 @@ namespace EntityDeveloper
         TablePerConcreteType = TPC,
         TablePerClassHierarchy = TPH,
         // TPH whose base class is left out of the context's entity sets.
-        TablePerHierarchyContextWithoutEntity
+        TablePerHierarchyContextWithoutEntity,
+        Tpt = TPT
     }
 
     public enum MethodType
@@ -111,7 +119,15 @@ namespace EntityDeveloper
         Function,
         Collection,
         ExecuteReader,
-        ExecuteStoreQuery
+        ExecuteStoreQuery,
+        // The EntityDAC plug-in's spellings (no result, one entity or complex type, a list of result types) and its query methods.
+        None = Procedure,
+        SingleResult = EntityResult,
+        StoreFunction = EntityResult,
+        ComplexResult = ComplexType,
+        UserDefinedTableFunction = ComplexType,
+        StoredProcedure = Collection,
+        Query
     }
 
     public enum Multiplicity
@@ -120,7 +136,9 @@ namespace EntityDeveloper
         ZeroOrOne,
         One,
         // One or many (1..*).
-        OneToMany
+        OneToMany,
+        ZeroOrMany = Many,
+        ZeroOrMore = Many
     }
 
     public enum Cardinality
@@ -189,7 +207,10 @@ namespace EntityDeveloper
     {
         Current,
         Original,
-        None
+        None,
+        // The EntityDAC plug-in's spellings of no row version.
+        Inherit = None,
+        Default = None
     }
 
     public enum ValidationFormat
@@ -233,7 +254,9 @@ namespace EntityDeveloper
         FirstLetterUppercase,
         FirstLetterLowercase,
         Lower,
-        Upper
+        Upper,
+        // The EntityDAC plug-in's name for each word capitalized.
+        PascalCase = Capitalized
     }
     
     /// <summary>

@@ -50,5 +50,8 @@ namespace EntityDeveloper.UpdatingServices
 		IsUnicode = Unicode,
 		Length = MaxLength,
 		Default = DefaultValue,
+		IsPrimaryKey = PrimaryKey,
+		AutoIncrement = Identity,
+		IsGenerated = IsExpression,
 	}
 }

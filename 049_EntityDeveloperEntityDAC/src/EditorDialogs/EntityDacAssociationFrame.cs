@@ -17,7 +17,7 @@ using EntityDeveloper.Code;
 using EntityDeveloper.Core.ModelFirst;
 using EntityDeveloper.Code.CodeLanguage;
 using EntityDeveloper.Core.Forms;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using EntityDeveloper.Core.Lib;
 using EntityDeveloper.Core.ModelFirst.Specific;
 

@@ -15,7 +15,7 @@ using EntityDeveloper.Core.ModelView;
 using EntityDeveloper.Core.Forms;
 using EntityDeveloper.Common.Forms;
 using Devart.Shell.Controls;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using EntityDeveloper.Core.Lib;
 
 #endregion

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
 using System.Linq;
+using EntityDeveloper.EditorDialogs;
 
 namespace EntityDeveloper.EntityDAC.EditorDialogs
 {

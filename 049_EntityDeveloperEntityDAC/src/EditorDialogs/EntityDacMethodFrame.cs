@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Linq;
+using EntityDeveloper.EditorDialogs;
 
 namespace EntityDeveloper.EntityDAC.EditorDialogs {
     public partial class EntityDacMethodFrame : MethodFrame {

@@ -5,6 +5,7 @@ using System.Data;
 using System.Windows.Forms;
 using EntityDeveloper.EntityDAC.Designer;
 using System.Linq;
+using EntityDeveloper.EditorDialogs;
 
 namespace EntityDeveloper.EntityDAC.EditorDialogs
 {

@@ -12,7 +12,7 @@ using EntityDeveloper.EditorDialogs;
 using Devart.Shell.Settings;
 using Devart.Shell.Utils;
 
-using Property = EntityDeveloper.Common.Property;
+using Property = EntityDeveloper.Property;
 
 #endregion
 

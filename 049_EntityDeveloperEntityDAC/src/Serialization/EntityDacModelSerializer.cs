@@ -11,7 +11,7 @@ namespace EntityDeveloper.EntityDAC.Serialization
     using EntityDeveloper.EntityDAC.Mapping.Columns;
     using EntityDeveloper.Serialization;
 
-    using Mapper = EntityDeveloper.Mapping.PropertyMapping;
+    using Mapper = EntityDeveloper.Mapping.PropertyMappingBase;
     using MapperKey = EntityDeveloper.Mapping.PropertyMappingKey;
     using MapperValue = EntityDeveloper.Mapping.PropertyMappingValue;
 
@@ -368,12 +368,12 @@ namespace EntityDeveloper.EntityDAC.Serialization
 
             if (!property.IsComplexType)
             {
-                if (property.Default.Type != EntityPropertyDefaultType.Default)
+                if (property.Default.Type != EntityPropertyDefaultType.Scalar)
                 {
                     writer.WriteAttributeString("DefaultValueType", Enum.GetName(typeof(EntityPropertyDefaultType), property.Default.Type));
                 }
 
-                if (property.AutoSync != EntityPropertyAutoSync.None)
+                if (property.AutoSync != EntityPropertyAutoSync.Never)
                 {
                     writer.WriteAttributeString("AutoSync", Enum.GetName(typeof(EntityPropertyAutoSync), property.AutoSync));
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using EntityDeveloper.EntityDAC;
+using EntityDeveloper.Serialization;
 
 namespace EntityDeveloper.EntityDAC.Serialization{
   /// <summary>

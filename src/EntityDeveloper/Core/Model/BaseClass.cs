@@ -61,6 +61,21 @@ namespace EntityDeveloper
       }
     }
 
+    // True when a method of the model returns this type, alone or among its result types.
+    [Browsable(false)]
+    public bool IsMethodReturnType
+    {
+      get
+      {
+        if (Model == null)
+          return false;
+        foreach (Method method in Model.Methods)
+          if (method.ReturnType == this || (method.ReturnType is System.Collections.IList && ((System.Collections.IList)method.ReturnType).Contains(this)))
+            return true;
+        return false;
+      }
+    }
+
     [Browsable(false)]
     public virtual string NamespaceUsed
     {

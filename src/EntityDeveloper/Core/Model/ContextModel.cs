@@ -20,7 +20,7 @@ namespace EntityDeveloper
     [DataMember]
     private readonly Devart.ObjectModel.ObservableCollection<Inheritance> inheritances = new Devart.ObjectModel.ObservableCollection<Inheritance>();
     [DataMember]
-    private readonly Devart.ObjectModel.ObservableCollection<Method> methods = new Devart.ObjectModel.ObservableCollection<Method>();
+    protected readonly Devart.ObjectModel.ObservableCollection<Method> methods = new Devart.ObjectModel.ObservableCollection<Method>();
     [DataMember]
     private readonly Devart.ObjectModel.ObservableCollection<ComplexType> complexTypes = new Devart.ObjectModel.ObservableCollection<ComplexType>();
     [DataMember]
@@ -32,6 +32,18 @@ namespace EntityDeveloper
 
     public abstract Class CreateNewClass();
     public abstract Property CreateNewProperty();
+
+    // A new property takes the model's default facets (model first), where they are set.
+    protected void InitPropertyDefaultFacetsValues(Property property)
+    {
+      property.Unicode = Settings.DefaultUnicode;
+      if (Settings.DefaultLength.HasValue)
+        property.MaxLength = Settings.DefaultLength.Value;
+      if (Settings.DefaultPrecision.HasValue)
+        property.Precision = Settings.DefaultPrecision.Value;
+      if (Settings.DefaultScale.HasValue)
+        property.Scale = Settings.DefaultScale.Value;
+    }
     public abstract Association CreateNewAssociation();
     public abstract Inheritance CreateNewInheritance();
     public abstract Method CreateNewMethod();

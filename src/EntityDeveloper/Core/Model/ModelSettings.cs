@@ -58,6 +58,15 @@ namespace EntityDeveloper
       set { Change(ref useDatabaseComments, value, "UseDatabaseComments"); }
     }
 
+    // The same setting under the spelling of its file attribute (its C is Cyrillic), which the
+    // EntityDAC plug-in uses.
+    [Browsable(false)]
+    public bool UseDatabaseСomments
+    {
+      get { return UseDatabaseComments; }
+      set { UseDatabaseComments = value; }
+    }
+
     public string DefaultNamespace
     {
       get { return defaultNamespace ?? string.Empty; }
@@ -133,6 +142,7 @@ namespace EntityDeveloper
     [DataMember] private int? defaultLength;
     [DataMember] private int? defaultPrecision;
     [DataMember] private int? defaultScale;
+    [DataMember] private bool defaultConcurrencyCheck;
 
     // The framework the generated code is built for.
     public TargetFramework TargetFramework
@@ -213,6 +223,13 @@ namespace EntityDeveloper
     {
       get { return connectionStorage; }
       set { Change(ref connectionStorage, value, "ConnectionStorage"); }
+    }
+
+    // New properties take part in the concurrency check (optimistic locking).
+    public bool DefaultConcurrencyCheck
+    {
+      get { return defaultConcurrencyCheck; }
+      set { Change(ref defaultConcurrencyCheck, value, "DefaultConcurrencyCheck"); }
     }
 
     // Defaults for generated database columns (model first).

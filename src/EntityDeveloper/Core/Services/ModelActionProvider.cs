@@ -61,12 +61,29 @@ namespace EntityDeveloper
 
     public virtual ComplexType AddNewComplexType(bool showEditor)
     {
+      if (showEditor)
+        return AddNewComplexType();
       ComplexType complexType = Model.CreateNewComplexType();
       complexType.Name = NamesValidator.GetNewComplexTypeName(Model);
+      return AddComplexType(complexType, true);
+    }
+
+    // The complex type added with its editor; an ORM may make it its own way.
+    public virtual ComplexType AddNewComplexType()
+    {
+      ComplexType complexType = Model.CreateNewComplexType();
+      complexType.Name = NamesValidator.GetNewComplexTypeName(Model);
+      return AddComplexType(complexType, false);
+    }
+
+    // Adds the complex type as one undo step; its editor is shown unless it was made by a New
+    // button of another editor, and it stays only when the editor is confirmed.
+    protected ComplexType AddComplexType(ComplexType complexType, bool ButtonNewClick)
+    {
       return UndoHelper.ExecuteInTransaction("Add Complex Type", () =>
       {
         Model.AddComplexType(complexType);
-        return !showEditor || DialogProvider.ShowComplexTypeEditor(complexType, false, false);
+        return ButtonNewClick || DialogProvider.ShowComplexTypeEditor(complexType, false, false);
       }) ? complexType : null;
     }
 

@@ -6,7 +6,7 @@ namespace EntityDeveloper
 {
   // The column side of a property mapping.
   [DataContract(IsReference = true)]
-  public class MappableDbColumn : NotifiedPropertyObjectBase, ICloneable
+  public class MappableDbColumn : NotifiedPropertyObjectBase, ICloneable, EntityDeveloper.Mapping.IDbColumn
   {
     [DataMember] private string name = string.Empty;
 

@@ -4,6 +4,12 @@ namespace EntityDeveloper
 {
   public static class DataTypeGeneratorExtensions
   {
+    // The procedure parameter's server data type with its dimensions.
+    public static string GetServerDataType(this IBaseDataTypeGenerator generator, DbProcedureParameter parameter)
+    {
+      return generator.GetServerDataTypeDefinition(parameter);
+    }
+
     // The default value as the generator writes it into a column definition: coerced to the type
     // and quoted when the type needs it.
     public static string NormalizeDefaultValue(this IBaseDataTypeGenerator generator, Type dataType, string defaultValue)
