@@ -255,8 +255,8 @@ namespace EntityDeveloper
         FirstLetterLowercase,
         Lower,
         Upper,
-        // The EntityDAC plug-in's name for each word capitalized.
-        PascalCase = Capitalized
+        // The EntityDAC plug-in's name for each word starting upper case, the rest kept.
+        PascalCase = FirstLetterUppercase
     }
     
     /// <summary>

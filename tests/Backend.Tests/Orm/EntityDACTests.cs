@@ -1,8 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
+using Devart.Shell;
 using EntityDeveloper;
 using EntityDeveloper.EntityDAC;
+using EntityDeveloper.Project;
+using EntityDeveloper.UpdatingServices;
+using Backend.Tests.Core;
+using Backend.Tests.UI;
 using EntityDeveloper.Serialization;
 using Xunit;
 
@@ -58,6 +63,136 @@ namespace Backend.Tests.Orm
                 File.Delete(file);
                 File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
             }
+        }
+
+        // Job 4: Model > Validate in the running program lists the plug-in's errors and warnings.
+        [Fact]
+        public void Validate_ListsModelErrors()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "dacv_" + Guid.NewGuid().ToString("N") + ".enml");
+            try
+            {
+                ShellRunner.Run(mainForm =>
+                {
+                    ContextModel model = new EntityDacModelDescriptor().CreateContextModel();
+                    model.Name = "Shop";
+                    model.FullFileName = file;
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    Class order = model.CreateNewClass();
+                    model.AddClass(order);
+                    order.Name = "Order";
+                    foreach (string name in new[] { "Total", "Sum" })
+                    {
+                        Property property = model.CreateNewProperty();
+                        order.AddProperty(property);
+                        property.Name = name;
+                        ((EntityProperty)property).Source = "TOTAL";
+                    }
+                    ModelProjectManager.Current.CreateProject(file, model, false).CreateDiagram("ShopDiagram", model.Classes.ToList(), true);
+
+                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Validate", "EdModelCommands", null));
+                    IErrorListService errors = ServiceManager.ErrorList;
+                    string[] found = Enumerable.Range(0, errors.Count).Where(i => errors[i].Category == ErrorCategory.Error).Select(i => errors[i].Description).ToArray();
+                    Assert.Contains("Class 'Order' has no primary key.", found);
+                    Assert.Contains("The property Source 'TOTAL' in the class 'Order' has been used already.", found);
+                });
+            }
+            finally
+            {
+                File.Delete(Path.ChangeExtension(file, ".edps"));
+            }
+        }
+
+        // Job 2: Update Model From Database (the plug-in's model builder) reads a database into
+        // the model: tables as classes with their sources, columns as typed properties with the
+        // key, the foreign key as an association. Here SQLite; PostgreSQL and MariaDB below.
+        [Fact]
+        public void UpdateModelFromDatabase_SQLite()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "dacdb_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string cs = "Data Source=" + Path.Combine(dir, "shop.db");
+            try
+            {
+                Vendor setup = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+                setup.Open();
+                using (var cmd = setup.Connection.CreateCommand())
+                {
+                    cmd.CommandText = ShopSql("INTEGER", "REAL");
+                    cmd.ExecuteNonQuery();
+                }
+                setup.Close();
+                ReadsShop(setup, "main.orders", EntityDataType.Int64, EntityDataType.Double);
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        internal static string ShopSql(string integer, string real)
+        {
+            return "CREATE TABLE customers (id " + integer + " PRIMARY KEY, name VARCHAR(50) NOT NULL);" +
+                "CREATE TABLE orders (id " + integer + " PRIMARY KEY, customer " + integer + " NOT NULL REFERENCES customers(id), total " + real + ")";
+        }
+
+        internal static void ReadsShop(Vendor vendor, string source, EntityDataType integer, EntityDataType real)
+        {
+            ShellRunner.Run(main =>
+            {
+                ContextModel model = new EntityDacModelDescriptor().CreateContextModel();
+                model.Connection.ProviderName = vendor.InvariantName;
+                model.Connection.ConnectionString = vendor.ConnectionString;
+                model.Settings.DatabaseFirstSettings.UseSchemaAsPrefix = false;
+                UpdateWizardTests.ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
+
+                Assert.Equal(new[] { "Customers", "Orders" }, model.Classes.Select(c => c.Name).OrderBy(n => n));
+                EntityClass order = (EntityClass)model.Classes.Single(c => c.Name == "Orders");
+                Assert.Equal(source, order.Source);
+                Assert.Equal(new[] { "Id", "Customer", "Total" }, order.Properties.Select(p => p.Name));
+                Assert.Equal(new object[] { integer, integer, real }, order.Properties.Select(p => p.Type));
+                Assert.Equal(new[] { true, false, false }, order.Properties.Select(p => p.PrimaryKey));
+                Association association = model.Associations.Single();
+                Assert.Equal("Customers", association.Parent.RelationClass.Name);
+                Assert.Same(order, association.Child.RelationClass);
+            });
+        }
+    }
+}
+
+namespace Backend.Tests.Orm
+{
+    [Collection("Program")]
+    public class EntityDACPgSqlTests : IClassFixture<PgSqlServer>
+    {
+        private readonly PgSqlServer server;
+
+        public EntityDACPgSqlTests(PgSqlServer server) { this.server = server; }
+
+        [Fact]
+        public void UpdateModelFromDatabase_PgSql()
+        {
+            Vendor vendor = server.NewDatabase(EntityDACTests.ShopSql("int", "float8"));
+            vendor.Close();
+            EntityDACTests.ReadsShop(vendor, "public.orders", EntityDataType.Integer, EntityDataType.Double);
+        }
+    }
+
+    [Collection("Program")]
+    public class EntityDACMySqlTests : IClassFixture<MySqlServer>
+    {
+        private readonly MySqlServer server;
+
+        public EntityDACMySqlTests(MySqlServer server) { this.server = server; }
+
+        [Fact]
+        public void UpdateModelFromDatabase_MariaDB()
+        {
+            Vendor vendor = server.NewDatabase(EntityDACTests.ShopSql("int", "double"));
+            vendor.Close();
+            EntityDACTests.ReadsShop(vendor, vendor.GetConnectionStringDatabase() + ".orders", EntityDataType.Integer, EntityDataType.Double);
         }
     }
 }

@@ -64,7 +64,7 @@ namespace Backend.Tests.UI
         private static readonly PropertyInfo CanNext = typeof(WizardPage).GetProperty("CanNext", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 
         // Presses Next whenever the page allows it, until the wizard closes; gives the pages shown.
-        private static List<string> ClickThrough(ContextModel model, UpdateWizardMode mode)
+        internal static List<string> ClickThrough(ContextModel model, UpdateWizardMode mode)
         {
             List<string> pages = new List<string>();
             using (UpdateWizard wizard = new UpdateWizard(model, mode))
@@ -86,7 +86,7 @@ namespace Backend.Tests.UI
             return pages;
         }
 
-        private static DbTable Table(string cs, string name)
+        internal static DbTable Table(string cs, string name)
         {
             Vendor vendor = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
             vendor.Open();

@@ -165,7 +165,7 @@ namespace EntityDeveloper.UpdatingServices
 
     public virtual void DropTable(DbTableBase table)
     {
-      Class cls = GetMappedModelObject(table) as Class;
+      Class cls = MappedModelObject(table) as Class;
       if (cls == null)
         return;
       foreach (Association association in Model.Associations.Where(a => a.Parent.RelationClass == cls || a.Child.RelationClass == cls).ToList())
@@ -176,14 +176,14 @@ namespace EntityDeveloper.UpdatingServices
 
     public virtual void UpdateTable(DbTableBase oldTable, DbTableBase newTable)
     {
-      Class cls = GetMappedModelObject(oldTable) as Class;
+      Class cls = MappedModelObject(oldTable) as Class;
       if (cls != null)
         mappedObjects[newTable] = cls;
     }
 
     public virtual void AddColumn(DbColumn column)
     {
-      Class cls = GetMappedModelObject(column.Owner) as Class;
+      Class cls = MappedModelObject(column.Owner) as Class;
       if (cls != null)
         AddColumn(cls, column);
     }
@@ -198,7 +198,7 @@ namespace EntityDeveloper.UpdatingServices
 
     public virtual void DropColumn(DbColumn dbColumn)
     {
-      Property property = GetMappedModelObject(dbColumn) as Property;
+      Property property = MappedModelObject(dbColumn) as Property;
       if (property != null && property.ParentClass != null)
       {
         property.ParentClass.RemoveProperty(property);
@@ -208,7 +208,7 @@ namespace EntityDeveloper.UpdatingServices
 
     public virtual void UpdateColumn(DbColumn oldColumn, DbColumn newColumn)
     {
-      Property property = GetMappedModelObject(oldColumn) as Property;
+      Property property = MappedModelObject(oldColumn) as Property;
       if (property == null)
         return;
       ConvertColumn(newColumn, property, property.ParentClass, PropertyUpdates.Name);
@@ -229,7 +229,7 @@ namespace EntityDeveloper.UpdatingServices
     {
       if (pk == null)
         return;
-      foreach (Property property in pk.Columns.Select(c => GetMappedModelObject(c)).OfType<Property>())
+      foreach (Property property in pk.Columns.SelectMany(c => MappedModelObjects(c)).OfType<Property>())
         property.PrimaryKey = value;
     }
 
@@ -284,7 +284,7 @@ namespace EntityDeveloper.UpdatingServices
 
     public virtual void DropForeignKey(DbForeignKey foreignKey)
     {
-      Association association = GetMappedModelObject(foreignKey) as Association;
+      Association association = MappedModelObject(foreignKey) as Association;
       if (association != null && Model.Associations.Remove(association))
         journal.Add(new JournalItem(association, "Association removed."));
     }
@@ -299,15 +299,15 @@ namespace EntityDeveloper.UpdatingServices
     // give the child's properties.
     protected virtual void ConvertForeignKey(DbForeignKey foreignKey, Association association)
     {
-      association.Parent.RelationClass = GetMappedModelObject(foreignKey.ReferencedTable) as BaseClass;
-      association.Child.RelationClass = GetMappedModelObject(foreignKey.Table) as BaseClass;
+      association.Parent.RelationClass = MappedModelObject(foreignKey.ReferencedTable) as BaseClass;
+      association.Child.RelationClass = MappedModelObject(foreignKey.Table) as BaseClass;
       association.Parent.Multiplicity = Multiplicity.Many;
       association.Child.Multiplicity = foreignKey.Columns.Any(c => c.Nullable) ? Multiplicity.ZeroOrOne : Multiplicity.One;
       association.Parent.Properties.Clear();
       association.Child.Properties.Clear();
-      foreach (Property property in foreignKey.ReferencedColumns.Select(c => GetMappedModelObject(c)).OfType<Property>())
+      foreach (Property property in foreignKey.ReferencedColumns.SelectMany(c => MappedModelObjects(c)).OfType<Property>())
         association.Child.Properties.Add(property);
-      foreach (Property property in foreignKey.Columns.Select(c => GetMappedModelObject(c)).OfType<Property>())
+      foreach (Property property in foreignKey.Columns.SelectMany(c => MappedModelObjects(c)).OfType<Property>())
         association.Parent.Properties.Add(property);
       if (association.Parent.RelationClass != null && association.Child.RelationClass != null)
       {
@@ -343,14 +343,14 @@ namespace EntityDeveloper.UpdatingServices
 
     public virtual void DropProcedure(DbProcedureBase procedure)
     {
-      Method method = GetMappedModelObject(procedure) as Method;
+      Method method = MappedModelObject(procedure) as Method;
       if (method != null && Model.Methods.Remove(method))
         journal.Add(new JournalItem(method, "Method removed."));
     }
 
     public virtual void UpdateProcedure(DbProcedureBase oldProcedure, DbProcedureBase newProcedure, bool prompt)
     {
-      Method method = GetMappedModelObject(oldProcedure) as Method;
+      Method method = MappedModelObject(oldProcedure) as Method;
       if (method == null)
         return;
       mappedObjects[newProcedure] = method;
@@ -358,7 +358,7 @@ namespace EntityDeveloper.UpdatingServices
 
     public virtual void AddProcedureParameter(DbProcedureParameter parameter)
     {
-      Method method = GetMappedModelObject(parameter.Procedure) as Method;
+      Method method = MappedModelObject(parameter.Procedure) as Method;
       if (method != null)
         AddProcedureParameter(method, parameter);
     }
@@ -373,14 +373,14 @@ namespace EntityDeveloper.UpdatingServices
 
     public virtual void DropProcedureParameter(DbProcedureParameter parameter)
     {
-      MethodParameter methodParameter = GetMappedModelObject(parameter) as MethodParameter;
+      MethodParameter methodParameter = MappedModelObject(parameter) as MethodParameter;
       if (methodParameter != null)
         methodParameter.Method.RemoveParameter(methodParameter);
     }
 
     public virtual void UpdateProcedureParameter(DbProcedureParameter oldProcedureParameter, DbProcedureParameter newProcedureParameter)
     {
-      MethodParameter methodParameter = GetMappedModelObject(oldProcedureParameter) as MethodParameter;
+      MethodParameter methodParameter = MappedModelObject(oldProcedureParameter) as MethodParameter;
       if (methodParameter == null)
         return;
       ConvertProcedureParameter(methodParameter, newProcedureParameter);
@@ -536,12 +536,25 @@ namespace EntityDeveloper.UpdatingServices
     // its name.
     protected virtual ModelObjectBase GetMappedModelObject(DbObject dbObject)
     {
+      return MappedModelObject(dbObject);
+    }
+
+    // The builder's own lookups go through these, so an ORM that maps one database object to
+    // several model objects (and so refuses the single lookup) overrides only
+    // GetMultipleMappedModelObjects.
+    private ModelObjectBase MappedModelObject(DbObject dbObject)
+    {
+      return MappedModelObjects(dbObject).FirstOrDefault();
+    }
+
+    private List<ModelObjectBase> MappedModelObjects(DbObject dbObject)
+    {
       if (dbObject == null)
-        return null;
+        return new List<ModelObjectBase>();
       ModelObjectBase result;
       if (mappedObjects.TryGetValue(dbObject, out result))
-        return result;
-      return GetMultipleMappedModelObjects(dbObject).FirstOrDefault();
+        return new List<ModelObjectBase> { result };
+      return GetMultipleMappedModelObjects(dbObject);
     }
 
     protected virtual List<ModelObjectBase> GetMultipleMappedModelObjects(DbObject dbObject)
