@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace EntityDeveloper
 {
-    internal class OrmUsageInfoHolder : OrmProviderBase
+    internal class OrmUsageInfoHolder : OrmLicenseBase
     {
         /// <summary>
         /// The private constructor keeps this the single instance.
@@ -34,7 +34,7 @@ namespace EntityDeveloper
         /// Gets the name of the ID Visual Studio property.
         /// </summary>
         /// <value>The name of the ID visual studio property.</value>
-        public override string ProviderIdKey()
+        public override string GetRegistryValueName()
         {
             return "DAProviderID";
         }

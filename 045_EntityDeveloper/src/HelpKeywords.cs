@@ -80,6 +80,22 @@ namespace EntityDeveloper
 		/// </summary>
 		ModelSettingsExtendedPropertiesPage = 2402,
 		ModelSettingsAttributesPage = 2404,
+		// The Data Access editors and model settings pages (8000s).
+		DataAccess_ClassFrame = 8001,
+		DataAccessPropertyFrame = 8002,
+		DataAccess_Column_Editor = 8003,
+		DataAccessInheritanceFrame = 8004,
+		DataAccessMethodEditor = 8005,
+		DataAccessPropertyEditorJoinTables = 8006,
+		DataAccessModelPropertiesFrame = 8007,
+		Doc_EntityDeveloperDesignerModelPropertiesPopup_DataAccess = 8008,
+		DataAccessConfiguration = 8009,
+		DialogDataAccessMigrateProperties = 8010,
+		ModelSettingsDatabaseFirstNamingRules = 8011,
+		ModelSettingsModelFirstNamingRules = 8012,
+		ModelSettingsSynchronization = 8013,
+		ModelSettingsAdvancedDatabaseRules = 8014,
+		ModelSettingsAdvancedDefaultsSettings = 8015,
 
 
 		LinqAssociationEditor = 3001,

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using EntityDeveloper.DataAccess.Schema;
 using EntityDeveloper.Mapping;
 using EntityDeveloper.Mapping.DataAccess.Schema;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using EntityDeveloper.Mapping.Schema;
 
 namespace EntityDeveloper.DataAccess

@@ -156,9 +156,9 @@ namespace EntityDeveloper.DataAccess
 		#region Methods
 
 		/// <summary>
-		/// Maps the two end multiplicities to a cardinality. Parent One and Child ZeroOrMany gives
-		/// None (one-to-many). Parent ZeroOrMany and Child ZeroOrMany gives ManyToMany. Parent
-		/// ZeroOrMany and Child One also gives None. Any pairing not matched here falls back to
+		/// Maps the two end multiplicities to a cardinality. Parent One and Child Many gives
+		/// None (one-to-many). Parent Many and Child Many gives ManyToMany. Parent
+		/// Many and Child One also gives None. Any pairing not matched here falls back to
 		/// None.
 		/// </summary>
 		internal Cardinality GetCardinality()
@@ -171,7 +171,7 @@ namespace EntityDeveloper.DataAccess
 					cardinality = Cardinality.OneToOne;
 				}
 			}
-			else if (Child.Multiplicity == Multiplicity.ZeroOrMany)
+			else if (Child.Multiplicity == Multiplicity.Many)
 			{
 				cardinality = Cardinality.ManyToMany;
 			}

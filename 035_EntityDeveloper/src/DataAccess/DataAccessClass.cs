@@ -88,7 +88,7 @@ namespace EntityDeveloper.DataAccess
 					string name, ns, table;
 					// The value may carry a namespace and a table as well as the class name. Only
 					// name and namespace are applied here, and the parsed table part is dropped.
-					BaseClass.ParseClassName(value, out name, out ns, out table);
+					EntityDeveloper.BaseClass.ParseClassName(value, out name, out ns, out table);
 					base.Name = name;
 					// An empty namespace part keeps the current namespace instead of clearing it.
 					if (!string.IsNullOrEmpty(ns))
@@ -135,7 +135,7 @@ namespace EntityDeveloper.DataAccess
 		[CategoryAttribute("Inheritance")]
 		[DescriptionAttribute("A value that distiguishes individual subclasses")]
 		[DisplayName("Discriminator Value")]
-		[TypeConverter(typeof(DiscriminatorValueConverter))]
+		[TypeConverter(typeof(InheritanceStringConverter))]
 		[DefaultValue(null)]
 		public string DiscriminatorValue
 		{
@@ -223,7 +223,7 @@ namespace EntityDeveloper.DataAccess
 		[DescriptionAttribute("Specifies that the entity will use cascade delete for relations created because of TPT inheritance or multi-table entity.")]
 		[CategoryAttribute("Behavior")]
 		[DisplayName("Cascade Delete")]
-		[TypeConverter(typeof(CascadeDeleteConverter))]
+		[TypeConverter(typeof(NullableBoolConverter))]
 		[DefaultValue(null)]
 		public bool? CascadeDelete
 		{
@@ -379,7 +379,7 @@ namespace EntityDeveloper.DataAccess
         [Browsable(false)]
         public override string FullName
         {
-            get { return BaseClass.GetFullName(Name, NamespaceUsed, null); }
+            get { return EntityDeveloper.BaseClass.GetFullName(Name, NamespaceUsed, null); }
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]

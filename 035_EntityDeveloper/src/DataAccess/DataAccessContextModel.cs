@@ -290,7 +290,7 @@ namespace EntityDeveloper.DataAccess
         }
 
         [Description("Specifies the visibility level of the class.")]
-        [DefaultValue(ClassAccess.@public)]
+        [DefaultValue(ClassAccess.Public)]
         [DisplayName("Modifier")]
         [Category("Code Generation")]
         public ClassAccess Modifier

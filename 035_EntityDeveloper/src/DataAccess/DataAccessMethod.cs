@@ -146,7 +146,7 @@ namespace EntityDeveloper.DataAccess
                     // picks a table-valued or scalar function from it.
                     switch (MethodType)
                     {
-                        case MethodType.StoredProcedure:
+                        case MethodType.Procedure:
                             functionType = FunctionType.StoredProcedure;
                             break;
                         default:

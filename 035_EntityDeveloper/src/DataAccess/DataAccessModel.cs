@@ -97,7 +97,7 @@ namespace EntityDeveloper.DataAccess
                     string definedNamespace;
                     string definedExtends;
 
-                    ParseClassName(value, out definedName, out definedNamespace, out definedExtends);
+                    BaseClass.ParseClassName(value, out definedName, out definedNamespace, out definedExtends);
                     base.Name = definedName;
                     if (!string.IsNullOrEmpty(definedNamespace))
                         Namespace = definedNamespace;
@@ -135,7 +135,7 @@ namespace EntityDeveloper.DataAccess
         {
             get
             {
-                return GetFullName(Name, NamespaceUsed, null);
+                return BaseClass.GetFullName(Name, NamespaceUsed, null);
             }
         }
 

@@ -17,6 +17,7 @@ using EntityDeveloper.Json;
 using EntityDeveloper.Utils;
 using EntityDeveloper.DataAccess.Dialogs;
 using EntityDeveloper.DataAccess.Serialization;
+using EntityDeveloper.Serialization;
 using System.Linq;
 
 namespace EntityDeveloper.DataAccess
@@ -29,7 +30,7 @@ namespace EntityDeveloper.DataAccess
 	{
 		public DataAccessModelDescriptor()
 		{
-			NativeInterop.InvokeGuidReturningMethod();
+			NativeInterop.InvokeGuidMethod();
 		}
 		
 		protected override ContextModel CreateContextModelInstance()
@@ -99,7 +100,7 @@ namespace EntityDeveloper.DataAccess
 		
 		public override string GetDefaultTemplateName(ModelLanguage language)
 		{
-			if (language == ModelLanguage.VisualBasic)
+			if (language == ModelLanguage.VB)
 			{
 				// These names must match the Name values set in GetPredefinedTemplates.
 				return "Telerik Data Access Visual Basic";

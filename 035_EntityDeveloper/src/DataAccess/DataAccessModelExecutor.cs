@@ -52,12 +52,12 @@ namespace EntityDeveloper.DataAccess
 		{
 			// Only direct execution is supported; any other behaviour is rejected before a query
 			// invoker is built.
-			if (executionBehavior != ModelExecutionBehaviour.Execute)
+			if (executionBehavior != ModelExecutionBehaviour.DataAndSql)
 				throw new InvalidOperationException("Unexpected ModelExecutionBehaviour.");
 
 			switch (queryType)
 			{
-				case QueryType.LinqToEntities:
+				case QueryType.LINQ:
 					// An empty context namespace falls back to the model's default namespace,
 					// matching what PrepareNamespace uses.
 					string contextNamespace = String.IsNullOrEmpty(Model.ContextNamespace) ? Model.GetDefaultNamespace() : Model.ContextNamespace;
@@ -66,9 +66,9 @@ namespace EntityDeveloper.DataAccess
 					// for it; the VB argument uses a plain literal.
 					return new LinqQueryInvoker(query, executionBehavior,
 						contextNamespace, Model.Name,
-						String.Format("@\"{0}\", \"{1}\"", ModelUtils.GetQuotedString(Model.FormatConnectionString(ModelLanguage.CSharp)), Model.Name),
-						String.Format("\"{0}\", \"{1}\"", ModelUtils.GetQuotedString(Model.FormatConnectionString(ModelLanguage.VBasic)), Model.Name));
-				case QueryType.ESql:
+						String.Format("@\"{0}\", \"{1}\"", ModelUtils.GetQuotedString(Model.FormatConnectionString(ModelLanguage.CS)), Model.Name),
+						String.Format("\"{0}\", \"{1}\"", ModelUtils.GetQuotedString(Model.FormatConnectionString(ModelLanguage.VB)), Model.Name));
+				case QueryType.EntitySql:
 					throw new EDApplicationException("Data Access model is not support ESQL query.");
 				default:
 					return null;

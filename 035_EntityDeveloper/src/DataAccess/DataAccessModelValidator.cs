@@ -147,24 +147,24 @@ namespace EntityDeveloper.DataAccess
         {
           if (inheritance == null)
           {
-            if (currentClass.InheritanceType != InheritanceType.Concrete || derivedInheritances.Count <= 0)
+            if (currentClass.InheritanceType != InheritanceType.TablePerConcreteType || derivedInheritances.Count <= 0)
             {
               this.AddError(currentClass, string.Format("Class '{0}' has no primary key.", currentClass.Name));
             }
           }
-          else if (inheritance.Type == InheritanceType.Concrete)
+          else if (inheritance.Type == InheritanceType.TablePerConcreteType)
           {
             this.AddError(currentClass, string.Format("Derived class '{0}' in a TPC inheritance must have a primary key.", currentClass.Name));
           }
         }
         else if (inheritance == null)
         {
-          if (currentClass.InheritanceType == InheritanceType.Concrete && derivedInheritances.Count > 0)
+          if (currentClass.InheritanceType == InheritanceType.TablePerConcreteType && derivedInheritances.Count > 0)
           {
             this.AddError(currentClass, string.Format("Base class '{0}' in a TPC inheritance cannot have a primary key.", currentClass.Name));
           }
         }
-        else if (inheritance.Type == InheritanceType.ConstructorBased)
+        else if (inheritance.Type == InheritanceType.TablePerHierarchy)
         {
           this.AddError(currentClass, string.Format("Derived class '{0}' cannot have primary key.", currentClass.Name));
         }
@@ -334,7 +334,7 @@ namespace EntityDeveloper.DataAccess
       {
         // Only roots whose derived inheritances are all constructor-based (also true when there
         // are none) are checked, since base and derived columns then share one table.
-        if (dataAccessClass2.DerivedInheritances.All(i => i.Type == InheritanceType.ConstructorBased) && dataAccessClass2.BaseInheritance == null)
+        if (dataAccessClass2.DerivedInheritances.All(i => i.Type == InheritanceType.TablePerHierarchy) && dataAccessClass2.BaseInheritance == null)
         {
           List<DataAccessColumn> list = new List<DataAccessColumn>();
           list.AddRange(from keyValuePair in dataAccessClass2.GetAllColumns(true)

@@ -41,7 +41,7 @@ namespace EntityDeveloper.DataAccess
 			: base()
 		{
 			access = DataAccessKind.Default;
-			inheritanceModifier = MemberInheritanceModifier.Public;
+			inheritanceModifier = MemberInheritanceModifier.None;
 			getterModifier = MemberAccess.Public;
 			setterModifier = MemberAccess.Public;
 			type = DataAccessType.Varchar;
@@ -132,7 +132,7 @@ namespace EntityDeveloper.DataAccess
 		}
 
 		/// <exclude />
-		[DefaultValue(MemberInheritanceModifier.Public)]
+		[DefaultValue(MemberInheritanceModifier.None)]
 		[TypeConverter(typeof(MemberInheritanceModifierConverter))]
 		public override MemberInheritanceModifier InheritanceModifier
 		{
@@ -799,7 +799,7 @@ namespace EntityDeveloper.DataAccess
 				{
 					// These binary, object and spatial types do not allow an editable validation
 					// value.
-					if ((DataAccessType)Type == DataAccessType.Binary || (DataAccessType)Type == DataAccessType.Blob || (DataAccessType)Type == DataAccessType.VarBinary || (DataAccessType)Type == DataAccessType.LongVarBinary || (DataAccessType)Type == DataAccessType.Filestream || (DataAccessType)Type == DataAccessType.Object || (DataAccessType)Type == DataAccessType.Other || (DataAccessType)Type == DataAccessType.Cursor || (DataAccessType)Type == DataAccessType.Xml || (DataAccessType)Type == DataAccessType.Geometry || (DataAccessType)Type == DataAccessType.Geography || (DataAccessType)Type == DataAccessType.HierarchyId)
+					if ((DataAccessType)Type == DataAccessType.Binary || (DataAccessType)Type == DataAccessType.Blob || (DataAccessType)Type == DataAccessType.VarBinary || (DataAccessType)Type == DataAccessType.LongVarBinary || (DataAccessType)Type == DataAccessType.Filestream || (DataAccessType)Type == DataAccessType.Object || (DataAccessType)Type == DataAccessType.Other || (DataAccessType)Type == DataAccessType.Cursor || (DataAccessType)Type == DataAccessType.Clob || (DataAccessType)Type == DataAccessType.Geometry || (DataAccessType)Type == DataAccessType.Geography || (DataAccessType)Type == DataAccessType.HierarchyId)
 					{
 						return false;
 					}

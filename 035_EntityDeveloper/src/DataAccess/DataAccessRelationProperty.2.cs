@@ -7,7 +7,7 @@ namespace EntityDeveloper.DataAccess
 {
     public class OneEndAttribute : MultiplicityAttribute
     {
-        public OneEndAttribute() : base(Multiplicity.End1)
+        public OneEndAttribute() : base(Multiplicity.One)
         {
 
         }
@@ -15,7 +15,7 @@ namespace EntityDeveloper.DataAccess
 
     public class ManyEndAttribute : MultiplicityAttribute
     {
-        public ManyEndAttribute() : base(Multiplicity.End2)
+        public ManyEndAttribute() : base(Multiplicity.Many)
         {
 
         }
@@ -37,16 +37,16 @@ namespace EntityDeveloper.DataAccess
             Cardinality cardinality = Cardinality.OneToMany;
             // End1 on both sides gives OneToOne, End2 on both gives ManyToMany, mixed ends stay
             // OneToMany.
-            if (property.Multiplicity == Multiplicity.End1)
+            if (property.Multiplicity == Multiplicity.One)
             {
-                if (opponsite != null && opponsite.Multiplicity == Multiplicity.End1)
+                if (opponsite != null && opponsite.Multiplicity == Multiplicity.One)
                 {
                     cardinality = Cardinality.OneToOne;
                 }
             }
             else
             {
-                if (opponsite != null && opponsite.Multiplicity == Multiplicity.End2)
+                if (opponsite != null && opponsite.Multiplicity == Multiplicity.Many)
                 {
                     cardinality = Cardinality.ManyToMany;
                 }

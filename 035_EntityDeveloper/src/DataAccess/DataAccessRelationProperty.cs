@@ -54,7 +54,7 @@ namespace EntityDeveloper.DataAccess
 			// property grid shows them as unchanged.
 			_access = DataAccessKind.Default;
 
-			inheritanceModifier = MemberInheritanceModifier.Default;
+			inheritanceModifier = MemberInheritanceModifier.None;
 			_getterModifier = MemberAccess.Private;
 			_setterModifier = MemberAccess.Private;
 		}
@@ -114,7 +114,7 @@ namespace EntityDeveloper.DataAccess
 			set { base.RelationClass = value; }
 		}
 
-		[DefaultValue(MemberInheritanceModifier.Default)]
+		[DefaultValue(MemberInheritanceModifier.None)]
 		public new MemberInheritanceModifier InheritanceModifier
 		{
 			get { return base.InheritanceModifier; }

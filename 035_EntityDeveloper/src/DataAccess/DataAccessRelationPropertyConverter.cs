@@ -16,8 +16,8 @@ namespace EntityDeveloper.DataAccess
         public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {
             List<object> objects = new List<object>();
-            objects.Add(Multiplicity.End1);
-            objects.Add(Multiplicity.End2);
+            objects.Add(Multiplicity.One);
+            objects.Add(Multiplicity.Many);
             return new StandardValuesCollection(objects);
         }
     }

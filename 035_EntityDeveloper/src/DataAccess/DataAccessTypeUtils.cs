@@ -210,7 +210,7 @@ namespace EntityDeveloper.DataAccess
       switch (value)
       {
         // Unlisted members fall to Object through the default case, so this method never throws.
-        case DataAccessType.Unknown:
+        case DataAccessType.Undefined:
         case DataAccessType.Variant:
           return DbType.Object;
 

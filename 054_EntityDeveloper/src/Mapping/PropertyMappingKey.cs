@@ -13,6 +13,9 @@ namespace EntityDeveloper.Mapping
     [DataContract]
     public class PropertyMappingKey
     {
+        // The empty path: the property itself, reached from its own class.
+        public PropertyMappingKey() : this(null, null) {}
+
         public PropertyMappingKey(IEnumerable<object> propertyPath) : this(propertyPath, null) {}
 
         public PropertyMappingKey(IEnumerable<object> propertyPath, object last)

@@ -113,7 +113,7 @@ namespace EntityDeveloper.DataAccess.Dialogs {
 			// Two empty discriminator values are allowed. Only matching non-empty values are
 			// rejected, after trimming.
 			modifiedInheritance.Type = (InheritanceType)cbType.SelectedIndex;
-			if (modifiedInheritance.Type == InheritanceType.SingleHierarchy) {
+			if (modifiedInheritance.Type == InheritanceType.TablePerHierarchy) {
 				string baseValue = tbBaseDiscrValue.Text.Trim();
 				string derivedValue = tbDerivDiscrValue.Text.Trim();
 				if (baseValue != "" && baseValue == derivedValue)
@@ -216,10 +216,10 @@ namespace EntityDeveloper.DataAccess.Dialogs {
 			if (cbType.SelectedIndex < 0) return;
 
 			switch ((InheritanceType)cbType.SelectedIndex) {
-				case InheritanceType.SingleHierarchy:
+				case InheritanceType.TablePerHierarchy:
 					LoadDiscriminator(true, false);
 					break;
-				case InheritanceType.TableBinding:
+				case InheritanceType.TablePerType:
 					LoadMapping();
 					break;
 			}
@@ -244,10 +244,10 @@ namespace EntityDeveloper.DataAccess.Dialogs {
 			UpdateDiscriminatorVisibility();
 
 			switch ((InheritanceType)cbType.SelectedIndex) {
-				case InheritanceType.SingleHierarchy:
+				case InheritanceType.TablePerHierarchy:
 					LoadDiscriminator(true, true);
 					break;
-				case InheritanceType.TableBinding:
+				case InheritanceType.TablePerType:
 					LoadMapping();
 					break;
 			}
@@ -264,9 +264,9 @@ namespace EntityDeveloper.DataAccess.Dialogs {
 			if (disableTypeInheritance != null)
 				cbType.SelectedIndex = (int)disableTypeInheritance.Type; // selc disabled type
 
-			gbDiscriminatorValue.Visible = newInheritanceType == InheritanceType.SingleHierarchy;
+			gbDiscriminatorValue.Visible = newInheritanceType == InheritanceType.TablePerHierarchy;
 			gbDiscriminator.Visible = gbDiscriminatorValue.Visible && baseClass != null && disableTypeInheritance == null;
-			gbKey.Visible = newInheritanceType == InheritanceType.TableBinding;
+			gbKey.Visible = newInheritanceType == InheritanceType.TablePerType;
 		}
 
 		private void tbColumn_ButtonClick(object sender, DevExpress.XtraEditors.Controls.ButtonPressedEventArgs e) {
@@ -279,7 +279,7 @@ namespace EntityDeveloper.DataAccess.Dialogs {
             DataAccessColumnFrame colFrame = new DataAccessColumnFrame();
 			colFrame.Model = modifiedInheritance.Model;
 			colFrame.Column = baseClass.Discriminator.Column;
-			IDialogProvider dProvider = Services.GetDialogProvider(this.Model);
+			ModelDialogProvider dProvider = Services.GetDialogProvider(this.Model);
 			if (dProvider.ShowDialog(colFrame, "Column edit", true)) {
 				tbColumn.Text = colFrame.Column.Name;
             }
@@ -411,7 +411,7 @@ namespace EntityDeveloper.DataAccess.Dialogs {
 			this.gbDiscriminatorValue = new System.Windows.Forms.GroupBox();
 			this.gbGeneral = new System.Windows.Forms.GroupBox();
 			this.gbKey = new System.Windows.Forms.GroupBox();
-			this.fixedPanel2 = new EntityDeveloper.Editors.FixedPanel();
+			this.fixedPanel2 = new EntityDeveloper.FixedPanel();
 			this.gbDiscriminator.SuspendLayout();
 			this.gbDiscriminatorValue.SuspendLayout();
 			this.gbGeneral.SuspendLayout();
@@ -667,7 +667,7 @@ namespace EntityDeveloper.DataAccess.Dialogs {
 		private System.Windows.Forms.GroupBox gbDiscriminatorValue;
 		private System.Windows.Forms.GroupBox gbGeneral;
 		private System.Windows.Forms.GroupBox gbKey;
-		private EntityDeveloper.Editors.FixedPanel fixedPanel2;
+		private EntityDeveloper.FixedPanel fixedPanel2;
 
 
 
@@ -675,7 +675,7 @@ namespace EntityDeveloper.DataAccess.Dialogs {
 		#endregion
 	}
 	
-	public class REWizDataAccessModelPropertiesFrame : EntityDeveloper.Orm.Dialogs.REWizBaseFrame {
+	public class REWizDataAccessModelPropertiesFrame : EntityDeveloper.REWizBaseFrame {
 
 		public REWizDataAccessModelPropertiesFrame() : base() {
 			InitializeComponent();
@@ -726,7 +726,7 @@ namespace EntityDeveloper.DataAccess.Dialogs {
 		public override bool OnActivate() {
 			// For an inline server type, schema names are never preserved and the flag ends up
 			// false. Otherwise it keeps the result of the test.
-			if (dataModelPropEnabled = (Services.GetVendor(Model) != null && Services.GetVendor(Model).ServerInfo.ServerType == ServerType.Inline)) {
+			if (dataModelPropEnabled = (Services.GetVendor(Model) != null && Services.GetVendor(Model).ServerInfo.ServerType == ServerType.SQLite)) {
 				Model.Settings.PreserveSchemaName = false;
 				dataModelPropEnabled = false;
             }

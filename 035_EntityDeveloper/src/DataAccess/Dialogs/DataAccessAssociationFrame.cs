@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
 
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using EntityDeveloper.EditorDialogs;
 using Devart.Shell.Utils.UITools;
 using Devart.Shell.Utils.UITools.Link;
@@ -78,8 +78,8 @@ namespace EntityDeveloper.DataAccess.Dialogs
             ((Property) prop).IdGenerator = null;
 
             prop.DefaultValue = null;
-            prop.GetterModifier = MemberAccess.@public;
-            prop.SetterModifier = MemberAccess.@public;
+            prop.GetterModifier = MemberAccess.Public;
+            prop.SetterModifier = MemberAccess.Public;
             prop.LoadBehavior = null;
 
             prop.JoinTable = null;
@@ -252,11 +252,11 @@ namespace EntityDeveloper.DataAccess.Dialogs
             {
                 RelationProperty checkingRelProp = (sender == checkGenerateParent) ?
                     ModifiedAssociation.Parent : ModifiedAssociation.Child;
-                // In a one-to-many association the Many2Parent end's property cannot be turned off
-                // while the opposite end is One.
+                // In a one-to-many association the One end's property cannot be turned off
+                // while the opposite end is Many.
                 if (checkingRelProp.OppositeRelationProperty != null &&
-                    checkingRelProp.Multiplicity == Multiplicity.Many2Parent &&
-                    checkingRelProp.OppositeRelationProperty.Multiplicity == Multiplicity.One)
+                    checkingRelProp.Multiplicity == Multiplicity.One &&
+                    checkingRelProp.OppositeRelationProperty.Multiplicity == Multiplicity.Many)
                 {
                     Messages.ShowError(Windows.DialogOwner, "Parent navigation property generation cannot be disabled for a one-to-many association.");
                     ((CheckBox)sender).Checked = true;
@@ -369,20 +369,20 @@ namespace EntityDeveloper.DataAccess.Dialogs
                 {
                     case Cardinality.OneToOne:
                         // Cardinality is stored only as the two ends' multiplicities: one-to-one
-                        // is Many2Parent on both, one-to-many is Many2Parent/One, many-to-many is
-                        // One on both.
-                        ModifiedAssociation.Parent.Multiplicity = Multiplicity.Many2Parent;
-                        ModifiedAssociation.Child.Multiplicity = Multiplicity.Many2Parent;
+                        // is One on both, one-to-many is One/Many, many-to-many is
+                        // Many on both.
+                        ModifiedAssociation.Parent.Multiplicity = Multiplicity.One;
+                        ModifiedAssociation.Child.Multiplicity = Multiplicity.One;
                         break;
 
                     case Cardinality.OneToMany:
-                        ModifiedAssociation.Parent.Multiplicity = Multiplicity.Many2Parent;
-                        ModifiedAssociation.Child.Multiplicity = Multiplicity.One;
+                        ModifiedAssociation.Parent.Multiplicity = Multiplicity.One;
+                        ModifiedAssociation.Child.Multiplicity = Multiplicity.Many;
                         break;
 
                     case Cardinality.ManyToMany:
-                        ModifiedAssociation.Parent.Multiplicity = Multiplicity.One;
-                        ModifiedAssociation.Child.Multiplicity = Multiplicity.One;
+                        ModifiedAssociation.Parent.Multiplicity = Multiplicity.Many;
+                        ModifiedAssociation.Child.Multiplicity = Multiplicity.Many;
                         break;
                 }
 

@@ -501,14 +501,14 @@ namespace EntityDeveloper.DataAccess.Dialogs
         private void cbMappingMode_SelectedIndexChanged(object sender, System.EventArgs e)
         {
             ColumnMappingState index = (ColumnMappingState)cbMappingMode.SelectedIndex;
-            pnSource.Enabled = index == ColumnMappingState.Mapped;
+            pnSource.Enabled = index == ColumnMappingState.Custom;
             
             if (fMappingValue != null)
             {
                 fMappingValue.MappingState = index;
                 switch (index)
                 {
-                    case ColumnMappingState.Mapped:
+                    case ColumnMappingState.Custom:
                         fColumn = (DataAccessColumn)fMappingValue.Column;
                         break;
 

@@ -147,10 +147,7 @@ namespace EntityDeveloper.DataAccess.Dialogs
 			// DataAccessComplexTypeFrame
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-			this.HelpKeyword = ((EntityDeveloper.EditorDialogs.HelpKeywords)(((((EntityDeveloper.EditorDialogs.HelpKeywords.DatabaseSettingsDockerProperties | EntityDeveloper.EditorDialogs.HelpKeywords.DatabaseSettingsDockerMappings) 
-            | EntityDeveloper.EditorDialogs.HelpKeywords.DialogComplexTypeProperties) 
-            | EntityDeveloper.EditorDialogs.HelpKeywords.DialogComplexTypeMappings) 
-            | EntityDeveloper.EditorDialogs.HelpKeywords.BasicFieldsComplexTypeProperties)));
+			this.HelpKeyword = EntityDeveloper.HelpKeywords.ComplexTypeEditor;
 			this.Name = "DataAccessComplexTypeFrame";
 			((System.ComponentModel.ISupportInitialize)(this.srcClass)).EndInit();
 			this.pnTop.ResumeLayout(false);

@@ -26,7 +26,7 @@ namespace EntityDeveloper.DataAccess.Dialogs
   /// Dialog provider for data-access models. Each editor opens its frame only for the matching
   /// data-access subtype; any other element gets false and no dialog.
   /// </summary>
-  public class DataAccessDialogProvider : ModelDialogProvider
+  public partial class DataAccessDialogProvider : ModelDialogProvider
   {
     /// <summary>
     /// Returns false without showing anything when classModel is not a DataAccessClass, including

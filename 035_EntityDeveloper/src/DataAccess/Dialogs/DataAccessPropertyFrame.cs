@@ -175,7 +175,7 @@ namespace EntityDeveloper.DataAccess.Dialogs
 				checkPrimaryKey.Checked = ModifiedProperty.PrimaryKey;
 				chbVersion.Visible = ModifiedProperty.ParentClass != null;
 				chbVersion.Checked = ModifiedProperty.ParentClass != null &&
-					   ModifiedProperty.ParentClass.ConcurrencyProperty == ModifiedProperty;
+					   ((DataAccessClass)ModifiedProperty.ParentClass).ConcurrencyProperty == ModifiedProperty;
 			}
 			else
 			{
@@ -239,7 +239,7 @@ namespace EntityDeveloper.DataAccess.Dialogs
 
 				if (chbVersion.Checked && ModifiedProperty.ParentClass != null)
 				{
-					ModifiedProperty.ParentClass.ConcurrencyProperty = ModifiedProperty;
+					((DataAccessClass)ModifiedProperty.ParentClass).ConcurrencyProperty = ModifiedProperty;
 				}
 
 				// The generator is written only while its panel is shown, so a hidden panel leaves
@@ -342,7 +342,7 @@ namespace EntityDeveloper.DataAccess.Dialogs
 				// Only one property per class shows the generator: the class's key generator
 				// property, or this one when the class has none. It also needs a key with a simple
 				// type whose .NET type is not string, object or byte[].
-				DataAccessProperty keyProperty = ModifiedProperty.ParentClass.KeyGeneratorProperty;
+				DataAccessProperty keyProperty = ((DataAccessClass)ModifiedProperty.ParentClass).KeyGeneratorProperty;
 
 				if (keyProperty == null)
 					keyProperty = ModifiedProperty;

@@ -1,6 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
-using DevExpress.XtraTreeList.TreeList;
+using static DevExpress.XtraTreeList.TreeList;
 using EntityDeveloper.Common;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;

@@ -5,7 +5,7 @@ using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using EntityDeveloper.EditorDialogs;
 using DevExpress.XtraTreeList.StyleFormatConditions;
-using DevExpress.XtraTreeList.TreeList;
+using static DevExpress.XtraTreeList.TreeList;
 using EntityDeveloper.Mapping;
 using EntityDeveloper.DataAccess.Common;
 using EntityDeveloper.Orm.Common;

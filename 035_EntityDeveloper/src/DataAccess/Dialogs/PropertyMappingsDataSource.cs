@@ -5,7 +5,7 @@ using EntityDeveloper.EditorDialogs;
 using EntityDeveloper.Mapping;
 using DevExpress.XtraEditors.Repository;
 using System.Linq;
-using DevExpress.XtraTreeList.TreeList;
+using static DevExpress.XtraTreeList.TreeList;
 namespace EntityDeveloper.DataAccess.Dialogs {
     /// <summary>
     /// Tree node for an inheritance link. Its only child is a foreign-key node to the base class,

@@ -155,7 +155,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 				if (!string.IsNullOrEmpty(namespaceName))
 					writer.WriteAttributeString("namespace", namespaceName);
 
-				if (rm.DefaultLoadBehavior != DataAccessLoadBehavior.LazyLoad)
+				if (rm.DefaultLoadBehavior != DataAccessLoadBehavior.Lazy)
 					writer.WriteAttributeString("default-load-behavior", rm.DefaultLoadBehavior.ToString());
 				if (rm.DefaultCollectionType != DataAccessCollectionType.List)
 					writer.WriteAttributeString("default-collection-type", rm.DefaultCollectionType.ToString());
@@ -197,10 +197,10 @@ namespace EntityDeveloper.DataAccess.Serialization
 			{
 				switch (inheritance.Type)
 				{
-					case InheritanceType.SingleTable:
+					case InheritanceType.TablePerHierarchy:
 						nodeName = "subclass";
 						break;
-					case InheritanceType.JoinedSubclass:
+					case InheritanceType.TablePerType:
 						nodeName = "joined-subclass";
 						break;
 					default:
@@ -219,8 +219,8 @@ namespace EntityDeveloper.DataAccess.Serialization
 
 			// A table is written for root classes and joined subclasses, and for union subclasses
 			// only when they are concrete. Single-table subclasses share the root's table.
-			if (inheritance == null || inheritance.Type == InheritanceType.JoinedSubclass ||
-				(inheritance.Type == InheritanceType.UnionSubclass && !cl.IsAbstract))
+			if (inheritance == null || inheritance.Type == InheritanceType.TablePerType ||
+				(inheritance.Type == InheritanceType.TablePerConcreteType && !cl.IsAbstract))
 			{
 				string table = cl.Table;
 				writer.WriteAttributeString("table", table);
@@ -231,8 +231,8 @@ namespace EntityDeveloper.DataAccess.Serialization
 
 			// A discriminator value applies only to a single-table hierarchy: on a root that has
 			// at least one single-table child, or on a single-table subclass.
-			if ((inheritance == null && cl.DerivedInheritances.Any(inh => inh.Type == InheritanceType.SingleTable)) ||
-				(inheritance != null && inheritance.Type == InheritanceType.SingleTable))
+			if ((inheritance == null && cl.DerivedInheritances.Any(inh => inh.Type == InheritanceType.TablePerHierarchy)) ||
+				(inheritance != null && inheritance.Type == InheritanceType.TablePerHierarchy))
 			{
 				if (!string.IsNullOrEmpty(cl.DiscriminatorValue))
 					writer.WriteAttributeString("discriminator-value", cl.DiscriminatorValue);
@@ -247,7 +247,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 			if (cl.CascadeDelete != null)
 				writer.WriteAttributeString("cascade-delete", cl.CascadeDelete.ToString());
 
-			if (cl.CacheStrategy != DataAccessCacheStrategy.None)
+			if (cl.CacheStrategy != DataAccessCacheStrategy.No)
 				writer.WriteAttributeString("cache-strategy", cl.CacheStrategy.ToString());
 
 			if (cl.AccessKind != DataAccessKind.Default)
@@ -272,7 +272,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 
 			// Identity is written on roots and union subclasses only. Single-table and joined
 			// subclasses get their key from the base class, and joined ones add key columns below.
-			if (inheritance == null || inheritance.Type == InheritanceType.UnionSubclass)
+			if (inheritance == null || inheritance.Type == InheritanceType.TablePerConcreteType)
 			{
 				IList<DataAccessProperty> uniqueProperties = 
 					cl.Properties.Where(p => p.PrimaryKey).Cast<DataAccessProperty>().ToArray();
@@ -289,7 +289,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 
 			if (inheritance == null)
 			{
-				if (cl.InheritanceType == InheritanceType.SingleTable && cl.DerivedInheritances.Count > 0)
+				if (cl.InheritanceType == InheritanceType.TablePerHierarchy && cl.DerivedInheritances.Count > 0)
 					SaveDiscriminator(writer, cl.Discriminator);
 
 				// The concurrency property is written on its own as a "concurrency" element, so
@@ -297,7 +297,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 				if (cl.ConcurrencyProperty != null)
 					SaveProperty(writer, cl.ConcurrencyProperty, new PropertyMappingKey(), false);
 			}
-			else if (inheritance.Type == InheritanceType.JoinedSubclass)
+			else if (inheritance.Type == InheritanceType.TablePerType)
 			{
 				SaveKeyColumns(writer, inheritance.GetKeyColumns());
 			}
@@ -550,7 +550,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 					writer.WriteAttributeString("access", p.Access.ToString());
 				if (p.LoadBehavior != null)
 					writer.WriteAttributeString("load-behavior", p.LoadBehavior.ToString());
-				if (p.InheritanceModifier != MemberInheritanceModifier.Final)
+				if (p.InheritanceModifier != MemberInheritanceModifier.None)
 					writer.WriteAttributeString("inheritance-modifier", serializationNamespace, p.InheritanceModifier.ToString());
 				if (p.GetterModifier != MemberAccess.Public)
 					writer.WriteAttributeString("getter-modifier", serializationNamespace, p.GetterModifier.ToString());
@@ -611,7 +611,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 					writer.WriteAttributeString("access", p.Access.ToString());
 				if (p.LoadBehavior != null)
 					writer.WriteAttributeString("load-behavior", p.LoadBehavior.ToString());
-				if (p.InheritanceModifier != MemberInheritanceModifier.Final)
+				if (p.InheritanceModifier != MemberInheritanceModifier.None)
 					writer.WriteAttributeString("inheritance-modifier", serializationNamespace, p.InheritanceModifier.ToString());
 				if (p.GetterModifier != MemberAccess.Public)
 					writer.WriteAttributeString("getter-modifier", serializationNamespace, p.GetterModifier.ToString());
@@ -640,7 +640,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 				writer.WriteAttributeString("type", TypeName(p.Type));
 			if (p.Access != DataAccessKind.Default)
 				writer.WriteAttributeString("access", p.Access.ToString());
-			if (p.InheritanceModifier != MemberInheritanceModifier.Final)
+			if (p.InheritanceModifier != MemberInheritanceModifier.None)
 				writer.WriteAttributeString("inheritance-modifier", serializationNamespace, p.InheritanceModifier.ToString());
 			if (p.GetterModifier != MemberAccess.Public)
 				writer.WriteAttributeString("getter-modifier", serializationNamespace, p.GetterModifier.ToString());
@@ -697,7 +697,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 				writer.WriteAttributeString("class", BaseClass.GetFullName(dp.Name, dp.Namespace, null));
 				if (p.Access != DataAccessKind.Default)
 					writer.WriteAttributeString("access", p.Access.ToString());
-				if (p.InheritanceModifier != MemberInheritanceModifier.Final)
+				if (p.InheritanceModifier != MemberInheritanceModifier.None)
 					writer.WriteAttributeString("inheritance-modifier", serializationNamespace, 
 						p.InheritanceModifier.ToString());
 				if (p.GetterModifier != MemberAccess.Public)
@@ -748,7 +748,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 					writer.WriteAttributeString("type", TypeName(p.Type));
 				if (p.Access != DataAccessKind.Default)
 					writer.WriteAttributeString("access", p.Access.ToString());
-				if (p.InheritanceModifier != MemberInheritanceModifier.Final)
+				if (p.InheritanceModifier != MemberInheritanceModifier.None)
 					writer.WriteAttributeString("inheritance-modifier", serializationNamespace, p.InheritanceModifier.ToString());
 				if (p.GetterModifier != MemberAccess.Public)
 					writer.WriteAttributeString("getter-modifier", serializationNamespace, p.GetterModifier.ToString());
@@ -923,7 +923,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 				writer.WriteAttributeString("constrained", prop.Constrained.ToString());
 			}
 
-			if (prop.InheritanceModifier != MemberInheritanceModifier.Final)
+			if (prop.InheritanceModifier != MemberInheritanceModifier.None)
 				writer.WriteAttributeString("inheritance-modifier", serializationNamespace, prop.InheritanceModifier.ToString());
 			if (prop.GetterModifier != MemberAccess.Public)
 				writer.WriteAttributeString("getter-modifier", serializationNamespace, prop.GetterModifier.ToString());
@@ -986,7 +986,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 					rs.LoadModel(file);
 				}
 				if (Model.Settings.Templates.Count == 0)
-					Model.Settings.AddTemplate(new ModelTemplate("Data Access", "Telerik Data Access C#", Model));
+					Model.Settings.Templates.Add(new ModelTemplate("Telerik Data Access C#", TemplateType.Predefined, Model));
 			}
 			else
 			{
@@ -1303,15 +1303,15 @@ namespace EntityDeveloper.DataAccess.Serialization
 					// class becomes the default base, which an "extends" attribute on the child
 					// may replace.
 					PendingInheritance inheritance = new PendingInheritance(
-						reader.Name == "joined-subclass" ? InheritanceType.JoinedSubclass :
-							reader.Name == "union-subclass" ? InheritanceType.UnionSubclass :
-								/*default*/                 InheritanceType.SingleTable);
+						reader.Name == "joined-subclass" ? InheritanceType.TablePerType :
+							reader.Name == "union-subclass" ? InheritanceType.TablePerConcreteType :
+								/*default*/                 InheritanceType.TablePerHierarchy);
 					inheritance.BaseClassName = cl.FullName;
 					LoadClass(reader, inheritance);
 					break;
 				case "key":
 					// considered only for "joined-subclass" mapping
-					if (baseInheritance != null && baseInheritance.InheritanceKind == InheritanceType.JoinedSubclass)
+					if (baseInheritance != null && baseInheritance.InheritanceKind == InheritanceType.TablePerType)
 						LoadKeyColumns(reader, baseInheritance.KeyColumns);
 					break;
 				case "join":
@@ -2614,7 +2614,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 				if (path == null)
 				{
 					path = new PropertyMappingValue(key, cl, prop);
-					path.MappingState = ColumnMappingState.Generic;
+					path.MappingState = ColumnMappingState.Default;
 					prop.PropertyMapping.SpecificSource.Add(path);
 				}
 			}
@@ -2662,7 +2662,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 			{
 				DataAccessInheritance inheritance = inheritanceInfoPair.Key;
 				PendingInheritance inheritanceInfo = inheritanceInfoPair.Value;
-				if (inheritance.Type == InheritanceType.JoinedSubclass)
+				if (inheritance.Type == InheritanceType.TablePerType)
 				{
 					inheritance.SetKeyColumns(inheritanceInfo.KeyColumns);
 				}
@@ -2794,7 +2794,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 		/// attribute is logged as an invalid value for that attribute and the rest are still read
 		/// when the error log is on.
 		/// </summary>
-		protected void ReadAttributes(XmlReader reader, ModelSerializerBase.a action)
+		protected void ReadAttributes(XmlReader reader, ModelSerializerBase.ReadAttributesAction action)
 		{
 			if (!reader.HasAttributes)
 				return;
@@ -2827,7 +2827,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 		/// exactly one level deeper, and the loop ends at the matching end tag. An empty element or
 		/// a reader not on an element returns at once, so callers may call it unconditionally.
 		/// </summary>
-		protected void ReadNestedNodes(XmlReader reader, ModelSerializerBase.a action)
+		protected void ReadNestedNodes(XmlReader reader, ModelSerializerBase.ReadAttributesAction action)
 		{
 			reader.MoveToElement();
 			if (reader.IsEmptyElement || reader.NodeType != XmlNodeType.Element)

@@ -105,8 +105,8 @@ namespace EntityDeveloper.DataAccess.Serialization
 			model.Settings.DatabaseFirstSettings.MemberRules.Pluralization = Pluralization.Unchanged;
 			model.Settings.DatabaseFirstSettings.EntityRules.RemoveUnderscores = false;
 			model.Settings.DatabaseFirstSettings.MemberRules.RemoveUnderscores = false;
-			model.Settings.DatabaseFirstSettings.EntityRules.AddUnderscores = false;
-			model.Settings.DatabaseFirstSettings.MemberRules.AddUnderscores = false;
+			model.Settings.DatabaseFirstSettings.EntityRules.RemoveInvalidCharacters = false;
+			model.Settings.DatabaseFirstSettings.MemberRules.RemoveInvalidCharacters = false;
 
 			// The work lists are instance fields, so they are emptied first; otherwise an earlier
 			// load on the same deserializer would leak into this one.
@@ -496,7 +496,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 					case "discriminator-value":
 						// A discriminator value is kept only for root classes and flat derived
 						// classes, because other kinds store rows apart and need no value.
-						if (inherits == null || inherits.InheritanceType == InheritanceType.FlatHierarchy)
+						if (inherits == null || inherits.InheritanceType == InheritanceType.TablePerHierarchy)
 						{
 							ormClass.DiscriminatorValue = reader.Value;
 						}
@@ -514,7 +514,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 					case "table":
 						// Flat derived classes share the base table, so a table element on them is
 						// ignored.
-						if (inherits == null || inherits.InheritanceType != InheritanceType.FlatHierarchy)
+						if (inherits == null || inherits.InheritanceType != InheritanceType.TablePerHierarchy)
 						{
 							string tableName = reader.GetAttribute("name");
 							if (!string.IsNullOrEmpty(tableName))
@@ -559,7 +559,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 									// Key columns are kept only for vertical inheritance, where
 									// the derived table joins the base by these columns. They are
 									// applied in ReadInheritances once the inheritance exists.
-									if (inherits != null && inherits.InheritanceType == InheritanceType.VerticalHierarchy)
+									if (inherits != null && inherits.InheritanceType == InheritanceType.TablePerType)
 									{
 										ReadNestedNodes(reader, delegate
 										{
@@ -1247,7 +1247,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 				PendingInheritance inheritanceInfo = pair.Value;
 				// Key columns are applied in a second pass, after every inheritance has been added
 				// to the model.
-				if (inheritance.Type == InheritanceType.VerticalHierarchy)
+				if (inheritance.Type == InheritanceType.TablePerType)
 				{
 					inheritance.SetKeyColumns(inheritanceInfo.KeyColumns);
 				}
@@ -1594,17 +1594,16 @@ namespace EntityDeveloper.DataAccess.Serialization
 			switch ((s ?? "").ToLowerInvariant())
 			{
 				case "lower":
-					// The file's "lower" and "upper" map to the Pascal variants, and any unknown
-					// value maps to plain Pascal.
-					return NameCase.PascalLower;
+					// Any unknown value maps to first-letter uppercase.
+					return NameCase.Lower;
 				case "upper":
-					return NameCase.PascalUpper;
+					return NameCase.Upper;
 				case "unchanged":
 					return NameCase.Unchanged;
 				case "capitalize":
-					return NameCase.Capitalize;
+					return NameCase.Capitalized;
 				default:
-					return NameCase.Pascal;
+					return NameCase.FirstLetterUppercase;
 			}
 		}
 
@@ -1641,7 +1640,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 					// The file's "final" maps to sealed.
 					return ClassInheritanceModifier.Sealed;
 				default:
-					return ClassInheritanceModifier.Default;
+					return ClassInheritanceModifier.None;
 			}
 		}
 
@@ -1652,9 +1651,9 @@ namespace EntityDeveloper.DataAccess.Serialization
 				case "abstract":
 					return MemberInheritanceModifier.Abstract;
 				case "final":
-					return MemberInheritanceModifier.Sealed;
+					return MemberInheritanceModifier.SealedOverride;
 				default:
-					return MemberInheritanceModifier.Default;
+					return MemberInheritanceModifier.None;
 			}
 		}
 
@@ -1663,11 +1662,11 @@ namespace EntityDeveloper.DataAccess.Serialization
 			switch ((s ?? "").ToLowerInvariant())
 			{
 				case "flat":
-					return InheritanceType.FlatHierarchy;
+					return InheritanceType.TablePerHierarchy;
 				case "vertical":
-					return InheritanceType.VerticalHierarchy;
+					return InheritanceType.TablePerType;
 				default:
-					return InheritanceType.Default;
+					return InheritanceType.TablePerHierarchy;
 			}
 		}
 

@@ -214,10 +214,10 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
     {
       // Output and InputOutput are treated as the same, in either direction.
       if (parameterDiff.CheckDifference(DbProcedureParameterDifferenceElements.ParameterDirection) &&
-        (parameterDiff.Source.ParameterDirection == System.Data.ParameterDirection.InputOutput &&
-          parameterDiff.Target.ParameterDirection == System.Data.ParameterDirection.Output ||
-         parameterDiff.Source.ParameterDirection == System.Data.ParameterDirection.Output &&
-          parameterDiff.Target.ParameterDirection == System.Data.ParameterDirection.InputOutput))
+        (parameterDiff.Source.ParameterDirection == ParameterDirection.InputOutput &&
+          parameterDiff.Target.ParameterDirection == ParameterDirection.Output ||
+         parameterDiff.Source.ParameterDirection == ParameterDirection.Output &&
+          parameterDiff.Target.ParameterDirection == ParameterDirection.InputOutput))
       {
         parameterDiff.ResetDifference(DbProcedureParameterDifferenceElements.ParameterDirection);
       }

@@ -6,7 +6,7 @@ using System.Globalization;
 
 using EntityDeveloper.UpdatingServices;
 
-using DbVendor = EntityDeveloper.DataAccess.DatabaseServices.DbVendor;
+using DbVendor = EntityDeveloper.Vendor;
 using EntityDeveloper.Mapping;
 
 namespace EntityDeveloper.DataAccess.UpdatingServices
@@ -42,10 +42,10 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 				// Abstract classes under table-per-concrete-type and derived classes under
 				// table-per-hierarchy are not registered, so column and key changes never reach
 				// them directly.
-				if (cls.IsAbstract && cls.InheritanceType == InheritanceType.Table_per_concrete_type)
+				if (cls.IsAbstract && cls.InheritanceType == InheritanceType.TablePerConcreteType)
 					continue;
 
-				if (cls.BaseClass != null && cls.InheritanceType == InheritanceType.Table_per_hierarchy)
+				if (cls.BaseClass != null && cls.InheritanceType == InheritanceType.TablePerHierarchy)
 					continue;
 
 				// The schema falls back in order: the class schema, the model default schema, the
@@ -58,7 +58,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 
 				if (string.IsNullOrEmpty(schemaToMatch) && TargetServer.IsSchemasSupported)
 				{
-					schemaToMatch = !string.IsNullOrEmpty(Model.Settings.ModelFirstSettings.TargetSchema) ? Model.Settings.ModelFirstSettings.TargetSchema : EntityDeveloper.DataAccess.DatabaseServices.Services.GetVendor(Model).CurrentSchema;
+					schemaToMatch = !string.IsNullOrEmpty(Model.Settings.ModelFirstSettings.TargetSchema) ? Model.Settings.ModelFirstSettings.TargetSchema : Services.GetVendor(Model).CurrentSchema;
 				}
 
 				// A class with no explicit table is matched by its default table name, so renaming
@@ -107,7 +107,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 				if (schemaName != defaultSchema)
 				{
 					if (TargetServer.NeedQuote(schemaName))
-						schemaName = Devart.Data.ServerInfoBase.UniversalQuote(schemaName);
+						schemaName = ServerInfoBase.UniversalQuote(schemaName);
 					targetClass.Schema = schemaName;
 				}
 			}
@@ -116,7 +116,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 
 			string tableName = table.Name;
 			if (TargetServer.NeedQuote(tableName))
-				tableName = Devart.Data.ServerInfoBase.UniversalQuote(tableName);
+				tableName = ServerInfoBase.UniversalQuote(tableName);
 			targetClass.Table = tableName;
 
 			// The indexer is used instead of Add because the class may already be registered from
@@ -132,7 +132,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 		{
 			bool caseSensitive = TargetServer.CaseSensitive;
 
-			IList<DataAccessClass> dataAccessClasses = this.FindClasses(oldColumn.Owner);
+			IList<DataAccessClass> dataAccessClasses = this.FindClasses((DbTableBase)oldColumn.Owner);
 
 			foreach (DataAccessClass cls in dataAccessClasses)
 		{
@@ -145,7 +145,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
                         // the property mapping.
                         if (keyValuePair.Key.PropertyPath.Count == 0)
 						{
-                            DataAccessProperty prop = (DataAccessProperty)keyValuePair.Value.Owner.Property;
+                            DataAccessProperty prop = (DataAccessProperty)((PropertyMappingValue)keyValuePair.Value.Owner).Property;
 							PropertyUpdates propUpdates = PropertyUpdates.None;
 
 							// PropertyUpdates here lists what ConvertColumn must not overwrite.
@@ -167,7 +167,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
                             DataAccessProperty prop;
                             if (keyValuePair.Value.Owner != null)
                             {
-                                prop = (DataAccessProperty)keyValuePair.Value.Owner.Property;
+                                prop = (DataAccessProperty)((PropertyMappingValue)keyValuePair.Value.Owner).Property;
                                 // GetSourceForEdit returns an editable column, and SetSource must
                                 // write it back or the edit does not reach the mapping.
                                 sourceForEdit = (DataAccessColumn)prop.PropertyMapping.GetSourceForEdit(keyValuePair.Key);
@@ -198,7 +198,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 		{
             bool caseSensitive = TargetServer.CaseSensitive;
 
-			IList<DataAccessClass> dataAccessClasses = this.FindClasses(dbColumn.Owner);
+			IList<DataAccessClass> dataAccessClasses = this.FindClasses((DbTableBase)dbColumn.Owner);
 
 			foreach (DataAccessClass cls in dataAccessClasses)
 			{
@@ -209,14 +209,14 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
                     if (string.Compare(FixServerString(keyValuePair.Value.GetUsedName(keyValuePair.Key)), dbColumn.Name, !caseSensitive) == 0 &&
                         keyValuePair.Value.Owner != null)
 					{
-                        DataAccessProperty prop = (DataAccessProperty)keyValuePair.Value.Owner.Property;
+                        DataAccessProperty prop = (DataAccessProperty)((PropertyMappingValue)keyValuePair.Value.Owner).Property;
 
                         if (keyValuePair.Key.PropertyPath.Count == 0)
 							prop.ParentClass.RemoveProperty(prop);
                         else if (keyValuePair.Key.PropertyPath[0] is DataAccessProperty)
                         {
                             PropertyMappingValue value = new PropertyMappingValue(keyValuePair.Key, cls, prop);
-                            value.MappingState = ColumnMappingState.Delete;
+                            value.MappingState = ColumnMappingState.Remove;
 
                             prop.PropertyMapping.SpecificSource.Remove(keyValuePair.Key);
                             prop.PropertyMapping.SpecificSource.Add(value);
@@ -336,7 +336,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
                         DataAccessColumn sourceForEdit;
                         if (propertyMappingKey.Value.Owner != null)
                         {
-                            prop = (DataAccessProperty)propertyMappingKey.Value.Owner.Property;
+                            prop = (DataAccessProperty)((PropertyMappingValue)propertyMappingKey.Value.Owner).Property;
                             sourceForEdit = (DataAccessColumn)prop.PropertyMapping.GetSourceForEdit(propertyMappingKey.Key);
                         }
                         else
@@ -375,7 +375,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
                         DataAccessProperty prop;
                         if (keyValuePair.Value.Owner != null)
                         {
-                            prop = (DataAccessProperty)keyValuePair.Value.Owner.Property;
+                            prop = (DataAccessProperty)((PropertyMappingValue)keyValuePair.Value.Owner).Property;
                             sourceForEdit = 
                                 (DataAccessColumn) prop.PropertyMapping.GetSourceForEdit(keyValuePair.Key);
                         }
@@ -443,7 +443,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 
 				// An unrecognized database type falls back to Varchar, so the property always
 				// receives a usable type.
-				if (dataAccessType != DataAccessType.Unknown)
+				if (dataAccessType != DataAccessType.Undefined)
 					prop.Type = dataAccessType;
 				else
 					prop.Type = DataAccessType.Varchar;
@@ -545,7 +545,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 				name = name.Remove(0, prefix.Length);
 
 			if (TargetServer.NeedQuote(name))
-				name = Devart.Data.ServerInfoBase.UniversalQuote(name);
+				name = ServerInfoBase.UniversalQuote(name);
 
 			dataAccessColumn.Name = name;
 
@@ -608,7 +608,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 				if (schemaName != defaultSchema)
 				{
 					if (this.TargetServer.NeedQuote(schemaName))
-						schemaName = Devart.Data.ServerInfoBase.UniversalQuote(schemaName);
+						schemaName = ServerInfoBase.UniversalQuote(schemaName);
 					dataAccessMethod.Schema = schemaName;
 				}
 			}
@@ -616,17 +616,17 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 				dataAccessMethod.Schema = "";
 
 			// Table and pipelined-table functions are marked as table-valued functions.
-			if (procedure.FunctionType == FunctionType.Table || procedure.FunctionType == FunctionType.PipelinedTable)
+			if (procedure.FunctionType == FunctionType.TableValuedFunction || procedure.FunctionType == FunctionType.PipelinedFunction)
 				dataAccessMethod.TableValuedFunction = true;
 
 			DbFunction dbFunction = procedure as DbFunction;
 
-			if (dbFunction != null && dbFunction.FunctionType == FunctionType.Scalar)
+			if (dbFunction != null && dbFunction.FunctionType == FunctionType.ScalarValuedFunction)
 			{
 				// An unrecognized scalar return type falls back to Varchar.
 				DataAccessType dataAccessType = DataAccessTypeUtils.ToDataAccessType(dbFunction.ReturnDataType, false);
 
-				if (dataAccessType != DataAccessType.Unknown)
+				if (dataAccessType != DataAccessType.Undefined)
 					dataAccessMethod.ReturnType = dataAccessType;
 				else
 					dataAccessMethod.ReturnType = DataAccessType.Varchar;
@@ -724,7 +724,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 			}
 
 			DataAccessType dataAccessType = DataAccessTypeUtils.ToDataAccessType(dbParameter.DataType, false);
-			if (dataAccessType == DataAccessType.Unknown)
+			if (dataAccessType == DataAccessType.Undefined)
 				dataAccessType = DataAccessType.Varchar;
 			dataAccessParameter.Type = dataAccessType;
 		}
@@ -763,7 +763,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 		private List<DataAccessProperty> FindProperties(DbColumn dbColumn)
 		{
 			List<DataAccessProperty> matches = new List<DataAccessProperty>();
-			foreach (DataAccessClass cls in this.FindClasses(dbColumn.Owner))
+			foreach (DataAccessClass cls in this.FindClasses((DbTableBase)dbColumn.Owner))
 				matches.AddRange(FindProperties(cls, dbColumn));
 
 			return matches;
@@ -966,7 +966,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
                 joinTableSchemaName = FixServerString(joinTableSchemaName);
 
                 if (string.IsNullOrEmpty(joinTableSchemaName))
-                    joinTableSchemaName = EntityDeveloper.DataAccess.DatabaseServices.Services.GetVendor(Model).CurrentSchema;
+                    joinTableSchemaName = Services.GetVendor(Model).CurrentSchema;
 
                 string joinTableName = association.JoinTable;
 

@@ -230,7 +230,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
             property.Column.SqlType = ModelFirstSettings.TargetServerInfo.DataTypeGenerator.GetServerTypeName(
                 propertyType.ToString(), 
                 dTypeInfo,
-                ServerDataTypeGenerationBehaviour.Identity | ServerDataTypeGenerationBehaviour.DefaultConstraints);
+                ServerDataTypeGenerationBehaviour.GenerateDetails | ServerDataTypeGenerationBehaviour.IncludeDefault);
         }
 
     }

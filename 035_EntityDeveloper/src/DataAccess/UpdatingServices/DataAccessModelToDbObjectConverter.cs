@@ -15,7 +15,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 	/// the optional key generator table. Results are collected in the lookup maps below and
 	/// finished in InternalConvert after the base pass.
 	/// </summary>
-	public class DataAccessModelToDbObjectConverter : ModelToDbObjectConverter
+	public partial class DataAccessModelToDbObjectConverter : ModelToDbObjectConverter
 	{
 
 		/// <summary>
@@ -466,7 +466,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 				tables.Add(table);
 
 			// derived classes of a concrete table per type hierarchy have own tables which need the relation too
-			if (parentAssoc.ParentClass != null && parentAssoc.ParentClass.InheritanceType == InheritanceType.ConcreteTablePerType)
+			if (parentAssoc.ParentClass != null && parentAssoc.ParentClass.InheritanceType == InheritanceType.TablePerConcreteType)
 			{
 				foreach (DataAccessClass cc in parentAssoc.ParentClass.DerivedClasses)
 				{
@@ -835,7 +835,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 					break;
 				// Concrete table per type: the last class's table receives the columns of every
 				// class in the chain. A non-abstract root also gets its own table.
-				case InheritanceType.ConcreteTablePerType:
+				case InheritanceType.TablePerConcreteType:
 					derivedClass = (DataAccessClass)hierarchy.Last();
 					table0 = AddTable(derivedClass);
 					if (table0 == null)
@@ -1043,7 +1043,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 			sti.IsFixedLength = (dti.IsFixedLength || fixedLengt);
 			sti.IsUnicode = (dti.IsUnicode || unicode);
 			sti.IsIdentity = isIdentity;
-			return DataTypeGenerator.GetServerTypeName(dti.DataType.ToString(), sti, ServerDataTypeGenerationBehaviour.Universal);
+			return DataTypeGenerator.GetServerTypeName(dti.DataType.ToString(), sti, ServerDataTypeGenerationBehaviour.GenerateDimensions);
 		}
 
 		protected override void AddProcedure(Method method)
@@ -1071,7 +1071,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 			DbProcedureBase procedure;
 			if (String.IsNullOrEmpty(packageName))
 			{
-				if (method.MethodType == MethodType.CountByDependent || optm.TableValuedFunction)
+				if (method.MethodType == MethodType.ScalarResult || optm.TableValuedFunction)
 					procedure = schema.AddNewFunction();
 				else
 					procedure = schema.AddNewProcedure();
@@ -1079,7 +1079,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 			else
 			{
 				DbPackage package = GetPackage(schema, packageName);
-				if (method.MethodType == MethodType.CountByDependent || optm.TableValuedFunction)
+				if (method.MethodType == MethodType.ScalarResult || optm.TableValuedFunction)
 					procedure = package.AddNewFunction();
 				else
 					procedure = package.AddNewProcedure();
@@ -1116,14 +1116,14 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 			List<BaseClass> columns = new List<BaseClass>();
 			switch (method.MethodType)
 			{
-				case MethodType.CountAll:
-				case MethodType.CountByDependent:
+				case MethodType.Procedure:
+				case MethodType.ScalarResult:
 					return;
-				case MethodType.GetByDependent:
-				case MethodType.GetByPrimaryKey:
+				case MethodType.ComplexType:
+				case MethodType.EntityResult:
 					columns.Add(method.ReturnType as BaseClass);
 					break;
-				case MethodType.GetList:
+				case MethodType.MultipleResult:
 					// A GetList return type is expected to be a list. Elements that are not
 					// classes are ignored.
 					columns.AddRange((method.ReturnType as IList).AsQueryable().OfType<BaseClass>());

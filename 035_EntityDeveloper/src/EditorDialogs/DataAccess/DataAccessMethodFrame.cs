@@ -5,7 +5,7 @@ using System.Data.Design;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using EntityDeveloper.Common.Utils;
 using EntityDeveloper.DataAccess;
 using EntityDeveloper.Mapping.DataAccess.Schema;

@@ -157,7 +157,7 @@ namespace EntityDeveloper.EditorDialogs.DataAccess
             if (!string.IsNullOrEmpty(value.Settings.AppConnectionStringName))
                 tbConnectionStringName.Text = value.Settings.AppConnectionStringName;
             else
-                tbConnectionStringName.Text = ModelSettings.GetDefaultAppConnectionStringName(value.Name);
+                tbConnectionStringName.Text = EntityDeveloper.ModelSettings.GetDefaultAppConnectionStringName(value.Name);
 
             regenerateConnectionStringCheckBox.Checked = value.Settings.RegenareteConnectionStringInAppConfig;
 

@@ -110,6 +110,14 @@ namespace EntityDeveloper
       }
     }
 
+    // Sets the end's class without change notification (while a model file is read).
+    [Browsable(false)]
+    public BaseClass InternalRelationClass
+    {
+      get { return relationClass; }
+      set { relationClass = value; }
+    }
+
     // The class that holds this end as its navigation property: the end's own class (see
     // BaseClass.RelationProperties).
     [Browsable(false)]
