@@ -1,10 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Xml.Linq;
+using Backend.Tests.Core;
+using Devart.Shell;
 using EntityDeveloper;
 using EntityDeveloper.DataAccess;
+using EntityDeveloper.Project;
 using EntityDeveloper.Serialization;
+using EntityDeveloper.UpdatingServices;
 using Xunit;
 
 namespace Backend.Tests.Orm
@@ -109,6 +116,269 @@ namespace Backend.Tests.Orm
             finally
             {
                 File.Delete(file);
+            }
+        }
+
+        private static readonly PropertyInfo CanNext = typeof(WizardPage).GetProperty("CanNext", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+
+        // Presses Next whenever the page allows it, until the wizard closes; gives the pages shown.
+        private static List<string> ClickThrough(ContextModel model, UpdateWizardMode mode)
+        {
+            List<string> pages = new List<string>();
+            using (UpdateWizard wizard = new UpdateWizard(model, mode))
+            using (Timer timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += delegate
+                {
+                    WizardPage page = wizard.Current;
+                    if (page == null)
+                        return;
+                    if (pages.LastOrDefault() != page.GetType().Name)
+                        pages.Add(page.GetType().Name);
+                    if ((bool)CanNext.GetValue(page))
+                        wizard.Next();
+                };
+                timer.Start();
+                Assert.Equal(DialogResult.OK, wizard.ShowWizard());
+            }
+            return pages;
+        }
+
+        private static string NewSQLiteDatabase(string dir, string sql)
+        {
+            string cs = "Data Source=" + Path.Combine(dir, "shop.db");
+            Vendor setup = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+            setup.Open();
+            using (var cmd = setup.Connection.CreateCommand())
+            {
+                cmd.CommandText = sql;
+                cmd.ExecuteNonQuery();
+            }
+            setup.Close();
+            return cs;
+        }
+
+        // Job 2: Update Model From Database on a Data Access model makes classes with their keys,
+        // typed properties, columns and the association of the foreign key, from SQLite, PostgreSQL
+        // and MariaDB; a second run after a new column adds its property.
+        [Theory]
+        [InlineData("SQLite")]
+        [InlineData("PostgreSQL")]
+        [InlineData("MariaDB")]
+        public void DatabaseFirst(string server)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "da2_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            PgSqlServer pg = server == "PostgreSQL" ? new PgSqlServer() : null;
+            MySqlServer my = server == "MariaDB" ? new MySqlServer() : null;
+            try
+            {
+                string customers = "CREATE TABLE customers (id int PRIMARY KEY, name varchar(50) NOT NULL)";
+                string orders = "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id), total numeric(10,2))";
+                string provider = ProvidersManager.SQLiteDPInvariantName, cs;
+                Vendor vendor = null;
+                if (pg != null)
+                {
+                    vendor = pg.NewDatabase(customers + ";" + orders);
+                    provider = ProvidersManager.NPgSQLInvariantName;
+                }
+                else if (my != null)
+                {
+                    vendor = my.NewDatabase(customers + " ENGINE=InnoDB;" + orders.Replace("customer_id int NOT NULL REFERENCES customers(id)", "customer_id int NOT NULL, FOREIGN KEY (customer_id) REFERENCES customers(id)") + " ENGINE=InnoDB");
+                    provider = ProvidersManager.MySQLConnectorNETInvariantName;
+                }
+                cs = vendor == null ? NewSQLiteDatabase(dir, customers + ";" + orders) : vendor.Connection.ConnectionString;
+                ShellRunner.Run(main =>
+                {
+                    DataAccessContextModel model = (DataAccessContextModel)CreateDescriptor().CreateContextModel();
+                    model.Connection.ProviderName = provider;
+                    model.Connection.ConnectionString = cs;
+                    ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
+                    Assert.Equal(new[] { "customers", "orders" }, model.Classes.Select(c => c.Name).OrderBy(n => n));
+                    DataAccessClass order = (DataAccessClass)model.Classes.Single(c => c.Name == "orders");
+                    Assert.Equal("orders", order.Table);
+                    Assert.Equal(new[] { "id", "customer_id", "total" }, order.Properties.Select(p => p.Name));
+                    DataAccessProperty id = (DataAccessProperty)order.Properties[0];
+                    Assert.True(id.PrimaryKey);
+                    Assert.Equal("customer_id", ((DataAccessProperty)order.Properties[1]).Column.GetUsedName());
+                    Assert.True(order.Properties[2].Nullable);
+                    Assert.Single(model.Associations);
+
+                    Execute(provider, cs, "ALTER TABLE customers ADD email varchar(80)");
+                    ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
+                    Assert.Equal(new[] { "id", "name", "email" }, model.Classes.Single(c => c.Name == "customers").Properties.Select(p => p.Name));
+                });
+                if (vendor != null)
+                    vendor.Close();
+            }
+            finally
+            {
+                pg?.Dispose();
+                my?.Dispose();
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        private static void Execute(string provider, string cs, string sql)
+        {
+            Vendor vendor = ProvidersManager.GetVendor(provider, cs);
+            vendor.Open();
+            try
+            {
+                using (var cmd = vendor.Connection.CreateCommand())
+                {
+                    cmd.CommandText = sql;
+                    cmd.ExecuteNonQuery();
+                }
+            }
+            finally { vendor.Close(); }
+        }
+
+        // Job 3: Update Database From Model on a model-first Data Access model creates its table in
+        // SQLite, then adds the column of a new property and keeps the other table.
+        [Fact]
+        public void UpdateDatabaseFromModel()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "da3_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string cs = NewSQLiteDatabase(dir, "CREATE TABLE Other (Id INTEGER PRIMARY KEY)");
+                ShellRunner.Run(main =>
+                {
+                    DataAccessContextModel model = (DataAccessContextModel)CreateDescriptor().CreateContextModel();
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = cs;
+                    DataAccessClass product = (DataAccessClass)model.CreateNewClass();
+                    model.AddClass(product);
+                    product.Name = "Product";
+                    Func<string, DataAccessType, DataAccessProperty> add = (name, type) =>
+                    {
+                        DataAccessProperty property = (DataAccessProperty)model.CreateNewProperty();
+                        product.AddProperty(property);
+                        property.Name = name;
+                        property.Type = type;
+                        return property;
+                    };
+                    add("Id", DataAccessType.Int32).PrimaryKey = true;
+                    add("Name", DataAccessType.Varchar);
+                    Assert.Contains("UpdateWizScriptPage", ClickThrough(model, UpdateWizardMode.UpdateToDatabase));
+                    Assert.Equal(new[] { "Other", "Products" }, Tables(cs));
+                    Assert.Equal(new[] { "Id", "Name" }, Table(cs, "Products").Columns.Select(c => c.Name));
+                    add("Price", DataAccessType.Decimal).Nullable = true;
+                    ClickThrough(model, UpdateWizardMode.UpdateToDatabase);
+                    Assert.Equal(new[] { "Id", "Name", "Price" }, Table(cs, "Products").Columns.Select(c => c.Name));
+                    Assert.NotNull(Table(cs, "Other"));
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        private static string[] Tables(string cs)
+        {
+            Vendor vendor = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+            vendor.Open();
+            try { return new LazyDbDataSource(vendor, false).Schemas.Single().Tables.Select(t => t.Name).OrderBy(n => n).ToArray(); }
+            finally { vendor.Close(); }
+        }
+
+        private static DbTable Table(string cs, string name)
+        {
+            Vendor vendor = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+            vendor.Open();
+            try { return new LazyDbDataSource(vendor, false).Schemas.Single().Tables.SingleOrDefault(t => t.Name == name); }
+            finally { vendor.Close(); }
+        }
+
+        // Job 4: Model > Validate reports a class without a key as an error, and nothing once it has one.
+        [Fact]
+        public void ValidationReportsClassWithoutKey()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "da4_" + Guid.NewGuid().ToString("N") + ".daml");
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    DataAccessContextModel model = (DataAccessContextModel)CreateDescriptor().CreateContextModel();
+                    model.Name = "Shop";
+                    model.FullFileName = file;
+                    DataAccessClass order = (DataAccessClass)model.CreateNewClass();
+                    model.AddClass(order);
+                    order.Name = "Order";
+                    DataAccessProperty id = (DataAccessProperty)model.CreateNewProperty();
+                    order.AddProperty(id);
+                    id.Name = "Id";
+                    id.Type = DataAccessType.Int32;
+                    ModelProjectManager.Current.CreateProject(file, model, false).CreateDiagram("Shop", model.Classes.ToList(), true);
+                    Func<string[]> validate = () =>
+                    {
+                        Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Validate", "EdModelCommands", null));
+                        IErrorListService errors = ServiceManager.ErrorList;
+                        return Enumerable.Range(0, errors.Count).Where(i => errors[i].Category == ErrorCategory.Error).Select(i => errors[i].Description).ToArray();
+                    };
+                    Assert.Equal(new[] { "Class 'Order' has no primary key." }, validate());
+                    id.PrimaryKey = true;
+                    Assert.Empty(validate());
+                });
+            }
+            finally
+            {
+                File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
+            }
+        }
+
+        // Job 5: Model > Generate Code with the plug-in's "Telerik Data Access C#" template writes the
+        // context and persistent classes, which compile.
+        [Fact]
+        public void GeneratedCodeCompiles()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "da5_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    DataAccessModelDescriptor descriptor = CreateDescriptor();
+                    DataAccessContextModel model = (DataAccessContextModel)descriptor.CreateContextModel();
+                    model.Name = "ShopContext";
+                    model.FullFileName = Path.Combine(dir, "Shop.daml");
+                    DataAccessClass order = (DataAccessClass)model.CreateNewClass();
+                    model.AddClass(order);
+                    order.Name = "Order";
+                    foreach (var p in new[] { Tuple.Create("Id", DataAccessType.Int32, false), Tuple.Create("Note", DataAccessType.Varchar, false), Tuple.Create("Total", DataAccessType.Decimal, true) })
+                    {
+                        DataAccessProperty property = (DataAccessProperty)model.CreateNewProperty();
+                        order.AddProperty(property);
+                        property.Name = p.Item1;
+                        property.Type = p.Item2;
+                        property.Nullable = p.Item3;
+                        property.PrimaryKey = p.Item1 == "Id";
+                    }
+                    PredefinedTemplateDescriptor template = descriptor.GetPredefinedTemplates().Single(t => t.Name == descriptor.GetDefaultTemplateName(ModelLanguage.CS));
+                    model.Settings.Templates.Add(new ModelTemplate(template.Name, TemplateType.Predefined, model) { TemplateText = template.TemplateText });
+                    ModelProjectManager.Current.CreateProject(model.FullFileName, model, false).CreateDiagram("Shop", model.Classes.ToList(), true);
+                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
+                });
+                string code = Path.Combine(dir, "ShopContext.cs");
+                Assert.Contains("public virtual System.Decimal? Total", File.ReadAllText(code));
+                var parameters = new System.CodeDom.Compiler.CompilerParameters { OutputAssembly = Path.Combine(dir, "Shop.dll") };
+                parameters.ReferencedAssemblies.AddRange(new[] { "System.dll", "System.Core.dll" });
+                using (var compiler = new Microsoft.CSharp.CSharpCodeProvider())
+                {
+                    var results = compiler.CompileAssemblyFromFile(parameters, code);
+                    Assert.Empty(results.Errors.Cast<System.CodeDom.Compiler.CompilerError>().Where(e => !e.IsWarning).Select(e => e.ToString()));
+                }
+            }
+            finally
+            {
+                try { Directory.Delete(dir, true); } catch (IOException) { }
             }
         }
     }
