@@ -9,7 +9,7 @@ using System.Reflection;
 
 namespace Devart.Data.PostgreSql
 {
-  internal class PgSqlConnectionStringBuilder : ConnectionStringBuilderBase
+  public class PgSqlConnectionStringBuilder : ConnectionStringBuilderBase
   {
     public PgSqlConnectionStringBuilder() : this(default(string))
     {

@@ -16,7 +16,7 @@ using System.Xml.Schema;
 
 #region Devart
 namespace Devart.Data.PostgreSql {
-	internal partial class PgSqlTransaction : global::Devart.Common.TransactionBase {
+	public partial class PgSqlTransaction : global::Devart.Common.TransactionBase {
 		internal PgSqlTransaction(PgSqlConnection connection)
 			: this(connection, System.Data.IsolationLevel.Unspecified) {
 		}

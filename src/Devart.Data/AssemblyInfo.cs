@@ -1,0 +1,6 @@
+using System.Runtime.CompilerServices;
+
+// The providers derive from the shared internals (connection factory, options, tracing) of this assembly.
+[assembly: InternalsVisibleTo("Devart.Data.PostgreSql")]
+[assembly: InternalsVisibleTo("Devart.Data.MySql")]
+[assembly: InternalsVisibleTo("Devart.Data.SQLite")]

@@ -1,0 +1,143 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Data.Common;
+using System.Globalization;
+
+namespace Devart.Common
+{
+    // The base of the providers' connection-string builders: the typed properties of a builder write their
+    // keyword into the string through a()/b(); the initialization and run-once commands live here.
+    public abstract class ConnectionStringBuilderBase : DbConnectionStringBuilder
+    {
+        internal string asq = "";
+        internal string asr = "";
+        private Hashtable propertyDescriptors;
+
+        public virtual bool EquivalentTo(ConnectionStringBuilderBase connectionStringBuilder, bool loginOnly)
+        {
+            return base.EquivalentTo(connectionStringBuilder);
+        }
+
+        // A bool or int keyword; the value is written as text.
+        internal void a(string keyword, bool value)
+        {
+            base[keyword] = value.ToString();
+        }
+
+        internal void a(string keyword, int value)
+        {
+            base[keyword] = value.ToString(CultureInfo.InvariantCulture);
+        }
+
+        internal void b(string keyword, string value)
+        {
+            base[keyword] = value ?? "";
+        }
+
+        // The property descriptors are built again on the next request.
+        internal void b()
+        {
+            propertyDescriptors = null;
+        }
+
+        internal void b(string value)
+        {
+            b("Initialization Command", value);
+            asq = value ?? "";
+        }
+
+        internal void c(string value)
+        {
+            b("Run Once Command", value);
+            asr = value ?? "";
+        }
+
+        internal string d()
+        {
+            return asq;
+        }
+
+        internal string e()
+        {
+            return asr;
+        }
+
+        protected override void GetProperties(Hashtable propertyDescriptors)
+        {
+            base.GetProperties(propertyDescriptors);
+        }
+
+        // Typed reads of a keyword for builders that keep their values in the string itself.
+        protected string GetString(string keyword, string defaultValue)
+        {
+            object value;
+            return base.TryGetValue(keyword, out value) ? ValueConverter.a(value) : defaultValue;
+        }
+
+        protected int GetInt(string keyword, int defaultValue)
+        {
+            object value;
+            return base.TryGetValue(keyword, out value) ? ValueConverter.asp(value) : defaultValue;
+        }
+
+        protected bool GetBool(string keyword, bool defaultValue)
+        {
+            object value;
+            return base.TryGetValue(keyword, out value) ? ValueConverter.d(value) : defaultValue;
+        }
+    }
+
+    // A builder property that the designer shows under its keyword.
+    internal class ConnectionStringPropertyDescriptor : PropertyDescriptor
+    {
+        private readonly Type componentType;
+        private readonly Type propertyType;
+        private readonly bool isReadOnly;
+        private readonly string propertyName;
+        private bool isRedirected;
+
+        public ConnectionStringPropertyDescriptor(string propertyName, Type componentType, Type propertyType, bool isReadOnly, Attribute[] attributes)
+            : base(propertyName, attributes)
+        {
+            this.propertyName = propertyName;
+            this.componentType = componentType;
+            this.propertyType = propertyType;
+            this.isReadOnly = isReadOnly;
+        }
+
+        internal void a(bool redirected)
+        {
+            isRedirected = redirected;
+        }
+
+        public override Type ComponentType { get { return componentType; } }
+        public override bool IsReadOnly { get { return isReadOnly; } }
+        public override Type PropertyType { get { return propertyType; } }
+
+        public override bool CanResetValue(object component)
+        {
+            return ((DbConnectionStringBuilder)component).ShouldSerialize(DisplayName);
+        }
+
+        public override object GetValue(object component)
+        {
+            return TypeDescriptor.GetProperties(component, true)[propertyName].GetValue(component);
+        }
+
+        public override void ResetValue(object component)
+        {
+            ((DbConnectionStringBuilder)component).Remove(DisplayName);
+        }
+
+        public override void SetValue(object component, object value)
+        {
+            TypeDescriptor.GetProperties(component, true)[propertyName].SetValue(component, value);
+        }
+
+        public override bool ShouldSerializeValue(object component)
+        {
+            return ((DbConnectionStringBuilder)component).ShouldSerialize(DisplayName);
+        }
+    }
+}

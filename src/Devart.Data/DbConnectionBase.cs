@@ -1,0 +1,113 @@
+using System;
+using System.Data;
+using System.Data.Common;
+
+namespace Devart.Common
+{
+    // The base of the providers' connections: keeps the connection string and state and the physical
+    // connection its factory opens.
+    public abstract class DbConnectionBase : DbConnection, cd
+    {
+        private string connectionString = "";
+        private ConnectionState state = ConnectionState.Closed;
+        private ConnectionContext context;
+        private ConnectionOptions options;
+
+        internal abstract ConnectionFactoryBase ConnectionFactory { get; }
+
+        public override string ConnectionString
+        {
+            get { return connectionString; }
+            set
+            {
+                if (state != ConnectionState.Closed)
+                    throw new InvalidOperationException(MessageResources.a("ConnectionStringChange"));
+                options = ConnectionFactory.a(value ?? "");
+                connectionString = value ?? "";
+            }
+        }
+
+        internal ConnectionOptions ConnectionOptions
+        {
+            get { return options ?? (options = ConnectionFactory.a(connectionString)); }
+        }
+
+        public override ConnectionState State
+        {
+            get { return state; }
+        }
+
+        // The physical connection while open.
+        internal ConnectionContext p()
+        {
+            return context;
+        }
+
+        internal DbConnection InnerConnection
+        {
+            get
+            {
+                CommonUtils.a(this);
+                return context.Inner;
+            }
+        }
+
+        public override string Database
+        {
+            get { return context != null ? context.Inner.Database : ""; }
+        }
+
+        public override string DataSource
+        {
+            get { return context != null ? context.Inner.DataSource : ""; }
+        }
+
+        public override string ServerVersion
+        {
+            get { return InnerConnection.ServerVersion; }
+        }
+
+        public override void Open()
+        {
+            if (state == ConnectionState.Open)
+                return;
+            context = ConnectionFactory.a(ConnectionOptions, this);
+            SetState(ConnectionState.Open);
+        }
+
+        public override void Close()
+        {
+            if (state == ConnectionState.Closed)
+                return;
+            OnClosing();
+            ConnectionFactory.Tracer.a(MonitorTracePoint.BeforeEvent, "Close", this);
+            context.Close();
+            context = null;
+            SetState(ConnectionState.Closed);
+        }
+
+        // Called before the physical connection closes (a provider drops its open transaction here).
+        protected virtual void OnClosing()
+        {
+        }
+
+        public override void ChangeDatabase(string databaseName)
+        {
+            InnerConnection.ChangeDatabase(databaseName);
+        }
+
+        private void SetState(ConnectionState newState)
+        {
+            ConnectionState old = state;
+            state = newState;
+            OnStateChange(new StateChangeEventArgs(old, newState));
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                Close();
+            base.Dispose(disposing);
+        }
+    }
+}

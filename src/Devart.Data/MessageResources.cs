@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+
+namespace Devart.Common
+{
+    // The providers' messages by key.
+    internal static class MessageResources
+    {
+        private static readonly Dictionary<string, string> messages = new Dictionary<string, string>
+        {
+            { "KeywordNotSupported", "Keyword not supported: '{0}'." },
+            { "InvalidProtocol", "Can not determine protocol version." },
+            { "InvalidProtocolValue", "Protocol version is invalid." },
+            { "InvalidSslMode", "Can not determine SSL mode." },
+            { "InvalidSslModeValue", "SSL mode is invalid." },
+            { "InvalidSshAuthenticationType", "Can not determine SSH authentication type." },
+            { "InvalidBoolean", "Invalid boolean value: '{0}'." },
+            { "ConnectionMustBeOpen", "Connection must be opened." },
+            { "TransactionCompleted", "This transaction has completed; it is no longer usable." },
+            { "ConnectionStringChange", "Connection string can not be changed while the connection is open." },
+        };
+
+        internal static string a(string key, params object[] args)
+        {
+            string text;
+            if (!messages.TryGetValue(key, out text))
+                text = key;
+            return args.Length == 0 ? text : string.Format(text, args);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Devart.Common
+{
+    public enum SshAuthenticationType
+    {
+        Password,
+        PublicKey,
+        KeyboardInteractive
+    }
+}
