@@ -88,6 +88,21 @@ namespace Devart.Data.SQLite
 
         protected override string ParameterPrefix { get { return ":"; } }
 
+        // SQLite names a table by database (catalog) and name only: the schema column is dropped so that the
+        // commands name no third part.
+        protected override DataTable GetSchemaTable(DbCommand sourceCommand)
+        {
+            DataTable table = base.GetSchemaTable(sourceCommand);
+            DataColumn schema = table.Columns["BaseSchemaName"];
+            if (schema != null)
+            {
+                schema.ReadOnly = false;
+                foreach (DataRow row in table.Rows)
+                    row[schema] = DBNull.Value;
+            }
+            return table;
+        }
+
         public override string QuoteIdentifier(string unquotedIdentifier)
         {
             return SQLiteUtils.QuoteName(unquotedIdentifier);

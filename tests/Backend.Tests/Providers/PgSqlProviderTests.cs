@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using Backend.Tests.Core;
 using Devart.Data.PostgreSql;
 using Xunit;
@@ -64,6 +65,59 @@ namespace Backend.Tests.Providers
                 select.Parameters.AddWithValue("name", "one");
                 Assert.Equal(new DateTime(2001, 2, 3), select.ExecuteScalar());
             }
+        }
+
+        [Fact]
+        public void DataSetIsFilledAndUpdatedThroughAdapterAndCommandBuilder()
+        {
+            string table = "t_" + Guid.NewGuid().ToString("N");
+            using (var connection = new PgSqlConnection(ConnectionString))
+            {
+                connection.Open();
+                new PgSqlCommand("CREATE TABLE {0} (id int PRIMARY KEY, name varchar(20))".Replace("{0}", table), connection).ExecuteNonQuery();
+                new PgSqlCommand("INSERT INTO " + table + " VALUES (1, 'one'), (2, 'two'), (3, 'three')", connection).ExecuteNonQuery();
+                var adapter = new PgSqlDataAdapter("SELECT id, name FROM " + table + " ORDER BY id", connection);
+                var builder = new PgSqlCommandBuilder(adapter);
+                var data = new DataSet();
+                Assert.Equal(3, adapter.Fill(data));
+                DataTable rows = data.Tables[0];
+                rows.Rows[0]["name"] = "uno";
+                rows.Rows[1].Delete();
+                rows.Rows.Add(4, "four");
+                Assert.Equal(3, adapter.Update(data));
+                Assert.Equal(new[] { "uno", "three", "four" }, Names(connection, table));
+            }
+        }
+
+        [Fact]
+        public void ConnectionStringsAreBuiltAndParsedWithSslSshProxyAndProtocol()
+        {
+            var builder = new PgSqlConnectionStringBuilder("server=db.example;port=5433;uid=u;pwd=p;database=d;Protocol=2;SSL Mode=Require;SSL CA Cert=ca.pem;" +
+                "SSH Host=jump;SSH Port=2222;SSH User=su;SSH Authentication Type=PublicKey;SSH Private Key=id_rsa;Proxy Host=px;Proxy Port=8080;Proxy User=pu;" +
+                "TargetSession=Primary;Transaction Error Behavior=RollbackTransaction;Initialization Command=SET x = 1");
+            Assert.Equal("db.example", builder.Host);
+            Assert.Equal(5433, builder.Port);
+            Assert.Equal("u", builder.UserId);
+            Assert.Equal(ProtocolVersion.Ver20, builder.Protocol);
+            Assert.Equal(SslMode.Require, builder.SslMode);
+            Assert.Equal("ca.pem", builder.SslCACert);
+            Assert.Equal(2222, builder.SshPort);
+            Assert.Equal(Devart.Common.SshAuthenticationType.PublicKey, builder.SshAuthenticationType);
+            Assert.Equal("px", builder.ProxyHost);
+            Assert.Equal(8080, builder.ProxyPort);
+            Assert.Equal("pu", builder.ProxyUser);
+            Assert.Equal(TargetSession.Primary, builder.TargetSession);
+            Assert.Equal(TransactionErrorBehavior.RollbackTransaction, builder.TransactionErrorBehavior);
+            Assert.Equal("SET x = 1", builder["Initialization Command"]);
+
+            builder.SslMode = SslMode.Prefer;
+            builder.Protocol = ProtocolVersion.Ver30;
+            var parsed = new PgSqlConnectionStringBuilder(builder.ConnectionString);
+            Assert.Equal(SslMode.Prefer, parsed.SslMode);
+            Assert.Equal(ProtocolVersion.Ver30, parsed.Protocol);
+            Assert.Equal("jump", parsed.SshHost);
+            Assert.True(parsed.EquivalentTo(builder, true));
+            Assert.Throws<ArgumentException>(() => new PgSqlConnectionStringBuilder("Protocol=4"));
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using Devart.Data.SQLite;
 using Xunit;
@@ -16,10 +17,10 @@ namespace Backend.Tests.Providers
             File.Delete(file);
         }
 
-        private static List<string> Names(SQLiteConnection connection)
+        private static List<string> Names(SQLiteConnection connection, string table = "t")
         {
             var names = new List<string>();
-            using (SQLiteDataReader reader = new SQLiteCommand("SELECT name FROM t ORDER BY id", connection).ExecuteReader())
+            using (SQLiteDataReader reader = new SQLiteCommand("SELECT name FROM " + table + " ORDER BY id", connection).ExecuteReader())
                 while (reader.Read())
                     names.Add(reader.GetString(0));
             return names;
@@ -61,6 +62,48 @@ namespace Backend.Tests.Providers
                     Assert.True(reader.Read());
                     Assert.Equal(new DateTime(2001, 2, 3), reader.GetDateTime(0));
                 }
+            }
+        }
+
+        [Fact]
+        public void DataSetIsFilledAndUpdatedThroughAdapterAndCommandBuilder()
+        {
+            string table = "t2";
+            using (var connection = new SQLiteConnection("Data Source=" + file))
+            {
+                connection.Open();
+                new SQLiteCommand("CREATE TABLE {0} (id int PRIMARY KEY, name varchar(20))".Replace("{0}", table), connection).ExecuteNonQuery();
+                new SQLiteCommand("INSERT INTO " + table + " VALUES (1, 'one'), (2, 'two'), (3, 'three')", connection).ExecuteNonQuery();
+                var adapter = new SQLiteDataAdapter("SELECT id, name FROM " + table + " ORDER BY id", connection);
+                var builder = new SQLiteCommandBuilder(adapter);
+                var data = new DataSet();
+                Assert.Equal(3, adapter.Fill(data));
+                DataTable rows = data.Tables[0];
+                rows.Rows[0]["name"] = "uno";
+                rows.Rows[1].Delete();
+                rows.Rows.Add(4, "four");
+                Assert.Equal(3, adapter.Update(data));
+                Assert.Equal(new[] { "uno", "three", "four" }, Names(connection, table));
+            }
+        }
+
+        [Fact]
+        public void ConnectionStringsAreBuiltAndParsedAndOpenTheFileAsTheyAsk()
+        {
+            var builder = new SQLiteConnectionStringBuilder("DataSource=" + file + ";Journal Mode=Wal;Synchronous=Full;Foreign Keys=true;FailIfMissing=true");
+            Assert.Equal(file, builder.DataSource);
+            Assert.Equal(JournalMode.Wal, builder.JournalMode);
+            Assert.Equal(SynchronizationMode.Full, builder.Synchronous);
+            Assert.True(builder.ForeignKeyConstraints);
+            Assert.True(builder.FailIfMissing);
+            Assert.Throws<System.Data.SQLite.SQLiteException>(() => new SQLiteConnection(builder.ConnectionString).Open());
+
+            builder.FailIfMissing = false;
+            using (var connection = new SQLiteConnection(builder.ConnectionString))
+            {
+                connection.Open();
+                Assert.Equal("wal", new SQLiteCommand("PRAGMA journal_mode", connection).ExecuteScalar());
+                Assert.Equal(1L, new SQLiteCommand("PRAGMA foreign_keys", connection).ExecuteScalar());
             }
         }
     }
