@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Common;
+using System.Linq;
+using EntityDeveloper;
+using EntityDeveloper.UpdatingServices.Database;
 using Backend.Tests.Core;
 using Devart.Data.PostgreSql;
 using Xunit;
@@ -118,6 +122,29 @@ namespace Backend.Tests.Providers
             Assert.Equal("jump", parsed.SshHost);
             Assert.True(parsed.EquivalentTo(builder, true));
             Assert.Throws<ArgumentException>(() => new PgSqlConnectionStringBuilder("Protocol=4"));
+        }
+
+        [Fact]
+        public void DesignerCoreReachesProvidersByInvariantName()
+        {
+            Assert.Same(PgSqlProviderFactory.Instance, DbProviderFactories.GetFactory(ProvidersManager.dcPostgreSQLInvariantName));
+            Assert.Same(Devart.Data.MySql.MySqlProviderFactory.Instance, DbProviderFactories.GetFactory(ProvidersManager.dcMySQLInvariantName));
+            Assert.Same(Devart.Data.SQLite.SQLiteProviderFactory.Instance, DbProviderFactories.GetFactory(ProvidersManager.dcSQLiteInvariantName));
+            ShellRunner.Run(main =>
+            {
+                Vendor vendor = ProvidersManager.GetVendor(ProvidersManager.dcPostgreSQLInvariantName, ConnectionString);
+                Assert.Equal(ServerType.PostgreSQL, vendor.ServerType);
+                vendor.Open();
+                Assert.IsType<PgSqlConnection>(vendor.Connection);
+                string table = "v_" + Guid.NewGuid().ToString("N");
+                var command = vendor.Connection.CreateCommand();
+                command.CommandText = "CREATE TABLE " + table + " (id int PRIMARY KEY, name varchar(20))";
+                command.ExecuteNonQuery();
+                DbSchema schema = Assert.Single(new LazyDbDataSource(vendor, true).Schemas, s => s.Name == "public");
+                DbTable read = Assert.Single(schema.Tables, t => t.Name == table);
+                Assert.Equal(new[] { "id", "name" }, read.Columns.Select(c => c.Name));
+                vendor.Close();
+            });
         }
     }
 }
