@@ -188,7 +188,7 @@ namespace Devart.Data.MySql
             return Add(new MySqlParameter(parameterName, type));
         }
 
-        public MySqlParameter AddWithValue(string parameterName, object value)
+        public MySqlParameter Add(string parameterName, object value)
         {
             return Add(new MySqlParameter(parameterName, value));
         }

@@ -63,11 +63,6 @@ namespace Devart.Data.PostgreSql
             transaction = value;
         }
 
-        internal PgSqlTransaction Transaction
-        {
-            get { return transaction; }
-        }
-
         // Commits and rolls back the open transaction on the server.
         internal void u()
         {

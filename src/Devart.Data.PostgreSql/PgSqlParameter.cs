@@ -117,10 +117,6 @@ namespace Devart.Data.PostgreSql
             return Add(new PgSqlParameter(parameterName, type));
         }
 
-        public PgSqlParameter AddWithValue(string parameterName, object value)
-        {
-            return Add(new PgSqlParameter(parameterName, value));
-        }
 
         public new PgSqlParameter this[int index]
         {

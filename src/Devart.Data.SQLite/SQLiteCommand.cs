@@ -151,10 +151,6 @@ namespace Devart.Data.SQLite
             return Add(new SQLiteParameter(parameterName, type));
         }
 
-        public SQLiteParameter AddWithValue(string parameterName, object value)
-        {
-            return Add(new SQLiteParameter(parameterName, value));
-        }
 
         public new SQLiteParameter this[int index]
         {

@@ -136,10 +136,5 @@ namespace Devart.Common
             Tracer.a(MonitorTracePoint.AfterEvent, "Open", owner);
             return context;
         }
-
-        internal CommandBuilder b(ConnectionContext context)
-        {
-            return CreateAdapter(context);
-        }
     }
 }

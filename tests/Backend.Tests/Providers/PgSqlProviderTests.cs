@@ -66,7 +66,7 @@ namespace Backend.Tests.Providers
 
                 Assert.Equal(new[] { "one", "two" }, Names(connection, table));
                 var select = new PgSqlCommand("SELECT born FROM " + table + " WHERE name = :name", connection);
-                select.Parameters.AddWithValue("name", "one");
+                select.Parameters.Add(new PgSqlParameter("name", "one"));
                 Assert.Equal(new DateTime(2001, 2, 3), select.ExecuteScalar());
             }
         }

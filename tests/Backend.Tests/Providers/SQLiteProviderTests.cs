@@ -56,7 +56,7 @@ namespace Backend.Tests.Providers
 
                 Assert.Equal(new[] { "one", "two" }, Names(connection));
                 var select = new SQLiteCommand("SELECT born FROM t WHERE name = @name", connection);
-                select.Parameters.AddWithValue("name", "one");
+                select.Parameters.Add(new SQLiteParameter("name", "one"));
                 using (SQLiteDataReader reader = select.ExecuteReader())
                 {
                     Assert.True(reader.Read());
