@@ -302,18 +302,6 @@ namespace EntityDeveloper
     {
     }
 
-    // A new property takes the model's defaults for the column made from it (model first).
-    protected void InitPropertyDefaultFacetsValues(Property property)
-    {
-      property.Unicode = Settings.DefaultUnicode;
-      if (Settings.DefaultLength.HasValue)
-        property.MaxLength = Settings.DefaultLength.Value;
-      if (Settings.DefaultPrecision.HasValue)
-        property.Precision = Settings.DefaultPrecision.Value;
-      if (Settings.DefaultScale.HasValue)
-        property.Scale = Settings.DefaultScale.Value;
-    }
-
     // The model and every object of it that can carry attributes.
     protected virtual IEnumerable<AttributedModelObject> GetAttributedObjects()
     {

@@ -266,13 +266,6 @@ namespace EntityDeveloper
       set { Change(ref defaultScale, value, "DefaultScale"); }
     }
 
-    // New properties take part in the optimistic concurrency check.
-    public bool DefaultConcurrencyCheck
-    {
-      get { return defaultConcurrencyCheck; }
-      set { Change(ref defaultConcurrencyCheck, value, "DefaultConcurrencyCheck"); }
-    }
-
     // The version of the program that wrote the model file; null when the file does not say.
     [Browsable(false)]
     public System.Version EntityDeveloperVersion { get; set; }

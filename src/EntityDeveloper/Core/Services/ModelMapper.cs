@@ -21,12 +21,6 @@ namespace EntityDeveloper
       get { return model.Settings.ModelFirstSettings; }
     }
 
-    // The schema that new tables go to: the model-first target schema.
-    protected string CurrentSchema
-    {
-      get { return ModelFirstSettings.TargetSchema; }
-    }
-
     public ServerInfoBase ServerInfo
     {
       get { return ModelFirstSettings.TargetServerInfo.TargetServer; }
