@@ -100,7 +100,8 @@ namespace EntityDeveloper.EditorDialogs
       cbDirection = new ComboBox { Name = "cbDirection", Location = new Point(100, 76), Size = new Size(180, 21), DropDownStyle = ComboBoxStyle.DropDownList };
       lbParameterSize = new Label { Text = "&Size:", Location = new Point(10, 106), AutoSize = true, Visible = false };
       tbParameterSize = new TextBox { Name = "tbParameterSize", Location = new Point(100, 103), Size = new Size(80, 21), Visible = false };
-      cbDirection.Items.AddRange(Enum.GetValues(typeof(ParameterDirection)).Cast<object>().ToArray());
+      // A method's parameters go in, out or both ways; a function's return value is no parameter here.
+      cbDirection.Items.AddRange(Enum.GetValues(typeof(ParameterDirection)).Cast<ParameterDirection>().Where(d => d != ParameterDirection.ReturnValue).Cast<object>().ToArray());
       gbParameterSettings.Controls.AddRange(new Control[] { lbParameterName, tbParameterName, lbParameterType, cbParameterType,
         lbDirection, cbDirection, lbParameterSize, tbParameterSize });
       tpParameters.Controls.AddRange(new Control[] { lsbParameters, btAddParameter, btRemoveParameter, btParameterUp, btParameterDown, gbParameterSettings });
