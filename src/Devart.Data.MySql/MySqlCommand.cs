@@ -54,6 +54,53 @@ namespace Devart.Data.MySql
             return new MySqlParameterCollection();
         }
 
+        // Parameters are written :name (or @name); MySqlConnector takes @name. Marks inside quotes, backticks and
+        // comments stay, as do :: and := .
+        protected override string PrepareCommandText(string text)
+        {
+            var result = new System.Text.StringBuilder(text.Length);
+            int i = 0;
+            while (i < text.Length)
+            {
+                char c = text[i];
+                if (c == '\'' || c == '"' || c == '`')
+                {
+                    int end = i + 1;
+                    while (end < text.Length && text[end] != c)
+                        end += text[end] == '\\' && c != '`' ? 2 : 1;
+                    end = Math.Min(end + 1, text.Length);
+                    result.Append(text, i, end - i);
+                    i = end;
+                }
+                else if ((c == '-' && i + 1 < text.Length && text[i + 1] == '-') || c == '#')
+                {
+                    int end = text.IndexOf('\n', i);
+                    end = end < 0 ? text.Length : end;
+                    result.Append(text, i, end - i);
+                    i = end;
+                }
+                else if (c == '/' && i + 1 < text.Length && text[i + 1] == '*')
+                {
+                    int end = text.IndexOf("*/", i + 2, StringComparison.Ordinal);
+                    end = end < 0 ? text.Length : end + 2;
+                    result.Append(text, i, end - i);
+                    i = end;
+                }
+                else if (c == ':' && i + 1 < text.Length && (char.IsLetter(text[i + 1]) || text[i + 1] == '_')
+                    && (i == 0 || (text[i - 1] != ':' && !char.IsLetterOrDigit(text[i - 1]) && text[i - 1] != '_')))
+                {
+                    result.Append('@');
+                    i++;
+                }
+                else
+                {
+                    result.Append(c);
+                    i++;
+                }
+            }
+            return result.ToString();
+        }
+
         protected override DbDataReader CreateDataReader(DbDataReader inner, CommandBehavior behavior)
         {
             return new MySqlDataReader(inner, Connection, behavior);

@@ -29,6 +29,12 @@ namespace Devart.Common
         // The reader a provider hands out over the served client's reader.
         protected abstract DbDataReader CreateDataReader(DbDataReader inner, CommandBehavior behavior);
 
+        // The SQL text as the served client takes it (a provider rewrites its parameter marks here).
+        protected virtual string PrepareCommandText(string text)
+        {
+            return text;
+        }
+
         public override string CommandText
         {
             get { return commandText; }
@@ -103,7 +109,7 @@ namespace Devart.Common
         {
             CommonUtils.a(connection);
             DbCommand inner = connection.InnerConnection.CreateCommand();
-            inner.CommandText = commandText;
+            inner.CommandText = commandType == CommandType.Text ? PrepareCommandText(commandText) : commandText;
             inner.CommandType = commandType;
             inner.CommandTimeout = commandTimeout;
             foreach (DbParameterBase parameter in parameters)

@@ -40,7 +40,7 @@ namespace Backend.Tests.Providers
                 connection.Open();
                 new MySqlCommand("CREATE DATABASE IF NOT EXISTS test", connection).ExecuteNonQuery();
                 new MySqlCommand("CREATE TABLE " + table + " (id int PRIMARY KEY, name varchar(20), born datetime) ENGINE=InnoDB", connection).ExecuteNonQuery();
-                var insert = new MySqlCommand("INSERT INTO " + table + " VALUES (@id, @name, @born)", connection);
+                var insert = new MySqlCommand("INSERT INTO " + table + " VALUES (:id, :name, :born)", connection);
                 insert.Parameters.Add("id", MySqlType.Int).Value = 1;
                 insert.Parameters.Add("name", MySqlType.VarChar).Value = "one";
                 insert.Parameters.Add("born", MySqlType.DateTime).Value = new DateTime(2001, 2, 3);
@@ -62,7 +62,7 @@ namespace Backend.Tests.Providers
                 transaction.Rollback();
 
                 Assert.Equal(new[] { "one", "two" }, Names(connection, table));
-                var select = new MySqlCommand("SELECT born FROM " + table + " WHERE name = @name", connection);
+                var select = new MySqlCommand("SELECT born FROM " + table + " WHERE name = :name AND ':name' <> :name -- :born", connection);
                 select.Parameters.Add("name", "one");
                 Assert.Equal(new DateTime(2001, 2, 3), select.ExecuteScalar());
             }
