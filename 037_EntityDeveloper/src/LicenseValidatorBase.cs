@@ -101,6 +101,8 @@ namespace EntityDeveloper
 			licenseKeyPath = string.Empty;
 			RegistryKey rKey = null;
 
+			try
+			{
 			// The primary key is tried first. The fallback is used only if the primary cannot be
 			// opened.
 			rKey = Registry.LocalMachine.OpenSubKey(bp_string(ProductConstants.RegistryKeyPrimary));
@@ -109,8 +111,6 @@ namespace EntityDeveloper
 				rKey = Registry.LocalMachine.OpenSubKey(bp_string(ProductConstants.RegistryKeyFallback));
 			}
 
-			try
-			{
 				string val = (rKey != null) ? rKey.GetValue(GetRegistryValueName()).ToString() : string.Empty;
 
 				int commaPos = val.IndexOf(',');
@@ -185,7 +185,8 @@ namespace EntityDeveloper
 			bool changeLicense = false;
 
 			int nt = 4;
-			while ((int)ism[0] == 0)
+			// Without a status file, or once it is scanned, the state stays unset.
+			while ((int)ism[0] == 0 && licenseFile != null && nt < licenseFile.Length - 8)
 			{
 				if (licenseFile != null && nt < licenseFile.Length - 8)
 				{
@@ -271,8 +272,8 @@ namespace EntityDeveloper
 
 				global::Devart.Shell.IProductInfo pi = Devart.Shell.ServiceManager.Shell.ProductInfo;
 
-				// Trial builds use the bare folder name. Other builds append the build type, for
-				// example " Professional".
+				// Release builds use the bare folder name. Other builds append the build type, for
+				// example " Beta".
 				string productEdition = "";
 				if (pi.BuildType != Devart.Shell.BuildType.Release)
 					productEdition = " " + pi.BuildType.ToString();

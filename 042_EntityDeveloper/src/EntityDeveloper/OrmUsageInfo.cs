@@ -48,13 +48,13 @@ namespace EntityDeveloper
 
             RegistryKey rk = null;
 
+            try
+            {
             // The alternate path is tried only when the primary key is absent.
             rk = Registry.LocalMachine.OpenSubKey(DecodeString(LicenseConstants.PrimaryRegistryPath));
             if (rk == null)
                 rk = Registry.LocalMachine.OpenSubKey(DecodeString(LicenseConstants.AlternateRegistryPath));
 
-            try
-            {
                 // A missing value makes ToString throw on null. A value with no comma makes
                 // Substring throw. Both are caught, and the method returns false.
                 string value = rk != null ? rk.GetValue(this.GetRegistryValueName()).ToString() : string.Empty;
@@ -124,7 +124,8 @@ namespace EntityDeveloper
             bool day = false;
             int current = 4;
 
-            while ((int)state[0] == 0)
+            // Without a status file, or once it is scanned, the state stays unset.
+            while ((int)state[0] == 0 && data != null && current < data.Length - 8)
             {
                 if (data != null && current < data.Length - 8)
                 {
@@ -227,7 +228,7 @@ namespace EntityDeveloper
 
                 IProductInfo pi = ServiceManager.Shell.ProductInfo;
                 string bt = "";
-                // Each non-Standard build type gets its own folder, named with the build type
+                // Each non-Release build type gets its own folder, named with the build type
                 // after a space.
                 if (pi.BuildType != BuildType.Release)
                     bt = " " + pi.BuildType.ToString();

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Devart.Common;
 using EntityDeveloper;
 using EntityDeveloper.Linq;
 using Xunit;
@@ -131,6 +132,19 @@ namespace Backend.Tests.Orm
       {
         File.Delete(file);
       }
+    }
+
+    // The usage state of each LINQ ORM, read in the running program without a status file, ends
+    // unset (no usage validated) instead of waiting for one.
+    [Fact]
+    public void UsageStateAnswersWithoutStatusFile()
+    {
+      int[] states = null;
+      Backend.Tests.ShellRunner.Run(mainForm =>
+      {
+        states = new[] { new LinqConnectModelDescriptor().OrmEvalInfo.LaysenseStatus, new MsLinqModelDescriptor().OrmEvalInfo.LaysenseStatus };
+      });
+      Assert.Equal(new[] { LaysenseStatus.None, LaysenseStatus.None }, states);
     }
 
     private static LinqClass AddKeyedClass(LinqContextModel model, string name)
