@@ -381,5 +381,152 @@ namespace Backend.Tests.Orm
                 try { Directory.Delete(dir, true); } catch (IOException) { }
             }
         }
+
+        // Opens a dialog with show, lets change edit the first form it shows and presses OK; the
+        // dialog must report the change as saved.
+        private static void Edit(Func<bool> show, Action<Form> change)
+        {
+            Exception failure = null;
+            Form edited = null;
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => !f.InvokeRequired && f.Modal && f.Visible);
+                if (form == null)
+                    return;
+                if (edited != null)
+                {
+                    // OK did not close the dialog (or a message came up over it).
+                    failure = failure ?? new Exception("still open: " + form.Text + " " + string.Join(" | ", form.Controls.Cast<Control>().Select(c => c.Text)));
+                    form.Close();
+                    return;
+                }
+                edited = form;
+                try
+                {
+                    change(form);
+                    Find<Button>(form, "btOK").PerformClick();
+                }
+                catch (Exception ex) { failure = ex; form.Close(); }
+            };
+            timer.Start();
+            bool saved;
+            try { saved = show(); }
+            finally { timer.Dispose(); }
+            if (failure != null)
+                throw failure;
+            Assert.True(saved);
+        }
+
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return parent.Controls.Find(name, true).OfType<T>().First();
+        }
+
+        private static void Enter(Form form, string box, string text)
+        {
+            TextBox textBox = Find<TextBox>(form, box);
+            textBox.Focus();
+            textBox.Text = text;
+        }
+
+        // Job 6: each editor of the Data Access dialog provider opens on its object and saves what
+        // is edited in it: class, property, complex type, enum type, method, association,
+        // inheritance, model properties, and the model settings' configuration page (runtime backend, cache and
+        // logging settings), which the model file keeps.
+        [Fact]
+        public void EditorDialogsSaveTheirChanges()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "da6_" + Guid.NewGuid().ToString("N") + ".daml");
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    DataAccessContextModel model = (DataAccessContextModel)CreateDescriptor().CreateContextModel();
+                    model.Name = "Shop";
+                    ModelDialogProvider dialogs = Services.GetDialogProvider(model);
+                    Func<string, DataAccessClass> newClass = name =>
+                    {
+                        DataAccessClass cls = (DataAccessClass)model.CreateNewClass();
+                        model.AddClass(cls);
+                        cls.Name = name;
+                        DataAccessProperty key = (DataAccessProperty)model.CreateNewProperty();
+                        cls.AddProperty(key);
+                        key.Name = "Id";
+                        key.Type = DataAccessType.Int32;
+                        key.PrimaryKey = true;
+                        return cls;
+                    };
+                    DataAccessClass order = newClass("Order"), customer = newClass("Customer"), vip = newClass("Vip");
+
+                    Edit(() => dialogs.ShowClassEditor(order, true, false, false), f => Enter(f, "tbTable", "ORDERS"));
+                    Assert.Equal("ORDERS", order.Table);
+                    DataAccessProperty id = (DataAccessProperty)order.Properties[0];
+                    Edit(() => dialogs.ShowPropertyEditor(id, true, false), f => Enter(f, "tbName", "OrderId"));
+                    Assert.Equal("OrderId", id.Name);
+
+                    ComplexType address = model.CreateNewComplexType();
+                    model.AddComplexType(address);
+                    address.Name = "Address";
+                    Edit(() => dialogs.ShowComplexTypeEditor(address), f => Enter(f, "tbName", "PostalAddress"));
+                    Assert.Equal("PostalAddress", address.Name);
+
+                    EnumType status = model.CreateNewEnumType();
+                    model.AddEnumType(status);
+                    status.Name = "Status";
+                    Edit(() => dialogs.ShowEnumTypeEditor(status), f => Enter(f, "tbName", "OrderStatus"));
+                    Assert.Equal("OrderStatus", status.Name);
+
+                    Method method = model.CreateNewMethod();
+                    model.AddMethod(method);
+                    method.Name = "GetOrders";
+                    ((DataAccessMethod)method).Procedure = "get_orders";
+                    Edit(() => dialogs.ShowMethodEditor(method, true, false), f => Enter(f, "tbMethodName", "LoadOrders"));
+                    Assert.Equal("LoadOrders", method.Name);
+
+                    DataAccessAssociation association = (DataAccessAssociation)model.CreateNewAssociation();
+                    association.Parent.RelationClass = customer;
+                    association.Child.RelationClass = order;
+                    Edit(() => dialogs.ShowAssociationEditor(association, true), f => Enter(f, "tbName1", "Orders"));
+                    Assert.Equal("Orders", association.Parent.Name);
+
+                    Inheritance inheritance = model.CreateNewInheritance();
+                    inheritance.BaseClass = customer;
+                    inheritance.DerivedClass = vip;
+                    Edit(() => dialogs.ShowInheritanceEditor(inheritance, true, new List<BaseClass>(), true), f => Enter(f, "tbDerivDiscrValue", "VIP"));
+                    Assert.Equal("VIP", vip.DiscriminatorValue);
+
+                    Edit(() => dialogs.ShowDialog(dialogs.CreateModelPropertiesFrame(), "Model properties edit", true), f => Enter(f, "tbDefaultSchema", "sales"));
+                    Assert.Equal("sales", model.DefaultSchema);
+
+                    DataAccessConfigurationSettings configuration = ((DataAccessModelSettings)model.Settings).ConfigurationSettings;
+                    Edit(() => dialogs.ShowModelSettingsDialog("Model.Configuration"), f =>
+                    {
+                        PropertyGrid grid = f.Controls.Find("propertyGrid", true).OfType<PropertyGrid>().Single();
+                        Assert.Same(configuration, grid.SelectedObject);
+                        configuration.CacheEnabled = true;
+                        configuration.LogEvents = DataAccessLoggingLevel.Normal;
+                        configuration.CommandTimeout = 45;
+                        Find<RadioButton>(f, "rbNotSaveConfiguration").Checked = true;
+                    });
+                    Assert.False(configuration.EnableSaveConfiguration);
+                    Services.GetModelSerializer(model).Save(file);
+
+                    DataAccessContextModel loaded = (DataAccessContextModel)CreateDescriptor().CreateContextModel();
+                    Services.GetModelSerializer(loaded).Load(file);
+                    DataAccessConfigurationSettings kept = ((DataAccessModelSettings)loaded.Settings).ConfigurationSettings;
+                    Assert.Equal(true, kept.CacheEnabled);
+                    Assert.Equal(DataAccessLoggingLevel.Normal, kept.LogEvents);
+                    Assert.Equal(45, kept.CommandTimeout);
+                    Assert.False(kept.EnableSaveConfiguration);
+                    Assert.Equal("ORDERS", ((DataAccessClass)loaded.Classes.Single(c => c.Name == "Order")).Table);
+                });
+            }
+            finally
+            {
+                File.Delete(file);
+                File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
+            }
+        }
     }
 }

@@ -622,7 +622,7 @@ namespace EntityDeveloper.DataAccess.Dialogs
             // 
             this.chbConstrained1.Location = new System.Drawing.Point(102, 152);
             this.chbConstrained1.Name = "chbConstrained1";
-            this.chbConstrained1.DataBindings.Add(new System.Windows.Forms.Binding("CheckState",
+            this.chbConstrained1.DataBindings.Add(new System.Windows.Forms.Binding("Checked",
                     this.bsAssociation, "Parent.Constrained", true));
             this.chbConstrained1.Size = new System.Drawing.Size(145, 17);
             this.chbConstrained1.TabIndex = 9;
@@ -669,7 +669,7 @@ namespace EntityDeveloper.DataAccess.Dialogs
             // 
             this.checkGenerateParent.Checked = true;
             this.checkGenerateParent.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.checkGenerateParent.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.bsAssociation, "Parent.Generate", true));
+            this.checkGenerateParent.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsAssociation, "Parent.Generate", true));
             this.checkGenerateParent.Location = new System.Drawing.Point(102, 126);
             this.checkGenerateParent.Name = "checkGenerate1";
             this.checkGenerateParent.Size = new System.Drawing.Size(155, 24);
@@ -710,7 +710,7 @@ namespace EntityDeveloper.DataAccess.Dialogs
             // 
             this.chbConstrained2.Location = new System.Drawing.Point(102, 152);
             this.chbConstrained2.Name = "chbConstrained2";
-            this.chbConstrained2.DataBindings.Add(new System.Windows.Forms.Binding("CheckState",
+            this.chbConstrained2.DataBindings.Add(new System.Windows.Forms.Binding("Checked",
                     this.bsAssociation, "Child.Constrained", true));
             this.chbConstrained2.Size = new System.Drawing.Size(145, 17);
             this.chbConstrained2.TabIndex = 9;
@@ -753,7 +753,7 @@ namespace EntityDeveloper.DataAccess.Dialogs
             // 
             this.checkGenerateChild.Checked = true;
             this.checkGenerateChild.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.checkGenerateChild.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.bsAssociation, "Child.Generate", true));
+            this.checkGenerateChild.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bsAssociation, "Child.Generate", true));
             this.checkGenerateChild.Location = new System.Drawing.Point(102, 126);
             this.checkGenerateChild.Name = "checkGenerate2";
             this.checkGenerateChild.Size = new System.Drawing.Size(155, 24);
