@@ -132,6 +132,59 @@ namespace Backend.Tests.Orm
             }
         }
 
+        // Job 3: model first, the plug-in's mapper gives the new class its table and columns (the
+        // table named in the plural); Update Database From Model (its model-to-database converter
+        // and differences rejector) creates them in a SQLite database.
+        [Fact]
+        public void UpdateDatabaseFromModel_SQLite()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "dacmf_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string cs = "Data Source=" + Path.Combine(dir, "shop.db");
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    ContextModel model = new EntityDacModelDescriptor().CreateContextModel();
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = cs;
+                    model.Settings.ModelFirstSettings.TargetServerInfo.TargetServer = SQLiteServerInfo.Instance;
+                    model.Settings.ModelFirstSettings.StorageSynchronizationEnabled = true;
+                    // The model's project carries its edits to the model-first mapper.
+                    ModelProject project = ModelProjectManager.Current.CreateProject(Path.Combine(dir, "Shop.enml"), model, false);
+                    try
+                    {
+                        Class customer = model.CreateNewClass();
+                        model.AddClass(customer);
+                        customer.Name = "Customer";
+                        foreach (string name in new[] { "Id", "Name" })
+                        {
+                            Property property = model.CreateNewProperty();
+                            customer.AddProperty(property);
+                            property.Name = name;
+                        }
+                        customer.Properties[0].Type = EntityDataType.Integer;
+                        customer.Properties[0].PrimaryKey = true;
+                        customer.Properties[1].Type = EntityDataType.WideString;
+                        customer.Properties[1].MaxLength = 50;
+
+                        Assert.Contains("UpdateWizScriptPage", UpdateWizardTests.ClickThrough(model, UpdateWizardMode.UpdateToDatabase));
+                        DbTable table = UpdateWizardTests.Table(cs, "Customers");
+                        Assert.Equal(new[] { "Id", "Name" }, table.Columns.Select(c => c.Name));
+                        Assert.Equal("Id", Assert.Single(table.PrimaryKey.Columns).Name);
+                        Assert.Equal(50, table.Columns[1].MaxLength);
+                    }
+                    finally { ModelProjectManager.Current.RemoveProject(project); }
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
         internal static string ShopSql(string integer, string real)
         {
             return "CREATE TABLE customers (id " + integer + " PRIMARY KEY, name VARCHAR(50) NOT NULL);" +
