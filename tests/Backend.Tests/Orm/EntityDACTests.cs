@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Devart.Shell;
@@ -182,6 +183,63 @@ namespace Backend.Tests.Orm
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
                 try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        // Job 5: Model > Generate Code runs the plug-in's templates: code-mapped entities with their
+        // metadata classes, attribute-mapped entities, XML-mapped entities with the mapping file,
+        // each with the context.
+        [Fact]
+        public void Generate_WritesTheTemplatesOutput()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "dacgen_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    EntityDacModelDescriptor descriptor = new EntityDacModelDescriptor();
+                    EntityContextModel model = (EntityContextModel)descriptor.CreateContextModel();
+                    model.Name = "Shop";
+                    model.ContextName = "ShopContext";
+                    model.FullFileName = Path.Combine(dir, "Shop.enml");
+                    Class customer = model.CreateNewClass();
+                    model.AddClass(customer);
+                    customer.Name = "Customer";
+                    ((EntityClass)customer).Source = "CUSTOMERS";
+                    foreach (string name in new[] { "Id", "Name" })
+                    {
+                        Property property = model.CreateNewProperty();
+                        customer.AddProperty(property);
+                        property.Name = name;
+                    }
+                    customer.Properties[0].Type = EntityDataType.Integer;
+                    customer.Properties[0].PrimaryKey = true;
+                    ((EntityProperty)customer.Properties[1]).Source = "CUST_NAME";
+                    customer.Properties[1].Type = EntityDataType.WideString;
+                    ModelProjectManager.Current.CreateProject(model.FullFileName, model, false).CreateDiagram("ShopDiagram", model.Classes.ToList(), true);
+
+                    // Each template writes the unit Shop.pas, so they run one at a time.
+                    List<string> units = new List<string>();
+                    foreach (PredefinedTemplateDescriptor template in descriptor.GetPredefinedTemplates().Where(t => t.Name.EndsWith("MappedEntity")))
+                    {
+                        model.Settings.Templates.Clear();
+                        model.Settings.Templates.Add(new ModelTemplate(template.Name, TemplateType.Predefined, model) { TemplateText = template.TemplateText, IsUsed = true });
+                        Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
+                        units.Add(File.ReadAllText(Path.Combine(dir, "Shop.pas")));
+                    }
+                    Assert.Equal(3, units.Count);
+                    Assert.All(units, u => Assert.Contains("TCustomer = class", u));
+                    Assert.All(units, u => Assert.Contains("property Customers: TList", u));
+                    Assert.Contains(units, u => u.Contains("class function TCustomerMetadata.TableName") && u.Contains("Result := 'CUST_NAME';"));
+                    Assert.Contains(units, u => u.Contains("[Table('CUSTOMERS')]") && u.Contains("[Column('CUST_NAME')]"));
+                    Assert.Contains("<property name=\"Name\" column=\"CUST_NAME\" />", File.ReadAllText(Path.Combine(dir, "Shop.xml")));
+                    ServiceManager.Documents.CloseDocuments(null, SaveOptions.NoSave);
+                });
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
             }
         }
 
