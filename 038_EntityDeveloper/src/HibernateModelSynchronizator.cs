@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Devart.Common;
 using Devart.Shell.Modeling;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using EntityDeveloper.Mapping;
 using EntityDeveloper.NHibernate;
 

@@ -3,7 +3,7 @@ namespace EntityDeveloper {
   /// <summary>
   /// Provides methods for getting access to the NHibernate plugin.
   /// </summary>
-  internal class NHibernateOrmProvider : ho {
+  internal class NHibernateOrmProvider : OrmLicenseBase {
     #region Constructors
     /// <summary>
     /// Initializes a new instance of the <see cref="NHibernateOrmProvider"/> class.
@@ -12,7 +12,7 @@ namespace EntityDeveloper {
     }
     #endregion
 
-    #region EntityDeveloper.ho Implementation
+    #region EntityDeveloper.OrmLicenseBase Implementation
 
     /// <summary>
     /// Плагин, с которым связан данный контейнер.
@@ -42,7 +42,7 @@ namespace EntityDeveloper {
     /// Gets the provider index constant name.
     /// </summary>
     /// <value>The provider index constant name.</value>
-    public override string GetProviderId() {
+    public override string GetRegistryValueName() {
       // Name of the provider index constant this plugin uses.
       return "NHibProviderID";
     }

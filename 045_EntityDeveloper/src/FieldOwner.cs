@@ -28,7 +28,11 @@ namespace EntityDeveloper
 		ScalarFunction = ScalarValuedFunction,
 		TableValuedCollectionFunction = TableValuedFunction,
 		CollectionFunction,
-		InlineTableValuedFunction
+		InlineTableValuedFunction,
+		Procedure = StoredProcedure,
+		Scalar = ScalarValuedFunction,
+		TableValued = TableValuedFunction,
+		DataTable = InlineTableValuedFunction
 	}
 	#endregion	
 }

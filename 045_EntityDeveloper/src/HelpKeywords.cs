@@ -199,6 +199,24 @@ namespace EntityDeveloper
 		ed_EFCore_s_editmodelgenerationrules = 7035,
 		ed_EFCore_s_editmodeldefaultsettings = 7036,
 		F77 = 7037,
+		// Pages and dialogs of the NHibernate plug-in.
+		HIBERNATE_COMPLEX_TYPES_MODEL_DLG = 7100,
+		HibernateClassFrame = 7101,
+		HibernateInheritanceRelationshipEditor = 7102,
+		HibernateSettingsWindow = 7103,
+		ModelProperties = 7104,
+		NHProperty = 7105,
+		SelfMaintainedAssociation = 7106,
+		frmMethodGeneral = 7107,
+		hibernateImport = 7108,
+		hibernateImportResult = 7109,
+		linq_to_sql_model_properties = 7110,
+		re_AdvancedDatabaseRulesDBPage = 7111,
+		re_AdvancedDefaultsSettingsDBPage = 7112,
+		re_DatabaseFirstNamingRulesDBPage = 7113,
+		re_MigratePropertiesHBDlg = 7114,
+		re_ModelFirstNamingRulesDBPage = 7115,
+		re_SynchronizationDBPage = 7116,
 	}
 
 }

@@ -4,6 +4,8 @@ namespace EntityDeveloper
 	{
 		CS,
 		VB,
-		Unknown
+		Unknown,
+		CSharp = CS,
+		VisualBasic = VB
 	}
 }

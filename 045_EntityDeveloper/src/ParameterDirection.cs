@@ -8,5 +8,7 @@ namespace EntityDeveloper
 		Input = 1,
 		Output = 2,
 		InputOutput = 3,
+		In = Input,
+		Out = Output,
 	}
 }

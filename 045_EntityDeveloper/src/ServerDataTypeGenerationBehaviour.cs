@@ -16,5 +16,8 @@ namespace EntityDeveloper
 		OverridePrecision = 0x10,
 		SkipZeroLength = 0x20,
 		ConvertMaxLengthPropertyType = 0x40,
+		// Spellings the NHibernate plug-in uses for a new column's full type name.
+		CreateNew = GenerateDimensions,
+		CheckSequenceNotExist = GenerateDimensions,
 	}
 }

@@ -27,5 +27,7 @@ namespace EntityDeveloper
 		BigQuery,
 		ZohoBooks,
 		ZohoDesk,
+		PostgreSql = PostgreSQL,
+		MySql = MySQL,
 	}
 }

@@ -54,7 +54,9 @@ namespace EntityDeveloper
         [Description("Sealed Override")]
         SealedOverride,
         Abstract,
-        Unchanged
+        Unchanged,
+        // The NHibernate plug-in's spelling for an association end that keeps its default (override).
+        Inherited = Override
     }
 
     /// <summary>
@@ -86,7 +88,16 @@ namespace EntityDeveloper
         TablePerConcreteType = TPC,
         TablePerClassHierarchy = TPH,
         // TPH whose base class is left out of the context's entity sets.
-        TablePerHierarchyContextWithoutEntity
+        TablePerHierarchyContextWithoutEntity,
+        // Spellings the NHibernate plug-in uses: subclass with a discriminator (TPH), joined-subclass (TPT), union-subclass (TPC).
+        Standard = TPH,
+        Descriminator = TPH,
+        Discriminator = TPH,
+        SingleTable = TPH,
+        SeparateTables = TPT,
+        JoinedSubclass = TPT,
+        TablePerClass = TPC,
+        TablePerConcreteClass = TPC
     }
 
     public enum MethodType
@@ -111,7 +122,8 @@ namespace EntityDeveloper
         Function,
         Collection,
         ExecuteReader,
-        ExecuteStoreQuery
+        ExecuteStoreQuery,
+        StoredProcedure = Procedure
     }
 
     public enum Multiplicity
@@ -120,7 +132,13 @@ namespace EntityDeveloper
         ZeroOrOne,
         One,
         // One or many (1..*).
-        OneToMany
+        OneToMany,
+        // Spellings the NHibernate plug-in uses: a collection end (0..*), an optional end (0..1).
+        ZeroOrMore = Many,
+        Zero = Many,
+        Many2Many = Many,
+        ZeroOne = ZeroOrOne,
+        One2Many = OneToMany
     }
 
     public enum Cardinality
@@ -223,7 +241,9 @@ namespace EntityDeveloper
         Link,
         Copy,
         Generate,
-        Add
+        Add,
+        // The NHibernate plug-in's spelling of Add.
+        Automatic = Add
     }
 
     public enum NameCase
@@ -315,7 +335,12 @@ namespace EntityDeveloper
         Linq = LINQ,
         Sql = Text,
         Regular = Text,
-        EntitySql
+        EntitySql,
+        // The NHibernate plug-in's kinds: an HQL query, a stateless-session query, a query run as generated code.
+        HQL,
+        Stateless,
+        LinqPad,
+        NormalQuery = LINQ
     }
 
     /// <summary>
@@ -327,7 +352,9 @@ namespace EntityDeveloper
         CodeFirstMetadata,
         ReturnResult,
         AlreadyOpenRawTypesOnly,
-        EntityFrameworkCore
+        EntityFrameworkCore,
+        // The NHibernate plug-in: the query runs on the model's metadata (mappings compiled with the query).
+        Metadata
     }
 
     public enum ValidationErrorSerevity

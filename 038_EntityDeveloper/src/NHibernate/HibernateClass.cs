@@ -36,7 +36,7 @@ namespace EntityDeveloper.NHibernate
     [KnownType(typeof(UuidHexGenerator))]
     [KnownType(typeof(GuidNativeGenerator))]
     [DataContract(IsReference = true)]
-    public class HibernateClass : Class, IHibernateClass, ICodeElement
+    public partial class HibernateClass : Class, IHibernateClass, ICodeElement
     {
         #region Constructors
 

@@ -132,7 +132,7 @@ namespace EntityDeveloper.NHibernate
         /// A type counts as used when a many-to-many association refers to it, even with no other
         /// references.
         /// </summary>
-        protected override bool IsUsed
+        public override bool IsUsed
         {
             get
             {
@@ -197,7 +197,7 @@ namespace EntityDeveloper.NHibernate
         }
         #endregion
 
-        protected override Devart.ObjectModel.Validator CreateValidator()
+        protected override Validator CreateValidator()
         {
             return new HibernateComplexTypeValidator(this);
         }

@@ -29,7 +29,7 @@ namespace EntityDeveloper.NHibernate
     /// fields, compiles the query code against them, and resolves their dependencies for the
     /// compiled assembly.
     /// </summary>
-    public class HibernateModelExecutor : ModelQueryExecutor 
+    public partial class HibernateModelExecutor : ModelQueryExecutor 
     {
         private static Assembly nhibernateAssembly;
         private static Assembly fluentNHibernateAssembly;

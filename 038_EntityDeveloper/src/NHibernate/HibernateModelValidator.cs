@@ -154,7 +154,7 @@ namespace EntityDeveloper.NHibernate
                 }
                 // Relies on the enum ordering: any OptimisticLock value above Version (the all and
                 // dirty modes) is rejected for Table Per Type roots.
-                if (((baseInheritance == null) && (mappingDerivedInheritances.Count > 0)) && ((hibClass.InheritanceType == InheritanceType.TablePerType) && (hibClass.OptimisticLock > OptimisticLockType.Version)))
+                if (((baseInheritance == null) && (mappingDerivedInheritances.Count > 0)) && ((hibClass.InheritanceType == InheritanceType.TablePerType) && (hibClass.OptimisticLock > HibernateLockMode.Version)))
                 {
                     base.AddError(hibClass, string.Format("Class '{0}': optimistic-lock=all|dirty not supported for Table Per Type inheritance.", hibClass.Name));
                 }

@@ -194,7 +194,7 @@ namespace EntityDeveloper.NHibernate
     /// </summary>
     [System.Runtime.Serialization.DataContract]
     [TypeConverter(typeof(ExpandableObjectConverter))]
-    public class CollectionId : NotifiedPropertyObjectBase
+    public partial class CollectionId : NotifiedPropertyObjectBase
     {
         /// <summary>
         /// Storage node for the Column property.

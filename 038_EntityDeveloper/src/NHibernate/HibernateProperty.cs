@@ -60,9 +60,9 @@ namespace EntityDeveloper.NHibernate
     
     public HibernateProperty() : base()
     {
-      inheritanceModifier = MemberInheritanceModifier.Public;
-      getterModifier = MemberAccess.Default;
-      setterModifier = MemberAccess.Default;
+      inheritanceModifier = MemberInheritanceModifier.None;
+      getterModifier = MemberAccess.Public;
+      setterModifier = MemberAccess.Public;
       type = HibernateType.String;
       insert = true;
       update = true;
@@ -123,7 +123,7 @@ namespace EntityDeveloper.NHibernate
     /// <summary>
     /// Indicates the Inheritance level of the resident property.
     /// </summary>
-    [DefaultValue(MemberInheritanceModifier.Public)]
+    [DefaultValue(MemberInheritanceModifier.None)]
     public new MemberInheritanceModifier InheritanceModifier
     {
       get { return base.InheritanceModifier; }
@@ -136,7 +136,7 @@ namespace EntityDeveloper.NHibernate
     [Category("Code Generation")]
     [DisplayName("Getter Modifier")]
     [Description("Determines access for the property Getter.")]
-    [DefaultValue(MemberAccess.Default)]
+    [DefaultValue(MemberAccess.Public)]
     [RefreshProperties(RefreshProperties.Repaint)]
     public MemberAccess GetterModifier
     {
@@ -159,7 +159,7 @@ namespace EntityDeveloper.NHibernate
     [Category("Code Generation")]
     [DisplayName("Setter Modifier")]
     [Description("Determines access for the property Setter.")]
-    [DefaultValue(MemberAccess.Default)]
+    [DefaultValue(MemberAccess.Public)]
     [RefreshProperties(RefreshProperties.Repaint)]
     public MemberAccess SetterModifier
     {

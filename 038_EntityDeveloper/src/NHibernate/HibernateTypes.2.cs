@@ -9,7 +9,7 @@ namespace EntityDeveloper.NHibernate
 {
   [TypeConverter(typeof(ExpandableObjectConverter))]
   [DataContract]
-  public class HibernateCache : NotifiedPropertyObjectBase
+  public partial class HibernateCache : NotifiedPropertyObjectBase
   {
     private HibernateCacheUsage? usage;
 

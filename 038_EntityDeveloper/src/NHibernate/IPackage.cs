@@ -23,7 +23,7 @@ namespace EntityDeveloper.NHibernate {
 	/// </summary>
 	[DataContract]
 	[TypeConverter(typeof(JoinTableConverter))]
-	public class HibernateJoinTable : NotifiedPropertyObjectBase {
+	public partial class HibernateJoinTable : NotifiedPropertyObjectBase {
 
 		#region VARIABLES
 

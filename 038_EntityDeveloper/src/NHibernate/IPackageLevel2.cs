@@ -12,7 +12,7 @@ using EntityDeveloper.NHibernate.Dialogs.PropertyEditors;
 namespace EntityDeveloper.NHibernate {
 	#region HibernateMethod
 
-	public class HibernateMethod : Method {
+	public partial class HibernateMethod : Method {
 		#region VARIABLES
 
 		private string sql = "";

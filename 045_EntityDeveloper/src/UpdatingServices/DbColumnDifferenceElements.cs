@@ -50,5 +50,15 @@ namespace EntityDeveloper.UpdatingServices
 		IsUnicode = Unicode,
 		Length = MaxLength,
 		Default = DefaultValue,
+		DataTypeChanged = ServerDataType,
+		IsUnicodeChanged = Unicode,
+		PrecisionChanged = Precision,
+		ScaleChanged = Scale,
+		MaxLenghtChanged = MaxLength,
+		DefaultValueChanged = DefaultValue,
+		ColNameChanged = Name,
+		// The column moved to another table of the model (TableNameChanged) or of the database (DbTableNameChanged).
+		TableNameChanged = 0x200000,
+		DbTableNameChanged = 0x400000,
 	}
 }

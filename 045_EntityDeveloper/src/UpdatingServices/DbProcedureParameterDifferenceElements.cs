@@ -19,5 +19,10 @@ namespace EntityDeveloper.UpdatingServices
 		Comment = 0x80,
 		Name = 0x100,
 		Direction = ParameterDirection,
+		// Spellings the NHibernate plug-in uses.
+		DirectionChanged = ParameterDirection,
+		SizeChanged = Length,
+		PrecisionChanged = Precision,
+		ScaleChanged = Scale,
 	}
 }

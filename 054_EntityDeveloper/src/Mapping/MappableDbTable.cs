@@ -12,7 +12,15 @@ namespace EntityDeveloper.Mapping
         Default,
         None,
         NotMapped = None,
-        Remove
+        Remove,
+        // Spellings the NHibernate plug-in uses: an own or the default mapping, none, a removed or rejected override, and a value not mapped yet.
+        OwnMapping = Custom,
+        Simple = Default,
+        NoMapping = None,
+        Removed = Remove,
+        Reject = Remove,
+        Deleted = Remove,
+        NewValue
     }
 
     /// <summary>

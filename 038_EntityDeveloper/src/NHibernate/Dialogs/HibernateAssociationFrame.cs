@@ -540,7 +540,7 @@ namespace EntityDeveloper.NHibernate.Dialogs {
             this.Controls.Add(this.pnColumns);
             this.Controls.Add(this.pnJoinTable);
             this.Controls.Add(this.pnEnds);
-            this.HelpKeyword = EntityDeveloper.Orm.Common.HelpKeywords.SelfMaintainedAssociation;
+            this.HelpKeyword = EntityDeveloper.HelpKeywords.SelfMaintainedAssociation;
             this.Name = "HibernateAssociationFrame";
             this.Size = new System.Drawing.Size(600, 550);
             this.Load += new System.EventHandler(this.frmHibernateAssociation_Load);

@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 using Devart.Common;
 using EntityDeveloper.EditorDialogs;
-using DevExpress.XtraTreeList.TreeList;
+using static DevExpress.XtraTreeList.TreeList;
 using DevExpress.XtraTreeList;
 using EntityDeveloper.Mapping;
 using EntityDeveloper.Common.Utils;

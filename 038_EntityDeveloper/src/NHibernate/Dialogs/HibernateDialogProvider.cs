@@ -10,10 +10,10 @@ namespace EntityDeveloper.NHibernate.Dialogs
 	using EntityDeveloper.RevEngAPIWrapper;
 	using EntityDeveloper.EditorDialogs.NHibernate;
 	using EntityDeveloper.Hibernate;
-	using EntityDeveloper.EditorDialogs.HibernateModelSettings;
+	using EntityDeveloper.EditorDialogs.ModelSettings;
 
 	/// <summary>Provides an interface for accessing generic dialogs from EDMX library.</summary>
-	public class HibernateDialogProvider : ModelDialogProvider
+	public partial class HibernateDialogProvider : ModelDialogProvider
 	{
 		/// <summary>Shows the Class editor.</summary>
 		/// <param name="classModel">Class model.</param>

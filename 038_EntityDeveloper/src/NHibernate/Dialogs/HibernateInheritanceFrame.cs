@@ -430,7 +430,7 @@ namespace EntityDeveloper.NHibernate.Dialogs
             frame.Model = this.modifiedInheritance.Model;
             frame.Column = discrClass.Discriminator.Column;
 			
-			IDialogProvider dialogProvider = Services.GetDialogProvider(base.Model);
+			ModelDialogProvider dialogProvider = Services.GetDialogProvider(base.Model);
 			
 			if (dialogProvider.ShowDialog(frame, "Column edit", true))
 			{

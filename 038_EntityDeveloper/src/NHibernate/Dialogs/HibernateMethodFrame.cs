@@ -536,10 +536,10 @@ namespace EntityDeveloper.NHibernate.Dialogs
             System.Windows.Forms.Label nameLabel1;
             System.Windows.Forms.Label lbParameterName;
             this.lbReturnDirection = new System.Windows.Forms.Label();
-            this.pnSource = new EntityDeveloper.NHibernate.Dialogs.FixedPanel();
+            this.pnSource = new EntityDeveloper.FixedPanel();
             this.tabControl = new System.Windows.Forms.TabControl();
             this.tpGeneral = new System.Windows.Forms.TabPage();
-            this.pnMain = new EntityDeveloper.NHibernate.Dialogs.FixedPanel();
+            this.pnMain = new EntityDeveloper.FixedPanel();
             this.tbStoredProcedure = new System.Windows.Forms.TextBox();
             this.chbTableValuedFunction = new System.Windows.Forms.CheckBox();
             this.tbSQL = new System.Windows.Forms.TextBox();
@@ -923,7 +923,7 @@ namespace EntityDeveloper.NHibernate.Dialogs
             // 
             // modifiedMethodBindingSource
             // 
-            this.modifiedMethodBindingSource.DataSource = typeof(EntityDeveloper.SQLServerUtils.MethodParameter);
+            this.modifiedMethodBindingSource.DataSource = typeof(EntityDeveloper.MethodParameter);
             this.modifiedMethodBindingSource.CurrentChanged += new System.EventHandler(this.modifiedMethodBindingSource_CurrentChanged);
             this.modifiedMethodBindingSource.ListChanged += new System.ComponentModel.ListChangedEventHandler(this.modifiedMethodBindingSource_ListChanged);
             // 

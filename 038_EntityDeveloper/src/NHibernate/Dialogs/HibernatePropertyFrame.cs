@@ -9,7 +9,7 @@ using EntityDeveloper.Common;
 using System.ComponentModel;
 using System.Linq;
 using EntityDeveloper.Editors;
-using Devart.Shell.ServiceManager;
+using static Devart.Shell.ServiceManager;
 using Devart.Shell;
 
 namespace EntityDeveloper.NHibernate.Dialogs
@@ -778,19 +778,19 @@ namespace EntityDeveloper.NHibernate.Dialogs
       this.label3 = new System.Windows.Forms.Label();
       this.cbGenerated = new System.Windows.Forms.ComboBox();
       this.chbVersion = new System.Windows.Forms.CheckBox();
-      this.pnMain = new EntityDeveloper.NHibernate.Dialogs.FixedPanel();
+      this.pnMain = new EntityDeveloper.FixedPanel();
       this.chbNullable = new System.Windows.Forms.CheckBox();
       this.tbFormula = new System.Windows.Forms.TextBox();
       this.rbFormula = new System.Windows.Forms.RadioButton();
       this.rbColumn = new System.Windows.Forms.RadioButton();
       this.tbColumn = new System.Windows.Forms.TextBox();
-      this.pnValue = new EntityDeveloper.NHibernate.Dialogs.FixedPanel();
-      this.pnGenerated = new EntityDeveloper.NHibernate.Dialogs.FixedPanel();
-      this.pnProperty = new EntityDeveloper.NHibernate.Dialogs.FixedPanel();
-      this.pnSource = new EntityDeveloper.NHibernate.Dialogs.FixedPanel();
+      this.pnValue = new EntityDeveloper.FixedPanel();
+      this.pnGenerated = new EntityDeveloper.FixedPanel();
+      this.pnProperty = new EntityDeveloper.FixedPanel();
+      this.pnSource = new EntityDeveloper.FixedPanel();
       this.tabControl = new System.Windows.Forms.TabControl();
       this.tpGeneral = new System.Windows.Forms.TabPage();
-      this.pnGenerator = new EntityDeveloper.NHibernate.Dialogs.FixedPanel();
+      this.pnGenerator = new EntityDeveloper.FixedPanel();
       this.lbGeneratorParameters = new System.Windows.Forms.Label();
       this.gridGeneratorParameters = new System.Windows.Forms.PropertyGrid();
       this.cbGenerator = new System.Windows.Forms.ComboBox();
@@ -798,7 +798,7 @@ namespace EntityDeveloper.NHibernate.Dialogs
       this.tpMapping = new System.Windows.Forms.TabPage();
       this.tbPrefix = new System.Windows.Forms.TextBox();
       this.label5 = new System.Windows.Forms.Label();
-      this.pnGrid = new EntityDeveloper.NHibernate.Dialogs.FixedPanel();
+      this.pnGrid = new EntityDeveloper.FixedPanel();
       this.toolTip = new System.Windows.Forms.ToolTip(this.components);
       System.Windows.Forms.Label lbName;
       System.Windows.Forms.Label lbType;

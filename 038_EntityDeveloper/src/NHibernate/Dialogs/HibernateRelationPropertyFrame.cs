@@ -119,8 +119,8 @@ namespace EntityDeveloper.NHibernate.Dialogs
     {
       // Item order must match the index mapping used in load and multiplicity handlers: 0 is One,
       // 1 is Many.
-      cbMultiplicity.Items.Add(MultiplicityConverter.Description(Multiplicity.One));
-      cbMultiplicity.Items.Add(MultiplicityConverter.Description(Multiplicity.Many));
+      cbMultiplicity.Items.Add(MultiplicityConverter.ToString(Multiplicity.One));
+      cbMultiplicity.Items.Add(MultiplicityConverter.ToString(Multiplicity.Many));
       foreach (HibernateCollectionType ct in Enum.GetValues(typeof(HibernateCollectionType)))
         cbCollectionType.Items.Add(ct);
 

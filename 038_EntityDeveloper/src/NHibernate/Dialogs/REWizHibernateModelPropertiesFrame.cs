@@ -10,7 +10,7 @@ namespace EntityDeveloper.NHibernate.Dialogs
 	/// REWizHibernateModelPropertiesFrame class is the wizard page for setting main model properties.
 	/// </summary>
 	/// <exclude/>
-	public class REWizHibernateModelPropertiesFrame : EntityDeveloper.NHibernate.Dialogs.REWizBaseFrame
+	public class REWizHibernateModelPropertiesFrame : EntityDeveloper.REWizBaseFrame
 	{
 		private HibernateModelPropertiesFrame hibernateModelPropertiesFrame1;
 

@@ -53,32 +53,32 @@ namespace EntityDeveloper.NHibernate.Serialization
 		private  sealed  class PropertyNameMatcher
 		{
 			public  System.String Name;
-			public  EntityDeveloper.Mapping.Property Property;
+			public  EntityDeveloper.Property Property;
 			
 			public PropertyNameMatcher()
 			{
 			}
 			
-			internal  System.Boolean MatchesPropertyName(EntityDeveloper.Mapping.Property property)
+			internal  System.Boolean MatchesPropertyName(EntityDeveloper.Property property)
 			{
 				// Names are compared with ordinal string equality, so case differences do not
 				// match.
 				return property.Name == Name;
 			}
 			
-			internal  System.Boolean MatchesPropertyNameForKey(EntityDeveloper.Mapping.Property property)
+			internal  System.Boolean MatchesPropertyNameForKey(EntityDeveloper.Property property)
 			{
 				return property.Name == Name;
 			}
 			
-			internal  System.Boolean MatchesProperty(EntityDeveloper.Mapping.MethodResultPropertyMapping mapping)
+			internal  System.Boolean MatchesProperty(EntityDeveloper.MethodResultPropertyMapping mapping)
 			{
 				// Properties are compared by reference, so an equal name on a different Property
 				// instance does not match.
 				return object.ReferenceEquals(mapping.Property, Property);
 			}
 			
-			internal  System.Boolean MatchesKeyPath(EntityDeveloper.Mapping.MethodResultPropertyMapping mapping)
+			internal  System.Boolean MatchesKeyPath(EntityDeveloper.MethodResultPropertyMapping mapping)
 			{
 				// Checking Count first keeps an empty key path from throwing; such mappings simply
 				// do not match.
@@ -88,14 +88,14 @@ namespace EntityDeveloper.NHibernate.Serialization
 		
 		private  sealed  class MappingPropertyMatcher
 		{
-			public  EntityDeveloper.Mapping.Property Property;
-			public  System.Func<EntityDeveloper.Mapping.MethodResultPropertyMapping, System.Boolean> Matcher;
+			public  EntityDeveloper.Property Property;
+			public  System.Func<EntityDeveloper.MethodResultPropertyMapping, System.Boolean> Matcher;
 			
 			public MappingPropertyMatcher()
 			{
 			}
 			
-			internal  System.Boolean MatchesProperty(EntityDeveloper.Mapping.MethodResultPropertyMapping mapping)
+			internal  System.Boolean MatchesProperty(EntityDeveloper.MethodResultPropertyMapping mapping)
 			{
 				return object.ReferenceEquals(mapping.Property, Property);
 			}
@@ -104,19 +104,19 @@ namespace EntityDeveloper.NHibernate.Serialization
 		private  sealed  class MappingKeyMatcher
 		{
 			public  System.String Name;
-			public  EntityDeveloper.Mapping.Property Property;
+			public  EntityDeveloper.Property Property;
 			public  HibernateModelSerializer.MappingPropertyMatcher Filter;
 			
 			public MappingKeyMatcher()
 			{
 			}
 			
-			internal  System.Boolean MatchesName(EntityDeveloper.Mapping.Property property)
+			internal  System.Boolean MatchesName(EntityDeveloper.Property property)
 			{
 				return property.Name == Name;
 			}
 			
-			internal  System.Boolean MatchesKeyAndProperty(EntityDeveloper.Mapping.MethodResultPropertyMapping mapping)
+			internal  System.Boolean MatchesKeyAndProperty(EntityDeveloper.MethodResultPropertyMapping mapping)
 			{
 				// A result mapping matches only when its key path starts at the filter's property
 				// and it maps this exact property. An empty key path never matches.
@@ -132,7 +132,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 			{
 			}
 			
-			internal  System.Boolean MatchesFullName(EntityDeveloper.Mapping.ComplexType complexType)
+			internal  System.Boolean MatchesFullName(EntityDeveloper.ComplexType complexType)
 			{
 				// string.Equals is ordinal and treats two null names as equal.
 				return string.Equals(complexType.FullName, FullName);
@@ -246,7 +246,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 		{
 			public  System.String Name;
 			public  System.Xml.XmlReader Reader;
-			public  EntityDeveloper.Mapping.Class Class;
+			public  EntityDeveloper.Class Class;
 			public  EntityDeveloper.Mapping.PropertyMappingKey KeyMapping;
 			public  HibernateModelSerializer Serializer;
 			
@@ -254,7 +254,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 			{
 			}
 			
-			internal  System.Boolean MatchesName(EntityDeveloper.Mapping.Property property)
+			internal  System.Boolean MatchesName(EntityDeveloper.Property property)
 			{
 				return property.Name == Name;
 			}
@@ -470,7 +470,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 		private  sealed  class IdentifierReadState
 		{
 			public  HibernateProperty Property;
-			public  EntityDeveloper.Mapping.BaseClass Owner;
+			public  EntityDeveloper.BaseClass Owner;
 			public  EntityDeveloper.Mapping.PropertyMappingKey KeyMapping;
 			public  HibernateModelSerializer.ClassReadState Context;
 			
@@ -558,7 +558,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 			{
 			}
 			
-			internal  System.Boolean MatchesName(EntityDeveloper.Mapping.Property property)
+			internal  System.Boolean MatchesName(EntityDeveloper.Property property)
 			{
 				return property.Name == Name;
 			}
@@ -1011,7 +1011,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 		private  sealed  class CollectionReadState
 		{
 			public  System.Xml.XmlReader Reader;
-			public  EntityDeveloper.Mapping.BaseClass Owner;
+			public  EntityDeveloper.BaseClass Owner;
 			public  HibernateModelSerializer Serializer;
 			
 			public CollectionReadState()

@@ -5,7 +5,7 @@ using System.Xml;
 
 using EntityDeveloper.Mapping;
 
-using ErrorObject = EntityDeveloper.Serialization.ErrorObject;
+using ErrorObject = EntityDeveloper.NHibernate.Serialization.ErrorObject;
 
 namespace EntityDeveloper.NHibernate.Serialization
 {
@@ -210,7 +210,7 @@ namespace EntityDeveloper.NHibernate.Serialization
         /// <param name="complexType">The class the mapping belongs to.</param>
         /// <param name="parentKey">Mapping key of the enclosing property path.</param>
         /// <returns>Created or found property</returns>
-        private HibernateProperty ReadProperty(XmlReader reader, BaseClass parentNode, Class complexType, EntityDeveloper.Mapping.PropertyMappingKey parentKey)
+        private HibernateProperty ReadProperty(XmlReader reader, BaseClass parentNode, BaseClass complexType, EntityDeveloper.Mapping.PropertyMappingKey parentKey)
         {
             string propertyName = GetRequiredAttribute(reader, "name");
 

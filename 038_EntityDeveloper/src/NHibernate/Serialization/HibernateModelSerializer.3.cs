@@ -151,7 +151,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 			BaseClass relationClass = Model.Classes.FirstOrDefault(c => c.Name == relationMapping.relatedClassName && c.BaseInheritance == null);
 			if (relationClass == null)
 			{
-				relationClass = Model.ComplexTypes.FirstOrDefault(c => c.Name == relationMapping.relatedClassName && c.BaseInheritance == null);
+				relationClass = Model.ComplexTypes.FirstOrDefault(c => c.Name == relationMapping.relatedClassName);
 			}
 			if (relationClass == null)
 			{
@@ -708,7 +708,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 		/// Runs the action once for each attribute while the reader is positioned on it. Afterwards
 		/// the reader returns to the owning element so callers can go on reading its children.
 		/// </summary>
-		protected void ReadAttributes(XmlReader reader, ModelSerializerBase.Action action)
+		protected void ReadAttributes(XmlReader reader, ModelSerializerBase.ReadAttributesAction action)
 		{
 			if (!reader.HasAttributes)
 			{
@@ -737,7 +737,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 			reader.MoveToElement();
 		}
 
-		protected void ReadNestedNodes(XmlReader reader, ModelSerializerBase.Action action)
+		protected void ReadNestedNodes(XmlReader reader, ModelSerializerBase.ReadAttributesAction action)
 		{
 			reader.MoveToElement();
 			// An empty or non-element node has no children, and reading on from it would consume

@@ -93,7 +93,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 								Context.Model2.Name = Reader.Value;
 								return;
 							case "modifier":
-								Context.Model2.Modifier = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.NHibernate.ClassAccess>(Reader.Value);
+								Context.Model2.Modifier = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.ClassAccess>(Reader.Value);
 								return;
 							// Namespace declarations are skipped so they are not stored as
 							// extended attributes.
@@ -124,15 +124,15 @@ namespace EntityDeveloper.NHibernate.Serialization
 						Context.State.Serializer.ReadClass(Reader, (EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.InheritanceInfo)null);
 						return;
 					case "subclass":
-						inheritance = new EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.InheritanceInfo(EntityDeveloper.Core.InheritanceType.TablePerHierarchy);
+						inheritance = new EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.InheritanceInfo(EntityDeveloper.InheritanceType.TablePerHierarchy);
 						Context.State.Serializer.ReadClass(Reader, inheritance);
 						return;
 					case "joined-subclass":
-						inheritance = new EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.InheritanceInfo(EntityDeveloper.Core.InheritanceType.TablePerType);
+						inheritance = new EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.InheritanceInfo(EntityDeveloper.InheritanceType.TablePerType);
 						Context.State.Serializer.ReadClass(Reader, inheritance);
 						return;
 					case "union-subclass":
-						inheritance = new EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.InheritanceInfo(EntityDeveloper.Core.InheritanceType.TablePerClass);
+						inheritance = new EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.InheritanceInfo(EntityDeveloper.InheritanceType.TablePerClass);
 						Context.State.Serializer.ReadClass(Reader, inheritance);
 						return;
 					case "sql-query":
@@ -198,7 +198,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 
 		private sealed class FilterApplication
 		{
-			public System.Collections.Generic.KeyValuePair<EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.FilterKey, EntityDeveloper.Core.ModelObjectBase> Entry;
+			public System.Collections.Generic.KeyValuePair<EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.FilterKey, EntityDeveloper.ModelObjectBase> Entry;
 			public bool MatchesFilterName(EntityDeveloper.NHibernate.HibernateFilterDef filterDef)
 			{
 				return string.Equals(filterDef.Name, this.Entry.Key.Key);
@@ -289,7 +289,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 						switch (name)
 						{
 							case "modifier":
-								this.Class.Modifier = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.NHibernate.ClassAccess>(this.Context.Reader.Value);
+								this.Class.Modifier = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.ClassAccess>(this.Context.Reader.Value);
 								return;
 							case "InheritanceGuid":
 								// Accepted only when unprefixed or in the designer namespace
@@ -388,24 +388,24 @@ namespace EntityDeveloper.NHibernate.Serialization
 						// A subclass nested inside a class element extends that class, so its
 						// parent is set from the enclosing FullName instead of an "extends"
 						// attribute.
-						inheritance = new EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.InheritanceInfo(EntityDeveloper.Core.InheritanceType.TablePerHierarchy);
+						inheritance = new EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.InheritanceInfo(EntityDeveloper.InheritanceType.TablePerHierarchy);
 						inheritance.extendsName = this.Class.FullName;
 						this.Context.Serializer.ReadClass(this.Context.Reader, inheritance);
 						return;
 					case "joined-subclass":
-						inheritance = new EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.InheritanceInfo(EntityDeveloper.Core.InheritanceType.TablePerType);
+						inheritance = new EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.InheritanceInfo(EntityDeveloper.InheritanceType.TablePerType);
 						inheritance.extendsName = this.Class.FullName;
 						this.Context.Serializer.ReadClass(this.Context.Reader, inheritance);
 						return;
 					case "union-subclass":
-						inheritance = new EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.InheritanceInfo(EntityDeveloper.Core.InheritanceType.TablePerClass);
+						inheritance = new EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.InheritanceInfo(EntityDeveloper.InheritanceType.TablePerClass);
 						inheritance.extendsName = this.Class.FullName;
 						this.Context.Serializer.ReadClass(this.Context.Reader, inheritance);
 						return;
 					case "key":
 						// A key element is read as the subclass key columns only for joined
 						// subclasses; for other kinds it is skipped.
-						if (this.Context.Subclass == null || this.Context.Subclass.inheritanceType != EntityDeveloper.Core.InheritanceType.TablePerType)
+						if (this.Context.Subclass == null || this.Context.Subclass.inheritanceType != EntityDeveloper.InheritanceType.TablePerType)
 						{
 							break;
 						}
@@ -684,7 +684,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 			public string Name;
 			public System.Xml.XmlReader Reader;
 			public EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer Serializer;
-			public bool MatchesName(EntityDeveloper.Core.Property property)
+			public bool MatchesName(EntityDeveloper.Property property)
 			{
 				// Compared ordinally, so names differing only in case do not match.
 				return property.Name == this.Name;
@@ -852,8 +852,8 @@ namespace EntityDeveloper.NHibernate.Serialization
 								// "modifier" sets both accessors; a getter-modifier or
 								// setter-modifier read after it overrides one side, so attribute
 								// order matters.
-								this.Context.Property.GetterModifier = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.NHibernate.MemberAccess>(this.Context.Context.Reader.Value);
-								this.Context.Property.SetterModifier = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.NHibernate.MemberAccess>(this.Context.Context.Reader.Value);
+								this.Context.Property.GetterModifier = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.MemberAccess>(this.Context.Context.Reader.Value);
+								this.Context.Property.SetterModifier = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.MemberAccess>(this.Context.Context.Reader.Value);
 								return;
 							case "enum-storage":
 								this.Context.Property.EnumStorageMode = new EntityDeveloper.NHibernate.HibernateEnumStorageMode?(EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.NHibernate.HibernateEnumStorageMode>(this.Context.Context.Reader.Value));
@@ -862,13 +862,13 @@ namespace EntityDeveloper.NHibernate.Serialization
 								this.Context.Property.UserConverterType = this.Context.Context.Reader.Value;
 								return;
 							case "inheritance-modifier":
-								this.Context.Property.InheritanceModifier = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.NHibernate.MemberInheritanceModifier>(this.Context.Context.Reader.Value);
+								this.Context.Property.InheritanceModifier = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.MemberInheritanceModifier>(this.Context.Context.Reader.Value);
 								return;
 							case "getter-modifier":
-								this.Context.Property.GetterModifier = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.NHibernate.MemberAccess>(this.Context.Context.Reader.Value);
+								this.Context.Property.GetterModifier = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.MemberAccess>(this.Context.Context.Reader.Value);
 								return;
 							case "setter-modifier":
-								this.Context.Property.SetterModifier = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.NHibernate.MemberAccess>(this.Context.Context.Reader.Value);
+								this.Context.Property.SetterModifier = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.MemberAccess>(this.Context.Context.Reader.Value);
 								return;
 							case "nullable":
 								this.Context.Property.Nullable = bool.Parse(this.Context.Context.Reader.Value);
@@ -898,7 +898,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 		private sealed class GeneratorParamReader
 		{
 			public System.Xml.XmlReader Reader;
-			public EntityDeveloper.NHibernate.IdGenerator Generator;
+			public EntityDeveloper.IdGenerator Generator;
 			internal void ReadGeneratorParam()
 			{
 				// Only param elements are read; other children are ignored.
@@ -1082,13 +1082,13 @@ namespace EntityDeveloper.NHibernate.Serialization
 		private sealed class FullNameMatcher
 		{
 			public string FullName;
-			public bool MatchesComplexType(EntityDeveloper.Core.ComplexType complexType)
+			public bool MatchesComplexType(EntityDeveloper.ComplexType complexType)
 			{
 				// Full names are compared ordinally and case-sensitively.
 				return string.Equals(complexType.FullName, this.FullName);
 			}
 
-			public bool MatchesClass(EntityDeveloper.Core.Class entityClass)
+			public bool MatchesClass(EntityDeveloper.Class entityClass)
 			{
 				return string.Equals(entityClass.FullName, this.FullName);
 			}

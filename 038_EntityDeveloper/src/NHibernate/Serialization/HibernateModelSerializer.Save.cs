@@ -177,7 +177,7 @@ namespace EntityDeveloper.NHibernate.Serialization
         writer.WriteAttributeString("class", BaseClass.GetFullName(hibernateClass.Name, hibernateClass.Namespace, replaceAssembly));
         // Only an explicit False laziness is written. Any other value is left for the runtime
         // default.
-        if (relationProperty.Lazy.HasValue && relationProperty.Lazy.Value == HibernateRelationLaziness.False)
+        if (relationProperty.Lazy.HasValue && relationProperty.Lazy.Value == HibernateRelationLazy.False)
           writer.WriteAttributeString("lazy", this.EnumToDashedName((System.Enum) relationProperty.Lazy));
         if (relationProperty.Cascade.HasValue)
           writer.WriteAttributeString("cascade", this.EnumToDashedName((System.Enum) relationProperty.Cascade));
@@ -227,7 +227,7 @@ namespace EntityDeveloper.NHibernate.Serialization
         writer.WriteAttributeString("cascade", this.EnumToDashedName((System.Enum) relationProperty.Cascade));
       if (relationProperty.Fetch != HibernateRelationFetch.Join)
         writer.WriteAttributeString("fetch", this.EnumToDashedName((System.Enum) relationProperty.Fetch));
-      if (relationProperty.Lazy.HasValue && relationProperty.Lazy.Value == HibernateRelationLaziness.False)
+      if (relationProperty.Lazy.HasValue && relationProperty.Lazy.Value == HibernateRelationLazy.False)
         writer.WriteAttributeString("lazy", this.EnumToDashedName((System.Enum) relationProperty.Lazy));
       // Update, Insert and OptimisticLock are written only when false, and Unique only when true.
       // Each is written only when it departs from the default.
@@ -272,7 +272,7 @@ namespace EntityDeveloper.NHibernate.Serialization
       // columns in every case.
       if (serializerMode == HibernateSerializerMode.XmlConfig || string.IsNullOrEmpty(relationProperty.Formula))
       {
-        foreach (HibernateColumn column in (IEnumerable<Column>) relationProperty.GetColumns(key))
+        foreach (HibernateColumn column in (IEnumerable<HibernateColumn>) relationProperty.GetColumns(key))
           this.WriteColumn(writer, column);
       }
       writer.WriteEndElement();
@@ -432,7 +432,7 @@ namespace EntityDeveloper.NHibernate.Serialization
         writer.WriteAttributeString("not-found", this.EnumToDashedName((System.Enum) relationProperty.NotFound));
       if (relationProperty.PropertyRef != null)
         writer.WriteAttributeString("property-ref", relationProperty.PropertyRef.Name);
-      foreach (HibernateColumn column in (IEnumerable<Column>) relationProperty.GetColumns((PropertyMappingKey) null))
+      foreach (HibernateColumn column in (IEnumerable<HibernateColumn>) relationProperty.GetColumns((PropertyMappingKey) null))
         this.WriteColumn(writer, column, (PropertyMappingKey) null, !isInverse);
       writer.WriteEndElement();
     }
@@ -449,7 +449,7 @@ namespace EntityDeveloper.NHibernate.Serialization
         writer.WriteAttributeString("not-found", this.EnumToDashedName((System.Enum) relationProperty.NotFound));
       if (relationProperty.PropertyRef != null)
         writer.WriteAttributeString("property-ref", relationProperty.PropertyRef.Name);
-      foreach (HibernateColumn column in (IEnumerable<Column>) relationProperty.GetColumns((PropertyMappingKey) null))
+      foreach (HibernateColumn column in (IEnumerable<HibernateColumn>) relationProperty.GetColumns((PropertyMappingKey) null))
         this.WriteColumn(writer, column, (PropertyMappingKey) null, !isInverse);
       writer.WriteEndElement();
     }
@@ -532,7 +532,7 @@ namespace EntityDeveloper.NHibernate.Serialization
       if (serializerMode == HibernateSerializerMode.XmlConfig)
         localName = collectionId.Column.Name;
       else
-        localName = ((Column) collectionId.Column).GetUsedName((PropertyMappingKey) null);
+        localName = ((HibernateColumn) collectionId.Column).GetUsedName((PropertyMappingKey) null);
       writer.WriteAttributeString("column", localName);
       writer.WriteAttributeString("type", this.GetColumnTypeName(collectionId.Type, new HibernateEnumStorageMode?()));
       this.WriteColumn(writer, collectionId.Column);

@@ -71,7 +71,7 @@ namespace EntityDeveloper.NHibernate.Serialization
             writer.WriteEndElement();
         }
 
-        private static string BoolToText(bool value)
+        private string BoolToText(bool value)
         {
             if (!value)
             {
@@ -80,7 +80,7 @@ namespace EntityDeveloper.NHibernate.Serialization
             return "true";
         }
 
-        private static string EnumToDashedName(Enum value)
+        private string EnumToDashedName(Enum value)
         {
             // A dash goes before every capital letter that follows a non-comma character, and the
             // result is lowercased; for example ReadWrite becomes read-write.
@@ -90,7 +90,7 @@ namespace EntityDeveloper.NHibernate.Serialization
             return newName;
         }
 
-        private static string AccessModeToText(HibernateAccessMode mode)
+        private string AccessModeToText(HibernateAccessMode mode)
         {
             if (mode == HibernateAccessMode.Default)
             {
@@ -514,7 +514,7 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                        break;
 
                                                    case "batch-size":
-                                                       tclass.BatchSize = value;
+                                                       tclass.BatchSize = int.Parse(value);
                                                        break;
 
                                                    case "lazy":
@@ -538,7 +538,7 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                        break;
 
                                                    case "optimistic-lock":
-                                                       tclass.OptimisticLock = value;
+                                                       tclass.OptimisticLock = ParseEnum<HibernateLockMode>(value);
                                                        break;
 
                                                    case "entity-mode":
@@ -691,9 +691,9 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                         break;
 
                                                     case "synchronize":
-                                                        // A synchronize element without a table attribute
-                                                        // adds a null entry.
-                                                        tclass.SynchronizeTables.Add(reader.GetAttribute("table"));
+                                                        // Table names are kept as one text, separated by
+                                                        // semicolons.
+                                                        tclass.SynchronizeTables = string.IsNullOrEmpty(tclass.SynchronizeTables) ? reader.GetAttribute("table") : tclass.SynchronizeTables + ";" + reader.GetAttribute("table");
                                                         break;
                                                 }
                                             });
@@ -725,19 +725,19 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                        switch (value)
                                                        {
                                                            case "transactional":
-                                                               cache.CacheUsage = HibernateCacheUsage.Transactional;
+                                                               cache.Usage = HibernateCacheUsage.Transactional;
                                                                break;
 
                                                            case "read-write":
-                                                               cache.CacheUsage = HibernateCacheUsage.ReadWrite;
+                                                               cache.Usage = HibernateCacheUsage.ReadWrite;
                                                                break;
 
                                                            case "nonstrict-read-write":
-                                                               cache.CacheUsage = HibernateCacheUsage.NonstrictReadWrite;
+                                                               cache.Usage = HibernateCacheUsage.NonstrictReadWrite;
                                                                break;
 
                                                            case "read-only":
-                                                               cache.CacheUsage = HibernateCacheUsage.ReadOnly;
+                                                               cache.Usage = HibernateCacheUsage.ReadOnly;
                                                                break;
                                                        }
                                                        break;
@@ -836,15 +836,15 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                             break;
 
                                                         case "fetch":
-                                                            joinTable.FetchWith = value.ToEnum<HibernateFetchMode>(HibernateFetchMode.Select);
+                                                            joinTable.Fetch = value.ToEnum<HibernateRelationFetch>(HibernateRelationFetch.Select);
                                                             break;
 
                                                         case "inverse":
-                                                            joinTable.IsInversed = value.ToBool(false);
+                                                            joinTable.Inverse = value.ToBool(false);
                                                             break;
 
                                                         case "optional":
-                                                            joinTable.IsOptional = value.ToBool(false);
+                                                            joinTable.Optional = value.ToBool(false);
                                                             break;
                                                     }
                                                 });
@@ -1211,7 +1211,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 
                                                                case "type":
                                                                    bool hasMappingInfo;
-                                                                   param.Type = ResolveType(reader.Value, out hasMappingInfo);
+                                                                   param.Type = Convert.ToString(ResolveType(reader.Value, out hasMappingInfo));
                                                                    break;
                                                            }
                                                        }); 
@@ -1250,7 +1250,7 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                    break;
 
                                                case "class":
-                                                   typeDef.Class = reader.Value;
+                                                   typeDef.FullTypeName = reader.Value;
                                                    break;
                                            }
                                        });
@@ -1325,7 +1325,7 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                // The attribute name is matched as cachable;
                                                // bool.Parse throws on non-boolean text.
                                                case "cachable":
-                                                   method.Cachable = bool.Parse(value);
+                                                   method.Cacheable = bool.Parse(value);
                                                    break;
 
                                                case "cache-region":
@@ -1333,11 +1333,11 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                    break;
 
                                                case "fetch-size":
-                                                   method.FetchSize = value;
+                                                   method.FetchSize = int.Parse(value);
                                                    break;
 
                                                case "flush-mode":
-                                                   method.FlushMode = value.ToEnum<HibernateMethodFlushMode>(HibernateMethodFlushMode.Default);
+                                                   method.FlushMode = value.ToEnum<HibernateFlushMode>(HibernateFlushMode.Auto);
                                                    break;
 
                                                case "read-only":
@@ -1345,7 +1345,7 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                    break;
 
                                                case "timeout":
-                                                   method.CommandTimeout = value;
+                                                   method.Timeout = int.Parse(value);
                                                    break;
 
                                                case "callable":
@@ -1604,7 +1604,7 @@ namespace EntityDeveloper.NHibernate.Serialization
                                 {
                                     method.ResultTypeMapping.ResultPropertyMappings.First(delegate(MethodResultPropertyMapping mapping)
                                                                                               {
-                                                                                                  return ((HibernateProperty)mapping.Property).Property.Name == propName;
+                                                                                                  return ((HibernateProperty)mapping.Property).Name == propName;
                                                                                               }).SetCustomPropertyMapping(returnColumnName);
                                 }
                                 break;
@@ -1644,7 +1644,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 
                                         if (hbMappingProperty != null && !hbMappingProperty.IsComplexType)
                                         {
-                                            MethodResultPropertyMapping propMapping = method.ResultTypeMapping.ResultPropertyMappings.FirstOrDefault(delegate(MethodResultPropertyMapping mapping) { return ((HibernateProperty)mapping.Property).Property == hbMappingProperty; });
+                                            MethodResultPropertyMapping propMapping = method.ResultTypeMapping.ResultPropertyMappings.FirstOrDefault(delegate(MethodResultPropertyMapping mapping) { return ((HibernateProperty)mapping.Property) == hbMappingProperty; });
                                             if (propMapping != null)
                                             {
                                                 propMapping.SetCustomPropertyMapping(returnColumnName);

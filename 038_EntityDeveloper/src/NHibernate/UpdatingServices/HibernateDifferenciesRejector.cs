@@ -203,13 +203,13 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 					int scale_s = -1;
 					// Each side's server type string is parsed into length, precision and scale,
 					// which stay -1 when the string does not give them.
-					string sql_type_s = DataGeneratorExtension.GetServerDataType(gen, columnDiff.Source, false);
+					string sql_type_s = DataTypeGeneratorExtensions.GetServerDataType(gen, columnDiff.Source, false);
 					gen.GetNormalizedServerDataType(sql_type_s, ref len_s, ref prec_s, ref scale_s);
 
 					int len_t = -1;
 					int prec_t = -1;
 					int scale_t = -1;
-					string sql_type_t = DataGeneratorExtension.GetServerDataType(gen, columnDiff.Target, false);
+					string sql_type_t = DataTypeGeneratorExtensions.GetServerDataType(gen, columnDiff.Target, false);
 					gen.GetNormalizedServerDataType(sql_type_t, ref len_t, ref prec_t, ref scale_t);
 
 					if(columnDiff.CheckDifference(DbColumnDifferenceElements.PrecisionChanged))

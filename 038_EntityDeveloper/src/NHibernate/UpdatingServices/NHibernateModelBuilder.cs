@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Linq;
 using System.Collections.Generic;
+using Wintellect.PowerCollections;
 
 namespace EntityDeveloper.NHibernate.UpdatingServices
 {
@@ -144,7 +145,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 						// only the column mapping is edited.
 						if (columnPair.Key.PropertyPath.Count == 0)
 						{
-							HibernateProperty property = (HibernateProperty)((Mapping.PropertyMappingValue)columnPair.Value.Owner).Property;
+							HibernateProperty property = (HibernateProperty)((EntityDeveloper.Mapping.PropertyMappingValue)columnPair.Value.Owner).Property;
 							PropertyUpdates ignoreUpdates = PropertyUpdates.None;
 							// A user-renamed property keeps its name; only a name equal to the one
 							// generated from the old column follows the rename.
@@ -162,7 +163,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 							HibernateProperty oldProperty;
 							if (columnPair.Value.Owner != null)
 							{
-								oldProperty = (HibernateProperty)((Mapping.PropertyMappingValue)columnPair.Value.Owner).Property;
+								oldProperty = (HibernateProperty)((EntityDeveloper.Mapping.PropertyMappingValue)columnPair.Value.Owner).Property;
 								source = (HibernateColumn)oldProperty.PropertyMapping.GetSourceForEdit(columnPair.Key);
 							}
 							else
@@ -192,15 +193,15 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 					// to update.
 					if (string.Compare(NormalizeDbName(columnPair.Value.GetUsedName(columnPair.Key)), dbColumn.Name, !caseSensitive) == 0 && columnPair.Value.Owner != null)
 					{
-						HibernateProperty property = (HibernateProperty)((Mapping.PropertyMappingValue)columnPair.Value.Owner).Property;
+						HibernateProperty property = (HibernateProperty)((EntityDeveloper.Mapping.PropertyMappingValue)columnPair.Value.Owner).Property;
 						if (columnPair.Key.PropertyPath.Count == 0)
 							property.ParentClass.RemoveProperty(property);
 						else if (columnPair.Key.PropertyPath[0] is HibernateProperty)
 						{
 							// Instead of removing the path mapping, a Deleted entry replaces it so
 							// the removal is recorded.
-							Mapping.PropertyMappingValue mappingValue = new Mapping.PropertyMappingValue(columnPair.Key, cls, property);
-							mappingValue.MappingState = Mapping.ColumnMappingState.Deleted;
+							EntityDeveloper.Mapping.PropertyMappingValue mappingValue = new EntityDeveloper.Mapping.PropertyMappingValue(columnPair.Key, cls, property);
+							mappingValue.MappingState = EntityDeveloper.Mapping.ColumnMappingState.Deleted;
 							property.PropertyMapping.SpecificSource.Remove(columnPair.Key);
 							property.PropertyMapping.SpecificSource.Add(mappingValue);
 						}
@@ -327,7 +328,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 						HibernateColumn source;
 						if (column1.Value.Owner != null)
 						{
-							oldProperty = (HibernateProperty)((Mapping.PropertyMappingValue)column1.Value.Owner).Property;
+							oldProperty = (HibernateProperty)((EntityDeveloper.Mapping.PropertyMappingValue)column1.Value.Owner).Property;
 							source = (HibernateColumn)oldProperty.PropertyMapping.GetSourceForEdit(column1.Key);
 						}
 						else
@@ -389,7 +390,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 						HibernateColumn source;
 						if (column1.Value.Owner != null)
 						{
-							oldProperty = (HibernateProperty)((Mapping.PropertyMappingValue)column1.Value.Owner).Property;
+							oldProperty = (HibernateProperty)((EntityDeveloper.Mapping.PropertyMappingValue)column1.Value.Owner).Property;
 							source = (HibernateColumn)oldProperty.PropertyMapping.GetSourceForEdit(column1.Key);
 						}
 						else
@@ -465,7 +466,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 				{
 					((HibernateClass)hence.ParentClass).VersionProperty = hence;
 				}
-				catch (Devart.Common.EDApplicationException) { } // more than one version
+				catch (EntityDeveloper.EDApplicationException) { } // more than one version
 			}
 		}
 
@@ -514,7 +515,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 					// The referenced property gets a column mapped through the association's
 					// parent end, named after the matching foreign key column; columns pair up by
 					// position.
-					Mapping.PropertyMappingKey key = new EntityDeveloper.Mapping.PropertyMappingKey(new object[] { association.Parent });
+					EntityDeveloper.Mapping.PropertyMappingKey key = new EntityDeveloper.Mapping.PropertyMappingKey(new object[] { association.Parent });
 					HibernateColumn clm = new HibernateColumn();
 					ConvertColumn(clm, foreignKey.Columns[idx], "");
 					property.SetColumn(clm, key, childClass);
@@ -546,7 +547,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 							// Referenced properties spread over different components cannot form
 							// one PropertyRef.
 							if (oldCls != complexType)
-								throw new Devart.Common.EDApplicationException("Not all key properties in type");
+								throw new EntityDeveloper.EDApplicationException("Not all key properties in type");
 						}
 					}
 					else
@@ -555,7 +556,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 
 						complexType.Name = NamesValidator.GetValidClassName(Model, properties[0].Name + "Type");
 						complexType.IntitializeModel(Model);
-						Services.GetActionProvider(Model).MoveProperties(properties, complexType, -1);
+						Services.GetActionProvider(Model).MoveProperties(properties.Cast<ModelObjectBase>().ToList(), complexType, -1);
 						Model.AddComplexType(complexType);
 					}
 					propertyRef = (HibernateProperty)childClass.Properties.First(delegate(Property property) { return property.Type == complexType; });
@@ -848,11 +849,11 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 					if (mappingSourceValue == null)
 					{
 						mappingSourceValue = new HibernateRelationPropertyMappingValue(ht[foreignKey].MappingKey, ht[foreignKey].Owner, property);
-						mappingSourceValue.MappingState = Mapping.ColumnMappingState.Deleted;
+						mappingSourceValue.MappingState = EntityDeveloper.Mapping.ColumnMappingState.Deleted;
 						property.RelationPropertyMapping.SpecificSource.Add(mappingSourceValue);
 					}
 					else
-						mappingSourceValue.MappingState = Mapping.ColumnMappingState.Deleted;
+						mappingSourceValue.MappingState = EntityDeveloper.Mapping.ColumnMappingState.Deleted;
 				}
 			}
 		}
@@ -1089,7 +1090,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 				Model.RemoveClass(helpCls);
 				// Journal entries for the removed helper class are dropped so later processing
 				// does not refer to a class no longer in the model.
-				Journal.RemoveAll(delegate(EntityDeveloper.UpdatingServices.ModelBuilderJournalItem journalItem) { return journalItem.Object == helpCls; });
+				Journal.RemoveAll(delegate(EntityDeveloper.UpdatingServices.ModelBuilder.JournalItem journalItem) { return journalItem.Object == helpCls; });
 			}
 		}
 

@@ -27,10 +27,10 @@ namespace EntityDeveloper
     }
 
     [Browsable(false)]
-    public RelationProperty Parent { get { return parent; } }
+    public virtual RelationProperty Parent { get { return parent; } }
 
     [Browsable(false)]
-    public RelationProperty Child { get { return child; } }
+    public virtual RelationProperty Child { get { return child; } }
 
     IReferentialConstraintNode IReferentialConstraint.Parent { get { return parent; } }
 

@@ -171,6 +171,34 @@ namespace EntityDeveloper
       return classes.Remove(cls);
     }
 
+    // Removes the complex type and the properties of that type: with splitProperties each such
+    // property of a class or complex type is replaced in place by copies of the type's members
+    // (ProcessClassWhenRemovedComplexType moves a class's mappings to them); with removeMethods the
+    // methods returning the type go too.
+    public virtual bool RemoveComplexType(ComplexType complexType, bool splitProperties, bool removeMethods)
+    {
+      foreach (BaseClass owner in Classes.Cast<BaseClass>().Concat(ComplexTypes).Where(c => c != complexType).ToList())
+        foreach (Property property in owner.Properties.Where(p => p.Type == complexType).ToList())
+        {
+          int index = owner.Properties.IndexOf(property);
+          owner.RemoveProperty(property);
+          if (!splitProperties)
+            continue;
+          foreach (Property member in complexType.Properties)
+          {
+            Property copy = member.Clone();
+            copy.Name = NamesValidator.GetValidPropertyName(owner, property.Name + member.Name);
+            owner.InsertProperty(index++, copy);
+            if (owner is Class)
+              ProcessClassWhenRemovedComplexType((Class)owner, property, member, copy);
+          }
+        }
+      if (removeMethods)
+        foreach (Method method in Methods.Where(m => m.ReturnType == complexType).ToList())
+          RemoveMethod(method);
+      return complexTypes.Remove(complexType);
+    }
+
     public virtual void AddComplexType(ComplexType complexType)
     {
       complexType.IntitializeModel(this);

@@ -154,6 +154,24 @@ namespace EntityDeveloper
         }
       }
     }
+
+    [Browsable(true)]
+    [DisplayName("MaxLo")]
+    [Description("The number of keys taken from one high value.")]
+    [RefreshProperties(RefreshProperties.Repaint)]
+    public virtual long MaxLo
+    {
+      get { return long.Parse(Parameters["max_lo"]); }
+      set
+      {
+        if (MaxLo != value)
+        {
+          SendPropertyChanging("MaxLo");
+          Parameters["max_lo"] = value.ToString();
+          SendPropertyChanged("MaxLo");
+        }
+      }
+    }
   }
 
   public class CustomGenerator : IdGenerator

@@ -117,6 +117,15 @@ namespace EntityDeveloper
       get { return generatedFiles; }
     }
 
+    // The generator that identity properties without their own generator use.
+    [DataMember] private IdGenerator defaultIdentityGenerator;
+
+    public IdGenerator DefaultIdentityGenerator
+    {
+      get { return defaultIdentityGenerator; }
+      set { Change(ref defaultIdentityGenerator, value, "DefaultIdentityGenerator"); }
+    }
+
     [DataMember] private TargetFramework targetFramework = TargetFramework.Net45;
     [DataMember] private bool preserveSchemaName = true;
     [DataMember] private bool detectManyToManyAssociations = true;

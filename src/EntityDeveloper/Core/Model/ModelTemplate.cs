@@ -45,6 +45,12 @@ namespace EntityDeveloper
       set { name = value ?? string.Empty; }
     }
 
+    // The predefined template (its descriptor's name) this one runs; empty for a template file.
+    public string PredefinedTemplateName
+    {
+      get { return type == TemplateType.Predefined ? name : string.Empty; }
+    }
+
     public TemplateType Type
     {
       get { return type; }

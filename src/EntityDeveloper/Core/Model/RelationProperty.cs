@@ -96,7 +96,7 @@ namespace EntityDeveloper
     }
 
     [Browsable(false)]
-    public BaseClass RelationClass
+    public virtual BaseClass RelationClass
     {
       get { return relationClass; }
       set
@@ -108,6 +108,14 @@ namespace EntityDeveloper
           SendPropertyChanged("RelationClass");
         }
       }
+    }
+
+    // Sets the end's class without change notification (while a model file is read).
+    [Browsable(false)]
+    public BaseClass InternalRelationClass
+    {
+      get { return relationClass; }
+      set { relationClass = value; }
     }
 
     // The class that holds this end as its navigation property: the end's own class (see

@@ -178,6 +178,12 @@ namespace EntityDeveloper
         cls.AddProperty(property);
     }
 
+    // Moves a relation property (an association end) into destClass; the model alone keeps no
+    // mapping of it, so an ORM that maps association ends moves them.
+    protected virtual void MoveRelationProperty(RelationProperty relationProperty, BaseClass destClass, Property parentProperty)
+    {
+    }
+
     protected virtual void MovePropertyMapping(Property baseProperty, Property destProperty, Property parentProperty)
     {
     }

@@ -56,6 +56,10 @@ namespace EntityDeveloper.UpdatingServices
       get { return journal; }
     }
 
+    // What an ORM's builder keeps between the steps of one update (for example the mappings of the
+    // foreign keys it drops).
+    public object Tag { get; set; }
+
     protected Vendor Vendor
     {
       get { return Services.GetVendor(model); }

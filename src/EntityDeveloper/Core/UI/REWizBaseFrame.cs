@@ -11,6 +11,13 @@ namespace EntityDeveloper
 
     public event EnabledCommitEventHandler EnabledAcceptChanged;
 
+    // Tells the wizard page whether Next may be pressed now.
+    protected void OnAcceptEnabledChanged(bool enabled)
+    {
+      if (EnabledAcceptChanged != null)
+        EnabledAcceptChanged(this, new EnabledAcceptEventArgs(enabled));
+    }
+
     public virtual bool OnActivate() { return true; }
     public virtual bool OnDeactivate() { return true; }
     public virtual void OnWizardClosing() { }

@@ -8,7 +8,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 
-using Class=EntityDeveloper.NHibernate.Class;
+using Class=EntityDeveloper.Class;
 
 #endregion
 // ReSharper disable CheckNamespace
