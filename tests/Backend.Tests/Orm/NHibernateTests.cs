@@ -59,5 +59,67 @@ namespace Backend.Tests.Orm
                 File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
             }
         }
+
+        // Import of mappings: an hbm.xml file becomes classes with their keys, properties and columns.
+        [Fact]
+        public void HbmXmlImports()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "nh_" + Guid.NewGuid().ToString("N") + ".hbm.xml");
+            try
+            {
+                File.WriteAllText(file,
+                    "<hibernate-mapping xmlns=\"urn:nhibernate-mapping-2.2\" namespace=\"Shop\" assembly=\"Shop\">" +
+                    "<class name=\"Customer\" table=\"customers\">" +
+                    "<id name=\"Id\" type=\"Int64\" column=\"customer_id\"><generator class=\"native\" /></id>" +
+                    "<property name=\"Name\" type=\"String\"><column name=\"name\" length=\"50\" not-null=\"true\" /></property>" +
+                    "</class></hibernate-mapping>");
+                HibernateContextModel model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+                HibernateActionProvider actions = (HibernateActionProvider)Services.GetActionProvider(model);
+                Assert.Empty(actions.ImportMappingFiles(new[] { file }).Childs);
+
+                HibernateClass customer = (HibernateClass)model.Classes.Single();
+                Assert.Equal("Customer", customer.Name);
+                Assert.Equal("customers", customer.Table);
+                HibernateProperty id = (HibernateProperty)customer.Properties.Single(p => p.PrimaryKey);
+                Assert.Equal(HibernateType.Int64, id.Type);
+                Assert.Equal("customer_id", id.Column.Name);
+                HibernateProperty name = (HibernateProperty)customer.Properties.Single(p => p.Name == "Name");
+                Assert.Equal(50, name.Column.Length);
+                Assert.True(name.Column.NotNull);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        // Import of mappings embedded in an assembly: its *.hbm.xml resources are read.
+        [Fact]
+        public void AssemblyMappingsImport()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "nh_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                string mapping = Path.Combine(folder, "Shop.Product.hbm.xml");
+                File.WriteAllText(mapping,
+                    "<hibernate-mapping xmlns=\"urn:nhibernate-mapping-2.2\"><class name=\"Product\">" +
+                    "<id name=\"Id\" type=\"Int32\" /><property name=\"Title\" type=\"String\" /></class></hibernate-mapping>");
+                System.CodeDom.Compiler.CompilerParameters options = new System.CodeDom.Compiler.CompilerParameters { OutputAssembly = Path.Combine(folder, "Shop.dll") };
+                options.EmbeddedResources.Add(mapping);
+                var results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(options, "namespace Shop { public class Product { public virtual int Id { get; set; } public virtual string Title { get; set; } } }");
+                Assert.Empty(results.Errors);
+
+                HibernateContextModel model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+                ((HibernateActionProvider)Services.GetActionProvider(model)).ImportMappingFiles(new[] { options.OutputAssembly });
+                Class product = model.Classes.Single();
+                Assert.Equal("Product", product.Name);
+                Assert.Equal(new[] { "Id", "Title" }, product.Properties.Select(p => p.Name));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

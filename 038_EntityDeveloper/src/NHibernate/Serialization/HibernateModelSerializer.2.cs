@@ -587,11 +587,14 @@ namespace EntityDeveloper.NHibernate.Serialization
 
             try
             {
+                // The attribute cases are those of ColumnAttributeReader.
+                ColumnAttributeReader attributeReader = new ColumnAttributeReader { Reader = reader, Column = column };
                 this.ReadAttributes(reader, delegate
                 {
                     switch (reader.LocalName)
                     {
                         default:
+                            attributeReader.ReadAttribute();
                             break;
                     }
                 });
