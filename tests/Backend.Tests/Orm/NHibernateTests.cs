@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Xml.Linq;
+using Backend.Tests.Core;
 using EntityDeveloper;
 using EntityDeveloper.NHibernate;
 using EntityDeveloper.Serialization;
@@ -119,6 +122,161 @@ namespace Backend.Tests.Orm
             finally
             {
                 Directory.Delete(folder, true);
+            }
+        }
+    }
+
+    // Database first (job 2): Update Model From Database makes a class of a table with its key, its
+    // columns mapped and their types, from SQLite, PostgreSQL and MariaDB on loopback.
+    [Collection("Program")]
+    public class NHibernateDatabaseTests : IClassFixture<PgSqlServer>, IClassFixture<MySqlServer>
+    {
+        private const string CreateTable = "CREATE TABLE Customers (Id INTEGER PRIMARY KEY, Name VARCHAR(50) NOT NULL)";
+        private static readonly PropertyInfo CanNext = typeof(WizardPage).GetProperty("CanNext", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+        private readonly PgSqlServer pgSql;
+        private readonly MySqlServer mySql;
+
+        public NHibernateDatabaseTests(PgSqlServer pgSql, MySqlServer mySql)
+        {
+            this.pgSql = pgSql;
+            this.mySql = mySql;
+        }
+
+        // Presses Next whenever the page allows it, until the wizard closes.
+        private static void ClickThrough(ContextModel model, UpdateWizardMode mode)
+        {
+            using (UpdateWizard wizard = new UpdateWizard(model, mode))
+            using (Timer timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += delegate
+                {
+                    if (wizard.Current != null && (bool)CanNext.GetValue(wizard.Current))
+                        wizard.Next();
+                };
+                timer.Start();
+                Assert.Equal(DialogResult.OK, wizard.ShowWizard());
+            }
+        }
+
+        private static string NewSQLiteDatabase(string dir, string sql)
+        {
+            string cs = "Data Source=" + Path.Combine(dir, "shop.db");
+            Vendor setup = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+            setup.Open();
+            using (var cmd = setup.Connection.CreateCommand())
+            {
+                cmd.CommandText = sql;
+                cmd.ExecuteNonQuery();
+            }
+            setup.Close();
+            return cs;
+        }
+
+        // Runs the wizard from the program's start and checks the class made of the table.
+        private static void UpdateModelFrom(string provider, string connectionString)
+        {
+            ShellRunner.Run(main =>
+            {
+                HibernateContextModel model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+                model.Connection.ProviderName = provider;
+                model.Connection.ConnectionString = connectionString;
+                ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
+                HibernateClass customer = (HibernateClass)model.Classes.Single();
+                Assert.Equal("customers", customer.Table.ToLowerInvariant());
+                HibernateProperty id = (HibernateProperty)customer.Properties.Single(p => p.PrimaryKey);
+                Assert.Equal("id", id.Column.Name.ToLowerInvariant());
+                HibernateProperty name = (HibernateProperty)customer.Properties.Single(p => !p.PrimaryKey);
+                Assert.Equal(HibernateType.String, name.Type);
+                Assert.Equal(50, name.Column.Length);
+            });
+        }
+
+        [Fact]
+        public void UpdateModelFromSQLite()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "nh_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                UpdateModelFrom(ProvidersManager.SQLiteDPInvariantName, NewSQLiteDatabase(dir, CreateTable));
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void UpdateModelFromPgSql()
+        {
+            Vendor vendor = pgSql.NewDatabase(CreateTable);
+            vendor.Close();
+            UpdateModelFrom(ProvidersManager.NPgSQLInvariantName, vendor.ConnectionString);
+        }
+
+        [Fact]
+        public void UpdateModelFromMariaDb()
+        {
+            Vendor vendor = mySql.NewDatabase(CreateTable);
+            vendor.Close();
+            UpdateModelFrom(ProvidersManager.MySQLConnectorNETInvariantName, vendor.ConnectionString);
+        }
+
+        // Model first (job 3): Update Database From Model creates the table of a new class with its
+        // key and columns.
+        [Fact]
+        public void UpdateSQLiteFromModel()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "nh_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string cs = NewSQLiteDatabase(dir, "CREATE TABLE Other (Id INTEGER PRIMARY KEY)");
+                ShellRunner.Run(main =>
+                {
+                    HibernateContextModel model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = cs;
+                    Class order = model.CreateNewClass();
+                    model.AddClass(order);
+                    order.Name = "Orders";
+                    Property id = model.CreateNewProperty();
+                    order.AddProperty(id);
+                    id.Name = "Id";
+                    id.Type = HibernateType.Int32;
+                    id.PrimaryKey = true;
+                    Property title = model.CreateNewProperty();
+                    order.AddProperty(title);
+                    title.Name = "Title";
+                    title.Type = HibernateType.String;
+                    ClickThrough(model, UpdateWizardMode.UpdateToDatabase);
+                });
+                Vendor vendor = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+                vendor.Open();
+                try
+                {
+                    var columns = new System.Collections.Generic.List<string>();
+                    using (var cmd = vendor.Connection.CreateCommand())
+                    {
+                        cmd.CommandText = "SELECT name, pk FROM pragma_table_info('Orders')";
+                        using (var reader = cmd.ExecuteReader())
+                            while (reader.Read())
+                                columns.Add(reader.GetString(0) + (reader.GetInt64(1) > 0 ? " (key)" : ""));
+                    }
+                    Assert.Equal(new[] { "Id (key)", "Title" }, columns);
+                }
+                finally
+                {
+                    vendor.Close();
+                }
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                Directory.Delete(dir, true);
             }
         }
     }
