@@ -5,7 +5,9 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Backend.Tests.Core;
+using Devart.Shell;
 using EntityDeveloper;
+using EntityDeveloper.Project;
 using EntityDeveloper.NHibernate;
 using EntityDeveloper.Serialization;
 using Xunit;
@@ -122,6 +124,33 @@ namespace Backend.Tests.Orm
             finally
             {
                 Directory.Delete(folder, true);
+            }
+        }
+
+        // Model > Validate (job 4) in the running program: a class without a key is an error.
+        [Fact]
+        public void ValidateListsModelErrors()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "nh_" + Guid.NewGuid().ToString("N") + ".hbml");
+            try
+            {
+                ShellRunner.Run(mainForm =>
+                {
+                    HibernateContextModel model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+                    model.FullFileName = file;
+                    Class order = model.CreateNewClass();
+                    model.AddClass(order);
+                    order.Name = "Order";
+                    ModelProjectManager.Current.CreateProject(file, model, false).CreateDiagram("ShopDiagram", model.Classes.ToList(), true);
+                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Validate", "EdModelCommands", null));
+                    IErrorListService errors = ServiceManager.ErrorList;
+                    Assert.Contains(Enumerable.Range(0, errors.Count).Select(i => errors[i]), e => e.Category == ErrorCategory.Error && e.Description == "Class 'Order' has no primary key.");
+                    ServiceManager.Documents.CloseDocuments(null, Devart.Shell.SaveOptions.NoSave);
+                });
+            }
+            finally
+            {
+                File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
             }
         }
     }
