@@ -34,7 +34,10 @@ namespace EntityDeveloper
 		CollectionFunction,
 		InlineTableValuedFunction,
 		Pipelined = PipelinedFunction,
-		Scalar = ScalarValuedFunction
+		Scalar = ScalarValuedFunction,
+		Procedure = StoredProcedure,
+		TableValued = TableValuedFunction,
+		DataTable = InlineTableValuedFunction
 	}
 	#endregion	
 }

@@ -10,5 +10,7 @@ namespace EntityDeveloper
 		InputOutput = 3,
 		// The value a function returns, where a server reports it as a parameter.
 		ReturnValue = 6,
+		In = Input,
+		Out = Output,
 	}
 }

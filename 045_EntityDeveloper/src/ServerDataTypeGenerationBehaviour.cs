@@ -22,5 +22,8 @@ namespace EntityDeveloper
 		// What the LINQ plug-ins ask for a model-first column and for a procedure parameter.
 		ForModelFirst = GenerateDimensions | GenerateDetails,
 		ForProcedureParameter = GenerateDimensions,
+		// Spellings the NHibernate plug-in uses for a new column's full type name.
+		CreateNew = GenerateDimensions,
+		CheckSequenceNotExist = GenerateDimensions,
 	}
 }

@@ -61,7 +61,9 @@ namespace EntityDeveloper
         Unchanged,
         // The EntityDAC plug-in's spellings of no modifier.
         Default = None,
-        Normal = None
+        Normal = None,
+        // The NHibernate plug-in's spelling for an association end that keeps its default (override).
+        Inherited = Override
     }
 
     /// <summary>
@@ -98,7 +100,16 @@ namespace EntityDeveloper
         TablePerClassHierarchy = TPH,
         // TPH whose base class is left out of the context's entity sets.
         TablePerHierarchyContextWithoutEntity,
-        Tpt = TPT
+        Tpt = TPT,
+        // Spellings the NHibernate plug-in uses: subclass with a discriminator (TPH), joined-subclass (TPT), union-subclass (TPC).
+        Standard = TPH,
+        Descriminator = TPH,
+        Discriminator = TPH,
+        SingleTable = TPH,
+        SeparateTables = TPT,
+        JoinedSubclass = TPT,
+        TablePerClass = TPC,
+        TablePerConcreteClass = TPC
     }
 
     public enum MethodType
@@ -163,7 +174,12 @@ namespace EntityDeveloper
         ZeroOrMany = Many,
         ZeroOrMore = Many,
         // The LINQ plug-ins' spelling of ZeroOrOne.
-        Optional = ZeroOrOne
+        Optional = ZeroOrOne,
+        // Spellings the NHibernate plug-in uses: a collection end (0..*), an optional end (0..1).
+        Zero = Many,
+        Many2Many = Many,
+        ZeroOne = ZeroOrOne,
+        One2Many = OneToMany
     }
 
     public enum Cardinality
@@ -269,7 +285,9 @@ namespace EntityDeveloper
         Link,
         Copy,
         Generate,
-        Add
+        Add,
+        // The NHibernate plug-in's spelling of Add.
+        Automatic = Add
     }
 
     public enum NameCase
@@ -380,7 +398,12 @@ namespace EntityDeveloper
         Linq = LINQ,
         Sql = Text,
         Regular = Text,
-        EntitySql
+        EntitySql,
+        // The NHibernate plug-in's kinds: an HQL query, a stateless-session query, a query run as generated code.
+        HQL,
+        Stateless,
+        LinqPad,
+        NormalQuery = LINQ
     }
 
     /// <summary>
@@ -394,7 +417,9 @@ namespace EntityDeveloper
         AlreadyOpenRawTypesOnly,
         EntityFrameworkCore,
         // Runs the query through compiled code (the LINQ plug-ins' execution).
-        CodeExecution
+        CodeExecution,
+        // The NHibernate plug-in: the query runs on the model's metadata (mappings compiled with the query).
+        Metadata
     }
 
     public enum ValidationErrorSerevity

@@ -58,5 +58,15 @@ namespace EntityDeveloper.UpdatingServices
 		// The caption and semantic type that the LINQ plug-ins compare beside the elements above.
 		Caption = 0x200000,
 		SemanticType = 0x400000,
+		DataTypeChanged = ServerDataType,
+		IsUnicodeChanged = Unicode,
+		PrecisionChanged = Precision,
+		ScaleChanged = Scale,
+		MaxLenghtChanged = MaxLength,
+		DefaultValueChanged = DefaultValue,
+		ColNameChanged = Name,
+		// The column moved to another table of the model (TableNameChanged) or of the database (DbTableNameChanged).
+		TableNameChanged = 0x800000,
+		DbTableNameChanged = 0x1000000,
 	}
 }

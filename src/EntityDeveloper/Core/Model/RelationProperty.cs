@@ -96,7 +96,7 @@ namespace EntityDeveloper
     }
 
     [Browsable(false)]
-    public BaseClass RelationClass
+    public virtual BaseClass RelationClass
     {
       get { return relationClass; }
       set

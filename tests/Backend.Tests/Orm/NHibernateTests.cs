@@ -1,0 +1,312 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Backend.Tests.Core;
+using Devart.Shell;
+using EntityDeveloper;
+using EntityDeveloper.Project;
+using EntityDeveloper.NHibernate;
+using EntityDeveloper.Serialization;
+using Xunit;
+
+namespace Backend.Tests.Orm
+{
+    // Job 1 of the NHibernate plug-in (part 038, assembly EntityDeveloper.Orm.NHibernate): the descriptor
+    // the program's configuration names for "NHibernate" makes a model that is saved as .hbml (a
+    // hibernate-mapping document, with its settings file) and opens back with its class, key and
+    // properties.
+    [Collection("Program")]
+    public class NHibernateTests
+    {
+        [Fact]
+        public void ModelSavesAndOpens()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "nh_" + Guid.NewGuid().ToString("N") + ".hbml");
+            try
+            {
+                XDocument config = XDocument.Load(typeof(EdGenericConfiguration).Assembly.Location + ".config");
+                string typeName = config.Root.Element(EdGenericConfiguration.SectionName).Element("ormProviders").Elements("add")
+                    .Single(e => (string)e.Attribute("name") == "NHibernate").Attribute("type").Value;
+                HibernateModelDescriptor descriptor = (HibernateModelDescriptor)Activator.CreateInstance(Type.GetType(typeName, true), true);
+                Assert.Contains(".hbml", descriptor.FileExtensions);
+                HibernateContextModel model = (HibernateContextModel)descriptor.CreateContextModel();
+                Class order = model.CreateNewClass();
+                model.AddClass(order);
+                order.Name = "Order";
+                Property id = model.CreateNewProperty();
+                order.AddProperty(id);
+                id.Name = "Id";
+                id.Type = HibernateType.Int32;
+                id.PrimaryKey = true;
+                Property number = model.CreateNewProperty();
+                order.AddProperty(number);
+                number.Name = "Number";
+                number.Type = HibernateType.String;
+                Services.GetModelSerializer(model).Save(file);
+                Assert.Contains("<class name=\"Order\"", File.ReadAllText(file));
+
+                HibernateContextModel loaded = (HibernateContextModel)descriptor.CreateContextModel();
+                Services.GetModelSerializer(loaded).Load(file);
+                Assert.Equal(file, loaded.FullFileName);
+                Class orderLoaded = loaded.Classes.Single(c => c.Name == "Order");
+                Assert.Equal(order.Guid, orderLoaded.Guid);
+                Property idLoaded = orderLoaded.Properties.Single(p => p.PrimaryKey);
+                Assert.Equal("Id", idLoaded.Name);
+                Assert.Equal(HibernateType.Int32, idLoaded.Type);
+                Assert.Equal(HibernateType.String, orderLoaded.Properties.Single(p => p.Name == "Number").Type);
+            }
+            finally
+            {
+                File.Delete(file);
+                File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
+            }
+        }
+
+        // Import of mappings: an hbm.xml file becomes classes with their keys, properties and columns.
+        [Fact]
+        public void HbmXmlImports()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "nh_" + Guid.NewGuid().ToString("N") + ".hbm.xml");
+            try
+            {
+                File.WriteAllText(file,
+                    "<hibernate-mapping xmlns=\"urn:nhibernate-mapping-2.2\" namespace=\"Shop\" assembly=\"Shop\">" +
+                    "<class name=\"Customer\" table=\"customers\">" +
+                    "<id name=\"Id\" type=\"Int64\" column=\"customer_id\"><generator class=\"native\" /></id>" +
+                    "<property name=\"Name\" type=\"String\"><column name=\"name\" length=\"50\" not-null=\"true\" /></property>" +
+                    "</class></hibernate-mapping>");
+                HibernateContextModel model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+                HibernateActionProvider actions = (HibernateActionProvider)Services.GetActionProvider(model);
+                Assert.Empty(actions.ImportMappingFiles(new[] { file }).Childs);
+
+                HibernateClass customer = (HibernateClass)model.Classes.Single();
+                Assert.Equal("Customer", customer.Name);
+                Assert.Equal("customers", customer.Table);
+                HibernateProperty id = (HibernateProperty)customer.Properties.Single(p => p.PrimaryKey);
+                Assert.Equal(HibernateType.Int64, id.Type);
+                Assert.Equal("customer_id", id.Column.Name);
+                HibernateProperty name = (HibernateProperty)customer.Properties.Single(p => p.Name == "Name");
+                Assert.Equal(50, name.Column.Length);
+                Assert.True(name.Column.NotNull);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        // Import of mappings embedded in an assembly: its *.hbm.xml resources are read.
+        [Fact]
+        public void AssemblyMappingsImport()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "nh_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                string mapping = Path.Combine(folder, "Shop.Product.hbm.xml");
+                File.WriteAllText(mapping,
+                    "<hibernate-mapping xmlns=\"urn:nhibernate-mapping-2.2\"><class name=\"Product\">" +
+                    "<id name=\"Id\" type=\"Int32\" /><property name=\"Title\" type=\"String\" /></class></hibernate-mapping>");
+                System.CodeDom.Compiler.CompilerParameters options = new System.CodeDom.Compiler.CompilerParameters { OutputAssembly = Path.Combine(folder, "Shop.dll") };
+                options.EmbeddedResources.Add(mapping);
+                var results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(options, "namespace Shop { public class Product { public virtual int Id { get; set; } public virtual string Title { get; set; } } }");
+                Assert.Empty(results.Errors);
+
+                HibernateContextModel model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+                ((HibernateActionProvider)Services.GetActionProvider(model)).ImportMappingFiles(new[] { options.OutputAssembly });
+                Class product = model.Classes.Single();
+                Assert.Equal("Product", product.Name);
+                Assert.Equal(new[] { "Id", "Title" }, product.Properties.Select(p => p.Name));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        // Model > Validate (job 4) in the running program: a class without a key is an error.
+        [Fact]
+        public void ValidateListsModelErrors()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "nh_" + Guid.NewGuid().ToString("N") + ".hbml");
+            try
+            {
+                ShellRunner.Run(mainForm =>
+                {
+                    HibernateContextModel model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+                    model.FullFileName = file;
+                    Class order = model.CreateNewClass();
+                    model.AddClass(order);
+                    order.Name = "Order";
+                    ModelProjectManager.Current.CreateProject(file, model, false).CreateDiagram("ShopDiagram", model.Classes.ToList(), true);
+                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Validate", "EdModelCommands", null));
+                    IErrorListService errors = ServiceManager.ErrorList;
+                    Assert.Contains(Enumerable.Range(0, errors.Count).Select(i => errors[i]), e => e.Category == ErrorCategory.Error && e.Description == "Class 'Order' has no primary key.");
+                    ServiceManager.Documents.CloseDocuments(null, Devart.Shell.SaveOptions.NoSave);
+                });
+            }
+            finally
+            {
+                File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
+            }
+        }
+    }
+
+    // Database first (job 2): Update Model From Database makes a class of a table with its key, its
+    // columns mapped and their types, from SQLite, PostgreSQL and MariaDB on loopback.
+    [Collection("Program")]
+    public class NHibernateDatabaseTests : IClassFixture<PgSqlServer>, IClassFixture<MySqlServer>
+    {
+        private const string CreateTable = "CREATE TABLE Customers (Id INTEGER PRIMARY KEY, Name VARCHAR(50) NOT NULL)";
+        private static readonly PropertyInfo CanNext = typeof(WizardPage).GetProperty("CanNext", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+        private readonly PgSqlServer pgSql;
+        private readonly MySqlServer mySql;
+
+        public NHibernateDatabaseTests(PgSqlServer pgSql, MySqlServer mySql)
+        {
+            this.pgSql = pgSql;
+            this.mySql = mySql;
+        }
+
+        // Presses Next whenever the page allows it, until the wizard closes.
+        private static void ClickThrough(ContextModel model, UpdateWizardMode mode)
+        {
+            using (UpdateWizard wizard = new UpdateWizard(model, mode))
+            using (Timer timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += delegate
+                {
+                    if (wizard.Current != null && (bool)CanNext.GetValue(wizard.Current))
+                        wizard.Next();
+                };
+                timer.Start();
+                Assert.Equal(DialogResult.OK, wizard.ShowWizard());
+            }
+        }
+
+        private static string NewSQLiteDatabase(string dir, string sql)
+        {
+            string cs = "Data Source=" + Path.Combine(dir, "shop.db");
+            Vendor setup = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+            setup.Open();
+            using (var cmd = setup.Connection.CreateCommand())
+            {
+                cmd.CommandText = sql;
+                cmd.ExecuteNonQuery();
+            }
+            setup.Close();
+            return cs;
+        }
+
+        // Runs the wizard from the program's start and checks the class made of the table.
+        private static void UpdateModelFrom(string provider, string connectionString)
+        {
+            ShellRunner.Run(main =>
+            {
+                HibernateContextModel model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+                model.Connection.ProviderName = provider;
+                model.Connection.ConnectionString = connectionString;
+                ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
+                HibernateClass customer = (HibernateClass)model.Classes.Single();
+                Assert.Equal("customers", customer.Table.ToLowerInvariant());
+                HibernateProperty id = (HibernateProperty)customer.Properties.Single(p => p.PrimaryKey);
+                Assert.Equal("id", id.Column.Name.ToLowerInvariant());
+                HibernateProperty name = (HibernateProperty)customer.Properties.Single(p => !p.PrimaryKey);
+                Assert.Equal(HibernateType.String, name.Type);
+                Assert.Equal(50, name.Column.Length);
+            });
+        }
+
+        [Fact]
+        public void UpdateModelFromSQLite()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "nh_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                UpdateModelFrom(ProvidersManager.SQLiteDPInvariantName, NewSQLiteDatabase(dir, CreateTable));
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void UpdateModelFromPgSql()
+        {
+            Vendor vendor = pgSql.NewDatabase(CreateTable);
+            vendor.Close();
+            UpdateModelFrom(ProvidersManager.NPgSQLInvariantName, vendor.ConnectionString);
+        }
+
+        [Fact]
+        public void UpdateModelFromMariaDb()
+        {
+            Vendor vendor = mySql.NewDatabase(CreateTable);
+            vendor.Close();
+            UpdateModelFrom(ProvidersManager.MySQLConnectorNETInvariantName, vendor.ConnectionString);
+        }
+
+        // Model first (job 3): Update Database From Model creates the table of a new class with its
+        // key and columns.
+        [Fact]
+        public void UpdateSQLiteFromModel()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "nh_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string cs = NewSQLiteDatabase(dir, "CREATE TABLE Other (Id INTEGER PRIMARY KEY)");
+                ShellRunner.Run(main =>
+                {
+                    HibernateContextModel model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = cs;
+                    Class order = model.CreateNewClass();
+                    model.AddClass(order);
+                    order.Name = "Orders";
+                    Property id = model.CreateNewProperty();
+                    order.AddProperty(id);
+                    id.Name = "Id";
+                    id.Type = HibernateType.Int32;
+                    id.PrimaryKey = true;
+                    Property title = model.CreateNewProperty();
+                    order.AddProperty(title);
+                    title.Name = "Title";
+                    title.Type = HibernateType.String;
+                    ClickThrough(model, UpdateWizardMode.UpdateToDatabase);
+                });
+                Vendor vendor = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+                vendor.Open();
+                try
+                {
+                    var columns = new System.Collections.Generic.List<string>();
+                    using (var cmd = vendor.Connection.CreateCommand())
+                    {
+                        cmd.CommandText = "SELECT name, pk FROM pragma_table_info('Orders')";
+                        using (var reader = cmd.ExecuteReader())
+                            while (reader.Read())
+                                columns.Add(reader.GetString(0) + (reader.GetInt64(1) > 0 ? " (key)" : ""));
+                    }
+                    Assert.Equal(new[] { "Id (key)", "Title" }, columns);
+                }
+                finally
+                {
+                    vendor.Close();
+                }
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                Directory.Delete(dir, true);
+            }
+        }
+    }
+}
