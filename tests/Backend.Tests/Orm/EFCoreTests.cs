@@ -4,11 +4,13 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Backend.Tests.Core;
 using Devart.Shell;
 using EntityDeveloper;
 using EntityDeveloper.EntityFrameworkCore;
 using EntityDeveloper.EntityFrameworkCore.Configuration;
+using EntityDeveloper.NetShell;
 using EntityDeveloper.Project;
 using EntityDeveloper.Serialization;
 using EntityDeveloper.UpdatingServices;
@@ -25,10 +27,25 @@ namespace Backend.Tests.Orm
         [Fact]
         public void ProgramConfigurationReachesThePlugin()
         {
+            WithProgramConfiguration(ReadProgramConfiguration);
+        }
+
+        // Runs in a domain of the program's own: its config as the build installs it with this copy of the
+        // program (the EF Core folder is the one beside it).
+        private static void WithProgramConfiguration(CrossAppDomainDelegate run)
+        {
             string exe = typeof(EdGenericConfiguration).Assembly.Location;
-            AppDomain domain = AppDomain.CreateDomain("program", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = exe + ".config" });
-            try { domain.DoCallBack(ReadProgramConfiguration); }
-            finally { AppDomain.Unload(domain); }
+            string config = Path.Combine(Path.GetTempPath(), "efcore_" + Guid.NewGuid().ToString("N") + ".config");
+            XDocument document = XDocument.Load(exe + ".config");
+            document.Root.Element("entityDeveloper").Element("EFCore").SetAttributeValue("core-assemblies-path", Path.Combine(Path.GetDirectoryName(exe), "EFCore"));
+            document.Save(config);
+            AppDomain domain = AppDomain.CreateDomain("program", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = config });
+            try { domain.DoCallBack(run); }
+            finally
+            {
+                AppDomain.Unload(domain);
+                File.Delete(config);
+            }
         }
 
         private static void ReadProgramConfiguration()
@@ -310,6 +327,72 @@ namespace Backend.Tests.Orm
                 GC.WaitForPendingFinalizers();
                 try { Directory.Delete(dir, true); } catch (IOException) { }
             }
+        }
+
+        // Job 6: Preview Data on an entity class runs its LINQ query through EF Core 3.1, read from the folder the
+        // program's config section entityDeveloper/EFCore names, against SQLite: the grid shows the rows, the SQL page what EF Core ran.
+        [Fact]
+        public void PreviewDataRunsThroughEFCore31()
+        {
+            WithProgramConfiguration(PreviewData);
+        }
+
+        // (The program's exception types don't cross to the test's domain: a failure comes back as text.)
+        private static void PreviewData()
+        {
+            try { PreviewClass(); }
+            catch (Exception e) { throw new Exception(e.ToString()); }
+        }
+
+        private static void PreviewClass()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "efc6_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string cs = NewSQLiteDatabase(dir, "CREATE TABLE Orders (Id INTEGER PRIMARY KEY, Note TEXT NOT NULL); INSERT INTO Orders VALUES (1, 'first'), (2, 'second')");
+                ShellRunner.Run(main =>
+                {
+                    EntityModelDescriptor descriptor = new EntityModelDescriptor();
+                    EntityContextModel model = (EntityContextModel)descriptor.CreateContextModel();
+                    model.Name = "ShopContext";
+                    model.FullFileName = Path.Combine(dir, "Shop.efml");
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = cs;
+                    Class order = model.CreateNewClass();
+                    model.AddClass(order);
+                    order.Name = "Order";
+                    order.EntitySet = "Orders";
+                    foreach (var p in new[] { Tuple.Create("Id", EntityDataType.Int32), Tuple.Create("Note", EntityDataType.String) })
+                    {
+                        Property property = model.CreateNewProperty();
+                        order.AddProperty(property);
+                        property.Name = p.Item1;
+                        property.Type = p.Item2;
+                        property.PrimaryKey = p.Item1 == "Id";
+                    }
+                    PredefinedTemplateDescriptor template = descriptor.GetPredefinedTemplates().Single(t => t.Name == descriptor.GetDefaultTemplateName(ModelLanguage.CS));
+                    model.Settings.Templates.Add(new ModelTemplate(template.Name, TemplateType.Predefined, model) { TemplateText = template.TemplateText });
+                    ModelProjectManager.Current.CreateProject(model.FullFileName, model, false).CreateDiagram("Shop", model.Classes.ToList(), true);
+
+                    model.GetDialogProvider().ShowClassPreviewData(order);
+                    Control frame = (Control)ServiceManager.Documents.OfType<PreviewDataDocument>().Single().Views[0].Control;
+                    var rows = ((BindingSource)Find<DevExpress.XtraGrid.GridControl>(frame).DataSource).Cast<object>();
+                    Assert.Equal(new[] { "first", "second" }, rows.Select(r => (string)r.GetType().GetProperty("Note").GetValue(r)));
+                    Assert.Contains("FROM \"Orders\"", Find<TextBox>(frame).Text);
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        private static T Find<T>(Control parent) where T : Control
+        {
+            return parent as T ?? parent.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(c => c != null);
         }
 
         private static DbTable Table(string cs, string name)
