@@ -252,7 +252,6 @@ namespace EntityDeveloper
 		ed_EFCore_s_editmodelgenerationrules = 7035,
 		ed_EFCore_s_editmodeldefaultsettings = 7036,
 		F77 = 7037,
-<<<<<<< HEAD
 
 		// EntityDAC editors and model settings pages.
 		EntityDac_class_properties = 8002,
@@ -267,7 +266,6 @@ namespace EntityDeveloper
 		dialogFrame_ModelSettingsSynchronizationFrame = 8304,
 		dialogFrame_ModelSettingsAdvancedDatabaseRulesFrame = 8305,
 		dialogFrame_ModelSettingsAdvancedDefaultsSettingsFrame = 8306,
-=======
 		// Pages and dialogs of the NHibernate plug-in.
 		HIBERNATE_COMPLEX_TYPES_MODEL_DLG = 7100,
 		HibernateClassFrame = 7101,
@@ -286,7 +284,6 @@ namespace EntityDeveloper
 		re_MigratePropertiesHBDlg = 7114,
 		re_ModelFirstNamingRulesDBPage = 7115,
 		re_SynchronizationDBPage = 7116,
->>>>>>> wt-nh38
 	}
 
 }
