@@ -145,15 +145,15 @@ namespace EntityDeveloper.DataAccess
       set { Change(ref fixedLength, value, "FixedLength"); }
     }
 
-    // The name the column gets when it has none of its own: a table-per-type key column is named
-    // by the inheritance, a foreign key column of a relation by the foreign key rule, a column of
-    // a complex type member by the complex member rule, a discriminator by its class's table;
-    // otherwise the property's default column name.
+    // The name the column gets when it has none of its own: a discriminator by the model-first
+    // discriminator rule of its class, a table-per-type key column by the inheritance, a foreign
+    // key column of a relation by the foreign key rule, a column of a complex type member by the
+    // complex member rule; otherwise the property's default column name.
     public string GetKeyedColumnName(PropertyMappingKey key)
     {
       DataAccessDiscriminator discriminator = Owner as DataAccessDiscriminator;
       if (discriminator != null)
-        return "Discriminator";
+        return discriminator.Owner.Model == null ? Name : discriminator.Owner.Model.Settings.ModelFirstSettings.GetTPHDiscriminatorColumnName(discriminator.Owner.Name);
       PropertyMappingValue mapping = Owner as PropertyMappingValue;
       if (mapping == null)
         return Name;

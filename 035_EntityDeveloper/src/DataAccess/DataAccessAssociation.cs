@@ -157,13 +157,13 @@ namespace EntityDeveloper.DataAccess
 
 		/// <summary>
 		/// Maps the two end multiplicities to a cardinality. Parent One and Child Many gives
-		/// None (one-to-many). Parent Many and Child Many gives ManyToMany. Parent
-		/// Many and Child One also gives None. Any pairing not matched here falls back to
-		/// None.
+		/// OneToMany. Parent Many and Child Many gives ManyToMany. Parent
+		/// Many and Child One also gives OneToMany. Any pairing not matched here falls back to
+		/// OneToMany.
 		/// </summary>
 		internal Cardinality GetCardinality()
 		{
-			Cardinality cardinality = Cardinality.None;
+			Cardinality cardinality = Cardinality.OneToMany;
 			if (Parent.Multiplicity == Multiplicity.One || Parent.Multiplicity == Multiplicity.ZeroOrOne)
 			{
 				if (Child.Multiplicity == Multiplicity.One || Child.Multiplicity == Multiplicity.ZeroOrOne)
@@ -363,9 +363,9 @@ namespace EntityDeveloper.DataAccess
 				}
 			}
 
-			// Only checked when the cardinality is None, that is when at least one end is
+			// Only checked when the cardinality is OneToMany, that is when at least one end is
 			// single-valued and the other is not many-to-many.
-			if (GetCardinality() == Cardinality.None && Parent.RelationClass != null)
+			if (GetCardinality() == Cardinality.OneToMany && Parent.RelationClass != null)
 			{
 				if (!Parent.RelationClass.AllProperties.Where(p => p.PrimaryKey).All(IsParentKeyProperty))
 				{

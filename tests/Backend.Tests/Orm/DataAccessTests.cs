@@ -484,11 +484,21 @@ namespace Backend.Tests.Orm
                     Edit(() => dialogs.ShowMethodEditor(method, true, false), f => Enter(f, "tbMethodName", "LoadOrders"));
                     Assert.Equal("LoadOrders", method.Name);
 
+                    // A one-to-many association made many-to-many in its editor: both ends become Many.
                     DataAccessAssociation association = (DataAccessAssociation)model.CreateNewAssociation();
                     association.Parent.RelationClass = customer;
                     association.Child.RelationClass = order;
-                    Edit(() => dialogs.ShowAssociationEditor(association, true), f => Enter(f, "tbName1", "Orders"));
+                    association.Child.Multiplicity = Multiplicity.Many;
+                    association.Name = "Customer_Order";
+                    Edit(() => dialogs.ShowAssociationEditor(association, true), f =>
+                    {
+                        Enter(f, "tbName1", "Orders");
+                        ComboBox cardinality = Find<ComboBox>(f, "cbCardinality");
+                        Assert.Equal("OneToMany", cardinality.SelectedItem);
+                        cardinality.SelectedItem = "ManyToMany";
+                    });
                     Assert.Equal("Orders", association.Parent.Name);
+                    Assert.Equal(new[] { Multiplicity.Many, Multiplicity.Many }, new[] { association.Parent.Multiplicity, association.Child.Multiplicity });
 
                     Inheritance inheritance = model.CreateNewInheritance();
                     inheritance.BaseClass = customer;
@@ -527,6 +537,28 @@ namespace Backend.Tests.Orm
                 File.Delete(file);
                 File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
             }
+        }
+
+        // Job 7: a LINQ query on a Data Access model is generated and prepared up to loading the
+        // Telerik runtime, which is not installed here: the executor ends with its own message that
+        // names the missing assembly and where to configure it.
+        [Fact]
+        public void QueryStopsAtTheMissingRuntime()
+        {
+            ShellRunner.Run(main =>
+            {
+                DataAccessModelDescriptor descriptor = CreateDescriptor();
+                Assert.True(descriptor.IsQueryExecutionSupported);
+                DataAccessContextModel model = (DataAccessContextModel)descriptor.CreateContextModel();
+                model.Name = "ShopContext";
+                using (ModelQueryExecutor executor = Services.CreateQueryExecutor(model))
+                {
+                    executor.Query = "from o in context.Orders select o";
+                    executor.QueryType = QueryType.LINQ;
+                    EDApplicationException error = Assert.Throws<EDApplicationException>(() => executor.Execute());
+                    Assert.StartsWith("Could not find the assembly 'Telerik.OpenAccess.dll'. Specify the paths to the required assemblies in the EntityDeveloper.exe.config file.", error.Message);
+                }
+            });
         }
     }
 }
