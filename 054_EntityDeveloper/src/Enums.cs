@@ -105,10 +105,8 @@ namespace EntityDeveloper
         Standard = TPH,
         Descriminator = TPH,
         Discriminator = TPH,
-        SingleTable = TPH,
         SeparateTables = TPT,
         JoinedSubclass = TPT,
-        TablePerClass = TPC,
         TablePerConcreteClass = TPC
     }
 

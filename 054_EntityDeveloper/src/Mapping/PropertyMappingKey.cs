@@ -18,9 +18,6 @@ namespace EntityDeveloper.Mapping
 
         public PropertyMappingKey(IEnumerable<object> propertyPath) : this(propertyPath, null) {}
 
-        // The empty path: the property's own mapping.
-        public PropertyMappingKey() : this(null, null) {}
-
         public PropertyMappingKey(IEnumerable<object> propertyPath, object last)
         {
             var path = new List<object>();
