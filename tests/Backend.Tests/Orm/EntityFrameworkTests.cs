@@ -147,7 +147,7 @@ namespace Backend.Tests.Orm
                 });
 
                 string code = Path.Combine(dir, "ShopEntities.cs");
-                CompilerParameters options = new CompilerParameters { GenerateInMemory = false, OutputAssembly = Path.Combine(dir, "Shop.dll") };
+                CompilerParameters options = new CompilerParameters { GenerateInMemory = false, OutputAssembly = Path.Combine(dir, "EfShop.dll") };
                 options.ReferencedAssemblies.AddRange(new[] { "System.dll", "System.Core.dll", "System.Data.dll", "System.Runtime.Serialization.dll",
                     Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EntityFramework.dll") });
                 CompilerResults results;
