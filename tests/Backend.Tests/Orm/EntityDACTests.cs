@@ -243,6 +243,55 @@ namespace Backend.Tests.Orm
             }
         }
 
+        // Job 6 (in part): the class editor of the plug-in's dialog provider opens in the running
+        // program and keeps the change confirmed with OK.
+        [Fact]
+        public void ClassEditor_SavesItsChange()
+        {
+            ShellRunner.Run(main =>
+            {
+                ContextModel model = new EntityDacModelDescriptor().CreateContextModel();
+                model.Name = "Shop";
+                Class customer = model.CreateNewClass();
+                model.AddClass(customer);
+                customer.Name = "Customer";
+                ModelDialogProvider dialogs = Services.GetDialogProvider(model);
+
+                Func<Exception> answered = Confirm("tbName", "Client");
+                Assert.True(dialogs.ShowClassEditor(customer, false, false, false));
+                Assert.Null(answered());
+                Assert.Equal("Client", customer.Name);
+            });
+        }
+
+        // Once the editor shows, types the text into the named box and presses OK.
+        private static Func<Exception> Confirm(string box, string text)
+        {
+            Exception failure = null;
+            bool answered = false;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                System.Windows.Forms.Form form = System.Windows.Forms.Application.OpenForms.OfType<EntityDeveloper.EditorDialogs.ComponentEditorForm>().FirstOrDefault(f => f.Visible);
+                if (form == null)
+                    return;
+                timer.Dispose();
+                answered = true;
+                try
+                {
+                    System.Windows.Forms.Control edit = form.Controls.Find(box, true).Single();
+                    edit.Focus();
+                    edit.Text = text;
+                    // Leaving the box (to OK) writes the text through its binding.
+                    form.ValidateChildren();
+                    ((System.Windows.Forms.Button)form.Controls.Find("btOK", true).Single()).PerformClick();
+                }
+                catch (Exception ex) { failure = ex; form.Close(); }
+            };
+            timer.Start();
+            return () => failure ?? (answered ? null : new Exception("the editor was not shown"));
+        }
+
         internal static string ShopSql(string integer, string real)
         {
             return "CREATE TABLE customers (id " + integer + " PRIMARY KEY, name VARCHAR(50) NOT NULL);" +
