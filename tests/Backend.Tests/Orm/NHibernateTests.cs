@@ -153,6 +153,48 @@ namespace Backend.Tests.Orm
                 File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
             }
         }
+
+        // Model > Generate Code (job 5) in the running program with the "NHibernate C#" template:
+        // entity classes that compile and the model's hbm.xml mapping.
+        [Fact]
+        public void GenerateWritesClassesAndMapping()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "nh_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                ShellRunner.Run(mainForm =>
+                {
+                    HibernateModelDescriptor descriptor = new HibernateModelDescriptor();
+                    HibernateContextModel model = (HibernateContextModel)descriptor.CreateContextModel();
+                    model.Name = "Shop";
+                    model.FullFileName = Path.Combine(dir, "Shop.hbml");
+                    HibernateClass order = (HibernateClass)model.CreateNewClass();
+                    model.AddClass(order);
+                    order.Name = "Order";
+                    order.Namespace = "Shop";
+                    Property id = model.CreateNewProperty();
+                    order.AddProperty(id);
+                    id.Name = "Id";
+                    id.Type = HibernateType.Int32;
+                    id.PrimaryKey = true;
+                    PredefinedTemplateDescriptor template = descriptor.GetPredefinedTemplates().Single(t => t.Name == "NHibernate C#");
+                    model.Settings.Templates.Add(new ModelTemplate(template.Name, TemplateType.Predefined, model) { TemplateText = template.TemplateText });
+                    ModelProjectManager.Current.CreateProject(model.FullFileName, model, false).CreateDiagram("ShopDiagram", model.Classes.ToList(), true);
+                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
+                    ServiceManager.Documents.CloseDocuments(null, Devart.Shell.SaveOptions.NoSave);
+                });
+                var results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromFile(
+                    new System.CodeDom.Compiler.CompilerParameters { GenerateInMemory = true }, Path.Combine(dir, "Shop.cs"));
+                Assert.Empty(results.Errors);
+                Assert.NotNull(results.CompiledAssembly.GetType("Shop.Order").GetProperty("Id"));
+                Assert.Contains("<class name=\"Order\" namespace=\"Shop\"", File.ReadAllText(Path.Combine(dir, "Shop.hbm.xml")));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
     }
 
     // Database first (job 2): Update Model From Database makes a class of a table with its key, its
