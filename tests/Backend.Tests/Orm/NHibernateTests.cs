@@ -154,8 +154,9 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Model > Generate Code (job 5) in the running program with the "NHibernate C#" template:
-        // entity classes that compile and the model's hbm.xml mapping.
+        // Model > Generate Code (job 5) in the running program with the "NHibernate C#" and
+        // "Fluent NHibernate" templates: entity classes and fluent mappings that compile, and the
+        // model's hbm.xml mapping.
         [Fact]
         public void GenerateWritesClassesAndMapping()
         {
@@ -178,16 +179,20 @@ namespace Backend.Tests.Orm
                     id.Name = "Id";
                     id.Type = HibernateType.Int32;
                     id.PrimaryKey = true;
-                    PredefinedTemplateDescriptor template = descriptor.GetPredefinedTemplates().Single(t => t.Name == "NHibernate C#");
-                    model.Settings.Templates.Add(new ModelTemplate(template.Name, TemplateType.Predefined, model) { TemplateText = template.TemplateText });
+                    foreach (PredefinedTemplateDescriptor template in descriptor.GetPredefinedTemplates().Where(t => t.Name == "NHibernate C#" || t.Name == "NHibernate FluentMapping C#"))
+                        model.Settings.Templates.Add(new ModelTemplate(template.Name, TemplateType.Predefined, model) { TemplateText = template.TemplateText });
                     ModelProjectManager.Current.CreateProject(model.FullFileName, model, false).CreateDiagram("ShopDiagram", model.Classes.ToList(), true);
                     Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
                     ServiceManager.Documents.CloseDocuments(null, Devart.Shell.SaveOptions.NoSave);
                 });
-                var results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromFile(
-                    new System.CodeDom.Compiler.CompilerParameters { GenerateInMemory = true }, Path.Combine(dir, "Shop.cs"));
+                var options = new System.CodeDom.Compiler.CompilerParameters { GenerateInMemory = true };
+                options.ReferencedAssemblies.Add("System.Core.dll");
+                options.ReferencedAssemblies.Add(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FluentNHibernate.dll"));
+                options.ReferencedAssemblies.Add(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NHibernate.dll"));
+                var results = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromFile(options, Path.Combine(dir, "Shop.cs"), Path.Combine(dir, "ShopMapping.cs"));
                 Assert.Empty(results.Errors);
                 Assert.NotNull(results.CompiledAssembly.GetType("Shop.Order").GetProperty("Id"));
+                Assert.NotNull(results.CompiledAssembly.GetType("Shop.OrderMap"));
                 Assert.Contains("<class name=\"Order\" namespace=\"Shop\"", File.ReadAllText(Path.Combine(dir, "Shop.hbm.xml")));
             }
             finally
