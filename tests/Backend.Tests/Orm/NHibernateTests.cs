@@ -200,6 +200,101 @@ namespace Backend.Tests.Orm
                 Directory.Delete(dir, true);
             }
         }
+
+        // The NHibernate configuration settings of the model's properties (job 7) are kept in the
+        // model's settings file.
+        [Fact]
+        public void ConfigurationSettingsSaveAndOpen()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "nh_" + Guid.NewGuid().ToString("N") + ".hbml");
+            try
+            {
+                HibernateModelDescriptor descriptor = new HibernateModelDescriptor();
+                HibernateContextModel model = (HibernateContextModel)descriptor.CreateContextModel();
+                HibernateConfigurationSettings settings = ((HibernateModelSettings)model.Settings).ConfigurationSettings;
+                settings.ProxyFactory = HibernateConfigurationProxyFactory.LinFu;
+                settings.DialectClass = "NHibernate.Dialect.SQLiteDialect";
+                settings.ShowSQL = true;
+                Services.GetModelSerializer(model).Save(file);
+
+                HibernateContextModel loaded = (HibernateContextModel)descriptor.CreateContextModel();
+                Services.GetModelSerializer(loaded).Load(file);
+                HibernateConfigurationSettings loadedSettings = ((HibernateModelSettings)loaded.Settings).ConfigurationSettings;
+                Assert.Equal(HibernateConfigurationProxyFactory.LinFu, loadedSettings.ProxyFactory);
+                Assert.Equal("NHibernate.Dialect.SQLiteDialect", loadedSettings.DialectClass);
+                Assert.True(loadedSettings.ShowSQL);
+            }
+            finally
+            {
+                File.Delete(file);
+                File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
+            }
+        }
+
+        // Opens a dialog with show, lets change edit the form it shows and presses OK; the dialog
+        // must report the change as saved.
+        private static void Edit(Func<bool> show, Action<Form> change)
+        {
+            Exception failure = null;
+            Form edited = null;
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                if (form == null)
+                    return;
+                if (edited != null)
+                {
+                    failure = failure ?? new Exception("still open: " + form.Text);
+                    form.Close();
+                    return;
+                }
+                edited = form;
+                try
+                {
+                    change(form);
+                    form.Controls.Find("btOK", true).OfType<Button>().First().PerformClick();
+                }
+                catch (Exception ex) { failure = ex; form.Close(); }
+            };
+            timer.Start();
+            bool saved;
+            try { saved = show(); }
+            finally { timer.Dispose(); }
+            if (failure != null)
+                throw failure;
+            Assert.True(saved);
+        }
+
+        private static void Enter(Form form, string box, string text)
+        {
+            TextBox textBox = form.Controls.Find(box, true).OfType<TextBox>().First();
+            textBox.Focus();
+            textBox.Text = text;
+        }
+
+        // Editors of the dialog provider (job 7): the class editor opens on its class and saves what
+        // is edited in it.
+        [Fact]
+        public void ClassEditorSavesItsChanges()
+        {
+            ShellRunner.Run(main =>
+            {
+                HibernateContextModel model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+                ModelDialogProvider dialogs = Services.GetDialogProvider(model);
+                HibernateClass order = (HibernateClass)model.CreateNewClass();
+                model.AddClass(order);
+                order.Name = "Order";
+                HibernateProperty id = (HibernateProperty)model.CreateNewProperty();
+                order.AddProperty(id);
+                id.Name = "Id";
+                id.Type = HibernateType.Int32;
+                id.PrimaryKey = true;
+
+                Edit(() => dialogs.ShowClassEditor(order, true, false, false), f => Enter(f, "tbTable", "ORDERS"));
+                Assert.Equal("ORDERS", order.Table);
+            });
+        }
     }
 
     // Database first (job 2): Update Model From Database makes a class of a table with its key, its
