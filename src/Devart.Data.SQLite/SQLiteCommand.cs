@@ -49,6 +49,28 @@ namespace Devart.Data.SQLite
             return (SQLiteDataReader)ExecuteDbDataReader(behavior);
         }
 
+        // One page of the command's rows: startRowIndex rows skipped, at most maximumRows read (all when not positive),
+        // the bounds going as parameters of a LIMIT clause added for this execution.
+        protected DbDataReader ExecutePageReader(CommandBehavior behavior, int startRowIndex, int maximumRows)
+        {
+            string text = CommandText;
+            var limit = new SQLiteParameter("page_limit", maximumRows > 0 ? maximumRows : -1);
+            var offset = new SQLiteParameter("page_offset", startRowIndex);
+            CommandText = text.Trim().TrimEnd(';') + " LIMIT :page_limit OFFSET :page_offset";
+            Parameters.Add(limit);
+            Parameters.Add(offset);
+            try
+            {
+                return ExecuteDbDataReader(behavior);
+            }
+            finally
+            {
+                CommandText = text;
+                Parameters.Remove(limit);
+                Parameters.Remove(offset);
+            }
+        }
+
         protected override DbParameterCollectionBase CreateParameterCollection()
         {
             return new SQLiteParameterCollection();

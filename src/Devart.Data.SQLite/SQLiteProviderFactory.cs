@@ -6,11 +6,11 @@ using Devart.Common;
 namespace Devart.Data.SQLite
 {
     // The provider's factory; DbProviderFactories finds it by the invariant name Devart.Data.SQLite.
-    public sealed class SQLiteProviderFactory : DbProviderFactory
+    public class SQLiteProviderFactory : DbProviderFactory
     {
         public static readonly SQLiteProviderFactory Instance = new SQLiteProviderFactory();
 
-        private SQLiteProviderFactory()
+        protected SQLiteProviderFactory()
         {
         }
 

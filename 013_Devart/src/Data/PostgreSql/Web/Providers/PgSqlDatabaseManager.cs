@@ -4,6 +4,7 @@ using System.CodeDom.Compiler;
 using System.Data;
 using System.Data.Common;
 using System.Security.Cryptography;
+using Devart.Common.Web.Providers;
 
 namespace Devart.Data.PostgreSql.Web.Providers
 {

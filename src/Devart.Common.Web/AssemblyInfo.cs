@@ -1,0 +1,6 @@
+using System.Runtime.CompilerServices;
+
+// The provider assemblies override the database manager's internal schema look-ups.
+[assembly: InternalsVisibleTo("Devart.Data.PostgreSql.Web")]
+[assembly: InternalsVisibleTo("Devart.Data.MySql.Web")]
+[assembly: InternalsVisibleTo("Devart.Data.SQLite.Web")]
