@@ -4,3 +4,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Devart.Data.PostgreSql.Web")]
 [assembly: InternalsVisibleTo("Devart.Data.MySql.Web")]
 [assembly: InternalsVisibleTo("Devart.Data.SQLite.Web")]
+// The tests join the extended providers to a database as WebSecurity.InitializeDatabaseConnection does, without a site's configuration.
+[assembly: InternalsVisibleTo("Backend.Tests")]

@@ -23,24 +23,10 @@ namespace Devart.Common.Web.Identity
 
         public abstract DbConnection CreateConnection();
 
+        // A table or column name as the SQL of the stores writes it.
         protected virtual string QuoteIfNeed(string name)
         {
             return name;
-        }
-
-        // An open connection to the database.
-        public DbConnection OpenConnection()
-        {
-            DbConnection connection = CreateConnection();
-            connection.ConnectionString = ConnectionString;
-            connection.Open();
-            return connection;
-        }
-
-        // A table's name as the SQL of the stores writes it: quoted where needed, with the schema when one is set.
-        public string GetTableName(string tableName)
-        {
-            return string.IsNullOrEmpty(SchemaName) ? QuoteIfNeed(tableName) : QuoteIfNeed(SchemaName) + "." + QuoteIfNeed(tableName);
         }
     }
 }

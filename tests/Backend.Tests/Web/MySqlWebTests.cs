@@ -56,5 +56,18 @@ namespace Backend.Tests.Web
                 }
             });
         }
+
+        [Fact]
+        public void ExtendedMembershipAndRolesWorkThroughWebSecurity()
+        {
+            string connectionString = NewDatabase();
+            using (var connection = new MySqlConnection(connectionString))
+            {
+                connection.Open();
+                new MySqlCommand("CREATE TABLE SiteUsers (Id INT AUTO_INCREMENT PRIMARY KEY, Name VARCHAR(100) NOT NULL, Email VARCHAR(100)) ENGINE = INNODB", connection).ExecuteNonQuery();
+            }
+            Assert.Equal("unconfirmed=False confirmed=True wrong=False failures=1 reset=True editor=True roles=Editors",
+                WebJobs.Extended(new MySqlExtendedMembershipProvider(), new MySqlExtendedRoleProvider(), connectionString));
+        }
     }
 }

@@ -34,5 +34,18 @@ namespace Backend.Tests.Web
         {
             WebJobs.Membership(new PgSqlMembershipProvider(), NewDatabase());
         }
+
+        [Fact]
+        public void ExtendedMembershipAndRolesWorkThroughWebSecurity()
+        {
+            string connectionString = NewDatabase();
+            using (var connection = new PgSqlConnection(connectionString))
+            {
+                connection.Open();
+                new PgSqlCommand("CREATE TABLE SiteUsers (Id SERIAL PRIMARY KEY, Name VARCHAR(100) NOT NULL, Email VARCHAR(100))", connection).ExecuteNonQuery();
+            }
+            Assert.Equal("unconfirmed=False confirmed=True wrong=False failures=1 reset=True editor=True roles=Editors",
+                WebJobs.Extended(new PgSqlExtendedMembershipProvider(), new PgSqlExtendedRoleProvider(), connectionString));
+        }
     }
 }

@@ -144,5 +144,26 @@ namespace Backend.Tests.Web
                 HttpContext.Current = null;
             }
         }
+    
+        // Web Pages membership and roles joined to the database as WebSecurity.InitializeDatabaseConnection joins the
+        // configured providers (a site's user table, made beforehand with an extra Email column), then accounts,
+        // confirmation, a failed password, password reset and roles.
+        public static string Extended(Devart.Common.Web.Providers.DbExtendedMembershipProvider membership, Devart.Common.Web.Providers.DbExtendedRoleProvider roles, string connectionString)
+        {
+            membership.Initialize(null, new NameValueCollection());
+            roles.Initialize(null, new NameValueCollection());
+            Devart.Common.Web.WebSecurity.InitializeMembershipProvider(connectionString, membership, "SiteUsers", "Id", "Name", true);
+            Devart.Common.Web.WebSecurity.InitializeRoleProvider(connectionString, roles, "SiteUsers", "Id", "Name", true);
+            string token = membership.CreateUserAndAccount("Ann", "pass-1", true, new System.Collections.Generic.Dictionary<string, object> { { "EMAIL", "ann@example.org" } });
+            bool unconfirmed = membership.ValidateUser("ann", "pass-1");
+            bool confirmed = membership.ConfirmAccount(token) && membership.ValidateUser("ann", "pass-1");
+            bool wrong = membership.ValidateUser("ann", "pass-2");
+            int failures = membership.GetPasswordFailuresSinceLastSuccess("ann");
+            bool reset = membership.ResetPasswordWithToken(membership.GeneratePasswordResetToken("ann", 10), "pass-2") && membership.ValidateUser("ann", "pass-2");
+            roles.CreateRole("Editors");
+            roles.AddUsersToRoles(new[] { "ann" }, new[] { "Editors" });
+            return string.Format("unconfirmed={0} confirmed={1} wrong={2} failures={3} reset={4} editor={5} roles={6}",
+                unconfirmed, confirmed, wrong, failures, reset, roles.IsUserInRole("ANN", "Editors"), string.Join(",", roles.GetRolesForUser("ann")));
+        }
     }
 }
