@@ -110,7 +110,7 @@ namespace Devart.Data.ReportingServices {
             // provider derives for the procedure are enumerated.
             ArrayList savedParameters = new ArrayList(command.Parameters.Count);
             string commandText;
-            foreach (IDataParameter originalParameter in command.Parameters) {
+            foreach (System.Data.IDataParameter originalParameter in command.Parameters) {
                 savedParameters.Add(originalParameter);
             }
             command.Parameters.Clear();
@@ -139,7 +139,7 @@ namespace Devart.Data.ReportingServices {
             command.Parameters.Clear();
             IEnumerator savedEnumerator = savedParameters.GetEnumerator();
             while (savedEnumerator.MoveNext()) {
-                IDataParameter savedParameter = (IDataParameter) savedEnumerator.Current;
+                System.Data.IDataParameter savedParameter = (System.Data.IDataParameter) savedEnumerator.Current;
                 command.Parameters.Add(savedParameter);
             }
             return result;

@@ -5,7 +5,7 @@ namespace Devart.Data.ReportingServices {
     /// Adds a settable list of values on top of the single-value parameter wrapper; the list is
     /// held here, not passed to the underlying parameter.
     /// </summary>
-    internal class MultiValueParameter : DataParameter, IDataMultiValueParameter {
+    internal partial class MultiValueParameter : DataParameter, IDataMultiValueParameter {
         public MultiValueParameter(System.Data.IDataParameter parameter) : base(parameter) {
         }
 
