@@ -43,6 +43,12 @@ namespace Devart.Common
             return context;
         }
 
+        // Whether the open connection is enlisted in a distributed transaction.
+        public bool InDistributedTransaction
+        {
+            get { return context != null && context.bt() != null; }
+        }
+
         internal DbConnection InnerConnection
         {
             get

@@ -360,7 +360,7 @@ namespace Devart.Data.MySql.ActivitiesTracking
           }).ToArray();
           // One shared record-id parameter serves every row.
           cmd.Parameters.Add("p_record_id", recId);
-          cmd.CommandText = "insert into wf_annotation(record_id, key, annotation) values " + String.Join(",", annotations);
+          cmd.CommandText = "insert into wf_annotation(record_id, `key`, annotation) values " + String.Join(",", annotations);
           cmd.ExecuteNonQuery();
         }
       }
