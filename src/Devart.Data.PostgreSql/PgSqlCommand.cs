@@ -20,6 +20,10 @@ namespace Devart.Data.PostgreSql
             Connection = connection;
         }
 
+        public PgSqlCommand(string commandText, IPgSqlConnection connection) : this(commandText, (PgSqlConnection)connection)
+        {
+        }
+
         public new PgSqlConnection Connection
         {
             get { return (PgSqlConnection)DbConnection; }
@@ -63,6 +67,24 @@ namespace Devart.Data.PostgreSql
         internal PgSqlDataReader(DbDataReader inner, PgSqlConnection connection, CommandBehavior behavior)
             : base(inner, connection, behavior)
         {
+        }
+
+        public string GetString(string name)
+        {
+            return GetString(GetOrdinal(name));
+        }
+
+        // The provider type of each column is given as a PgSqlType, known by the server's type name.
+        public override DataTable GetSchemaTable()
+        {
+            DataTable table = base.GetSchemaTable();
+            if (table == null || !table.Columns.Contains(SchemaTableColumn.ProviderType) || !table.Columns.Contains("DataTypeName"))
+                return table;
+            DataColumn providerType = table.Columns[SchemaTableColumn.ProviderType];
+            providerType.ReadOnly = false;
+            foreach (DataRow row in table.Rows)
+                row[providerType] = (int)PgSqlTypes.FromName(row["DataTypeName"] as string);
+            return table;
         }
     }
 }

@@ -6,7 +6,7 @@ using Devart.Common;
 namespace Devart.Data.PostgreSql
 {
     // A connection to a PostgreSQL server; the wire work goes through Npgsql (PgSqlPhysicalConnection).
-    public class PgSqlConnection : DbConnectionBase
+    public class PgSqlConnection : DbConnectionBase, IPgSqlConnection
     {
         private PgSqlTransaction transaction;
 

@@ -58,6 +58,7 @@ namespace Devart.Data.PostgreSql
         LargeObject,
         Line,
         MacAddr,
+        MacAddr8,
         Money,
         Numeric,
         NumericRange,
