@@ -4,7 +4,7 @@ using Devart.Data.PostgreSql;
 using SsisHost;
 using Xunit;
 
-namespace Backend.Tests.Orm
+namespace Backend.Tests.Hosts
 {
   [Collection("Program")]
   public class SsisTests : IClassFixture<PgSqlServer>

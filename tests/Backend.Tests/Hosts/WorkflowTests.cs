@@ -6,7 +6,7 @@ using Devart.Data.MySql;
 using WorkflowTrackingHost;
 using Xunit;
 
-namespace Backend.Tests.Orm
+namespace Backend.Tests.Hosts
 {
   [Collection("Program")]
   public class WorkflowTests : IClassFixture<MySqlServer>

@@ -9,7 +9,7 @@ using Microsoft.ReportingServices.DataProcessing;
 using ReportServerHost;
 using Xunit;
 
-namespace Backend.Tests.Orm
+namespace Backend.Tests.Hosts
 {
   [Collection("Program")]
   public class ReportingServicesTests : IDisposable
