@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using EntityDeveloper.Linq.Serialization;
 using EntityDeveloper.Linq.UpdatingServices;
 using EntityDeveloper.ModelServices;
@@ -58,6 +59,33 @@ namespace EntityDeveloper.Linq
     public override ModelToDbObjectConverterBase CreateModelToDbObjectConverter(ContextModel model)
     {
       return new LinqConnectModelToDbObjectConverter(model);
+    }
+
+    // The model's mapper (table and column names, server types) follows the model's edits.
+    public override bool IsSynchronizationMappingSupported
+    {
+      get { return true; }
+    }
+
+    // The C# template is the only one shipped; it serves every language asked for.
+    public override string GetDefaultTemplateName(ModelLanguage language)
+    {
+      return "LinqConnect C#";
+    }
+
+    // The LINQ C# template of the LINQ base assembly, for this ORM's runtime.
+    public override List<PredefinedTemplateDescriptor> GetPredefinedTemplates()
+    {
+      List<PredefinedTemplateDescriptor> templates = base.GetPredefinedTemplates();
+      templates.Add(new PredefinedTemplateDescriptor(GetAssemblyResourceText(typeof(LinqContextModel).Assembly, "EntityDeveloper.Templates.CS.Linq.tmpl"))
+      {
+        Name = "LinqConnect C#",
+        DisplayName = "LinqConnect",
+        Description = "Use this template to generate the data context and entity classes of a LinqConnect model.",
+        DefaultAction = TemplateDescriptorAction.Add,
+        Category = "Data Access Layer"
+      });
+      return templates;
     }
 
     public override bool IsTptSupported(ContextModel model)

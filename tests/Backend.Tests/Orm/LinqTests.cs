@@ -1,9 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Backend.Tests.Core;
+using Backend.Tests.UI;
 using Devart.Common;
+using Devart.Shell;
 using EntityDeveloper;
 using EntityDeveloper.Linq;
+using EntityDeveloper.Project;
+using EntityDeveloper.UpdatingServices;
 using Xunit;
 
 namespace Backend.Tests.Orm
@@ -145,6 +153,237 @@ namespace Backend.Tests.Orm
         states = new[] { new LinqConnectModelDescriptor().OrmEvalInfo.LaysenseStatus, new MsLinqModelDescriptor().OrmEvalInfo.LaysenseStatus };
       });
       Assert.Equal(new[] { LaysenseStatus.None, LaysenseStatus.None }, states);
+    }
+
+    private const string SchoolSql = "CREATE TABLE students (id int PRIMARY KEY, name varchar(50) NOT NULL);" +
+      "CREATE TABLE courses (id int PRIMARY KEY, title varchar(50));" +
+      "CREATE TABLE student_course (student_id int NOT NULL REFERENCES students(id), course_id int NOT NULL REFERENCES courses(id), PRIMARY KEY (student_id, course_id))";
+
+    private static void Execute(string provider, string cs, string sql)
+    {
+      Vendor vendor = ProvidersManager.GetVendor(provider, cs);
+      vendor.Open();
+      using (var cmd = vendor.Connection.CreateCommand())
+      {
+        cmd.CommandText = sql;
+        cmd.ExecuteNonQuery();
+      }
+      vendor.Close();
+    }
+
+    // Job 2: Update Model From Database on a LinqConnect model makes a class per table with its key
+    // and columns, and the link table becomes one many-to-many association; a second update adds
+    // a new column and keeps the association.
+    [Theory]
+    [InlineData("SQLite")]
+    [InlineData("PostgreSQL")]
+    [InlineData("MariaDB")]
+    public void DatabaseFirstWithManyToMany(string server)
+    {
+      string dir = Path.Combine(Path.GetTempPath(), "lq2_" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(dir);
+      IDisposable host = null;
+      try
+      {
+        string provider = ProvidersManager.SQLiteDPInvariantName, cs = "Data Source=" + Path.Combine(dir, "school.db");
+        Vendor vendor = null;
+        if (server == "SQLite")
+          Execute(provider, cs, SchoolSql);
+        else if (server == "PostgreSQL")
+        {
+          PgSqlServer pg = new PgSqlServer();
+          host = pg;
+          vendor = pg.NewDatabase(SchoolSql);
+        }
+        else
+        {
+          MySqlServer my = new MySqlServer();
+          host = my;
+          vendor = my.NewDatabase(SchoolSql);
+        }
+        if (vendor != null)
+        {
+          provider = vendor.InvariantName;
+          cs = vendor.ConnectionString;
+          vendor.Close();
+        }
+        ShellRunner.Run(main =>
+        {
+          LinqConnectContextModel model = (LinqConnectContextModel)new LinqConnectModelDescriptor().CreateContextModel();
+          model.Connection.ProviderName = provider;
+          model.Connection.ConnectionString = cs;
+          model.Settings.DatabaseFirstSettings.UseSchemaAsPrefix = false;
+          UpdateWizardTests.ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
+          Assert.Equal(new[] { "courses", "students" }, model.Classes.Select(c => c.Name).OrderBy(n => n));
+          LinqClass student = (LinqClass)model.Classes.Single(c => c.Name == "students");
+          Assert.Equal(new[] { "id", "name" }, student.Properties.Select(p => p.Name));
+          Assert.Equal(new[] { true, false }, student.Properties.Select(p => p.PrimaryKey));
+          LinqConnectAssociation link = (LinqConnectAssociation)model.Associations.Single();
+          Assert.Equal(LinqCardinality.ManyToMany, link.Cardinality);
+          Assert.EndsWith("student_course", link.JoinTable);
+          Assert.Equal(new[] { "course_id", "student_id" }, link.Parent.LinkColumns.Concat(link.Child.LinkColumns).OrderBy(c => c));
+
+          Execute(provider, cs, "ALTER TABLE students ADD email varchar(100)");
+          UpdateWizardTests.ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
+          Assert.Equal(new[] { "id", "name", "email" }, student.Properties.Select(p => p.Name));
+          Assert.Equal(2, model.Classes.Count);
+          Assert.Same(link, model.Associations.Single());
+        });
+      }
+      finally
+      {
+        host?.Dispose();
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+        try { Directory.Delete(dir, true); } catch (IOException) { }
+      }
+    }
+
+    // Job 3: Update Database From Model on a model-first LinqConnect model with a TPT hierarchy
+    // creates the base table and the derived table, whose join column references the base key.
+    [Fact]
+    public void UpdateDatabaseFromModelWithTpt()
+    {
+      string dir = Path.Combine(Path.GetTempPath(), "lq3_" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(dir);
+      try
+      {
+        string cs = "Data Source=" + Path.Combine(dir, "school.db");
+        Execute(ProvidersManager.SQLiteDPInvariantName, cs, "CREATE TABLE other (code TEXT)");
+        ShellRunner.Run(main =>
+        {
+          LinqConnectContextModel model = (LinqConnectContextModel)new LinqConnectModelDescriptor().CreateContextModel();
+          model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+          model.Connection.ConnectionString = cs;
+          // The target server a model-first model is made for (the create wizard's synchronization page).
+          model.Settings.ModelFirstSettings.TargetServerInfo.TargetServer = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs).ServerInfo;
+          LinqClass person = AddKeyedClass(model, "Person");
+          LinqClass student = (LinqClass)model.CreateNewClass();
+          model.AddClass(student);
+          student.Name = "Student";
+          LinqProperty school = (LinqProperty)model.CreateNewProperty();
+          student.AddProperty(school);
+          school.Name = "School";
+          school.Type = "System.String";
+          LinqConnectInheritance tpt = (LinqConnectInheritance)model.CreateNewInheritance();
+          tpt.BaseClass = person;
+          tpt.DerivedClass = student;
+          tpt.Type = InheritanceType.TPT;
+          tpt.TPTColumnMappings.Add(new InheritanceColumnMapping((LinqConnectProperty)person.Properties[0], "PersonId"));
+          model.AddInheritance(tpt);
+          // The start page's "regenerate mapping" choice lets the model's mapper name the tables and columns.
+          Assert.Contains("UpdateWizScriptPage", ClickThrough(model, UpdateWizardMode.UpdateToDatabase, page => Check(page, "chkQuestion")));
+
+          Vendor vendor = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+          vendor.Open();
+          try
+          {
+            DbSchema schema = new LazyDbDataSource(vendor, false).Schemas.Single();
+            Assert.Equal(new[] { "Id" }, schema.Tables.Single(t => t.Name == "People").Columns.Select(c => c.Name));
+            DbTable derived = schema.Tables.Single(t => t.Name == "Students");
+            Assert.Equal(new[] { "PersonId", "School" }, derived.Columns.Select(c => c.Name));
+            DbForeignKey key = derived.ForeignKeys.Single();
+            Assert.Equal("People", key.ReferencedTable.Name);
+            Assert.Equal(new[] { "PersonId" }, key.Columns.Select(c => c.Name));
+            Assert.Contains(schema.Tables, t => t.Name == "other");
+          }
+          finally { vendor.Close(); }
+        });
+      }
+      finally
+      {
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+        try { Directory.Delete(dir, true); } catch (IOException) { }
+      }
+    }
+
+    // Job 4: Model > Validate lists a property named as its class as an error, and Model > Generate
+    // Code with the descriptor's "LINQ to SQL C#" template writes the data context and entity
+    // classes, which compile against System.Data.Linq.
+    [Fact]
+    public void ValidateAndGenerateMsLinqCode()
+    {
+      string dir = Path.Combine(Path.GetTempPath(), "lq4_" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(dir);
+      try
+      {
+        ShellRunner.Run(main =>
+        {
+          MsLinqModelDescriptor descriptor = new MsLinqModelDescriptor();
+          MsLinqContextModel model = (MsLinqContextModel)descriptor.CreateContextModel();
+          model.Name = "ShopDataContext";
+          model.FullFileName = Path.Combine(dir, "Shop.dbml");
+          LinqClass order = AddKeyedClass(model, "Order");
+          order.Source = "dbo.Orders";
+          LinqProperty total = (LinqProperty)model.CreateNewProperty();
+          order.AddProperty(total);
+          total.Name = "Order";
+          total.Type = "System.Decimal";
+          total.Nullable = true;
+          ModelProjectManager.Current.CreateProject(model.FullFileName, model, false).CreateDiagram("Shop", model.Classes.ToList(), true);
+          Func<string[]> validate = () =>
+          {
+            Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Validate", "EdModelCommands", null));
+            IErrorListService errors = ServiceManager.ErrorList;
+            return Enumerable.Range(0, errors.Count).Where(i => errors[i].Category == ErrorCategory.Error).Select(i => errors[i].Description).ToArray();
+          };
+          Assert.Contains("The property name 'Order' in the class 'Order' is not valid. Property name should be different from class name.", validate());
+          total.Name = "Total";
+          Assert.Empty(validate());
+
+          PredefinedTemplateDescriptor template = descriptor.GetPredefinedTemplates().Single(t => t.Name == descriptor.GetDefaultTemplateName(ModelLanguage.CS));
+          model.Settings.Templates.Add(new ModelTemplate(template.Name, TemplateType.Predefined, model) { TemplateText = template.TemplateText });
+          Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
+        });
+        string code = Path.Combine(dir, "ShopDataContext.cs");
+        Assert.Contains("public System.Decimal? Total", File.ReadAllText(code));
+        var parameters = new System.CodeDom.Compiler.CompilerParameters { OutputAssembly = Path.Combine(dir, "Shop.dll") };
+        parameters.ReferencedAssemblies.AddRange(new[] { "System.dll", "System.Core.dll", "System.Data.dll", "System.Data.Linq.dll" });
+        using (var compiler = new Microsoft.CSharp.CSharpCodeProvider())
+        {
+          var results = compiler.CompileAssemblyFromFile(parameters, code);
+          Assert.Empty(results.Errors.Cast<System.CodeDom.Compiler.CompilerError>().Where(e => !e.IsWarning).Select(e => e.ToString()));
+        }
+      }
+      finally
+      {
+        try { Directory.Delete(dir, true); } catch (IOException) { }
+      }
+    }
+
+    private static readonly PropertyInfo CanNext = typeof(WizardPage).GetProperty("CanNext", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+
+    // Presses Next whenever the page allows it, after letting onPage set the page's choices once.
+    private static List<string> ClickThrough(ContextModel model, UpdateWizardMode mode, Action<WizardPage> onPage)
+    {
+      List<string> pages = new List<string>();
+      using (UpdateWizard wizard = new UpdateWizard(model, mode))
+      using (Timer timer = new Timer { Interval = 200 })
+      {
+        timer.Tick += delegate
+        {
+          WizardPage page = wizard.Current;
+          if (page == null)
+            return;
+          if (pages.LastOrDefault() != page.GetType().Name)
+          {
+            pages.Add(page.GetType().Name);
+            onPage(page);
+          }
+          if ((bool)CanNext.GetValue(page))
+            wizard.Next();
+        };
+        timer.Start();
+        Assert.Equal(DialogResult.OK, wizard.ShowWizard());
+      }
+      return pages;
+    }
+
+    private static void Check(Control page, string name)
+    {
+      foreach (CheckBox box in page.Controls.Find(name, true).OfType<CheckBox>())
+        box.Checked = true;
     }
 
     private static LinqClass AddKeyedClass(LinqContextModel model, string name)

@@ -301,18 +301,18 @@ namespace EntityDeveloper.UpdatingServices
     {
       association.Parent.RelationClass = MappedModelObject(foreignKey.ReferencedTable) as BaseClass;
       association.Child.RelationClass = MappedModelObject(foreignKey.Table) as BaseClass;
-      association.Parent.Multiplicity = Multiplicity.Many;
-      association.Child.Multiplicity = foreignKey.Columns.Any(c => c.Nullable) ? Multiplicity.ZeroOrOne : Multiplicity.One;
+      association.Parent.Multiplicity = foreignKey.Columns.Any(c => c.Nullable) ? Multiplicity.ZeroOrOne : Multiplicity.One;
+      association.Child.Multiplicity = Multiplicity.Many;
       association.Parent.Properties.Clear();
       association.Child.Properties.Clear();
       foreach (Property property in foreignKey.ReferencedColumns.SelectMany(c => MappedModelObjects(c)).OfType<Property>())
-        association.Child.Properties.Add(property);
-      foreach (Property property in foreignKey.Columns.SelectMany(c => MappedModelObjects(c)).OfType<Property>())
         association.Parent.Properties.Add(property);
+      foreach (Property property in foreignKey.Columns.SelectMany(c => MappedModelObjects(c)).OfType<Property>())
+        association.Child.Properties.Add(property);
       if (association.Parent.RelationClass != null && association.Child.RelationClass != null)
       {
-        association.Parent.Name = NamesValidator.GetValidPropertyName(association.Child.RelationClass, NamesValidator.GetPluralName(association.Parent.RelationClass.Name));
-        association.Child.Name = NamesValidator.GetValidPropertyName(association.Parent.RelationClass, association.Child.RelationClass.Name);
+        association.Parent.Name = NamesValidator.GetValidPropertyName(association.Child.RelationClass, association.Parent.RelationClass.Name);
+        association.Child.Name = NamesValidator.GetValidPropertyName(association.Parent.RelationClass, NamesValidator.GetPluralName(association.Child.RelationClass.Name));
       }
     }
 

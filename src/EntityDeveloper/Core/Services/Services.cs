@@ -125,6 +125,10 @@ namespace EntityDeveloper
     // model's provider or connection string changes.
     public static Vendor GetVendor(this ContextModel model)
     {
+      // A model not yet connected to a database provider has no vendor; its callers then take the
+      // model-first target server or leave the provider out.
+      if (model.Connection == null || string.IsNullOrEmpty(model.Connection.ProviderName))
+        return null;
       ModelServices services;
       if (!models.TryGetValue(model, out services))
         return ProvidersManager.GetVendor(model.Connection);

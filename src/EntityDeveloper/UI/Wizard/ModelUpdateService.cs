@@ -27,24 +27,33 @@ namespace EntityDeveloper.UpdatingServices
 
     public override void Execute()
     {
-      builder.Journal.Clear();
-      OnInitProgress(actions.Count, "Updating model...");
-      for (int i = 0; i < actions.Count; i++)
+      // The actions run as one update of the builder (a new journal), whose end lets the ORM's
+      // builder finish the model (e.g. detect many-to-many link tables).
+      builder.BeginUpdate();
+      try
       {
-        Exception error = null;
-        try
+        OnInitProgress(actions.Count, "Updating model...");
+        for (int i = 0; i < actions.Count; i++)
         {
-          Apply(actions[i]);
-        }
-        catch (Exception ex)
-        {
-          error = ex;
-        }
+          Exception error = null;
+          try
+          {
+            Apply(actions[i]);
+          }
+          catch (Exception ex)
+          {
+            error = ex;
+          }
 
-        bool cancel;
-        OnStepProgress(i, error, out cancel);
-        if (cancel)
-          return;
+          bool cancel;
+          OnStepProgress(i, error, out cancel);
+          if (cancel)
+            return;
+        }
+      }
+      finally
+      {
+        builder.EndUpdate();
       }
     }
 
