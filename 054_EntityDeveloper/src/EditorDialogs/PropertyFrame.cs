@@ -359,7 +359,7 @@ namespace EntityDeveloper.EditorDialogs
 			// 
 			// checkNullable
 			// 
-			this.checkNullable.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.srcProperty, "Nullable", true));
+			this.checkNullable.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.srcProperty, "Nullable", true));
 			this.checkNullable.Location = new System.Drawing.Point(10, 142);
 			this.checkNullable.Name = "checkNullable";
 			this.checkNullable.Size = new System.Drawing.Size(100, 24);
@@ -370,7 +370,7 @@ namespace EntityDeveloper.EditorDialogs
 			// 
 			// checkPrimaryKey
 			// 
-			this.checkPrimaryKey.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.srcProperty, "PrimaryKey", true));
+			this.checkPrimaryKey.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.srcProperty, "PrimaryKey", true));
 			this.checkPrimaryKey.Location = new System.Drawing.Point(10, 172);
 			this.checkPrimaryKey.Name = "checkPrimaryKey";
 			this.checkPrimaryKey.Size = new System.Drawing.Size(100, 24);

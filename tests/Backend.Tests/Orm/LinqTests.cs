@@ -352,6 +352,137 @@ namespace Backend.Tests.Orm
       }
     }
 
+    // Job 5: each editor of the LinqConnect dialog provider (its own and those of the LINQ base)
+    // opens on its object and saves what is edited in it: class, property, association,
+    // inheritance, method and model properties.
+    [Fact]
+    public void LinqConnectEditorsSaveTheirChanges()
+    {
+      ShellRunner.Run(main =>
+      {
+        LinqConnectContextModel model = (LinqConnectContextModel)new LinqConnectModelDescriptor().CreateContextModel();
+        model.Name = "SchoolDataContext";
+        ModelDialogProvider dialogs = Services.GetDialogProvider(model);
+        LinqClass person = AddKeyedClass(model, "Person");
+        LinqClass student = AddKeyedClass(model, "Student");
+        Edit(() => dialogs.ShowDialog(dialogs.CreateModelPropertiesFrame(), "Model edit", true), f => Enter(f, "tbContextNamespace", "School.Data"));
+        Assert.Equal("School.Data", model.ContextNamespace);
+        Edit(() => dialogs.ShowClassEditor(person, true, false, false), f => Enter(f, "tbSource", "people"));
+        Assert.Equal("people", person.Source);
+        Edit(() => dialogs.ShowPropertyEditor(person.Properties[0], true, false), f => Enter(f, "tbSource", "person_id"));
+        Assert.Equal("person_id", ((LinqProperty)person.Properties[0]).Source);
+
+        LinqConnectAssociation association = (LinqConnectAssociation)model.CreateNewAssociation();
+        association.Parent.RelationClass = person;
+        association.Child.RelationClass = student;
+        association.Parent.Properties.Add(person.Properties[0]);
+        association.Child.Properties.Add(student.Properties[0]);
+        model.AddAssociation(association);
+        Edit(() => dialogs.ShowAssociationEditor(association, false), f => Enter(f, "tbName1", "Mentor"));
+        Assert.Equal("Mentor", association.Parent.Name);
+
+        LinqConnectInheritance inheritance = (LinqConnectInheritance)model.CreateNewInheritance();
+        inheritance.BaseClass = person;
+        inheritance.DerivedClass = student;
+        Edit(() => dialogs.ShowInheritanceEditor(inheritance, true, null, true), f => Find<ComboBox>(f, "cbInheritenceType").SelectedIndex = 1);
+        Assert.Equal(InheritanceType.TPT, inheritance.Type);
+
+        Method method = model.CreateNewMethod();
+        model.AddMethod(method);
+        method.Name = "GetPeople";
+        Edit(() => dialogs.ShowMethodEditor(method, true, false), f => Enter(f, "tbMethodName", "LoadPeople"));
+        Assert.Equal("LoadPeople", method.Name);
+
+      });
+    }
+
+    // Job 5: each editor of the LINQ to SQL dialog provider (the LINQ base's) opens on its object
+    // and saves what is edited in it: association, inheritance, method and model properties.
+    [Fact]
+    public void MsLinqEditorsSaveTheirChanges()
+    {
+      ShellRunner.Run(main =>
+      {
+        MsLinqContextModel model = (MsLinqContextModel)new MsLinqModelDescriptor().CreateContextModel();
+        model.Name = "ShopDataContext";
+        ModelDialogProvider dialogs = Services.GetDialogProvider(model);
+        LinqClass customer = AddKeyedClass(model, "Customer");
+        LinqClass order = AddKeyedClass(model, "Order");
+        LinqAssociation association = (LinqAssociation)model.CreateNewAssociation();
+        association.Parent.RelationClass = customer;
+        association.Child.RelationClass = order;
+        association.Parent.Properties.Add(customer.Properties[0]);
+        association.Child.Properties.Add(order.Properties[0]);
+        model.AddAssociation(association);
+        Edit(() => dialogs.ShowAssociationEditor(association, false), f => Enter(f, "tbName1", "Buyer"));
+        Assert.Equal("Buyer", association.Parent.Name);
+
+        LinqInheritance inheritance = (LinqInheritance)model.CreateNewInheritance();
+        inheritance.BaseClass = customer;
+        inheritance.DerivedClass = order;
+        Edit(() => dialogs.ShowInheritanceEditor(inheritance, true, null, true), f => { });
+        Assert.Equal(InheritanceType.TPH, inheritance.Type);
+
+        Method method = model.CreateNewMethod();
+        model.AddMethod(method);
+        method.Name = "GetOrders";
+        Edit(() => dialogs.ShowMethodEditor(method, true, false), f => Enter(f, "tbMethodName", "LoadOrders"));
+        Assert.Equal("LoadOrders", method.Name);
+
+        Edit(() => dialogs.ShowDialog(dialogs.CreateModelPropertiesFrame(), "Model edit", true), f => Enter(f, "tbEntityNamespace", "Shop.Entities"));
+        Assert.Equal("Shop.Entities", model.EntityNamespace);
+      });
+    }
+
+    // Shows an editor, lets change edit the dialog, presses OK and checks that the editor saved.
+    private static void Edit(Func<bool> show, Action<Form> change)
+    {
+      Exception failure = null;
+      Form edited = null;
+      Timer timer = new Timer { Interval = 50 };
+      timer.Tick += delegate
+      {
+        Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => !f.InvokeRequired && f.Modal && f.Visible);
+        if (form == null)
+          return;
+        if (edited != null)
+        {
+          failure = failure ?? new Exception("still open: " + form.Text + " " + string.Join(" | ", form.Controls.Cast<Control>().Select(c => c.Text)));
+          form.Close();
+          return;
+        }
+        edited = form;
+        try
+        {
+          change(form);
+          // As a click would: the focus leaves the edited control for OK, which validates it.
+          Button ok = Find<Button>(form, "btOK");
+          ok.Focus();
+          ok.PerformClick();
+        }
+        catch (Exception ex) { failure = ex; form.Close(); }
+      };
+      timer.Start();
+      bool saved;
+      try { saved = show(); }
+      finally { timer.Dispose(); }
+      if (failure != null)
+        throw failure;
+      Assert.True(saved);
+    }
+
+    private static T Find<T>(Control parent, string name) where T : Control
+    {
+      return parent.Controls.Find(name, true).OfType<T>().First();
+    }
+
+    private static void Enter(Form form, string box, string text)
+    {
+      TextBox textBox = Find<TextBox>(form, box);
+      textBox.Focus();
+      textBox.Text = text;
+    }
+
     private static readonly PropertyInfo CanNext = typeof(WizardPage).GetProperty("CanNext", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 
     // Presses Next whenever the page allows it, after letting onPage set the page's choices once.

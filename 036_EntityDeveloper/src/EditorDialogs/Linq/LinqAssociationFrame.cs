@@ -519,7 +519,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
 			// 
 			this.checkGenerate1.Checked = true;
 			this.checkGenerate1.CheckState = System.Windows.Forms.CheckState.Checked;
-			this.checkGenerate1.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.bindingSource, "Parent.Generate", true));
+			this.checkGenerate1.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bindingSource, "Parent.Generate", true));
 			this.checkGenerate1.Location = new System.Drawing.Point(102, 126);
 			this.checkGenerate1.Name = "checkGenerate1";
 			this.checkGenerate1.Size = new System.Drawing.Size(155, 24);
@@ -589,7 +589,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
 			// 
 			this.checkGenerate2.Checked = true;
 			this.checkGenerate2.CheckState = System.Windows.Forms.CheckState.Checked;
-			this.checkGenerate2.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.bindingSource, "Child.Generate", true));
+			this.checkGenerate2.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.bindingSource, "Child.Generate", true));
 			this.checkGenerate2.Location = new System.Drawing.Point(102, 126);
 			this.checkGenerate2.Name = "checkGenerate2";
 			this.checkGenerate2.Size = new System.Drawing.Size(155, 24);
