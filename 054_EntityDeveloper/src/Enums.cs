@@ -128,14 +128,15 @@ namespace EntityDeveloper
         OneToMany,
         OneToOne,
         ManyToMany,
-        // The EF Core plug-in's finer kinds (which end may be empty) and its unset values.
-        ZeroOrOneToZeroOrOne,
-        ZeroOrOneToZeroOrMany,
-        ZeroOrManyToZeroOrMany,
-        OneOrOne,
-        ManyOrMany,
-        None,
-        Unknown
+        // Other spellings of the same kinds in the ORM plug-ins (None and Unknown are one-to-many, their
+        // default); the EF Core association editor lists the kinds by these values.
+        ZeroOrOneToZeroOrOne = OneToOne,
+        ZeroOrOneToZeroOrMany = OneToMany,
+        ZeroOrManyToZeroOrMany = ManyToMany,
+        OneOrOne = OneToOne,
+        ManyOrMany = ManyToMany,
+        None = OneToMany,
+        Unknown = OneToMany
     }
 
     /// <summary>

@@ -4,12 +4,14 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Devart.Shell.Utils;
 using System.Xml.Linq;
 using Backend.Tests.Core;
 using Devart.Shell;
 using EntityDeveloper;
 using EntityDeveloper.EntityFrameworkCore;
 using EntityDeveloper.EntityFrameworkCore.Configuration;
+using EntityDeveloper.EntityFrameworkCore.Dialogs;
 using EntityDeveloper.NetShell;
 using EntityDeveloper.Project;
 using EntityDeveloper.Serialization;
@@ -134,26 +136,29 @@ namespace Backend.Tests.Orm
         }
 
         // Job 2: Update Model From Database on an EF Core model makes entity classes with their keys,
-        // typed properties and the association of the foreign key, from SQLite and from PostgreSQL.
+        // typed properties and the association of the foreign key, from SQLite, PostgreSQL and MariaDB.
         [Theory]
         [InlineData("SQLite")]
         [InlineData("PostgreSQL")]
+        [InlineData("MariaDB")]
         public void DatabaseFirst(string server)
         {
             string dir = Path.Combine(Path.GetTempPath(), "efc2_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             PgSqlServer pg = server == "PostgreSQL" ? new PgSqlServer() : null;
+            MySqlServer maria = server == "MariaDB" ? new MySqlServer() : null;
             try
             {
                 string provider = ProvidersManager.SQLiteDPInvariantName, cs;
-                if (pg == null)
+                string sql = "CREATE TABLE customers (id int PRIMARY KEY, name varchar(50) NOT NULL);" +
+                    "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL, total numeric(10,2), FOREIGN KEY (customer_id) REFERENCES customers(id))";
+                if (pg == null && maria == null)
                     cs = NewSQLiteDatabase(dir, "CREATE TABLE customers (id INTEGER PRIMARY KEY, name TEXT NOT NULL);" +
                         "CREATE TABLE orders (id INTEGER PRIMARY KEY, customer_id INTEGER NOT NULL REFERENCES customers(id), total REAL)");
                 else
                 {
-                    Vendor vendor = pg.NewDatabase("CREATE TABLE customers (id int PRIMARY KEY, name varchar(50) NOT NULL);" +
-                        "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id), total numeric(10,2))");
-                    provider = ProvidersManager.NPgSQLInvariantName;
+                    Vendor vendor = pg != null ? pg.NewDatabase(sql) : maria.NewDatabase(sql);
+                    provider = pg != null ? ProvidersManager.NPgSQLInvariantName : ProvidersManager.MySQLConnectorNETInvariantName;
                     cs = vendor.Connection.ConnectionString;
                     vendor.Close();
                 }
@@ -166,8 +171,8 @@ namespace Backend.Tests.Orm
                     Assert.Equal(new[] { "customers", "orders" }, model.Classes.Select(c => c.Name).OrderBy(n => n));
                     Class order = model.Classes.Single(c => c.Name == "orders");
                     Assert.Equal(new[] { "id", "customer_id", "total" }, order.Properties.Select(p => p.Name));
-                    // SQLite's INTEGER is 64-bit, PostgreSQL's int 32-bit.
-                    Assert.Equal(pg == null ? EntityDataType.Int64 : EntityDataType.Int32, order.Properties[1].Type);
+                    // SQLite's INTEGER is 64-bit, the servers' int 32-bit.
+                    Assert.Equal(server == "SQLite" ? EntityDataType.Int64 : EntityDataType.Int32, order.Properties[1].Type);
                     Assert.True(order.Properties[0].PrimaryKey);
                     Assert.Single(model.Associations);
                 });
@@ -175,6 +180,7 @@ namespace Backend.Tests.Orm
             finally
             {
                 pg?.Dispose();
+                maria?.Dispose();
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
                 try { Directory.Delete(dir, true); } catch (IOException) { }
@@ -388,6 +394,206 @@ namespace Backend.Tests.Orm
                 GC.WaitForPendingFinalizers();
                 try { Directory.Delete(dir, true); } catch (IOException) { }
             }
+        }
+
+        // A model with the objects the editors and actions work on: Customer 1 - * Order (by CustomerId),
+        // SpecialOrder : Order, an enum type, a complex type and a method.
+        private static EntityContextModel ShopModel()
+        {
+            EntityContextModel model = (EntityContextModel)new EntityModelDescriptor().CreateContextModel();
+            model.Name = "Shop";
+            Func<EntityClass, string, EntityDataType, Property> add = (cls, name, type) =>
+            {
+                Property property = model.CreateNewProperty();
+                cls.AddProperty(property);
+                property.Name = name;
+                property.Type = type;
+                property.PrimaryKey = name == "Id";
+                return property;
+            };
+            Func<string, EntityClass> entity = name =>
+            {
+                EntityClass cls = (EntityClass)model.CreateNewClass();
+                model.AddClass(cls);
+                cls.Name = name;
+                add(cls, "Id", EntityDataType.Int32);
+                return cls;
+            };
+            EntityClass customer = entity("Customer"), order = entity("Order"), special = entity("SpecialOrder");
+            add(order, "Note", EntityDataType.String);
+            Association association = model.CreateNewAssociation();
+            association.Name = "Customer_Orders";
+            association.Parent.RelationClass = customer;
+            association.Child.RelationClass = order;
+            association.Child.Multiplicity = Multiplicity.Many;
+            association.Parent.Properties.Add(customer.Properties[0]);
+            association.Child.Properties.Add(add(order, "CustomerId", EntityDataType.Int32));
+            model.AddAssociation(association);
+            Inheritance inheritance = model.CreateNewInheritance();
+            inheritance.BaseClass = order;
+            inheritance.DerivedClass = special;
+            model.AddInheritance(inheritance);
+            EnumType status = model.CreateNewEnumType();
+            status.Name = "Status";
+            model.AddEnumType(status);
+            ComplexType address = model.CreateNewComplexType();
+            address.Name = "Address";
+            model.AddComplexType(address);
+            Method method = model.CreateNewMethod();
+            method.Name = "GetOrders";
+            model.AddMethod(method);
+            return model;
+        }
+
+        // Shows an editor, makes the edit in it once it is up and presses OK; a message the editor shows
+        // instead of closing fails the edit.
+        private static void Edit(Func<bool> show, Action<Form> edit)
+        {
+            Exception failure = null;
+            Form editor = null;
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                if (form == null || form == editor)
+                    return;
+                if (editor != null)
+                {
+                    failure = failure ?? new Exception(AllText(form));
+                    form.Close();
+                    editor.Close();
+                    return;
+                }
+                editor = form;
+                // Outside the timer's tick, so that the timer answers a message the OK shows.
+                form.BeginInvoke((Action)delegate
+                {
+                    try
+                    {
+                        edit(form);
+                        // Leaving the edited box for OK validates it (the bound value is written).
+                        form.ValidateChildren();
+                        Named<Button>(form, "btOK").PerformClick();
+                    }
+                    catch (Exception ex) { failure = ex; form.Close(); }
+                });
+            };
+            timer.Start();
+            bool saved;
+            try { saved = show(); }
+            finally { timer.Dispose(); }
+            if (failure != null)
+                throw failure;
+            Assert.True(saved);
+        }
+
+        private static string AllText(Control control)
+        {
+            return control.Text + " " + string.Join(" ", control.Controls.Cast<Control>().Select(AllText));
+        }
+
+        private static T Named<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).Single();
+        }
+
+        // Job 8: each editor of the plug-in opens for its model object (as a double-click on the diagram opens it)
+        // and OK saves the edit into the model.
+        [Fact]
+        public void EditorsSaveTheirChange()
+        {
+            ShellRunner.Run(main =>
+            {
+                EntityContextModel model = ShopModel();
+                EntityDialogProvider dialogs = (EntityDialogProvider)model.GetDialogProvider();
+                EntityClass order = (EntityClass)model.Classes.Single(c => c.Name == "Order");
+                Association association = model.Associations.Single();
+                Func<Form, string, string, string> text = (form, name, value) => Named<Control>(form, name).Text = value;
+
+                Edit(() => dialogs.ShowClassEditor(order), f => text(f, "tbName", "Purchase"));
+                Assert.Equal("Purchase", order.Name);
+                Property note = order.Properties.Single(p => p.Name == "Note");
+                Edit(() => dialogs.ShowPropertyEditor(note, true, false), f => text(f, "tbName", "Remark"));
+                Assert.Equal("Remark", note.Name);
+                Edit(() => dialogs.ShowAssociationEditor(association, false), f => text(f, "tbName1", "Orders"));
+                Assert.Equal("Orders", association.Parent.Name);
+                Edit(() => dialogs.ShowInheritanceEditor(model.Inheritances.Single(), true, null, false), f => text(f, "tbDerivDiscrValue", "2"));
+                Assert.Equal("2", ((EntityClass)model.Classes.Single(c => c.Name == "SpecialOrder")).DiscriminatorValue);
+                Edit(() => dialogs.ShowEnumTypeEditor(model.EnumTypes.Single()), f => text(f, "tbName", "State"));
+                Assert.Equal("State", model.EnumTypes.Single().Name);
+                Edit(() => dialogs.ShowComplexTypeEditor(model.ComplexTypes.Single(), true, false), f => text(f, "tbName", "Location"));
+                Assert.Equal("Location", model.ComplexTypes.Single().Name);
+                Edit(() => dialogs.ShowMethodEditor(model.Methods.Single(), true, false), f => text(f, "tbMethodName", "FindOrders"));
+                Assert.Equal("FindOrders", model.Methods.Single().Name);
+            });
+        }
+
+        // Job 8: the model actions of the plug-in: table splitting moves properties into a new class on the same
+        // table joined one-to-one, a one-to-one association becomes a TPT inheritance, and a property in an
+        // association can't be deleted while another can.
+        [Fact]
+        public void ModelActions()
+        {
+            ShellRunner.Run(main =>
+            {
+                EntityContextModel model = ShopModel();
+                ModelActionProvider actions = model.GetActionProvider();
+                EntityClass order = (EntityClass)model.Classes.Single(c => c.Name == "Order");
+                order.Table = "Orders";
+
+                Assert.True(actions.SplitTable(order, "OrderNote", order.Properties.Where(p => p.Name == "Note").ToList()));
+                EntityClass orderNote = (EntityClass)model.Classes.Single(c => c.Name == "OrderNote");
+                Assert.Equal(new[] { "Id", "Note" }, orderNote.Properties.Select(p => p.Name));
+                Assert.Equal("Orders", orderNote.Table);
+                Association split = model.Associations.Single(a => a.Child.RelationClass == orderNote);
+                Assert.NotEqual(Multiplicity.Many, split.Parent.Multiplicity);
+                Assert.NotEqual(Multiplicity.Many, split.Child.Multiplicity);
+
+                Dictionary<Inheritance, Association> convertible = actions.GetTptConvertibleAssociations(new List<Association> { split });
+                Assert.True(actions.TransformAssociationsToTptInheritances(convertible));
+                Assert.DoesNotContain(split, model.Associations);
+                Inheritance tpt = model.Inheritances.Single(i => i.DerivedClass == orderNote);
+                Assert.Same(order, tpt.BaseClass);
+                Assert.Equal(new[] { "Note" }, orderNote.Properties.Select(p => p.Name));
+
+                Property customerId = order.Properties.Single(p => p.Name == "CustomerId");
+                string error = null;
+                Timer timer = new Timer { Interval = 50 };
+                timer.Tick += delegate
+                {
+                    Form message = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+                    if (message == null)
+                        return;
+                    timer.Dispose();
+                    error = AllText(message);
+                    message.Close();
+                };
+                timer.Start();
+                Assert.ThrowsAny<Exception>(() => actions.DeleteObject(customerId, false));
+                Assert.Contains("The property 'CustomerId' cannot be deleted because it is participating in the association.", error);
+                Assert.Contains(customerId, order.Properties);
+                Assert.True(actions.DeleteObject(orderNote.Properties.Single(), false));
+                Assert.Empty(orderNote.Properties);
+            });
+        }
+
+        // Job 8: Edit > Find in Model searches the targets the plug-in names (its search service), the model's
+        // methods among them.
+        [Fact]
+        public void FindInModel()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "efc8_" + Guid.NewGuid().ToString("N") + ".efml");
+            ShellRunner.Run(main =>
+            {
+                EntityContextModel model = ShopModel();
+                model.FullFileName = file;
+                ModelProjectManager.Current.CreateProject(file, model, false).CreateDiagram("Shop", model.Classes.ToList(), true);
+                Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Find", "EdEditCommands", null));
+                typeof(FindReplaceControl).GetProperty("FindWhat", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(FindReplaceHelper.FindReplaceControl, "order");
+                var found = new List<ISearchResult>();
+                FindReplaceHelper.FindAll(found);
+                Assert.Equal(new[] { "Order", "SpecialOrder", "Customer_Orders", "GetOrders" }, found.Cast<SearchResult>().Select(r => r.LineText));
+            });
         }
 
         private static T Find<T>(Control parent) where T : Control

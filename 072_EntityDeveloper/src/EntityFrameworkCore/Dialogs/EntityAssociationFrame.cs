@@ -504,7 +504,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs {
 
             this.checkGenerate1.Checked = true;
             this.checkGenerate1.CheckState = CheckState.Checked;
-            this.checkGenerate1.DataBindings.Add(new Binding("CheckState", this.bsAssociation, "Parent.Generate", true));
+            this.checkGenerate1.DataBindings.Add(new Binding("Checked", this.bsAssociation, "Parent.Generate", true));
             this.checkGenerate1.Location = new Point(102, 108);
             this.checkGenerate1.Name = "checkGenerate1";
             this.checkGenerate1.Size = new Size(155, 24);
@@ -520,7 +520,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs {
             this.cbInheritance1.Size = new Size(145, 21);
             this.cbInheritance1.TabIndex = 5;
 
-            this.chbConstrained1.DataBindings.Add(new Binding("CheckState", this.bsAssociation, "Parent.Constrained", true));
+            this.chbConstrained1.DataBindings.Add(new Binding("Checked", this.bsAssociation, "Parent.Constrained", true));
             this.chbConstrained1.Location = new Point(102, 136);
             this.chbConstrained1.Name = "chbConstrained1";
             this.chbConstrained1.Size = new Size(145, 17);
@@ -563,7 +563,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs {
 
             this.checkGenerate2.Checked = true;
             this.checkGenerate2.CheckState = CheckState.Checked;
-            this.checkGenerate2.DataBindings.Add(new Binding("CheckState", this.bsAssociation, "Child.Generate", true));
+            this.checkGenerate2.DataBindings.Add(new Binding("Checked", this.bsAssociation, "Child.Generate", true));
             this.checkGenerate2.Location = new Point(102, 108);
             this.checkGenerate2.Name = "checkGenerate2";
             this.checkGenerate2.Size = new Size(155, 24);
@@ -579,7 +579,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs {
             this.cbInheritance2.Size = new Size(145, 21);
             this.cbInheritance2.TabIndex = 5;
 
-            this.chbConstrained2.DataBindings.Add(new Binding("CheckState", this.bsAssociation, "Child.Constrained", true));
+            this.chbConstrained2.DataBindings.Add(new Binding("Checked", this.bsAssociation, "Child.Constrained", true));
             this.chbConstrained2.Location = new Point(102, 136);
             this.chbConstrained2.Name = "chbConstrained2";
             this.chbConstrained2.Size = new Size(145, 17);

@@ -191,6 +191,18 @@ namespace EntityDeveloper
       return false;
     }
 
+    // Table splitting: the properties move to a new class of that name mapped to the same table, as
+    // one undo step; false where the ORM doesn't split tables.
+    public bool SplitTable(Class source, string newClassName, IList<Property> properties)
+    {
+      return UndoHelper.ExecuteInTransaction("Split Table", () =>
+      {
+        Class dest = Model.CreateNewClass();
+        dest.Name = newClassName;
+        return SplitTable(source, dest, properties);
+      });
+    }
+
     protected virtual void AddPastedDependentObjects(CopiedObjectInfo[] copiedObjects)
     {
     }

@@ -17,6 +17,7 @@ namespace DevExpress.XtraEditors.Repository
         public RepositoryItemButtonEdit()
         {
             Buttons = new EditorButtonCollection();
+            Buttons.DefaultButton = () => new EditorButton(DefaultButtonKind);
             Buttons.CollectionChanged += delegate { OnPropertiesChanged(); };
         }
 
