@@ -525,6 +525,10 @@ namespace Backend.Tests.Orm
                 Assert.Equal("Location", model.ComplexTypes.Single().Name);
                 Edit(() => dialogs.ShowMethodEditor(model.Methods.Single(), true, false), f => text(f, "tbMethodName", "FindOrders"));
                 Assert.Equal("FindOrders", model.Methods.Single().Name);
+                // Model > Settings: the General page is the plug-in's frame (an EF Core 8 model targets .NET 8).
+                model.Settings.TargetFramework = TargetFramework.Net8;
+                Edit(() => dialogs.ShowModelSettingsDialog(), f => text(f, "tbContextNamespace", "Shop.Data"));
+                Assert.Equal("Shop.Data", model.ContextNamespace);
             });
         }
 

@@ -75,23 +75,30 @@ namespace EntityDeveloper.EditorDialogs.ModelSettings
         page.AcceptChanges();
     }
 
-    // The model's own settings in a property grid; values are applied as they are edited.
+    // The model's settings frame of its ORM (applied with OK), or, where the ORM has none, the model's own
+    // settings in a property grid (applied as they are edited).
     private class GeneralPage : UserControlWithHelp, IModelSettingsPage
     {
-      private readonly PropertyGrid grid = new PropertyGrid { Dock = DockStyle.Fill, ToolbarVisible = false };
-
-      public GeneralPage()
-      {
-        Controls.Add(grid);
-      }
+      private BaseDialogFrame frame;
 
       public void Init(ContextModel model)
       {
-        grid.SelectedObject = model;
+        ModelDialogProvider dialogs = model.GetDialogProvider();
+        frame = dialogs == null ? null : dialogs.CreateModelPropertiesFrame();
+        if (frame != null)
+        {
+          frame.Model = model;
+          frame.Dock = DockStyle.Fill;
+          Controls.Add(frame);
+        }
+        else
+          Controls.Add(new PropertyGrid { Dock = DockStyle.Fill, ToolbarVisible = false, SelectedObject = model });
       }
 
       public void AcceptChanges()
       {
+        if (frame != null)
+          frame.AcceptChanges();
       }
     }
   }
