@@ -45,6 +45,43 @@ namespace Devart.Common
 
         private bool isActive;
 
+        // The events of one provider's monitor: traced only while that monitor is active.
+        protected static void OnExecute(DbMonitor monitor, MonitorTracePoint point, System.Data.IDbCommand command, string commandText, int affectedRows)
+        {
+            if (monitor != null && monitor.IsActive)
+                OnTrace(point, commandText, command);
+        }
+
+        protected static void OnPrepare(DbMonitor monitor, MonitorTracePoint point, System.Data.IDbCommand command, string commandText)
+        {
+            if (monitor != null && monitor.IsActive)
+                OnTrace(point, "Prepare: " + commandText, command);
+        }
+
+        protected static void OnDisconnect(DbMonitor monitor, MonitorTracePoint point, object connection)
+        {
+            if (monitor != null && monitor.IsActive)
+                OnTrace(point, "Disconnect", connection);
+        }
+
+        protected static void OnError(DbMonitor monitor, Exception error, object context)
+        {
+            if (monitor != null && monitor.IsActive)
+                OnTrace(MonitorTracePoint.Error, error.Message, context);
+        }
+
+        protected static void OnCommit(DbMonitor monitor, MonitorTracePoint point, System.Data.IDbConnection connection)
+        {
+            if (monitor != null && monitor.IsActive)
+                OnTrace(point, "Commit", connection);
+        }
+
+        protected static void OnRollback(DbMonitor monitor, MonitorTracePoint point, System.Data.IDbConnection connection)
+        {
+            if (monitor != null && monitor.IsActive)
+                OnTrace(point, "Rollback", connection);
+        }
+
         internal static void OnTrace(MonitorTracePoint point, string description, object sender)
         {
             EventHandler<MonitorEventArgs> handler = TraceEvent;

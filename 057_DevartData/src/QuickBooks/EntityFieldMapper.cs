@@ -337,7 +337,7 @@ namespace Devart.Data.QuickBooks
             //Add fields to Sales object
             if (obj.w() == "Invoice" || obj.w() == "SalesReceipt" || obj.w() == "RefundReceipt" || obj.w() == "CreditMemo" || obj.w() == "Estimate")
             {
-                foreach (CustomFieldPreferences.CustomFieldValue field in iq.Session().SalesFields())
+                foreach (CustomFieldPreferences.CustomFieldValue field in iq.Session.SalesFields)
                 {
                     // The column name joins the prefix, index and value, e.g. index 2, value
                     // "Color" gives "SalesCustom2_Color"; the API name is the value alone.
@@ -355,7 +355,7 @@ namespace Devart.Data.QuickBooks
             else if (obj.w() == "PurchaseOrder")
             {
                 // Add fields to PO
-                foreach (CustomFieldPreferences.CustomFieldValue field in iq.Session().PurchaseFields())
+                foreach (CustomFieldPreferences.CustomFieldValue field in iq.Session.PurchaseFields)
                 {
                     var column = a(obj, ("PurchaseCustom" + field.Index + "_" + field.Value), NativeType.String, false);
                     column.ApiName = field.Value;

@@ -102,7 +102,7 @@ namespace Devart.Data.QuickBooks
       }
       set
       {
-        ((System.Data.Common.DbCommandBuilder) this).DataAdapter = (DbDataAdapter) value;
+        ((System.Data.Common.DbCommandBuilder) this).DataAdapter = (System.Data.Common.DbDataAdapter) value;
       }
     }
 

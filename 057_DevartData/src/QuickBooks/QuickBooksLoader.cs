@@ -93,7 +93,7 @@ namespace Devart.Data.QuickBooks
 			CheckConnection();
 			_providerConnection = (QuickBooksRestClient)Connection.GetInternalConnection().GetProviderConnection();
 			table = _providerConnection.GetMetadata().GetTable(TableName);
-			isUpdateMode = ((ProviderSettings)table).UseBatch();
+			isUpdateMode = ((ProviderSettings)table).UseBatch;
 			currentRow = 0;
 			InitSchema(table, Mode);
 			if (Columns.Count == 0)

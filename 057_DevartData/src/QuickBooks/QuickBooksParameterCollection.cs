@@ -6,7 +6,7 @@ namespace Devart.Data.QuickBooks
   /// <summary>
   /// Parameter collection tied to one command; only this assembly can create it.
   /// </summary>
-  [ListBindable(ListBindableType.False)]
+  [ListBindable(false)]
   public sealed class QuickBooksParameterCollection : SqlShimParameterCollection<QuickBooksParameter>
   {
     internal QuickBooksParameterCollection(QuickBooksCommand command)

@@ -26,7 +26,7 @@ namespace Devart.Data.QuickBooks
     CustomFieldPreferences Session { get; }
     JsonObject GetResponseJson(string entity);
     string QueryString(string method, string entity, bool getByGet);
-    int GetCommandResponseSync(string method, string entity, bool getByGet);
+    int DeleteRecord(string method, string entity, bool getByGet);
     NameFlag[] QueryRecords(string method, string entity, bool getByGet, bool getObject);
     string[] GetIdsInRange(string query, DateTime fromModificationTime, DateTime toModificationTime);
   }

@@ -100,7 +100,7 @@ namespace Devart.Data.Expressions
 
 	#region SqlParameter
 
-	internal sealed class SqlParameter : SqlExpression
+	internal sealed partial class SqlParameter : SqlExpression
 	{
 		internal String Name;
 

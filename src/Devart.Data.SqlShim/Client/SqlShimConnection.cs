@@ -1,0 +1,134 @@
+// Own code: the public ADO.NET connection base of the cloud providers (QuickBooks, Sugar): it parses the connection
+// string through the provider, opens the provider's REST connection and hands out commands (written from callers).
+using System;
+using System.ComponentModel;
+using System.Data;
+using System.Data.Common;
+using Devart.Common;
+
+namespace Devart.Data
+{
+	public abstract class SqlShimConnection : DbConnection
+	{
+		private readonly Provider provider;
+		private string connectionString = "";
+		private InternalConnection inner;
+
+		internal SqlShimConnection(Provider provider)
+		{
+			this.provider = provider;
+		}
+
+		internal SqlShimConnection(SqlShimConnection source)
+			: this(source.provider)
+		{
+			connectionString = source.connectionString;
+		}
+
+		internal Provider Provider
+		{
+			get { return provider; }
+		}
+
+		[DefaultValue("")]
+		public override string ConnectionString
+		{
+			get { return connectionString; }
+			set { connectionString = value ?? ""; }
+		}
+
+		public override string Database
+		{
+			get { return ""; }
+		}
+
+		public override string DataSource
+		{
+			get { return ""; }
+		}
+
+		public override string ServerVersion
+		{
+			get { return ""; }
+		}
+
+		public override ConnectionState State
+		{
+			get { return inner != null ? ConnectionState.Open : ConnectionState.Closed; }
+		}
+
+		internal InternalConnection GetInternalConnection()
+		{
+			if (inner == null)
+				throw new InvalidOperationException("Connection must be opened.");
+			return inner;
+		}
+
+		public override void Open()
+		{
+			OpenInternal();
+		}
+
+		// The opening itself, after a provider's licence check.
+		internal void OpenInternal()
+		{
+			if (inner != null)
+				return;
+			ProviderConnection options = (ProviderConnection)provider.CreateConnectionOptions(connectionString);
+			ConnectionBase connection = (ConnectionBase)provider.CreateSchemaProvider(options);
+			connection.Open();
+			inner = new InternalConnection(connection);
+			OnStateChange(new StateChangeEventArgs(ConnectionState.Closed, ConnectionState.Open));
+		}
+
+		public override void Close()
+		{
+			if (inner == null)
+				return;
+			InternalConnection closing = inner;
+			inner = null;
+			closing.GetProviderConnection().Close();
+			OnStateChange(new StateChangeEventArgs(ConnectionState.Open, ConnectionState.Closed));
+		}
+
+		public override void ChangeDatabase(string databaseName)
+		{
+			throw new NotSupportedException();
+		}
+
+		protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
+		{
+			throw new NotSupportedException("Transactions are not supported by this provider.");
+		}
+
+		protected override DbCommand CreateDbCommand()
+		{
+			DbCommand command = DbProviderFactory.CreateCommand();
+			command.Connection = this;
+			return command;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				Close();
+			base.Dispose(disposing);
+		}
+	}
+
+	// The open state of a SqlShimConnection: the provider's REST connection.
+	internal sealed class InternalConnection
+	{
+		private readonly ConnectionBase connection;
+
+		internal InternalConnection(ConnectionBase connection)
+		{
+			this.connection = connection;
+		}
+
+		internal ConnectionBase GetProviderConnection()
+		{
+			return connection;
+		}
+	}
+}
