@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Common;
 using System.Net;
 using System.Net.Sockets;
 using Devart.Data.QuickBooks;
@@ -49,10 +50,15 @@ namespace Backend.Tests.Providers
         }
 
         [Fact]
-        public void OpenIsRefusedWithoutLicence()
+        public void DesignerCoreReachesProviderAndOpenIsRefusedWithoutLicence()
         {
-            using (var connection = new QuickBooksConnection(Login))
+            DbProviderFactory factory = DbProviderFactories.GetFactory(EntityDeveloper.ProvidersManager.dcQuickBooksInvariantName);
+            Assert.Same(QuickBooksProviderFactory.Instance, factory);
+            using (DbConnection connection = factory.CreateConnection())
+            {
+                connection.ConnectionString = Login;
                 Assert.Throws<QuickBooksException>(() => connection.Open());
+            }
         }
 
         [Fact]
@@ -106,7 +112,7 @@ namespace Backend.Tests.Providers
         }
 
         [Fact]
-        public void LoaderSendsRowsInBatches()
+        public void LoaderSendsRowsInBatchesAndReadsThemPageByPage()
         {
             using (QuickBooksConnection connection = Connect())
             {
@@ -114,15 +120,18 @@ namespace Backend.Tests.Providers
                 loader.Columns.Add(new Devart.Data.DbLoaderColumn("Name"));
                 loader.Columns.Add(new Devart.Data.DbLoaderColumn("UnitPrice"));
                 loader.Open();
-                for (int i = 1; i <= 30; i++)
+                for (int i = 1; i <= 1005; i++)
                 {
                     loader.SetValue(0, "Item" + i);
                     loader.SetValue(1, i * 1.5m);
                     loader.NextRow();
                 }
                 loader.Close();
-                Assert.Equal(30, Convert.ToInt32(new QuickBooksCommand("SELECT COUNT(*) FROM Item", connection).ExecuteScalar()));
-                Assert.Equal(2, server.Log.FindAll(l => l.StartsWith("POST /v3/company/4620816365/batch")).Count);
+                Assert.Equal(41, server.Log.FindAll(l => l.StartsWith("POST /v3/company/4620816365/batch")).Count);
+                List<string> names = Names(connection, "SELECT Name FROM Item");
+                Assert.Equal(1005, names.Count);
+                Assert.Equal("Item1005", names[1004]);
+                Assert.Equal(2, server.Log.FindAll(l => l.Contains("query=SELECT%20%2A%20FROM%20Item%20STARTPOSITION")).Count);
             }
         }
     }
