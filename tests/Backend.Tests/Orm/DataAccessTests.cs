@@ -494,8 +494,9 @@ namespace Backend.Tests.Orm
                     {
                         Enter(f, "tbName1", "Orders");
                         ComboBox cardinality = Find<ComboBox>(f, "cbCardinality");
-                        Assert.Equal("OneToMany", cardinality.SelectedItem);
-                        cardinality.SelectedItem = "ManyToMany";
+                        // The plug-ins' cardinality spellings are aliases, so the entries are compared by value.
+                        Assert.Equal(Cardinality.OneToMany, Enum.Parse(typeof(Cardinality), (string)cardinality.SelectedItem));
+                        cardinality.SelectedIndex = (int)Cardinality.ManyToMany;
                     });
                     Assert.Equal("Orders", association.Parent.Name);
                     Assert.Equal(new[] { Multiplicity.Many, Multiplicity.Many }, new[] { association.Parent.Multiplicity, association.Child.Multiplicity });
