@@ -101,14 +101,11 @@ namespace EntityDeveloper
       RegenerateMapping();
     }
 
+    // Each ORM's AddClassMapping maps the class's properties with it.
     protected virtual void AddModelMapping()
     {
       foreach (Class cls in model.Classes)
-      {
         AddClassMapping(cls);
-        foreach (Property property in cls.Properties)
-          AddPropertyMapping(property);
-      }
       foreach (Association association in model.Associations)
         AddAssociationMapping(association);
       foreach (Inheritance inheritance in model.Inheritances)

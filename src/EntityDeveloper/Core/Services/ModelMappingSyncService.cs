@@ -69,12 +69,9 @@ namespace EntityDeveloper
 
     private void Added(object item)
     {
+      // The mapper maps a class's properties with the class.
       if (item is Class)
-      {
         modelMapper.AddClassMapping((Class)item);
-        foreach (Property property in ((Class)item).Properties)
-          modelMapper.AddPropertyMapping(property);
-      }
       else if (item is Property)
         modelMapper.AddPropertyMapping((Property)item);
       else if (item is Association)
