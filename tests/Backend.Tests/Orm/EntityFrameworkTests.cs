@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Backend.Tests.Core;
+using EntityDeveloper.UpdatingServices;
 using System.CodeDom.Compiler;
 using System.IO;
 using System.Linq;
@@ -69,6 +73,90 @@ namespace Backend.Tests.Orm
             {
                 File.Delete(file);
                 File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
+            }
+        }
+
+        private static readonly PropertyInfo CanNext = typeof(WizardPage).GetProperty("CanNext", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+
+        // Presses Next whenever the page allows it, until the wizard closes; gives the pages shown. With
+        // regenerateStorage the start page's Regenerate Storage box is checked.
+        private static List<string> ClickThrough(ContextModel model, UpdateWizardMode mode, bool regenerateStorage = false)
+        {
+            List<string> pages = new List<string>();
+            using (UpdateWizard wizard = new UpdateWizard(model, mode))
+            using (Timer timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += delegate
+                {
+                    WizardPage page = wizard.Current;
+                    if (page == null)
+                        return;
+                    if (pages.LastOrDefault() != page.GetType().Name)
+                        pages.Add(page.GetType().Name);
+                    if (regenerateStorage && page is UpdateWizStartPage)
+                        ((CheckBox)typeof(UpdateWizStartPage).GetField("chkQuestion", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page)).Checked = true;
+                    if ((bool)CanNext.GetValue(page))
+                        wizard.Next();
+                };
+                timer.Start();
+                Assert.Equal(DialogResult.OK, wizard.ShowWizard());
+            }
+            return pages;
+        }
+
+        private static Vendor NewSQLiteDatabase(string dir, string sql)
+        {
+            Vendor vendor = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, "Data Source=" + Path.Combine(dir, "shop.db"));
+            vendor.Open();
+            using (var cmd = vendor.Connection.CreateCommand())
+            {
+                cmd.CommandText = sql;
+                cmd.ExecuteNonQuery();
+            }
+            return vendor;
+        }
+
+        // Job 2: Update Model From Database on a new EF model makes the entities of the tables with their keys,
+        // typed properties and the association of the foreign key, and their storage tables, from SQLite,
+        // PostgreSQL and MariaDB.
+        [Theory]
+        [InlineData("SQLite")]
+        [InlineData("PostgreSQL")]
+        [InlineData("MariaDB")]
+        public void DatabaseFirst(string server)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ef2_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            PgSqlServer pg = server == "PostgreSQL" ? new PgSqlServer() : null;
+            MySqlServer my = server == "MariaDB" ? new MySqlServer() : null;
+            try
+            {
+                const string sql = "CREATE TABLE customers (id int PRIMARY KEY, name varchar(50) NOT NULL);" +
+                    "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id), total numeric(10,2))";
+                Vendor vendor = pg != null ? pg.NewDatabase(sql) : my != null ? my.NewDatabase(sql.Replace("REFERENCES customers(id), total numeric(10,2)", ", total numeric(10,2), FOREIGN KEY (customer_id) REFERENCES customers(id)")) : NewSQLiteDatabase(dir, sql);
+                string provider = vendor.InvariantName, cs = vendor.Connection.ConnectionString;
+                vendor.Close();
+                ShellRunner.Run(main =>
+                {
+                    EntityContextModel model = (EntityContextModel)CreateDescriptor().CreateContextModel();
+                    model.Connection.ProviderName = provider;
+                    model.Connection.ConnectionString = cs;
+                    ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
+                    Assert.Equal(new[] { "customers", "orders" }, model.StorageModel.Entities.Select(t => t.Name).OrderBy(n => n));
+                    Class order = model.Classes.Single(c => c.Name.EndsWith("orders", StringComparison.OrdinalIgnoreCase));
+                    Assert.Equal(new[] { "id", "customer_id", "total" }, order.Properties.Select(p => p.Name.ToLowerInvariant()));
+                    Assert.Equal(new object[] { EntityDataType.Int32, EntityDataType.Int32, EntityDataType.Decimal }, order.Properties.Select(p => p.Type));
+                    Assert.True(order.Properties[0].PrimaryKey);
+                    Assert.Single(model.Associations);
+                });
+            }
+            finally
+            {
+                pg?.Dispose();
+                my?.Dispose();
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
             }
         }
 
@@ -161,6 +249,155 @@ namespace Backend.Tests.Orm
             {
                 Directory.Delete(dir, true);
             }
+        }
+
+        // Job 3: Update Database From Model on a model-first EF model creates the table of a new entity in
+        // SQLite, then adds the column of a new property; the table already there stays.
+        [Fact]
+        public void UpdateDatabaseFromModel()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ef3_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                Vendor vendor = NewSQLiteDatabase(dir, "CREATE TABLE Other (Id INTEGER PRIMARY KEY)");
+                string cs = vendor.Connection.ConnectionString;
+                vendor.Close();
+                ShellRunner.Run(main =>
+                {
+                    EntityContextModel model = (EntityContextModel)CreateDescriptor().CreateContextModel();
+                    model.EntityContainerName = "ShopEntities";
+                    model.Namespace = "ShopModel";
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = cs;
+                    Class product = model.CreateNewClass();
+                    model.AddClass(product);
+                    product.Name = "Product";
+                    Func<string, EntityDataType, Property> add = (name, type) =>
+                    {
+                        Property property = model.CreateNewProperty();
+                        product.AddProperty(property);
+                        property.Name = name;
+                        property.Type = type;
+                        return property;
+                    };
+                    add("Id", EntityDataType.Int32).PrimaryKey = true;
+                    add("Name", EntityDataType.String);
+                    Assert.Contains("UpdateWizScriptPage", ClickThrough(model, UpdateWizardMode.UpdateToDatabase, true));
+                    Assert.Equal(new[] { "Id", "Name" }, Columns(cs, "Products"));
+                    add("Price", EntityDataType.Decimal).Nullable = true;
+                    ClickThrough(model, UpdateWizardMode.UpdateToDatabase, true);
+                    Assert.Equal(new[] { "Id", "Name", "Price" }, Columns(cs, "Products"));
+                    Assert.NotNull(Columns(cs, "Other"));
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        // Job 7: model actions on an EF model open in the program: its database objects are imported
+        // (entities with their storage tables), a one-to-one association on the keys becomes a TPT
+        // inheritance, a table is split into two entities, an enum type is added (refused for EF 4
+        // models), and a class deleted with its storage takes its table along.
+        [Fact]
+        public void ModelActions()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ef7_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                Vendor vendor = NewSQLiteDatabase(dir, "CREATE TABLE customers (id int PRIMARY KEY, name varchar(50));" +
+                    "CREATE TABLE vips (id int PRIMARY KEY REFERENCES customers(id), level int);" +
+                    "CREATE TABLE notes (id int PRIMARY KEY, text varchar(50))");
+                string cs = vendor.Connection.ConnectionString;
+                vendor.Close();
+                ShellRunner.Run(main =>
+                {
+                    EntityContextModel model = (EntityContextModel)CreateDescriptor().CreateContextModel();
+                    model.EntityContainerName = "ShopEntities";
+                    model.Namespace = "ShopModel";
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = cs;
+                    model.FullFileName = Path.Combine(dir, "Shop.edml");
+                    ModelProjectManager.Current.CreateProject(model.FullFileName, model, false).CreateDiagram("ShopDiagram", new List<Class>(), true);
+                    ModelActionProvider actions = Services.GetActionProvider(model);
+                    Services.GetVendor(model).Open();
+                    List<DbSchemaObject> tables = new LazyDbDataSource(Services.GetVendor(model), false).Schemas.Single().Tables.Cast<DbSchemaObject>().ToList();
+
+                    actions.AddDbObjectsToModel(tables);
+                    Assert.Equal(new[] { "customers", "notes", "vips" }, model.StorageModel.Entities.Select(t => t.Name).OrderBy(n => n));
+                    Assert.Equal(3, model.Classes.Count);
+
+                    Dictionary<Inheritance, Association> tpt = actions.GetTptConvertibleAssociations(model.Associations.ToList());
+                    Assert.True(actions.TransformAssociationsToTptInheritances(tpt));
+                    Inheritance inheritance = model.Inheritances.Single();
+                    Assert.EndsWith("vips", inheritance.DerivedClass.Name);
+                    Assert.Empty(model.Associations);
+                    Assert.DoesNotContain(((Class)inheritance.DerivedClass).Properties, p => p.PrimaryKey);
+
+                    Class notes = model.Classes.Single(c => c.Name.EndsWith("notes"));
+                    Assert.True(actions.SplitTable(notes, "NoteText", notes.Properties.Where(p => p.Name == "text").ToList()));
+                    Class noteText = model.Classes.Single(c => c.Name == "NoteText");
+                    Assert.Equal(new[] { "id", "text" }, noteText.Properties.Select(p => p.Name));
+                    Assert.Same(model.StorageModel.Entities.Single(t => t.Name == "notes"), ((EntityClass)noteText).ClassMapping.GetDefaultStorageEntity());
+
+                    Assert.NotNull(actions.AddNewEnumType(false));
+                    Assert.Single(model.EnumTypes);
+                    model.Settings.EntityFrameworkVersion = EntityFrameworkVersion.Version4;
+                    Assert.Throws<EDApplicationException>(() => actions.AddNewEnumType());
+
+                    Class customers = model.Classes.Single(c => c.Name.EndsWith("customers"));
+                    Assert.True(actions.DeleteObject(inheritance, false));
+                    Assert.True(actions.DeleteObject(customers, true));
+                    Assert.DoesNotContain(model.StorageModel.Entities, t => t.Name == "customers");
+                    Assert.DoesNotContain(customers, model.Classes);
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        // Job 9: Edit > Find in Model on an EF model searches what the plug-in's search service names, the
+        // storage tables and columns among them.
+        [Fact]
+        public void FindInModel()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ef9_" + Guid.NewGuid().ToString("N") + ".edml");
+            ShellRunner.Run(main =>
+            {
+                EntityContextModel model = (EntityContextModel)CreateDescriptor().CreateContextModel();
+                model.EntityContainerName = "ShopEntities";
+                model.Namespace = "ShopModel";
+                model.FullFileName = file;
+                Class order = model.CreateNewClass();
+                model.AddClass(order);
+                order.Name = "Order";
+                EntityDeveloper.EntityFramework.Storage.StorageEntity table = new EntityDeveloper.EntityFramework.Storage.StorageEntity { StorageModel = model.StorageModel };
+                table.Name = "Orders";
+                model.StorageModel.Entities.Add(table);
+                ModelProjectManager.Current.CreateProject(file, model, false).CreateDiagram("ShopDiagram", model.Classes.ToList(), true);
+                Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Find", "EdEditCommands", null));
+                typeof(FindReplaceControl).GetProperty("FindWhat", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(FindReplaceHelper.FindReplaceControl, "order");
+                List<ISearchResult> found = new List<ISearchResult>();
+                FindReplaceHelper.FindAll(found);
+                Assert.Equal(new[] { "Order", "Orders" }, found.Cast<Devart.Shell.Utils.SearchResult>().Select(r => r.LineText));
+            });
+        }
+
+        private static string[] Columns(string cs, string table)
+        {
+            Vendor vendor = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+            vendor.Open();
+            try { return new LazyDbDataSource(vendor, false).Schemas.Single().Tables.SingleOrDefault(t => t.Name == table)?.Columns.Select(c => c.Name).ToArray(); }
+            finally { vendor.Close(); }
         }
     }
 }

@@ -304,9 +304,10 @@ namespace EntityDeveloper
       return destProperty;
     }
 
+    // The ORMs copy into the new property of their kind that is passed in.
     public Property Clone()
     {
-      return CopyProperty(null);
+      return CopyProperty(Model.CreateNewProperty());
     }
   }
 }

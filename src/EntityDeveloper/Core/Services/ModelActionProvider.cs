@@ -208,6 +208,18 @@ namespace EntityDeveloper
       return false;
     }
 
+    // Table splitting: the properties move to a new class of that name mapped to the same table, as
+    // one undo step; false where the ORM doesn't split tables.
+    public bool SplitTable(Class source, string newClassName, IList<Property> properties)
+    {
+      return UndoHelper.ExecuteInTransaction("Split Table", () =>
+      {
+        Class dest = Model.CreateNewClass();
+        dest.Name = newClassName;
+        return SplitTable(source, dest, properties);
+      });
+    }
+
     protected virtual void AddPastedDependentObjects(CopiedObjectInfo[] copiedObjects)
     {
     }
@@ -430,11 +442,15 @@ namespace EntityDeveloper
       return new List<ModelObjectBase>();
     }
 
-    // Removes a model object with what depends on it, as one undo step.
+    // Removes a model object with what depends on it, as one undo step; with deleteWithStorage the
+    // storage objects it maps to go too (where the ORM's storage deletion took the object along, that
+    // is all).
     public virtual bool DeleteObject(object o, bool deleteWithStorage)
     {
       return UndoHelper.ExecuteInTransaction("Delete", () =>
       {
+        if (deleteWithStorage && DeleteStorageObjects(o, true))
+          return true;
         if (o is Class)
         {
           Class cls = (Class)o;

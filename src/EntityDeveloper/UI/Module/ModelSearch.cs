@@ -35,6 +35,14 @@ namespace EntityDeveloper.NetShell
             ContextModel model = document.Model;
             if (model == null)
                 yield break;
+            // The targets the model's ORM names, where it has a search service.
+            ISearchService search = Services.GetService<ISearchService>(model);
+            if (search != null)
+            {
+                foreach (ModelObjectBase target in search.CreateSearchProvider().SearchTargets)
+                    yield return target;
+                yield break;
+            }
             foreach (BaseClass cls in model.Classes.OfType<BaseClass>().Concat(model.ComplexTypes))
             {
                 yield return cls;
