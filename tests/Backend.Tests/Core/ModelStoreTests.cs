@@ -26,6 +26,7 @@ namespace Backend.Tests.Core
         protected override ModelDialogProvider CreateDialogProvider() { return null; }
         protected override ModelSerializer CreateModelSerializer() { return new StoreSerializer(); }
         public override ModelMapper CreateModelMapper(ContextModel contextModel) { return null; }
+        public override bool IsSynchronizationMappingSupported { get { return false; } }
         public override ModelClassesSorter CreateModelClassesSorter(ContextModel model) { return null; }
         public override DifferenciesRejector CreateDifferenciesRejector() { return null; }
         public override ModelToDbObjectConverterBase CreateModelToDbObjectConverter(ContextModel model) { return null; }

@@ -392,6 +392,149 @@ namespace Backend.Tests.Orm
             });
         }
 
+        // Shows an editor, makes the edit in it once it is up and presses OK; a message the editor shows
+        // instead of closing fails the edit.
+        private static void Edit(Func<bool> show, Action<Form> edit)
+        {
+            Exception failure = null;
+            Form editor = null;
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                if (form == null || form == editor)
+                    return;
+                if (editor != null)
+                {
+                    failure = failure ?? new Exception(AllText(form));
+                    form.Close();
+                    editor.Close();
+                    return;
+                }
+                editor = form;
+                form.BeginInvoke((Action)delegate
+                {
+                    try
+                    {
+                        edit(form);
+                        form.ValidateChildren();
+                        ((Button)form.Controls.Find("btOK", true).Single()).PerformClick();
+                    }
+                    catch (Exception ex) { failure = ex; form.Close(); }
+                });
+            };
+            timer.Start();
+            bool saved;
+            try { saved = show(); }
+            finally { timer.Dispose(); }
+            if (failure != null)
+                throw failure;
+            Assert.True(saved);
+        }
+
+        private static string AllText(Control control)
+        {
+            return control.Text + " " + string.Join(" ", control.Controls.Cast<Control>().Select(AllText));
+        }
+
+        private static void SetText(Form form, string name, string value)
+        {
+            form.Controls.Find(name, true).Single().Text = value;
+        }
+
+        // An EF model open in the program with the tables of a SQLite database imported.
+        private static EntityContextModel ImportedModel(string dir, string sql)
+        {
+            Vendor vendor = NewSQLiteDatabase(dir, sql);
+            string cs = vendor.Connection.ConnectionString;
+            vendor.Close();
+            EntityContextModel model = (EntityContextModel)CreateDescriptor().CreateContextModel();
+            model.EntityContainerName = "ShopEntities";
+            model.Namespace = "ShopModel";
+            model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+            model.Connection.ConnectionString = cs;
+            model.FullFileName = Path.Combine(dir, "Shop.edml");
+            ModelProjectManager.Current.CreateProject(model.FullFileName, model, false).CreateDiagram("ShopDiagram", new List<Class>(), true);
+            Services.GetVendor(model).Open();
+            model.GetActionProvider().AddDbObjectsToModel(new LazyDbDataSource(Services.GetVendor(model), false).Schemas.Single().Tables.Cast<DbSchemaObject>().ToList());
+            return model;
+        }
+
+        // Job 8: the editors of the conceptual model open for their objects (as a double-click opens them)
+        // and OK saves the edit into the model.
+        [Fact]
+        public void ModelEditorsSaveTheirChange()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ef8_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    EntityContextModel model = ImportedModel(dir, "CREATE TABLE customers (id int PRIMARY KEY, name varchar(50));" +
+                        "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id), note varchar(50))");
+                    ModelDialogProvider dialogs = model.GetDialogProvider();
+                    Class order = model.Classes.Single(c => c.Name.EndsWith("orders"));
+                    Edit(() => dialogs.ShowClassEditor(order, true, false, false), f => SetText(f, "tbName", "Purchase"));
+                    Assert.Equal("Purchase", order.Name);
+                    Association association = model.Associations.Single();
+                    Edit(() => dialogs.ShowAssociationEditor(association, false), f => SetText(f, "tbName", "CustomerPurchases"));
+                    Assert.Equal("CustomerPurchases", association.Name);
+                    ComplexType address = model.CreateNewComplexType();
+                    address.Name = "Address";
+                    model.AddComplexType(address);
+                    Edit(() => dialogs.ShowComplexTypeEditor(address, true, false), f => SetText(f, "tbName", "Location"));
+                    Assert.Equal("Location", address.Name);
+                    Method method = model.CreateNewMethod();
+                    method.Name = "GetOrders";
+                    model.AddMethod(method);
+                    Edit(() => dialogs.ShowMethodEditor(method, true, false), f => SetText(f, "tbMethodName", "FindOrders"));
+                    Assert.Equal("FindOrders", method.Name);
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        // Job 8: the editors of the storage model (table, constraint, stored procedure) open for
+        // their objects and OK saves the edit.
+        [Fact]
+        public void StorageEditorsSaveTheirChange()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ef8s_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    EntityContextModel model = ImportedModel(dir, "CREATE TABLE customers (id int PRIMARY KEY, name varchar(50));" +
+                        "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id))");
+                    object dialogs = model.GetDialogProvider();
+                    Func<string, object, bool> show = (name, storageObject) => (bool)dialogs.GetType().GetMethod(name).Invoke(dialogs, new[] { storageObject, true });
+                    var customers = model.StorageModel.Entities.Single(t => t.Name == "customers");
+                    Edit(() => show("ShowEntityEditor", customers), f => SetText(f, "tbName", "clients"));
+                    Assert.Equal("clients", customers.Name);
+                    var constraint = model.StorageModel.Relations.Cast<EntityDeveloper.EntityFramework.Storage.StorageRelation>().Single();
+                    Edit(() => show("ShowRelationEditor", constraint), f => SetText(f, "tbName", "FK_orders_clients"));
+                    Assert.Equal("FK_orders_clients", constraint.Name);
+                    var procedure = new EntityDeveloper.EntityFramework.Storage.StorageFunction { Name = "get_orders" };
+                    model.StorageModel.Functions.Add(procedure);
+                    Edit(() => show("ShowFunctionEditor", procedure), f => SetText(f, "tbFunctionName", "find_orders"));
+                    Assert.Equal("find_orders", procedure.Name);
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
         private static string[] Columns(string cs, string table)
         {
             Vendor vendor = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);

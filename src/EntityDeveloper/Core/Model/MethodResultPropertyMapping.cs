@@ -2,7 +2,7 @@ using EntityDeveloper.Mapping;
 
 namespace EntityDeveloper
 {
-  public class MethodResultPropertyMapping
+  public class MethodResultPropertyMapping : NotifiedPropertyObjectBase
   {
     private readonly Property property;
     private readonly PropertyMappingKey mappingKey;

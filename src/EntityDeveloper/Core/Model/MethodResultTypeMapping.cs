@@ -6,7 +6,7 @@ namespace EntityDeveloper
 {
   // Maps the columns of a method's result set to the properties of its result type; properties of
   // complex type properties are mapped one by one along their path.
-  public class MethodResultTypeMapping
+  public class MethodResultTypeMapping : NotifiedPropertyObjectBase
   {
     private readonly Method method;
     private readonly List<MethodResultPropertyMapping> resultPropertyMappings = new List<MethodResultPropertyMapping>();

@@ -53,7 +53,9 @@ namespace EntityDeveloper
     public virtual bool IsTphDescriminatorAdvancedNamingSupported { get { return false; } }
     public virtual bool IsPropertyFacetsSupported { get { return false; } }
     public virtual bool IsStorageModelSupported { get { return false; } }
-    public virtual bool IsSynchronizationMappingSupported { get { return false; } }
+    // Model first: the ORM's mapper keeps the storage names and types in step with the model (the
+    // ORMs without one say so).
+    public virtual bool IsSynchronizationMappingSupported { get { return true; } }
     public virtual bool IsClassMappingDetailsSupported { get { return false; } }
     public virtual bool IsAssociationMappingDetailsSupported { get { return false; } }
     public virtual bool IsClassEntitySetSupported { get { return false; } }
