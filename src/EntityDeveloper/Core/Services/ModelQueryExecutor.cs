@@ -20,7 +20,10 @@ namespace EntityDeveloper
     protected ModelQueryExecutor(ContextModel contextModel)
     {
       model = contextModel;
-      ExecutionBehaviour = ModelExecutionBehaviour.DataAndSql;
+      // A data run: EF Core models have a behaviour of their own, named after the ORM (their
+      // executor runs no other).
+      ModelDescriptor descriptor = contextModel.GetModelDescriptor();
+      ExecutionBehaviour = descriptor != null && descriptor.OrmDescription == "EF Core" ? ModelExecutionBehaviour.EntityFrameworkCore : ModelExecutionBehaviour.DataAndSql;
     }
 
     public ContextModel Model
@@ -58,7 +61,6 @@ namespace EntityDeveloper
       Assembly assembly = Prepare(Query, QueryType);
       try
       {
-        QueryInvoker invoker = CreateQueryInvokerCoder(Query, QueryType, ExecutionBehaviour);
         Type type = assembly.GetTypes().First(t => t.GetMethod("Execute", BindingFlags.Public | BindingFlags.Static) != null);
         // The invoker's static Execute makes an instance and asks it for the result; doing the same
         // here keeps the instance as the context.
@@ -71,7 +73,9 @@ namespace EntityDeveloper
         }
         else
           Result = type.GetMethod("Execute", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
-        ExecutedSql = GetExecutesSQL(Result);
+        // The SQL the invoker logged where it tells it (GetSql), else what the ORM's executor tells.
+        MethodInfo getSql = type.GetMethod("GetSql", BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
+        ExecutedSql = getSql != null && context != null ? (string)getSql.Invoke(context, null) : GetExecutesSQL(Result);
       }
       finally
       {
@@ -117,33 +121,57 @@ namespace EntityDeveloper
     {
       PreloadRequiredAssemblies();
       System.Threading.Interlocked.Increment(ref executionCount);
+      tempFolder = Path.Combine(Path.GetTempPath(), "EdQuery" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(tempFolder);
+      CompilerParameters options = new CompilerParameters { GenerateInMemory = false, OutputAssembly = Path.Combine(tempFolder, "EdQuery.dll") };
       PrepareNamespace(model);
       List<OutputFile> files;
+      string invokerCode;
       try
       {
         files = InternalPrepare(model);
+        // What the ORM prepares for the assembly (the mapping files the invoker's connection names, the
+        // references with the providers the invoker registers) comes first.
+        PrepareAssembly(options, queryType);
+        options.ReferencedAssemblies.AddRange(PrepareReferences().Where(r => !ExcludeReference(r)).ToArray());
+        // The invoker names the context as the code of this run does.
+        invokerCode = CreateQueryInvokerCoder(query, queryType, ExecutionBehaviour).CreateCode(ModelLanguage.CS);
       }
       finally
       {
         UnPrepareNamespace(model);
       }
-      tempFolder = Path.Combine(Path.GetTempPath(), "EdQuery" + Guid.NewGuid().ToString("N"));
-      Directory.CreateDirectory(tempFolder);
       List<string> sources = new List<string>();
-      foreach (OutputFile file in files)
+      // The template's own output (no file name, blank as the generation drops it) is not compiled.
+      foreach (OutputFile file in files.Where(f => !string.IsNullOrEmpty(f.FileName)))
       {
         string path = Path.Combine(tempFolder, Path.GetFileName(file.FileName));
         File.WriteAllText(path, file.Source.ToString());
         sources.Add(path);
       }
       string invokerFile = Path.Combine(tempFolder, "QueryInvoker.cs");
-      File.WriteAllText(invokerFile, CreateQueryInvokerCoder(query, queryType, ExecutionBehaviour).CreateCode(ModelLanguage.CS));
+      File.WriteAllText(invokerFile, invokerCode);
       sources.Add(invokerFile);
 
-      CompilerParameters options = new CompilerParameters { GenerateInMemory = false, OutputAssembly = Path.Combine(tempFolder, "EdQuery.dll") };
-      options.ReferencedAssemblies.AddRange(PrepareReferences().Where(r => !ExcludeReference(r)).ToArray());
+      // References named by file alone are looked up in the framework folder, and in its facades where the
+      // runtime keeps those apart (System.Runtime, System.Collections, ... on Mono).
+      string facades = Path.Combine(Path.GetDirectoryName(typeof(object).Assembly.Location), "Facades");
+      if (Directory.Exists(facades))
+        options.CompilerOptions = "/lib:\"" + facades + "\"";
       options.ReferencedAssemblies.AddRange(files.SelectMany(f => f.References).Distinct().Where(r => !options.ReferencedAssemblies.Contains(r)).ToArray());
-      PrepareAssembly(options, queryType);
+      // As a build resolves them: the assemblies the references use, found beside them, are referenced too.
+      for (int i = 0; i < options.ReferencedAssemblies.Count; i++)
+      {
+        string reference = options.ReferencedAssemblies[i];
+        if (!Path.IsPathRooted(reference) || !File.Exists(reference))
+          continue;
+        foreach (AssemblyName used in Assembly.ReflectionOnlyLoadFrom(reference).GetReferencedAssemblies())
+        {
+          string file = Path.Combine(Path.GetDirectoryName(reference), used.Name + ".dll");
+          if (File.Exists(file) && !options.ReferencedAssemblies.Contains(file))
+            options.ReferencedAssemblies.Add(file);
+        }
+      }
       CompilerResults results;
       using (CSharpCodeProvider provider = new CSharpCodeProvider())
         results = provider.CompileAssemblyFromFile(options, sources.ToArray());

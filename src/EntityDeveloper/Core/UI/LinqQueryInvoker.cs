@@ -66,9 +66,13 @@ namespace EntityDeveloper
       sb.AppendLine("  private " + ContextTypeName + " context;");
       WriteCsCodeInQueryInvokerFields(sb);
       sb.AppendLine();
+      // What readies the making of the context runs before the context is made (the base constructor).
+      sb.AppendLine("  static QueryInvoker() {");
+      WriteCsCodeInGettingContextConstructor(sb);
+      sb.AppendLine("  }");
+      sb.AppendLine();
       sb.AppendLine("  public QueryInvoker() : base(" + csBaseConstructorParameter + ") {");
       sb.AppendLine("    context = this;");
-      WriteCsCodeInGettingContextConstructor(sb);
       WriteCsCodeInQueryInvokerConstructor(sb);
       sb.AppendLine("  }");
       sb.AppendLine();
@@ -109,10 +113,13 @@ namespace EntityDeveloper
       sb.AppendLine("  Private context As " + ContextTypeName);
       WriteVbCodeInQueryInvokerFields(sb);
       sb.AppendLine();
+      sb.AppendLine("  Shared Sub New()");
+      WriteVbCodeInGettingContextConstructor(sb);
+      sb.AppendLine("  End Sub");
+      sb.AppendLine();
       sb.AppendLine("  Public Sub New()");
       sb.AppendLine("    MyBase.New(" + vbBaseConstructorParameter + ")");
       sb.AppendLine("    context = Me");
-      WriteVbCodeInGettingContextConstructor(sb);
       WriteVbCodeInQueryInvokerConstructor(sb);
       sb.AppendLine("  End Sub");
       sb.AppendLine();
