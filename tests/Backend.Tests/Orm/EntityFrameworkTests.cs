@@ -148,6 +148,10 @@ namespace Backend.Tests.Orm
                     Assert.Equal(new object[] { EntityDataType.Int32, EntityDataType.Int32, EntityDataType.Decimal }, order.Properties.Select(p => p.Type));
                     Assert.True(order.Properties[0].PrimaryKey);
                     Assert.Single(model.Associations);
+                    // The store types are those of the server's manifest.
+                    var orders = model.StorageModel.Entities.Single(t => t.Name == "orders");
+                    Assert.Equal(pg != null ? new[] { "int4", "int4", "numeric" } : new[] { "int", "int", "decimal" },
+                        orders.Columns.Cast<EntityDeveloper.EntityFramework.Storage.StorageColumn>().Select(c => c.DataType));
                 });
             }
             finally
