@@ -182,13 +182,16 @@ namespace EntityDeveloper
 
     public enum Cardinality
     {
-        OneToMany,
-        OneToOne,
-        ManyToMany,
+        // Of the names one value has, the runtime prints the one its search over the names sorted by value
+        // finds: in this order the kinds print as OneToMany, OneToOne and ManyToMany, the names the
+        // association editors list (and parse back).
+        ZeroOrOneToZeroOrMany = OneToMany,
+        OneToMany = 0,
+        OneToOne = 1,
+        ManyToMany = 2,
         // Other spellings of the same kinds in the ORM plug-ins (None and Unknown are one-to-many, their
         // default); the EF Core association editor lists the kinds by these values.
         ZeroOrOneToZeroOrOne = OneToOne,
-        ZeroOrOneToZeroOrMany = OneToMany,
         ZeroOrManyToZeroOrMany = ManyToMany,
         OneOrOne = OneToOne,
         ManyOrMany = ManyToMany,

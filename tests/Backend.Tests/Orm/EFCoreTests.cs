@@ -446,8 +446,8 @@ namespace Backend.Tests.Orm
         }
 
         // Shows an editor, makes the edit in it once it is up and presses OK; a message the editor shows
-        // instead of closing fails the edit.
-        private static void Edit(Func<bool> show, Action<Form> edit)
+        // instead of closing fails the edit, unless it has the button answer (pressed once).
+        private static void Edit(Func<bool> show, Action<Form> edit, string answer = null)
         {
             Exception failure = null;
             Form editor = null;
@@ -457,6 +457,13 @@ namespace Backend.Tests.Orm
                 Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
                 if (form == null || form == editor)
                     return;
+                Button button = form.Controls.OfType<Button>().FirstOrDefault(b => answer != null && b.Text.Replace("&", "") == answer);
+                if (editor != null && button != null)
+                {
+                    answer = null;
+                    button.PerformClick();
+                    return;
+                }
                 if (editor != null)
                 {
                     failure = failure ?? new Exception(AllText(form));
@@ -530,6 +537,42 @@ namespace Backend.Tests.Orm
                 Edit(() => dialogs.ShowModelSettingsDialog(), f => text(f, "tbContextNamespace", "Shop.Data"));
                 Assert.Equal("Shop.Data", model.ContextNamespace);
             });
+        }
+
+        // Job 7: a class's Raw SQL Query property opens the SQL query editor (as its editor in the property grid does);
+        // OK stores the query and, once asked, regenerates the class's properties from the query's result on SQLite.
+        [Fact]
+        public void SqlQueryRegeneratesProperties()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "efc7_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string cs = NewSQLiteDatabase(dir, "CREATE TABLE Orders (Id INTEGER PRIMARY KEY, Note TEXT NOT NULL)");
+                ShellRunner.Run(main =>
+                {
+                    EntityContextModel model = ShopModel();
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = cs;
+                    EntityClass customer = (EntityClass)model.Classes.Single(c => c.Name == "Customer");
+                    const string query = "SELECT Id, Note FROM Orders";
+                    var grid = new PropertyGrid { SelectedObject = customer };
+                    GridItem item = grid.SelectedGridItem.Parent.Parent.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).Single(i => i.Label == "Raw SQL Query");
+                    var editor = (System.Drawing.Design.UITypeEditor)item.PropertyDescriptor.GetEditor(typeof(System.Drawing.Design.UITypeEditor));
+                    Edit(() => query == (string)editor.EditValue((System.ComponentModel.ITypeDescriptorContext)item, null, item.Value),
+                        f => Named<Control>(f, "sqlTextBox").Text = query, "Yes");
+                    Assert.Equal(query, customer.RawSQLQuery);
+                    Assert.Equal(new[] { "Id", "Note" }, customer.Properties.Select(p => p.Name));
+                    Assert.Equal(EntityDataType.String, customer.Properties[1].Type);
+                    Assert.True(customer.Properties[0].PrimaryKey);
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
         }
 
         // Job 8: the model actions of the plug-in: table splitting moves properties into a new class on the same
