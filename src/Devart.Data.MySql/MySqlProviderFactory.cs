@@ -23,6 +23,7 @@ namespace Devart.Data.MySql
         public override DbConnectionStringBuilder CreateConnectionStringBuilder() { return new MySqlConnectionStringBuilder(); }
     }
 
+    [System.ComponentModel.Designer("Devart.Data.MySql.Design.MySqlDataAdapterDesigner, Devart.Data.MySql.Design")]
     public class MySqlDataAdapter : Devart.Common.DbDataAdapter
     {
         public MySqlDataAdapter()
@@ -87,6 +88,43 @@ namespace Devart.Data.MySql
         }
 
         protected override string ParameterPrefix { get { return "@"; } }
+
+        // Fills a stored procedure's parameters (name, direction, type, size) from the server's information_schema; the
+        // procedure is named by the command text, in the connection's database unless qualified.
+        public static void DeriveParameters(MySqlCommand command)
+        {
+            string[] name = command.CommandText.Split('.');
+            MySqlConnection connection = command.Connection;
+            bool opened = connection.State == ConnectionState.Open;
+            if (!opened)
+                connection.Open();
+            try
+            {
+                var query = new MySqlCommand("SELECT parameter_name, parameter_mode, data_type, character_maximum_length FROM information_schema.parameters " +
+                    "WHERE specific_schema = COALESCE(:schema, DATABASE()) AND specific_name = :name AND ordinal_position > 0 ORDER BY ordinal_position", connection);
+                query.Parameters.Add("schema", name.Length > 1 ? (object)MySqlUtils.UnQuoteName(name[0]) : DBNull.Value);
+                query.Parameters.Add("name", MySqlUtils.UnQuoteName(name[name.Length - 1]));
+                command.Parameters.Clear();
+                using (MySqlDataReader reader = query.ExecuteReader())
+                    while (reader.Read())
+                    {
+                        MySqlType type;
+                        if (!Enum.TryParse(reader.GetString(2), true, out type))
+                            type = MySqlType.Unknown;
+                        var parameter = new MySqlParameter(reader.GetString(0), type);
+                        string mode = reader.GetString(1);
+                        parameter.Direction = mode == "OUT" ? ParameterDirection.Output : mode == "INOUT" ? ParameterDirection.InputOutput : ParameterDirection.Input;
+                        if (!reader.IsDBNull(3))
+                            parameter.Size = (int)Math.Min(Convert.ToInt64(reader.GetValue(3)), int.MaxValue);
+                        command.Parameters.Add(parameter);
+                    }
+            }
+            finally
+            {
+                if (!opened)
+                    connection.Close();
+            }
+        }
 
         public override string QuoteIdentifier(string unquotedIdentifier)
         {

@@ -1,0 +1,150 @@
+using System;
+using System.ComponentModel;
+using System.Data;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Devart.Common.Design
+{
+    // The command editor: the text and type of one command and its parameters; Execute runs it through the provider's
+    // adapter and shows the rows. The text and type go into the command on OK; the parameters are edited in place.
+    public abstract class CommandEditorForm : Form
+    {
+        protected TabControl tabControl;
+        protected TabPage tpText;
+        protected TabPage tpParameters;
+        protected Button btExecute;
+        protected Button btOK;
+        protected Button btCancel;
+        protected CommandTextFrame commandTextFrame;
+        protected ParametersFrame parametersFrame;
+        protected IDbCommand localCommand;
+        private IServiceProvider services;
+
+        protected CommandEditorForm()
+        {
+            CreateFrames();
+            BuildControls();
+        }
+
+        protected abstract IDbDataAdapter CreateAdapter();
+
+        protected abstract void CreateFrames();
+
+        protected abstract void DescribeStoredProc(IDbCommand command);
+
+        public void Edit(IDbCommand command, IServiceProvider services)
+        {
+            this.services = services;
+            localCommand = command;
+            commandTextFrame.CommandText = command.CommandText;
+            commandTextFrame.CommandType = command.CommandType;
+            parametersFrame.Command = command;
+        }
+
+        // The text and type go into the command; a stored procedure without parameters gets them from the server.
+        private void ApplyText()
+        {
+            localCommand.CommandText = commandTextFrame.CommandText;
+            localCommand.CommandType = commandTextFrame.CommandType;
+            if (localCommand.CommandType == CommandType.StoredProcedure && localCommand.Parameters.Count == 0)
+                DescribeStoredProc(localCommand);
+            parametersFrame.SyncWithText(localCommand.CommandText);
+        }
+
+        private void OnExecute(object sender, EventArgs e)
+        {
+            string text = localCommand.CommandText;
+            CommandType type = localCommand.CommandType;
+            try
+            {
+                ApplyText();
+                SqlParser.Check(localCommand);
+                DataSet rows = new DataSet();
+                CreateAdapter().Fill(rows);
+                DesignDialogs.ShowRows(services, rows.Tables.Count > 0 ? rows.Tables[0] : new DataTable(), "Command Result");
+            }
+            catch (Exception ex)
+            {
+                DesignDialogs.ShowError(services, ex);
+            }
+            finally
+            {
+                localCommand.CommandText = text;
+                localCommand.CommandType = type;
+            }
+        }
+
+        private void OnOK(object sender, EventArgs e)
+        {
+            try
+            {
+                ApplyText();
+                DialogResult = DialogResult.OK;
+            }
+            catch (Exception ex)
+            {
+                DesignDialogs.ShowError(services, ex);
+            }
+        }
+
+        private void BuildControls()
+        {
+            tabControl = new TabControl();
+            tpText = new TabPage("Command Text");
+            tpParameters = new TabPage("Parameters");
+            btExecute = new Button();
+            btOK = new Button();
+            btCancel = new Button();
+            tabControl.SuspendLayout();
+            SuspendLayout();
+
+            tabControl.Name = "tabControl";
+            tabControl.Location = new Point(8, 8);
+            tabControl.Size = new Size(489, 315);
+            tabControl.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            tabControl.TabPages.Add(tpText);
+            tabControl.TabPages.Add(tpParameters);
+            tabControl.SelectedIndexChanged += delegate
+            {
+                if (tabControl.SelectedTab == tpParameters && localCommand != null)
+                    try
+                    {
+                        ApplyText();
+                    }
+                    catch (Exception ex)
+                    {
+                        DesignDialogs.ShowError(services, ex);
+                    }
+            };
+            commandTextFrame.Dock = DockStyle.Fill;
+            tpText.Controls.Add(commandTextFrame);
+            parametersFrame.Dock = DockStyle.Fill;
+            tpParameters.Controls.Add(parametersFrame);
+
+            btExecute.Name = "btExecute";
+            btExecute.Text = "Execute";
+            btExecute.Location = new Point(8, 334);
+            btExecute.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            btExecute.Click += OnExecute;
+            btOK.Name = "btOK";
+            btOK.Text = "OK";
+            btOK.Location = new Point(336, 334);
+            btOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            btOK.Click += OnOK;
+            btCancel.Name = "btCancel";
+            btCancel.Text = "Cancel";
+            btCancel.DialogResult = DialogResult.Cancel;
+            btCancel.Location = new Point(416, 334);
+            btCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+
+            AcceptButton = btOK;
+            CancelButton = btCancel;
+            ClientSize = new Size(504, 366);
+            StartPosition = FormStartPosition.CenterParent;
+            ShowInTaskbar = false;
+            tabControl.ResumeLayout(false);
+            ResumeLayout(false);
+        }
+    }
+}
