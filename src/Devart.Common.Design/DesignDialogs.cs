@@ -1,6 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
-using System.Data.Common;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 
@@ -38,15 +39,18 @@ namespace Devart.Common.Design
             foreach (IDbDataParameter parameter in source.Parameters)
             {
                 IDbDataParameter copy = target.CreateParameter();
-                copy.ParameterName = parameter.ParameterName;
-                copy.DbType = parameter.DbType;
-                copy.Direction = parameter.Direction;
-                copy.Size = parameter.Size;
-                copy.SourceColumn = parameter.SourceColumn;
-                copy.SourceVersion = parameter.SourceVersion;
-                copy.Value = parameter.Value;
-                if (parameter is DbParameter && copy is DbParameter)
-                    ((DbParameter)copy).SourceColumnNullMapping = ((DbParameter)parameter).SourceColumnNullMapping;
+                // Every settable property that differs from a new parameter's, the provider's own type among them;
+                // DbType first, since setting it resets the provider's type.
+                List<PropertyDescriptor> properties = new List<PropertyDescriptor>();
+                foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(parameter))
+                    if (!property.IsReadOnly)
+                        properties.Insert(property.Name == "DbType" ? 0 : properties.Count, property);
+                foreach (PropertyDescriptor property in properties)
+                {
+                    object value = property.GetValue(parameter);
+                    if (!Equals(value, property.GetValue(copy)))
+                        property.SetValue(copy, value);
+                }
                 target.Parameters.Add(copy);
             }
         }

@@ -4,3 +4,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Devart.Data.PostgreSql")]
 [assembly: InternalsVisibleTo("Devart.Data.MySql")]
 [assembly: InternalsVisibleTo("Devart.Data.SQLite")]
+// The design-time designers set the shared design-mode flag (Utils.DesignMode).
+[assembly: InternalsVisibleTo("Devart.Data.MySql.Design")]

@@ -1,8 +1,8 @@
 namespace Devart.Common
 {
-    public static class Utils
+    internal static class Utils
     {
         // Set by the design-time designers when a component is opened in a designer.
-        public static bool DesignMode;
+        internal static bool DesignMode;
     }
 }

@@ -104,50 +104,66 @@ namespace Backend.Tests.Providers
                 throw new Exception("on the UI thread", failure);
         }
 
-        [Fact]
-        public void AdapterEditorGeneratesCommandsAndCommandEditorEditsOne()
+        private string ConnectionString
         {
-            string table = "t_" + Guid.NewGuid().ToString("N");
-            string connectionString = "Server=127.0.0.1;Port=" + server.Port + ";User Id=root;Database=test;Pooling=false";
-            using (var connection = new MySqlConnection(connectionString.Replace("Database=test", "Database=mysql")))
+            get { return "Server=127.0.0.1;Port=" + server.Port + ";User Id=root;Database=test;Pooling=false"; }
+        }
+
+        private void Execute(string sql)
+        {
+            using (var connection = new MySqlConnection(ConnectionString.Replace("Database=test", "Database=mysql")))
             {
                 connection.Open();
                 new MySqlCommand("CREATE DATABASE IF NOT EXISTS test", connection).ExecuteNonQuery();
-                new MySqlCommand("CREATE TABLE test." + table + " (id int PRIMARY KEY, name varchar(20))", connection).ExecuteNonQuery();
-                new MySqlCommand("INSERT INTO test." + table + " VALUES (1, 'one')", connection).ExecuteNonQuery();
+                new MySqlCommand(sql, connection).ExecuteNonQuery();
             }
+        }
+
+        // Opens an adapter on a connection in the host and runs its designer's verb, the user acting at the dialogs.
+        private MySqlDataAdapter EditAdapter(Func<Form, UserAtDialogs, DialogResult> user, List<string> changed)
+        {
             MySqlDataAdapter adapter = null;
             OnUiThread(() =>
             {
                 var host = new DesignHost();
-                var ui = host.Ui;
-                var connection = new MySqlConnection(connectionString);
+                var connection = new MySqlConnection(ConnectionString);
                 host.Add(connection, "mySqlConnection1");
                 adapter = new MySqlDataAdapter();
                 adapter.SelectCommand = new MySqlCommand(null, connection);
                 IDesigner designer = host.Open(adapter, "mySqlDataAdapter1");
-
-                ui.User = editor =>
-                {
-                    Find<ComboBox>(editor, "cbTableName").SelectedItem = table;
-                    Find<CheckBox>(editor, "chkUpdate").Checked = true;
-                    Find<ComboBox>(editor, "cbCommand").SelectedItem = "Update";
-                    ui.User = commandEditor =>
-                    {
-                        var text = Find<TextBox>(commandEditor, "txtCommandText");
-                        text.Text = text.Text.Replace("`name` = @p2", "`name` = UPPER(@p2)");
-                        Find<Button>(commandEditor, "btOK").PerformClick();
-                        return commandEditor.DialogResult;
-                    };
-                    Find<Button>(editor, "btEditCommand").PerformClick();
-                    Find<Button>(editor, "btOK").PerformClick();
-                    return editor.DialogResult;
-                };
+                host.Ui.User = form => user(form, host.Ui);
                 designer.Verbs[0].Invoke();
-                Assert.Null(ui.Error);
-                Assert.Contains("UpdateCommand", host.Changed);
+                Assert.Null(host.Ui.Error);
+                changed.AddRange(host.Changed);
             });
+            return adapter;
+        }
 
+        [Fact]
+        public void AdapterEditorGeneratesCommandsAndCommandEditorEditsOne()
+        {
+            string table = "t_" + Guid.NewGuid().ToString("N");
+            Execute("CREATE TABLE test." + table + " (id int PRIMARY KEY, name varchar(20))");
+            Execute("INSERT INTO test." + table + " VALUES (1, 'one')");
+            var changed = new List<string>();
+            MySqlDataAdapter adapter = EditAdapter((editor, ui) =>
+            {
+                Find<ComboBox>(editor, "cbTableName").SelectedItem = table;
+                Find<CheckBox>(editor, "chkUpdate").Checked = true;
+                Find<ComboBox>(editor, "cbCommand").SelectedItem = "Update";
+                ui.User = commandEditor =>
+                {
+                    var text = Find<TextBox>(commandEditor, "txtCommandText");
+                    text.Text = text.Text.Replace("`name` = @p2", "`name` = UPPER(@p2)");
+                    Find<Button>(commandEditor, "btOK").PerformClick();
+                    return commandEditor.DialogResult;
+                };
+                Find<Button>(editor, "btEditCommand").PerformClick();
+                Find<Button>(editor, "btOK").PerformClick();
+                return editor.DialogResult;
+            }, changed);
+
+            Assert.Contains("UpdateCommand", changed);
             Assert.Equal("SELECT * FROM " + table, adapter.SelectCommand.CommandText);
             Assert.Null(adapter.InsertCommand);
             Assert.Null(adapter.DeleteCommand);
@@ -158,6 +174,26 @@ namespace Backend.Tests.Providers
             Assert.Equal(1, adapter.Update(data));
             adapter.SelectCommand.Connection.Open();
             Assert.Equal("UNO", new MySqlCommand("SELECT name FROM " + table, adapter.SelectCommand.Connection).ExecuteScalar());
+        }
+
+        [Fact]
+        public void StoredProcedureSelectGetsItsParametersFromTheServer()
+        {
+            string procedure = "p_" + Guid.NewGuid().ToString("N");
+            Execute("CREATE PROCEDURE test." + procedure + "(IN a int, INOUT b bigint, OUT c varchar(10)) SELECT a");
+            MySqlDataAdapter adapter = EditAdapter((editor, ui) =>
+            {
+                Find<ComboBox>(editor, "cbCommandType").SelectedItem = CommandType.StoredProcedure;
+                Find<TextBox>(editor, "txtCommandText").Text = procedure;
+                Find<Button>(editor, "btOK").PerformClick();
+                return editor.DialogResult;
+            }, new List<string>());
+
+            MySqlParameterCollection parameters = adapter.SelectCommand.Parameters;
+            Assert.Equal(new[] { "a", "b", "c" }, parameters.Cast<MySqlParameter>().Select(p => p.ParameterName));
+            Assert.Equal(new[] { ParameterDirection.Input, ParameterDirection.InputOutput, ParameterDirection.Output }, parameters.Cast<MySqlParameter>().Select(p => p.Direction).ToArray());
+            Assert.Equal(new[] { MySqlType.Int, MySqlType.BigInt, MySqlType.VarChar }, parameters.Cast<MySqlParameter>().Select(p => p.MySqlType).ToArray());
+            Assert.Equal(10, parameters["c"].Size);
         }
     }
 }
