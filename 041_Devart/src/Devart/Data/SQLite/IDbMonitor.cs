@@ -8,10 +8,10 @@ using System.ComponentModel.Design.Serialization;
 using Devart.Common;
 namespace Devart.Data.SQLite
 {
-    [Devart.Common.Devart.Data.SQLite522648.LocalizedDescription("DbMonitor_Description")]
+    [Devart.Common.ResourceKey("DbMonitor_Description")]
     [ToolboxItem(true)]
     [Designer("Devart.Common.Design.DbMonitorDesigner, Devart.Data.Design")]
-    internal class SQLiteDbMonitor : Devart.Common.Devart.Data.SQLite522648.DbMonitorBase
+    internal class SQLiteDbMonitor : Devart.Common.DbMonitorBase
     {
         private static WeakReference activeMonitor;
 
@@ -403,7 +403,7 @@ namespace Devart.Data.SQLite
                                             System.Globalization.CultureInfo culture, object value, Type destinationType)
         {
             if (destinationType == null)
-                throw new ArgumentException(Devart.Common.Devart.Data.SQLite522648.ResourceStrings.GetString("Invalid_Dest_Type"));
+                throw new ArgumentException(Devart.Common.ResourceStrings.GetString("Invalid_Dest_Type"));
 
             if (destinationType == typeof(InstanceDescriptor) && value is SQLiteParameter)
             {

@@ -14,7 +14,7 @@ namespace Devart.Data.SQLite
 {
   [Designer("Devart.Common.Design.CommandBuilderDesigner, Devart.Data.Design")]
   [ToolboxItem(true)]
-  [DbResDescription("DbCommandBuilder_Description")]
+  [ResourceKey("DbCommandBuilder_Description")]
   internal class SQLiteCommandBuilder : Devart.Common.DbCommandBuilder
   {
     public SQLiteCommandBuilder() : base()

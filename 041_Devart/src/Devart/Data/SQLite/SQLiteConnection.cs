@@ -6,10 +6,10 @@ namespace Devart.Data.SQLite
   [global::System.ComponentModel.DesignTimeVisible(true)]
   [global::System.ComponentModel.Designer("Devart.Data.SQLite.Design.SQLiteConnectionDesigner, Devart.Data.SQLite.Design")]
   [global::System.ComponentModel.TypeConverter("Devart.Common.Design.ParentTypeConverter, Devart.Data.Design")]
-  [global::Devart.Common.Devart.Data.SQLite522648.ab("SQLiteConnection_Description")]
+  [global::Devart.Common.ab("SQLiteConnection_Description")]
   [global::System.ComponentModel.ToolboxItem(true)]
   [global::System.ComponentModel.Design.Serialization.DesignerSerializer("Devart.Data.SQLite.Design.SQLiteConnectionSerializer, Devart.Data.SQLite.Design", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
-  internal class SQLiteConnection : global::Devart.Common.Devart.Data.SQLite522648.ProxyConnection, global::System.Data.IDbConnection, global::System.ICloneable
+  internal class SQLiteConnection : global::Devart.Common.ProxyConnection, global::System.Data.IDbConnection, global::System.ICloneable
   {
     private static readonly object errorEventKey = new object();
 
@@ -57,7 +57,7 @@ namespace Devart.Data.SQLite
       {
         SqliteProviderConnection providerConnection = this.ae() as SqliteProviderConnection;
         if (providerConnection == null)
-          throw new global::System.InvalidOperationException(Devart.Common.Devart.Data.SQLite522648.a.bch("ConnMustOpen"));
+          throw new global::System.InvalidOperationException(Devart.Common.a.bch("ConnMustOpen"));
         return providerConnection;
       }
     }

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using System.Globalization;
 using Devart.Common;
-using Devart.Common.Devart.Data.SQLite522648;
+using Devart.Common;
 using System.Reflection;
 
 namespace Devart.Data.SQLite

@@ -5,7 +5,7 @@ using System.Data;
 using System.Data.Common;
 using System.Globalization;
 using Devart.Common;
-using Devart.Common.Devart.Data.SQLite522648;
+using Devart.Common;
 
 namespace Devart.Data.SQLite
 {

@@ -5,7 +5,7 @@ using System.Data.Common;
 using System.Resources;
 using System.Runtime.Serialization;
 using Devart.Common;
-using Devart.Common.Devart.Data.SQLite522648;
+using Devart.Common;
 namespace Devart.Data.SQLite
 {
 	/// <summary>
@@ -14,7 +14,7 @@ namespace Devart.Data.SQLite
 	/// </summary>
 	[DesignerSerializer("Devart.Data.SQLite.Design.SQLiteDataSetSerializer, Devart.Data.SQLite.Design", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
 	[DesignTimeVisible(true)]
-	[LocalizedDescription("SQLiteDataSet_Description")]
+	[ResourceKey("SQLiteDataSet_Description")]
 	[Designer("Devart.Data.SQLite.Design.SQLiteDataSetDesigner, Devart.Data.SQLite.Design")]
 	[ToolboxItem(typeof(SQLiteDataSetToolboxItem))]
 	internal class SQLiteDataSet : DbDataSet

@@ -10,7 +10,7 @@ namespace Devart.Data.SQLite
 
   using Devart.Common;
   using Devart.Data.SQLite;
-  using Devart.Common.Devart.Data.SQLite522648;
+  using Devart.Common;
 
   [TypeConverter("Devart.Common.Design.ParentTypeConverter, Devart.Data.Design")]
   [DesignerSerializer("Devart.Data.SQLite.Design.SQLiteCommandSerializer, Devart.Data.SQLite.Design", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]

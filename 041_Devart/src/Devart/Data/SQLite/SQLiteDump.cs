@@ -8,7 +8,7 @@ using System.Data.Common;
 using System.IO;
 using System.Text;
 using Devart.Common;
-using Devart.Common.Devart.Data.SQLite522648;
+using Devart.Common;
 
 namespace Devart.Data.SQLite
 {
@@ -17,7 +17,7 @@ namespace Devart.Data.SQLite
   /// replay such text through SQLiteScript.
   /// </summary>
   [Designer("Devart.Data.SQLite.Design.SQLiteDumpDesigner, Devart.Data.SQLite.Design")]
-  [LocalizedDescription("DbDump_Description")]
+  [ResourceKey("DbDump_Description")]
   [ToolboxItem(true)]
   [DesignerSerializer("Devart.Data.SQLite.Design.SQLiteDumpSerializer, Devart.Data.SQLite.Design", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
   [DesignTimeVisibleAttribute(true)]

@@ -5,7 +5,7 @@ namespace Devart.Data.SQLite
   using System.ComponentModel;
   using System.Data.Common;
   using Devart.Common;
-  using Devart.Common.Devart.Data.SQLite522648;
+  using Devart.Common;
 
   [ListBindable(false)]
   internal class SQLiteParameterCollection : DbParameterBaseCollection, IList

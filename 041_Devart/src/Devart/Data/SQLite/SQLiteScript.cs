@@ -1,13 +1,13 @@
 using System;
 using System.IO;
 using Devart.Common;
-using Devart.Common.Devart.Data.SQLite522648;
+using Devart.Common;
 
 namespace Devart.Data.SQLite
 {
   [System.ComponentModel.ToolboxItem(true)]
   [System.ComponentModel.Designer("Devart.Data.SQLite.Design.SQLiteScriptDesigner, Devart.Data.SQLite.Design")]
-  [LocalizedDescription("DbScript_Description")]
+  [ResourceKey("DbScript_Description")]
   internal class SQLiteScript : DbScript
   {
     /// <summary>

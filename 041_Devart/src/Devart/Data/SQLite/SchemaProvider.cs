@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Xml;
 using System.Xml.Serialization;
-using Devart.Common.Devart.Data.SQLite522648;
+using Devart.Common;
 
 namespace Devart.Data.SQLite
 {

@@ -3,7 +3,7 @@ using System.Globalization;
 
 namespace Devart.Data.SQLite
 {
-	using Devart.Common.Devart.Data.SQLite522648;
+	using Devart.Common;
 	using System.Transactions;
 	using System.Data;
 	using System.Data.Common;
@@ -519,7 +519,7 @@ namespace Devart.Data.SQLite
 			{
 				if (!ReferenceEquals(ar(), null) == true)
 					return null;
-				throw new InvalidOperationException(Devart.Common.Devart.Data.SQLite522648.a.bch("InternalConnectionWithoutProxy"));
+				throw new InvalidOperationException(Devart.Common.a.bch("InternalConnectionWithoutProxy"));
 			}
 			return ois;
 		}

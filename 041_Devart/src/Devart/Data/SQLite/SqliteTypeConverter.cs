@@ -6,7 +6,7 @@ using System.Data;
 using System.Globalization;
 using System.Runtime.InteropServices;
 using Devart.Common;
-using Devart.Common.Devart.Data.SQLite522648;
+using Devart.Common;
 
 #endregion
 

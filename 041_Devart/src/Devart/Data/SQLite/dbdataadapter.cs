@@ -18,7 +18,7 @@ namespace Devart.Data.SQLite
     [Designer("Devart.Data.SQLite.Design.SQLiteDataAdapterDesigner, Devart.Data.SQLite.Design")]
     [System.ComponentModel.Design.Serialization.DesignerSerializer("Devart.Data.SQLite.Design.SQLiteDataAdapterSerializer, Devart.Data.SQLite.Design", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
     [ToolboxItem(true)]
-  [DbResDescription("DbDataAdapter_Description")]
+  [ResourceKey("DbDataAdapter_Description")]
     [DefaultEvent("RowUpdated")]
   [DesignTimeVisible(true)]
     internal class SQLiteDataAdapter : Devart.Common.DbDataAdapter, IDbDataAdapter, ICloneable

@@ -8,7 +8,7 @@ namespace Devart.Data.Salesforce
 	/// </summary>
 	internal sealed class CustomStatementOperation2 : IOperation
 	{
-		private CacheEntry statementResult;
+		private ITempTableHost statementResult;
 
 
 		/// <summary>

@@ -13,7 +13,7 @@ namespace Devart.Data.Salesforce
 
 		private FieldInfoCollection fieldsInfo;
 
-		private CacheEntry cacheEntry;
+		private ITempTableHost cacheEntry;
 
 		private bool eof;
 
@@ -33,7 +33,7 @@ namespace Devart.Data.Salesforce
 
 		bool Devart.Data.Salesforce.IResultSet.Eof => eof;
 
-		internal DataReaderResultSet(DbDataReader dataReader, FieldInfoCollection fields, CacheEntry entry)
+		internal DataReaderResultSet(DbDataReader dataReader, FieldInfoCollection fields, ITempTableHost entry)
 		{
 			reader = dataReader;
 			// Read in the constructor so the value can still be returned after the reader is

@@ -17,7 +17,7 @@ namespace Devart.Data.Salesforce
 		private CacheSession cacheManager;
 		private bool isReturning;
 
-		private CacheEntry statementExecuter;
+		private ITempTableHost statementExecuter;
 		private string tableName;
 
 		/// <summary>
@@ -102,7 +102,7 @@ namespace Devart.Data.Salesforce
 			}
 		}
 
-		protected virtual void InvokeCache(CacheEntry statementResult, object[] values)
+		protected virtual void InvokeCache(ITempTableHost statementResult, object[] values)
 		{
 			statementResult.ExecuteStatement(values);
 		}

@@ -43,7 +43,7 @@ namespace Devart.Data.Salesforce
 		/// </summary>
 		[Browsable(true)]
 		[DefaultValue(DefaultBatchSize)]
-		[LocalizedDescription("HeaderOptions_BatchSize")]
+		[ResourceKey("HeaderOptions_BatchSize")]
 		[RefreshProperties(RefreshProperties.Repaint)]
 		public int BatchSize
 		{
@@ -69,7 +69,7 @@ namespace Devart.Data.Salesforce
 		/// </summary>
 		[Browsable(true)]
 		[DefaultValue(false)]
-		[LocalizedDescription("HeaderOptions_UpdateMru")]
+		[ResourceKey("HeaderOptions_UpdateMru")]
 		[RefreshProperties(RefreshProperties.Repaint)]
 		public bool UpdateMru
 		{
@@ -93,7 +93,7 @@ namespace Devart.Data.Salesforce
 		/// </summary>
 		[Browsable(true)]
 		[DefaultValue(false)]
-		[LocalizedDescription("HeaderOptions_TriggerAutoResponseEmail")]
+		[ResourceKey("HeaderOptions_TriggerAutoResponseEmail")]
 		[RefreshProperties(RefreshProperties.Repaint)]
 		public bool TriggerAutoResponseEmail
 		{
@@ -119,7 +119,7 @@ namespace Devart.Data.Salesforce
 		/// </summary>
 		[Browsable(true)]
 		[DefaultValue(false)]
-		[LocalizedDescription("HeaderOptions_TriggerOtherEmail")]
+		[ResourceKey("HeaderOptions_TriggerOtherEmail")]
 		[RefreshProperties(RefreshProperties.Repaint)]
 		public bool TriggerOtherEmail
 		{
@@ -143,7 +143,7 @@ namespace Devart.Data.Salesforce
 		/// </summary>
 		[Browsable(true)]
 		[DefaultValue(false)]
-		[LocalizedDescription("HeaderOptions_TriggerUserEmail")]
+		[ResourceKey("HeaderOptions_TriggerUserEmail")]
 		[RefreshProperties(RefreshProperties.Repaint)]
 		public bool TriggerUserEmail
 		{
@@ -167,7 +167,7 @@ namespace Devart.Data.Salesforce
 		/// </summary>
 		[Browsable(true)]
 		[DefaultValue(false)]
-		[LocalizedDescription("HeaderOptions_UseAssignmentRules")]
+		[ResourceKey("HeaderOptions_UseAssignmentRules")]
 		[RefreshProperties(RefreshProperties.Repaint)]
 		public bool UseAssignmentRules
 		{

@@ -45,7 +45,7 @@ internal sealed class InsertCommand2 : DmlOperation {
   return 1;
  }
 
- protected override void InvokeCache(CacheEntry cache, object[] values) {
+ protected override void InvokeCache(ITempTableHost cache, object[] values) {
   // With requery set, the row is read back by Id and its values fill the cache. Otherwise only the
   // Id, in slot 0, is passed to the base.
   if (this.requery) {
@@ -198,7 +198,7 @@ internal sealed class InsertCommand2 : DmlOperation {
 
  private void PrepareCachedReturning(Expr.SqlSelect returning, IObjectInfo objectInfo) {
   returningCache = Service().b().b();
-  ((CacheEntry)returningCache).a();
+  ((ITempTableHost)returningCache).a();
   Expr.SqlSelect select = (Expr.SqlSelect)returning.Clone();
   Expr.SqlColumn idColumn = new Expr.SqlColumn();
   idColumn.TableName = objectInfo.Name;

@@ -12,7 +12,7 @@ namespace Devart.Data.Salesforce
     /// <summary>
     /// Cache service class.
     /// </summary>
-    internal sealed class SalesforceCache2 : CacheStoreBase, CacheSession
+    internal sealed partial class SalesforceCache2 : CacheStoreBase, CacheSession
     {
         #region Fields
         private HashSet<CacheEntry> _tablesCache;

@@ -12,7 +12,7 @@ namespace Devart.Data.Salesforce
   /// Automatically generates single-table commands used to reconcile DataSet changes with the data source.
   /// </summary>
   [ToolboxBitmap(typeof(SalesforceCommandBuilder), "Images.SalesforceCommandBuilder.bmp")]
-  [LocalizedDescription("DbCommandBuilder_Description")]
+  [ResourceKey("DbCommandBuilder_Description")]
   [ToolboxItem(true)]
   [Designer("Devart.Data.Salesforce.Design.SalesforceCommandBuilderDesigner, Devart.Data.Salesforce.Design")]
   public class SalesforceCommandBuilder : Devart.Common.DbCommandBuilder
@@ -297,7 +297,7 @@ namespace Devart.Data.Salesforce
     [Editor("Devart.Data.Salesforce.Design.SalesforceCommandBuilderUpdatingFieldsEditor, Devart.Data.Salesforce.Design", "System.Drawing.Design.UITypeEditor, System.Drawing")]
     [MergableProperty(false)]
     [Category("Update")]
-    [LocalizedDescription("DbCommandBuilder_UpdatingFields")]
+    [ResourceKey("DbCommandBuilder_UpdatingFields")]
     public override string UpdatingFields
     {
       get
@@ -353,7 +353,7 @@ namespace Devart.Data.Salesforce
 
     [Category("Data")]
     [DefaultValue(null)]
-    [LocalizedDescription("DbCommandBuilder_DataAdapter")]
+    [ResourceKey("DbCommandBuilder_DataAdapter")]
     public new SalesforceDataAdapter DataAdapter
     {
       get

@@ -283,7 +283,7 @@ namespace Devart.Data.Salesforce
 		/// </summary>
 		[DisplayName("Host")]
 		[Editor("Devart.Data.Salesforce.Design.SalesforceDataSourceEditor, Devart.Data.Salesforce.Design", "System.Drawing.Design.UITypeEditor, System.Drawing")]
-		[SRDescription("SalesforceConnectionString_Host")]
+		[ResourceKey("SalesforceConnectionString_Host")]
 		[Category("Source")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string Host
@@ -306,7 +306,7 @@ namespace Devart.Data.Salesforce
 		/// Allows you to specify Salesforce user ID.
 		/// </summary>
 		[DisplayName("User Id")]
-		[SRDescription("SalesforceConnectionString_User")]
+		[ResourceKey("SalesforceConnectionString_User")]
 		[Category("Security")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string UserId
@@ -324,7 +324,7 @@ namespace Devart.Data.Salesforce
 		/// </summary>
 		[DisplayName("Password")]
 		[PasswordPropertyText(true)]
-		[SRDescription("DbConnection_Password")]
+		[ResourceKey("DbConnection_Password")]
 		[Category("Security")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string Password
@@ -341,7 +341,7 @@ namespace Devart.Data.Salesforce
 		/// Provides the "Persist Security Info" parameter of the connection string that indicates whether or not to save password in the connection string.
 		/// </summary>
 		[DisplayName("Persist Security Info")]
-		[SRDescription("DbConnectionString_PersistSecurityInfo")]
+		[ResourceKey("DbConnectionString_PersistSecurityInfo")]
 		[Category("Security")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool PersistSecurityInfo
@@ -358,7 +358,7 @@ namespace Devart.Data.Salesforce
 		/// Provides the "Deferred Login" parameter of the connection string that is used to indicate whether to defer the login to the Salesforce.com server till the moment it's first required.
 		/// </summary>
 		[DisplayName("Deferred Login")]
-		[SRDescription("SalesforceLoader_DeferredLogin")]
+		[ResourceKey("SalesforceLoader_DeferredLogin")]
 		[Category("Security")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool DeferredLogin
@@ -376,7 +376,7 @@ namespace Devart.Data.Salesforce
 		/// </summary>
 		[DisplayName("Security Token")]
 		[PasswordPropertyText(true)]
-		[SRDescription("SalesforceConnectionString_SecurityToken")]
+		[ResourceKey("SalesforceConnectionString_SecurityToken")]
 		[Category("Security")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string SecurityToken
@@ -397,7 +397,7 @@ namespace Devart.Data.Salesforce
 		/// Provides the "Pooling" parameter of the connection string that shows whether to use connection pooling.
 		/// </summary>
 		[DisplayName("Pooling")]
-		[SRDescription("DbConnectionString_Pooling")]
+		[ResourceKey("DbConnectionString_Pooling")]
 		[Category("Pooling")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool Pooling
@@ -414,7 +414,7 @@ namespace Devart.Data.Salesforce
 		/// Provides the "Min Pool Size" parameter of the connection string that shows the minimum connections in the pool.
 		/// </summary>
 		[DisplayName("Min Pool Size")]
-		[SRDescription("DbConnectionString_MinPoolSize")]
+		[ResourceKey("DbConnectionString_MinPoolSize")]
 		[Category("Pooling")]
 		[RefreshProperties(RefreshProperties.All)]
 		public int MinPoolSize
@@ -431,7 +431,7 @@ namespace Devart.Data.Salesforce
 		/// Provides the "Max Pool Size" parameter of the connection string that shows the maximum number of connections allowed in the pool.
 		/// </summary>
 		[DisplayName("Max Pool Size")]
-		[SRDescription("DbConnectionString_MaxPoolSize")]
+		[ResourceKey("DbConnectionString_MaxPoolSize")]
 		[Category("Pooling")]
 		[RefreshProperties(RefreshProperties.All)]
 		public int MaxPoolSize
@@ -448,7 +448,7 @@ namespace Devart.Data.Salesforce
 		/// Provides the "Connection Lifetime" parameter of the connection string that shows how long to keep the connection.
 		/// </summary>
 		[DisplayName("Connection Lifetime")]
-		[SRDescription("DbConnectionString_ConnectionLifetime")]
+		[ResourceKey("DbConnectionString_ConnectionLifetime")]
 		[Category("Pooling")]
 		[RefreshProperties(RefreshProperties.All)]
 		public int ConnectionLifetime
@@ -469,7 +469,7 @@ namespace Devart.Data.Salesforce
 		/// Provides the "Connection Timeout" parameter of the connection string that shows the number of seconds the provider waits before generating an error when attempting to initially connect.
 		/// </summary>
 		[DisplayName("Connection Timeout")]
-		[SRDescription("DbConnectionString_ConnectionTimeout")]
+		[ResourceKey("DbConnectionString_ConnectionTimeout")]
 		[Category("Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public int ConnectionTimeout
@@ -486,7 +486,7 @@ namespace Devart.Data.Salesforce
 		/// Allows you to set the waiting time (in seconds) before terminating the attempt to execute a command and generating an error.
 		/// </summary>
 		[DisplayName("Default Command Timeout")]
-		[SRDescription("SalesforceConnectionString_DefaultCommandTimeout")]
+		[ResourceKey("SalesforceConnectionString_DefaultCommandTimeout")]
 		[Category("Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public int DefaultCommandTimeout
@@ -504,7 +504,7 @@ namespace Devart.Data.Salesforce
 		/// </summary>
 		[DisplayName("Data Cache")]
 		[Editor("Devart.Data.Salesforce.Design.SalesforceCacheLocationEditor, Devart.Data.Salesforce.Design", "System.Drawing.Design.UITypeEditor, System.Drawing")]
-		[SRDescription("SalesforceConnectionString_DataCache")]
+		[ResourceKey("SalesforceConnectionString_DataCache")]
 		[Category("Caching")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string DataCache
@@ -522,7 +522,7 @@ namespace Devart.Data.Salesforce
 		/// </summary>
 		[DisplayName("Metadata Cache")]
 		[Editor("Devart.Data.Salesforce.Design.SalesforceCacheLocationEditor, Devart.Data.Salesforce.Design", "System.Drawing.Design.UITypeEditor, System.Drawing")]
-		[SRDescription("SalesforceConnectionString_MetadataCache")]
+		[ResourceKey("SalesforceConnectionString_MetadataCache")]
 		[Category("Caching")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string MetadataCache
@@ -539,7 +539,7 @@ namespace Devart.Data.Salesforce
 		/// Provides the "System Objects" parameter of the connection string that indicates whether to add system tables to the metadata cache.
 		/// </summary>
 		[DisplayName("System Objects")]
-		[SRDescription("SalesforceConnectionString_SystemObjects")]
+		[ResourceKey("SalesforceConnectionString_SystemObjects")]
 		[Category("Caching")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool SystemObjects
@@ -558,7 +558,7 @@ namespace Devart.Data.Salesforce
 		/// Provides the "Refresh Metadata" parameter of the connection string that indicates whether to refresh metadata cache on startup.
 		/// </summary>
 		[DisplayName("Refresh Metadata")]
-		[SRDescription("SalesforceConnectionString_RefreshMetadata")]
+		[ResourceKey("SalesforceConnectionString_RefreshMetadata")]
 		[Category("Caching")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool RefreshMetadata
@@ -575,7 +575,7 @@ namespace Devart.Data.Salesforce
 		/// Provides the "Preserve Names" parameter of the connection string that indicates whether to preserve custom entities names in metadata cache.
 		/// </summary>
 		[DisplayName("Preserve Names")]
-		[SRDescription("SalesforceConnectionString_PreserveNames")]
+		[ResourceKey("SalesforceConnectionString_PreserveNames")]
 		[Category("Caching")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool PreserveNames
@@ -592,7 +592,7 @@ namespace Devart.Data.Salesforce
 		/// Provides the "UTC Dates" parameter of the connection string that indicates whether Datetime values must be in UTC format or converted to local time zone.
 		/// </summary>
 		[DisplayName("UTC Dates")]
-		[SRDescription("SalesforceConnectionString_UtcDates")]
+		[ResourceKey("SalesforceConnectionString_UtcDates")]
 		[Category("Initialization")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool UtcDates
@@ -626,7 +626,7 @@ namespace Devart.Data.Salesforce
 		/// Provides the "SObjects" parameter of the connection string that filters SObjects visible to ADO.NET.
 		/// </summary>
 		[DisplayName("SObjects")]
-		[SRDescription("SalesforceConnectionString_SObjects")]
+		[ResourceKey("SalesforceConnectionString_SObjects")]
 		[Category("Behavior")]
 		public string SObjects
 		{
@@ -642,7 +642,7 @@ namespace Devart.Data.Salesforce
 		/// Provides the "Include Deleted" parameter of the connection that instructs the driver to populate also deleted records.
 		/// </summary>
 		[DisplayName("Include Deleted")]
-		[SRDescription("SalesforceConnectionString_IncludeDeleted")]
+		[ResourceKey("SalesforceConnectionString_IncludeDeleted")]
 		[Category("Behavior")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool IncludeDeleted
@@ -659,7 +659,7 @@ namespace Devart.Data.Salesforce
 		/// Provides the "Readonly" parameter of the connection string that is used to instruct driver to operate in read-only mode.
 		/// </summary>
 		[DisplayName("Readonly")]
-		[SRDescription("SalesforceConnectionString_Readonly")]
+		[ResourceKey("SalesforceConnectionString_Readonly")]
 		[Category("Behavior")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool Readonly
@@ -678,7 +678,7 @@ namespace Devart.Data.Salesforce
 		/// Gets and sets the "Authentication Type" parameter of a connection string.
 		/// </summary>
 		[DisplayName("Authentication Type")]
-		[SRDescription("SalesforceConnectionString_AuthenticationType")]
+		[ResourceKey("SalesforceConnectionString_AuthenticationType")]
 		[Category("Security")]
 		[RefreshProperties(RefreshProperties.All)]
 		public AuthenticationType Authentication
@@ -733,7 +733,7 @@ namespace Devart.Data.Salesforce
 		/// </summary>
 		[DisplayName("Refresh Token")]
 		[PasswordPropertyText(true)]
-		[SRDescription("SalesforceConnectionString_RefreshToken")]
+		[ResourceKey("SalesforceConnectionString_RefreshToken")]
 		[RefreshProperties(RefreshProperties.All)]
 		[Category("Security")]
 		public string RefreshToken
@@ -751,7 +751,7 @@ namespace Devart.Data.Salesforce
 		/// </summary>
 		[DisplayName("Client Id")]
 		[RefreshProperties(RefreshProperties.All)]
-		[SRDescription("SalesforceConnectionString_ClientId")]
+		[ResourceKey("SalesforceConnectionString_ClientId")]
 		[Category("Security")]
 		public string ClientId
 		{
@@ -768,7 +768,7 @@ namespace Devart.Data.Salesforce
 		/// </summary>
 		[DisplayName("Client Secret")]
 		[PasswordPropertyText(true)]
-		[SRDescription("SalesforceConnectionString_ClientSecret")]
+		[ResourceKey("SalesforceConnectionString_ClientSecret")]
 		[RefreshProperties(RefreshProperties.All)]
 		[Category("Security")]
 		public string ClientSecret
@@ -785,7 +785,7 @@ namespace Devart.Data.Salesforce
 		/// Gets and sets the "Upgrade Cache" parameter of a connection string.
 		/// </summary>
 		[DisplayName("Upgrade Cache")]
-		[SRDescription("SalesforceConnectionString_UpgradeCache")]
+		[ResourceKey("SalesforceConnectionString_UpgradeCache")]
 		[RefreshProperties(RefreshProperties.All)]
 		[Category("Caching")]
 		public bool UpgradeCache
@@ -802,7 +802,7 @@ namespace Devart.Data.Salesforce
 		/// Gets and sets the "Cache All" parameter of a connection string.
 		/// </summary>
 		[DisplayName("Cache All")]
-		[SRDescription("SalesforceConnectionString_CacheAll")]
+		[ResourceKey("SalesforceConnectionString_CacheAll")]
 		[RefreshProperties(RefreshProperties.All)]
 		[Category("Caching")]
 		public bool CacheAll
@@ -819,7 +819,7 @@ namespace Devart.Data.Salesforce
 		/// Gets and sets the "Default Refresh Interval" parameter of a connection string.
 		/// </summary>
 		[DisplayName("Default Refresh Interval")]
-		[SRDescription("SalesforceConnectionString_DefaultRefreshInterval")]
+		[ResourceKey("SalesforceConnectionString_DefaultRefreshInterval")]
 		[RefreshProperties(RefreshProperties.All)]
 		[Category("Caching")]
 		public int DefaultRefreshInterval
@@ -838,7 +838,7 @@ namespace Devart.Data.Salesforce
 		/// Hostname of proxy server to be used for connection with Salesforce server.
 		/// </summary>
 		[DisplayName("Proxy Host")]
-		[SRDescription("ProxyOptions_Host")]
+		[ResourceKey("ProxyOptions_Host")]
 		[Category("Proxy Options")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string ProxyHost
@@ -855,7 +855,7 @@ namespace Devart.Data.Salesforce
 		/// Allows you to specify the port of the proxy server.
 		/// </summary>
 		[DisplayName("Proxy Port")]
-		[SRDescription("ProxyOptions_Port")]
+		[ResourceKey("ProxyOptions_Port")]
 		[Category("Proxy Options")]
 		[RefreshProperties(RefreshProperties.All)]
 		public int ProxyPort
@@ -872,7 +872,7 @@ namespace Devart.Data.Salesforce
 		/// Proxy server login User Name.
 		/// </summary>
 		[DisplayName("Proxy User")]
-		[SRDescription("ProxyOptions_User")]
+		[ResourceKey("ProxyOptions_User")]
 		[Category("Proxy Options")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string ProxyUser
@@ -889,7 +889,7 @@ namespace Devart.Data.Salesforce
 		/// Proxy server login User Password.
 		/// </summary>
 		[DisplayName("Proxy Password")]
-		[SRDescription("ProxyOptions_Password")]
+		[ResourceKey("ProxyOptions_Password")]
 		[Category("Proxy Options")]
 		[RefreshProperties(RefreshProperties.All)]
 		public string ProxyPassword
@@ -909,7 +909,7 @@ namespace Devart.Data.Salesforce
 		/// Size of the Batch to be processed.
 		/// </summary>
 		[DisplayName("Batch Size")]
-		[SRDescription("HeaderOptions_BatchSize")]
+		[ResourceKey("HeaderOptions_BatchSize")]
 		[Category("Header Options")]
 		[RefreshProperties(RefreshProperties.All)]
 		public int BatchSize
@@ -926,7 +926,7 @@ namespace Devart.Data.Salesforce
 		/// Header that specifies that a sObject record's MRU timestamp should be set as the current date and time of the create, update, or query operation.
 		/// </summary>
 		[DisplayName("Update MRU")]
-		[SRDescription("HeaderOptions_UpdateMru")]
+		[ResourceKey("HeaderOptions_UpdateMru")]
 		[Category("Header Options")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool UpdateMru
@@ -943,7 +943,7 @@ namespace Devart.Data.Salesforce
 		/// Header that specifies that Salesforce should trigger an auto response email (e.g., vacation auto response or workflow email send action) for case and lead create or update calls.
 		/// </summary>
 		[DisplayName("Trigger AutoResponse Email")]
-		[SRDescription("HeaderOptions_TriggerAutoResponseEmail")]
+		[ResourceKey("HeaderOptions_TriggerAutoResponseEmail")]
 		[Category("Header Options")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool TriggerAutoResponseEmail
@@ -960,7 +960,7 @@ namespace Devart.Data.Salesforce
 		/// Header that specifies that emailHeader flags should allow for all email notifications except for the following actions: Case assignment rules, document, email, letters associated with a merge and Quote PDF generation.
 		/// </summary>
 		[DisplayName("Trigger Other Email")]
-		[SRDescription("HeaderOptions_TriggerOtherEmail")]
+		[ResourceKey("HeaderOptions_TriggerOtherEmail")]
 		[Category("Header Options")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool TriggerOtherEmail
@@ -977,7 +977,7 @@ namespace Devart.Data.Salesforce
 		/// Header that specifies that Salesforce should trigger email when creating, updating, or upserting a lead or case.
 		/// </summary>
 		[DisplayName("Trigger User Email")]
-		[SRDescription("HeaderOptions_TriggerUserEmail")]
+		[ResourceKey("HeaderOptions_TriggerUserEmail")]
 		[Category("Header Options")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool TriggerUserEmail
@@ -994,7 +994,7 @@ namespace Devart.Data.Salesforce
 		/// Header that specifies whether assignment rules should be run for a case or lead.
 		/// </summary>
 		[DisplayName("Use Assignment Rules")]
-		[SRDescription("HeaderOptions_UseAssignmentRules")]
+		[ResourceKey("HeaderOptions_UseAssignmentRules")]
 		[Category("Header Options")]
 		[RefreshProperties(RefreshProperties.All)]
 		public bool UseAssignmentRules

@@ -15,7 +15,7 @@ namespace Devart.Data.Salesforce
   /// </summary>
   [ToolboxItem(true)]
   [ToolboxBitmap(typeof(SalesforceDataAdapter), "Images.SalesforceDataAdapter.bmp")]
-  [LocalizedDescription("DbDataAdapter_Description")]
+  [ResourceKey("DbDataAdapter_Description")]
   [DesignerSerializer("Devart.Data.Salesforce.Design.SalesforceDataAdapterSerializer, Devart.Data.Salesforce.Design", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
   [Designer("Devart.Data.Salesforce.Design.SalesforceDataAdapterDesigner, Devart.Data.Salesforce.Design")]
   [DesignTimeVisible(true)]
@@ -34,7 +34,7 @@ namespace Devart.Data.Salesforce
     /// <summary>
     /// Occurs during Update before a command is executed against the data source.
     /// </summary>
-    [LocalizedDescription("DbDataAdapter_RowUpdating")]
+    [ResourceKey("DbDataAdapter_RowUpdating")]
     public event SalesforceRowUpdatingEventHandler RowUpdating
     {
       add
@@ -50,7 +50,7 @@ namespace Devart.Data.Salesforce
     /// <summary>
     /// Occurs during Update after a command is executed against the data source.
     /// </summary>
-    [LocalizedDescription("DbDataAdapter_RowUpdated")]
+    [ResourceKey("DbDataAdapter_RowUpdated")]
     public event SalesforceRowUpdatedEventHandler RowUpdated
     {
       add
@@ -90,7 +90,7 @@ namespace Devart.Data.Salesforce
     [Editor("Devart.Data.Salesforce.Design.SalesforceCommandEditor, Devart.Data.Salesforce.Design", "System.Drawing.Design.UITypeEditor, System.Drawing")]
     [MergableProperty(false)]
     [Category("Fill")]
-    [LocalizedDescription("DbDataAdapter_SelectCommand")]
+    [ResourceKey("DbDataAdapter_SelectCommand")]
     [TypeConverter("Devart.Common.Design.ParentTypeConverter, Devart.Data.Design")]
     [RefreshProperties(RefreshProperties.Repaint)]
     public SalesforceCommand SelectCommand
@@ -106,7 +106,7 @@ namespace Devart.Data.Salesforce
     [Editor("Devart.Data.Salesforce.Design.SalesforceCommandEditor, Devart.Data.Salesforce.Design", "System.Drawing.Design.UITypeEditor, System.Drawing")]
     [MergableProperty(false)]
     [Category("Update")]
-    [LocalizedDescription("DbDataAdapter_InsertCommand")]
+    [ResourceKey("DbDataAdapter_InsertCommand")]
     [TypeConverter("Devart.Common.Design.ParentTypeConverter, Devart.Data.Design")]
     [RefreshProperties(RefreshProperties.Repaint)]
     public SalesforceCommand InsertCommand
@@ -122,7 +122,7 @@ namespace Devart.Data.Salesforce
     [Editor("Devart.Data.Salesforce.Design.SalesforceCommandEditor, Devart.Data.Salesforce.Design", "System.Drawing.Design.UITypeEditor, System.Drawing")]
     [MergableProperty(false)]
     [Category("Update")]
-    [LocalizedDescription("DbDataAdapter_UpdateCommand")]
+    [ResourceKey("DbDataAdapter_UpdateCommand")]
     [TypeConverter("Devart.Common.Design.ParentTypeConverter, Devart.Data.Design")]
     [RefreshProperties(RefreshProperties.Repaint)]
     public SalesforceCommand UpdateCommand
@@ -138,7 +138,7 @@ namespace Devart.Data.Salesforce
     [Editor("Devart.Data.Salesforce.Design.SalesforceCommandEditor, Devart.Data.Salesforce.Design", "System.Drawing.Design.UITypeEditor, System.Drawing")]
     [MergableProperty(false)]
     [Category("Update")]
-    [LocalizedDescription("DbDataAdapter_DeleteCommand")]
+    [ResourceKey("DbDataAdapter_DeleteCommand")]
     [TypeConverter("Devart.Common.Design.ParentTypeConverter, Devart.Data.Design")]
     [RefreshProperties(RefreshProperties.Repaint)]
     public SalesforceCommand DeleteCommand

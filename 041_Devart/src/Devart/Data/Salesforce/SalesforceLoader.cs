@@ -20,7 +20,7 @@ namespace Devart.Data.Salesforce
     [ToolboxItem(true)]
     [DesignerSerializer("Devart.Data.Salesforce.Design.SalesforceLoaderSerializer, Devart.Data.Salesforce.Design", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
     [ToolboxBitmap(typeof(SalesforceLoader), "Images.SalesforceLoader.bmp")]
-    [LocalizedDescription("DbLoader_Description")]
+    [ResourceKey("DbLoader_Description")]
     [Designer("Devart.Data.Salesforce.Design.SalesforceLoaderDesigner, Devart.Data.Salesforce.Design")]
     public sealed class SalesforceLoader : DbLoader
     {
@@ -119,7 +119,7 @@ namespace Devart.Data.Salesforce
         /// <summary>
         /// Represents an operation which the SalesforceLoader instance performs when calling the Close method and sending data to a server. The default mode is Insert.
         /// </summary>
-        [LocalizedDescription("SalesforceLoader_Mode")]
+        [ResourceKey("SalesforceLoader_Mode")]
         [DefaultValue(SalesforceLoaderMode.Insert)]
         [Category("Options")]
         public SalesforceLoaderMode Mode
@@ -140,7 +140,7 @@ namespace Devart.Data.Salesforce
         /// <summary>
         /// Represents the number of rows to send to a server at a time. The default value is 5000.
         /// </summary>
-        [LocalizedDescription("SalesforceLoader_BatchSize")]
+        [ResourceKey("SalesforceLoader_BatchSize")]
         [DefaultValue(DEFAULT_BATCH_SIZE)]
         [Category("Options")]
         public int BatchSize
@@ -159,7 +159,7 @@ namespace Devart.Data.Salesforce
         /// <summary>
         /// Specifies the interval between requests to Salesforce for batch processing status. The default value is 1000.
         /// </summary>
-        [LocalizedDescription("SalesforceLoader_UpdateStatusInterval")]
+        [ResourceKey("SalesforceLoader_UpdateStatusInterval")]
         [DefaultValue(DEFAULT_UPDATE_STATUS_INTERVAL)]
         [Category("Options")]
         public int UpdateStatusInterval
@@ -175,7 +175,7 @@ namespace Devart.Data.Salesforce
         /// <summary>
         /// Specifies the mode of batch processing. False value specify to process batches in serial mode. The default value is True.
         /// </summary>
-        [LocalizedDescription("SalesforceLoader_ParallelBatchProcessing")]
+        [ResourceKey("SalesforceLoader_ParallelBatchProcessing")]
         [DefaultValue(true)]
         [Category("Options")]
         public bool ParallelBatchProcessing
@@ -191,7 +191,7 @@ namespace Devart.Data.Salesforce
         /// <summary>
         /// Specifies whether to insert records with AssignmentRule (Lead and Case only). Should contains value of custom assinment rule Id.
         /// </summary>
-        [LocalizedDescription("SalesforceLoader_AssignmentRuleId")]
+        [ResourceKey("SalesforceLoader_AssignmentRuleId")]
         [Category("Options")]
         public string AssignmentRuleId
         {
@@ -207,7 +207,7 @@ namespace Devart.Data.Salesforce
         /// <summary>
         /// Represents the collection of loader columns.
         /// </summary>
-        [LocalizedDescription("DbLoader_Columns")]
+        [ResourceKey("DbLoader_Columns")]
         [Category("Data")]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         [MergableProperty(false)]
@@ -217,7 +217,7 @@ namespace Devart.Data.Salesforce
         /// <summary>
         /// Represents the connection to the database.
         /// </summary>
-        [LocalizedDescription("DbLoader_Connection")]
+        [ResourceKey("DbLoader_Connection")]
         [Category("Behavior")]
         [TypeConverter("Devart.Common.Design.ParentTypeConverter, Devart.Data.Design")]
         [MergableProperty(false)]
@@ -236,7 +236,7 @@ namespace Devart.Data.Salesforce
         /// <summary>
         /// Represents the table name.
         /// </summary>
-        [LocalizedDescription("DbLoader_TableName")]
+        [ResourceKey("DbLoader_TableName")]
         [RefreshProperties(RefreshProperties.Repaint)]
         [Editor("Devart.Data.Salesforce.Design.SalesforceTableNameEditor, Devart.Data.Salesforce.Design", "System.Drawing.Design.UITypeEditor, System.Drawing")]
         [Category("Data")]
@@ -255,7 +255,7 @@ namespace Devart.Data.Salesforce
         /// The maximum buffer size is 10485760 bytes (10Mb).
         /// </summary>
         [DefaultValue(DEFAULT_MAX_BUFFER_SIZE)]
-        [LocalizedDescription("DbLoader_BufferSize")]
+        [ResourceKey("DbLoader_BufferSize")]
         [Category("Options")]
         public new int BufferSize
         {

@@ -185,7 +185,7 @@ namespace Devart.Data.Salesforce
 
     #region Properties
 
-    [LocalizedDescription("DbDataParameter_DbType")]
+    [ResourceKey("DbDataParameter_DbType")]
     [Browsable(false)]
     [DefaultValue(DbType.String)]
     public override DbType DbType
@@ -206,7 +206,7 @@ namespace Devart.Data.Salesforce
     [Category("Data")]
     [RefreshProperties(RefreshProperties.Repaint)]
     [DefaultValue(SalesforceType.String)]
-    [LocalizedDescription("SalesforceParameter_SalesforceType")]
+    [ResourceKey("SalesforceParameter_SalesforceType")]
     public SalesforceType SalesforceType
     {
       get { return dataType; }
@@ -220,7 +220,7 @@ namespace Devart.Data.Salesforce
     }
 
     [Browsable(false)]
-    [LocalizedDescription("DbDataParameter_Precision")]
+    [ResourceKey("DbDataParameter_Precision")]
     public byte Precision
     {
       get { return 0; }
@@ -229,7 +229,7 @@ namespace Devart.Data.Salesforce
 
     [Category("Data")]
     [DefaultValue(0)]
-    [LocalizedDescription("DbDataParameter_Scale")]
+    [ResourceKey("DbDataParameter_Scale")]
     public byte Scale
     {
       get { return scale; }
@@ -237,7 +237,7 @@ namespace Devart.Data.Salesforce
     }
 
     [Category("Data")]
-    [LocalizedDescription("DataParameterdirection")]
+    [ResourceKey("DataParameterdirection")]
     [RefreshProperties(RefreshProperties.All)]
     public override ParameterDirection Direction
     {

@@ -122,7 +122,7 @@ namespace Devart.Data.Salesforce {
     /// After a transformed update, the updated rows are read back by id in chunks of 1000 and
     /// pushed into the cache row by row.
     /// </summary>
-    protected override void InvokeCache(CacheEntry cache, object[] values) {
+    protected override void InvokeCache(ITempTableHost cache, object[] values) {
       if (this.transformed) {
         int offset = 0;
         int count = System.Math.Min(1000, this.updatedIds.Length);
@@ -322,7 +322,7 @@ namespace Devart.Data.Salesforce {
     /// </summary>
     private void PrepareReturningTable(Devart.Data.Expressions.SqlExpression where, Devart.Data.Expressions.SqlSelect returning, IObjectInfo objectInfo) {
       this.returningTable = this.Service().b().b();
-      ((CacheEntry)this.returningTable).a();
+      ((ITempTableHost)this.returningTable).a();
       Devart.Data.Expressions.SqlSelect select = (Devart.Data.Expressions.SqlSelect)returning.Clone();
       if (where != null) select.Where = where;
       this.returningTable.t(select, this.returningParameters);

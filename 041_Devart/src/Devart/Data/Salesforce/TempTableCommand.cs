@@ -69,7 +69,7 @@ namespace Devart.Data.Salesforce
 			this.command.Prepare();
 		}
 
-		void CacheEntry.Prepare(object statement, ParameterInfo[] parameters)
+		void ITempTableHost.Prepare(object statement, ParameterInfo[] parameters)
 		{
 			((CommandBase)this).Prepare(statement, parameters);
 		}
@@ -94,7 +94,7 @@ namespace Devart.Data.Salesforce
 			return new DataReaderResultSet(dbDataReader, fieldInfoCollection, this);
 		}
 
-		IResultSet CacheEntry.Execute(object[] parameterValues)
+		IResultSet ITempTableHost.Execute(object[] parameterValues)
 		{
 			return ((CommandBase)this).Execute(parameterValues);
 		}

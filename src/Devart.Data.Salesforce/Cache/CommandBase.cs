@@ -1,0 +1,138 @@
+// Own code: a statement on the local cache (TempTableCommand derives from it) and the contract the operations hold
+// it by, written from TempTableCommand and the operations that use it.
+using System;
+using System.Data.Common;
+
+namespace Devart.Data.Salesforce
+{
+	// A statement on the cache, shared by the operation that made it and the result sets reading from it; the
+	// callers spell the calls in several ways (AddRef: a, Initialize, Container; Prepare: t, PrepareStatement;
+	// Execute: u, ExecuteStatement; CreateTemporaryTable: CreateTable; FillTemporaryTable: FillTable).
+	internal interface ITempTableHost : IDisposable
+	{
+		void a();
+		void Initialize();
+		void Container();
+		void Prepare(object statement, ParameterInfo[] parameters);
+		void t(object statement, ParameterInfo[] parameters);
+		void PrepareStatement(object statement, ParameterInfo[] parameters);
+		IResultSet Execute(object[] parameterValues);
+		IResultSet u(object[] parameterValues);
+		IResultSet ExecuteStatement(object[] parameterValues);
+		string CreateTemporaryTable(FieldInfoCollection fields);
+		void FillTemporaryTable(string tableName, IResultSet resultSet);
+		string CreateTable(FieldInfoCollection fields);
+		void FillTable(string tableName, IResultSet resultSet);
+		IResultSet ExecuteWithRequiredFields(object[] parameterValues, FieldInfoCollection requiredFields);
+	}
+
+	// The connection to the cache database a statement runs on: a(sql, args) runs a statement, a(table, rows)
+	// copies a result set into a table, b() makes a command on it.
+	internal interface CacheTransaction : IDisposable
+	{
+		void a(string commandText, object[] args);
+		void a(string tableName, IResultSet resultSet);
+		DbCommand b();
+	}
+
+	// Counts its holders: each AddRef is matched by a Dispose, and the last Dispose releases the statement and the
+	// cache connection it runs on.
+	internal abstract class CommandBase
+	{
+		private CacheTransaction transaction;
+		private int references;
+
+		protected CommandBase(CacheTransaction transaction)
+		{
+			this.transaction = transaction;
+		}
+
+		public abstract void Prepare(object statement, ParameterInfo[] parameters);
+
+		public abstract IResultSet Execute(object[] parameterValues);
+
+		public void a()
+		{
+			b();
+			references++;
+		}
+
+		public void Initialize()
+		{
+			a();
+		}
+
+		public void Container()
+		{
+			a();
+		}
+
+		public void t(object statement, ParameterInfo[] parameters)
+		{
+			Prepare(statement, parameters);
+		}
+
+		public void PrepareStatement(object statement, ParameterInfo[] parameters)
+		{
+			Prepare(statement, parameters);
+		}
+
+		public IResultSet u(object[] parameterValues)
+		{
+			return Execute(parameterValues);
+		}
+
+		public IResultSet ExecuteStatement(object[] parameterValues)
+		{
+			return Execute(parameterValues);
+		}
+
+		public string CreateTable(FieldInfoCollection fields)
+		{
+			return ((ITempTableHost)this).CreateTemporaryTable(fields);
+		}
+
+		public void FillTable(string tableName, IResultSet resultSet)
+		{
+			((ITempTableHost)this).FillTemporaryTable(tableName, resultSet);
+		}
+
+		public void Dispose()
+		{
+			if (transaction == null)
+				return;
+			if (--references <= 0)
+				ReleaseResources();
+		}
+
+		protected virtual void ReleaseResources()
+		{
+			transaction.Dispose();
+			transaction = null;
+		}
+
+		// Throws once the statement is released.
+		protected void b()
+		{
+			if (transaction == null)
+				throw new ObjectDisposedException(GetType().Name);
+		}
+
+		protected CacheTransaction c()
+		{
+			return transaction;
+		}
+
+		// Adds one parameter per entry, in order, named and typed as the entry says.
+		protected static void a(DbCommand command, ParameterInfo[] parameters)
+		{
+			foreach (ParameterInfo info in parameters)
+			{
+				DbParameter parameter = command.CreateParameter();
+				parameter.ParameterName = info.Name;
+				parameter.DbType = info.Type;
+				command.Parameters.Add(parameter);
+			}
+		}
+	}
+}

@@ -1,0 +1,105 @@
+// Own code: the enums of the Salesforce assembly that no part declares, written from their callers. Where a caller
+// names a member by a short letter beside its full name, the letter is the same value (declaration order).
+using System;
+using System.Xml.Serialization;
+
+namespace Devart.Common
+{
+	[Flags]
+	internal enum LexerBehavior
+	{
+		None = 0,
+		ExtendedQuotations = 1,
+		SkipWhitespaces = 2
+	}
+}
+
+namespace Devart.Data.Salesforce.Bulk.Api
+{
+	[XmlType(Namespace = "http://www.force.com/2009/06/asyncapi/dataload")]
+	public enum BatchStateEnum { Queued, InProgress, Completed, Failed, [XmlEnum("Not Processed")] NotProcessed }
+
+	[XmlType(Namespace = "http://www.force.com/2009/06/asyncapi/dataload")]
+	public enum OperationEnum { insert, upsert, update, delete, hardDelete, query }
+
+	[XmlType(Namespace = "http://www.force.com/2009/06/asyncapi/dataload")]
+	public enum JobStateEnum { Open, Closed, Aborted, Failed }
+
+	[XmlType(Namespace = "http://www.force.com/2009/06/asyncapi/dataload")]
+	public enum ConcurrencyModeEnum { Parallel, Serial }
+
+	[XmlType(Namespace = "http://www.force.com/2009/06/asyncapi/dataload")]
+	public enum ContentType { XML, CSV, ZIP_XML, ZIP_CSV, Contains = ZIP_XML }
+}
+
+namespace Devart.Data.Salesforce.Bulk
+{
+	internal enum JobState { Open, Closed, Aborted, Failed }
+
+	internal enum BatchState { Queued, InProgress, Completed, Failed, NotProcessed }
+
+	internal enum BulkOperation { insert, upsert, update, delete, hardDelete, query, Upsert = upsert, Query = query }
+}
+
+namespace Devart.Data.Salesforce
+{
+	public enum SalesforceType { String, Boolean, Byte, Int, Double, Date, DateTime, Time, Binary }
+
+	public enum RefreshIntervalUnit { Second, Minute, Hour }
+
+	[Flags]
+	internal enum DmlOperations { None = 0, Insert = 1, Update = 2, Delete = 4 }
+
+	public enum AuthenticationType { UserNamePassword, SessionId, AccessRefreshToken }
+
+	public enum SalesforceLoaderMode { Insert, Update, Upsert, Delete, HardDelete }
+
+	[Flags]
+	internal enum FieldFlags { None = 0, Filterable = 1, Sortable = 2, Groupable = 4, IdLookup = 8, NamePointing = 16, ExternalId = 32 }
+
+	public enum CacheItemStatus { New, Actual, Dirty }
+
+	[Flags]
+	internal enum QueryFlags { None = 0, HasStar = 1, HasTables = 2, UseQueryAll = 4, SelectAndInfo = 8, SelectInfoSchema = 16 }
+}
+
+namespace Devart.Data.SQLite
+{
+	internal enum SqliteStorageType
+	{
+		Unknown, Integer, Double, Text, Blob, Null, DateTime, Time, Int32, Int16, Guid,
+		NVarChar = Text,
+		a = Unknown, b = Integer, c = Double, d = Text, e = Blob, f = Null, g = DateTime, h = Time, i = Int32, j = Int16, k = Guid
+	}
+
+	public enum SQLiteDbType { Integer, ShortInteger, LongInteger, Float, Text, BLOB, Date, Time, Guid, Null }
+
+	public enum EncryptionMode
+	{
+		None, AES128, AES192, AES256, Blowfish, Cast128, RC4, TripleDES, SEE, CEROD, SQLiteCrypt, SQLCipher,
+		DevartCipher1 = AES128, DevartCipher2 = AES192, DevartCipher3 = AES256, DevartCipher4 = Blowfish,
+		DevartCipher5 = Cast128, DevartCipher6 = RC4, DevartCipher7 = TripleDES, See = SEE, SqliteCrypt = SQLiteCrypt, SqlCipher = SQLCipher,
+		b = AES128, c = AES192, d = AES256, e = Blowfish, f = Cast128, g = RC4, h = TripleDES, i = SEE, j = CEROD, k = SQLiteCrypt, l = SQLCipher
+	}
+
+	public enum JournalMode { Default, Delete, Truncate, Persist, Memory, Off, Wal, g = Wal }
+
+	public enum SynchronousMode { Off, Full, Normal, Extra, c = Normal }
+
+	public enum DateTimeFormatMode { ISO8601, Ticks }
+
+	internal enum SelectModifier { None, All, Distinct }
+
+	public enum TempStoreMode { Default, File, Memory }
+
+	public enum LockingMode { Normal, Exclusive }
+
+	public enum ForeignKeyMode { Default, On, Off }
+
+	public enum AutoVacuumMode { None, Full, Incremental }
+
+	public enum SecureDeleteMode { Default, On, Off }
+
+	[Flags]
+	public enum DumpOptions { None = 0, Tables = 1, Views = 2, Indexes = 4, Triggers = 8 }
+}

@@ -1,0 +1,46 @@
+// Own code: BulkApi's calls under the other names its callers use, each passed on to the call 041 implements.
+using System;
+using System.Collections.Generic;
+using Devart.Data.Internal.PartnerService;
+using Devart.Data.Salesforce.Bulk;
+
+namespace Devart.Data.Salesforce
+{
+	internal partial class SalesforceConnection2
+	{
+		private BulkApi Api { get { return this; } }
+
+		IMetadataSource BulkApi.MetaData { get { return Api.MetaDataModel; } }
+		IMetadataSource BulkApi.GetMetaData() { return Api.MetaDataModel; }
+		IMetadataSource BulkApi.GetMetadata() { return Api.MetaDataModel; }
+		IMetadataSource BulkApi.GetMetadataSource() { return Api.MetaDataModel; }
+		IMetadataSource BulkApi.GetObjectCache() { return Api.MetaDataModel; }
+		IMetadataSource BulkApi.GetServiceInfo() { return Api.MetaDataModel; }
+		CacheSession BulkApi.CacheManager { get { return Api.DbCache; } }
+		CacheSession BulkApi.GetCache() { return Api.DbCache; }
+		CacheSession BulkApi.GetCacheSession() { return Api.DbCache; }
+		DateTime BulkApi.GetCurrentTime() { return GetServerTimestamp(); }
+
+		string[] BulkApi.GetUpdated(string objectName, DateTime startDate, DateTime endDate, out DateTime latestCovered)
+		{
+			return GetUpdatedIds(objectName, startDate, endDate, out latestCovered);
+		}
+
+		string[] BulkApi.GetDeleted(string objectName, DateTime startDate, DateTime endDate, out DateTime latestCovered)
+		{
+			return GetDeletedIds(objectName, startDate, endDate, out latestCovered);
+		}
+
+		QueryResult BulkApi.SelectQuery(string queryString) { return Query(queryString); }
+		QueryResult BulkApi.SelectByIdsQuery(string fieldList, string objectName, string[] ids) { return RetrieveRecords(fieldList, objectName, ids); }
+		QueryResult BulkApi.ExecuteQuery(string queryString) { return Query(queryString); }
+		DeleteResult[] BulkApi.ExecuteDelete(string[] ids) { return Delete(ids); }
+		QueryResult BulkApi.queryMore(string queryLocator) { return QueryMore(queryLocator); }
+		bool BulkApi.IsBulkApiProxy() { return IsDirectMode(); }
+		BulkXmlWriter BulkApi.CreateBatch(BulkJob job, BulkColumn[] fields) { return CreateBatchStream(job, fields); }
+		BulkBatch BulkApi.ExecuteBatch(BulkJob job, BulkXmlWriter batchStream) { return SubmitBatchStream(job, batchStream); }
+		void BulkApi.RefreshStatus(BulkJob job, Dictionary<string, BulkBatch> batches) { RefreshBatches(job, batches); }
+		void BulkApi.ReadBatchResult(BulkBatch batch, Action<string, bool, string> callback) { ReadBatchResults(batch, callback); }
+		void BulkApi.GetIDs(BulkBatch batch, string[] ids, int startIndex) { CopyBatchResultIds(batch, ids, startIndex); }
+	}
+}
