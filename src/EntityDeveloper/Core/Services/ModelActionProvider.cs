@@ -448,11 +448,15 @@ namespace EntityDeveloper
       return new List<ModelObjectBase>();
     }
 
-    // Removes a model object with what depends on it, as one undo step.
+    // Removes a model object with what depends on it, as one undo step; with deleteWithStorage the
+    // storage objects it maps to go too (where the ORM's storage deletion took the object along, that
+    // is all).
     public virtual bool DeleteObject(object o, bool deleteWithStorage)
     {
       return UndoHelper.ExecuteInTransaction("Delete", () =>
       {
+        if (deleteWithStorage && DeleteStorageObjects(o, true))
+          return true;
         if (o is Class)
         {
           Class cls = (Class)o;
