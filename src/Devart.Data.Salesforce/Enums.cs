@@ -100,6 +100,16 @@ namespace Devart.Data.SQLite
 
 	public enum SecureDeleteMode { Default, On, Off }
 
+	// How BEGIN takes the database lock (SQLite's BEGIN DEFERRED, IMMEDIATE or EXCLUSIVE).
+	public enum TransactionBehavior { Deferred, Immediate, Exclusive }
+
 	[Flags]
 	public enum DumpOptions { None = 0, Tables = 1, Views = 2, Indexes = 4, Triggers = 8 }
+}
+
+namespace Devart.Common
+{
+	// Which rows a data table or command builder reads back after an update; both spellings the parts use name
+	// "none".
+	public enum RefreshRowMode { None, No = None }
 }

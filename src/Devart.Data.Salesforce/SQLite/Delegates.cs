@@ -1,4 +1,4 @@
-// Own code: the delegates and row-updating arguments of the internal SQLite classes and of the Salesforce
+// Own code: the delegates of the internal SQLite classes and of the Salesforce
 // adapter, written from where they are raised and subscribed.
 using System;
 using System.Data;
@@ -22,14 +22,6 @@ namespace Devart.Data.SQLite
 	internal delegate void NativeFinalCallback(IntPtr context);
 
 	internal delegate int NativeDestroyCallback(IntPtr userData, int length1, IntPtr string1, int length2, IntPtr string2);
-
-	internal class SQLiteRowUpdatingEventArgs : RowUpdatingEventArgs
-	{
-		public SQLiteRowUpdatingEventArgs(DataRow dataRow, IDbCommand command, StatementType statementType, DataTableMapping tableMapping)
-			: base(dataRow, command, statementType, tableMapping)
-		{
-		}
-	}
 }
 
 namespace Devart.Data.Salesforce

@@ -10,7 +10,7 @@ using System.Reflection;
 namespace Devart.Data.SQLite
 {
   [Obfuscation]
-  internal class SqliteConnectionStringBuilder : DbConnectionStringBuilder
+  internal class SqliteConnectionStringBuilder : ConnectionStringBuilderBase
   {
     private bool _pooling;
     private int _minPoolSize;
@@ -344,7 +344,7 @@ namespace Devart.Data.SQLite
     /// Only an exact SqliteConnectionStringBuilder counts as a match. A derived type or a different
     /// provider's builder always compares as not equivalent.
     /// </summary>
-    public override bool EquivalentTo(DbConnectionStringBuilder connectionStringBuilder, bool treatIgnoredAsEqual)
+    public override bool EquivalentTo(ConnectionStringBuilderBase connectionStringBuilder, bool treatIgnoredAsEqual)
     {
       if (connectionStringBuilder.GetType() != typeof(SqliteConnectionStringBuilder))
         return false;

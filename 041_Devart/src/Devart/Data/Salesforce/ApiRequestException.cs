@@ -15,7 +15,7 @@ namespace Devart.Data.Salesforce
 		private HttpStatusCode statusCode;
 
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		private abr jsonBody;
+		private JContainer jsonBody;
 
 		/// <summary>
 		/// Stays at the default value of zero when one of the shorter constructors was used.
@@ -30,12 +30,12 @@ namespace Devart.Data.Salesforce
 			statusCode = value;
 		}
 
-		public abr GetJsonBody()
+		public JContainer GetJsonBody()
 		{
 			return jsonBody;
 		}
 
-		public void SetJsonBody(abr value)
+		public void SetJsonBody(JContainer value)
 		{
 			jsonBody = value;
 		}
@@ -53,7 +53,7 @@ namespace Devart.Data.Salesforce
 		/// <summary>
 		/// Both status and body are set here only; the other constructors leave the body null.
 		/// </summary>
-		internal ApiRequestException(string message, Exception innerException, HttpStatusCode statusCode, abr jsonBody)
+		internal ApiRequestException(string message, Exception innerException, HttpStatusCode statusCode, JContainer jsonBody)
 			: base(message, innerException)
 		{
 			SetStatusCode(statusCode);

@@ -13,7 +13,7 @@ namespace Devart.Data.Salesforce
 	/// The SalesforceConnectionStringBuilder class can be used to create syntactically correct connection strings at run time. Connection strings consist of a set of key/value pairs. The format of the string must include a semi-colon between each key/value pair. A key may not contain a semi-colon.
 	/// </remarks>
 	[System.Reflection.Obfuscation(Exclude = true, ApplyToMembers = false)]
-	public class SalesforceConnectionStringBuilder : DbConnectionStringBuilder
+	public class SalesforceConnectionStringBuilder : ConnectionStringBuilderBase
 	{
 		#region Constants
 
@@ -1236,10 +1236,10 @@ namespace Devart.Data.Salesforce
 
 		#endregion Public Methods
 
-		#region DbConnectionStringBuilder
+		#region ConnectionStringBuilderBase
 
 		/// <summary>
-		/// Gets a value indicating whether the DbConnectionStringBuilder has a fixed size.
+		/// Gets a value indicating whether the ConnectionStringBuilderBase has a fixed size.
 		/// </summary>
 		[Browsable(false)]
 		public override bool IsFixedSize
@@ -1309,7 +1309,7 @@ namespace Devart.Data.Salesforce
 		/// <summary>
 		/// Compares the connection information in this SalesforceConnectionStringBuilder with the specified builder.
 		/// </summary>
-		public override bool EquivalentTo(DbConnectionStringBuilder connectionStringBuilder, bool loginOnly)
+		public override bool EquivalentTo(ConnectionStringBuilderBase connectionStringBuilder, bool loginOnly)
 		{
 			SalesforceConnectionStringBuilder tmpBuilder = connectionStringBuilder as SalesforceConnectionStringBuilder;
 			// A builder of any other type is never equivalent, even when its text is the same.
@@ -1400,7 +1400,7 @@ namespace Devart.Data.Salesforce
 			return false;
 		}
 
-		#endregion DbConnectionStringBuilder
+		#endregion ConnectionStringBuilderBase
 
 		#region Protected Methods
 

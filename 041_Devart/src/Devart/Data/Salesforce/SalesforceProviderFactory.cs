@@ -66,7 +66,7 @@ namespace Devart.Data.Salesforce
 		/// <returns>
 		/// A new instance of <see cref="SalesforceDataAdapter"/>.
 		/// </returns>
-		public override DbDataAdapter CreateDataAdapter()
+		public override System.Data.Common.DbDataAdapter CreateDataAdapter()
 		{
 			return new SalesforceDataAdapter();
 		}
