@@ -33,7 +33,7 @@ namespace EntityDeveloper
   /// The set and order of pages depend on the mode passed to the constructor. The mode cannot
   /// change afterwards.
   /// </summary>
-  internal class UpdateWizard : Wizard
+  internal partial class UpdateWizard : Wizard
   {
     #region Variables
     private WizardForm form;

@@ -357,7 +357,17 @@ namespace EntityDeveloper
         DotNet5 = Net5,
         DotNet6 = Net6,
         DotNet7 = Net7,
-        DotNet8 = Net8
+        DotNet8 = Net8,
+        NET_3_5 = Net35,
+        NET_4_0 = Net40,
+        NET_4_5 = Net45,
+        WindowsStore = Metro,
+        NET_Core_1 = NetCore10,
+        NET_Core_App_2_0 = NetCore20,
+        NETCOre_21 = NetCore21,
+        NET_Core_App_2_1 = NetCore30,
+        NetCore_3_0 = Net6,
+        NetCore_3_1 = Net8
     }
 
     public static class TargetFrameworkExtensions

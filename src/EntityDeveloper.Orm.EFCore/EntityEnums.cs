@@ -11,7 +11,15 @@ namespace EntityDeveloper.EntityFrameworkCore
     Version6 = 6,
     Version7 = 7,
     Version8 = 8,
-    Default = Version8
+    Default = Version8,
+    // The spellings the add-item wizard of the VS integration uses.
+    V1_1 = Version1,
+    V2_2 = Version2,
+    V3_1 = Version3,
+    V5_0 = Version5,
+    V6_0 = Version6,
+    V7_0 = Version7,
+    V8_0 = Version8
   }
 
   // What a property of an entity is: a plain property, part of the key, a concurrency token, a complex (component) or enum typed one.

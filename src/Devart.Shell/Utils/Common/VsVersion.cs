@@ -8,6 +8,10 @@ namespace Devart.Common.Design
     Vs2010,
     Vs2012,
     Vs2013,
-    Vs2015
+    Vs2015,
+    // Visual Studio 2017, 2019 and 2022 (their major versions).
+    v15,
+    v16,
+    v17
   }
 }

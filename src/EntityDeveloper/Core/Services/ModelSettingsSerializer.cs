@@ -11,6 +11,7 @@ namespace EntityDeveloper.Serialization
   {
     private const string RootElement = "ModelSettings";
     private const string ConnectionElement = "Connection";
+    private const string TemplatesElement = "Templates";
 
     private readonly ContextModel model;
     protected readonly bool isConsole = StartupInfo.IsConsole;
@@ -42,6 +43,7 @@ namespace EntityDeveloper.Serialization
         WriteConfiguration(writer);
         WriteConnectionString(writer);
         WriteAdditionalGenerationOptions(writer);
+        WriteTemplates(writer);
         writer.WriteEndElement();
         writer.WriteEndDocument();
       }
@@ -72,6 +74,8 @@ namespace EntityDeveloper.Serialization
           string name = reader.Name;
           if (name == ConnectionElement)
             ReadConnectionString(reader);
+          else if (name == TemplatesElement)
+            ReadTemplates(reader);
           else
           {
             ReadConfiguration(reader);
@@ -149,6 +153,46 @@ namespace EntityDeveloper.Serialization
       string connectionString = reader.GetAttribute("ConnectionString");
       if (connectionString != null)
         model.Connection.ConnectionString = connectionString;
+    }
+
+    // The model's templates: by name, kind, file (a template file) and whether they run on generation; a
+    // predefined template's text comes from the model's descriptor.
+    private void WriteTemplates(XmlTextWriter writer)
+    {
+      if (model.Settings.Templates.Count == 0)
+        return;
+      writer.WriteStartElement(TemplatesElement);
+      foreach (ModelTemplate template in model.Settings.Templates)
+      {
+        writer.WriteStartElement("Template");
+        writer.WriteAttributeString("Name", template.Name);
+        writer.WriteAttributeString("Type", template.Type.ToString());
+        if (!string.IsNullOrEmpty(template.FileName))
+          writer.WriteAttributeString("FileName", template.FileName);
+        writer.WriteAttributeString("IsUsed", template.IsUsed.ToString());
+        writer.WriteEndElement();
+      }
+      writer.WriteEndElement();
+    }
+
+    private void ReadTemplates(XmlTextReader reader)
+    {
+      XmlDocument document = new XmlDocument();
+      document.Load(reader.ReadSubtree());
+      model.Settings.Templates.Clear();
+      foreach (XmlElement element in document.DocumentElement.GetElementsByTagName("Template"))
+      {
+        TemplateType type = (TemplateType)System.Enum.Parse(typeof(TemplateType), element.GetAttribute("Type"));
+        ModelTemplate template = new ModelTemplate(element.GetAttribute("Name"), type, model) { FileName = element.GetAttribute("FileName") };
+        template.IsUsed = !element.HasAttribute("IsUsed") || bool.Parse(element.GetAttribute("IsUsed"));
+        if (type == TemplateType.Predefined)
+        {
+          PredefinedTemplateDescriptor predefined = model.GetModelDescriptor().GetPredefinedTemplates().Find(t => t.Name == template.Name);
+          if (predefined != null)
+            template.TemplateText = predefined.TemplateText;
+        }
+        model.Settings.Templates.Add(template);
+      }
     }
 
     protected virtual void WriteAdditionalGenerationOptions(XmlTextWriter writer)

@@ -9,18 +9,6 @@ namespace DevExpress.XtraEditors.Controls
         public event EventHandler CollectionChanged;
         // Set once the buttons were changed, so that an editor does not add its default button.
         internal bool Modified { get; set; }
-        // The editor's default button, made when a button is read before any was set up.
-        internal Func<EditorButton> DefaultButton { get; set; }
-
-        public new EditorButton this[int index]
-        {
-            get
-            {
-                if (Count == 0 && !Modified && DefaultButton != null) Add(DefaultButton());
-                return base[index];
-            }
-            set { base[index] = value; }
-        }
 
         public void AddRange(EditorButton[] buttons) { foreach (EditorButton b in buttons) Add(b); }
 
