@@ -121,12 +121,19 @@ namespace EntityDeveloper
     {
       PreloadRequiredAssemblies();
       System.Threading.Interlocked.Increment(ref executionCount);
+      tempFolder = Path.Combine(Path.GetTempPath(), "EdQuery" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(tempFolder);
+      CompilerParameters options = new CompilerParameters { GenerateInMemory = false, OutputAssembly = Path.Combine(tempFolder, "EdQuery.dll") };
       PrepareNamespace(model);
       List<OutputFile> files;
       string invokerCode;
       try
       {
         files = InternalPrepare(model);
+        // What the ORM prepares for the assembly (the mapping files the invoker's connection names, the
+        // references with the providers the invoker registers) comes first.
+        PrepareAssembly(options, queryType);
+        options.ReferencedAssemblies.AddRange(PrepareReferences().Where(r => !ExcludeReference(r)).ToArray());
         // The invoker names the context as the code of this run does.
         invokerCode = CreateQueryInvokerCoder(query, queryType, ExecutionBehaviour).CreateCode(ModelLanguage.CS);
       }
@@ -134,8 +141,6 @@ namespace EntityDeveloper
       {
         UnPrepareNamespace(model);
       }
-      tempFolder = Path.Combine(Path.GetTempPath(), "EdQuery" + Guid.NewGuid().ToString("N"));
-      Directory.CreateDirectory(tempFolder);
       List<string> sources = new List<string>();
       // The template's own output (no file name, blank as the generation drops it) is not compiled.
       foreach (OutputFile file in files.Where(f => !string.IsNullOrEmpty(f.FileName)))
@@ -148,13 +153,11 @@ namespace EntityDeveloper
       File.WriteAllText(invokerFile, invokerCode);
       sources.Add(invokerFile);
 
-      CompilerParameters options = new CompilerParameters { GenerateInMemory = false, OutputAssembly = Path.Combine(tempFolder, "EdQuery.dll") };
       // References named by file alone are looked up in the framework folder, and in its facades where the
       // runtime keeps those apart (System.Runtime, System.Collections, ... on Mono).
       string facades = Path.Combine(Path.GetDirectoryName(typeof(object).Assembly.Location), "Facades");
       if (Directory.Exists(facades))
         options.CompilerOptions = "/lib:\"" + facades + "\"";
-      options.ReferencedAssemblies.AddRange(PrepareReferences().Where(r => !ExcludeReference(r)).ToArray());
       options.ReferencedAssemblies.AddRange(files.SelectMany(f => f.References).Distinct().Where(r => !options.ReferencedAssemblies.Contains(r)).ToArray());
       // As a build resolves them: the assemblies the references use, found beside them, are referenced too.
       for (int i = 0; i < options.ReferencedAssemblies.Count; i++)
@@ -169,7 +172,6 @@ namespace EntityDeveloper
             options.ReferencedAssemblies.Add(file);
         }
       }
-      PrepareAssembly(options, queryType);
       CompilerResults results;
       using (CSharpCodeProvider provider = new CSharpCodeProvider())
         results = provider.CompileAssemblyFromFile(options, sources.ToArray());

@@ -9,7 +9,6 @@ namespace DevExpress.XtraEditors.Controls
         public event EventHandler CollectionChanged;
         // Set once the buttons were changed, so that an editor does not add its default button.
         internal bool Modified { get; set; }
-
         public void AddRange(EditorButton[] buttons) { foreach (EditorButton b in buttons) Add(b); }
 
         // The editor's default button: an editor has it from the start, so reading the first button of
