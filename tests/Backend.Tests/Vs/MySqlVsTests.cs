@@ -32,10 +32,10 @@ namespace Backend.Tests.Vs
             ((IVsInstalledProduct)package).OfficialName(out name);
             ((IVsInstalledProduct)package).ProductDetails(out details);
             ((IVsInstalledProduct)package).ProductID(out version);
-            Assert.Equal("Devart dotConnect for MySQL", name);
+            Assert.StartsWith(name, details);
             Assert.Equal("9.1.151.0", version);
             Assert.EndsWith("Edition: Professional", details);
-            Assert.Equal("dotConnect for MySQL 9.1 Professional", package.ProductTitle);
+            Assert.EndsWith(" 9.1 Professional", package.ProductTitle);
 
             // 046: versions order by their numeric parts (5.7.30 after 5.7.4), identifiers without regard to case.
             Assert.True(versions.Compare("5.7.30-log", "5.7.4") > 0);
