@@ -6,7 +6,7 @@ using System.Data.Common;
 using System.Data;
 using Devart.Connectivity.Sql;
 using Devart.Connectivity;
-using Devart.Connectivity.Sql.Expressions;
+using Devart.Data.Expressions;
 using Newtonsoft.Json.Linq;
 using Devart.Data;
 

@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json.Linq;
-using JArray = Newtonsoft.Json.Linq.o;
-using JObject = Newtonsoft.Json.Linq.n;
-using JToken = Newtonsoft.Json.Linq.f;
-using JValue = Newtonsoft.Json.Linq.g;
 
 namespace Devart.Data.Sugar
 {

@@ -2,11 +2,7 @@ using System;
 using System.Data;
 using System.Globalization;
 using System.Text;
-using Devart.Connectivity.Sql.Expressions;
-using JArray = Newtonsoft.Json.Linq.o;
-using JObject = Newtonsoft.Json.Linq.n;
-using JToken = Newtonsoft.Json.Linq.f;
-using JValue = Newtonsoft.Json.Linq.g;
+using Devart.Data.Expressions;
 
 namespace Devart.Data.Sugar
 {

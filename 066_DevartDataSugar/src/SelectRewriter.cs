@@ -16,7 +16,7 @@ using System.Linq;
 
 using Devart.Connectivity;
 
-using Devart.Connectivity.Sql.Expressions;
+using Devart.Data.Expressions;
 
 namespace Devart.Data.Sugar
 {
@@ -27,7 +27,7 @@ namespace Devart.Data.Sugar
 		/// dropWhereIfNeeded set, a rejected query is retried once without its WHERE clause, and
 		/// only when FROM is a plain table.
 		/// </summary>
-		internal static SqlSelect RewriteSelect(q schema, SqlSelect select, bool dropWhereIfNeeded)
+		internal static SqlSelect RewriteSelect(Devart.Connectivity.q schema, SqlSelect select, bool dropWhereIfNeeded)
 		{
 			if (!dropWhereIfNeeded)
 			{
@@ -68,13 +68,13 @@ namespace Devart.Data.Sugar
 
 		private sealed class FlatSelectRewriter : SqlRewriter
 		{
-			private q schema;
+			private Devart.Connectivity.q schema;
 
 			private v table;
 
 			private bool hasOr;
 
-			internal FlatSelectRewriter(q schema)
+			internal FlatSelectRewriter(Devart.Connectivity.q schema)
 			{
 				this.schema = schema;
 			}

@@ -1,4 +1,4 @@
-using Devart.Connectivity.Sql.Expressions;
+using Devart.Data.Expressions;
 
 namespace Devart.Data.Sugar
 {

@@ -5,7 +5,7 @@ using System.Linq.Expressions;
 
 using Devart.Connectivity;
 using Devart.Connectivity.Sql;
-using Devart.Connectivity.Sql.Expressions;
+using Devart.Data.Expressions;
 
 #endregion
 

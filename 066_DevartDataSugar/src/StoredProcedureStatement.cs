@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Devart.Connectivity.Sql.Expressions;
+using Devart.Data.Expressions;
 
 namespace Devart.Data.Sugar
 {

@@ -192,7 +192,7 @@ namespace Devart.Data.Sugar
     /// <summary>
     /// Each result set gets a Sugar-typed reader, which the ExecuteReader casts rely on.
     /// </summary>
-    internal override SqlShimDataReader CreateReader(Connectivity.ResultSet resultSet, CommandBehavior behaviour)
+    internal override SqlShimDataReader CreateReader(ShimDataReader resultSet, CommandBehavior behaviour)
     {
       return new SugarDataReader(this, resultSet, behaviour);
     }

@@ -1,6 +1,6 @@
 namespace Devart.Data.Sugar
 {
-    using Devart.Connectivity.Sql.Expressions;
+    using Devart.Data.Expressions;
     using Devart.RestClient;
     using Newtonsoft.Json.Linq;
     using System.Collections.Generic;
@@ -183,7 +183,7 @@ namespace Devart.Data.Sugar
                     return new InsertStatement(this, (SqlInsert) node);
                 case SqlNodeType.Update:
                     return new SqlUpdateBuilder(this, (SqlUpdate) node);
-                case SqlNodeType.StoredProc:
+                case SqlNodeType.StoredProcedure:
                     return new StoredProcedureStatement(this, (SqlStoredProcedure) node);
                 default:
                     return base.CreateDefaultSqlCommand(node, option);

@@ -20,6 +20,15 @@ namespace Devart.Data
 
 	// Builds the insert, update and delete commands of a data adapter's table from its select command; the
 	// updating table, key fields and updating fields may be given.
+	[Flags]
+	public enum RefreshRowMode
+	{
+		None = 0,
+		AfterInsert = 1,
+		AfterUpdate = 2,
+		Both = 3
+	}
+
 	public abstract class SqlShimCommandBuilder : System.Data.Common.DbCommandBuilder
 	{
 		protected string[] updatingFieldsList;
@@ -50,6 +59,41 @@ namespace Devart.Data
 		{
 			get { return updatingFieldsList == null ? "" : string.Join(";", updatingFieldsList); }
 			set { updatingFieldsList = Utils.IsEmpty(value) ? null : Utils.SplitItems(value, null); RefreshSchema(); }
+		}
+
+		protected RefreshRowMode refreshRowMode;
+		private string refreshingFields = "";
+
+		public RefreshRowMode RefreshMode
+		{
+			get { return refreshRowMode; }
+			set { refreshRowMode = value; }
+		}
+
+		public virtual string RefreshingFields
+		{
+			get { return refreshingFields; }
+			set { refreshingFields = value ?? ""; }
+		}
+
+		// Puts the select that reads the row back after an insert or update behind the command, when the refresh
+		// mode asks for it.
+		protected virtual void AddRefreshSql(IDbCommand command, string[] fields, bool useColumnsForParameterNames, StatementType statementType)
+		{
+			bool refresh = statementType == StatementType.Insert ? (refreshRowMode & RefreshRowMode.AfterInsert) != 0
+				: statementType == StatementType.Update && (refreshRowMode & RefreshRowMode.AfterUpdate) != 0;
+			if (refresh)
+				command.CommandText += ";\n" + GetRefreshCommand(fields, useColumnsForParameterNames).CommandText;
+		}
+
+		protected virtual void AddRefreshSql(IDbCommand command, bool useColumnsForParameterNames, StatementType statementType)
+		{
+			AddRefreshSql(command, Utils.IsEmpty(refreshingFields) ? null : Utils.SplitItems(refreshingFields, null), useColumnsForParameterNames, statementType);
+		}
+
+		protected virtual void AddRefreshSql(IDbCommand command, StatementType statementType)
+		{
+			AddRefreshSql(command, false, statementType);
 		}
 
 		public static void DeriveParameters(SqlShimCommand command)
@@ -430,7 +474,16 @@ namespace Devart.Data
 		public abstract void Open();
 		public abstract void SetValue(int i, object value);
 		public abstract void NextRow();
-		public abstract void Close();
+		public virtual void Close()
+		{
+			Close(true);
+		}
+
+		// Ends the load; with sendData the rows still buffered are sent first (a loader that buffers overrides it).
+		public virtual void Close(bool sendData)
+		{
+			isOpened = false;
+		}
 
 		public void SetValue(string name, object value)
 		{
@@ -450,6 +503,10 @@ namespace Devart.Data
 
 	internal static class SqlShimUtils
 	{
+		// The largest precision and scale of a decimal column.
+		internal static int e() { return 38; }
+		internal static int d() { return 28; }
+
 		internal static ColumnCollection ToSelectColumns(IEnumerable<FieldBase> columns)
 		{
 			ColumnCollection result = new ColumnCollection();

@@ -117,6 +117,11 @@ namespace Devart.Common
 			return instance;
 		}
 
+		internal static bb LicenseProvider
+		{
+			get { return instance; }
+		}
+
 		public override License GetLicense(LicenseContext context, Type type, object instance, bool allowExceptions)
 		{
 			if (allowExceptions)

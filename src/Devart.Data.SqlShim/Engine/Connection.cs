@@ -101,12 +101,12 @@ namespace Devart.Data
 			return values["password"] == null;
 		}
 
-		// The connection string without the given key.
-		internal string d(string key)
+		// The connection string without the given keys.
+		internal string d(params string[] keys)
 		{
 			System.Data.Common.DbConnectionStringBuilder parser = new System.Data.Common.DbConnectionStringBuilder();
 			foreach (DictionaryEntry e in values)
-				if (!string.Equals((string)e.Key, key, StringComparison.OrdinalIgnoreCase))
+				if (!keys.Any(key => string.Equals((string)e.Key, key, StringComparison.OrdinalIgnoreCase)))
 					parser[(string)e.Key] = e.Value;
 			return parser.ConnectionString;
 		}

@@ -90,7 +90,7 @@ namespace Devart.Data
 		}
 	}
 
-	internal sealed class ColumnCollection : List<SelectItem>
+	internal class ColumnCollection : List<SelectItem>
 	{
 		private bool committed;
 
@@ -175,7 +175,7 @@ namespace Devart.Data
 	}
 
 	// One column of given values, a row each.
-	internal sealed class ValueListReader<T> : ShimDataReader
+	internal class ValueListReader<T> : ShimDataReader
 	{
 		private readonly int column;
 		private readonly T[] values;

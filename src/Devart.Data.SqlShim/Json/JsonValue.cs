@@ -11,7 +11,7 @@ using Newtonsoft.Json;
 
 namespace Newtonsoft.Json.Linq
 {
-	internal abstract class JsonValue
+	internal abstract partial class JsonValue
 	{
 		// Child by property name (objects) or null for other values.
 		public virtual JsonValue this[string name]
@@ -156,7 +156,7 @@ namespace Newtonsoft.Json.Linq
 	}
 
 	// A scalar value: f() gives the value read (string, long, decimal, bool) or set.
-	internal class g : JsonValue
+	internal partial class g : JsonValue
 	{
 		private readonly object value;
 
@@ -227,7 +227,7 @@ namespace Newtonsoft.Json.Linq
 		public abstract int Count { get; }
 	}
 
-	internal sealed class JsonObject : JsonToken, IEnumerable<KeyValuePair<string, JsonValue>>
+	internal sealed partial class JsonObject : JsonToken, IEnumerable<KeyValuePair<string, JsonValue>>
 	{
 		private readonly List<KeyValuePair<string, JsonValue>> members = new List<KeyValuePair<string, JsonValue>>();
 
@@ -338,7 +338,7 @@ namespace Newtonsoft.Json.Linq
 		}
 	}
 
-	internal sealed class JsonArray : JsonToken, IEnumerable<JsonValue>
+	internal sealed partial class JsonArray : JsonToken, IEnumerable<JsonValue>
 	{
 		private readonly List<JsonValue> items = new List<JsonValue>();
 

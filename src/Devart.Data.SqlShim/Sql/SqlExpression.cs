@@ -179,6 +179,8 @@ namespace Devart.Data.Expressions
 				case SqlExpressionType.Case: return VisitCase((SqlCase)node);
 				case SqlExpressionType.Exists: return VisitExists((SqlExists)node);
 				case SqlExpressionType.CoreFunction: return VisitCoreFunction((SqlCoreFunction)node);
+				case SqlExpressionType.Constant: return VisitConstant((SqlConstant)node);
+				case SqlExpressionType.Null: return VisitNull((SqlNull)node);
 				default: return (SqlExpression)node.Clone();
 			}
 		}
@@ -220,6 +222,8 @@ namespace Devart.Data.Expressions
 		internal virtual SqlExpression VisitCase(SqlCase sqlCase) { return (SqlExpression)sqlCase.Clone(); }
 		internal virtual SqlExpression VisitExists(SqlExists exists) { return (SqlExpression)exists.Clone(); }
 		internal virtual SqlExpression VisitCoreFunction(SqlCoreFunction function) { return (SqlExpression)function.Clone(); }
+		internal virtual SqlExpression VisitConstant(SqlConstant constant) { return (SqlExpression)constant.Clone(); }
+		internal virtual SqlExpression VisitNull(SqlNull sqlNull) { return (SqlExpression)sqlNull.Clone(); }
 
 		public virtual void Dispose()
 		{
