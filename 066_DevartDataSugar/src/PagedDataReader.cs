@@ -46,7 +46,7 @@ namespace Devart.Data.Sugar
       {
         List<string> list = new List<string>();
         foreach (JToken jtoken in (JArray) this.j(ordinal))
-          list.Add(this.c((Devart.Connectivity.y) column, jtoken.ToString()));
+          list.Add(this.b((Devart.Connectivity.y) column, jtoken.ToString()));
         if (list.Count == 1)
           return list[0];
         return "[" + string.Join(",", list.Select<string, string>((Func<string, string>) (t => "{" + t + "}")).ToArray<string>()) + "]";
@@ -106,7 +106,7 @@ namespace Devart.Data.Sugar
           base.a = new JArray((object) page.c("records"));
         else
           base.a = (JArray) (object) page.c("records");
-        base.c = ((Newtonsoft.Json.Linq.k) base.a).Count;
+        base.c = ((Newtonsoft.Json.Linq.JsonToken) base.a).Count;
       }
       else
       {

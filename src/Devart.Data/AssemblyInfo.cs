@@ -4,3 +4,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Devart.Data.PostgreSql")]
 [assembly: InternalsVisibleTo("Devart.Data.MySql")]
 [assembly: InternalsVisibleTo("Devart.Data.SQLite")]
+[assembly: InternalsVisibleTo("Devart.Data.Sugar")]

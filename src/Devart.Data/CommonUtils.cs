@@ -47,6 +47,16 @@ namespace Devart.Common
             return value == null ? "" : Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
+        internal static string ToString(object value)
+        {
+            return a(value);
+        }
+
+        internal static bool ToBoolean(object value)
+        {
+            return d(value);
+        }
+
         internal static bool d(object value)
         {
             if (value is bool)

@@ -358,7 +358,19 @@ namespace Devart.Data
 		}
 	}
 
-	public enum LoaderMode { Create, Update, Delete }
+	public enum LoaderMode
+	{
+		Create,
+		Update,
+		Delete,
+		// Rows of a load sent in one transaction.
+		InsertTransactional,
+		// The names 066's loader gives the modes.
+		lmInsert = Create,
+		lmUpdate = Update,
+		lmDelete = Delete,
+		lmInsertTransactional = InsertTransactional
+	}
 
 	public sealed class DbLoaderColumn
 	{
@@ -432,6 +444,11 @@ namespace Devart.Data
 			if (isOpened)
 				Close();
 			columns.Clear();
+		}
+
+		protected void StopInitComponent(string property)
+		{
+			DestroyConnection(property);
 		}
 
 		internal void InitSchema(EntityDefinition table, LoaderMode mode)

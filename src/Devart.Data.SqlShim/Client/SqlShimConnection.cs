@@ -57,6 +57,12 @@ namespace Devart.Data
 			get { return inner != null ? ConnectionState.Open : ConnectionState.Closed; }
 		}
 
+		// The open connection, which makes the executors of the statements a loader sends.
+		internal InternalConnection ProviderFactory
+		{
+			get { return GetInternalConnection(); }
+		}
+
 		internal InternalConnection GetInternalConnection()
 		{
 			if (inner == null)
@@ -127,6 +133,11 @@ namespace Devart.Data
 		}
 
 		internal ConnectionBase GetProviderConnection()
+		{
+			return connection;
+		}
+
+		internal ConnectionBase CreateSqlExecutor()
 		{
 			return connection;
 		}

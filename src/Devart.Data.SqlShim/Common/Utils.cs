@@ -40,6 +40,11 @@ namespace Devart.Common
 		}
 
 		// Items separated by ';' or ',' (or the given separators), trimmed, empty ones dropped.
+		internal static string[] SplitItems(string value)
+		{
+			return SplitItems(value, null);
+		}
+
 		internal static string[] SplitItems(string value, char[] separators)
 		{
 			string[] items = value.Split(separators ?? new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries);

@@ -81,6 +81,7 @@ namespace Devart.Data
 		}
 
 		public string Name { get; set; }
+		internal string a() { return Name; }
 		public FieldBase Column { get; private set; }
 		public bool IsCountStar { get; private set; }
 
@@ -154,7 +155,7 @@ namespace Devart.Data
 		public char GetChar(int i) { return Convert.ToChar(GetValue(i)); }
 		public long GetChars(int i, long fieldoffset, char[] buffer, int bufferoffset, int length) { throw new NotSupportedException(); }
 		public IDataReader GetData(int i) { throw new NotSupportedException(); }
-		public DateTime GetDateTime(int i) { return Convert.ToDateTime(GetValue(i)); }
+		public virtual DateTime GetDateTime(int i) { return Convert.ToDateTime(GetValue(i)); }
 		public decimal GetDecimal(int i) { return Convert.ToDecimal(GetValue(i)); }
 		public double GetDouble(int i) { return Convert.ToDouble(GetValue(i)); }
 		public float GetFloat(int i) { return Convert.ToSingle(GetValue(i)); }
@@ -162,7 +163,7 @@ namespace Devart.Data
 		public short GetInt16(int i) { return Convert.ToInt16(GetValue(i)); }
 		public int GetInt32(int i) { return Convert.ToInt32(GetValue(i)); }
 		public long GetInt64(int i) { return Convert.ToInt64(GetValue(i)); }
-		public string GetString(int i) { return Convert.ToString(GetValue(i), CultureInfo.InvariantCulture); }
+		public virtual string GetString(int i) { return Convert.ToString(GetValue(i), CultureInfo.InvariantCulture); }
 
 		public void Dispose()
 		{

@@ -132,6 +132,11 @@ namespace Newtonsoft.Json.Linq
 			}
 		}
 
+		public object Value
+		{
+			get { return f(); }
+		}
+
 		public static g CreateString(string value)
 		{
 			return new JsonPrimitive(value);

@@ -30,7 +30,12 @@ namespace Devart.Data.Expressions
 		AggregateFunction,
 		CoreFunction,
 		OrderItem,
-		Limit
+		Limit,
+		// Kinds of node the Sugar rewriter (066) tells apart; the parser here makes none of them.
+		Property,
+		Method,
+		Function,
+		Bitwise
 	}
 
 	internal enum SqlDataType

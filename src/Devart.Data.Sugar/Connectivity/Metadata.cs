@@ -34,6 +34,11 @@ namespace Devart.Connectivity
     {
       this.context = context;
     }
+
+    internal new v GetTable(string name)
+    {
+      return (v)base.GetTable(name);
+    }
   }
 
   internal abstract class ai : MetadataProvider
@@ -111,6 +116,16 @@ namespace Devart.Connectivity
     internal new aa b(string name)
     {
       return (aa)GetColumn(name);
+    }
+
+    public new aa GetColumn(string name)
+    {
+      return (aa)base.GetColumn(name);
+    }
+
+    public IEnumerable<aa> ColumnCollection
+    {
+      get { return l(); }
     }
 
     internal IEnumerable<aa> l()
@@ -193,6 +208,16 @@ namespace Devart.Connectivity
     // The service's field type (SugarNativeType).
     internal int ad() { return PhysicalType; }
     // Whether the service filters by the column.
+    internal bool @as() { return filterable; }
+
+    protected ag[] values;
+    protected bool autoIncrement;
+
+    public string PropName { get { return Name; } }
+    public int NativeType { get { return PhysicalType; } }
+    public new DbType DataType { get { return DbType; } }
+    public ag[] Values { get { return values; } }
+    public bool AutoIncrement { get { return autoIncrement; } }
   }
 
   internal class z : aa
@@ -202,7 +227,6 @@ namespace Devart.Connectivity
 
   internal class y : z
   {
-    private ag[] values;
 
     internal ag[] ae() { return values; }
     internal void a(ag[] values) { this.values = values; a(values != null && values.Length > 0 ? values.Select(v => new AllowedValue { Name = v.bi(), Value = v.bj() }).ToArray() : null); }
@@ -213,7 +237,6 @@ namespace Devart.Connectivity
   {
     private bool computed;
     private bool custom;
-    private bool autoIncrement;
     private bool insertable;
     private bool hasDefault;
     private bool singleSelect;
@@ -253,6 +276,9 @@ namespace Devart.Connectivity
   {
     internal abstract string bi();
     internal abstract string bj();
+
+    public string Text { get { return bi(); } }
+    public string Value { get { return bj(); } }
   }
 
   internal sealed class f : ag

@@ -44,6 +44,12 @@ namespace Devart.Connectivity
     protected abstract int GetOptionsHash(RestConnectionOptions connectionOptions);
     protected abstract MetadataProvider CreateTransaction(MetadataContext context);
 
+    // The metadata of the service.
+    internal MetadataProvider ConnectionInfo
+    {
+      get { return (MetadataProvider)Schema; }
+    }
+
     internal RestConnectionOptions GetSettings()
     {
       return options;

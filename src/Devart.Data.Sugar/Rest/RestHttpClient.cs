@@ -4,6 +4,7 @@ using System;
 using Devart.Common;
 using Devart.Data;
 using System.Collections.Generic;
+
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -104,7 +105,7 @@ namespace Devart.RestClient
           {
             data = JsonValue.Parse(text);
           }
-          catch (JsonParseException)
+          catch (Newtonsoft.Json.JsonParseException)
           {
           }
           throw new WebResponseException(ex.Message, response.StatusCode, data, ex);

@@ -2,7 +2,7 @@ namespace Devart.Data.Expressions {
   /// <summary>
   /// Base for data-changing statements. Returning is null when there is no RETURNING clause.
   /// </summary>
-  internal abstract class SqlDmlStatement : SqlExpression {
+  internal abstract partial class SqlDmlStatement : SqlExpression {
     internal SqlTable Table;
     internal SqlSelect Returning;
 

@@ -1,0 +1,144 @@
+// Own code: the paged reader base of 066's PagedDataReader: rows of the current page of a reply (a JSON array of
+// records), the next page fetched when a page is read through, and the stored value of a pick-list field shown as
+// its text (written from the callers).
+using System;
+using System.Globalization;
+using Devart.Data;
+using Newtonsoft.Json.Linq;
+
+namespace Devart.Connectivity
+{
+  internal abstract class bc : bb
+  {
+    // The records of the current page, their count, the current one and whether another page follows.
+    protected JsonArray a;
+    protected int c;
+    protected int d = -1;
+    protected bool e;
+
+    protected bc(ColumnCollection columns)
+      : base(columns)
+    {
+    }
+
+    // Fetches the next page; false when it holds no rows.
+    protected abstract bool NextPage();
+
+    public override bool HasRows
+    {
+      get { return c > 0; }
+    }
+
+    public override bool Read()
+    {
+      if (d + 1 < c)
+      {
+        d++;
+        return true;
+      }
+      while (e)
+      {
+        if (!NextPage())
+          return false;
+        if (d + 1 < c)
+        {
+          d++;
+          return true;
+        }
+      }
+      return false;
+    }
+
+    protected JsonValue CurrentValue(int ordinal)
+    {
+      JsonObject record = (JsonObject)a[d];
+      return record[Columns[ordinal].Name];
+    }
+
+    public override object GetValue(int i)
+    {
+      JsonValue value = CurrentValue(i);
+      if (value == null || value.Type == JTokenType.Null)
+        return DBNull.Value;
+      if (value is g)
+        return ((g)value).f();
+      return value.ToString();
+    }
+  }
+
+  internal abstract class be : bc
+  {
+    protected be(bd columns, int rowCount, string rowsToken)
+      : base(columns)
+    {
+    }
+
+    // Loads the next page (the first one when nothing is read yet).
+    protected new abstract bool Read();
+
+    protected sealed override bool NextPage()
+    {
+      return Read();
+    }
+
+    internal ColumnCollection p()
+    {
+      return Columns;
+    }
+
+    internal JsonValue j(int ordinal)
+    {
+      return CurrentValue(ordinal);
+    }
+
+    // The text a pick-list field shows for a stored value (the value itself when the list has none for it).
+    internal string b(y column, string value)
+    {
+      string key = value.Trim().Trim('"');
+      ag[] values = column.ae();
+      if (values != null)
+        foreach (ag item in values)
+          if (item.bj() == key)
+            return item.bi();
+      return key;
+    }
+
+    internal string v(int ordinal)
+    {
+      return Convert.ToString(GetValue(ordinal), CultureInfo.InvariantCulture);
+    }
+
+    internal void b(bool disposing)
+    {
+      base.Dispose(disposing);
+    }
+  }
+}
+
+namespace Devart.Data
+{
+  // The parameter values of one execution, as the translators of 066 read them.
+  internal sealed class a
+  {
+    private readonly ParameterValues values;
+
+    internal a(ParameterValues values)
+    {
+      this.values = values ?? new ParameterValues();
+    }
+
+    internal ParameterValue GetParam(string name)
+    {
+      ParameterValue value = values.GetParameter(name);
+      if (value == null)
+        throw new ArgumentException(string.Format("Parameter '{0}' is not set.", name));
+      return value;
+    }
+
+    // The name a placeholder of the parameter carries.
+    internal string b(string name)
+    {
+      return GetParam(name).Name;
+    }
+  }
+}

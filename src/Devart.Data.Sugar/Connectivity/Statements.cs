@@ -1,0 +1,337 @@
+// Own code: the statement executors 066's SQL statements derive from, joined to the layer's QueryCommand and its
+// select/insert/update/delete/procedure bases: a statement rewrites or translates its SQL and hands it to an
+// executor (m) that runs it against the service; values come from the command's parameters (an) and rows come
+// back as a reader (bb) (written from the callers).
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Devart.Data;
+
+namespace Devart.Connectivity
+{
+  internal interface af
+  {
+  }
+
+  internal interface e
+  {
+  }
+
+  // The parameter values of one execution.
+  internal sealed class an
+  {
+    private readonly ParameterValues values;
+
+    internal an(ParameterValues values)
+    {
+      this.values = values ?? new ParameterValues();
+    }
+
+    internal ParameterValues Values { get { return values; } }
+
+    internal ak a(string name)
+    {
+      return new ak(values.GetParameter(name));
+    }
+  }
+
+  internal sealed class ak
+  {
+    private readonly ParameterValue value;
+
+    internal ak(ParameterValue value)
+    {
+      this.value = value;
+    }
+
+    internal object c()
+    {
+      return value == null ? null : value.Value;
+    }
+  }
+
+  // Rows a statement gives.
+  internal abstract class bb : ShimDataReader
+  {
+    protected bb(ColumnCollection columns)
+      : base(columns)
+    {
+    }
+  }
+
+  // Rows held in a list: one column of values.
+  internal sealed class ba<T> : bb
+  {
+    private readonly int column;
+    private readonly T[] values;
+    private int row = -1;
+
+    internal ba(ColumnCollection columns, int column, T[] values)
+      : base(columns)
+    {
+      this.column = column;
+      this.values = values;
+    }
+
+    public override bool HasRows { get { return values.Length > 0; } }
+
+    public override bool Read()
+    {
+      return ++row < values.Length;
+    }
+
+    public override object GetValue(int i)
+    {
+      if (i != column)
+        throw new IndexOutOfRangeException();
+      return values[row];
+    }
+  }
+
+  // The executor of one statement against the service.
+  internal abstract class m : QueryCommand
+  {
+    public abstract bb Execute(an context);
+
+    public override ShimDataReader Execute(ParameterValues values, ReaderBehavior behavior)
+    {
+      return Execute(new an(values));
+    }
+
+    protected virtual void Dispose(bool disposing)
+    {
+    }
+
+    protected override void ReleaseOwner(bool disposing)
+    {
+      Dispose(disposing);
+    }
+  }
+
+  // An executor that changes rows: it answers the count of rows changed.
+  internal abstract class p : m
+  {
+    public override int ExecuteNonQuery(ParameterValues values)
+    {
+      using (bb reader = Execute(new an(values)))
+        while (reader.Read()) { }
+      return -1;
+    }
+  }
+
+  // A parameter a stored procedure takes.
+  internal abstract class ac
+  {
+    internal DbType DbType { get; private set; }
+    internal string DefaultValue { get; private set; }
+    internal bool Optional { get; private set; }
+
+    internal void a(DbType dbType) { DbType = dbType; }
+    internal void b(string defaultValue) { DefaultValue = defaultValue; }
+    internal void a(bool optional) { Optional = optional; }
+  }
+
+  internal sealed class h : ac
+  {
+  }
+}
+
+namespace Devart.Connectivity.Sql
+{
+  internal enum ag
+  {
+    Default
+  }
+
+  // The executor of a SELECT.
+  internal abstract class b : Devart.Connectivity.m
+  {
+  }
+
+  // The layer's select base with the creation of the select's executor under another name (h names it CreateCommand
+  // with its own executor type).
+  internal abstract class SelectStatementBase<TProvider, TFormat> : SqlVisitorBase<TProvider, TFormat> where TProvider : class
+  {
+    private readonly q schema;
+
+    protected SelectStatementBase(TProvider provider, SqlExpression statement, bool requiresUniqueRows, q schema)
+      : base(provider, statement, requiresUniqueRows, schema)
+    {
+      this.schema = schema;
+    }
+
+    // The schema of the provider's service.
+    internal q h()
+    {
+      return schema ?? (q)Schema;
+    }
+
+    internal TProvider g()
+    {
+      return Connection;
+    }
+
+    protected abstract QueryCommand CreateSelectCommand(SqlSelect select);
+
+    protected override QueryCommand CreateCommand(SqlSelect expression) { return CreateSelectCommand(expression); }
+  }
+
+  // A SELECT (or UNION) the service runs once the provider has rewritten it into the form the service takes.
+  internal abstract class h<TProvider, TFormat> : SelectStatementBase<TProvider, TFormat> where TProvider : class
+  {
+    protected h(TProvider provider, SqlUnion union, bool requiresUniqueRows, q schema)
+      : base(provider, union, requiresUniqueRows, schema)
+    {
+    }
+
+    protected h(TProvider provider, SqlSelect select, bool requiresUniqueRows, q schema)
+      : base(provider, select, requiresUniqueRows, schema)
+    {
+    }
+
+    protected abstract SqlSelect RewriteSelect(SqlSelect select);
+    protected abstract SqlSelect RewriteSelectIncludingDeleted(SqlSelect select);
+    protected new abstract b CreateCommand(SqlSelect select);
+
+    protected override SqlSelect ApplyActiveFilter(SqlSelect expression) { return RewriteSelect(expression); }
+    protected override SqlSelect AddActiveCondition(SqlSelect expression) { return RewriteSelectIncludingDeleted(expression); }
+    protected sealed override QueryCommand CreateSelectCommand(SqlSelect select) { return CreateCommand(select); }
+
+    internal Devart.Connectivity.bb a(Devart.Connectivity.an context, ag behavior)
+    {
+      return (Devart.Connectivity.bb)Execute(context == null ? null : context.Values, ReaderBehavior.Default);
+    }
+  }
+
+  internal abstract class InsertStatementBase<TProvider, TFormat> : InsertCommandBase<TProvider, TFormat> where TProvider : class
+  {
+    protected InsertStatementBase(TProvider provider, SqlInsert insert)
+      : base(provider, insert)
+    {
+    }
+
+    internal TProvider g() { return Provider; }
+  }
+
+  internal abstract class g<TProvider, TFormat> : InsertStatementBase<TProvider, TFormat> where TProvider : class
+  {
+    protected g(TProvider provider, SqlInsert insert)
+      : base(provider, insert)
+    {
+    }
+
+    protected abstract Devart.Connectivity.m CreateExecutor(SqlInsert insert);
+    protected abstract bool SupportsIdentityReturn();
+
+    protected override bool IsBatchSupported { get { return false; } }
+
+    protected override ProviderFormatter CreateInsertTranslator(SqlInsert insert)
+    {
+      return new ExecutorFormatter(CreateExecutor(insert));
+    }
+
+    protected override List<FieldBase> GetReadBackColumns(EntityDefinition table, SqlDmlStatement insert)
+    {
+      return null;
+    }
+  }
+
+  // Runs a DML executor for the layer's insert base.
+  internal sealed class ExecutorFormatter : ProviderFormatter
+  {
+    private readonly Devart.Connectivity.m executor;
+
+    internal ExecutorFormatter(Devart.Connectivity.m executor)
+    {
+      this.executor = executor;
+    }
+
+    public override int Execute(ParameterValues values, List<FieldBase> readBackColumns)
+    {
+      using (executor)
+        return executor.ExecuteNonQuery(values);
+    }
+  }
+
+  internal abstract class d<TProvider, TFormat> : DeleteCommandBase<TProvider, TFormat> where TProvider : class
+  {
+    protected d(TProvider provider, SqlDelete delete)
+      : base(provider, delete)
+    {
+    }
+
+    protected abstract Devart.Connectivity.m CreateExecutor(SqlDelete delete);
+
+    protected override QueryCommand CreateDeleteCommand(SqlDelete statement) { return CreateExecutor(statement); }
+
+    protected override FieldBase[] GetDeleteColumns(EntityDefinition entity) { return b(entity); }
+  }
+
+  // The layer's update base with the creation of the update's executor under another name (l names it
+  // CreateUpdateCommand with its own executor type).
+  internal abstract class UpdateStatementBase<TProvider, TFormat> : UpdateCommandBase<TProvider, TFormat> where TProvider : class
+  {
+    protected UpdateStatementBase(TProvider provider, SqlUpdate update)
+      : base(provider, update)
+    {
+    }
+
+    protected abstract QueryCommand CreateUpdateExecutor(SqlUpdate update);
+
+    protected override QueryCommand CreateUpdateCommand(SqlUpdate statement) { return CreateUpdateExecutor(statement); }
+  }
+
+  internal abstract class l<TProvider, TFormat> : UpdateStatementBase<TProvider, TFormat> where TProvider : class
+  {
+    protected l(TProvider provider, SqlUpdate update)
+      : base(provider, update)
+    {
+    }
+
+    protected new abstract Devart.Connectivity.m CreateUpdateCommand(SqlUpdate update);
+    protected abstract bool UsesOutputParameters { get; }
+
+    protected override bool AllowsBatching { get { return false; } }
+
+    protected sealed override QueryCommand CreateUpdateExecutor(SqlUpdate update) { return CreateUpdateCommand(update); }
+
+    protected override FieldBase[] GetUpdateColumns(EntityDefinition entity) { return b(entity); }
+
+    protected override List<FieldBase> GetSpecialColumns(EntityDefinition entity, SqlDmlStatement statement) { return null; }
+  }
+
+  // A stored procedure the service answers: the provider names the parameters each procedure takes.
+  internal abstract class c<TProvider> : QueryCommand where TProvider : class
+  {
+    // The parameters of a procedure that takes none.
+    internal static readonly List<Devart.Connectivity.ac> a = new List<Devart.Connectivity.ac>();
+
+    private readonly TProvider provider;
+    private readonly SqlStoredProcedure procedure;
+
+    protected c(TProvider provider, SqlStoredProcedure procedure)
+    {
+      this.provider = provider;
+      this.procedure = procedure;
+    }
+
+    protected abstract List<Devart.Connectivity.ac> GetProcedureColumns(string name);
+    protected abstract Devart.Connectivity.m CreateExecutor(SqlStoredProcedure procedure);
+
+    internal TProvider g() { return provider; }
+
+    public override ShimDataReader Execute(ParameterValues values, ReaderBehavior behavior)
+    {
+      List<Devart.Connectivity.ac> parameters = GetProcedureColumns(procedure.Name);
+      if (parameters == null)
+        throw new NotSupportedException(string.Format("Stored procedure '{0}' is not supported.", procedure.Name));
+      int arguments = procedure.Arguments == null ? 0 : procedure.Arguments.Count;
+      int required = parameters.Count(p => !p.Optional);
+      if (arguments < required || arguments > parameters.Count)
+        throw new ArgumentException(string.Format("Stored procedure '{0}' takes {1} to {2} arguments.", procedure.Name, required, parameters.Count));
+      using (Devart.Connectivity.m executor = CreateExecutor(procedure))
+        return executor.Execute(values, behavior);
+    }
+  }
+}
