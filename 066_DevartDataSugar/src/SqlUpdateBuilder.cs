@@ -5,7 +5,7 @@ using System.Linq.Expressions;
 
 using Devart.Connectivity;
 using Devart.Connectivity.Sql;
-using Devart.Connectivity.Sql.Expressions;
+using Devart.Data.Expressions;
 
 #endregion
 
@@ -15,7 +15,7 @@ namespace Devart.Data.Sugar
     /// Builds update commands for the service, using the schema provider and producing JSON update
     /// payloads.
     /// </summary>
-    internal sealed class SqlUpdateBuilder : Devart.Connectivity.Sql.l<ISugarSchemaProvider, JsonUpdateBuilder>
+    internal sealed partial class SqlUpdateBuilder : Devart.Connectivity.Sql.l<ISugarSchemaProvider, JsonUpdateBuilder>
 	{
 		internal SqlUpdateBuilder(ISugarSchemaProvider provider, SqlUpdate update) : base(provider, update)
 		{

@@ -40,6 +40,11 @@ namespace Devart.Common
 		}
 
 		// Items separated by ';' or ',' (or the given separators), trimmed, empty ones dropped.
+		internal static string[] SplitItems(string value)
+		{
+			return SplitItems(value, null);
+		}
+
 		internal static string[] SplitItems(string value, char[] separators)
 		{
 			string[] items = value.Split(separators ?? new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries);
@@ -115,6 +120,11 @@ namespace Devart.Common
 		internal static bb a()
 		{
 			return instance;
+		}
+
+		internal static bb LicenseProvider
+		{
+			get { return instance; }
 		}
 
 		public override License GetLicense(LicenseContext context, Type type, object instance, bool allowExceptions)
