@@ -7,4 +7,3 @@ using System.Runtime.CompilerServices;
 // The design-time designers set the shared design-mode flag (Utils.DesignMode).
 [assembly: InternalsVisibleTo("Devart.Data.MySql.Design")]
 [assembly: InternalsVisibleTo("Devart.Data.Salesforce")]
-[assembly: InternalsVisibleTo("Devart.Data.Sugar")]

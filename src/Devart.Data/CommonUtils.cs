@@ -40,19 +40,19 @@ namespace Devart.Common
     }
 
     // Converts connection-string values given as text or as typed values.
-    internal static class ValueConverter
+    public static class ValueConverter
     {
         internal static string a(object value)
         {
             return value == null ? "" : Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
-        internal static string ToString(object value)
+        public static string ToString(object value)
         {
             return a(value);
         }
 
-        internal static bool ToBoolean(object value)
+        public static bool ToBoolean(object value)
         {
             return d(value);
         }
