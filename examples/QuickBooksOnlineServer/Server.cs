@@ -22,9 +22,10 @@ namespace QuickBooksOnlineServer
     //                                              "operation=delete" deletes
     //   POST /v3/company/<id>/batch                BatchItemRequest items (create, update, delete)
     //   GET  /v3/company/<id>/cdc?entities=<e>&changedSince=<t>   changed and deleted entities
+    // and the OAuth 1.0a sign-in that gives the access token (Server.SignIn.cs).
     // Name-list entities (Account, Customer, Item, Vendor) are deactivated, not deleted, and a query leaves inactive
     // ones out unless its WHERE names Active. A stale SyncToken, an unknown entity or a bad query is a Fault.
-    public sealed class Server : IDisposable
+    public sealed partial class Server : IDisposable
     {
         private static readonly string[] NameLists = { "Account", "Customer", "Item", "Vendor" };
         private readonly HttpListener listener = new HttpListener();
@@ -67,6 +68,8 @@ namespace QuickBooksOnlineServer
                 catch (ObjectDisposedException) { return; }
                 catch (InvalidOperationException) { return; }
                 HttpListenerRequest request = context.Request;
+                if (SignIn(context))
+                    continue;
                 int status = 200;
                 JObject reply;
                 try

@@ -104,6 +104,14 @@ namespace Devart.Data
 			return connection.GetInternalConnection().GetProviderConnection();
 		}
 
+		// The INFORMATION_SCHEMA views are read locally; any other statement goes to the provider.
+		private QueryCommand CreateExecutor(ConnectionBase provider)
+		{
+			if (InformationSchemaQuery.Reads(CommandText))
+				return new InformationSchemaQuery(provider.Schema, CommandText);
+			return provider.CreateSqlCommand(ParseCommandText(), false);
+		}
+
 		private ParameterValues GetParameterValues()
 		{
 			ParameterValues values = new ParameterValues();
@@ -117,7 +125,7 @@ namespace Devart.Data
 			ConnectionBase provider = OpenConnection();
 			try
 			{
-				using (QueryCommand executor = provider.CreateSqlCommand(ParseCommandText(), false))
+				using (QueryCommand executor = CreateExecutor(provider))
 				{
 					ShimDataReader reader = executor.Execute(GetParameterValues(), ReaderBehavior.Default);
 					return CreateReader(reader, behavior);
@@ -134,7 +142,7 @@ namespace Devart.Data
 			ConnectionBase provider = OpenConnection();
 			try
 			{
-				using (QueryCommand executor = provider.CreateSqlCommand(ParseCommandText(), false))
+				using (QueryCommand executor = CreateExecutor(provider))
 					return executor.ExecuteNonQuery(GetParameterValues());
 			}
 			catch (Exception ex)
