@@ -208,6 +208,7 @@ namespace Devart.Data
 		private string proxyUser = "";
 		private string proxyPassword = "";
 		private int connectionTimeout = 15;
+		private bool persistSecurityInfo;
 
 		protected SqlShimConnectionStringBuilder(string[] validKeywords, Hashtable keywords)
 			: base(validKeywords, keywords)
@@ -221,6 +222,7 @@ namespace Devart.Data
 			names[2] = "Proxy User";
 			names[3] = "Proxy Password";
 			names[4] = "Connection Timeout";
+			names[5] = "Persist Security Info";
 			indexes.Add("Proxy Host", 0);
 			indexes.Add("ProxyHost", 0);
 			indexes.Add("Proxy Port", 1);
@@ -231,6 +233,7 @@ namespace Devart.Data
 			indexes.Add("ProxyPassword", 3);
 			indexes.Add("Connection Timeout", 4);
 			indexes.Add("Connect Timeout", 4);
+			indexes.Add("Persist Security Info", 5);
 		}
 
 		[Category("Proxy")]
@@ -274,6 +277,14 @@ namespace Devart.Data
 			set { SetValue("Connection Timeout", value); connectionTimeout = value; }
 		}
 
+		[Category("Security")]
+		[DisplayName("Persist Security Info")]
+		public bool PersistSecurityInfo
+		{
+			get { return persistSecurityInfo; }
+			set { SetValue("Persist Security Info", value); persistSecurityInfo = value; }
+		}
+
 		protected override object GetAt(int index)
 		{
 			switch (index)
@@ -283,6 +294,7 @@ namespace Devart.Data
 				case 2: return ProxyUser;
 				case 3: return ProxyPassword;
 				case 4: return ConnectionTimeout;
+				case 5: return PersistSecurityInfo;
 			}
 			return base.GetAt(index);
 		}
@@ -296,6 +308,7 @@ namespace Devart.Data
 				case 2: ProxyUser = Convert.ToString(value); return;
 				case 3: ProxyPassword = Convert.ToString(value); return;
 				case 4: ConnectionTimeout = Convert.ToInt32(value); return;
+				case 5: PersistSecurityInfo = Utils.ObjectToBoolean(value); return;
 			}
 			base.SetAt(index, keyword, value);
 		}
@@ -309,6 +322,7 @@ namespace Devart.Data
 				case 2: proxyUser = ""; return;
 				case 3: proxyPassword = ""; return;
 				case 4: connectionTimeout = 15; return;
+				case 5: persistSecurityInfo = false; return;
 			}
 			base.Reset(index);
 		}

@@ -62,6 +62,7 @@ namespace Devart.Data
 			keywords.Add("connection timeout", "connection timeout");
 			keywords.Add("connect timeout", "connection timeout");
 			keywords.Add("password", "password");
+			keywords.Add("persist security info", "persist security info");
 		}
 
 		protected string ConvertValueToString(string key, string defaultValue)

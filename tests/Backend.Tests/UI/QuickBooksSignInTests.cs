@@ -67,6 +67,13 @@ namespace Backend.Tests.UI
                             back = new Uri(response.Headers["Location"]);
                         Assert.Equal(vendor.OAuthDestinationHost, back.Host);
                         string connectionString = vendor.OAuthQueryToConnectionString(vendor.CreateConnectionStringBuilder(), back.Query, parameters);
+                        // The connection panel shows the signed-in company.
+                        using (QuickBooksConnectionUIControl frame = (QuickBooksConnectionUIControl)vendor.GetConnectionFrame())
+                        {
+                            frame.ConnectionStringBuilder.ConnectionString = connectionString;
+                            frame.LoadProperties();
+                            Assert.Equal("4620816365", frame.Controls.Find("tbUserId", true).Single().Text);
+                        }
 
                         QuickBooksVendor signedIn = new QuickBooksVendor(connectionString);
                         Assert.Throws<QuickBooksException>(() => signedIn.Open());
