@@ -5,7 +5,7 @@ using Devart.Common;
 namespace Devart.Data.PostgreSql
 {
     // The provider's factory; DbProviderFactories finds it by the invariant name Devart.Data.PostgreSql.
-    public sealed class PgSqlProviderFactory : DbProviderFactory
+    public sealed class PgSqlProviderFactory : DbProviderFactory, System.IServiceProvider
     {
         public static readonly PgSqlProviderFactory Instance = new PgSqlProviderFactory();
 
@@ -20,6 +20,15 @@ namespace Devart.Data.PostgreSql
         public override System.Data.Common.DbDataAdapter CreateDataAdapter() { return new PgSqlDataAdapter(); }
         public override DbCommandBuilder CreateCommandBuilder() { return new PgSqlCommandBuilder(); }
         public override DbConnectionStringBuilder CreateConnectionStringBuilder() { return new PgSqlConnectionStringBuilder(); }
+
+        // Entity Framework asks the factory for its provider services: the entity assembly beside this one.
+        object System.IServiceProvider.GetService(System.Type serviceType)
+        {
+            if (serviceType == null || serviceType.FullName != "System.Data.Common.DbProviderServices")
+                return null;
+            System.Type services = System.Type.GetType("Devart.Data.PostgreSql.Entity.PgSqlEntityProviderServices, Devart.Data.PostgreSql.Entity", false);
+            return services == null ? null : services.GetField("Instance").GetValue(null);
+        }
     }
 
     public class PgSqlDataAdapter : Devart.Common.DbDataAdapter

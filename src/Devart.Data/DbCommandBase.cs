@@ -24,10 +24,29 @@ namespace Devart.Common
             parameters = CreateParameterCollection();
         }
 
-        protected abstract DbParameterCollectionBase CreateParameterCollection();
+        // A command that keeps its own parameters (the entity layers' stand-in command) takes none.
+        protected virtual DbParameterCollectionBase CreateParameterCollection()
+        {
+            return null;
+        }
 
         // The reader a provider hands out over the served client's reader.
-        protected abstract DbDataReader CreateDataReader(DbDataReader inner, CommandBehavior behavior);
+        protected virtual DbDataReader CreateDataReader(DbDataReader inner, CommandBehavior behavior)
+        {
+            return inner;
+        }
+
+        // Runs the command and returns the rows it changed.
+        public virtual int c()
+        {
+            return ExecuteNonQuery();
+        }
+
+        // Prepares the command.
+        public virtual void i()
+        {
+            Prepare();
+        }
 
         // The SQL text as the served client takes it (a provider rewrites its parameter marks here).
         protected virtual string PrepareCommandText(string text)

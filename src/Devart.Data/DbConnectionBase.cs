@@ -4,6 +4,24 @@ using System.Data.Common;
 
 namespace Devart.Common
 {
+    public enum TransactionAction
+    {
+        Commit,
+        Rollback
+    }
+
+    public class TransactionStateChangeEventArgs : EventArgs
+    {
+        public TransactionStateChangeEventArgs(TransactionAction action)
+        {
+            Action = action;
+        }
+
+        public TransactionAction Action { get; private set; }
+    }
+
+    public delegate void TransactionStateChangingEventHandler(object sender, TransactionStateChangeEventArgs e);
+
     // The base of the providers' connections: keeps the connection string and state and the physical
     // connection its factory opens.
     public abstract class DbConnectionBase : DbConnection, cd
@@ -14,6 +32,16 @@ namespace Devart.Common
         private ConnectionOptions options;
 
         internal abstract ConnectionFactoryBase ConnectionFactory { get; }
+
+        // Raised before a transaction of this connection commits or rolls back.
+        public event TransactionStateChangingEventHandler TransactionStateChanging;
+
+        internal void OnTransactionStateChanging(TransactionStateChangeEventArgs e)
+        {
+            TransactionStateChangingEventHandler handler = TransactionStateChanging;
+            if (handler != null)
+                handler(this, e);
+        }
 
         public override string ConnectionString
         {

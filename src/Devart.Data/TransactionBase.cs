@@ -33,6 +33,9 @@ namespace Devart.Common
 
         internal void a(bv action, DbConnection connection)
         {
+            var owner = connection as DbConnectionBase;
+            if (owner != null && action != bv.a)
+                owner.OnTransactionStateChanging(new TransactionStateChangeEventArgs(action == bv.b ? TransactionAction.Commit : TransactionAction.Rollback));
             DbMonitor.OnTrace(MonitorTracePoint.BeforeEvent, action == bv.b ? "Commit" : action == bv.c ? "Rollback" : "Begin", connection);
         }
 

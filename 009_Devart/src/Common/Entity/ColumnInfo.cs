@@ -48,7 +48,7 @@ namespace Devart.Common.Entity
             get { return (MetaSource)(object)base.Instance; }
         }
 
-        public override void Visit(SqlTreeVisitor visitor)
+        public override void Accept(SqlTreeVisitor visitor)
         {
             // The EntityBase cast selects the visitor's EntityBase overload, so columns are
             // visited as plain entities.

@@ -3,7 +3,7 @@ namespace Devart.Common.Entity {
         public ColumnNode(ExpressionKind2 kind, SqlExpression operand) 
             : base(kind, operand) {}
         
-        public override void Accept2(SqlTreeVisitor visitor) {
+        public override void Accept(SqlTreeVisitor visitor) {
             visitor.Visit(this);
         }
         

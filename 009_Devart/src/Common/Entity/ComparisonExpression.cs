@@ -21,7 +21,7 @@ namespace Devart.Common.Entity
             this.SetKind(ExpressionKind2.All);
         }
 
-        public override void Apply(SqlTreeVisitor visitor)
+        public override void Accept(SqlTreeVisitor visitor)
         {
             // Passing this with its static type selects the visitor overload for comparison nodes,
             // so each walker handles them separately.

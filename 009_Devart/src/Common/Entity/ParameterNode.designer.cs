@@ -3,7 +3,7 @@ namespace Devart.Common.Entity {
         public ParameterNode(ExpressionKind2 kind, SqlExpression operand) 
             : base(kind, operand) {}
         
-        public override void Accept3(SqlTreeVisitor visitor) {
+        public override void Accept(SqlTreeVisitor visitor) {
             visitor.Visit(this);
         }
         

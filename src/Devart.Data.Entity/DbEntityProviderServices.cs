@@ -1,0 +1,104 @@
+// Own code: the shared base of the Entity Framework (System.Data.Entity) provider services: the manifest by
+// token, the token of an open connection, and command definitions that hand out fresh copies of the command a
+// provider builds for a command tree.
+using System;
+using System.Data;
+using System.Data.Common;
+using System.Data.Common.CommandTrees;
+using System.Data.Metadata.Edm;
+
+namespace Devart.Common.Entity
+{
+    public abstract class DbEntityProviderServices : DbProviderServices
+    {
+        protected abstract DbProviderManifest CreateProviderManifest(string manifestToken);
+
+        // The token of a server version ("PostgreSQL, 15.4").
+        protected abstract string GetManifestToken(string serverVersion);
+
+        // The command (text and parameters) of a command tree.
+        protected abstract DbCommand CreateCommand(DbProviderManifest manifest, DbCommandTree commandTree);
+
+        protected override DbProviderManifest GetDbProviderManifest(string manifestToken)
+        {
+            return CreateProviderManifest(manifestToken);
+        }
+
+        protected override string GetDbProviderManifestToken(DbConnection connection)
+        {
+            bool opened = connection.State != ConnectionState.Open;
+            if (opened)
+                connection.Open();
+            try
+            {
+                return GetManifestToken(connection.ServerVersion);
+            }
+            finally
+            {
+                if (opened)
+                    connection.Close();
+            }
+        }
+
+        protected override DbCommandDefinition CreateDbCommandDefinition(DbProviderManifest providerManifest, DbCommandTree commandTree)
+        {
+            return new EntityCommandDefinition(CreateCommand(providerManifest, commandTree));
+        }
+
+        private sealed class EntityCommandDefinition : DbCommandDefinition
+        {
+            private readonly DbCommand prototype;
+
+            public EntityCommandDefinition(DbCommand prototype)
+            {
+                this.prototype = prototype;
+            }
+
+            public override DbCommand CreateCommand()
+            {
+                DbCommand command = (DbCommand)Activator.CreateInstance(prototype.GetType());
+                command.CommandText = prototype.CommandText;
+                command.CommandType = prototype.CommandType;
+                foreach (DbParameter parameter in prototype.Parameters)
+                {
+                    DbParameter copy = command.CreateParameter();
+                    copy.ParameterName = parameter.ParameterName;
+                    copy.Direction = parameter.Direction;
+                    copy.IsNullable = parameter.IsNullable;
+                    if (parameter.DbType != DbType.AnsiString || parameter.Value != null)
+                        copy.DbType = parameter.DbType;
+                    copy.Size = parameter.Size;
+                    copy.Value = parameter.Value;
+                    command.Parameters.Add(copy);
+                }
+                return command;
+            }
+        }
+
+        // The DbType of an EDM primitive type.
+        public static DbType GetDbType(TypeUsage type)
+        {
+            var primitive = type.EdmType as PrimitiveType;
+            if (primitive == null)
+                return DbType.Object;
+            switch (primitive.PrimitiveTypeKind)
+            {
+                case PrimitiveTypeKind.Binary: return DbType.Binary;
+                case PrimitiveTypeKind.Boolean: return DbType.Boolean;
+                case PrimitiveTypeKind.Byte: return DbType.Byte;
+                case PrimitiveTypeKind.DateTime: return DbType.DateTime;
+                case PrimitiveTypeKind.DateTimeOffset: return DbType.DateTimeOffset;
+                case PrimitiveTypeKind.Decimal: return DbType.Decimal;
+                case PrimitiveTypeKind.Double: return DbType.Double;
+                case PrimitiveTypeKind.Guid: return DbType.Guid;
+                case PrimitiveTypeKind.Single: return DbType.Single;
+                case PrimitiveTypeKind.SByte: return DbType.SByte;
+                case PrimitiveTypeKind.Int16: return DbType.Int16;
+                case PrimitiveTypeKind.Int32: return DbType.Int32;
+                case PrimitiveTypeKind.Int64: return DbType.Int64;
+                case PrimitiveTypeKind.Time: return DbType.Time;
+                default: return DbType.String;
+            }
+        }
+    }
+}

@@ -1,0 +1,140 @@
+using System;
+using System.Data.EntityClient;
+using System.Data.Objects;
+using System.IO;
+using System.Linq;
+using Backend.Tests.Core;
+using Devart.Data.PostgreSql;
+using Xunit;
+
+namespace Backend.Tests.Entity
+{
+    // The entity class the conceptual model below maps (found by name in this assembly).
+    public class PgEfGadget
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public decimal Price { get; set; }
+    }
+
+    public class GadgetEntities : ObjectContext
+    {
+        public GadgetEntities(string connectionString) : base(connectionString, "GadgetEntities")
+        {
+        }
+
+        public ObjectSet<PgEfGadget> Gadgets
+        {
+            get { return CreateObjectSet<PgEfGadget>(); }
+        }
+    }
+
+    [Collection("Program")]
+    public class PgSqlEntityTests : IClassFixture<PgSqlServer>
+    {
+        private readonly PgSqlServer server;
+
+        public PgSqlEntityTests(PgSqlServer server)
+        {
+            this.server = server;
+            Devart.Common.Entity.SchemaResources.Register();
+        }
+
+        private const string Csdl = @"<Schema Namespace='GadgetModel' Alias='Self' xmlns='http://schemas.microsoft.com/ado/2008/09/edm'>
+  <EntityContainer Name='GadgetEntities'>
+    <EntitySet Name='Gadgets' EntityType='GadgetModel.PgEfGadget' />
+  </EntityContainer>
+  <EntityType Name='PgEfGadget'>
+    <Key><PropertyRef Name='Id' /></Key>
+    <Property Name='Id' Type='Int32' Nullable='false' xmlns:a='http://schemas.microsoft.com/ado/2009/02/edm/annotation' a:StoreGeneratedPattern='Identity' />
+    <Property Name='Name' Type='String' Nullable='false' MaxLength='50' />
+    <Property Name='Price' Type='Decimal' Nullable='false' Precision='10' Scale='2' />
+  </EntityType>
+</Schema>";
+
+        private const string Ssdl = @"<Schema Namespace='GadgetModel.Store' Alias='Self' Provider='Devart.Data.PostgreSql' ProviderManifestToken='PostgreSQL, 15.0' xmlns='http://schemas.microsoft.com/ado/2009/02/edm/ssdl'>
+  <EntityContainer Name='GadgetStore'>
+    <EntitySet Name='gadgets' EntityType='GadgetModel.Store.gadgets' Schema='public' Table='gadgets' />
+  </EntityContainer>
+  <EntityType Name='gadgets'>
+    <Key><PropertyRef Name='id' /></Key>
+    <Property Name='id' Type='int4' Nullable='false' StoreGeneratedPattern='Identity' />
+    <Property Name='name' Type='varchar' Nullable='false' MaxLength='50' />
+    <Property Name='price' Type='numeric' Nullable='false' Precision='10' Scale='2' />
+  </EntityType>
+</Schema>";
+
+        private const string Msl = @"<Mapping Space='C-S' xmlns='http://schemas.microsoft.com/ado/2008/09/mapping/cs'>
+  <EntityContainerMapping StorageEntityContainer='GadgetStore' CdmEntityContainer='GadgetEntities'>
+    <EntitySetMapping Name='Gadgets'>
+      <EntityTypeMapping TypeName='GadgetModel.PgEfGadget'>
+        <MappingFragment StoreEntitySet='gadgets'>
+          <ScalarProperty Name='Id' ColumnName='id' />
+          <ScalarProperty Name='Name' ColumnName='name' />
+          <ScalarProperty Name='Price' ColumnName='price' />
+        </MappingFragment>
+      </EntityTypeMapping>
+    </EntitySetMapping>
+  </EntityContainerMapping>
+</Mapping>";
+
+        [Fact]
+        public void ObjectContextQueriesInsertsUpdatesAndDeletes()
+        {
+            string database = "ef_" + Guid.NewGuid().ToString("N");
+            string admin = "Host=127.0.0.1;Port=" + server.Port + ";User Id=postgres;Database=postgres;Pooling=false";
+            string store = "Host=127.0.0.1;Port=" + server.Port + ";User Id=postgres;Database=" + database + ";Pooling=false";
+            using (var connection = new PgSqlConnection(admin))
+            {
+                connection.Open();
+                new PgSqlCommand("CREATE DATABASE " + database, connection).ExecuteNonQuery();
+            }
+            using (var connection = new PgSqlConnection(store))
+            {
+                connection.Open();
+                new PgSqlCommand("CREATE TABLE gadgets (id serial PRIMARY KEY, name varchar(50) NOT NULL, price numeric(10,2) NOT NULL);" +
+                    "INSERT INTO gadgets (name, price) VALUES ('lamp', 12.50), ('desk', 99.00), ('pen', 1.20)", connection).ExecuteNonQuery();
+            }
+            string dir = Path.Combine(Path.GetTempPath(), "ef_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "Gadgets.csdl"), Csdl);
+            File.WriteAllText(Path.Combine(dir, "Gadgets.ssdl"), Ssdl);
+            File.WriteAllText(Path.Combine(dir, "Gadgets.msl"), Msl);
+            var builder = new EntityConnectionStringBuilder
+            {
+                Metadata = string.Join("|", new[] { "csdl", "ssdl", "msl" }.Select(e => Path.Combine(dir, "Gadgets." + e))),
+                Provider = "Devart.Data.PostgreSql",
+                ProviderConnectionString = store
+            };
+            try
+            {
+                using (var context = new GadgetEntities(builder.ConnectionString))
+                {
+                    ObjectSet<PgEfGadget> gadgets = context.Gadgets;
+                    decimal limit = 10m;
+                    Assert.Equal(new[] { "desk", "lamp" }, gadgets.Where(g => g.Price > limit).OrderBy(g => g.Name).Select(g => g.Name).ToArray());
+                    Assert.Equal("desk", gadgets.OrderByDescending(g => g.Price).First().Name);
+                    Assert.Equal(new[] { "lamp", "pen" }, gadgets.OrderBy(g => g.Name).Skip(1).Take(2).Select(g => g.Name).ToArray());
+
+                    var chair = new PgEfGadget { Name = "chair", Price = 45.00m };
+                    gadgets.AddObject(chair);
+                    PgEfGadget pen = gadgets.Single(g => g.Name == "pen");
+                    pen.Price = 2.40m;
+                    context.DeleteObject(gadgets.Single(g => g.Name == "lamp"));
+                    context.SaveChanges();
+                    Assert.True(chair.Id > 3);
+                }
+                using (var context = new GadgetEntities(builder.ConnectionString))
+                {
+                    var rows = context.Gadgets.OrderBy(g => g.Id).ToList();
+                    Assert.Equal(new[] { "desk", "pen", "chair" }, rows.Select(g => g.Name).ToArray());
+                    Assert.Equal(2.40m, rows[1].Price);
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+    }
+}
