@@ -1,6 +1,5 @@
-// Own code: the shared base of the Entity Framework (System.Data.Entity) provider services: the manifest by
-// token, the token of an open connection, and command definitions that hand out fresh copies of the command a
-// provider builds for a command tree.
+// Own code: the shared base of the Entity Framework (System.Data.Entity) provider services: command definitions
+// that hand out fresh copies of the command a provider builds for a command tree.
 using System;
 using System.Data;
 using System.Data.Common;
@@ -11,38 +10,10 @@ namespace Devart.Common.Entity
 {
     public abstract class DbEntityProviderServices : DbProviderServices
     {
-        protected abstract DbProviderManifest CreateProviderManifest(string manifestToken);
-
-        // The token of a server version ("PostgreSQL, 15.4").
-        protected abstract string GetManifestToken(string serverVersion);
-
-        // The command (text and parameters) of a command tree.
-        protected abstract DbCommand CreateCommand(DbProviderManifest manifest, DbCommandTree commandTree);
-
-        protected override DbProviderManifest GetDbProviderManifest(string manifestToken)
+        // A definition that hands out fresh copies of the prototype (the providers' commands are not ICloneable).
+        public override DbCommandDefinition CreateCommandDefinition(DbCommand prototype)
         {
-            return CreateProviderManifest(manifestToken);
-        }
-
-        protected override string GetDbProviderManifestToken(DbConnection connection)
-        {
-            bool opened = connection.State != ConnectionState.Open;
-            if (opened)
-                connection.Open();
-            try
-            {
-                return GetManifestToken(connection.ServerVersion);
-            }
-            finally
-            {
-                if (opened)
-                    connection.Close();
-            }
-        }
-
-        protected override DbCommandDefinition CreateDbCommandDefinition(DbProviderManifest providerManifest, DbCommandTree commandTree)
-        {
-            return new EntityCommandDefinition(CreateCommand(providerManifest, commandTree));
+            return new EntityCommandDefinition(prototype);
         }
 
         private sealed class EntityCommandDefinition : DbCommandDefinition

@@ -23,23 +23,44 @@ namespace Devart.Data.PostgreSql.Entity
         // NULLs in queries are written as CAST(NULL AS type).
         public static bool TypedNulls { get; set; }
 
-        protected override DbProviderManifest CreateProviderManifest(string manifestToken)
+        protected override DbProviderManifest GetDbProviderManifest(string manifestToken)
         {
             return new PgSqlProviderManifest(manifestToken);
         }
 
-        protected override string GetManifestToken(string serverVersion)
+        // The token of the connection's server ("PostgreSQL, 15.4").
+        protected override string GetDbProviderManifestToken(DbConnection connection)
         {
-            Version version = new Version(serverVersion.Split(' ')[0].Contains(".") ? serverVersion.Split(' ')[0] : serverVersion.Split(' ')[0] + ".0");
-            return "PostgreSQL, " + version.Major + "." + version.Minor;
+            bool opened = connection.State != ConnectionState.Open;
+            if (opened)
+                connection.Open();
+            try
+            {
+                string number = connection.ServerVersion.Split(' ')[0];
+                Version version = new Version(number.Contains(".") ? number : number + ".0");
+                return "PostgreSQL, " + version.Major + "." + version.Minor;
+            }
+            finally
+            {
+                if (opened)
+                    connection.Close();
+            }
         }
 
-        protected override DbCommand CreateCommand(DbProviderManifest manifest, DbCommandTree commandTree)
+        protected override DbCommandDefinition CreateDbCommandDefinition(DbProviderManifest providerManifest, DbCommandTree commandTree)
+        {
+            return CreateCommandDefinition(CreateCommand(providerManifest, commandTree));
+        }
+
+        private static DbCommand CreateCommand(DbProviderManifest manifest, DbCommandTree commandTree)
         {
             PostgreSqlServerVersion version = ((PgSqlProviderManifest)manifest).Version;
             var binder = new PgSqlParameterBinder();
-            var command = new PgSqlCommand();
             var query = commandTree as DbQueryCommandTree;
+            var modification = commandTree as DbModificationCommandTree;
+            // With batch updates on, statements that return no rows wait for the commit of their transaction.
+            PgSqlCommand command = modification != null && ProviderSettings.DmlOptions.BatchUpdates.Enabled && Returning(modification) == null
+                ? new PgSqlBatchedCommand() : new PgSqlCommand();
             if (query != null)
                 command.CommandText = new PgSqlExpressionTranslator(version) { Binding = binder }.Translate(query);
             else
@@ -49,6 +70,15 @@ namespace Devart.Data.PostgreSql.Entity
             foreach (KeyValuePair<string, TypeUsage> parameter in commandTree.Parameters)
                 command.Parameters.Add(new PgSqlParameter { ParameterName = parameter.Key, DbType = GetDbType(parameter.Value) });
             return command;
+        }
+
+        private static DbExpression Returning(DbModificationCommandTree tree)
+        {
+            var insert = tree as DbInsertCommandTree;
+            if (insert != null)
+                return insert.Returning;
+            var update = tree as DbUpdateCommandTree;
+            return update != null ? update.Returning : null;
         }
 
         private static string WriteModification(DbModificationCommandTree tree, PostgreSqlServerVersion version, ParameterBinder binder)
@@ -109,6 +139,17 @@ namespace Devart.Data.PostgreSql.Entity
             string table = set.MetadataProperties.TryGetValue("Table", false, out property) ? property.Value as string : null;
             string name = Quote(string.IsNullOrEmpty(table) ? set.Name : table);
             return string.IsNullOrEmpty(schema) ? name : Quote(schema) + "." + name;
+        }
+    }
+
+    // A DML command run inside a transaction joins the connection's batch, sent when the transaction commits.
+    internal class PgSqlBatchedCommand : PgSqlCommand
+    {
+        public override int ExecuteNonQuery()
+        {
+            if (Transaction == null)
+                return base.ExecuteNonQuery();
+            return PgSqlConnectionBatchRegistry.Instance.AttachCommand(new EntityCommand(this)).c();
         }
     }
 

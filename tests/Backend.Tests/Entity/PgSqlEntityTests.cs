@@ -126,9 +126,26 @@ namespace Backend.Tests.Entity
                 }
                 using (var context = new GadgetEntities(builder.ConnectionString))
                 {
-                    var rows = context.Gadgets.OrderBy(g => g.Id).ToList();
-                    Assert.Equal(new[] { "desk", "pen", "chair" }, rows.Select(g => g.Name).ToArray());
-                    Assert.Equal(2.40m, rows[1].Price);
+                    var rows = context.CreateQuery<PgEfGadget>("SELECT VALUE g FROM GadgetEntities.Gadgets AS g WHERE g.Price < 50 ORDER BY g.Id").ToList();
+                    Assert.Equal(new[] { "pen", "chair" }, rows.Select(g => g.Name).ToArray());
+                    Assert.Equal(2.40m, rows[0].Price);
+
+                    // Updates and deletes wait in the connection's batch and go at commit.
+                    Devart.Common.Entity.ProviderSettings.DmlOptions.BatchUpdates.Enabled = true;
+                    try
+                    {
+                        rows[0].Price = 3.60m;
+                        context.DeleteObject(rows[1]);
+                        context.SaveChanges();
+                    }
+                    finally
+                    {
+                        Devart.Common.Entity.ProviderSettings.DmlOptions.BatchUpdates.Enabled = false;
+                    }
+                }
+                using (var context = new GadgetEntities(builder.ConnectionString))
+                {
+                    Assert.Equal(new[] { "desk:99.00", "pen:3.60" }, context.Gadgets.OrderBy(g => g.Id).AsEnumerable().Select(g => g.Name + ":" + g.Price.ToString(System.Globalization.CultureInfo.InvariantCulture)).ToArray());
                 }
             }
             finally
