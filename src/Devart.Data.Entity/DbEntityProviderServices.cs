@@ -10,6 +10,17 @@ namespace Devart.Common.Entity
 {
     public abstract class DbEntityProviderServices : DbProviderServices
     {
+        // The manifest token of a connection's server, or the given token as it is.
+        protected string ResolveManifestToken(DbConnection connection)
+        {
+            return GetProviderManifestToken(connection);
+        }
+
+        protected string ResolveManifestToken(string providerManifestToken)
+        {
+            return providerManifestToken;
+        }
+
         // A definition that hands out fresh copies of the prototype (the providers' commands are not ICloneable).
         public override DbCommandDefinition CreateCommandDefinition(DbCommand prototype)
         {

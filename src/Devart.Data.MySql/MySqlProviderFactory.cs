@@ -6,7 +6,7 @@ using Devart.Common;
 namespace Devart.Data.MySql
 {
     // The provider's factory; DbProviderFactories finds it by the invariant name Devart.Data.MySql.
-    public sealed class MySqlProviderFactory : DbProviderFactory
+    public sealed class MySqlProviderFactory : DbProviderFactory, IServiceProvider
     {
         public static readonly MySqlProviderFactory Instance = new MySqlProviderFactory();
 
@@ -21,6 +21,15 @@ namespace Devart.Data.MySql
         public override System.Data.Common.DbDataAdapter CreateDataAdapter() { return new MySqlDataAdapter(); }
         public override DbCommandBuilder CreateCommandBuilder() { return new MySqlCommandBuilder(); }
         public override DbConnectionStringBuilder CreateConnectionStringBuilder() { return new MySqlConnectionStringBuilder(); }
+
+        // Entity Framework asks the factory for its provider services: the entity assembly beside this one.
+        object IServiceProvider.GetService(Type serviceType)
+        {
+            if (serviceType == null || serviceType.FullName != "System.Data.Common.DbProviderServices")
+                return null;
+            Type services = Type.GetType("Devart.Data.MySql.Entity.MySqlEntityProviderServices, Devart.Data.MySql.Entity", false);
+            return services == null ? null : services.GetField("Instance").GetValue(null);
+        }
     }
 
     public class MySqlDataAdapter : Devart.Common.DbDataAdapter

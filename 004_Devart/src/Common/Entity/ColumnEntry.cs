@@ -84,7 +84,7 @@ namespace Devart.Common.Entity
     /// The cast picks the ConstantExpression overload, so visitors handle a column like any other
     /// constant node.
     /// </summary>
-    public override void Accept4(IEntityVisitor visitor)
+    public override void Accept(IEntityVisitor visitor)
     {
       visitor.Visit((ConstantExpression) this);
     }

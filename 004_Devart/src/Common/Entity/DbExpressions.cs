@@ -8,7 +8,7 @@ namespace Devart.Common.Entity
 	internal class AliasNode : ExpressionNode 
 	{
 		public AliasNode(ExpressionTrait resultType, TreeExpression argument) : base(resultType, argument) { }
-		public override void Accept2(IEntityVisitor visitor)
+		public override void Accept(IEntityVisitor visitor)
 		{
 			// Passing this typed as AliasNode selects the matching Visit overload at compile time,
 			// so this body cannot move into the base class.
@@ -26,7 +26,7 @@ namespace Devart.Common.Entity
 	internal class BindingNode : ExpressionNode
 	{
 		public BindingNode(ExpressionTrait resultType, TreeExpression argument) : base(resultType, argument) { }
-		public override void Accept3(IEntityVisitor visitor)
+		public override void Accept(IEntityVisitor visitor)
 		{
 			visitor.Visit(this);
 		}

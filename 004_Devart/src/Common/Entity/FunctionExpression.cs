@@ -17,7 +17,7 @@ namespace Devart.Common.Entity
       Update(ExpressionTrait.All);
     }
 
-    public override void Visit(IEntityVisitor visitor)
+    public override void Accept(IEntityVisitor visitor)
     {
       // The call binds to the visitor overload best matching FunctionExpression, so this override
       // must stay here rather than move to the base.

@@ -176,7 +176,7 @@ namespace Devart.Data.MySql.Entity
 
     protected override fy CreateTranslator()
     {
-      return (fy) new MySqlTranslator(this.GetContext());
+      return (fy) new MySqlExpressionTranslator(this.GetContext());
     }
 
     protected override ek GetDialect()

@@ -1,0 +1,138 @@
+using System;
+using System.Data.EntityClient;
+using System.Data.Metadata.Edm;
+using System.Data.Objects;
+using System.IO;
+using System.Linq;
+using Backend.Tests.Core;
+using Devart.Data.MySql.Entity;
+using Xunit;
+
+namespace Backend.Tests.Entity
+{
+    // The entity class the conceptual model below maps (found by name in this assembly).
+    public class MyEfBook
+    {
+        public int Id { get; set; }
+        public string Title { get; set; }
+        public decimal Price { get; set; }
+    }
+
+    public class BookEntities : ObjectContext
+    {
+        public BookEntities(string connectionString) : base(connectionString, "BookEntities")
+        {
+        }
+
+        public ObjectSet<MyEfBook> Books
+        {
+            get { return CreateObjectSet<MyEfBook>(); }
+        }
+    }
+
+    [Collection("Program")]
+    public class MySqlEntityTests : IClassFixture<MySqlServer>
+    {
+        private readonly MySqlServer server;
+
+        public MySqlEntityTests(MySqlServer server)
+        {
+            this.server = server;
+            Devart.Common.Entity.SchemaResources.Register();
+        }
+
+        private const string Csdl = @"<Schema Namespace='BookModel' Alias='Self' xmlns='http://schemas.microsoft.com/ado/2008/09/edm'>
+  <EntityContainer Name='BookEntities'>
+    <EntitySet Name='Books' EntityType='BookModel.MyEfBook' />
+  </EntityContainer>
+  <EntityType Name='MyEfBook'>
+    <Key><PropertyRef Name='Id' /></Key>
+    <Property Name='Id' Type='Int32' Nullable='false' xmlns:a='http://schemas.microsoft.com/ado/2009/02/edm/annotation' a:StoreGeneratedPattern='Identity' />
+    <Property Name='Title' Type='String' Nullable='false' MaxLength='50' />
+    <Property Name='Price' Type='Decimal' Nullable='false' Precision='10' Scale='2' />
+  </EntityType>
+</Schema>";
+
+        private const string Ssdl = @"<Schema Namespace='BookModel.Store' Alias='Self' Provider='Devart.Data.MySql' ProviderManifestToken='MySQL, 5.7' xmlns='http://schemas.microsoft.com/ado/2009/02/edm/ssdl'>
+  <EntityContainer Name='BookStore'>
+    <EntitySet Name='books' EntityType='BookModel.Store.books' Table='books' />
+  </EntityContainer>
+  <EntityType Name='books'>
+    <Key><PropertyRef Name='id' /></Key>
+    <Property Name='id' Type='int' Nullable='false' StoreGeneratedPattern='Identity' />
+    <Property Name='title' Type='varchar' Nullable='false' MaxLength='50' />
+    <Property Name='price' Type='decimal' Nullable='false' Precision='10' Scale='2' />
+  </EntityType>
+</Schema>";
+
+        private const string Msl = @"<Mapping Space='C-S' xmlns='http://schemas.microsoft.com/ado/2008/09/mapping/cs'>
+  <EntityContainerMapping StorageEntityContainer='BookStore' CdmEntityContainer='BookEntities'>
+    <EntitySetMapping Name='Books'>
+      <EntityTypeMapping TypeName='BookModel.MyEfBook'>
+        <MappingFragment StoreEntitySet='books'>
+          <ScalarProperty Name='Id' ColumnName='id' />
+          <ScalarProperty Name='Title' ColumnName='title' />
+          <ScalarProperty Name='Price' ColumnName='price' />
+        </MappingFragment>
+      </EntityTypeMapping>
+    </EntitySetMapping>
+  </EntityContainerMapping>
+</Mapping>";
+
+        [Fact]
+        public void ObjectContextCreatesDatabaseQueriesInsertsUpdatesAndDeletes()
+        {
+            string store = "Server=127.0.0.1;Port=" + server.Port + ";User Id=root;Database=ef_" + Guid.NewGuid().ToString("N") + ";Pooling=false";
+            string dir = Path.Combine(Path.GetTempPath(), "ef_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "Books.csdl"), Csdl);
+            File.WriteAllText(Path.Combine(dir, "Books.ssdl"), Ssdl);
+            File.WriteAllText(Path.Combine(dir, "Books.msl"), Msl);
+            var builder = new EntityConnectionStringBuilder
+            {
+                Metadata = string.Join("|", new[] { "csdl", "ssdl", "msl" }.Select(e => Path.Combine(dir, "Books." + e))),
+                Provider = "Devart.Data.MySql",
+                ProviderConnectionString = store
+            };
+            try
+            {
+                using (var context = new BookEntities(builder.ConnectionString))
+                {
+                    var connection = (EntityConnection)context.Connection;
+                    var model = (StoreItemCollection)connection.GetMetadataWorkspace().GetItemCollection(DataSpace.SSpace);
+                    MySqlEntityProviderServices services = MySqlEntityProviderServices.Instance;
+                    Assert.Contains("CREATE TABLE `books`", services.CreateDatabaseScript("MySQL, 5.7", model));
+                    Assert.False(services.DatabaseExists(connection.StoreConnection, null, model));
+                    services.CreateDatabase(connection.StoreConnection, null, model);
+                    Assert.True(services.DatabaseExists(connection.StoreConnection, null, model));
+
+                    foreach (var book in new[] { ("lamp", 12.50m), ("desk", 99.00m), ("pen", 1.20m) })
+                        context.Books.AddObject(new MyEfBook { Title = book.Item1, Price = book.Item2 });
+                    context.SaveChanges();
+
+                    decimal limit = 10m;
+                    Assert.Equal(new[] { "desk", "lamp" }, context.Books.Where(b => b.Price > limit).OrderBy(b => b.Title).Select(b => b.Title).ToArray());
+                    Assert.Equal("desk", context.Books.OrderByDescending(b => b.Price).First().Title);
+                    Assert.Equal(new[] { "lamp", "pen" }, context.Books.OrderBy(b => b.Title).Skip(1).Take(2).Select(b => b.Title).ToArray());
+
+                    MyEfBook pen = context.CreateQuery<MyEfBook>("SELECT VALUE b FROM BookEntities.Books AS b WHERE b.Title = 'pen'").Single();
+                    pen.Price = 2.40m;
+                    context.DeleteObject(context.Books.Single(b => b.Title == "lamp"));
+                    context.SaveChanges();
+                }
+                using (var context = new BookEntities(builder.ConnectionString))
+                {
+                    Assert.Equal(new[] { "desk:99.00", "pen:2.40" }, context.Books.OrderBy(b => b.Id).AsEnumerable().Select(b => b.Title + ":" + b.Price.ToString(System.Globalization.CultureInfo.InvariantCulture)).ToArray());
+                    var connection = (EntityConnection)context.Connection;
+                    var model = (StoreItemCollection)connection.GetMetadataWorkspace().GetItemCollection(DataSpace.SSpace);
+                    MySqlEntityProviderServices.Instance.DeleteDatabase(connection.StoreConnection, null, model);
+                    Assert.False(MySqlEntityProviderServices.Instance.DatabaseExists(connection.StoreConnection, null, model));
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+    }
+}
