@@ -80,6 +80,17 @@ namespace Backend.Tests.Entity
 </Mapping>";
 
         [Fact]
+        public void ProviderOptionsAreReadFromAppConfig()
+        {
+            var config = Devart.Data.MySql.Entity.Configuration.MySqlEntityProviderConfig.Instance;
+            Assert.Equal("utf8mb4_bin", config.QueryOptions.NullStringCollation);
+            Assert.Equal("UUID()", config.DmlOptions.LastInsertGuidFunction);
+            Assert.True(config.CodeFirstOptions.TruncateLongDefaultNames);
+            Assert.Equal("utf8mb4", config.DatabaseScript.Schema.CharacterSet);
+            Assert.Equal(Devart.Data.MySql.Entity.Configuration.MySqlStorageEngine.InnoDB, config.DatabaseScript.Table.StorageEngine);
+        }
+
+        [Fact]
         public void ObjectContextCreatesDatabaseQueriesInsertsUpdatesAndDeletes()
         {
             string store = "Server=127.0.0.1;Port=" + server.Port + ";User Id=root;Database=ef_" + Guid.NewGuid().ToString("N") + ";Pooling=false";
