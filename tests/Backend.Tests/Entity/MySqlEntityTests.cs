@@ -126,6 +126,8 @@ namespace Backend.Tests.Entity
                     Assert.Equal("desk", context.Books.OrderByDescending(b => b.Price).First().Title);
                     Assert.Equal(new[] { "lamp", "pen" }, context.Books.OrderBy(b => b.Title).Skip(1).Take(2).Select(b => b.Title).ToArray());
 
+                    Assert.Equal("**desk", context.Books.Where(b => MySqlFunctions.Reverse(b.Title) == "ksed").Select(b => MySqlFunctions.Lpad(b.Title, 6, "*")).Single());
+
                     MyEfBook pen = context.CreateQuery<MyEfBook>("SELECT VALUE b FROM BookEntities.Books AS b WHERE b.Title = 'pen'").Single();
                     pen.Price = 2.40m;
                     context.DeleteObject(context.Books.Single(b => b.Title == "lamp"));
