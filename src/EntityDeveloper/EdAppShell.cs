@@ -14,6 +14,8 @@ namespace EntityDeveloper
         {
             parameters.SplashSettings.ImageResourceAssembly = typeof(EdAppShell).Assembly;
             parameters.SplashSettings.ImageResourceName = "Images.Splash.png";
+            // Check boxes bound to bool properties (CheckState) in the editor dialogs.
+            System.ComponentModel.TypeDescriptor.AddAttributes(typeof(bool), new System.ComponentModel.TypeConverterAttribute(typeof(BooleanCheckStateConverter)));
             // The designer's module registers itself (and its editors, tool windows and options) as an installer would.
             EntityDeveloper.NetShell.EntityDeveloperModule.Register(RegistryRoot);
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(RegistryRoot + @"Options\Groups\" + EntityDeveloperOptionGroups.ServersOptions))

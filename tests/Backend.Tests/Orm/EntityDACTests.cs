@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Devart.Shell;
 using EntityDeveloper;
 using EntityDeveloper.EntityDAC;
@@ -243,53 +244,127 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 6 (in part): the class editor of the plug-in's dialog provider opens in the running
-        // program and keeps the change confirmed with OK.
-        [Fact]
-        public void ClassEditor_SavesItsChange()
-        {
-            ShellRunner.Run(main =>
-            {
-                ContextModel model = new EntityDacModelDescriptor().CreateContextModel();
-                model.Name = "Shop";
-                Class customer = model.CreateNewClass();
-                model.AddClass(customer);
-                customer.Name = "Customer";
-                ModelDialogProvider dialogs = Services.GetDialogProvider(model);
-
-                Func<Exception> answered = Confirm("tbName", "Client");
-                Assert.True(dialogs.ShowClassEditor(customer, false, false, false));
-                Assert.Null(answered());
-                Assert.Equal("Client", customer.Name);
-            });
-        }
-
-        // Once the editor shows, types the text into the named box and presses OK.
-        private static Func<Exception> Confirm(string box, string text)
+        // Opens a dialog with show, lets change edit the form it shows and presses OK; the dialog
+        // must report the change as saved.
+        private static void Edit(Func<bool> show, Action<Form> change)
         {
             Exception failure = null;
-            bool answered = false;
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            Form edited = null;
+            Timer timer = new Timer { Interval = 50 };
             timer.Tick += delegate
             {
-                System.Windows.Forms.Form form = System.Windows.Forms.Application.OpenForms.OfType<EntityDeveloper.EditorDialogs.ComponentEditorForm>().FirstOrDefault(f => f.Visible);
+                Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => !f.InvokeRequired && f.Modal && f.Visible);
                 if (form == null)
                     return;
-                timer.Dispose();
-                answered = true;
+                if (edited != null)
+                {
+                    // OK did not close the dialog (or a message came up over it).
+                    failure = failure ?? new Exception("still open: " + form.Text + " " + string.Join(" | ", form.Controls.Cast<Control>().Select(c => c.Text)));
+                    form.Close();
+                    return;
+                }
+                edited = form;
                 try
                 {
-                    System.Windows.Forms.Control edit = form.Controls.Find(box, true).Single();
-                    edit.Focus();
-                    edit.Text = text;
-                    // Leaving the box (to OK) writes the text through its binding.
-                    form.ValidateChildren();
-                    ((System.Windows.Forms.Button)form.Controls.Find("btOK", true).Single()).PerformClick();
+                    change(form);
+                    Find<Button>(form, "btOK").PerformClick();
                 }
                 catch (Exception ex) { failure = ex; form.Close(); }
             };
             timer.Start();
-            return () => failure ?? (answered ? null : new Exception("the editor was not shown"));
+            bool saved;
+            try { saved = show(); }
+            finally { timer.Dispose(); }
+            if (failure != null)
+                throw failure;
+            Assert.True(saved);
+        }
+
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return parent.Controls.Find(name, true).OfType<T>().First();
+        }
+
+        private static void Enter(Form form, string box, string text)
+        {
+            Control edit = form.Controls.Find(box, true).First(c => c.Visible);
+            edit.Focus();
+            edit.Text = text;
+            // Leaving the box (for OK) writes it through its binding.
+            foreach (Binding binding in edit.DataBindings)
+                binding.WriteValue();
+        }
+
+        // Job 6: each editor of the plug-in's dialog provider opens on its object in the running
+        // program and keeps the change confirmed with OK: class, property, method, association,
+        // inheritance, enum type, complex type, class mapping, model properties.
+        [Fact]
+        public void EditorDialogsSaveTheirChanges()
+        {
+            ShellRunner.Run(main =>
+            {
+                EntityContextModel model = (EntityContextModel)new EntityDacModelDescriptor().CreateContextModel();
+                model.Name = "Shop";
+                model.ContextName = "ShopContext";
+                ModelDialogProvider dialogs = Services.GetDialogProvider(model);
+                Func<string, EntityClass> newClass = name =>
+                {
+                    EntityClass cls = (EntityClass)model.CreateNewClass();
+                    model.AddClass(cls);
+                    cls.Name = name;
+                    Property key = model.CreateNewProperty();
+                    cls.AddProperty(key);
+                    key.Name = "Id";
+                    key.Type = EntityDataType.Integer;
+                    key.PrimaryKey = true;
+                    return cls;
+                };
+                EntityClass order = newClass("Order"), customer = newClass("Customer"), vip = newClass("Vip");
+
+                Edit(() => dialogs.ShowClassEditor(customer, true, false, false), f => Enter(f, "tbName", "Client"));
+                Assert.Equal("Client", customer.Name);
+                EntityProperty id = (EntityProperty)order.Properties[0];
+                Edit(() => dialogs.ShowPropertyEditor(id, true, false), f => Enter(f, "tbSource", "ORDER_ID"));
+                Assert.Equal("ORDER_ID", id.Source);
+
+                Method method = model.CreateNewMethod();
+                model.AddMethod(method);
+                method.Name = "GetOrders";
+                Edit(() => dialogs.ShowMethodEditor(method, true, false), f => Enter(f, "tbSource", "get_orders"));
+                Assert.Equal("get_orders", ((EntityMethod)method).Source);
+
+                Association association = model.CreateNewAssociation();
+                association.Parent.RelationClass = customer;
+                association.Child.RelationClass = order;
+                association.Child.Multiplicity = Multiplicity.Many;
+                Edit(() => dialogs.ShowAssociationEditor(association, true), f => Enter(f, "tbName1", "Orders"));
+                Assert.Equal("Orders", association.Parent.Name);
+
+                Inheritance inheritance = model.CreateNewInheritance();
+                inheritance.BaseClass = customer;
+                inheritance.DerivedClass = vip;
+                Edit(() => dialogs.ShowInheritanceEditor(inheritance, true, new List<BaseClass>(), true),
+                    f => Find<ComboBox>(f, "cbInheritenceType").SelectedItem = Inheritance.TypeDescriptions[(int)InheritanceType.TablePerType]);
+                Assert.Equal(InheritanceType.TablePerType, inheritance.Type);
+
+                EnumType status = model.CreateNewEnumType();
+                model.AddEnumType(status);
+                status.Name = "Status";
+                Edit(() => dialogs.ShowEnumTypeEditor(status), f => Enter(f, "tbName", "OrderStatus"));
+                Assert.Equal("OrderStatus", status.Name);
+
+                ComplexType address = model.CreateNewComplexType();
+                model.AddComplexType(address);
+                address.Name = "Address";
+                Edit(() => dialogs.ShowComplexTypeEditor(address), f => Enter(f, "tbName", "PostalAddress"));
+                Assert.Equal("PostalAddress", address.Name);
+
+                Edit(() => dialogs.ShowClassMappingDitailsDialog(order), f => Enter(f, "tbTable", "ORDERS"));
+                Assert.Equal("ORDERS", order.Source);
+
+                Edit(() => dialogs.ShowDialog(dialogs.CreateModelPropertiesFrame(), "Model properties edit", true), f => Enter(f, "tbContextName", "StoreContext"));
+                Assert.Equal("StoreContext", model.ContextName);
+            });
         }
 
         internal static string ShopSql(string integer, string real)

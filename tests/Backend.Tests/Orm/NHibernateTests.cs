@@ -273,26 +273,83 @@ namespace Backend.Tests.Orm
             textBox.Text = text;
         }
 
-        // Editors of the dialog provider (job 7): the class editor opens on its class and saves what
-        // is edited in it.
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return parent.Controls.Find(name, true).OfType<T>().First();
+        }
+
+        // Job 7: each editor of the dialog provider opens on its object and saves what is edited in
+        // it: class, property, complex type, enum type, method, association, inheritance, model
+        // properties and the NHibernate configuration page of the model settings.
         [Fact]
-        public void ClassEditorSavesItsChanges()
+        public void EditorDialogsSaveTheirChanges()
         {
             ShellRunner.Run(main =>
             {
                 HibernateContextModel model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
                 ModelDialogProvider dialogs = Services.GetDialogProvider(model);
-                HibernateClass order = (HibernateClass)model.CreateNewClass();
-                model.AddClass(order);
-                order.Name = "Order";
-                HibernateProperty id = (HibernateProperty)model.CreateNewProperty();
-                order.AddProperty(id);
-                id.Name = "Id";
-                id.Type = HibernateType.Int32;
-                id.PrimaryKey = true;
+                Func<string, HibernateClass> newClass = name =>
+                {
+                    HibernateClass cls = (HibernateClass)model.CreateNewClass();
+                    model.AddClass(cls);
+                    cls.Name = name;
+                    HibernateProperty key = (HibernateProperty)model.CreateNewProperty();
+                    cls.AddProperty(key);
+                    key.Name = "Id";
+                    key.Type = HibernateType.Int32;
+                    key.PrimaryKey = true;
+                    return cls;
+                };
+                HibernateClass order = newClass("Order"), customer = newClass("Customer"), vip = newClass("Vip");
 
                 Edit(() => dialogs.ShowClassEditor(order, true, false, false), f => Enter(f, "tbTable", "ORDERS"));
                 Assert.Equal("ORDERS", order.Table);
+                Property id = order.Properties[0];
+                Edit(() => dialogs.ShowPropertyEditor(id, true, false), f => Enter(f, "tbName", "OrderId"));
+                Assert.Equal("OrderId", id.Name);
+
+                ComplexType address = model.CreateNewComplexType();
+                model.AddComplexType(address);
+                address.Name = "Address";
+                Edit(() => dialogs.ShowComplexTypeEditor(address), f => Enter(f, "tbName", "PostalAddress"));
+                Assert.Equal("PostalAddress", address.Name);
+
+                EnumType status = model.CreateNewEnumType();
+                model.AddEnumType(status);
+                status.Name = "Status";
+                Edit(() => dialogs.ShowEnumTypeEditor(status), f => Enter(f, "tbName", "OrderStatus"));
+                Assert.Equal("OrderStatus", status.Name);
+
+                Method method = model.CreateNewMethod();
+                model.AddMethod(method);
+                method.Name = "GetOrders";
+                Edit(() => dialogs.ShowMethodEditor(method, true, false), f => Enter(f, "tbName", "LoadOrders"));
+                Assert.Equal("LoadOrders", method.Name);
+
+                Association association = model.CreateNewAssociation();
+                association.Parent.RelationClass = customer;
+                association.Child.RelationClass = order;
+                association.Child.Multiplicity = Multiplicity.Many;
+                Edit(() => dialogs.ShowAssociationEditor(association, true), f => Enter(f, "tbPropertyName", "Orders"));
+                Assert.Equal("Orders", association.Parent.Name);
+
+                Inheritance inheritance = model.CreateNewInheritance();
+                inheritance.BaseClass = customer;
+                inheritance.DerivedClass = vip;
+                Edit(() => dialogs.ShowInheritanceEditor(inheritance, true, new System.Collections.Generic.List<BaseClass>(), true), f => Enter(f, "tbDerivDiscrValue", "VIP"));
+                Assert.Equal("VIP", ((HibernateClass)vip).DiscriminatorValue);
+
+                Edit(() => dialogs.ShowDialog(dialogs.CreateModelPropertiesFrame(), "Model properties edit", true), f => Enter(f, "tbDefaultSchema", "sales"));
+                Assert.Equal("sales", model.DefaultSchema);
+
+                HibernateConfigurationSettings configuration = ((HibernateModelSettings)model.Settings).ConfigurationSettings;
+                Edit(() => dialogs.ShowModelSettingsDialog("Model.Configuration"), f =>
+                {
+                    PropertyGrid grid = f.Controls.Find("propertyGrid", true).OfType<PropertyGrid>().Single();
+                    Assert.Same(configuration, grid.SelectedObject);
+                    System.ComponentModel.TypeDescriptor.GetProperties(grid.SelectedObject)["ShowSQL"].SetValue(grid.SelectedObject, true);
+                });
+                Assert.True(configuration.ShowSQL);
             });
         }
     }

@@ -236,7 +236,12 @@ namespace EntityDeveloper.EditorDialogs
       gbParameterSettings.Enabled = index >= 0;
       if (index >= 0)
         methodParameterBindingSource.Position = index;
-      SetParameterControlsDataBindings();
+      // The parameter controls are bound to the selected parameter; with none, they are unbound.
+      if (index >= 0)
+        SetParameterControlsDataBindings();
+      else
+        foreach (Control control in gbParameterSettings.Controls)
+          control.DataBindings.Clear();
       if (index >= 0)
         ParameterTypeChanged(ModifiedMethod.Parameters[index].Type);
     }
