@@ -7,6 +7,14 @@ namespace EntityDeveloper.NHibernate
     // The query assembly just compiled from the model: NHibernate asks for it by name (the mappings name it) while the query runs.
     private Assembly compiledAssembly;
 
+    // The mappings handed to NHibernate are written with the invoker's code, before the assembly is
+    // compiled: they name the assembly this run compiles.
+    protected override void PrepareNamespace(ContextModel model)
+    {
+      base.PrepareNamespace(model);
+      serializer.ReplaceAssembly = compiledAssemblyName = CompiledAssemblyName;
+    }
+
     protected override void PostBuildAssembly(string fileName)
     {
       base.PostBuildAssembly(fileName);

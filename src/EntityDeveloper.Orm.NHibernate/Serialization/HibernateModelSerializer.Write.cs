@@ -56,10 +56,14 @@ namespace EntityDeveloper.NHibernate.Serialization
       writer.WriteStartElement("hibernate-mapping", MappingNamespace);
       if (serializerMode == HibernateSerializerMode.XmlConfig)
         writer.WriteAttributeString("xmlns", "ed", null, DesignerNamespace);
-      if (!string.IsNullOrEmpty(Model.DefaultAssembly) && string.IsNullOrEmpty(ReplaceAssembly))
-        writer.WriteAttributeString("assembly", Model.DefaultAssembly);
-      if (!string.IsNullOrEmpty(Model.DefaultNamespace))
-        writer.WriteAttributeString("namespace", Model.DefaultNamespace);
+      // The query executor's mappings name the assembly it compiles (ReplaceAssembly) for all classes.
+      string mappingAssembly = string.IsNullOrEmpty(ReplaceAssembly) ? Model.DefaultAssembly : ReplaceAssembly;
+      if (!string.IsNullOrEmpty(mappingAssembly))
+        writer.WriteAttributeString("assembly", mappingAssembly);
+      // The runtime mapping names the namespace the generated classes are in (the model's name when no default namespace is set).
+      string mappingNamespace = serializerMode == HibernateSerializerMode.XmlMapping ? Model.GetDefaultNamespace() : Model.DefaultNamespace;
+      if (!string.IsNullOrEmpty(mappingNamespace))
+        writer.WriteAttributeString("namespace", mappingNamespace);
       foreach (HibernateClass cls in Model.Classes.OfType<HibernateClass>())
         WriteClass(writer, cls);
       foreach (HibernateFilterDef filterDef in Model.Filters)
@@ -73,7 +77,7 @@ namespace EntityDeveloper.NHibernate.Serialization
       writer.WriteAttributeString("name", cls.Name);
       if (!string.IsNullOrEmpty(cls.Namespace))
         writer.WriteAttributeString("namespace", cls.Namespace);
-      string assembly = string.IsNullOrEmpty(ReplaceAssembly) ? cls.Assembly : ReplaceAssembly;
+      string assembly = string.IsNullOrEmpty(ReplaceAssembly) ? cls.Assembly : null;
       if (!string.IsNullOrEmpty(assembly))
         writer.WriteAttributeString("assembly", assembly);
       if (!string.IsNullOrEmpty(cls.Table))

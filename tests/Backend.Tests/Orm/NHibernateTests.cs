@@ -452,6 +452,59 @@ namespace Backend.Tests.Orm
             UpdateModelFrom(ProvidersManager.MySQLConnectorNETInvariantName, vendor.ConnectionString);
         }
 
+        // Job 6: an HQL query runs from the designer on NHibernate (the path to its assemblies
+        // from the program's NHibernate options) against a SQLite database.
+        [Fact]
+        public void HqlQueryRuns()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "nh_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string cs = NewSQLiteDatabase(dir, CreateTable + "; INSERT INTO Customers VALUES (1, 'Ann')");
+                ShellRunner.Run(main =>
+                {
+                    ServiceManager.Options.SetValue("NHibernateOptions", "NHibernateAssembliesPath", AppDomain.CurrentDomain.BaseDirectory);
+                    HibernateContextModel model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+                    model.Name = "Shop";
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = cs;
+                    HibernateConfigurationSettings settings = ((HibernateModelSettings)model.Settings).ConfigurationSettings;
+                    settings.DriverClass = "NHibernate.Driver.SQLite20Driver";
+                    settings.DialectClass = "NHibernate.Dialect.SQLiteDialect";
+                    HibernateClass customer = (HibernateClass)model.CreateNewClass();
+                    model.AddClass(customer);
+                    customer.Name = "Customers";
+                    foreach (string name in new[] { "Id", "Name" })
+                    {
+                        Property property = model.CreateNewProperty();
+                        customer.AddProperty(property);
+                        property.Name = name;
+                    }
+                    customer.Properties[0].Type = HibernateType.Int32;
+                    customer.Properties[0].PrimaryKey = true;
+                    customer.Properties[1].Type = HibernateType.String;
+                    HibernateModelDescriptor descriptor = new HibernateModelDescriptor();
+                    PredefinedTemplateDescriptor template = descriptor.GetPredefinedTemplates().Single(t => t.Name == "NHibernate C#");
+                    model.Settings.Templates.Add(new ModelTemplate(template.Name, TemplateType.Predefined, model) { TemplateText = template.TemplateText });
+                    using (ModelQueryExecutor executor = Services.CreateQueryExecutor(model))
+                    {
+                        executor.Query = "from Customers";
+                        executor.QueryType = QueryType.NormalQuery;
+                        executor.Execute();
+                        object row = Assert.Single(((System.Collections.IEnumerable)executor.Result).Cast<object>());
+                        Assert.Equal("Ann", row.GetType().GetProperty("Name").GetValue(row));
+                    }
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                Directory.Delete(dir, true);
+            }
+        }
+
         // Model first (job 3): Update Database From Model creates the table of a new class with its
         // key and columns.
         [Fact]

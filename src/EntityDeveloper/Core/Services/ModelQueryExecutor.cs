@@ -24,6 +24,9 @@ namespace EntityDeveloper
       // executor runs no other).
       ModelDescriptor descriptor = contextModel.GetModelDescriptor();
       ExecutionBehaviour = descriptor != null && descriptor.OrmDescription == "EF Core" ? ModelExecutionBehaviour.EntityFrameworkCore : ModelExecutionBehaviour.DataAndSql;
+      // NHibernate runs the query on the model's metadata (its mappings compiled with the query).
+      if (descriptor != null && descriptor.OrmDescription == "NHibernate")
+        ExecutionBehaviour = ModelExecutionBehaviour.Metadata;
     }
 
     public ContextModel Model
@@ -56,12 +59,31 @@ namespace EntityDeveloper
 
     public string ExecutedSql { get; private set; }
 
+    // The name of the assembly the current run compiles: each run's has its own, so the type names
+    // its code gives (NHibernate's mappings name "Class, assembly") find this run's types.
+    protected string CompiledAssemblyName
+    {
+      get { return "EdQuery" + executionCount; }
+    }
+
     public void Execute()
     {
       Assembly assembly = Prepare(Query, QueryType);
       try
       {
-        Type type = assembly.GetTypes().First(t => t.GetMethod("Execute", BindingFlags.Public | BindingFlags.Static) != null);
+        Type type = assembly.GetTypes().FirstOrDefault(t => t.GetMethod("Execute", BindingFlags.Public | BindingFlags.Static) != null);
+        // An invoker whose Execute is an instance method (NHibernate's) is made and run; the context
+        // is what its Context property gives (the session it opened).
+        if (type == null)
+        {
+          type = assembly.GetTypes().First(t => t.GetMethod("Execute", BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null) != null && t.GetConstructor(Type.EmptyTypes) != null);
+          object invoker = Activator.CreateInstance(type);
+          Result = type.GetMethod("Execute", BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(invoker, null);
+          PropertyInfo contextProperty = type.GetProperty("Context");
+          context = contextProperty != null ? contextProperty.GetValue(invoker, null) : invoker;
+          ExecutedSql = GetExecutesSQL(Result);
+          return;
+        }
         // The invoker's static Execute makes an instance and asks it for the result; doing the same
         // here keeps the instance as the context.
         MethodInfo getResult = type.GetMethod(ExecutionBehaviour == ModelExecutionBehaviour.CodeFirstMetadata ? "GetCodeFirstMetadata" : "GetResult",
@@ -138,7 +160,8 @@ namespace EntityDeveloper
       Directory.CreateDirectory(tempFolder);
       List<string> sources = new List<string>();
       // The template's own output (no file name, blank as the generation drops it) is not compiled.
-      foreach (OutputFile file in files.Where(f => !string.IsNullOrEmpty(f.FileName)))
+      // Only code is compiled: the mapping files a template also writes (NHibernate's hbm.xml) are not.
+      foreach (OutputFile file in files.Where(f => !string.IsNullOrEmpty(f.FileName) && Path.GetExtension(f.FileName) == ".cs"))
       {
         string path = Path.Combine(tempFolder, Path.GetFileName(file.FileName));
         File.WriteAllText(path, file.Source.ToString());
@@ -148,7 +171,7 @@ namespace EntityDeveloper
       File.WriteAllText(invokerFile, invokerCode);
       sources.Add(invokerFile);
 
-      CompilerParameters options = new CompilerParameters { GenerateInMemory = false, OutputAssembly = Path.Combine(tempFolder, "EdQuery.dll") };
+      CompilerParameters options = new CompilerParameters { GenerateInMemory = false, OutputAssembly = Path.Combine(tempFolder, CompiledAssemblyName + ".dll") };
       // References named by file alone are looked up in the framework folder, and in its facades where the
       // runtime keeps those apart (System.Runtime, System.Collections, ... on Mono).
       string facades = Path.Combine(Path.GetDirectoryName(typeof(object).Assembly.Location), "Facades");
