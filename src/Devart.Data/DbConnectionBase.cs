@@ -65,7 +65,25 @@ namespace Devart.Common
 
         public override string DataSource
         {
+            get { return DataSourceInternal; }
+        }
+
+        // The server a provider names in its DataSource; one that can move to another server sets it.
+        protected virtual string DataSourceInternal
+        {
             get { return context != null ? context.Inner.DataSource : ""; }
+            set { throw new InvalidOperationException("The data source is set through the connection string."); }
+        }
+
+        public override int ConnectionTimeout
+        {
+            get { return ConnectionTimeoutInternal; }
+        }
+
+        // The connect timeout a provider reads from its connection string.
+        protected virtual int ConnectionTimeoutInternal
+        {
+            get { return 15; }
         }
 
         public override string ServerVersion

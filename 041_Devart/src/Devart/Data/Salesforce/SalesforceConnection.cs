@@ -21,7 +21,7 @@ namespace Devart.Data.Salesforce
     [ToolboxItem(true)]
     [DesignTimeVisible(true)]
     [Description("SalesforceConnection_Description")]
-    public class SalesforceConnection : DbConnectionBase, IDbConnection, ICloneable
+    public partial class SalesforceConnection : DbConnectionBase, IDbConnection, ICloneable
     {
         internal const int DefaultTimeout = 60;
 

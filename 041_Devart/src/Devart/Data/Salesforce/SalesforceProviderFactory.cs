@@ -76,7 +76,7 @@ namespace Devart.Data.Salesforce
 		/// <returns>
 		/// A new instance of <see cref="SalesforceCommandBuilder"/>.
 		/// </returns>
-		public override DbCommandBuilder CreateCommandBuilder()
+		public override System.Data.Common.DbCommandBuilder CreateCommandBuilder()
 		{
 			return new SalesforceCommandBuilder();
 		}

@@ -1,0 +1,189 @@
+// Own code: how a SalesforceConnection reaches Salesforce, written from SalesforceConnection and its users: the
+// driver (the connection's factory) parses the connection string into ConnectionSettings and opens a
+// SalesforceInternalConnection, the session (SalesforceConnection2) that logs in and makes the SOAP, REST and
+// Bulk calls.
+using System;
+using System.Data;
+using System.Data.Common;
+using Devart.Common;
+
+namespace Devart.Data.Salesforce
+{
+	public partial class SalesforceConnection
+	{
+		internal override ConnectionFactoryBase ConnectionFactory
+		{
+			get { return SalesforceDriver.SingletonInstance; }
+		}
+
+		protected override DbCommand CreateDbCommand()
+		{
+			return new SalesforceCommand(string.Empty, this);
+		}
+
+		// Salesforce calls commit each one by itself; there is no transaction to begin.
+		protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
+		{
+			throw new NotSupportedException("Salesforce does not support transactions.");
+		}
+	}
+
+	internal sealed class SalesforceDriver : ConnectionFactoryBase
+	{
+		internal static readonly SalesforceDriver SingletonInstance = new SalesforceDriver();
+
+		private readonly m tracer = new m("Salesforce");
+
+		protected override ConnectionOptions CreateOptions(string connectionString, ConnectionOptions previous)
+		{
+			return new ConnectionSettings(connectionString);
+		}
+
+		// Salesforce is reached over HTTPS (or a web proxy), never through an SSH tunnel.
+		protected override ConnectionInfo CreateConnectionInfo(ConnectionOptions connectionOptions)
+		{
+			return null;
+		}
+
+		public override DbProviderFactory ProviderFactory
+		{
+			get { return SalesforceProviderFactory.Instance; }
+		}
+
+		protected override CommandBuilder CreateAdapter(ConnectionContext context)
+		{
+			return new SalesforceCommandBuilder();
+		}
+
+		protected override ConnectionContext CreateConnection(ConnectionOptions options, object poolGroup, cd owner)
+		{
+			return new SalesforceContext((ConnectionSettings)options, owner);
+		}
+
+		internal override m Tracer
+		{
+			get { return tracer; }
+		}
+
+		protected internal override bool IsConnected(ConnectionContext context)
+		{
+			return context.Inner.State == ConnectionState.Open;
+		}
+
+		// Sessions are not pooled: each open connection logs in and each close logs out, so there is no pool to clear.
+		internal void ClearAllPools(bool forced)
+		{
+		}
+
+		internal void ClearPool(SalesforceConnection connection)
+		{
+		}
+
+		private sealed class SalesforceContext : ConnectionContext
+		{
+			private readonly SalesforceInternalConnection inner;
+
+			internal SalesforceContext(ConnectionSettings settings, cd owner)
+				: base(settings, owner)
+			{
+				inner = new SalesforceInternalConnection(settings);
+			}
+
+			internal override DbConnection Inner
+			{
+				get { return inner; }
+			}
+
+			internal override void Open()
+			{
+				inner.Open();
+			}
+		}
+	}
+
+	// One logged-in session under a SalesforceConnection.
+	internal sealed class SalesforceInternalConnection : DbConnection
+	{
+		private readonly ConnectionSettings settings;
+		private SalesforceConnection2 session;
+
+		internal SalesforceInternalConnection(ConnectionSettings settings)
+		{
+			this.settings = settings;
+		}
+
+		internal BulkApi GetApi()
+		{
+			if (session == null)
+				throw new InvalidOperationException("The connection is not open.");
+			return session;
+		}
+
+		public override void Open()
+		{
+			if (session != null)
+				return;
+			SalesforceConnection2 opening = new SalesforceConnection2(settings);
+			opening.ApplyHeaderOptions(settings.HeaderOptions);
+			opening.Login();
+			session = opening;
+		}
+
+		public override void Close()
+		{
+			if (session == null)
+				return;
+			try
+			{
+				session.Logout();
+			}
+			finally
+			{
+				session = null;
+			}
+		}
+
+		public override ConnectionState State
+		{
+			get { return session != null ? ConnectionState.Open : ConnectionState.Closed; }
+		}
+
+		public override string ConnectionString
+		{
+			get { return settings.ConnectionString; }
+			set { throw new InvalidOperationException("The connection string is set on the SalesforceConnection."); }
+		}
+
+		public override string Database
+		{
+			get { return string.Empty; }
+		}
+
+		public override string DataSource
+		{
+			get { return settings.Host; }
+		}
+
+		// The version of the Salesforce API the session speaks.
+		public override string ServerVersion
+		{
+			get { return "59.0"; }
+		}
+
+		public override void ChangeDatabase(string databaseName)
+		{
+			throw new NotSupportedException("Salesforce has no databases to change to.");
+		}
+
+		protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
+		{
+			throw new NotSupportedException("Salesforce does not support transactions.");
+		}
+
+		// Statements run through SalesforceCommand, which hands them to the session's operations.
+		protected override DbCommand CreateDbCommand()
+		{
+			throw new NotSupportedException("Statements run through SalesforceCommand.");
+		}
+	}
+}
