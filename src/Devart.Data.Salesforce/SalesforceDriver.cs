@@ -21,6 +21,24 @@ namespace Devart.Data.Salesforce
 			return new SalesforceCommand(string.Empty, this);
 		}
 
+		private static readonly SalesforceMetaDataFactory metaDataFactory = new SalesforceMetaDataFactory(typeof(SalesforceConnection).Assembly.Location, typeof(SalesforceConnection).Assembly.FullName);
+
+		// The schema collections (Tables, Columns, ...) come from the open session's metadata provider.
+		public override DataTable GetSchema()
+		{
+			return GetSchema(null, null);
+		}
+
+		public override DataTable GetSchema(string collectionName)
+		{
+			return GetSchema(collectionName, null);
+		}
+
+		public override DataTable GetSchema(string collectionName, string[] restrictionValues)
+		{
+			return metaDataFactory.GetSchema(this, GetInnerConnection(), collectionName, restrictionValues);
+		}
+
 		// Salesforce calls commit each one by itself; there is no transaction to begin.
 		protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
 		{
@@ -102,7 +120,7 @@ namespace Devart.Data.Salesforce
 	}
 
 	// One logged-in session under a SalesforceConnection.
-	internal sealed class SalesforceInternalConnection : DbConnection
+	internal sealed class SalesforceInternalConnection : DbConnectionInternal
 	{
 		private readonly ConnectionSettings settings;
 		private SalesforceConnection2 session;
@@ -117,6 +135,11 @@ namespace Devart.Data.Salesforce
 			if (session == null)
 				throw new InvalidOperationException("The connection is not open.");
 			return session;
+		}
+
+		internal IService h()
+		{
+			return GetApi();
 		}
 
 		public override void Open()

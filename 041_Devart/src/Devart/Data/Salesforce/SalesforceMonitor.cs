@@ -13,7 +13,7 @@ namespace Devart.Data.Salesforce
     [ToolboxBitmap(typeof(SalesforceMonitor), "Images.SalesforceMonitor.bmp")]
     [ToolboxItem(true)]
     [Designer("Devart.Common.Design.DbMonitorDesigner, Devart.Data.Design")]
-    [i("DbMonitor_Description")]
+    [ResourceKey("DbMonitor_Description")]
     [DesignTimeVisible(true)]
     public sealed class SalesforceMonitor :
         DbMonitorHelper
