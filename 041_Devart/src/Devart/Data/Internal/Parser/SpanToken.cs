@@ -24,7 +24,7 @@ namespace Devart.Data.Internal.Parser
 			this.endLine = endLine;
 		}
 
-		public override string Text
+		public new string Text
 		{
 			get
 			{
