@@ -218,7 +218,16 @@ namespace EntityDeveloper.EntityFramework
             }
             catch
             {
+            }
+            // Neither version loadable (the runtime has no System.Data.Entity.Design): null, as
+            // the callers check.
+            try
+            {
                 return LoadDesignAssemblyCore("4.0.0.0");
+            }
+            catch
+            {
+                return null;
             }
         }
 

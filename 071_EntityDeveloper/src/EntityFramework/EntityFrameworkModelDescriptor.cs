@@ -404,9 +404,8 @@ namespace EntityDeveloper.EntityFramework
 		{
 			get
 			{
-				// The check runs once per process and then stays cached. If DesignAssembly is null
-				// and nothing was cached yet, _framework5Installed.Value throws
-				// InvalidOperationException.
+				// The check runs once per process and then stays cached. Without DesignAssembly
+				// nothing is cached and the answer is false.
 				if (_framework5Installed == null && EntityAssemblyLoader.DesignAssembly != null)
 				{
 					Version designAssemblyVersion = EntityAssemblyLoader.DesignAssembly.GetName().Version;
@@ -414,7 +413,7 @@ namespace EntityDeveloper.EntityFramework
 					_framework5Installed = (designAssemblyVersion >= new Version(4, 2) || (fileVersion.Major == 4 && fileVersion.Minor >= 6) ||
 						(fileVersion.Major == 4 && fileVersion.Minor == 0 && fileVersion.Build == 30319 && fileVersion.Revision > 17379));
 				}
-				return _framework5Installed.Value;
+				return _framework5Installed ?? false;
 			}
 		}
 

@@ -433,7 +433,7 @@ namespace Backend.Tests.Orm
             finally { timer.Dispose(); }
             if (failure != null)
                 throw failure;
-            Assert.True(saved);
+            Assert.True(saved, editor?.Text);
         }
 
         private static string AllText(Control control)
@@ -464,8 +464,9 @@ namespace Backend.Tests.Orm
             return model;
         }
 
-        // Job 8: the editors of the conceptual model open for their objects (as a double-click opens them)
-        // and OK saves the edit into the model.
+        // Job 8: the editors of the conceptual model (inheritance, class, property, mapping details,
+        // association, complex type, method, model properties) open for their objects (as a double-click
+        // opens them) and OK saves the edit into the model.
         [Fact]
         public void ModelEditorsSaveTheirChange()
         {
@@ -476,11 +477,33 @@ namespace Backend.Tests.Orm
                 ShellRunner.Run(main =>
                 {
                     EntityContextModel model = ImportedModel(dir, "CREATE TABLE customers (id int PRIMARY KEY, name varchar(50));" +
-                        "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id), note varchar(50))");
+                        "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id), note varchar(50));" +
+                        "CREATE TABLE vips (id int PRIMARY KEY REFERENCES customers(id), level int)");
                     ModelDialogProvider dialogs = model.GetDialogProvider();
+                    ModelActionProvider actions = model.GetActionProvider();
+                    Assert.True(actions.TransformAssociationsToTptInheritances(actions.GetTptConvertibleAssociations(model.Associations.ToList())));
+                    Inheritance inheritance = model.Inheritances.Single();
+                    Edit(() => dialogs.ShowInheritanceEditor(inheritance, true, new List<BaseClass>(), true),
+                        f => ((ComboBox)f.Controls.Find("cbType", true).Single()).SelectedIndex = (int)InheritanceType.TPC);
+                    Assert.Equal(InheritanceType.TPC, inheritance.Type);
                     Class order = model.Classes.Single(c => c.Name.EndsWith("orders"));
                     Edit(() => dialogs.ShowClassEditor(order, true, false, false), f => SetText(f, "tbName", "Purchase"));
                     Assert.Equal("Purchase", order.Name);
+                    Property note = order.Properties.Single(p => p.Name == "note");
+                    Edit(() => dialogs.ShowPropertyEditor(note, true, false), f => SetText(f, "tbName", "Remark"));
+                    Assert.Equal("Remark", note.Name);
+                    // Mapping details: the note column is unmapped by choosing (None) for it in the column grid.
+                    Edit(() => { dialogs.ShowMappingDetailsDialog(order); return true; }, f =>
+                    {
+                        DataGridView grid = (DataGridView)f.Controls.Find("dgColumnsMapping", true).Single();
+                        grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => ((string)r.Cells["clColumn"].Value).StartsWith("note")).Cells["clProperty"];
+                        grid.BeginEdit(false);
+                        ((ComboBox)grid.EditingControl).SelectedItem = "(None)";
+                        grid.EndEdit();
+                    });
+                    Assert.DoesNotContain(((EntityClass)order).ClassMapping.TableMappings.Single().ColumnMappings, m => m.Column.Name == "note");
+                    Edit(() => dialogs.ShowDialog(dialogs.CreateModelPropertiesFrame(), "Model properties edit", true), f => SetText(f, "tbNamespace", "SalesModel"));
+                    Assert.Equal("SalesModel", model.Namespace);
                     Association association = model.Associations.Single();
                     Edit(() => dialogs.ShowAssociationEditor(association, false), f => SetText(f, "tbName", "CustomerPurchases"));
                     Assert.Equal("CustomerPurchases", association.Name);
@@ -504,8 +527,8 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 8: the editors of the storage model (table, constraint, stored procedure) open for
-        // their objects and OK saves the edit.
+        // Job 8: the editors of the storage model (table, column, defining query, constraint, stored
+        // procedure) open for their objects and OK saves the edit.
         [Fact]
         public void StorageEditorsSaveTheirChange()
         {
@@ -516,7 +539,8 @@ namespace Backend.Tests.Orm
                 ShellRunner.Run(main =>
                 {
                     EntityContextModel model = ImportedModel(dir, "CREATE TABLE customers (id int PRIMARY KEY, name varchar(50));" +
-                        "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id))");
+                        "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id));" +
+                        "CREATE TABLE notes (id int PRIMARY KEY)");
                     object dialogs = model.GetDialogProvider();
                     Func<string, object, bool> show = (name, storageObject) => (bool)dialogs.GetType().GetMethod(name).Invoke(dialogs, new[] { storageObject, true });
                     var customers = model.StorageModel.Entities.Single(t => t.Name == "customers");
@@ -525,6 +549,22 @@ namespace Backend.Tests.Orm
                     var constraint = model.StorageModel.Relations.Cast<EntityDeveloper.EntityFramework.Storage.StorageRelation>().Single();
                     Edit(() => show("ShowRelationEditor", constraint), f => SetText(f, "tbName", "FK_orders_clients"));
                     Assert.Equal("FK_orders_clients", constraint.Name);
+                    var name = customers.Columns.Single(c => c.Name == "name");
+                    Edit(() => show("ShowColumnEditor", name), f =>
+                    {
+                        CheckBox nullable = (CheckBox)f.Controls.Find("nullableCheckBox", true).Single();
+                        nullable.Focus();
+                        nullable.Checked = false;
+                        f.Controls.Find("tbName", true).Single().Focus();
+                        SetText(f, "tbName", "full_name");
+                    });
+                    Assert.Equal("full_name", name.Name);
+                    Assert.False(name.Nullable);
+                    // A table defined by a query: the query is edited as SQL text, its columns kept as they are.
+                    var notes = (EntityDeveloper.EntityFramework.Storage.StorageEntity)model.StorageModel.Entities.Single(t => t.Name == "notes");
+                    notes.DefiningQuery = "SELECT id FROM orders";
+                    Edit(() => show("ShowEntityEditor", notes), f => SetText(f, "sqlTextBox", "SELECT id FROM customers"));
+                    Assert.Equal("SELECT id FROM customers", notes.DefiningQuery);
                     var procedure = new EntityDeveloper.EntityFramework.Storage.StorageFunction { Name = "get_orders" };
                     model.StorageModel.Functions.Add(procedure);
                     Edit(() => show("ShowFunctionEditor", procedure), f => SetText(f, "tbFunctionName", "find_orders"));

@@ -170,7 +170,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage {
       // 
       // nullableCheckBox
       // 
-      this.nullableCheckBox.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.srcColumn, "Nullable", true));
+      this.nullableCheckBox.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.srcColumn, "Nullable", true));
       this.nullableCheckBox.Location = new System.Drawing.Point(104, 69);
       this.nullableCheckBox.Name = "nullableCheckBox";
       this.nullableCheckBox.Size = new System.Drawing.Size(69, 24);
@@ -180,7 +180,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage {
       // 
       // primaryKeyCheckBox
       // 
-      this.primaryKeyCheckBox.DataBindings.Add(new System.Windows.Forms.Binding("CheckState", this.srcColumn, "PrimaryKey", true));
+      this.primaryKeyCheckBox.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.srcColumn, "PrimaryKey", true));
       this.primaryKeyCheckBox.Location = new System.Drawing.Point(104, 92);
       this.primaryKeyCheckBox.Name = "primaryKeyCheckBox";
       this.primaryKeyCheckBox.Size = new System.Drawing.Size(78, 24);
