@@ -11,6 +11,9 @@ namespace Devart.Diagram
 
     public static IModel[] CopiedModels { get; private set; }
 
+    // The controller service of the diagram the models were copied on.
+    public static ControllerService CopiedFrom { get; private set; }
+
     public override bool IsEnabled(Controller controller) { return controller != null && controller.Model != null && controller != controllerService.RootController; }
 
     protected override bool InternalExecute(Controller controller)
@@ -18,6 +21,7 @@ namespace Devart.Diagram
       var sel = controllerService.SelectionService.Selections;
       if (!sel.Contains(controller)) sel = new[] { controller };
       CopiedModels = sel.Where(c => c.Model != null).Select(c => c.Model).ToArray();
+      CopiedFrom = controllerService;
       return CopiedModels.Length > 0;
     }
   }

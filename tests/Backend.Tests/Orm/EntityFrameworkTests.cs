@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Xml.Linq;
 using Devart.Shell;
 using EntityDeveloper;
+using EntityDeveloper.NetShell;
 using EntityDeveloper.Project;
 using EntityDeveloper.EntityFramework;
 using EntityDeveloper.Serialization;
@@ -359,6 +360,58 @@ namespace Backend.Tests.Orm
                     Assert.True(actions.DeleteObject(customers, true));
                     Assert.DoesNotContain(model.StorageModel.Entities, t => t.Name == "customers");
                     Assert.DoesNotContain(customers, model.Classes);
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        // Job 7: classes copied (Edit > Copy) on the diagram of one EF model are pasted (Edit > Paste) on
+        // the diagram of another with their storage: the tables they map to and the constraint of the
+        // association between them come along; pasted through the model actions without storage, the
+        // copies are left unmapped.
+        [Fact]
+        public void CopyAndPasteWithStorage()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ef7c_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    EntityContextModel source = ImportedModel(dir, "CREATE TABLE customers (id int PRIMARY KEY, name varchar(50));" +
+                        "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id))");
+                    // The navigation properties get their names, as in the association editor (the import leaves them empty).
+                    source.Associations.Single().Parent.Name = "Customer";
+                    source.Associations.Single().Child.Name = "Orders";
+                    Devart.Diagram.Diagram sourceDiagram = ((EdDocument)ServiceManager.Documents.ActiveDocument).Diagram;
+                    DiagramUtils.AddOnDiagram(sourceDiagram, source, source.Classes.Cast<BaseClass>().ToList(), new List<EnumType>(), false);
+                    sourceDiagram.ControllerService.SelectionService.SetSelection(sourceDiagram.ControllerService.Controllers.OfType<ShapeObjectControllerBase>().ToArray());
+                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Copy", "Standard", null));
+
+                    EntityContextModel target = (EntityContextModel)CreateDescriptor().CreateContextModel();
+                    target.EntityContainerName = "SalesEntities";
+                    target.Namespace = "SalesModel";
+                    target.FullFileName = Path.Combine(dir, "Sales.edml");
+                    ModelProjectManager.Current.CreateProject(target.FullFileName, target, false).CreateDiagram("SalesDiagram", new List<Class>(), true);
+                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Paste", "Standard", null));
+                    Assert.Equal(new[] { "customers", "orders" }, target.StorageModel.Entities.Select(t => t.Name).OrderBy(n => n));
+                    Assert.Single(target.StorageModel.Relations);
+                    Assert.Single(target.Associations);
+                    EntityClass order = (EntityClass)target.Classes.Single(c => c.Name.EndsWith("orders"));
+                    Assert.Same(target.StorageModel.Entities.Single(t => t.Name == "orders"), order.ClassMapping.GetDefaultStorageEntity());
+                    Assert.NotSame(source.Classes.Single(c => c.Name == order.Name), order);
+                    Devart.Diagram.Diagram targetDiagram = ((EdDocument)ServiceManager.Documents.ActiveDocument).Diagram;
+                    Assert.Equal(2, targetDiagram.ControllerService.Controllers.OfType<ShapeObjectControllerBase>().Count());
+
+                    Assert.True(target.GetActionProvider().PasteObjects(source.GetActionProvider().CopyObjects(source.Classes.Cast<object>().ToList()), false));
+                    Assert.Equal(4, target.Classes.Count);
+                    Assert.Equal(2, target.StorageModel.Entities.Count);
+                    Assert.All(target.Classes.Skip(2), c => Assert.Empty(((EntityClass)c).ClassMapping.TableMappings));
                 });
             }
             finally

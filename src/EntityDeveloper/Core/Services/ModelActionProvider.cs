@@ -226,6 +226,52 @@ namespace EntityDeveloper
       });
     }
 
+    // Copy and paste of model objects. The copies are made as a clipboard keeps them: the model is
+    // written by its serializer and read back into a new model of its kind, and each copied class,
+    // and each association between copied classes (with the objects that go with it), is taken
+    // from there, in no model of this one's yet.
+    public virtual CopiedObjectInfo[] CopyObjects(IList<object> objects)
+    {
+      ContextModel copy = Services.GetModelDescriptor(Model).CreateContextModel();
+      using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
+      {
+        Services.GetModelSerializer(Model).SaveModel(stream);
+        stream.Position = 0;
+        Services.GetModelSerializer(copy).LoadModel(stream);
+      }
+      List<CopiedObjectInfo> copied = objects.OfType<Class>().Select(c => new CopiedObjectInfo(copy.Classes.Single(k => k.Name == c.Name))).ToList();
+      List<object> classes = copied.Select(o => o.ModelObject).ToList();
+      foreach (Association association in copy.Associations.Where(a => classes.Contains(a.Parent.RelationClass) && classes.Contains(a.Child.RelationClass)))
+      {
+        CopiedObjectInfo info = new CopiedObjectInfo(association);
+        info.DependencyObjects.AddRange(GetAssociationDependencyObjects(association));
+        copied.Add(info);
+      }
+      return copied.ToArray();
+    }
+
+    // The copied objects join this model as one undo step, the classes under names free here; with
+    // storage the storage objects they carry join this model's storage (AddPastedDependentObjects),
+    // else their mapping is dropped (ClearCopedStorage).
+    public virtual bool PasteObjects(CopiedObjectInfo[] copiedObjects, bool withStorage)
+    {
+      return UndoHelper.ExecuteInTransaction("Paste", () =>
+      {
+        foreach (Class cls in copiedObjects.Select(o => o.ModelObject).OfType<Class>())
+        {
+          cls.Name = NamesValidator.GetValidClassName(Model, cls.Name);
+          Model.AddClass(cls);
+        }
+        foreach (Association association in copiedObjects.Select(o => o.ModelObject).OfType<Association>())
+          Model.AddAssociation(association, true);
+        if (withStorage)
+          AddPastedDependentObjects(copiedObjects);
+        else
+          ClearCopedStorage(copiedObjects);
+        return copiedObjects.Length > 0;
+      });
+    }
+
     protected virtual void AddPastedDependentObjects(CopiedObjectInfo[] copiedObjects)
     {
     }

@@ -148,6 +148,18 @@ namespace EntityDeveloper
       if (syncService == null || root == null)
         return false;
       IModel[] copied = CopyAction.CopiedModels;
+      // Classes copied on a diagram of another model are pasted into this one as copies, with the
+      // storage objects they carry (ModelActionProvider.CopyObjects/PasteObjects), and shown here.
+      ModelDiagramSyncService sourceSync = CopyAction.CopiedFrom == null ? null : ModelActions.GetSyncService(CopyAction.CopiedFrom) as ModelDiagramSyncService;
+      if (sourceSync != null && sourceSync.ContextModel != syncService.ContextModel)
+      {
+        List<object> sourceClasses = copied.Select(m => sourceSync.GetDomainModel(m)).OfType<Class>().Cast<object>().ToList();
+        if (sourceClasses.Count == 0)
+          return false;
+        CopiedObjectInfo[] pasted = Services.GetActionProvider(sourceSync.ContextModel).CopyObjects(sourceClasses);
+        return Services.GetActionProvider(syncService.ContextModel).PasteObjects(pasted, true) &&
+          DiagramUtils.AddOnDiagram(controllerService.Diagram, syncService.ContextModel, pasted.Select(o => o.ModelObject).OfType<BaseClass>().ToList(), new List<EnumType>(), false);
+      }
       List<BaseClass> classes = new List<BaseClass>();
       List<EnumType> enumTypes = new List<EnumType>();
       List<IModel> plain = new List<IModel>();
