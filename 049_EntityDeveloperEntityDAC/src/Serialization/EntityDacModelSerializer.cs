@@ -2114,10 +2114,10 @@ namespace EntityDeveloper.EntityDAC.Serialization
                         generator = new EntityTableHiLoGenerator();
                         break;
                     case "SequenceHiLo":
-                        generator = new SequenceHiLoGenerator();
+                        generator = new EntitySequenceHiLoGenerator();
                         break;
                     case "Guid":
-                        generator = new GuidGenerator();
+                        generator = new EntityGuidGenerator();
                         break;
                     default:
                         generator = new EntityCustomGenerator();

@@ -244,6 +244,79 @@ namespace Backend.Tests.Orm
             }
         }
 
+        // Job 6: each of the seven id generators offered for a key property in the Properties window
+        // is chosen there, gets its setting edited and opens back from the saved .enml.
+        [Fact]
+        public void IdGeneratorsChosenInPropertyGridSave()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "dacgen_" + Guid.NewGuid().ToString("N") + ".enml");
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    EntityDacModelDescriptor descriptor = new EntityDacModelDescriptor();
+                    EntityContextModel model = (EntityContextModel)descriptor.CreateContextModel();
+                    model.Name = "ShopModel";
+                    model.ContextName = "ShopContext";
+                    Class order = model.CreateNewClass();
+                    model.AddClass(order);
+                    order.Name = "Order";
+                    Property id = model.CreateNewProperty();
+                    order.AddProperty(id);
+                    id.Name = "Id";
+                    id.Type = EntityDataType.Integer;
+                    id.PrimaryKey = true;
+                    ServiceManager.Commands.InvokeCommand("ShowProperties", "Standard", null);
+                    ServiceManager.PropertyBrowser.SelectedObject = id;
+                    PropertyGrid grid = FindGrid(((IToolWindow)ServiceManager.PropertyBrowser.Window).HostedControl);
+                    Func<GridItem> item = () =>
+                    {
+                        GridItem root = grid.SelectedGridItem;
+                        while (root.Parent != null)
+                            root = root.Parent;
+                        return All(root).First(i => i.PropertyDescriptor != null && i.PropertyDescriptor.Name == "IdGenerator");
+                    };
+                    System.ComponentModel.TypeConverter converter = item().PropertyDescriptor.Converter;
+                    string[] kinds = converter.GetStandardValues((System.ComponentModel.ITypeDescriptorContext)item()).Cast<IdGenerator>()
+                        .Where(g => g != null).Select(g => converter.ConvertToString(g)).ToArray();
+                    Assert.Equal(new[] { "Identity", "Increment", "Sequence", "TableHiLo", "SequenceHiLo", "Guid", "Custom" }, kinds);
+                    foreach (string kind in kinds)
+                    {
+                        item().PropertyDescriptor.SetValue(id, converter.ConvertFromString((System.ComponentModel.ITypeDescriptorContext)item(), kind));
+                        grid.Refresh();
+                        GridItem fires = item().GridItems.Cast<GridItem>().SingleOrDefault(i => i.Label == "Generator Fires");
+                        Assert.True(fires != null || kind == "Identity", kind);
+                        if (fires != null)
+                            fires.PropertyDescriptor.SetValue(id.IdGenerator, EntityGeneratorFires.OnSave);
+                        Services.GetModelSerializer(model).Save(file);
+
+                        EntityContextModel loaded = (EntityContextModel)descriptor.CreateContextModel();
+                        Services.GetModelSerializer(loaded).Load(file);
+                        IdGenerator generator = loaded.Classes.Single().Properties.Single().IdGenerator;
+                        Assert.Same(id.IdGenerator.GetType(), generator.GetType());
+                        Assert.Equal(kind, generator.Name);
+                        if (fires != null)
+                            Assert.Equal("OnSave", generator.Parameters["GeneratorFires"]);
+                    }
+                });
+            }
+            finally
+            {
+                File.Delete(file);
+                File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
+            }
+        }
+
+        private static IEnumerable<GridItem> All(GridItem item)
+        {
+            return new[] { item }.Concat(item.GridItems.Cast<GridItem>().SelectMany(All));
+        }
+
+        private static PropertyGrid FindGrid(Control parent)
+        {
+            return parent as PropertyGrid ?? parent.Controls.Cast<Control>().Select(FindGrid).FirstOrDefault(g => g != null);
+        }
+
         // Opens a dialog with show, lets change edit the form it shows and presses OK; the dialog
         // must report the change as saved.
         private static void Edit(Func<bool> show, Action<Form> change)

@@ -43,7 +43,7 @@ namespace EntityDeveloper
   {
     public IdentityGenerator()
     {
-      name = "identity";
+      name = "Identity";
     }
   }
 
@@ -51,7 +51,7 @@ namespace EntityDeveloper
   {
     public GuidGenerator()
     {
-      name = "guid";
+      name = "Guid";
     }
   }
 
@@ -59,7 +59,7 @@ namespace EntityDeveloper
   {
     public SequenceGenerator()
     {
-      name = "sequence";
+      name = "Sequence";
       Parameters.Add("sequence", "");
     }
 
@@ -86,7 +86,7 @@ namespace EntityDeveloper
   {
     public SequenceHiLoGenerator()
     {
-      name = "sequencehilo";
+      name = "SequenceHiLo";
       Parameters.Add("max_lo", "100");
     }
 
@@ -113,7 +113,7 @@ namespace EntityDeveloper
   {
     public TableHiLoGenerator()
     {
-      name = "hilo";
+      name = "TableHiLo";
       Parameters.Add("table", "");
       Parameters.Add("column", "");
       Parameters.Add("max_lo", "100");
@@ -181,7 +181,7 @@ namespace EntityDeveloper
 
     public CustomGenerator()
     {
-      name = "custom";
+      name = "Custom";
     }
 
     [Browsable(true)]
