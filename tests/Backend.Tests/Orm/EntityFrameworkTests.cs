@@ -153,6 +153,16 @@ namespace Backend.Tests.Orm
                     var orders = model.StorageModel.Entities.Single(t => t.Name == "orders");
                     Assert.Equal(pg != null ? new[] { "int4", "int4", "numeric" } : new[] { "int", "int", "decimal" },
                         orders.Columns.Cast<EntityDeveloper.EntityFramework.Storage.StorageColumn>().Select(c => c.DataType));
+                    // The imported model saves with its navigation names and opens again.
+                    model.EntityContainerName = "ShopEntities";
+                    model.Namespace = "ShopModel";
+                    string file = Path.Combine(dir, "shop.edml");
+                    Services.GetModelSerializer(model).Save(file);
+                    EntityContextModel loaded = (EntityContextModel)CreateDescriptor().CreateContextModel();
+                    Services.GetModelSerializer(loaded).Load(file);
+                    Association association = model.Associations.Single(), loadedAssociation = loaded.Associations.Single();
+                    Assert.Equal(association.Parent.RelationClass.Name, association.Parent.Name);
+                    Assert.Equal(new[] { association.Parent.Name, association.Child.Name }, new[] { loadedAssociation.Parent.Name, loadedAssociation.Child.Name });
                 });
             }
             finally

@@ -68,6 +68,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         {
           EntityAssociation associationTemp = EntityModelBuilder.CreateAssociation(storageRelation, parentClass, childClass, this.Model);
           this.Model.AddAssociation((Association) associationTemp, false);
+          this.SetDefaultRelationNames(associationTemp);
           // A null internal name hides the navigation property. An empty name keeps the generated
           // default.
           if (!string.IsNullOrEmpty(storageRelation.Parent.InternalName))

@@ -314,10 +314,15 @@ namespace EntityDeveloper.UpdatingServices
       foreach (Property property in foreignKey.Columns.SelectMany(c => MappedModelObjects(c)).OfType<Property>())
         association.Child.Properties.Add(property);
       if (association.Parent.RelationClass != null && association.Child.RelationClass != null)
-      {
-        association.Parent.Name = NamesValidator.GetValidPropertyName(association.Child.RelationClass, association.Parent.RelationClass.Name);
-        association.Child.Name = NamesValidator.GetValidPropertyName(association.Parent.RelationClass, NamesValidator.GetPluralName(association.Child.RelationClass.Name));
-      }
+        SetDefaultRelationNames(association);
+    }
+
+    // Each end is named after its own class, in the plural on a many end when the naming settings
+    // say so, unique in the class at the other end.
+    protected void SetDefaultRelationNames(Association association)
+    {
+      foreach (RelationProperty end in new[] { association.Parent, association.Child })
+        end.Name = NamesValidator.GetValidPropertyName(end.OppositeRelationProperty.RelationClass, end.Multiplicity == Multiplicity.Many && Model.Settings.DatabaseFirstSettings.PluralizeCollectionNavigationPropertyName ? NamesValidator.GetPluralName(end.RelationClass.Name) : end.RelationClass.Name);
     }
 
     protected virtual List<Association> GetManyToManyAssociations(DbTable table)
