@@ -64,6 +64,8 @@ namespace EntityDeveloper.NHibernate.Serialization
       string mappingNamespace = serializerMode == HibernateSerializerMode.XmlMapping ? Model.GetDefaultNamespace() : Model.DefaultNamespace;
       if (!string.IsNullOrEmpty(mappingNamespace))
         writer.WriteAttributeString("namespace", mappingNamespace);
+      foreach (HibernateTypeDef typeDef in Model.TypeDefs)
+        WriteTypeDef(writer, typeDef);
       foreach (HibernateClass cls in Model.Classes.OfType<HibernateClass>())
         WriteClass(writer, cls);
       foreach (HibernateFilterDef filterDef in Model.Filters)
@@ -264,6 +266,21 @@ namespace EntityDeveloper.NHibernate.Serialization
       writer.WriteAttributeString("name", filter.FilterDef.Name);
       if (!string.IsNullOrEmpty(filter.Condition))
         writer.WriteAttributeString("condition", filter.Condition);
+      writer.WriteEndElement();
+    }
+
+    private void WriteTypeDef(XmlWriter writer, HibernateTypeDef typeDef)
+    {
+      writer.WriteStartElement("typedef");
+      writer.WriteAttributeString("name", typeDef.Name);
+      writer.WriteAttributeString("class", typeDef.FullTypeName);
+      foreach (HibernateTypeDefParameterValue parameter in typeDef.DefaultParameterValues)
+      {
+        writer.WriteStartElement("param");
+        writer.WriteAttributeString("name", parameter.Name);
+        writer.WriteString(parameter.Value ?? "");
+        writer.WriteEndElement();
+      }
       writer.WriteEndElement();
     }
 

@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.ComponentModel;
+using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Backend.Tests.Core;
@@ -231,6 +233,110 @@ namespace Backend.Tests.Orm
             }
         }
 
+        // Job 7: in the Properties window an id generator is chosen for the key and edited, and a
+        // filter and a type definition are added to the model through their collection editors; all
+        // three save with the .hbml model and open back.
+        [Fact]
+        public void GeneratorsFiltersTypeDefsEditInPropertyGridSave()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "nh_" + Guid.NewGuid().ToString("N") + ".hbml");
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    HibernateModelDescriptor descriptor = new HibernateModelDescriptor();
+                    HibernateContextModel model = (HibernateContextModel)descriptor.CreateContextModel();
+                    Class order = model.CreateNewClass();
+                    model.AddClass(order);
+                    order.Name = "Order";
+                    Property id = model.CreateNewProperty();
+                    order.AddProperty(id);
+                    id.Name = "Id";
+                    id.Type = HibernateType.Int32;
+                    id.PrimaryKey = true;
+                    ServiceManager.Commands.InvokeCommand("ShowProperties", "Standard", null);
+                    PropertyGrid grid = FindGrid(((IToolWindow)ServiceManager.PropertyBrowser.Window).HostedControl);
+                    Func<string, GridItem> item = name =>
+                    {
+                        GridItem root = grid.SelectedGridItem;
+                        while (root.Parent != null)
+                            root = root.Parent;
+                        return All(root).First(i => i.PropertyDescriptor != null && i.PropertyDescriptor.Name == name);
+                    };
+
+                    ServiceManager.PropertyBrowser.SelectedObject = id;
+                    TypeConverter converter = item("IdGenerator").PropertyDescriptor.Converter;
+                    Assert.Contains("seqhilo", converter.GetStandardValues((ITypeDescriptorContext)item("IdGenerator")).Cast<IdGenerator>()
+                        .Where(g => g != null).Select(g => converter.ConvertToString(g)));
+                    item("IdGenerator").PropertyDescriptor.SetValue(id, converter.ConvertFromString((ITypeDescriptorContext)item("IdGenerator"), "seqhilo"));
+                    grid.Refresh();
+                    GridItem sequence = item("IdGenerator").GridItems.Cast<GridItem>().Single(i => i.PropertyDescriptor.Name == "Sequence");
+                    sequence.PropertyDescriptor.SetValue(id.IdGenerator, "order_seq");
+
+                    ServiceManager.PropertyBrowser.SelectedObject = model;
+                    foreach (string collection in new[] { "Filters", "TypeDefs" })
+                    {
+                        GridItem entry = item(collection);
+                        UITypeEditor editor = (UITypeEditor)entry.PropertyDescriptor.GetEditor(typeof(UITypeEditor));
+                        Edit(() => { editor.EditValue((ITypeDescriptorContext)entry, new EditorService(grid), entry.Value); return true; },
+                            form => Buttons(form).First(b => b.Text.Replace("&", "") == "Add").PerformClick());
+                    }
+                    model.TypeDefs.Single().FullTypeName = "NHibernate.Type.EnumStringType";
+                    Services.GetModelSerializer(model).Save(file);
+
+                    HibernateContextModel loaded = (HibernateContextModel)descriptor.CreateContextModel();
+                    Services.GetModelSerializer(loaded).Load(file);
+                    IdGenerator generator = loaded.Classes.Single().Properties.Single().IdGenerator;
+                    Assert.IsType<SeqHiLoGenerator>(generator);
+                    Assert.Equal("order_seq", generator.Parameters["sequence"]);
+                    Assert.Equal("Filter1", loaded.Filters.Single().Name);
+                    Assert.Equal("TypeDef1", loaded.TypeDefs.Single().Name);
+                    Assert.Equal("NHibernate.Type.EnumStringType", loaded.TypeDefs.Single().FullTypeName);
+                });
+            }
+            finally
+            {
+                File.Delete(file);
+                File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<GridItem> All(GridItem item)
+        {
+            return new[] { item }.Concat(item.GridItems.Cast<GridItem>().SelectMany(All));
+        }
+
+        private static System.Collections.Generic.IEnumerable<Button> Buttons(Control parent)
+        {
+            return parent.Controls.OfType<Button>().Concat(parent.Controls.Cast<Control>().SelectMany(Buttons));
+        }
+
+        // The grid's view, which shows the dialogs of the property editors.
+        private class EditorService : IServiceProvider
+        {
+            private readonly Control grid;
+
+            public EditorService(Control grid)
+            {
+                this.grid = grid;
+            }
+
+            public object GetService(Type serviceType)
+            {
+                return Descendants(grid).FirstOrDefault(serviceType.IsInstanceOfType);
+            }
+
+            private static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
+            {
+                return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+            }
+        }
+
+        private static PropertyGrid FindGrid(Control parent)
+        {
+            return parent as PropertyGrid ?? parent.Controls.Cast<Control>().Select(FindGrid).FirstOrDefault(g => g != null);
+        }
+
         // Opens a dialog with show, lets change edit the form it shows and presses OK; the dialog
         // must report the change as saved.
         private static void Edit(Func<bool> show, Action<Form> change)
@@ -253,7 +359,7 @@ namespace Backend.Tests.Orm
                 try
                 {
                     change(form);
-                    form.Controls.Find("btOK", true).OfType<Button>().First().PerformClick();
+                    (form.Controls.Find("btOK", true).OfType<Button>().FirstOrDefault() ?? (Button)form.AcceptButton).PerformClick();
                 }
                 catch (Exception ex) { failure = ex; form.Close(); }
             };

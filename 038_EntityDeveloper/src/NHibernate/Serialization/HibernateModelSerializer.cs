@@ -358,11 +358,11 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                             break;
 
                                                         case "filter-def":
-                                                            ReadFilterDef(reader);
+                                                            Model.Filters.Add(ReadFilterDef(reader));
                                                             break;
 
                                                         case "typedef":
-                                                            ReadTypeDef(reader);
+                                                            Model.TypeDefs.Add(ReadTypeDef(reader));
                                                             break;
                                                     }
                                                 });
@@ -1095,6 +1095,10 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                         ReadColumn(reader, column);
                                                         columnRead = true;
                                                         break;
+                                                    case "generator":
+                                                        if (property.PrimaryKey)
+                                                            property.IdGenerator = LoadIdGenerator(reader);
+                                                        break;
                                                 }
                                             });
 
@@ -1132,9 +1136,9 @@ namespace EntityDeveloper.NHibernate.Serialization
             {
                 string className = reader.GetAttribute("class");
                 result = HibernateGenerators.CreateGenerator(className);
-                // The empty delegate only consumes the generator's child elements, so the reader
-                // ends after the generator. Its param children are not kept.
-                ReadNestedNodes(reader, delegate { });
+                // The param children become the generator's parameters; the reader ends after the
+                // generator.
+                ReadNestedNodes(reader, new GeneratorParamReader { Reader = reader, Generator = result }.ReadGeneratorParam);
             }
 
             return result;
