@@ -307,6 +307,8 @@ namespace EntityDeveloper.EntityFramework
 			association.Child.Multiplicity = Multiplicity.ZeroOrOne;
 			association.Parent.RelationClass = source;
 			association.Child.RelationClass = dest;
+			association.Parent.Name = NamesValidator.GetValidPropertyName(dest, source.Name);
+			association.Child.Name = NamesValidator.GetValidPropertyName(source, dest.Name);
 			foreach (KeyValuePair<Property, Property> kvp in keysMap)
 			{
 				association.Parent.Properties.Add(kvp.Key);

@@ -1532,12 +1532,15 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
               ((Association)relation).Parent.Multiplicity = Multiplicity.Many;
               relation.AssociationMapping.MapRoles(storageRole1, storageRole2, storageRole3);
               this.Model.AddAssociation((Association) relation);
+              this.SetDefaultRelationNames((Association) relation);
           }
-          // The link table's classes are removed even when no new association was created, because
-          // an existing many-to-many association already covers them.
+          // The link table's classes and their associations are removed even when no new association
+          // was created, because an existing many-to-many association already covers them.
           foreach (EntityClass entityClass3 in this.Model.Classes.OfType<EntityClass>().Where<EntityClass>((Func<EntityClass, bool>) (ec => ec.ClassMapping.TableMappings.Any<TableMapping>((Func<TableMapping, bool>) (tm => tm.Table == storageTable)))).ToList<EntityClass>())
           {
             EntityClass joinClass = entityClass3;
+            foreach (Association joinAssociation in this.Model.Associations.Where<Association>((Func<Association, bool>) (a => a.Parent.RelationClass == joinClass || a.Child.RelationClass == joinClass)).ToList<Association>())
+              this.Model.RemoveAssociation(joinAssociation);
             this.Model.RemoveClass((Class) joinClass);
             // Journal entries for the removed join class are dropped so the log does not report an
             // addition that no longer exists in the model.
