@@ -11,7 +11,7 @@ namespace Devart.Data.QuickBooks
   /// </summary>
   [ToolboxBitmap(typeof (QuickBooksCommandBuilder), "Images.QuickBooksCommandBuilder.bmp")]
   [Designer("Devart.Data.QuickBooks.Design.QuickBooksCommandBuilderDesigner, Devart.Data.QuickBooks.Design")]
-  [DevartResDescription("DbCommandBuilder_Description")]
+  [ResourceKey("DbCommandBuilder_Description")]
   public class QuickBooksCommandBuilder : SqlShimCommandBuilder
   {
     [Editor("Devart.Common.Design.CommandBuilderUpdatingTableEditor, Devart.Data.Design", "System.Drawing.Design.UITypeEditor, System.Drawing")]
@@ -32,7 +32,7 @@ namespace Devart.Data.QuickBooks
     /// Fields are stored as an array and exposed joined with ";"; null or no list reads as an empty
     /// string.
     /// </summary>
-    [DevartResDescription("DbCommandBuilder_UpdatingFields")]
+    [ResourceKey("DbCommandBuilder_UpdatingFields")]
     [Editor("Devart.Data.QuickBooks.Design.QuickBooksCommandBuilderUpdatingFieldsEditor, Devart.Data.QuickBooks.Design", "System.Drawing.Design.UITypeEditor, System.Drawing")]
     [MergableProperty(false)]
     [Category("Update")]
@@ -91,7 +91,7 @@ namespace Devart.Data.QuickBooks
     [Category("Data")]
     [Editor("Devart.Data.QuickBooks.Design.QuickBooksDataAdapterEditor, Devart.Data.QuickBooks.Design", "System.Drawing.Design.UITypeEditor, System.Drawing")]
     [DefaultValue(null)]
-    [DevartResDescription("DbCommandBuilder_DataAdapter")]
+    [ResourceKey("DbCommandBuilder_DataAdapter")]
     public QuickBooksDataAdapter DataAdapter
     {
       get

@@ -47,7 +47,7 @@ namespace Devart.Data.QuickBooks
 		[RefreshProperties(RefreshProperties.Repaint)]
 		[Category("Data")]
 		[DefaultValue("")]
-		[Devart.Common.u("DbConnectionString_ConnectionString")]
+		[Devart.Common.ResourceKey("DbConnectionString_ConnectionString")]
 		[Editor("Devart.Data.QuickBooks.Design.QuickBooksConnectionStringEditor, Devart.Data.QuickBooks.Design", "System.Drawing.Design.UITypeEditor, System.Drawing")]
 		public string ConnectionString
 		{

@@ -11,7 +11,7 @@ namespace Devart.Data.QuickBooks
   /// <summary>
   /// Data adapter exposing typed QuickBooksCommand properties and typed row update events.
   /// </summary>
-  [DevartResDescription("DbDataAdapter_Description")]
+  [ResourceKey("DbDataAdapter_Description")]
   [ToolboxBitmap(typeof (QuickBooksDataAdapter), "Images.QuickBooksDataAdapter.bmp")]
   [ToolboxItem(true)]
   [DefaultEvent("RowUpdated")]
@@ -30,7 +30,7 @@ namespace Devart.Data.QuickBooks
     [Category("Fill")]
     [MergableProperty(false)]
     [RefreshProperties(RefreshProperties.Repaint)]
-    [DevartResDescription("DbDataAdapter_SelectCommand")]
+    [ResourceKey("DbDataAdapter_SelectCommand")]
     [TypeConverter("Devart.Common.Design.ParentTypeConverter, Devart.Data.Design")]
     [Editor("Devart.Data.QuickBooks.Design.QuickBooksCommandEditor, Devart.Data.QuickBooks.Design", "System.Drawing.Design.UITypeEditor, System.Drawing")]
     public QuickBooksCommand SelectCommand
@@ -48,7 +48,7 @@ namespace Devart.Data.QuickBooks
     [Category("Update")]
     [MergableProperty(false)]
     [RefreshProperties(RefreshProperties.Repaint)]
-    [DevartResDescription("DbDataAdapter_InsertCommand")]
+    [ResourceKey("DbDataAdapter_InsertCommand")]
     [TypeConverter("Devart.Common.Design.ParentTypeConverter, Devart.Data.Design")]
     [Editor("Devart.Data.QuickBooks.Design.QuickBooksCommandEditor, Devart.Data.QuickBooks.Design", "System.Drawing.Design.UITypeEditor, System.Drawing")]
     public QuickBooksCommand InsertCommand
@@ -66,7 +66,7 @@ namespace Devart.Data.QuickBooks
     [Category("Update")]
     [MergableProperty(false)]
     [RefreshProperties(RefreshProperties.Repaint)]
-    [DevartResDescription("DbDataAdapter_UpdateCommand")]
+    [ResourceKey("DbDataAdapter_UpdateCommand")]
     [TypeConverter("Devart.Common.Design.ParentTypeConverter, Devart.Data.Design")]
     [Editor("Devart.Data.QuickBooks.Design.QuickBooksCommandEditor, Devart.Data.QuickBooks.Design", "System.Drawing.Design.UITypeEditor, System.Drawing")]
     public QuickBooksCommand UpdateCommand
@@ -82,7 +82,7 @@ namespace Devart.Data.QuickBooks
     }
 
     [TypeConverter("Devart.Common.Design.ParentTypeConverter, Devart.Data.Design")]
-    [DevartResDescription("DbDataAdapter_DeleteCommand")]
+    [ResourceKey("DbDataAdapter_DeleteCommand")]
     [Category("Update")]
     [MergableProperty(false)]
     [RefreshProperties(RefreshProperties.Repaint)]
@@ -155,7 +155,7 @@ namespace Devart.Data.QuickBooks
     /// Handlers are kept in the component's Events list under a static key object, so each event
     /// costs no field per instance.
     /// </summary>
-    [DevartResDescription("DbDataAdapter_RowUpdating")]
+    [ResourceKey("DbDataAdapter_RowUpdating")]
     public event QuickBooksRowUpdatingEventHandler RowUpdating
     {
       add
@@ -168,7 +168,7 @@ namespace Devart.Data.QuickBooks
       }
     }
 
-    [DevartResDescription("DbDataAdapter_RowUpdated")]
+    [ResourceKey("DbDataAdapter_RowUpdated")]
     public event QuickBooksRowUpdatedEventHandler RowUpdated
     {
       add

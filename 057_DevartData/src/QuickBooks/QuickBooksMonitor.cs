@@ -10,7 +10,7 @@ namespace Devart.Data.QuickBooks
   [ToolboxBitmap(typeof (QuickBooksMonitor), "Images.QuickBooksMonitor.bmp")]
   [Designer("Devart.Common.Design.DbMonitorDesigner, Devart.Data.Design")]
   [ToolboxItem(true)]
-  [DevartResDescription("DbMonitor_Description")]
+  [ResourceKey("DbMonitor_Description")]
   [DesignTimeVisible(true)]
   public sealed partial class QuickBooksMonitor : DbMonitorHelper
   {

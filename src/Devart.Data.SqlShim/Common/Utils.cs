@@ -91,18 +91,6 @@ namespace Devart.Common
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.All)]
-	internal sealed class DevartResDescriptionAttribute : DescriptionAttribute
-	{
-		public DevartResDescriptionAttribute(string key) : base(key) { }
-	}
-
-	[AttributeUsage(AttributeTargets.All)]
-	internal sealed class uAttribute : DescriptionAttribute
-	{
-		public uAttribute(string key) : base(key) { }
-	}
-
 	// Hidden texts of the code are kept hidden: they are not decoded here.
 	internal static class a8
 	{
