@@ -18,5 +18,8 @@ namespace DevExpress.Data
     public string Name { get { return PropertyDescriptor.Name; } }
     public string Caption { get { return PropertyDescriptor.DisplayName; } }
     public Type Type { get { return PropertyDescriptor.PropertyType; } }
+    // The error a summary over this field met (part 032's SummaryItemBase).
+    public Exception SummaryError { get; set; }
+    public Type GetDataType() { return Type; }
   }
 }
