@@ -1,4 +1,4 @@
-using Microsoft.EntityFrameworkCore.Metadata.Conventions.Internal;
+using Microsoft.EntityFrameworkCore.Metadata.Conventions.Infrastructure;
 
 namespace Devart.Common.Entity
 {
@@ -7,8 +7,9 @@ namespace Devart.Common.Entity
   /// </summary>
   internal class ProviderConventionSetBuilder : RelationalConventionSetBuilder
   {
-    public ProviderConventionSetBuilder(RelationalConventionSetBuilderDependencies dependencies)
-      : base(dependencies)
+    public ProviderConventionSetBuilder(ProviderConventionSetBuilderDependencies dependencies,
+      RelationalConventionSetBuilderDependencies relationalDependencies)
+      : base(dependencies, relationalDependencies)
     {
     }
   }

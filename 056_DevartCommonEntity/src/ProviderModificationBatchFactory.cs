@@ -6,35 +6,19 @@ using Devart.Common;
 namespace Devart.Common.Entity
 {
     /// <summary>
-    /// Builds batches that share one set of dependencies; all four must be non-null at
+    /// Builds batches that share one set of dependencies, which must be non-null at
     /// construction.
     /// </summary>
     internal class ProviderModificationBatchFactory: IModificationCommandBatchFactory
   {
-    private IRelationalCommandBuilderFactory commandBuilderFactory;
-    private ISqlGenerationHelper sqlGenerationHelper;
-    private IUpdateSqlGenerator updateSqlGenerator;
-    private IRelationalValueBufferFactoryFactory valueBufferFactoryFactory;
+    private ModificationCommandBatchFactoryDependencies dependencies;
 
-    public ProviderModificationBatchFactory(
-      IRelationalCommandBuilderFactory commandBuilderFactory,
-      ISqlGenerationHelper sqlGenerator,
-      IUpdateSqlGenerator updateSqlGenerator,
-      IRelationalValueBufferFactoryFactory valueBufferFactoryFactory)
+    public ProviderModificationBatchFactory(ModificationCommandBatchFactoryDependencies dependencies)
     {
-      if (commandBuilderFactory == null)
-        throw new ArgumentNullException("commandBuilderFactory");
-      if (sqlGenerator == null)
-        throw new ArgumentNullException("sqlGenerator");
-      if (updateSqlGenerator == null)
-        throw new ArgumentNullException("updateSqlGenerator");
-      if (valueBufferFactoryFactory == null)
-        throw new ArgumentNullException("valueBufferFactoryFactory");
+      if (dependencies == null)
+        throw new ArgumentNullException("dependencies");
 
-      this.commandBuilderFactory = commandBuilderFactory;
-      this.sqlGenerationHelper = sqlGenerator;
-      this.updateSqlGenerator = updateSqlGenerator;
-      this.valueBufferFactoryFactory = valueBufferFactoryFactory;
+      this.dependencies = dependencies;
     }
 
     /// <summary>
@@ -42,11 +26,7 @@ namespace Devart.Common.Entity
     /// </summary>
     public ModificationCommandBatch Create()
     {
-      return new ProviderModificationCommandBatch(
-        this.commandBuilderFactory,
-        this.sqlGenerationHelper,
-        this.updateSqlGenerator,
-        this.valueBufferFactoryFactory);
+      return new ProviderModificationCommandBatch(this.dependencies);
     }
   }
 }

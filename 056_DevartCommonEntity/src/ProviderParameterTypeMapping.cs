@@ -56,6 +56,11 @@ namespace Devart.Common.Entity
       return new ProviderParameterTypeMapping(Parameters.WithComposedConverter(converter), PrimitiveTypeKind, DatabaseSpecificType);
     }
 
+    protected override RelationalTypeMapping Clone(RelationalTypeMappingParameters parameters)
+    {
+      return new ProviderParameterTypeMapping(parameters, PrimitiveTypeKind, DatabaseSpecificType);
+    }
+
     public DbType GetDbType()
     {
       return (DbType)DatabaseSpecificType;

@@ -13,8 +13,8 @@ namespace Devart.Common.Entity
   /// </summary>
   internal abstract class ProviderTypeMapper : RelationalTypeMapperBase
   {
-    public ProviderTypeMapper(RelationalTypeMapperDependencies dependencies, string token)
-      : base(dependencies, new TokenProviderVersion(token))
+    public ProviderTypeMapper(TypeMappingSourceDependencies dependencies, RelationalTypeMappingSourceDependencies relationalDependencies, string token)
+      : base(dependencies, relationalDependencies, new TokenProviderVersion(token))
     {
     }
 

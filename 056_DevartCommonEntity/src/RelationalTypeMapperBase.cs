@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata;
 using Microsoft.EntityFrameworkCore.Metadata.Internal;
 using Microsoft.EntityFrameworkCore.Storage;
@@ -14,7 +15,7 @@ namespace Devart.Common.Entity
   /// Holds the two lookup tables and resolves properties, CLR types and descriptors to provider
   /// mappings.
   /// </summary>
-  internal abstract class RelationalTypeMapperBase : RelationalTypeMapper
+  internal abstract class RelationalTypeMapperBase : RelationalTypeMappingSource
   {
     // Type mappings. Populated by the derived class.
     protected Dictionary<Type, RelationalTypeMapping> TypeMappingsByClrType;
@@ -33,9 +34,9 @@ namespace Devart.Common.Entity
     internal abstract String BuildColumnType(ColumnDefinition column,
         bool useTableIdentityNotation, String columnType);
 
-    public RelationalTypeMapperBase(RelationalTypeMapperDependencies dependencies,
-      ProviderVersion versionInfo)
-      : base(dependencies)
+    public RelationalTypeMapperBase(TypeMappingSourceDependencies dependencies,
+      RelationalTypeMappingSourceDependencies relationalDependencies, ProviderVersion versionInfo)
+      : base(dependencies, relationalDependencies)
     {
       // The constructor calls RegisterMappings, a virtual method, so derived fields are not yet
       // initialized when it runs.
@@ -82,14 +83,35 @@ namespace Devart.Common.Entity
       return CreateMapping(storeType, type, dbType);
     }
 
-    protected override IReadOnlyDictionary<Type, RelationalTypeMapping> GetClrTypeMappings()
+    protected virtual IReadOnlyDictionary<Type, RelationalTypeMapping> GetClrTypeMappings()
     {
       return TypeMappingsByClrType;
     }
 
-    protected override IReadOnlyDictionary<string, RelationalTypeMapping> GetStoreTypeMappings()
+    protected virtual IReadOnlyDictionary<string, RelationalTypeMapping> GetStoreTypeMappings()
     {
       return TypeMappingsByStoreName;
+    }
+
+    protected override RelationalTypeMapping FindMapping(in RelationalTypeMappingInfo mappingInfo)
+    {
+      RelationalTypeMapping mapping;
+      if (mappingInfo.StoreTypeName != null && (GetStoreTypeMappings().TryGetValue(mappingInfo.StoreTypeName, out mapping)
+          || GetStoreTypeMappings().TryGetValue(mappingInfo.StoreTypeNameBase, out mapping)))
+        return mapping;
+      if (mappingInfo.ClrType != null && GetClrTypeMappings().TryGetValue(mappingInfo.ClrType, out mapping))
+        return mapping;
+      return null;
+    }
+
+    protected virtual RelationalTypeMapping FindCustomMapping(IProperty property)
+    {
+      return null;
+    }
+
+    protected virtual string GetColumnType(IProperty property)
+    {
+      return property.GetColumnType();
     }
 
     public ProviderTypeMappingBase FindPropertyMapping(IProperty property)
@@ -101,12 +123,12 @@ namespace Devart.Common.Entity
     /// The order is explicit column type, then the principal's column type for foreign keys, then a
     /// custom mapping, then the CLR type.
     /// </summary>
-    public override RelationalTypeMapping FindMapping(IProperty property)
+    public override CoreTypeMapping FindMapping(IProperty property)
     {
       String type = GetColumnType(property);
       if (type == null)
       {
-        IProperty principal = property.FindPrincipal();
+        IProperty principal = property.FindFirstPrincipal();
         if (principal != null)
           type = GetColumnType(principal);
       }

@@ -101,6 +101,9 @@ namespace Devart.Data.Sugar
       public override bb Execute(an context)
       {
         v table = StatementExecution.GetTable(provider, insert.Table.Name);
+        // The rows read back are the new records' ids, so RETURNING may name the id only.
+        if (insert.Returning != null && insert.Returning.Columns.Any(c => !string.Equals(c.Name, "id", StringComparison.OrdinalIgnoreCase)))
+          throw new NotSupportedException("INSERT ... RETURNING returns the id of the new record only.");
         Devart.Data.a parameters = new Devart.Data.a(context.Values);
         string id;
         string body = new JsonUpdateBuilder(parameters, table, insert).BuildJson(parameters, out id);

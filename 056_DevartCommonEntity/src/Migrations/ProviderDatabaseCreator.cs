@@ -68,6 +68,26 @@ namespace Devart.Common.Entity.Migrations
       return Task.FromResult(EnsureDeleted());
     }
 
+    public bool CanConnect()
+    {
+      return Exists();
+    }
+
+    public Task<bool> CanConnectAsync(CancellationToken cancellationToken = default(CancellationToken))
+    {
+      return Task.FromResult(CanConnect());
+    }
+
+    public bool HasTables()
+    {
+      return true;
+    }
+
+    public Task<bool> HasTablesAsync(CancellationToken cancellationToken = default(CancellationToken))
+    {
+      return Task.FromResult(HasTables());
+    }
+
     public bool Exists()
     {
       return true;

@@ -184,6 +184,13 @@ namespace Devart.Data.Internal.Parser
 				do insert.AddValue(ParseExpression());
 				while (AcceptSymbol(","));
 				ExpectSymbol(")");
+				// The columns of the new row the statement returns (EF Core reads generated keys so).
+				if (AcceptWord("returning"))
+				{
+					insert.Returning = new SqlSelect();
+					do insert.Returning.AddColumn(new SqlColumn { Name = Name() });
+					while (AcceptSymbol(","));
+				}
 				return insert;
 			}
 			if (AcceptWord("update"))

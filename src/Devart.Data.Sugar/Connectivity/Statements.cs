@@ -216,9 +216,20 @@ namespace Devart.Connectivity.Sql
 
   internal abstract class g<TProvider, TFormat> : InsertStatementBase<TProvider, TFormat> where TProvider : class
   {
+    private readonly SqlInsert insert;
+
     protected g(TProvider provider, SqlInsert insert)
       : base(provider, insert)
     {
+      this.insert = insert;
+    }
+
+    // INSERT ... RETURNING id reads back the ids of the new records (the executor's rows).
+    public override ShimDataReader Execute(ParameterValues values, ReaderBehavior behavior)
+    {
+      if (insert.Returning == null)
+        return base.Execute(values, behavior);
+      return CreateExecutor(insert).Execute(values, behavior);
     }
 
     protected abstract Devart.Connectivity.m CreateExecutor(SqlInsert insert);
@@ -256,9 +267,18 @@ namespace Devart.Connectivity.Sql
 
   internal abstract class d<TProvider, TFormat> : DeleteCommandBase<TProvider, TFormat> where TProvider : class
   {
+    private readonly SqlDelete delete;
+
     protected d(TProvider provider, SqlDelete delete)
       : base(provider, delete)
     {
+      this.delete = delete;
+    }
+
+    // Run as a reader, a DELETE gives the ids of the records it deleted.
+    public override ShimDataReader Execute(ParameterValues values, ReaderBehavior behavior)
+    {
+      return CreateExecutor(delete).Execute(values, behavior);
     }
 
     protected abstract Devart.Connectivity.m CreateExecutor(SqlDelete delete);
@@ -284,9 +304,18 @@ namespace Devart.Connectivity.Sql
 
   internal abstract class l<TProvider, TFormat> : UpdateStatementBase<TProvider, TFormat> where TProvider : class
   {
+    private readonly SqlUpdate update;
+
     protected l(TProvider provider, SqlUpdate update)
       : base(provider, update)
     {
+      this.update = update;
+    }
+
+    // Run as a reader, an UPDATE gives the ids of the records it changed.
+    public override ShimDataReader Execute(ParameterValues values, ReaderBehavior behavior)
+    {
+      return CreateUpdateCommand(update).Execute(values, behavior);
     }
 
     protected new abstract Devart.Connectivity.m CreateUpdateCommand(SqlUpdate update);

@@ -10,8 +10,8 @@ namespace Devart.Data.FreshBooks.Entity
   /// </summary>
   internal class FreshBooksTypeMapper : ProviderTypeMapper
   {
-    public FreshBooksTypeMapper(RelationalTypeMapperDependencies dependencies)
-      : base(dependencies, "FreshBooks")
+    public FreshBooksTypeMapper(TypeMappingSourceDependencies dependencies, RelationalTypeMappingSourceDependencies relationalDependencies)
+      : base(dependencies, relationalDependencies, "FreshBooks")
     {
     }
 
