@@ -10,6 +10,7 @@ using System.Reflection;
 using Devart.Shell;
 using LINQPad.Extensibility.DataContext;
 using LINQPad;
+using EntityDeveloper.EditorDialogs;
 
 namespace EntityDeveloper.LinqPad
 {

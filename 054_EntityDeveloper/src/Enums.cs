@@ -139,6 +139,7 @@ namespace EntityDeveloper
         SPA = ScalarResult,
         SPRS = EntityResult,
         TVFRS = Function,
+        TableValuedFunction = Function,
         SPMRS = MultipleResult,
         ExecuteMultiStoreQuery = MultipleResult,
         ComplexType,

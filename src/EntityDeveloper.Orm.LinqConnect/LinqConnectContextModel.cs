@@ -34,6 +34,18 @@ namespace EntityDeveloper.Linq
       { "XElement", "System.Xml.Linq.XElement" }
     };
 
+    // The model's validator (the context model's validator runs in the background).
+    public new AsyncModelValidator Validator
+    {
+      get { return (AsyncModelValidator)base.Validator; }
+    }
+
+    // The code templates the model's descriptor offers.
+    public List<PredefinedTemplateDescriptor> PredefinedModelGeneratedTemplates
+    {
+      get { return Services.GetModelDescriptor(this).GetPredefinedTemplates(); }
+    }
+
     public override string RuntimeProviderName
     {
       get { return "Devart.Data.Linq"; }

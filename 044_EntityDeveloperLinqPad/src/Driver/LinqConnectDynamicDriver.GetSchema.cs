@@ -131,7 +131,7 @@ namespace EntityDeveloper.LinqPad.Driver
 				CompilerResults compileResults;
 				try
 				{
-					if (contextModel.Settings.MappingMode == LinqModelMappingMode.Xml)
+					if (contextModel.Settings.MappingMode == LinqModelMappingMode.XmlMappingFile)
 					{
 						// In XML mapping mode the mapping is written beside the output assembly,
 						// embedded as a resource, and deleted in the finally block whether or not

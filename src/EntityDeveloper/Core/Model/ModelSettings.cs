@@ -82,6 +82,7 @@ namespace EntityDeveloper
     public DatabaseFirstSettings DatabaseFirstSettings
     {
       get { return databaseFirstSettings; }
+      set { databaseFirstSettings = value; }
     }
 
     public ModelFirstSettings ModelFirstSettings
@@ -97,6 +98,11 @@ namespace EntityDeveloper
     public Devart.ObjectModel.ObservableCollection<ModelTemplate> Templates
     {
       get { return templates; }
+    }
+
+    public void AddTemplate(ModelTemplate template)
+    {
+      templates.Add(template);
     }
 
     public Devart.ObjectModel.ObservableCollection<AttributeAssembly> AttributeAssemblies

@@ -33,6 +33,20 @@ namespace EntityDeveloper
       this.type = type;
     }
 
+    // A predefined template, by its descriptor's display name and name.
+    public ModelTemplate(string displayName, string predefinedTemplateName, ContextModel model)
+      : this(predefinedTemplateName, TemplateType.Predefined, model)
+    {
+      DisplayName = displayName;
+      PredefinedTemplateDescriptor predefined = model.GetModelDescriptor().GetPredefinedTemplates().Find(t => t.Name == predefinedTemplateName);
+      if (predefined != null)
+        templateText = predefined.TemplateText;
+    }
+
+    public string DisplayName { get; set; }
+
+    public string Description { get; set; }
+
     public ContextModel Model
     {
       get { return model; }

@@ -441,6 +441,12 @@ namespace EntityDeveloper
       }
     }
 
+    // The files the model's templates in use generate.
+    public List<OutputFile> TranslateTemplates()
+    {
+      return TranslateTemplates(Model, ImplicitTemplateReferences, Model.Settings.Templates.Where(t => t.IsUsed));
+    }
+
     // Compiles each template with the model and the template's property values as its
     // variables, runs it and gathers the files it writes.
     public static List<OutputFile> TranslateTemplates(ContextModel model, List<TemplateReference> references, IEnumerable<ModelTemplate> templates)
