@@ -7,7 +7,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using Devart.Data.Linq.Mapping;
-using Devart.Data.Linq.Provider;
 
 namespace Devart.Data.Linq
 {

@@ -3,7 +3,7 @@ using System.Collections;
 
 namespace Devart.Common
 {
-	internal class CommonLexem
+	internal partial class CommonLexem
 	{
 		/// <summary>
 		/// Kind codes run 10001 to 10009, so a new kind needs a distinct value.

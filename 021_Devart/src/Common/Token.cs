@@ -2,7 +2,7 @@ using System;
 
 namespace Devart.Common
 {
-  internal class Token
+  internal partial class Token
   {
     public Token(TokenType type, object value, int linePosition, int begin, int end, int endLineBegin, int endLineNumber)
     {

@@ -59,8 +59,8 @@ namespace Backend.Tests.Orm
         Assert.EndsWith("customers", customers.SqlName);
         Assert.Equal(ExplorerIcon.Key, customers.Children.Single(c => c.DragText == "id").Icon);
 
-        Type context = Assembly.LoadFrom(assemblyToBuild.CodeBase).GetType(nameSpace + "." + typeName, true);
-        Assert.True(typeof(Devart.Data.Linq.DataContext).IsAssignableFrom(context));
+        Type context = Assembly.LoadFrom(assemblyToBuild.CodeBase).GetTypes().Single(t => typeof(Devart.Data.Linq.DataContext).IsAssignableFrom(t));
+        Assert.Equal(nameSpace + "." + typeName, context.FullName);
         Assert.NotNull(context.GetProperty("main_orders"));
       }
       finally
@@ -73,7 +73,7 @@ namespace Backend.Tests.Orm
 using System;
 using Devart.Data.Linq;
 using Devart.Data.Linq.Mapping;
-namespace Shop
+namespace LinqPadShop
 {
   public class ShopContext : DataContext
   {
@@ -106,7 +106,7 @@ namespace Shop
       Directory.CreateDirectory(dir);
       try
       {
-        string path = Path.Combine(dir, "Shop.dll");
+        string path = Path.Combine(dir, "LinqPadShop.dll");
         var parameters = new CompilerParameters(new[] { "System.dll", "System.Core.dll", "System.Data.dll", typeof(Devart.Data.Linq.DataContext).Assembly.Location }, path);
         CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, StaticContextSource);
         Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<CompilerError>().Select(e => e.ErrorText)));
@@ -114,8 +114,8 @@ namespace Shop
 
         var cxInfo = new ConnectionInfo();
         cxInfo.CustomTypeInfo.CustomAssemblyPath = path;
-        Assert.Equal(new[] { "Shop.ShopContext" }, cxInfo.CustomTypeInfo.GetCustomTypesInAssembly("Devart.Data.Linq.DataContext"));
-        Type context = Assembly.LoadFrom(path).GetType("Shop.ShopContext", true);
+        Assert.Equal(new[] { "LinqPadShop.ShopContext" }, cxInfo.CustomTypeInfo.GetCustomTypesInAssembly("Devart.Data.Linq.DataContext"));
+        Type context = Assembly.LoadFrom(path).GetType("LinqPadShop.ShopContext", true);
         List<ExplorerItem> tree = new LinqConnectStaticDriver().GetSchema(cxInfo, context);
 
         Assert.Equal(new[] { "Customers", "Orders", "Methods" }, tree.Select(t => t.Text));

@@ -39,7 +39,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 				case TypeCode.UInt64:
 					return SqlReflected.TSqlConvertibleDataReader.GetInt64;
 				case TypeCode.Single:
-					return SqlReflected.TSqlConvertibleDataReader.GetFloat;
+					return SqlReflected.TSqlConvertibleDataReader.GetSingle;
 				case TypeCode.Double:
 					return SqlReflected.TSqlConvertibleDataReader.GetDouble;
 				case TypeCode.Decimal:

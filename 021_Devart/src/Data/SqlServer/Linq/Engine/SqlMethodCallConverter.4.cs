@@ -8,7 +8,7 @@ using System.Data;
 
 namespace Devart.Data.SqlServer.Linq.Engine
 {
-  internal class SqlMethodCallConverter : DbMethodCallConverter
+  internal partial class SqlMethodCallConverter : DbMethodCallConverter
   {
     protected override List<ServerMethod> GetServerMethodsForMember(MemberInfo m)
     {

@@ -12,7 +12,7 @@ using Devart.Data.SqlServer.Linq.Provider;
 
 namespace Devart.Data.SqlServer.Linq.Engine
 {
-	internal class SqlTypeSystemProviderHelper
+	internal partial class SqlTypeSystemProviderHelper
 	{
 		/// <summary>
 		/// These ids sit in the same keyword table as the type names so the lexer reports IDENTITY,
