@@ -11,7 +11,7 @@ using Devart.Data.Linq.Mapping;
 namespace Devart.Data.Linq
 {
   // The data context of a LinqConnect model: the connection, the provider the context type names (ProviderAttribute)
-  // and the tables of its entity classes. Queries on a table are turned into SQL by the provider.
+  // and the tables of its entity classes.
   public class DataContext : IDisposable
   {
     private readonly Dictionary<Type, object> tables = new Dictionary<Type, object>();
@@ -39,25 +39,12 @@ namespace Devart.Data.Linq
       get { return connection; }
     }
 
-    internal DataProvider Provider
-    {
-      get { return provider; }
-    }
-
     public Table<TEntity> GetTable<TEntity>() where TEntity : class
     {
       object table;
       if (!tables.TryGetValue(typeof(TEntity), out table))
         tables[typeof(TEntity)] = table = new Table<TEntity>(this);
       return (Table<TEntity>)table;
-    }
-
-    // The SQL text the provider makes for a query on this context's tables.
-    public string GetQueryText(IQueryable query)
-    {
-      if (provider == null)
-        throw new InvalidOperationException("The data context names no provider (ProviderAttribute).");
-      return provider.GetQueryText(query.Expression);
     }
 
     public void Dispose()
@@ -112,7 +99,7 @@ namespace Devart.Data.Linq
 
     object IQueryProvider.Execute(Expression expression)
     {
-      throw new NotSupportedException("Queries are translated (DataContext.GetQueryText); running them needs the database.");
+      throw new NotSupportedException("Running a query needs the provider's query translator, which this runtime does not hold.");
     }
 
     TResult IQueryProvider.Execute<TResult>(Expression expression)

@@ -160,11 +160,6 @@ namespace Devart.Data.Linq
       return new SqlFormatter(DataSourceInfo);
     }
 
-    internal string GetQueryText(Expression query)
-    {
-      throw new NotSupportedException("Query translation runs in the engine's query translator.");
-    }
-
     public void Dispose()
     {
       if (conManager != null)

@@ -21,23 +21,6 @@ namespace Devart.Data.Linq.Mapping
     public string TableName { get; private set; }
     public Type RowType { get; private set; }
     public IList<MetaDataMember> DataMembers { get { return members; } }
-
-    // The mapping of an entity class read from its attributes (TableAttribute, ColumnAttribute, AssociationAttribute).
-    public static MetaTable FromType(Type rowType)
-    {
-      TableAttribute table = (TableAttribute)Attribute.GetCustomAttribute(rowType, typeof(TableAttribute), true);
-      MetaTable metaTable = new MetaTable(table != null && !string.IsNullOrEmpty(table.Name) ? table.Name : rowType.Name, rowType);
-      foreach (PropertyInfo property in rowType.GetProperties())
-      {
-        ColumnAttribute column = (ColumnAttribute)Attribute.GetCustomAttribute(property, typeof(ColumnAttribute));
-        AssociationAttribute association = (AssociationAttribute)Attribute.GetCustomAttribute(property, typeof(AssociationAttribute));
-        if (column != null)
-          metaTable.members.Add(new MetaDataMember(metaTable, property, column));
-        else if (association != null)
-          metaTable.members.Add(new MetaDataMember(metaTable, property, association));
-      }
-      return metaTable;
-    }
   }
 
   // A mapped member: a column or an association end.
