@@ -37,8 +37,7 @@ namespace Devart.Data.QuickBooks.Design
 		{
       if( disposing && components != null )
 				components.Dispose();
-      // This calls base.Dispose, not base.ReleaseResources.
-      base.Dispose( disposing );
+      base.ReleaseResources( disposing );
 		}
 
     protected override IDbDataAdapter CreateDataAdapter()

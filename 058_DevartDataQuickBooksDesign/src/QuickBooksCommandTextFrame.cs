@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Devart.Common;
 using Devart.Common.Design;
 using Devart.Data.SqlShim;
-using Devart.Data.SqlShim.Design;
 
 namespace Devart.Data.QuickBooks.Design
 {

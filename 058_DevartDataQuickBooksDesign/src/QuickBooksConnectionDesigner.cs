@@ -42,7 +42,7 @@ namespace Devart.Data.QuickBooks.Design
       // A retCode of 0 means no licensing notice is shown. Any non-zero code picks a message in
       // MessageDisplay.ShowMessage, and codes it does not list fall to the default message.
       string sUserName, sPassword;
-      int retCode = Common.Vs.Client.GetUserInfo(out sUserName, out sPassword);
+      int retCode = Devart.Common.Vs.Client.GetUserInfo(out sUserName, out sPassword);
       if (retCode != 0)
       {
         // If IUIService is not available, GetService returns null and the next line throws

@@ -4,7 +4,6 @@ using System.Windows.Forms.Design;
 using Devart.Common.Design;
 using Devart.Common;
 using Devart.Data.SqlShim;
-using Devart.Data.SqlShim.Design;
 
 namespace Devart.Data.QuickBooks.Design
 {

@@ -43,9 +43,9 @@ namespace Devart.Data.QuickBooks.Design
       string tokenSecret = null;
       string consumerKey = sandbox ? SandboxConsumerKey : ConsumerKey;
       string consumerSecret = sandbox ? SandboxConsumerSecret : ConsumerSecret;
-      // token and tokenSecret are filled in through ref. If the helper left token null, the
-      // StringBuilder sizing below would throw.
-      OAuth1Helper.GetRequestToken(RequestTokenUrl, callbackUrl, consumerKey, consumerSecret, ProductName, ref token, ref tokenSecret);
+      // token and tokenSecret are filled in through out; the helper throws when the server gives
+      // none.
+      OAuth1Helper.GetRequestToken(RequestTokenUrl, callbackUrl, consumerKey, consumerSecret, ProductName, out token, out tokenSecret);
 
       // The keys "Token" and "TokenSecret" must match the lookups in GetConnectionString. A
       // missing key there throws KeyNotFoundException.
@@ -110,7 +110,7 @@ namespace Devart.Data.QuickBooks.Design
       string accessToken = null;
       string accessTokenSecret = null;
       // The access token request is signed with the request token secret saved in step one.
-      OAuth1Helper.GetAccessToken(AccessTokenUrl, consumerKey, consumerSecret, verifier, token, requestTokenSecret, ProductName, ref accessToken, ref accessTokenSecret);
+      OAuth1Helper.GetAccessToken(AccessTokenUrl, consumerKey, consumerSecret, verifier, token, requestTokenSecret, ProductName, out accessToken, out accessTokenSecret);
 
       // realmId becomes CompanyId. If the callback had no realmId, CompanyId is left null.
       return new QuickBooksConnectionStringBuilder()

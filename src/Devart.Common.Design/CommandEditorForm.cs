@@ -7,7 +7,8 @@ using System.Windows.Forms;
 namespace Devart.Common.Design
 {
     // The command editor: the text and type of one command and its parameters; Execute runs it through the provider's
-    // adapter and shows the rows. The text and type go into the command on OK; the parameters are edited in place.
+    // adapter (RunCommand) and shows the rows. The text and type go into the command on OK; the parameters are edited in
+    // place.
     public abstract class CommandEditorForm : Form
     {
         protected TabControl tabControl;
@@ -27,19 +28,42 @@ namespace Devart.Common.Design
             BuildControls();
         }
 
-        protected abstract IDbDataAdapter CreateAdapter();
+        protected abstract IDbDataAdapter CreateDataAdapter();
 
         protected abstract void CreateFrames();
 
-        protected abstract void DescribeStoredProc(IDbCommand command);
+        protected abstract void DeriveCommandParameters(IDbCommand command);
+
+        protected virtual void RunCommand(IDbDataAdapter adapter, string commandText, object parameter)
+        {
+            new CommandExecutor(adapter, commandText, parameter).Execute();
+        }
+
+        // Dispose goes through here, so a provider's form frees its own resources first.
+        protected virtual void ReleaseResources(bool disposing)
+        {
+            base.Dispose(disposing);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            ReleaseResources(disposing);
+        }
 
         public void Edit(IDbCommand command, IServiceProvider services)
         {
             this.services = services;
             localCommand = command;
+            commandTextFrame.Connection = command.Connection;
             commandTextFrame.CommandText = command.CommandText;
             commandTextFrame.CommandType = command.CommandType;
             parametersFrame.Command = command;
+        }
+
+        // The characters that start a parameter name in the command text (the command designer's).
+        internal char[] ParameterMarkers
+        {
+            set { parametersFrame.Markers = value; }
         }
 
         // The text and type go into the command; a stored procedure without parameters gets them from the server.
@@ -48,7 +72,7 @@ namespace Devart.Common.Design
             localCommand.CommandText = commandTextFrame.CommandText;
             localCommand.CommandType = commandTextFrame.CommandType;
             if (localCommand.CommandType == CommandType.StoredProcedure && localCommand.Parameters.Count == 0)
-                DescribeStoredProc(localCommand);
+                DeriveCommandParameters(localCommand);
             parametersFrame.SyncWithText(localCommand.CommandText);
         }
 
@@ -60,9 +84,7 @@ namespace Devart.Common.Design
             {
                 ApplyText();
                 SqlParser.Check(localCommand);
-                DataSet rows = new DataSet();
-                CreateAdapter().Fill(rows);
-                DesignDialogs.ShowRows(services, rows.Tables.Count > 0 ? rows.Tables[0] : new DataTable(), "Command Result");
+                RunCommand(CreateDataAdapter(), localCommand.CommandText, services);
             }
             catch (Exception ex)
             {
@@ -145,6 +167,30 @@ namespace Devart.Common.Design
             ShowInTaskbar = false;
             tabControl.ResumeLayout(false);
             ResumeLayout(false);
+        }
+    }
+
+    // Runs a command's text through the provider's adapter and shows the rows it returns (parameter: the host's
+    // services, which show them).
+    public class CommandExecutor
+    {
+        private readonly IDbDataAdapter adapter;
+        private readonly string commandText;
+        private readonly IServiceProvider services;
+
+        public CommandExecutor(IDbDataAdapter adapter, string commandText, object parameter)
+        {
+            this.adapter = adapter;
+            this.commandText = commandText;
+            services = parameter as IServiceProvider;
+        }
+
+        public void Execute()
+        {
+            adapter.SelectCommand.CommandText = commandText;
+            DataSet rows = new DataSet();
+            adapter.Fill(rows);
+            DesignDialogs.ShowRows(services, rows.Tables.Count > 0 ? rows.Tables[0] : new DataTable(), "Command Result");
         }
     }
 }

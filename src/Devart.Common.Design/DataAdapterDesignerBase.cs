@@ -18,14 +18,38 @@ namespace Devart.Common.Design
         {
         }
 
-        protected abstract Form CreateDataAdapterEditorForm();
+        // The provider's adapter editor (a designer names it by one of the two).
+        protected virtual Form CreateDataAdapterEditorForm()
+        {
+            return CreateEditorForm();
+        }
+
+        protected virtual Form CreateEditorForm()
+        {
+            return null;
+        }
+
+        // Whether the editor generates the commands through the designer's command builder (else through the editor
+        // form's own).
+        protected virtual bool IsCommandBuilderEnabled
+        {
+            get { return true; }
+        }
 
         protected abstract object CreateCommandBuilder(object dataAdapter);
 
         protected abstract IDbCommand CreateCommand();
 
         // The host's Data Source Wizard helper type (assembly-qualified); this host has no such wizard.
-        protected abstract string DswHelperServiceFullName { get; }
+        protected virtual string DswHelperServiceFullName
+        {
+            get { return GetDswHelperServiceName; }
+        }
+
+        protected virtual string GetDswHelperServiceName
+        {
+            get { return null; }
+        }
 
         public override void Initialize(IComponent component)
         {
@@ -54,7 +78,8 @@ namespace Devart.Common.Design
             IDbDataAdapter adapter = (IDbDataAdapter)Component;
             using (DataAdapterEditorForm form = (DataAdapterEditorForm)CreateDataAdapterEditorForm())
             {
-                form.CommandBuilder = (DbCommandBuilder)CreateCommandBuilder(form.LocalDataAdapter);
+                if (IsCommandBuilderEnabled)
+                    form.CommandBuilder = (DbCommandBuilder)CreateCommandBuilder(form.LocalDataAdapter);
                 form.Edit(adapter, Component.Site == null ? null : Component.Site.Container, Component.Site);
                 if (DesignDialogs.Show(Component.Site, form) != DialogResult.OK)
                     return false;

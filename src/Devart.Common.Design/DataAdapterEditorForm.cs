@@ -51,6 +51,13 @@ namespace Devart.Common.Design
         {
         }
 
+        // Edits the commands of a data table's own adapter.
+        protected DataAdapterEditorForm(DbDataTable dbDataTable) : this(false, null)
+        {
+            if (dbDataTable.DataAdapter != null)
+                Edit(dbDataTable.DataAdapter, null, null);
+        }
+
         private DataAdapterEditorForm(bool showSource, DbProviderFactory factory)
         {
             this.showSource = showSource;
@@ -58,7 +65,7 @@ namespace Devart.Common.Design
             CreateFrames();
             BuildControls();
             localDataAdapter = CreateDataAdapter();
-            localDataAdapter.SelectCommand = CreateCommandComponent("SelectCommand");
+            localDataAdapter.SelectCommand = CreateCommand(null);
             if (factory != null)
             {
                 commandBuilder = factory.CreateCommandBuilder();
@@ -93,9 +100,38 @@ namespace Devart.Common.Design
             return providerFactory.CreateDataAdapter();
         }
 
-        protected virtual IDbCommand CreateCommandComponent(string commandNameSuffix)
+        protected virtual IDbCommand CreateCommand(string commandText)
         {
-            return providerFactory.CreateCommand();
+            IDbCommand command = providerFactory.CreateCommand();
+            command.CommandText = commandText;
+            return command;
+        }
+
+        // Called with each command the editor writes into the edited adapter.
+        protected virtual void ApplyCommand(IDbCommand command)
+        {
+        }
+
+        // Whether the rows of the select command can be previewed (value: whether there is one to preview).
+        protected virtual bool SupportsPreview(bool value)
+        {
+            return value;
+        }
+
+        // Whether the select command's text may be written by hand (else it is the chosen table's SELECT).
+        protected virtual bool AllowsCustomQuery
+        {
+            get { return true; }
+        }
+
+        protected virtual bool AllowsParameterEdit
+        {
+            get { return true; }
+        }
+
+        protected virtual bool AllowsTableSelection
+        {
+            get { return true; }
         }
 
         protected virtual void DescribeStoredProc(IDbCommand command)
@@ -114,7 +150,7 @@ namespace Devart.Common.Design
         }
 
         // Quotes each part of a qualified name as the command builder does.
-        protected virtual string QuoteIfNeeded(string name)
+        protected virtual string QuoteIdentifier(string name)
         {
             if (commandBuilder == null)
                 return name;
@@ -126,8 +162,7 @@ namespace Devart.Common.Design
 
         protected virtual void LoadTableNames(IDbConnection connection, IList list)
         {
-            foreach (object name in SqlParser.GetTableNames((DbConnection)connection))
-                list.Add(name);
+            selectCommandTextFrame.LoadNames(connection, list, false);
         }
 
         // Takes the edited adapter's commands into the local adapter.
@@ -150,7 +185,7 @@ namespace Devart.Common.Design
         {
             if (command == null)
                 return null;
-            IDbCommand copy = CreateCommandComponent(name);
+            IDbCommand copy = CreateCommand(command.CommandText);
             DesignDialogs.CopyCommand(command, copy);
             return copy;
         }
@@ -162,6 +197,9 @@ namespace Devart.Common.Design
             adapter.InsertCommand = Apply(localDataAdapter.InsertCommand, adapter.InsertCommand, createCommand);
             adapter.UpdateCommand = Apply(localDataAdapter.UpdateCommand, adapter.UpdateCommand, createCommand);
             adapter.DeleteCommand = Apply(localDataAdapter.DeleteCommand, adapter.DeleteCommand, createCommand);
+            foreach (IDbCommand command in new[] { adapter.SelectCommand, adapter.InsertCommand, adapter.UpdateCommand, adapter.DeleteCommand })
+                if (command != null)
+                    ApplyCommand(command);
         }
 
         private static IDbCommand Apply(IDbCommand source, IDbCommand target, Func<IDbCommand> createCommand)
@@ -194,6 +232,7 @@ namespace Devart.Common.Design
                 cbConnection.SelectedItem = current;
                 txtConnectionString.Text = select.Connection.ConnectionString;
             }
+            selectCommandTextFrame.Connection = select.Connection;
             selectCommandTextFrame.CommandText = select.CommandText;
             selectCommandTextFrame.CommandType = select.CommandType;
             selectParametersFrame.Command = select;
@@ -201,6 +240,10 @@ namespace Devart.Common.Design
 
         protected virtual void Init()
         {
+            selectCommandTextFrame.Enabled = AllowsCustomQuery;
+            selectParametersFrame.Enabled = AllowsParameterEdit;
+            cbTableName.Enabled = AllowsTableSelection;
+            btPreview.Enabled = SupportsPreview(!string.IsNullOrEmpty(localDataAdapter.SelectCommand.CommandText));
             LoadTables();
         }
 
@@ -291,11 +334,12 @@ namespace Devart.Common.Design
             if (cbTableName.SelectedItem == null)
                 return;
             selectCommandTextFrame.CommandType = CommandType.Text;
-            selectCommandTextFrame.CommandText = "SELECT * FROM " + QuoteIfNeeded((string)cbTableName.SelectedItem);
+            selectCommandTextFrame.CommandText = "SELECT * FROM " + QuoteIdentifier((string)cbTableName.SelectedItem);
             localDataAdapter.InsertCommand = null;
             localDataAdapter.UpdateCommand = null;
             localDataAdapter.DeleteCommand = null;
             ApplySelect();
+            btPreview.Enabled = SupportsPreview(true);
             LoadFields();
         }
 
@@ -305,6 +349,7 @@ namespace Devart.Common.Design
             if (item == null || item.Connection == localDataAdapter.SelectCommand.Connection)
                 return;
             localDataAdapter.SelectCommand.Connection = item.Connection;
+            selectCommandTextFrame.Connection = item.Connection;
             LoadTables();
         }
 

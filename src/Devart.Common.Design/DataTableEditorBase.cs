@@ -62,9 +62,9 @@ namespace Devart.Data.Design
             return box;
         }
 
-        protected override string QuoteIfNeeded(string name)
+        protected override string QuoteIdentifier(string name)
         {
-            return chkQuoteNames.Checked ? base.QuoteIfNeeded(name) : name;
+            return chkQuoteNames.Checked ? base.QuoteIdentifier(name) : name;
         }
 
         protected override void OnOK(object sender, EventArgs e)
@@ -81,7 +81,7 @@ namespace Devart.Data.Design
 
         private IDbCommand CreateTableCommand()
         {
-            return CreateCommandComponent("");
+            return CreateCommand(null);
         }
 
         // The table's command properties seen as an adapter's.

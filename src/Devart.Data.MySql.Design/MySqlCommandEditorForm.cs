@@ -11,7 +11,7 @@ namespace Devart.Data.MySql.Design
             InitializeComponent();
         }
 
-        protected override IDbDataAdapter CreateAdapter()
+        protected override IDbDataAdapter CreateDataAdapter()
         {
             return new MySqlDataAdapter((MySqlCommand)localCommand);
         }
@@ -22,7 +22,7 @@ namespace Devart.Data.MySql.Design
             parametersFrame = new ParametersFrame();
         }
 
-        protected override void DescribeStoredProc(IDbCommand command)
+        protected override void DeriveCommandParameters(IDbCommand command)
         {
             MySqlCommandBuilder.DeriveParameters((MySqlCommand)command);
         }

@@ -15,5 +15,10 @@ namespace Devart.Data.MySql.Design
         {
             get { return "Devart.Data.MySql"; }
         }
+
+        public override string ProviderAssemblyName
+        {
+            get { return "Devart.Data.MySql"; }
+        }
     }
 }

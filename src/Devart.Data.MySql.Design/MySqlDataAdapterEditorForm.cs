@@ -24,7 +24,7 @@ namespace Devart.Data.MySql.Design
             return new MySqlDataAdapter();
         }
 
-        protected override IDbCommand CreateCommandComponent(string commandNameSuffix)
+        protected override IDbCommand CreateCommand(string commandText)
         {
             return new MySqlCommand();
         }
@@ -39,7 +39,7 @@ namespace Devart.Data.MySql.Design
             return new MySqlCommandEditorForm();
         }
 
-        protected override string QuoteIfNeeded(string name)
+        protected override string QuoteIdentifier(string name)
         {
             return MySqlUtils.QuoteIfNeed(name);
         }

@@ -33,6 +33,12 @@ namespace Devart.Common
 
         internal abstract ConnectionFactoryBase ConnectionFactory { get; }
 
+        // The component name of the connection in a designer.
+        public string Name
+        {
+            get { return Site == null ? null : Site.Name; }
+        }
+
         // Raised before a transaction of this connection commits or rolls back.
         public event TransactionStateChangingEventHandler TransactionStateChanging;
 

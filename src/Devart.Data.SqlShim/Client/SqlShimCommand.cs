@@ -306,8 +306,10 @@ namespace Devart.Data
 			table.Columns.Add("DataType", typeof(Type));
 			table.Columns.Add("AllowDBNull", typeof(bool));
 			table.Columns.Add("IsKey", typeof(bool));
+			// The services give no column sizes (the adapters' key-info schema reads the column).
+			table.Columns.Add("ColumnSize", typeof(int));
 			for (int i = 0; i < FieldCount; i++)
-				table.Rows.Add(GetName(i), i, GetFieldType(i), true, GetName(i) == "Id");
+				table.Rows.Add(GetName(i), i, GetFieldType(i), true, GetName(i) == "Id", -1);
 			return table;
 		}
 

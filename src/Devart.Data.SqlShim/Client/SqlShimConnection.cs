@@ -114,6 +114,23 @@ namespace Devart.Data
 			return command;
 		}
 
+		// The "Tables" collection: the names (column Name) of the service's tables, from INFORMATION_SCHEMA.TABLES.
+		public override DataTable GetSchema(string collectionName)
+		{
+			if (!string.Equals(collectionName, "Tables", StringComparison.OrdinalIgnoreCase))
+				return base.GetSchema(collectionName);
+			DataTable tables = new DataTable("Tables");
+			tables.Columns.Add("Name", typeof(string));
+			using (DbCommand command = CreateDbCommand())
+			{
+				command.CommandText = "SELECT TABLE_NAME FROM INFORMATION_SCHEMA.TABLES ORDER BY TABLE_NAME";
+				using (DbDataReader reader = command.ExecuteReader())
+					while (reader.Read())
+						tables.Rows.Add(reader.GetString(0));
+			}
+			return tables;
+		}
+
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)

@@ -11,6 +11,9 @@ namespace Devart.Common
 {
 	internal static class Utils
 	{
+		// Set by the design-time designers when a component is opened in a designer.
+		internal static bool DesignMode;
+
 		internal static Hashtable CreateHashtable(bool ignoreCase)
 		{
 			return ignoreCase ? new Hashtable(StringComparer.OrdinalIgnoreCase) : new Hashtable();

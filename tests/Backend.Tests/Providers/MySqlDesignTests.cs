@@ -24,7 +24,7 @@ namespace Backend.Tests.Providers
         }
 
         // The host's dialog service: shows each dialog without a modal loop and lets the test act as the user.
-        private sealed class UserAtDialogs : IUIService
+        internal sealed class UserAtDialogs : IUIService
         {
             public Func<Form, DialogResult> User;
             public Exception Error;
@@ -52,7 +52,7 @@ namespace Backend.Tests.Providers
         }
 
         // The designer host's part: the container the components are sited in, its dialog and change services.
-        private sealed class DesignHost : Container, IComponentChangeService
+        internal sealed class DesignHost : Container, IComponentChangeService
         {
             public readonly UserAtDialogs Ui = new UserAtDialogs();
             public readonly List<string> Changed = new List<string>();
@@ -88,12 +88,12 @@ namespace Backend.Tests.Providers
             }
         }
 
-        private static T Find<T>(Form form, string name) where T : Control
+        internal static T Find<T>(Form form, string name) where T : Control
         {
             return (T)form.Controls.Find(name, true).Single();
         }
 
-        private static void OnUiThread(Action action)
+        internal static void OnUiThread(Action action)
         {
             Exception failure = null;
             var thread = new Thread(() => { try { action(); } catch (Exception ex) { failure = ex; } });
