@@ -2,6 +2,7 @@
 // folder holds a model file whose custom tool is the generator of its ORM; the tool is created, sited with a
 // plain service provider and run, as Visual Studio runs it when the model is saved.
 // Usage: VsHost [model file]   (without a file: a new EF Core model in a temporary folder)
+//        VsHost --packages     (the providers' packages: product and DDEX object factory, see Packages.cs)
 using System;
 using System.IO;
 using System.Linq;
@@ -16,6 +17,13 @@ namespace VsHost
   {
     public static void Main(string[] args)
     {
+      if (args.Length > 0 && args[0] == "--packages")
+      {
+        foreach (Type package in new[] { typeof(Devart.Data.PostgreSql.Vs.PgSqlDataProviderPackage), typeof(Devart.Data.SQLite.Vs.SQLiteDataProviderPackage) })
+          foreach (string line in PackageHost.Load(package).Lines())
+            Console.WriteLine(line);
+        return;
+      }
       string model = args.Length > 0 ? Path.GetFullPath(args[0]) : null;
       foreach (string line in InProgramDomain(model == null ? (CrossAppDomainDelegate)NewModelAndGenerate : Generate, model))
         Console.WriteLine(line);

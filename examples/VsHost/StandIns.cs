@@ -61,6 +61,7 @@ namespace VsHost
     public readonly HostItemList Children;
     public readonly Dictionary<string, object> Properties = new Dictionary<string, object>();
     public readonly EnvDTE.ProjectItem Object;
+    public int CustomToolRuns;
 
     public HostItem(HostProject project, HostItemList owner, string fullPath)
     {
@@ -76,6 +77,7 @@ namespace VsHost
         .On("get_Properties", a => PropertyBag.Create(Properties))
         .On("get_FileCount", a => (short)1)
         .On("get_FileNames", a => FullPath)
+        .On("get_Object", a => new Automation<VSLangProj.VSProjectItem>().On("RunCustomTool", x => { CustomToolRuns++; return null; }).Object)
         .On("Remove", a => { owner.Items.Remove(this); return null; }).Object;
     }
   }
@@ -129,15 +131,19 @@ namespace VsHost
     }
   }
 
-  // The DTE of a solution with one project selected; the commands it runs are kept in Commands.
+  // The DTE of a solution with one project selected; the commands it runs are kept in Commands, the items selected
+  // in Solution Explorer in Selected.
   public sealed class HostDte
   {
     public readonly List<string> Commands = new List<string>();
+    public readonly List<HostItem> Selected = new List<HostItem>();
     public readonly EnvDTE.DTE Object;
 
     public HostDte(HostProject project)
     {
       Object = new Automation<EnvDTE.DTE>()
+        .On("get_SelectedItems", a => new Automation<EnvDTE.SelectedItems>().On("GetEnumerator", x => Selected
+          .Select(i => new Automation<EnvDTE.SelectedItem>().On("get_ProjectItem", y => i.Object).Object).ToList().GetEnumerator()).Object)
         .On("get_ActiveSolutionProjects", a => new object[] { project.Object })
         .On("get_RegistryRoot", a => @"Software\Microsoft\VisualStudio\17.0")
         .On("get_Version", a => "17.0")

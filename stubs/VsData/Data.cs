@@ -1,11 +1,21 @@
 // Stand-in for Visual Studio's DDEX (Microsoft.VisualStudio.Data, not available here), written from its callers:
 // the bases a data provider derives its Server Explorer objects from.
 using System;
+using System.Linq;
+
+namespace Microsoft.VisualStudio.Data.Core
+{
+  // What Server Explorer calls on the object factory service a provider's package registers.
+  public interface IVsDataProviderObjectFactory
+  {
+    object CreateObject(Type objType);
+  }
+}
 
 namespace Microsoft.VisualStudio.Data
 {
   // Makes the provider's objects of the DDEX kinds Server Explorer asks for (null: the provider has none).
-  public abstract class DataProviderObjectFactory
+  public abstract class DataProviderObjectFactory : Microsoft.VisualStudio.Data.Core.IVsDataProviderObjectFactory
   {
     public abstract object CreateObject(Type objType);
   }
@@ -21,5 +31,68 @@ namespace Microsoft.VisualStudio.Data
   public abstract class DataSourceVersionComparer
   {
     public abstract int Compare(string versionA, string versionB);
+  }
+}
+
+namespace Microsoft.VisualStudio.Data
+{
+  // An open Server Explorer connection of a provider.
+  public class DataConnection
+  {
+  }
+
+  // Converts a data object's identifier between its parts and the one string Server Explorer shows and reads.
+  public abstract class DataObjectIdentifierConverter
+  {
+    public abstract string ConvertToString(string typeName, object[] identifier);
+    public abstract object[] ConvertToArray(string typeName, string identifier);
+  }
+}
+
+namespace Microsoft.VisualStudio.Data.AdoDotNet
+{
+  // The factory of an ADO.NET provider: the provider's own factory makes its objects, this base none.
+  public class AdoDotNetProviderObjectFactory : DataProviderObjectFactory
+  {
+    public override object CreateObject(Type objType)
+    {
+      return null;
+    }
+  }
+
+  // The identifier converter of an ADO.NET provider: the string is split into its parts, each unformatted
+  // (unquoted); the parts are formatted (quoted where needed) and joined with dots, parts left empty skipped.
+  public class AdoDotNetObjectIdentifierConverter : DataObjectIdentifierConverter
+  {
+    public AdoDotNetObjectIdentifierConverter(DataConnection connection)
+    {
+    }
+
+    public override string ConvertToString(string typeName, object[] identifier)
+    {
+      if (identifier == null)
+        return null;
+      return string.Join(".", identifier.Select(part => FormatPart(typeName, part, true)).Where(part => part.Length > 0));
+    }
+
+    public override object[] ConvertToArray(string typeName, string identifier)
+    {
+      return SplitIntoParts(typeName, identifier).Select(part => UnformatPart(typeName, part)).ToArray();
+    }
+
+    protected virtual string[] SplitIntoParts(string typeName, string identifier)
+    {
+      return identifier == null ? new string[0] : identifier.Split('.');
+    }
+
+    protected virtual object UnformatPart(string typeName, string identifierPart)
+    {
+      return identifierPart;
+    }
+
+    protected virtual string FormatPart(string typeName, object identifierPart, bool withQuotes)
+    {
+      return identifierPart == null ? "" : identifierPart.ToString();
+    }
   }
 }

@@ -5,7 +5,7 @@ using Microsoft.VisualStudio.Shell.Interop;
 namespace Devart.Common.Addin
 {
   // What a provider's package adds to Visual Studio beside its DDEX provider, made once per package.
-  internal abstract class SupInts
+  public abstract class SupInts : AddinHelperBase
   {
   }
 }
@@ -14,7 +14,7 @@ namespace Devart.Common.Vs
 {
   // The base of a provider's Visual Studio package: it makes the provider's add-in part when initialized and
   // reports the product (name, details with the edition, version) to the About box of Visual Studio.
-  internal abstract class Package : AsyncPackage, IVsInstalledProduct
+  public abstract class Package : AsyncPackage, IVsInstalledProduct
   {
     protected Devart.Common.Addin.SupInts supInts;
 
@@ -73,13 +73,26 @@ namespace Devart.Common.Vs
 
 namespace Devart.Common
 {
-  internal static class Utils
+  public static class Utils
   {
     // "9.1.151" cut to 2 parts is "9.1".
     public static string TruncateVersion(string version, int parts)
     {
       string[] split = version.Split('.');
       return string.Join(".", split, 0, Math.Min(parts, split.Length));
+    }
+  }
+}
+
+namespace Devart.Common
+{
+  public static class Utility
+  {
+    // Whether the hosting Visual Studio is an Express edition (they run as their own executables: VCSExpress,
+    // VBExpress, VWDExpress, WDExpress).
+    public static bool CheckVsExpress()
+    {
+      return System.Diagnostics.Process.GetCurrentProcess().ProcessName.IndexOf("Express", StringComparison.OrdinalIgnoreCase) >= 0;
     }
   }
 }
