@@ -49,8 +49,92 @@ namespace Microsoft.VisualStudio.Data
   }
 }
 
+namespace Microsoft.VisualStudio.Data
+{
+  // The properties of a connection string, as the provider's connection dialog edits them.
+  public abstract class DataConnectionProperties
+  {
+    public abstract object this[string propertyName] { get; set; }
+
+    // The properties most often set (none unless the provider names them).
+    public virtual string[] GetBasicProperties()
+    {
+      return new string[0];
+    }
+
+    // Whether the properties set suffice to connect.
+    public virtual bool IsComplete
+    {
+      get { return true; }
+    }
+  }
+
+  // Completes the identifiers of data objects Server Explorer gives in part (here: nothing to add).
+  public abstract class DataObjectIdentifierResolver
+  {
+    public virtual object[] ExpandIdentifier(string typeName, object[] partialIdentifier, bool refresh)
+    {
+      return partialIdentifier;
+    }
+
+    protected virtual object[] QuickExpandIdentifier(string typeName, object[] partialIdentifier)
+    {
+      return partialIdentifier;
+    }
+  }
+
+  // What a data source supports (identifier quoting, parameter prefix, ...), by property name.
+  public class DataSourceInformation
+  {
+    private readonly System.Collections.Generic.Dictionary<string, object> properties = new System.Collections.Generic.Dictionary<string, object>();
+
+    public object this[string propertyName]
+    {
+      get { object value; return properties.TryGetValue(propertyName, out value) ? value : null; }
+    }
+
+    protected void AddProperty(string propertyName, object value)
+    {
+      properties[propertyName] = value;
+    }
+  }
+}
+
 namespace Microsoft.VisualStudio.Data.AdoDotNet
 {
+  // The connection properties of an ADO.NET provider: the keywords of its connection string.
+  public class AdoDotNetConnectionProperties : DataConnectionProperties
+  {
+    private readonly System.Data.Common.DbConnectionStringBuilder builder = new System.Data.Common.DbConnectionStringBuilder();
+
+    public AdoDotNetConnectionProperties(string providerName)
+    {
+    }
+
+    public AdoDotNetConnectionProperties(string providerName, string connectionString)
+    {
+      builder.ConnectionString = connectionString;
+    }
+
+    public override object this[string propertyName]
+    {
+      get { object value; return builder.TryGetValue(propertyName, out value) ? value : null; }
+      set { builder[propertyName] = value; }
+    }
+
+    public override string ToString()
+    {
+      return builder.ConnectionString;
+    }
+  }
+
+  public class AdoDotNetDataSourceInformation : DataSourceInformation
+  {
+    public AdoDotNetDataSourceInformation(DataConnection connection)
+    {
+    }
+  }
+
   // The factory of an ADO.NET provider: the provider's own factory makes its objects, this base none.
   public class AdoDotNetProviderObjectFactory : DataProviderObjectFactory
   {

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Backend.Tests")]
+[assembly: InternalsVisibleTo("VsHost")]
