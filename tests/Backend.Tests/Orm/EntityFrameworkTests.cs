@@ -118,8 +118,8 @@ namespace Backend.Tests.Orm
         }
 
         // Job 2: Update Model From Database on a new EF model makes the entities of the tables with their keys,
-        // typed properties and the association of the foreign key, and their storage tables, from SQLite,
-        // PostgreSQL and MariaDB.
+        // typed properties and the association of the foreign key, a link table's many-to-many association,
+        // and their storage tables, from SQLite, PostgreSQL and MariaDB; the model saves and opens again.
         [Theory]
         [InlineData("SQLite")]
         [InlineData("PostgreSQL")]
@@ -133,7 +133,9 @@ namespace Backend.Tests.Orm
             try
             {
                 const string sql = "CREATE TABLE customers (id int PRIMARY KEY, name varchar(50) NOT NULL);" +
-                    "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id), total numeric(10,2))";
+                    "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id), total numeric(10,2));" +
+                    "CREATE TABLE products (id int PRIMARY KEY);" +
+                    "CREATE TABLE order_products (order_id int NOT NULL, product_id int NOT NULL, PRIMARY KEY (order_id, product_id), FOREIGN KEY (order_id) REFERENCES orders(id), FOREIGN KEY (product_id) REFERENCES products(id))";
                 Vendor vendor = pg != null ? pg.NewDatabase(sql) : my != null ? my.NewDatabase(sql.Replace("REFERENCES customers(id), total numeric(10,2)", ", total numeric(10,2), FOREIGN KEY (customer_id) REFERENCES customers(id)")) : NewSQLiteDatabase(dir, sql);
                 string provider = vendor.InvariantName, cs = vendor.Connection.ConnectionString;
                 vendor.Close();
@@ -143,12 +145,15 @@ namespace Backend.Tests.Orm
                     model.Connection.ProviderName = provider;
                     model.Connection.ConnectionString = cs;
                     ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
-                    Assert.Equal(new[] { "customers", "orders" }, model.StorageModel.Entities.Select(t => t.Name).OrderBy(n => n));
+                    Assert.Equal(new[] { "customers", "order_products", "orders", "products" }, model.StorageModel.Entities.Select(t => t.Name).OrderBy(n => n));
                     Class order = model.Classes.Single(c => c.Name.EndsWith("orders", StringComparison.OrdinalIgnoreCase));
                     Assert.Equal(new[] { "id", "customer_id", "total" }, order.Properties.Select(p => p.Name.ToLowerInvariant()));
                     Assert.Equal(new object[] { EntityDataType.Int32, EntityDataType.Int32, EntityDataType.Decimal }, order.Properties.Select(p => p.Type));
                     Assert.True(order.Properties[0].PrimaryKey);
-                    Assert.Single(model.Associations);
+                    // The link table order_products makes no class: it becomes a many-to-many association of orders and products.
+                    Assert.Equal(3, model.Classes.Count);
+                    Association manyToMany = model.Associations.Single(a => a.Parent.Multiplicity == Multiplicity.Many && a.Child.Multiplicity == Multiplicity.Many);
+                    Assert.Equal(2, model.Associations.Count);
                     // The store types are those of the server's manifest.
                     var orders = model.StorageModel.Entities.Single(t => t.Name == "orders");
                     Assert.Equal(pg != null ? new[] { "int4", "int4", "numeric" } : new[] { "int", "int", "decimal" },
@@ -160,9 +165,9 @@ namespace Backend.Tests.Orm
                     Services.GetModelSerializer(model).Save(file);
                     EntityContextModel loaded = (EntityContextModel)CreateDescriptor().CreateContextModel();
                     Services.GetModelSerializer(loaded).Load(file);
-                    Association association = model.Associations.Single(), loadedAssociation = loaded.Associations.Single();
+                    Association association = model.Associations.Single(a => a != manyToMany);
                     Assert.Equal(association.Parent.RelationClass.Name, association.Parent.Name);
-                    Assert.Equal(new[] { association.Parent.Name, association.Child.Name }, new[] { loadedAssociation.Parent.Name, loadedAssociation.Child.Name });
+                    Assert.Equal(model.Associations.Select(a => a.Name + " " + a.Parent.Name + " " + a.Child.Name), loaded.Associations.Select(a => a.Name + " " + a.Parent.Name + " " + a.Child.Name));
                 });
             }
             finally
@@ -266,6 +271,47 @@ namespace Backend.Tests.Orm
             }
         }
 
+        // Job 6: Preview Data on a class of a model imported from SQLite runs the Entity SQL query of its entity set in the program through
+        // Entity Framework 6.4.4 and the EF6 provider of System.Data.SQLite: the grid shows the rows, the SQL page what EF ran.
+        [Fact]
+        public void PreviewDataRunsThroughEF6()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ef6_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                Vendor vendor = NewSQLiteDatabase(dir, "CREATE TABLE Orders (Id int PRIMARY KEY, Note varchar(20) NOT NULL); INSERT INTO Orders VALUES (1, 'first'), (2, 'second')");
+                string cs = vendor.Connection.ConnectionString;
+                vendor.Close();
+                ShellRunner.Run(main =>
+                {
+                    ModelDescriptor descriptor = CreateDescriptor();
+                    EntityContextModel model = (EntityContextModel)descriptor.CreateContextModel();
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = cs;
+                    model.EntityContainerName = "ShopEntities";
+                    model.Namespace = "ShopModel";
+                    model.FullFileName = Path.Combine(dir, "Shop.edml");
+                    ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
+                    PredefinedTemplateDescriptor template = descriptor.GetPredefinedTemplates().First();
+                    model.Settings.Templates.Add(new ModelTemplate(template.Name, TemplateType.Predefined, model) { TemplateText = template.TemplateText });
+                    ModelProjectManager.Current.CreateProject(model.FullFileName, model, false).CreateDiagram("Shop", model.Classes.ToList(), true);
+
+                    model.GetDialogProvider().ShowClassPreviewData(model.Classes.Single());
+                    Control frame = (Control)ServiceManager.Documents.OfType<PreviewDataDocument>().Single().Views[0].Control;
+                    var rows = ((BindingSource)Find<DevExpress.XtraGrid.GridControl>(frame).DataSource).Cast<object>();
+                    Assert.Equal(new[] { "first", "second" }, rows.Select(r => (string)r.GetType().GetProperty("Note").GetValue(r)));
+                    Assert.Contains("FROM [Orders]", Find<TextBox>(frame).Text);
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
         // Job 3: Update Database From Model on a model-first EF model creates the table of a new entity in
         // SQLite, then adds the column of a new property; the table already there stays.
         [Fact]
@@ -359,6 +405,12 @@ namespace Backend.Tests.Orm
                     Class noteText = model.Classes.Single(c => c.Name == "NoteText");
                     Assert.Equal(new[] { "id", "text" }, noteText.Properties.Select(p => p.Name));
                     Assert.Same(model.StorageModel.Entities.Single(t => t.Name == "notes"), ((EntityClass)noteText).ClassMapping.GetDefaultStorageEntity());
+                    // The split model saves and opens again.
+                    Services.GetModelSerializer(model).Save(model.FullFileName);
+                    EntityContextModel loaded = (EntityContextModel)CreateDescriptor().CreateContextModel();
+                    Services.GetModelSerializer(loaded).Load(model.FullFileName);
+                    Assert.Equal(new[] { "id", "text" }, loaded.Classes.Single(c => c.Name == "NoteText").Properties.Select(p => p.Name));
+                    Assert.Equal(model.Associations.Select(a => a.Name), loaded.Associations.Select(a => a.Name));
 
                     Assert.NotNull(actions.AddNewEnumType(false));
                     Assert.Single(model.EnumTypes);
@@ -502,6 +554,11 @@ namespace Backend.Tests.Orm
         private static string AllText(Control control)
         {
             return control.Text + " " + string.Join(" ", control.Controls.Cast<Control>().Select(AllText));
+        }
+
+        private static T Find<T>(Control parent) where T : Control
+        {
+            return parent as T ?? parent.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(c => c != null);
         }
 
         private static void SetText(Form form, string name, string value)

@@ -1531,6 +1531,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
               ((Association)relation).Child.Multiplicity = Multiplicity.Many;
               ((Association)relation).Parent.Multiplicity = Multiplicity.Many;
               relation.AssociationMapping.MapRoles(storageRole1, storageRole2, storageRole3);
+              relation.RefreshNewName();
               this.Model.AddAssociation((Association) relation);
               this.SetDefaultRelationNames((Association) relation);
           }

@@ -122,6 +122,9 @@ namespace EntityDeveloper
       {
         if (showEditor && !DialogProvider.ShowAssociationEditor(association, true))
           return false;
+        // One the caller left unnamed (made without the editor) takes the name of a new association, "Parent_Child".
+        if (string.IsNullOrEmpty(association.Name))
+          association.RefreshNewName();
         if (!Model.Associations.Contains(association))
           Model.AddAssociation(association);
         return true;

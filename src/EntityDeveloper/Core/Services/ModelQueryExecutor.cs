@@ -36,7 +36,21 @@ namespace EntityDeveloper
 
     public string Query { get; set; }
 
-    public QueryType QueryType { get; set; }
+    // Entity Framework runs a text (Entity SQL) query on the context's already open connection and gives its rows
+    // as raw objects; its LINQ queries are data runs.
+    public QueryType QueryType
+    {
+      get { return queryType; }
+      set
+      {
+        queryType = value;
+        ModelDescriptor descriptor = model.GetModelDescriptor();
+        if (descriptor != null && descriptor.OrmDescription == "Entity Framework")
+          ExecutionBehaviour = value == QueryType.Text ? ModelExecutionBehaviour.AlreadyOpenRawTypesOnly : ModelExecutionBehaviour.DataAndSql;
+      }
+    }
+
+    private QueryType queryType;
 
     public ModelExecutionBehaviour ExecutionBehaviour { get; set; }
 
