@@ -6,7 +6,7 @@ using Devart.Common;
 namespace Devart.Data.SQLite
 {
     // The provider's factory; DbProviderFactories finds it by the invariant name Devart.Data.SQLite.
-    public class SQLiteProviderFactory : DbProviderFactory
+    public class SQLiteProviderFactory : DbProviderFactory, IServiceProvider
     {
         public static readonly SQLiteProviderFactory Instance = new SQLiteProviderFactory();
 
@@ -21,6 +21,15 @@ namespace Devart.Data.SQLite
         public override System.Data.Common.DbDataAdapter CreateDataAdapter() { return new SQLiteDataAdapter(); }
         public override DbCommandBuilder CreateCommandBuilder() { return new SQLiteCommandBuilder(); }
         public override DbConnectionStringBuilder CreateConnectionStringBuilder() { return new SQLiteConnectionStringBuilder(); }
+
+        // Entity Framework asks the factory for its provider services: the entity assembly beside this one.
+        object IServiceProvider.GetService(Type serviceType)
+        {
+            if (serviceType == null || serviceType.FullName != "System.Data.Common.DbProviderServices")
+                return null;
+            Type services = Type.GetType("Devart.Data.SQLite.Entity.SQLiteEntityProviderServices, Devart.Data.SQLite.Entity", false);
+            return services == null ? null : services.GetField("Instance").GetValue(null);
+        }
     }
 
     public class SQLiteDataAdapter : Devart.Common.DbDataAdapter

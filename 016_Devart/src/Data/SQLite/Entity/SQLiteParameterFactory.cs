@@ -60,8 +60,10 @@ namespace Devart.Data.SQLite.Entity
 
     protected override DbType GetParameterDbType(DbParameterBase parameter, EdmTypeMapping emptm)
     {
-      // Every parameter gets DbType.DateTime whatever the mapping.
-      return DbType.DateTime;
+      // A DateTimeOffset goes as DbType.DateTime (its SQLiteDateTime value); the others keep their mapping.
+      if (emptm.PrimitiveTypeKind == EdmPrimitiveKind.DateTimeOffset)
+        return DbType.DateTime;
+      return base.GetParameterDbType(parameter, emptm);
     }
 
     /// <summary>

@@ -4,7 +4,7 @@ using System.Data.Entity.Migrations.Model;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using EdmPrimitiveTypeKind = System.Data.Metadata.Edm.PrimitiveTypeKind;
+using EdmPrimitiveTypeKind = System.Data.Entity.Core.Metadata.Edm.PrimitiveTypeKind;
 
 namespace Devart.Common.Entity.Migrations
 {
@@ -12,6 +12,10 @@ namespace Devart.Common.Entity.Migrations
   {
     private object m_cmd;
     private object m_t;
+
+    protected object TargetTables => m_cmd;
+
+    protected object SourceTables => m_t;
 
     /// <summary>
     /// VersionSpecificActions runs here, so the history column flags are fixed before any statement
@@ -853,7 +857,7 @@ namespace Devart.Common.Entity.Migrations
 
     protected string GetContextKeyValue(InsertHistoryOperation sqlOperation)
     {
-      return null;
+      return sqlOperation.ContextKey;
     }
 
     protected virtual MigrationStatement2 GenerateDeleteHistory(DeleteHistoryOperation deleteHistoryOperation)
@@ -868,8 +872,7 @@ namespace Devart.Common.Entity.Migrations
       sb.Append(QuoteIdentifier(column1));
       sb.Append(MigrationConfig.GetSyntax().GetEqualsOperator());
       sb.Append(Literals.StringLiteralFor(deleteHistoryOperation.MigrationId, MigrationIdLength));
-      // With a context key column, the delete also matches a context key literal built from
-      // GetContextKeyValue, which always returns null here.
+      // With a context key column, the delete also matches the operation's context key.
       if (HasContextKeyColumn)
       {
         sb.Append(" AND ");
@@ -885,7 +888,7 @@ namespace Devart.Common.Entity.Migrations
 
     private string GetContextKeyValue(DeleteHistoryOperation sqlOperation)
     {
-      return null;
+      return sqlOperation.ContextKey;
     }
 
     protected string ResolveQualifiedName(string qualifiedName)

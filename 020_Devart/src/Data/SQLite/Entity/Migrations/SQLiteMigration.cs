@@ -10,8 +10,20 @@ namespace Devart.Data.SQLite.Entity.Migrations
   using Devart.Data.SQLite.Entity;
   using Devart.Data.SQLite.Entity.Configuration;
 
-  using EdmPrimitiveTypeKind = System.Data.Metadata.Edm.PrimitiveTypeKind;
+  using EdmPrimitiveTypeKind = System.Data.Entity.Core.Metadata.Edm.PrimitiveTypeKind;
   using PrimitiveTypeKind = Devart.Common.Entity.PrimitiveTypeKind;
+  using Fragment = Devart.Common.Entity.Migrations.MigrationStatement2;
+  using CreateTableFragment = Devart.Common.Entity.Migrations.CreateTableStatement;
+  using AddColumnFragment = Devart.Common.Entity.Migrations.AddColumnStatement;
+  using AlterColumnFragment = Devart.Common.Entity.Migrations.AlterColumnStatement;
+  using RenameTableFragment = Devart.Common.Entity.Migrations.RenameTableStatement;
+  using DropTableFragment = Devart.Common.Entity.Migrations.DropTableStatement;
+  using DropIndexFragment = Devart.Common.Entity.Migrations.DropIndexStatement;
+  using AddPrimaryKeyFragment = Devart.Common.Entity.Migrations.AddPrimaryKeyStatement;
+  using DropPrimaryKeyFragment = Devart.Common.Entity.Migrations.DropPrimaryKeyStatement;
+  using AddForeignKeyFragment = Devart.Common.Entity.Migrations.AddForeignKeyStatement;
+  using Column = Devart.Common.Entity.ColumnDefinition;
+  using ForeignKey = Devart.Common.Entity.ForeignKeyDefinition;
 
   /// <summary>
   /// Facilitates generation of SQL parts.
