@@ -1,8 +1,8 @@
 // Own code: the SQLite Entity Framework (System.Data.Entity) provider entry; SQLiteProviderFactory hands it out as
 // the DbProviderServices of the invariant name Devart.Data.SQLite. Commands are written by SQLiteSqlGenerator with
 // the parameter factory and literal formatter part 016's SQLiteProviderBootstrap chain gives for the connection.
-// Creating the database creates the model's tables in the file; deleting it drops every table of the file, as
-// part 016's database cleaner does (sqlite_sequence is SQLite's own).
+// Creating the database creates the model's tables in the file (DDL by part 016's SQLiteMigrationSqlGenerator);
+// deleting it drops every table of the file, as part 016's database cleaner does (sqlite_sequence is SQLite's own).
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -155,47 +155,48 @@ namespace Devart.Data.SQLite.Entity
             return string.IsNullOrEmpty(table) ? set.Name : table;
         }
 
-        // CREATE TABLE of each entity set: a single integer identity key is the table's INTEGER PRIMARY KEY
-        // AUTOINCREMENT; the foreign keys of the associations go into the dependent table.
+        // The CREATE TABLE of each entity set, written by part 016's SQLiteMigrationSqlGenerator: a single integer
+        // identity key is the table's INTEGER PRIMARY KEY AUTOINCREMENT; the foreign keys of the associations go
+        // into the dependent table.
         private static List<string> CreateTables(StoreItemCollection items)
         {
             List<AssociationSet> associations = items.GetItems<EntityContainer>().SelectMany(c => c.BaseEntitySets.OfType<AssociationSet>()).ToList();
-            var script = new List<string>();
+            var generator = new SQLiteMigrationSqlGenerator(SQLiteConnectionSettingsCache.Instance.GetSettings(null));
             foreach (EntitySet set in Tables(items))
             {
                 EntityType type = set.ElementType;
                 EdmMember[] keys = type.KeyMembers.ToArray();
                 bool identityKey = keys.Length == 1 && IsIdentity(keys[0]) && IsInteger(keys[0].TypeUsage);
-                var lines = new List<string>();
+                TableDefinition table = SQLiteDdlFactory.Instance.CreateTableDefinition();
+                table.FullName = SQLiteSqlGenerator.Quote(Name(set));
                 foreach (EdmProperty property in type.Properties)
                 {
-                    string line = SQLiteSqlGenerator.Quote(property.Name) + " " + StoreType(property.TypeUsage);
-                    if (identityKey && property == keys[0])
-                        line = SQLiteSqlGenerator.Quote(property.Name) + " INTEGER PRIMARY KEY AUTOINCREMENT";
-                    else if (!property.Nullable)
-                        line += " NOT NULL";
-                    lines.Add(line);
+                    ColumnDefinition column = SQLiteDdlFactory.Instance.CreateColumnDefinition();
+                    column.Name = SQLiteSqlGenerator.Quote(property.Name);
+                    column.IsIdentity = identityKey && property == keys[0];
+                    column.DataType = column.IsIdentity ? "INTEGER" : StoreType(property.TypeUsage);
+                    column.IsNullable = property.Nullable;
+                    table.Columns.Add(column);
                 }
                 if (!identityKey)
-                    lines.Add("PRIMARY KEY (" + string.Join(", ", keys.Select(k => SQLiteSqlGenerator.Quote(k.Name))) + ")");
+                    table.PrimaryKeyColumns.AddRange(keys.Select(k => SQLiteSqlGenerator.Quote(k.Name)));
                 foreach (AssociationSet association in associations)
                 {
                     ReferentialConstraint constraint = ((AssociationType)association.ElementType).ReferentialConstraints.FirstOrDefault();
-                    if (constraint == null)
+                    if (constraint == null || association.AssociationSetEnds[constraint.ToRole.Name].EntitySet != set)
                         continue;
-                    AssociationSetEnd dependent = association.AssociationSetEnds[constraint.ToRole.Name];
-                    AssociationSetEnd principal = association.AssociationSetEnds[constraint.FromRole.Name];
-                    if (dependent.EntitySet != set)
-                        continue;
-                    string line = "FOREIGN KEY (" + string.Join(", ", constraint.ToProperties.Select(p => SQLiteSqlGenerator.Quote(p.Name))) + ") REFERENCES "
-                        + SQLiteSqlGenerator.Quote(Name(principal.EntitySet)) + " (" + string.Join(", ", constraint.FromProperties.Select(p => SQLiteSqlGenerator.Quote(p.Name))) + ")";
-                    if (constraint.FromRole.DeleteBehavior == OperationAction.Cascade)
-                        line += " ON DELETE CASCADE";
-                    lines.Add(line);
+                    var key = new ForeignKey
+                    {
+                        PrimaryTable = SQLiteSqlGenerator.Quote(Name(association.AssociationSetEnds[constraint.FromRole.Name].EntitySet)),
+                        ActionDelete = constraint.FromRole.DeleteBehavior == OperationAction.Cascade ? ForeignKeyAction.Cascade : ForeignKeyAction.NoAction
+                    };
+                    key.Columns.AddRange(constraint.ToProperties.Select(p => SQLiteSqlGenerator.Quote(p.Name)));
+                    key.PrimaryKeyColumns.AddRange(constraint.FromProperties.Select(p => SQLiteSqlGenerator.Quote(p.Name)));
+                    table.ForeignKeys.Add(key);
                 }
-                script.Add("CREATE TABLE " + SQLiteSqlGenerator.Quote(Name(set)) + " (\n  " + string.Join(",\n  ", lines) + "\n)");
+                generator.CreateTable(new CreateTableOperation(table));
             }
-            return script;
+            return generator.Commands;
         }
 
         private static bool IsIdentity(EdmMember member)
