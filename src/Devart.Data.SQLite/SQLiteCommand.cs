@@ -88,6 +88,24 @@ namespace Devart.Data.SQLite
             : base(inner, connection, behavior)
         {
         }
+
+        // Reads a column by its name, converting the stored value to the type asked for.
+        public string GetString(string name) { return Convert.ToString(GetValue(GetOrdinal(name)), System.Globalization.CultureInfo.InvariantCulture); }
+        public int GetInt32(string name) { return Convert.ToInt32(GetValue(GetOrdinal(name)), System.Globalization.CultureInfo.InvariantCulture); }
+        public bool GetBoolean(string name) { return Convert.ToBoolean(GetValue(GetOrdinal(name)), System.Globalization.CultureInfo.InvariantCulture); }
+        public object GetValue(string name) { return GetValue(GetOrdinal(name)); }
+        public bool IsDBNull(string name) { return IsDBNull(GetOrdinal(name)); }
+
+        // Times and offsets are stored as text.
+        public TimeSpan GetTimeSpan(int ordinal)
+        {
+            return TimeSpan.Parse(GetString(ordinal), System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        public DateTimeOffset GetDateTimeOffset(int ordinal)
+        {
+            return DateTimeOffset.Parse(GetString(ordinal), System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 
     public enum SQLiteType

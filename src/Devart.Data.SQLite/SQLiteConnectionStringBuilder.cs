@@ -31,7 +31,7 @@ namespace Devart.Data.SQLite
         static SQLiteConnectionStringBuilder()
         {
             foreach (string name in new[] { "Data Source", "FailIfMissing", "Read Only", "Pooling", "Max Pool Size", "Default Command Timeout",
-                "Foreign Key Constraints", "Journal Mode", "Synchronous", "Cache Size", "Page Size", "BinaryGUID", "DateTime Format" })
+                "Foreign Key Constraints", "Journal Mode", "Synchronous", "Cache Size", "Page Size", "BinaryGUID", "DateTime Format", "Version", "License Key" })
                 keywords[name] = name;
             keywords["DataSource"] = keywords["Database"] = "Data Source";
             keywords["ReadOnly"] = "Read Only";
@@ -97,6 +97,8 @@ namespace Devart.Data.SQLite
         [Category("Initialization")]
         public int PageSize { get { return GetInt("Page Size", 0); } set { this["Page Size"] = value; } }
         [Category("Initialization")]
+        public string LicenseKey { get { return GetString("License Key", ""); } set { this["License Key"] = value; } }
+
         public bool BinaryGUID { get { return GetBool("BinaryGUID", true); } set { this["BinaryGUID"] = value; } }
 
         [Category("Initialization")]

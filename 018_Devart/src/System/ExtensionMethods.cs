@@ -35,7 +35,7 @@ namespace System
 /// <summary>
   /// Wrapper class for some type functionality that is missing in .Net
   /// </summary>
-  static class TypeExtensions
+  static partial class TypeExtensions
   {
 #region Methods
 

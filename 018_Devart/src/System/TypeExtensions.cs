@@ -3,7 +3,7 @@ using System.Reflection;
 
 namespace System
 {
-  internal static class TypeExtensions
+  internal static partial class TypeExtensions
   {
     /// <summary>
     /// Returns declared constructors filtered by the BindingFlags visibility and instance or static

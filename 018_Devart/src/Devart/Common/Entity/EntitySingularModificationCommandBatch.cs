@@ -15,14 +15,12 @@ namespace Devart.Common.Entity
   internal class EntitySingularModificationCommandBatch : SingularModificationCommandBatch
   {
     private readonly IRelationalCommandBuilderFactory _commandBuilderFactory;
-    public EntitySingularModificationCommandBatch(
-      IRelationalCommandBuilderFactory commandBuilderFactory,
-      ISqlGenerationHelper sqlGenerationHelper,
-      IUpdateSqlGenerator updateSqlGenerator,
-      IRelationalValueBufferFactoryFactory valueBufferFactoryFactory)
-      : base(commandBuilderFactory, sqlGenerationHelper, updateSqlGenerator, valueBufferFactoryFactory)
+    private readonly ISqlGenerationHelper SqlGenerationHelper;
+    public EntitySingularModificationCommandBatch(ModificationCommandBatchFactoryDependencies dependencies)
+      : base(dependencies)
     {
-      _commandBuilderFactory = commandBuilderFactory;
+      _commandBuilderFactory = dependencies.CommandBuilderFactory;
+      SqlGenerationHelper = dependencies.SqlGenerationHelper;
     }
     
     public override bool AddCommand(ModificationCommand modificationCommand)

@@ -1,4 +1,4 @@
-namespace Devart.Common.Entity
+namespace Devart.Common.Entity.Migrations
 {
 	/// <summary>
 	/// Unsupported is the first member, value 0, so a default ForeignKeyAction is Unsupported

@@ -25,6 +25,7 @@ namespace Devart.Common.Entity
 		DateTimeOffset,
 		Geometry,
 		Geography,
+		Date,
 		CollectionType = 1001,
 		Enum = 1002,
 		EnumAsString = 1003,

@@ -43,8 +43,9 @@ namespace Devart.Common.Entity.Design
     /// Entry point taking a connection string; the connection is created, opened and disposed
     /// inside this call.
     /// </summary>
-    DatabaseModel IDatabaseModelFactory.Create(string connectionString, IEnumerable<string> tables, IEnumerable<string> schemas)
+    DatabaseModel IDatabaseModelFactory.Create(string connectionString, DatabaseModelFactoryOptions options)
     {
+      IEnumerable<string> tables = options.Tables, schemas = options.Schemas;
       Check.NotNullOrEmpty(connectionString, "connectionString");
       Check.NotNull(tables, "tables");
       Check.NotNull(schemas, "schemas");
@@ -57,8 +58,9 @@ namespace Devart.Common.Entity.Design
     /// Entry point taking a caller's connection; it is opened only if it was closed, and closed
     /// again afterwards so the caller gets it back in the state it passed in.
     /// </summary>
-    DatabaseModel IDatabaseModelFactory.Create(DbConnection connection, IEnumerable<string> tables, IEnumerable<string> schemas)
+    DatabaseModel IDatabaseModelFactory.Create(DbConnection connection, DatabaseModelFactoryOptions options)
     {
+      IEnumerable<string> tables = options.Tables, schemas = options.Schemas;
       Check.NotNull(connection, "connection");
       Check.NotNull(tables, "tables");
       Check.NotNull(schemas, "schemas");

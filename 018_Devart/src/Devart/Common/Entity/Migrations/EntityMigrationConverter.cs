@@ -11,7 +11,7 @@ using Microsoft.EntityFrameworkCore.Storage;
 
 namespace Devart.Common.Entity.Migrations {
   internal abstract class EntityMigrationConverter {
-    private IRelationalTypeMapper _modelManifest;
+    private IRelationalTypeMappingSource _modelManifest;
     private MutableEntityType _tempEntityType;
     private List<DbAction> _actions;
     private ServerStorage _storage;
@@ -37,7 +37,7 @@ namespace Devart.Common.Entity.Migrations {
 
     protected abstract IdentifierLengthChecker CreateIdentifierLengthChecker();
 
-    internal EntityMigrationConverter(ServerStorage storage, IModel model, IRelationalTypeMapper store, DateTime lastDate) {
+    internal EntityMigrationConverter(ServerStorage storage, IModel model, IRelationalTypeMappingSource store, DateTime lastDate) {
       _model = model;
       _modelManifest = store;
       _storage = storage;
@@ -444,7 +444,7 @@ namespace Devart.Common.Entity.Migrations {
     }
 
     protected virtual string GetStoreType(ColumnModel columnModel, bool isPrimaryKeyColumn, bool isIdentity, string storeType) {
-      return ProviderManifest.GetStoreTypeDefinition(columnModel, isIdentity, storeType);
+      return ProviderManifest.GetStoreTypeDefinition(columnModel, columnModel.Type == PrimitiveTypeKind.Boolean, storeType);
     }
 
     protected static PrimitiveTypeKind ToDevartPrimitiveTypeKind(PrimitiveTypeKind primitiveTypeKind) {

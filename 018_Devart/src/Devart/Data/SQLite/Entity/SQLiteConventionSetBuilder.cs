@@ -1,10 +1,8 @@
 using Microsoft.EntityFrameworkCore.Metadata.Conventions;
-using Microsoft.EntityFrameworkCore.Metadata.Conventions.Internal;
+using Microsoft.EntityFrameworkCore.Metadata.Conventions.Infrastructure;
 
 using Microsoft.EntityFrameworkCore.Storage;
 using Microsoft.EntityFrameworkCore.Storage.Internal;
-using Microsoft.EntityFrameworkCore.Query.ExpressionTranslators.Internal;
-using Microsoft.EntityFrameworkCore.Query.Sql.Internal;
 
 using Devart.Common.Entity;
 
@@ -18,8 +16,8 @@ namespace Devart.Data.SQLite.Entity
     /// <summary>
     /// Initializes a new instance of the SQLiteConventionSetBuilder class.
     /// </summary>
-    public SQLiteConventionSetBuilder(RelationalConventionSetBuilderDependencies dependencies)
-      : base(dependencies)
+    public SQLiteConventionSetBuilder(ProviderConventionSetBuilderDependencies dependencies, RelationalConventionSetBuilderDependencies relationalDependencies)
+      : base(dependencies, relationalDependencies)
     {
     }
 

@@ -15,7 +15,7 @@ namespace Devart.Data.SQLite.Entity
 	/// </summary>
 	internal class SQLiteEntityDmlGenerator : EntityDmlGenerator
 	{
-		public SQLiteEntityDmlGenerator(UpdateSqlGeneratorDependencies dependencies, IRelationalTypeMapper typeMapper) : base(dependencies, typeMapper)
+		public SQLiteEntityDmlGenerator(UpdateSqlGeneratorDependencies dependencies, IRelationalTypeMappingSource typeMapper) : base(dependencies, typeMapper)
 		{
 		}
 		protected override void AppendIdentityWhereCondition(StringBuilder commandStringBuilder, ColumnModification identityColumn)

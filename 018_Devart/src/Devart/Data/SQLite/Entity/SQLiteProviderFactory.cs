@@ -5,7 +5,7 @@ namespace Devart.Data.SQLite.Entity
   /// </summary>
   public enum SQLiteCollation
   {
-    Default,
+    None,
     Binary,
     NoCase,
     RTrim
@@ -13,14 +13,14 @@ namespace Devart.Data.SQLite.Entity
 
   public enum SQLiteTableType
   {
-    Default,
+    None,
     Fts3,
     Fts4
   }
 
   public enum SQLiteFtsTokenizer
   {
-    Default,
+    None,
     Simple,
     Porter
   }

@@ -15,8 +15,8 @@ namespace Devart.Data.SQLite.Entity
   /// </summary>
   internal class SQLiteProviderManifest : BaseProviderManifest
   {
-    public SQLiteProviderManifest(RelationalTypeMapperDependencies dependencies, IEntityOptions options)
-      : base(dependencies, options.Storage)
+    public SQLiteProviderManifest(TypeMappingSourceDependencies dependencies, RelationalTypeMappingSourceDependencies relationalDependencies, IEntityOptions options)
+      : base(dependencies, relationalDependencies, options.Storage)
     {
     }
 

@@ -18,14 +18,14 @@ namespace Devart.Data.SQLite.Entity
       // Query translation and model convention services come from the shared entity layer, except
       // the convention set builder.
       builder
-        .TryAdd<Microsoft.EntityFrameworkCore.Metadata.Conventions.Internal.IConventionSetBuilder, SQLiteConventionSetBuilder>()
-        .TryAdd<Microsoft.EntityFrameworkCore.Query.ExpressionTranslators.IMemberTranslator, Devart.Common.Entity.EntityCompositeMemberTranslator>()
-        .TryAdd<Microsoft.EntityFrameworkCore.Query.ExpressionTranslators.ICompositeMethodCallTranslator, Devart.Common.Entity.EntityCompositeMethodCallTranslator>()
-        .TryAdd<Microsoft.EntityFrameworkCore.Query.Expressions.ISelectExpressionFactory, Devart.Common.Entity.EntitySelectExpressionFactory>();
+        .TryAdd<Microsoft.EntityFrameworkCore.Metadata.Conventions.Infrastructure.IProviderConventionSetBuilder, SQLiteConventionSetBuilder>()
+        .TryAdd<Microsoft.EntityFrameworkCore.Query.IMemberTranslatorProvider, Devart.Common.Entity.EntityCompositeMemberTranslator>()
+        .TryAdd<Microsoft.EntityFrameworkCore.Query.IMethodCallTranslatorProvider, Devart.Common.Entity.EntityCompositeMethodCallTranslator>()
+        .TryAdd<Microsoft.EntityFrameworkCore.Query.ISqlExpressionFactory, Devart.Common.Entity.EntitySelectExpressionFactory>();
 
       // relational
       builder
-        .TryAdd<IRelationalTypeMapper, SQLiteProviderManifest>()
+        .TryAdd<IRelationalTypeMappingSource, SQLiteProviderManifest>()
         .TryAdd<IDatabaseProvider, DatabaseProvider<SQLiteOptionsExtension>>()
         .TryAdd<Microsoft.EntityFrameworkCore.ValueGeneration.IValueGeneratorSelector, Devart.Common.Entity.EntityValueGeneratorSelector>()
         .TryAdd<Microsoft.EntityFrameworkCore.ValueGeneration.IValueGeneratorCache, SQLiteValueGeneratorCache>()
@@ -39,9 +39,9 @@ namespace Devart.Data.SQLite.Entity
         .TryAdd<Microsoft.EntityFrameworkCore.Migrations.IMigrationsSqlGenerator, Devart.Data.SQLite.Entity.Migrations.SQLiteEntityMigrationSqlGenerator>()
         .TryAdd<IRelationalDatabaseCreator, SQLiteEntityScriptGenerator>()
         .TryAdd<Microsoft.EntityFrameworkCore.Migrations.IHistoryRepository, SQLiteHistoryRepository>()
-        .TryAdd<Microsoft.EntityFrameworkCore.Query.Sql.IQuerySqlGeneratorFactory, SQLiteEntitySqlGeneratorFactory>()
-        .TryAdd<Microsoft.EntityFrameworkCore.Infrastructure.ISingletonOptions, Devart.Common.Entity.IEntityOptions>(p => new SQLiteOptions())
-        .TryAddProviderSpecificServices(map => map.TryAddScoped<Devart.Common.Entity.IEntityOptions, SQLiteOptions>());
+        .TryAdd<Microsoft.EntityFrameworkCore.Query.IQuerySqlGeneratorFactory, SQLiteEntitySqlGeneratorFactory>()
+        .TryAdd<Microsoft.EntityFrameworkCore.Infrastructure.ISingletonOptions, Devart.Common.Entity.IEntityOptions>(p => p.GetService<Devart.Common.Entity.IEntityOptions>())
+        .TryAddProviderSpecificServices(map => map.TryAddSingleton<Devart.Common.Entity.IEntityOptions, SQLiteOptions>());
 
       // core
       builder.TryAddCoreServices();

@@ -10,6 +10,7 @@ namespace Devart.Data.SQLite.Entity
 
   using Microsoft.EntityFrameworkCore.Storage;
   using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
+  using ValueConverter = Microsoft.EntityFrameworkCore.Storage.ValueConversion.ValueConverter;
 
   /// <summary>
   /// Primitive mapping whose database-specific type is a provider type code such as the values from
@@ -58,7 +59,7 @@ namespace Devart.Data.SQLite.Entity
     /// </summary>
     protected override PrimitiveTypeMapping CreateChangedInstance(string storeType, int? size)
     {
-      return new SQLiteTypeMapping(StoreType, ClrType, DatabaseSpecificType);
+      return new SQLiteTypeMapping(Parameters.WithStoreTypeAndSize(storeType, size), PrimitiveTypeKind, DatabaseSpecificType);
     }
 
     /// <summary>

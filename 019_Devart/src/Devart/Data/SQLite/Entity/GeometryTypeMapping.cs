@@ -30,7 +30,7 @@ namespace Devart.Data.SQLite.Entity
                   .MakeGenericMethod(typeof(byte[]));
 
         public GeometryTypeMapping(NtsGeometryServices ntsGeometryServices, string storeType)
-            : base(CreateRelationalTypeMappingParameters(storeType), (Devart.Common.Entity.PrimitiveTypeKind)PrimitiveTypeKindEF.Geometry)
+            : base(CreateRelationalTypeMappingParameters(storeType), (Devart.Common.Entity.PrimitiveTypeKind)PrimitiveTypeKindEF.Geometry, 4 /* the BLOB storage class */)
         {
             this.converter
                 = new GeometryValueConverter<T>(
@@ -39,7 +39,7 @@ namespace Devart.Data.SQLite.Entity
         }
 
         protected GeometryTypeMapping(RelationalTypeMappingParameters parameters, ValueConverter<T, byte[]> converter)
-            : base(parameters, (Devart.Common.Entity.PrimitiveTypeKind)PrimitiveTypeKindEF.Geometry)
+            : base(parameters, (Devart.Common.Entity.PrimitiveTypeKind)PrimitiveTypeKindEF.Geometry, 4 /* the BLOB storage class */)
         {
             this.converter = converter;
         }

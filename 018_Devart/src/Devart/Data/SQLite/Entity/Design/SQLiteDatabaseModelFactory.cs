@@ -21,7 +21,7 @@ namespace Devart.Data.SQLite.Entity.Design
     protected override string GetTableSql(DbConnection connection, TableSelectionSet tables)
     {
       string sql =
-        @"select t.name as TABLE_NAME
+        @"select null as TABLE_SCHEMA, t.name as TABLE_NAME
 from sqlite_master t
 where type in ('table')";
 
@@ -173,7 +173,7 @@ from pragma_table_info('" + SqlIdentifierForQuery(table.Name) + @"') f;";
         DatabaseForeignKey foreignKey = table.ForeignKeys.FirstOrDefault(fk => id.Equals(fk.Name));
         if (foreignKey == null)
         {
-          object OnUpdate = ((SQLiteDataReader) reader).IsDBNull("on_update") ? null : ((SQLiteDataReader) reader).GetValue("on_update");
+          object OnUpdate = ((SQLiteDataReader) reader).IsDBNull("on_delete") ? null : ((SQLiteDataReader) reader).GetValue("on_delete");
           foreignKey = AddForeignKey(table, principalTable, id, OnUpdate);
         }
 
@@ -196,7 +196,7 @@ from pragma_table_info('" + SqlIdentifierForQuery(table.Name) + @"') f;";
         // first key column is used.
         if (string.IsNullOrEmpty(principalColumnName))
         {
-          principalColumn = principalTable.Columns.FirstOrDefault(c => c.IsPrimaryKey == true);
+          principalColumn = principalTable.Columns.FirstOrDefault(c => c.IsPrimaryKey() == true);
           if(principalColumn != null)
             principalColumnName = principalColumn.Name;
         }
@@ -244,7 +244,6 @@ from pragma_index_list('" + SqlIdentifierForQuery(table.Name) + @"') i;";
         return;
 
       DatabaseIndex index = AddIndex(table, name, unique);
-      table.Indexes.Add(index);
 
       using (var infoCommand = connection.CreateCommand())
       {

@@ -19,9 +19,10 @@ namespace Devart.Data.SQLite.Entity.Design
     /// </summary>
     public void ConfigureDesignTimeServices(IServiceCollection serviceCollection)
     {
-      serviceCollection.AddSingleton<IRelationalTypeMapper, SQLiteProviderManifest>();
+      serviceCollection.AddSingleton<IRelationalTypeMappingSource, SQLiteProviderManifest>();
       serviceCollection.AddSingleton<IScaffoldingProviderCodeGenerator, SQLiteScaffoldingModelFactory>();
       serviceCollection.AddSingleton<IDatabaseModelFactory, SQLiteDatabaseModelFactory>();
+      serviceCollection.AddSingleton<Microsoft.EntityFrameworkCore.Diagnostics.LoggingDefinitions, SQLiteLoggingDefinitions>();
       serviceCollection.AddSingleton<Microsoft.EntityFrameworkCore.Design.IAnnotationCodeGenerator, AnnotationCodeGenerator>();
       serviceCollection.AddSingleton<IEntityOptions, SQLiteDesignTimeOptions>();
       // The factory builds a fresh SQLiteDesignTimeOptions, a separate instance from the

@@ -2,7 +2,6 @@ using System;
 using Devart.Common;
 using Microsoft.EntityFrameworkCore.Scaffolding;
 using Microsoft.EntityFrameworkCore.Scaffolding.Metadata;
-using Remotion.Linq.Utilities;
 
 namespace Devart.Data.SQLite.Entity.Design
 {

@@ -12,12 +12,12 @@ namespace Devart.Data.SQLite.Entity.Migrations
   {
     private IRelationalCommandBuilderFactory commandFactory;
     private ISqlGenerationHelper sqlGenerator;
-    private IRelationalTypeMapper typeMapper;
+    private IRelationalTypeMappingSource typeMapper;
     /// <summary>
     /// Carries the generator's LastDate from one Generate call to the next, starting at MinValue.
     /// </summary>
     private DateTime _lastDate;
-    public SQLiteEntityMigrationSqlGenerator(IRelationalCommandBuilderFactory commandFactory, ISqlGenerationHelper sqlGenerator, IRelationalTypeMapper typeMapper)
+    public SQLiteEntityMigrationSqlGenerator(IRelationalCommandBuilderFactory commandFactory, ISqlGenerationHelper sqlGenerator, IRelationalTypeMappingSource typeMapper)
     {
       Check.NotNull(commandFactory, "commandFactory");
       Check.NotNull(sqlGenerator, "sqlGenerator");

@@ -12,12 +12,13 @@ using Microsoft.EntityFrameworkCore.ChangeTracking;
 using Devart.Common.Entity;
 using Devart.Common.Entity.Migrations;
 using Devart.Data.SQLite.Entity.Configuration;
+using DbColumn = Devart.Common.Entity.DbColumn;
 
 namespace Devart.Data.SQLite.Entity.Migrations
 {
   internal class SQLiteMigrationConverter : EntityMigrationConverter
   {
-    internal SQLiteMigrationConverter(ServerStorage storage, IModel model, IRelationalTypeMapper typeMapper, DateTime lastDate)
+    internal SQLiteMigrationConverter(ServerStorage storage, IModel model, IRelationalTypeMappingSource typeMapper, DateTime lastDate)
       : base(storage, model, typeMapper, lastDate)
     {
     }

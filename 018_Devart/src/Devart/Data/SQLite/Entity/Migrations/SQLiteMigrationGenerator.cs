@@ -10,7 +10,7 @@ namespace Devart.Data.SQLite.Entity.Migrations
 {
   internal class SQLiteMigrationGenerator : EntityMigrationGenerator
   {
-    internal SQLiteMigrationGenerator(IModel model, IRelationalCommandBuilderFactory commandBuilderFactory, ISqlGenerationHelper sqlGenerationHelper, IRelationalTypeMapper typeMapper, DateTime lastDate)
+    internal SQLiteMigrationGenerator(IModel model, IRelationalCommandBuilderFactory commandBuilderFactory, ISqlGenerationHelper sqlGenerationHelper, IRelationalTypeMappingSource typeMapper, DateTime lastDate)
       : base(model, commandBuilderFactory, sqlGenerationHelper, typeMapper, lastDate)
     {
     }
