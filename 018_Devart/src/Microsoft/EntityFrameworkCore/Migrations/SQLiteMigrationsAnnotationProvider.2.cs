@@ -28,7 +28,7 @@ namespace Microsoft.EntityFrameworkCore.Migrations
           && TypeHelpers.IsIntegerType(property.ClrType)
           && !EntityMetadataExtensions.HasCorrectValueConverter(property))
       {
-        yield return new Annotation("SQLite:Autoincrement", true);
+        yield return new Annotation(Devart.Data.SQLite.Entity.SQLiteAnnotationNames.Autoincrement, true);
       }
     }
   }
