@@ -1,3 +1,5 @@
+// The EF6 and the EF Core SQLite providers both declare Devart.Data.SQLite.Entity.Migrations.SQLiteEntityMigrationSqlGenerator.
+extern alias ef6;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity.Core.Common.CommandTrees;
@@ -13,7 +15,7 @@ using System.Linq;
 using System.Text;
 using Devart.Data.SQLite;
 using Devart.Data.SQLite.Entity;
-using Devart.Data.SQLite.Entity.Migrations;
+using SQLiteEntityMigrationSqlGenerator = ef6::Devart.Data.SQLite.Entity.Migrations.SQLiteEntityMigrationSqlGenerator;
 using Xunit;
 
 namespace Backend.Tests.Entity
