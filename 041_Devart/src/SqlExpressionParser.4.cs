@@ -613,6 +613,7 @@ internal partial class SqlExpressionParser : BaseParser
 		}
 	}
 
+#if SALESFORCE_PARSER_COPIES // left out: ParseAssignment is built from SqlExpressionParser.6.cs (the fuller copy)
 	public void ParseAssignment()
 	{
 		try
@@ -655,6 +656,7 @@ internal partial class SqlExpressionParser : BaseParser
 			CompleteRule();
 		}
 	}
+#endif
 
 	public void ParseTypeName()
 	{

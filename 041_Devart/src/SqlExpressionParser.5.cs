@@ -945,6 +945,7 @@ internal partial class SqlExpressionParser : BaseParser
 		return ;
 	}
 
+#if SALESFORCE_PARSER_COPIES // left out: ParseValueList is built from SqlExpressionParser.6.cs (the fuller copy)
 	/// <summary>
 	/// Each value becomes a ValueList node appended in order. The list is always parenthesized and
 	/// holds at least one value, so "()" fails at ParseValueExpression.
@@ -1019,6 +1020,7 @@ internal partial class SqlExpressionParser : BaseParser
 		}
 		return ;
 	}
+#endif
 
 	/// <summary>
 	/// The QualifierList node is created as soon as token 255 matches, before any identifier is

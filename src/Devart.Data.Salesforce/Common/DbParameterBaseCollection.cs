@@ -10,7 +10,7 @@ namespace Devart.Common
 	{
 		protected abstract Type ItemType { get; }
 
-		protected abstract DbCommandBase Command { get; }
+		protected abstract Devart.Data.SQLite.DbCommandBase Command { get; }
 
 		protected virtual void ValidateType(object value)
 		{

@@ -6,7 +6,7 @@ namespace Devart.Data.SQLite
   [global::System.ComponentModel.DesignTimeVisible(true)]
   [global::System.ComponentModel.Designer("Devart.Data.SQLite.Design.SQLiteConnectionDesigner, Devart.Data.SQLite.Design")]
   [global::System.ComponentModel.TypeConverter("Devart.Common.Design.ParentTypeConverter, Devart.Data.Design")]
-  [global::Devart.Common.ab("SQLiteConnection_Description")]
+  [global::Devart.Common.ResourceKey("SQLiteConnection_Description")]
   [global::System.ComponentModel.ToolboxItem(true)]
   [global::System.ComponentModel.Design.Serialization.DesignerSerializer("Devart.Data.SQLite.Design.SQLiteConnectionSerializer, Devart.Data.SQLite.Design", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
   internal class SQLiteConnection : global::Devart.Common.ProxyConnection, global::System.Data.IDbConnection, global::System.ICloneable

@@ -457,7 +457,7 @@ namespace Devart.Data.SQLite
 		/// <summary>
 		/// Creates the adapter on first use before returning it.
 		/// </summary>
-		internal DbDataAdapter GetDataAdapter()
+		internal Devart.Common.DbDataAdapter GetDataAdapter()
 		{
 			base.CheckDataAdapterCreated();
 			return this.dataAdapter;

@@ -15,7 +15,7 @@ namespace Devart.Data.SQLite
   [TypeConverter("Devart.Common.Design.ParentTypeConverter, Devart.Data.Design")]
   [DesignerSerializer("Devart.Data.SQLite.Design.SQLiteCommandSerializer, Devart.Data.SQLite.Design", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
   [Designer("Devart.Data.SQLite.Design.SQLiteCommandDesigner, Devart.Data.SQLite.Design")]
-  [ab("DbCommand_Description")]
+  [ResourceKey("DbCommand_Description")]
   [ToolboxItem(true)]
   [DesignTimeVisible(true)]
   internal class SQLiteDbCommand : DbCommandBase, ICloneable

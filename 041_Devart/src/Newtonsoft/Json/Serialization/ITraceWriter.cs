@@ -5,7 +5,7 @@ namespace Newtonsoft.Json.Serialization
 {
 	internal interface IContractResolver
 	{
-		ContractInfo ResolveContract(Type type);
+		JsonContract ResolveContract(Type type);
 	}
 
 	/// <summary>

@@ -1,0 +1,62 @@
+// Own code: the bases of the generated SQL parser (SqlExpressionParser) and of its scanner (SqlTokenizer), the
+// keyword tables, the two-part name the parser reads and the parser's prediction DFA, written from their callers.
+using System.Collections.Generic;
+using Antlr.Runtime;
+
+namespace Devart.Data.Internal.Parser
+{
+	internal abstract partial class BaseParser
+	{
+	}
+
+	internal abstract partial class LexerBase : TextScanner
+	{
+		public static LexerTables Tables;
+
+		public virtual int ResolveEscapedChar(int character, List<int> excluded) { return character; }
+		protected abstract int CommentTokenKind { get; }
+		protected abstract int IdentifierTokenKind { get; }
+		protected abstract int StringLiteralKind { get; }
+		protected abstract int ReservedWordKind { get; }
+		protected abstract int NumericLiteralKind { get; }
+		protected virtual int ScanBlockComment() { return ScanSymbol(); }
+		protected virtual int ScanNestedComment() { return CommentTokenKind; }
+		protected virtual int ScanSymbol() { Cursor++; return Text[TokenStart]; }
+		protected virtual int ScanNumber() { SkipDigits(); return NumericLiteralKind; }
+		protected virtual int ScanName() { SkipIdentifier(); return IdentifierTokenKind; }
+		protected virtual int ReadClosingQuote(out char constructedChar) { constructedChar = Text[Cursor++]; return StringLiteralKind; }
+		protected virtual int ScanQuotedString() { return StringLiteralKind; }
+	}
+
+	// A text span of the source: its start and end column and line.
+	internal struct SalesforceConnection2
+	{
+		public SalesforceConnection2(int startColumn, int startLine, int endColumn, int endLine)
+		{
+			StartColumn = startColumn;
+			StartLine = startLine;
+			EndColumn = endColumn;
+			EndLine = endLine;
+		}
+
+		public int StartColumn { get; }
+		public int StartLine { get; }
+		public int EndColumn { get; }
+		public int EndLine { get; }
+	}
+
+	internal sealed partial class LexerTables
+	{
+	}
+
+	// A qualified name as the parser read it, one part after another.
+	internal sealed class NameParts : List<string>
+	{
+	}
+
+	// The prediction DFA of the generated parser; its special transitions take the parser's token stream.
+	internal class xa : DFA
+	{
+		public delegate int ym(xa dfa, int s, ITokenStream input);
+	}
+}

@@ -1,0 +1,115 @@
+// Own code: the connection layer under the internal SQLite classes of the Salesforce cache, written from their
+// callers: SQLiteConnection is a ProxyConnection over a pooled SqliteProviderConnection (a ProviderConnectionBase),
+// which holds the NativeDatabase; its options are the ConnectionOptions2 parsed from the connection string.
+using System;
+using System.Data;
+using System.Data.Common;
+
+namespace Devart.Data
+{
+	internal partial class ConnectionOptions2
+	{
+	}
+}
+
+namespace Devart.Data.SQLite
+{
+	internal sealed partial class NativeDatabase : IDisposable
+	{
+		public void Dispose()
+		{
+		}
+	}
+
+	// The cursor of one executed statement that SQLiteDataReader reads.
+	internal sealed partial class SalesforceConnection2 : IDisposable
+	{
+		public void Dispose()
+		{
+		}
+	}
+
+	internal sealed partial class SQLiteDateTime
+	{
+	}
+
+	internal sealed partial class SQLiteText
+	{
+	}
+}
+
+namespace Devart.Common
+{
+	internal abstract partial class ProviderConnectionBase : IDisposable
+	{
+		public void Dispose()
+		{
+			Dispose(true);
+		}
+
+		protected virtual void Dispose(bool disposing)
+		{
+		}
+
+		protected virtual void OnOpen() { }
+		public abstract DbTransaction BeginDbTransaction(System.Data.IsolationLevel level);
+		public abstract void BeginSystemTransaction(Guid id, System.Transactions.IsolationLevel level);
+		public abstract void RollbackTransaction();
+		public abstract void CommitTransaction();
+		protected virtual bool IsPoolingEnabled() { return false; }
+		public virtual void Close() { }
+		protected virtual void ReleaseResources() { }
+		protected virtual void OnBeforeClose() { }
+		protected virtual void OnStateChanged(object where) { }
+		public abstract string ClientVersion();
+		public abstract string ServerVersion();
+		public abstract ConnectionState State();
+	}
+
+	internal abstract partial class ProxyConnection : DbConnection
+	{
+		private string connectionString = "";
+		private ConnectionState state = ConnectionState.Closed;
+
+		public override string ConnectionString
+		{
+			get { return connectionString; }
+			set { connectionString = value ?? ""; }
+		}
+
+		public override ConnectionState State { get { return state; } }
+		public override string Database { get { return x(); } }
+		public override string DataSource { get { return p(); } }
+		public override string ServerVersion { get { return j(); } }
+
+		public override void ChangeDatabase(string databaseName)
+		{
+			j(databaseName);
+		}
+
+		public override void Open()
+		{
+			state = ConnectionState.Open;
+		}
+
+		public override void Close()
+		{
+			state = ConnectionState.Closed;
+		}
+
+		protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
+		{
+			throw new NotSupportedException();
+		}
+
+		public virtual void Open2() { }
+		protected virtual string j() { return null; }
+		protected virtual void a(string value) { }
+		public virtual string p() { return null; }
+		protected virtual int h() { return 0; }
+		public virtual string x() { return null; }
+		public virtual void j(string value) { }
+		protected virtual DbProviderFactory w() { return null; }
+		protected internal virtual bool HasActiveTransaction() { return false; }
+	}
+}
