@@ -4,7 +4,7 @@ using Antlr.Runtime;
 
 namespace Devart.Data.Internal.Parser
 {
-	internal partial class SpanToken : IToken
+	internal partial class SpanToken : IToken, ParserToken
 	{
 		string IToken.Text
 		{
