@@ -76,6 +76,11 @@ namespace Devart.Common
             throw new ArgumentException(MessageResources.a("InvalidBoolean", a(value)));
         }
 
+        public static int ToInt32(object value)
+        {
+            return asp(value);
+        }
+
         internal static int asp(object value)
         {
             if (value is int)

@@ -35,6 +35,16 @@ namespace Devart.Common
             base[keyword] = value ?? "";
         }
 
+        // A keyword's value written into the string as text.
+        protected void SetValue(string keyword, object value)
+        {
+            base[keyword] = value is bool ? value.ToString() : ValueConverter.a(value);
+        }
+
+        protected static string ConvertToString(object value) { return ValueConverter.a(value); }
+        protected static bool ConvertToBoolean(object value) { return ValueConverter.d(value); }
+        protected static int ConvertToInt32(object value) { return ValueConverter.asp(value); }
+
         // The property descriptors are built again on the next request.
         internal void b()
         {
