@@ -52,7 +52,7 @@ internal partial class SqlExpressionParser : BaseParser
 						alternative = 9;
 						break;
 					case 226:
-						alternative = FromToken;
+						alternative = 10;
 						break;
 					case 229:
 						alternative = 11;

@@ -560,7 +560,7 @@ internal partial class SqlExpressionParser : BaseParser
 				case 34:
 					{
 						int LA216_2 = input.LA(2);
-						Expect(1, noExpectations ? null : new int[] { FromToken, 34, 42, 43, 44, 45, 46, 47, 48, 49, 50, 51, 52, 53, 54, 55, 56, 60, 61, 63, 64, 68, 69, 71, 95, 100, 146, 151, 152, 153, 198, 219, 243 }, true);
+						Expect(1, noExpectations ? null : new int[] { 10, 34, 42, 43, 44, 45, 46, 47, 48, 49, 50, 51, 52, 53, 54, 55, 56, 60, 61, 63, 64, 68, 69, 71, 95, 100, 146, 151, 152, 153, 198, 219, 243 }, true);
 						// The pattern name, then 71, then 48 is a qualified star and is taken as
 						// form 2. If an identifier follows 71 instead, the input is treated as a
 						// dotted operand and taken as form 4.
@@ -591,8 +591,8 @@ internal partial class SqlExpressionParser : BaseParser
 							// end a column: end of input, FROM, an operator, a paren, a comma, or
 							// a clause keyword. Anything else is an error here, not later.
 							bool isColumnEnd =
-								LA216_2 == -1 || LA216_2 == FromToken ||
-								LA216_2 == IdentifierToken(2, new int[] { -1, FromToken, 42, 43, 44, 45, 46, 47, 48, 49, 50, 51, 52, 53, 54, 55, 56, 60, 61, 63, 64, 68, 69, 71, 95, 100, 146, 151, 152, 153, 198, 219, 243 }) ||
+								LA216_2 == -1 || LA216_2 == 10 ||
+								LA216_2 == IdentifierToken(2, new int[] { -1, 10, 42, 43, 44, 45, 46, 47, 48, 49, 50, 51, 52, 53, 54, 55, 56, 60, 61, 63, 64, 68, 69, 71, 95, 100, 146, 151, 152, 153, 198, 219, 243 }) ||
 								(LA216_2 >= 42 && LA216_2 <= 56) || (LA216_2 >= 60 && LA216_2 <= 61) ||
 								(LA216_2 >= 63 && LA216_2 <= 64) || (LA216_2 >= 68 && LA216_2 <= 69) ||
 								LA216_2 == 95 || LA216_2 == 100 || LA216_2 == 146 ||

@@ -66,6 +66,11 @@ namespace Devart.Data.Salesforce
 			items.Add(field);
 		}
 
+		public List<FieldInfo>.Enumerator GetEnumerator()
+		{
+			return items.GetEnumerator();
+		}
+
 		internal FieldInfo Add(string name, string table, string alias, DbType dbType)
 		{
 			FieldInfo field = new FieldInfo();

@@ -36,7 +36,7 @@ internal sealed class InsertCommand2 : DmlOperation {
  protected override int ExecuteCore(object[] values) {
   // The single-element records array is reused, so each execution sends exactly one object.
   records[0] = builder.Build(values);
-  PartnerService.SaveResult[] results = Service().a(records, this.createOptions);
+  PartnerService.SaveResult[] results = Service.a(records, this.createOptions);
   PartnerService.SaveResult result = results[0];
   // Only the first error message is surfaced.
   if (!result.success)
@@ -51,7 +51,7 @@ internal sealed class InsertCommand2 : DmlOperation {
   if (this.requery) {
    // cacheQuery ends with "Id = ", so the appended Id literal completes the WHERE clause.
    string query = this.cacheQuery + SchemaHelper.a(this.insertedId);
-   using (QueryResultReader reader = new QueryResultReader(ObjectName(), Service(), cacheFields, Service().a(query))) {
+   using (QueryResultReader reader = new QueryResultReader(ObjectName, Service, cacheFields, Service.a(query))) {
     if (reader.Read()) {
      // The order of cacheValues matches cacheFields: unset fields first, then the insert columns.
      for (int index = 0; index < this.cacheValues.Length; index++)
@@ -76,7 +76,7 @@ internal sealed class InsertCommand2 : DmlOperation {
     return new SingleValueResultSet(this.returningFields, this.insertedId, recordsAffected);
    else {
     string query = this.returningQuery + SchemaHelper.a(this.insertedId);
-    return new QueryResultReader(ObjectName(), Service(), this.returningFields, Service().a(query), recordsAffected);
+    return new QueryResultReader(ObjectName, Service, this.returningFields, Service.a(query), recordsAffected);
    }
   }
   else {
@@ -92,7 +92,7 @@ internal sealed class InsertCommand2 : DmlOperation {
  }
 
  protected override IObjectInfo GetObjectInfo(Expr.SqlDmlStatement statement) {
-  IObjectInfo objectInfo = Service().a().b(statement.Table.Name);
+  IObjectInfo objectInfo = Service.a().b(statement.Table.Name);
   if ((objectInfo.Operations & DmlOperations.Insert) != DmlOperations.Insert)
    throw new InvalidOperationException(string.Format("Table '{0}' does not support INSERT statement.", objectInfo.Name));
   if (statement.HasReturning)
@@ -127,7 +127,7 @@ internal sealed class InsertCommand2 : DmlOperation {
      if (index > 0)
       query.Append(", ");
      query.Append(field.ApiName);
-     cacheFields.a(field.Name, ObjectName(), field.Name, field.DbType);
+     cacheFields.a(field.Name, ObjectName, field.Name, field.DbType);
     }
    }
    for (int columnIndex = 0; columnIndex < insert.Columns.Count; columnIndex++, parameterIndex++) {
@@ -141,7 +141,7 @@ internal sealed class InsertCommand2 : DmlOperation {
     if (unsetFields != null || columnIndex > 0)
      query.Append(", ");
     query.Append(columnField.ApiName);
-    cacheFields.a(columnField.Name, ObjectName(), columnField.Name, columnField.DbType);
+    cacheFields.a(columnField.Name, ObjectName, columnField.Name, columnField.DbType);
    }
    query.Append(" FROM ");
    query.Append(objectInfo.ApiName);
@@ -189,7 +189,7 @@ internal sealed class InsertCommand2 : DmlOperation {
   
   // The clone keeps name mapping from altering the parsed statement.
   Expr.SqlSelect select = (Expr.SqlSelect)returning.Clone();
-  NameMapper.ApplyNameMapping(Service().a(), select);
+  NameMapper.ApplyNameMapping(Service.a(), select);
   StringBuilder query = new StringBuilder();
   query.Append(SqlTranslator.ToSql(select));
   query.Append(" WHERE Id = ");
@@ -197,7 +197,7 @@ internal sealed class InsertCommand2 : DmlOperation {
  }
 
  private void PrepareCachedReturning(Expr.SqlSelect returning, IObjectInfo objectInfo) {
-  returningCache = Service().b().b();
+  returningCache = Service.b().b();
   ((ITempTableHost)returningCache).a();
   Expr.SqlSelect select = (Expr.SqlSelect)returning.Clone();
   Expr.SqlColumn idColumn = new Expr.SqlColumn();

@@ -77,7 +77,7 @@ namespace Devart.Data.Salesforce {
         query = string.Format(this.whereQuery, converted);
         if (this.hasReturning) this.returningArguments = converted;
       }
-      Devart.Data.Internal.PartnerService.QueryResult result = this.Service().a(query);
+      Devart.Data.Internal.PartnerService.QueryResult result = this.Service.a(query);
       // An empty match makes no update calls. updatedIds keeps the previous run's ids in that
       // case.
       if (!(result.size > 0)) return 0; else {
@@ -90,8 +90,8 @@ namespace Devart.Data.Salesforce {
         int batchSize = System.Math.Min(result.size, 200);
         var batch = new Devart.Data.Internal.PartnerService.sObject[batchSize];
         FieldInfoCollection idFields = new FieldInfoCollection();
-        idFields.a("Id", this.ObjectName(), "Id", System.Data.DbType.String);
-        QueryResultReader reader = new QueryResultReader(this.ObjectName(), this.Service(), idFields, result);
+        idFields.a("Id", this.ObjectName, "Id", System.Data.DbType.String);
+        QueryResultReader reader = new QueryResultReader(this.ObjectName, this.Service, idFields, result);
         // Every matched record receives the same field values and the same field-to-null list,
         // built once from the parameter values.
         Devart.Data.Internal.PartnerService.sObject template = this.objectBuilder.Build(values);
@@ -139,7 +139,7 @@ namespace Devart.Data.Salesforce {
           count = System.Math.Min(1000, this.updatedIds.Length - offset);
           string query = this.cacheQueryPrefix + idList.ToString();
           idList.Length = 0;
-          using (QueryResultReader reader = new QueryResultReader(this.ObjectName(), this.Service(), this.cacheFields, this.Service().a(query))) {
+          using (QueryResultReader reader = new QueryResultReader(this.ObjectName, this.Service, this.cacheFields, this.Service.a(query))) {
             while (reader.Read()) {
               // cacheRow is reused for every row. Columns follow cacheFields order: unset key
               // fields first, then the updated columns.
@@ -157,7 +157,7 @@ namespace Devart.Data.Salesforce {
     /// toward the returned total.
     /// </summary>
     private int UpdateBatch(Devart.Data.Internal.PartnerService.sObject[] records) {
-      Devart.Data.Internal.PartnerService.SaveResult[] results = this.Service().b(records, this.updateOptions);
+      Devart.Data.Internal.PartnerService.SaveResult[] results = this.Service.b(records, this.updateOptions);
       Devart.Data.Internal.PartnerService.SaveResult first = results[0];
       if (!first.success) throw new System.InvalidOperationException(first.errors[0].message);
       return results.Length;
@@ -172,7 +172,7 @@ namespace Devart.Data.Salesforce {
         if (this.returningTable == null) {
           string query = this.returningQuery;
           if (this.returningArguments != null) query = string.Format(this.returningQuery, this.returningArguments);
-          return new QueryResultReader(this.ObjectName(), this.Service(), this.returningFields, this.Service().a(query), count);
+          return new QueryResultReader(this.ObjectName, this.Service, this.returningFields, this.Service.a(query), count);
         }
         return this.returningTable.u(this.returningValues);
       }
@@ -192,7 +192,7 @@ namespace Devart.Data.Salesforce {
       Devart.Data.Expressions.SqlExpression where = update.Where;
       if (where != null) {
         where = (Devart.Data.Expressions.SqlExpression)where.Clone();
-        NameMapper.ApplyNameMappingWithAlias(this.Service().a(), where, objectInfo.Name);
+        NameMapper.ApplyNameMappingWithAlias(this.Service.a(), where, objectInfo.Name);
       }
       // With a null WHERE clause this still produces the id query, which then selects all rows of
       // the object.
@@ -211,7 +211,7 @@ namespace Devart.Data.Salesforce {
     /// column-only SOQL. The rewritten filter is kept for the returning query.
     /// </summary>
     protected override IObjectInfo GetObjectInfo(Devart.Data.Expressions.SqlDmlStatement statement) {
-      IObjectInfo objectInfo = this.Service().a().b(statement.Table.Name);
+      IObjectInfo objectInfo = this.Service.a().b(statement.Table.Name);
       if ((DmlOperations.Update & objectInfo.Operations) != DmlOperations.Update) throw new System.InvalidOperationException(string.Format("Table '{0}' does not support UPDATE statement.", objectInfo.Name));
       if (statement.HasReturning) DmlOperation.ValidateReturning(objectInfo, statement.Returning);
       Devart.Data.Expressions.SqlUpdate update = (Devart.Data.Expressions.SqlUpdate)statement;
@@ -250,7 +250,7 @@ namespace Devart.Data.Salesforce {
             });
             if (i > 0) query.Append(", ");
             query.Append(keyField.ApiName);
-            this.cacheFields.a(keyField.Name, this.ObjectName(), keyField.Name, keyField.DbType);
+            this.cacheFields.a(keyField.Name, this.ObjectName, keyField.Name, keyField.DbType);
           }
         }
         for (int j = 0; j < update.Columns.Count; j++, index++) {
@@ -265,7 +265,7 @@ namespace Devart.Data.Salesforce {
           // written.
           if (unsetFields != null || j > 0) query.Append(", ");
           query.Append(field.ApiName);
-          this.cacheFields.a(field.Name, this.ObjectName(), field.Name, field.DbType);
+          this.cacheFields.a(field.Name, this.ObjectName, field.Name, field.DbType);
         }
         newParameters = parameterList.ToArray();
         this.cacheRow = new object[newParameters.Length];
@@ -312,7 +312,7 @@ namespace Devart.Data.Salesforce {
       // Uses the column-only rewrite of the WHERE clause made in GetObjectInfo, not the raw
       // clause.
       select.Where = this.whereFilter;
-      NameMapper.ApplyNameMapping(this.Service().a(), select);
+      NameMapper.ApplyNameMapping(this.Service.a(), select);
       this.returningQuery = SqlTranslator.ToSql(select, this.returningParameters);
     }
 
@@ -321,7 +321,7 @@ namespace Devart.Data.Salesforce {
     /// returning values.
     /// </summary>
     private void PrepareReturningTable(Devart.Data.Expressions.SqlExpression where, Devart.Data.Expressions.SqlSelect returning, IObjectInfo objectInfo) {
-      this.returningTable = this.Service().b().b();
+      this.returningTable = this.Service.b().b();
       ((ITempTableHost)this.returningTable).a();
       Devart.Data.Expressions.SqlSelect select = (Devart.Data.Expressions.SqlSelect)returning.Clone();
       if (where != null) select.Where = where;

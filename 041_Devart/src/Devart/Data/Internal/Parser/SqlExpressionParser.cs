@@ -1,4 +1,4 @@
-namespace Devart.Data.Internal.Parser {
+using Devart.Data.Internal.Parser;
 using Antlr.Runtime;
 
 using Devart.Data.Expressions;
@@ -997,5 +997,4 @@ internal partial class SqlExpressionParser : BaseParser {
         }
     }
 
-}
 }
