@@ -9,25 +9,6 @@ namespace Devart.Data.Internal.Parser
 	{
 	}
 
-	internal abstract partial class LexerBase : TextScanner
-	{
-		public static LexerTables Tables;
-
-		public virtual int ResolveEscapedChar(int character, List<int> excluded) { return character; }
-		protected abstract int CommentTokenKind { get; }
-		protected abstract int IdentifierTokenKind { get; }
-		protected abstract int StringLiteralKind { get; }
-		protected abstract int ReservedWordKind { get; }
-		protected abstract int NumericLiteralKind { get; }
-		protected virtual int ScanBlockComment() { return ScanSymbol(); }
-		protected virtual int ScanNestedComment() { return CommentTokenKind; }
-		protected virtual int ScanSymbol() { Cursor++; return Text[TokenStart]; }
-		protected virtual int ScanNumber() { SkipDigits(); return NumericLiteralKind; }
-		protected virtual int ScanName() { SkipIdentifier(); return IdentifierTokenKind; }
-		protected virtual int ReadClosingQuote(out char constructedChar) { constructedChar = Text[Cursor++]; return StringLiteralKind; }
-		protected virtual int ScanQuotedString() { return StringLiteralKind; }
-	}
-
 	// A text span of the source: its start and end column and line.
 	internal struct SalesforceConnection2
 	{
@@ -45,9 +26,6 @@ namespace Devart.Data.Internal.Parser
 		public int EndLine { get; }
 	}
 
-	internal sealed partial class LexerTables
-	{
-	}
 
 	// A qualified name as the parser read it, one part after another.
 	internal sealed class NameParts : List<string>

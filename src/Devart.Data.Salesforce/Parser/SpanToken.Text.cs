@@ -13,3 +13,29 @@ namespace Devart.Data.Internal.Parser
 		}
 	}
 }
+
+namespace Devart.Data.Internal.Parser
+{
+	// The token's place in the source: its lines, first and last line, and the text built from them once.
+	internal partial class SpanToken
+	{
+		private LineList lines;
+		private int startLine;
+		private int endLine;
+		private string cachedText;
+
+		private int startColumn { get { return StartIndex; } }
+		private int endColumn { get { return StopIndex; } }
+
+		// The token's start offset in its first line and its end offset (past its last character) in its last.
+		private int GetStartOffset()
+		{
+			return StartIndex;
+		}
+
+		private int GetEndOffset()
+		{
+			return StopIndex;
+		}
+	}
+}
