@@ -24,8 +24,4 @@ namespace Devart.Data.Salesforce
 		{
 		}
 	}
-
-	internal partial class SoapClient
-	{
-	}
 }
