@@ -8,17 +8,17 @@ namespace Devart.Data.Salesforce
 {
 	internal partial class SalesforceConnection2
 	{
-		private BulkApi Api { get { return this; } }
+		private BulkApi Self { get { return this; } }
 
-		IMetadataSource BulkApi.MetaData { get { return Api.MetaDataModel; } }
-		IMetadataSource BulkApi.GetMetaData() { return Api.MetaDataModel; }
-		IMetadataSource BulkApi.GetMetadata() { return Api.MetaDataModel; }
-		IMetadataSource BulkApi.GetMetadataSource() { return Api.MetaDataModel; }
-		IMetadataSource BulkApi.GetObjectCache() { return Api.MetaDataModel; }
-		IMetadataSource BulkApi.GetServiceInfo() { return Api.MetaDataModel; }
-		CacheSession BulkApi.CacheManager { get { return Api.DbCache; } }
-		CacheSession BulkApi.GetCache() { return Api.DbCache; }
-		CacheSession BulkApi.GetCacheSession() { return Api.DbCache; }
+		IMetadataSource BulkApi.MetaData { get { return Self.MetaDataModel; } }
+		IMetadataSource BulkApi.GetMetaData() { return Self.MetaDataModel; }
+		IMetadataSource BulkApi.GetMetadata() { return Self.MetaDataModel; }
+		IMetadataSource BulkApi.GetMetadataSource() { return Self.MetaDataModel; }
+		IMetadataSource BulkApi.GetObjectCache() { return Self.MetaDataModel; }
+		IMetadataSource BulkApi.GetServiceInfo() { return Self.MetaDataModel; }
+		CacheSession BulkApi.CacheManager { get { return Self.DbCache; } }
+		CacheSession BulkApi.GetCache() { return Self.DbCache; }
+		CacheSession BulkApi.GetCacheSession() { return Self.DbCache; }
 		DateTime BulkApi.GetCurrentTime() { return GetServerTimestamp(); }
 
 		string[] BulkApi.GetUpdated(string objectName, DateTime startDate, DateTime endDate, out DateTime latestCovered)
