@@ -107,6 +107,7 @@ namespace Devart.Data.Salesforce
 		internal int Timeout { get { return ConnectTimeout; } }
 		internal int DefaultCommandTimeout { get { return Int("Default Command Timeout", 0); } }
 
+		internal bool UtcDates { get { return Bool("UTC Dates", false); } }
 		internal bool SystemObjects { get { return Bool("System Objects", false); } }
 		internal bool ReadOnlyCache { get { return Bool("Readonly", false); } }
 

@@ -48,7 +48,7 @@ namespace Devart.Data.Salesforce
 	public enum RefreshIntervalUnit { Second, Minute, Hour }
 
 	[Flags]
-	internal enum DmlOperations { None = 0, Insert = 1, Update = 2, Delete = 4 }
+	internal enum DmlOperations { None = 0, Insert = 1, Create = Insert, Update = 2, Delete = 4 }
 
 	public enum AuthenticationType { UserNamePassword, SessionId, AccessRefreshToken }
 

@@ -17,6 +17,8 @@ namespace Devart.Common
             { "ConnectionMustBeOpen", "Connection must be opened." },
             { "TransactionCompleted", "This transaction has completed; it is no longer usable." },
             { "ConnectionStringChange", "Connection string can not be changed while the connection is open." },
+            { "ConvertFailed", "Cannot convert a {0} value to {1}." },
+            { "RequestedCollectionNotDefined", "The requested collection ({0}) is not defined." },
         };
 
         internal static string a(string key, params object[] args)

@@ -36,6 +36,7 @@ namespace Devart.Data.Salesforce
 		ITempTableHost CreateTempTableHost();
 		ITempTableHost CreateStatementResult();
 		ITempTableHost CreateCustomStatementResult();
+		ITempTableHost b();
 	}
 
 	// The settings and state of one cached table.
@@ -91,5 +92,6 @@ namespace Devart.Data.Salesforce
 		ITempTableHost CacheSession.CreateTempTableHost() { return new TempTableCommand(CreateTransaction()); }
 		ITempTableHost CacheSession.CreateStatementResult() { return new TempTableCommand(CreateTransaction()); }
 		ITempTableHost CacheSession.CreateCustomStatementResult() { return new TempTableCommand(CreateTransaction()); }
+		ITempTableHost CacheSession.b() { return new TempTableCommand(CreateTransaction()); }
 	}
 }

@@ -108,6 +108,16 @@ namespace Devart.Data.Salesforce
 				yield return Get(name);
 		}
 
+		public IEnumerable<IObjectInfo> b()
+		{
+			return GetTables();
+		}
+
+		public IObjectInfo b(string name)
+		{
+			return GetObject(name);
+		}
+
 		// The organization's objects are the only tables; there are no schema views.
 		public bool IsSchemaTable(string name)
 		{

@@ -130,6 +130,11 @@ namespace Devart.Data.Internal.Parser
 
 		public string Delimiter { get { return delimiter; } }
 
+		// Where the last token stands: its line, its first column and the column past it.
+		public int CurrentLine { get { return LineIndex; } }
+		public int TokenStartColumn { get { return TokenStart; } }
+		public int TokenEndColumn { get { return Cursor; } }
+
 		public virtual int ResolveEscapedChar(int character, List<int> excluded)
 		{
 			return character;

@@ -52,7 +52,7 @@ namespace Devart.Data.Salesforce {
 
 				case SqlExpressionType.StoredProcedure:
 				{
-					return new CustomReportOperation(this.connection, (SqlStoredProcedure)expression, parameters);
+					return new CustomReportOperation((SalesforceConnection2)this.connection, (SqlStoredProcedure)expression, parameters);
 				}
 
 				default:
@@ -261,9 +261,9 @@ namespace Devart.Data.Salesforce {
 				System.Data.DataRow row = table.NewRow();
 				row["Name"] = info.Name;
 				// A result greater than zero means the Create bit is set in Operations.
-				row["Createable"] = (info.Operations & ObjectOperation.Create) > 0;
-				row["Updateable"] = (info.Operations & ObjectOperation.Update) > 0;
-				row["Deletable"] = (info.Operations & ObjectOperation.Delete) > 0;
+				row["Createable"] = (info.Operations & DmlOperations.Create) > 0;
+				row["Updateable"] = (info.Operations & DmlOperations.Update) > 0;
+				row["Deletable"] = (info.Operations & DmlOperations.Delete) > 0;
 				table.Rows.Add(row);
 			}
 

@@ -1,0 +1,192 @@
+// Own code: the front of the SQL parser that the command, the cache and the report filter use (SqlParser),
+// written from their calls: the scanner's tokens are handed to the generated parser (SqlExpressionParser) as an
+// ANTLR token stream, and the parser's events build the statement: BeginStatement picks the statement builder,
+// CreateNode/AddNode pass its nodes, EndStatement finishes it; a nested query gets its own builder between
+// EnterScope and ExitScope.
+using System;
+using System.Collections.Generic;
+using Antlr.Runtime;
+using Devart.Data.Expressions;
+
+namespace Devart.Data.Internal.Parser
+{
+	// The statement kind that BeginStatement names in the obfuscated rules.
+	internal enum i
+	{
+		b = StatementKind.Select
+	}
+
+	// A qualified name built part by part.
+	internal sealed class h : List<string>
+	{
+		public void a(string part)
+		{
+			Add(part);
+		}
+	}
+
+	internal sealed class SqlParser
+	{
+		private readonly LexerBase lexer;
+		private readonly Stack<StatementBuilder> scopes = new Stack<StatementBuilder>();
+		private StatementBuilder builder;
+		private SqlExpression current;
+
+		public SqlParser(LexerBase lexer)
+		{
+			this.lexer = lexer;
+		}
+
+		// A nested parser reads the same scanner.
+		public SqlParser(SqlParser parser) : this(parser.lexer)
+		{
+		}
+
+		public SqlExpression CurrentExpression { get { return current; } }
+
+		public SqlExpression GetExpression()
+		{
+			return current;
+		}
+
+		// Parses one statement of the scanner's text; false when the text is not a statement the grammar reads.
+		public bool ParseToken(bool completion)
+		{
+			current = null;
+			builder = null;
+			scopes.Clear();
+			SqlExpressionParser parser = new SqlExpressionParser();
+			parser.Input = new ParserInput(new ScannerTokenSource(lexer));
+			parser.EventHandler = OnEvent;
+			if (completion)
+				parser.BeginCompletion();
+			parser.ParseStatement();
+			if (current == null && builder != null && parser.Errors.Count == 0)
+				current = builder.Build();
+			return parser.Errors.Count == 0 && !parser.Failed && current != null;
+		}
+
+		public bool TryParseSelect(bool completion)
+		{
+			return ParseToken(completion) && current.Type == SqlExpressionType.Select;
+		}
+
+		private object OnEvent(ParserEvent parserEvent, object[] args)
+		{
+			switch (parserEvent)
+			{
+				case ParserEvent.BeginStatement:
+					builder = CreateBuilder(args.Length > 0 ? (StatementKind)Convert.ToInt32(args[0]) : StatementKind.Select);
+					return null;
+				case ParserEvent.EndStatement:
+					if (builder != null)
+						current = builder.Build();
+					return current;
+				case ParserEvent.CreateNode:
+					return Builder.CreateNode(args);
+				case ParserEvent.AddNode:
+					Builder.AddNode((NodeKind)args[0], args.Length > 1 ? args[1] as SqlExpression : null);
+					return null;
+				case ParserEvent.Modifier:
+					SelectBuilder select = Builder as SelectBuilder;
+					if (select != null && args.Length > 0)
+						select.ApplyModifier((string)args[0]);
+					return null;
+				case ParserEvent.EnterScope:
+					scopes.Push(builder);
+					builder = new SelectBuilder();
+					return null;
+				case ParserEvent.ExitScope:
+					SqlExpression nested = builder.Build();
+					builder = scopes.Count > 0 ? scopes.Pop() : null;
+					return nested;
+				case ParserEvent.CurrentExpression:
+					return Builder.Build();
+				case ParserEvent.CreateExpression:
+					return CreateExpression(args);
+				default:
+					return null;
+			}
+		}
+
+		private StatementBuilder Builder
+		{
+			get
+			{
+				if (builder == null)
+					builder = new SelectBuilder();
+				return builder;
+			}
+		}
+
+		private static StatementBuilder CreateBuilder(StatementKind kind)
+		{
+			switch (kind)
+			{
+				case StatementKind.Insert: return new InsertBuilder();
+				case StatementKind.Update: return new UpdateBuilder();
+				case StatementKind.Delete: return new DeleteBuilder();
+				default: return new SelectBuilder();
+			}
+		}
+
+		// The leaves the rules create directly: a column from its (qualified) name, a parameter from its name.
+		private static SqlExpression CreateExpression(object[] args)
+		{
+			if (args.Length > 0 && args[0] is SqlExpressionType)
+			{
+				switch ((SqlExpressionType)args[0])
+				{
+					case SqlExpressionType.Column:
+						return CreateColumn(args.Length > 1 ? args[1] : null);
+					case SqlExpressionType.Parameter:
+						return new SqlParameter(args.Length > 1 ? (string)args[1] : null);
+				}
+			}
+			throw new NotSupportedException("The parser builds no expression of kind " + (args.Length > 0 ? args[0] : "(none)") + ".");
+		}
+
+		private static SqlColumn CreateColumn(object name)
+		{
+			SqlColumn column = new SqlColumn();
+			IList<string> parts = name as IList<string>;
+			if (parts == null)
+			{
+				SqlExpression expression = name as SqlExpression;
+				if (expression != null)
+				{
+					column.Expression = expression;
+					return column;
+				}
+				parts = ((string)name ?? string.Empty).Split('.');
+			}
+			column.Name = ArgumentReader.CaseIdent(parts[parts.Count - 1]);
+			if (parts.Count > 1)
+				column.TableName = ArgumentReader.CaseIdent(parts[parts.Count - 2]);
+			return column;
+		}
+
+		// The scanner's accepted tokens as ANTLR tokens; the end of the text is the end-of-file token.
+		private sealed class ScannerTokenSource : ITokenSource
+		{
+			private readonly LexerBase lexer;
+
+			public ScannerTokenSource(LexerBase lexer)
+			{
+				this.lexer = lexer;
+			}
+
+			public string SourceName { get { return "sql"; } }
+
+			public string[] TokenNames { get { return new string[0]; } }
+
+			public IToken NextToken()
+			{
+				int type = lexer.ReadToken();
+				if (type < 0 || lexer.IsAtEnd && type == 0)
+					return new CommonToken(TokenTypes.EndOfFile, string.Empty);
+				return new SpanToken(lexer.Source, type, lexer.CurrentLine, lexer.TokenStartColumn, lexer.TokenEndColumn);
+			}
+		}
+	}
+}
