@@ -14,23 +14,64 @@ namespace Devart.Data
 
 namespace Devart.Data.SQLite
 {
+	// The database file of a provider connection, opened through the served SQLite client.
 	internal sealed partial class NativeDatabase : IDisposable
 	{
+		private readonly System.Data.SQLite.SQLiteConnection connection;
+
+		public NativeDatabase(string dataSource, object openOptions)
+		{
+			connection = new System.Data.SQLite.SQLiteConnection("Data Source=" + dataSource);
+			connection.Open();
+		}
+
+		internal System.Data.SQLite.SQLiteConnection Connection { get { return connection; } }
+
+		// The rowid of the last inserted row.
+		public long i()
+		{
+			return connection.LastInsertRowId;
+		}
+
+		// The version of the SQLite library.
+		public static string c()
+		{
+			return System.Data.SQLite.SQLiteConnection.SQLiteVersion;
+		}
+
 		public void Dispose()
 		{
+			connection.Dispose();
 		}
 	}
 
-	// The cursor of one executed statement that SQLiteDataReader reads.
-	internal sealed partial class SalesforceConnection2 : IDisposable
-	{
-		public void Dispose()
-		{
-		}
-	}
-
+	// A date or time value of SQLite, kept as text in the database.
 	internal sealed partial class SQLiteDateTime
 	{
+		private readonly DateTimeOffset value;
+
+		public SQLiteDateTime(DateTimeOffset value)
+		{
+			this.value = value;
+		}
+
+		public static SQLiteDateTime Parse(string text)
+		{
+			return new SQLiteDateTime(DateTimeOffset.Parse(text, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal));
+		}
+
+		public TimeSpan Offset { get { return value.Offset; } }
+		public TimeSpan TimeOfDay { get { return value.TimeOfDay; } }
+
+		public DateTime ToDateTime()
+		{
+			return value.DateTime;
+		}
+
+		public override string ToString()
+		{
+			return value.ToString("yyyy-MM-dd HH:mm:ss.FFFFFFF", System.Globalization.CultureInfo.InvariantCulture);
+		}
 	}
 
 	internal sealed partial class SQLiteText
@@ -42,6 +83,12 @@ namespace Devart.Common
 {
 	internal abstract partial class ProviderConnectionBase : IDisposable
 	{
+		// The database of the connection.
+		public Devart.Data.SQLite.NativeDatabase o()
+		{
+			return ((Devart.Data.SQLite.SqliteProviderConnection)this).GetStore();
+		}
+
 		public void Dispose()
 		{
 			Dispose(true);
