@@ -7,8 +7,70 @@ using System.Data.Common;
 
 namespace Devart.Data
 {
+	using Devart.Data.SQLite;
+
+	// The options of an internal SQLite connection, read from its connection string by the SQLite connection
+	// string builder; each accessor is one setting under the name its callers use.
 	internal partial class ConnectionOptions2
 	{
+		private readonly SqliteConnectionStringBuilder settings;
+
+		protected ConnectionOptions2() : this(string.Empty)
+		{
+		}
+
+		public ConnectionOptions2(string connectionString)
+		{
+			settings = new SqliteConnectionStringBuilder(connectionString);
+		}
+
+		public int CommandTimeout { get { return settings.GetDefaultCommandTimeout(); } }
+
+		public string e() { return settings.GetDataSource(); }
+		public string ag() { return settings.GetDataSource(); }
+		public bool d() { return settings.GetPooling(); }
+		public int w() { return settings.GetDefaultCommandTimeout(); }
+		public int aj() { return settings.GetConnectionTimeout(); }
+		public int ah() { return settings.GetBusyTimeout(); }
+		public int u() { return settings.GetVersion(); }
+		public bool n() { return settings.GetFailIfMissing(); }
+		public bool v() { return settings.GetReadOnly(); }
+		public bool h() { return settings.GetTransactionScopeLocal(); }
+		public string bmd() { return settings.GetPassword(); }
+		public EncryptionMode q() { return settings.GetEncryption(); }
+		public string ad() { return settings.GetEncryptionLicenseKey(); }
+		public string k() { return settings.GetLoadExtension(); }
+		public bool ar() { return settings.GetEnableLoadExtension(); }
+		public DateTimeFormatMode am() { return settings.GetDateTimeFormat(); }
+		public SynchronousMode x() { return settings.GetSynchronous(); }
+		public TempStoreMode ab() { return settings.GetTempStore(); }
+		public string a0() { return settings.GetTempStoreDirectory(); }
+		public bool aa() { return settings.GetFullFsync(); }
+		public ForeignKeyMode ac() { return settings.GetForeignKeyConstraints(); }
+		public bool ae() { return settings.GetRecursiveTriggers(); }
+		public bool ak() { return settings.GetReadUncommitted(); }
+		public int al() { return settings.GetMaxPageCount(); }
+		public bool an() { return settings.GetAutomaticIndex(); }
+		public bool ao() { return settings.GetCountChanges(); }
+		public bool ap() { return settings.GetCaseSensitiveLike(); }
+		public int aq() { return settings.GetThreads(); }
+		public bool at() { return settings.GetCacheSpill(); }
+		public JournalMode au() { return settings.GetJournalMode(); }
+		public int av() { return settings.GetCacheSize(); }
+		public SecureDeleteMode aw() { return settings.GetSecureDelete(); }
+		public bool ax() { return settings.GetCheckpointFullFsync(); }
+		public bool az() { return settings.GetFullColumnNames(); }
+		public LockingMode f() { return settings.GetLocking(); }
+		public bool g() { return settings.GetIgnoreCheckConstraints(); }
+		public bool i() { return settings.GetShortColumnNames(); }
+		public bool l() { return settings.GetLegacyFileFormat(); }
+		public int m() { return settings.GetWalAutoCheckpoint(); }
+		public bool o() { return settings.GetCellSizeCheck(); }
+		public int p() { return settings.GetPageSize(); }
+		public int r() { return settings.GetJournalSizeLimit(); }
+		public AutoVacuumMode s() { return settings.GetAutoVacuum(); }
+		public bool t() { return settings.GetReverseUnorderedSelects(); }
+		public bool z() { return settings.GetWritableSchema(); }
 	}
 }
 
