@@ -19,6 +19,16 @@ namespace Devart.Common
             { "ConnectionStringChange", "Connection string can not be changed while the connection is open." },
             { "ConvertFailed", "Cannot convert a {0} value to {1}." },
             { "RequestedCollectionNotDefined", "The requested collection ({0}) is not defined." },
+            { "InvalidAutoVacuum", "Invalid AutoVacuum value: '{0}'." },
+            { "InvalidDateTimeFormat", "Invalid DateTime Format value: '{0}'." },
+            { "InvalidEncryption", "Invalid Encryption value: '{0}'." },
+            { "InvalidForeignKeyConstraints", "Invalid Foreign Key Constraints value: '{0}'." },
+            { "InvalidLocking", "Invalid Locking value: '{0}'." },
+            { "InvalidSecureDelete", "Invalid Secure Delete value: '{0}'." },
+            { "InvalidSynchronous", "Invalid Synchronous value: '{0}'." },
+            { "InvalidTempStore", "Invalid Temp Store value: '{0}'." },
+            { "DataReaderClosed", "Invalid attempt to {0} when the reader is closed." },
+            { "DataReaderNoData", "Invalid attempt to read when no data is present." },
         };
 
         internal static string a(string key, params object[] args)
