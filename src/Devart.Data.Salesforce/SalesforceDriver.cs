@@ -11,6 +11,9 @@ namespace Devart.Data.Salesforce
 {
 	public partial class SalesforceConnection
 	{
+		// When set, a failed open leaves the connection closed instead of throwing (the designers' previews).
+		internal bool LocalFailover { get; set; }
+
 		internal override ConnectionFactoryBase ConnectionFactory
 		{
 			get { return SalesforceDriver.SingletonInstance; }
@@ -140,6 +143,28 @@ namespace Devart.Data.Salesforce
 		internal IService h()
 		{
 			return GetApi();
+		}
+
+		internal BulkApi GetBulkApi()
+		{
+			return GetApi();
+		}
+
+		// The header options of the session's calls; a change reaches an open session at once.
+		internal HeaderOptions HeaderOptions
+		{
+			get { return settings.HeaderOptions; }
+			set
+			{
+				if (session != null)
+					session.ApplyHeaderOptions(value);
+			}
+		}
+
+		// The API version as the metadata factory reports it: two-digit parts.
+		internal string ServerVersionNormalized
+		{
+			get { return "59.00"; }
 		}
 
 		public override void Open()

@@ -31,6 +31,21 @@ namespace Devart.Common
         private ConnectionContext context;
         private ConnectionOptions options;
 
+        protected DbConnectionBase()
+        {
+        }
+
+        // A provider connection made by its connection factory (the factory is the ConnectionFactory it gives).
+        internal DbConnectionBase(ConnectionFactoryBase factory)
+        {
+        }
+
+        // A copy of a connection: its connection string.
+        protected DbConnectionBase(DbConnectionBase source)
+        {
+            ConnectionString = source.ConnectionString;
+        }
+
         internal abstract ConnectionFactoryBase ConnectionFactory { get; }
 
         // Raised before a transaction of this connection commits or rolls back.
@@ -146,6 +161,13 @@ namespace Devart.Common
         public override void ChangeDatabase(string databaseName)
         {
             InnerConnection.ChangeDatabase(databaseName);
+        }
+
+        // The state a provider sets itself (a designer that marks its connection open or closed).
+        protected ConnectionState ConnectionStateInternal
+        {
+            get { return state; }
+            set { SetState(value); }
         }
 
         private void SetState(ConnectionState newState)
