@@ -118,7 +118,7 @@ namespace Devart.Data.Salesforce
 			}
 
 			BulkApi api = (BulkApi)Connection.GetInnerConnection().GetApi();
-			DbMonitor.OnTrace(MonitorTracePoint.BeforeEvent, CommandText, this);
+			Devart.Common.DbMonitor.OnTrace(MonitorTracePoint.BeforeEvent, CommandText, this);
 			IOperation operation = api.OperationFactory.CreateOperation(statement, false, null, false, infos);
 			try
 			{

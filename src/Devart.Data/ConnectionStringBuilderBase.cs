@@ -68,6 +68,31 @@ namespace Devart.Common
             return asq;
         }
 
+        // The two commands under the names the builders give them.
+        public string InitializationCommand
+        {
+            get { return asq; }
+            set { b(value); }
+        }
+
+        public string RunOnceCommand
+        {
+            get { return asr; }
+            set { c(value); }
+        }
+
+        internal string initializationCommandInternal
+        {
+            get { return asq; }
+            set { asq = value ?? ""; }
+        }
+
+        internal string runOnceCommandInternal
+        {
+            get { return asr; }
+            set { asr = value ?? ""; }
+        }
+
         internal string e()
         {
             return asr;
@@ -120,6 +145,15 @@ namespace Devart.Common
         {
             isRedirected = redirected;
         }
+
+        private bool browsable = true;
+
+        internal void SetIsBrowsable(bool value)
+        {
+            browsable = value;
+        }
+
+        public override bool IsBrowsable { get { return browsable && base.IsBrowsable; } }
 
         public override Type ComponentType { get { return componentType; } }
         public override bool IsReadOnly { get { return isReadOnly; } }

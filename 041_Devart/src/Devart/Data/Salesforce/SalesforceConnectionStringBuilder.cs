@@ -1440,7 +1440,7 @@ namespace Devart.Data.Salesforce
 				// The attributes are copied into a new array so that the replacement descriptor
 				// does not share the original collection.
 				Attribute[] attributes = CopyToAttributeArray(descriptor.Attributes);
-				SRPropertyDescriptor descriptor2 = new SRPropertyDescriptor(descriptor.Name, descriptor.ComponentType, descriptor.PropertyType, flag2, attributes);
+				ConnectionStringPropertyDescriptor descriptor2 = new ConnectionStringPropertyDescriptor(descriptor.Name, descriptor.ComponentType, descriptor.PropertyType, flag2, attributes);
 				descriptor2.SetIsBrowsable(isbrowsable);
 				propertyDescriptors[displayName] = descriptor2;
 			}

@@ -86,32 +86,32 @@ namespace Devart.Data.Salesforce
         {
             // Every Notify method passes the current singleton, which may be null when no monitor
             // is active.
-            DbMonitor.OnDisconnect(SalesforceMonitor.SingletonInstance, tracePoint, connection);
+            Devart.Common.DbMonitor.OnDisconnect(SalesforceMonitor.SingletonInstance, tracePoint, connection);
         }
 
         internal static void NotifyExecute(MonitorTracePoint tracePoint, IDbCommand command, string text, int recordsAffected)
         {
-            DbMonitor.OnExecute(SalesforceMonitor.SingletonInstance, tracePoint, command, text, recordsAffected);
+            Devart.Common.DbMonitor.OnExecute(SalesforceMonitor.SingletonInstance, tracePoint, command, text, recordsAffected);
         }
 
         internal static void NotifyPrepare(MonitorTracePoint tracePoint, IDbCommand command, string text)
         {
-            DbMonitor.OnPrepare(SalesforceMonitor.SingletonInstance, tracePoint, command, text);
+            Devart.Common.DbMonitor.OnPrepare(SalesforceMonitor.SingletonInstance, tracePoint, command, text);
         }
 
         internal static void NotifyError(Exception exception, SalesforceInternalConnection connection)
         {
-            DbMonitor.OnError(SalesforceMonitor.SingletonInstance, exception, connection);
+            Devart.Common.DbMonitor.OnError(SalesforceMonitor.SingletonInstance, exception, connection);
         }
 
         internal static void NotifyCommit(MonitorTracePoint tracePoint, SalesforceConnection connection)
         {
-            DbMonitor.OnCommit(SalesforceMonitor.SingletonInstance, tracePoint, (IDbConnection)connection);
+            Devart.Common.DbMonitor.OnCommit(SalesforceMonitor.SingletonInstance, tracePoint, (IDbConnection)connection);
         }
 
         internal static void NotifyRollback(MonitorTracePoint tracePoint, SalesforceConnection connection)
         {
-            DbMonitor.OnRollback(SalesforceMonitor.SingletonInstance, tracePoint, (IDbConnection)connection);
+            Devart.Common.DbMonitor.OnRollback(SalesforceMonitor.SingletonInstance, tracePoint, (IDbConnection)connection);
         }
 
     }
