@@ -69,6 +69,7 @@ namespace Devart.Data.Salesforce
 		SaveResult[] b(sObject[] sObjects, string assignmentRuleId);
 		bool e();
 		bool GetConverterFlag();
+		bool UseConstantTypes();
 		bool IsBulkApiProxy();
 		BulkXmlWriter CreateBatch(BulkJob job, BulkColumn[] fields);
 		BulkBatch ExecuteBatch(BulkJob job, BulkXmlWriter batchStream);

@@ -128,6 +128,11 @@ namespace Devart.Data.Salesforce
 
 		internal HeaderOptions HeaderOptions { get; private set; }
 
+		internal HeaderOptions GetOptions()
+		{
+			return HeaderOptions;
+		}
+
 		internal string ProxyHost { get { return Text("Proxy Host") ?? ""; } }
 		internal string ProxyAddress { get { return ProxyHost; } }
 		internal int ProxyPort { get { return Int("Proxy Port", 3128); } }

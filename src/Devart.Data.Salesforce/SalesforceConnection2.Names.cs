@@ -46,6 +46,14 @@ namespace Devart.Data.Salesforce
 		// Dates are read as UTC when the connection says "UTC Dates".
 		bool BulkApi.e() { return _settings.UtcDates; }
 		bool BulkApi.GetConverterFlag() { return _settings.UtcDates; }
+		// Date constants of a query are read in local time unless the connection says "UTC Dates".
+		bool BulkApi.UseConstantTypes() { return !_settings.UtcDates; }
+
+		// The timeout of a REST call, in seconds.
+		private int GetRequestTimeout()
+		{
+			return _settings.Timeout > 0 ? _settings.Timeout : SalesforceConnection.DefaultTimeout;
+		}
 		bool BulkApi.IsBulkApiProxy() { return IsDirectMode(); }
 		BulkXmlWriter BulkApi.CreateBatch(BulkJob job, BulkColumn[] fields) { return CreateBatchStream(job, fields); }
 		BulkBatch BulkApi.ExecuteBatch(BulkJob job, BulkXmlWriter batchStream) { return SubmitBatchStream(job, batchStream); }

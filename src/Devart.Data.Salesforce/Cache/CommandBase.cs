@@ -24,6 +24,7 @@ namespace Devart.Data.Salesforce
 		string CreateTable(FieldInfoCollection fields);
 		void FillTable(string tableName, IResultSet resultSet);
 		IResultSet ExecuteWithRequiredFields(object[] parameterValues, FieldInfoCollection requiredFields);
+		IResultSet Execute(object[] parameterValues, FieldInfoCollection requiredFields);
 	}
 
 	// The connection to the cache database a statement runs on: a(sql, args) runs a statement, a(table, rows)
@@ -85,6 +86,11 @@ namespace Devart.Data.Salesforce
 		public IResultSet ExecuteStatement(object[] parameterValues)
 		{
 			return Execute(parameterValues);
+		}
+
+		public IResultSet Execute(object[] parameterValues, FieldInfoCollection requiredFields)
+		{
+			return ((ITempTableHost)this).ExecuteWithRequiredFields(parameterValues, requiredFields);
 		}
 
 		public string CreateTable(FieldInfoCollection fields)

@@ -12,6 +12,12 @@ namespace Devart.Common
 {
 	public abstract class DbCommandBuilder : CommandBuilder
 	{
+		// The adapter's row-updating event: the builder fills in the commands of the row being updated.
+		protected void RowUpdatingHandler(object sender, System.Data.Common.RowUpdatingEventArgs e)
+		{
+			RowUpdatingHandler(e);
+		}
+
 		protected const char fieldSeparatorChar = ';';
 
 		internal RefreshRowMode refreshRowMode;

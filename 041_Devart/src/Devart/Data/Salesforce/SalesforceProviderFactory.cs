@@ -137,7 +137,7 @@ namespace Devart.Data.Salesforce
 			
 			// Prefers the public static Instance singleton; a parameterless constructor is used
 			// only when that field holds null.
-			FieldInfo instanceField = entityServiceType.GetField("Instance", BindingFlags.Public | BindingFlags.Static);
+			System.Reflection.FieldInfo instanceField = entityServiceType.GetField("Instance", BindingFlags.Public | BindingFlags.Static);
 			if (instanceField == null)
 				throw new InvalidOperationException(String.Format("{0} initialization failed: Could not load entity service instance.", typeName));
 			
