@@ -114,7 +114,7 @@ internal partial class SqlExpressionParser : BaseParser
 							{
 								// Any other next token is reported as a mismatch without an
 								// expected set. Fail stops the rule.
-								MismatchedTokenException mismatch = new MismatchedTokenException((TokenSet)null, tokens);
+								MismatchedSetException mismatch = new MismatchedSetException((TokenSet)null, tokens);
 								Fail(mismatch);
 								return;
 							}
@@ -148,7 +148,7 @@ internal partial class SqlExpressionParser : BaseParser
 							}
 							else
 							{
-								MismatchedTokenException mismatch = new MismatchedTokenException((TokenSet)null, tokens);
+								MismatchedSetException mismatch = new MismatchedSetException((TokenSet)null, tokens);
 								Fail(mismatch);
 								return;
 							}
@@ -242,7 +242,7 @@ internal partial class SqlExpressionParser : BaseParser
 							}
 							else
 							{
-								MismatchedTokenException mismatch = new MismatchedTokenException((TokenSet)null, tokens);
+								MismatchedSetException mismatch = new MismatchedSetException((TokenSet)null, tokens);
 								Fail(mismatch);
 								return;
 							}

@@ -867,7 +867,7 @@ internal partial class SqlExpressionParser : BaseParser
 			Failed = false;
 			return true;
 		}
-		RaiseError(new MismatchedTokenException((TokenSet)null, Input));
+		RaiseError(new MismatchedSetException((TokenSet)null, Input));
 		return false;
 	}
 

@@ -728,8 +728,8 @@ internal partial class SqlExpressionParser : BaseParser
 					}
 					else
 					{
-						MismatchedTokenException mse =
-							new MismatchedTokenException((TokenSet)null, input);
+						MismatchedSetException mse =
+							new MismatchedSetException((TokenSet)null, input);
 						RaiseError(mse);
 						return ;
 					}
@@ -823,8 +823,8 @@ internal partial class SqlExpressionParser : BaseParser
 					}
 					else
 					{
-						MismatchedTokenException mse =
-							new MismatchedTokenException((TokenSet)null, input);
+						MismatchedSetException mse =
+							new MismatchedSetException((TokenSet)null, input);
 						RaiseError(mse);
 						return ;
 					}

@@ -272,7 +272,7 @@ internal partial class SqlExpressionParser : BaseParser
                     base.g = false;
                     base.h = false;
                 } else {
-                    RecognitionException mismatch = new MismatchedTokenException((TokenSet)null, tokens);
+                    RecognitionException mismatch = new MismatchedSetException((TokenSet)null, tokens);
                     b(mismatch);
                     return;
                 }
@@ -719,7 +719,7 @@ internal partial class SqlExpressionParser : BaseParser
                     base.g = false;
                     base.h = false;
                 } else {
-                    RecognitionException mismatch = new MismatchedTokenException((TokenSet)null, tokens);
+                    RecognitionException mismatch = new MismatchedSetException((TokenSet)null, tokens);
                     b(mismatch);
                     return;
                 }

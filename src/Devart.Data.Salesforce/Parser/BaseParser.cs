@@ -199,6 +199,12 @@ namespace Devart.Data.Internal.Parser
 
 		public ParseState Mode { get; set; }
 
+		// The alternative the parser's prediction DFA chooses at the input's position.
+		public int Predict(ITokenStream input)
+		{
+			return j == null ? -1 : j(new xa(), 0, input);
+		}
+
 		public static bool operator ==(ParserState state, ParseState mode)
 		{
 			return (state == null ? ParseState.Parsing : state.Mode) == mode;
@@ -400,6 +406,19 @@ namespace Devart.Data.Internal.Parser
 		protected int IdentifierToken(int k, int[] tokens) { return PredictToken(k, tokens); }
 		protected int ExpectedMatch(int k, int[] tokens) { return PredictToken(k, tokens); }
 		protected int LookaheadToken(int k, int[] tokens) { return PredictToken(k, tokens); }
+		protected int LookAheadAmong(int k, int[] tokens) { return PredictToken(k, tokens); }
+		protected int LookAheadExcept(int k, int[] tokens) { return PredictToken(k, tokens); }
+		protected int a(int k, int[] tokens) { return PredictToken(k, tokens); }
+
+		// The tokens of a follow set count as expected where the rule may end.
+		protected void ExpectSet(int position, TokenSet set)
+		{
+			if (set != null)
+				Expect(position, ((BitSet)set).ToArray(), true);
+		}
+
+		protected void RecordExpectedSet(int position, TokenSet set) { ExpectSet(position, set); }
+		protected void ExpectFollow(int position, TokenSet set) { RecordFollow(position, set); }
 
 		protected void RestoreState(object saved)
 		{
@@ -504,6 +523,11 @@ namespace Devart.Data.Internal.Parser
 				if (part != null)
 					texts.Add(part.ToString());
 			return string.Join(separator, texts.ToArray());
+		}
+
+		public static string JoinValues(string separator, object[] parts)
+		{
+			return JoinTokens(separator, parts);
 		}
 
 		protected static string a(string format, object[] args)

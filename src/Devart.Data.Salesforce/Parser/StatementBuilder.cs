@@ -29,7 +29,11 @@ namespace Devart.Data.Internal.Parser
 		ValueList,
 		QualifierList,
 		Returning,
-		ProcArgument
+		ProcArgument,
+		// The spellings of the obfuscated rules: a select column with its alias, the RETURNING list, LIMIT.
+		b = SelectColumn,
+		e = Returning,
+		i = Limit
 	}
 
 	internal abstract class StatementBuilder

@@ -250,7 +250,7 @@ internal partial class SqlExpressionParser : BaseParser {
                 base.h = false;
             }
             else {
-                RecognitionException mte = new MismatchedTokenException(default(TokenSet), ari);
+                RecognitionException mte = new MismatchedSetException(default(TokenSet), ari);
                 b(mte);
                 return;
             }
@@ -926,7 +926,7 @@ internal partial class SqlExpressionParser : BaseParser {
                     base.h = false;
                 }
                 else {
-                    RecognitionException mte = new MismatchedTokenException(default(TokenSet), ari);
+                    RecognitionException mte = new MismatchedSetException(default(TokenSet), ari);
                     b(mte);
                     return;
                 }
