@@ -179,6 +179,12 @@ namespace Devart.Data.SQLite
 			columnName = reader.GetOriginalName(i);
 		}
 
+		// The origin of a column as SQLite libraries before 3.6 give it.
+		public void GetColumnParams_3_3_17(int i, out string databaseName, out string tableName, out string columnName)
+		{
+			GetColumnParams(i, out databaseName, out tableName, out columnName);
+		}
+
 		// The storage class of the current value.
 		public SQLiteDbType GetColumnType(int i)
 		{
@@ -245,6 +251,8 @@ namespace Devart.Data.SQLite
 		}
 
 		public double GetDouble(int i) { return Convert.ToDouble(Raw(i), CultureInfo.InvariantCulture); }
+		public int GetInt32(int i) { return Convert.ToInt32(Raw(i), CultureInfo.InvariantCulture); }
+		public long GetInt64(int i) { return Convert.ToInt64(Raw(i), CultureInfo.InvariantCulture); }
 
 		public string GetString(int i)
 		{
