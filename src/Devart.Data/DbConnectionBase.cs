@@ -7,7 +7,8 @@ namespace Devart.Common
     public enum TransactionAction
     {
         Commit,
-        Rollback
+        Rollback,
+        Begin
     }
 
     public class TransactionStateChangeEventArgs : EventArgs

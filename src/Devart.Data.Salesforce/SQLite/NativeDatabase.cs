@@ -2,6 +2,7 @@
 // callers: SQLiteConnection is a ProxyConnection over a pooled SqliteProviderConnection (a ProviderConnectionBase),
 // which holds the NativeDatabase; its options are the ConnectionOptions2 parsed from the connection string.
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 
@@ -175,35 +176,111 @@ namespace Devart.Common
 		public abstract ConnectionState State();
 	}
 
+	internal delegate void TransactionStateChangedEventHandler(object sender, TransactionStateChangeEventArgs e);
+
+	// The connection to the database a driver opens (its provider connection), with the state, the transaction
+	// notifications and the commands and readers it keeps; the subclass gives its data source (j), database
+	// (p), connection timeout (h), data-source change (a) and provider factory (w).
 	internal abstract partial class ProxyConnection : DbConnection
 	{
+		private readonly ProxyDriver driver;
 		private string connectionString = "";
 		private ConnectionState state = ConnectionState.Closed;
+		private Devart.Data.ConnectionOptions2 options;
+		private ProviderConnectionBase provider;
+		private string name;
+		private object owner;
+		private bool opening;
+		private readonly List<WeakReference> commands = new List<WeakReference>();
+		private readonly List<WeakReference> readers = new List<WeakReference>();
+
+		protected ProxyConnection(ProxyDriver driver)
+		{
+			this.driver = driver;
+		}
+
+		protected ProxyConnection(ProxyConnection source) : this(source.driver)
+		{
+			connectionString = source.connectionString;
+		}
+
+		public event TransactionStateChangingEventHandler TransactionStateChanging;
+		public event TransactionStateChangedEventHandler TransactionStateChanged;
 
 		public override string ConnectionString
 		{
 			get { return connectionString; }
-			set { connectionString = value ?? ""; }
+			set
+			{
+				if (state != ConnectionState.Closed)
+					throw new InvalidOperationException(MessageResources.a("ConnectionStringChange"));
+				connectionString = value ?? "";
+				options = null;
+			}
 		}
 
 		public override ConnectionState State { get { return state; } }
-		public override string Database { get { return x(); } }
-		public override string DataSource { get { return p(); } }
-		public override string ServerVersion { get { return j(); } }
+		public override string Database { get { return p(); } }
+		public override string DataSource { get { return j(); } }
+		public override int ConnectionTimeout { get { return h(); } }
+		public override string ServerVersion { get { return provider == null ? null : provider.ServerVersion(); } }
 
-		public override void ChangeDatabase(string databaseName)
+		// The options of the connection string, parsed once per string.
+		internal object an()
 		{
-			j(databaseName);
+			if (options == null)
+				options = new Devart.Data.ConnectionOptions2(connectionString);
+			return options;
 		}
 
+		// The provider connection while the connection is open.
+		internal ProviderConnectionBase ae()
+		{
+			return provider;
+		}
+
+		// Open runs the subclass's Open2, which opens through here.
 		public override void Open()
 		{
-			state = ConnectionState.Open;
+			if (!opening)
+			{
+				opening = true;
+				try { Open2(); }
+				finally { opening = false; }
+				return;
+			}
+			if (state == ConnectionState.Open)
+				return;
+			provider = driver.Open((Devart.Data.ConnectionOptions2)an(), this);
+			b(ConnectionState.Open);
+		}
+
+		public virtual void Open2()
+		{
+			Open();
 		}
 
 		public override void Close()
 		{
-			state = ConnectionState.Closed;
+			if (state == ConnectionState.Closed)
+				return;
+			foreach (WeakReference reference in readers.ToArray())
+			{
+				DbDataReader reader = reference.Target as DbDataReader;
+				if (reader != null && !reader.IsClosed)
+					reader.Close();
+			}
+			readers.Clear();
+			ProviderConnectionBase closing = provider;
+			provider = null;
+			if (closing != null)
+				closing.Close();
+			b(ConnectionState.Closed);
+		}
+
+		public override void ChangeDatabase(string databaseName)
+		{
+			a(databaseName);
 		}
 
 		protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
@@ -211,14 +288,103 @@ namespace Devart.Common
 			throw new NotSupportedException();
 		}
 
-		public virtual void Open2() { }
+		// A command of the provider factory on this connection.
+		protected override DbCommand CreateDbCommand()
+		{
+			DbCommand command = w().CreateCommand();
+			command.Connection = this;
+			return command;
+		}
+
+		// The state a subclass or designer sets.
+		internal void b(ConnectionState newState)
+		{
+			ConnectionState old = state;
+			state = newState;
+			if (old != newState)
+				OnStateChange(new StateChangeEventArgs(old, newState));
+		}
+
+		// Transaction notifications: before (a) and after (b) a transaction is begun, committed or rolled back.
+		internal void a(TransactionAction action)
+		{
+			TransactionStateChangingEventHandler handler = TransactionStateChanging;
+			if (handler != null)
+				handler(this, new TransactionStateChangeEventArgs(action));
+		}
+
+		internal void b(TransactionAction action)
+		{
+			TransactionStateChangedEventHandler handler = TransactionStateChanged;
+			if (handler != null)
+				handler(this, new TransactionStateChangeEventArgs(action));
+		}
+
+		internal void a(object sender, TransactionStateChangeEventArgs e)
+		{
+			a(e.Action);
+		}
+
+		internal void b(object sender, TransactionStateChangeEventArgs e)
+		{
+			b(e.Action);
+		}
+
+		// The name and the owner a designer gives the connection.
+		internal string g() { return name; }
+		internal void b(string value) { name = value; }
+		internal object f() { return owner; }
+		internal void a(object value) { owner = value; }
+
+		// The commands on the connection and the readers open on it.
+		internal void b(DbCommand command)
+		{
+			commands.Add(new WeakReference(command));
+		}
+
+		internal void a(DbCommand command)
+		{
+			commands.RemoveAll(r => !r.IsAlive || ReferenceEquals(r.Target, command));
+		}
+
+		internal void a(DbDataReader reader)
+		{
+			readers.Add(new WeakReference(reader));
+		}
+
+		internal void RemoveDataReader(DbDataReader reader)
+		{
+			readers.RemoveAll(r => !r.IsAlive || ReferenceEquals(r.Target, reader));
+		}
+
 		protected virtual string j() { return null; }
 		protected virtual void a(string value) { }
 		public virtual string p() { return null; }
-		protected virtual int h() { return 0; }
-		public virtual string x() { return null; }
-		public virtual void j(string value) { }
+		protected virtual int h() { return 15; }
+		public virtual string x() { return ConnectionString; }
+		public virtual void j(string value) { ConnectionString = value; }
 		protected virtual DbProviderFactory w() { return null; }
 		protected internal virtual bool HasActiveTransaction() { return false; }
+	}
+
+	// Opens the provider connections of one kind of proxy connection; with pooling off every open makes a new one.
+	internal abstract class ProxyDriver
+	{
+		private bool pooling = true;
+
+		internal abstract ProviderConnectionBase Open(Devart.Data.ConnectionOptions2 options, ProxyConnection owner);
+
+		// Pooling on or off for the connections opened from now on.
+		internal void a(bool value)
+		{
+			pooling = value;
+		}
+
+		internal bool Pooling { get { return pooling; } }
+
+		// Drops the idle connections kept for the connection's string; none are kept here.
+		internal void b(ProxyConnection connection)
+		{
+		}
 	}
 }

@@ -69,7 +69,7 @@ namespace Devart.Data.SQLite
 			if (connection == null)
 				throw new InvalidOperationException("This transaction has completed; it is no longer usable.");
 			if (StateChanging != null)
-				StateChanging(this, new TransactionStateEventArgs(action));
+				StateChanging(this, new TransactionStateChangeEventArgs(action));
 			if (action == TransactionAction.Commit)
 				connection.Commit();
 			else
@@ -80,7 +80,7 @@ namespace Devart.Data.SQLite
 			SQLiteConnection ended = connection;
 			connection = null;
 			if (StateChanged != null)
-				StateChanged(ended, new TransactionStateEventArgs(action));
+				StateChanged(ended, new TransactionStateChangeEventArgs(action));
 		}
 
 		// A transaction left open when it is disposed is rolled back.
@@ -91,23 +91,4 @@ namespace Devart.Data.SQLite
 			base.Dispose(disposing);
 		}
 	}
-}
-
-namespace Devart.Common
-{
-	internal enum TransactionAction { Begin, Commit, Rollback }
-
-	internal class TransactionStateEventArgs : EventArgs
-	{
-		public TransactionStateEventArgs(TransactionAction action)
-		{
-			Action = action;
-		}
-
-		public TransactionAction Action { get; private set; }
-	}
-
-	internal delegate void TransactionStateChangingEventHandler(object sender, TransactionStateEventArgs e);
-
-	internal delegate void TransactionStateChangedEventHandler(object sender, TransactionStateEventArgs e);
 }
