@@ -80,15 +80,64 @@ namespace Devart.Data.SQLite
 	// The database file of a provider connection, opened through the served SQLite client.
 	internal sealed partial class NativeDatabase : IDisposable
 	{
-		private readonly System.Data.SQLite.SQLiteConnection connection;
+		private readonly string dataSource;
+		private readonly DateTimeFormatMode dateTimeFormat;
+		private System.Data.SQLite.SQLiteConnection connection;
 
-		public NativeDatabase(string dataSource, object openOptions)
+		public NativeDatabase(string dataSource, DateTimeFormatMode dateTimeFormat)
 		{
-			connection = new System.Data.SQLite.SQLiteConnection("Data Source=" + dataSource);
-			connection.Open();
+			this.dataSource = dataSource;
+			this.dateTimeFormat = dateTimeFormat;
 		}
 
 		internal System.Data.SQLite.SQLiteConnection Connection { get { return connection; } }
+
+		// Opens the file (read-only when asked). An encryption key is applied afterwards (b).
+		public void a(string fileName, EncryptionMode encryption, string password, bool readOnly)
+		{
+			System.Data.SQLite.SQLiteConnectionStringBuilder builder = new System.Data.SQLite.SQLiteConnectionStringBuilder();
+			builder.DataSource = string.IsNullOrEmpty(fileName) ? dataSource : fileName;
+			builder.ReadOnly = readOnly;
+			connection = new System.Data.SQLite.SQLiteConnection(builder.ConnectionString);
+			connection.Open();
+		}
+
+		// Whether the database is closed.
+		public bool k()
+		{
+			return connection == null || connection.State != ConnectionState.Open;
+		}
+
+		public void h()
+		{
+			if (connection != null)
+				connection.Close();
+		}
+
+		// The key of an encrypted database, and a new key for it.
+		public void b(string password)
+		{
+			connection.ChangePassword(password);
+		}
+
+		public void d(string password)
+		{
+			connection.ChangePassword(password);
+		}
+
+		// Extension loading on or off, and one extension loaded.
+		public void a(bool enable)
+		{
+			connection.EnableExtensions(enable);
+		}
+
+		public void a(string fileName, string entryPoint)
+		{
+			if (entryPoint == null)
+				connection.LoadExtension(fileName);
+			else
+				connection.LoadExtension(fileName, entryPoint);
+		}
 
 		// The rowid of the last inserted row.
 		public long i()
@@ -104,7 +153,9 @@ namespace Devart.Data.SQLite
 
 		public void Dispose()
 		{
-			connection.Dispose();
+			if (connection != null)
+				connection.Dispose();
+			connection = null;
 		}
 	}
 
