@@ -52,7 +52,7 @@ internal partial class SqlExpressionParser : BaseParser
 						alternative = 9;
 						break;
 					case 226:
-						alternative = FromToken;
+						alternative = 10;
 						break;
 					case 229:
 						alternative = 11;
@@ -114,7 +114,7 @@ internal partial class SqlExpressionParser : BaseParser
 							{
 								// Any other next token is reported as a mismatch without an
 								// expected set. Fail stops the rule.
-								MismatchedTokenException mismatch = new MismatchedTokenException((TokenSet)null, tokens);
+								MismatchedSetException mismatch = new MismatchedSetException((TokenSet)null, tokens);
 								Fail(mismatch);
 								return;
 							}
@@ -148,7 +148,7 @@ internal partial class SqlExpressionParser : BaseParser
 							}
 							else
 							{
-								MismatchedTokenException mismatch = new MismatchedTokenException((TokenSet)null, tokens);
+								MismatchedSetException mismatch = new MismatchedSetException((TokenSet)null, tokens);
 								Fail(mismatch);
 								return;
 							}
@@ -242,7 +242,7 @@ internal partial class SqlExpressionParser : BaseParser
 							}
 							else
 							{
-								MismatchedTokenException mismatch = new MismatchedTokenException((TokenSet)null, tokens);
+								MismatchedSetException mismatch = new MismatchedSetException((TokenSet)null, tokens);
 								Fail(mismatch);
 								return;
 							}

@@ -8,17 +8,17 @@ namespace Devart.Data.Salesforce
 {
 	internal partial class SalesforceConnection2
 	{
-		private BulkApi Api { get { return this; } }
+		private BulkApi Self { get { return this; } }
 
-		IMetadataSource BulkApi.MetaData { get { return Api.MetaDataModel; } }
-		IMetadataSource BulkApi.GetMetaData() { return Api.MetaDataModel; }
-		IMetadataSource BulkApi.GetMetadata() { return Api.MetaDataModel; }
-		IMetadataSource BulkApi.GetMetadataSource() { return Api.MetaDataModel; }
-		IMetadataSource BulkApi.GetObjectCache() { return Api.MetaDataModel; }
-		IMetadataSource BulkApi.GetServiceInfo() { return Api.MetaDataModel; }
-		CacheSession BulkApi.CacheManager { get { return Api.DbCache; } }
-		CacheSession BulkApi.GetCache() { return Api.DbCache; }
-		CacheSession BulkApi.GetCacheSession() { return Api.DbCache; }
+		IMetadataSource BulkApi.MetaData { get { return Self.MetaDataModel; } }
+		IMetadataSource BulkApi.GetMetaData() { return Self.MetaDataModel; }
+		IMetadataSource BulkApi.GetMetadata() { return Self.MetaDataModel; }
+		IMetadataSource BulkApi.GetMetadataSource() { return Self.MetaDataModel; }
+		IMetadataSource BulkApi.GetObjectCache() { return Self.MetaDataModel; }
+		IMetadataSource BulkApi.GetServiceInfo() { return Self.MetaDataModel; }
+		CacheSession BulkApi.CacheManager { get { return Self.DbCache; } }
+		CacheSession BulkApi.GetCache() { return Self.DbCache; }
+		CacheSession BulkApi.GetCacheSession() { return Self.DbCache; }
 		DateTime BulkApi.GetCurrentTime() { return GetServerTimestamp(); }
 
 		string[] BulkApi.GetUpdated(string objectName, DateTime startDate, DateTime endDate, out DateTime latestCovered)
@@ -36,6 +36,24 @@ namespace Devart.Data.Salesforce
 		QueryResult BulkApi.ExecuteQuery(string queryString) { return Query(queryString); }
 		DeleteResult[] BulkApi.ExecuteDelete(string[] ids) { return Delete(ids); }
 		QueryResult BulkApi.queryMore(string queryLocator) { return QueryMore(queryLocator); }
+		IMetadataSource BulkApi.a() { return Self.MetaDataModel; }
+		QueryResult BulkApi.a(string queryString) { return Query(queryString); }
+		QueryResult BulkApi.b(string queryString) { return QueryAll(queryString); }
+		QueryResult BulkApi.c(string queryLocator) { return QueryMore(queryLocator); }
+		CacheSession BulkApi.b() { return Self.DbCache; }
+		SaveResult[] BulkApi.a(sObject[] sObjects, string assignmentRuleId) { return Create(sObjects, assignmentRuleId); }
+		SaveResult[] BulkApi.b(sObject[] sObjects, string assignmentRuleId) { return Update(sObjects, assignmentRuleId); }
+		// Dates are read as UTC when the connection says "UTC Dates".
+		bool BulkApi.e() { return _settings.UtcDates; }
+		bool BulkApi.GetConverterFlag() { return _settings.UtcDates; }
+		// Date constants of a query are read in local time unless the connection says "UTC Dates".
+		bool BulkApi.UseConstantTypes() { return !_settings.UtcDates; }
+
+		// The timeout of a REST call, in seconds.
+		private int GetRequestTimeout()
+		{
+			return _settings.Timeout > 0 ? _settings.Timeout : SalesforceConnection.DefaultTimeout;
+		}
 		bool BulkApi.IsBulkApiProxy() { return IsDirectMode(); }
 		BulkXmlWriter BulkApi.CreateBatch(BulkJob job, BulkColumn[] fields) { return CreateBatchStream(job, fields); }
 		BulkBatch BulkApi.ExecuteBatch(BulkJob job, BulkXmlWriter batchStream) { return SubmitBatchStream(job, batchStream); }

@@ -35,6 +35,16 @@ namespace Devart.Common
             base[keyword] = value ?? "";
         }
 
+        // A keyword's value written into the string as text.
+        protected void SetValue(string keyword, object value)
+        {
+            base[keyword] = value is bool ? value.ToString() : ValueConverter.a(value);
+        }
+
+        protected static string ConvertToString(object value) { return ValueConverter.a(value); }
+        protected static bool ConvertToBoolean(object value) { return ValueConverter.d(value); }
+        protected static int ConvertToInt32(object value) { return ValueConverter.asp(value); }
+
         // The property descriptors are built again on the next request.
         internal void b()
         {
@@ -56,6 +66,31 @@ namespace Devart.Common
         internal string d()
         {
             return asq;
+        }
+
+        // The two commands under the names the builders give them.
+        public string InitializationCommand
+        {
+            get { return asq; }
+            set { b(value); }
+        }
+
+        public string RunOnceCommand
+        {
+            get { return asr; }
+            set { c(value); }
+        }
+
+        internal string initializationCommandInternal
+        {
+            get { return asq; }
+            set { asq = value ?? ""; }
+        }
+
+        internal string runOnceCommandInternal
+        {
+            get { return asr; }
+            set { asr = value ?? ""; }
         }
 
         internal string e()
@@ -110,6 +145,15 @@ namespace Devart.Common
         {
             isRedirected = redirected;
         }
+
+        private bool browsable = true;
+
+        internal void SetIsBrowsable(bool value)
+        {
+            browsable = value;
+        }
+
+        public override bool IsBrowsable { get { return browsable && base.IsBrowsable; } }
 
         public override Type ComponentType { get { return componentType; } }
         public override bool IsReadOnly { get { return isReadOnly; } }

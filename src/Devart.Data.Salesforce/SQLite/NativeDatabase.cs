@@ -1,0 +1,441 @@
+// Own code: the connection layer under the internal SQLite classes of the Salesforce cache, written from their
+// callers: SQLiteConnection is a ProxyConnection over a pooled SqliteProviderConnection (a ProviderConnectionBase),
+// which holds the NativeDatabase; its options are the ConnectionOptions2 parsed from the connection string.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+
+namespace Devart.Data
+{
+	using Devart.Data.SQLite;
+
+	// The options of an internal SQLite connection, read from its connection string by the SQLite connection
+	// string builder; each accessor is one setting under the name its callers use.
+	internal partial class ConnectionOptions2
+	{
+		private readonly SqliteConnectionStringBuilder settings;
+
+		protected ConnectionOptions2() : this(string.Empty)
+		{
+		}
+
+		public ConnectionOptions2(string connectionString)
+		{
+			settings = new SqliteConnectionStringBuilder(connectionString);
+		}
+
+		public int CommandTimeout { get { return settings.GetDefaultCommandTimeout(); } }
+
+		public string e() { return settings.GetDataSource(); }
+		public string ag() { return settings.GetDataSource(); }
+		public bool d() { return settings.GetPooling(); }
+		public int w() { return settings.GetDefaultCommandTimeout(); }
+		public int aj() { return settings.GetConnectionTimeout(); }
+		public int ah() { return settings.GetBusyTimeout(); }
+		public int u() { return settings.GetVersion(); }
+		public bool n() { return settings.GetFailIfMissing(); }
+		public bool v() { return settings.GetReadOnly(); }
+		public bool h() { return settings.GetTransactionScopeLocal(); }
+		public string bmd() { return settings.GetPassword(); }
+		public EncryptionMode q() { return settings.GetEncryption(); }
+		public string ad() { return settings.GetEncryptionLicenseKey(); }
+		public string k() { return settings.GetLoadExtension(); }
+		public bool ar() { return settings.GetEnableLoadExtension(); }
+		public DateTimeFormatMode am() { return settings.GetDateTimeFormat(); }
+		public SynchronousMode x() { return settings.GetSynchronous(); }
+		public TempStoreMode ab() { return settings.GetTempStore(); }
+		public string a0() { return settings.GetTempStoreDirectory(); }
+		public bool aa() { return settings.GetFullFsync(); }
+		public ForeignKeyMode ac() { return settings.GetForeignKeyConstraints(); }
+		public bool ae() { return settings.GetRecursiveTriggers(); }
+		public bool ak() { return settings.GetReadUncommitted(); }
+		public int al() { return settings.GetMaxPageCount(); }
+		public bool an() { return settings.GetAutomaticIndex(); }
+		public bool ao() { return settings.GetCountChanges(); }
+		public bool ap() { return settings.GetCaseSensitiveLike(); }
+		public int aq() { return settings.GetThreads(); }
+		public bool at() { return settings.GetCacheSpill(); }
+		public JournalMode au() { return settings.GetJournalMode(); }
+		public int av() { return settings.GetCacheSize(); }
+		public SecureDeleteMode aw() { return settings.GetSecureDelete(); }
+		public bool ax() { return settings.GetCheckpointFullFsync(); }
+		public bool az() { return settings.GetFullColumnNames(); }
+		public LockingMode f() { return settings.GetLocking(); }
+		public bool g() { return settings.GetIgnoreCheckConstraints(); }
+		public bool i() { return settings.GetShortColumnNames(); }
+		public bool l() { return settings.GetLegacyFileFormat(); }
+		public int m() { return settings.GetWalAutoCheckpoint(); }
+		public bool o() { return settings.GetCellSizeCheck(); }
+		public int p() { return settings.GetPageSize(); }
+		public int r() { return settings.GetJournalSizeLimit(); }
+		public AutoVacuumMode s() { return settings.GetAutoVacuum(); }
+		public bool t() { return settings.GetReverseUnorderedSelects(); }
+		public bool z() { return settings.GetWritableSchema(); }
+	}
+}
+
+namespace Devart.Data.SQLite
+{
+	// The database file of a provider connection, opened through the served SQLite client.
+	internal sealed partial class NativeDatabase : IDisposable
+	{
+		private readonly string dataSource;
+		private readonly DateTimeFormatMode dateTimeFormat;
+		private System.Data.SQLite.SQLiteConnection connection;
+
+		public NativeDatabase(string dataSource, DateTimeFormatMode dateTimeFormat)
+		{
+			this.dataSource = dataSource;
+			this.dateTimeFormat = dateTimeFormat;
+		}
+
+		internal System.Data.SQLite.SQLiteConnection Connection { get { return connection; } }
+
+		// Opens the file (read-only when asked). An encryption key is applied afterwards (b).
+		public void a(string fileName, EncryptionMode encryption, string password, bool readOnly)
+		{
+			System.Data.SQLite.SQLiteConnectionStringBuilder builder = new System.Data.SQLite.SQLiteConnectionStringBuilder();
+			builder.DataSource = string.IsNullOrEmpty(fileName) ? dataSource : fileName;
+			builder.ReadOnly = readOnly;
+			connection = new System.Data.SQLite.SQLiteConnection(builder.ConnectionString);
+			connection.Open();
+		}
+
+		// Whether the database is closed.
+		public bool k()
+		{
+			return connection == null || connection.State != ConnectionState.Open;
+		}
+
+		public void h()
+		{
+			if (connection != null)
+				connection.Close();
+		}
+
+		// The key of an encrypted database, and a new key for it.
+		public void b(string password)
+		{
+			connection.ChangePassword(password);
+		}
+
+		public void d(string password)
+		{
+			connection.ChangePassword(password);
+		}
+
+		// Extension loading on or off, and one extension loaded.
+		public void a(bool enable)
+		{
+			connection.EnableExtensions(enable);
+		}
+
+		public void a(string fileName, string entryPoint)
+		{
+			if (entryPoint == null)
+				connection.LoadExtension(fileName);
+			else
+				connection.LoadExtension(fileName, entryPoint);
+		}
+
+		// The rowid of the last inserted row.
+		public long i()
+		{
+			return connection.LastInsertRowId;
+		}
+
+		// The version of the SQLite library.
+		public static string c()
+		{
+			return System.Data.SQLite.SQLiteConnection.SQLiteVersion;
+		}
+
+		public void Dispose()
+		{
+			if (connection != null)
+				connection.Dispose();
+			connection = null;
+		}
+	}
+
+	// A date or time value of SQLite, kept as text in the database.
+	internal sealed partial class SQLiteDateTime
+	{
+		private readonly DateTimeOffset value;
+
+		public SQLiteDateTime(DateTimeOffset value)
+		{
+			this.value = value;
+		}
+
+		public static SQLiteDateTime Parse(string text)
+		{
+			return new SQLiteDateTime(DateTimeOffset.Parse(text, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal));
+		}
+
+		public TimeSpan Offset { get { return value.Offset; } }
+		public TimeSpan TimeOfDay { get { return value.TimeOfDay; } }
+
+		public DateTime ToDateTime()
+		{
+			return value.DateTime;
+		}
+
+		public override string ToString()
+		{
+			return value.ToString("yyyy-MM-dd HH:mm:ss.FFFFFFF", System.Globalization.CultureInfo.InvariantCulture);
+		}
+	}
+
+	internal sealed partial class SQLiteText
+	{
+	}
+}
+
+namespace Devart.Common
+{
+	internal abstract partial class ProviderConnectionBase : IDisposable
+	{
+		// The database of the connection.
+		public Devart.Data.SQLite.NativeDatabase o()
+		{
+			return ((Devart.Data.SQLite.SqliteProviderConnection)this).GetStore();
+		}
+
+		public void Dispose()
+		{
+			Dispose(true);
+		}
+
+		protected virtual void Dispose(bool disposing)
+		{
+		}
+
+		protected virtual void OnOpen() { }
+		public abstract DbTransaction BeginDbTransaction(System.Data.IsolationLevel level);
+		public abstract void BeginSystemTransaction(Guid id, System.Transactions.IsolationLevel level);
+		public abstract void RollbackTransaction();
+		public abstract void CommitTransaction();
+		protected virtual bool IsPoolingEnabled() { return false; }
+		public virtual void Close() { }
+		protected virtual void ReleaseResources() { }
+		protected virtual void OnBeforeClose() { }
+		protected virtual void OnStateChanged(object where) { }
+		public abstract string ClientVersion();
+		public abstract string ServerVersion();
+		public abstract ConnectionState State();
+	}
+
+	internal delegate void TransactionStateChangedEventHandler(object sender, TransactionStateChangeEventArgs e);
+
+	// The connection to the database a driver opens (its provider connection), with the state, the transaction
+	// notifications and the commands and readers it keeps; the subclass gives its data source (j), database
+	// (p), connection timeout (h), data-source change (a) and provider factory (w).
+	internal abstract partial class ProxyConnection : DbConnection
+	{
+		private readonly ProxyDriver driver;
+		private string connectionString = "";
+		private ConnectionState state = ConnectionState.Closed;
+		private Devart.Data.ConnectionOptions2 options;
+		private ProviderConnectionBase provider;
+		private string name;
+		private object owner;
+		private bool opening;
+		private readonly List<WeakReference> commands = new List<WeakReference>();
+		private readonly List<WeakReference> readers = new List<WeakReference>();
+
+		protected ProxyConnection(ProxyDriver driver)
+		{
+			this.driver = driver;
+		}
+
+		protected ProxyConnection(ProxyConnection source) : this(source.driver)
+		{
+			connectionString = source.connectionString;
+		}
+
+		public event TransactionStateChangingEventHandler TransactionStateChanging;
+		public event TransactionStateChangedEventHandler TransactionStateChanged;
+
+		public override string ConnectionString
+		{
+			get { return connectionString; }
+			set
+			{
+				if (state != ConnectionState.Closed)
+					throw new InvalidOperationException(MessageResources.a("ConnectionStringChange"));
+				connectionString = value ?? "";
+				options = null;
+			}
+		}
+
+		public override ConnectionState State { get { return state; } }
+		public override string Database { get { return p(); } }
+		public override string DataSource { get { return j(); } }
+		public override int ConnectionTimeout { get { return h(); } }
+		public override string ServerVersion { get { return provider == null ? null : provider.ServerVersion(); } }
+
+		// The options of the connection string, parsed once per string.
+		internal object an()
+		{
+			if (options == null)
+				options = new Devart.Data.ConnectionOptions2(connectionString);
+			return options;
+		}
+
+		// The provider connection while the connection is open.
+		internal ProviderConnectionBase ae()
+		{
+			return provider;
+		}
+
+		// Open runs the subclass's Open2, which opens through here.
+		public override void Open()
+		{
+			if (!opening)
+			{
+				opening = true;
+				try { Open2(); }
+				finally { opening = false; }
+				return;
+			}
+			if (state == ConnectionState.Open)
+				return;
+			provider = driver.Open((Devart.Data.ConnectionOptions2)an(), this);
+			b(ConnectionState.Open);
+		}
+
+		public virtual void Open2()
+		{
+			Open();
+		}
+
+		public override void Close()
+		{
+			if (state == ConnectionState.Closed)
+				return;
+			foreach (WeakReference reference in readers.ToArray())
+			{
+				DbDataReader reader = reference.Target as DbDataReader;
+				if (reader != null && !reader.IsClosed)
+					reader.Close();
+			}
+			readers.Clear();
+			ProviderConnectionBase closing = provider;
+			provider = null;
+			if (closing != null)
+				closing.Close();
+			b(ConnectionState.Closed);
+		}
+
+		public override void ChangeDatabase(string databaseName)
+		{
+			a(databaseName);
+		}
+
+		protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
+		{
+			throw new NotSupportedException();
+		}
+
+		// A command of the provider factory on this connection.
+		protected override DbCommand CreateDbCommand()
+		{
+			DbCommand command = w().CreateCommand();
+			command.Connection = this;
+			return command;
+		}
+
+		// The state a subclass or designer sets.
+		internal void b(ConnectionState newState)
+		{
+			ConnectionState old = state;
+			state = newState;
+			if (old != newState)
+				OnStateChange(new StateChangeEventArgs(old, newState));
+		}
+
+		// Transaction notifications: before (a) and after (b) a transaction is begun, committed or rolled back.
+		internal void a(TransactionAction action)
+		{
+			TransactionStateChangingEventHandler handler = TransactionStateChanging;
+			if (handler != null)
+				handler(this, new TransactionStateChangeEventArgs(action));
+		}
+
+		internal void b(TransactionAction action)
+		{
+			TransactionStateChangedEventHandler handler = TransactionStateChanged;
+			if (handler != null)
+				handler(this, new TransactionStateChangeEventArgs(action));
+		}
+
+		internal void a(object sender, TransactionStateChangeEventArgs e)
+		{
+			a(e.Action);
+		}
+
+		internal void b(object sender, TransactionStateChangeEventArgs e)
+		{
+			b(e.Action);
+		}
+
+		// The name and the owner a designer gives the connection.
+		internal string g() { return name; }
+		internal void b(string value) { name = value; }
+		internal object f() { return owner; }
+		internal void a(object value) { owner = value; }
+
+		// The commands on the connection and the readers open on it.
+		internal void b(DbCommand command)
+		{
+			commands.Add(new WeakReference(command));
+		}
+
+		internal void a(DbCommand command)
+		{
+			commands.RemoveAll(r => !r.IsAlive || ReferenceEquals(r.Target, command));
+		}
+
+		internal void a(DbDataReader reader)
+		{
+			readers.Add(new WeakReference(reader));
+		}
+
+		internal void RemoveDataReader(DbDataReader reader)
+		{
+			readers.RemoveAll(r => !r.IsAlive || ReferenceEquals(r.Target, reader));
+		}
+
+		protected virtual string j() { return null; }
+		protected virtual void a(string value) { }
+		public virtual string p() { return null; }
+		protected virtual int h() { return 15; }
+		public virtual string x() { return ConnectionString; }
+		public virtual void j(string value) { ConnectionString = value; }
+		protected virtual DbProviderFactory w() { return null; }
+		protected internal virtual bool HasActiveTransaction() { return false; }
+	}
+
+	// Opens the provider connections of one kind of proxy connection; with pooling off every open makes a new one.
+	internal abstract class ProxyDriver
+	{
+		private bool pooling = true;
+
+		internal abstract ProviderConnectionBase Open(Devart.Data.ConnectionOptions2 options, ProxyConnection owner);
+
+		// Pooling on or off for the connections opened from now on.
+		internal void a(bool value)
+		{
+			pooling = value;
+		}
+
+		internal bool Pooling { get { return pooling; } }
+
+		// Drops the idle connections kept for the connection's string; none are kept here.
+		internal void b(ProxyConnection connection)
+		{
+		}
+	}
+}
