@@ -573,11 +573,11 @@ namespace Devart.Data.MySql.Entity
 		}
 
 		[EdmFunction("Devart.Data.MySql" ,"MIN")]
-		public static DateTime? Min(IEnumerable<string> arg)
+		public static string Min(IEnumerable<string> arg)
 		{
-			ObjectQuery<DateTime?> objectQuery = arg as ObjectQuery<DateTime?>;
-			if (arg is ObjectQuery<DateTime?>)
-				return ((IQueryable)objectQuery).Provider.Execute<DateTime?>(Expression.Call((MethodInfo)MethodBase.GetCurrentMethod(), Expression.Constant(arg)));
+			ObjectQuery<string> objectQuery = arg as ObjectQuery<string>;
+			if (arg is ObjectQuery<string>)
+				return ((IQueryable)objectQuery).Provider.Execute<string>(Expression.Call((MethodInfo)MethodBase.GetCurrentMethod(), Expression.Constant(arg)));
 			throw MySqlAggregateFunctions.QueryOnlyException();
 		}
 

@@ -1,7 +1,7 @@
 // Own code: the PostgreSQL Entity Framework (System.Data.Entity) provider entry: PgSqlProviderFactory hands it
 // out as the DbProviderServices of the invariant name Devart.Data.PostgreSql. Queries are written by part 009's
 // PgSqlExpressionTranslator, the conditions and values of inserts, updates and deletes by its
-// PostgreSqlExpressionRewriter and PgSqlDmlSqlGenerator.
+// PostgreSqlExpressionRewriter and PgSqlDmlSqlGenerator; PgSqlDatabaseManager creates, checks and drops the database.
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
@@ -45,6 +45,26 @@ namespace Devart.Data.PostgreSql.Entity
                 if (opened)
                     connection.Close();
             }
+        }
+
+        protected override void DbCreateDatabase(DbConnection connection, int? commandTimeout, StoreItemCollection storeItemCollection)
+        {
+            new PgSqlDatabaseManager(storeItemCollection, connection, commandTimeout).CreateDatabase();
+        }
+
+        protected override string DbCreateDatabaseScript(string providerManifestToken, StoreItemCollection storeItemCollection)
+        {
+            return new PgSqlDatabaseManager(storeItemCollection, null, null).GetDatabaseScript();
+        }
+
+        protected override bool DbDatabaseExists(DbConnection connection, int? commandTimeout, StoreItemCollection storeItemCollection)
+        {
+            return new PgSqlDatabaseManager(storeItemCollection, connection, commandTimeout).DatabaseExists();
+        }
+
+        protected override void DbDeleteDatabase(DbConnection connection, int? commandTimeout, StoreItemCollection storeItemCollection)
+        {
+            new PgSqlDatabaseManager(storeItemCollection, connection, commandTimeout).DeleteDatabase();
         }
 
         protected override DbCommandDefinition CreateDbCommandDefinition(DbProviderManifest providerManifest, DbCommandTree commandTree)

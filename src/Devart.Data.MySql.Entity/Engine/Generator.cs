@@ -74,6 +74,17 @@ namespace Devart.Common.Entity
         public string Name { get; private set; }
     }
 
+    // The rows of a join: each input's variable name bound to the alias of its FROM item.
+    internal class JoinSymbol : s
+    {
+        public JoinSymbol(string name) : base(name)
+        {
+            Members = new Dictionary<string, s>();
+        }
+
+        public Dictionary<string, s> Members { get; private set; }
+    }
+
     // Nested scopes of variable names bound to FROM aliases: b() enters one, a() leaves it.
     internal class SymbolScopes
     {
@@ -124,6 +135,7 @@ namespace Devart.Common.Entity
         public o From { get; set; }
         public s FromAlias { get; set; }
         public List<o> Where { get; private set; }
+        public i GroupBy { get; set; }
 
         public ao k()
         {
@@ -146,13 +158,18 @@ namespace Devart.Common.Entity
                 Columns.WriteSql(sql);
             sql.Append(" FROM ");
             From.WriteSql(sql);
-            if (FromAlias != null)
+            if (FromAlias != null && !(FromAlias is JoinSymbol))
                 sql.Append(" AS ").Append(generator.Quote(FromAlias.Name));
             for (int n = 0; n < Where.Count; n++)
             {
                 sql.Append(n == 0 ? " WHERE (" : " AND (");
                 Where[n].WriteSql(sql);
                 sql.Append(')');
+            }
+            if (GroupBy != null)
+            {
+                sql.Append(" GROUP BY ");
+                GroupBy.WriteSql(sql);
             }
             if (!orderBy.IsEmpty)
             {
@@ -360,6 +377,11 @@ namespace Devart.Common.Entity
     {
         public abstract string Concat(string left, string right);
         public abstract string IndexOf(string value, string text);
+
+        public virtual string StoreFunction(string name, string[] arguments)
+        {
+            return name + "(" + string.Join(", ", arguments) + ")";
+        }
     }
 
     internal abstract class e4
@@ -478,9 +500,108 @@ namespace Devart.Common.Entity
                     var keys = skip.SortOrder.Select(k => new SortItem(new StoreNode(k.Expression), k.Ascending)).ToList();
                     return (dq)VisitBinding(new d5(new InputBinding(new StoreNode(skip.Input.Expression), skip.Input.VariableName), keys, new StoreNode(skip.Count)));
                 }
+                case DbExpressionKind.GroupBy:
+                    return GroupBy((DbGroupByExpression)e);
+                case DbExpressionKind.InnerJoin:
+                case DbExpressionKind.LeftOuterJoin:
+                case DbExpressionKind.CrossJoin:
+                    return Join(e);
                 default:
                     throw new NotSupportedException(string.Format("The query expression '{0}' is not supported.", e.ExpressionKind));
             }
+        }
+
+        // SELECT keys, aggregates FROM input GROUP BY keys; the columns go by the names of the result row.
+        private dq GroupBy(DbGroupByExpression group)
+        {
+            dq select = ToSelect(group.Input.Expression);
+            if (select.Columns != null || select.HasLimit || select.IsDistinct || select.GroupBy != null)
+                select = Wrap(select, NewAlias());
+            tj.b();
+            tj.Add(group.Input.VariableName, select.FromAlias);
+            tj.Add(group.Input.GroupVariableName, select.FromAlias);
+            var properties = ((RowType)((CollectionType)group.ResultType.EdmType).TypeUsage.EdmType).Properties;
+            i columns = CreateSqlBuilder();
+            i keys = CreateSqlBuilder();
+            int n = 0;
+            foreach (DbExpression key in group.Keys)
+            {
+                if (n > 0)
+                {
+                    columns.c(", ");
+                    keys.c(", ");
+                }
+                i sql = Scalar(key);
+                keys.c(sql);
+                columns.c(sql);
+                columns.c(" AS ");
+                columns.c(Quote(properties[n++].Name));
+            }
+            foreach (DbAggregate aggregate in group.Aggregates)
+            {
+                if (n > 0)
+                    columns.c(", ");
+                var function = ((DbFunctionAggregate)aggregate).Function;
+                string name = function.NamespaceName == "Edm" && function.Name == "BigCount" ? "COUNT" : function.Name;
+                columns.c(name + "(" + (((DbFunctionAggregate)aggregate).Distinct ? "DISTINCT " : ""));
+                columns.c(string.Join(", ", aggregate.Arguments.Select(a => Scalar(a).ToString())));
+                columns.c(") AS ");
+                columns.c(Quote(properties[n++].Name));
+            }
+            tj.a();
+            select.Columns = columns;
+            if (group.Keys.Count > 0)
+                select.GroupBy = keys;
+            return select;
+        }
+
+        // FROM left AS t0 INNER|LEFT OUTER|CROSS JOIN right AS t1 ON condition; the join's variable
+        // reaches each side through its JoinSymbol.
+        private dq Join(DbExpression e)
+        {
+            IList<DbExpressionBinding> inputs;
+            DbExpression condition = null;
+            string kind = " CROSS JOIN ";
+            if (e.ExpressionKind == DbExpressionKind.CrossJoin)
+                inputs = ((DbCrossJoinExpression)e).Inputs;
+            else
+            {
+                var join = (DbJoinExpression)e;
+                inputs = new[] { join.Left, join.Right };
+                condition = join.JoinCondition;
+                kind = e.ExpressionKind == DbExpressionKind.InnerJoin ? " INNER JOIN " : " LEFT OUTER JOIN ";
+            }
+            var symbol = new JoinSymbol(NewAlias());
+            i from = CreateSqlBuilder();
+            tj.b();
+            for (int n = 0; n < inputs.Count; n++)
+            {
+                if (n > 0)
+                    from.c(kind);
+                var scan = inputs[n].Expression as DbScanExpression;
+                string alias = NewAlias();
+                if (scan != null)
+                    from.c(TableName(scan.Target));
+                else
+                {
+                    from.c("(");
+                    from.c(ToSelect(inputs[n].Expression));
+                    from.c(")");
+                }
+                from.c(" AS " + Quote(alias));
+                symbol.Members[inputs[n].VariableName] = new s(alias);
+                tj.Add(inputs[n].VariableName, symbol.Members[inputs[n].VariableName]);
+            }
+            if (condition != null)
+            {
+                from.c(" ON ");
+                from.c(Scalar(condition));
+            }
+            tj.a();
+            dq select = CreateSelectFragment();
+            select.From = from;
+            select.FromAlias = symbol;
+            return select;
         }
 
         private dq BindInput(DbExpressionBinding input, Func<dq, bool> canExtend)
@@ -653,6 +774,13 @@ namespace Devart.Common.Entity
                 case DbExpressionKind.Property:
                 {
                     var property = (DbPropertyExpression)e;
+                    var variable = property.Instance as DbVariableReferenceExpression;
+                    var join = variable != null ? tj.Lookup(variable.VariableName) as JoinSymbol : null;
+                    if (join != null)
+                    {
+                        builder.c(Quote(join.Members[property.Property.Name].Name));
+                        return;
+                    }
                     Append(builder, property.Instance);
                     builder.c(".");
                     builder.c(Quote(property.Property.Name));
@@ -727,6 +855,8 @@ namespace Devart.Common.Entity
                         builder.c(Dialect.Concat(arguments[0], arguments[1]));
                     else if (function.Function.NamespaceName == "Edm" && function.Function.Name == "IndexOf")
                         builder.c(Dialect.IndexOf(arguments[0], arguments[1]));
+                    else if (function.Function.NamespaceName == "Devart.Data.MySql")
+                        builder.c(Dialect.StoreFunction(function.Function.Name, arguments));
                     else
                         builder.c(function.Function.Name + "(" + string.Join(", ", arguments) + ")");
                     return;
@@ -782,5 +912,29 @@ namespace Devart.Data.MySql.Entity
         {
             return "LOCATE(" + value + ", " + text + ")";
         }
+
+        // The functions of MySqlFunctions, MySqlJsonFunctions and MySqlTextFunctions that are no plain call in MySQL.
+        public override string StoreFunction(string name, string[] arguments)
+        {
+            if (name == "like")
+                return "(" + arguments[0] + " LIKE " + arguments[1] + (arguments.Length > 2 ? " ESCAPE " + arguments[2] : "") + ")";
+            if (name == "json_extract_text")
+                return "JSON_UNQUOTE(" + base.StoreFunction("JSON_EXTRACT", arguments) + ")";
+            if (name.StartsWith("json_extract_as_", StringComparison.Ordinal))
+                return "CAST(JSON_UNQUOTE(" + base.StoreFunction("JSON_EXTRACT", arguments) + ") AS " + JsonCastTypes[name.Substring("json_extract_as_".Length)] + ")";
+            if (name.StartsWith("match_against", StringComparison.Ordinal))
+            {
+                string mode = name.Contains("_in_boolean_mode") ? " IN BOOLEAN MODE" : name.Contains("_with_query_expansion") ? " WITH QUERY EXPANSION" : "";
+                string match = "MATCH (" + string.Join(", ", arguments.Take(arguments.Length - 1)) + ") AGAINST (" + arguments[arguments.Length - 1] + mode + ")";
+                return "(" + match + (name.EndsWith("_as_bool", StringComparison.Ordinal) ? " > 0)" : ")");
+            }
+            return base.StoreFunction(name, arguments);
+        }
+
+        private static readonly Dictionary<string, string> JsonCastTypes = new Dictionary<string, string>
+        {
+            { "byte", "UNSIGNED" }, { "sbyte", "SIGNED" }, { "int16", "SIGNED" }, { "int32", "SIGNED" }, { "int64", "SIGNED" },
+            { "single", "DOUBLE" }, { "double", "DOUBLE" }, { "decimal", "DECIMAL(65, 30)" }, { "datetime", "DATETIME(6)" }
+        };
     }
 }

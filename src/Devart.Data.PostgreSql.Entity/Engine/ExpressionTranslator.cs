@@ -61,6 +61,17 @@ namespace Devart.Common.Entity
         public string Name { get; private set; }
     }
 
+    // The rows of a join: each input's variable name bound to the alias of its FROM item.
+    internal class JoinSymbol : FromSymbol
+    {
+        public JoinSymbol(string name) : base(name)
+        {
+            Members = new Dictionary<string, FromSymbol>();
+        }
+
+        public Dictionary<string, FromSymbol> Members { get; private set; }
+    }
+
     // Nested scopes of variable names bound to FROM aliases.
     internal class SymbolScope
     {
@@ -110,6 +121,7 @@ namespace Devart.Common.Entity
         public FromSymbol FromAlias { get; set; }
         public List<SqlFragment> Where { get; private set; }
         public SqlBuilder OrderBy { get; private set; }
+        public SqlBuilder GroupBy { get; set; }
 
         // True when nothing but the FROM item is set yet.
         public virtual bool HasLimit
@@ -128,7 +140,7 @@ namespace Devart.Common.Entity
                 Columns.WriteSql(sql);
             sql.Append(" FROM ");
             From.WriteSql(sql);
-            if (FromAlias != null)
+            if (FromAlias != null && !(FromAlias is JoinSymbol))
                 sql.Append(" AS ").Append(translator.QuoteAlias(FromAlias.Name));
             for (int i = 0; i < Where.Count; i++)
             {
@@ -136,6 +148,11 @@ namespace Devart.Common.Entity
                 sql.Append('(');
                 Where[i].WriteSql(sql);
                 sql.Append(')');
+            }
+            if (GroupBy != null)
+            {
+                sql.Append(" GROUP BY ");
+                GroupBy.WriteSql(sql);
             }
             if (!OrderBy.IsEmpty)
             {
@@ -334,9 +351,78 @@ namespace Devart.Common.Entity
                     var sortOrder = skip.SortOrder.Select(k => new SortClause(new StoreTreeNode(k.Expression), k.Ascending)).ToList();
                     return (SelectStatement)VisitPropertyBinding(new SkipExpression(new ExpressionBinding(new StoreTreeNode(skip.Input.Expression), skip.Input.VariableName), sortOrder, new StoreTreeNode(skip.Count)));
                 }
+                case DbExpressionKind.GroupBy:
+                    return GroupBy((DbGroupByExpression)e);
+                case DbExpressionKind.CrossJoin:
+                    return (SelectStatement)TranslateJoin(((DbCrossJoinExpression)e).Inputs.Select(i => new ExpressionBinding(new StoreTreeNode(i.Expression), i.VariableName)).ToList(), ExpressionKind2.CrossJoin, "CROSS JOIN", null);
+                case DbExpressionKind.InnerJoin:
+                case DbExpressionKind.LeftOuterJoin:
+                case DbExpressionKind.FullOuterJoin:
+                {
+                    var join = (DbJoinExpression)e;
+                    var kind = e.ExpressionKind == DbExpressionKind.InnerJoin ? ExpressionKind2.InnerJoin : e.ExpressionKind == DbExpressionKind.LeftOuterJoin ? ExpressionKind2.LeftOuterJoin : ExpressionKind2.FullOuterJoin;
+                    string text = kind == ExpressionKind2.InnerJoin ? "INNER JOIN" : kind == ExpressionKind2.LeftOuterJoin ? "LEFT OUTER JOIN" : "FULL OUTER JOIN";
+                    var inputs = new List<ExpressionBinding> { new ExpressionBinding(new StoreTreeNode(join.Left.Expression), join.Left.VariableName), new ExpressionBinding(new StoreTreeNode(join.Right.Expression), join.Right.VariableName) };
+                    return (SelectStatement)TranslateJoin(inputs, kind, text, new StoreTreeNode(join.JoinCondition));
+                }
+                case DbExpressionKind.CrossApply:
+                case DbExpressionKind.OuterApply:
+                {
+                    var apply = (DbApplyExpression)e;
+                    return (SelectStatement)VisitSetClause(new RowSetExpression(e.ExpressionKind == DbExpressionKind.CrossApply ? ExpressionKind2.CrossApply : ExpressionKind2.OuterApply,
+                        new ExpressionBinding(new StoreTreeNode(apply.Input.Expression), apply.Input.VariableName), new ExpressionBinding(new StoreTreeNode(apply.Apply.Expression), apply.Apply.VariableName)));
+                }
                 default:
                     throw new NotSupportedException(string.Format("The query expression '{0}' is not supported.", e.ExpressionKind));
             }
+        }
+
+        // SELECT keys, aggregates FROM input GROUP BY keys; the columns go by the names of the result row.
+        private SelectStatement GroupBy(DbGroupByExpression group)
+        {
+            SelectStatement select = ToSelect(group.Input.Expression);
+            if (select.Columns != null || select.HasLimit || select.IsDistinct || select.GroupBy != null)
+                select = Wrap(select, NewAlias());
+            symbolScope.Enter();
+            symbolScope.Add(group.Input.VariableName, select.FromAlias);
+            symbolScope.Add(group.Input.GroupVariableName, select.FromAlias);
+            var properties = ((RowType)((CollectionType)group.ResultType.EdmType).TypeUsage.EdmType).Properties;
+            var columns = CreateSqlBuilder();
+            var keys = CreateSqlBuilder();
+            int n = 0;
+            foreach (DbExpression key in group.Keys)
+            {
+                if (n > 0)
+                {
+                    columns.Append(", ");
+                    keys.Append(", ");
+                }
+                SqlBuilder sql = Scalar(key);
+                keys.Append(sql);
+                columns.Append(sql);
+                columns.Append(" AS ");
+                columns.Append(Names.GetAlias(properties[n++].Name));
+            }
+            foreach (DbFunctionAggregate aggregate in group.Aggregates)
+            {
+                if (n > 0)
+                    columns.Append(", ");
+                string name = aggregate.Function.NamespaceName == "Edm" && aggregate.Function.Name == "BigCount" ? "count" : aggregate.Function.Name;
+                columns.Append(name + "(" + (aggregate.Distinct ? "DISTINCT " : ""));
+                for (int i = 0; i < aggregate.Arguments.Count; i++)
+                {
+                    if (i > 0)
+                        columns.Append(", ");
+                    AppendExpression(columns, aggregate.Arguments[i]);
+                }
+                columns.Append(") AS ");
+                columns.Append(Names.GetAlias(properties[n++].Name));
+            }
+            symbolScope.Exit();
+            select.Columns = columns;
+            if (group.Keys.Count > 0)
+                select.GroupBy = keys;
+            return select;
         }
 
         // The select a binding's variable reads from: the input's own when it can take the next clause, else a
@@ -456,9 +542,46 @@ namespace Devart.Common.Entity
             return Scalar(((StoreTreeNode)value).Expression);
         }
 
+        // FROM input AS t1 <joinText> input AS t2 [ON condition]; each input sees the variables of those before it
+        // (LATERAL), and the join's variable reaches each side through its JoinSymbol.
         protected SqlFragment TranslateJoin(IList<ExpressionBinding> inputs, ExpressionKind2 kind, string joinText, SqlExpression condition)
         {
-            throw new NotSupportedException(joinText);
+            var symbol = new JoinSymbol(NewAlias());
+            var from = CreateSqlBuilder();
+            symbolScope.Enter();
+            for (int i = 0; i < inputs.Count; i++)
+            {
+                if (i > 0)
+                    from.Append(" " + joinText + " ");
+                DbExpression input = ((StoreTreeNode)inputs[i].Expression).Expression;
+                var scan = input as DbScanExpression;
+                string alias = NewAlias();
+                if (scan != null)
+                    from.Append(TableName(scan.Target));
+                else
+                {
+                    from.Append("(");
+                    from.Append(ToSelect(input));
+                    from.Append(")");
+                }
+                from.Append(" AS " + QuoteAlias(alias));
+                symbol.Members[inputs[i].VariableName] = new FromSymbol(alias);
+                symbolScope.Add(inputs[i].VariableName, symbol.Members[inputs[i].VariableName]);
+            }
+            var store = condition as StoreTreeNode;
+            var constant = condition as ConstantExpression;
+            if (store != null)
+            {
+                from.Append(" ON ");
+                from.Append(Scalar(store.Expression));
+            }
+            else if (constant != null)
+                from.Append(" ON " + ((bool)constant.Value ? "true" : "false"));
+            symbolScope.Exit();
+            SelectStatement select = CreateSelectStatement();
+            select.From = from;
+            select.FromAlias = symbol;
+            return select;
         }
 
         public virtual SqlFragment VisitSetClause(RowSetExpression expression)
@@ -503,6 +626,13 @@ namespace Devart.Common.Entity
                 case DbExpressionKind.Property:
                 {
                     var property = (DbPropertyExpression)e;
+                    var variable = property.Instance as DbVariableReferenceExpression;
+                    var join = variable != null ? symbolScope.Lookup(variable.VariableName) as JoinSymbol : null;
+                    if (join != null)
+                    {
+                        builder.Append(QuoteAlias(join.Members[property.Property.Name].Name));
+                        return;
+                    }
                     AppendExpression(builder, property.Instance);
                     builder.Append(".");
                     builder.Append(Names.QuoteColumn(property.Property.Name));

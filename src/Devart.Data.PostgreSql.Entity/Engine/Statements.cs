@@ -1,5 +1,6 @@
 // Own code: the DDL/DML statement nodes that DbActionFactory (part 009) creates and the acceptor that walks them.
 using System;
+using System.Collections.Generic;
 
 namespace Devart.Common.Entity
 {
@@ -38,7 +39,19 @@ namespace Devart.Common.Entity
     }
 
     internal class TransactionOptions { public string Text { get; set; } }
-    internal class TableRef { public string Name { get; set; } }
+    // A table's definition: its columns (name and constraint text) and its primary key columns.
+    internal class TableRef
+    {
+        public TableRef()
+        {
+            Columns = new List<ColumnStatement>();
+            Key = new List<string>();
+        }
+
+        public string Name { get; set; }
+        public List<ColumnStatement> Columns { get; private set; }
+        public List<string> Key { get; private set; }
+    }
     internal class ColumnConstraint { public string Text { get; set; } }
     internal class ForeignKeyRef { public string Name { get; set; } }
     internal class ProcedureBody { public string Text { get; set; } }
@@ -123,6 +136,9 @@ namespace Devart.Common.Entity
     internal class DropStatementNode : ObjectStatementBase
     {
         protected DropStatementNode() : base(StatementKind.Drop) { }
+
+        // What is dropped: DATABASE, TABLE, ...
+        public string ObjectType { get; set; }
 
         [Obsolete(DbActionFactory.ConstructorWarning)]
         public static DropStatementNode Create()

@@ -126,7 +126,14 @@ namespace Backend.Tests.Entity
                     Assert.Equal("desk", context.Books.OrderByDescending(b => b.Price).First().Title);
                     Assert.Equal(new[] { "lamp", "pen" }, context.Books.OrderBy(b => b.Title).Skip(1).Take(2).Select(b => b.Title).ToArray());
 
-                    Assert.Equal("**desk", context.Books.Where(b => MySqlFunctions.Reverse(b.Title) == "ksed").Select(b => MySqlFunctions.Lpad(b.Title, 6, "*")).Single());
+                    Assert.Equal("**desk", context.Books.Where(b => MySqlFunctions.Reverse(b.Title) == "ksed" && MySqlFunctions.Like(b.Title, "d%")).Select(b => MySqlFunctions.Lpad(b.Title, 6, "*")).Single());
+                    Assert.Equal(new[] { "3:pen:1.20", "4:desk:111.50" }, context.Books.GroupBy(b => b.Title.Length).Select(g => new { g.Key, First = MySqlAggregateFunctions.Min(g.Select(b => b.Title)), Total = MySqlAggregateFunctions.Sum(g.Select(b => b.Price)) })
+                        .OrderBy(g => g.Key).AsEnumerable().Select(g => g.Key + ":" + g.First + ":" + g.Total.Value.ToString(System.Globalization.CultureInfo.InvariantCulture)).ToArray());
+                    var json = context.Books.Where(b => b.Title == "pen").Select(b => new { Text = MySqlJsonFunctions.ExtractUnquotedText(MySqlJsonFunctions.Array(b.Title, "x"), "$[0]"), Second = MySqlJsonFunctions.ExtractAsInt32(MySqlJsonFunctions.Array(7L, 8L), "$[1]") }).Single();
+                    Assert.Equal("pen:8", json.Text + ":" + json.Second);
+                    context.ExecuteStoreCommand("ALTER TABLE books ADD FULLTEXT INDEX ft_title (title)");
+                    Assert.Equal(new[] { "desk" }, context.Books.Where(b => MySqlTextFunctions.MatchAgainstInBooleanModeAsBool(b.Title, "desk")).Select(b => b.Title).ToArray());
+                    Assert.Equal(new[] { "desk|desk", "lamp|lamp" }, (from a in context.Books join b in context.Books on a.Id equals b.Id where a.Price > limit orderby a.Title select a.Title + "|" + b.Title).ToArray());
 
                     MyEfBook pen = context.CreateQuery<MyEfBook>("SELECT VALUE b FROM BookEntities.Books AS b WHERE b.Title = 'pen'").Single();
                     pen.Price = 2.40m;

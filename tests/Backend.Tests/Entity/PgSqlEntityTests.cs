@@ -4,7 +4,6 @@ using System.Data.Objects;
 using System.IO;
 using System.Linq;
 using Backend.Tests.Core;
-using Devart.Data.PostgreSql;
 using Xunit;
 
 namespace Backend.Tests.Entity
@@ -79,22 +78,10 @@ namespace Backend.Tests.Entity
 </Mapping>";
 
         [Fact]
-        public void ObjectContextQueriesInsertsUpdatesAndDeletes()
+        public void ObjectContextCreatesDatabaseQueriesInsertsUpdatesAndDeletes()
         {
             string database = "ef_" + Guid.NewGuid().ToString("N");
-            string admin = "Host=127.0.0.1;Port=" + server.Port + ";User Id=postgres;Database=postgres;Pooling=false";
             string store = "Host=127.0.0.1;Port=" + server.Port + ";User Id=postgres;Database=" + database + ";Pooling=false";
-            using (var connection = new PgSqlConnection(admin))
-            {
-                connection.Open();
-                new PgSqlCommand("CREATE DATABASE " + database, connection).ExecuteNonQuery();
-            }
-            using (var connection = new PgSqlConnection(store))
-            {
-                connection.Open();
-                new PgSqlCommand("CREATE TABLE gadgets (id serial PRIMARY KEY, name varchar(50) NOT NULL, price numeric(10,2) NOT NULL);" +
-                    "INSERT INTO gadgets (name, price) VALUES ('lamp', 12.50), ('desk', 99.00), ('pen', 1.20)", connection).ExecuteNonQuery();
-            }
             string dir = Path.Combine(Path.GetTempPath(), "ef_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             File.WriteAllText(Path.Combine(dir, "Gadgets.csdl"), Csdl);
@@ -110,11 +97,20 @@ namespace Backend.Tests.Entity
             {
                 using (var context = new GadgetEntities(builder.ConnectionString))
                 {
+                    // The database and its tables come from the provider services.
+                    Assert.Contains("CREATE TABLE \"public\".\"gadgets\" (\n  \"id\" serial NOT NULL,\n  \"name\" varchar(50) NOT NULL,\n  \"price\" numeric(10,2) NOT NULL,\n  PRIMARY KEY (\"id\")\n);", context.CreateDatabaseScript());
+                    Assert.False(context.DatabaseExists());
+                    context.CreateDatabase();
+                    Assert.True(context.DatabaseExists());
+                    context.ExecuteStoreCommand("INSERT INTO gadgets (name, price) VALUES ('lamp', 12.50), ('desk', 99.00), ('pen', 1.20)");
+
                     ObjectSet<PgEfGadget> gadgets = context.Gadgets;
                     decimal limit = 10m;
                     Assert.Equal(new[] { "desk", "lamp" }, gadgets.Where(g => g.Price > limit).OrderBy(g => g.Name).Select(g => g.Name).ToArray());
                     Assert.Equal("desk", gadgets.OrderByDescending(g => g.Price).First().Name);
                     Assert.Equal(new[] { "lamp", "pen" }, gadgets.OrderBy(g => g.Name).Skip(1).Take(2).Select(g => g.Name).ToArray());
+                    Assert.Equal(new[] { "3:1", "4:2" }, gadgets.GroupBy(g => g.Name.Length).Select(g => new { g.Key, Count = g.Count() }).OrderBy(g => g.Key).AsEnumerable().Select(g => g.Key + ":" + g.Count).ToArray());
+                    Assert.Equal(new[] { "desk|desk", "lamp|lamp" }, (from a in gadgets join b in gadgets on a.Id equals b.Id where a.Price > limit orderby a.Name select a.Name + "|" + b.Name).ToArray());
 
                     var chair = new PgEfGadget { Name = "chair", Price = 45.00m };
                     gadgets.AddObject(chair);
@@ -146,6 +142,8 @@ namespace Backend.Tests.Entity
                 using (var context = new GadgetEntities(builder.ConnectionString))
                 {
                     Assert.Equal(new[] { "desk:99.00", "pen:3.60" }, context.Gadgets.OrderBy(g => g.Id).AsEnumerable().Select(g => g.Name + ":" + g.Price.ToString(System.Globalization.CultureInfo.InvariantCulture)).ToArray());
+                    context.DeleteDatabase();
+                    Assert.False(context.DatabaseExists());
                 }
             }
             finally
