@@ -855,6 +855,8 @@ namespace Devart.Common.Entity
                         builder.c(Dialect.Concat(arguments[0], arguments[1]));
                     else if (function.Function.NamespaceName == "Edm" && function.Function.Name == "IndexOf")
                         builder.c(Dialect.IndexOf(arguments[0], arguments[1]));
+                    else if (function.Function.NamespaceName == "Devart.Data.MySql" && function.Function.Name == "collate" && function.Arguments[1] is DbConstantExpression)
+                        builder.c("(" + arguments[0] + " COLLATE " + Quote((string)((DbConstantExpression)function.Arguments[1]).Value) + ")");
                     else if (function.Function.NamespaceName == "Devart.Data.MySql")
                         builder.c(Dialect.StoreFunction(function.Function.Name, arguments));
                     else
