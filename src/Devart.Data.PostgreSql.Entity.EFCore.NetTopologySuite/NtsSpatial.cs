@@ -20,16 +20,6 @@ namespace Devart.Common.Entity
     {
         private static EntitySpatialServices defaultServices;
 
-        internal static EntitySpatialServices Default
-        {
-            get
-            {
-                if (defaultServices == null)
-                    throw new NotSupportedException("The provider has no spatial services.");
-                return defaultServices;
-            }
-        }
-
         public static void SetDefault(EntitySpatialServices spatialServices)
         {
             defaultServices = spatialServices;

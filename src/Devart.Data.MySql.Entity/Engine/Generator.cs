@@ -506,6 +506,9 @@ namespace Devart.Common.Entity
                 case DbExpressionKind.LeftOuterJoin:
                 case DbExpressionKind.CrossJoin:
                     return Join(e);
+                case DbExpressionKind.CrossApply:
+                case DbExpressionKind.OuterApply:
+                    return (dq)VisitApplyExpression(new bw(e.ExpressionKind == DbExpressionKind.OuterApply ? ExpressionTrait.aq : ExpressionTrait.g));
                 default:
                     throw new NotSupportedException(string.Format("The query expression '{0}' is not supported.", e.ExpressionKind));
             }

@@ -111,6 +111,7 @@ namespace Backend.Tests.Entity
                     Assert.Equal(new[] { "lamp", "pen" }, gadgets.OrderBy(g => g.Name).Skip(1).Take(2).Select(g => g.Name).ToArray());
                     Assert.Equal(new[] { "3:1", "4:2" }, gadgets.GroupBy(g => g.Name.Length).Select(g => new { g.Key, Count = g.Count() }).OrderBy(g => g.Key).AsEnumerable().Select(g => g.Key + ":" + g.Count).ToArray());
                     Assert.Equal(new[] { "desk|desk", "lamp|lamp" }, (from a in gadgets join b in gadgets on a.Id equals b.Id where a.Price > limit orderby a.Name select a.Name + "|" + b.Name).ToArray());
+                    Assert.Equal(new[] { "desk|lamp", "lamp|pen", null }, gadgets.OrderBy(g => g.Name).Select(g => g.Name + "|" + gadgets.Where(o => o.Price < g.Price).OrderByDescending(o => o.Price).Select(o => o.Name).FirstOrDefault()).ToArray());
 
                     var chair = new PgEfGadget { Name = "chair", Price = 45.00m };
                     gadgets.AddObject(chair);
