@@ -26,7 +26,7 @@ namespace Backend.Tests.Orm
 
     // Job 7 (dynamic driver): the schema of a SQLite database is read into a LinqConnect model, the model's
     // template generates the context, CodeDom compiles it into the asked assembly, and the explorer tree lists
-    // the tables with their columns and keys.
+    // the tables with their columns, keys and links.
     [Fact]
     public void DynamicDriverBuildsContextFromSqlite()
     {
@@ -58,6 +58,9 @@ namespace Backend.Tests.Orm
         ExplorerItem customers = tables.Children[0];
         Assert.EndsWith("customers", customers.SqlName);
         Assert.Equal(ExplorerIcon.Key, customers.Children.Single(c => c.DragText == "id").Icon);
+        // The foreign key of orders becomes a named, valid association, so each table shows its relation node.
+        foreach (ExplorerItem table in tables.Children)
+          Assert.Contains(tables.Children, t => t == table.Children.Single(c => c.Tag is RelationProperty).HyperlinkTarget);
 
         Type context = Assembly.LoadFrom(assemblyToBuild.CodeBase).GetTypes().Single(t => typeof(Devart.Data.Linq.DataContext).IsAssignableFrom(t));
         Assert.Equal(nameSpace + "." + typeName, context.FullName);

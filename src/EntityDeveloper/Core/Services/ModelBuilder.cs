@@ -282,7 +282,9 @@ namespace EntityDeveloper.UpdatingServices
       ConvertForeignKey(foreignKey, association);
       if (association.Parent.RelationClass == null || association.Child.RelationClass == null)
         return;
-      Model.AddAssociation(association);
+      // Named after its ends' classes (Parent_Child), made unique in the model.
+      association.Name = association.Parent.RelationClass.Name + "_" + association.Child.RelationClass.Name;
+      Model.AddAssociation(association, true);
       Map(foreignKey, association, "Association added.");
     }
 
