@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using EntityDeveloper;
 using EntityDeveloper.LinqPad.Driver;
 using LINQPad.Extensibility.DataContext;
@@ -70,6 +72,50 @@ namespace Backend.Tests.Orm
       {
         try { Directory.Delete(dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
       }
+    }
+
+    // Job 7 (connection dialog): the dynamic driver's connection dialog opens with the stored connection, takes
+    // the user's options on OK and stores them in the host's connection info.
+    [Fact]
+    public void DynamicDriverConnectionDialogStoresConnection()
+    {
+      string cs = "Data Source=" + Path.Combine(Path.GetTempPath(), "lqpadc_" + Guid.NewGuid().ToString("N") + ".db");
+      RegisterInstall();
+      var cxInfo = new ConnectionInfo();
+      cxInfo.DatabaseInfo.Provider = ProvidersManager.SQLiteDPInvariantName;
+      cxInfo.DatabaseInfo.CustomCxString = cs;
+      Exception failure = null;
+      bool saved = false;
+      var thread = new Thread(() =>
+      {
+        try
+        {
+          using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+          {
+            timer.Tick += delegate
+            {
+              Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+              if (form == null)
+                return;
+              timer.Stop();
+              ((CheckBox)form.Controls.Find("chkIncludeViews", true).Single()).Checked = true;
+              ((Button)form.Controls.Find("btOk", true).Single()).PerformClick();
+            };
+            timer.Start();
+            saved = new LinqConnectDynamicDriver().ShowConnectionDialog(cxInfo, false);
+          }
+        }
+        catch (Exception ex) { failure = ex; }
+      });
+      thread.SetApartmentState(ApartmentState.STA);
+      thread.Start();
+      Assert.True(thread.Join(TimeSpan.FromMinutes(1)), "the dialog did not close");
+      Assert.Null(failure);
+      Assert.True(saved);
+      Assert.Equal(ProvidersManager.SQLiteDPInvariantName, cxInfo.DatabaseInfo.Provider);
+      Assert.Equal(cs, cxInfo.DatabaseInfo.CustomCxString);
+      Assert.Equal("True", cxInfo.DriverData.Element("IncludeViews").Value);
+      Assert.Contains("DatabaseFirstSettings", cxInfo.DriverData.Element("DatabaseFirstSettings").Value);
     }
 
     private const string StaticContextSource = @"
