@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using EntityDeveloper;
 using EntityDeveloper.LinqPad.Driver;
 using LINQPad.Extensibility.DataContext;
@@ -26,7 +28,7 @@ namespace Backend.Tests.Orm
 
     // Job 7 (dynamic driver): the schema of a SQLite database is read into a LinqConnect model, the model's
     // template generates the context, CodeDom compiles it into the asked assembly, and the explorer tree lists
-    // the tables with their columns and keys.
+    // the tables with their columns, keys and links.
     [Fact]
     public void DynamicDriverBuildsContextFromSqlite()
     {
@@ -58,6 +60,9 @@ namespace Backend.Tests.Orm
         ExplorerItem customers = tables.Children[0];
         Assert.EndsWith("customers", customers.SqlName);
         Assert.Equal(ExplorerIcon.Key, customers.Children.Single(c => c.DragText == "id").Icon);
+        // The foreign key of orders becomes a named, valid association, so each table shows its relation node.
+        foreach (ExplorerItem table in tables.Children)
+          Assert.Contains(tables.Children, t => t == table.Children.Single(c => c.Tag is RelationProperty).HyperlinkTarget);
 
         Type context = Assembly.LoadFrom(assemblyToBuild.CodeBase).GetTypes().Single(t => typeof(Devart.Data.Linq.DataContext).IsAssignableFrom(t));
         Assert.Equal(nameSpace + "." + typeName, context.FullName);
@@ -67,6 +72,50 @@ namespace Backend.Tests.Orm
       {
         try { Directory.Delete(dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
       }
+    }
+
+    // Job 7 (connection dialog): the dynamic driver's connection dialog opens with the stored connection, takes
+    // the user's options on OK and stores them in the host's connection info.
+    [Fact]
+    public void DynamicDriverConnectionDialogStoresConnection()
+    {
+      string cs = "Data Source=" + Path.Combine(Path.GetTempPath(), "lqpadc_" + Guid.NewGuid().ToString("N") + ".db");
+      RegisterInstall();
+      var cxInfo = new ConnectionInfo();
+      cxInfo.DatabaseInfo.Provider = ProvidersManager.SQLiteDPInvariantName;
+      cxInfo.DatabaseInfo.CustomCxString = cs;
+      Exception failure = null;
+      bool saved = false;
+      var thread = new Thread(() =>
+      {
+        try
+        {
+          using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+          {
+            timer.Tick += delegate
+            {
+              Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+              if (form == null)
+                return;
+              timer.Stop();
+              ((CheckBox)form.Controls.Find("chkIncludeViews", true).Single()).Checked = true;
+              ((Button)form.Controls.Find("btOk", true).Single()).PerformClick();
+            };
+            timer.Start();
+            saved = new LinqConnectDynamicDriver().ShowConnectionDialog(cxInfo, false);
+          }
+        }
+        catch (Exception ex) { failure = ex; }
+      });
+      thread.SetApartmentState(ApartmentState.STA);
+      thread.Start();
+      Assert.True(thread.Join(TimeSpan.FromMinutes(1)), "the dialog did not close");
+      Assert.Null(failure);
+      Assert.True(saved);
+      Assert.Equal(ProvidersManager.SQLiteDPInvariantName, cxInfo.DatabaseInfo.Provider);
+      Assert.Equal(cs, cxInfo.DatabaseInfo.CustomCxString);
+      Assert.Equal("True", cxInfo.DriverData.Element("IncludeViews").Value);
+      Assert.Contains("DatabaseFirstSettings", cxInfo.DriverData.Element("DatabaseFirstSettings").Value);
     }
 
     private const string StaticContextSource = @"
