@@ -382,6 +382,12 @@ namespace Devart.Common.Entity
         {
             return name + "(" + string.Join(", ", arguments) + ")";
         }
+
+        // A canonical function (namespace Edm) as the server spells it; null where the dialect has none.
+        public virtual string CanonicalFunction(string name, string[] arguments)
+        {
+            return null;
+        }
     }
 
     internal abstract class e4
@@ -854,10 +860,13 @@ namespace Devart.Common.Entity
                 {
                     var function = (DbFunctionExpression)e;
                     string[] arguments = function.Arguments.Select(a => Scalar(a).ToString()).ToArray();
+                    string canonical = function.Function.NamespaceName == "Edm" ? Dialect.CanonicalFunction(function.Function.Name, arguments) : null;
                     if (function.Function.NamespaceName == "Edm" && function.Function.Name == "Concat")
                         builder.c(Dialect.Concat(arguments[0], arguments[1]));
                     else if (function.Function.NamespaceName == "Edm" && function.Function.Name == "IndexOf")
                         builder.c(Dialect.IndexOf(arguments[0], arguments[1]));
+                    else if (canonical != null)
+                        builder.c(canonical);
                     else if (function.Function.NamespaceName == "Devart.Data.MySql" && function.Function.Name == "collate" && function.Arguments[1] is DbConstantExpression)
                         builder.c("(" + arguments[0] + " COLLATE " + Quote((string)((DbConstantExpression)function.Arguments[1]).Value) + ")");
                     else if (function.Function.NamespaceName == "Devart.Data.MySql")
@@ -935,6 +944,35 @@ namespace Devart.Data.MySql.Entity
             }
             return base.StoreFunction(name, arguments);
         }
+
+        // The canonical functions that LINQ's string, date and math members become.
+        public override string CanonicalFunction(string name, string[] arguments)
+        {
+            switch (name)
+            {
+                case "StartsWith":
+                    return "(LOCATE(" + arguments[1] + ", " + arguments[0] + ") = 1)";
+                case "EndsWith":
+                    return "(RIGHT(" + arguments[0] + ", CHAR_LENGTH(" + arguments[1] + ")) = " + arguments[1] + ")";
+                case "Contains":
+                    return "(LOCATE(" + arguments[1] + ", " + arguments[0] + ") > 0)";
+                case "Millisecond":
+                    return "(MICROSECOND(" + arguments[0] + ") DIV 1000)";
+                case "Truncate":
+                    return "TRUNCATE(" + arguments[0] + ", " + (arguments.Length > 1 ? arguments[1] : "0") + ")";
+            }
+            string function;
+            return CanonicalNames.TryGetValue(name, out function) ? base.StoreFunction(function, arguments) : null;
+        }
+
+        private static readonly Dictionary<string, string> CanonicalNames = new Dictionary<string, string>
+        {
+            { "ToUpper", "UPPER" }, { "ToLower", "LOWER" }, { "Trim", "TRIM" }, { "LTrim", "LTRIM" }, { "RTrim", "RTRIM" },
+            { "Length", "CHAR_LENGTH" }, { "Substring", "SUBSTRING" }, { "Left", "LEFT" }, { "Right", "RIGHT" }, { "Replace", "REPLACE" }, { "Reverse", "REVERSE" },
+            { "Year", "YEAR" }, { "Month", "MONTH" }, { "Day", "DAYOFMONTH" }, { "Hour", "HOUR" }, { "Minute", "MINUTE" }, { "Second", "SECOND" }, { "DayOfYear", "DAYOFYEAR" },
+            { "CurrentDateTime", "NOW" }, { "CurrentUtcDateTime", "UTC_TIMESTAMP" }, { "CurrentDateTimeOffset", "NOW" },
+            { "Abs", "ABS" }, { "Ceiling", "CEILING" }, { "Floor", "FLOOR" }, { "Round", "ROUND" }, { "Power", "POWER" }
+        };
 
         private static readonly Dictionary<string, string> JsonCastTypes = new Dictionary<string, string>
         {

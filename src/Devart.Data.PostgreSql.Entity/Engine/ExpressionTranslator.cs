@@ -205,16 +205,83 @@ namespace Devart.Common.Entity
                     case "IndexOf":
                         AppendCall(builder, "strpos", e.Arguments[1], e.Arguments[0]);
                         return;
+                    case "StartsWith":
+                        builder.Append("(");
+                        AppendCall(builder, "strpos", e.Arguments[0], e.Arguments[1]);
+                        builder.Append(" = 1)");
+                        return;
+                    case "Contains":
+                        builder.Append("(");
+                        AppendCall(builder, "strpos", e.Arguments[0], e.Arguments[1]);
+                        builder.Append(" > 0)");
+                        return;
+                    case "EndsWith":
+                        builder.Append("(right(");
+                        Translator.AppendExpression(builder, e.Arguments[0]);
+                        builder.Append(", ");
+                        AppendCall(builder, "length", e.Arguments[1]);
+                        builder.Append(") = ");
+                        Translator.AppendExpression(builder, e.Arguments[1]);
+                        builder.Append(")");
+                        return;
+                    case "Year":
+                    case "Month":
+                    case "Day":
+                    case "Hour":
+                    case "Minute":
+                        AppendDatePart(builder, name.ToUpperInvariant(), e.Arguments[0]);
+                        return;
+                    case "DayOfYear":
+                        AppendDatePart(builder, "DOY", e.Arguments[0]);
+                        return;
+                    case "Second":
+                        // EXTRACT gives the seconds with their fraction.
+                        builder.Append("CAST(floor(EXTRACT(SECOND FROM ");
+                        Translator.AppendExpression(builder, e.Arguments[0]);
+                        builder.Append(")) AS int)");
+                        return;
+                    case "Millisecond":
+                        builder.Append("(CAST(floor(EXTRACT(MILLISECONDS FROM ");
+                        Translator.AppendExpression(builder, e.Arguments[0]);
+                        builder.Append(")) AS int) % 1000)");
+                        return;
+                    case "CurrentDateTime":
+                        builder.Append("LOCALTIMESTAMP");
+                        return;
+                    case "CurrentUtcDateTime":
+                        builder.Append("(now() AT TIME ZONE 'UTC')");
+                        return;
+                    case "CurrentDateTimeOffset":
+                        builder.Append("CURRENT_TIMESTAMP");
+                        return;
                     case "ToUpper": name = "upper"; break;
                     case "ToLower": name = "lower"; break;
                     case "Length": name = "length"; break;
                     case "Trim": name = "btrim"; break;
+                    case "LTrim": name = "ltrim"; break;
+                    case "RTrim": name = "rtrim"; break;
                     case "Substring": name = "substr"; break;
+                    case "Left": name = "left"; break;
+                    case "Right": name = "right"; break;
+                    case "Replace": name = "replace"; break;
+                    case "Reverse": name = "reverse"; break;
                     case "Abs": name = "abs"; break;
                     case "Round": name = "round"; break;
+                    case "Ceiling": name = "ceiling"; break;
+                    case "Floor": name = "floor"; break;
+                    case "Truncate": name = "trunc"; break;
+                    case "Power": name = "power"; break;
                 }
             }
             AppendCall(builder, name, e.Arguments.ToArray());
+        }
+
+        // EXTRACT gives a numeric, while the canonical date parts are Int32.
+        private void AppendDatePart(SqlBuilder builder, string field, DbExpression argument)
+        {
+            builder.Append("CAST(EXTRACT(" + field + " FROM ");
+            Translator.AppendExpression(builder, argument);
+            builder.Append(") AS int)");
         }
 
         protected void AppendCall(SqlBuilder builder, string name, params DbExpression[] arguments)

@@ -131,6 +131,10 @@ namespace Backend.Tests.Entity
                         .OrderBy(g => g.Key).AsEnumerable().Select(g => g.Key + ":" + g.First + ":" + g.Total.Value.ToString(System.Globalization.CultureInfo.InvariantCulture)).ToArray());
                     var json = context.Books.Where(b => b.Title == "pen").Select(b => new { Text = MySqlJsonFunctions.ExtractUnquotedText(MySqlJsonFunctions.Array(b.Title, "x"), "$[0]"), Second = MySqlJsonFunctions.ExtractAsInt32(MySqlJsonFunctions.Array(7L, 8L), "$[1]") }).Single();
                     Assert.Equal("pen:8", json.Text + ":" + json.Second);
+                    string middle = "es";
+                    var canonical = context.Books.Where(b => b.Title.StartsWith("d") && b.Title.Contains(middle) && b.Title.EndsWith("k") && DateTime.Now.Year >= 2000)
+                        .Select(b => new { Upper = b.Title.ToUpper(), Part = (" " + b.Title.Substring(1, 2) + " ").Trim().ToLower(), b.Title.Length, DateTime.UtcNow.Month }).Single();
+                    Assert.Equal("DESK:es:4:True", canonical.Upper + ":" + canonical.Part + ":" + canonical.Length + ":" + (canonical.Month >= 1 && canonical.Month <= 12));
                     context.ExecuteStoreCommand("ALTER TABLE books ADD FULLTEXT INDEX ft_title (title)");
                     Assert.Equal(new[] { "desk" }, context.Books.Where(b => MySqlTextFunctions.MatchAgainstInBooleanModeAsBool(b.Title, "desk")).Select(b => b.Title).ToArray());
                     Assert.Equal(new[] { "desk|desk", "lamp|lamp" }, (from a in context.Books join b in context.Books on a.Id equals b.Id where a.Price > limit orderby a.Title select a.Title + "|" + b.Title).ToArray());

@@ -110,6 +110,10 @@ namespace Backend.Tests.Entity
                     Assert.Equal("desk", gadgets.OrderByDescending(g => g.Price).First().Name);
                     Assert.Equal(new[] { "lamp", "pen" }, gadgets.OrderBy(g => g.Name).Skip(1).Take(2).Select(g => g.Name).ToArray());
                     Assert.Equal(new[] { "3:1", "4:2" }, gadgets.GroupBy(g => g.Name.Length).Select(g => new { g.Key, Count = g.Count() }).OrderBy(g => g.Key).AsEnumerable().Select(g => g.Key + ":" + g.Count).ToArray());
+                    string middle = "es";
+                    var canonical = gadgets.Where(g => g.Name.StartsWith("d") && g.Name.Contains(middle) && g.Name.EndsWith("k") && DateTime.Now.Year >= 2000)
+                        .Select(g => new { Upper = g.Name.ToUpper(), Part = (" " + g.Name.Substring(1, 2) + " ").Trim().ToLower(), g.Name.Length, DateTime.UtcNow.Month }).Single();
+                    Assert.Equal("DESK:es:4:True", canonical.Upper + ":" + canonical.Part + ":" + canonical.Length + ":" + (canonical.Month >= 1 && canonical.Month <= 12));
                     Assert.Equal(new[] { "desk|desk", "lamp|lamp" }, (from a in gadgets join b in gadgets on a.Id equals b.Id where a.Price > limit orderby a.Name select a.Name + "|" + b.Name).ToArray());
                     Assert.Equal(new[] { "desk|lamp", "lamp|pen", null }, gadgets.OrderBy(g => g.Name).Select(g => g.Name + "|" + gadgets.Where(o => o.Price < g.Price).OrderByDescending(o => o.Price).Select(o => o.Name).FirstOrDefault()).ToArray());
 
