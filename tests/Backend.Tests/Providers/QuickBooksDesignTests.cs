@@ -1,13 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Data;
 using System.Diagnostics;
+using System.Drawing.Design;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
+using System.Windows.Forms.Design;
 using Devart.Common.Vs.DDEX;
 using Devart.Data.QuickBooks;
 using Devart.Data.QuickBooks.Design;
@@ -144,13 +147,15 @@ namespace Backend.Tests.Providers
         }
 
         [Fact]
-        public void AdapterEditorPicksTheTableAndGeneratesTheUpdate()
+        public void AdapterEditorAndLoaderTableEditorPickTheTable()
         {
             using (QuickBooksConnection connection = Connect())
             {
                 new QuickBooksCommand("INSERT INTO Vendor (DisplayName) VALUES ('Oak')", connection).ExecuteNonQuery();
                 var adapter = new QuickBooksDataAdapter();
                 adapter.SelectCommand = new QuickBooksCommand(null, connection);
+                var loader = new QuickBooksLoader(null, connection);
+                var user = new DropDownUser(loader, "Vendor");
                 var changed = new List<string>();
                 OnUiThread(() =>
                 {
@@ -167,7 +172,13 @@ namespace Backend.Tests.Providers
                     designer.Verbs[0].Invoke();
                     Assert.Null(host.Ui.Error);
                     changed.AddRange(host.Changed);
+                    // The loader: its designer and its table name's drop-down, as the attributes name them.
+                    Assert.IsType<QuickBooksLoaderDesigner>(host.Open(loader, "quickBooksLoader1"));
+                    var editor = (UITypeEditor)TypeDescriptor.GetProperties(loader)["TableName"].GetEditor(typeof(UITypeEditor));
+                    loader.TableName = (string)editor.EditValue(user, user, null);
                 });
+                Assert.Contains("Customer", user.Shown);
+                Assert.Equal("Vendor", loader.TableName);
                 Assert.Contains("UpdateCommand", changed);
                 Assert.Equal("SELECT * FROM Vendor", adapter.SelectCommand.CommandText);
                 Assert.Null(adapter.InsertCommand);
@@ -176,6 +187,35 @@ namespace Backend.Tests.Providers
                 table.Rows[0]["CompanyName"] = "Oak Ltd";
                 Assert.Equal(1, adapter.Update(table));
                 Assert.Equal("Oak Ltd", new QuickBooksCommand("SELECT CompanyName FROM Vendor", connection).ExecuteScalar());
+            }
+        }
+
+        // The user at a property's drop-down: picks the given item of the list shown.
+        private sealed class DropDownUser : ITypeDescriptorContext, IWindowsFormsEditorService
+        {
+            private readonly string pick;
+            public readonly List<object> Shown = new List<object>();
+
+            public DropDownUser(object instance, string pick)
+            {
+                Instance = instance;
+                this.pick = pick;
+            }
+
+            public object Instance { get; private set; }
+            public IContainer Container { get { return null; } }
+            public PropertyDescriptor PropertyDescriptor { get { return null; } }
+            public bool OnComponentChanging() { return true; }
+            public void OnComponentChanged() { }
+            public object GetService(Type service) { return service == typeof(IWindowsFormsEditorService) ? this : null; }
+            public void CloseDropDown() { }
+            public DialogResult ShowDialog(Form dialog) { return dialog.ShowDialog(); }
+
+            public void DropDownControl(Control control)
+            {
+                var list = (ListBox)control;
+                Shown.AddRange(list.Items.Cast<object>());
+                list.SelectedItem = pick;
             }
         }
     }
