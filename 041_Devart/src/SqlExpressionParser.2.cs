@@ -519,7 +519,7 @@ internal partial class SqlExpressionParser : BaseParser
 				}
 				else
 				{
-					MismatchedTokenException mte = new MismatchedTokenException(null, input);
+					MismatchedTokenException mte = new MismatchedTokenException(TokenTypes.Invalid, input);
 					ReportException(mte);
 					return;
 				}
@@ -609,7 +609,7 @@ internal partial class SqlExpressionParser : BaseParser
 				}
 				else
 				{
-					MismatchedTokenException mte = new MismatchedTokenException(null, input);
+					MismatchedTokenException mte = new MismatchedTokenException(TokenTypes.Invalid, input);
 					ReportException(mte);
 					return;
 				}
@@ -979,7 +979,7 @@ internal partial class SqlExpressionParser : BaseParser
 						}
 						else
 						{
-							MismatchedTokenException mte = new MismatchedTokenException(null, input);
+							MismatchedTokenException mte = new MismatchedTokenException(TokenTypes.Invalid, input);
 							ReportException(mte);
 							return expr;
 						}

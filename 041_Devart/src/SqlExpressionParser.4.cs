@@ -582,7 +582,7 @@ internal partial class SqlExpressionParser : BaseParser
 
 	public void ParseExpressionStatement()
 	{
-		SqlExpression name = null;
+		string name = null;
 		try
 		{
 			try
@@ -813,16 +813,17 @@ internal partial class SqlExpressionParser : BaseParser
 		}
 	}
 
-	public void ParseIdentifier()
+	public string ParseIdentifier()
 	{
+		string name = null;
 		try
 		{
 			try
 			{
 				PushFollow(FollowIdentifier1);
-				ParseName();
+				name = ParseName();
 				PopFollowSet(FollowIdentifier1);
-				if (Failed) return;
+				if (Failed) return name;
 			}
 			catch (RecognitionException e)
 			{
@@ -834,6 +835,7 @@ internal partial class SqlExpressionParser : BaseParser
 		{
 			CompleteRule();
 		}
+		return name;
 	}
 
 	/// <summary>

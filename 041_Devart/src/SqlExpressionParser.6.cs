@@ -439,7 +439,7 @@ internal partial class SqlExpressionParser : BaseParser {
                     ErrorRecovery = false;
                     Failed = false;
                 } else {
-                    MismatchedTokenException mismatch = new MismatchedTokenException(null, Input);
+                    MismatchedTokenException mismatch = new MismatchedTokenException(TokenTypes.Invalid, Input);
                     RaiseMismatch(mismatch);
                     return;
                 }

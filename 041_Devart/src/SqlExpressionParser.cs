@@ -159,7 +159,7 @@ internal partial class SqlExpressionParser : BaseParser
                     default:
                         // A 44 followed by anything else is a syntax error at decision position 1.
                         // The one-token mark is released before the error is reported.
-                        RecognitionException noNegatedAlternative = new NoViableAltException("", KeywordToken, 1, tokens);
+                        RecognitionException noNegatedAlternative = new NoViableAltException("", ExpectedTokenType, 1, tokens);
                         b(1, false);
                         b(noNegatedAlternative);
                         return;
@@ -178,7 +178,7 @@ internal partial class SqlExpressionParser : BaseParser
                     alternative = 4;
                     break;
                 default:
-                    RecognitionException noAlternative = new NoViableAltException("", KeywordToken, 0, tokens);
+                    RecognitionException noAlternative = new NoViableAltException("", ExpectedTokenType, 0, tokens);
                     b(-1, false);
                     b(noAlternative);
                     return;

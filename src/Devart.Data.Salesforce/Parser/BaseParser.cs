@@ -335,6 +335,14 @@ namespace Devart.Data.Internal.Parser
 			failed = false;
 		}
 
+		// A set of tokens matched: the token is taken; the callers clear the flags.
+		protected void ColumnSetRecovery()
+		{
+			input.Consume();
+		}
+
+		protected void gi() { ColumnSetRecovery(); }
+
 		// The follow-set stack.
 		protected void PushFollow(TokenSet set)
 		{
@@ -403,6 +411,28 @@ namespace Devart.Data.Internal.Parser
 		}
 
 		protected int b(int k, int[] tokens) { return PredictToken(k, tokens); }
+
+		// A lookahead where a keyword that doubles as a name counts as the name token (mapped[0]): a listed
+		// token, a reserved word and any other token stay as they are.
+		protected int PredictName(int k, int[] listed, int[] mapped)
+		{
+			int la = input.LA(k);
+			if (Array.IndexOf(listed, la) >= 0 || LexerBase.Tables == null)
+				return la;
+			if (LexerBase.Tables.IsKeyword(la) && !LexerBase.Tables.IsReserved(la))
+				return mapped[0];
+			return la;
+		}
+
+		protected int a(int k, int[] listed, int[] mapped) { return PredictName(k, listed, mapped); }
+		protected int LookAheadAmong(int k, int[] listed, int[] mapped) { return PredictName(k, listed, mapped); }
+		protected int LookaheadToken(int k, int[] listed, int[] mapped) { return PredictName(k, listed, mapped); }
+
+		// Whether a trial of a syntactic predicate runs (of the named ones; none named: any).
+		protected bool a(int[] predicates)
+		{
+			return backtracking > 0;
+		}
 		protected int IdentifierToken(int k, int[] tokens) { return PredictToken(k, tokens); }
 		protected int ExpectedMatch(int k, int[] tokens) { return PredictToken(k, tokens); }
 		protected int LookaheadToken(int k, int[] tokens) { return PredictToken(k, tokens); }
