@@ -36,6 +36,24 @@ namespace Devart.Data.Internal.Parser
 
 		private static LexerTables defaultTables;
 
+		// The keywords with the token numbers the generated parser matches them by (recovered from its rules:
+		// the Match calls and the follow sets and comments next to them), reserved where no name may take them.
+		public LexerTables()
+		{
+			string[] reservedWords = { "SELECT", "FROM", "WHERE", "INSERT", "VALUES", "UPDATE", "SET", "DELETE", "ORDER",
+				"BY", "UNION", "ALL", "INTERSECT", "EXCEPT", "DISTINCT", "JOIN", "INNER", "OUTER", "LEFT", "RIGHT", "FULL",
+				"NOT", "IN", "IS", "NULL", "BETWEEN", "AND", "LIKE", "CASE", "WHEN", "THEN", "ELSE", "END" };
+			int[] reservedTokens = { 146, 152, 198, 256, 153, 248, 249, 247, 243,
+				151, 148, 57, 149, 150, 147, 157, 160, 158, 161, 162, 163,
+				44, 60, 61, 62, 63, 52, 64, 75, 76, 77, 78, 79 };
+			for (int i = 0; i < reservedWords.Length; i++)
+				AddKeyword(reservedWords[i], reservedTokens[i], true);
+			string[] words = { "ASC", "DESC", "ESCAPE", "TRUE", "FALSE", "RETURNING", "TOP" };
+			int[] tokens = { 73, 74, 65, 66, 67, 255, 242 };
+			for (int i = 0; i < words.Length; i++)
+				AddKeyword(words[i], tokens[i], false);
+		}
+
 		public static LexerTables GetDefault()
 		{
 			if (defaultTables == null)
@@ -142,6 +160,7 @@ namespace Devart.Data.Internal.Parser
 
 		protected override void Initialize()
 		{
+			base.Initialize();
 			AddRule(0, 'a', 'z', ScanName);
 			AddRule(0, 'A', 'Z', ScanName);
 			AddRule(0, '_', ScanName);
@@ -235,8 +254,11 @@ namespace Devart.Data.Internal.Parser
 			return ScanSymbol();
 		}
 
+		// One character; a letter (a rule that gave way, as a typed literal's prefix before no quote) reads the word.
 		protected virtual int ScanSymbol()
 		{
+			if (char.IsLetter(Text[Cursor]) || Text[Cursor] == '_')
+				return ScanName();
 			Cursor++;
 			return Text[TokenStart];
 		}

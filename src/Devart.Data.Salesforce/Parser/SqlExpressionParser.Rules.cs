@@ -2,7 +2,8 @@
 // neighbouring rules, in their style (a failed match returns at once; events only outside a trial). They read
 // the SQL the provider's commands need: names (a.b), values (literals, parameters, names, CASE, a bracketed
 // value, a function call) joined by operators, bracketed lists, FROM targets and the type names.
-// Token numbers as the rules use them: 34 a name, 71 '.', 48 '*', 68 '(', 69 ')', 95 ',', 75 CASE, 152 FROM.
+// Token numbers as the rules use them: 34 a name, 27 and 30 parameters, 71 '.', 48 '*', 68 '(', 69 ')', 95 ',',
+// 75 CASE, 93 a trailing clause's keyword.
 using System;
 using Antlr.Runtime;
 using Devart.Data.Expressions;
@@ -17,6 +18,37 @@ internal partial class SqlExpressionParser
 
 	// The operators between two values: comparisons, arithmetic, concatenation, AND and OR.
 	private static readonly int[] ValueOperators = { 42, 43, 45, 46, 47, 48, 49, 50, 51, 203, 204, 205 };
+
+	// A statement of a command: a query (SELECT, 146), an INSERT (256), an UPDATE (248) or a DELETE (247).
+	public void ParseSqlStatement()
+	{
+		try
+		{
+			switch (input.LA(1))
+			{
+				case 146:
+					ParseQueryExpression();
+					break;
+				case 256:
+					ParseInsertStatement();
+					break;
+				case 248:
+					ParseUpdateStatement();
+					break;
+				case 247:
+					ParseDeleteStatement();
+					break;
+				default:
+					Expect(-1, SkipExpectations ? null : new int[] { 146, 247, 248, 256 }, true);
+					throw new NoViableAltException("", ExpectedTokenType, 0, input);
+			}
+		}
+		catch (RecognitionException e)
+		{
+			ReportError(e);
+			Recover(input, e);
+		}
+	}
 
 	// A name, maybe qualified: name { '.' name }.
 	public string ParseName()
@@ -134,6 +166,8 @@ internal partial class SqlExpressionParser
 			if (failed) return res;
 			ParseFunctionSuffix();
 		}
+		else if (la == 27 || la == 30)
+			res = ParseOperand3();
 		else if (la == 34)
 		{
 			string name = ParseName();

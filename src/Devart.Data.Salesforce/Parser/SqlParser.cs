@@ -5,6 +5,7 @@
 // EnterScope and ExitScope.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Antlr.Runtime;
 using Devart.Data.Expressions;
 
@@ -60,7 +61,7 @@ namespace Devart.Data.Internal.Parser
 			parser.EventHandler = OnEvent;
 			if (completion)
 				parser.BeginCompletion();
-			parser.ParseStatement();
+			parser.ParseSqlStatement();
 			if (current == null && builder != null && parser.Errors.Count == 0)
 				current = builder.Build();
 			return parser.Errors.Count == 0 && !parser.Failed && current != null;
@@ -141,9 +142,28 @@ namespace Devart.Data.Internal.Parser
 						return CreateColumn(args.Length > 1 ? args[1] : null);
 					case SqlExpressionType.Parameter:
 						return new SqlParameter(args.Length > 1 ? (string)args[1] : null);
+					case SqlExpressionType.Constant:
+						return CreateConstant((string)args[1]);
 				}
 			}
 			throw new NotSupportedException("The parser builds no expression of kind " + (args.Length > 0 ? args[0] : "(none)") + ".");
+		}
+
+		// A literal from its text: a quoted string, a whole or a decimal number, TRUE or FALSE; else its text.
+		private static SqlConstant CreateConstant(string text)
+		{
+			if (text.Length >= 2 && text[0] == '\'' && text[text.Length - 1] == '\'')
+				return new SqlConstant(text.Substring(1, text.Length - 2).Replace("''", "'"), SqlDataType.String);
+			long whole;
+			if (long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out whole))
+				return new SqlConstant(whole, SqlDataType.Int64);
+			decimal number;
+			if (decimal.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+				return new SqlConstant(number, SqlDataType.Decimal);
+			bool flag;
+			if (bool.TryParse(text, out flag))
+				return new SqlConstant(flag, SqlDataType.Boolean);
+			return new SqlConstant(text);
 		}
 
 		private static SqlColumn CreateColumn(object name)
@@ -185,7 +205,42 @@ namespace Devart.Data.Internal.Parser
 				int type = lexer.ReadToken();
 				if (type < 0 || lexer.IsAtEnd && type == 0)
 					return new CommonToken(TokenTypes.EndOfFile, string.Empty);
-				return new SpanToken(lexer.Source, type, lexer.CurrentLine, lexer.TokenStartColumn, lexer.TokenEndColumn);
+				SpanToken token = new SpanToken(lexer.Source, type, lexer.CurrentLine, lexer.TokenStartColumn, lexer.TokenEndColumn);
+				token.Type = ParserTokenType(type, lexer.TokenText);
+				return token;
+			}
+
+			// The scanner's kinds as the parser's token numbers: a keyword by the keyword table, any other word
+			// a name (34), a quoted string 6, a number 15, a parameter (:name, @name, ?) 30, the symbols by the
+			// numbers the rules match them with.
+			private static int ParserTokenType(int type, string text)
+			{
+				if (string.IsNullOrEmpty(text))
+					return type;
+				char first = text[0];
+				if (char.IsLetter(first) || first == '_')
+				{
+					int keyword = LexerBase.Tables.FindKeyword(text);
+					return keyword >= 0 ? keyword : 34;
+				}
+				if (first == '"' || first == '[' || first == '`')
+					return 34;
+				if (first == '\'')
+					return 6;
+				if (char.IsDigit(first))
+					return 15;
+				if (first == ':' || first == '@' || first == '?')
+					return 30;
+				switch (text)
+				{
+					case "(": return 68;
+					case ")": return 69;
+					case ",": return 95;
+					case ".": return 71;
+					case "*": return 48;
+					case "=": return 45;
+					default: return type;
+				}
 			}
 		}
 	}
