@@ -400,12 +400,15 @@ namespace Devart.Data.Internal.Parser
 		protected void EndExpectations(int position, bool keep) { ClearExpected(position, keep); }
 		protected void NoteDecision(int position, bool keep) { ClearExpected(position, keep); }
 
-		// In collecting mode a lookahead at the end of the input counts as any of the tokens, so every
-		// alternative is followed; otherwise no token matches this way.
+		// A lookahead that stands for a name: a name (34) or a keyword that doubles as one, not among the
+		// listed tokens; in collecting mode the end of the input counts too, so every alternative is followed.
+		// Any other token matches no alternative this way.
 		protected int PredictToken(int k, int[] tokens)
 		{
 			int la = input.LA(k);
 			if (state.Mode == ParseState.Collecting && la == TokenTypes.EndOfFile)
+				return la;
+			if (Array.IndexOf(tokens, la) < 0 && (la == 34 || LexerBase.Tables != null && LexerBase.Tables.IsKeyword(la) && !LexerBase.Tables.IsReserved(la)))
 				return la;
 			return int.MinValue;
 		}

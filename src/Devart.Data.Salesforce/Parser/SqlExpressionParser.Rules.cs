@@ -16,9 +16,6 @@ internal partial class SqlExpressionParser
 	// The decision number of a NoViableAltException where the rules name none.
 	private const int ExpectedTokenType = 0;
 
-	// The operators between two values: comparisons, arithmetic, concatenation, AND and OR.
-	private static readonly int[] ValueOperators = { 42, 43, 45, 46, 47, 48, 49, 50, 51, 203, 204, 205 };
-
 	// A statement of a command: a query (SELECT, 146), an INSERT (256), an UPDATE (248) or a DELETE (247).
 	public void ParseSqlStatement()
 	{
@@ -27,7 +24,7 @@ internal partial class SqlExpressionParser
 			switch (input.LA(1))
 			{
 				case 146:
-					ParseQueryExpression();
+					ParseSelectStatement();
 					break;
 				case 256:
 					ParseInsertStatement();
@@ -48,6 +45,84 @@ internal partial class SqlExpressionParser
 			ReportError(e);
 			Recover(input, e);
 		}
+	}
+
+	// SELECT [DISTINCT] [TOP n] columns FROM name [WHERE condition] [ORDER BY value [ASC|DESC] {, ...}]
+	// [LIMIT n [OFFSET m]], the whole text.
+	public SqlExpression ParseSelectStatement()
+	{
+		SqlExpression res = null;
+		if (backtracking == 0)
+			RaiseEvent(ParserEvent.BeginStatement, new object[] { StatementKind.Select });
+		try
+		{
+			ParseSelectClause3();
+			if (failed) return res;
+			if (input.LA(1) == 152)
+			{
+				ParseFromTarget();
+				if (failed) return res;
+			}
+			if (input.LA(1) == 198)
+			{
+				Match(input, 198, FollowRuleToken);
+				SqlExpression condition = dp();
+				if (failed) return res;
+				AddClause(NodeKind.Where, condition, null);
+			}
+			if (input.LA(1) == 243)
+			{
+				Match(input, 243, FollowRuleToken);
+				Match(input, 151, FollowRuleToken);
+				if (failed) return res;
+				do
+				{
+					if (input.LA(1) == 95)
+						ConsumeToken();
+					SqlExpression item = dp();
+					if (failed) return res;
+					string direction = null;
+					if (input.LA(1) == 73 || input.LA(1) == 74)
+					{
+						direction = GetTokenText(1);
+						ConsumeToken();
+					}
+					AddClause(NodeKind.SortSpecification, item, direction);
+				}
+				while (input.LA(1) == 95);
+			}
+			if (IsWord(1, "LIMIT"))
+			{
+				ConsumeToken();
+				SqlExpression count = ParseValueOperand();
+				SqlExpression offset = null;
+				if (!failed && IsWord(1, "OFFSET"))
+				{
+					ConsumeToken();
+					offset = ParseValueOperand();
+				}
+				if (failed) return res;
+				AddClause(NodeKind.Limit, count, offset);
+			}
+			if (input.LA(1) != TokenTypes.EndOfFile && input.LA(1) != 93)
+				throw new NoViableAltException("", ExpectedTokenType, 0, input);
+			if (backtracking == 0)
+				res = Do<SqlExpression>(ParserEvent.EndStatement, new object[0]);
+		}
+		catch (RecognitionException e)
+		{
+			ReportError(e);
+			Recover(input, e);
+		}
+		return res;
+	}
+
+	private void AddClause(NodeKind kind, SqlExpression expression, object argument)
+	{
+		if (backtracking > 0)
+			return;
+		SqlExpression node = Do<SqlExpression>(ParserEvent.CreateNode, new object[] { kind, expression, argument });
+		RaiseEvent(ParserEvent.AddNode, new object[] { kind, node });
 	}
 
 	// A name, maybe qualified: name { '.' name }.
@@ -122,19 +197,18 @@ internal partial class SqlExpressionParser
 		Match(input, 69, FollowRuleToken);
 	}
 
-	// A value: operand { operator operand }.
+	// A value: a condition of comparisons joined by AND and OR (AND binds first), a comparison of sums.
 	public SqlExpression dp()
 	{
 		SqlExpression res = null;
 		try
 		{
-			res = ParseValueOperand();
-			if (failed) return res;
-			while (Array.IndexOf(ValueOperators, input.LA(1)) >= 0)
+			res = ParseAndCondition();
+			while (!failed && IsWord(1, "OR"))
 			{
 				ConsumeToken();
-				ParseValueOperand();
-				if (failed) return res;
+				SqlExpression right = ParseAndCondition();
+				res = CreateBinary(BinaryOperation.Or, res, right);
 			}
 		}
 		catch (RecognitionException e)
@@ -145,7 +219,130 @@ internal partial class SqlExpressionParser
 		return res;
 	}
 
-	// An operand: '(' value ')', CASE, a function call, a name, a parameter or a literal.
+	private SqlExpression ParseAndCondition()
+	{
+		SqlExpression res = ParseComparison();
+		while (!failed && input.LA(1) == 52)
+		{
+			ConsumeToken();
+			SqlExpression right = ParseComparison();
+			res = CreateBinary(BinaryOperation.And, res, right);
+		}
+		return res;
+	}
+
+	// sum [ op sum | IS [NOT] NULL | [NOT] LIKE sum ], and NOT before a condition.
+	private SqlExpression ParseComparison()
+	{
+		if (input.LA(1) == 44 && input.LA(2) != 64)
+		{
+			ConsumeToken();
+			return CreateUnary(UnaryOperation.Not, ParseComparison());
+		}
+		SqlExpression res = ParseSum();
+		if (failed)
+			return res;
+		string op = ComparisonOperator();
+		if (op != null)
+		{
+			SqlExpression right = ParseSum();
+			return CreateBinary(ToOperation(op), res, right);
+		}
+		if (input.LA(1) == 61)
+		{
+			ConsumeToken();
+			bool not = input.LA(1) == 44;
+			if (not)
+				ConsumeToken();
+			Match(input, 62, FollowRuleToken);
+			return CreateUnary(not ? UnaryOperation.IsNotNull : UnaryOperation.IsNull, res);
+		}
+		if (input.LA(1) == 64 || input.LA(1) == 44 && input.LA(2) == 64)
+		{
+			bool not = input.LA(1) == 44;
+			if (not)
+				ConsumeToken();
+			ConsumeToken();
+			SqlExpression pattern = ParseSum();
+			SqlExpression like = backtracking == 0 ? Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Like, res, pattern }) : null;
+			return not ? CreateUnary(UnaryOperation.Not, like) : like;
+		}
+		return res;
+	}
+
+	// operand { + - * / || operand }, left to right.
+	private SqlExpression ParseSum()
+	{
+		SqlExpression res = ParseValueOperand();
+		while (!failed)
+		{
+			string text = GetTokenText(1);
+			BinaryOperation operation;
+			if (text == "+") operation = BinaryOperation.Plus;
+			else if (text == "-") operation = BinaryOperation.Minus;
+			else if (text == "*" && input.LA(1) == 48) operation = BinaryOperation.Multiply;
+			else if (text == "/") operation = BinaryOperation.Divide;
+			else if (text == "|" && GetTokenText(2) == "|") { ConsumeToken(); operation = BinaryOperation.Concat; }
+			else break;
+			ConsumeToken();
+			SqlExpression right = ParseValueOperand();
+			res = CreateBinary(operation, res, right);
+		}
+		return res;
+	}
+
+	// A comparison operator, read from its one or two symbol tokens; null (nothing read) if none stands here.
+	private string ComparisonOperator()
+	{
+		string first = input.LA(1) == 45 ? "=" : GetTokenText(1);
+		if (first != "=" && first != "<" && first != ">" && first != "!")
+			return null;
+		ConsumeToken();
+		string second = GetTokenText(1);
+		if (first != "=" && (second == "=" || first == "<" && second == ">"))
+		{
+			ConsumeToken();
+			return first + second;
+		}
+		return first;
+	}
+
+	private static BinaryOperation ToOperation(string op)
+	{
+		switch (op)
+		{
+			case "=": return BinaryOperation.Equals;
+			case "<>":
+			case "!=": return BinaryOperation.NotEquals;
+			case "<": return BinaryOperation.LessThan;
+			case "<=": return BinaryOperation.LessThanOrEquals;
+			case ">": return BinaryOperation.GreaterThan;
+			default: return BinaryOperation.GreaterThanOrEquals;
+		}
+	}
+
+	private SqlExpression CreateBinary(BinaryOperation operation, SqlExpression left, SqlExpression right)
+	{
+		if (failed || backtracking > 0)
+			return null;
+		return Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Binary, operation, left, right });
+	}
+
+	private SqlExpression CreateUnary(UnaryOperation operation, SqlExpression argument)
+	{
+		if (failed || backtracking > 0)
+			return null;
+		return Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Unary, operation, argument });
+	}
+
+	// Whether the k-th token is the word (a word the keyword table doesn't name comes as a name).
+	private bool IsWord(int k, string word)
+	{
+		return input.LA(k) == 34 && string.Equals(GetTokenText(k), word, StringComparison.OrdinalIgnoreCase);
+	}
+
+	// An operand: '(' value ')', CASE, a function call, a name, a parameter, a string (6), a number (15), TRUE,
+	// FALSE or NULL.
 	private SqlExpression ParseValueOperand()
 	{
 		SqlExpression res = null;
@@ -166,6 +363,14 @@ internal partial class SqlExpressionParser
 			if (failed) return res;
 			ParseFunctionSuffix();
 		}
+		else if (la == 30 && GetTokenText(1) == ":" && input.LA(2) == 34)
+		{
+			ConsumeToken();
+			IToken name = input.LT(1);
+			ConsumeToken();
+			if (backtracking == 0)
+				res = Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Parameter, ":" + name.Text });
+		}
 		else if (la == 27 || la == 30)
 			res = ParseOperand3();
 		else if (la == 34)
@@ -174,7 +379,20 @@ internal partial class SqlExpressionParser
 			if (!failed && backtracking == 0)
 				res = Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Column, name });
 		}
-		else if (la == TokenTypes.EndOfFile || la == 69 || la == 95)
+		else if (la == 6 || la == 15 || la == 66 || la == 67)
+		{
+			IToken token = input.LT(1);
+			ConsumeToken();
+			if (backtracking == 0)
+				res = Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Constant, token.Text });
+		}
+		else if (la == 62)
+		{
+			ConsumeToken();
+			if (backtracking == 0)
+				res = Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Null });
+		}
+		else
 		{
 			if (backtracking > 0)
 			{
@@ -182,13 +400,6 @@ internal partial class SqlExpressionParser
 				return res;
 			}
 			throw new NoViableAltException("", ExpectedTokenType, 0, input);
-		}
-		else
-		{
-			IToken token = input.LT(1);
-			ConsumeToken();
-			if (backtracking == 0)
-				res = Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Constant, token.Text });
 		}
 		return res;
 	}

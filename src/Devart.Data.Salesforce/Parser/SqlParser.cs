@@ -144,6 +144,14 @@ namespace Devart.Data.Internal.Parser
 						return new SqlParameter(args.Length > 1 ? (string)args[1] : null);
 					case SqlExpressionType.Constant:
 						return CreateConstant((string)args[1]);
+					case SqlExpressionType.Binary:
+						return new SqlBinary((BinaryOperation)args[1], (SqlExpression)args[2], (SqlExpression)args[3]);
+					case SqlExpressionType.Unary:
+						return new SqlUnary((UnaryOperation)args[1], (SqlExpression)args[2]);
+					case SqlExpressionType.Null:
+						return new SqlNull();
+					case SqlExpressionType.Like:
+						return new SqlLike((SqlExpression)args[1], (SqlExpression)args[2], null);
 				}
 			}
 			throw new NotSupportedException("The parser builds no expression of kind " + (args.Length > 0 ? args[0] : "(none)") + ".");
@@ -239,7 +247,8 @@ namespace Devart.Data.Internal.Parser
 					case ".": return 71;
 					case "*": return 48;
 					case "=": return 45;
-					default: return type;
+					// Any other symbol (the rules read them by their text): a number past the parser's token numbers.
+					default: return 0x10000 + first;
 				}
 			}
 		}
