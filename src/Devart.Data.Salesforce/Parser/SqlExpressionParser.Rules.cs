@@ -16,7 +16,8 @@ internal partial class SqlExpressionParser
 	// The decision number of a NoViableAltException where the rules name none.
 	private const int ExpectedTokenType = 0;
 
-	// A statement of a command: a query (SELECT, 146), an INSERT (256), an UPDATE (248) or a DELETE (247).
+	// A statement of a command: a query (SELECT, 146), an INSERT (256), an UPDATE (248) or a DELETE (247). The
+	// statements build their nodes through the events the rules raise (Table, Column, Value, Where).
 	public void ParseSqlStatement()
 	{
 		try
@@ -27,13 +28,13 @@ internal partial class SqlExpressionParser
 					ParseSelectStatement();
 					break;
 				case 256:
-					ParseInsertStatement();
+					ParseInsertValues();
 					break;
 				case 248:
-					ParseUpdateStatement();
+					ParseUpdateSet();
 					break;
 				case 247:
-					ParseDeleteStatement();
+					ParseDeleteWhere();
 					break;
 				default:
 					Expect(-1, SkipExpectations ? null : new int[] { 146, 247, 248, 256 }, true);
@@ -115,6 +116,147 @@ internal partial class SqlExpressionParser
 			Recover(input, e);
 		}
 		return res;
+	}
+
+	// INSERT [INTO] name [(column {, column})] VALUES (value {, value}).
+	public void ParseInsertValues()
+	{
+		if (backtracking == 0)
+			RaiseEvent(ParserEvent.BeginStatement, new object[] { StatementKind.Insert });
+		try
+		{
+			Match(input, 256, FollowRuleToken);
+			if (IsWord(1, "INTO"))
+				ConsumeToken();
+			ParseTableName();
+			if (failed) return;
+			if (input.LA(1) == 68)
+			{
+				Match(input, 68, FollowRuleToken);
+				do
+				{
+					if (input.LA(1) == 95)
+						ConsumeToken();
+					ParseTargetColumn();
+					if (failed) return;
+				}
+				while (input.LA(1) == 95);
+				Match(input, 69, FollowRuleToken);
+			}
+			Match(input, 153, FollowRuleToken);
+			Match(input, 68, FollowRuleToken);
+			if (failed) return;
+			do
+			{
+				if (input.LA(1) == 95)
+					ConsumeToken();
+				SqlExpression value = dp();
+				if (failed) return;
+				AddClause(NodeKind.Value, value, null);
+			}
+			while (input.LA(1) == 95);
+			Match(input, 69, FollowRuleToken);
+			if (failed) return;
+			EndDmlStatement();
+		}
+		catch (RecognitionException e)
+		{
+			ReportError(e);
+			Recover(input, e);
+		}
+	}
+
+	// UPDATE name SET column = value {, column = value} [WHERE condition].
+	public void ParseUpdateSet()
+	{
+		if (backtracking == 0)
+			RaiseEvent(ParserEvent.BeginStatement, new object[] { StatementKind.Update });
+		try
+		{
+			Match(input, 248, FollowRuleToken);
+			ParseTableName();
+			Match(input, 249, FollowRuleToken);
+			if (failed) return;
+			do
+			{
+				if (input.LA(1) == 95)
+					ConsumeToken();
+				ParseTargetColumn();
+				Match(input, 45, FollowRuleToken);
+				if (failed) return;
+				SqlExpression value = dp();
+				if (failed) return;
+				AddClause(NodeKind.AssignmentValue, value, null);
+			}
+			while (input.LA(1) == 95);
+			ParseDmlWhere();
+			if (failed) return;
+			EndDmlStatement();
+		}
+		catch (RecognitionException e)
+		{
+			ReportError(e);
+			Recover(input, e);
+		}
+	}
+
+	// DELETE [FROM] name [WHERE condition].
+	public void ParseDeleteWhere()
+	{
+		if (backtracking == 0)
+			RaiseEvent(ParserEvent.BeginStatement, new object[] { StatementKind.Delete });
+		try
+		{
+			Match(input, 247, FollowRuleToken);
+			if (input.LA(1) == 152)
+				ConsumeToken();
+			ParseTableName();
+			ParseDmlWhere();
+			if (failed) return;
+			EndDmlStatement();
+		}
+		catch (RecognitionException e)
+		{
+			ReportError(e);
+			Recover(input, e);
+		}
+	}
+
+	private void ParseTableName()
+	{
+		string name = ParseName();
+		if (failed || backtracking > 0)
+			return;
+		SqlExpression table = Do<SqlExpression>(ParserEvent.CreateNode, new object[] { NodeKind.Table, name });
+		RaiseEvent(ParserEvent.AddNode, new object[] { NodeKind.Table, table });
+	}
+
+	private void ParseTargetColumn()
+	{
+		string name = ParseName();
+		if (failed || backtracking > 0)
+			return;
+		SqlExpression column = Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Column, name });
+		AddClause(NodeKind.AssignmentTarget, column, null);
+	}
+
+	private void ParseDmlWhere()
+	{
+		if (failed || input.LA(1) != 198)
+			return;
+		Match(input, 198, FollowRuleToken);
+		SqlExpression condition = dp();
+		if (!failed)
+			AddClause(NodeKind.Where, condition, null);
+	}
+
+	// The statement reads the whole text.
+	private void EndDmlStatement()
+	{
+		if (input.LA(1) != TokenTypes.EndOfFile)
+			throw new NoViableAltException("", ExpectedTokenType, 0, input);
+		if (backtracking == 0)
+			RaiseEvent(ParserEvent.EndStatement, new object[0]);
 	}
 
 	private void AddClause(NodeKind kind, SqlExpression expression, object argument)
@@ -358,11 +500,7 @@ internal partial class SqlExpressionParser
 		else if (la == 75)
 			res = ParseCaseExpression();
 		else if (la == 34 && input.LA(2) == 68)
-		{
-			res = ParseFunctionName();
-			if (failed) return res;
-			ParseFunctionSuffix();
-		}
+			res = ParseFunctionCallValue();
 		else if (la == 30 && GetTokenText(1) == ":" && input.LA(2) == 34)
 		{
 			ConsumeToken();
@@ -402,6 +540,36 @@ internal partial class SqlExpressionParser
 			throw new NoViableAltException("", ExpectedTokenType, 0, input);
 		}
 		return res;
+	}
+
+	// name '(' [ '*' | value {, value} ] ')': an aggregate (COUNT, SUM, AVG, MIN, MAX) or another function.
+	private SqlExpression ParseFunctionCallValue()
+	{
+		string name = GetTokenText(1);
+		Match(input, 34, FollowRuleToken);
+		Match(input, 68, FollowRuleToken);
+		if (failed) return null;
+		System.Collections.Generic.List<SqlExpression> args = new System.Collections.Generic.List<SqlExpression>();
+		if (input.LA(1) == 48)
+			ConsumeToken();
+		else if (input.LA(1) != 69)
+		{
+			do
+			{
+				if (input.LA(1) == 95)
+					ConsumeToken();
+				args.Add(dp());
+				if (failed) return null;
+			}
+			while (input.LA(1) == 95);
+		}
+		Match(input, 69, FollowRuleToken);
+		if (failed || backtracking > 0)
+			return null;
+		SqlAggregationType aggregation;
+		if (Enum.TryParse(name, true, out aggregation))
+			return Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.AggregateFunction, name, args.Count > 0 ? args[0] : null });
+		return Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.CoreFunction, name, args });
 	}
 
 	public void ParseValueExpression() { dp(); }

@@ -148,6 +148,13 @@ namespace Devart.Data.Internal.Parser
 						return new SqlBinary((BinaryOperation)args[1], (SqlExpression)args[2], (SqlExpression)args[3]);
 					case SqlExpressionType.Unary:
 						return new SqlUnary((UnaryOperation)args[1], (SqlExpression)args[2]);
+					case SqlExpressionType.AggregateFunction:
+						SqlAggregateFunction aggregate = new SqlAggregateFunction();
+						aggregate.AggregationType = (SqlAggregationType)Enum.Parse(typeof(SqlAggregationType), (string)args[1], true);
+						aggregate.Argument = args.Length > 2 ? args[2] as SqlExpression : null;
+						return aggregate;
+					case SqlExpressionType.CoreFunction:
+						return new SqlCoreFunction((string)args[1], (List<SqlExpression>)args[2]);
 					case SqlExpressionType.Null:
 						return new SqlNull();
 					case SqlExpressionType.Like:
@@ -208,14 +215,25 @@ namespace Devart.Data.Internal.Parser
 
 			public string[] TokenNames { get { return new string[0]; } }
 
+			// Comments and the empty token the scanner gives for white space at a line's end are passed over.
 			public IToken NextToken()
 			{
-				int type = lexer.ReadToken();
-				if (type < 0 || lexer.IsAtEnd && type == 0)
-					return new CommonToken(TokenTypes.EndOfFile, string.Empty);
-				SpanToken token = new SpanToken(lexer.Source, type, lexer.CurrentLine, lexer.TokenStartColumn, lexer.TokenEndColumn);
-				token.Type = ParserTokenType(type, lexer.TokenText);
-				return token;
+				while (true)
+				{
+					int type = lexer.ReadToken();
+					if (type < 0 || lexer.IsAtEnd && type == 0)
+						return new CommonToken(TokenTypes.EndOfFile, string.Empty);
+					string text = lexer.TokenText;
+					if (text.Length == 0 || text.StartsWith("--") || text.StartsWith("/*"))
+					{
+						if (lexer.IsAtEnd)
+							return new CommonToken(TokenTypes.EndOfFile, string.Empty);
+						continue;
+					}
+					SpanToken token = new SpanToken(lexer.Source, type, lexer.CurrentLine, lexer.TokenStartColumn, lexer.TokenEndColumn);
+					token.Type = ParserTokenType(type, text);
+					return token;
+				}
 			}
 
 			// The scanner's kinds as the parser's token numbers: a keyword by the keyword table, any other word

@@ -11,7 +11,8 @@ namespace Devart.Data.Internal.Parser
 		Statement,
 		Expression,
 		ObjectName,
-		Table,
+		// The rules name a statement's table Table, the DML builders ObjectName.
+		Table = ObjectName,
 		Join,
 		Column,
 		Columns,
@@ -23,9 +24,11 @@ namespace Devart.Data.Internal.Parser
 		SortSpecification,
 		Limit,
 		UpdatePair,
-		AssignmentTarget,
-		AssignmentValue,
-		Value,
+		// The rules' assignment target and value and an inserted value are the DML builders' Column and
+		// UpdatePair (the values, matched to the columns by position).
+		AssignmentTarget = Column,
+		AssignmentValue = UpdatePair,
+		Value = UpdatePair,
 		ValueList,
 		QualifierList,
 		Returning,
