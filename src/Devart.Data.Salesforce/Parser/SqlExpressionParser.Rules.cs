@@ -1,7 +1,8 @@
 // Own code: the rules of the generated SQL parser that no part file holds, written from their callers and the
 // neighbouring rules, in their style (a failed match returns at once; events only outside a trial). They read
-// the SQL the provider's commands need: names (a.b), values (literals, parameters, names, CASE, a bracketed
-// value, a function call) joined by operators, bracketed lists, FROM targets and the type names.
+// the SQL the provider's commands need: the statement (SELECT with WHERE/ORDER BY/LIMIT, INSERT, UPDATE, DELETE),
+// names (a.b), values (literals, parameters, names, CASE, a bracketed value, a function call) joined by
+// operators, bracketed lists, FROM targets and the type names.
 // Token numbers as the rules use them: 34 a name, 27 and 30 parameters, 71 '.', 48 '*', 68 '(', 69 ')', 95 ',',
 // 75 CASE, 93 a trailing clause's keyword.
 using System;
