@@ -53,6 +53,12 @@ namespace Devart.Data.SQLite
 
 		protected abstract object Invoke(object[] args, SQLiteConnection context);
 
+		// Called through the served client with the arguments as .NET values.
+		internal object Invoke(object[] args)
+		{
+			return Invoke(args, null);
+		}
+
 		// Called by SQLite for each row: reads the arguments, runs the function and sets its result; an
 		// exception becomes the statement's error.
 		internal void Invoke(SQLiteConnection connection, IntPtr context, int argumentCount, IntPtr arguments)
@@ -86,6 +92,17 @@ namespace Devart.Data.SQLite
 		protected abstract void Step(object[] args, SQLiteConnection context, ref object state);
 
 		protected abstract object GetResult(SQLiteConnection context, object state);
+
+		// Called through the served client with the arguments as .NET values and the group's state.
+		internal void Step(object[] args, ref object state)
+		{
+			Step(args, null, ref state);
+		}
+
+		internal object Final(object state)
+		{
+			return GetResult(null, state);
+		}
 
 		internal void Step(SQLiteConnection connection, IntPtr context, int argumentCount, IntPtr arguments)
 		{

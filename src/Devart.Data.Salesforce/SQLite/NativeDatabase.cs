@@ -27,7 +27,7 @@ namespace Devart.Data
 
 		public int CommandTimeout { get { return settings.GetDefaultCommandTimeout(); } }
 
-		public string e() { return settings.GetDataSource(); }
+		public bool e() { return settings.GetUtf16(); }
 		public string ag() { return settings.GetDataSource(); }
 		public bool d() { return settings.GetPooling(); }
 		public int w() { return settings.GetDefaultCommandTimeout(); }
@@ -80,13 +80,14 @@ namespace Devart.Data.SQLite
 	// The database file of a provider connection, opened through the served SQLite client.
 	internal sealed partial class NativeDatabase : IDisposable
 	{
-		private readonly string dataSource;
+		private readonly bool utf16;
 		private readonly DateTimeFormatMode dateTimeFormat;
 		private System.Data.SQLite.SQLiteConnection connection;
 
-		public NativeDatabase(string dataSource, DateTimeFormatMode dateTimeFormat)
+		// The text encoding (UTF-16 or UTF-8) of a new database and the date format.
+		public NativeDatabase(bool utf16, DateTimeFormatMode dateTimeFormat)
 		{
-			this.dataSource = dataSource;
+			this.utf16 = utf16;
 			this.dateTimeFormat = dateTimeFormat;
 		}
 
@@ -96,8 +97,9 @@ namespace Devart.Data.SQLite
 		public void a(string fileName, EncryptionMode encryption, string password, bool readOnly)
 		{
 			System.Data.SQLite.SQLiteConnectionStringBuilder builder = new System.Data.SQLite.SQLiteConnectionStringBuilder();
-			builder.DataSource = string.IsNullOrEmpty(fileName) ? dataSource : fileName;
+			builder.DataSource = fileName;
 			builder.ReadOnly = readOnly;
+			builder.UseUTF16Encoding = utf16;
 			connection = new System.Data.SQLite.SQLiteConnection(builder.ConnectionString);
 			connection.Open();
 		}

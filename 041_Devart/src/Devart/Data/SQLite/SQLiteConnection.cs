@@ -258,11 +258,11 @@ namespace Devart.Data.SQLite
       // code may call them.
       NativeCallbackBinding binding = new NativeCallbackBinding(this, function, isBuiltIn);
       if (function is SQLiteScalarFunctionBase)
-        providerConnection.GetStore().a(function.c(), function.b(), binding.ReadDelegate(), (NativeScalarCallback)null, (NativeFinalCallback)null);
+        providerConnection.GetStore().a(function.c(), function.b(), binding.ReadDelegate, (NativeScalarCallback)null, (NativeFinalCallback)null);
       else if (function is AggregateFunction2)
-        providerConnection.GetStore().a(function.c(), function.b(), (NativeScalarCallback)null, binding.WriteDelegate(), binding.CloseDelegate());
+        providerConnection.GetStore().a(function.c(), function.b(), (NativeScalarCallback)null, binding.WriteDelegate, binding.CloseDelegate);
       else if (function is SQLiteCollation)
-        providerConnection.GetStore().a(function.c(), binding.ReadRowsDelegate(), binding.WriteRowsDelegate());
+        providerConnection.GetStore().a(function.c(), binding.ReadRowsDelegate, binding.WriteRowsDelegate);
       string name = function.c();
       string separator = " : ";
       int argumentsCount = function.b();
