@@ -60,5 +60,18 @@ namespace Devart.Data.SQLite
 			: base(message, result)
 		{
 		}
+
+		// The primary SQLite result code.
+		internal ck a()
+		{
+			return (ck)(ErrorCode & 0xFF);
+		}
+	}
+
+	// SQLite result codes by the names the converter tests them: l is SQLITE_CORRUPT (the database file is
+	// malformed; the connection is closed).
+	internal enum ck
+	{
+		l = 11
 	}
 }

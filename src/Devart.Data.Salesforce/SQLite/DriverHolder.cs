@@ -14,7 +14,9 @@ namespace Devart.Data.SQLite
 	{
 		internal override ProviderConnectionBase Open(ConnectionOptions2 options, ProxyConnection owner)
 		{
-			return new SqliteProviderConnection(options);
+			SqliteProviderConnection connection = new SqliteProviderConnection(options);
+			connection.Opened(owner);
+			return connection;
 		}
 	}
 }

@@ -72,6 +72,7 @@ namespace Devart.Data
 		public AutoVacuumMode s() { return settings.GetAutoVacuum(); }
 		public bool t() { return settings.GetReverseUnorderedSelects(); }
 		public bool z() { return settings.GetWritableSchema(); }
+		public string @as() { return settings.GetAttach(); }
 	}
 }
 
@@ -141,6 +142,12 @@ namespace Devart.Data.SQLite
 				connection.LoadExtension(fileName, entryPoint);
 		}
 
+		// The time to wait on a locked database, in milliseconds.
+		public void a(int busyTimeout)
+		{
+			connection.BusyTimeout = busyTimeout;
+		}
+
 		// The rowid of the last inserted row.
 		public long i()
 		{
@@ -190,9 +197,6 @@ namespace Devart.Data.SQLite
 		}
 	}
 
-	internal sealed partial class SQLiteText
-	{
-	}
 }
 
 namespace Devart.Common

@@ -1,0 +1,82 @@
+// Own code: the date-time value of the internal SQLite classes (stored as text), written from its callers in
+// SqliteTypeConverter and CalendarFunctions; its formats (bjc) are SqliteValueFormatter.DateTimeFormats.
+using System;
+using System.Globalization;
+
+namespace Devart.Data.SQLite
+{
+	internal sealed class SQLiteText : System.Data.SqlTypes.INullable
+	{
+		internal static readonly string[] bjc = SqliteValueFormatter.DateTimeFormats;
+
+		// The typed null.
+		internal static readonly SQLiteText bji = new SQLiteText();
+
+		private readonly DateTime value;
+		private readonly bool isNull;
+
+		private SQLiteText()
+		{
+			isNull = true;
+		}
+
+		public SQLiteText(DateTime value)
+		{
+			this.value = value;
+		}
+
+		public bool IsNull { get { return isNull; } }
+
+		// Parses SQLite date-time text in any of the formats, or ticks.
+		internal static SQLiteText a(string text)
+		{
+			DateTime result;
+			if (DateTime.TryParseExact(text, bjc, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out result))
+				return new SQLiteText(result);
+			long ticks;
+			if (long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out ticks))
+				return new SQLiteText(new DateTime(ticks));
+			return new SQLiteText(DateTime.Parse(text, CultureInfo.InvariantCulture));
+		}
+
+		// The date and time.
+		internal DateTime e()
+		{
+			return value;
+		}
+
+		// The time of day.
+		internal TimeSpan c()
+		{
+			return value.TimeOfDay;
+		}
+
+		// Whether the milliseconds need three digits (o), or one digit is enough (p); else two are written.
+		internal bool o()
+		{
+			return value.Millisecond % 10 != 0;
+		}
+
+		internal bool p()
+		{
+			return value.Millisecond % 100 == 0;
+		}
+
+		internal string b(string format)
+		{
+			return value.ToString(format, CultureInfo.InvariantCulture);
+		}
+
+		public override string ToString()
+		{
+			return isNull ? string.Empty : b(bjc[0]);
+		}
+	}
+
+	internal sealed partial class NativeDatabase : SqliteValueFormatter
+	{
+		public override bool IsUtf16 { get { return utf16; } }
+
+		public override DateTimeFormatMode StorageFormat { get { return dateTimeFormat; } }
+	}
+}
