@@ -73,6 +73,7 @@ namespace Devart.Data
 		public bool t() { return settings.GetReverseUnorderedSelects(); }
 		public bool z() { return settings.GetWritableSchema(); }
 		public string @as() { return settings.GetAttach(); }
+		public bool BinaryGuid() { return settings.GetBinaryGuid(); }
 	}
 }
 

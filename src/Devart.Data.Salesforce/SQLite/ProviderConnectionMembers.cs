@@ -27,6 +27,12 @@ namespace Devart.Common
 			return baz;
 		}
 
+		// Whether Guids are stored as 16-byte blobs (else as text).
+		internal bool u()
+		{
+			return baz.BinaryGuid();
+		}
+
 		internal ProxyConnection v()
 		{
 			return p;
