@@ -111,5 +111,6 @@ namespace Devart.Common
 {
 	// Which rows a data table or command builder reads back after an update; both spellings the parts use name
 	// "none".
-	public enum RefreshRowMode { None, No = None }
+	[Flags]
+	public enum RefreshRowMode { None = 0, No = None, InsertRow = 1, UpdateRow = 2 }
 }

@@ -187,6 +187,37 @@ namespace Devart.Common
 			return name.Append(QuoteIdentifier(table)).ToString();
 		}
 
+		// Whether identifiers are written quoted.
+		protected bool Quoted { get; set; } = true;
+
+		// The select of the row an INSERT just made when its key is the table's auto-increment column: the
+		// fields given (else the refreshing fields, else all) where the key is the last insert id; null when the
+		// key isn't one auto-increment column or no last insert id is known.
+		protected string BuildAutoIncrementRefreshSql(string[] fields, string table, bool useColumnsForParameterNames)
+		{
+			BuildSchema(false);
+			string key = null;
+			foreach (DataRow row in schemaRows)
+				if ((bool)row[SchemaTableColumn.IsKey])
+				{
+					if (key != null || !(row[SchemaTableOptionalColumn.IsAutoIncrement] is bool) || !(bool)row[SchemaTableOptionalColumn.IsAutoIncrement])
+						return null;
+					key = (string)row[SchemaTableColumn.BaseColumnName];
+				}
+			string lastId = GetLastInsertIdKeyword();
+			if (key == null || string.IsNullOrEmpty(lastId))
+				return null;
+			string[] read = fields ?? (refreshingFields.Length > 0 ? Split(refreshingFields) : null);
+			StringBuilder select = new StringBuilder();
+			foreach (DataRow row in schemaRows)
+			{
+				string name = (string)row[SchemaTableColumn.BaseColumnName];
+				if (read == null || Contains(read, name))
+					select.Append(select.Length == 0 ? "" : ", ").Append(QuoteIdentifier(name));
+			}
+			return "SELECT " + select + " FROM " + (table ?? tableName) + " WHERE " + QuoteIdentifier(key) + " = " + lastId;
+		}
+
 		// The SQL that gives the key of the row an INSERT just made; none by default.
 		protected virtual string GetLastInsertIdKeyword()
 		{

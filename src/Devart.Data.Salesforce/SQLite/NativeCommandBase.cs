@@ -19,6 +19,26 @@ namespace Devart.Data.SQLite
 		private UpdateRowSource updatedRowSource = UpdateRowSource.Both;
 		private IDisposable prepared;
 		private bool designTimeVisible = true;
+		private string sql;
+
+		// Whether the parameters of the SQL are checked against the command's (parameter markers rewritten).
+		public bool ParameterCheck { get; set; }
+
+		protected void SetParameterCheck(bool value)
+		{
+			ParameterCheck = value;
+		}
+
+		protected bool IsPrepared { get { return prepared != null; } }
+
+		// The SQL CreateSql built last.
+		protected string Sql { get { return sql ?? CreateSql(); } }
+
+		// A property the prepared statement rests on changes: the statement is dropped.
+		protected void PropertyChanging()
+		{
+			Unprepare();
+		}
 
 		public override bool DesignTimeVisible
 		{
@@ -29,7 +49,11 @@ namespace Devart.Data.SQLite
 		public override string CommandText
 		{
 			get { return commandText; }
-			set { commandText = value ?? ""; }
+			set
+			{
+				commandText = value ?? "";
+				sql = null;
+			}
 		}
 
 		public override CommandType CommandType
@@ -60,7 +84,11 @@ namespace Devart.Data.SQLite
 		protected virtual string CreateStoredProcSql(string procName) { return procName; }
 		protected virtual void DescribeProcedure(string procName) { }
 		protected virtual void ParseSqlParameters(string sqlString) { }
-		protected virtual string CreateSql() { return commandType == CommandType.StoredProcedure ? CreateStoredProcSql(commandText) : commandText; }
+		protected virtual string CreateSql()
+		{
+			sql = commandType == CommandType.StoredProcedure ? CreateStoredProcSql(commandText) : commandText;
+			return sql;
+		}
 		protected abstract IDisposable InternalPrepare(bool isPrepare, int startRow, int maxRows);
 		protected abstract DbDataReader InternalExecute(CommandBehavior behavior, IDisposable executer, int startRow, int maxRows);
 

@@ -57,6 +57,12 @@ namespace Devart.Data.SQLite
 				e.ReturnCode = SDS.SQLiteProgressReturnCode.Interrupt;
 		}
 
+		// Interrupts the statement running on the database.
+		public void j()
+		{
+			connection.Cancel();
+		}
+
 		// The served client has no encryption: a key can't be applied to an attached database.
 		public void c(string databaseName)
 		{

@@ -3,6 +3,7 @@
 // is given back to instead of being closed (ar, c, az, baq), the system transaction it is enlisted in (b, ae,
 // bax), and the open-time trace points (d.le.SqliteTrace).
 using System;
+using Devart.Common;
 
 namespace Devart.Common
 {
@@ -81,15 +82,50 @@ namespace Devart.Common
 		{
 			return enlisted;
 		}
+
+		// The distributed transaction still pending on the connection (its id), if any.
+		internal object ah()
+		{
+			return bax == Guid.Empty ? null : (object)bax;
+		}
 	}
 
 	internal abstract partial class ProxyConnection
 	{
+		// The connection a command given to it at design time is registered with (y.a).
+		internal ProxyConnection ag()
+		{
+			return this;
+		}
+
+		internal ProxyConnection b()
+		{
+			return this;
+		}
+
+		// No failover for the local connections.
+		internal Devart.Data.SQLite.ILocalFailoverManager aq()
+		{
+			return null;
+		}
+
 		// The provider connection went back to its pool (status bcc): the proxy connection is closed.
 		internal void a(ConnectionStatus status, bool raiseEvents)
 		{
 			if (raiseEvents)
 				b(System.Data.ConnectionState.Closed);
+		}
+	}
+}
+
+namespace Devart.Data.SQLite
+{
+	internal static class y
+	{
+		// Registers a command with the connection it was first given at design time.
+		internal static void a(ProxyConnection connection, DbCommandBase command)
+		{
+			connection.b(command);
 		}
 	}
 }

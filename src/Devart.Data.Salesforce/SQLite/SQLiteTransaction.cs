@@ -39,6 +39,11 @@ namespace Devart.Data.SQLite
 			get { return connection; }
 		}
 
+		internal SQLiteConnection b()
+		{
+			return Connection;
+		}
+
 		public new SQLiteConnection Connection
 		{
 			get { return connection; }

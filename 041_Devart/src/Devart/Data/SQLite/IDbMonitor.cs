@@ -67,32 +67,32 @@ namespace Devart.Data.SQLite
         /// </summary>
         internal static void TraceDisconnect(MonitorTracePoint tracePoint, object connection)
         {
-            DbMonitor.OnDisconnect(GetActiveMonitor(), tracePoint, connection);
+            Devart.Common.DbMonitor.OnDisconnect(GetActiveMonitor(), tracePoint, connection);
         }
 
         internal static void TraceExecute(MonitorTracePoint tracePoint, IDbCommand command, string param, int executeTime)
         {
-            DbMonitor.OnExecute(GetActiveMonitor(), tracePoint, command, param, executeTime);
+            Devart.Common.DbMonitor.OnExecute(GetActiveMonitor(), tracePoint, command, param, executeTime);
         }
 
         internal static void TracePrepare(MonitorTracePoint tracePoint, IDbCommand command, string param)
         {
-            DbMonitor.OnPrepare(GetActiveMonitor(), tracePoint, command, param);
+            Devart.Common.DbMonitor.OnPrepare(GetActiveMonitor(), tracePoint, command, param);
         }
 
         internal static void TraceError(Exception exception, SqliteProviderConnection connection)
         {
-            DbMonitor.OnError(GetActiveMonitor(), exception, connection);
+            Devart.Common.DbMonitor.OnError(GetActiveMonitor(), exception, connection);
         }
 
         internal static void TraceCommit(MonitorTracePoint tracePoint, SQLiteConnection connection)
         {
-            DbMonitor.OnCommit(GetActiveMonitor(), tracePoint, (IDbConnection)connection);
+            Devart.Common.DbMonitor.OnCommit(GetActiveMonitor(), tracePoint, (IDbConnection)connection);
         }
 
         internal static void TraceRollback(MonitorTracePoint tracePoint, SQLiteConnection connection)
         {
-            DbMonitor.OnRollback(GetActiveMonitor(), tracePoint, (IDbConnection)connection);
+            Devart.Common.DbMonitor.OnRollback(GetActiveMonitor(), tracePoint, (IDbConnection)connection);
         }
     }
 

@@ -36,8 +36,8 @@ namespace Devart.Data.SQLite
       bool hasNoRefreshCommand = e.Command == null;
       base.RowUpdatingHandler(e);
       if (hasNoRefreshCommand && e.Command != null)
-        if ((e.StatementType == StatementType.Update && (RefreshMode & RefreshMode.UpdateRow) != 0) ||
-          (e.StatementType == StatementType.Insert && (RefreshMode & RefreshMode.InsertRow) != 0))
+        if ((e.StatementType == StatementType.Update && (RefreshMode & RefreshRowMode.UpdateRow) != 0) ||
+          (e.StatementType == StatementType.Insert && (RefreshMode & RefreshRowMode.InsertRow) != 0))
           AddRefreshSql(e.Command, null, false, e.StatementType);
     }
 
@@ -60,7 +60,7 @@ namespace Devart.Data.SQLite
       string refreshCommandText = null;
       // Only inserts in InsertRow mode try the auto-increment refresh; every other case falls back
       // to the base refresh SQL.
-      if ((RefreshMode & RefreshMode.InsertRow) != 0 && statementType == StatementType.Insert)
+      if ((RefreshMode & RefreshRowMode.InsertRow) != 0 && statementType == StatementType.Insert)
         refreshCommandText = BuildAutoIncrementRefreshSql(null, null, useColumnsForParameterNames);
 
       if (refreshCommandText == string.Empty || refreshCommandText == null)

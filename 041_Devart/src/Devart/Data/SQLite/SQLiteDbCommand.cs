@@ -258,12 +258,12 @@ namespace Devart.Data.SQLite
                     continue;
 
                   int n2 = paramCollection.IndexOf(paramName);
+                  SQLiteParameter  p;
 
                   // Repeated named markers share one parameter, but every "?" gets its own entry
                   // even if the name repeats.
                   if (n2 == -1 || prefix == '?')
                   {
-                    SQLiteParameter  p;
 
                     if (n1 != -1)
                       p = ((SQLiteParameter)this.sqlParamList[n1]).Copy();
