@@ -67,12 +67,15 @@ namespace Devart.Data.SQLite
 {
 	internal enum SqliteStorageType
 	{
-		Unknown, Integer, Double, Text, Blob, Null, DateTime, Time, Int32, Int16, Guid,
+		// The numbering SqliteTypeConverter switches on (0 unknown, 1 Int64, 2 Double, 4 Blob, 5 Null, 10 DateTime,
+		// 11 Time, 20 Int32, 30 Int16, 40 Guid), shared with SQLiteDbType.
+		Unknown = 0, Integer = 1, Double = 2, Text = 3, Blob = 4, Null = 5, DateTime = 10, Time = 11, Int32 = 20, Int16 = 30, Guid = 40,
 		NVarChar = Text,
 		a = Unknown, b = Integer, c = Double, d = Text, e = Blob, f = Null, g = DateTime, h = Time, i = Int32, j = Int16, k = Guid
 	}
 
-	public enum SQLiteDbType { Integer, ShortInteger, LongInteger, Float, Text, BLOB, Date, Time, Guid, Null }
+	// Numbered as SqliteStorageType, which the reader converts it to and from.
+	public enum SQLiteDbType { Integer = 20, ShortInteger = 30, LongInteger = 1, Float = 2, Text = 3, BLOB = 4, Date = 10, Time = 11, Guid = 40, Null = 5 }
 
 	public enum EncryptionMode
 	{

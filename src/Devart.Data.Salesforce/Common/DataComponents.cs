@@ -50,11 +50,19 @@ namespace Devart.Common
 		}
 
 		public abstract DbDataTable CreateTable();
+
+		// The connection the data set's tables fill from.
+		public System.Data.Common.DbConnection Connection { get; set; }
 	}
 
 	internal abstract partial class DataSetToolboxItem : ToolboxItem
 	{
 		protected DataSetToolboxItem(Type type) : base(type)
+		{
+		}
+
+		// A toolbox item restored from its saved state.
+		protected DataSetToolboxItem()
 		{
 		}
 

@@ -178,6 +178,10 @@ namespace Devart.Data.SQLite
 		}
 
 		protected abstract bool HasCurrentRow { get; }
+
+		// Whether the reader was closed, and whether it stands on a row.
+		protected bool closed;
+		protected bool IsValidRow { get { return HasCurrentRow; } }
 		public abstract bool IsExhausted { get; }
 		public abstract bool IsAtEnd { get; }
 		public abstract bool Read2();

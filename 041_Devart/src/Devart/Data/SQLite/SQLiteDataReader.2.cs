@@ -299,7 +299,7 @@ internal class SQLiteDataReader : DbDataReaderBase, IDataReader, IEnumerable
 				string columnName = null;
 				// The plain string compare works because the version is written with two-digit
 				// fields; older engines need another call to get the column origin.
-				if (string.Compare(nativeConnection.ServerVersion, "03.06") >= 0)
+				if (string.Compare(nativeConnection.ServerVersion(), "03.06") >= 0)
 				{
 					result.Statement.GetColumnParams(i, out dbName, out tableName, out columnName);
 				}
@@ -596,7 +596,7 @@ internal class SQLiteDataReader : DbDataReaderBase, IDataReader, IEnumerable
 			}
 			else
 			{
-				dbType = SqliteTypeConverter.StorageToDbType(GetStorageClass(index));
+				dbType = SqliteTypeConverter.StorageToDbType((SqliteStorageType)GetStorageClass(index));
 			}
 			return dbType;
 		}
@@ -1037,7 +1037,7 @@ internal class SQLiteDataReader : DbDataReaderBase, IDataReader, IEnumerable
 					// A NULL in the first row gives no storage class, so the declared type decides
 					// it instead.
 					dbType = GetDbType(index);
-					fieldTypes[index].SetKey(SqliteHelper.ToStorageType(dbType));
+					fieldTypes[index].SetKey((SQLiteDbType)SqliteHelper.ToStorageType(dbType));
 					fieldTypes[index].SetValue(dbType);
 					break;
 				case SQLiteDbType.Integer:
