@@ -79,9 +79,8 @@ namespace Devart.Common
 
 	internal abstract partial class DbScript : Component
 	{
-		public virtual string ScriptText { get; set; }
 		protected abstract bool TryGetNextStatement(out SqlStatement statement);
-		protected virtual int GetCommandTimeout() { return 30; }
+		protected virtual int GetCommandTimeout() { return GetDefaultCommandTimeout(); }
 	}
 
 	internal abstract partial class DbDump : Component

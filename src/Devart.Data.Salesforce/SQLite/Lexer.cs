@@ -69,7 +69,7 @@ namespace Devart.Common
 		private readonly string[] words1;
 		private readonly string[] words2;
 		private readonly LexerBehavior behavior;
-		private readonly TextReader reader;
+		private TextReader reader;
 		private string text;
 		private readonly List<Token> tokens = new List<Token>();
 		private int index = -1;
@@ -93,6 +93,19 @@ namespace Devart.Common
 		}
 
 		public string DecimalSeparator { get; set; }
+
+		// Starts again on another text, or on a reader's text when a reader is given.
+		internal void Reset(string newText, TextReader newReader)
+		{
+			text = newText ?? string.Empty;
+			reader = newReader;
+			tokens.Clear();
+			index = -1;
+			scanPosition = 0;
+			line = 1;
+			lineBegin = 0;
+			blockStart = 0;
+		}
 
 		public TextReader TextReader { get { return reader; } }
 
