@@ -381,7 +381,7 @@ namespace Devart.Data.SQLite
 
           Hashtable indexMap = null;
           if (sqlDataTable != null)
-            indexMap = sqlDataTable.IndexMap;
+            indexMap = sqlDataTable.ReaderColumnMap;
 
           // Columns are set up before the base fill so the base fill finds them already named and
           // typed.
