@@ -7,6 +7,8 @@ namespace Devart.Common
     public enum ParserBehavior
     {
         Default = 0,
-        SkipOrderBy = 1
+        SkipOrderBy = 1,
+        // Every clause parsed (nothing skipped).
+        All = Default
     }
 }

@@ -102,7 +102,6 @@ namespace Devart.Common
 		protected abstract bool BuildStatement();
 		protected abstract bool TryAddModifier(object oToken);
 		protected virtual bool TryConsumeIgnoredId(int tokenID) { return false; }
-		public virtual void Clear() { }
 		protected abstract string AliasSeparator { get; }
 	}
 
