@@ -44,7 +44,11 @@ namespace Devart.Data.Salesforce
 				? ":memory:"
 				: Path.Combine(directory, cacheId + ".db");
 			if (dataSource != ":memory:")
+			{
+				// The connection opens only an existing file (FailIfMissing is on by default).
 				Directory.CreateDirectory(directory);
+				SQLiteConnection.CreateDatabaseFile(dataSource);
+			}
 			connection = new SQLiteConnection("Data Source=" + dataSource);
 			connection.Open();
 			SqliteTableHelper.ExecuteCommand(connection,

@@ -225,7 +225,8 @@ namespace Devart.Common
 		public abstract void RollbackTransaction();
 		public abstract void CommitTransaction();
 		protected virtual bool IsPoolingEnabled() { return false; }
-		public virtual void Close() { }
+		// Closing releases the database.
+		public virtual void Close() { Dispose(); }
 		protected virtual void ReleaseResources() { }
 		protected virtual void OnBeforeClose() { }
 		protected virtual void OnStateChanged(object where) { }

@@ -47,15 +47,17 @@ namespace Devart.Common
 			OnOpen();
 		}
 
-		// The pool the connection goes back to on close; none while pooling is off.
+		// The pool the connection goes back to on close; the driver keeps none.
 		internal object ar()
 		{
 			return pool;
 		}
 
-		internal void a(object connectionPool)
+		// The state of the provider connection, told to its owner (Closed when it is disposed).
+		internal void a(System.Data.ConnectionState state)
 		{
-			pool = connectionPool;
+			if (p != null)
+				p.b(state);
 		}
 
 		// Whether the connection lies in its pool.
@@ -64,7 +66,6 @@ namespace Devart.Common
 			pooled = value;
 		}
 
-		internal bool IsPooled { get { return pooled; } }
 
 		// A broken connection isn't given back to its pool.
 		internal void az()
