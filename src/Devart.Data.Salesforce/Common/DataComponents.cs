@@ -50,11 +50,19 @@ namespace Devart.Common
 		}
 
 		public abstract DbDataTable CreateTable();
+
+		// The connection the data set's tables fill from.
+		public System.Data.Common.DbConnection Connection { get; set; }
 	}
 
 	internal abstract partial class DataSetToolboxItem : ToolboxItem
 	{
 		protected DataSetToolboxItem(Type type) : base(type)
+		{
+		}
+
+		// A toolbox item restored from its saved state.
+		protected DataSetToolboxItem()
 		{
 		}
 
@@ -71,9 +79,8 @@ namespace Devart.Common
 
 	internal abstract partial class DbScript : Component
 	{
-		public virtual string ScriptText { get; set; }
 		protected abstract bool TryGetNextStatement(out SqlStatement statement);
-		protected virtual int GetCommandTimeout() { return 30; }
+		protected virtual int GetCommandTimeout() { return GetDefaultCommandTimeout(); }
 	}
 
 	internal abstract partial class DbDump : Component
@@ -95,7 +102,6 @@ namespace Devart.Common
 		protected abstract bool BuildStatement();
 		protected abstract bool TryAddModifier(object oToken);
 		protected virtual bool TryConsumeIgnoredId(int tokenID) { return false; }
-		public virtual void Clear() { }
 		protected abstract string AliasSeparator { get; }
 	}
 

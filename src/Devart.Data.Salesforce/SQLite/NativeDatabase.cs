@@ -27,7 +27,7 @@ namespace Devart.Data
 
 		public int CommandTimeout { get { return settings.GetDefaultCommandTimeout(); } }
 
-		public string e() { return settings.GetDataSource(); }
+		public bool e() { return settings.GetUtf16(); }
 		public string ag() { return settings.GetDataSource(); }
 		public bool d() { return settings.GetPooling(); }
 		public int w() { return settings.GetDefaultCommandTimeout(); }
@@ -72,6 +72,8 @@ namespace Devart.Data
 		public AutoVacuumMode s() { return settings.GetAutoVacuum(); }
 		public bool t() { return settings.GetReverseUnorderedSelects(); }
 		public bool z() { return settings.GetWritableSchema(); }
+		public string @as() { return settings.GetAttach(); }
+		public bool BinaryGuid() { return settings.GetBinaryGuid(); }
 	}
 }
 
@@ -80,13 +82,14 @@ namespace Devart.Data.SQLite
 	// The database file of a provider connection, opened through the served SQLite client.
 	internal sealed partial class NativeDatabase : IDisposable
 	{
-		private readonly string dataSource;
+		private readonly bool utf16;
 		private readonly DateTimeFormatMode dateTimeFormat;
 		private System.Data.SQLite.SQLiteConnection connection;
 
-		public NativeDatabase(string dataSource, DateTimeFormatMode dateTimeFormat)
+		// The text encoding (UTF-16 or UTF-8) of a new database and the date format.
+		public NativeDatabase(bool utf16, DateTimeFormatMode dateTimeFormat)
 		{
-			this.dataSource = dataSource;
+			this.utf16 = utf16;
 			this.dateTimeFormat = dateTimeFormat;
 		}
 
@@ -96,8 +99,9 @@ namespace Devart.Data.SQLite
 		public void a(string fileName, EncryptionMode encryption, string password, bool readOnly)
 		{
 			System.Data.SQLite.SQLiteConnectionStringBuilder builder = new System.Data.SQLite.SQLiteConnectionStringBuilder();
-			builder.DataSource = string.IsNullOrEmpty(fileName) ? dataSource : fileName;
+			builder.DataSource = fileName;
 			builder.ReadOnly = readOnly;
+			builder.UseUTF16Encoding = utf16;
 			connection = new System.Data.SQLite.SQLiteConnection(builder.ConnectionString);
 			connection.Open();
 		}
@@ -137,6 +141,12 @@ namespace Devart.Data.SQLite
 				connection.LoadExtension(fileName);
 			else
 				connection.LoadExtension(fileName, entryPoint);
+		}
+
+		// The time to wait on a locked database, in milliseconds.
+		public void a(int busyTimeout)
+		{
+			connection.BusyTimeout = busyTimeout;
 		}
 
 		// The rowid of the last inserted row.
@@ -188,9 +198,6 @@ namespace Devart.Data.SQLite
 		}
 	}
 
-	internal sealed partial class SQLiteText
-	{
-	}
 }
 
 namespace Devart.Common
@@ -218,7 +225,8 @@ namespace Devart.Common
 		public abstract void RollbackTransaction();
 		public abstract void CommitTransaction();
 		protected virtual bool IsPoolingEnabled() { return false; }
-		public virtual void Close() { }
+		// Closing releases the database.
+		public virtual void Close() { Dispose(); }
 		protected virtual void ReleaseResources() { }
 		protected virtual void OnBeforeClose() { }
 		protected virtual void OnStateChanged(object where) { }
