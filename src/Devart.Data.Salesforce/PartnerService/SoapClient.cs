@@ -29,8 +29,15 @@ namespace Devart.Data.Internal.PartnerService
 	{
 		internal const string Namespace = "urn:partner.soap.sforce.com";
 
-		public SoapClient(Binding binding, EndpointAddress address) : base(binding, address)
+		public SoapClient(Binding binding, EndpointAddress address) : base(ByScheme(binding, address), address)
 		{
+		}
+
+		// The transport security follows the endpoint's scheme: TLS for https, none for an http (loopback) server.
+		private static Binding ByScheme(Binding binding, EndpointAddress address)
+		{
+			((BasicHttpBinding)binding).Security.Mode = address.Uri.Scheme == Uri.UriSchemeHttp ? BasicHttpSecurityMode.None : BasicHttpSecurityMode.Transport;
+			return binding;
 		}
 
 		public LoginResult login(object loginScopeHeader, CallOptions callOptions, string username, string password)
