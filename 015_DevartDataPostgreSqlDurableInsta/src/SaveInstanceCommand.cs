@@ -356,7 +356,7 @@ namespace Devart.Data.PostgreSql.DurableInstancing
             sqlParameter.ParameterName = "p_suspensionStateChange";
             sqlParameter.DbType = DbType.Int32;
             string suspensionReason, suspensionExceptionName;
-            sqlParameter.Value = GetSuspensionState(saveCommand, out suspensionReason, out suspensionExceptionName);
+            sqlParameter.Value = (int)GetSuspensionState(saveCommand, out suspensionReason, out suspensionExceptionName);
             cmd.Parameters.Add(sqlParameter);
 
             sqlParameter = cmd.CreateParameter();
@@ -545,6 +545,7 @@ namespace Devart.Data.PostgreSql.DurableInstancing
             }
 
             long surrogateInstanceId = (((DbParameter)cmd.Parameters["p_surrogateInstanceId"]).Value != DBNull.Value) ? (long)((DbParameter)cmd.Parameters["p_surrogateInstanceId"]).Value : 0L;
+            LockToken = (long)((DbParameter)cmd.Parameters["p_currentInstanceVersion"]).Value;
             Guid workflowHostType2 = (((DbParameter)cmd.Parameters["p_workflowHostType2"]).Value != DBNull.Value) ? (Guid)((DbParameter)cmd.Parameters["p_workflowHostType2"]).Value : Guid.Empty;
             object currentServiceDeploymentId = ((DbParameter)cmd.Parameters["p_serviceDeploymentId2"]).Value;
             bool isSystemSuspended = (bool)((DbParameter)cmd.Parameters["p_isSuspended"]).Value;

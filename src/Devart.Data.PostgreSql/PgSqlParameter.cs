@@ -117,6 +117,10 @@ namespace Devart.Data.PostgreSql
             return Add(new PgSqlParameter(parameterName, type));
         }
 
+        public PgSqlParameter Add(string parameterName, object value)
+        {
+            return Add(new PgSqlParameter(parameterName, value));
+        }
 
         public new PgSqlParameter this[int index]
         {

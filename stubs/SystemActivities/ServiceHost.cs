@@ -1,6 +1,7 @@
 // Stand-in for the workflow service host (System.ServiceModel.Activities, not in Mono), written from the
 // service behaviors that configure it: the hosted activity, the extensions each workflow instance gets,
-// and the runtime's part of handing every tracking record to the tracking participants among them.
+// the runtime's part of handing every tracking record to the tracking participants among them, and the
+// instance store it persists workflow instances to.
 using System;
 using System.Activities;
 using System.Activities.Tracking;
@@ -48,6 +49,8 @@ namespace System.ServiceModel.Activities
 
     public Activity Activity { get; }
 
+    public System.ServiceModel.Activities.DurableInstancingOptions DurableInstancingOptions { get; } = new System.ServiceModel.Activities.DurableInstancingOptions();
+
     public System.Activities.Hosting.WorkflowInstanceExtensionManager WorkflowExtensions { get; } = new System.Activities.Hosting.WorkflowInstanceExtensionManager();
 
     protected override ServiceDescription CreateDescription(out IDictionary<string, ContractDescription> implementedContracts)
@@ -55,6 +58,15 @@ namespace System.ServiceModel.Activities
       implementedContracts = new Dictionary<string, ContractDescription>();
       return new ServiceDescription();
     }
+  }
+}
+
+namespace System.ServiceModel.Activities
+{
+  // Where the host keeps the instance store its workflow instances persist to.
+  public sealed class DurableInstancingOptions
+  {
+    public System.Runtime.DurableInstancing.InstanceStore InstanceStore { get; set; }
   }
 }
 

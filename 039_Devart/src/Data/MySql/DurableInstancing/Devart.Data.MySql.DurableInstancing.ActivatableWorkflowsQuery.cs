@@ -21,10 +21,10 @@ namespace Devart.Data.MySql.DurableInstancing
         {
 		}
 
-        protected override System.Exception ExecuteCore(MySqlConnection connection)
+        protected override System.Exception ExecuteOperation(MySqlConnection connection)
         {
 			System.Collections.Generic.List<System.Collections.Generic.IDictionary<System.Xml.Linq.XName, object>> workflows = new System.Collections.Generic.List<System.Collections.Generic.IDictionary<System.Xml.Linq.XName, object>>();
-			using (var command = new MySqlCommand(MySqlQueryCommandBase.a, connection))
+			using (var command = new MySqlCommand(MySqlQueryCommandBase.GetActivatableWorkflowsProcedure, connection))
 			{
 				((System.Data.Common.DbCommand)command).CommandType = System.Data.CommandType.StoredProcedure;
 				// The filter is the local machine name, so only workflows meant for this host come

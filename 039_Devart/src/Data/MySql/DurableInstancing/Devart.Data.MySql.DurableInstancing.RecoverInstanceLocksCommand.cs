@@ -18,7 +18,7 @@ namespace Devart.Data.MySql.DurableInstancing
         {
 		}
 
-        protected override Exception ExecuteCore(MySqlConnection connection)
+        protected override Exception ExecuteOperation(MySqlConnection connection)
         {
 			using (MySqlCommand command = new MySqlCommand(RecoverInstanceLocksCommand.RecoverProcedureName, connection))
 			{

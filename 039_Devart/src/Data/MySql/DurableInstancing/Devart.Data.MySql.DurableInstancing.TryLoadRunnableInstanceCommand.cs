@@ -28,14 +28,14 @@ namespace Devart.Data.MySql.DurableInstancing
 
 		private static readonly string TryLoadCommandText = "CALL TryLoadRunnableInstance(:p_surrogateLockOwnerId, :p_workflowHostType, @p_hasInstance, @p_instanceId); Select @p_hasInstance, @p_instanceId";
 
-        protected override void AddInstanceParameters(System.Data.Common.DbCommand dbCommand)
+        protected override void BindLoadCommand(System.Data.Common.DbCommand dbCommand)
         {
-			// Binds the instance id read by ExecuteCore, so this must run after the procedure call
+			// Binds the instance id read by ExecuteOperation, so this must run after the procedure call
 			// has set it.
 			this.BindLoadParameters(dbCommand, StoredProcedureKind.InstanceLock, Guid.Empty, this.instanceId);
 		}
 
-        protected override Exception ExecuteCore(MySqlConnection connection)
+        protected override Exception ExecuteOperation(MySqlConnection connection)
 		{
 			bool hasInstance = false;
 			using (MySqlCommand command = new MySqlCommand(TryLoadRunnableInstanceCommand.TryLoadCommandText, connection))
@@ -55,7 +55,7 @@ namespace Devart.Data.MySql.DurableInstancing
 			}
 			// The runnable event is cleared when nothing was found or when the load returns an
 			// error, so the host stops signalling a runnable instance until detection runs again.
-			if (!hasInstance || base.ExecuteLoad(connection) != null)
+			if (!hasInstance || base.ExecuteOperation(connection) != null)
 			{
 				Store.UpdateEventStatus(false, InstancePersistenceEvent<HasRunnableWorkflowEvent>.Value);
 				if (StoreLock.InstanceDetectionTask != null)

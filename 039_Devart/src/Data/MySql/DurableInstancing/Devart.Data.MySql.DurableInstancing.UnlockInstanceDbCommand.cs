@@ -46,7 +46,7 @@ namespace Devart.Data.MySql.DurableInstancing
 			dbCommand.Parameters.Add(parameter);
 		}
 
-        protected override Exception ExecuteCore(MySqlConnection connection)
+        protected override Exception ExecuteOperation(MySqlConnection connection)
 		{
 			using (MySqlCommand command = new MySqlCommand(UnlockInstanceDbCommand.UnlockProcedureName, connection))
 			{

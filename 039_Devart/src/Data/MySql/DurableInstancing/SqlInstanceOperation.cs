@@ -83,7 +83,7 @@ namespace Devart.Data.MySql.DurableInstancing
 
     /// <summary>
     /// Inserts the keys and associates them only when exactly one key is given; null, empty or
-    /// multi-key lists do nothing and yield 0, which ExecuteLoad treats as success.
+    /// multi-key lists do nothing and yield 0, which ExecuteOperation treats as success.
     /// </summary>
     protected virtual int SaveKeys(MySqlConnection connection, long surrogateId, List<CorrelationKey> keys)
     {
@@ -158,7 +158,7 @@ namespace Devart.Data.MySql.DurableInstancing
     /// Returns the exception matching the result code, or null after loading the instance data;
     /// reads happen only on success.
     /// </summary>
-    protected override Exception ExecuteLoad(MySqlConnection connection)
+    protected override Exception ExecuteOperation(MySqlConnection connection)
     {
       int result = -1;
       long surrogateInstanceId = 0L;
