@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace Devart.Shell
+{
+  public delegate void ProjectClosingEventHandler(IProject project, ref bool cancel);
+
+  public interface IProjectFactory
+  {
+  }
+
+  public interface IProjectView
+  {
+  }
+
+  public enum ProjectUpdateOperation
+  {
+    None,
+    Build,
+    Rebuild,
+    Clean,
+    Deploy,
+  }
+
+  public class ProjectUpdateStartingEventArgs : EventArgs
+  {
+    public ProjectUpdateStartingEventArgs(IProject project, IProjectConfiguration configuration, ProjectUpdateOperation operation, int updateSettings)
+    {
+      Project = project;
+      Configuration = configuration;
+      Operation = operation;
+      UpdateSettings = updateSettings;
+    }
+
+    public IProject Project { get; private set; }
+    public IProjectConfiguration Configuration { get; private set; }
+    public ProjectUpdateOperation Operation { get; private set; }
+    public int UpdateSettings { get; private set; }
+    public bool Cancel { get; set; }
+  }
+
+  public class ProjectUpdateDoneEventArgs : EventArgs
+  {
+    public ProjectUpdateDoneEventArgs(IProject project, IProjectConfiguration configuration, ProjectUpdateOperation operation, ProjectUpdateResult result)
+    {
+      Project = project;
+      Configuration = configuration;
+      Operation = operation;
+      Result = result;
+    }
+
+    public IProject Project { get; private set; }
+    public IProjectConfiguration Configuration { get; private set; }
+    public ProjectUpdateOperation Operation { get; private set; }
+    public ProjectUpdateResult Result { get; private set; }
+  }
+
+  public interface IProjectUpdateManager
+  {
+  }
+
+  public interface IGlobalsService
+  {
+  }
+
+  public interface IEditorController
+  {
+  }
+
+  public interface ICodeCompletionProvider
+  {
+  }
+
+  public interface ITextMarker
+  {
+  }
+
+  public interface ITextMarkerCollection
+  {
+  }
+
+  public class TextMarkerEventArgs : EventArgs
+  {
+    public TextMarkerEventArgs(ITextMarker marker)
+    {
+      Marker = marker;
+    }
+
+    public ITextMarker Marker { get; private set; }
+  }
+
+  public interface IStringExport
+  {
+  }
+
+  public interface IStringList
+  {
+  }
+
+  public interface ITextExport
+  {
+  }
+
+  public enum NodeCheckMode
+  {
+    None,
+  }
+
+  public class NodeStateChangeEventArgs : EventArgs
+  {
+    public NodeStateChangeEventArgs(INode node, CheckState state, object tag)
+    {
+      Node = node;
+      State = state;
+      Tag = tag;
+    }
+
+    public INode Node { get; private set; }
+    public CheckState State { get; private set; }
+    public object Tag { get; private set; }
+  }
+
+  public class DataObjectCreatedArgs : EventArgs
+  {
+  }
+
+  public delegate void DataObjectCreatedEventHandler(object sender, DataObjectCreatedArgs args);
+
+  public interface IHierarchyWindow
+  {
+  }
+
+  [StructLayout(LayoutKind.Sequential)]
+  internal struct CWPSTRUCT
+  {
+    public IntPtr lParam;
+    public IntPtr wParam;
+    public int message;
+    public IntPtr hwnd;
+  }
+}
