@@ -4,6 +4,7 @@ namespace Devart.Shell
     {
         bool IsNew { get; }
         bool Modified { get; }
+        IProjectConfigurationCollection Configurations { get; }
         INode GetItemByMoniker(string moniker, bool create);
         void OnClosing(ref SaveOptions saveOptions);
     }

@@ -6,7 +6,7 @@ namespace Devart.Shell
     [System.Runtime.InteropServices.Guid("3669F987-FB1E-5942-A38A-E66829BF25DD")]
     public interface IProjectService
     {
-        IList<IProject> Projects { get; }
+        IProjectCollection Projects { get; }
         IProject CurrentProject { get; }
         string[] GetProjectExtensions(Guid projectType);
         event ProjectEventHandler ProjectAdded;

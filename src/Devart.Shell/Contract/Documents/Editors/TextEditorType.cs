@@ -5,6 +5,13 @@ namespace Devart.Shell
         Plain,
         RtfTextBox,
         CodeEditor,
-        Hex
+        Hex,
+        Text,
+        Code,
+        Regular,
+        ReadOnly,
+        DefaultEditor,
+        VS,
+        VSStandalone
     }
 }
