@@ -17,7 +17,7 @@ namespace Devart.Shell {
   /// Text editor service.
   /// </summary>
   [System.Runtime.InteropServices.Guid("AA296E15-3DF0-454a-B6D0-15A68DEBDCF0")]
-  public class TextEditorService : ITextEditorService, IService, ITextSearchProvider, IDisposable
+  public partial class TextEditorService : ITextEditorService, IService, ITextSearchProvider, IDisposable
   {
     #region XML tags
 

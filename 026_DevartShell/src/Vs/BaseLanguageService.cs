@@ -15,10 +15,10 @@ using VelneNo.Styles;
 using VelneNo.Syntax;
 using VelneNo.Syntax.CodeCompletion;
 using System.Collections;
-using TextSpan = Microsoft.VisualStudio.TextManager.Interop.TextSpan;
 
 namespace Devart.Shell.Vs
 {
+	using TextSpan = Microsoft.VisualStudio.TextManager.Interop.TextSpan;
 	public abstract class BaseLanguageService : Microsoft.VisualStudio.Package.LanguageService
 	{
 		public BaseLanguageService(Microsoft.VisualStudio.OLE.Interop.IServiceProvider serviceProvider)

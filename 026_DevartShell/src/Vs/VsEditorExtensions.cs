@@ -10,6 +10,7 @@ using Microsoft.VisualStudio.Package;
 
 namespace Devart.Shell.Vs
 {    
+	using TextSpan = Microsoft.VisualStudio.TextManager.Interop.TextSpan;
 	/// <summary>
 	/// Command IDs used by the editor integration. Their values have to match the IDs the host
 	/// defines for the same commands.

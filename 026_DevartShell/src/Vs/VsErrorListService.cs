@@ -16,7 +16,7 @@ namespace Devart.Shell.Vs
   //
   // VsErrorListService.cs
   //
-  internal sealed class VsErrorListService : ErrorListProvider, IErrorListService, IService
+  internal sealed partial class VsErrorListService : ErrorListProvider, IErrorListService, IService
   {
     //
     // private variables

@@ -11,6 +11,7 @@ using VSConstants = Microsoft.VisualStudio.VSConstants;
 
 namespace Devart.Shell.Vs
 {
+	using TextSpan = Microsoft.VisualStudio.TextManager.Interop.TextSpan;
 	/// <summary>
 	/// Visual Studio window pane
 	/// </summary>

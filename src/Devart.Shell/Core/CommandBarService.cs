@@ -48,11 +48,25 @@ namespace Devart.Shell
 
 		protected abstract void AttachCommandBarToControl(ICommandBar commandBar, ICommandBarControl commandControl);
 
-		// Set while a menu of the main menu is open.
+		// Set while a menu of the main menu is open; opening one sets up the hooks a shown popup needs.
 		public bool PopupMenuVisible
 		{
 			get { return popupMenuVisible; }
-			set { popupMenuVisible = value; }
+			set
+			{
+				bool opening = value && !popupMenuVisible;
+				popupMenuVisible = value;
+				if (opening)
+					SetupHooks();
+			}
+		}
+
+		// The module the hooks are installed for (this assembly's).
+		protected IntPtr pThisModule = System.Runtime.InteropServices.Marshal.GetHINSTANCE(typeof(CommandBarService).Module);
+
+		// The hooks a shown popup needs; none here, the hosted shell's bar service adds a mouse hook.
+		protected virtual void SetupHooks()
+		{
 		}
 
 		// The shortcut tables searched for the shortcuts shown in menus: the tables of the active

@@ -34,7 +34,11 @@ namespace Devart.Shell
 
 		protected abstract IToolWindow CreateToolWindow(Guid windowId, Guid moduleId, string caption, Image icon);
 
-		internal abstract void SetFloatingSize(IToolWindow toolWindow, Size size);
+		// The Studio's docking keeps the floating size of a tool window; the IDE hosting the shell keeps its
+		// frames' sizes itself.
+		internal virtual void SetFloatingSize(IToolWindow toolWindow, Size size)
+		{
+		}
 
 		private void LoadToolWindows()
 		{
