@@ -15,3 +15,8 @@ namespace Devart.Shell.Utils.OLE.Clipboard { }
 namespace Devart.XUtils { }
 namespace VelneNo.Styles { }
 namespace Microsoft.VisualStudio.Help.Interop { }
+namespace XCode { }
+namespace Devart.XBars { }
+namespace Devart.Shell.OptionDialog { }
+namespace Devart.Shell.ObjectOptions { }
+namespace Devart.Shell.Tools { }

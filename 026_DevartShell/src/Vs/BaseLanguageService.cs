@@ -449,7 +449,7 @@ namespace Devart.Shell.Vs
 	}
 
 
-	public class DeclarationList : Declarations
+	public partial class DeclarationList : Declarations
 	{
 		private Microsoft.VisualStudio.Package.LanguageService ls;
 		private ICodeCompletionProvider provider;

@@ -5,7 +5,7 @@ using Devart.Shell.LanguageService;
 
 namespace Devart.Shell.Vs
 {
-  public class TextScanner : IScanner
+  public partial class TextScanner : IScanner
   {
     /// <summary>
     /// The ICodeLexer lives in the buffer's user data under GuidColorizer. It is looked up on first

@@ -95,7 +95,7 @@ namespace Devart.Shell
   {
   }
 
-  public interface IStringList
+  public interface IStringList : IEnumerable<string>
   {
   }
 
@@ -139,5 +139,14 @@ namespace Devart.Shell
     public IntPtr wParam;
     public int message;
     public IntPtr hwnd;
+  }
+}
+
+namespace Devart.Shell
+{
+  // A document whose text the debugger can step through.
+  public interface IDebugDocument : IDocument
+  {
+    bool Debuggable { get; }
   }
 }
