@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
@@ -11,8 +12,14 @@ namespace Devart.Shell
   {
   }
 
-  public interface IProjectView
+  // A view of a project's objects as a tree (the object view): the nodes below a node, a search.
+  public interface IProjectView : IHierarchy
   {
+    IProject Project { get; }
+    bool AllowRefresh { get; set; }
+    IList GetChildren(INode node);
+    void ClearHierarchy();
+    IHierarchy Search(string text);
   }
 
   public enum ProjectUpdateOperation

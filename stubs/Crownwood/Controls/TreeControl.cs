@@ -195,6 +195,11 @@ namespace Crownwood.DotNetMagic.Controls
       set { borderStyle = value; Invalidate(); }
     }
 
+    public SelectMode SelectMode { get; set; }
+    public LineBoxVisibility LineVisibility { get; set; }
+    public LineBoxVisibility BoxVisibility { get; set; } = LineBoxVisibility.Everywhere;
+    public Indents BorderIndent { get; } = new Indents();
+
     public ImageList ImageList
     {
       get { return imageList; }
@@ -377,7 +382,7 @@ namespace Crownwood.DotNetMagic.Controls
           continue;
         Node node = rows[i];
         int x = offset.X + 4 + depths[i] * Indent;
-        if (HasVisibleChildren(node))
+        if (HasVisibleChildren(node) && BoxVisibility != LineBoxVisibility.Nowhere)
         {
           Rectangle box = new Rectangle(x + 3, y + (h - 9) / 2, 8, 8);
           g.DrawRectangle(SystemPens.ControlDark, box);
@@ -400,7 +405,9 @@ namespace Crownwood.DotNetMagic.Controls
           x += 18;
         }
         Size textSize = TextRenderer.MeasureText(node.Text, Font);
-        Rectangle textRect = new Rectangle(x, y, textSize.Width + 2, h);
+        Rectangle textRect = SelectMode == SelectMode.CompleteRow
+          ? new Rectangle(0, y, Math.Max(ClientSize.Width, x + textSize.Width + 2), h)
+          : new Rectangle(x, y, textSize.Width + 2, h);
         Color fore = ForeColor;
         if (selectedNodes.Contains(node))
         {
@@ -410,7 +417,7 @@ namespace Crownwood.DotNetMagic.Controls
           if (Focused)
             fore = SystemColors.HighlightText;
         }
-        TextRenderer.DrawText(g, node.Text, Font, textRect, fore, TextFormatFlags.VerticalCenter | TextFormatFlags.Left | TextFormatFlags.NoPrefix);
+        TextRenderer.DrawText(g, node.Text, Font, new Rectangle(x, y, textSize.Width + 2, h), fore, TextFormatFlags.VerticalCenter | TextFormatFlags.Left | TextFormatFlags.NoPrefix);
       }
       if (borderStyle != TreeBorderStyle.None)
         ControlPaint.DrawBorder(g, ClientRectangle, SystemColors.ControlDark, ButtonBorderStyle.Solid);
