@@ -2,7 +2,7 @@ using System;
 
 namespace Devart.Shell
 {
-	internal static class UIContexts
+	internal static partial class UIContexts
 	{
 		/// <summary>
 		/// Each context has both a GUID and a string name. The pairs must stay matched.

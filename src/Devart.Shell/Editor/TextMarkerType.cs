@@ -5,6 +5,14 @@ namespace Devart.Shell
   {
     Symbol,
     HexSelected,
-    TxtSelected
+    TxtSelected,
+    // The hosted shell's markers in the IDE's editor.
+    Error,
+    Error2,
+    Warning,
+    Syntax,
+    InvalidObject,
+    UnknownObject,
+    Invisible
   }
 }

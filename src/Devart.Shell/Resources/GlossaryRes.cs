@@ -15,6 +15,8 @@ namespace Devart.Shell
 
     internal static CultureInfo Culture { get; set; }
 
+    internal static string Code { get { return ResourceManager.GetString("Code", Culture); } }
+    internal static string Design { get { return ResourceManager.GetString("Design", Culture); } }
     internal static string AbortButton { get { return ResourceManager.GetString("AbortButton", Culture); } }
     internal static string Alpha { get { return ResourceManager.GetString("Alpha", Culture); } }
     internal static string AnyFileFilter { get { return ResourceManager.GetString("AnyFileFilter", Culture); } }

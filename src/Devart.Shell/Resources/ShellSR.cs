@@ -15,6 +15,9 @@ namespace Devart.Shell
 
     internal static CultureInfo Culture { get; set; }
 
+    internal static string DocumentOpenedByAnotherProject { get { return ResourceManager.GetString("DocumentOpenedByAnotherProject", Culture); } }
+    internal static string OpenFileDialogCaption { get { return ResourceManager.GetString("OpenFileDialogCaption", Culture); } }
+    internal static string OutputPaneNamePrefix { get { return ResourceManager.GetString("OutputPaneNamePrefix", Culture); } }
     internal static string AppWindowService_AutoHide { get { return ResourceManager.GetString("AppWindowService_AutoHide", Culture); } }
     internal static string AppWindowService_Dockable { get { return ResourceManager.GetString("AppWindowService_Dockable", Culture); } }
     internal static string AppWindowService_Hide { get { return ResourceManager.GetString("AppWindowService_Hide", Culture); } }

@@ -15,6 +15,8 @@ namespace Devart.Shell
 
     internal static CultureInfo Culture { get; set; }
 
+    internal static string OpenCmdText { get { return ResourceManager.GetString("OpenCmdText", Culture); } }
+    internal static string OpenCmdTooltip { get { return ResourceManager.GetString("OpenCmdTooltip", Culture); } }
     internal static string AdditionalCancel { get { return ResourceManager.GetString("AdditionalCancel", Culture); } }
     internal static string CardCaptionFormat { get { return ResourceManager.GetString("CardCaptionFormat", Culture); } }
     internal static string DevartCopyrightFormat { get { return ResourceManager.GetString("DevartCopyrightFormat", Culture); } }

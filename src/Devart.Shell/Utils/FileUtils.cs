@@ -112,6 +112,12 @@ namespace Devart.Shell.Utils
       return result;
     }
 
+    // The folder of this process's temporary documents; the hosted shell removes it when it closes.
+    public static string TemporaryFolder
+    {
+      get { return Path.Combine(Path.GetTempPath(), "ShellTemp" + System.Diagnostics.Process.GetCurrentProcess().Id); }
+    }
+
     public static string GetTempFilePath(string fileName)
     {
       return Path.Combine(Path.GetTempPath(), fileName);

@@ -17,6 +17,7 @@ namespace Devart.Shell
         EditBox,
         Edit,
         MRUEdit,
-        MRUCombo = MRUEdit
+        MRUCombo = MRUEdit,
+        ComboListBox = ComboBox
     }
 }

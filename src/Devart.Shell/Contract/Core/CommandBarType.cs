@@ -13,6 +13,7 @@ namespace Devart.Shell
         LocalContext = PopupMenu,
         PopupList,
         List = PopupList,
-        PopupBar = PopupList
+        PopupBar = PopupList,
+        Popup = PopupMenu
     }
 }

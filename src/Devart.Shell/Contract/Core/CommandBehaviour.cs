@@ -28,6 +28,17 @@ namespace Devart.Shell
         // menu has closed (DelayedExec), and do not run it again while it runs (SingleUse).
         // The Studio shell's command service runs every command at once and once.
         DelayedExec = 0x2000,
-        SingleUse = 0x4000
+        SingleUse = 0x4000,
+        // Hosted shell (an IDE's own command table): a command of the session or of the
+        // interface, a plain command, one that only runs (no state), a fixed check state, and
+        // states kept whatever the IDE reports as active or visible.
+        Session = 0x8000,
+        Interface = 0x10000,
+        Command = 0x20000,
+        JustExecute = 0x40000,
+        ExecuteOnly = JustExecute,
+        CheckedFixed = 0x80000,
+        IgnoreActive = 0x100000,
+        IgnoreVisible = 0x200000
     }
 }

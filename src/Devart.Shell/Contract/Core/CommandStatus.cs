@@ -21,6 +21,10 @@ namespace Devart.Shell
         Enabled = Complete,
         Disabled = 2,
         Error = 3,
-        Invisible = 4
+        Invisible = 4,
+        SupportedAndHandled = Complete,
+        SupportedButDisabled = Disabled,
+        // Not asked yet (the hosted shell's command table starts from it).
+        Unknown = 5
     }
 }

@@ -4,6 +4,7 @@ namespace Devart.Shell
     {
         Default,
         Normal = Default,
-        MdiWindows
+        MdiWindows,
+        Windowed = MdiWindows
     }
 }

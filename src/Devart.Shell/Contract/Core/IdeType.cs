@@ -12,6 +12,10 @@ namespace Devart.Shell
         Borland,
         RStudio,
         SQLQueryAnalyzer,
-        SqlDmAdmin
+        SqlDmAdmin,
+        // The hosted shell's hosts: on its own, in Visual Studio 2008 or 2010 Professional.
+        StandAlone = NotEmbedded,
+        Vs9Pro = 10,
+        Vs10Pro = 11
     }
 }

@@ -27,6 +27,8 @@ namespace Devart.Shell
         InstallationReport,
         LicenseKey,
         ShortName,
-        ProductVersion
+        ProductVersion,
+        CompanyName = Company,
+        FullName = Title
     }
 }

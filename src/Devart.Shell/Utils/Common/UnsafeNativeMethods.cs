@@ -190,6 +190,39 @@ namespace Devart.Common
       return true;
     }
 
+    // The top-level windows are the program's open forms.
+    public static bool EnumWindows(EnumWindowsCallback2 callback, ref object obj)
+    {
+      return EnumThreadWindows(GetCurrentThreadId(), callback, ref obj);
+    }
+
+    public const int GWL_STYLE = -16;
+    private const int WS_VISIBLE = 0x10000000, WS_DISABLED = 0x08000000, WS_CHILD = 0x40000000;
+
+    // The style bits a window of the program has: child, visible, disabled.
+    public static int GetWindowLong(IntPtr hWnd, int index)
+    {
+      Control control = Find(hWnd);
+      if (control == null || index != GWL_STYLE)
+        return 0;
+      int style = 0;
+      if (control.Parent != null)
+        style |= WS_CHILD;
+      if (control.Visible)
+        style |= WS_VISIBLE;
+      if (!control.Enabled)
+        style |= WS_DISABLED;
+      return style;
+    }
+
+    // The program's windows belong to its UI thread and its process; other handles to none.
+    public static int GetWindowThreadProcessId(IntPtr hWnd, out int processId)
+    {
+      Control control = Find(hWnd);
+      processId = control == null ? 0 : System.Diagnostics.Process.GetCurrentProcess().Id;
+      return control == null ? 0 : GetCurrentThreadId();
+    }
+
     private static IEnumerable<Form> GetOpenForms()
     {
       foreach (Form form in Application.OpenForms)

@@ -8,6 +8,10 @@ namespace VelneNo.Syntax.CodeCompletion
     ListMembers,
     CompleteWord,
     ParameterInfo,
-    QuickInfo
+    QuickInfo,
+    // Requests the IDE's language service makes: at a point, for the word typed, for a method's parameters.
+    ByPoint = ListMembers,
+    ByWord = CompleteWord,
+    MetodParameters = ParameterInfo
   }
 }

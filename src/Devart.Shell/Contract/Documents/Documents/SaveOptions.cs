@@ -17,6 +17,19 @@ namespace Devart.Shell
         DiscardChanges = NoSave,
         SaveMask = 0xFF,
         Cancelable = 0x100,
-        AutoSave = 0x200
+        AutoSave = 0x200,
+        // The hosted shell's names: Save and SaveAs are the forced and renaming saves, Discard
+        // drops the changes, PromptSave asks as SaveIfDirty does; NoPrompt saves without asking,
+        // Ignore leaves the choice to the host, DirectorySave saves a project's folder.
+        Save = ForceSave,
+        SaveAs = ProvideNewName,
+        Discard = NoSave,
+        SilentlyDiscardChanges = NoSave,
+        PromptSave = SaveIfDirty,
+        NoPrompt = 4,
+        Ignore = 5,
+        DirectorySave = 6,
+        Mask = SaveMask,
+        DoNotAllowCancel = 0x400
     }
 }

@@ -5,6 +5,8 @@ namespace Devart.Shell
         Information,
         Warning,
         Error,
-        Critical
+        Critical,
+        Message = Information,
+        Syntax = Error
     }
 }

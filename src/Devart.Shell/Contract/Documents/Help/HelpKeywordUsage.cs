@@ -5,6 +5,9 @@ namespace Devart.Shell
     {
         Description,
         Full,
-        F1Keyword = Full
+        F1Keyword = Full,
+        // Keywords for the IDE's dynamic help and its search filter.
+        Dynamic,
+        FilterSearch
     }
 }

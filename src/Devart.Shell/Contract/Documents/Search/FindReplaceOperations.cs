@@ -14,6 +14,12 @@ namespace Devart.Shell
         ReplaceAll = 0x10,
         MarkAll = 0x20,
         RegularExpressions = 0x40,
-        Wildcards = 0x80
+        Wildcards = 0x80,
+        // The IDE's find dialog: replacing (also limited to the current match), regular
+        // expressions, and its own options.
+        Replace = 0x100,
+        ReplaceLimited = 0x200,
+        RegExp = RegularExpressions,
+        VSSpecific = 0x400
     }
 }

@@ -22,6 +22,13 @@ namespace Devart.Shell
         KeepModifiedFilesOpen = 0x200,
         SearchOnFinish = 0x400,
         SearchOnTargetConditionsChange = 0x800,
-        Xml = 0x1000
+        Xml = 0x1000,
+        // The IDE's find options the hosted shell passes on.
+        SearchReverse = SearchUp,
+        SelectionScope = SearchInSelection,
+        WildCards = 0x2000,
+        RegularExpression = 0x4000,
+        FindWhatCharGroupMatch = 0x8000,
+        ExtendedFindWhatCharGroup = 0x10000
     }
 }
