@@ -10,6 +10,12 @@ namespace Devart.Shell.Vs
   {
     public event EventHandler<ErrorListEventArgs> InitialSynchronize;
 
+    private void NotifyProviderOfErrorRemoval(IError error)
+    {
+      if (error.ErrorProvider != null)
+        error.ErrorProvider.OnRemoveError(error);
+    }
+
     // Hands the errors listed so far to the InitialSynchronize listeners (also when there are none).
     public void RequestInitialSynchronization()
     {

@@ -21,6 +21,11 @@ namespace Devart.Shell
 		private WindowsLayout layout = WindowsLayout.Default;
 		private readonly ArrayList modalHandles = new ArrayList();
 		protected bool suppressEvents;
+		// Set while the active window changes without the UI contexts following it (the hosted shell
+		// clears the active window when the IDE's frame goes away).
+		protected bool suppressContextChange;
+		// Set while a document is being shown in a dialog of its own.
+		protected bool creatingDocumentDialog;
 
 		protected WindowService()
 		{
@@ -165,16 +170,19 @@ namespace Devart.Shell
 					return;
 				IWindow oldWindow = activeWindow;
 				activeWindow = value;
-				SetToolWindowContext(oldWindow, false);
+				if (!suppressContextChange)
+					SetToolWindowContext(oldWindow, false);
 				IDocumentWindow documentWindow = value as IDocumentWindow;
 				if (documentWindow != null && documentWindow != activeDocumentWindow)
 				{
-					if (activeDocumentWindow != null)
+					if (activeDocumentWindow != null && !suppressContextChange)
 						SetViewContext(activeDocumentWindow.ActiveView, false);
 					activeDocumentWindow = documentWindow;
-					SetViewContext(documentWindow.ActiveView, true);
+					if (!suppressContextChange)
+						SetViewContext(documentWindow.ActiveView, true);
 				}
-				SetToolWindowContext(value, true);
+				if (!suppressContextChange)
+					SetToolWindowContext(value, true);
 				if (!suppressEvents)
 				{
 					if (oldWindow != null && WindowDeactivated != null)
@@ -298,6 +306,12 @@ namespace Devart.Shell
 		public event DocumentWindowEventHandler WindowActiveViewChanged;
 
 		#endregion
+
+		// A closed tabbed (document) window leaves the list.
+		protected void OnTabbedWindowClosed(IWindow window)
+		{
+			Remove(window);
+		}
 
 		public void Remove(IWindow window)
 		{
