@@ -106,8 +106,10 @@ namespace Devart.Shell.Vs
 
   internal delegate void UIContextChangedHandler(IUIContext context, bool active);
 
+  // The shell's command service as the IDE's command table: IDE command ids mapped to shell commands.
   public interface IVsCommandService
   {
+    bool AddCommand(Guid groupId, int commandId, string commandName, string commandGroup);
     int Exec(ref Guid pguidCmdGroup, uint nCmdID, uint nCmdexecopt, IntPtr pvaIn, IntPtr pvaOut, ICommandTarget ctEditor, ICommandTarget ctView);
     int QueryStatus(ref Guid pguidCmdGroup, uint cCmds, Microsoft.VisualStudio.OLE.Interop.OLECMD[] prgCmds, IntPtr pCmdText, ICommandTarget ctEditor, ICommandTarget ctView);
   }
