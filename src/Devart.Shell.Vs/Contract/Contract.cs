@@ -76,10 +76,6 @@ namespace Devart.Shell
   {
   }
 
-  public interface ICodeCompletionProvider
-  {
-  }
-
   public interface ITextMarker
   {
   }

@@ -5,5 +5,6 @@ namespace VelneNo.Syntax
   {
     string Name { get; }
     object Value { get; }
+    System.Drawing.Point Position { get; }
   }
 }

@@ -12,6 +12,7 @@ namespace VelneNo.Syntax
     void ReparseText();
     ISyntaxNode GetNodeAt(Point position);
     object FindDeclaration(string name, Point position);
+    void CodeCompletion(string text, short[] textData, Point position, CodeCompletion.CodeCompletionArgs e);
     event EventHandler TextReparsed;
   }
 }

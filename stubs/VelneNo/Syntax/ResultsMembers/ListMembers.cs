@@ -11,6 +11,7 @@ namespace VelneNo.Syntax.ResultsMembers
 
     public int Count { get { return members.Count; } }
     public IListMember this[int index] { get { return members[index]; } }
+    public System.Windows.Forms.ImageList Images { get; set; }
     public bool ShowDescriptions { get; set; }
     public bool ShowResults { get; set; }
     public bool ShowQualifiers { get; set; }
@@ -24,6 +25,9 @@ namespace VelneNo.Syntax.ResultsMembers
     public string Name { get; set; }
     public string DisplayText { get; set; }
     public string Description { get; set; }
+    public int ImageIndex { get; set; } = -1;
+    public string DataType { get; set; }
+    public IList<IParameterMember> Parameters { get; } = new List<IParameterMember>();
     public override string ToString() { return DisplayText ?? Name; }
   }
 }
