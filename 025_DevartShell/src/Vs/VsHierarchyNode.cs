@@ -25,14 +25,14 @@ namespace Devart.Shell.Vs
                 Index = -1;
                 ExpandedIndex = -1;
                 Overlay = VSOVERLAYICON.OVERLAYICON_NONE;
-                State = VsStateIcon.STATEICON_NONE;
+                State = VsStateIcon.STATEICON_NOSTATEICON;
             }
 
             public IconDesc(int ind)
             {
                 Index = ExpandedIndex = ind;
                 Overlay = VSOVERLAYICON.OVERLAYICON_NONE;
-                State = VsStateIcon.STATEICON_NONE;
+                State = VsStateIcon.STATEICON_NOSTATEICON;
             }
 
             public IconDesc(int ind, int expind)
@@ -40,7 +40,7 @@ namespace Devart.Shell.Vs
                 Index = ind;
                 ExpandedIndex = expind;
                 Overlay = VSOVERLAYICON.OVERLAYICON_NONE;
-                State = VsStateIcon.STATEICON_NONE;
+                State = VsStateIcon.STATEICON_NOSTATEICON;
             }
 
             public IconDesc(int ind, int expind, VSOVERLAYICON overlay)
@@ -48,7 +48,7 @@ namespace Devart.Shell.Vs
                 Index = ind;
                 ExpandedIndex = expind;
                 Overlay = overlay;
-                State = VsStateIcon.STATEICON_NONE;
+                State = VsStateIcon.STATEICON_NOSTATEICON;
             }
 
             public IconDesc(int ind, int expind, VSOVERLAYICON overlay, VsStateIcon state)
@@ -63,7 +63,7 @@ namespace Devart.Shell.Vs
             {
                 Icon = ExpandedIcon = icon;
                 Overlay = VSOVERLAYICON.OVERLAYICON_NONE;
-                State = VsStateIcon.STATEICON_NONE;
+                State = VsStateIcon.STATEICON_NOSTATEICON;
             }
         }
 

@@ -325,7 +325,7 @@ namespace Devart.Shell.Vs
 			if (document == null)
 				return VSConstants.E_FAIL;
 
-			Devart.Shell.LanguageService.TextSpan span = new Devart.Shell.LanguageService.TextSpan(iCol, iLine, 0, 0);
+			Devart.Shell.TextSpan span = new Devart.Shell.TextSpan(iCol, iLine, 0, 0);
 			// The source may move the span. When it returns false, S_FALSE is reported and no
 			// location is given.
 			if (!source.ValidateBreakpoint(ref span))
@@ -758,7 +758,7 @@ namespace Devart.Shell.Vs
 			{
 				if (!string.IsNullOrEmpty(source.Moniker))
 				{
-					Devart.Shell.LanguageService.TextSpan textSpan;
+					Devart.Shell.TextSpan textSpan;
 					string tipText = source.GetTipText(new Point(col, line), out textSpan);
 
 					span = new TextSpan();

@@ -9,6 +9,7 @@ using Devart.Shell.LanguageService;
 
 namespace Devart.Shell.Vs
 {
+  using TextSpan = Microsoft.VisualStudio.TextManager.Interop.TextSpan;
   /// <summary>
   /// Represents a dropdown helper.
   /// </summary>

@@ -3,6 +3,8 @@ using System.Collections;
 using System.ComponentModel.Design;
 using System.Drawing;
 using System.OLE.Automation;
+using SAFEARRAY = System.OLE.Automation.SAFEARRAY;
+using SAFEARRAYBOUND = System.OLE.Automation.SAFEARRAYBOUND;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Devart.XUtils;
@@ -189,7 +191,7 @@ namespace Devart.Shell.Vs {
 		public int Exec(ref Guid pguidCmdGroup, uint nCmdID, uint nCmdexecopt, IntPtr pvaIn, IntPtr pvaOut, ICommandTarget commandTarget, ICommandTarget secondaryTarget) {
 			try {
 				ICommand cmd = GetCommand(ref pguidCmdGroup, (int)nCmdID);
-				if(cmd == null) return VSConstants.OLECMDERR_E_NOTSUPPORTED;
+				if(cmd == null) return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
 				IListCommand combo = cmd as IListCommand;
 				if(combo != null)
 					return ProcessCombo(combo, pvaIn, pvaOut);
@@ -225,9 +227,9 @@ namespace Devart.Shell.Vs {
 				}
 
 				if(status == CommandStatus.NotSupported)
-					return VSConstants.OLECMDERR_E_NOTSUPPORTED;
+					return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
 				if(status == CommandStatus.Unknown)
-					return VSConstants.OLECMDERR_E_UNKNOWNGROUP;
+					return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP;
 				if(status != CommandStatus.OK)
 					return VSConstants.E_FAIL;
 
@@ -245,7 +247,7 @@ namespace Devart.Shell.Vs {
 				if(cCmds != 1) return VSConstants.E_INVALIDARG;
 				ICommand cmd = GetCommand(ref pguidCmdGroup, (int)prgCmds[0].cmdID);
 				if(cmd == null)
-					return VSConstants.OLECMDERR_E_NOTSUPPORTED;
+					return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
 
 				IListCommand combo = cmd as IListCommand;
 				if(combo != null) {
@@ -272,9 +274,9 @@ namespace Devart.Shell.Vs {
 				}
 
 				if(status == CommandStatus.NotSupported)
-					return VSConstants.OLECMDERR_E_NOTSUPPORTED;
+					return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED;
 				if(status == CommandStatus.Unknown)
-					return VSConstants.OLECMDERR_E_UNKNOWNGROUP;
+					return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP;
 				if(status != CommandStatus.OK)
 					return VSConstants.E_FAIL;
 

@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Win32;
 using System.Diagnostics;
+using Process = System.Diagnostics.Process;
 using System.Globalization;
 using System.IO;
 using System.Reflection;

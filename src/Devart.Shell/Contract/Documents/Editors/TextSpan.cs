@@ -9,6 +9,12 @@ namespace Devart.Shell
         {
         }
 
+        // From a start column and line, a width in columns and a height in lines.
+        public TextSpan(int left, int top, int width, int height)
+            : this(new Point(left, top), new Point(left + width, top + height))
+        {
+        }
+
         public TextSpan(Point start, Point end)
         {
             Start = start;
@@ -19,6 +25,9 @@ namespace Devart.Shell
         public Point End { get; set; }
         public int Top { get { return Start.Y; } }
         public int Left { get { return Start.X; } }
+        public int Right { get { return End.X; } set { End = new Point(value, End.Y); } }
+        public int Bottom { get { return End.Y; } set { End = new Point(End.X, value); } }
+        public Size Size { get { return new Size(End.X - Start.X, End.Y - Start.Y); } }
         public bool IsEmpty { get { return Start == End; } }
 
         public Rectangle ToRect()
