@@ -23,3 +23,19 @@ namespace Devart.Shell.Vs
     }
   }
 }
+
+namespace Devart.Shell.Vs
+{
+  internal static class ScannerExtensions
+  {
+    // The language service hands its own scanner the line number with the text.
+    public static void SetSource(this IScanner scanner, string source, int offset, int line)
+    {
+      TextScanner textScanner = scanner as TextScanner;
+      if (textScanner != null)
+        textScanner.SetSource(source, offset, line);
+      else
+        scanner.SetSource(source, offset);
+    }
+  }
+}

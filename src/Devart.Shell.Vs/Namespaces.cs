@@ -4,7 +4,6 @@ namespace Devart.Drawing { }
 namespace Devart.COM.Ole { }
 namespace Devart.COM.VsShell.OLEInterfaces { }
 namespace Devart.Shell.Debugging { }
-namespace Devart.Shell.Environment { }
 namespace Devart.Shell.Help { }
 namespace Devart.Shell.Interfaces { }
 namespace Devart.Shell.Mpf { }

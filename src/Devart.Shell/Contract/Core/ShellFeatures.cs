@@ -1,8 +1,16 @@
 namespace Devart.Shell
 {
     /// Optional behaviour switched on by the program hosting the shell.
-    public class ShellFeatures
+    // The features the hosted shell asks about.
+    public interface IShellFeatures
     {
+        bool ProjectSupport { get; }
+    }
+
+    public class ShellFeatures : IShellFeatures
+    {
+        // Projects (solution items, the project manager and object view) are handled by the shell.
+        public bool ProjectSupport { get; set; }
         public bool EnableSaveDialogFilterVSBehaviour;
         public bool ForceShowAtTaskBar;
         public bool EnableDuplicateMonikers;

@@ -6,7 +6,8 @@ namespace Devart.Shell
         Warning,
         Error,
         Critical,
-        Message = Information,
-        Syntax = Error
+        // The hosted shell's error list also tells messages and syntax errors apart.
+        Message,
+        Syntax
     }
 }
