@@ -4,3 +4,4 @@ global using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServicePr
 global using Vsshellinterops = Microsoft.VisualStudio.Shell.Interop.Constants;
 global using Documents = Devart.Shell;
 global using StandardCommands = Devart.Shell.Commands;
+global using VsHresultsCodes = Microsoft.VisualStudio.VSConstants;

@@ -1,3 +1,4 @@
+using VelneNo.Syntax.CodeCompletion;
 using Microsoft.VisualStudio.Package;
 
 namespace Devart.Shell.Vs

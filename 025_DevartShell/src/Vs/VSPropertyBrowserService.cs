@@ -196,7 +196,7 @@ namespace Devart.Shell.Vs
 		public void UpdateSelectedObject(bool force)
 		{
 			if (uishell != null)
-				uishell.RefreshPropertyBrowser(OleConstants.DISPID_UNKNOWN);
+				uishell.RefreshPropertyBrowser(Constants.DISPID_UNKNOWN);
 		}
 
 		public void Unload()

@@ -619,7 +619,7 @@ namespace Devart.Shell.Vs
 		{
 			// show configuration manager dialog
 			IVsUIShell uishell = (IVsUIShell)serviceProvider.GetService(typeof(SVsUIShell).GUID);
-			Guid g = VsShell.VsMenus.guidStandardCommandSet97;
+			Guid g = Microsoft.VisualStudio.Shell.VsMenus.guidStandardCommandSet97;
 			object obj = null;
 			uishell.PostExecCommand(ref g, 0x303, 0, ref obj);
 		}

@@ -64,7 +64,7 @@ namespace Devart.Shell.Vs
       else
         vsNavigateTo = null;
 
-      VsServiceProvider serviceProvider = (VsServiceProvider)ServiceManager.Globals[Constants.ServiceProvider];      
+      VsServiceProvider serviceProvider = (VsServiceProvider)ServiceManager.Globals[Devart.Shell.Constants.ServiceProvider];      
       IVsUIShell vsUShell = (IVsUIShell)serviceProvider.GetService(typeof(SVsUIShell));                    
       Guid guidStandardCommandSet97 = VSConstants.GUID_VSStandardCommandSet97;
       // PostExecCommand queues the Tools Options command, so the dialog opens after this method

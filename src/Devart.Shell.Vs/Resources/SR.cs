@@ -19,3 +19,12 @@ namespace Devart.Shell
     internal static string OpenFileDialogCaption { get { return ResourceManager.GetString("OpenFileDialogCaption", Culture); } }
   }
 }
+
+namespace Devart.Shell.CommonRes
+{
+  // The hosted shell's error texts.
+  internal static class ErrorsRes
+  {
+    internal static string CannotOpenEditor { get { return SR.ResourceManager.GetString("CannotOpenEditor", SR.Culture); } }
+  }
+}

@@ -5,6 +5,9 @@ namespace Devart.Shell
         Default,
         Normal = Default,
         MdiWindows,
-        Windowed = MdiWindows
+        Windowed = MdiWindows,
+        // The hosted shell under an IDE run for automation, or one that keeps its resources apart.
+        Automation,
+        ExternalResources
     }
 }

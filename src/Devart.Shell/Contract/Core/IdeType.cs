@@ -16,6 +16,7 @@ namespace Devart.Shell
         // The hosted shell's hosts: on its own, in Visual Studio 2008 or 2010 Professional.
         StandAlone = NotEmbedded,
         Vs9Pro = 10,
-        Vs10Pro = 11
+        Vs10Pro = 11,
+        VS10 = Vs10Pro
     }
 }

@@ -7,6 +7,7 @@ namespace Devart.Shell
     {
         public IProductInfo ProductInfo;
         public IdeType IdeType;
+        public string ApplicationName;
         public Version IdeVersion;
         public string IdeEdition;
         public string RegistryRoot;

@@ -9,6 +9,7 @@ namespace Devart.Shell
         Visible,
         VisibleByUIContext,
         vsVisibilityPermanent,
-        vsVisibilityNoEligible
+        vsVisibilityNoEligible,
+        Normal = Visible
     }
 }

@@ -190,6 +190,12 @@ namespace Devart.Common
       return true;
     }
 
+    public static bool GetCursorPos(ref Point point)
+    {
+      point = Cursor.Position;
+      return true;
+    }
+
     // The top-level windows are the program's open forms.
     public static bool EnumWindows(EnumWindowsCallback2 callback, ref object obj)
     {

@@ -30,6 +30,10 @@ namespace Devart.Shell
         Ignore = 5,
         DirectorySave = 6,
         Mask = SaveMask,
-        DoNotAllowCancel = 0x400
+        DoNotAllowCancel = 0x400,
+        // Closing a hosted document: ask in a dialog, or save silently and remove it afterwards.
+        Dialog = 7,
+        RemoveAfter = 0x800,
+        Silent = 0x1000
     }
 }
