@@ -10,17 +10,9 @@ namespace Devart.Shell
 
   public interface IProjectFactory
   {
+    IProject CreateProject(string projectPath, bool createNew);
   }
 
-  // A view of a project's objects as a tree (the object view): the nodes below a node, a search.
-  public interface IProjectView : IHierarchy
-  {
-    IProject Project { get; }
-    bool AllowRefresh { get; set; }
-    IList GetChildren(INode node);
-    void ClearHierarchy();
-    IHierarchy Search(string text);
-  }
 
   public enum ProjectUpdateOperation
   {
@@ -72,8 +64,10 @@ namespace Devart.Shell
   {
   }
 
+  // Gives the editors of one editor factory their IDE command context.
   public interface IEditorController
   {
+    Guid GetCmdUIGuid(IDocumentWindow window);
   }
 
   public interface ITextMarker

@@ -37,5 +37,6 @@ namespace Devart.Shell.Vs
   public interface IVsDocumentWindow
   {
     IVsWindowFrame Frame { get; }
+    System.Windows.Forms.IWin32Window Editor { get; }
   }
 }

@@ -160,11 +160,9 @@ namespace Devart.Shell.Controls
         CanNavigateChanged(this, EventArgs.Empty);
     }
 
-    // A project view lists the nodes below a node (below its top with null).
     private static IList GetChildren(IHierarchy hierarchy, INode node)
     {
-      IProjectView view = hierarchy as IProjectView;
-      return view == null ? null : view.GetChildren(node);
+      return hierarchy == null ? null : hierarchy.GetChildren(node);
     }
 
     private static IHierarchy FindHierarchy(Node node)

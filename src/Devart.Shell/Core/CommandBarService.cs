@@ -105,6 +105,13 @@ namespace Devart.Shell
 			get { return (ICommandBar)List[index]; }
 		}
 
+		// Takes a bar out of the service (a hosted bar that closes).
+		public void Remove(ICommandBar commandBar)
+		{
+			if (InnerList.Contains(commandBar))
+				InnerList.Remove(commandBar);
+		}
+
 		public ICommandBar this[string name]
 		{
 			get

@@ -10,6 +10,7 @@ namespace Devart.Shell
         ICommandBar this[string name] { get; }
         ICommandBar AddCommandBar(CommandBarType type, string name, string displayName, string parentName, int position,
             bool defaultVisible, string commandName, string commandGroup, Guid id);
+        void Remove(ICommandBar commandBar);
         ICommandBarControl AddBarControl(CommandBarControlType type, string commandName, string commandGroup,
             string commandBarName, int position, string attachedCommandBarName = null);
     }

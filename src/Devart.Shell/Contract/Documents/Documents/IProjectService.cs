@@ -9,6 +9,8 @@ namespace Devart.Shell
         IProjectCollection Projects { get; }
         IProject CurrentProject { get; }
         string[] GetProjectExtensions(Guid projectType);
+        IProject CreateProject(Guid factoryId, string projectPath, bool createNew);
+        event ProjectEventHandler CurrentProjectChanged;
         event ProjectEventHandler ProjectAdded;
         event ProjectEventHandler ProjectRemoved;
     }
