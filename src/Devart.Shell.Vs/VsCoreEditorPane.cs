@@ -13,11 +13,12 @@ namespace Devart.Shell.Vs
   // A text editor on the IDE's core editor: the text lives in an IDE text buffer (the document data the
   // markers and the command filter work on), made through the IDE's local registry. Without one (no IDE
   // behind the globals' service provider) the pane keeps its lines itself.
-  public class VsCoreEditorPane : UserControl
+  public class VsCoreEditorPane : UserControl, ICommandTarget
   {
     private readonly TextEditorType editorType;
     private readonly IVsTextLines buffer;
     private readonly Hashtable properties = new Hashtable();
+    private readonly CommandTargetHelper commandTarget = new CommandTargetHelper();
     private string localText = string.Empty;
     private bool readOnly;
     private Rectangle selection;
@@ -146,6 +147,27 @@ namespace Devart.Shell.Vs
     public object GetProperty(string name)
     {
       return properties[name];
+    }
+
+    // The editor's own command handlers (the IDE's view passes the commands on to them).
+    public string ShortcutContext
+    {
+      get { return commandTarget.ShortcutContext; }
+    }
+
+    public void RegisterCommandHandlers(string commandName, string commandGroup, CommandHandler invoke, CommandHandler update)
+    {
+      commandTarget.RegisterCommandHandlers(commandName, commandGroup, invoke, update);
+    }
+
+    public CommandStatus UpdateCommand(ICommand command, object instance)
+    {
+      return commandTarget.UpdateCommand(command, instance);
+    }
+
+    public CommandStatus InvokeCommand(ICommand command, object instance)
+    {
+      return commandTarget.InvokeCommand(command, instance);
     }
 
     // The command filter hands the editor the actions of the IDE's view first; true means the editor took it.

@@ -50,7 +50,7 @@ namespace Devart.Shell.Vs
 				throw new OperationAbortedException();
 			AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(CurrentDomain_AssemblyResolve);
 
-			serviceProvider = new VsServiceProvider(parameters.ServiceProvider);
+			serviceProvider = new VsServiceProvider((Microsoft.VisualStudio.OLE.Interop.IServiceProvider)parameters.ServiceProvider);
 			InitializeCore();
 
 			// Set the title of the main window

@@ -24,6 +24,7 @@ namespace Crownwood.DotNetMagic.Controls
 
     public NodeCollection Nodes { get { return nodes; } }
     public Node Parent { get; private set; }
+    public Node ParentNode { get { return Parent; } }
     public object Tag { get; set; }
     public NodeCheckStates CheckStates { get; set; }
 

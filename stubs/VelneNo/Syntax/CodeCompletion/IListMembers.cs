@@ -37,5 +37,6 @@ namespace VelneNo.Syntax.CodeCompletion
     string Name { get; set; }
     string DataType { get; set; }
     string Qualifier { get; set; }
+    string Description { get; set; }
   }
 }
