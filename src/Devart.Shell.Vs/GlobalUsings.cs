@@ -5,3 +5,4 @@ global using Vsshellinterops = Microsoft.VisualStudio.Shell.Interop.Constants;
 global using Documents = Devart.Shell;
 global using StandardCommands = Devart.Shell.Commands;
 global using VsHresultsCodes = Microsoft.VisualStudio.VSConstants;
+global using ColorDataConverter = System.Drawing.ColorConverter;
