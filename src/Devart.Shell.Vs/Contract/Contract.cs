@@ -147,3 +147,28 @@ namespace Devart.Shell
     bool Debuggable { get; }
   }
 }
+
+namespace Devart.Shell
+{
+  // The text markers a host adds to the IDE's own: their ids, and the id for a marker type.
+  public interface IVsTextMarkerService
+  {
+    int[] GetCustomMarkersIDs();
+    int ConvertMarkerTypeToID(TextMarkerType type);
+  }
+
+  // A project whose object view must be rebuilt when its objects change.
+  public interface IObjectViewUpdateCallback
+  {
+    event EventHandler UpdateObjectView;
+  }
+}
+
+namespace Devart.Shell.Vs
+{
+  // The IDE's data package as the project factory sees it: it reports whether loading it failed.
+  public interface IVsDatabasePackage
+  {
+    bool ShowLoadError(bool showMessage);
+  }
+}
