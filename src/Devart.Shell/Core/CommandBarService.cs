@@ -61,6 +61,11 @@ namespace Devart.Shell
 			}
 		}
 
+		// The popup menu shown last (the hosted bar service's mouse hook closes it on a click outside),
+		// and whether the next button-up is let through (the click that opened it).
+		protected internal PopupMenu curPopupMenu;
+		protected bool ignoreMouseKeyUp;
+
 		// The module the hooks are installed for (this assembly's).
 		protected IntPtr pThisModule = System.Runtime.InteropServices.Marshal.GetHINSTANCE(typeof(CommandBarService).Module);
 

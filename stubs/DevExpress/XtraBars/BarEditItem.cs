@@ -41,11 +41,20 @@ namespace DevExpress.XtraBars
       get { return editValue; }
       set
       {
+        bool changed = !Equals(editValue, value);
         editValue = value;
         foreach (BarItemLink link in links.ToArray())
           SetEditorValue(link, value);
+        if (changed)
+          EditValueChanged?.Invoke(this, EventArgs.Empty);
       }
     }
+
+    // Raised when the item's value changes (from its editor or in code).
+    public event EventHandler EditValueChanged;
+
+    // The item takes the width left free on its bar.
+    public bool AutoFillWidth { get; set; }
 
     public int Width
     {
@@ -89,6 +98,15 @@ namespace DevExpress.XtraBars
       Host host = (Host)((ToolStripControlHost)tool).Control;
       bool showCaption = link.PaintStyle == BarItemPaintStyle.Caption || link.PaintStyle == BarItemPaintStyle.CaptionGlyph || IsMenu(place);
       int editorWidth = link.UserWidth > 0 ? link.UserWidth : width;
+      ToolStrip owner = tool.Owner;
+      if (AutoFillWidth && owner != null && !IsMenu(place))
+      {
+        int used = 0;
+        foreach (ToolStripItem other in owner.Items)
+          if (other != tool && other.Available)
+            used += other.Width + other.Margin.Horizontal;
+        editorWidth = Math.Max(editorWidth, owner.DisplayRectangle.Width - used - tool.Margin.Horizontal);
+      }
       host.Arrange(showCaption ? link.Caption : null, editorWidth);
       tool.Size = host.Size;
     }
@@ -115,6 +133,12 @@ namespace DevExpress.XtraBars
         Manager.ActiveEditor = editor;
         Manager.ActiveEditItemLink = link;
       }
+    }
+
+    internal void FocusEditor(BarItemLink link)
+    {
+      BaseEdit editor = ((link.Tool as ToolStripControlHost)?.Control as Host)?.Editor;
+      editor?.Focus();
     }
 
     void SetEditorValue(BarItemLink link, object value)

@@ -80,6 +80,16 @@ namespace DevExpress.XtraBars
       }
     }
 
+    // Puts the keyboard focus into the link (the editor of an edit item).
+    public void Focus()
+    {
+      BarEditItem edit = item as BarEditItem;
+      if (edit != null)
+        edit.FocusEditor(this);
+      else
+        tool?.Select();
+    }
+
     public Rectangle ScreenBounds
     {
       get

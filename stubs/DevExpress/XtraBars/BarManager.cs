@@ -29,6 +29,7 @@ namespace DevExpress.XtraBars
     {
       Bars = new BarCollection(this);
       Items = new BarItemCollection(this);
+      SelectionInfo = new BarSelectionInfo { Manager = this };
       DockControls = new BarDockControls(this);
     }
 
@@ -48,7 +49,7 @@ namespace DevExpress.XtraBars
     public BarDockControls DockControls { get; }
     public BarManagerCategoryCollection Categories { get; } = new BarManagerCategoryCollection();
     public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
-    public BarSelectionInfo SelectionInfo { get; } = new BarSelectionInfo();
+    public BarSelectionInfo SelectionInfo { get; }
 
     public int MaxItemId { get; set; }
     public AnimationType MenuAnimationType { get; set; } = AnimationType.System;

@@ -6,6 +6,23 @@ namespace DevExpress.XtraBars
   {
     public BarItemLink PressedLink { get; private set; }
 
+    // The popup menus of the manager that are open now.
+    public ViewInfo.BarPopupCollection OpenedPopups { get; } = new ViewInfo.BarPopupCollection();
+
+    internal BarManager Manager { get; set; }
+
+    // Ends the editing in the active edit item: the focus leaves its editor.
+    public void CloseEditor()
+    {
+      if (Manager != null && Manager.ActiveEditor != null)
+      {
+        System.Windows.Forms.Control parent = Manager.ActiveEditor.Parent;
+        Manager.ActiveEditor = null;
+        Manager.ActiveEditItemLink = null;
+        parent?.FindForm()?.ActiveControl?.Select();
+      }
+    }
+
     internal void Press(BarItemLink link)
     {
       PressedLink = link;

@@ -58,8 +58,16 @@ namespace DevExpress.XtraBars
       if (menu == null)
       {
         menu = new CustomControl();
-        menu.Opened += (s, a) => Popup?.Invoke(this, EventArgs.Empty);
-        menu.Closed += (s, a) => CloseUp?.Invoke(this, EventArgs.Empty);
+        menu.Opened += (s, a) =>
+        {
+          Manager?.SelectionInfo.OpenedPopups.Add(menu);
+          Popup?.Invoke(this, EventArgs.Empty);
+        };
+        menu.Closed += (s, a) =>
+        {
+          Manager?.SelectionInfo.OpenedPopups.Remove(menu);
+          CloseUp?.Invoke(this, EventArgs.Empty);
+        };
       }
       // A menu with nothing to show is closed at once, so CloseUp still follows BeforePopup.
       if (!host.Fill(menu, LinkPlace.Menu, null))

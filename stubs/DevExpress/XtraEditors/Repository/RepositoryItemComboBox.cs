@@ -13,6 +13,9 @@ namespace DevExpress.XtraEditors.Repository
         static readonly object selectedIndexChanged = new object(), selectedValueChanged = new object(), drawItem = new object();
         bool autoComplete = true;
 
+        // The setting that Ctrl+mouse wheel steps through the items (kept for the editors made from it).
+        public bool UseCtrlScroll { get; set; }
+
         public RepositoryItemComboBox()
         {
             Items = CreateItemCollection();
