@@ -10,6 +10,7 @@ namespace Devart.Shell.Vs
   using Microsoft.VisualStudio.Help.Interop;
   using Microsoft.VisualStudio.Shell;
   using Microsoft.VisualStudio.Shell.Interop;
+  using IHelp = Microsoft.VisualStudio.VSHelp.Help;
 
   /// <summary>
   /// An implementation of the IHelpService interface.

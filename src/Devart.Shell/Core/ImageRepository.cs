@@ -35,6 +35,28 @@ namespace Devart.Shell
             return index;
         }
 
+        // Adds the images of a strip (a bitmap resource of images side by side, of the repository's size)
+        // under the ids stripId, stripId + 1, ...; the transparent color is cleared.
+        public void AddImageStrip(string resourceAssembly, string resourceName, int stripId, Color transparentColor)
+        {
+            System.Reflection.Assembly assembly = System.Reflection.Assembly.Load(resourceAssembly);
+            using (System.IO.Stream stream = assembly.GetManifestResourceStream(resourceName))
+            {
+                if (stream == null)
+                    throw new System.ArgumentException("Resource " + resourceName + " not found in " + resourceAssembly + ".");
+                using (Bitmap strip = new Bitmap(stream))
+                {
+                    strip.MakeTransparent(transparentColor);
+                    for (int i = 0; (i + 1) * ImageSize.Width <= strip.Width; i++)
+                    {
+                        Bitmap image = strip.Clone(new Rectangle(i * ImageSize.Width, 0, ImageSize.Width, System.Math.Min(ImageSize.Height, strip.Height)), strip.PixelFormat);
+                        indexes[stripId + i] = imageList.Images.Count;
+                        imageList.Images.Add(image);
+                    }
+                }
+            }
+        }
+
         public Image GetImage(int imageId)
         {
             int index = GetImageIndex(imageId);
