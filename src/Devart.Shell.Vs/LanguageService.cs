@@ -40,3 +40,51 @@ namespace Devart.Shell.Vs
     }
   }
 }
+
+namespace Devart.Shell.Vs
+{
+  // What the IDE's language service asks of a shell source beyond the shell's contract.
+  internal static class SourceExtensions
+  {
+    private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Devart.Shell.LanguageService.ICodeLexer, IStringList> lexerLines =
+      new System.Runtime.CompilerServices.ConditionalWeakTable<Devart.Shell.LanguageService.ICodeLexer, IStringList>();
+
+    extension(Devart.Shell.LanguageService.ICodeLexer lexer)
+    {
+      // The IDE buffer's lines the lexer works on.
+      public IStringList Strings
+      {
+        get
+        {
+          IStringList lines;
+          return lexerLines.TryGetValue(lexer, out lines) ? lines : null;
+        }
+        set
+        {
+          lexerLines.Remove(lexer);
+          if (value != null)
+            lexerLines.Add(lexer, value);
+        }
+      }
+    }
+
+    // The shell's sources carry no language of their own for the IDE (its language service answers).
+    public static System.Guid GetLanguageId(this Devart.Shell.LanguageService.ISource source, System.Drawing.Point position)
+    {
+      return System.Guid.Empty;
+    }
+
+    // The shell's sources are not debugged, so no breakpoint place is valid.
+    public static bool ValidateBreakpoint(this Devart.Shell.LanguageService.ISource source, ref Devart.Shell.TextSpan span)
+    {
+      return false;
+    }
+
+    // No data tip: the shell's sources show their tips in their own editors.
+    public static string GetTipText(this Devart.Shell.LanguageService.ISource source, System.Drawing.Point position, out Devart.Shell.TextSpan span)
+    {
+      span = null;
+      return null;
+    }
+  }
+}

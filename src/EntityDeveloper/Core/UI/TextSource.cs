@@ -16,6 +16,20 @@ namespace EntityDeveloper.EditorDialogs
     public bool IsDirty { get; set; }
     public ICodeLexer Lexer { get; set; }
     public ICodeNavigationBarProvider CodeNavigationBarProvider { get { return Lexer as ICodeNavigationBarProvider; } }
+    public string Moniker { get; set; }
+    public event EventHandler Parsed;
+
+    // A lexer that parses (a syntax parser) parses the text again.
+    public void Parse()
+    {
+      VelneNo.Syntax.ISyntaxParser parser = Lexer as VelneNo.Syntax.ISyntaxParser;
+      if (parser != null)
+        parser.ReparseText();
+      IsDirty = false;
+      EventHandler handler = Parsed;
+      if (handler != null)
+        handler(this, EventArgs.Empty);
+    }
 
     object ICloneable.Clone()
     {

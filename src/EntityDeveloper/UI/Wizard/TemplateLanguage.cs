@@ -99,6 +99,15 @@ namespace Devart.TemplateEditor.Language
 
     public event EventHandler Parsed;
 
+    public string Moniker { get; set; }
+    public string BaseDirectory { get; set; }
+
+    // Parses the lexer's text again (with the base directory of the last parse).
+    public void Parse()
+    {
+      Parse(lexer.Text, BaseDirectory);
+    }
+
     public List<KeyValuePair<TextSpan, string>> GetErrors()
     {
       return new List<KeyValuePair<TextSpan, string>>(errors);
@@ -107,6 +116,7 @@ namespace Devart.TemplateEditor.Language
     public void Parse(string text, string baseDirectory)
     {
       lexer.Text = text;
+      BaseDirectory = baseDirectory;
       errors.Clear();
       try
       {

@@ -10,7 +10,7 @@
     [StructLayout(LayoutKind.Sequential)]
     internal struct VARIANT
     {
-      public short vt;
+      public ushort vt;
       public short reserved0;
       public short reserved1;
       public short reserved2;
@@ -77,7 +77,7 @@
       /// HRESULT instead.
       /// </summary>
       [DllImport("oleaut32.dll", EntryPoint = "SafeArrayCreate")]
-      public static extern IntPtr SafeArrayCreate(short VariantType, int cDims, IntPtr psaBound);
+      public static extern IntPtr SafeArrayCreate(uint VariantType, int cDims, IntPtr psaBound);
 
       [DllImport("oleaut32.dll", EntryPoint = "SafeArrayDestroy")]
       public static extern int SafeArrayDestroy(IntPtr pSafeArray);

@@ -5,7 +5,7 @@ namespace Devart.Shell
 {
     public interface IDocument
     {
-        string Name { get; }
+        string Name { get; set; }
         string Moniker { get; }
         string InitialView { get; }
         bool IsNew { get; }

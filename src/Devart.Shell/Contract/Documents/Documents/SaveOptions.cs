@@ -19,13 +19,13 @@ namespace Devart.Shell
         Cancelable = 0x100,
         AutoSave = 0x200,
         // The hosted shell's names: Save and SaveAs are the forced and renaming saves, Discard
-        // drops the changes, PromptSave asks as SaveIfDirty does; NoPrompt saves without asking,
+        // drops the changes, PromptSave asks before saving; NoPrompt saves without asking,
         // Ignore leaves the choice to the host, DirectorySave saves a project's folder.
         Save = ForceSave,
         SaveAs = ProvideNewName,
         Discard = NoSave,
         SilentlyDiscardChanges = NoSave,
-        PromptSave = SaveIfDirty,
+        PromptSave = 8,
         NoPrompt = 4,
         Ignore = 5,
         DirectorySave = 6,
