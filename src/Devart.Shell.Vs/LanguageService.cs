@@ -88,3 +88,35 @@ namespace Devart.Shell.Vs
     }
   }
 }
+
+namespace Devart.Shell.Vs
+{
+  // The package framework keeps its method tip state to itself; the hosted source (026) asks whether a
+  // method tip is shown.
+  public partial class TextSource
+  {
+    private static readonly System.Reflection.FieldInfo methodDataField =
+      typeof(Microsoft.VisualStudio.Package.Source).GetField("methodData", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+
+    private MethodTipState MethodData
+    {
+      get { return new MethodTipState(methodDataField == null ? null : methodDataField.GetValue(this) as Microsoft.VisualStudio.Package.MethodData); }
+    }
+
+    private struct MethodTipState
+    {
+      private readonly Microsoft.VisualStudio.Package.MethodData data;
+
+      public MethodTipState(Microsoft.VisualStudio.Package.MethodData data)
+      {
+        this.data = data;
+      }
+
+      // No method tip has been made yet, or the one made is closed.
+      public bool IsDisplayed
+      {
+        get { return data != null && data.IsDisplayed; }
+      }
+    }
+  }
+}

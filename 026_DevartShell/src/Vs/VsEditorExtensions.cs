@@ -49,7 +49,7 @@ namespace Devart.Shell.Vs
     /// <summary>
     /// Holds the text buffer for a language service.
     /// </summary>
-    public class TextSource : Microsoft.VisualStudio.Package.Source
+    public partial class TextSource : Microsoft.VisualStudio.Package.Source
     {        
         private Devart.Shell.LanguageService.ISource source;
 
