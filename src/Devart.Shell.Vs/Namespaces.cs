@@ -19,3 +19,4 @@ namespace Devart.XBars { }
 namespace Devart.Shell.OptionDialog { }
 namespace Devart.Shell.ObjectOptions { }
 namespace Devart.Shell.Tools { }
+namespace Devart.Shell.Vs.Debugging { }

@@ -16,7 +16,7 @@ namespace Devart.Shell.Vs
     using Devart.Shell;
     using Devart.Shell.Controls;
     using Devart.Shell.Debugging;
-    using Devart.Shell.Environment;
+    using Constants = Devart.Shell.Constants;
     using Devart.Shell.Help;
     using Devart.Shell.Options;
     using Devart.Shell.Projects;
@@ -114,7 +114,7 @@ namespace Devart.Shell.Vs
             // If no window matches, MainWindow keeps whatever value it had before.
             if (hWndObj != null)
 			{
-				ServiceManager.MainWindow = (Devart.Shell.Win32Window) hWndObj;
+				ServiceManager.MainWindow = (Win32Window) hWndObj;
 			}
 
 			Tracer.WriteLine("Registering VsShell as OLE component...");

@@ -10,7 +10,7 @@ namespace Devart.COM.VsShell
 namespace Devart.Shell.Vs
 {
   // The open-file dialog flag of the IDE's interop that the served SDK no longer lists (the Win32 value).
-  internal enum __VSOFNFLAGS : uint
+  internal enum __VSOPENFILEFLAGS : uint
   {
     OFN_ALLOWMULTISELECT = 0x00000200,
   }

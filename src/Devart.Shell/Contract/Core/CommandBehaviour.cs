@@ -39,6 +39,7 @@ namespace Devart.Shell
         ExecuteOnly = JustExecute,
         CheckedFixed = 0x80000,
         IgnoreActive = 0x100000,
-        IgnoreVisible = 0x200000
+        IgnoreVisible = 0x200000,
+        ExecuteAfterCommandHandled = DelayedExec
     }
 }

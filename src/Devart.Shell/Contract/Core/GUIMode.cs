@@ -8,6 +8,8 @@ namespace Devart.Shell
         Windowed = MdiWindows,
         // The hosted shell under an IDE run for automation, or one that keeps its resources apart.
         Automation,
-        ExternalResources
+        ExternalResources,
+        // The hosted shell run by an installer (it only builds its UI cache).
+        Setup
     }
 }

@@ -17,6 +17,7 @@ namespace Devart.Shell
         StandAlone = NotEmbedded,
         Vs9Pro = 10,
         Vs10Pro = 11,
-        VS10 = Vs10Pro
+        VS10 = Vs10Pro,
+        Visual_Studio = VisualStudio
     }
 }

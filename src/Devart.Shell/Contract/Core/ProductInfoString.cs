@@ -29,6 +29,7 @@ namespace Devart.Shell
         ShortName,
         ProductVersion,
         CompanyName = Company,
-        FullName = Title
+        FullName = Title,
+        MainWindowCaption = Title
     }
 }

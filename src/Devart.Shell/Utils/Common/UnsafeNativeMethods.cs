@@ -13,6 +13,17 @@ namespace Devart.Common
   // under Mono on Linux. Window calls act on the shell's own controls (found by handle); calls
   // with no managed counterpart (GDI drawing, window subclassing, CBT hooks) do nothing and
   // answer "failed".
+  // GetWindowLong's indexes and the style bits it answers.
+  public enum WindowLongFlags
+  {
+    GWL_STYLE = -16
+  }
+
+  public enum SetWindowLongFlags
+  {
+    WS_SYSMENU = 0x00080000
+  }
+
   public sealed class UnsafeNativeMethods
   {
     private UnsafeNativeMethods() { }
@@ -203,7 +214,7 @@ namespace Devart.Common
     }
 
     public const int GWL_STYLE = -16;
-    private const int WS_VISIBLE = 0x10000000, WS_DISABLED = 0x08000000, WS_CHILD = 0x40000000;
+    private const int WS_VISIBLE = 0x10000000, WS_DISABLED = 0x08000000, WS_CHILD = 0x40000000, WS_SYSMENU = 0x00080000;
 
     // The style bits a window of the program has: child, visible, disabled.
     public static int GetWindowLong(IntPtr hWnd, int index)
@@ -218,6 +229,9 @@ namespace Devart.Common
         style |= WS_VISIBLE;
       if (!control.Enabled)
         style |= WS_DISABLED;
+      Form form = control as Form;
+      if (form != null && form.ControlBox)
+        style |= WS_SYSMENU;
       return style;
     }
 

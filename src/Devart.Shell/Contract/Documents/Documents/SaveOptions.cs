@@ -34,6 +34,11 @@ namespace Devart.Shell
         // Closing a hosted document: ask in a dialog, or save silently and remove it afterwards.
         Dialog = 7,
         RemoveAfter = 0x800,
-        Silent = 0x1000
+        Silent = 0x1000,
+        // The hosted shell's solution close: save if dirty, ask, or save nothing.
+        SaveIfDirtyFlag = 0x10000,
+        PromptIfUnsavedFlag = 0x20000,
+        NoSaveFlag = 0x40000,
+        SaveAllFlag = SaveIfDirtyFlag | PromptIfUnsavedFlag | NoSaveFlag
     }
 }
