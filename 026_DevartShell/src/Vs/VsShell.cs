@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Win32;
 using System.Diagnostics;
-using Process = System.Diagnostics.Process;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
@@ -50,7 +49,7 @@ namespace Devart.Shell.Vs
 				throw new OperationAbortedException();
 			AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(CurrentDomain_AssemblyResolve);
 
-			serviceProvider = new VsServiceProvider((Microsoft.VisualStudio.OLE.Interop.IServiceProvider)parameters.ServiceProvider);
+			serviceProvider = new VsServiceProvider(parameters.ServiceProvider);
 			InitializeCore();
 
 			// Set the title of the main window
