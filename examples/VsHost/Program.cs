@@ -3,6 +3,7 @@
 // plain service provider and run, as Visual Studio runs it when the model is saved.
 // Usage: VsHost [model file]   (without a file: a new EF Core model in a temporary folder)
 //        VsHost --packages     (the providers' packages: product and DDEX object factory, see Packages.cs)
+//        VsHost --shell        (the hosted shell: its package makes VsShell, see ShellHost.cs)
 using System;
 using System.IO;
 using System.Linq;
@@ -17,6 +18,12 @@ namespace VsHost
   {
     public static void Main(string[] args)
     {
+      if (args.Length > 0 && args[0] == "--shell")
+      {
+        foreach (string line in ShellHost.Run())
+          Console.WriteLine(line);
+        return;
+      }
       if (args.Length > 0 && args[0] == "--packages")
       {
         foreach (Type package in new[] { typeof(Devart.Data.PostgreSql.Vs.PgSqlDataProviderPackage), typeof(Devart.Data.SQLite.Vs.SQLiteDataProviderPackage) })

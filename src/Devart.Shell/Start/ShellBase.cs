@@ -95,6 +95,8 @@ namespace Devart.Shell
         protected virtual void RegisterObjectsWithGuid()
         {
             RegisterObjectWithGuid(typeof(IModuleManager).GUID, new ObjectCreator(CreateModules));
+            // The shared images, whatever the host (a host may register its own).
+            RegisterObjectWithGuid(typeof(IImageRepository).GUID, delegate { return new ImageRepository(new System.Drawing.Size(16, 16)); });
         }
 
         protected void RegisterObjectWithGuid(Guid serviceId, ObjectCreator creator)
