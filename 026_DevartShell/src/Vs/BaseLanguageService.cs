@@ -15,10 +15,10 @@ using VelneNo.Styles;
 using VelneNo.Syntax;
 using VelneNo.Syntax.CodeCompletion;
 using System.Collections;
-using TextSpan = Microsoft.VisualStudio.TextManager.Interop.TextSpan;
 
 namespace Devart.Shell.Vs
 {
+	using TextSpan = Microsoft.VisualStudio.TextManager.Interop.TextSpan;
 	public abstract class BaseLanguageService : Microsoft.VisualStudio.Package.LanguageService
 	{
 		public BaseLanguageService(Microsoft.VisualStudio.OLE.Interop.IServiceProvider serviceProvider)
@@ -325,7 +325,7 @@ namespace Devart.Shell.Vs
 			if (document == null)
 				return VSConstants.E_FAIL;
 
-			Devart.Shell.LanguageService.TextSpan span = new Devart.Shell.LanguageService.TextSpan(iCol, iLine, 0, 0);
+			Devart.Shell.TextSpan span = new Devart.Shell.TextSpan(iCol, iLine, 0, 0);
 			// The source may move the span. When it returns false, S_FALSE is reported and no
 			// location is given.
 			if (!source.ValidateBreakpoint(ref span))
@@ -449,7 +449,7 @@ namespace Devart.Shell.Vs
 	}
 
 
-	public class DeclarationList : Declarations
+	public partial class DeclarationList : Declarations
 	{
 		private Microsoft.VisualStudio.Package.LanguageService ls;
 		private ICodeCompletionProvider provider;
@@ -758,7 +758,7 @@ namespace Devart.Shell.Vs
 			{
 				if (!string.IsNullOrEmpty(source.Moniker))
 				{
-					Devart.Shell.LanguageService.TextSpan textSpan;
+					Devart.Shell.TextSpan textSpan;
 					string tipText = source.GetTipText(new Point(col, line), out textSpan);
 
 					span = new TextSpan();

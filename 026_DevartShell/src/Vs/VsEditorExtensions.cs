@@ -10,6 +10,7 @@ using Microsoft.VisualStudio.Package;
 
 namespace Devart.Shell.Vs
 {    
+	using TextSpan = Microsoft.VisualStudio.TextManager.Interop.TextSpan;
 	/// <summary>
 	/// Command IDs used by the editor integration. Their values have to match the IDs the host
 	/// defines for the same commands.
@@ -48,7 +49,7 @@ namespace Devart.Shell.Vs
     /// <summary>
     /// Holds the text buffer for a language service.
     /// </summary>
-    public class TextSource : Microsoft.VisualStudio.Package.Source
+    public partial class TextSource : Microsoft.VisualStudio.Package.Source
     {        
         private Devart.Shell.LanguageService.ISource source;
 

@@ -4,6 +4,12 @@ namespace Devart.Shell
     {
         Default,
         Normal = Default,
-        MdiWindows
+        MdiWindows,
+        Windowed = MdiWindows,
+        // The hosted shell under an IDE run for automation, or one that keeps its resources apart.
+        Automation,
+        ExternalResources,
+        // The hosted shell run by an installer (it only builds its UI cache).
+        Setup
     }
 }

@@ -27,6 +27,9 @@ namespace Devart.Shell
         InstallationReport,
         LicenseKey,
         ShortName,
-        ProductVersion
+        ProductVersion,
+        CompanyName = Company,
+        FullName = Title,
+        MainWindowCaption = Title
     }
 }

@@ -5,6 +5,9 @@ namespace Devart.Shell
         Information,
         Warning,
         Error,
-        Critical
+        Critical,
+        // The hosted shell's error list also tells messages and syntax errors apart.
+        Message,
+        Syntax
     }
 }
