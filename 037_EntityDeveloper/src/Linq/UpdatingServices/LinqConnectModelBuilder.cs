@@ -105,7 +105,9 @@ namespace EntityDeveloper.Linq.UpdatingServices
 
                 // The new association is added before the link class and its two associations are
                 // removed.
+                newAssociation.RefreshNewName();
                 Model.AddAssociation(newAssociation);
+                SetDefaultRelationNames(newAssociation);
 
                 Model.RemoveClass(peer);
                 // Journal entries for the removed objects are dropped, so the update does not
