@@ -134,9 +134,8 @@ namespace EntityDeveloper
         }
         foreach (RelationProperty associationEnd in domainElement.RelationProperties)
         {
-          BaseClass relatedClass = associationEnd == associationEnd.Association.Parent ? associationEnd.Association.Child.RelationClass : associationEnd.Association.Parent.RelationClass;
-          if (!addedClasses.Contains(relatedClass) && !addingClasses.Contains(relatedClass))
-            addingClasses.Add(relatedClass);
+          if (!addedClasses.Contains(associationEnd.RelationClass) && !addingClasses.Contains(associationEnd.RelationClass))
+            addingClasses.Add(associationEnd.RelationClass);
         }
 
         // Only Class takes part in inheritance, so complex types skip this loop.

@@ -60,9 +60,10 @@ namespace Backend.Tests.Orm
         ExplorerItem customers = tables.Children[0];
         Assert.EndsWith("customers", customers.SqlName);
         Assert.Equal(ExplorerIcon.Key, customers.Children.Single(c => c.DragText == "id").Icon);
-        // The foreign key of orders becomes a named, valid association, so each table shows its relation node.
-        foreach (ExplorerItem table in tables.Children)
-          Assert.Contains(tables.Children, t => t == table.Children.Single(c => c.Tag is RelationProperty).HyperlinkTarget);
+        // The foreign key of orders becomes an association: each table's relation node links to the other table.
+        ExplorerItem orders = tables.Children[1];
+        Assert.Same(customers, orders.Children.Single(c => c.Tag is RelationProperty).HyperlinkTarget);
+        Assert.Same(orders, customers.Children.Single(c => c.Tag is RelationProperty).HyperlinkTarget);
 
         Type context = Assembly.LoadFrom(assemblyToBuild.CodeBase).GetTypes().Single(t => typeof(Devart.Data.Linq.DataContext).IsAssignableFrom(t));
         Assert.Equal(nameSpace + "." + typeName, context.FullName);

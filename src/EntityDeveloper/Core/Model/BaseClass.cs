@@ -148,9 +148,9 @@ namespace EntityDeveloper
         if (Model != null)
           foreach (Association association in Model.Associations)
           {
-            if (association.Parent.RelationClass == this)
-              result.Add(association.Parent);
             if (association.Child.RelationClass == this)
+              result.Add(association.Parent);
+            if (association.Parent.RelationClass == this)
               result.Add(association.Child);
           }
         return result;

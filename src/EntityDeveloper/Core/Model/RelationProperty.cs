@@ -4,7 +4,8 @@ using System.Runtime.Serialization;
 
 namespace EntityDeveloper
 {
-  // One end of an association: the class at that end, its multiplicity and the key properties.
+  // One end of an association: the class at that end, its multiplicity and the key properties; the
+  // class at the other end holds it as its navigation property.
   [DataContract(IsReference = true)]
   public class RelationProperty : AttributedModelObject, IReferentialConstraintNode
   {
@@ -118,12 +119,12 @@ namespace EntityDeveloper
       set { relationClass = value; }
     }
 
-    // The class that holds this end as its navigation property: the end's own class (see
+    // The class that holds this end as its navigation property: the class at the other end (see
     // BaseClass.RelationProperties).
     [Browsable(false)]
     public BaseClass ParentClass
     {
-      get { return relationClass; }
+      get { return OppositeRelationProperty != null ? OppositeRelationProperty.RelationClass : null; }
     }
 
     [Category("General")]

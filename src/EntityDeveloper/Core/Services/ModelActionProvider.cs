@@ -351,7 +351,7 @@ namespace EntityDeveloper
           }
           else if (item is RelationProperty)
           {
-            ((RelationProperty)item).RelationClass = target;
+            ((RelationProperty)item).OppositeRelationProperty.RelationClass = target;
             moved.Add(item);
           }
         }
