@@ -232,9 +232,7 @@ namespace Backend.Tests.Orm
           // The association and its ends are named, so the model validates, saves and opens again with it.
           Assert.All(new[] { link.Name, link.Parent.Name, link.Child.Name }, name => Assert.False(string.IsNullOrEmpty(name)));
           model.Validator.Validate();
-          // (Read from PostgreSQL and MariaDB, the columns' server types, as "INT4 NOT NULL", are still
-          // reported unsupported: that check is left out there.)
-          Assert.Empty(model.Validator.Result.Where(e => e.Severity == ValidationErrorSerevity.Error && (server == "SQLite" || !e.Message.StartsWith("The ServerDataType"))).Select(e => e.Message));
+          Assert.Empty(model.Validator.Result.Where(e => e.Severity == ValidationErrorSerevity.Error).Select(e => e.Message));
           string file = Path.Combine(dir, "School.lqml");
           Services.GetModelSerializer(model).Save(file);
           LinqConnectContextModel loaded = (LinqConnectContextModel)new LinqConnectModelDescriptor().CreateContextModel();

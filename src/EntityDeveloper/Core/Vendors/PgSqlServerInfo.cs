@@ -93,6 +93,14 @@ namespace EntityDeveloper
       };
     }
 
+    // The type as the model holds it ("INT4 NOT NULL", "varchar(50)") is stripped of its clauses
+    // and dimensions by the newest version's generator before the list is checked.
+    public override bool CheckPredefinedServerType(string serverType)
+    {
+      int length = 0, precision = 0, scale = 0;
+      return base.CheckPredefinedServerType(CreateDataTypeGenerator(GetVersion("16.0")).GetNormalizedServerDataType(serverType, ref length, ref precision, ref scale));
+    }
+
     public override ServerOptions GetNetShellServerOptions()
     {
       return VendorKeywords.GetOptions(Options.EntityDeveloperOptions.PgSqlOptions);
