@@ -212,9 +212,9 @@ namespace Devart.SSIS.Salesforce
 		/// </summary>
 		public override DTSExecResult Validate(IDTSInfoEvents infoEvents)
 		{
-			// Every authentication type other than Standard is validated as client id plus client
+			// Every authentication type other than UserNamePassword is validated as client id plus client
 			// secret.
-			if (Authentication == AuthenticationType.Standard)
+			if (Authentication == AuthenticationType.UserNamePassword)
 			{
 				if (string.IsNullOrEmpty(User))
 				{

@@ -516,7 +516,7 @@ namespace Devart.SSIS.Salesforce.Design
 				this.Cursor = Cursors.WaitCursor;
 				connection = GetConnection();
 
-				using (SRDataReader reader = new SalesforceCommand("SELECT TABLE_NAME, TABLE_TYPE, CUSTOM FROM \"SYS_TABLES\"", connection).ExecuteReader())
+				using (SalesforceDataReader reader = new SalesforceCommand("SELECT TABLE_NAME, TABLE_TYPE, CUSTOM FROM \"SYS_TABLES\"", connection).ExecuteReader())
 				{
 					while (reader.Read())
 						cbObjects.Items.Add(reader.GetString("TABLE_NAME"));
