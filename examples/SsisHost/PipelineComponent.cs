@@ -52,7 +52,7 @@ namespace SsisHost
     public IDTSInputColumn100 SetUsageType(int inputID, IDTSVirtualInput100 virtualInput, int lineageID, DTSUsageType usageType)
     {
       IDTSVirtualInputColumn100 source = virtualInput.VirtualInputColumnCollection.GetVirtualInputColumnByLineageID(lineageID);
-      var column = new InputColumn { LineageID = lineageID, Name = source.Name };
+      var column = new InputColumn { Name = source.Name };
       input.Columns.Add(column);
       return column;
     }
@@ -130,8 +130,6 @@ namespace SsisHost
 
     private sealed class InputColumn : IDTSInputColumn100, INamed
     {
-      public int LineageID { get; set; }
-
       public string Name { get; set; }
     }
 

@@ -4,7 +4,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using Microsoft.SqlServer.Dts.Pipeline.Wrapper;
@@ -211,8 +210,6 @@ namespace Microsoft.SqlServer.Dts.Pipeline.Wrapper
 
   public interface IDTSInputColumn100
   {
-    int LineageID { get; }
-
     string Name { get; set; }
   }
 
