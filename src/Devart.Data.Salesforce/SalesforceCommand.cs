@@ -14,7 +14,7 @@ using Devart.Data.Internal.Parser;
 namespace Devart.Data.Salesforce
 {
 	[ToolboxItem(false)]
-	public sealed class SalesforceCommand : DbCommandBase, ICloneable
+	public partial class SalesforceCommand : DbCommandBase, ICloneable
 	{
 		private bool parameterCheck;
 
@@ -101,12 +101,7 @@ namespace Devart.Data.Salesforce
 			CommonUtils.a(Connection);
 			if (!parameterCheck)
 				FillParameterInfo();
-			SqlTokenizer lexer = new SqlTokenizer();
-			SqlParser parser = new SqlParser(lexer);
-			lexer.SetSql(CommandText);
-			if (!parser.ParseToken(false))
-				throw new SalesforceException("You have an error in your SQL syntax: '" + CommandText + "'.", -1);
-			SqlExpression statement = parser.GetExpression();
+			SqlExpression statement = (SqlExpression)ResolveStatement();
 
 			ParameterInfo[] infos = new ParameterInfo[Parameters.Count];
 			object[] values = new object[Parameters.Count];

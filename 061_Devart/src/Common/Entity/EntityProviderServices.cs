@@ -33,7 +33,7 @@ namespace Devart.Common.Entity
 
 			// The loader's caching flag is copied once, when the type initializes. Later changes
 			// to MigrationHistoryConfig are not picked up.
-			GetLoader().EnableCaching = MigrationHistoryConfig.IsInitialized;
+			GetLoader().EnableCaching(MigrationHistoryConfig.IsInitialized);
 		}
 
 		#region Properties

@@ -23,7 +23,7 @@ namespace Devart.Common.Entity
       {
         throw new global::System.ArgumentNullException("entitySet");
       }
-      if (ServiceLocator.GetLoader().a())
+      if (ServiceLocator.GetLoader().EnableLogging())
       {
         return null;
       }
@@ -39,7 +39,7 @@ namespace Devart.Common.Entity
         }
       }
       // Under this check, the default "dbo" schema is returned as null rather than "dbo".
-      if ((ServiceLocator.GetLoader().b() && (schemaName == MigrationHistoryConfig.DefaultSchema)))
+      if ((ServiceLocator.GetLoader().EnableCaching() && (schemaName == MigrationHistoryConfig.DefaultSchema)))
       {
         return null;
       }

@@ -24,7 +24,7 @@ namespace Devart.Common.Entity
 
 			// With tracing enabled, the default token is returned and the version is not
 			// formatted. Prepare runs in both cases.
-			if (ServiceLocator.GetLoader().EnableTracing)
+			if (ServiceLocator.GetLoader().EnableTracing())
 				return GetDefaultToken();
 			else
 				return FormatToken(version);

@@ -4,7 +4,7 @@ namespace Devart.Common.Entity
   /// Pairs a store type code with a maximum length. Neither value is range-checked, and both stay
   /// settable.
   /// </summary>
-  internal class PositionedKind : IProviderSettings
+  internal class PositionedKind
   {
     private StoreTypeCode _kind;
     private int _maxLength;

@@ -17,9 +17,9 @@ namespace Devart.Common.Entity
       _token = token;
     }
 
-    protected override string GetDefaultToken
+    protected override string GetDefaultToken()
     {
-      get { return _token; }
+      return _token;
     }
 
     protected override string FormatToken(Version version)

@@ -35,17 +35,17 @@ namespace Devart.Data.Expressions
 			// released along with the outer one.
 			switch (input.Type)
 			{
-				case SqlExpressionType.SelectClause:
+				case SqlExpressionType.Select:
 					SqlSelect clause = (SqlSelect)input;
 					if (clause.From != null)
 						Unregister(clause.From);
 					break;
-				case SqlExpressionType.JoinClause:
+				case SqlExpressionType.Join:
 					SqlJoin join = (SqlJoin)input;
 					Unregister(join.Left);
 					Unregister(join.Right);
 					break;
-				case SqlExpressionType.UnionClause:
+				case SqlExpressionType.Union:
 					SqlUnion union = (SqlUnion)input;
 					Unregister(union.Left);
 					Unregister(union.Right);

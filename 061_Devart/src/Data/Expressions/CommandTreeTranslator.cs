@@ -538,19 +538,19 @@ namespace Devart.Data.Expressions
         switch (kind)
         {
           case DbExpressionKind.Equals:
-            return BinaryOperation.Equal;
+            return BinaryOperation.Equals;
           case DbExpressionKind.NotEquals:
-            return BinaryOperation.NotEqual;
+            return BinaryOperation.NotEquals;
           case DbExpressionKind.And:
             return BinaryOperation.And;
           case DbExpressionKind.GreaterThan:
             return BinaryOperation.GreaterThan;
           case DbExpressionKind.GreaterThanOrEquals:
-            return BinaryOperation.GreaterThanOrEqual;
+            return BinaryOperation.GreaterThanOrEquals;
           case DbExpressionKind.LessThan:
             return BinaryOperation.LessThan;
           case DbExpressionKind.LessThanOrEquals:
-            return BinaryOperation.LessThanOrEqual;
+            return BinaryOperation.LessThanOrEquals;
           case DbExpressionKind.Or:
             return BinaryOperation.Or;
           case DbExpressionKind.Plus:
@@ -576,7 +576,7 @@ namespace Devart.Data.Expressions
           case PrimitiveTypeKind.Binary:
             return SqlDataType.Binary;
           case PrimitiveTypeKind.Boolean:
-            return SqlDataType.Bool;
+            return SqlDataType.Boolean;
           case PrimitiveTypeKind.Byte:
             return SqlDataType.Byte;
 
@@ -673,7 +673,7 @@ namespace Devart.Data.Expressions
 
       public override SqlExpression Visit(DbUnionAllExpression expression)
       {
-        return VisitUnion(expression, SqlUnionType.UnionAll);
+        return VisitUnion(expression, SqlUnionType.Union);
       }
 
       public override SqlExpression Visit(DbExceptExpression expression)
@@ -1154,13 +1154,13 @@ namespace Devart.Data.Expressions
         switch (kind)
         {
           case DbExpressionKind.FullOuterJoin:
-            return SqlJoinType.FullOuterJoin;
+            return SqlJoinType.Full;
           case DbExpressionKind.CrossJoin:
-            return SqlJoinType.CrossJoin;			
+            return SqlJoinType.Cross;			
           case DbExpressionKind.InnerJoin:
-            return SqlJoinType.InnerJoin;
+            return SqlJoinType.Inner;
           case DbExpressionKind.LeftOuterJoin:
-            return SqlJoinType.LeftOuterJoin;
+            return SqlJoinType.Left;
           default:
             throw new NotSupportedException(string.Format("Unsupported join expression '{0}'.", kind));
         }
@@ -1178,7 +1178,7 @@ namespace Devart.Data.Expressions
         foreach (DbExpression expressionItem in expression.List)
         {
           SqlBinary binary = new SqlBinary();
-          binary.Operation = BinaryOperation.Equal;
+          binary.Operation = BinaryOperation.Equals;
           binary.Left = expression.Item.Accept(this);
           binary.Right = expressionItem.Accept(this);
 

@@ -10,7 +10,7 @@ namespace Devart.Data.Salesforce.Entity
   /// Maps store types to model types and back for this provider, using the type tables loaded into
   /// the XML manifest base.
   /// </summary>
-  internal class SalesforceProviderManifest : XmlProviderManifest
+  internal partial class SalesforceProviderManifest : XmlProviderManifest
   {
     /// <summary>
     /// Maps each known store type name to a fixed ordinal from 0 to 8. Any other name throws, so a
@@ -118,7 +118,7 @@ namespace Devart.Data.Salesforce.Entity
     /// Maps a model primitive type to a store type. Several model kinds fall back to a wider or
     /// shared store type.
     /// </summary>
-    internal override TypeUsage GetPrimitiveTypeUsage(TypeUsage defaultType, PrimitiveTypeKind primitiveType, string targetTypeFacetValue)
+    internal override TypeUsage BuildStoreType(TypeUsage defaultType, PrimitiveTypeKind primitiveType, string targetTypeFacetValue)
     {
       ReadOnlyMetadataCollection<Facet> storeFacets = defaultType.Facets;
       switch (primitiveType)
@@ -182,14 +182,14 @@ namespace Devart.Data.Salesforce.Entity
     /// <summary>
     /// The backslash escapes special characters in LIKE patterns that this provider builds.
     /// </summary>
-    protected override char EscapeCharacter()
+    protected override char EscapeCharacter
     {
-      return '\\';
+      get { return '\\'; }
     }
 
-    public override string GetVersion()
+    public string GetVersion()
     {
-      return bc;
+      return GetStorage().GetVersionString();
     }
   }
 }

@@ -21,8 +21,8 @@ namespace Devart.Data.Salesforce.Entity.Configuration
     /// </summary>
     public InsertNullBehaviour InsertNullBehaviour
     {
-      get { return (InsertNullBehaviour)ServiceLocator.GetSettings().b(); }
-      set { ServiceLocator.GetSettings().a((Devart.Common.Entity.InsertNullBehaviour)value); }
+      get { return (InsertNullBehaviour)ServiceLocator.GetSettings().GetInsertNullBehaviour(); }
+      set { ServiceLocator.GetSettings().SetInsertNullBehaviour((Devart.Common.Entity.InsertNullBehaviour)value); }
     }
 
   }
