@@ -23,10 +23,7 @@ namespace Devart.Data.QuickBooks.Design
     {
     }
 
-    /// <summary>
-    /// Returns Devart.Common's builder type, not the System.Data.Common type with the same name.
-    /// </summary>
-    public override Devart.Common.DbConnectionStringBuilder CreateConnectionStringBuilder()
+    public override System.Data.Common.DbConnectionStringBuilder CreateConnectionStringBuilder()
     {
       return new QuickBooksConnectionStringBuilder();
     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Devart.Common;
-using Devart.Common.Properties;
 using System.Data;
 using System.Reflection;
 

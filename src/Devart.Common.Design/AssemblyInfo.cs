@@ -4,3 +4,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Devart.Data.MySql.Design")]
 // The QuickBooks design time signs in through the OAuth helpers of 065 and reads the hidden licence texts.
 [assembly: InternalsVisibleTo("Devart.Data.QuickBooks.Design")]
+[assembly: InternalsVisibleTo("Devart.Data.Salesforce.Design")]

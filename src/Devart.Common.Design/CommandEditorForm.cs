@@ -28,15 +28,55 @@ namespace Devart.Common.Design
             BuildControls();
         }
 
-        protected abstract IDbDataAdapter CreateDataAdapter();
+        // A provider's form makes its adapter and fills a stored procedure's parameters by one of the two names.
+        protected virtual IDbDataAdapter CreateDataAdapter()
+        {
+            return CreateAdapter();
+        }
+
+        protected virtual IDbDataAdapter CreateAdapter()
+        {
+            return null;
+        }
 
         protected abstract void CreateFrames();
 
-        protected abstract void DeriveCommandParameters(IDbCommand command);
+        protected virtual void DeriveCommandParameters(IDbCommand command)
+        {
+            DescribeStoredProc(command);
+        }
+
+        protected virtual void DescribeStoredProc(IDbCommand command)
+        {
+        }
 
         protected virtual void RunCommand(IDbDataAdapter adapter, string commandText, object parameter)
         {
-            new CommandExecutor(adapter, commandText, parameter).Execute();
+            adapter.SelectCommand.CommandText = commandText;
+            ShowCommandPreviewForm(adapter, localCommand is IComponent && ((IComponent)localCommand).Site != null ? ((IComponent)localCommand).Site.Name : "Command Result", parameter);
+        }
+
+        // Shows the rows of the adapter's select command (caller: the host's services, which show them).
+        protected virtual void ShowCommandPreviewForm(IDbDataAdapter adapter, string componentName, object caller)
+        {
+            new CommandExecutor(adapter, adapter.SelectCommand.CommandText, caller).Execute();
+        }
+
+        // The command being edited; a property editor sets it (the form then edits it in place) and reads it after OK.
+        public IComponent Component
+        {
+            get { return localCommand as IComponent; }
+            set { Edit((IDbCommand)value, value.Site); }
+        }
+
+        public void SelectTextTab()
+        {
+            tabControl.SelectedTab = tpText;
+        }
+
+        public void SelectParametersTab()
+        {
+            tabControl.SelectedTab = tpParameters;
         }
 
         // Dispose goes through here, so a provider's form frees its own resources first.
@@ -172,11 +212,27 @@ namespace Devart.Common.Design
 
     // Runs a command's text through the provider's adapter and shows the rows it returns (parameter: the host's
     // services, which show them).
+    public class CommandPreviewForm
+    {
+        private readonly CommandExecutor executor;
+
+        public CommandPreviewForm(IDbDataAdapter adapter, string componentName, object caller)
+        {
+            executor = new CommandExecutor(adapter, adapter.SelectCommand.CommandText, caller, componentName);
+        }
+
+        public void ShowIt()
+        {
+            executor.Execute();
+        }
+    }
+
     public class CommandExecutor
     {
         private readonly IDbDataAdapter adapter;
         private readonly string commandText;
         private readonly IServiceProvider services;
+        private readonly string caption = "Command Result";
 
         public CommandExecutor(IDbDataAdapter adapter, string commandText, object parameter)
         {
@@ -185,12 +241,17 @@ namespace Devart.Common.Design
             services = parameter as IServiceProvider;
         }
 
+        internal CommandExecutor(IDbDataAdapter adapter, string commandText, object parameter, string caption) : this(adapter, commandText, parameter)
+        {
+            this.caption = caption;
+        }
+
         public void Execute()
         {
             adapter.SelectCommand.CommandText = commandText;
             DataSet rows = new DataSet();
             adapter.Fill(rows);
-            DesignDialogs.ShowRows(services, rows.Tables.Count > 0 ? rows.Tables[0] : new DataTable(), "Command Result");
+            DesignDialogs.ShowRows(services, rows.Tables.Count > 0 ? rows.Tables[0] : new DataTable(), caption);
         }
     }
 }

@@ -93,11 +93,22 @@ namespace Devart.Common.Design
         // The provider's connection services.
         protected virtual ConnectionHelperService GetConnectionHelper
         {
+            get { return ConnectionHelperService; }
+        }
+
+        protected virtual ConnectionHelperService ConnectionHelperService
+        {
             get { return null; }
         }
 
-        // Adds the names of the connection's tables to list (bCombo: the list is the object box's).
+        // Adds the names of the connection's tables to list (bCombo: the list is the object box's); a provider's frame
+        // overrides one of the two.
         protected virtual void LoadTableNames(IDbConnection connection, IList list, bool bCombo)
+        {
+            GetTableList(connection, list, bCombo);
+        }
+
+        protected virtual void GetTableList(IDbConnection connection, IList list, bool allTables)
         {
             foreach (object name in SqlParser.GetTableNames((DbConnection)connection))
                 list.Add(name);
@@ -110,7 +121,12 @@ namespace Devart.Common.Design
 
         protected virtual string QuoteQualifiedName(string tableName)
         {
-            return tableName;
+            return QuoteIfNeeded(tableName);
+        }
+
+        protected virtual string QuoteIfNeeded(string unquotedIdentifier)
+        {
+            return unquotedIdentifier;
         }
 
         private void OnObjectDropDown(object sender, EventArgs e)

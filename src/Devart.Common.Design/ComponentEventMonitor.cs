@@ -20,7 +20,7 @@ namespace Devart.Common.Design
             this.properties = properties;
         }
 
-        public static ComponentEventMonitor RegisterEvent(IComponentChangeService changeService, Type componentType, bool includeDerived, PropertyInfo[] properties)
+        public static ComponentEventMonitor RegisterEvent(IComponentChangeService changeService, Type componentType, bool includeDerived, params PropertyInfo[] properties)
         {
             ComponentEventMonitor monitor = new ComponentEventMonitor(componentType, includeDerived, properties);
             if (changeService != null)

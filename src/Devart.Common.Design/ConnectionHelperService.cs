@@ -18,16 +18,31 @@ namespace Devart.Common.Design
         {
         }
 
+        // A provider's helper names its provider by one of the two.
         public virtual string ProviderName
         {
             get { return ProviderAssemblyName; }
         }
 
-        public abstract string ProviderAssemblyName { get; }
+        public virtual string ProviderAssemblyName
+        {
+            get { return ProviderName; }
+        }
 
         public virtual Guid ProviderId
         {
+            get { return DDEXProvider; }
+        }
+
+        // The provider's id in the IDE's data designer (DDEX), and whether it is offered there.
+        public virtual Guid DDEXProvider
+        {
             get { return Guid.Empty; }
+        }
+
+        public virtual bool DDEXProviderSupport
+        {
+            get { return false; }
         }
 
         public virtual bool IsDesignSupported
@@ -40,14 +55,19 @@ namespace Devart.Common.Design
             return DbProviderFactories.GetFactory(ProviderName).CreateConnection();
         }
 
-        public virtual Devart.Common.DbConnectionStringBuilder CreateConnectionStringBuilder()
+        public virtual System.Data.Common.DbConnectionStringBuilder CreateConnectionStringBuilder()
         {
-            return (Devart.Common.DbConnectionStringBuilder)DbProviderFactories.GetFactory(ProviderName).CreateConnectionStringBuilder();
+            return DbProviderFactories.GetFactory(ProviderName).CreateConnectionStringBuilder();
         }
 
         public virtual ConnectionEditorForm CreateEditorForm(object connection)
         {
-            return new ConnectionEditorForm(connection);
+            return CreateConnectionEditorForm(connection);
+        }
+
+        public virtual ConnectionEditorForm CreateConnectionEditorForm(object designer)
+        {
+            return new ConnectionEditorForm(designer);
         }
 
         // The name a connection is shown by: its component name in the designer, else its data source.
@@ -60,12 +80,23 @@ namespace Devart.Common.Design
         // Adds the connections the IDE knows for this provider.
         public virtual void LoadConnections(ArrayList connections)
         {
+            AddDbToolsConnections(connections);
+        }
+
+        // Adds the connections of the IDE's database tools.
+        public virtual void AddDbToolsConnections(ArrayList values)
+        {
         }
 
         // The connection string as it may be stored (without secrets the provider strips).
         public virtual string NormalizeConnectionString(string baseConnectionString)
         {
-            return baseConnectionString;
+            return GetUserConnectionString(baseConnectionString);
+        }
+
+        public virtual string GetUserConnectionString(string connectionString)
+        {
+            return connectionString;
         }
     }
 }

@@ -46,6 +46,12 @@ namespace Devart.Common.Design
             get { return GetDswHelperServiceName; }
         }
 
+        // Whether the host's data set wizard is offered for the adapter.
+        protected virtual bool DataSetWizardSupport
+        {
+            get { return true; }
+        }
+
         protected virtual string GetDswHelperServiceName
         {
             get { return null; }

@@ -102,9 +102,37 @@ namespace Devart.Common.Design
 
         protected virtual IDbCommand CreateCommand(string commandText)
         {
-            IDbCommand command = providerFactory.CreateCommand();
+            IDbCommand command = CreateCommandComponent(null);
             command.CommandText = commandText;
             return command;
+        }
+
+        // A new command of the provider (commandNameSuffix: the adapter's command it is made for, if any).
+        protected virtual IDbCommand CreateCommandComponent(string commandNameSuffix)
+        {
+            return providerFactory.CreateCommand();
+        }
+
+        // Whether the editor offers to refresh the rows' fields after insert and update (showWarning: tell the user
+        // why not), whether table names are qualified by schema, whether identifiers are quoted.
+        protected virtual bool CheckAllowRefreshing(bool showWarning)
+        {
+            return RefreshingFieldsSupport;
+        }
+
+        protected virtual bool RefreshingFieldsSupport
+        {
+            get { return true; }
+        }
+
+        protected virtual bool SchemaNameSupport
+        {
+            get { return true; }
+        }
+
+        protected virtual bool QuotingSupport
+        {
+            get { return true; }
         }
 
         // Called with each command the editor writes into the edited adapter.
@@ -152,12 +180,17 @@ namespace Devart.Common.Design
         // Quotes each part of a qualified name as the command builder does.
         protected virtual string QuoteIdentifier(string name)
         {
-            if (commandBuilder == null)
+            if (!QuotingSupport)
                 return name;
             string[] parts = name.Split('.');
             for (int i = 0; i < parts.Length; i++)
-                parts[i] = commandBuilder.QuoteIdentifier(commandBuilder.UnquoteIdentifier(parts[i]));
+                parts[i] = QuoteIfNeeded(parts[i]);
             return string.Join(".", parts);
+        }
+
+        protected virtual string QuoteIfNeeded(string name)
+        {
+            return commandBuilder == null ? name : commandBuilder.QuoteIdentifier(commandBuilder.UnquoteIdentifier(name));
         }
 
         protected virtual void LoadTableNames(IDbConnection connection, IList list)

@@ -11,7 +11,7 @@ namespace Devart.Common.Design
 {
     // The designer of a provider's connection: its verb opens the connect form (the provider's, or the connection
     // string editor of its helper) and the new connection string goes into the connection as a component change.
-    public abstract class DbConnectionDesigner : ComponentDesigner, IServiceProvider
+    public abstract class DbConnectionDesigner : ConnectionDesigner, IServiceProvider
     {
         protected IComponentChangeService ccs;
         private DesignerVerbCollection verbs;
@@ -48,6 +48,11 @@ namespace Devart.Common.Design
                 }
                 return verbs;
             }
+        }
+
+        // Shows the licence state of the product (the provider's designer names its dialog).
+        protected virtual void OnLicenseInformation(object sender, EventArgs e)
+        {
         }
 
         protected virtual void CreateVerbs(DesignerVerbCollection verbs)
@@ -127,13 +132,82 @@ namespace Devart.Common.Design
         }
     }
 
-    // Edits a connection string as text.
+    // The designer of a connection component: the connection the design time works on.
+    public abstract class ConnectionDesigner : ComponentDesigner
+    {
+        public DbConnection DesignConnection
+        {
+            get { return Component as DbConnection; }
+        }
+    }
+
+    // Edits a connection string as text; made without a connection (a provider's tabbed form) it edits the provider's
+    // builder (connectionString) in a property grid on its Connection tab and edits its Component in place.
     public class ConnectionEditorForm : Form
     {
         protected TextBox txtConnectionString;
         protected Button btOK;
         protected Button btCancel;
         protected readonly object connection;
+        protected TabControl tabControl;
+        protected PropertyGrid pgConnection;
+        protected System.Data.Common.DbConnectionStringBuilder connectionString;
+        protected ConnectionHelperService connectionHelper;
+        private IComponent component;
+
+        protected ConnectionEditorForm() : this(null)
+        {
+            txtConnectionString.Visible = false;
+            pgConnection = new PropertyGrid { Name = "pgConnection", Dock = DockStyle.Fill, ToolbarVisible = false };
+            TabPage tpConnection = new TabPage("Connection") { Name = "tpConnection" };
+            tpConnection.Controls.Add(pgConnection);
+            tabControl = new TabControl { Name = "tabControl", Location = new Point(8, 8), Size = new Size(400, 300),
+                Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right };
+            tabControl.TabPages.Add(tpConnection);
+            tabControl.TabPages.Add(new TabPage("Info") { Name = "tpInfo" });
+            Controls.Add(tabControl);
+            ClientSize = new Size(416, 352);
+            btOK.Location = new Point(252, 320);
+            btCancel.Location = new Point(332, 320);
+            btOK.Anchor = btCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            btOK.Click += delegate
+            {
+                if (component != null)
+                    ((DbConnection)component).ConnectionString = ConnectionString;
+            };
+        }
+
+        protected virtual ConnectionHelperService ConnectionHelperService
+        {
+            get { return connectionHelper; }
+        }
+
+        // The project of the IDE the edited connection belongs to (none outside the IDE).
+        protected IIdeProject IdeProject
+        {
+            get { return null; }
+        }
+
+        // The connection component edited in place (its string goes into the builder when the form is made).
+        public IComponent Component
+        {
+            get { return component; }
+            set
+            {
+                component = value;
+                ConnectionString = ((DbConnection)value).ConnectionString;
+            }
+        }
+
+        // The connection the designer works on (its open state is kept by the designer).
+        public DbConnection DesignConnection { get; set; }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            if (pgConnection != null)
+                pgConnection.SelectedObject = connectionString;
+        }
 
         public ConnectionEditorForm(object connection)
         {
@@ -156,8 +230,13 @@ namespace Devart.Common.Design
 
         public virtual string ConnectionString
         {
-            get { return txtConnectionString.Text; }
-            set { txtConnectionString.Text = value ?? ""; }
+            get { return connectionString != null ? connectionString.ConnectionString : txtConnectionString.Text; }
+            set
+            {
+                if (connectionString != null)
+                    connectionString.ConnectionString = value ?? "";
+                txtConnectionString.Text = value ?? "";
+            }
         }
     }
 

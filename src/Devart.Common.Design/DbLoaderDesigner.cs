@@ -1,5 +1,10 @@
+using System;
+using System.Collections;
 using System.ComponentModel;
 using System.ComponentModel.Design;
+using System.Data.Common;
+using System.Reflection;
+using System.Windows.Forms;
 
 namespace Devart.Common.Design
 {
@@ -13,6 +18,54 @@ namespace Devart.Common.Design
         {
             base.Initialize(component);
             ccs = (IComponentChangeService)GetService(typeof(IComponentChangeService));
+        }
+
+        private DesignerVerbCollection verbs;
+
+        public override DesignerVerbCollection Verbs
+        {
+            get
+            {
+                if (verbs == null)
+                {
+                    verbs = new DesignerVerbCollection();
+                    CreateVerbs(verbs);
+                }
+                return verbs;
+            }
+        }
+
+        protected virtual void CreateVerbs(DesignerVerbCollection verbs)
+        {
+        }
+
+        // The tables of the loader's connection (allSchemas: of every schema); the provider's designer reads them.
+        public virtual ArrayList GetTables(bool allSchemas)
+        {
+            return new ArrayList();
+        }
+
+        public virtual string CheckText
+        {
+            get { return null; }
+        }
+
+        // Fills the loader's columns from its table (the loader's CreateColumns) as one change of its Columns.
+        protected void OnCreateColumns(object sender, EventArgs e)
+        {
+            PropertyDescriptor columns = TypeDescriptor.GetProperties(Component)["Columns"];
+            try
+            {
+                if (ccs != null)
+                    ccs.OnComponentChanging(Component, columns);
+                Component.GetType().GetMethod("CreateColumns", BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(Component, null);
+                if (ccs != null)
+                    ccs.OnComponentChanged(Component, columns, null, null);
+            }
+            catch (TargetInvocationException ex)
+            {
+                DesignDialogs.ShowError(Component.Site, ex.InnerException);
+            }
         }
     }
 }

@@ -11,7 +11,26 @@ namespace Devart.Common.Design
     // the picked name becomes the value.
     public abstract class DropDownDatadaseObjectEditor : UITypeEditor
     {
-        protected abstract IList GetItems(object instance);
+        // The objects listed for the instance; a provider's editor overrides one of the two (allSchemas: the CheckText
+        // box, when there is one, is checked).
+        protected virtual IList GetItems(object instance)
+        {
+            return GetItems(false, instance);
+        }
+
+        protected virtual IList GetItems(bool allSchemas, object instance)
+        {
+            return new ArrayList();
+        }
+
+        // The text of a check box that lists the objects of all schemas; none by default.
+        protected virtual string CheckText
+        {
+            get { return null; }
+        }
+
+        // Whether the list is read again each time it drops down (it is: the items are read on each EditValue).
+        protected bool DynamicValueList { get; set; }
 
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
         {

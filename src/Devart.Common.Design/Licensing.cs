@@ -20,6 +20,26 @@ namespace Devart.Common
     }
 }
 
+namespace Devart.Common
+{
+    // Hidden texts of the older design-time parts: kept hidden, as Security does.
+    public static class c
+    {
+        public static string b(byte[] hidden)
+        {
+            return Devart.Common.Design.Security.GetString(hidden);
+        }
+    }
+
+    public static class S
+    {
+        public static string lit(byte[] hidden)
+        {
+            return Devart.Common.Design.Security.GetString(hidden);
+        }
+    }
+}
+
 namespace Devart.Common.Vs
 {
     // The registered user of the product. No licence is installed here (the licence provider grants none), so the
@@ -51,6 +71,62 @@ namespace Devart.Common.Design
         }
     }
 
+    // The licence check of the design time: the code of the notice the connection designer shows (0: none) and the
+    // registered user it names.
+    public sealed class WinDesignLicense
+    {
+        private static readonly WinDesignLicense controller = new WinDesignLicense();
+
+        public static WinDesignLicense GetVerifierController()
+        {
+            return controller;
+        }
+
+        public int VerifyWinDesignLicense(out string dialogText, out string dialogCaption)
+        {
+            return Devart.Common.Vs.Client.GetUserInfo(out dialogCaption, out dialogText);
+        }
+    }
+
+    // The licence information dialog of a product: its title (l), the licence state of its licensed type (ib).
+    public class n : Form
+    {
+        protected Type ib;
+        protected string hx;
+        protected string hy;
+        protected string hz;
+        protected string ia;
+        protected Label l = new Label { Name = "l", AutoSize = true, Location = new System.Drawing.Point(12, 12) };
+        private readonly Label state = new Label { Name = "lbState", AutoSize = true, Location = new System.Drawing.Point(12, 40) };
+
+        public n()
+        {
+            Button ok = new Button { Name = "btOK", Text = "OK", DialogResult = DialogResult.OK, Location = new System.Drawing.Point(232, 72) };
+            Controls.AddRange(new Control[] { l, state, ok });
+            AcceptButton = ok;
+            CancelButton = ok;
+            ClientSize = new System.Drawing.Size(320, 104);
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            StartPosition = FormStartPosition.CenterParent;
+            ShowInTaskbar = false;
+            Text = "License Information";
+        }
+
+        protected virtual string GetHelpUrl()
+        {
+            return null;
+        }
+
+        // Shows the dialog over the IDE's main window.
+        public void a(EnvDTE._DTE applicationObject)
+        {
+            bool licensed = ib != null && CRLicenseProvider.SingletonInstance.GetLicense(LicenseManager.CurrentContext, ib, null, false) != null;
+            state.Text = (licensed ? "Licensed, version " : "No licence is installed, version ") + ia + ".";
+            IWin32Window owner = applicationObject == null ? null : new LicenseDialogLauncher.NativeWindowOwner(applicationObject.MainWindow.HWnd);
+            ShowDialog(owner);
+        }
+    }
+
     public static class SqlCursors
     {
         public static Cursor WaitCursor
@@ -72,7 +148,7 @@ namespace Devart.Common.Design
             MessageBox.Show(owner, state == 0 ? "Registered to " + userName + "." : "No licence is installed.", "License Information");
         }
 
-        private sealed class NativeWindowOwner : IWin32Window
+        internal sealed class NativeWindowOwner : IWin32Window
         {
             public NativeWindowOwner(IntPtr handle)
             {

@@ -6,4 +6,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Devart.Data.SQLite")]
 // The design-time designers set the shared design-mode flag (Utils.DesignMode).
 [assembly: InternalsVisibleTo("Devart.Data.MySql.Design")]
+[assembly: InternalsVisibleTo("Devart.Data.Salesforce.Design")]
 [assembly: InternalsVisibleTo("Devart.Data.Salesforce")]

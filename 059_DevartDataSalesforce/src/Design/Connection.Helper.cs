@@ -21,7 +21,7 @@ namespace Devart.Data.Salesforce.Design
     public SalesforceConnectionHelper(IServiceProvider serviceProvider, IIdeProject project)
       : base(serviceProvider, project) { }
 
-    public override Devart.Common.DbConnectionStringBuilder CreateConnectionStringBuilder() 
+    public override System.Data.Common.DbConnectionStringBuilder CreateConnectionStringBuilder() 
     {
       return new SalesforceConnectionStringBuilder();
     }

@@ -8,7 +8,7 @@ namespace Devart.Data.Salesforce.Design
   /// <summary>
   /// Drop-down of table names read from the loader's connection.
   /// </summary>
-  public class SalesforceLoaderTableNameEditor : DropDownDatadaseObjectEditor
+  public class SalesforceTableNameEditor : DropDownDatadaseObjectEditor
   {
     protected override IList GetItems(bool allSchemas, object instance)
     {

@@ -64,14 +64,13 @@ namespace Devart.Data.Salesforce.Design  {
     }
 
     /// <summary>
-    /// Size applies only to Char and VarChar; for every other type both the label and the edit box
+    /// Size applies only to String; for every other type both the label and the edit box
     /// are disabled.
     /// </summary>
     protected override void ParameterDbTypeChanged(Enum dbType)
     {
       SalesforceType salesforcedbtype = (SalesforceType)dbType;
-      lbSize.Enabled = salesforcedbtype == SalesforceType.Char ||
-                       salesforcedbtype == SalesforceType.VarChar;
+      lbSize.Enabled = salesforcedbtype == SalesforceType.String;
       edSize.Enabled = lbSize.Enabled;   	
     }
     
