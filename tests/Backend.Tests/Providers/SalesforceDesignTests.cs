@@ -129,9 +129,10 @@ namespace Backend.Tests.Providers
         }
 
         [Fact]
-        public void LicenceDialogSaysNoLicenceIsInstalled()
+        public void LicenceDialogSaysNoLicenceIsInstalledAndProductInfoShows()
         {
             string state = null;
+            bool info = false;
             OnUiThread(() =>
             {
                 var user = new System.Windows.Forms.Timer { Interval = 100 };
@@ -143,12 +144,19 @@ namespace Backend.Tests.Providers
                             state = form.Controls.Find("lbState", true)[0].Text;
                             form.Close();
                         }
+                        else if (form.GetType().Assembly == typeof(Form).Assembly)
+                        {
+                            info = true;
+                            form.Close();
+                        }
                 };
                 user.Start();
                 SalesforceLicenseDialogLauncherService.ActivateLicenseDialog((EnvDTE.DTE)null);
+                new ProductInfoDialog(null, 1).ShowMessage();
                 user.Dispose();
             });
             Assert.StartsWith("No licence is installed", state);
+            Assert.True(info, "the product information was not shown");
         }
     }
 }
