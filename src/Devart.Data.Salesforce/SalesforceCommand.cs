@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.ComponentModel.Design.Serialization;
 using System.Data;
 using System.Data.Common;
 using Devart.Common;
@@ -14,6 +15,8 @@ using Devart.Data.Internal.Parser;
 namespace Devart.Data.Salesforce
 {
 	[ToolboxItem(false)]
+	[Designer("Devart.Data.Salesforce.Design.SalesforceCommandDesigner, Devart.Data.Salesforce.Design")]
+	[DesignerSerializer("Devart.Data.Salesforce.Design.SalesforceCommandSerializer, Devart.Data.Salesforce.Design", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
 	public partial class SalesforceCommand : DbCommandBase, ICloneable
 	{
 		private bool parameterCheck;
