@@ -75,9 +75,9 @@ namespace Devart.Data.SQLite
 	}
 
 	// Numbered as SqliteStorageType, which the reader converts it to and from.
-	public enum SQLiteDbType { Integer = 20, ShortInteger = 30, LongInteger = 1, Float = 2, Text = 3, BLOB = 4, Date = 10, Time = 11, Guid = 40, Null = 5 }
+	internal enum SQLiteDbType { Integer = 20, ShortInteger = 30, LongInteger = 1, Float = 2, Text = 3, BLOB = 4, Date = 10, Time = 11, Guid = 40, Null = 5 }
 
-	public enum EncryptionMode
+	internal enum EncryptionMode
 	{
 		None, AES128, AES192, AES256, Blowfish, Cast128, RC4, TripleDES, SEE, CEROD, SQLiteCrypt, SQLCipher,
 		DevartCipher1 = AES128, DevartCipher2 = AES192, DevartCipher3 = AES256, DevartCipher4 = Blowfish,
@@ -85,29 +85,29 @@ namespace Devart.Data.SQLite
 		b = AES128, c = AES192, d = AES256, e = Blowfish, f = Cast128, g = RC4, h = TripleDES, i = SEE, j = CEROD, k = SQLiteCrypt, l = SQLCipher
 	}
 
-	public enum JournalMode { Default, Delete, Truncate, Persist, Memory, Off, Wal, g = Wal }
+	internal enum JournalMode { Default, Delete, Truncate, Persist, Memory, Off, Wal, g = Wal }
 
-	public enum SynchronousMode { Off, Full, Normal, Extra, c = Normal }
+	internal enum SynchronousMode { Off, Full, Normal, Extra, c = Normal }
 
-	public enum DateTimeFormatMode { ISO8601, Ticks }
+	internal enum DateTimeFormatMode { ISO8601, Ticks }
 
 	internal enum SelectModifier { None, All, Distinct }
 
-	public enum TempStoreMode { Default, File, Memory }
+	internal enum TempStoreMode { Default, File, Memory }
 
-	public enum LockingMode { Normal, Exclusive }
+	internal enum LockingMode { Normal, Exclusive }
 
-	public enum ForeignKeyMode { Default, On, Off }
+	internal enum ForeignKeyMode { Default, On, Off }
 
-	public enum AutoVacuumMode { None, Full, Incremental }
+	internal enum AutoVacuumMode { None, Full, Incremental }
 
-	public enum SecureDeleteMode { Default, On, Off }
+	internal enum SecureDeleteMode { Default, On, Off }
 
 	// How BEGIN takes the database lock (SQLite's BEGIN DEFERRED, IMMEDIATE or EXCLUSIVE).
-	public enum TransactionBehavior { Deferred, Immediate, Exclusive }
+	internal enum TransactionBehavior { Deferred, Immediate, Exclusive }
 
 	[Flags]
-	public enum DumpOptions { None = 0, Tables = 1, Views = 2, Indexes = 4, Triggers = 8 }
+	internal enum DumpOptions { None = 0, Tables = 1, Views = 2, Indexes = 4, Triggers = 8 }
 }
 
 namespace Devart.Common

@@ -118,15 +118,24 @@ namespace Devart.Data.Salesforce
 			}
 
 			BulkApi api = (BulkApi)Connection.GetInnerConnection().GetApi();
-			Devart.Common.DbMonitor.OnTrace(MonitorTracePoint.BeforeEvent, CommandText, this);
-			IOperation operation = api.OperationFactory.CreateOperation(statement, false, null, false, infos);
+			SalesforceMonitor.NotifyExecute(MonitorTracePoint.BeforeEvent, this, CommandText, -1);
+			IOperation operation = null;
 			try
 			{
-				return operation.Execute(values);
+				operation = api.OperationFactory.CreateOperation(statement, false, null, false, infos);
+				IResultSet result = operation.Execute(values);
+				SalesforceMonitor.NotifyExecute(MonitorTracePoint.AfterEvent, this, CommandText, result.RecordsAffected);
+				return result;
+			}
+			catch (Exception e)
+			{
+				SalesforceMonitor.NotifyError(e, Connection.GetInnerConnection());
+				throw;
 			}
 			finally
 			{
-				operation.Dispose();
+				if (operation != null)
+					operation.Dispose();
 			}
 		}
 

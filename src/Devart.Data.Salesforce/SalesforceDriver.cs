@@ -14,6 +14,12 @@ namespace Devart.Data.Salesforce
 		// When set, a failed open leaves the connection closed instead of throwing (the designers' previews).
 		internal bool LocalFailover { get; set; }
 
+		// The open that lies behind Open's licence check (the tests start here).
+		internal void OpenInternal()
+		{
+			base.Open();
+		}
+
 		internal override ConnectionFactoryBase ConnectionFactory
 		{
 			get { return SalesforceDriver.SingletonInstance; }
@@ -181,6 +187,7 @@ namespace Devart.Data.Salesforce
 		{
 			if (session == null)
 				return;
+			SalesforceMonitor.NotifyDisconnect(MonitorTracePoint.BeforeEvent, this);
 			try
 			{
 				session.Logout();
@@ -189,6 +196,7 @@ namespace Devart.Data.Salesforce
 			{
 				session = null;
 			}
+			SalesforceMonitor.NotifyDisconnect(MonitorTracePoint.AfterEvent, this);
 		}
 
 		public override ConnectionState State

@@ -90,7 +90,7 @@ namespace Devart.Data.Salesforce
 		void CacheSession.SuspendCleanup() { BeginTransaction(); }
 		void CacheSession.ResumeCleanup() { EndTransaction(); }
 		ITempTableHost CacheSession.CreateTempTableHost() { return new TempTableCommand(CreateTransaction()); }
-		ITempTableHost CacheSession.CreateStatementResult() { return new TempTableCommand(CreateTransaction()); }
+		ITempTableHost CacheSession.CreateStatementResult() { return new CacheStatementCommand(CreateTransaction()); }
 		ITempTableHost CacheSession.CreateCustomStatementResult() { return new TempTableCommand(CreateTransaction()); }
 		ITempTableHost CacheSession.b() { return new TempTableCommand(CreateTransaction()); }
 	}

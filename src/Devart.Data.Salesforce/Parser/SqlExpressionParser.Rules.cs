@@ -551,7 +551,8 @@ internal partial class SqlExpressionParser
 		Match(input, 68, FollowRuleToken);
 		if (failed) return null;
 		System.Collections.Generic.List<SqlExpression> args = new System.Collections.Generic.List<SqlExpression>();
-		if (input.LA(1) == 48)
+		bool star = input.LA(1) == 48;
+		if (star)
 			ConsumeToken();
 		else if (input.LA(1) != 69)
 		{
@@ -567,6 +568,9 @@ internal partial class SqlExpressionParser
 		Match(input, 69, FollowRuleToken);
 		if (failed || backtracking > 0)
 			return null;
+		// COUNT(*) counts over the star column.
+		if (star)
+			args.Add(Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Column, "*" }));
 		SqlAggregationType aggregation;
 		if (Enum.TryParse(name, true, out aggregation))
 			return Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.AggregateFunction, name, args.Count > 0 ? args[0] : null });

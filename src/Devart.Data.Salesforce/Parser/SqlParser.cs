@@ -141,7 +141,8 @@ namespace Devart.Data.Internal.Parser
 					case SqlExpressionType.Column:
 						return CreateColumn(args.Length > 1 ? args[1] : null);
 					case SqlExpressionType.Parameter:
-						return new SqlParameter(args.Length > 1 ? (string)args[1] : null);
+						// The rules pass the parameter's text with its mark (:name); the expression keeps the name.
+						return new SqlParameter(args.Length > 1 ? ((string)args[1]).TrimStart(':', '@') : null);
 					case SqlExpressionType.Constant:
 						return CreateConstant((string)args[1]);
 					case SqlExpressionType.Binary:

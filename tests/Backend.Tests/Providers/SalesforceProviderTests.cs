@@ -1,0 +1,204 @@
+extern alias salesforce;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using Devart.Common;
+using System.Net;
+using System.Net.Sockets;
+using salesforce::Devart.Data.Expressions;
+using salesforce::Devart.Data.Internal.Parser;
+using salesforce::Devart.Data.Salesforce;
+using salesforce::Devart.Data.Salesforce.Bulk;
+using System.ComponentModel;
+using Xunit;
+
+namespace Backend.Tests.Providers
+{
+    // The Salesforce provider. No licence is installed, so Open refuses; the jobs start behind it.
+    [Collection("Program")]
+    public class SalesforceProviderTests : IDisposable
+    {
+        private readonly SalesforceServer.Server server;
+
+        public SalesforceProviderTests()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            server = new SalesforceServer.Server(port, "admin", "secret");
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+        }
+
+        private string Login { get { return "Host=" + server.Url + ";User Id=admin;Password=secret"; } }
+
+        private SalesforceConnection Connect()
+        {
+            var connection = new SalesforceConnection(Login);
+            connection.OpenInternal();
+            return connection;
+        }
+
+        private static List<string> Column(SalesforceConnection connection, string sql)
+        {
+            var values = new List<string>();
+            using (SalesforceDataReader reader = new SalesforceCommand(sql, connection).ExecuteReader())
+                while (reader.Read())
+                    values.Add(reader.IsDBNull(0) ? null : Convert.ToString(reader.GetValue(0)));
+            return values;
+        }
+
+        [Fact]
+        public void OpenIsRefusedWithoutLicence()
+        {
+            using (var connection = new SalesforceConnection(Login))
+                Assert.Throws<SalesforceException>(() => connection.Open());
+        }
+
+        [Fact]
+        public void SqlRunsAsSoqlThroughCommands()
+        {
+            using (SalesforceConnection connection = Connect())
+            {
+                var insert = new SalesforceCommand("INSERT INTO Account (Name, Industry) VALUES (:name, 'Energy')", connection);
+                insert.Parameters.Add(new SalesforceParameter("name"));
+                foreach (string name in new[] { "Cedar", "Alder", "Birch" })
+                {
+                    insert.Parameters["name"].Value = name;
+                    Assert.Equal(1, insert.ExecuteNonQuery());
+                }
+                Assert.Equal(new[] { "Alder", "Birch" }, Column(connection, "SELECT Name FROM Account ORDER BY Name LIMIT 2"));
+
+                var update = new SalesforceCommand("UPDATE Account SET Industry = 'Retail' WHERE Name = :name", connection);
+                update.Parameters.Add(new SalesforceParameter("name", "Alder"));
+                Assert.Equal(1, update.ExecuteNonQuery());
+                Assert.Equal(new[] { "Retail" }, Column(connection, "SELECT Industry FROM Account WHERE Name = 'Alder'"));
+
+                Assert.Equal(1, new SalesforceCommand("DELETE FROM Account WHERE Name = 'Cedar'", connection).ExecuteNonQuery());
+                Assert.Equal(new[] { "Alder", "Birch" }, Column(connection, "SELECT Name FROM Account ORDER BY Name"));
+            }
+        }
+        private static SqlExpression Parse(string sql)
+        {
+            SqlTokenizer lexer = new SqlTokenizer();
+            SqlParser parser = new SqlParser(lexer);
+            lexer.SetSql(sql);
+            Assert.True(parser.ParseToken(false), sql);
+            return parser.GetExpression();
+        }
+
+        [Fact]
+        public void SchemaListsTablesAndColumns()
+        {
+            using (SalesforceConnection connection = Connect())
+            {
+                DataTable tables = connection.GetSchema("Tables");
+                Assert.Contains(tables.Rows.Cast<DataRow>(), r => (string)r["Name"] == "Contact");
+                DataTable columns = connection.GetSchema("Columns", new[] { "Contact" });
+                Assert.Contains(columns.Rows.Cast<DataRow>(), r => (string)r["Name"] == "LastName");
+            }
+        }
+
+        [Fact]
+        public void CacheIsFilledRefreshedAndQueried()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "sfcache" + Guid.NewGuid().ToString("N") + ".db");
+            try
+            {
+                using (var connection = new SalesforceConnection(Login + ";Data Cache=" + file))
+                {
+                    connection.OpenInternal();
+                    new SalesforceCommand("INSERT INTO Account (Name) VALUES ('Oak')", connection).ExecuteNonQuery();
+                    connection.Cache.Create("Account", 1, RefreshIntervalUnit.Hour, true);
+                    Assert.True(connection.Cache.Exists("Account"));
+                    Assert.Equal(new[] { "Oak" }, Column(connection, "SELECT Name FROM Account"));
+                    using (SalesforceConnection other = Connect())
+                        new SalesforceCommand("INSERT INTO Account (Name) VALUES ('Elm')", other).ExecuteNonQuery();
+                    int queries = server.Log.Count(l => l == "SOAP query");
+                    Assert.Equal(new[] { "Oak" }, Column(connection, "SELECT Name FROM Account"));
+                    Assert.Equal(queries, server.Log.Count(l => l == "SOAP query"));
+                    connection.Cache.Refresh("Account", true);
+                    Assert.Equal(new[] { "Elm", "Oak" }, Column(connection, "SELECT Name FROM Account ORDER BY Name"));
+                    new SalesforceCommand("INSERT INTO Account (Name) VALUES ('Ash')", connection).ExecuteNonQuery();
+                    queries = server.Log.Count(l => l == "SOAP query");
+                    Assert.Equal(new[] { "Ash", "Elm", "Oak" }, Column(connection, "SELECT Name FROM Account ORDER BY Name"));
+                    Assert.Equal(queries, server.Log.Count(l => l == "SOAP query"));
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void MonitorReportsCommands()
+        {
+            var events = new List<string>();
+            EventHandler<MonitorEventArgs> handler = (sender, e) => events.Add(e.TracePoint + " " + e.Description);
+            using (var monitor = new SalesforceMonitor { IsActive = true })
+            using (SalesforceConnection connection = Connect())
+            {
+                DbMonitor.TraceEvent += handler;
+                try
+                {
+                    new SalesforceCommand("INSERT INTO Account (Name) VALUES ('Ash')", connection).ExecuteNonQuery();
+                    connection.Close();
+                }
+                finally
+                {
+                    DbMonitor.TraceEvent -= handler;
+                }
+            }
+            Assert.Equal(new[] { "BeforeEvent INSERT INTO Account (Name) VALUES ('Ash')", "AfterEvent INSERT INTO Account (Name) VALUES ('Ash')", "BeforeEvent Salesforce: Close", "BeforeEvent Disconnect", "AfterEvent Disconnect" }, events);
+        }
+
+        [Fact]
+        public void LoaderIsRefusedWithoutLicenceAndItsBulkJobLoadsRows()
+        {
+            using (SalesforceConnection connection = Connect())
+            {
+                var loader = new SalesforceLoader("Account", connection);
+                loader.Columns.Add("Name");
+                Assert.Throws<LicenseException>(() => loader.Open());
+
+                // What the loader's Open, NextRow and Close run behind the check.
+                BulkApi api = connection.GetInnerConnection().GetBulkApi();
+                BulkJob job = api.CreateJob("Account", BulkOperation.insert, null, false, null);
+                var batch = api.CreateBatch(job, new[] { new BulkColumn("Name", SalesforceType.String) });
+                foreach (string name in new[] { "Pine", "Fir" })
+                    batch.WriteValues(new[] { new BulkValue { Value = name, IsSet = true } });
+                BulkBatch sent = api.ExecuteBatch(job, batch);
+                api.CloseJob(job);
+                var batches = new Dictionary<string, BulkBatch> { { sent.GetId(), sent } };
+                for (int i = 0; i < 50 && (sent.GetState() == BatchState.Queued || sent.GetState() == BatchState.InProgress); i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                    api.RefreshStatus(job, batches);
+                }
+                Assert.Equal(BatchState.Completed, sent.GetState());
+                Assert.Equal(2, sent.GetRecordsProcessed());
+                Assert.Equal(new[] { "Fir", "Pine" }, Column(connection, "SELECT Name FROM Account ORDER BY Name"));
+            }
+        }
+
+        [Fact]
+        public void SqlIsParsedIntoExpressionsAndWrittenBack()
+        {
+            SqlSelect select = (SqlSelect)Parse("SELECT Id, Name FROM Account WHERE Name = 'x' ORDER BY Name LIMIT 5");
+            Assert.Equal(new[] { "Id", "Name" }, select.Columns.ConvertAll(c => c.Name));
+            Assert.Equal("Account", ((SqlTable)select.From).Name);
+            SqlBinary where = (SqlBinary)select.Where;
+            Assert.Equal(BinaryOperation.Equals, where.Operation);
+            Assert.Equal("x", ((SqlConstant)where.Right).Value);
+            Assert.Equal(5L, Convert.ToInt64(((SqlConstant)select.Limit.Count).Value));
+            Assert.Equal("SELECT Id, Name FROM Account WHERE Name = 'x' ORDER BY Name ASC LIMIT 5", SqlTranslator.ToSql(select));
+        }
+    }
+}
