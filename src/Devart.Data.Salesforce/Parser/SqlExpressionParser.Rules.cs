@@ -374,7 +374,8 @@ internal partial class SqlExpressionParser
 		return res;
 	}
 
-	// sum [ op sum | IS [NOT] NULL | [NOT] LIKE sum ], and NOT before a condition.
+	// sum [ op sum | IS [NOT] NULL | [NOT] IN (sum {, sum}) | [NOT] BETWEEN sum AND sum | [NOT] LIKE sum ], and NOT
+	// before a condition.
 	private SqlExpression ParseComparison()
 	{
 		if (input.LA(1) == 44 && input.LA(2) != 64)
@@ -399,6 +400,41 @@ internal partial class SqlExpressionParser
 				ConsumeToken();
 			Match(input, 62, FollowRuleToken);
 			return CreateUnary(not ? UnaryOperation.IsNotNull : UnaryOperation.IsNull, res);
+		}
+		if (IsText(1, "IN") || IsText(1, "BETWEEN") || input.LA(1) == 44 && (IsText(2, "IN") || IsText(2, "BETWEEN")))
+		{
+			bool not = input.LA(1) == 44;
+			if (not)
+				ConsumeToken();
+			SqlExpression test;
+			if (IsText(1, "IN"))
+			{
+				ConsumeToken();
+				Match(input, 68, FollowRuleToken);
+				System.Collections.Generic.List<SqlExpression> values = new System.Collections.Generic.List<SqlExpression>();
+				do
+				{
+					if (input.LA(1) == 95)
+						ConsumeToken();
+					values.Add(ParseSum());
+					if (failed) return res;
+				}
+				while (input.LA(1) == 95);
+				Match(input, 69, FollowRuleToken);
+				test = failed || backtracking > 0 ? null : Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.In, res, values });
+			}
+			else
+			{
+				ConsumeToken();
+				SqlExpression begin = ParseSum();
+				if (input.LA(1) != 52)
+					Match(input, 52, FollowRuleToken);
+				if (failed) return res;
+				ConsumeToken();
+				SqlExpression end = ParseSum();
+				test = failed || backtracking > 0 ? null : Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Between, res, begin, end });
+			}
+			return not ? CreateUnary(UnaryOperation.Not, test) : test;
 		}
 		if (input.LA(1) == 64 || input.LA(1) == 44 && input.LA(2) == 64)
 		{
@@ -478,6 +514,12 @@ internal partial class SqlExpressionParser
 		return Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Unary, operation, argument });
 	}
 
+	// Whether the k-th token reads as the word, keyword or name.
+	private bool IsText(int k, string word)
+	{
+		return string.Equals(GetTokenText(k), word, StringComparison.OrdinalIgnoreCase);
+	}
+
 	// Whether the k-th token is the word (a word the keyword table doesn't name comes as a name).
 	private bool IsWord(int k, string word)
 	{
@@ -517,6 +559,14 @@ internal partial class SqlExpressionParser
 			string name = ParseName();
 			if (!failed && backtracking == 0)
 				res = Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Column, name });
+		}
+		else if (GetTokenText(1) == "-" && input.LA(2) == 15)
+		{
+			ConsumeToken();
+			IToken token = input.LT(1);
+			ConsumeToken();
+			if (backtracking == 0)
+				res = Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Constant, "-" + token.Text });
 		}
 		else if (la == 6 || la == 15 || la == 66 || la == 67)
 		{

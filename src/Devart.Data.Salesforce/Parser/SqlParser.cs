@@ -158,6 +158,10 @@ namespace Devart.Data.Internal.Parser
 						return new SqlCoreFunction((string)args[1], (List<SqlExpression>)args[2]);
 					case SqlExpressionType.Null:
 						return new SqlNull();
+					case SqlExpressionType.In:
+						return new SqlIn((SqlExpression)args[1], (List<SqlExpression>)args[2], null);
+					case SqlExpressionType.Between:
+						return new SqlBetween((SqlExpression)args[1], (SqlExpression)args[2], (SqlExpression)args[3]);
 					case SqlExpressionType.Like:
 						return new SqlLike((SqlExpression)args[1], (SqlExpression)args[2], null);
 				}

@@ -93,6 +93,41 @@ namespace Backend.Tests.Providers
             return parser.GetExpression();
         }
 
+        // The token endpoint is asked over https on the instance's host: sent to the loopback server.
+        private sealed class TokenRedirect : IWebRequestCreate
+        {
+            private static string target;
+
+            public WebRequest Create(Uri uri)
+            {
+                return WebRequest.CreateDefault(new Uri(target + uri.PathAndQuery.TrimStart('/')));
+            }
+
+            internal static void Register(string serverUrl)
+            {
+                lock (typeof(TokenRedirect))
+                {
+                    if (target == null)
+                        WebRequest.RegisterPrefix("https://127.0.0.1/", new TokenRedirect());
+                    target = serverUrl;
+                }
+            }
+        }
+
+        [Fact]
+        public void RefreshTokenOpensSession()
+        {
+            TokenRedirect.Register(server.Url);
+            using (var connection = new SalesforceConnection("Host=" + server.Url + ";Authentication Type=AccessRefreshToken;Refresh Token=" + server.RefreshToken + ";Client Id=app"))
+            {
+                connection.OpenInternal();
+                Assert.Contains("POST /services/oauth2/token", server.Log);
+                Assert.Contains(server.Log, l => l.StartsWith("GET /id/"));
+                // A refresh-token session runs in direct mode, which keeps no metadata.
+                Assert.Throws<InvalidOperationException>(() => Column(connection, "SELECT Name FROM Account"));
+            }
+        }
+
         [Fact]
         public void SchemaListsTablesAndColumns()
         {
@@ -199,6 +234,8 @@ namespace Backend.Tests.Providers
             Assert.Equal("x", ((SqlConstant)where.Right).Value);
             Assert.Equal(5L, Convert.ToInt64(((SqlConstant)select.Limit.Count).Value));
             Assert.Equal("SELECT Id, Name FROM Account WHERE Name = 'x' ORDER BY Name ASC LIMIT 5", SqlTranslator.ToSql(select));
+            select = (SqlSelect)Parse("SELECT Name FROM Account WHERE Industry NOT IN ('Energy', :i) AND NumberOfEmployees > -3");
+            Assert.Equal("SELECT Name FROM Account WHERE (NOT (Industry IN ('Energy', {0}))) AND (NumberOfEmployees > -3)", SqlTranslator.ToSql(select, new[] { new ParameterInfo { Name = "i" } }));
         }
     }
 }
