@@ -48,8 +48,8 @@ namespace Devart.Data.Internal.Parser
 				44, 60, 61, 62, 63, 52, 64, 75, 76, 77, 78, 79 };
 			for (int i = 0; i < reservedWords.Length; i++)
 				AddKeyword(reservedWords[i], reservedTokens[i], true);
-			string[] words = { "ASC", "DESC", "ESCAPE", "TRUE", "FALSE", "RETURNING", "TOP" };
-			int[] tokens = { 73, 74, 65, 66, 67, 255, 242 };
+			string[] words = { "ASC", "DESC", "ESCAPE", "TRUE", "FALSE", "RETURNING", "TOP", "AS" };
+			int[] tokens = { 73, 74, 65, 66, 67, 255, 242, 100 };
 			for (int i = 0; i < words.Length; i++)
 				AddKeyword(words[i], tokens[i], false);
 		}

@@ -49,7 +49,8 @@ internal partial class SqlExpressionParser
 		}
 	}
 
-	// SELECT [DISTINCT] [TOP n] columns FROM name [WHERE condition] [ORDER BY value [ASC|DESC] {, ...}]
+	// SELECT [DISTINCT] [TOP n] columns FROM name [WHERE condition] [GROUP BY value {, value} [HAVING condition]]
+	// [ORDER BY value [ASC|DESC] {, ...}]
 	// [LIMIT n [OFFSET m]], the whole text.
 	public SqlExpression ParseSelectStatement()
 	{
@@ -71,6 +72,27 @@ internal partial class SqlExpressionParser
 				SqlExpression condition = dp();
 				if (failed) return res;
 				AddClause(NodeKind.Where, condition, null);
+			}
+			if (IsWord(1, "GROUP") && input.LA(2) == 151)
+			{
+				ConsumeToken();
+				ConsumeToken();
+				do
+				{
+					if (input.LA(1) == 95)
+						ConsumeToken();
+					SqlExpression item = ParseSum();
+					if (failed) return res;
+					AddClause(NodeKind.ColumnExpr, item, null);
+				}
+				while (input.LA(1) == 95);
+				if (IsWord(1, "HAVING"))
+				{
+					ConsumeToken();
+					SqlExpression having = dp();
+					if (failed) return res;
+					AddClause(NodeKind.Having, having, null);
+				}
 			}
 			if (input.LA(1) == 243)
 			{

@@ -236,6 +236,9 @@ namespace Backend.Tests.Providers
             Assert.Equal("SELECT Id, Name FROM Account WHERE Name = 'x' ORDER BY Name ASC LIMIT 5", SqlTranslator.ToSql(select));
             select = (SqlSelect)Parse("SELECT Name FROM Account WHERE Industry NOT IN ('Energy', :i) AND NumberOfEmployees > -3");
             Assert.Equal("SELECT Name FROM Account WHERE (NOT (Industry IN ('Energy', {0}))) AND (NumberOfEmployees > -3)", SqlTranslator.ToSql(select, new[] { new ParameterInfo { Name = "i" } }));
+            select = (SqlSelect)Parse("SELECT Industry, COUNT(Id) FROM Account GROUP BY Industry HAVING COUNT(Id) > 1");
+            Assert.Equal("SELECT Industry, COUNT(Id) FROM Account GROUP BY Industry HAVING COUNT(Id) > 1", SqlTranslator.ToSql(select));
+            Assert.Equal("N", ((SqlSelect)Parse("SELECT Name AS N FROM Account")).Columns[0].Alias);
         }
     }
 }
