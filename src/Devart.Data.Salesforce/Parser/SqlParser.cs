@@ -141,7 +141,8 @@ namespace Devart.Data.Internal.Parser
 					case SqlExpressionType.Column:
 						return CreateColumn(args.Length > 1 ? args[1] : null);
 					case SqlExpressionType.Parameter:
-						return new SqlParameter(args.Length > 1 ? (string)args[1] : null);
+						// The rules pass the parameter's text with its mark (:name); the expression keeps the name.
+						return new SqlParameter(args.Length > 1 ? ((string)args[1]).TrimStart(':', '@') : null);
 					case SqlExpressionType.Constant:
 						return CreateConstant((string)args[1]);
 					case SqlExpressionType.Binary:
@@ -157,6 +158,10 @@ namespace Devart.Data.Internal.Parser
 						return new SqlCoreFunction((string)args[1], (List<SqlExpression>)args[2]);
 					case SqlExpressionType.Null:
 						return new SqlNull();
+					case SqlExpressionType.In:
+						return new SqlIn((SqlExpression)args[1], (List<SqlExpression>)args[2], null);
+					case SqlExpressionType.Between:
+						return new SqlBetween((SqlExpression)args[1], (SqlExpression)args[2], (SqlExpression)args[3]);
 					case SqlExpressionType.Like:
 						return new SqlLike((SqlExpression)args[1], (SqlExpression)args[2], null);
 				}
