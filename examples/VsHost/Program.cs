@@ -4,6 +4,7 @@
 // Usage: VsHost [model file]   (without a file: a new EF Core model in a temporary folder)
 //        VsHost --packages     (the providers' packages: product and DDEX object factory, see Packages.cs)
 //        VsHost --shell        (the hosted shell: its package makes VsShell, see ShellHost.cs)
+//        VsHost --salesforce [connection string]   (Salesforce's Server Explorer parts, see ServerExplorer.cs)
 using System;
 using System.IO;
 using System.Linq;
@@ -21,6 +22,12 @@ namespace VsHost
       if (args.Length > 0 && args[0] == "--shell")
       {
         foreach (string line in ShellHost.Run())
+          Console.WriteLine(line);
+        return;
+      }
+      if (args.Length > 0 && args[0] == "--salesforce")
+      {
+        foreach (string line in ServerExplorerHost.Run(args.Length > 1 ? args[1] : "Host=login.salesforce.com;User Id=admin;Password=secret;Persist Security Info=true"))
           Console.WriteLine(line);
         return;
       }

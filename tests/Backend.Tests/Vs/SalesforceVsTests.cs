@@ -1,9 +1,15 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows.Forms;
 using Devart.Data.Salesforce.Vs.DDEX;
+using Microsoft.VisualStudio.Data;
+using VsHost;
 using Xunit;
 
 namespace Backend.Tests.Vs
 {
-    // Salesforce's Server Explorer parts (part 064) that don't need the Salesforce provider.
+    // Salesforce's Server Explorer parts (part 064), driven as VsHost plays Server Explorer (examples/VsHost/ServerExplorer.cs).
     [Collection("Program")]
     public class SalesforceVsTests
     {
@@ -17,6 +23,57 @@ namespace Backend.Tests.Vs
 
             properties["Password"] = "secret";
             Assert.True(properties.IsComplete);
+        }
+
+        private static Control Field(Control control, string name)
+        {
+            return control.Controls.Find(name, true).Single();
+        }
+
+        // Job 5 (connection UI): the factory's connection control, shown, loads the connection string; a password
+        // typed in completes the properties and shows masked in the dialog's connection string.
+        [Fact]
+        public void ConnectionDialogEditsTheConnectionProperties()
+        {
+            DataConnectionUIControl control;
+            using (Form dialog = ServerExplorerHost.ConnectionDialog(ServerExplorerHost.SalesforceFactory(), "Host=login.salesforce.com;User Id=ann@example.com", out control))
+            {
+                dialog.Show();
+                Assert.Equal("ann@example.com", Field(control, "tbUserId").Text);
+                Assert.False(control.ConnectionProperties.IsComplete);
+
+                Field(control, "tbPassword").Text = "secret";
+                Assert.True(control.ConnectionProperties.IsComplete);
+                Assert.Equal("secret", control.ConnectionProperties["Password"]);
+                Assert.Contains("Password=******", Field(control, "tbConnectionString").Text);
+            }
+        }
+
+        // Job 5 (enumeration): the enumerator the data object support names for tables reaches the provider's
+        // connection, which the licence check refuses.
+        [Fact]
+        public void TableEnumerationStopsAtTheLicenceCheck()
+        {
+            DataConnection connection = ServerExplorerHost.Connect(ServerExplorerHost.SalesforceFactory(), "User Id=admin;Password=secret");
+
+            LicenseException refused = Assert.Throws<LicenseException>(() => ServerExplorerHost.Enumerate(connection, "Table", null));
+            Assert.Contains("No licence", refused.Message);
+        }
+
+        // Job 5 (identifier resolution): the connection's converter right-aligns a name into the type's parts and
+        // quotes a reserved word back; the resolver keeps a full identifier.
+        [Fact]
+        public void ConnectionConvertsAndResolvesIdentifiers()
+        {
+            DataConnection connection = ServerExplorerHost.Connect(ServerExplorerHost.SalesforceFactory(), "User Id=admin;Password=secret");
+            DataObjectIdentifierConverter converter = (DataObjectIdentifierConverter)connection.ConnectionSupport.GetService(typeof(DataObjectIdentifierConverter));
+            DataObjectIdentifierResolver resolver = (DataObjectIdentifierResolver)connection.ConnectionSupport.GetService(typeof(DataObjectIdentifierResolver));
+
+            Assert.Equal(new object[] { "", "Name" }, converter.ConvertToArray("Column", "Name"));
+            Assert.Equal(new object[] { "Account", "Name" }, converter.ConvertToArray("Column", " Account.Name"));
+            Assert.Equal("Account.\"Group\"", converter.ConvertToString("Column", new object[] { "Account", "Group" }));
+            Assert.Throws<FormatException>(() => converter.ConvertToArray("Column", "a.b.c"));
+            Assert.Equal(new object[] { "Account" }, resolver.ExpandIdentifier("Table", new object[] { "Account" }, false));
         }
     }
 }

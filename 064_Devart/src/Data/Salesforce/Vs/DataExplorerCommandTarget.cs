@@ -6,6 +6,7 @@ using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.Data.Services;
 using Microsoft.VisualStudio.OLE.Interop;
+using Constants = Microsoft.VisualStudio.OLE.Interop.Constants;
 
 namespace Devart.Data.Salesforce.Vs
 {

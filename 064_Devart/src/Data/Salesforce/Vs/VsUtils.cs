@@ -25,12 +25,12 @@ namespace Devart.Data.Salesforce.Vs
     public static Array GetConstantValues(this Type type)
     {
       List<int> fieldValues = new List<int>();
-      FieldInfo[] fields = type.GetFields(BindingFlags.Static | BindingFlags.Public);
+      System.Reflection.FieldInfo[] fields = type.GetFields(BindingFlags.Static | BindingFlags.Public);
 
       // GetValue ignores the instance for static fields, so this value has no effect.
       object instance = type.GetType();
 
-      foreach (FieldInfo fieldInfo in fields)
+      foreach (System.Reflection.FieldInfo fieldInfo in fields)
       {
         fieldValues.Add((int)fieldInfo.GetValue(instance));
       }

@@ -4,7 +4,7 @@ using Devart.Common.Vs.DDEX;
 namespace Devart.Data.Salesforce.Vs.DDEX
 {
   // class SalesforceDataViewSupport
-  internal class SalesforceDataViewSupport : DataViewSupportBase
+  internal class SalesforceDataViewSupport : DbDataViewSupport
   {
     /// <summary>
     /// The name is a literal string, so renaming this class leaves it unchanged.
