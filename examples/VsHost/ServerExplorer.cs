@@ -44,19 +44,37 @@ namespace VsHost
       return new DataConnection(support);
     }
 
+    // The data object support XML of the connection's provider, and the assembly its types are in.
+    private static XElement ObjectSupport(DataConnection connection, out System.Reflection.Assembly assembly)
+    {
+      DataObjectSupport support = (DataObjectSupport)connection.ConnectionSupport.GetService(typeof(DataObjectSupport));
+      assembly = support.GetType().Assembly;
+      using (System.IO.Stream stream = support.GetSupportStream(CultureInfo.CurrentUICulture))
+        return XDocument.Load(stream).Root;
+    }
+
     // The objects of a type ("" is the root), listed by the Enumerate handler the data object support XML names.
     public static DataReader Enumerate(DataConnection connection, string typeName, object[] restrictions)
     {
-      DataObjectSupport support = (DataObjectSupport)connection.ConnectionSupport.GetService(typeof(DataObjectSupport));
-      XElement types;
-      using (System.IO.Stream stream = support.GetSupportStream(CultureInfo.CurrentUICulture))
-        types = XDocument.Load(stream).Root.Elements().Single(e => e.Name.LocalName == "Types");
+      System.Reflection.Assembly assembly;
+      XElement types = ObjectSupport(connection, out assembly).Elements().Single(e => e.Name.LocalName == "Types");
       XElement type = typeName.Length == 0 ? types.Elements().Single(e => e.Name.LocalName == "RootType")
         : types.Elements().Single(e => e.Name.LocalName == "Type" && (string)e.Attribute("name") == typeName);
       string handler = (string)type.Descendants().Single(e => e.Name.LocalName == "Action" && (string)e.Attribute("name") == "Enumerate").Attribute("handler");
-      DataObjectEnumerator enumerator = (DataObjectEnumerator)Activator.CreateInstance(support.GetType().Assembly.GetType(handler, true), true);
+      DataObjectEnumerator enumerator = (DataObjectEnumerator)Activator.CreateInstance(assembly.GetType(handler, true), true);
       enumerator.Connection = connection;
       return enumerator.EnumerateObjects(typeName, null, restrictions, null, null);
+    }
+
+    // A concept (ProviderDataType, ProviderDbType, FrameworkDataType) of a column's native type, by the concept
+    // mapper the data object support XML names.
+    public static object MapToConcept(DataConnection connection, string conceptName, string nativeType)
+    {
+      System.Reflection.Assembly assembly;
+      XElement service = ObjectSupport(connection, out assembly).Elements().Single(e => e.Name.LocalName == "Services").Elements()
+        .Single(e => (string)e.Attribute("type") == "DataObjectConceptMapper");
+      DataObjectConceptMapper mapper = (DataObjectConceptMapper)Activator.CreateInstance(assembly.GetType((string)service.Attribute("implementationType"), true), true);
+      return mapper.MapValuesToConcept("Column", conceptName, new object[] { nativeType });
     }
 
     // Run from the command line: the dialog filled in, the enumeration of the tables, identifiers.
@@ -83,6 +101,7 @@ namespace VsHost
       {
         lines.Add("enumerate: " + e.GetType().Name + ": " + e.Message);
       }
+      lines.Add("double: " + MapToConcept(connection, "ProviderDbType", "double") + ", " + MapToConcept(connection, "FrameworkDataType", "double"));
       DataObjectIdentifierConverter converter = (DataObjectIdentifierConverter)connection.ConnectionSupport.GetService(typeof(DataObjectIdentifierConverter));
       lines.Add("column: " + string.Join(" | ", converter.ConvertToArray("Column", "Account.Name")));
       lines.Add("column: " + converter.ConvertToString("Column", new object[] { "Account", "Group" }));

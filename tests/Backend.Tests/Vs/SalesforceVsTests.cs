@@ -1,4 +1,6 @@
+extern alias salesforce;
 using System;
+using System.Data;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
@@ -50,7 +52,8 @@ namespace Backend.Tests.Vs
         }
 
         // Job 5 (enumeration): the enumerator the data object support names for tables reaches the provider's
-        // connection, which the licence check refuses.
+        // connection, which the licence check refuses; the concept mapper it names types columns from the native
+        // type names of the metadata without a connection.
         [Fact]
         public void TableEnumerationStopsAtTheLicenceCheck()
         {
@@ -58,6 +61,10 @@ namespace Backend.Tests.Vs
 
             LicenseException refused = Assert.Throws<LicenseException>(() => ServerExplorerHost.Enumerate(connection, "Table", null));
             Assert.Contains("No licence", refused.Message);
+
+            Assert.Equal(DbType.Double, ServerExplorerHost.MapToConcept(connection, "ProviderDbType", "double"));
+            Assert.Equal(typeof(DateTime), ServerExplorerHost.MapToConcept(connection, "FrameworkDataType", "datetime"));
+            Assert.Equal((int)salesforce::Devart.Data.Salesforce.SalesforceType.Int, ServerExplorerHost.MapToConcept(connection, "ProviderDataType", "int"));
         }
 
         // Job 5 (identifier resolution): the connection's converter right-aligns a name into the type's parts and
