@@ -416,11 +416,11 @@ namespace EntityDeveloper.Linq
     {
       get
       {
-        // Returns the name of the first generated many-side relation whose opposite end uses this
+        // Returns the name of the first generated one-side relation whose opposite end uses this
         // property, or an empty string when none qualifies.
         foreach (LinqRelationProperty relation in ParentClass.RelationProperties)
         {
-          if (relation.Multiplicity != Multiplicity.One)
+          if (relation.Multiplicity != Multiplicity.Many)
           {
             if (relation.OppositeRelationProperty.Properties.Contains(this))
             {

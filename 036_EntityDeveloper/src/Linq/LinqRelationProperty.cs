@@ -58,14 +58,14 @@ namespace EntityDeveloper.Linq
 	        {
                 if (value != Generate)
                 {
-                    // The many side of a one-to-many keeps its parent property, and neither side
+                    // The one side of a one-to-many keeps its parent property, and neither side
                     // of the association mapped as ManyToMany may switch it off. Re-assigning the
                     // current value never throws.
-                    if (!value && OppositeRelationProperty != null && Multiplicity == Multiplicity.Many && OppositeRelationProperty.Multiplicity == Multiplicity.One)
+                    if (!value && OppositeRelationProperty != null && Multiplicity == Multiplicity.One && OppositeRelationProperty.Multiplicity == Multiplicity.Many)
                     {
                         throw new EDApplicationException("Parent navigation property generation cannot be disabled for a one-to-many association.");
                     }
-                    if (!value && OppositeRelationProperty != null && Multiplicity == Multiplicity.One && OppositeRelationProperty.Multiplicity == Multiplicity.One)
+                    if (!value && OppositeRelationProperty != null && Multiplicity == Multiplicity.Many && OppositeRelationProperty.Multiplicity == Multiplicity.Many)
                     {
                         throw new EDApplicationException("Navigation property generation cannot be disabled for a many-to-many association.");
                     }
@@ -94,7 +94,7 @@ namespace EntityDeveloper.Linq
         
         /// <summary>
         /// Multiplicity is derived from the association cardinality, not stored. OneToMany: the
-        /// child side is One, the parent side Many. OneToOne: both sides One. ManyToMany: both
+        /// parent side is One, the child side Many. OneToOne: both sides One. ManyToMany: both
         /// sides Many. With no association the result is Many.
         /// </summary>
         [Browsable(false)]
@@ -107,7 +107,7 @@ namespace EntityDeveloper.Linq
                   switch (((LinqAssociation)Association).Cardinality)
                   {
                     case LinqCardinality.OneToMany:
-                      if (Association.Child == this)
+                      if (Association.Parent == this)
                         return Multiplicity.One;
                       return Multiplicity.Many;
                     case LinqCardinality.OneToOne:

@@ -64,6 +64,9 @@ namespace Backend.Tests.Orm
         ExplorerItem orders = tables.Children[1];
         Assert.Same(customers, orders.Children.Single(c => c.Tag is RelationProperty).HyperlinkTarget);
         Assert.Same(orders, customers.Children.Single(c => c.Tag is RelationProperty).HyperlinkTarget);
+        // orders -> customers is a single reference, customers -> orders a collection.
+        Assert.Equal(ExplorerItemKind.ReferenceLink, orders.Children.Single(c => c.Tag is RelationProperty).Kind);
+        Assert.Equal(ExplorerItemKind.CollectionLink, customers.Children.Single(c => c.Tag is RelationProperty).Kind);
 
         Type context = Assembly.LoadFrom(assemblyToBuild.CodeBase).GetTypes().Single(t => typeof(Devart.Data.Linq.DataContext).IsAssignableFrom(t));
         Assert.Equal(nameSpace + "." + typeName, context.FullName);
