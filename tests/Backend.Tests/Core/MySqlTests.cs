@@ -34,12 +34,12 @@ namespace Backend.Tests.Core
             map["utf8mb3"] = map["utf8"];
             Directory.CreateDirectory(dir);
             Process.Start("chown", "mysql " + dir).WaitForExit();
-            var install = Process.Start(new ProcessStartInfo("mariadb-install-db", "--no-defaults --user=mysql --auth-root-authentication-method=normal --datadir=" + dir + "/data") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            var install = Process.Start(new ProcessStartInfo("mariadb-install-db", "--no-defaults --user=mysql --auth-root-authentication-method=normal --datadir=" + dir + "/data --tmpdir=" + dir) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
             string output = install.StandardOutput.ReadToEnd() + install.StandardError.ReadToEnd();
             install.WaitForExit();
             if (install.ExitCode != 0)
                 throw new Exception(output);
-            server = Process.Start(new ProcessStartInfo("mariadbd", "--no-defaults --user=mysql --datadir=" + dir + "/data --socket=" + dir + "/sock --port=" + Port + " --bind-address=127.0.0.1 --skip-grant-tables --old-mode=NO_NULL_COLLATION_IDS --log-error=" + dir + "/log") { UseShellExecute = false });
+            server = Process.Start(new ProcessStartInfo("mariadbd", "--no-defaults --user=mysql --datadir=" + dir + "/data --socket=" + dir + "/sock --port=" + Port + " --tmpdir=" + dir + " --bind-address=127.0.0.1 --skip-grant-tables --old-mode=NO_NULL_COLLATION_IDS --log-error=" + dir + "/log") { UseShellExecute = false });
             for (int i = 0; ; i++)
                 try
                 {
