@@ -2,5 +2,4 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Devart.Data.Sugar.EFCore")]
-[assembly: InternalsVisibleTo("Devart.Data.Salesforce.Entity.EFCore")]
 [assembly: InternalsVisibleTo("Backend.Tests")]

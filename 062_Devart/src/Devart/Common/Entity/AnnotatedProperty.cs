@@ -11,7 +11,6 @@ using Microsoft.EntityFrameworkCore.Metadata.Internal;
 namespace Devart.Common.Entity
 {
   /// <summary>Represents a property of an entity type.</summary>
-  [DefaultMember("Item")]
   internal class AnnotatedProperty : Property, IAnnotatable
   {
     private Type clrType;

@@ -13,6 +13,8 @@ using Microsoft.EntityFrameworkCore.Update;
 
 namespace Devart.Common.Entity
 {
+  using ValueConverter = Microsoft.EntityFrameworkCore.Storage.ValueConversion.ValueConverter;
+
   /// <summary>
   /// Wraps a driver transaction so it reports the wrapping connection rather than the driver's own;
   /// commit, rollback and isolation level pass straight to the inner transaction.

@@ -6,6 +6,8 @@ using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 
 namespace Devart.Data.Salesforce.Entity
 {
+  using ValueConverter = Microsoft.EntityFrameworkCore.Storage.ValueConversion.ValueConverter;
+
   /// <summary>
   /// Mapping whose provider type code is a SalesforceType and is written onto each parameter it
   /// creates.
