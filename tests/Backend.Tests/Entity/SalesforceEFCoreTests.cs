@@ -45,6 +45,7 @@ namespace Backend.Tests.Entity
     public class CommandCapture : DbCommandInterceptor, IDbConnectionInterceptor
     {
         public readonly List<string> Commands = new List<string>();
+        public bool SuppressOpen = true;
 
         public override InterceptionResult<DbDataReader> ReaderExecuting(DbCommand command, CommandEventData eventData, InterceptionResult<DbDataReader> result)
         {
@@ -55,8 +56,8 @@ namespace Backend.Tests.Entity
             return InterceptionResult<DbDataReader>.SuppressWithResult(table.CreateDataReader());
         }
 
-        public InterceptionResult ConnectionOpening(DbConnection connection, ConnectionEventData eventData, InterceptionResult result) { return InterceptionResult.Suppress(); }
-        public Task<InterceptionResult> ConnectionOpeningAsync(DbConnection connection, ConnectionEventData eventData, InterceptionResult result, CancellationToken cancellationToken = default) { return Task.FromResult(InterceptionResult.Suppress()); }
+        public InterceptionResult ConnectionOpening(DbConnection connection, ConnectionEventData eventData, InterceptionResult result) { return SuppressOpen ? InterceptionResult.Suppress() : result; }
+        public Task<InterceptionResult> ConnectionOpeningAsync(DbConnection connection, ConnectionEventData eventData, InterceptionResult result, CancellationToken cancellationToken = default) { return Task.FromResult(ConnectionOpening(connection, eventData, result)); }
         public void ConnectionOpened(DbConnection connection, ConnectionEndEventData eventData) { }
         public Task ConnectionOpenedAsync(DbConnection connection, ConnectionEndEventData eventData, CancellationToken cancellationToken = default) { return Task.CompletedTask; }
         public InterceptionResult ConnectionClosing(DbConnection connection, ConnectionEventData eventData, InterceptionResult result) { return InterceptionResult.Suppress(); }
@@ -83,6 +84,9 @@ namespace Backend.Tests.Entity
             }
             Assert.Equal("SELECT a.Id, a.Name\nFROM Account AS a\nWHERE (a.Name = :__name_0) AND (a.NumberOfEmployees > 10)\nORDER BY a.Name\nLIMIT :__p_1",
                 Assert.Single(capture.Commands).Replace("\r\n", "\n"));
+            // Opened for real, the provider's connection refuses: no licence is installed.
+            using (var context = new SalesforceCoreContext(new CommandCapture { SuppressOpen = false }))
+                Assert.Contains("license not found", Assert.ThrowsAny<System.Exception>(() => context.Accounts.ToList()).Message);
         }
     }
 }
