@@ -194,7 +194,7 @@ namespace Devart.Data.Salesforce.Entity
 
     protected override string ExistsSql
     {
-      get { return "SELECT COUNT(*) FROM SYS_TABLES WHERE TABLE_NAME = '" + TableName.Replace("'", "''") + "'"; }
+      get { throw new NotSupportedException("Salesforce keeps no migrations history table."); }
     }
 
     protected override bool InterpretExistsResult(object value)
