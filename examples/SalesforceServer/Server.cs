@@ -60,6 +60,13 @@ namespace SalesforceServer
         // The requests answered, as "METHOD path operation" lines.
         public List<string> Log { get; } = new List<string>();
 
+        // Ends every session given so far, as their expiry would: later calls with them get INVALID_SESSION_ID.
+        public void ExpireSessions()
+        {
+            lock (gate)
+                sessions.Clear();
+        }
+
         public void Dispose()
         {
             listener.Close();

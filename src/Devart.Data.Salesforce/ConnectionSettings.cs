@@ -96,7 +96,8 @@ namespace Devart.Data.Salesforce
 			}
 		}
 
-		internal bool UseOAuth { get { return AuthType == AuthenticationType.AccessRefreshToken; } }
+		// Direct mode ("Direct=true": data fetched in real time, no metadata or data cache), as SalesforceConnection2 reads it.
+		internal bool UseOAuth { get { return Bool("Direct", false); } }
 		internal string SessionId { get { return Text("Session Id", "SessionId") ?? ""; } }
 		internal string RefreshToken { get { return Text("Refresh Token", "RefreshToken") ?? ""; } }
 		internal string ClientId { get { return Text("Client Id", "ClientId") ?? ""; } }

@@ -2,7 +2,9 @@
 // queryMore, create, update, delete, retrieve, describeGlobal, describeSObject(s), getServerTimestamp,
 // getUpdated, getDeleted), written from its calls. Each call sends one SOAP 1.1 request: the call's headers,
 // then the request element with its arguments; the reply's result elements are read with the XML serializer.
-// A SOAP fault comes back as a FaultException.
+// A SOAP fault (raised by the WCF client as a plain FaultException) comes back as the typed FaultException<...Fault>
+// that SalesforceConnection2 catches, picked by the fault code (sf:<exception code>); a fault whose code is no
+// exception code stays a plain FaultException.
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
@@ -177,9 +179,17 @@ namespace Devart.Data.Internal.PartnerService
 				}
 				request.Headers.Add(MessageHeader.CreateHeader(name, Namespace, value, new XmlObjectSerializerAdapter(value.GetType(), name)));
 			}
-			Message reply = Channel.Invoke(request);
+			Message reply;
+			try
+			{
+				reply = Channel.Invoke(request);
+			}
+			catch (FaultException fault) when (fault.GetType() == typeof(FaultException))
+			{
+				throw Typed(fault);
+			}
 			if (reply.IsFault)
-				throw new FaultException(MessageFault.CreateFault(reply, int.MaxValue), "");
+				throw Typed(new FaultException(MessageFault.CreateFault(reply, int.MaxValue), ""));
 			List<T> results = new List<T>();
 			XmlSerializer serializer = new XmlSerializer(typeof(T), new XmlRootAttribute("result") { Namespace = Namespace });
 			using (XmlDictionaryReader reader = BodyReader(reply))
@@ -189,6 +199,29 @@ namespace Devart.Data.Internal.PartnerService
 					results.Add((T)serializer.Deserialize(reader));
 			}
 			return results.ToArray();
+		}
+
+		private static readonly Dictionary<string, Type> FaultTypes = new Dictionary<string, Type>
+		{
+			{ "INVALID_LOGIN", typeof(LoginFault) }, { "INVALID_FIELD", typeof(InvalidFieldFault) }, { "INVALID_TYPE", typeof(InvalidSObjectFault) },
+			{ "INVALID_ID_FIELD", typeof(InvalidIdFault) }, { "INVALID_QUERY_LOCATOR", typeof(InvalidQueryLocatorFault) },
+			{ "MALFORMED_QUERY", typeof(MalformedQueryFault) }, { "MALFORMED_SEARCH", typeof(MalformedSearchFault) },
+			{ "INVALID_NEW_PASSWORD", typeof(InvalidNewPasswordFault) }
+		};
+
+		// Any other exception code (INVALID_SESSION_ID among them) is an unexpected error.
+		private static FaultException Typed(FaultException fault)
+		{
+			ExceptionCode code;
+			if (!Enum.TryParse(fault.Code.Name, out code))
+				return fault;
+			Type type;
+			if (!FaultTypes.TryGetValue(fault.Code.Name, out type))
+				type = typeof(UnexpectedErrorFault);
+			ApiFault detail = (ApiFault)Activator.CreateInstance(type);
+			detail.exceptionCode = code;
+			detail.exceptionMessage = fault.Reason.GetMatchingTranslation().Text;
+			return (FaultException)Activator.CreateInstance(typeof(FaultException<>).MakeGenericType(type), detail, fault.Reason, fault.Code);
 		}
 
 		private static XmlDictionaryReader BodyReader(Message reply)

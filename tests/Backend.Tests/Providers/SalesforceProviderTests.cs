@@ -123,8 +123,20 @@ namespace Backend.Tests.Providers
                 connection.OpenInternal();
                 Assert.Contains("POST /services/oauth2/token", server.Log);
                 Assert.Contains(server.Log, l => l.StartsWith("GET /id/"));
-                // A refresh-token session runs in direct mode, which keeps no metadata.
-                Assert.Throws<InvalidOperationException>(() => Column(connection, "SELECT Name FROM Account"));
+                new SalesforceCommand("INSERT INTO Account (Name) VALUES ('Yew')", connection).ExecuteNonQuery();
+                Assert.Equal(new[] { "Yew" }, Column(connection, "SELECT Name FROM Account"));
+            }
+        }
+
+        [Fact]
+        public void ExpiredSessionIsSignedInAgainOnce()
+        {
+            using (SalesforceConnection connection = Connect())
+            {
+                int logins = server.Log.Count(l => l == "SOAP login");
+                server.ExpireSessions();
+                Assert.Empty(Column(connection, "SELECT Name FROM Account"));
+                Assert.Equal(logins + 1, server.Log.Count(l => l == "SOAP login"));
             }
         }
 
