@@ -7,6 +7,8 @@ using System;
 using System.ComponentModel.Design;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using Microsoft.VisualStudio.Data.Core;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
@@ -28,7 +30,11 @@ namespace VsHost
   {
     public static PackageReport Load(Type packageType)
     {
-      object package = Activator.CreateInstance(packageType, true);
+      // Visual Studio's asynchronous package base can't be constructed here (its constructor needs the thread helper):
+      // such a package is made without its constructors.
+      object package = typeof(AsyncPackage).IsAssignableFrom(packageType)
+        ? System.Runtime.Serialization.FormatterServices.GetUninitializedObject(packageType)
+        : Activator.CreateInstance(packageType, true);
       Type service = packageType.GetCustomAttributes(typeof(ProvideServiceAttribute), true).Cast<ProvideServiceAttribute>().Single().Service;
       IVsInstalledProduct product = (IVsInstalledProduct)package;
       PackageReport report = new PackageReport();
@@ -36,7 +42,7 @@ namespace VsHost
       product.ProductID(out report.Id);
       product.ProductDetails(out report.Details);
       report.Title = (string)packageType.GetProperty("ProductTitle").GetValue(package);
-      report.Factory = (IVsDataProviderObjectFactory)ServiceCreator(packageType, package).Invoke(null, service);
+      report.Factory = (IVsDataProviderObjectFactory)ServiceCreator(packageType, package)(service);
       return report;
     }
 
@@ -53,14 +59,22 @@ namespace VsHost
       type.GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(package, new object[] { null, EventArgs.Empty });
     }
 
-    // The callback the package hands to its service container (a method of the package or a lambda of it).
-    private static ServiceCreatorCallback ServiceCreator(Type packageType, object package)
+    // The callback the package hands to its service container (a method of the package or a lambda of it), or to its
+    // asynchronous service container (an AsyncServiceCreatorCallback, awaited here as Visual Studio awaits it).
+    private static Func<Type, object> ServiceCreator(Type packageType, object package)
     {
       const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly;
       MethodInfo method = new[] { packageType }.Concat(packageType.GetNestedTypes(BindingFlags.NonPublic)).SelectMany(t => t.GetMethods(all))
-        .Single(m => m.ReturnType == typeof(object) && m.GetParameters().Select(p => p.ParameterType).SequenceEqual(new[] { typeof(IServiceContainer), typeof(Type) }));
+        .Single(m => m.ReturnType == typeof(object) && m.GetParameters().Select(p => p.ParameterType).SequenceEqual(new[] { typeof(IServiceContainer), typeof(Type) })
+          || m.ReturnType == typeof(Task<object>) && m.GetParameters().Select(p => p.ParameterType).SequenceEqual(new[] { typeof(IAsyncServiceContainer), typeof(CancellationToken), typeof(Type) }));
       object target = method.IsStatic ? null : method.DeclaringType == packageType ? package : Activator.CreateInstance(method.DeclaringType, true);
-      return (ServiceCreatorCallback)Delegate.CreateDelegate(typeof(ServiceCreatorCallback), target, method);
+      if (method.ReturnType == typeof(object))
+      {
+        ServiceCreatorCallback creator = (ServiceCreatorCallback)Delegate.CreateDelegate(typeof(ServiceCreatorCallback), target, method);
+        return type => creator(null, type);
+      }
+      AsyncServiceCreatorCallback callback = (AsyncServiceCreatorCallback)Delegate.CreateDelegate(typeof(AsyncServiceCreatorCallback), target, method);
+      return type => callback((IAsyncServiceContainer)package, CancellationToken.None, type).GetAwaiter().GetResult();
     }
   }
 }

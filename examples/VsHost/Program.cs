@@ -33,7 +33,7 @@ namespace VsHost
       }
       if (args.Length > 0 && args[0] == "--packages")
       {
-        foreach (Type package in new[] { typeof(Devart.Data.PostgreSql.Vs.PgSqlDataProviderPackage), typeof(Devart.Data.SQLite.Vs.SQLiteDataProviderPackage) })
+        foreach (Type package in new[] { typeof(Devart.Data.PostgreSql.Vs.PgSqlDataProviderPackage), typeof(Devart.Data.SQLite.Vs.SQLiteDataProviderPackage), typeof(Devart.Data.Salesforce.Vs.SalesforceDataProviderPackage) })
           foreach (string line in PackageHost.Load(package).Lines())
             Console.WriteLine(line);
         return;

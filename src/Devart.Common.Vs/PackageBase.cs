@@ -7,6 +7,74 @@ namespace Devart.Common.Addin
   // name it by their generation: ProviderHelper (TrialPackage), AddinHelper (DataProviderPackage), SupInts (Package).
   public abstract class AddinHelperBase
   {
+    private readonly IServiceProvider serviceProvider;
+
+    protected AddinHelperBase()
+    {
+    }
+
+    // The add-in of a provider that reaches Visual Studio through the given services (null: the global ones).
+    protected AddinHelperBase(IServiceProvider serviceProvider)
+    {
+      this.serviceProvider = serviceProvider;
+    }
+
+    // The product the add-in registers (names, registry path, the provider's component types).
+    internal virtual IAddInAttribute CreateAddinInfo()
+    {
+      return null;
+    }
+
+    internal virtual void ShowLicenseDialog()
+    {
+    }
+
+    internal virtual void Reset()
+    {
+    }
+
+    protected virtual System.Windows.Forms.Form CreateOptionsForm()
+    {
+      return null;
+    }
+
+    // The toolbox item of a provider's component: one of the default type.
+    protected virtual System.Drawing.Design.ToolboxItem GetToolboxItem(Type defaultToolboxItemType, Type componentClass)
+    {
+      return (System.Drawing.Design.ToolboxItem)Activator.CreateInstance(defaultToolboxItemType, componentClass);
+    }
+
+    internal virtual bool SupportsDataSourceNode
+    {
+      get { return false; }
+    }
+
+    internal virtual bool SupportsSolutionExplorer
+    {
+      get { return false; }
+    }
+
+    internal virtual bool SupportsSetupWizard
+    {
+      get { return false; }
+    }
+
+    internal virtual bool SupportsProductRegistration
+    {
+      get { return false; }
+    }
+
+    internal virtual bool SupportsUpgrade
+    {
+      get { return false; }
+    }
+
+    // The automation object of the hosting Visual Studio.
+    protected EnvDTE.DTE getFrameworkServices()
+    {
+      object dte = serviceProvider != null ? serviceProvider.GetService(typeof(EnvDTE.DTE)) : Microsoft.VisualStudio.Shell.Package.GetGlobalService(typeof(EnvDTE.DTE));
+      return (EnvDTE.DTE)dte;
+    }
   }
 
   public abstract class ProviderHelper : AddinHelperBase

@@ -15,6 +15,19 @@ namespace Backend.Tests.Vs
     [Collection("Program")]
     public class SalesforceVsTests
     {
+        // Job 4: loaded as VsHost loads it, the package's asynchronous service callback makes its DDEX object factory
+        // and the package reports its product, version and (trial) edition.
+        [Fact]
+        public void PackageServesItsFactoryAndReportsTheProduct()
+        {
+            PackageReport report = PackageHost.Load(typeof(Devart.Data.Salesforce.Vs.SalesforceDataProviderPackage));
+
+            Assert.IsType<SalesforceProviderObjectFactory>(report.Factory);
+            Assert.Equal("5.1.10.0", report.Id);
+            Assert.EndsWith("\r\nEdition: Trial", report.Details);
+            Assert.Equal("dotConnect for Salesforce 5.1 Trial", report.Title);
+        }
+
         // Job 5 (connection UI): the connection dialog's properties are complete once User Id and Password are set;
         // Host and Security Token are optional.
         [Fact]
