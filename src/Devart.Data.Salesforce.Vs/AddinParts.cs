@@ -52,7 +52,7 @@ namespace Devart.Common.Design
   // Whether the monitor application is installed and its version, as its setup registers them.
   internal static class DbMonitorDesigner
   {
-    private const string KeyPath = "Software\\Devart\\dbMonitor";
+    private const string KeyPath = "Software\\Vendor\\Monitor";
 
     public static bool IsDbMonitorInstalled()
     {
