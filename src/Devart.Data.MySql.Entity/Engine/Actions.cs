@@ -67,7 +67,7 @@ namespace Devart.Common.Entity
     internal class ParameterDefinition { public string Name { get; set; } public string TypeName { get; set; } }
     internal class TableDefinition { public string Schema { get; set; } public string Name { get; set; } }
     internal class ColumnDefinition { public string Name { get; set; } public string TypeName { get; set; } public bool IsNullable { get; set; } }
-    internal class ForeignKeyDefinition { public string Name { get; set; } public TableDefinition Table { get; set; } public TableDefinition RefTable { get; set; } }
+    internal class ForeignKeyDefinition { public string Name { get; set; } public TableDefinition Table { get; set; } }
     internal class KeyDefinition { public string Name { get; set; } public IList<string> Columns { get; set; } }
     internal class RefDefinition { public string Name { get; set; } }
 

@@ -321,11 +321,6 @@ namespace Devart.Common.Entity
             return TryGet(type, FacetNames.Unicode, out unicode);
         }
 
-        public static bool TryGetFixedLengthFromTypeUsage(TypeUsage type, out bool fixedLength)
-        {
-            return TryGet(type, FacetNames.FixedLength, out fixedLength);
-        }
-
         public static bool TryGetPrecisionFromTypeUsage(TypeUsage type, out byte precision)
         {
             return TryGet(type, FacetNames.Precision, out precision);

@@ -122,8 +122,6 @@ namespace Devart.Data.Internal.Parser
 		private readonly List<int> committed = new List<int>();
 		private readonly Stack<int> marks = new Stack<int>();
 
-		public IList<int> Committed { get { return committed; } }
-
 		public void Add(int level, int token)
 		{
 			entries.Add(new KeyValuePair<int, int>(level, token));
@@ -293,8 +291,6 @@ namespace Devart.Data.Internal.Parser
 			state.Mode = ParseState.Collecting;
 			noExpectations = false;
 		}
-
-		public IList<int> ExpectedTokens { get { return expectations.Committed; } }
 
 		public void ResetState()
 		{

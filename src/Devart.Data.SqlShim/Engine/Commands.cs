@@ -449,9 +449,6 @@ namespace Devart.Data
 			return entity.Columns.Where(c => c.IsKey).ToArray();
 		}
 
-		internal FieldBase[] UpdateColumns(EntityDefinition entity) { return GetUpdateColumns(entity); }
-		internal List<FieldBase> SpecialColumns(EntityDefinition entity) { return GetSpecialColumns(entity, statement); }
-
 		public override ShimDataReader Execute(ParameterValues values, ReaderBehavior behavior)
 		{
 			throw new InvalidOperationException("UPDATE returns no rows.");
@@ -483,8 +480,6 @@ namespace Devart.Data
 		{
 			return entity.Columns.Where(c => c.IsKey).ToArray();
 		}
-
-		internal FieldBase[] DeleteColumns(EntityDefinition entity) { return GetDeleteColumns(entity); }
 
 		public override ShimDataReader Execute(ParameterValues values, ReaderBehavior behavior)
 		{
