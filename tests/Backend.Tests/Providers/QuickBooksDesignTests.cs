@@ -8,6 +8,7 @@ using System.Drawing.Design;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
@@ -45,6 +46,16 @@ namespace Backend.Tests.Providers
             server.Dispose();
         }
 
+        private static readonly string Product = new QuickBooksOAuthProvider(false).ProductName;
+
+        // The licence notice that the connection's designer shows from a thread of its own, found by its title; null when
+        // none is shown.
+        private static Form Notice()
+        {
+            try { return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == Product); }
+            catch (InvalidOperationException) { return null; }
+        }
+
         private static QuickBooksConnection Connect()
         {
             var connection = new QuickBooksConnection(Login);
@@ -55,8 +66,7 @@ namespace Backend.Tests.Providers
         [Fact]
         public void ConnectionDesignerSignsInThroughTheReplacementServer()
         {
-            string product = new QuickBooksOAuthProvider(false).ProductName;
-            string options = @"Software\Devart\" + product + @"\Options\OAuthServers";
+            string options = @"Software\Devart\" + Product + @"\Options\OAuthServers";
             using (RegistryKey key = Registry.CurrentUser.CreateSubKey(options))
             {
                 key.SetValue("https://oauth.intuit.com/", server.Url);
@@ -64,6 +74,7 @@ namespace Backend.Tests.Providers
             }
             var connection = new QuickBooksConnection();
             var changed = new List<string>();
+            var errors = new List<string>();
             bool notice = false;
             try
             {
@@ -71,8 +82,23 @@ namespace Backend.Tests.Providers
                 {
                     var host = new DesignHost();
                     IDesigner designer = host.Open(connection, "quickBooksConnection1");
-                    // The user: closes the licence notice; in the sign-in window follows the sign-in page, which sends
-                    // the browser back to the callback address, and goes there.
+                    // The user: waits for the licence notice and closes it, and goes on once its thread has let go of the
+                    // toolkit (Mono's toolkit breaks when two threads draw at once); in the sign-in window follows the
+                    // sign-in page, which sends the browser back to the callback address, and goes there. Another box of
+                    // the product is an error.
+                    for (Stopwatch wait = Stopwatch.StartNew(); Notice() == null && wait.Elapsed < TimeSpan.FromSeconds(10); Thread.Sleep(20)) { }
+                    Form shown = Notice();
+                    notice = shown != null;
+                    if (notice)
+                    {
+                        shown.BeginInvoke((Action)shown.Close);
+                        FieldInfo open = typeof(QuickBooksConnectionDesigner).GetNestedType("MessageDisplay", BindingFlags.NonPublic)
+                            .GetField("alreadyThereIsMessageBox", BindingFlags.NonPublic | BindingFlags.Static);
+                        for (Stopwatch wait = Stopwatch.StartNew(); (bool)open.GetValue(null) && wait.Elapsed < TimeSpan.FromSeconds(10); Thread.Sleep(20)) { }
+                        Thread.Sleep(200);
+                        GC.Collect();
+                        GC.WaitForPendingFinalizers();
+                    }
                     var user = new System.Windows.Forms.Timer { Interval = 100 };
                     user.Tick += delegate
                     {
@@ -85,16 +111,14 @@ namespace Backend.Tests.Providers
                                     Find<TextBox>(form, "txtAddress").Text = response.Headers["Location"];
                                 Find<Button>(form, "btGo").PerformClick();
                             }
-                            else if (form.Text == product)
+                            else if (form.Text == Product)
                             {
-                                notice = true;
-                                form.BeginInvoke((Action)form.Close);
+                                errors.Add((string)form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form) ?? form.Text);
+                                form.Close();
                             }
                     };
                     user.Start();
                     designer.Verbs[0].Invoke();
-                    for (Stopwatch wait = Stopwatch.StartNew(); (!notice || Application.OpenForms.Cast<Form>().Any(f => f.Text == product)) && wait.Elapsed < TimeSpan.FromSeconds(20); Thread.Sleep(20))
-                        Application.DoEvents();
                     user.Dispose();
                     changed.AddRange(host.Changed);
                 });
@@ -103,6 +127,7 @@ namespace Backend.Tests.Providers
             {
                 Registry.CurrentUser.DeleteSubKey(options, false);
             }
+            Assert.Empty(errors);
             Assert.True(notice, "the licence notice was not shown");
             var signedIn = new QuickBooksConnectionStringBuilder(connection.ConnectionString);
             Assert.Equal("4620816365", signedIn.CompanyId);
