@@ -9,14 +9,14 @@ namespace Devart.Data.SQLite
 	{
 		private const string Library = "sqlite3";
 
-		// Loads the library once, so a missing one shows when the first connection is made.
+		// Loads the engine the internal connections run on (the served client's) once, so a missing one shows when
+		// the first connection is made. The machine's libsqlite3 is not loaded for it: Mono loads a native library
+		// into the process' global scope, where its sqlite3_* entries would take the place of those of another SQLite
+		// build loaded later (the EF Core client's e_sqlite3), which then fails.
 		internal static void b()
 		{
-			sqlite3_libversion_number();
+			GC.KeepAlive(System.Data.SQLite.SQLiteConnection.SQLiteVersion);
 		}
-
-		[DllImport(Library, CallingConvention = CallingConvention.Cdecl)]
-		internal static extern int sqlite3_libversion_number();
 
 		[DllImport(Library, CallingConvention = CallingConvention.Cdecl)]
 		internal static extern int sqlite3_enable_shared_cache(int enable);
