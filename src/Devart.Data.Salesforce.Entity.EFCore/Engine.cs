@@ -112,6 +112,13 @@ namespace Devart.Common.Entity
   {
     protected Type clrTypeOverride;
 
+    // Text as the provider's SQL reads it: in single quotes, a quote doubled.
+    protected override string GenerateNonNullSqlLiteral(object value)
+    {
+      string text = value as string;
+      return text != null ? "'" + text.Replace("'", "''") + "'" : base.GenerateNonNullSqlLiteral(value);
+    }
+
     public PrimitiveTypeKind PrimitiveTypeKind { get; set; }
 
     protected virtual PrimitiveTypeMapping Clone2(string storeType, int? size)
@@ -207,6 +214,7 @@ namespace Devart.Common.Entity.Migrations
 
 namespace Devart.Common.Entity
 {
+  using System.Linq;
   using System.Data.Common;
   using Microsoft.EntityFrameworkCore;
   using Microsoft.EntityFrameworkCore.Metadata;
@@ -372,9 +380,20 @@ namespace Devart.Common.Entity
       return modification.IsCondition;
     }
 
+    // The values the store generates (the record's Id) come back from the statement itself: INSERT ... RETURNING, as
+    // the provider's SQL takes it; never through a second SELECT filtered on them.
+    protected override ResultSetMapping AppendSelectAffectedCommand(System.Text.StringBuilder commandStringBuilder, string name, string schema,
+      IReadOnlyList<ColumnModification> readOperations, IReadOnlyList<ColumnModification> conditionOperations, int commandPosition)
+    {
+      while (commandStringBuilder.Length > 0 && char.IsWhiteSpace(commandStringBuilder[commandStringBuilder.Length - 1]))
+        commandStringBuilder.Length--;
+      commandStringBuilder.Append(" RETURNING ").Append(string.Join(", ", readOperations.Select(o => SqlGenerationHelper.DelimitIdentifier(o.ColumnName))));
+      return ResultSetMapping.LastInResultSet;
+    }
+
     protected override void AppendIdentityWhereCondition(System.Text.StringBuilder commandStringBuilder, ColumnModification columnModification)
     {
-      throw new NotSupportedException("The store generates no values to read back.");
+      throw new NotSupportedException("Generated values are read back through RETURNING.");
     }
 
     protected override void AppendRowsAffectedWhereCondition(System.Text.StringBuilder commandStringBuilder, int expectedRowsAffected)

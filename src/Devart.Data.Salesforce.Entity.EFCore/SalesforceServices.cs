@@ -75,6 +75,23 @@ namespace Devart.Data.Salesforce.Entity
       : base(dependencies)
     {
     }
+
+    // A record's Id (a string generated on add) is given by the server: until INSERT ... RETURNING brings it back,
+    // the entity holds a temporary value, which is never sent.
+    public override Microsoft.EntityFrameworkCore.ValueGeneration.ValueGenerator Create(Microsoft.EntityFrameworkCore.Metadata.IProperty property, Microsoft.EntityFrameworkCore.Metadata.IEntityType entityType)
+    {
+      return property.ClrType == typeof(string) ? new TemporaryIdGenerator() : base.Create(property, entityType);
+    }
+
+    private sealed class TemporaryIdGenerator : Microsoft.EntityFrameworkCore.ValueGeneration.ValueGenerator<string>
+    {
+      public override bool GeneratesTemporaryValues { get { return true; } }
+
+      public override string Next(Microsoft.EntityFrameworkCore.ChangeTracking.EntityEntry entry)
+      {
+        return System.Guid.NewGuid().ToString();
+      }
+    }
   }
 
   internal class SalesforceValueGeneratorCache : ValueGeneratorCache
@@ -238,12 +255,25 @@ namespace Devart.Data.Salesforce.Entity
     }
   }
 
-  // The provider's SELECT: LIMIT and OFFSET after the ORDER BY.
+  // The provider's SELECT: FROM a table without an alias, so its columns unqualified; LIMIT and OFFSET after the
+  // ORDER BY.
   internal class SalesforceQuerySqlGenerator : QuerySqlGenerator
   {
     public SalesforceQuerySqlGenerator(QuerySqlGeneratorDependencies dependencies)
       : base(dependencies)
     {
+    }
+
+    protected override System.Linq.Expressions.Expression VisitTable(TableExpression tableExpression)
+    {
+      Sql.Append(Dependencies.SqlGenerationHelper.DelimitIdentifier(tableExpression.Name, tableExpression.Schema));
+      return tableExpression;
+    }
+
+    protected override System.Linq.Expressions.Expression VisitColumn(ColumnExpression columnExpression)
+    {
+      Sql.Append(Dependencies.SqlGenerationHelper.DelimitIdentifier(columnExpression.Name));
+      return columnExpression;
     }
 
     protected override void GenerateLimitOffset(SelectExpression selectExpression)

@@ -43,7 +43,8 @@ namespace Devart.Data.Salesforce.Bulk
 
 namespace Devart.Data.Salesforce
 {
-	public enum SalesforceType { String, Boolean, Byte, Int, Double, Date, DateTime, Time, Binary }
+	// The values are the type codes the EF Core provider's mappings use (part 062's GetStoreTypeCode).
+	public enum SalesforceType { Binary = 0, String = 1, Boolean = 2, Byte = 3, Int = 4, Double = 5, Time = 6, Date = 7, DateTime = 8 }
 
 	public enum RefreshIntervalUnit { Second, Minute, Hour }
 

@@ -48,10 +48,35 @@ namespace Devart.Data.Salesforce
 			return metaDataFactory.GetSchema(this, GetInnerConnection(), collectionName, restrictionValues);
 		}
 
-		// Salesforce calls commit each one by itself; there is no transaction to begin.
+		// Salesforce calls commit each one by itself: a transaction only marks the bounds of a unit of work (the
+		// Entity Framework's SaveChanges asks for one); commit has nothing left to do, rollback can't undo.
 		protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
 		{
-			throw new NotSupportedException("Salesforce does not support transactions.");
+			return new SalesforceTransaction(this, isolationLevel);
+		}
+	}
+
+	internal sealed class SalesforceTransaction : DbTransaction
+	{
+		private readonly SalesforceConnection connection;
+		private readonly IsolationLevel isolationLevel;
+
+		internal SalesforceTransaction(SalesforceConnection connection, IsolationLevel isolationLevel)
+		{
+			this.connection = connection;
+			this.isolationLevel = isolationLevel;
+		}
+
+		protected override DbConnection DbConnection { get { return connection; } }
+		public override IsolationLevel IsolationLevel { get { return isolationLevel; } }
+
+		public override void Commit()
+		{
+		}
+
+		public override void Rollback()
+		{
+			throw new NotSupportedException("Salesforce does not support transactions: the changes already sent stay.");
 		}
 	}
 

@@ -141,7 +141,7 @@ internal partial class SqlExpressionParser
 		return res;
 	}
 
-	// INSERT [INTO] name [(column {, column})] VALUES (value {, value}).
+	// INSERT [INTO] name [(column {, column})] VALUES (value {, value}) [RETURNING column {, column}].
 	public void ParseInsertValues()
 	{
 		if (backtracking == 0)
@@ -179,6 +179,8 @@ internal partial class SqlExpressionParser
 			}
 			while (input.LA(1) == 95);
 			Match(input, 69, FollowRuleToken);
+			if (failed) return;
+			ParseReturning();
 			if (failed) return;
 			EndDmlStatement();
 		}
@@ -261,6 +263,26 @@ internal partial class SqlExpressionParser
 			return;
 		SqlExpression column = Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Column, name });
 		AddClause(NodeKind.AssignmentTarget, column, null);
+	}
+
+	// [RETURNING column {, column}]: the columns of the new row the statement reads back (its Id).
+	private void ParseReturning()
+	{
+		if (input.LA(1) != 255)
+			return;
+		ConsumeToken();
+		if (backtracking == 0)
+			Do<SqlExpression>(ParserEvent.CreateNode, new object[] { NodeKind.Returning });
+		do
+		{
+			if (input.LA(1) == 95)
+				ConsumeToken();
+			string name = ParseName();
+			if (failed) return;
+			if (backtracking == 0)
+				RaiseEvent(ParserEvent.AddNode, new object[] { NodeKind.Returning, Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Column, name }) });
+		}
+		while (input.LA(1) == 95);
 	}
 
 	private void ParseDmlWhere()

@@ -1,10 +1,14 @@
+extern alias salesforce;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
+using salesforce::Devart.Data.Salesforce;
 using Microsoft.EntityFrameworkCore.Diagnostics;
 using Xunit;
 
@@ -20,23 +24,29 @@ namespace Backend.Tests.Entity
     public class SalesforceCoreContext : DbContext
     {
         private readonly CommandCapture capture;
+        private readonly DbConnection connection;
 
-        public SalesforceCoreContext(CommandCapture capture)
+        public SalesforceCoreContext(CommandCapture capture, DbConnection connection = null)
         {
             this.capture = capture;
+            this.connection = connection;
         }
 
         public DbSet<SalesforceCoreAccount> Accounts { get; set; }
 
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         {
-            optionsBuilder.UseSalesforce("Host=login.example.test;User Id=u;Password=p");
-            optionsBuilder.AddInterceptors(capture);
+            if (connection != null)
+                optionsBuilder.UseSalesforce(connection);
+            else
+                optionsBuilder.UseSalesforce("Host=login.example.test;User Id=u;Password=p");
+            if (capture != null)
+                optionsBuilder.AddInterceptors(capture);
         }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
-            modelBuilder.Entity<SalesforceCoreAccount>().ToTable("Account");
+            modelBuilder.Entity<SalesforceCoreAccount>().ToTable("Account").Property(a => a.Id).ValueGeneratedOnAdd();
         }
     }
 
@@ -82,11 +92,37 @@ namespace Backend.Tests.Entity
                     .OrderBy(a => a.Name).Select(a => new { a.Id, a.Name }).Take(5).ToList();
                 Assert.Empty(rows);
             }
-            Assert.Equal("SELECT a.Id, a.Name\nFROM Account AS a\nWHERE (a.Name = :__name_0) AND (a.NumberOfEmployees > 10)\nORDER BY a.Name\nLIMIT :__p_1",
+            Assert.Equal("SELECT Id, Name\nFROM Account\nWHERE (Name = :__name_0) AND (NumberOfEmployees > 10)\nORDER BY Name\nLIMIT :__p_1",
                 Assert.Single(capture.Commands).Replace("\r\n", "\n"));
             // Opened for real, the provider's connection refuses: no licence is installed.
             using (var context = new SalesforceCoreContext(new CommandCapture { SuppressOpen = false }))
                 Assert.Contains("license not found", Assert.ThrowsAny<System.Exception>(() => context.Accounts.ToList()).Message);
+        }
+
+        // Against the replacement server, over a connection opened behind the licence check (OpenInternal).
+        [Fact]
+        public void EfCoreInsertsQueriesUpdatesAndDeletes()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            using (var server = new SalesforceServer.Server(port, "admin", "secret"))
+            using (var connection = new SalesforceConnection("Host=" + server.Url + ";User Id=admin;Password=secret"))
+            {
+                connection.OpenInternal();
+                var acme = new SalesforceCoreAccount { Name = "Acme", NumberOfEmployees = 50 };
+                using (var context = new SalesforceCoreContext(null, connection))
+                {
+                    context.Accounts.AddRange(acme, new SalesforceCoreAccount { Name = "Bolt", NumberOfEmployees = 5 });
+                    Assert.Equal(2, context.SaveChanges());
+                    acme.NumberOfEmployees = 60;
+                    context.Accounts.Remove(context.Accounts.Single(a => a.Name == "Bolt"));
+                    Assert.Equal(2, context.SaveChanges());
+                }
+                using (var context = new SalesforceCoreContext(null, connection))
+                    Assert.Equal(new[] { acme.Id + " Acme 60" }, context.Accounts.ToList().Select(a => a.Id + " " + a.Name + " " + a.NumberOfEmployees));
+            }
         }
     }
 }

@@ -1,7 +1,11 @@
 extern alias salesforce;
+using System;
+using System.ComponentModel.DataAnnotations.Schema;
 using System.Data.Entity;
 using System.Data.Entity.Core.Objects;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using salesforce::Devart.Data.Salesforce;
 using Devart.Data.Salesforce.Entity;
 using Xunit;
@@ -38,6 +42,37 @@ namespace Backend.Tests.Entity
                     + "(SELECT Extent1.Id AS Id, Extent1.Name AS Name, Extent1.NumberOfEmployees AS NumberOfEmployees FROM Account AS Extent1 "
                     + "WHERE (Extent1.Name = :p__linq__0) AND (Extent1.NumberOfEmployees > 10)) AS Project1 ORDER BY Project1.Name ASC",
                     ((ObjectQuery)query).ToTraceString());
+            }
+        }
+
+        // Against the replacement server, over a connection opened behind the licence check (OpenInternal).
+        [Fact]
+        public void Ef6InsertsQueriesUpdatesAndDeletes()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            DbConfiguration.SetConfiguration(new SalesforceEntityProviderServicesConfiguration());
+            DbModelBuilder builder = new DbModelBuilder();
+            builder.Entity<SalesforceEfAccount>().ToTable("Account").Property(a => a.Id).HasDatabaseGeneratedOption(DatabaseGeneratedOption.Identity);
+            using (var server = new SalesforceServer.Server(port, "admin", "secret"))
+            using (SalesforceConnection connection = new SalesforceConnection("Host=" + server.Url + ";User Id=admin;Password=secret"))
+            {
+                connection.OpenInternal();
+                var acme = new SalesforceEfAccount { Name = "Acme", NumberOfEmployees = 50 };
+                using (ObjectContext context = builder.Build(connection).Compile().CreateObjectContext<ObjectContext>(connection))
+                {
+                    ObjectSet<SalesforceEfAccount> accounts = context.CreateObjectSet<SalesforceEfAccount>();
+                    accounts.AddObject(acme);
+                    accounts.AddObject(new SalesforceEfAccount { Name = "Bolt", NumberOfEmployees = 5 });
+                    Assert.Equal(2, context.SaveChanges());
+                    acme.NumberOfEmployees = 60;
+                    accounts.DeleteObject(accounts.Single(a => a.Name == "Bolt"));
+                    Assert.Equal(2, context.SaveChanges());
+                }
+                using (ObjectContext context = builder.Build(connection).Compile().CreateObjectContext<ObjectContext>(connection))
+                    Assert.Equal(new[] { acme.Id + " Acme 60" }, context.CreateObjectSet<SalesforceEfAccount>().ToList().Select(a => a.Id + " " + a.Name + " " + a.NumberOfEmployees));
             }
         }
     }

@@ -12,11 +12,7 @@ namespace Devart.Data.Salesforce
   /// </summary>
   public class SalesforceParameter : DbParameterBase, IDbDataParameter, ICloneable
   {
-    /// <summary>
-    /// dataType starts at the enum's zero value, which may not be the String shown by DefaultValue
-    /// on SalesforceType.
-    /// </summary>
-    private SalesforceType dataType;
+    private SalesforceType dataType = SalesforceType.String;
     private byte scale = 0;
 
     internal SalesforceParameterCollection Parent
