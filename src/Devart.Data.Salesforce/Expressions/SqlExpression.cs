@@ -25,10 +25,14 @@ namespace Devart.Data.Expressions
 		GreaterThanOrEquals, GreatEquals = GreaterThanOrEquals,
 		LessThan, Less = LessThan,
 		LessThanOrEquals, LessEquals = LessThanOrEquals,
-		And, Or, Plus, Minus, Multiply, Divide, Concat
+		And, Or, Plus, Minus, Multiply, Divide, Concat,
+		// The spellings of the EF v4 translator (060).
+		Equal = Equals, NotEqual = NotEquals, Greater = GreaterThan, GreaterOrEqual = GreaterThanOrEquals,
+		LessOrEqual = LessThanOrEquals, Add = Plus, Subtract = Minus
 	}
 
-	internal enum SqlJoinType { Inner, Left, Right, Full, Cross }
+	// LeftOuter and FullOuter: the EF v4 translator's (060) spellings.
+	internal enum SqlJoinType { Inner, Left, Right, Full, Cross, LeftOuter = Left, FullOuter = Full }
 
 	internal enum SqlAggregationType { Count, Sum, Avg, Min, Max }
 

@@ -30,9 +30,9 @@ namespace Devart.Data.Salesforce.Entity
         throw new ArgumentNullException("storeType");
       string index1 = storeType.EdmType.Name.ToLowerInvariant();
       // Names missing from the lookup table are rejected here, before the switch is reached.
-      if (!SalesforceProviderServices.StoreTypeNameToEdmPrimitiveType.ContainsKey(index1))
+      if (!this.StoreTypeNameToEdmPrimitiveType.ContainsKey(index1))
         throw new NotSupportedException(string.Format("The underlying provider does not support the type '{0}'.", index1));
-      PrimitiveType edmPrimitiveType = SalesforceProviderServices.StoreTypeNameToEdmPrimitiveType[index1];
+      PrimitiveType edmPrimitiveType = this.StoreTypeNameToEdmPrimitiveType[index1];
       int maximumLength = 0;
       bool isUnicode = true;
       bool isFixedLength = false;
@@ -91,40 +91,40 @@ namespace Devart.Data.Salesforce.Entity
           // read.
           int length = flag1 ? int.MaxValue : (int) facet1.Value;
           if (flag1)
-            return TypeUsage.CreateBinaryTypeUsage(SalesforceProviderServices.StoreTypeNameToStorePrimitiveType["binary"], false);
-          return TypeUsage.CreateBinaryTypeUsage(SalesforceProviderServices.StoreTypeNameToStorePrimitiveType["binary"], false, length);
+            return TypeUsage.CreateBinaryTypeUsage(this.StoreTypeNameToStorePrimitiveType["binary"], false);
+          return TypeUsage.CreateBinaryTypeUsage(this.StoreTypeNameToStorePrimitiveType["binary"], false, length);
         case PrimitiveTypeKind.Boolean:
-          return TypeUsage.CreateDefaultTypeUsage(SalesforceProviderServices.StoreTypeNameToStorePrimitiveType["boolean"]);
+          return TypeUsage.CreateDefaultTypeUsage(this.StoreTypeNameToStorePrimitiveType["boolean"]);
         case PrimitiveTypeKind.SByte:
           // SByte maps to int rather than byte, presumably because byte cannot hold negative
           // values.
-          return TypeUsage.CreateDefaultTypeUsage(SalesforceProviderServices.StoreTypeNameToStorePrimitiveType["int"]);
+          return TypeUsage.CreateDefaultTypeUsage(this.StoreTypeNameToStorePrimitiveType["int"]);
         case PrimitiveTypeKind.Byte:
-          return TypeUsage.CreateDefaultTypeUsage(SalesforceProviderServices.StoreTypeNameToStorePrimitiveType["byte"]);
+          return TypeUsage.CreateDefaultTypeUsage(this.StoreTypeNameToStorePrimitiveType["byte"]);
         case PrimitiveTypeKind.DateTime:
-          return TypeUsage.CreateDateTimeTypeUsage(SalesforceProviderServices.StoreTypeNameToStorePrimitiveType["datetime"], null);
+          return TypeUsage.CreateDateTimeTypeUsage(this.StoreTypeNameToStorePrimitiveType["datetime"], null);
         case PrimitiveTypeKind.DateTimeOffset:
           // DateTimeOffset maps to datetime using default facets, unlike DateTime, which passes a
           // null precision.
-          return TypeUsage.CreateDefaultTypeUsage(SalesforceProviderServices.StoreTypeNameToStorePrimitiveType["datetime"]);
+          return TypeUsage.CreateDefaultTypeUsage(this.StoreTypeNameToStorePrimitiveType["datetime"]);
         case PrimitiveTypeKind.Double:
-          return TypeUsage.CreateDefaultTypeUsage(SalesforceProviderServices.StoreTypeNameToStorePrimitiveType["double"]);
+          return TypeUsage.CreateDefaultTypeUsage(this.StoreTypeNameToStorePrimitiveType["double"]);
         case PrimitiveTypeKind.Single:
           // Single widens to double.
-          return TypeUsage.CreateDefaultTypeUsage(SalesforceProviderServices.StoreTypeNameToStorePrimitiveType["double"]);
+          return TypeUsage.CreateDefaultTypeUsage(this.StoreTypeNameToStorePrimitiveType["double"]);
         case PrimitiveTypeKind.Int16:
         case PrimitiveTypeKind.Int32:
         case PrimitiveTypeKind.Int64:
           // All integer widths map to int; Int64 values are not checked against the store range.
-          return TypeUsage.CreateDefaultTypeUsage(SalesforceProviderServices.StoreTypeNameToStorePrimitiveType["int"]);
+          return TypeUsage.CreateDefaultTypeUsage(this.StoreTypeNameToStorePrimitiveType["int"]);
         case PrimitiveTypeKind.String:
           Facet facet2 = facets[FacetNames.a];
           // Strings use the same 8000 cutoff as binary and are always Unicode and variable length.
           bool flag2 = facet2.IsUnbounded || facet2.Value == null || (int) facet2.Value > 8000;
           int length1 = flag2 ? int.MaxValue : (int) facet2.Value;
           if (flag2)
-            return TypeUsage.CreateStringTypeUsage(SalesforceProviderServices.StoreTypeNameToStorePrimitiveType["string"], true, false);
-          return TypeUsage.CreateStringTypeUsage(SalesforceProviderServices.StoreTypeNameToStorePrimitiveType["string"], true, false, length1);
+            return TypeUsage.CreateStringTypeUsage(this.StoreTypeNameToStorePrimitiveType["string"], true, false);
+          return TypeUsage.CreateStringTypeUsage(this.StoreTypeNameToStorePrimitiveType["string"], true, false, length1);
         default:
           throw ProviderServicesBase.a(edmType, primitiveTypeKind);
       }

@@ -1,0 +1,131 @@
+extern alias salesforce;
+using System.Data.EntityClient;
+using System.Data.Metadata.Edm;
+using System.Data.Objects;
+using System.Data.Common;
+using System.Data.Mapping;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Xml;
+using Xunit;
+using SalesforceConnection = salesforce::Devart.Data.Salesforce.SalesforceConnection;
+
+namespace Backend.Tests.Entity
+{
+    // The entity class the conceptual model below maps (found by name in this assembly).
+    public class SalesforceEf4Account
+    {
+        public string Id { get; set; }
+        public string Name { get; set; }
+        public int NumberOfEmployees { get; set; }
+    }
+
+    // The EF v4 Salesforce provider (part 060): the SSDL names the provider Devart.Data.Salesforce, whose factory hands
+    // out the provider services of Devart.Data.Salesforce.Entity.EF4.
+    public class SalesforceEntityV4Tests
+    {
+        private const string Csdl = @"<Schema Namespace='SalesforceEf4Model' Alias='Self' xmlns='http://schemas.microsoft.com/ado/2008/09/edm'>
+  <EntityContainer Name='SalesforceEf4Entities'>
+    <EntitySet Name='Accounts' EntityType='SalesforceEf4Model.SalesforceEf4Account' />
+  </EntityContainer>
+  <EntityType Name='SalesforceEf4Account'>
+    <Key><PropertyRef Name='Id' /></Key>
+    <Property Name='Id' Type='String' Nullable='false' MaxLength='18' xmlns:a='http://schemas.microsoft.com/ado/2009/02/edm/annotation' a:StoreGeneratedPattern='Identity' />
+    <Property Name='Name' Type='String' Nullable='false' MaxLength='255' />
+    <Property Name='NumberOfEmployees' Type='Int32' Nullable='false' />
+  </EntityType>
+</Schema>";
+
+        private const string Ssdl = @"<Schema Namespace='SalesforceEf4Model.Store' Alias='Self' Provider='Devart.Data.Salesforce' ProviderManifestToken='Salesforce' xmlns='http://schemas.microsoft.com/ado/2009/02/edm/ssdl'>
+  <EntityContainer Name='SalesforceEf4Store'>
+    <EntitySet Name='Account' EntityType='SalesforceEf4Model.Store.Account' Table='Account' />
+  </EntityContainer>
+  <EntityType Name='Account'>
+    <Key><PropertyRef Name='Id' /></Key>
+    <Property Name='Id' Type='string' Nullable='false' MaxLength='18' StoreGeneratedPattern='Identity' />
+    <Property Name='Name' Type='string' Nullable='false' MaxLength='255' />
+    <Property Name='NumberOfEmployees' Type='int' Nullable='false' />
+  </EntityType>
+</Schema>";
+
+        private const string Msl = @"<Mapping Space='C-S' xmlns='http://schemas.microsoft.com/ado/2008/09/mapping/cs'>
+  <EntityContainerMapping StorageEntityContainer='SalesforceEf4Store' CdmEntityContainer='SalesforceEf4Entities'>
+    <EntitySetMapping Name='Accounts'>
+      <EntityTypeMapping TypeName='SalesforceEf4Model.SalesforceEf4Account'>
+        <MappingFragment StoreEntitySet='Account'>
+          <ScalarProperty Name='Id' ColumnName='Id' />
+          <ScalarProperty Name='Name' ColumnName='Name' />
+          <ScalarProperty Name='NumberOfEmployees' ColumnName='NumberOfEmployees' />
+        </MappingFragment>
+      </EntityTypeMapping>
+    </EntitySetMapping>
+  </EntityContainerMapping>
+</Mapping>";
+
+        private static XmlReader[] Read(string xml)
+        {
+            return new[] { XmlReader.Create(new StringReader(xml)) };
+        }
+
+        private static MetadataWorkspace Workspace()
+        {
+            Devart.Common.Entity.SchemaResources.Register();
+            var edm = new EdmItemCollection(Read(Csdl));
+            var store = new StoreItemCollection(Read(Ssdl));
+            var workspace = new MetadataWorkspace();
+            workspace.RegisterItemCollection(edm);
+            workspace.RegisterItemCollection(store);
+            workspace.RegisterItemCollection(new StorageMappingItemCollection(edm, store, Read(Msl)));
+            return workspace;
+        }
+
+        // Against the replacement server, over a connection opened behind the licence check (OpenInternal) once the
+        // entity connection is made on it (which takes a closed one); the entity connection is opened on it then, so
+        // that the object context neither opens nor closes it.
+        [Fact]
+        public void ObjectContextQueriesInsertsUpdatesAndDeletes()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            using (var server = new SalesforceServer.Server(port, "admin", "secret"))
+            using (var connection = new SalesforceConnection("Host=" + server.Url + ";User Id=admin;Password=secret"))
+            {
+                var acme = new SalesforceEf4Account { Name = "Acme", NumberOfEmployees = 50 };
+                var bolt = new SalesforceEf4Account { Name = "Bolt", NumberOfEmployees = 5 };
+                var entityConnection = new EntityConnection(Workspace(), connection);
+                connection.OpenInternal();
+                entityConnection.Open();
+                using (var context = new ObjectContext(entityConnection) { DefaultContainerName = "SalesforceEf4Entities" })
+                {
+                    ObjectSet<SalesforceEf4Account> accounts = context.CreateObjectSet<SalesforceEf4Account>();
+                    accounts.AddObject(acme);
+                    accounts.AddObject(bolt);
+                    Assert.Equal(2, context.SaveChanges());
+                    Assert.StartsWith("001", acme.Id);
+
+                    int least = 10;
+                    IQueryable<string> query = accounts.Where(a => a.NumberOfEmployees > least && a.Name != "Bolt").Select(a => a.Id);
+                    Assert.Equal("SELECT Extent1.Id AS Id FROM Account AS Extent1 WHERE (Extent1.NumberOfEmployees > :p__linq__0) AND (NOT ('Bolt' = Extent1.Name))",
+                        ((ObjectQuery)query).ToTraceString());
+                    Assert.Equal(new[] { acme.Id }, query.ToArray());
+
+                    acme.NumberOfEmployees = 60;
+                    accounts.DeleteObject(bolt);
+                    Assert.Equal(2, context.SaveChanges());
+                }
+                DbCommand command = connection.CreateCommand();
+                command.CommandText = "SELECT Id, Name, NumberOfEmployees FROM Account";
+                using (DbDataReader reader = command.ExecuteReader())
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal(acme.Id + " Acme 60", reader.GetString(0) + " " + reader.GetString(1) + " " + reader.GetValue(2));
+                    Assert.False(reader.Read());
+                }
+            }
+        }
+    }
+}
