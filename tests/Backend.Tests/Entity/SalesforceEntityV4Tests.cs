@@ -1,4 +1,6 @@
 extern alias salesforce;
+extern alias salesforceef4;
+using System;
 using System.Data.EntityClient;
 using System.Data.Metadata.Edm;
 using System.Data.Objects;
@@ -11,6 +13,7 @@ using System.Net.Sockets;
 using System.Xml;
 using Xunit;
 using SalesforceConnection = salesforce::Devart.Data.Salesforce.SalesforceConnection;
+using SalesforceEntityProviderServices = salesforceef4::Devart.Data.Salesforce.Entity.SalesforceEntityProviderServices;
 
 namespace Backend.Tests.Entity
 {
@@ -112,7 +115,6 @@ namespace Backend.Tests.Entity
                     Assert.Equal("SELECT Extent1.Id AS Id FROM Account AS Extent1 WHERE (Extent1.NumberOfEmployees > :p__linq__0) AND (NOT ('Bolt' = Extent1.Name))",
                         ((ObjectQuery)query).ToTraceString());
                     Assert.Equal(new[] { acme.Id }, query.ToArray());
-
                     acme.NumberOfEmployees = 60;
                     accounts.DeleteObject(bolt);
                     Assert.Equal(2, context.SaveChanges());
@@ -126,6 +128,29 @@ namespace Backend.Tests.Entity
                     Assert.False(reader.Read());
                 }
             }
+        }
+
+        // Model types to store types: strings and binaries longer than 8000 become unbounded (Max); a type with no store
+        // type (Decimal) is refused.
+        [Fact]
+        public void ManifestMapsLongStringsAndBinariesUnbounded()
+        {
+            DbProviderManifest manifest = SalesforceEntityProviderServices.Instance.GetProviderManifest("Salesforce");
+            Func<TypeUsage, string> store = t =>
+            {
+                TypeUsage type = manifest.GetStoreType(t);
+                Facet length;
+                return type.EdmType.Name + (type.Facets.TryGetValue("MaxLength", false, out length) && length.Value != null ? "(" + length.Value + ")" : "");
+            };
+            Func<PrimitiveTypeKind, PrimitiveType> edm = PrimitiveType.GetEdmPrimitiveType;
+            Assert.Equal("string(8000) string(Max) binary(100) binary(Max)", string.Join(" ", new[]
+            {
+                store(TypeUsage.CreateStringTypeUsage(edm(PrimitiveTypeKind.String), true, false, 8000)),
+                store(TypeUsage.CreateStringTypeUsage(edm(PrimitiveTypeKind.String), true, false, 9000)),
+                store(TypeUsage.CreateBinaryTypeUsage(edm(PrimitiveTypeKind.Binary), false, 100)),
+                store(TypeUsage.CreateBinaryTypeUsage(edm(PrimitiveTypeKind.Binary), false))
+            }));
+            Assert.Throws<NotSupportedException>(() => manifest.GetStoreType(TypeUsage.CreateDecimalTypeUsage(edm(PrimitiveTypeKind.Decimal), 18, 2)));
         }
     }
 }
