@@ -103,11 +103,10 @@ namespace Devart.Common.Entity
   }
 
   // The process-wide provider settings the command-tree translator reads (d() the settings, b() how null values
-  // are inserted: as NULL unless omitted).
+  // are inserted: as NULL, since nothing in 060 sets another behaviour).
   internal sealed class ProviderSettings
   {
     private static readonly ProviderSettings settings = new ProviderSettings();
-    private InsertNullBehaviour insertNullBehaviour = InsertNullBehaviour.InsertNull;
 
     internal static ProviderSettings d()
     {
@@ -116,7 +115,7 @@ namespace Devart.Common.Entity
 
     internal InsertNullBehaviour b()
     {
-      return insertNullBehaviour;
+      return InsertNullBehaviour.InsertNull;
     }
   }
 }
