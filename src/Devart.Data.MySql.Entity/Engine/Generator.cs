@@ -515,6 +515,22 @@ namespace Devart.Common.Entity
                 case DbExpressionKind.CrossApply:
                 case DbExpressionKind.OuterApply:
                     return (dq)VisitApplyExpression(new bw(e.ExpressionKind == DbExpressionKind.OuterApply ? ExpressionTrait.aq : ExpressionTrait.g));
+                case DbExpressionKind.NewInstance:
+                {
+                    // A collection of values ({1}, the one row Any and All project over): one SELECT per element.
+                    i rows = CreateSqlBuilder();
+                    var elements = ((DbNewInstanceExpression)e).Arguments;
+                    for (int n = 0; n < elements.Count; n++)
+                    {
+                        rows.c(n == 0 ? "(SELECT " : " UNION ALL SELECT ");
+                        rows.c(Columns(elements[n]));
+                    }
+                    rows.c(")");
+                    dq select = CreateSelectFragment();
+                    select.From = rows;
+                    select.FromAlias = new s(NewAlias());
+                    return select;
+                }
                 default:
                     throw new NotSupportedException(string.Format("The query expression '{0}' is not supported.", e.ExpressionKind));
             }
@@ -811,6 +827,11 @@ namespace Devart.Common.Entity
                     builder.c("NOT (");
                     Append(builder, ((DbNotExpression)e).Argument);
                     builder.c(")");
+                    return;
+                case DbExpressionKind.IsEmpty:
+                    builder.c("(NOT EXISTS (");
+                    builder.c(ToSelect(((DbIsEmptyExpression)e).Argument));
+                    builder.c("))");
                     return;
                 case DbExpressionKind.IsNull:
                     builder.c("(");

@@ -439,6 +439,22 @@ namespace Devart.Common.Entity
                     return (SelectStatement)VisitSetClause(new RowSetExpression(e.ExpressionKind == DbExpressionKind.CrossApply ? ExpressionKind2.CrossApply : ExpressionKind2.OuterApply,
                         new ExpressionBinding(new StoreTreeNode(apply.Input.Expression), apply.Input.VariableName), new ExpressionBinding(new StoreTreeNode(apply.Apply.Expression), apply.Apply.VariableName)));
                 }
+                case DbExpressionKind.NewInstance:
+                {
+                    // A collection of values ({1}, the one row Any and All project over): one SELECT per element.
+                    var rows = CreateSqlBuilder();
+                    var elements = ((DbNewInstanceExpression)e).Arguments;
+                    for (int i = 0; i < elements.Count; i++)
+                    {
+                        rows.Append(i == 0 ? "(SELECT " : " UNION ALL SELECT ");
+                        rows.Append(Columns(elements[i]));
+                    }
+                    rows.Append(")");
+                    SelectStatement select = CreateSelectStatement();
+                    select.From = rows;
+                    select.FromAlias = new FromSymbol(NewAlias());
+                    return select;
+                }
                 default:
                     throw new NotSupportedException(string.Format("The query expression '{0}' is not supported.", e.ExpressionKind));
             }
@@ -727,6 +743,11 @@ namespace Devart.Common.Entity
                     builder.Append("NOT (");
                     AppendExpression(builder, ((DbNotExpression)e).Argument);
                     builder.Append(")");
+                    return;
+                case DbExpressionKind.IsEmpty:
+                    builder.Append("(NOT EXISTS (");
+                    builder.Append(ToSelect(((DbIsEmptyExpression)e).Argument));
+                    builder.Append("))");
                     return;
                 case DbExpressionKind.IsNull:
                     builder.Append("(");

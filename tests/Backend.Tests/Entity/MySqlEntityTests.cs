@@ -139,6 +139,7 @@ namespace Backend.Tests.Entity
                     Assert.Equal(new[] { "desk" }, context.Books.Where(b => MySqlTextFunctions.MatchAgainstInBooleanModeAsBool(b.Title, "desk")).Select(b => b.Title).ToArray());
                     Assert.Equal(new[] { "desk|desk", "lamp|lamp" }, (from a in context.Books join b in context.Books on a.Id equals b.Id where a.Price > limit orderby a.Title select a.Title + "|" + b.Title).ToArray());
 
+                    Assert.Equal(new[] { true, false, true, false }, new[] { context.Books.Any(b => b.Price > limit), context.Books.Any(b => b.Price > 100m), context.Books.All(b => b.Price > 1m), context.Books.All(b => b.Price > limit) });
                     MyEfBook pen = context.CreateQuery<MyEfBook>("SELECT VALUE b FROM BookEntities.Books AS b WHERE b.Title = 'pen'").Single();
                     pen.Price = 2.40m;
                     context.DeleteObject(context.Books.Single(b => b.Title == "lamp"));

@@ -115,6 +115,7 @@ namespace Backend.Tests.Entity
                         .Select(g => new { Upper = g.Name.ToUpper(), Part = (" " + g.Name.Substring(1, 2) + " ").Trim().ToLower(), g.Name.Length, DateTime.UtcNow.Month }).Single();
                     Assert.Equal("DESK:es:4:True", canonical.Upper + ":" + canonical.Part + ":" + canonical.Length + ":" + (canonical.Month >= 1 && canonical.Month <= 12));
                     Assert.Equal(new[] { "desk|desk", "lamp|lamp" }, (from a in gadgets join b in gadgets on a.Id equals b.Id where a.Price > limit orderby a.Name select a.Name + "|" + b.Name).ToArray());
+                    Assert.Equal(new[] { true, false, true, false }, new[] { gadgets.Any(g => g.Price > limit), gadgets.Any(g => g.Price > 100m), gadgets.All(g => g.Price > 1m), gadgets.All(g => g.Price > limit) });
                     Assert.Equal(new[] { "desk|lamp", "lamp|pen", null }, gadgets.OrderBy(g => g.Name).Select(g => g.Name + "|" + gadgets.Where(o => o.Price < g.Price).OrderByDescending(o => o.Price).Select(o => o.Name).FirstOrDefault()).ToArray());
 
                     var chair = new PgEfGadget { Name = "chair", Price = 45.00m };
