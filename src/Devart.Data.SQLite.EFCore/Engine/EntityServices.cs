@@ -74,12 +74,13 @@ namespace Devart.Common.Entity
   }
 
   // EF Core 3.1's forms of the composite member and method translators and of the select expression
-  // factory: the relational ones.
+  // factory: the relational ones, with SQLite's string translations.
   internal class EntityCompositeMemberTranslator : RelationalMemberTranslatorProvider
   {
     public EntityCompositeMemberTranslator(RelationalMemberTranslatorProviderDependencies dependencies)
       : base(dependencies)
     {
+      AddTranslators(new[] { new Devart.Data.SQLite.Entity.SQLiteStringTranslator(dependencies.SqlExpressionFactory) });
     }
   }
 
@@ -88,6 +89,7 @@ namespace Devart.Common.Entity
     public EntityCompositeMethodCallTranslator(RelationalMethodCallTranslatorProviderDependencies dependencies)
       : base(dependencies)
     {
+      AddTranslators(new[] { new Devart.Data.SQLite.Entity.SQLiteStringTranslator(dependencies.SqlExpressionFactory) });
     }
   }
 

@@ -4,6 +4,7 @@ using System.Data.Common;
 using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Reflection;
 using System.Text;
 using Devart.Common.Entity;
 using Microsoft.EntityFrameworkCore;
@@ -160,6 +161,56 @@ namespace Devart.Data.SQLite.Entity
     }
   }
 
+  // The string members SQLite runs on its own functions, as 018's text-function table maps them.
+  internal class SQLiteStringTranslator : IMethodCallTranslator, IMemberTranslator
+  {
+    private readonly ISqlExpressionFactory factory;
+
+    public SQLiteStringTranslator(ISqlExpressionFactory factory)
+    {
+      this.factory = factory;
+    }
+
+    public SqlExpression Translate(SqlExpression instance, MethodInfo method, IReadOnlyList<SqlExpression> arguments)
+    {
+      if (instance == null || method.DeclaringType != typeof(string))
+        return null;
+      RelationalTypeMapping mapping = Microsoft.EntityFrameworkCore.Query.ExpressionExtensions.InferTypeMapping(new[] { instance }.Concat(arguments.Where(a => a.Type == typeof(string))).ToArray());
+      instance = factory.ApplyTypeMapping(instance, mapping);
+      SqlExpression[] args = arguments.Select(a => a.Type == typeof(string) ? factory.ApplyTypeMapping(a, mapping) : factory.ApplyDefaultTypeMapping(a)).ToArray();
+      switch (method.Name + "/" + args.Length)
+      {
+        case "StartsWith/1" when args[0].Type == typeof(string):
+          return factory.Equal(Function("substr", mapping, instance, factory.Constant(1), Function("length", null, args[0])), args[0]);
+        case "EndsWith/1" when args[0].Type == typeof(string):
+          return factory.Equal(Function("substr", mapping, instance, factory.Add(factory.Subtract(Function("length", null, instance), Function("length", null, args[0])), factory.Constant(1))), args[0]);
+        case "Contains/1":
+          return factory.GreaterThan(Function("instr", null, instance, args[0]), factory.Constant(0));
+        case "IndexOf/1" when args[0].Type == typeof(string):
+          return factory.Subtract(Function("instr", null, instance, args[0]), factory.Constant(1));
+        case "Substring/1":
+        case "Substring/2":
+          return Function("substr", mapping, new[] { instance, factory.Add(args[0], factory.Constant(1)) }.Concat(args.Skip(1)).ToArray());
+        case "Replace/2" when args[0].Type == typeof(string):
+          return Function("replace", mapping, instance, args[0], args[1]);
+        case "ToUpper/0": return Function("upper", mapping, instance);
+        case "ToLower/0": return Function("lower", mapping, instance);
+        case "Trim/0": return Function("trim", mapping, instance);
+      }
+      return null;
+    }
+
+    public SqlExpression Translate(SqlExpression instance, MemberInfo member, Type returnType)
+    {
+      return member.DeclaringType == typeof(string) && member.Name == "Length" ? Function("length", null, instance) : null;
+    }
+
+    private SqlExpression Function(string name, RelationalTypeMapping mapping, params SqlExpression[] arguments)
+    {
+      return factory.Function(name, arguments, mapping == null ? typeof(int) : typeof(string), mapping);
+    }
+  }
+
   internal class SQLiteEntitySqlGenerator : QuerySqlGenerator
   {
     private readonly SQLiteEntityConstantGenerator constantGenerator;
@@ -178,6 +229,12 @@ namespace Devart.Data.SQLite.Entity
         return base.VisitSqlConstant(sqlConstantExpression);
       Sql.Append(constantGenerator.Visit(sqlConstantExpression.Value, mapping.PrimitiveTypeKind, mapping.DatabaseSpecificType));
       return sqlConstantExpression;
+    }
+
+    // Strings are joined with ||; + would add them as numbers.
+    protected override string GenerateOperator(SqlBinaryExpression binaryExpression)
+    {
+      return binaryExpression.OperatorType == ExpressionType.Add && binaryExpression.Type == typeof(string) ? " || " : base.GenerateOperator(binaryExpression);
     }
 
     protected override void GenerateLimitOffset(SelectExpression selectExpression)

@@ -72,6 +72,7 @@ namespace Backend.Tests.Entity
             using (var context = new BlogContext(connectionString))
             {
                 Assert.Equal("two", context.Blogs.OrderByDescending(b => b.Id).Select(b => b.Name).Take(1).Single());
+                Assert.Equal("two!", context.Blogs.Where(b => b.Name.StartsWith("t") && b.Name.Contains("w") && b.Name.ToUpper() == "TWO" && b.Name.Length == 3).Select(b => b.Name + "!").Single());
                 Blog one = context.Blogs.Single(b => b.Name == "one");
                 one.Name = "first";
                 context.Blogs.Remove(context.Blogs.Single(b => b.Id == 2));
