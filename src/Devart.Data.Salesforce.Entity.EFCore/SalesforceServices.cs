@@ -276,6 +276,26 @@ namespace Devart.Data.Salesforce.Entity
       return columnExpression;
     }
 
+    // Strings are joined with || in brackets (a computed column of the select list stands in them); the
+    // provider's SQL has no CAST, and || takes the text of a value of another type.
+    protected override System.Linq.Expressions.Expression VisitSqlBinary(SqlBinaryExpression sqlBinaryExpression)
+    {
+      if (sqlBinaryExpression.OperatorType != System.Linq.Expressions.ExpressionType.Add || sqlBinaryExpression.Type != typeof(string))
+        return base.VisitSqlBinary(sqlBinaryExpression);
+      Sql.Append("(");
+      Visit(WithoutConvert(sqlBinaryExpression.Left));
+      Sql.Append(" || ");
+      Visit(WithoutConvert(sqlBinaryExpression.Right));
+      Sql.Append(")");
+      return sqlBinaryExpression;
+    }
+
+    private static SqlExpression WithoutConvert(SqlExpression operand)
+    {
+      var convert = operand as SqlUnaryExpression;
+      return convert != null && convert.OperatorType == System.Linq.Expressions.ExpressionType.Convert ? convert.Operand : operand;
+    }
+
     protected override void GenerateLimitOffset(SelectExpression selectExpression)
     {
       if (selectExpression.Limit != null)

@@ -94,6 +94,11 @@ namespace Backend.Tests.Entity
             }
             Assert.Equal("SELECT Id, Name\nFROM Account\nWHERE (Name = :__name_0) AND (NumberOfEmployees > 10)\nORDER BY Name\nLIMIT :__p_1",
                 Assert.Single(capture.Commands).Replace("\r\n", "\n"));
+            // A string concatenation goes in the provider's SQL, which its parser reads.
+            using (var context = new SalesforceCoreContext(capture))
+                Assert.Empty(context.Accounts.Select(a => a.Name + ":" + a.NumberOfEmployees).ToList());
+            Assert.Equal("SELECT ((Name || ':') || NumberOfEmployees)\nFROM Account", capture.Commands[1].Replace("\r\n", "\n"));
+            Assert.NotNull(new SalesforceCommand(capture.Commands[1]).GetStatement());
             // Opened for real, the provider's connection refuses: no licence is installed.
             using (var context = new SalesforceCoreContext(new CommandCapture { SuppressOpen = false }))
                 Assert.Contains("license not found", Assert.ThrowsAny<System.Exception>(() => context.Accounts.ToList()).Message);
