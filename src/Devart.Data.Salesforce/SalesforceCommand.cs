@@ -385,10 +385,18 @@ namespace Devart.Data.Salesforce
 			table.Columns.Add("BaseColumnName", typeof(string));
 			table.Columns.Add("AllowDBNull", typeof(bool));
 			table.Columns.Add("IsKey", typeof(bool));
+			table.Columns.Add("BaseCatalogName", typeof(string));
+			table.Columns.Add("BaseSchemaName", typeof(string));
+			table.Columns.Add("IsHidden", typeof(bool));
+			table.Columns.Add("IsUnique", typeof(bool));
+			table.Columns.Add("IsReadOnly", typeof(bool));
+			table.Columns.Add("ProviderType", typeof(int));
 			for (int i = 0; i < FieldCount; i++)
 			{
 				FieldInfo field = Field(i);
-				table.Rows.Add(GetName(i), i, -1, GetFieldType(i), field.Table, field.Name, true, string.Equals(field.Name, "Id", StringComparison.OrdinalIgnoreCase));
+				bool isId = string.Equals(field.Name, "Id", StringComparison.OrdinalIgnoreCase);
+				table.Rows.Add(GetName(i), i, -1, GetFieldType(i), field.Table, field.Name, !isId, isId, null, null, false, field.IsUnique || isId,
+					field.IsReadOnly, (int)NameQuoting.ToSalesforceType(field.DbType));
 			}
 			return table;
 		}

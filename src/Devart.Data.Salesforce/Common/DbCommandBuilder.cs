@@ -187,6 +187,12 @@ namespace Devart.Common
 			return name.Append(QuoteIdentifier(table)).ToString();
 		}
 
+		// An identifier written between the quote prefix and suffix, a suffix inside it doubled.
+		public override string QuoteIdentifier(string unquotedIdentifier)
+		{
+			return QuotePrefix + unquotedIdentifier.Replace(QuoteSuffix, QuoteSuffix + QuoteSuffix) + QuoteSuffix;
+		}
+
 		// Whether identifiers are written quoted.
 		protected bool Quoted { get; set; } = true;
 
