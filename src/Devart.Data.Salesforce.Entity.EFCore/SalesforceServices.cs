@@ -278,10 +278,14 @@ namespace Devart.Data.Salesforce.Entity
 
     protected override void GenerateLimitOffset(SelectExpression selectExpression)
     {
-      if (selectExpression.Limit != null)
+      // The provider's SQL has no OFFSET without a LIMIT; LIMIT -1 reads all rows.
+      if (selectExpression.Limit != null || selectExpression.Offset != null)
       {
         Sql.AppendLine().Append("LIMIT ");
-        Visit(selectExpression.Limit);
+        if (selectExpression.Limit != null)
+          Visit(selectExpression.Limit);
+        else
+          Sql.Append("-1");
       }
       if (selectExpression.Offset != null)
       {

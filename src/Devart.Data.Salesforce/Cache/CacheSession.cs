@@ -85,8 +85,9 @@ namespace Devart.Data.Salesforce
 		void CacheSession.LoadTableMetadata(BulkApi service, string tableName, bool forceFull) { RefreshTable(service, tableName, forceFull); }
 		bool CacheSession.IsTableWithTriggers(string tableName) { return IsEnabled(tableName); }
 		string CacheSession.ApexTableCode(string tableName) { return GetQuery(tableName); }
-		void CacheSession.BeginAccess() { BeginTransaction(); }
-		void CacheSession.EndAccess() { EndTransaction(); }
+		// A statement has the store to itself while it runs; the temporary tables it fills commit on their own.
+		void CacheSession.BeginAccess() { System.Threading.Monitor.Enter(this); }
+		void CacheSession.EndAccess() { System.Threading.Monitor.Exit(this); }
 		void CacheSession.SuspendCleanup() { BeginTransaction(); }
 		void CacheSession.ResumeCleanup() { EndTransaction(); }
 		ITempTableHost CacheSession.CreateTempTableHost() { return new TempTableCommand(CreateTransaction()); }
