@@ -44,16 +44,24 @@ namespace Devart.Data.Salesforce
 			}
 		}
 
-		// The described objects are dropped, so they are described again from the service when asked for.
+		// The described objects are dropped, so they are described again from the service when asked for; the
+		// session's cache database gets the new object list.
 		public void InvalidateModelInfoIfExists(CacheTransaction transaction)
 		{
 			lock (sync)
 				objects.Clear();
+			AssignMetaData(transaction);
 		}
 
-		// A later session of the same cache uses the loaded list with its own service.
+		// A later session of the same cache gets the loaded object list in its cache database, as the schema table
+		// SYS_TABLES that its statements read.
 		public void AssignMetaData(CacheTransaction transaction)
 		{
+			transaction.a("DROP TABLE IF EXISTS " + SysTables, new object[0]);
+			transaction.a("CREATE TABLE " + SysTables + " (TABLE_NAME TEXT, TABLE_TYPE TEXT, CUSTOM INTEGER)", new object[0]);
+			lock (sync)
+				foreach (DescribeGlobalSObjectResult item in globals.Values)
+					transaction.a("INSERT INTO " + SysTables + " VALUES ($1, 'TABLE', $2)", new object[] { item.name, item.custom ? 1 : 0 });
 		}
 
 		// Updating while the session runs: the list is read again from the session's service.
@@ -118,15 +126,17 @@ namespace Devart.Data.Salesforce
 			return GetObject(name);
 		}
 
-		// The organization's objects are the only tables; there are no schema views.
+		// Besides the organization's objects, SYS_TABLES lists them; statements over it run in the cache database.
+		private const string SysTables = "SYS_TABLES";
+
 		public bool IsSchemaTable(string name)
 		{
-			return false;
+			return string.Equals(name, SysTables, StringComparison.OrdinalIgnoreCase);
 		}
 
 		public Dictionary<string, string> GetSchemaTableMap()
 		{
-			return new Dictionary<string, string>();
+			return new Dictionary<string, string> { { SysTables, SysTables } };
 		}
 
 		// Two aliases are joined through a lookup field of one of them that points at the other's object.
@@ -274,7 +284,14 @@ namespace Devart.Data.Salesforce
 			public bool IsEnum { get { return IsPicklist || IsMultiPicklist; } }
 			public bool IsPicklist { get { return source.type == fieldType.picklist; } }
 			public bool IsMultiPicklist { get { return source.type == fieldType.multipicklist; } }
-			public PicklistEntry[] PicklistEntries { get { return null; } }
+			public PicklistEntry[] PicklistEntries
+			{
+				get
+				{
+					return Array.ConvertAll(source.picklistValues ?? new Internal.PartnerService.PicklistEntry[0],
+						e => new PicklistEntry { Active = e.active, DefaultValue = e.defaultValue, Label = e.label, Value = e.value });
+				}
+			}
 			public string UniqueKeyName { get { return IsUnique ? Parent.Name + "_" + Name : null; } }
 			public IObjectInfo Parent { get; private set; }
 
