@@ -116,6 +116,7 @@ namespace Backend.Tests.Entity
                 {
                     context.Accounts.AddRange(acme, new SalesforceCoreAccount { Name = "Bolt", NumberOfEmployees = 5 });
                     Assert.Equal(2, context.SaveChanges());
+                    Assert.Equal(new[] { "Bolt" }, context.Accounts.OrderBy(a => a.Name).Skip(1).Select(a => a.Name).ToList());
                     acme.NumberOfEmployees = 60;
                     context.Accounts.Remove(context.Accounts.Single(a => a.Name == "Bolt"));
                     Assert.Equal(2, context.SaveChanges());

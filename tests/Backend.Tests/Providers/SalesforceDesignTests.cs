@@ -128,6 +128,37 @@ namespace Backend.Tests.Providers
             Assert.Equal(new[] { "Create Columns" }, verbs);
         }
 
+        // On a connection opened behind the licence check against the replacement server, the editor lists its tables.
+        [Fact]
+        public void AdapterEditorListsTheTablesOfAnOpenConnection()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            object[] tables = null;
+            using (var server = new SalesforceServer.Server(port, "admin", "secret"))
+            using (var connection = new SalesforceConnection("Host=" + server.Url + ";User Id=admin;Password=secret"))
+            {
+                connection.OpenInternal();
+                var adapter = new SalesforceDataAdapter { SelectCommand = new SalesforceCommand(null, connection) };
+                OnUiThread(() =>
+                {
+                    var host = new DesignHost();
+                    host.Add(connection, "salesforceConnection1");
+                    IDesigner designer = host.Open(adapter, "salesforceDataAdapter1");
+                    host.Ui.User = Shown(form =>
+                    {
+                        tables = Find<ComboBox>(form, "cbTableName").Items.Cast<object>().ToArray();
+                        Find<Button>(form, "btCancel").PerformClick();
+                    });
+                    designer.Verbs[0].Invoke();
+                    Assert.Null(host.Ui.Error);
+                });
+            }
+            Assert.Equal(new object[] { "Account", "Contact" }, tables);
+        }
+
         [Fact]
         public void LicenceDialogSaysNoLicenceIsInstalledAndProductInfoShows()
         {

@@ -74,6 +74,7 @@ namespace Backend.Tests.Providers
                     Assert.Equal(1, insert.ExecuteNonQuery());
                 }
                 Assert.Equal(new[] { "Alder", "Birch" }, Column(connection, "SELECT Name FROM Account ORDER BY Name LIMIT 2"));
+                Assert.Equal(new[] { "Birch", "Cedar" }, Column(connection, "SELECT Name FROM Account ORDER BY Name LIMIT 2 OFFSET 1"));
 
                 var update = new SalesforceCommand("UPDATE Account SET Industry = 'Retail' WHERE Name = :name", connection);
                 update.Parameters.Add(new SalesforceParameter("name", "Alder"));
@@ -111,6 +112,55 @@ namespace Backend.Tests.Providers
                         WebRequest.RegisterPrefix("https://127.0.0.1/", new TokenRedirect());
                     target = serverUrl;
                 }
+            }
+        }
+
+        [Fact]
+        public void CommandBuilderWritesTheAdaptersUpdate()
+        {
+            using (SalesforceConnection connection = Connect())
+            {
+                new SalesforceCommand("INSERT INTO Account (Name, Industry) VALUES ('Alder', 'Energy')", connection).ExecuteNonQuery();
+                var adapter = new SalesforceDataAdapter("SELECT Id, Name, Industry FROM Account", connection);
+                new SalesforceCommandBuilder(adapter);
+                var table = new DataTable();
+                adapter.Fill(table);
+                table.Rows[0]["Industry"] = "Retail";
+                Assert.Equal(1, adapter.Update(table));
+                Assert.Equal(new[] { "Retail" }, Column(connection, "SELECT Industry FROM Account"));
+            }
+        }
+
+        [Fact]
+        public void PicklistColumnsListTheirValues()
+        {
+            using (SalesforceConnection connection = Connect())
+            {
+                PicklistColumn industry = Assert.Single(connection.GetPicklistColumns("Account"));
+                Assert.Equal("Industry", industry.Name);
+                Assert.Equal(new[] { "Banking", "Energy", "Retail" }, industry.Values.Select(v => v.Value));
+            }
+        }
+
+        // A second session on the loaded metadata cache, with a data cache of its own, reads SYS_TABLES there.
+        [Fact]
+        public void SessionsSharingTheMetadataCacheReadSysTables()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "sfmeta" + Guid.NewGuid().ToString("N"));
+            string metadata = ";Metadata Cache=" + Path.Combine(dir, "metadata");
+            try
+            {
+                using (var first = new SalesforceConnection(Login + ";Data Cache=" + Path.Combine(dir, "first") + metadata))
+                using (var second = new SalesforceConnection(Login + ";Data Cache=" + Path.Combine(dir, "second") + metadata))
+                {
+                    first.OpenInternal();
+                    second.OpenInternal();
+                    Assert.Equal(new[] { "Account", "Contact" }, Column(second, "SELECT TABLE_NAME FROM SYS_TABLES ORDER BY 1"));
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
             }
         }
 
