@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Devart.Data.PostgreSql
 {
-    // The PgSqlType of a server type name, as the server's catalog spells it.
+    // The PgSqlType of a server type name, as the server's catalog or the client (timestamp, time) spells it.
     internal static class PgSqlTypes
     {
         private static readonly Dictionary<string, PgSqlType> ByName = new Dictionary<string, PgSqlType>
@@ -13,6 +13,7 @@ namespace Devart.Data.PostgreSql
             { "character", PgSqlType.Char }, { "bytea", PgSqlType.ByteA }, { "boolean", PgSqlType.Boolean },
             { "date", PgSqlType.Date }, { "time without time zone", PgSqlType.Time }, { "time with time zone", PgSqlType.TimeTZ },
             { "timestamp without time zone", PgSqlType.TimeStamp }, { "timestamp with time zone", PgSqlType.TimeStampTZ },
+            { "timestamp", PgSqlType.TimeStamp }, { "time", PgSqlType.Time },
             { "interval", PgSqlType.Interval }, { "uuid", PgSqlType.Uuid }, { "json", PgSqlType.Json }, { "jsonb", PgSqlType.JsonB },
             { "xml", PgSqlType.Xml }, { "bit", PgSqlType.Bit }, { "bit varying", PgSqlType.VarBit }, { "cidr", PgSqlType.CIdr },
             { "inet", PgSqlType.Inet }, { "macaddr", PgSqlType.MacAddr }, { "macaddr8", PgSqlType.MacAddr8 },

@@ -37,13 +37,14 @@ namespace Backend.Tests.Hosts
       using (var connection = new PgSqlConnection(connectionString))
       {
         connection.Open();
-        new PgSqlCommand("CREATE SCHEMA " + schema + "; CREATE TABLE " + schema + ".\"Orders\" (id integer, code varchar(20), note text, total numeric(10,2), paid timestamptz, data bytea, tags int[])", connection).ExecuteNonQuery();
+        new PgSqlCommand("CREATE SCHEMA " + schema + "; CREATE TABLE " + schema + ".\"Orders\" (id integer, code varchar(20), note text, total numeric(10,2), paid timestamptz, data bytea, tags int[], shipped timestamp, due time)", connection).ExecuteNonQuery();
       }
       Assert.True(DataFlowSource.TestConnection(connectionString));
       Assert.Contains(schema + ".\"Orders\"", DataFlowSource.ListTables(connectionString));
       Assert.Equal(new[] {
         "id DT_I4(0,0,0)", "code DT_WSTR(20,0,0)", "note DT_NTEXT(0,0,0)", "total DT_NUMERIC(0,10,2)",
-        "paid DT_DBTIMESTAMPOFFSET(0,0,6)", "data DT_IMAGE(0,0,0)", "tags DT_WSTR(0,0,0)" },
+        "paid DT_DBTIMESTAMPOFFSET(0,0,6)", "data DT_IMAGE(0,0,0)", "tags DT_WSTR(0,0,0)",
+        "shipped DT_DBTIMESTAMP(0,0,0)", "due DT_DBTIME(0,0,0)" },
         DataFlowSource.OutputColumns(connectionString, schema + ".\"Orders\""));
     }
 
