@@ -43,7 +43,7 @@ CREATE TABLE wf_record (id bigint NOT NULL AUTO_INCREMENT PRIMARY KEY,
   activity_definition_id varchar(1024),
   reason longtext,
   exception_type varchar(1024),
-  exception_data longtext);
+  exception_data longtext) CHARACTER SET utf8mb3;
 CREATE TABLE wf_annotation (record_id bigint NOT NULL, `key` varchar(1024), annotation longtext);
 CREATE FUNCTION insert_wf_value_collection() RETURNS bigint MODIFIES SQL DATA
 BEGIN

@@ -25,7 +25,8 @@ namespace Backend.Tests.Hosts
       using (var connection = new MySqlConnection(connectionString + "mysql"))
       {
         connection.Open();
-        new MySqlCommand("CREATE DATABASE " + name, connection).ExecuteNonQuery();
+        // utf8mb4, the packaged server's default (the test server's own is latin1).
+        new MySqlCommand("CREATE DATABASE " + name + " CHARACTER SET utf8mb4", connection).ExecuteNonQuery();
         connection.ChangeDatabase(name);
         new MySqlCommand(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Scripts", "MySqlTracking.sql")), connection).ExecuteNonQuery();
       }
