@@ -127,7 +127,10 @@ namespace Backend.Tests.Entity
                     Assert.Equal(2, context.SaveChanges());
                 }
                 using (var context = new SalesforceCoreContext(null, connection))
+                {
                     Assert.Equal(new[] { acme.Id + " Acme 60" }, context.Accounts.ToList().Select(a => a.Id + " " + a.Name + " " + a.NumberOfEmployees));
+                    Assert.Equal(new[] { "Acme:60" }, context.Accounts.Select(a => a.Name + ":" + a.NumberOfEmployees).ToList());
+                }
             }
         }
     }
