@@ -6,7 +6,7 @@ namespace EntityDeveloper
   /// <summary>
   /// Declares native process functions and invokes a reflected helper method.
   /// </summary>
-  internal sealed class NativeInterop
+  public sealed class NativeInterop
   {
     // Gets a pseudo handle for the current process.
     [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
@@ -26,7 +26,7 @@ namespace EntityDeveloper
     /// Invokes the first static non-public method of this assembly that returns a Guid
     /// and takes sbyte, ushort and uint parameters.
     /// </summary>
-    internal static void InvokeGuidMethod()
+    public static void InvokeGuidMethod()
     {
       // Scans every type in this assembly and stops after the first match. Types are visited in
       // reflection order, so which method counts as first is not fixed.

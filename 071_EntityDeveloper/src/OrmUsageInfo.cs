@@ -15,7 +15,7 @@ namespace EntityDeveloper
     /// Base for per-ORM usage tracking. Each subclass supplies its own id, file suffix and registry
     /// value name. The usage state is static, so every ORM subclass in the process shares it.
     /// </summary>
-    internal abstract class OrmLicenseBase : EntityDeveloper.IOrmUsageInfo
+    public abstract class OrmLicenseBase : EntityDeveloper.IOrmUsageInfo
     {
         private Guid ormId;
 

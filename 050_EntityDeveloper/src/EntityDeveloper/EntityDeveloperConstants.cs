@@ -5,7 +5,7 @@ namespace EntityDeveloper
   /// Values are compared and stored as plain strings, so renaming one changes what existing files
   /// and settings match.
   /// </summary>
-  internal static class EntityDeveloperConstants
+  public static class EntityDeveloperConstants
   {
     public const string EntityDeveloperFileName = "EntityDeveloper.exe";
     public const string ModelSettingsExtension = ".edps";

@@ -1,7 +1,0 @@
-namespace EntityDeveloper
-{
-  // Marks the plug-in assembly whose public key OrmLicenseBase reads (typeof(PublicKeyAnchor).Assembly).
-  internal sealed class PublicKeyAnchor
-  {
-  }
-}
