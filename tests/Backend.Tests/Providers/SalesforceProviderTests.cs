@@ -7,7 +7,7 @@ using System.Linq;
 using Devart.Common;
 using System.Net;
 using System.Net.Sockets;
-using salesforce::Devart.Data.Expressions;
+using Devart.Data.Expressions;
 using salesforce::Devart.Data.Internal.Parser;
 using salesforce::Devart.Data.Salesforce;
 using salesforce::Devart.Data.Salesforce.Bulk;
