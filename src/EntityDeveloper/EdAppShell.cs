@@ -1,4 +1,5 @@
 using Devart.Shell;
+using Devart.Shell.ErrorReport;
 using Devart.Shell.Studio;
 using EntityDeveloper.Options;
 using Microsoft.Win32;
@@ -9,9 +10,12 @@ namespace EntityDeveloper
     /// It serves the program's option groups, registered under its own module as an installer would.
     public class EdAppShell : StudioShell
     {
+        private readonly EdErrorHandler errorHandler;
+
         public EdAppShell(StudioInitParameters parameters)
             : base(parameters)
         {
+            UnhandledExceptionHelper.Instance.AddErrorHandler(errorHandler = new EdErrorHandler(this));
             parameters.SplashSettings.ImageResourceAssembly = typeof(EdAppShell).Assembly;
             parameters.SplashSettings.ImageResourceName = "Images.Splash.png";
             // Check boxes bound to bool properties (CheckState) in the editor dialogs.
@@ -21,6 +25,12 @@ namespace EntityDeveloper
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(RegistryRoot + @"Options\Groups\" + EntityDeveloperOptionGroups.ServersOptions))
                 if (key.GetValue(null) == null)
                     key.SetValue(null, typeof(ShellBase).GUID.ToString("B"));
+        }
+
+        public override void Dispose()
+        {
+            UnhandledExceptionHelper.Instance.RemoveErrorHandler(errorHandler);
+            base.Dispose();
         }
 
         public override IOptionGroup CreateOptionGroup(string id)

@@ -66,6 +66,31 @@ namespace Backend.Tests
         }
     }
 
+    /// Runs the action in a window message of the main window, as a menu click runs its command:
+    /// what it throws takes the program's error path (Application.ThreadException).
+    internal sealed class WindowMessage : Control
+    {
+        private Action action;
+
+        public static void Run(IMainForm mainForm, Action action)
+        {
+            WindowMessage control = new WindowMessage { action = action };
+            ((Form)mainForm).Controls.Add(control);
+            DateTime end = DateTime.Now.AddSeconds(30);
+            while (control.action != null && DateTime.Now < end)
+                Application.DoEvents();
+            control.Dispose();
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            Action run = action;
+            action = null;
+            if (run != null)
+                run();
+        }
+    }
+
     internal sealed class ThreadContext : SynchronizationContext
     {
         private readonly Control control = new Control();

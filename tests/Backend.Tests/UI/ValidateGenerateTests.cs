@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Backend.Tests.Core;
 using Devart.Shell;
+using Devart.Shell.ErrorReport;
 using EntityDeveloper;
 using EntityDeveloper.Project;
 using Xunit;
@@ -64,6 +65,35 @@ namespace Backend.Tests.UI
             finally
             {
                 File.Delete(output);
+                File.Delete(Path.ChangeExtension(file, ".edps"));
+            }
+        }
+
+        // A generation error is shown and the program goes on: here a template writes text with no
+        // output file name.
+        [Fact]
+        public void Generate_Error_IsShown_TheProgramGoesOn()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "ge_" + Guid.NewGuid().ToString("N") + ".stm");
+            try
+            {
+                ShellRunner.Run(mainForm =>
+                {
+                    ContextModel model = new CheckedDescriptor().CreateContextModel();
+                    model.Name = "Shop";
+                    model.FullFileName = file;
+                    model.Settings.Templates.Add(new ModelTemplate(model) { Name = "NoName", IsUsed = true, TemplateText = "<#@ template language=\"C#\" #>\r\ntext" });
+                    ModelProjectManager.Current.CreateProject(file, model, false).CreateDiagram("ShopDiagram", model.Classes.ToList(), true);
+                    Exception shown = null;
+                    UnhandledExceptionHelper.ReportDelegate = delegate(object sender, Exception ex, bool terminating, bool fatal, bool showMessage) { if (showMessage) shown = ex; };
+                    WindowMessage.Run(mainForm, () => ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
+                    Assert.Contains("the filename for generation result output is not defined", shown.Message);
+                    Assert.NotNull(ModelProjectManager.Current.ActiveProject);
+                    ServiceManager.Documents.CloseDocuments(null, SaveOptions.NoSave);
+                });
+            }
+            finally
+            {
                 File.Delete(Path.ChangeExtension(file, ".edps"));
             }
         }
