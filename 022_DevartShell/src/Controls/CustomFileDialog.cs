@@ -364,19 +364,15 @@ namespace Devart.Shell.Controls
     }
 
     /// <summary>
-    /// The focus is saved before the native dialog runs and put back afterwards, because that
-    /// dialog leaves focus elsewhere when it closes.
+    /// The focus is saved before the dialog runs and put back afterwards, because the native
+    /// dialog, and Mono's file dialog, leave focus elsewhere when they close.
     /// </summary>
     public DialogResult ShowDialog(IWin32Window owner)
     {
-      IntPtr focusedWindow = IntPtr.Zero;
       bool useEncodingDialog = (bool) ServiceManager.Options.GetValue("Shell", "UseEncodingFileDialog");
-      if (useEncodingDialog)
-      {
-        focusedWindow = UnsafeNativeMethods.GetFocus();
-        if (focusedWindow == IntPtr.Zero && owner != null)
-          focusedWindow = owner.Handle;
-      }
+      IntPtr focusedWindow = UnsafeNativeMethods.GetFocus();
+      if (focusedWindow == IntPtr.Zero && owner != null)
+        focusedWindow = owner.Handle;
       IWindowService service = ServiceManager.TryGetService<IWindowService>();
       bool modalEntered = false;
       // Modal mode is left in finally only if it was entered, so an exception inside the dialog

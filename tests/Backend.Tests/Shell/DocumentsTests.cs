@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Devart.Shell;
 using Devart.Shell.Controls;
+using Devart.Shell.ErrorReport;
 using Xunit;
 
 namespace Backend.Tests.Shell
@@ -90,6 +91,60 @@ namespace Backend.Tests.Shell
                 Assert.Equal("new.txt", document.Name);
                 Assert.Contains("new.txt", document.Window.Caption);
                 Assert.Same(document, ServiceManager.Documents.FindDocument(newPath));
+            });
+        }
+
+        // Answers the next file dialog (Mono's) with the given file name, as a user would.
+        private static void AnswerSaveDialog(string fileName)
+        {
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "DialogForm");
+                if (form == null)
+                    return;
+                timer.Dispose();
+                IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => All(x).Prepend(x));
+                List<Control> controls = All(form).ToList();
+                controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
+                controls.OfType<Button>().First(b => b.Text == "Save").PerformClick();
+            };
+            timer.Start();
+        }
+
+        [Fact]
+        public void SaveAs_ThroughTheDialog_TheEditorKeepsTheKeyboard()
+        {
+            string path = TempFile("focus.txt", "text");
+            string newPath = Path.Combine(dir, "renamed.txt");
+            ShellRunner.Run(mainForm =>
+            {
+                IDocument document = Open(path).Document;
+                Control editor = (Control)document.Window.ActiveView.Control;
+                editor.Focus();
+                AnswerSaveDialog(newPath);
+                ServiceManager.Commands.InvokeCommand("SaveAs", "Standard", null);
+                Assert.Equal("text", File.ReadAllText(newPath));
+                Assert.True(editor.ContainsFocus);
+            });
+        }
+
+        // An error of the program's own work is shown, and the program goes on with the edit kept.
+        [Fact]
+        public void SaveAs_ToAPathThatCannotBeWritten_ShowsTheError_TheEditIsKept()
+        {
+            string path = TempFile("kept.txt", "text");
+            ShellRunner.Run(mainForm =>
+            {
+                IDocument document = Open(path).Document;
+                ((ITextEditor)document.Window.ActiveView.Control).AppendText(" more");
+                Exception shown = null;
+                UnhandledExceptionHelper.ReportDelegate = delegate(object sender, Exception ex, bool terminating, bool fatal, bool showMessage) { if (showMessage) shown = ex; };
+                AnswerSaveDialog("/proc/none/kept.txt");
+                WindowMessage.Run(mainForm, () => ServiceManager.Commands.InvokeCommand("SaveAs", "Standard", null));
+                Assert.IsAssignableFrom<IOException>(shown);
+                Assert.True(document.Modified);
+                Assert.Equal("text more", EditorText(document));
             });
         }
 
