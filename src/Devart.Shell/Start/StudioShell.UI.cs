@@ -104,18 +104,18 @@ namespace Devart.Shell.Studio
             cmds.AddCommand("RedoListPopup", Group, "Edit", "Redo List", null, -1, CommandBehaviour.Updatable | CommandBehaviour.IsList);
 
             // The menus share one group of positions (500-599): the menus of the modules go between
-            // them (a Model menu at 525, a Project menu at 550) without group separators.
+            // them (a Model menu at 525, a Project menu at 550) without group separators. New, the
+            // Start Page, Properties Window and Find Results are placed by the designer's module.
             bars.AddCommandBar(CommandBarType.MenuBar, "CRMainMenu", "Main Menu", null, 0, true, null, null, Guid.Empty);
             AddMenu(bars, "CRFileMenu", "&File", "CRMainMenu", 500,
-                "NewFile", 1010, "Open", 1020, "Close", 1030, "Save", 2010, "SaveAs", 2020, "SaveAll", 2030, "Print", 3010, "Exit", 9010);
+                "Open", 1020, "Close", 1030, "Save", 2010, "SaveAs", 2020, "SaveAll", 2030, "Print", 3010, "Exit", 9010);
             AddMenu(bars, "CREditMenu", "&Edit", "CRMainMenu", 510,
                 "Undo", 1010, "Redo", 1020, "Cut", 2010, "Copy", 2020, "Paste", 2030, "Delete", 2040);
             AddMenu(bars, "CRFindReplaceMenu", "F&ind and Replace", "CREditMenu", 3010,
                 "Find", 1010, "Replace", 1020, "FindInFiles", 1030, "ReplaceInFiles", 1040,
                 "FindNext", 2010, "FindPrevious", 2020, "IncSearch", 3010, "IncSearchReverse", 3020);
             AddMenu(bars, "CRViewMenu", "&View", "CRMainMenu", 520,
-                "ShowStartPage", 1010, "ShowProperties", 2010, "ShowOutput", 2020, "ShowErrorList", 2030,
-                "ShowDocOutline", 2040, "ShowFindResults", 2050);
+                "ShowOutput", 2020, "ShowErrorList", 2030, "ShowDocOutline", 2040);
             AddMenu(bars, "CRToolsMenu", "&Tools", "CRMainMenu", 570,
                 "Options", 9010, "SettingsWizard", 8010, "CustomizeUI", 8020, "ResetToolbars", 8030);
             AddMenu(bars, "CRWindowMenu", "&Window", "CRMainMenu", 580,
@@ -126,7 +126,7 @@ namespace Devart.Shell.Studio
                 "F1Help", 110, "Feedback", 5010, "SuggestFeature", 5020, "CheckUpdates", 8010, "About", 9010);
 
             bars.AddCommandBar(CommandBarType.ToolBar, "ToolbarStandard", "Standard", null, 0, true, null, null, Guid.Empty);
-            AddControls(bars, "ToolbarStandard", "NewFile", 10, "Open", 20, "Save", 30, "SaveAll", 40,
+            AddControls(bars, "ToolbarStandard",
                 "Cut", 110, "Copy", 120, "Paste", 130, "Undo", 210, "Redo", 220, "Find", 310, "ShowProperties", 410, "ShowOutput", 420);
             bars.AddCommandBar(CommandBarType.ToolBar, "Web", "Web", null, 100, false, null, null, Guid.Empty);
 

@@ -55,9 +55,25 @@ namespace Backend.Tests.Shell
                 Window(PropertiesId).Visible = false;
                 ToolStripMenuItem view = (ToolStripMenuItem)FindItem((Control)mainForm, "View");
                 view.ShowDropDown();
-                view.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Propert&ies Window").PerformClick();
+                view.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "&Properties Window").PerformClick();
                 Assert.True(Window(PropertiesId).Visible);
                 Assert.False(Window(PropertiesId).IsFloating);
+            });
+        }
+
+        // The designer's module places New Model, Start Page, Properties Window and Find Results:
+        // each shows once, where the module puts it.
+        [Fact]
+        public void MenusAndToolbar_ShowEachEntryOnce()
+        {
+            ShellRunner.Run(mainForm =>
+            {
+                foreach (string bar in new[] { "CRFileMenu", "CRViewMenu", "ToolbarStandard" })
+                {
+                    string[] texts = ServiceManager.CommandBars[bar].Controls.Cast<ICommandBarControl>().Where(c => c.Command != null).Select(c => c.Command.Text.Replace("&", "")).ToArray();
+                    Assert.Equal(texts.Distinct(), texts);
+                }
+                Assert.Equal(2008, ServiceManager.CommandBars["CRViewMenu"].Controls.Cast<ICommandBarControl>().Single(c => c.Command != null && c.Command.Text == "&Properties Window").Position);
             });
         }
 
