@@ -55,6 +55,9 @@ namespace EntityDeveloper.NetShell
 			RegisterCommandHandlers("Contents", "EdHelpCommands", HelpContents_Invoke, null);
 			RegisterCommandHandlers("DevartSite", "EdHelpCommands", DevartWeb_Invoke, null);
 			RegisterCommandHandlers("ProductFeedbackPage", "EdHelpCommands", FeedbackPage_invoke, null);
+			// The shell's Help > Send Feedback and Suggest a Feature open the same feedback page.
+			RegisterCommandHandlers("Feedback", "Standard", FeedbackPage_invoke, null);
+			RegisterCommandHandlers("SuggestFeature", "Standard", FeedbackPage_invoke, null);
 
 			if (isUnderVs)
 			{

@@ -79,6 +79,34 @@ namespace Backend.Tests.UI
             });
         }
 
+        // Help > Send Feedback and Suggest a Feature open the feedback page in the browser registered
+        // for web pages.
+        [Fact]
+        public void HelpFeedbackCommands_OpenTheFeedbackPage()
+        {
+            string opened = Path.Combine(Path.GetTempPath(), "fb_" + Guid.NewGuid().ToString("N") + ".txt");
+            ShellRunner.Run(mainForm =>
+            {
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Classes\htmlfile\shell\open\command"))
+                    key.SetValue("", "/bin/sh -c \"echo $0 >> '" + opened + "'\"");
+                try
+                {
+                    foreach (string name in new[] { "Feedback", "SuggestFeature" })
+                        Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand(name, "Standard", null));
+                }
+                finally
+                {
+                    Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Classes\htmlfile", false);
+                }
+            });
+            for (int i = 0; i < 100 && (!File.Exists(opened) || File.ReadAllLines(opened).Length < 2); i++)
+                System.Threading.Thread.Sleep(50);
+            string[] urls = File.ReadAllLines(opened);
+            Assert.Equal(2, urls.Length);
+            Assert.All(urls, url => Assert.Contains("/feedback/", url));
+            File.Delete(opened);
+        }
+
         [Fact]
         public void ModelFile_EditUndoSaveClose()
         {
