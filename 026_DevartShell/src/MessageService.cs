@@ -183,16 +183,12 @@ namespace Devart.Shell
     }
 
     /// <summary>
-    /// Measures without a window, on a 1x1 bitmap, using the same Tahoma font the form uses.
+    /// Measures as the message's text box lays its text out (GDI+ measuring is narrower, and the
+    /// last words wrapped out of sight), with the same Tahoma font the form uses.
     /// </summary>
     internal static Size GetStringSize(string text)
     {
-      using (Bitmap bmp = new Bitmap(1, 1))
-      using (Graphics graphics = Graphics.FromImage(bmp))
-      {
-        SizeF size = graphics.MeasureString(text, WinUtils.FontTahoma);
-        return size.ToSize();
-      }
+      return TextRenderer.MeasureText(text, WinUtils.FontTahoma);
     }
     
     private void InitIcon(MessageBoxIcon icon)
