@@ -288,6 +288,8 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices {
 
             // Key properties are never nullable, whatever the column says.
             entProperty.Nullable = !entProperty.PrimaryKey && column.Nullable;
+            if (column.IsIdentity)
+                entProperty.IdGenerator = new EntityIdentityGenerator();
             if (column.IsIdentity && column.IsPrimaryKey) {
                 entProperty.AutoSync = EntityPropertyAutoSync.OnInsert;
             }

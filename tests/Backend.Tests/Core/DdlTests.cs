@@ -56,7 +56,7 @@ namespace Backend.Tests.Core
                 live.Close();
             });
         }
-            // SQLite alters no column in place: the optimizer drops the table and creates it anew.
+            // SQLite alters no column in place: the optimizer makes the table anew, in one step.
         [Fact]
         public void SqliteTableIsRebuiltToDropAndAlterColumns()
         {
@@ -67,13 +67,14 @@ namespace Backend.Tests.Core
 
                 var difference = DbDatabaseDifference.GetDifference(new LazyDbDataSource(model, false), new LazyDbDataSource(live, false), new ComparisonOptions(false));
                 var service = new DatabaseUpdateService(live, live.ServerInfo, live.ServerVersion, DifferenceConverter.Convert(live.ServerInfo, live.ServerVersion, difference, null));
-                Assert.Equal(new[] { ScriptActionType.Drop, ScriptActionType.Create }, service.Actions.Select(a => a.Type).ToArray());
+                Assert.Equal(new[] { ScriptActionType.Create }, service.Actions.Select(a => a.Type).ToArray());
                 var errors = new List<Exception>();
                 service.StepProgress += (object sender, int step, Exception error, out bool cancel) => { cancel = false; if (error != null) errors.Add(error); };
                 service.Execute();
                 Assert.Empty(errors);
 
-                DbTable items = new LazyDbDataSource(live, false).Schemas.Single().Tables.Single();
+                // (SQLite's rename opens the connection's temp schema.)
+                DbTable items = new LazyDbDataSource(live, false).Schemas.Single(s => s.Name == "main").Tables.Single();
                 Assert.Equal(new[] { "Id", "Name" }, items.Columns.Select(c => c.Name));
                 Assert.Equal(80, items.Columns[1].MaxLength);
                 Assert.True(items.Columns[1].Nullable);

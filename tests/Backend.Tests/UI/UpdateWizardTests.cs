@@ -112,6 +112,60 @@ namespace Backend.Tests.UI
             finally { vendor.Close(); }
         }
 
+        // Update Database From Model on a model made from a SQLite table: unchanged, it leaves the
+        // table as it is (each ORM reads the key's identity back from its model); with a property
+        // removed, SQLite makes the table again without its column and keeps the rows.
+        [Theory]
+        [InlineData(typeof(EntityDeveloper.NHibernate.HibernateModelDescriptor))]
+        [InlineData(typeof(EntityDeveloper.EntityDAC.EntityDacModelDescriptor))]
+        [InlineData(typeof(EntityDeveloper.DataAccess.DataAccessModelDescriptor))]
+        public void UpdateDatabaseFromModel_KeepsTheTableOfADatabaseFirstModel(Type descriptor)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "uw4_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string cs = "Data Source=" + Path.Combine(dir, "shop.db");
+            Func<string, object> query = sql =>
+            {
+                Vendor vendor = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+                vendor.Open();
+                try
+                {
+                    using (var cmd = vendor.Connection.CreateCommand())
+                    {
+                        cmd.CommandText = sql;
+                        return cmd.ExecuteScalar();
+                    }
+                }
+                finally { vendor.Close(); }
+            };
+            try
+            {
+                query("CREATE TABLE Orders (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL, Note VARCHAR(50)); INSERT INTO Orders VALUES (1, 'Ann', 'a'), (2, 'Bob', 'b')");
+                ShellRunner.Run(main =>
+                {
+                    ContextModel model = ((ModelDescriptor)Activator.CreateInstance(descriptor)).CreateContextModel();
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = cs;
+                    ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
+                    object definition = query("SELECT sql FROM sqlite_master WHERE name = 'Orders'");
+                    ClickThrough(model, UpdateWizardMode.UpdateToDatabase);
+                    Assert.Equal(definition, query("SELECT sql FROM sqlite_master WHERE name = 'Orders'"));
+
+                    Class orders = model.Classes.Single();
+                    orders.RemoveProperty(orders.Properties.Single(p => p.Name == "Note"));
+                    ClickThrough(model, UpdateWizardMode.UpdateToDatabase);
+                    Assert.Equal(new[] { "Id", "Name" }, Table(cs, "Orders").Columns.Select(c => c.Name));
+                    Assert.Equal("Ann,Bob", query("SELECT group_concat(Name) FROM Orders"));
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
         [Fact]
         public void UpdateModelFromDatabase_AFailedStepIsShown()
         {

@@ -5,8 +5,8 @@ using System.Linq;
 namespace EntityDeveloper.UpdatingServices.Database
 {
 	// Rewrites each table's group of actions into the steps the server runs: a table drop or
-	// create covers its parts, a table the server can't alter in place is dropped and created
-	// again, the rest goes to the vendor's ALTER TABLE steps.
+	// create covers its parts, a table the server can't alter in place is made again with its
+	// rows, the rest goes to the vendor's ALTER TABLE steps.
 	public abstract class ActionOptimizer
 	{
 		private Dictionary<DbObject, DbObject> objectsMap;
@@ -45,8 +45,15 @@ namespace EntityDeveloper.UpdatingServices.Database
 
 			if (tableActions.CreateTable == null && tableActions.DropTable == null && NeedRecreateTable(tableActions))
 			{
-				tableActions.DropTable = new ScriptAction(ScriptActionType.Drop, table);
-				tableActions.CreateTable = new ScriptAction(ScriptActionType.Create, GetOtherObject<DbTable>(table) ?? table);
+				// Made again from the design, with the rows of the live columns it keeps.
+				RecreateTableScriptAction recreate = new RecreateTableScriptAction(GetOtherObject<DbTable>(table) ?? table, table);
+				foreach (DbColumn column in ((DbTable)recreate.Object).Columns)
+				{
+					DbColumn liveColumn = GetOtherObject<DbColumn>(column);
+					if (liveColumn != null && liveColumn.Owner == table)
+						recreate.CopiedColumns.Add(new KeyValuePair<DbColumn, DbColumn>(column, liveColumn));
+				}
+				tableActions.CreateTable = recreate;
 			}
 
 			if (tableActions.DropTable != null || tableActions.CreateTable != null)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace EntityDeveloper.UpdatingServices.Database
@@ -42,6 +43,9 @@ namespace EntityDeveloper.UpdatingServices.Database
 			AlterTableScriptAction alterTableAction = action as AlterTableScriptAction;
 			if (alterTableAction != null)
 				return GetAlterTableActionText(alterTableAction);
+			RecreateTableScriptAction recreateTableAction = action as RecreateTableScriptAction;
+			if (recreateTableAction != null)
+				return GetRecreateTableActionText(recreateTableAction);
 
 			switch (action.ObjectType)
 			{
@@ -163,6 +167,27 @@ namespace EntityDeveloper.UpdatingServices.Database
 			sb.AppendLine();
 			sb.Append(")");
 			return sb.ToString();
+		}
+
+		// The table is created under a new name, takes the rows of the kept columns, and replaces
+		// the live table, so a failing step leaves the live table as it was.
+		protected virtual string GetRecreateTableActionText(RecreateTableScriptAction action)
+		{
+			DbTable table = (DbTable)action.Object;
+			string name = GetTableName(table);
+			string newName = name.Substring(0, name.Length - QuoteName(table.Name).Length) + QuoteName(table.Name + "_new");
+			StringBuilder sb = new StringBuilder("CREATE TABLE ").Append(newName);
+			sb.Append(GetCreateTableActionText(action).Substring(("CREATE TABLE " + name).Length)).AppendLine(";");
+			if (action.CopiedColumns.Count > 0)
+			{
+				sb.Append("INSERT INTO ").Append(newName).Append(" (");
+				AppendObjectsNames(sb, action.CopiedColumns.Select(c => (DbObject)c.Key));
+				sb.Append(") SELECT ");
+				AppendObjectsNames(sb, action.CopiedColumns.Select(c => (DbObject)c.Value));
+				sb.Append(" FROM ").Append(GetTableName(action.LiveTable)).AppendLine(";");
+			}
+			sb.Append("DROP TABLE ").Append(GetTableName(action.LiveTable)).AppendLine(";");
+			return sb.Append("ALTER TABLE ").Append(newName).Append(" RENAME TO ").Append(QuoteName(table.Name)).ToString();
 		}
 
 		protected virtual string GetRenameTableActionText(ScriptAction action)

@@ -164,10 +164,12 @@ namespace EntityDeveloper
       set { Change(ref displayName, value, "DisplayName"); }
     }
 
+    // A key property without a generator of its own takes its class's (database-first builders
+    // and the Data Access serializer keep it on the class).
     [Browsable(false)]
     public virtual IdGenerator IdGenerator
     {
-      get { return idGenerator; }
+      get { return idGenerator ?? (PrimaryKey && ParentClass is Class ? ((Class)ParentClass).IdGenerator : null); }
       set { Change(ref idGenerator, value, "IdGenerator"); }
     }
 

@@ -195,8 +195,9 @@ namespace EntityDeveloper.UpdatingServices
     protected virtual void AddColumn(Class cls, DbColumn column)
     {
       Property property = Model.CreateNewProperty();
-      ConvertColumn(column, property, cls, PropertyUpdates.None);
+      // Added first: the plug-ins' conversions reach the class and the model through the property.
       cls.AddProperty(property);
+      ConvertColumn(column, property, cls, PropertyUpdates.None);
       Map(column, property, null);
     }
 
