@@ -58,7 +58,7 @@ namespace Backend.Tests.Orm
         }
 
         // Job 1: a model made through the plug-in's descriptor is saved as .efml (with its settings
-        // file) and opens back with its classes, properties and EF Core version.
+        // file) and opens back with its classes, properties (a NOT NULL one too) and EF Core version.
         [Fact]
         public void ModelSavesAndOpens()
         {
@@ -77,6 +77,10 @@ namespace Backend.Tests.Orm
                 order.AddProperty(id);
                 id.Name = "Id";
                 id.Type = EntityDataType.Int32;
+                Property note = model.CreateNewProperty();
+                order.AddProperty(note);
+                note.Name = "Note";
+                note.Nullable = false;
                 Services.GetModelSerializer(model).Save(file);
                 Assert.Contains("Order", File.ReadAllText(file));
 
@@ -85,9 +89,10 @@ namespace Backend.Tests.Orm
                 Assert.Equal(file, loaded.FullFileName);
                 Assert.Equal("ShopModel", loaded.Name);
                 Assert.Equal(EntityFrameworkCoreVersion.Version3, loaded.Settings.EntityFrameworkCoreVersion);
-                Property idLoaded = loaded.Classes.Single(c => c.Name == "Order").Properties.Single();
+                Property idLoaded = loaded.Classes.Single(c => c.Name == "Order").Properties[0];
                 Assert.Equal("Id", idLoaded.Name);
                 Assert.Equal(EntityDataType.Int32, idLoaded.Type);
+                Assert.False(loaded.Classes.Single(c => c.Name == "Order").Properties[1].Nullable);
             }
             finally
             {

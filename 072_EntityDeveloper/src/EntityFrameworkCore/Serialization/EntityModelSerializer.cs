@@ -1690,6 +1690,8 @@ namespace EntityDeveloper.EntityFrameworkCore.Serialization
           entityProperty = new EntityProperty();
           entityProperty.ParentClass = propertyHolderClass;
           entityProperty.Name = propertyName;
+          // "nullable" is written only when true.
+          entityProperty.Nullable = false;
 
           propertyHolderClass.AddProperty(entityProperty);
 
