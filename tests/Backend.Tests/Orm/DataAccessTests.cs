@@ -76,11 +76,13 @@ namespace Backend.Tests.Orm
     
 
         // Job 1: an .rlinq model opens (imported) with its namespace, class, table, key and columns,
-        // and gets the predefined Data Access template.
+        // and gets the predefined Data Access template, which Generate Code runs.
         [Fact]
         public void RLinqModelImports()
         {
-            string file = Path.Combine(Path.GetTempPath(), "da_" + Guid.NewGuid().ToString("N") + ".rlinq");
+            string dir = Path.Combine(Path.GetTempPath(), "da_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "Shop.rlinq");
             File.WriteAllText(file,
                 "<?xml version=\"1.0\" encoding=\"utf-8\"?>" +
                 "<DomainModel name=\"ShopModel\" xmlns=\"http://www.telerik.com/ORM\">" +
@@ -94,28 +96,34 @@ namespace Backend.Tests.Orm
                 "</orm:class></orm:namespace></orm:orm></DomainModel>");
             try
             {
-                DataAccessModelDescriptor descriptor = CreateDescriptor();
-                Assert.Contains(".rlinq", descriptor.FileExtensions);
-                DataAccessContextModel model = (DataAccessContextModel)descriptor.CreateContextModel();
-                Services.GetModelSerializer(model).Load(file);
-                Assert.Equal("ShopModel", model.Name);
-                Assert.Equal("Shop.Data", model.DefaultNamespace);
-                DataAccessClass order = (DataAccessClass)model.Classes.Single();
-                Assert.Equal("Order", order.Name);
-                Assert.Equal("orders", order.Table);
-                DataAccessProperty id = (DataAccessProperty)order.Properties.Single(p => p.Name == "Id");
-                Assert.True(id.PrimaryKey);
-                Assert.False(id.Nullable);
-                Assert.Equal(DataAccessType.Int32, id.Type);
-                Assert.Equal("order_id", id.Column.GetUsedName());
-                DataAccessProperty note = (DataAccessProperty)order.Properties.Single(p => p.Name == "Note");
-                Assert.True(note.Nullable);
-                Assert.Equal(40, note.Column.Length);
-                Assert.Equal("Telerik Data Access C#", model.Settings.Templates.Single().Name);
+                ShellRunner.Run(main =>
+                {
+                    DataAccessModelDescriptor descriptor = CreateDescriptor();
+                    Assert.Contains(".rlinq", descriptor.FileExtensions);
+                    DataAccessContextModel model = (DataAccessContextModel)descriptor.CreateContextModel();
+                    Services.GetModelSerializer(model).Load(file);
+                    Assert.Equal("ShopModel", model.Name);
+                    Assert.Equal("Shop.Data", model.DefaultNamespace);
+                    DataAccessClass order = (DataAccessClass)model.Classes.Single();
+                    Assert.Equal("Order", order.Name);
+                    Assert.Equal("orders", order.Table);
+                    DataAccessProperty id = (DataAccessProperty)order.Properties.Single(p => p.Name == "Id");
+                    Assert.True(id.PrimaryKey);
+                    Assert.False(id.Nullable);
+                    Assert.Equal(DataAccessType.Int32, id.Type);
+                    Assert.Equal("order_id", id.Column.GetUsedName());
+                    DataAccessProperty note = (DataAccessProperty)order.Properties.Single(p => p.Name == "Note");
+                    Assert.True(note.Nullable);
+                    Assert.Equal(40, note.Column.Length);
+                    Assert.Equal("Telerik Data Access C#", model.Settings.Templates.Single().Name);
+                    ModelProjectManager.Current.CreateProject(file, model, false).CreateDiagram("Shop", model.Classes.ToList(), true);
+                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
+                });
+                Assert.Contains("public partial class Order", File.ReadAllText(Path.Combine(dir, "ShopModel.cs")));
             }
             finally
             {
-                File.Delete(file);
+                Directory.Delete(dir, true);
             }
         }
 

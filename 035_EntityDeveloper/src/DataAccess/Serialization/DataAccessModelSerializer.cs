@@ -986,7 +986,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 					rs.LoadModel(file);
 				}
 				if (Model.Settings.Templates.Count == 0)
-					Model.Settings.Templates.Add(new ModelTemplate("Telerik Data Access C#", TemplateType.Predefined, Model));
+					Model.Settings.Templates.Add(new ModelTemplate("Data Access", "Telerik Data Access C#", Model));
 			}
 			else
 			{
