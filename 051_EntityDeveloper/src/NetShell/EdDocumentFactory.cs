@@ -84,6 +84,7 @@ namespace EntityDeveloper.NetShell
             var contextModel = CreateModel(view, out classesToAdd, out splitDiagramsBySchemas);
             if (contextModel == null)
                 return; // user cancelled the dialog, nothing more to do
+            contextModel.FullFileName = moniker;
             var project = ModelProjectManager.Current.CreateProject(moniker, contextModel, true);
             if (!splitDiagramsBySchemas)
             {

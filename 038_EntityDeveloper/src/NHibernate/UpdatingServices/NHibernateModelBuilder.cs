@@ -472,6 +472,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 
 		protected override void ConvertForeignKey(DbForeignKey foreignKey, Association association)
 		{
+			base.ConvertForeignKey(foreignKey, association);
 			HibernateAssociation hibernateAssociation = (HibernateAssociation)association;
 			HibernateClass childClass = (HibernateClass)hibernateAssociation.Child.ParentClass;
 			HibernateClass parentClass = (HibernateClass)hibernateAssociation.Parent.ParentClass;

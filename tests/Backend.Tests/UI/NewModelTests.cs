@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Devart.Shell;
+using EntityDeveloper;
+using EntityDeveloper.NetShell;
+using EntityDeveloper.Project;
+using Xunit;
+
+namespace Backend.Tests.UI
+{
+    // File > New Model as the menu runs it, in the program's own configuration: the ORM picked in its
+    // list, the file named in the Save dialog, the Create Model Wizard's pages passed with their
+    // defaults, Database First from a SQLite file of two related tables (Model First for LINQ to SQL,
+    // whose database is SQL Server). The model's diagram opens with a shape for each class, the model
+    // has the ORM's template and its name, and Generate Code writes the files.
+    [Collection("Program")]
+    public class NewModelTests
+    {
+        [Fact]
+        public void EntityFramework() { NewModel("Entity Framework", ".edml", "mainModel"); }
+
+        [Fact]
+        public void EFCore() { NewModel("EF Core", ".efml", "Model"); }
+
+        [Fact]
+        public void NHibernate() { NewModel("NHibernate", ".hbml", "Model"); }
+
+        [Fact]
+        public void EntityDAC() { NewModel("EntityDAC", ".enml", "MainDataModel"); }
+
+        [Fact]
+        public void DataAccess() { NewModel("Telerik Data Access", ".daml", "DataAccessModel"); }
+
+        [Fact]
+        public void LinqConnect() { NewModel("Devart LinqConnect", ".lqml", "mainDataContext", "Devart.Data.SQLite"); }
+
+        [Fact]
+        public void LinqToSql() { NewModel("LINQ to SQL", ".dbml", "DataContext", null); }
+
+        private static void NewModel(string orm, string extension, string name, string provider = "System.Data.SQLite")
+        {
+            string exe = typeof(EdGenericConfiguration).Assembly.Location;
+            string dir = Path.Combine(Path.GetTempPath(), "newmodel_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            AppDomain domain = AppDomain.CreateDomain("program", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = exe + ".config" });
+            try { domain.DoCallBack(new Case { Orm = orm, File = Path.Combine(dir, "Shop" + extension), Name = name, Provider = provider }.Run); }
+            finally
+            {
+                AppDomain.Unload(domain);
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        // Runs in the program's domain; the program's exception types don't cross back, so a failure comes back as text.
+        [Serializable]
+        private sealed class Case
+        {
+            public string Orm, File, Name, Provider;
+
+            public void Run()
+            {
+                try { NewModel(); }
+                catch (Exception e) { throw new Exception(e.ToString()); }
+            }
+
+            private void NewModel()
+            {
+                string dir = Path.GetDirectoryName(File), cs = "Data Source=" + Path.Combine(dir, "shop.db");
+                Vendor setup = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+                setup.Open();
+                using (var cmd = setup.Connection.CreateCommand())
+                {
+                    cmd.CommandText = "CREATE TABLE Category (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL); " +
+                        "CREATE TABLE Product (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL, CategoryId INTEGER NOT NULL REFERENCES Category (Id))";
+                    cmd.ExecuteNonQuery();
+                }
+                setup.Close();
+                ShellRunner.Run(main =>
+                {
+                    string failure = null;
+                    using (Timer timer = new Timer { Interval = 100 })
+                    {
+                        timer.Tick += delegate { failure = failure ?? Answer(cs); };
+                        timer.Start();
+                        Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("NewFile", "Standard", null));
+                    }
+                    Assert.Null(failure);
+                    ContextModel model = ModelProjectManager.Current.ActiveProject.Model;
+                    Assert.Equal(File, model.FullFileName);
+                    Assert.Equal(Name, model.Name);
+                    Assert.Equal(Provider == null ? 0 : 2, model.Classes.Count);
+                    Assert.Equal(Provider == null ? 0 : 1, model.Associations.Count);
+                    EdDocument diagram = ServiceManager.Documents.OfType<EdDocument>().Single();
+                    Assert.Equal(model.Classes.Select(c => c.Name).OrderBy(n => n),
+                        diagram.Diagram.ControllerService.Controllers.OfType<ShapeObjectControllerBase>().Select(c => c.Class.Name).OrderBy(n => n));
+                    Assert.Single(model.Settings.Templates);
+                    string[] before = Directory.GetFiles(dir);
+                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
+                    Assert.NotEmpty(Directory.GetFiles(dir).Except(before));
+                });
+            }
+
+            // Answers the dialog that is up: the ORM list, the Save dialog, the wizard's page (the
+            // SQLite file through the provider on the connection page, Model First on the first page when
+            // no provider is given), then Next.
+            // Any other window is a failure, given by its text.
+            private string Answer(string cs)
+            {
+                Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                if (form == null)
+                    return null;
+                List<Control> controls = All(form).ToList();
+                if (form is NewModelForm)
+                {
+                    ListBox list = controls.OfType<ListBox>().Single();
+                    list.SelectedItem = list.Items.Cast<ModelDescriptor>().Single(d => d.OrmDescription == Orm);
+                }
+                else if (controls.OfType<Button>().Any(b => b.Text == "Save") && controls.OfType<ComboBox>().Any(c => c.DropDownStyle == ComboBoxStyle.DropDown))
+                    controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = File;
+                else if (form is WizardForm)
+                {
+                    if (Provider == null)
+                        controls.OfType<RadioButton>().Where(r => r.Name == "rbModelFirst" && r.Visible).ToList().ForEach(r => r.Checked = true);
+                    ComboBox providers = controls.OfType<ComboBox>().SingleOrDefault(c => c.Name == "cbConnection" && c.Visible);
+                    if (providers != null && Provider != null)
+                    {
+                        providers.SelectedIndex = providers.Items.Cast<object>().ToList().FindIndex(i => i.ToString().EndsWith("(" + Provider + ")"));
+                        if (providers.SelectedIndex < 0)
+                        {
+                            form.Close();
+                            return "The provider list has no " + Provider + ": " + string.Join(", ", providers.Items.Cast<object>());
+                        }
+                        controls.Single(c => c.Name == "tbConnectionString").Text = cs;
+                    }
+                }
+                else
+                {
+                    form.Close();
+                    return form.Text + ": " + string.Join(" ", controls.Select(c => c.Text));
+                }
+                Button next = (Button)form.AcceptButton ?? controls.OfType<Button>().Single(b => b.Text == "Save");
+                if (next.Enabled)
+                    next.PerformClick();
+                return null;
+            }
+
+            private static IEnumerable<Control> All(Control control)
+            {
+                return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+            }
+        }
+    }
+}
