@@ -32,6 +32,7 @@ namespace EntityDeveloper.NetShell
             { typeof(EntityDacDocumentFactory).GUID, EntityDacDocumentFactory.Instance },
             { typeof(EFCoreDocumentFactory).GUID, EFCoreDocumentFactory.Instance },
             { typeof(DataAccessDocumentFactory).GUID, DataAccessDocumentFactory.Instance },
+            { typeof(LinqDocumentFactory).GUID, LinqDocumentFactory.Instance },
             { typeof(TemplateDocumentFactory).GUID, TemplateDocumentFactory.Instance },
             { typeof(QueryDocumentFactory).GUID, QueryDocumentFactory.Instance },
         };
@@ -44,6 +45,7 @@ namespace EntityDeveloper.NetShell
             typeof(EntityDacDocumentFactory), "EntityDAC Model", new[] { "enml" },
             typeof(EFCoreDocumentFactory), "EF Core Model", new[] { "efml" },
             typeof(DataAccessDocumentFactory), "Data Access Model", new[] { "daml", "rlinq" },
+            typeof(LinqDocumentFactory), "LINQ Model", new[] { "lqml", "dbml" },
             typeof(TemplateDocumentFactory), "Template", new[] { "tmpl" },
             typeof(QueryDocumentFactory), "Query", new[] { "eqry" },
         };
@@ -336,7 +338,8 @@ namespace EntityDeveloper.NetShell
             ServiceManager.UIContexts.SetUIContextChangesSuspense(true);
             try
             {
-                ServiceManager.Documents.CreateDocument(moniker, Path.GetFileName(moniker), factories[0], true, Encoding.UTF8, null, null);
+                // The view names the chosen ORM, for the factories whose extensions two ORMs share.
+                ServiceManager.Documents.CreateDocument(moniker, descriptor.OrmDescription, factories[0], true, Encoding.UTF8, null, null);
             }
             finally
             {
