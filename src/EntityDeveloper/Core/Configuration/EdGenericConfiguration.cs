@@ -55,14 +55,15 @@ namespace EntityDeveloper
       return GetSection("databaseProviders").Names;
     }
 
-    // The providers the named ORM section lists; all served providers when there is no such section.
+    // The providers the named ORM section lists that the designer works with (a configured vendor, or
+    // a server kind for ProvidersManager.GetVendor's own vendor); all served providers when there is no
+    // such section.
     public List<string> GetDatabaseProviders(string sectionName)
     {
       DatabaseProvidersSection section = string.IsNullOrEmpty(sectionName) ? null : ConfigurationManager.GetSection(sectionName) as DatabaseProvidersSection;
       if (section == null)
         return GetDatabaseProviders();
-      List<string> served = GetDatabaseProviders();
-      return section.Providers.Names.Where(served.Contains).ToList();
+      return section.Providers.Names.Where(p => ProvidersManager.IsSupportProvider(p, false)).ToList();
     }
 
     // A new vendor of the provider for the connection string.
