@@ -271,10 +271,10 @@ namespace EntityDeveloper
     }
 
     private ClassAccess access = ClassAccess.Public;
-    [DataMember] private string database;
+    [DataMember] private string database = "Data";
 
-    // The name of the database the model was made from; names derived from it (the model's
-    // namespace) are used while the model has none of its own.
+    // The name of the database the model was made from ("Data" while none is known); names derived
+    // from it (the model's name and namespace) are used while the model has none of its own.
     [Browsable(false)]
     public string Database
     {

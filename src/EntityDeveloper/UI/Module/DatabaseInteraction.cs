@@ -18,6 +18,11 @@ namespace EntityDeveloper
                     return null;
                 classesToAdd = wizard.AddedClasses;
                 splitDiagramsBySchemas = wizard.SplitDiagramsBySchemas;
+                // The ORM's code generation template in the language chosen on the wizard's template page.
+                string templateName = descriptor.GetDefaultTemplateName(wizard.DefaultModelTemplateLanguage);
+                PredefinedTemplateDescriptor template = descriptor.GetPredefinedTemplates().Find(t => t.Name == templateName);
+                if (template != null)
+                    wizard.Model.Settings.AddTemplate(new ModelTemplate(template.DisplayName, template.Name, wizard.Model) { Description = template.Description });
                 return wizard.Model;
             }
         }
