@@ -16,8 +16,7 @@ using Xunit;
 namespace Backend.Tests.Core
 {
     // A private MariaDB server in a temp folder on a free loopback port, run as the mysql user without grant tables;
-    // MySql.Data 6.9 predates MariaDB 10.6+: NO_NULL_COLLATION_IDS hides the NULL ids of the newer collations,
-    // and its private charset map gets the name utf8mb3 (information_schema's charset) as utf8.
+    // NO_NULL_COLLATION_IDS hides the NULL ids of MariaDB 10.6+'s newer collations from MySql.Data.
     public class MySqlServer : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "my_" + Guid.NewGuid().ToString("N"));
@@ -30,8 +29,6 @@ namespace Backend.Tests.Core
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            var map = (IDictionary)Type.GetType("MySql.Data.MySqlClient.CharSetMap, MySql.Data").GetField("mapping", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            map["utf8mb3"] = map["utf8"];
             Directory.CreateDirectory(dir);
             Process.Start("chown", "mysql " + dir).WaitForExit();
             var install = Process.Start(new ProcessStartInfo("mariadb-install-db", "--no-defaults --user=mysql --auth-root-authentication-method=normal --datadir=" + dir + "/data --tmpdir=" + dir) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
