@@ -15,7 +15,8 @@ namespace Backend.Tests.UI
     // list, the file named in the Save dialog, the Create Model Wizard's pages passed with their
     // defaults, Database First from a SQLite file of two related tables (Model First for LINQ to SQL,
     // whose database is SQL Server). The model's diagram opens with a shape for each class, the model
-    // has the ORM's template and its name, and Generate Code writes the files.
+    // has the ORM's template and its name, Generate Code writes the files, and Save, Close Model and
+    // Open Model give the same model back.
     [Collection("Program")]
     public class NewModelTests
     {
@@ -59,6 +60,7 @@ namespace Backend.Tests.UI
         private sealed class Case
         {
             public string Orm, File, Name, Provider;
+            private bool pressing;
 
             public void Run()
             {
@@ -68,6 +70,8 @@ namespace Backend.Tests.UI
 
             private void NewModel()
             {
+                // This domain's registry and config folder before the SQLite vendor reads the registry.
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ShellRunner).TypeHandle);
                 string dir = Path.GetDirectoryName(File), cs = "Data Source=" + Path.Combine(dir, "shop.db");
                 Vendor setup = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
                 setup.Open();
@@ -78,6 +82,8 @@ namespace Backend.Tests.UI
                     cmd.ExecuteNonQuery();
                 }
                 setup.Close();
+                // Mono's file dialogs open on the desktop folder and refuse a name while it is missing.
+                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
                 ShellRunner.Run(main =>
                 {
                     string failure = null;
@@ -100,26 +106,43 @@ namespace Backend.Tests.UI
                     string[] before = Directory.GetFiles(dir);
                     Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
                     Assert.NotEmpty(Directory.GetFiles(dir).Except(before));
+
+                    // Save (the Save dialog names the file), Close Model, Open Model: the same model comes back.
+                    string[] classes = model.Classes.Select(c => c.Name).ToArray();
+                    using (Timer timer = new Timer { Interval = 100 })
+                    {
+                        timer.Tick += delegate { failure = failure ?? Answer(cs); };
+                        timer.Start();
+                        foreach (string command in new[] { "Standard.Save", "EdFileCommands.CloseModel", "Standard.Open" })
+                            Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand(command.Split('.')[1], command.Split('.')[0], null));
+                    }
+                    Assert.Null(failure);
+                    model = ModelProjectManager.Current.ActiveProject.Model;
+                    Assert.Equal(new[] { Orm, Name }, new[] { model.GetModelDescriptor().OrmDescription, model.Name });
+                    Assert.Equal(classes, model.Classes.Select(c => c.Name));
+                    Assert.Equal(Provider == null ? 0 : 1, model.Associations.Count);
+                    Assert.Single(model.Settings.Templates);
                 });
             }
 
-            // Answers the dialog that is up: the ORM list, the Save dialog, the wizard's page (the
+            // Answers the dialog that is up: the ORM list, the Save and Open dialogs, the wizard's page (the
             // SQLite file through the provider on the connection page, Model First on the first page when
             // no provider is given), then Next.
             // Any other window is a failure, given by its text.
             private string Answer(string cs)
             {
                 Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
-                if (form == null)
+                if (form == null || pressing)
                     return null;
                 List<Control> controls = All(form).ToList();
+                ComboBox name = null;
                 if (form is NewModelForm)
                 {
                     ListBox list = controls.OfType<ListBox>().Single();
                     list.SelectedItem = list.Items.Cast<ModelDescriptor>().Single(d => d.OrmDescription == Orm);
                 }
-                else if (controls.OfType<Button>().Any(b => b.Text == "Save") && controls.OfType<ComboBox>().Any(c => c.DropDownStyle == ComboBoxStyle.DropDown))
-                    controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = File;
+                else if (controls.OfType<Button>().Any(b => b.Text == "Save" || b.Text == "Open") && controls.OfType<ComboBox>().Any(c => c.DropDownStyle == ComboBoxStyle.DropDown))
+                    name = controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown);
                 else if (form is WizardForm)
                 {
                     if (Provider == null)
@@ -141,9 +164,19 @@ namespace Backend.Tests.UI
                     form.Close();
                     return form.Text + ": " + string.Join(" ", controls.Select(c => c.Text));
                 }
-                Button next = (Button)form.AcceptButton ?? controls.OfType<Button>().Single(b => b.Text == "Save");
+                Button next = (Button)form.AcceptButton ?? controls.OfType<Button>().Single(b => b.Text == "Save" || b.Text == "Open");
                 if (next.Enabled)
-                    next.PerformClick();
+                {
+                    // Pressed outside the timer's tick, which the dialog it opens would hold up.
+                    pressing = true;
+                    form.BeginInvoke((Action)delegate
+                    {
+                        pressing = false;
+                        if (name != null)
+                            name.Text = File;
+                        next.PerformClick();
+                    });
+                }
                 return null;
             }
 

@@ -721,6 +721,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 
                 bool? notNull = null;
                 HibernateColumn newCol = null;
+                ManyToOneAttributeReader attributes = new ManyToOneAttributeReader { Relation = relationInfo, RelationProperty = relationProperty, Context = new OneToOneReadState { Reader = reader, Serializer = this } };
 
                 this.ReadAttributes(reader, delegate
                 {
@@ -735,7 +736,8 @@ namespace EntityDeveloper.NHibernate.Serialization
                             relationInfo.ownerColumns.Add(newCol);
                             break;                        
                         default:
-                            base.ReadExtendedAttribute(reader, relationProperty);
+                            // The related class, fetch, cascade and the designer's own attributes.
+                            attributes.ReadAttribute();
                             break;
                     }
                 });
