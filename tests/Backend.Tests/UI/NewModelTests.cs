@@ -99,9 +99,9 @@ namespace Backend.Tests.UI
                     Assert.Equal(Name, model.Name);
                     Assert.Equal(Provider == null ? 0 : 2, model.Classes.Count);
                     Assert.Equal(Provider == null ? 0 : 1, model.Associations.Count);
-                    EdDocument diagram = ServiceManager.Documents.OfType<EdDocument>().Single();
-                    Assert.Equal(model.Classes.Select(c => c.Name).OrderBy(n => n),
-                        diagram.Diagram.ControllerService.Controllers.OfType<ShapeObjectControllerBase>().Select(c => c.Class.Name).OrderBy(n => n));
+                    Func<IEnumerable<string>> shapes = () => ServiceManager.Documents.OfType<EdDocument>().Single().Diagram.ControllerService.Controllers
+                        .OfType<ShapeObjectControllerBase>().Select(c => c.Class.Name).OrderBy(n => n).ToList();
+                    Assert.Equal(model.Classes.Select(c => c.Name).OrderBy(n => n), shapes());
                     Assert.Single(model.Settings.Templates);
                     string[] before = Directory.GetFiles(dir);
                     Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
@@ -109,6 +109,7 @@ namespace Backend.Tests.UI
 
                     // Save (the Save dialog names the file), Close Model, Open Model: the same model comes back.
                     string[] classes = model.Classes.Select(c => c.Name).ToArray();
+                    IEnumerable<string> shown = shapes();
                     using (Timer timer = new Timer { Interval = 100 })
                     {
                         timer.Tick += delegate { failure = failure ?? Answer(cs); };
@@ -120,6 +121,7 @@ namespace Backend.Tests.UI
                     model = ModelProjectManager.Current.ActiveProject.Model;
                     Assert.Equal(new[] { Orm, Name }, new[] { model.GetModelDescriptor().OrmDescription, model.Name });
                     Assert.Equal(classes, model.Classes.Select(c => c.Name));
+                    Assert.Equal(shown, shapes());
                     Assert.Equal(Provider == null ? 0 : 1, model.Associations.Count);
                     Assert.Single(model.Settings.Templates);
                 });

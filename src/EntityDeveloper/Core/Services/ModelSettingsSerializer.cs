@@ -12,6 +12,7 @@ namespace EntityDeveloper.Serialization
     private const string RootElement = "ModelSettings";
     private const string ConnectionElement = "Connection";
     private const string TemplatesElement = "Templates";
+    private const string DiagramsElement = "Diagrams";
 
     private readonly ContextModel model;
     protected readonly bool isConsole = StartupInfo.IsConsole;
@@ -44,6 +45,7 @@ namespace EntityDeveloper.Serialization
         WriteConnectionString(writer);
         WriteAdditionalGenerationOptions(writer);
         WriteTemplates(writer);
+        WriteDiagrams(writer);
         writer.WriteEndElement();
         writer.WriteEndDocument();
       }
@@ -76,6 +78,8 @@ namespace EntityDeveloper.Serialization
             ReadConnectionString(reader);
           else if (name == TemplatesElement)
             ReadTemplates(reader);
+          else if (name == DiagramsElement)
+            ReadDiagrams(reader);
           else
           {
             ReadConfiguration(reader);
@@ -193,6 +197,33 @@ namespace EntityDeveloper.Serialization
         }
         model.Settings.Templates.Add(template);
       }
+    }
+
+    // The model's diagrams by name, the default one marked; each keeps its layout in its own view
+    // file beside the model (ModelDiagram.ViewFile).
+    private void WriteDiagrams(XmlTextWriter writer)
+    {
+      if (model.Settings.Diagrams.Count == 0)
+        return;
+      writer.WriteStartElement(DiagramsElement);
+      foreach (ModelDiagram diagram in model.Settings.Diagrams)
+      {
+        writer.WriteStartElement("Diagram");
+        writer.WriteAttributeString("Name", diagram.Name);
+        if (diagram.DefaultDiagram)
+          writer.WriteAttributeString("DefaultDiagram", bool.TrueString);
+        writer.WriteEndElement();
+      }
+      writer.WriteEndElement();
+    }
+
+    private void ReadDiagrams(XmlTextReader reader)
+    {
+      XmlDocument document = new XmlDocument();
+      document.Load(reader.ReadSubtree());
+      model.Settings.Diagrams.Clear();
+      foreach (XmlElement element in document.DocumentElement.GetElementsByTagName("Diagram"))
+        model.Settings.AddDiagram(new ModelDiagram(element.GetAttribute("Name"), model) { DefaultDiagram = element.GetAttribute("DefaultDiagram") == bool.TrueString });
     }
 
     protected virtual void WriteAdditionalGenerationOptions(XmlTextWriter writer)

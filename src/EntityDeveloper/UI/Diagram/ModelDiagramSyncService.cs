@@ -79,7 +79,13 @@ namespace EntityDeveloper
       if (root == null)
         root = (IRootModel)DiagramServices.ViewModelFactory.CreateViewModel(contextModel, DomainServices.OidProvider.GetOid(contextModel), this);
       else
+      {
+        // The root stands for the diagram's model, also where the model file keeps no identity of
+        // its own, which then differs from the one the layout was saved with.
+        if (GetDomainModel(root) == null && root is IOidHolder)
+          ((IOidHolder)root).Oid = DomainServices.OidProvider.GetOid(contextModel);
         RemoveOrphans(root);
+      }
       Attach(root);
       Diagram.ModelService.SetRootModel(root);
     }

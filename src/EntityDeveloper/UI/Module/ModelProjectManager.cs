@@ -130,7 +130,8 @@ namespace EntityDeveloper.Project
                     dialog.InitialDirectory = folder;
                 if (dialog.ShowDialog(ServiceManager.Windows.DialogOwner) != DialogResult.OK)
                     return false;
-                Save(project, dialog.FileName, DiagramDocumentUtils.IsMicrosoftFile(Path.GetExtension(dialog.FileName)));
+                // The diagrams' layouts too, which the new file has none of yet.
+                Save(project, dialog.FileName, true);
             }
             return true;
         }
