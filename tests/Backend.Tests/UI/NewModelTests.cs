@@ -129,8 +129,7 @@ namespace Backend.Tests.UI
 
             // Answers the dialog that is up: the ORM list, the Save and Open dialogs, the wizard's page (the
             // SQLite file through the provider on the connection page, Model First on the first page when
-            // no provider is given), then Next.
-            // Any other window is a failure, given by its text.
+            // no provider is given), then Next. Any other window is a failure, given by its text.
             private string Answer(string cs)
             {
                 Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
@@ -163,7 +162,8 @@ namespace Backend.Tests.UI
                 }
                 else
                 {
-                    form.Close();
+                    foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f.Modal).Reverse().ToList())
+                        open.Close();
                     return form.Text + ": " + string.Join(" ", controls.Select(c => c.Text));
                 }
                 Button next = (Button)form.AcceptButton ?? controls.OfType<Button>().Single(b => b.Text == "Save" || b.Text == "Open");
