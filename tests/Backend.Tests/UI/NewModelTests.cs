@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Devart.Shell;
+using EntityDeveloper;
+using EntityDeveloper.NetShell;
+using EntityDeveloper.Project;
+using Xunit;
+
+namespace Backend.Tests.UI
+{
+    // File > New Model as the menu runs it, in the program's own configuration: the ORM picked in its
+    // list, the file named in the Save dialog, the Create Model Wizard's pages passed with their
+    // defaults, Database First from a SQLite file of two related tables (Model First for LINQ to SQL,
+    // whose database is SQL Server). The model's diagram opens with a shape for each class, the model
+    // has the ORM's template and its name, Generate Code writes the files, and Save, Close Model and
+    // Open Model give the same model back.
+    [Collection("Program")]
+    public class NewModelTests
+    {
+        [Fact]
+        public void EntityFramework() { NewModel("Entity Framework", ".edml", "mainModel"); }
+
+        [Fact]
+        public void EFCore() { NewModel("EF Core", ".efml", "Model"); }
+
+        [Fact]
+        public void NHibernate() { NewModel("NHibernate", ".hbml", "Model"); }
+
+        [Fact]
+        public void EntityDAC() { NewModel("EntityDAC", ".enml", "MainDataModel"); }
+
+        [Fact]
+        public void DataAccess() { NewModel("Telerik Data Access", ".daml", "DataAccessModel"); }
+
+        [Fact]
+        public void LinqConnect() { NewModel("Devart LinqConnect", ".lqml", "mainDataContext", "Devart.Data.SQLite"); }
+
+        [Fact]
+        public void LinqToSql() { NewModel("LINQ to SQL", ".dbml", "DataContext", null); }
+
+        private static void NewModel(string orm, string extension, string name, string provider = "System.Data.SQLite")
+        {
+            string exe = typeof(EdGenericConfiguration).Assembly.Location;
+            string dir = Path.Combine(Path.GetTempPath(), "newmodel_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            AppDomain domain = AppDomain.CreateDomain("program", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = exe + ".config" });
+            try { domain.DoCallBack(new Case { Orm = orm, File = Path.Combine(dir, "Shop" + extension), Name = name, Provider = provider }.Run); }
+            finally
+            {
+                AppDomain.Unload(domain);
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        // Runs in the program's domain; the program's exception types don't cross back, so a failure comes back as text.
+        [Serializable]
+        private sealed class Case
+        {
+            public string Orm, File, Name, Provider;
+            private bool pressing;
+
+            public void Run()
+            {
+                try { NewModel(); }
+                catch (Exception e) { throw new Exception(e.ToString()); }
+            }
+
+            private void NewModel()
+            {
+                // This domain's registry and config folder before the SQLite vendor reads the registry.
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ShellRunner).TypeHandle);
+                string dir = Path.GetDirectoryName(File), cs = "Data Source=" + Path.Combine(dir, "shop.db");
+                Vendor setup = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+                setup.Open();
+                using (var cmd = setup.Connection.CreateCommand())
+                {
+                    cmd.CommandText = "CREATE TABLE Category (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL); " +
+                        "CREATE TABLE Product (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL, CategoryId INTEGER NOT NULL REFERENCES Category (Id))";
+                    cmd.ExecuteNonQuery();
+                }
+                setup.Close();
+                // Mono's file dialogs open on the desktop folder and refuse a name while it is missing.
+                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
+                ShellRunner.Run(main =>
+                {
+                    string failure = null;
+                    using (Timer timer = new Timer { Interval = 100 })
+                    {
+                        timer.Tick += delegate { failure = failure ?? Answer(cs); };
+                        timer.Start();
+                        Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("NewFile", "Standard", null));
+                    }
+                    Assert.Null(failure);
+                    ContextModel model = ModelProjectManager.Current.ActiveProject.Model;
+                    Assert.Equal(File, model.FullFileName);
+                    Assert.Equal(Name, model.Name);
+                    Assert.Equal(Provider == null ? 0 : 2, model.Classes.Count);
+                    Assert.Equal(Provider == null ? 0 : 1, model.Associations.Count);
+                    Func<IEnumerable<string>> shapes = () => ServiceManager.Documents.OfType<EdDocument>().Single().Diagram.ControllerService.Controllers
+                        .OfType<ShapeObjectControllerBase>().Select(c => c.Class.Name).OrderBy(n => n).ToList();
+                    Assert.Equal(model.Classes.Select(c => c.Name).OrderBy(n => n), shapes());
+                    Assert.Single(model.Settings.Templates);
+                    string[] before = Directory.GetFiles(dir);
+                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
+                    Assert.NotEmpty(Directory.GetFiles(dir).Except(before));
+
+                    // Save (the Save dialog names the file), Close Model, Open Model: the same model comes back.
+                    string[] classes = model.Classes.Select(c => c.Name).ToArray();
+                    IEnumerable<string> shown = shapes();
+                    using (Timer timer = new Timer { Interval = 100 })
+                    {
+                        timer.Tick += delegate { failure = failure ?? Answer(cs); };
+                        timer.Start();
+                        foreach (string command in new[] { "Standard.Save", "EdFileCommands.CloseModel", "Standard.Open" })
+                            Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand(command.Split('.')[1], command.Split('.')[0], null));
+                    }
+                    Assert.Null(failure);
+                    model = ModelProjectManager.Current.ActiveProject.Model;
+                    Assert.Equal(new[] { Orm, Name }, new[] { model.GetModelDescriptor().OrmDescription, model.Name });
+                    Assert.Equal(classes, model.Classes.Select(c => c.Name));
+                    Assert.Equal(shown, shapes());
+                    Assert.Equal(Provider == null ? 0 : 1, model.Associations.Count);
+                    Assert.Single(model.Settings.Templates);
+                });
+            }
+
+            // Answers the dialog that is up: the ORM list, the Save and Open dialogs, the wizard's page (the
+            // SQLite file through the provider on the connection page, Model First on the first page when
+            // no provider is given), then Next. Any other window is a failure, given by its text.
+            private string Answer(string cs)
+            {
+                Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                if (form == null || pressing)
+                    return null;
+                List<Control> controls = All(form).ToList();
+                ComboBox name = null;
+                if (form is NewModelForm)
+                {
+                    ListBox list = controls.OfType<ListBox>().Single();
+                    list.SelectedItem = list.Items.Cast<ModelDescriptor>().Single(d => d.OrmDescription == Orm);
+                }
+                else if (controls.OfType<Button>().Any(b => b.Text == "Save" || b.Text == "Open") && controls.OfType<ComboBox>().Any(c => c.DropDownStyle == ComboBoxStyle.DropDown))
+                    name = controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                else if (form is WizardForm)
+                {
+                    if (Provider == null)
+                        controls.OfType<RadioButton>().Where(r => r.Name == "rbModelFirst" && r.Visible).ToList().ForEach(r => r.Checked = true);
+                    ComboBox providers = controls.OfType<ComboBox>().SingleOrDefault(c => c.Name == "cbConnection" && c.Visible);
+                    if (providers != null && Provider != null)
+                    {
+                        providers.SelectedIndex = providers.Items.Cast<object>().ToList().FindIndex(i => i.ToString().EndsWith("(" + Provider + ")"));
+                        if (providers.SelectedIndex < 0)
+                        {
+                            form.Close();
+                            return "The provider list has no " + Provider + ": " + string.Join(", ", providers.Items.Cast<object>());
+                        }
+                        controls.Single(c => c.Name == "tbConnectionString").Text = cs;
+                    }
+                }
+                else
+                {
+                    foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f.Modal).Reverse().ToList())
+                        open.Close();
+                    return form.Text + ": " + string.Join(" ", controls.Select(c => c.Text));
+                }
+                Button next = (Button)form.AcceptButton ?? controls.OfType<Button>().Single(b => b.Text == "Save" || b.Text == "Open");
+                if (next.Enabled)
+                {
+                    // Pressed outside the timer's tick, which the dialog it opens would hold up.
+                    pressing = true;
+                    form.BeginInvoke((Action)delegate
+                    {
+                        pressing = false;
+                        if (name != null)
+                            name.Text = File;
+                        next.PerformClick();
+                    });
+                }
+                return null;
+            }
+
+            private static IEnumerable<Control> All(Control control)
+            {
+                return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+            }
+        }
+    }
+}
