@@ -969,7 +969,9 @@ namespace EntityDeveloper.EntityDAC.Serialization
                                                 this.Model.SetInternalName(rdr.Value);
                                                 break;
                                             case "EntityContextName":
-                                                this.Model.ContextName = rdr.Value;
+                                                // A model saved with no context name writes it empty.
+                                                if (rdr.Value.Length > 0)
+                                                    this.Model.ContextName = rdr.Value;
                                                 break;
                                             // Only a true value is applied, and only when the
                                             // first template has a FilePerClass property.

@@ -64,6 +64,10 @@ namespace EntityDeveloper.NHibernate.Serialization
       string mappingNamespace = serializerMode == HibernateSerializerMode.XmlMapping ? Model.GetDefaultNamespace() : Model.DefaultNamespace;
       if (!string.IsNullOrEmpty(mappingNamespace))
         writer.WriteAttributeString("namespace", mappingNamespace);
+      if (!string.IsNullOrEmpty(Model.DefaultSchema))
+        writer.WriteAttributeString("schema", Model.DefaultSchema);
+      if (!Model.DefaultLazy)
+        writer.WriteAttributeString("default-lazy", BoolToText(false));
       foreach (HibernateTypeDef typeDef in Model.TypeDefs)
         WriteTypeDef(writer, typeDef);
       foreach (HibernateClass cls in Model.Classes.OfType<HibernateClass>())

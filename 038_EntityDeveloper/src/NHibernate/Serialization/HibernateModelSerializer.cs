@@ -277,56 +277,10 @@ namespace EntityDeveloper.NHibernate.Serialization
                     errorStack.Push(new ErrorObject("hibernate-mapping"));
                     try
                     {
-                        ReadAttributes(reader, delegate
-                                                   {
-                                                       string value = reader.Value;
-                                                       switch (reader.Name)
-                                                       {
-                                                           // The mapping defaults are stored crosswise: schema
-                                                           // goes into defaultAssembly, assembly into
-                                                           // defaultName and namespace into defaultSchema.
-                                                           // ReadClass reads them back with the same pairing,
-                                                           // so both places must change together.
-                                                           case "schema":
-                                                               mappingDefaults.defaultAssembly = value;
-                                                               break;
-
-                                                           case "assembly":
-                                                               mappingDefaults.defaultName = value;
-                                                               break;
-
-                                                           case "default-access":
-                                                               // An access value that is not a defined member name
-                                                               // of HibernateAccessMode, including any dashed or
-                                                               // dotted form, is silently ignored and the default
-                                                               // access stays unchanged.
-                                                               if (Enum.IsDefined(typeof(HibernateAccessMode), value))
-                                                               {
-                                                                   var defAccessMode = (HibernateAccessMode)Enum.Parse(typeof(HibernateAccessMode), value);
-                                                                   mappingDefaults.accessMode = defAccessMode;
-                                                               }
-                                                               break;
-
-                                                           case "namespace":
-                                                               mappingDefaults.defaultSchema = value;
-                                                               break;
-
-                                                           case "auto-import":
-                                                               break;
-
-                                                           case "default-lazy":
-                                                               // bool.Parse throws on anything but true or false in
-                                                               // any casing; during Import the exception reaches
-                                                               // the per-file handler and the rest of that file is
-                                                               // not read.
-                                                               mappingDefaults.Lazy = bool.Parse(value);
-                                                               break;
-
-                                                           default:
-                                                               SetCustomAttribute(Model, reader.Name, value);
-                                                               break;
-                                                       }
-                                                   });
+                        // The first mapping read (the model file itself) gives the model its
+                        // defaults, so its classes don't take them as their own.
+                        ReaderContext root = new ReaderContext { Reader = reader, Context = new ModelContext { Model2 = Model, State = new ImportState { ApplyToModel = setDefaults, Serializer = this } } };
+                        ReadAttributes(reader, root.ReadRootAttribute);
                     }
                     finally
                     {

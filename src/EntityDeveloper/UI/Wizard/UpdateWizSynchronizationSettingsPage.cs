@@ -50,8 +50,12 @@ namespace EntityDeveloper
         foreach (ServerInfoBase server in servers)
           cbServer.Items.Add(server);
         cbServer.DisplayMember = "Name";
-        if (target.TargetServer != null && servers.Contains(target.TargetServer))
-          cbServer.SelectedItem = target.TargetServer;
+        // A model with no target server yet is scripted for the server of its own connection.
+        ServerInfoBase current = target.TargetServer;
+        if (current == null && providers.Contains(Wizard.Model.Connection.ProviderName))
+          current = ServerInfoBase.GetServerInfo(ProvidersManager.GetServerType(Wizard.Model.Connection.ProviderName));
+        if (current != null && servers.Contains(current))
+          cbServer.SelectedItem = current;
         else if (cbServer.Items.Count > 0)
           cbServer.SelectedIndex = 0;
         if (!string.IsNullOrEmpty(target.TargetVersion) && cbVersion.Items.Contains(target.TargetVersion))
