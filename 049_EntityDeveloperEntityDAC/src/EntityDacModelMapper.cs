@@ -627,10 +627,13 @@ namespace EntityDeveloper.EntityDAC
                 if (((EntityDataType)prop.Type) == EntityDataType.String || ((EntityDataType)prop.Type) == EntityDataType.AnsiString || ((EntityDataType)prop.Type) == EntityDataType.WideString || ((EntityDataType)prop.Type) == EntityDataType.Memo ||
                     ((EntityDataType)prop.Type) == EntityDataType.AnsiMemo || ((EntityDataType)prop.Type) == EntityDataType.WideMemo)
                 {
-                    // Text defaults are stored in the server's literal form. Already-quoted values
-                    // are unquoted. A value wrapped in double quotes has its outer quotes removed
-                    // and each doubled quote collapsed. Any other text is wrapped in single
-                    // quotes; for example, abc becomes 'abc'.
+                    // Text defaults are stored in the server's literal form. A literal (as read
+                    // from the database) stays as it is; already-quoted values are unquoted. A
+                    // value wrapped in double quotes has its outer quotes removed and each doubled
+                    // quote collapsed. Any other text is wrapped in single quotes; for example,
+                    // abc becomes 'abc'.
+                    if (value.Length >= 2 && value.StartsWith("'") && value.EndsWith("'"))
+                        return value;
                     if (serverInfo.IsQuoted(value))
                         return serverInfo.UnQuoteName(value);
                     else

@@ -38,6 +38,13 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices {
       if (columnDiff.CheckDifference(DbColumnDifferenceElements.IsReadOnly))
         columnDiff.ResetDifference(DbColumnDifferenceElements.IsReadOnly);
 
+      // Of two columns of one server type, the database alone says whether it holds Unicode (on
+      // PostgreSQL by its encoding) and in which collation: the model keeps neither.
+      if (columnDiff.CheckDifference(DbColumnDifferenceElements.Unicode) && string.Equals(columnDiff.Source.ServerDataType, columnDiff.Target.ServerDataType, StringComparison.OrdinalIgnoreCase))
+        columnDiff.ResetDifference(DbColumnDifferenceElements.Unicode);
+      if (columnDiff.CheckDifference(DbColumnDifferenceElements.Collation))
+        columnDiff.ResetDifference(DbColumnDifferenceElements.Collation);
+
       if (columnDiff.CheckDifference(DbColumnDifferenceElements.IsPrimaryKey))
       {
         // The flag is set while both sides agree on IsPrimaryKey, so it is cleared; a real key

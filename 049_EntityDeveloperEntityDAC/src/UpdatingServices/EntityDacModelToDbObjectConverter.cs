@@ -88,15 +88,30 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices
 		}
 
         /// <summary>
-        /// Returns null when the property has no column name or server type, or when a column of
-        /// that name already exists; callers must handle null.
+        /// Returns null when the property has no column name or server type (and none follows from
+        /// its name and type), or when a column of that name already exists; callers must handle
+        /// null.
         /// </summary>
         protected DbColumn AddSimpleColumn(DbCursor table, EntityProperty property, PropertyMappingKey key, bool isOwnProperty, bool registerInMap)
         {
             string columnName = property.PropertyMapping.GetSource(key).Name;
             columnName = TargetServer.UnQuoteName(columnName);
+            string serverDataType = property.ServerDataType;
+            // A property added while the storage is not kept in step with the model has no column
+            // yet: it gets the one its name and type give, named and typed as the model-first
+            // mapper makes them.
+            if (string.IsNullOrEmpty(columnName) && string.IsNullOrEmpty(serverDataType) && !property.IsComplexParent && (property.IsEnumType || property.Type is EntityDataType))
+            {
+                columnName = NamesValidator.GetValidName(property.Name, Model.Settings.ModelFirstSettings.DbObjectMemberRules);
+                ServerDataTypeInfo info = new ServerDataTypeInfo(property.MaxLength, property.Precision, property.Scale);
+                info.IsFixedLength = property.FixedLength;
+                info.IsUnicode = property.Unicode;
+                info.IsNullable = property.Nullable;
+                Type type = property.IsEnumType ? ((EntityEnumType)property.Type).UnderlyingType : EntityDacTypeHelper.ToNativeNetType((EntityDataType)property.Type);
+                serverDataType = DataTypeGenerator.GetServerTypeName(type.ToString(), info, ServerDataTypeGenerationBehaviour.IdentityIsTable | ServerDataTypeGenerationBehaviour.GenerateDefaultSize);
+            }
 
-            if (string.IsNullOrEmpty(columnName) || string.IsNullOrEmpty(property.ServerDataType))
+            if (string.IsNullOrEmpty(columnName) || string.IsNullOrEmpty(serverDataType))
                 return null; // not a simple property
 
             // skip mapping if already added
@@ -114,7 +129,7 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices
             int scale = property.Scale;
             // The normalizer may rewrite length, precision and scale, so the adjusted values are
             // the ones stored.
-            column.ServerDataType = DataTypeGenerator.GetNormalizedServerDataType(property.ServerDataType, ref maxLength, ref precision, ref scale);
+            column.ServerDataType = DataTypeGenerator.GetNormalizedServerDataType(serverDataType, ref maxLength, ref precision, ref scale);
             column.MaxLength = maxLength;
             column.Precision = precision;
             column.Scale = scale;
@@ -125,7 +140,7 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices
                 column.Comment = property.Documentation.Summary;
 
             column.IsLong = TargetServer.GetIsLong(column.ServerDataType);
-            column.IsUnsigned = DataTypeGenerator.IsUnsignedServerDataType(property.ServerDataType);
+            column.IsUnsigned = DataTypeGenerator.IsUnsignedServerDataType(serverDataType);
             column.DefaultValue = DataTypeGenerator.CoerceDefaultValue(column.DataType, EntityDacModelMapper.GetStorageDefaultValue(property, TargetServer));
             column.IsUnique = property.Unique;
             if (Model.Settings.UseDatabaseСomments)

@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Backend.Tests.Core;
+using Crownwood.DotNetMagic.Controls;
 using Devart.Shell;
 using EntityDeveloper;
 using EntityDeveloper.EntityDAC;
@@ -45,6 +48,40 @@ namespace Backend.Tests.UI
         {
             model.FullFileName = file;
             ModelProjectManager.Current.CreateProject(file, model, false).CreateDiagram("Diagram1", model.Classes.ToList(), true);
+        }
+
+        private static readonly PropertyInfo CanNext = typeof(WizardPage).GetProperty("CanNext", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+
+        // Clicks the update wizard through as UpdateWizardTests.ClickThrough does; true when its
+        // changes page found model and database identical.
+        internal static bool Identical(ContextModel model, UpdateWizardMode mode)
+        {
+            bool identical = false;
+            using (UpdateWizard wizard = new UpdateWizard(model, mode))
+            using (Timer timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += delegate
+                {
+                    WizardPage page = wizard.Current;
+                    if (page is UpdateWizUpdateTreePage)
+                        identical = page.Controls.Find("lbEmpty", true).Single().Visible;
+                    if (page != null && (bool)CanNext.GetValue(page))
+                        wizard.Next();
+                };
+                timer.Start();
+                wizard.ShowWizard();
+            }
+            return identical;
+        }
+
+        // A database first EntityDAC model of the database.
+        internal static ContextModel FromDatabase(Vendor vendor)
+        {
+            ContextModel model = new EntityDacModelDescriptor().CreateContextModel();
+            model.Connection.ProviderName = vendor.InvariantName;
+            model.Connection.ConnectionString = vendor.ConnectionString;
+            UpdateWizardTests.ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
+            return model;
         }
 
         private string SQLiteShop()
@@ -115,6 +152,82 @@ namespace Backend.Tests.UI
                 UpdateWizardTests.ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
                 Assert.Contains("UpdateWizSynchronizationSettingsPage", UpdateWizardTests.ClickThrough(model, UpdateWizardMode.GenerateCreateScript));
                 Assert.Same(SQLiteServerInfo.Instance, model.Settings.ModelFirstSettings.TargetServerInfo.TargetServer);
+            });
+        }
+
+        // Copy and Paste of a class in Model Explorer paste a copy of it into the model, as often
+        // as asked, each under a name and entity set of its own, and the model saves and opens.
+        [Fact]
+        public void ModelExplorer_CopyPasteClass()
+        {
+            string file = Path.Combine(dir, "Shop.enml");
+            ShellRunner.Run(main =>
+            {
+                ContextModel model = new EntityDacModelDescriptor().CreateContextModel();
+                Class order = model.CreateNewClass();
+                model.AddClass(order);
+                order.Name = "Order";
+                OpenNew(file, model);
+                Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("ModelExplorer", "EdViewCommands", null));
+                TreeControl tree = ServiceManager.Windows.FindToolWindow(EntityDeveloper.NetShell.ToolWindows.ModelExplorer).HostedControl.Controls.OfType<TreeControl>().Single();
+                tree.SelectedNode = tree.Nodes[0].Nodes.Cast<Node>().Single(n => n.Text == "Classes").Nodes.Cast<Node>().Single();
+                tree.Focus();
+                Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Copy", "Standard", null));
+                Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Paste", "Standard", null));
+                Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Paste", "Standard", null));
+                Assert.Equal(new[] { "Order", "Order1", "Order2" }, model.Classes.Select(c => c.Name));
+                Assert.Equal(3, model.Classes.Select(c => c.EntitySet).Distinct().Count());
+                Assert.Equal(3, SaveCloseOpen(file, new EntityDacModelDescriptor()).Classes.Count);
+            });
+        }
+    }
+
+    // EntityDAC on PostgreSQL: a property added as the Class Editor adds it reaches the database
+    // with Update Database From Model, after which model and database compare equal both ways.
+    [Collection("Program")]
+    public class DesignerInUsePgSqlTests : IClassFixture<PgSqlServer>
+    {
+        private readonly PgSqlServer server;
+
+        public DesignerInUsePgSqlTests(PgSqlServer server) { this.server = server; }
+
+        [Fact]
+        public void EntityDac_AddedPropertyReachesTheDatabase()
+        {
+            Vendor vendor = server.NewDatabase("CREATE TABLE category (id int PRIMARY KEY, name varchar(50) NOT NULL DEFAULT 'x');" +
+                "CREATE TABLE product (id int PRIMARY KEY, category_id int REFERENCES category(id))");
+            ShellRunner.Run(main =>
+            {
+                ContextModel model = DesignerInUseTests.FromDatabase(vendor);
+                Services.GetActionProvider(model).AddNewProperty(model.Classes.Single(c => c.Name.EndsWith("Category")), true).Name = "Stock";
+                UpdateWizardTests.ClickThrough(model, UpdateWizardMode.UpdateToDatabase);
+                vendor.Open();
+                Assert.Contains("Stock", new LazyDbDataSource(vendor, false).Schemas.SelectMany(s => s.Tables).Single(t => t.Name == "category").Columns.Select(c => c.Name));
+                Assert.True(DesignerInUseTests.Identical(model, UpdateWizardMode.UpdateToDatabase));
+                Assert.True(DesignerInUseTests.Identical(model, UpdateWizardMode.UpdateFromDatabase));
+            });
+        }
+    }
+
+    // EntityDAC on MariaDB: a nullable column without a default comes in with none, a text default
+    // as it is, and model and database then compare equal.
+    [Collection("Program")]
+    public class DesignerInUseMySqlTests : IClassFixture<MySqlServer>
+    {
+        private readonly MySqlServer server;
+
+        public DesignerInUseMySqlTests(MySqlServer server) { this.server = server; }
+
+        [Fact]
+        public void EntityDac_ColumnDefaultsComeInAsTheyAre()
+        {
+            Vendor vendor = server.NewDatabase("CREATE TABLE category (id int PRIMARY KEY, note varchar(20) NULL, name varchar(20) DEFAULT 'x')");
+            vendor.Close();
+            ShellRunner.Run(main =>
+            {
+                ContextModel model = DesignerInUseTests.FromDatabase(vendor);
+                Assert.Equal(new[] { null, null, "'x'" }, model.Classes.Single().Properties.Select(p => p.DefaultValue));
+                Assert.True(DesignerInUseTests.Identical(model, UpdateWizardMode.UpdateFromDatabase));
             });
         }
     }

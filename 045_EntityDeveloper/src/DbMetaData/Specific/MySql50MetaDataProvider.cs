@@ -142,11 +142,12 @@ namespace EntityDeveloper.DbMetaData.Specific
 
 			if (table is DbTable)
 			{
-				// Defaults are read for tables only. String defaults come back unquoted and are
-				// wrapped in single quotes so they read as SQL literals; a default that already
-				// contains a quote is not escaped.
-				column.DefaultValue = reader.IsDBNull(10) ? null : reader.GetString(10);
-				if (column.DataType == typeof(string) && column.DefaultValue != null)
+				// Defaults are read for tables only. String defaults come back unquoted from MySQL and
+				// are wrapped in single quotes so they read as SQL literals (MariaDB gives them
+				// quoted already, and no default as NULL); a default that already contains a quote
+				// is not escaped.
+				column.DefaultValue = reader.IsDBNull(10) || reader.GetString(10) == "NULL" ? null : reader.GetString(10);
+				if (column.DataType == typeof(string) && column.DefaultValue != null && !column.DefaultValue.StartsWith("'"))
 					column.DefaultValue = "'" + column.DefaultValue + "'";
 			}
 

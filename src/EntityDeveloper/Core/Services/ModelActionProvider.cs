@@ -253,9 +253,9 @@ namespace EntityDeveloper
       return copied.ToArray();
     }
 
-    // The copied objects join this model as one undo step, the classes under names free here; with
-    // storage the storage objects they carry join this model's storage (AddPastedDependentObjects),
-    // else their mapping is dropped (ClearCopedStorage).
+    // The copied objects join this model as one undo step, the classes under names (and entity
+    // sets) free here; with storage the storage objects they carry join this model's storage
+    // (AddPastedDependentObjects), else their mapping is dropped (ClearCopedStorage).
     public virtual bool PasteObjects(CopiedObjectInfo[] copiedObjects, bool withStorage)
     {
       return UndoHelper.ExecuteInTransaction("Paste", () =>
@@ -264,6 +264,8 @@ namespace EntityDeveloper
         {
           cls.Name = NamesValidator.GetValidClassName(Model, cls.Name);
           Model.AddClass(cls);
+          if (cls.IsEntitySetExists(cls.EntitySet))
+            cls.EntitySet = Class.GetValidEntitySetName(cls, cls.EntitySet);
         }
         foreach (Association association in copiedObjects.Select(o => o.ModelObject).OfType<Association>())
           Model.AddAssociation(association, true);

@@ -395,12 +395,17 @@ namespace EntityDeveloper
             return SelectedModelObjects.Length > 0;
         }
 
-        // The names of the selected objects, one a line.
+        // What Copy took: copies of the selected classes, made as the diagram's paste between models
+        // makes them (ModelActionProvider.CopyObjects), kept in a model of their own.
+        private static List<object> copiedClasses;
+
+        // The selected classes are copied for Paste, and their names, one a line, go to the clipboard.
         internal bool CopyToClipboard()
         {
             object[] objects = SelectedModelObjects;
             if (objects.Length == 0)
                 return false;
+            copiedClasses = Services.GetActionProvider(Model).CopyObjects(objects).Select(o => o.ModelObject).OfType<Class>().Cast<object>().ToList();
             Clipboard.SetText(string.Join(Environment.NewLine, objects.Select(o => o.ToString()).ToArray()));
             return true;
         }
@@ -410,15 +415,19 @@ namespace EntityDeveloper
             return CopyToClipboard() && DeleteNodes();
         }
 
-        // Copied names are text, not model objects: nothing to paste into the model.
         internal bool PasteFromClipboardEnabled()
         {
-            return false;
+            return Model != null && copiedClasses != null && copiedClasses.Count > 0;
         }
 
+        // New copies of the copied classes (with the associations between them) join the model
+        // shown, with the storage they carry, as the diagram's paste adds them.
         internal bool PasteFromClipboard()
         {
-            return false;
+            if (!PasteFromClipboardEnabled())
+                return false;
+            ContextModel copy = ((Class)copiedClasses[0]).Model;
+            return Services.GetActionProvider(Model).PasteObjects(Services.GetActionProvider(copy).CopyObjects(copiedClasses), true);
         }
 
         internal bool GetDeleteNodesEnabled()
