@@ -6,7 +6,10 @@ using System.Reflection;
 using System.Windows.Forms;
 using Backend.Tests.Core;
 using Crownwood.DotNetMagic.Controls;
+using Devart.Diagram;
 using Devart.Shell;
+using EntityDeveloper.EditorDialogs;
+using EntityDeveloper.NetShell;
 using EntityDeveloper;
 using EntityDeveloper.EntityDAC;
 using EntityDeveloper.NHibernate;
@@ -169,7 +172,7 @@ namespace Backend.Tests.UI
                 order.Name = "Order";
                 OpenNew(file, model);
                 Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("ModelExplorer", "EdViewCommands", null));
-                TreeControl tree = ServiceManager.Windows.FindToolWindow(EntityDeveloper.NetShell.ToolWindows.ModelExplorer).HostedControl.Controls.OfType<TreeControl>().Single();
+                TreeControl tree = ServiceManager.Windows.FindToolWindow(ToolWindows.ModelExplorer).HostedControl.Controls.OfType<TreeControl>().Single();
                 tree.SelectedNode = tree.Nodes[0].Nodes.Cast<Node>().Single(n => n.Text == "Classes").Nodes.Cast<Node>().Single();
                 tree.Focus();
                 Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Copy", "Standard", null));
@@ -178,6 +181,75 @@ namespace Backend.Tests.UI
                 Assert.Equal(new[] { "Order", "Order1", "Order2" }, model.Classes.Select(c => c.Name));
                 Assert.Equal(3, model.Classes.Select(c => c.EntitySet).Distinct().Count());
                 Assert.Equal(3, SaveCloseOpen(file, new EntityDacModelDescriptor()).Classes.Count);
+            });
+        }
+
+        // Database Explorer: Add To Model on a table adds its class to the model (and the open
+        // diagram); a table dragged from it onto the diagram joins the model too, with the
+        // association of the foreign key between them.
+        [Fact]
+        public void DatabaseExplorer_AddToModelAndDrop()
+        {
+            string cs = SQLiteShop();
+            ShellRunner.Run(main =>
+            {
+                ContextModel model = new EntityDacModelDescriptor().CreateContextModel();
+                model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                model.Connection.ConnectionString = cs;
+                OpenNew(Path.Combine(dir, "Shop.enml"), model);
+                TreeView tree = ShowDatabaseExplorer().Tree;
+                TreeNode connection = tree.Nodes.Cast<TreeNode>().Single();
+                connection.Expand();
+                TreeNode[] tables = connection.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Tables").Nodes.Cast<TreeNode>().ToArray();
+                tree.SelectedNode = tables.Single(n => n.Text == "Product");
+                Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("AddToModel", "EdModelCommands", null));
+                Assert.EndsWith("Product", model.Classes.Single().Name);
+                EdDocument document = (EdDocument)ServiceManager.Documents.ActiveDocument;
+                DataObject data = new DataObject();
+                data.SetData(typeof(DbTableBase[]), new[] { (DbTableBase)tables.Single(n => n.Text == "Category").Tag });
+                Assert.True(document.Diagram.ControllerService.RootController.Execute(new DragDropCommand(new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy), new PointD(300, 200), true)));
+                Assert.Equal(2, model.Classes.Count);
+                Assert.Single(model.Associations);
+            });
+        }
+
+        private static DatabaseExplorerControl ShowDatabaseExplorer()
+        {
+            Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("DatabaseExplorer", "EdViewCommands", null));
+            return (DatabaseExplorerControl)ServiceManager.Windows.FindToolWindow(ToolWindows.DatabaseExplorer).HostedControl;
+        }
+
+        // Edit Connection Properties gives a model with no connection one, which Database Explorer
+        // then shows.
+        [Fact]
+        public void EditConnection_GivesTheModelItsConnection()
+        {
+            string db = Path.Combine(dir, "shop.db");
+            ShellRunner.Run(main =>
+            {
+                ContextModel model = new EntityDacModelDescriptor().CreateContextModel();
+                OpenNew(Path.Combine(dir, "Shop.enml"), model);
+                DatabaseExplorerControl explorer = ShowDatabaseExplorer();
+                Assert.EndsWith("(no connection)", explorer.Tree.Nodes[0].Text);
+                using (Timer timer = new Timer { Interval = 100 })
+                {
+                    timer.Tick += delegate
+                    {
+                        ConnectionEditorForm form = Application.OpenForms.OfType<ConnectionEditorForm>().FirstOrDefault(f => f.Visible);
+                        if (form == null)
+                            return;
+                        timer.Stop();
+                        ComboBox provider = (ComboBox)form.Controls.Find("cbProvider", true).Single();
+                        provider.SelectedItem = provider.Items.Cast<object>().Single(i => i.ToString() == ".NET Framework Data Provider for SQLite");
+                        form.ConnectionString["Data Source"] = db;
+                        form.btOK.PerformClick();
+                    };
+                    timer.Start();
+                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("EditConnection", "EdModelCommands", null));
+                }
+                Assert.Equal(ProvidersManager.SQLiteDPInvariantName, model.Connection.ProviderName);
+                Assert.Contains(db, model.Connection.ConnectionString);
+                Assert.EndsWith("(" + ProvidersManager.SQLiteDPInvariantName + ")", explorer.Tree.Nodes[0].Text);
             });
         }
     }

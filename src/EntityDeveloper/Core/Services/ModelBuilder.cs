@@ -611,6 +611,12 @@ namespace EntityDeveloper.UpdatingServices
       return GetMultipleMappedModelObjects(dbObject);
     }
 
+    // Whether the database object is in the model already, as this update finds it.
+    public bool IsMapped(DbObject dbObject)
+    {
+      return MappedModelObjects(dbObject).Count > 0;
+    }
+
     protected virtual List<ModelObjectBase> GetMultipleMappedModelObjects(DbObject dbObject)
     {
       List<ModelObjectBase> result = new List<ModelObjectBase>();

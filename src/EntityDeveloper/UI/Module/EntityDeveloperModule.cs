@@ -92,6 +92,7 @@ namespace EntityDeveloper.NetShell
         public void SetupUI()
         {
             EntityDeveloperUI.Setup();
+            DatabaseExplorerControl.SetupUI();
         }
 
         public void Attach()
@@ -111,6 +112,7 @@ namespace EntityDeveloper.NetShell
             commandTarget.RegisterCommandHandlers("ModelSettings", "EdModelCommands", ModelSettings_Invoke, ActiveProject_Update);
             commandTarget.RegisterCommandHandlers("Validate", "EdModelCommands", Validate_Invoke, ActiveProject_Update);
             commandTarget.RegisterCommandHandlers("Generate", "EdModelCommands", Generate_Invoke, ActiveProject_Update);
+            DatabaseExplorerControl.RegisterCommandHandlers(commandTarget);
             ((IFilterCommands)ServiceManager.Shell).AddCommandsFilter(commandTarget);
 
             EntityDeveloper.Core.OAuthServers.Load();
