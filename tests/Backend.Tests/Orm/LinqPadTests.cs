@@ -117,7 +117,8 @@ namespace Backend.Tests.Orm
       Assert.Null(failure);
       Assert.True(saved);
       Assert.Equal(ProvidersManager.SQLiteDPInvariantName, cxInfo.DatabaseInfo.Provider);
-      Assert.Equal(cs, cxInfo.DatabaseInfo.CustomCxString);
+      // As the provider's connection panel gives it back.
+      Assert.Equal(cs.Substring("Data Source=".Length), new System.Data.Common.DbConnectionStringBuilder { ConnectionString = cxInfo.DatabaseInfo.CustomCxString }["Data Source"]);
       Assert.Equal("True", cxInfo.DriverData.Element("IncludeViews").Value);
       Assert.Contains("DatabaseFirstSettings", cxInfo.DriverData.Element("DatabaseFirstSettings").Value);
     }

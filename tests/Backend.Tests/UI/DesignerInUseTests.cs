@@ -2,12 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Backend.Tests.Core;
 using Crownwood.DotNetMagic.Controls;
 using Devart.Diagram;
 using Devart.Shell;
+using Devart.Shell.Studio;
+using Microsoft.Win32;
 using EntityDeveloper.EditorDialogs;
 using EntityDeveloper.NetShell;
 using EntityDeveloper;
@@ -245,12 +250,105 @@ namespace Backend.Tests.UI
                         form.btOK.PerformClick();
                     };
                     timer.Start();
-                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("EditConnection", "EdModelCommands", null));
+                    try { Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("EditConnection", "EdModelCommands", null)); }
+                    finally { ForgetEditorsProvider(); }
                 }
                 Assert.Equal(ProvidersManager.SQLiteDPInvariantName, model.Connection.ProviderName);
                 Assert.Contains(db, model.Connection.ConnectionString);
                 Assert.EndsWith("(" + ProvidersManager.SQLiteDPInvariantName + ")", explorer.Tree.Nodes[0].Text);
             });
+        }
+
+        // The wizard's connection page hosts the chosen provider's connection panel; what is
+        // entered there is the model's connection, from which the model is read.
+        [Fact]
+        public void ConnectionPage_HostsTheVendorsPanel()
+        {
+            string cs = SQLiteShop();
+            string db = cs.Substring("Data Source=".Length);
+            ShellRunner.Run(main =>
+            {
+                ContextModel model = new EntityDacModelDescriptor().CreateContextModel();
+                List<string> panels = new List<string>();
+                using (UpdateWizard wizard = new UpdateWizard(model, UpdateWizardMode.UpdateFromDatabase))
+                using (Timer timer = new Timer { Interval = 200 })
+                {
+                    timer.Tick += delegate
+                    {
+                        WizardPage page = wizard.Current;
+                        if (page is UpdateWizConnectionPage && panels.Count == 0)
+                        {
+                            SetConnectionFrame frame = (SetConnectionFrame)page.Controls.Find("setConnectionFrame", true).Single();
+                            frame.InvariantProviderName = ProvidersManager.SQLiteDPInvariantName;
+                            Control panel = frame.Controls.OfType<IConnectionUIControl>().Cast<Control>().Single();
+                            panels.Add(panel.GetType().Name);
+                            TextBox dataSource = (TextBox)panel.Controls.Find("tbDataSource", true).Single();
+                            dataSource.Text = db;
+                            typeof(Control).GetMethod("OnLeave", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dataSource, new object[] { EventArgs.Empty });
+                        }
+                        if (page != null && (bool)CanNext.GetValue(page))
+                            wizard.Next();
+                    };
+                    timer.Start();
+                    wizard.ShowWizard();
+                }
+                Assert.Equal(new[] { "SQLiteConnectionUIControl" }, panels);
+                Assert.Equal(ProvidersManager.SQLiteDPInvariantName, model.Connection.ProviderName);
+                Assert.Contains(db, model.Connection.ConnectionString);
+                Assert.Equal(2, model.Classes.Count);
+            });
+        }
+
+        // The connection editor remembers the provider it was left with (a key under the user's
+        // HKCU\Software); the runs after this one start without it.
+        private static void ForgetEditorsProvider()
+        {
+            using (RegistryKey software = Registry.CurrentUser.OpenSubKey("Software"))
+                foreach (string company in software.GetSubKeyNames())
+                    using (RegistryKey companyKey = software.OpenSubKey(company))
+                        foreach (string product in companyKey.GetSubKeyNames())
+                            using (RegistryKey key = companyKey.OpenSubKey(product, true))
+                                if (".NET Framework Data Provider for SQLite".Equals(key.GetValue("Provider")))
+                                    key.DeleteValue("Provider");
+        }
+
+        // QuickBooks' panel signs in with its Sign In button at the server Options\OAuthServers
+        // puts in the place of the source's own.
+        [Fact]
+        public void QuickBooksPanel_SignsInAtTheReplacementServer()
+        {
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            RuntimeHelpers.RunClassConstructor(typeof(ShellRunner).TypeHandle);
+            string options = new StudioInitParameters(EdProductInfo.Instance).RegistryRoot + @"Options\OAuthServers";
+            using (QuickBooksOnlineServer.Server server = new QuickBooksOnlineServer.Server(port, "4620816365", "YOUR_CONSUMER_KEY", "YOUR_CONSUMER_SECRET", "at1", "ts1"))
+            {
+                try
+                {
+                    using (RegistryKey key = Registry.CurrentUser.CreateSubKey(options))
+                    {
+                        key.SetValue("https://oauth.intuit.com/", server.Url);
+                        key.SetValue("https://appcenter.intuit.com/", server.Url);
+                    }
+                    ShellRunner.Run(main =>
+                    {
+                        using (Form form = new Form())
+                        {
+                            Control panel = new QuickBooksVendor("").GetConnectionFrame();
+                            form.Controls.Add(panel);
+                            form.Show();
+                            ((Button)panel.Controls.Find("btOAuthConnect", true).Single()).PerformClick();
+                            Assert.Equal("4620816365", panel.Controls.Find("tbUserId", true).Single().Text);
+                        }
+                    });
+                }
+                finally
+                {
+                    Registry.CurrentUser.DeleteSubKey(options, false);
+                }
+            }
         }
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Drawing;
+using System.Net;
 using System.Windows.Forms;
 
 namespace EntityDeveloper
@@ -56,6 +57,11 @@ namespace EntityDeveloper
       Dictionary<string, string> parameters;
       string link = oauth.GetOAuthLink(ConnectionStringBuilder, out parameters);
       string query = null;
+      // Mono's WebBrowser has no engine here: the sign-in page is followed without one, as far as
+      // its redirects lead (a page that waits for the user's input signs nobody in).
+      if (Type.GetType("Mono.Runtime") != null)
+        query = FollowSignIn(EntityDeveloper.Core.OAuthServers.Map(link), oauth.OAuthDestinationHost);
+      else
       using (Form form = new Form { Text = btOAuthConnect.Text.Replace("&", "").TrimEnd('.'), Size = new Size(800, 600), StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false })
       {
         WebBrowser browser = new WebBrowser { Dock = DockStyle.Fill, ScriptErrorsSuppressed = true };
@@ -70,10 +76,31 @@ namespace EntityDeveloper
         form.Controls.Add(browser);
         // A source whose sign-in server is replaced (see OAuthServers) signs in there.
         form.Shown += (s, a) => browser.Navigate(EntityDeveloper.Core.OAuthServers.Map(link));
-        if (form.ShowDialog(this) != DialogResult.OK || query == null)
+        if (form.ShowDialog(this) != DialogResult.OK)
           return;
       }
-      MergeAuthConnectConnectionString(oauth.OAuthQueryToConnectionString(ConnectionStringBuilder, query, parameters));
+      if (query != null)
+        MergeAuthConnectConnectionString(oauth.OAuthQueryToConnectionString(ConnectionStringBuilder, query, parameters));
+    }
+
+    // The query the sign-in pages send the browser back with to the source's redirect host.
+    private static string FollowSignIn(string url, string destinationHost)
+    {
+      for (int i = 0; i < 10; i++)
+      {
+        HttpWebRequest request = WebRequest.CreateHttp(url);
+        request.AllowAutoRedirect = false;
+        string location;
+        using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+          location = response.Headers["Location"];
+        if (location == null)
+          return null;
+        Uri next = new Uri(new Uri(url), location);
+        if (string.Equals(next.Host, destinationHost, StringComparison.OrdinalIgnoreCase))
+          return next.Query.TrimStart('?');
+        url = EntityDeveloper.Core.OAuthServers.Map(next.AbsoluteUri);
+      }
+      return null;
     }
   }
 }

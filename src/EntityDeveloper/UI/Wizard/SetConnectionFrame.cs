@@ -9,21 +9,24 @@ using Microsoft.Win32;
 
 namespace EntityDeveloper
 {
-  // Picks a data provider (by invariant name) among those the model's ORM supports and takes the
-  // connection string for it; Test Connection opens a connection with them. The last chosen
-  // provider is remembered (SaveSelection) and offered first the next time.
+  // Picks a data provider (by invariant name) among those the model's ORM supports and hosts the
+  // connection panel of its vendor (Vendor.GetConnectionFrame), which edits the connection string
+  // (a text box where the vendor has no panel); Test Connection opens a connection with them. The
+  // last chosen provider is remembered (SaveSelection) and offered first the next time.
   public class SetConnectionFrame : UserControl
   {
     private const string SelectionKey = @"Software\Entity Developer\Connection";
     private const string ProviderValue = "Provider";
 
     public ComboBox cbConnection;
+    private Label lbConnectionString;
     private TextBox tbConnectionString;
     private Button btTest;
     private Label lbInfo;
     private readonly List<string> invariantNames = new List<string>();
     private string invariantProviderName;
     private DbConnection testConnection;
+    private IConnectionUIControl connectionPanel;
 
     public SetConnectionFrame()
     {
@@ -34,9 +37,11 @@ namespace EntityDeveloper
         if (cbConnection.SelectedIndex >= 0)
           invariantProviderName = invariantNames[cbConnection.SelectedIndex];
         lbInfo.Text = string.Empty;
+        ShowConnectionPanel();
       };
       Controls.Add(cbConnection);
-      Controls.Add(new Label { Text = "&Connection string:", AutoSize = true, Location = new Point(10, 50) });
+      lbConnectionString = new Label { Text = "&Connection string:", AutoSize = true, Location = new Point(10, 50) };
+      Controls.Add(lbConnectionString);
       tbConnectionString = new TextBox { Name = "tbConnectionString", Multiline = true, ScrollBars = ScrollBars.Vertical, Location = new Point(130, 47), Size = new Size(340, 120), Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right };
       tbConnectionString.TextChanged += (s, e) => lbInfo.Text = string.Empty;
       Controls.Add(tbConnectionString);
@@ -52,8 +57,57 @@ namespace EntityDeveloper
 
     public string ConnectionString
     {
-      get { return tbConnectionString.Text; }
-      set { tbConnectionString.Text = value ?? string.Empty; }
+      get { return connectionPanel != null ? connectionPanel.ConnectionStringBuilder.ConnectionString : tbConnectionString.Text; }
+      set
+      {
+        tbConnectionString.Text = value ?? string.Empty;
+        if (connectionPanel != null)
+          LoadConnectionPanel(value);
+      }
+    }
+
+    // The vendor's panel of the chosen provider in place of the text box, on what the connection
+    // string held so far.
+    private void ShowConnectionPanel()
+    {
+      string connectionString = ConnectionString;
+      if (connectionPanel != null)
+      {
+        connectionPanel.HostDispose();
+        ((Control)connectionPanel).Dispose();
+        connectionPanel = null;
+      }
+      try
+      {
+        connectionPanel = ProvidersManager.GetVendor(invariantProviderName, string.Empty).GetConnectionFrame() as IConnectionUIControl;
+      }
+      catch (Exception)
+      {
+        connectionPanel = null;
+      }
+      tbConnectionString.Visible = lbConnectionString.Visible = connectionPanel == null;
+      if (connectionPanel == null)
+        return;
+      Control panel = (Control)connectionPanel;
+      panel.Location = new Point(130, 45);
+      panel.Width = tbConnectionString.Width;
+      panel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+      Controls.Add(panel);
+      btTest.Top = lbInfo.Top = panel.Bottom + 8;
+      LoadConnectionPanel(connectionString);
+    }
+
+    private void LoadConnectionPanel(string connectionString)
+    {
+      try
+      {
+        connectionPanel.ConnectionStringBuilder.ConnectionString = connectionString;
+      }
+      catch (ArgumentException)
+      {
+        // The connection string of another provider: the panel starts empty.
+      }
+      connectionPanel.LoadProperties();
     }
 
     public string InvariantProviderName
@@ -109,7 +163,7 @@ namespace EntityDeveloper
         return key != null ? key.GetValue(ProviderValue) as string : null;
     }
 
-    // Releases what the frame opened for its host (the test connection).
+    // Releases what the frame opened for its host (the test connection, the panel's work).
     public void HostDispose()
     {
       if (testConnection != null)
@@ -117,6 +171,8 @@ namespace EntityDeveloper
         testConnection.Dispose();
         testConnection = null;
       }
+      if (connectionPanel != null)
+        connectionPanel.HostDispose();
     }
 
     private void btTest_Click(object sender, EventArgs e)
