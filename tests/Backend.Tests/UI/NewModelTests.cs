@@ -148,7 +148,8 @@ namespace Backend.Tests.UI
                 {
                     if (Provider == null)
                         controls.OfType<RadioButton>().Where(r => r.Name == "rbModelFirst" && r.Visible).ToList().ForEach(r => r.Checked = true);
-                    ComboBox providers = controls.OfType<ComboBox>().SingleOrDefault(c => c.Name == "cbConnection" && c.Visible);
+                    SetConnectionFrame frame = controls.OfType<SetConnectionFrame>().SingleOrDefault(c => c.Visible);
+                    ComboBox providers = frame != null ? frame.cbConnection : null;
                     if (providers != null && Provider != null)
                     {
                         providers.SelectedIndex = providers.Items.Cast<object>().ToList().FindIndex(i => i.ToString().EndsWith("(" + Provider + ")"));
@@ -157,7 +158,7 @@ namespace Backend.Tests.UI
                             form.Close();
                             return "The provider list has no " + Provider + ": " + string.Join(", ", providers.Items.Cast<object>());
                         }
-                        controls.Single(c => c.Name == "tbConnectionString").Text = cs;
+                        frame.ConnectionString = cs;
                     }
                 }
                 else
