@@ -249,10 +249,12 @@ namespace EntityDeveloper.Options
 
         Rule.ScaleMin = scaleFrom;
         Rule.ScaleMax = scaleTo;
+        // Set only once the checks pass (a button's DialogResult closes a modal form on Mono
+        // before its Click handler runs), so a failed check keeps the dialog open.
+        this.DialogResult = DialogResult.OK;
       }
       catch {
-        // btOk has DialogResult.OK, so resetting to None keeps the dialog open after a failed
-        // check. The exception is rethrown so the caller can report it, and Rule stays unchanged
+        // The exception is rethrown so the caller can report it, and Rule stays unchanged
         // because all assignments come after the checks.
         this.DialogResult = DialogResult.None;
         throw;
@@ -322,7 +324,6 @@ namespace EntityDeveloper.Options
       // btOk
       // 
       this.btOk.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-      this.btOk.DialogResult = System.Windows.Forms.DialogResult.OK;
       this.btOk.Location = new System.Drawing.Point(241, 218);
       this.btOk.LookAndFeel.Style = DevExpress.LookAndFeel.LookAndFeelStyle.Flat;
       this.btOk.Name = "btOk";

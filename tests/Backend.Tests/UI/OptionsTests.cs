@@ -76,8 +76,13 @@ namespace Backend.Tests.UI
                 Find<CheckEdit>(form, "chbCaseSensitive").Checked = true;
                 Func<Exception> ruleForm = Answer(f => f.Name == "TypeMappingRuleForm", dialog =>
                 {
-                    Find<ComboBoxEdit>(dialog, "cbServerType").Text = "tinytext";
+                    // A rule with no server type is refused and the dialog stays open to correct it.
                     Find<ComboBoxEdit>(dialog, "cbNetType").Text = "String";
+                    bool closing = false;
+                    dialog.FormClosing += delegate { closing = true; };
+                    Assert.Contains("Server type", Assert.ThrowsAny<Exception>(() => Find<Button>(dialog, "btOk").PerformClick()).Message);
+                    Assert.False(closing);
+                    Find<ComboBoxEdit>(dialog, "cbServerType").Text = "tinytext";
                     Find<Button>(dialog, "btOk").PerformClick();
                 });
                 Find<Button>(form, "btAddRule").PerformClick();
