@@ -830,11 +830,13 @@ namespace EntityDeveloper.NHibernate {
                 return;
 
             HibernateProperty propertyRef;
-            if (backProperty.Multiplicity == Multiplicity.One) {
+            // The end whose opposite end is Many (the many-to-one of a one-to-many) holds the
+            // foreign key columns, kept on the key (or property ref) of its related class.
+            if (backProperty.Multiplicity == Multiplicity.Many) {
                 propertyRef = this.propertyRef;
             } else {
-                // When the opposite end is Many, columns exist only for a constrained, separate FK
-                // end with multiplicity Many, and they go to the primary key. Any other
+                // When the opposite end is not Many, columns exist only for a constrained, separate
+                // FK end with multiplicity Many, and they go to the primary key. Any other
                 // combination has nothing to clear.
                 if (Multiplicity == Multiplicity.Many && Constrained && SeparateFK) {
                     propertyRef = null;
@@ -887,7 +889,7 @@ namespace EntityDeveloper.NHibernate {
             }
 
             HibernateProperty propertyRef;
-            if (backProperty.Multiplicity == Multiplicity.One) {
+            if (backProperty.Multiplicity == Multiplicity.Many) {
                 propertyRef = mappingSource.PropertyRef;
             } else {
                 if (Multiplicity == Multiplicity.Many && mappingSource.Constrained && mappingSource.SeparateFK) {
@@ -957,7 +959,7 @@ namespace EntityDeveloper.NHibernate {
             }
 
             HibernateProperty propertyRef;
-            if (backProperty.Multiplicity == Multiplicity.One) {
+            if (backProperty.Multiplicity == Multiplicity.Many) {
                 propertyRef = mappingSource.PropertyRef;
             } else {
                 if (Multiplicity == Multiplicity.Many && mappingSource.Constrained && mappingSource.SeparateFK) {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Devart.Shell;
 using EntityDeveloper;
 using EntityDeveloper.NetShell;
@@ -27,7 +28,7 @@ namespace Backend.Tests.UI
         public void EFCore() { NewModel("EF Core", ".efml", "Model"); }
 
         [Fact]
-        public void NHibernate() { NewModel("NHibernate", ".hbml", "Model"); }
+        public void NHibernate() { NewModel("NHibernate", ".hbml", "Model", key: "CategoryId"); }
 
         [Fact]
         public void EntityDAC() { NewModel("EntityDAC", ".enml", "MainDataModel"); }
@@ -41,13 +42,13 @@ namespace Backend.Tests.UI
         [Fact]
         public void LinqToSql() { NewModel("LINQ to SQL", ".dbml", "DataContext", null); }
 
-        private static void NewModel(string orm, string extension, string name, string provider = "System.Data.SQLite")
+        private static void NewModel(string orm, string extension, string name, string provider = "System.Data.SQLite", string key = null)
         {
             string exe = typeof(EdGenericConfiguration).Assembly.Location;
             string dir = Path.Combine(Path.GetTempPath(), "newmodel_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             AppDomain domain = AppDomain.CreateDomain("program", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = exe + ".config" });
-            try { domain.DoCallBack(new Case { Orm = orm, File = Path.Combine(dir, "Shop" + extension), Name = name, Provider = provider }.Run); }
+            try { domain.DoCallBack(new Case { Orm = orm, File = Path.Combine(dir, "Shop" + extension), Name = name, Provider = provider, Key = key }.Run); }
             finally
             {
                 AppDomain.Unload(domain);
@@ -59,7 +60,7 @@ namespace Backend.Tests.UI
         [Serializable]
         private sealed class Case
         {
-            public string Orm, File, Name, Provider;
+            public string Orm, File, Name, Provider, Key;
             private bool pressing;
 
             public void Run()
@@ -124,6 +125,14 @@ namespace Backend.Tests.UI
                     Assert.Equal(shown, shapes());
                     Assert.Equal(Provider == null ? 0 : 1, model.Associations.Count);
                     Assert.Single(model.Settings.Templates);
+                    // NHibernate: the reopened model's generated mapping has the foreign key column in the collection's key and the
+                    // many-to-one.
+                    if (Key != null)
+                    {
+                        Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
+                        XDocument mapping = XDocument.Load(Directory.GetFiles(dir, "*.hbm.xml").Single());
+                        Assert.Equal(new[] { Key, Key }, mapping.Descendants().Where(e => e.Name.LocalName == "key" || e.Name.LocalName == "many-to-one").Select(e => (string)e.Elements().SingleOrDefault()?.Attribute("name")));
+                    }
                 });
             }
 
