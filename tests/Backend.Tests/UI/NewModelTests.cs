@@ -126,12 +126,13 @@ namespace Backend.Tests.UI
                     Assert.Equal(Provider == null ? 0 : 1, model.Associations.Count);
                     Assert.Single(model.Settings.Templates);
                     // NHibernate: the reopened model's generated mapping has the foreign key column in the collection's key and the
-                    // many-to-one.
+                    // many-to-one, and the collection stays the inverse end.
                     if (Key != null)
                     {
                         Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
                         XDocument mapping = XDocument.Load(Directory.GetFiles(dir, "*.hbm.xml").Single());
                         Assert.Equal(new[] { Key, Key }, mapping.Descendants().Where(e => e.Name.LocalName == "key" || e.Name.LocalName == "many-to-one").Select(e => (string)e.Elements().SingleOrDefault()?.Attribute("name")));
+                        Assert.Equal("true", (string)mapping.Descendants().Single(e => e.Name.LocalName == "set").Attribute("inverse"));
                     }
                 });
             }

@@ -836,13 +836,15 @@ namespace EntityDeveloper.NHibernate.Serialization
                 relationProperty.CollectionType = ParseEnum<HibernateCollectionType>(reader.Name);
                 
                 relationInfo.errorObjects = errorStack.ToArray();
+                CollectionState attributes = new CollectionState { Relation = relationInfo, Property = relationProperty, Context = new CollectionReadState { Reader = reader, Serializer = this, Owner = parentClass } };
 
                 this.ReadAttributes(reader, delegate
                 {
                     switch (reader.LocalName)
                     {
                         default:
-                            base.ReadExtendedAttribute(reader, relationProperty);
+                            // Inverse, lazy, fetch, cascade, generic, the association's Guid and the designer's own attributes.
+                            attributes.ReadRelationAttribute();
                             break;
                     }
                 });
