@@ -98,7 +98,8 @@ namespace EntityDeveloper.NHibernate.Serialization
 			public string defaultName;
 			public string defaultSchema;
 
-			public HibernateAccessMode accessMode;
+			// NHibernate's default-access, as Lazy below is its default-lazy.
+			public HibernateAccessMode accessMode = HibernateAccessMode.Property;
 			public HibernateRelationCascade cascade;
 
 			public bool Lazy = true;
