@@ -114,7 +114,9 @@ namespace Backend.Tests.UI
             string file = Path.Combine(dir, "Dac.enml");
             ShellRunner.Run(main =>
             {
-                OpenNew(file, new EntityDacModelDescriptor().CreateContextModel());
+                ContextModel model = new EntityDacModelDescriptor().CreateContextModel();
+                model.Database = string.Empty;
+                OpenNew(file, model);
                 Assert.IsType<EntityContextModel>(SaveCloseOpen(file, new EntityDacModelDescriptor()));
             });
             Assert.Contains("EntityContextName=\"\"", File.ReadAllText(file));
