@@ -126,7 +126,7 @@ namespace Backend.Tests.UI
                     Assert.Equal(Provider == null ? 0 : 1, model.Associations.Count);
                     Assert.Single(model.Settings.Templates);
                     // NHibernate: the reopened model's generated mapping has the foreign key column in the collection's key and the
-                    // many-to-one, the collection stays the inverse end, and no property takes an access NHibernate lacks.
+                    // many-to-one, the collection stays the inverse end (a set, as the class declares it), and no property takes an access NHibernate lacks.
                     if (Key != null)
                     {
                         Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
@@ -134,6 +134,7 @@ namespace Backend.Tests.UI
                         Assert.Equal(new[] { Key, Key }, mapping.Descendants().Where(e => e.Name.LocalName == "key" || e.Name.LocalName == "many-to-one").Select(e => (string)e.Elements().SingleOrDefault()?.Attribute("name")));
                         Assert.Equal("true", (string)mapping.Descendants().Single(e => e.Name.LocalName == "set").Attribute("inverse"));
                         Assert.DoesNotContain(mapping.Descendants(), e => (string)e.Attribute("access") == "default");
+                        Assert.Contains("ISet<", System.IO.File.ReadAllText(Directory.GetFiles(dir, "*.cs").Single()));
                     }
                 });
             }
