@@ -69,6 +69,7 @@ namespace EntityDeveloper
         {
             base.RegisterCommandHandlers();
             CommandHandlers.Add(new DragDropCommandHandler(this, ControllerService));
+            CommandHandlers.Add(new ModelObjectDropCommandHandler(this, ControllerService));
             CommandHandlers.Add(new PasteCommandHandler(this, ControllerService));
             // Double-click is routed to the context edit action through OnDblClickExecute.
             CommandHandlers.Add(new AnonymousCommandHandler(this, ControllerService, 

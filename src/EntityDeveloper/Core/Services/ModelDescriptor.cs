@@ -63,7 +63,7 @@ namespace EntityDeveloper
     public virtual bool IsNeedClassesForInheritance { get { return false; } }
     public virtual bool IsClassTransformationSupported { get { return true; } }
     public virtual bool IsMethodSupported { get { return true; } }
-    public virtual bool IsCRUDSupported { get { return false; } }
+    public virtual bool IsCRUDSupported { get { return true; } }
     public virtual bool IsTriggersSupported { get { return false; } }
     public virtual bool IsTableSplittingSupported { get { return false; } }
     public virtual bool IsForeignKeyColumnNamingSupported { get { return false; } }

@@ -44,6 +44,7 @@ namespace EntityDeveloper.Serialization
         WriteConnectionString(writer);
         WriteAdditionalGenerationOptions(writer);
         WriteTemplates(writer);
+        WriteDiagrams(writer);
         writer.WriteEndElement();
         writer.WriteEndDocument();
       }
@@ -76,6 +77,8 @@ namespace EntityDeveloper.Serialization
             ReadConnectionString(reader);
           else if (name == TemplatesElement)
             ReadTemplates(reader);
+          else if (name == ModelSettingsTag.Diagrams)
+            ReadDiagrams(reader);
           else
           {
             ReadConfiguration(reader);
@@ -193,6 +196,33 @@ namespace EntityDeveloper.Serialization
         }
         model.Settings.Templates.Add(template);
       }
+    }
+
+    // The model's diagrams, by name (their layouts are in view files named after them), and which
+    // one opens with the model.
+    private void WriteDiagrams(XmlTextWriter writer)
+    {
+      if (model.Settings.Diagrams.Count == 0)
+        return;
+      writer.WriteStartElement(ModelSettingsTag.Diagrams);
+      foreach (ModelDiagram diagram in model.Settings.Diagrams)
+      {
+        writer.WriteStartElement(ModelSettingsTag.Diagram);
+        writer.WriteAttributeString(ModelSettingsAttribute.Name, diagram.Name);
+        if (diagram.DefaultDiagram)
+          writer.WriteAttributeString(ModelSettingsAttribute.DefaultDiagram, bool.TrueString);
+        writer.WriteEndElement();
+      }
+      writer.WriteEndElement();
+    }
+
+    private void ReadDiagrams(XmlTextReader reader)
+    {
+      XmlDocument document = new XmlDocument();
+      document.Load(reader.ReadSubtree());
+      model.Settings.Diagrams.Clear();
+      foreach (XmlElement element in document.DocumentElement.GetElementsByTagName(ModelSettingsTag.Diagram))
+        model.Settings.AddDiagram(new ModelDiagram(element.GetAttribute(ModelSettingsAttribute.Name), model) { DefaultDiagram = element.HasAttribute(ModelSettingsAttribute.DefaultDiagram) });
     }
 
     protected virtual void WriteAdditionalGenerationOptions(XmlTextWriter writer)

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Devart.Diagram;
 
@@ -191,5 +192,47 @@ namespace EntityDeveloper
   internal class ModelControllerCommandHandler : ClassCommandHandler
   {
     public ModelControllerCommandHandler(Controller controller, ControllerService controllerService) : base(controller, controllerService) { }
+  }
+
+  // Model objects dragged from Model Explorer (an object[]) onto the diagram: the classes, complex
+  // types and enum types among them that the diagram doesn't show yet get their shapes where they
+  // are dropped.
+  internal class ModelObjectDropCommandHandler : CommandHandler
+  {
+    public ModelObjectDropCommandHandler(Controller controller, ControllerService controllerService) : base(controller, controllerService) { }
+
+    public override Type[] SupportedCommands()
+    {
+      return new[] { typeof(DragDropCommand) };
+    }
+
+    private ModelObjectBase[] GetElements(DragDropCommand command)
+    {
+      object[] objects = command.EventArgs.Data.GetData(typeof(object[])) as object[];
+      DiagramSyncService syncService = ModelActions.GetSyncService(ControllerService);
+      return objects == null || syncService == null ? new ModelObjectBase[0]
+        : objects.Where(o => (o is BaseClass || o is EnumType) && syncService.GetViewModel(o) == null).Cast<ModelObjectBase>().ToArray();
+    }
+
+    protected override void OnCommandValidate(object sender, CommandValidateEventArgs e)
+    {
+      e.IsSupported = GetElements((DragDropCommand)e.Command).Length > 0;
+    }
+
+    protected override void OnCommandExecuted(object sender, CommandExecuteEventArgs e)
+    {
+      DragDropCommand command = (DragDropCommand)e.Command;
+      ContextController root = (ContextController)Controller;
+      ModelObjectBase[] elements = GetElements(command);
+      e.Result = elements.Length > 0;
+      if (!command.Drop || !DiagramUtils.AddOnDiagram(ControllerService.Diagram, root.ContextModel, elements.OfType<BaseClass>().ToList(), elements.OfType<EnumType>().ToList(), false))
+        return;
+      PointD location = command.Location;
+      foreach (ModelObjectBase element in elements)
+      {
+        root.ModifyShapeObjectLocation(element, location);
+        location = location + new PointD(20, 20);
+      }
+    }
   }
 }

@@ -76,6 +76,11 @@ namespace EntityDeveloper
 
     public override string Name { get { return "Add Complex Type..."; } }
 
+    public override bool IsEnabled(Controller controller)
+    {
+      return base.IsEnabled(controller) && Services.GetModelDescriptor(ContextModel).IsComplexTypeSupported;
+    }
+
     protected override bool InternalExecute(Controller controller)
     {
       ComplexType complexType = Services.GetActionProvider(ContextModel).AddNewComplexType(true);
@@ -88,6 +93,11 @@ namespace EntityDeveloper
     public AddEnumTypeAction(ControllerService controllerService) : base(controllerService) { }
 
     public override string Name { get { return "Add Enum..."; } }
+
+    public override bool IsEnabled(Controller controller)
+    {
+      return base.IsEnabled(controller) && Services.GetModelDescriptor(ContextModel).GetEnumSupported(ContextModel);
+    }
 
     protected override bool InternalExecute(Controller controller)
     {

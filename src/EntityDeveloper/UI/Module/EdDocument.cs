@@ -51,6 +51,14 @@ namespace EntityDeveloper.NetShell
             RegisterAction<AddStampAction>("AddStamp", "EdModelCommands");
             RegisterAction<SelectAssociationAction>("SelectAssociation", "EdModelCommands");
             RegisterAction<SelectRelationClassAction>("SelectRelationClass", "EdModelCommands");
+            // What the Model menu adds on a diagram also gets its shape; Rename edits a shape's name in place.
+            RegisterAction<AddClassAction>("AddClass", "EdModelCommands");
+            RegisterAction<AddAssociationAction>("AddAssociation", "EdModelCommands");
+            RegisterAction<AddInheritanceAction>("AddInheritance", "EdModelCommands");
+            RegisterAction<AddComplexTypeAction>("AddComplexType", "EdModelCommands");
+            RegisterAction<AddEnumTypeAction>("AddEnumType", "EdModelCommands");
+            RegisterAction<EditAction>("Rename", "EdModelCommands");
+            RegisterAction<MigratePropertyAction>("MigrateProperties", "EdModelCommands");
             // Edit > Cut, Copy, Paste act on the diagram's shapes; Delete deletes their elements from the model.
             RegisterAction<CutAction>("Cut", "Standard");
             RegisterAction<CopyAction>("Copy", "Standard");

@@ -111,6 +111,7 @@ namespace EntityDeveloper.NetShell
             commandTarget.RegisterCommandHandlers("ModelSettings", "EdModelCommands", ModelSettings_Invoke, ActiveProject_Update);
             commandTarget.RegisterCommandHandlers("Validate", "EdModelCommands", Validate_Invoke, ActiveProject_Update);
             commandTarget.RegisterCommandHandlers("Generate", "EdModelCommands", Generate_Invoke, ActiveProject_Update);
+            ModelCommands.Register(commandTarget);
             ((IFilterCommands)ServiceManager.Shell).AddCommandsFilter(commandTarget);
 
             EntityDeveloper.Core.OAuthServers.Load();

@@ -522,7 +522,8 @@ namespace EntityDeveloper
             Node node = tvModelExplorer.GetNodeAt(e.Location);
             if (node != null)
                 tvModelExplorer.SelectedNode = node;
-            GetPopupMenu(node).ShowPopup(tvModelExplorer.PointToScreen(e.Location));
+            // The bar manager shows the tree's context menu on the button's release: the node's one.
+            barManager.SetPopupContextMenu(tvModelExplorer, GetPopupMenu(node));
         }
 
         private void tvModelExplorer_KeyDown(object sender, KeyEventArgs e)
@@ -689,11 +690,12 @@ namespace EntityDeveloper
         private void btCopy_ItemClick(object sender, ItemClickEventArgs e) { CopyToClipboard(); }
         private void btPaste_ItemClick(object sender, ItemClickEventArgs e) { PasteFromClipboard(); }
 
+        // Edit, Open Diagram and Open Template.
         private void btEdit_ItemClick(object sender, ItemClickEventArgs e)
         {
             object selected = SelectedObject;
             if (selected != null && !(selected is Group))
-                EditObject(selected);
+                OpenObject(selected);
         }
 
         private void btPropertiesContext_ItemClick(object sender, ItemClickEventArgs e)

@@ -111,6 +111,8 @@ namespace EntityDeveloper.NetShell
                 dataAdapter.Fill(table);
                 bindingSource.DataSource = table;
             }
+            // A column for each field of the rows read.
+            gridView.PopulateColumns();
             ShowSql();
             SetModified(false);
         }
