@@ -412,11 +412,12 @@ namespace EntityDeveloper
         Sql = Text,
         Regular = Text,
         EntitySql,
-        // The NHibernate plug-in's kinds: an HQL query, a stateless-session query, a query run as generated code.
+        // The NHibernate plug-in's kinds: an HQL query, a stateless-session query, a query run as generated code; its
+        // plain query (HQL text, as Retrieve Data runs it).
         HQL,
         Stateless,
         LinqPad,
-        NormalQuery = LINQ
+        NormalQuery = Text
     }
 
     /// <summary>

@@ -44,11 +44,12 @@ namespace EntityDeveloper.NHibernate
     YesNo
   }
 
-  // The "access" strategy of a property (the text before the first dot of the attribute).
+  // The "access" strategy of a property (the text before the first dot of the attribute); a mapping
+  // that names none uses Property, NHibernate's own default.
   public enum HibernateAccessMode
   {
-    Default,
     Property,
+    Default,
     Field,
     Backfield,
     Nosetter,

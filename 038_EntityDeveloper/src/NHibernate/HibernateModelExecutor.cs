@@ -94,9 +94,9 @@ namespace EntityDeveloper.NHibernate
                 {
                     try
                     {
-                        // With no configured path this loads relative to the current directory; a
+                        // With no configured path this loads the one beside the program; a
                         // failure becomes null so the single message below is shown.
-                        nhibernateAssembly = Assembly.LoadFrom("NHibernate.dll");
+                        nhibernateAssembly = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NHibernate.dll"));
                     }
                     catch
                     {

@@ -79,9 +79,18 @@ namespace EntityDeveloper
       if (root == null)
         root = (IRootModel)DiagramServices.ViewModelFactory.CreateViewModel(contextModel, DomainServices.OidProvider.GetOid(contextModel), this);
       else
+      {
+        // The stored root stands for this model, whatever Guid the model had when it was written
+        // (not every ORM's file keeps its model's Guid).
+        ((IOidHolder)root).Oid = DomainServices.OidProvider.GetOid(contextModel);
         RemoveOrphans(root);
+      }
       Attach(root);
       Diagram.ModelService.SetRootModel(root);
+      // Members and connectors the stored layout doesn't name again (the files of some ORMs keep no
+      // Guid of them) get their rows back on the shapes shown.
+      AddDomainClasses(contextModel.Classes.Cast<BaseClass>().Concat(contextModel.ComplexTypes).Where(c => GetViewModel(c) != null).ToList(), false);
+      AddDomainEnumTypes(contextModel.EnumTypes.Where(e => GetViewModel(e) != null).ToList());
     }
 
     public void Save(string viewFilePath)
