@@ -7,6 +7,8 @@ namespace EntityDeveloper.Linq
     public LinqConnectQueryExecutor(LinqConnectContextModel model)
       : base(model)
     {
+      // The LINQ plug-ins run a query as compiled code.
+      ExecutionBehaviour = ModelExecutionBehaviour.CodeExecution;
     }
 
     protected override string GetBaseConstrictorParameter()

@@ -71,7 +71,7 @@ namespace EntityDeveloper
     public virtual bool IsMultiLanguagesTemplatesSupport { get { return false; } }
     public virtual bool IsCreateWizardImportSupported { get { return false; } }
     public virtual bool IsTextQuerySupported { get { return false; } }
-    public virtual bool IsQueryExecutionSupported { get { return false; } }
+    public virtual bool IsQueryExecutionSupported { get { return true; } }
     public virtual bool GetMethodColumnWithParameters { get { return false; } }
     public virtual bool SupportOutProviders { get { return false; } }
     // The configuration section listing the database providers of this ORM (set by the configuration).

@@ -14,6 +14,12 @@ namespace EntityDeveloper.EditorDialogs
 
     public ICodeEditor Editor { get; set; }
     public bool IsDirty { get; set; }
+
+    // Its editor is closed: the source leaves it.
+    public void Dispose()
+    {
+      Editor = null;
+    }
     public ICodeLexer Lexer { get; set; }
     public ICodeNavigationBarProvider CodeNavigationBarProvider { get { return Lexer as ICodeNavigationBarProvider; } }
     public string Moniker { get; set; }

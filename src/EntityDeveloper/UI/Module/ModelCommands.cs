@@ -42,7 +42,7 @@ namespace EntityDeveloper.NetShell
             // On the selected object.
             Add(target, "AddProperty", (p, o) => o is BaseClass, (p, o) => Select(p, p.Model.GetActionProvider().AddNewProperty((BaseClass)o, true)));
             Add(target, "AddEnumMember", (p, o) => o is EnumType, (p, o) => Select(p, p.Model.GetActionProvider().AddNewEnumTypeMember((EnumType)o)));
-            Add(target, "RetrieveData", (p, o) => o is Class, (p, o) => p.Model.GetDialogProvider().ShowClassPreviewData((Class)o));
+            Add(target, "RetrieveData", (p, o) => o is Class && p.Model.GetModelDescriptor().IsQueryExecutionSupported && Services.GetService<ModelServices.ModelQueryExecutorService>(p.Model) != null, (p, o) => p.Model.GetDialogProvider().ShowClassPreviewData((Class)o));
             Add(target, "EditAttributes", (p, o) => o is AttributedModelObject && p.Model.GetModelDescriptor().IsAttributesSupport,
                 (p, o) => p.Model.GetDialogProvider().ShowAttributesEditor(new List<AttributedModelObject> { (AttributedModelObject)o }, true));
             Add(target, "MappingDetails", (p, o) => o is Class ? p.Model.GetModelDescriptor().IsClassMappingDetailsSupported : o is Association && p.Model.GetModelDescriptor().IsAssociationMappingDetailsSupported,
@@ -187,6 +187,7 @@ namespace EntityDeveloper.NetShell
                 StartPosition = FormStartPosition.CenterParent;
                 ClientSize = new System.Drawing.Size(360, 250);
                 list.SetBounds(12, 12, 336, 192);
+                list.DisplayMember = "Name";
                 list.Items.AddRange(templates.ToArray());
                 if (list.Items.Count > 0)
                     list.SelectedIndex = 0;

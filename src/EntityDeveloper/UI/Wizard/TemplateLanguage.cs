@@ -87,6 +87,12 @@ namespace Devart.TemplateEditor.Language
     public ICodeEditor Editor { get; set; }
     public bool IsDirty { get; set; }
 
+    // Its editor is closed: the source leaves it.
+    public void Dispose()
+    {
+      Editor = null;
+    }
+
     public ICodeLexer Lexer
     {
       get { return lexer; }

@@ -1,6 +1,7 @@
 namespace Devart.Shell.LanguageService
 {
-    public interface ISource
+    // A code editor owns its source and disposes it with itself.
+    public interface ISource : System.IDisposable
     {
         ICodeEditor Editor { get; set; }
         bool IsDirty { get; set; }
