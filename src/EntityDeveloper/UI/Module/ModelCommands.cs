@@ -130,10 +130,11 @@ namespace EntityDeveloper.NetShell
             ServiceManager.Messages.ShowMessage(ServiceManager.Windows.DialogOwner, string.Format("'{0}' is not shown on any diagram.", element));
         }
 
-        // New Template: one of the templates the model's ORM offers, added to the model and opened.
+        // New Template: one of the templates the model's ORM offers (those it has the text of), added to
+        // the model and opened.
         private static void AddTemplate(ModelProject project)
         {
-            List<PredefinedTemplateDescriptor> templates = project.Model.GetModelDescriptor().GetPredefinedTemplates();
+            List<PredefinedTemplateDescriptor> templates = project.Model.GetModelDescriptor().GetPredefinedTemplates().Where(t => !string.IsNullOrEmpty(t.TemplateText)).ToList();
             PredefinedTemplateDescriptor chosen = TemplateChoiceForm.Choose(templates);
             if (chosen != null)
                 AddAndOpen(project, new ModelTemplate(chosen.DisplayName, chosen.Name, project.Model));
