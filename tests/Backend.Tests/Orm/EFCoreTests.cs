@@ -335,7 +335,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 6: Preview Data on an entity class runs its LINQ query through EF Core 3.1, read from the folder the
+        // Job 6: Retrieve Data (Model Explorer's command) on an entity class runs its LINQ query through EF Core 3.1, read from the folder the
         // program's config section entityDeveloper/EFCore names, against SQLite: the grid shows the rows, the SQL page what EF Core ran.
         [Fact]
         public void PreviewDataRunsThroughEFCore31()
@@ -381,7 +381,7 @@ namespace Backend.Tests.Orm
                     model.Settings.Templates.Add(new ModelTemplate(template.Name, TemplateType.Predefined, model) { TemplateText = template.TemplateText });
                     ModelProjectManager.Current.CreateProject(model.FullFileName, model, false).CreateDiagram("Shop", model.Classes.ToList(), true);
 
-                    model.GetDialogProvider().ShowClassPreviewData(order);
+                    ServiceManager.Commands.InvokeCommand("RetrieveData", "EdModelCommands", order);
                     Control frame = (Control)ServiceManager.Documents.OfType<PreviewDataDocument>().Single().Views[0].Control;
                     var rows = ((BindingSource)Find<DevExpress.XtraGrid.GridControl>(frame).DataSource).Cast<object>();
                     Assert.Equal(new[] { "first", "second" }, rows.Select(r => (string)r.GetType().GetProperty("Note").GetValue(r)));
@@ -537,6 +537,114 @@ namespace Backend.Tests.Orm
                 Edit(() => dialogs.ShowModelSettingsDialog(), f => text(f, "tbContextNamespace", "Shop.Data"));
                 Assert.Equal("Shop.Data", model.ContextNamespace);
             });
+        }
+
+        // The model commands as the Model menu and Model Explorer invoke them (through the command service, Model
+        // Explorer with its selected object): what they add is in the model and on the diagram, and stays there
+        // through Save, Close Model and opening the model again.
+        [Fact]
+        public void ModelCommandsAddToModelAndDiagram_AndSurviveSaveAndOpen()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "efcmd_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "Shop.efml");
+            Func<string, object, CommandStatus> run = (name, o) => ServiceManager.Commands.InvokeCommand(name, "EdModelCommands", o);
+            Func<EdDocument, object, bool> shown = (d, o) => d.Diagram.GetService<Devart.Diagram.DiagramSyncService>().GetViewModel(o) != null;
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    EntityContextModel model = ShopModel();
+                    model.FullFileName = file;
+                    Class customer = model.Classes.Single(c => c.Name == "Customer"), order = model.Classes.Single(c => c.Name == "Order");
+                    model.Associations.Single().Parent.Name = "Customer";
+                    model.Associations.Single().Child.Name = "Orders";
+                    ModelProject project = ModelProjectManager.Current.CreateProject(file, model, false);
+                    EdDocument shop = (EdDocument)project.CreateDiagram("Shop", new List<Class> { customer, order }, true);
+
+                    Edit(() => run("AddClass", null) == CommandStatus.Handled, f => Named<Control>(f, "tbName").Text = "Product");
+                    Class product = model.Classes.Single(c => c.Name == "Product");
+                    Assert.True(shown(shop, product));
+                    Edit(() => run("AddAssociation", null) == CommandStatus.Handled, f =>
+                    {
+                        Named<ComboBox>(f, "cbCardinality").SelectedIndex = 0;
+                        Named<Control>(f, "tbName1").Text = "Buyer";
+                        Named<Control>(f, "tbName2").Text = "Purchases";
+                    });
+                    Association added = model.Associations.Last();
+                    Assert.Equal(2, model.Associations.Count);
+                    Assert.True(shown(shop, added));
+                    Edit(() => run("AddEnumType", null) == CommandStatus.Handled, f => Named<Control>(f, "tbName").Text = "Color");
+                    Assert.True(shown(shop, model.EnumTypes.Single(e => e.Name == "Color")));
+                    run("AddNote", null);
+                    Assert.Single(shop.Diagram.ModelService.RootModel.Children.OfType<NoteVwModel>());
+
+                    run("AddDiagram", null);
+                    EdDocument second = project.OpenedDiagrams.Single(d => d != shop);
+                    run("AddOnDiagramWithRelated", customer);
+                    Assert.True(shown(second, customer) && shown(second, order) && !shown(second, product));
+                    Services.GetSelectionService(model).SelectObject(null, customer);
+                    run("Rename", customer);
+                    TextBox box = second.Diagram.Controls.OfType<TextBox>().Single();
+                    box.Text = "Client";
+                    typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { new KeyEventArgs(Keys.Return) });
+                    Assert.Equal("Client", customer.Name);
+
+                    ServiceManager.Commands.InvokeCommand("Save", "Standard", null);
+                    ServiceManager.Commands.InvokeCommand("CloseModel", "EdFileCommands", null);
+                    Assert.Empty(ModelProjectManager.Current.OpenedProjects);
+
+                    ContextModel opened = new EntityModelDescriptor().CreateContextModel();
+                    Services.GetModelSerializer(opened).Load(file);
+                    Assert.Equal(new[] { "Shop", "Diagram1" }, opened.Settings.Diagrams.Select(d => d.Name));
+                    Assert.Contains(opened.Classes, c => c.Name == "Product");
+                    Assert.Contains(opened.EnumTypes, e => e.Name == "Color");
+                    Assert.Equal(2, opened.Associations.Count);
+                    project = ModelProjectManager.Current.CreateProject(file, opened, false);
+                    EdDocument shopAgain = (EdDocument)project.OpenDiagram(opened.Settings.Diagrams[0]), secondAgain = (EdDocument)project.OpenDiagram(opened.Settings.Diagrams[1]);
+                    Assert.True(shown(shopAgain, opened.Classes.Single(c => c.Name == "Product")));
+                    Assert.Single(shopAgain.Diagram.ModelService.RootModel.Children.OfType<NoteVwModel>());
+                    Assert.True(shown(secondAgain, opened.Classes.Single(c => c.Name == "Client")));
+                });
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        // Model > New Template (one of the plug-in's templates) and New Blank Template (a template file beside the
+        // model, written in the template editor and saved): the model uses them and Generate Code runs them.
+        [Fact]
+        public void NewTemplatesAreRunByGenerateCode()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "eftmpl_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    EntityContextModel model = ShopModel();
+                    model.FullFileName = Path.Combine(dir, "Shop.efml");
+                    ModelProjectManager.Current.CreateProject(model.FullFileName, model, false).CreateDiagram("Shop", model.Classes.ToList(), true);
+                    Edit(() => ServiceManager.Commands.InvokeCommand("AddTemplate", "EdModelCommands", null) == CommandStatus.Handled,
+                        f => f.Controls.OfType<ListBox>().Single().SelectedItem = new EntityModelDescriptor().GetPredefinedTemplates().Single(t => t.Name == "EF Core C#"));
+                    ServiceManager.Commands.InvokeCommand("AddBlankTemplate", "EdModelCommands", null);
+                    Assert.Equal(new[] { "EF Core C#", "Template" }, model.Settings.Templates.Select(t => t.Name));
+                    Assert.True(File.Exists(Path.Combine(dir, "Template.tmpl")));
+                    TemplateDocument blank = ServiceManager.Documents.OfType<TemplateDocument>().Single(d => d.ModelTemplate.Name == "Template");
+                    ((ICodeEditor)((Control)blank.Views[0].Control).Controls.Find("rtbText", true).Single()).AppendText("<#@ template language=\"C#\" #><# output.Extension = \".txt\"; output.PushOutputRedirection(\"Counts\"); #><#= model.Classes.Count #> classes<# output.PopOutputRedirection(); #>");
+                    ServiceManager.Commands.InvokeCommand("Save", "Standard", null);
+
+                    ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null);
+                    Assert.Equal("3 classes", File.ReadAllText(Path.Combine(dir, "Counts.txt")).TrimStart('\uFEFF'));
+                    Assert.Contains("public partial class Shop : DbContext", File.ReadAllText(Path.Combine(dir, "Shop.cs")));
+                });
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
         }
 
         // Job 7: a class's Raw SQL Query property opens the SQL query editor (as its editor in the property grid does);

@@ -271,7 +271,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 6: Preview Data on a class of a model imported from SQLite runs the Entity SQL query of its entity set in the program through
+        // Job 6: Retrieve Data (Model Explorer's command) on a class of a model imported from SQLite runs the Entity SQL query of its entity set in the program through
         // Entity Framework 6.4.4 and the EF6 provider of System.Data.SQLite: the grid shows the rows, the SQL page what EF ran.
         [Fact]
         public void PreviewDataRunsThroughEF6()
@@ -297,7 +297,7 @@ namespace Backend.Tests.Orm
                     model.Settings.Templates.Add(new ModelTemplate(template.Name, TemplateType.Predefined, model) { TemplateText = template.TemplateText });
                     ModelProjectManager.Current.CreateProject(model.FullFileName, model, false).CreateDiagram("Shop", model.Classes.ToList(), true);
 
-                    model.GetDialogProvider().ShowClassPreviewData(model.Classes.Single());
+                    ServiceManager.Commands.InvokeCommand("RetrieveData", "EdModelCommands", model.Classes.Single());
                     Control frame = (Control)ServiceManager.Documents.OfType<PreviewDataDocument>().Single().Views[0].Control;
                     var rows = ((BindingSource)Find<DevExpress.XtraGrid.GridControl>(frame).DataSource).Cast<object>();
                     Assert.Equal(new[] { "first", "second" }, rows.Select(r => (string)r.GetType().GetProperty("Note").GetValue(r)));

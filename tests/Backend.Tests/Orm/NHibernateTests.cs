@@ -601,6 +601,22 @@ namespace Backend.Tests.Orm
                         object row = Assert.Single(((System.Collections.IEnumerable)executor.Result).Cast<object>());
                         Assert.Equal("Ann", row.GetType().GetProperty("Name").GetValue(row));
                     }
+
+                    // Retrieve Data on the class of the model saved and opened again, from Model Explorer: the
+                    // preview runs the class's HQL through NHibernate from beside the program.
+                    ServiceManager.Options.SetValue("NHibernateOptions", "NHibernateAssembliesPath", "");
+                    string file = Path.Combine(dir, "Shop.hbml");
+                    Services.GetModelSerializer(model).Save(file);
+                    HibernateContextModel opened = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+                    Services.GetModelSerializer(opened).Load(file);
+                    ModelProjectManager.Current.CreateProject(file, opened, false).CreateDiagram("Shop", opened.Classes.ToList(), true);
+                    ServiceManager.Commands.InvokeCommand("RetrieveData", "EdModelCommands", opened.Classes.Single());
+                    Control frame = (Control)ServiceManager.Documents.OfType<EntityDeveloper.NetShell.PreviewDataDocument>().Single().Views[0].Control;
+                    System.Collections.Generic.List<Control> controls = new System.Collections.Generic.List<Control> { frame };
+                    for (int i = 0; i < controls.Count; i++)
+                        controls.AddRange(controls[i].Controls.Cast<Control>());
+                    object shown = Assert.Single(((BindingSource)controls.OfType<DevExpress.XtraGrid.GridControl>().Single().DataSource).Cast<object>());
+                    Assert.Equal("Ann", shown.GetType().GetProperty("Name").GetValue(shown));
                 });
             }
             finally

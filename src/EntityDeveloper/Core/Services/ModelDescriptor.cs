@@ -165,7 +165,7 @@ namespace EntityDeveloper
       if (serviceType == typeof(ModelSynchronizator)) return CreateModelSynchronizator(model);
       if (serviceType == typeof(ModelMappingSyncService))
       {
-        ModelMapper mapper = IsSynchronizationMappingSupported ? CreateModelMapper(model) : null;
+        ModelMapper mapper = CreateModelMapper(model);
         return mapper == null ? null : new ModelMappingSyncService(mapper);
       }
       return null;

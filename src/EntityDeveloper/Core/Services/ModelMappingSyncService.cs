@@ -5,8 +5,8 @@ using Devart.ObjectModel;
 
 namespace EntityDeveloper
 {
-  // Model first: while storage synchronization is on, each edit of the model is passed to the
-  // model's mapper, which brings the storage names and types in line.
+  // Model first: while storage synchronization is on (and the ORM synchronizes its mapping), each
+  // edit of the model is passed to the model's mapper, which brings the storage names and types in line.
   public class ModelMappingSyncService : ModelChangeListener
   {
     private readonly ModelMapper modelMapper;
@@ -25,7 +25,7 @@ namespace EntityDeveloper
 
     public bool Active
     {
-      get { return !IsSuspended && Model.Settings.ModelFirstSettings.StorageSynchronizationEnabled; }
+      get { return !IsSuspended && Model.Settings.ModelFirstSettings.StorageSynchronizationEnabled && Model.GetModelDescriptor().IsSynchronizationMappingSupported; }
     }
 
     protected override void OnPropertyChanging(object owner, string propertyName)

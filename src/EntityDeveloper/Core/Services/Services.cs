@@ -84,7 +84,7 @@ namespace EntityDeveloper
       return GetService<ModelSynchronizator>(model);
     }
 
-    // Null when the ORM maps no storage.
+    // Null when the ORM has no mapper.
     public static ModelMappingSyncService GetModelMappingSyncService(ContextModel model)
     {
       return GetService<ModelMappingSyncService>(model);

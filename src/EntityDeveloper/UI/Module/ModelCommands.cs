@@ -193,7 +193,7 @@ namespace EntityDeveloper.NetShell
                 if (list.Items.Count > 0)
                     list.SelectedIndex = 0;
                 list.DoubleClick += delegate { DialogResult = DialogResult.OK; };
-                Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
+                Button ok = new Button { Name = "btOK", Text = "OK", DialogResult = DialogResult.OK };
                 ok.SetBounds(192, 214, 75, 24);
                 Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
                 cancel.SetBounds(273, 214, 75, 24);
