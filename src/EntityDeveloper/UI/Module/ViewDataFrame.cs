@@ -167,8 +167,9 @@ namespace EntityDeveloper.NetShell
             if (table != null)
                 table.Dispose();
             table = null;
+            // The document is closing: its executor is done with (its compiled query and what it hooked).
             if (executor != null)
-                executor.Close();
+                executor.Dispose();
         }
 
         protected override void OnHandleCreated(EventArgs e)
