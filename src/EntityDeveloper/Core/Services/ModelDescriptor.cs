@@ -63,7 +63,7 @@ namespace EntityDeveloper
     public virtual bool IsNeedClassesForInheritance { get { return false; } }
     public virtual bool IsClassTransformationSupported { get { return true; } }
     public virtual bool IsMethodSupported { get { return true; } }
-    public virtual bool IsCRUDSupported { get { return false; } }
+    public virtual bool IsCRUDSupported { get { return true; } }
     public virtual bool IsTriggersSupported { get { return false; } }
     public virtual bool IsTableSplittingSupported { get { return false; } }
     public virtual bool IsForeignKeyColumnNamingSupported { get { return false; } }
@@ -71,7 +71,7 @@ namespace EntityDeveloper
     public virtual bool IsMultiLanguagesTemplatesSupport { get { return false; } }
     public virtual bool IsCreateWizardImportSupported { get { return false; } }
     public virtual bool IsTextQuerySupported { get { return false; } }
-    public virtual bool IsQueryExecutionSupported { get { return false; } }
+    public virtual bool IsQueryExecutionSupported { get { return true; } }
     public virtual bool GetMethodColumnWithParameters { get { return false; } }
     public virtual bool SupportOutProviders { get { return false; } }
     // The configuration section listing the database providers of this ORM (set by the configuration).
@@ -165,7 +165,7 @@ namespace EntityDeveloper
       if (serviceType == typeof(ModelSynchronizator)) return CreateModelSynchronizator(model);
       if (serviceType == typeof(ModelMappingSyncService))
       {
-        ModelMapper mapper = IsSynchronizationMappingSupported ? CreateModelMapper(model) : null;
+        ModelMapper mapper = CreateModelMapper(model);
         return mapper == null ? null : new ModelMappingSyncService(mapper);
       }
       return null;

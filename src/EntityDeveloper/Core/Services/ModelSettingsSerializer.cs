@@ -12,7 +12,6 @@ namespace EntityDeveloper.Serialization
     private const string RootElement = "ModelSettings";
     private const string ConnectionElement = "Connection";
     private const string TemplatesElement = "Templates";
-    private const string DiagramsElement = "Diagrams";
 
     private readonly ContextModel model;
     protected readonly bool isConsole = StartupInfo.IsConsole;
@@ -78,7 +77,7 @@ namespace EntityDeveloper.Serialization
             ReadConnectionString(reader);
           else if (name == TemplatesElement)
             ReadTemplates(reader);
-          else if (name == DiagramsElement)
+          else if (name == ModelSettingsTag.Diagrams)
             ReadDiagrams(reader);
           else
           {
@@ -199,19 +198,19 @@ namespace EntityDeveloper.Serialization
       }
     }
 
-    // The model's diagrams by name, the default one marked; each keeps its layout in its own view
-    // file beside the model (ModelDiagram.ViewFile).
+    // The model's diagrams, by name (their layouts are in view files named after them), and which
+    // one opens with the model.
     private void WriteDiagrams(XmlTextWriter writer)
     {
       if (model.Settings.Diagrams.Count == 0)
         return;
-      writer.WriteStartElement(DiagramsElement);
+      writer.WriteStartElement(ModelSettingsTag.Diagrams);
       foreach (ModelDiagram diagram in model.Settings.Diagrams)
       {
-        writer.WriteStartElement("Diagram");
-        writer.WriteAttributeString("Name", diagram.Name);
+        writer.WriteStartElement(ModelSettingsTag.Diagram);
+        writer.WriteAttributeString(ModelSettingsAttribute.Name, diagram.Name);
         if (diagram.DefaultDiagram)
-          writer.WriteAttributeString("DefaultDiagram", bool.TrueString);
+          writer.WriteAttributeString(ModelSettingsAttribute.DefaultDiagram, bool.TrueString);
         writer.WriteEndElement();
       }
       writer.WriteEndElement();
@@ -222,8 +221,8 @@ namespace EntityDeveloper.Serialization
       XmlDocument document = new XmlDocument();
       document.Load(reader.ReadSubtree());
       model.Settings.Diagrams.Clear();
-      foreach (XmlElement element in document.DocumentElement.GetElementsByTagName("Diagram"))
-        model.Settings.AddDiagram(new ModelDiagram(element.GetAttribute("Name"), model) { DefaultDiagram = element.GetAttribute("DefaultDiagram") == bool.TrueString });
+      foreach (XmlElement element in document.DocumentElement.GetElementsByTagName(ModelSettingsTag.Diagram))
+        model.Settings.AddDiagram(new ModelDiagram(element.GetAttribute(ModelSettingsAttribute.Name), model) { DefaultDiagram = element.HasAttribute(ModelSettingsAttribute.DefaultDiagram) });
     }
 
     protected virtual void WriteAdditionalGenerationOptions(XmlTextWriter writer)

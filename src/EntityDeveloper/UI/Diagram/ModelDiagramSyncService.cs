@@ -80,14 +80,17 @@ namespace EntityDeveloper
         root = (IRootModel)DiagramServices.ViewModelFactory.CreateViewModel(contextModel, DomainServices.OidProvider.GetOid(contextModel), this);
       else
       {
-        // The root stands for the diagram's model, also where the model file keeps no identity of
-        // its own, which then differs from the one the layout was saved with.
-        if (GetDomainModel(root) == null && root is IOidHolder)
-          ((IOidHolder)root).Oid = DomainServices.OidProvider.GetOid(contextModel);
+        // The stored root stands for this model, whatever Guid the model had when it was written
+        // (not every ORM's file keeps its model's Guid).
+        ((IOidHolder)root).Oid = DomainServices.OidProvider.GetOid(contextModel);
         RemoveOrphans(root);
       }
       Attach(root);
       Diagram.ModelService.SetRootModel(root);
+      // Members and connectors the stored layout doesn't name again (the files of some ORMs keep no
+      // Guid of them) get their rows back on the shapes shown.
+      AddDomainClasses(contextModel.Classes.Cast<BaseClass>().Concat(contextModel.ComplexTypes).Where(c => GetViewModel(c) != null).ToList(), false);
+      AddDomainEnumTypes(contextModel.EnumTypes.Where(e => GetViewModel(e) != null).ToList());
     }
 
     public void Save(string viewFilePath)

@@ -115,6 +115,7 @@ namespace EntityDeveloper.NetShell
             commandTarget.RegisterCommandHandlers("Validate", "EdModelCommands", Validate_Invoke, ActiveProject_Update);
             commandTarget.RegisterCommandHandlers("Generate", "EdModelCommands", Generate_Invoke, ActiveProject_Update);
             DatabaseExplorerControl.RegisterCommandHandlers(commandTarget);
+            ModelCommands.Register(commandTarget);
             ((IFilterCommands)ServiceManager.Shell).AddCommandsFilter(commandTarget);
 
             EntityDeveloper.Core.OAuthServers.Load();

@@ -111,6 +111,8 @@ namespace EntityDeveloper.NetShell
                 dataAdapter.Fill(table);
                 bindingSource.DataSource = table;
             }
+            // A column for each field of the rows read.
+            gridView.PopulateColumns();
             ShowSql();
             SetModified(false);
         }
@@ -165,8 +167,9 @@ namespace EntityDeveloper.NetShell
             if (table != null)
                 table.Dispose();
             table = null;
+            // The document is closing: its executor is done with (its compiled query and what it hooked).
             if (executor != null)
-                executor.Close();
+                executor.Dispose();
         }
 
         protected override void OnHandleCreated(EventArgs e)
