@@ -48,6 +48,8 @@ namespace EntityDeveloper.EditorDialogs
 			: base("Enum Type Editor")
 		{
 			InitializeComponent();
+			// Mono's grid raises no RowValidated: a row's edit is committed when the row is left.
+			gridMembers.RowLeave += gridMembers_RowValidated;
 
 			foreach (object accessItem in Enum.GetValues(typeof(ClassAccess)))
 				cbAccess.Items.Add(accessItem);
@@ -164,6 +166,9 @@ namespace EntityDeveloper.EditorDialogs
 			// NewRowNeeded to the collection.
 			if (e.RowIndex == enumType.Members.Count)
 			{
+				// Mono's grid raises no NewRowNeeded when its new row is entered, so the member is prepared here.
+				if (newMember == null || enumType.Members.Contains(newMember))
+					gridMembers_NewRowNeeded(sender, null);
 				enumType.Members.Add(newMember);
 				member = newMember;
 			}
@@ -220,6 +225,10 @@ namespace EntityDeveloper.EditorDialogs
 
 		private void gridMembers_RowsRemoved(object sender, DataGridViewRowsRemovedEventArgs e)
 		{
+			// Mono's grid removes rows of its own, and is left with none: its new row while it makes its handle
+			// (before Load fills it), and all rows when the closed editor disposes it. Those remove no members.
+			if (gridMembers.Rows.Count == 0)
+				return;
 			// Remove from the bottom to the top so the displayed index
 			// will normally match the index used to delete from the collection
 			for (int i = e.RowCount + e.RowIndex - 1; i >= e.RowIndex; i--)

@@ -544,6 +544,35 @@ namespace Backend.Tests.Orm
             });
         }
 
+        // Model > New Enum Type: members typed into the editor's grid join the enum; opening the editor again keeps
+        // them, and Undo takes back one typed there (its row's edit is part of the editor's undo step).
+        [Fact]
+        public void EnumEditorGridAddsMembers()
+        {
+            ShellRunner.Run(main =>
+            {
+                EntityContextModel model = ShopModel();
+                model.FullFileName = Path.Combine(Path.GetTempPath(), "Enums.efml");
+                ModelProjectManager.Current.CreateProject(model.FullFileName, model, false).CreateDiagram("Shop", null, true);
+                Action<Form, string> type = (f, name) =>
+                {
+                    DataGridView grid = Named<DataGridView>(f, "gridMembers");
+                    grid.CurrentCell = grid.Rows[grid.RowCount - 1].Cells[0];
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = name;
+                    grid.EndEdit();
+                    grid.CurrentCell = grid.Rows[grid.RowCount - 1].Cells[0];
+                };
+                Edit(() => ServiceManager.Commands.InvokeCommand("AddEnumType", "EdModelCommands", null) == CommandStatus.Handled, f => { type(f, "Red"); type(f, "Green"); });
+                EnumType color = model.EnumTypes.Last();
+                Assert.Equal(new[] { "Red", "Green" }, color.Members.Select(m => m.Name));
+                Edit(() => model.GetDialogProvider().ShowEnumTypeEditor(color), f => type(f, "Blue"));
+                Assert.Equal(new[] { "Red", "Green", "Blue" }, color.Members.Select(m => m.Name));
+                ServiceManager.Commands.InvokeCommand("Undo", "Standard", null);
+                Assert.Equal(new[] { "Red", "Green" }, color.Members.Select(m => m.Name));
+            });
+        }
+
         // The model commands as the Model menu and Model Explorer invoke them (through the command service, Model
         // Explorer with its selected object): what they add is in the model and on the diagram, and stays there
         // through Save, Close Model and opening the model again.
