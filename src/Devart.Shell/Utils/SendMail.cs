@@ -22,7 +22,7 @@ namespace Devart.Shell.Utils
       if (!string.IsNullOrEmpty(fromName))
         body.AppendLine().Append(fromName);
       string uri = "mailto:" + Uri.EscapeDataString(to) + "?subject=" + Uri.EscapeDataString(subject ?? string.Empty) +
-        "&body=" + Uri.EscapeDataString(body.ToString());
+        "&body=" + Escape(body.ToString());
       try
       {
         Process.Start(new ProcessStartInfo(uri) { UseShellExecute = true });
@@ -36,6 +36,16 @@ namespace Devart.Shell.Utils
         else
           System.Windows.Forms.MessageBox.Show(message);
       }
+    }
+
+    // Uri.EscapeDataString refuses a string longer than 32766 characters (an error report's text
+    // can be), so a long text is escaped in parts.
+    private static string Escape(string text)
+    {
+      StringBuilder escaped = new StringBuilder();
+      for (int start = 0; start < text.Length; start += 30000)
+        escaped.Append(Uri.EscapeDataString(text.Substring(start, Math.Min(30000, text.Length - start))));
+      return escaped.ToString();
     }
   }
 }
