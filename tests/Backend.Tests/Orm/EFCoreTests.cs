@@ -647,6 +647,39 @@ namespace Backend.Tests.Orm
             }
         }
 
+        // Model Explorer's Find On Diagrams on a class of a saved and closed diagram (found in its view file) opens
+        // that diagram with the class's shape selected.
+        [Fact]
+        public void FindOnDiagramsOpensAClosedDiagram()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "effind_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    EntityContextModel model = ShopModel();
+                    model.FullFileName = Path.Combine(dir, "Shop.efml");
+                    Class order = model.Classes.Single(c => c.Name == "Order");
+                    ModelProject project = ModelProjectManager.Current.CreateProject(model.FullFileName, model, false);
+                    project.CreateDiagram("Shop", null, true);
+                    ServiceManager.Commands.InvokeCommand("AddOnDiagram", "EdModelCommands", order);
+                    ServiceManager.Commands.InvokeCommand("Save", "Standard", null);
+                    ServiceManager.Commands.InvokeCommand("AddDiagram", "EdModelCommands", null);
+                    ServiceManager.Documents.CloseDocument(project.OpenedDiagrams.Single(d => d.ModelDiagram.Name == "Shop"), Devart.Shell.SaveOptions.NoSave);
+
+                    ServiceManager.Commands.InvokeCommand("FindOnDiagrams", "EdModelCommands", order);
+                    EdDocument shop = project.OpenedDiagrams.Single(d => d.ModelDiagram.Name == "Shop");
+                    Assert.Same(shop, ServiceManager.Documents.ActiveDocument);
+                    Assert.Same(shop.Diagram.GetService<Devart.Diagram.DiagramSyncService>().GetViewModel(order), shop.Diagram.ControllerService.SelectionService.PrimarySelection.Model);
+                });
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
         // Model > New Template (one of the plug-in's templates) and New Blank Template (a template file beside the
         // model, written in the template editor and saved): the model uses them and Generate Code runs them.
         [Fact]

@@ -83,7 +83,8 @@ namespace EntityDeveloper
       if (holder != null && holder.Oid != null)
       {
         element.SetAttribute("oidType", holder.Oid.TypeName);
-        element.SetAttribute("oidPath", holder.Oid.Path);
+        // The Guid as a text node, where ModelDiagram.CheckViewFileContainsObject finds it in a closed diagram.
+        element.AppendChild(document.CreateElement("oidPath")).InnerText = holder.Oid.Path;
       }
       ICollapsableModel collapsable = model as ICollapsableModel;
       if (collapsable != null && collapsable.IsCollapsed)
@@ -119,8 +120,8 @@ namespace EntityDeveloper
       model.Location = new PointD(new Dimension(Float(element, "x"), MeasurementUnits.PixelUnit), new Dimension(Float(element, "y"), MeasurementUnits.PixelUnit));
       model.Size = new SizeD(new Dimension(Float(element, "width"), MeasurementUnits.PixelUnit), new Dimension(Float(element, "height"), MeasurementUnits.PixelUnit));
       IOidHolder holder = model as IOidHolder;
-      if (holder != null && element.HasAttribute("oidPath"))
-        holder.Oid = new SchemaModelOID { TypeName = element.GetAttribute("oidType"), Path = element.GetAttribute("oidPath") };
+      if (holder != null && element["oidPath"] != null)
+        holder.Oid = new SchemaModelOID { TypeName = element.GetAttribute("oidType"), Path = element["oidPath"].InnerText };
       ICollapsableModel collapsable = model as ICollapsableModel;
       if (collapsable != null)
         collapsable.IsCollapsed = element.GetAttribute("collapsed") == "true";
