@@ -166,7 +166,8 @@ namespace Backend.Tests.UI
         }
 
         // Copy and Paste of a class in Model Explorer paste a copy of it into the model, as often
-        // as asked, each under a name and entity set of its own, and the model saves and opens.
+        // as asked, each under a name and entity set of its own, and the model saves and opens. Its
+        // menu items follow their commands' state for the selected class.
         [Fact]
         public void ModelExplorer_CopyPasteClass()
         {
@@ -182,6 +183,9 @@ namespace Backend.Tests.UI
                 TreeControl tree = ServiceManager.Windows.FindToolWindow(ToolWindows.ModelExplorer).HostedControl.Controls.OfType<TreeControl>().Single();
                 tree.SelectedNode = tree.Nodes[0].Nodes.Cast<Node>().Single(n => n.Text == "Classes").Nodes.Cast<Node>().Single();
                 tree.Focus();
+                DevExpress.XtraBars.BarItem[] items = tree.Parent.Controls.OfType<DevExpress.XtraBars.BarDockControl>().First().Manager.Items.Cast<DevExpress.XtraBars.BarItem>().ToArray();
+                Assert.True(items.Single(i => i.Caption == "New &Property...").Enabled);
+                Assert.False(items.Single(i => i.Caption == "New &Member...").Enabled);
                 Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Copy", "Standard", null));
                 Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Paste", "Standard", null));
                 Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Paste", "Standard", null));

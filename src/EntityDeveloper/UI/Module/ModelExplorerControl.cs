@@ -141,6 +141,7 @@ namespace EntityDeveloper
         private readonly HashSet<string> expandedGroups = new HashSet<string>();
         private ExplorerChangeListener changeListener;
         private bool refreshPending;
+        private Dictionary<BarItem, string> commandItems;
 
         // The groups of the tree under the model node.
         private enum Group { Classes, ComplexTypes, EnumTypes, Associations, Inheritances, Methods, Diagrams, Templates }
@@ -300,11 +301,45 @@ namespace EntityDeveloper
             get { return tvModelExplorer.SelectedNode != null ? tvModelExplorer.SelectedNode.Tag : null; }
         }
 
+        // The items that run a designer command (the designer leaves them disabled) are enabled as the
+        // command's update handler says for the selected object; the others while a model is shown.
         private void UpdateButtons()
         {
             bool hasModel = Model != null;
+            if (commandItems == null)
+                commandItems = new Dictionary<BarItem, string>
+                {
+                    { btMigrate, EdCommands.MigrateProperties }, { btValidate, EdCommands.Validate }, { btProperties, EdCommands.ModelSettings },
+                    { tbbtUpdateFromDatabase, EdCommands.UpdateFromDatabase }, { btUpdateFromDatabase, EdCommands.UpdateFromDatabase },
+                    { tbbtUpdateToDatabase, EdCommands.UpdateToDatabase }, { btUpdateToDatabase, EdCommands.UpdateToDatabase },
+                    { tbbtGenerateDatabaseScript, EdCommands.GenerateDatabaseScript }, { btGenerateDatabaseScript, EdCommands.GenerateDatabaseScript },
+                    { tbbtAddClass, EdCommands.AddClass }, { btAddClass, EdCommands.AddClass }, { tbbtAddMethod, EdCommands.AddMethod }, { btAddMethod, EdCommands.AddMethod },
+                    { tbbtAddAssociation, EdCommands.AddAssociation }, { btAddAssociation, EdCommands.AddAssociation },
+                    { tbbtAddInheritance, EdCommands.AddInheritance }, { btAddInheritance, EdCommands.AddInheritance },
+                    { tbbtAddComlpexType, EdCommands.AddComplexType }, { btAddComlpexType, EdCommands.AddComplexType },
+                    { tbbtAddEnumType, EdCommands.AddEnumType }, { btAddEnumType, EdCommands.AddEnumType },
+                    { tbbtAddDiagram, EdCommands.AddDiagram }, { btAddDiagram, EdCommands.AddDiagram },
+                    { tbbtAddTemplate, EdCommands.AddTemplate }, { btAddTemplate, EdCommands.AddTemplate },
+                    { tbbtAddTemplateFromFile, EdCommands.AddTemplateFromFile }, { tbbtAddBlankTemplate, EdCommands.AddBlankTemplate },
+                    { btAddProperty, EdCommands.AddProperty }, { btAddEnumTypeMember, EdCommands.AddEnumMember }, { btRegenerateStorage, EdCommands.RegenerateStorage },
+                    { btTransform, EdCommands.TransformClasses }, { btSelectAssociation, EdCommands.SelectAssociation }, { btSelectRelationCass, EdCommands.SelectRelationClass },
+                    { btSelectStorage, EdCommands.SelectStorage }, { btCreateStorage, EdCommands.CreateStorage }, { btAddOnDiagram, EdCommands.AddOnDiagram },
+                    { btAddOnDiagramWithRelated, EdCommands.AddOnDiagramWithRelated }, { btFindInDiagrams, EdCommands.FindOnDiagrams },
+                    { btMappingDetails, EdCommands.MappingDetails }, { btMethodResultTypeMappingDetails, EdCommands.ResultMappingDetails },
+                    { btConfigureBehavior, EdCommands.ConfigureBehaviour }, { btAttributes, EdCommands.EditAttributes }, { btPreviewData, EdCommands.RetrieveData },
+                    { btAddProcedure, EdCommands.StoreAddProcedure }, { btAddDefiningQuery, EdCommands.StoreAddDefiningQuery }, { btAddCommandText, EdCommands.StoreAddCommandText },
+                    { btCreateClass, EdCommands.StoreCreateClass }, { btAddEntity, EdCommands.StoreAddTable }, { btAddRelation, EdCommands.StoreAddConstraint },
+                    { btAddColumn, EdCommands.StoreAddColumn }, { btAddParameter, EdCommands.StoreAddParameter }, { btCreateMethod, EdCommands.StoreCreateMethod },
+                    { btShareTemplate, EdCommands.MakeTemplateShared }, { btCopyTemplate, EdCommands.CopyTemplateToModelFolder }
+                };
             foreach (BarItem item in barManager.Items)
-                item.Enabled = hasModel;
+            {
+                string command;
+                ICommand found = hasModel && commandItems.TryGetValue(item, out command) ? ServiceManager.Commands.FindCommand(command, ModelCommands) : null;
+                if (found != null)
+                    ServiceManager.Commands.UpdateCommand(found, SelectedObject);
+                item.Enabled = hasModel && (found == null || found.Enabled);
+            }
         }
 
         // The popup menu for the kind of the node.
@@ -504,6 +539,7 @@ namespace EntityDeveloper
 
         private void tvModelExplorer_AfterSelectionChanged(object sender, EventArgs e)
         {
+            UpdateButtons();
             object selected = SelectedObject;
             if (Window != null)
                 Window.SelectedObject = selected is Group ? null : selected;
@@ -531,6 +567,7 @@ namespace EntityDeveloper
             Node node = tvModelExplorer.GetNodeAt(e.Location);
             if (node != null)
                 tvModelExplorer.SelectedNode = node;
+            UpdateButtons();
             // The bar manager shows the tree's context menu on the button's release: the node's one.
             barManager.SetPopupContextMenu(tvModelExplorer, GetPopupMenu(node));
         }
