@@ -167,7 +167,7 @@ namespace Backend.Tests.UI
 
         // Copy and Paste of a class in Model Explorer paste a copy of it into the model, as often
         // as asked, each under a name and entity set of its own, and the model saves and opens. Its
-        // menu items follow their commands' state for the selected class.
+        // menu items follow their commands' state for the selected class; Edit opens the class's editor.
         [Fact]
         public void ModelExplorer_CopyPasteClass()
         {
@@ -182,10 +182,22 @@ namespace Backend.Tests.UI
                 Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("ModelExplorer", "EdViewCommands", null));
                 TreeControl tree = ServiceManager.Windows.FindToolWindow(ToolWindows.ModelExplorer).HostedControl.Controls.OfType<TreeControl>().Single();
                 tree.SelectedNode = tree.Nodes[0].Nodes.Cast<Node>().Single(n => n.Text == "Classes").Nodes.Cast<Node>().Single();
-                tree.Focus();
                 DevExpress.XtraBars.BarItem[] items = tree.Parent.Controls.OfType<DevExpress.XtraBars.BarDockControl>().First().Manager.Items.Cast<DevExpress.XtraBars.BarItem>().ToArray();
                 Assert.True(items.Single(i => i.Caption == "New &Property...").Enabled);
                 Assert.False(items.Single(i => i.Caption == "New &Member...").Enabled);
+                string editor = null;
+                using (Timer timer = new Timer { Interval = 100 })
+                {
+                    timer.Tick += delegate
+                    {
+                        Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+                        if (form != null) { timer.Stop(); editor = form.Text; form.Close(); }
+                    };
+                    timer.Start();
+                    items.Single(i => i.Caption == "&Edit...").PerformClick();
+                }
+                Assert.Equal("Class Editor", editor);
+                tree.Focus();
                 Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Copy", "Standard", null));
                 Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Paste", "Standard", null));
                 Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Paste", "Standard", null));
