@@ -22,13 +22,13 @@ namespace Backend.Tests.UI
     public class NewModelTests
     {
         [Fact]
-        public void EntityFramework() { NewModel("Entity Framework", ".edml", "mainModel"); }
+        public void EntityFramework() { NewModel("Entity Framework", ".edml", "mainModel", retrieve: true); }
 
         [Fact]
-        public void EFCore() { NewModel("EF Core", ".efml", "Model"); }
+        public void EFCore() { NewModel("EF Core", ".efml", "Model", retrieve: true); }
 
         [Fact]
-        public void NHibernate() { NewModel("NHibernate", ".hbml", "Model", key: "CategoryId"); }
+        public void NHibernate() { NewModel("NHibernate", ".hbml", "Model", key: "CategoryId", retrieve: true); }
 
         [Fact]
         public void EntityDAC() { NewModel("EntityDAC", ".enml", "MainDataModel"); }
@@ -42,13 +42,13 @@ namespace Backend.Tests.UI
         [Fact]
         public void LinqToSql() { NewModel("LINQ to SQL", ".dbml", "DataContext", null); }
 
-        private static void NewModel(string orm, string extension, string name, string provider = "System.Data.SQLite", string key = null)
+        private static void NewModel(string orm, string extension, string name, string provider = "System.Data.SQLite", string key = null, bool retrieve = false)
         {
             string exe = typeof(EdGenericConfiguration).Assembly.Location;
             string dir = Path.Combine(Path.GetTempPath(), "newmodel_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             AppDomain domain = AppDomain.CreateDomain("program", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = exe + ".config" });
-            try { domain.DoCallBack(new Case { Orm = orm, File = Path.Combine(dir, "Shop" + extension), Name = name, Provider = provider, Key = key }.Run); }
+            try { domain.DoCallBack(new Case { Orm = orm, File = Path.Combine(dir, "Shop" + extension), Name = name, Provider = provider, Key = key, Retrieve = retrieve }.Run); }
             finally
             {
                 AppDomain.Unload(domain);
@@ -61,6 +61,7 @@ namespace Backend.Tests.UI
         private sealed class Case
         {
             public string Orm, File, Name, Provider, Key;
+            public bool Retrieve;
             private bool pressing;
 
             public void Run()
@@ -79,7 +80,8 @@ namespace Backend.Tests.UI
                 using (var cmd = setup.Connection.CreateCommand())
                 {
                     cmd.CommandText = "CREATE TABLE Category (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL); " +
-                        "CREATE TABLE Product (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL, CategoryId INTEGER NOT NULL REFERENCES Category (Id))";
+                        "CREATE TABLE Product (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL, CategoryId INTEGER NOT NULL REFERENCES Category (Id)); " +
+                        "INSERT INTO Category VALUES (1, 'Tools'); INSERT INTO Product VALUES (1, 'Saw', 1)";
                     cmd.ExecuteNonQuery();
                 }
                 setup.Close();
@@ -87,14 +89,20 @@ namespace Backend.Tests.UI
                 Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
                 ShellRunner.Run(main =>
                 {
-                    string failure = null;
-                    using (Timer timer = new Timer { Interval = 100 })
+                    // Runs the commands as the menu does, answering the dialogs they open.
+                    Action<string[]> run = commands =>
                     {
-                        timer.Tick += delegate { failure = failure ?? Answer(cs); };
-                        timer.Start();
-                        Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("NewFile", "Standard", null));
-                    }
-                    Assert.Null(failure);
+                        string failure = null;
+                        using (Timer timer = new Timer { Interval = 100 })
+                        {
+                            timer.Tick += delegate { failure = failure ?? Answer(cs); };
+                            timer.Start();
+                            foreach (string command in commands)
+                                Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand(command.Split('.')[1], command.Split('.')[0], null));
+                        }
+                        Assert.Null(failure);
+                    };
+                    run(new[] { "Standard.NewFile" });
                     ContextModel model = ModelProjectManager.Current.ActiveProject.Model;
                     Assert.Equal(File, model.FullFileName);
                     Assert.Equal(Name, model.Name);
@@ -111,20 +119,20 @@ namespace Backend.Tests.UI
                     // Save (the Save dialog names the file), Close Model, Open Model: the same model comes back.
                     string[] classes = model.Classes.Select(c => c.Name).ToArray();
                     IEnumerable<string> shown = shapes();
-                    using (Timer timer = new Timer { Interval = 100 })
-                    {
-                        timer.Tick += delegate { failure = failure ?? Answer(cs); };
-                        timer.Start();
-                        foreach (string command in new[] { "Standard.Save", "EdFileCommands.CloseModel", "Standard.Open" })
-                            Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand(command.Split('.')[1], command.Split('.')[0], null));
-                    }
-                    Assert.Null(failure);
+                    run(new[] { "Standard.Save", "EdFileCommands.CloseModel", "Standard.Open" });
                     model = ModelProjectManager.Current.ActiveProject.Model;
                     Assert.Equal(new[] { Orm, Name }, new[] { model.GetModelDescriptor().OrmDescription, model.Name });
                     Assert.Equal(classes, model.Classes.Select(c => c.Name));
                     Assert.Equal(shown, shapes());
                     Assert.Equal(Provider == null ? 0 : 1, model.Associations.Count);
                     Assert.Single(model.Settings.Templates);
+                    // Retrieve Data on the reopened model: the class at each end of the association shows its row.
+                    foreach (Class cls in model.Classes.Where(c => Retrieve))
+                    {
+                        ServiceManager.Commands.InvokeCommand("RetrieveData", "EdModelCommands", cls);
+                        Control frame = (Control)ServiceManager.Documents.OfType<PreviewDataDocument>().Single(d => d.Moniker == cls.Name + " (Entity)").Views[0].Control;
+                        Assert.Single(((BindingSource)All(frame).OfType<DevExpress.XtraGrid.GridControl>().Single().DataSource).Cast<object>());
+                    }
                     // NHibernate: the reopened model's generated mapping has the foreign key column in the collection's key and the
                     // many-to-one, the collection stays the inverse end (a set, as the class declares it), and no property takes an access NHibernate lacks.
                     if (Key != null)
@@ -135,6 +143,17 @@ namespace Backend.Tests.UI
                         Assert.Equal("true", (string)mapping.Descendants().Single(e => e.Name.LocalName == "set").Attribute("inverse"));
                         Assert.DoesNotContain(mapping.Descendants(), e => (string)e.Attribute("access") == "default");
                         Assert.Contains("ISet<", System.IO.File.ReadAllText(Directory.GetFiles(dir, "*.cs").Single()));
+                        // Update Model From Database keeps the wizard's SQLite setting: the class of a new table takes no schema,
+                        // which NHibernate's SQLite dialect would join to the table's name.
+                        setup.Open();
+                        using (var cmd = setup.Connection.CreateCommand())
+                        {
+                            cmd.CommandText = "CREATE TABLE Supplier (Id INTEGER PRIMARY KEY)";
+                            cmd.ExecuteNonQuery();
+                        }
+                        setup.Close();
+                        run(new[] { "EdModelCommands.UpdateFromDatabase" });
+                        Assert.Empty(((EntityDeveloper.NHibernate.HibernateClass)model.Classes.Single(c => c.Name == "Supplier")).Schema);
                     }
                 });
             }

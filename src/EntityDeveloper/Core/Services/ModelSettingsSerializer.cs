@@ -110,6 +110,9 @@ namespace EntityDeveloper.Serialization
         writer.WriteAttributeString("MigrateDatabaseServer", bool.TrueString);
       if (settings.UseDatabaseComments)
         writer.WriteAttributeString("UseDatabaseComments", bool.TrueString);
+      // Off for SQLite, whose tables all stand in "main" (the wizard's model page turns it off).
+      if (!settings.PreserveSchemaName)
+        writer.WriteAttributeString("PreserveSchemaName", bool.FalseString);
     }
 
     protected virtual void ReadModelSettingsOptions(XmlTextReader reader)
@@ -130,6 +133,9 @@ namespace EntityDeveloper.Serialization
       value = reader.GetAttribute("UseDatabaseComments");
       if (value != null)
         settings.UseDatabaseComments = bool.Parse(value);
+      value = reader.GetAttribute("PreserveSchemaName");
+      if (value != null)
+        settings.PreserveSchemaName = bool.Parse(value);
     }
 
     protected virtual void WriteConfiguration(XmlTextWriter writer)
