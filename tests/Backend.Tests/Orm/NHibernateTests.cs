@@ -47,8 +47,25 @@ namespace Backend.Tests.Orm
                 order.AddProperty(number);
                 number.Name = "Number";
                 number.Type = HibernateType.String;
+                // Order 1 - 1 Invoice: written as one-to-one at both ends and read back.
+                Class invoice = model.CreateNewClass();
+                model.AddClass(invoice);
+                invoice.Name = "Invoice";
+                Property invoiceId = model.CreateNewProperty();
+                invoice.AddProperty(invoiceId);
+                invoiceId.Name = "Id";
+                invoiceId.Type = HibernateType.Int32;
+                invoiceId.PrimaryKey = true;
+                Association association = model.CreateNewAssociation();
+                association.Parent.RelationClass = order;
+                association.Child.RelationClass = invoice;
+                association.Parent.Name = "Invoice";
+                association.Child.Name = "Order";
+                association.Parent.Multiplicity = association.Child.Multiplicity = Multiplicity.One;
+                model.AddAssociation(association);
                 Services.GetModelSerializer(model).Save(file);
                 Assert.Contains("<class name=\"Order\"", File.ReadAllText(file));
+                Assert.Contains("<one-to-one name=\"Invoice\"", File.ReadAllText(file));
 
                 HibernateContextModel loaded = (HibernateContextModel)descriptor.CreateContextModel();
                 Services.GetModelSerializer(loaded).Load(file);
@@ -59,6 +76,9 @@ namespace Backend.Tests.Orm
                 Assert.Equal("Id", idLoaded.Name);
                 Assert.Equal(HibernateType.Int32, idLoaded.Type);
                 Assert.Equal(HibernateType.String, orderLoaded.Properties.Single(p => p.Name == "Number").Type);
+                Association associationLoaded = loaded.Associations.Single();
+                Assert.Equal(new[] { "Invoice", "Order" }, new[] { associationLoaded.Parent.Name, associationLoaded.Child.Name });
+                Assert.Equal(new[] { Multiplicity.One, Multiplicity.One }, new[] { associationLoaded.Parent.Multiplicity, associationLoaded.Child.Multiplicity });
             }
             finally
             {

@@ -628,13 +628,15 @@ namespace EntityDeveloper.NHibernate.Serialization
                 // The error stack is captured now because it will have been popped by the time the
                 // pending relation is built.
                 relationInfo.errorObjects = errorStack.ToArray();
+                ManyToOneAttributeReader attributes = new ManyToOneAttributeReader { Relation = relationInfo, RelationProperty = relationProperty, Context = new OneToOneReadState { Reader = reader, Serializer = this } };
 
                 this.ReadAttributes(reader, delegate
                 {
                     switch (reader.LocalName)
                     {
                         default:
-                            base.ReadExtendedAttribute(reader, relationProperty);
+                            // The related class, property-ref, constrained, fetch, cascade and the designer's own attributes.
+                            attributes.ReadAttribute();
                             break;
                     }
                 });
