@@ -47,7 +47,8 @@ namespace Backend.Tests.Orm
                 order.AddProperty(number);
                 number.Name = "Number";
                 number.Type = HibernateType.String;
-                // Order 1 - 1 Invoice: written as one-to-one at both ends and read back.
+                // Order 1 - 1 Invoice and Order 1 - * Invoice: written as one-to-one at both ends and as a set with its
+                // many-to-one, read back as the same two associations.
                 Class invoice = model.CreateNewClass();
                 model.AddClass(invoice);
                 invoice.Name = "Invoice";
@@ -56,13 +57,17 @@ namespace Backend.Tests.Orm
                 invoiceId.Name = "Id";
                 invoiceId.Type = HibernateType.Int32;
                 invoiceId.PrimaryKey = true;
-                Association association = model.CreateNewAssociation();
-                association.Parent.RelationClass = order;
-                association.Child.RelationClass = invoice;
-                association.Parent.Name = "Invoice";
-                association.Child.Name = "Order";
-                association.Parent.Multiplicity = association.Child.Multiplicity = Multiplicity.One;
-                model.AddAssociation(association);
+                foreach (Multiplicity multiplicity in new[] { Multiplicity.One, Multiplicity.Many })
+                {
+                    Association association = model.CreateNewAssociation();
+                    association.Parent.RelationClass = order;
+                    association.Child.RelationClass = invoice;
+                    association.Parent.Name = multiplicity == Multiplicity.Many ? "Owner" : "Order";
+                    association.Child.Name = multiplicity == Multiplicity.Many ? "Invoices" : "Invoice";
+                    association.Parent.Multiplicity = Multiplicity.One;
+                    association.Child.Multiplicity = multiplicity;
+                    model.AddAssociation(association);
+                }
                 Services.GetModelSerializer(model).Save(file);
                 Assert.Contains("<class name=\"Order\"", File.ReadAllText(file));
                 Assert.Contains("<one-to-one name=\"Invoice\"", File.ReadAllText(file));
@@ -76,9 +81,7 @@ namespace Backend.Tests.Orm
                 Assert.Equal("Id", idLoaded.Name);
                 Assert.Equal(HibernateType.Int32, idLoaded.Type);
                 Assert.Equal(HibernateType.String, orderLoaded.Properties.Single(p => p.Name == "Number").Type);
-                Association associationLoaded = loaded.Associations.Single();
-                Assert.Equal(new[] { "Invoice", "Order" }, new[] { associationLoaded.Parent.Name, associationLoaded.Child.Name });
-                Assert.Equal(new[] { Multiplicity.One, Multiplicity.One }, new[] { associationLoaded.Parent.Multiplicity, associationLoaded.Child.Multiplicity });
+                Assert.Equal(new[] { "Order Invoice One", "Owner Invoices ZeroOrMore" }, loaded.Associations.Select(a => a.Parent.Name + " " + a.Child.Name + " " + a.Child.Multiplicity).OrderBy(n => n));
             }
             finally
             {

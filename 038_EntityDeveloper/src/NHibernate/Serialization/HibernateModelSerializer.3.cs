@@ -162,7 +162,8 @@ namespace EntityDeveloper.NHibernate.Serialization
 			// The reverse side is the pending mapping owned by the related class that points back
 			// at this owner's name. When one exists, both sides collapse into a single association
 			// and the reverse side is marked resolved so it is not built a second time.
-			PendingComponent reverseRelationMapping = pendingComponents.Find(r => r.ownerClass == relationClass && r.relatedClassName == relationMapping.ownerClass.Name);
+			// Of two associations between the same classes, the end not yet built that the designer saved with the same association is taken.
+			PendingComponent reverseRelationMapping = pendingComponents.Find(r => !r.isResolved && r.ownerClass == relationClass && r.relatedClassName == relationMapping.ownerClass.Name && (r.guid == null || r.guid == relationMapping.guid));
 
 			if (relationMapping.indexClassName != null)
 			{
