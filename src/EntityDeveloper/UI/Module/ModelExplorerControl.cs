@@ -531,6 +531,10 @@ namespace EntityDeveloper
             Node node = tvModelExplorer.GetNodeAt(e.Location);
             if (node != null)
                 tvModelExplorer.SelectedNode = node;
+            // Retrieve Data is on where the model's ORM runs the class's query (off for EntityDAC and LINQ to SQL).
+            ICommand retrieve = ServiceManager.Commands.FindCommand(EdCommands.RetrieveData, ModelCommands);
+            ServiceManager.Commands.UpdateCommand(retrieve, SelectedObject);
+            btPreviewData.Enabled = retrieve.Enabled;
             // The bar manager shows the tree's context menu on the button's release: the node's one.
             barManager.SetPopupContextMenu(tvModelExplorer, GetPopupMenu(node));
         }
