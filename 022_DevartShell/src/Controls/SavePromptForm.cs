@@ -235,10 +235,7 @@ namespace Devart.Shell.Controls
 
 			Color back = e.Appearance.BackColor;
 
-			// The row top is offset by FontHeight times the index, so this assumes rows of exactly
-			// one font height; row 3 at font height 14 starts 42 pixels below Bounds.Top.
-			Rectangle rect = new Rectangle(e.Bounds.Left, e.Bounds.Top +
-				e.Appearance.FontHeight * e.Index, e.Bounds.Width, e.Appearance.FontHeight);
+			Rectangle rect = e.Bounds;
 
 			using (Brush captionBrush = new SolidBrush(back))
 			{

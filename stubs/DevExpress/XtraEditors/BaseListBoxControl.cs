@@ -445,7 +445,7 @@ namespace DevExpress.XtraEditors
                 {
                     BaseListBoxViewInfo.ItemInfo info = vi.GetItemByIndex(i);
                     if (info.Bounds.Top >= area.Bottom) break;
-                    ListBoxDrawItemEventArgs de = new ListBoxDrawItemEventArgs(e.Graphics, Appearance, info.Bounds, info.Item, i, info.State);
+                    ListBoxDrawItemEventArgs de = new ListBoxDrawItemEventArgs(e.Graphics, ItemAppearance(info.State, back), info.Bounds, info.Item, i, info.State);
                     DrawItem?.Invoke(this, de);
                     if (!de.Handled) vi.ItemPainter.DrawObject(new ListBoxItemObjectInfoArgs(vi, info, cache, Appearance));
                 }
@@ -453,6 +453,19 @@ namespace DevExpress.XtraEditors
             e.Graphics.Restore(gs);
             DrawBorder(e.Graphics);
             base.OnPaint(e);
+        }
+
+        // The font and colors an item is painted in for its state, as a DrawItem handler gets them.
+        DevExpress.Utils.AppearanceObject ItemAppearance(DrawItemState state, Color back)
+        {
+            DevExpress.Utils.AppearanceObject a = new DevExpress.Utils.AppearanceObject();
+            a.Assign(Appearance);
+            if (!Appearance.Options.UseFont) a.Font = Font;
+            bool selected = (state & DrawItemState.Selected) != 0;
+            a.BackColor = selected ? (Focused ? SystemColors.Highlight : SystemColors.ControlLight) : back;
+            a.ForeColor = !Enabled ? SystemColors.GrayText : selected && Focused ? SystemColors.HighlightText
+                : Appearance.Options.UseForeColor ? Appearance.ForeColor : SystemColors.WindowText;
+            return a;
         }
 
         // The shown indexes that are selected, in order.

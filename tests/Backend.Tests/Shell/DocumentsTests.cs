@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -33,7 +34,8 @@ namespace Backend.Tests.Shell
             return ((ITextEditor)document.Window.ActiveView.Control).Text;
         }
 
-        // Answers the next save prompt as a user would and collects the items it lists.
+        // Answers the next save prompt as a user would and collects the items it lists, each only if its row
+        // shows drawn text (a pixel unlike the row's background in the row's upper half).
         private static List<string> AnswerSavePrompt(DialogResult answer)
         {
             List<string> listed = new List<string>();
@@ -44,8 +46,17 @@ namespace Backend.Tests.Shell
                 if (form == null || !form.Visible)
                     return;
                 Application.Idle -= idle;
-                foreach (SaveItem item in form.GetSelectedItems())
-                    listed.Add(item.ToString());
+                DevExpress.XtraEditors.ListBoxControl list = form.Controls.OfType<DevExpress.XtraEditors.ListBoxControl>().Single();
+                using (Bitmap shot = new Bitmap(list.Width, list.Height))
+                {
+                    list.DrawToBitmap(shot, new Rectangle(Point.Empty, list.Size));
+                    foreach (SaveItem item in form.GetSelectedItems())
+                    {
+                        Rectangle row = list.GetItemRectangle(list.Items.IndexOf(item));
+                        if (Enumerable.Range(row.Left, row.Width).Any(x => Enumerable.Range(row.Top, row.Height / 2).Any(y => shot.GetPixel(x, y) != shot.GetPixel(row.Right - 1, row.Top))))
+                            listed.Add(item.ToString());
+                    }
+                }
                 form.DialogResult = answer;
             };
             Application.Idle += idle;
@@ -176,16 +187,18 @@ namespace Backend.Tests.Shell
         {
             string a = TempFile("a.txt", "a");
             string b = TempFile("b.txt", "b");
+            string c = TempFile("c.txt", "c");
             ShellRunner.Run(mainForm =>
             {
                 IDocument docA = Open(a).Document;
                 IDocument docB = Open(b).Document;
+                IDocument docC = Open(c).Document;
                 ((ITextEditor)docA.Window.ActiveView.Control).AppendText("1");
 
                 List<string> listed = AnswerSavePrompt(DialogResult.Cancel);
                 ServiceManager.Commands.InvokeCommand("CloseAllWindows", "Standard", null);
                 Assert.Equal(new[] { "a.txt" }, listed);
-                Assert.Equal(2, ServiceManager.Documents.Count);
+                Assert.Equal(3, ServiceManager.Documents.Count);
 
                 docA.Window.Activate();
                 listed = AnswerSavePrompt(DialogResult.No);
@@ -195,11 +208,12 @@ namespace Backend.Tests.Shell
                 Assert.Equal("a", File.ReadAllText(a));
 
                 ((ITextEditor)docB.Window.ActiveView.Control).AppendText("2");
+                ((ITextEditor)docC.Window.ActiveView.Control).AppendText("3");
                 listed = AnswerSavePrompt(DialogResult.Yes);
                 ServiceManager.Commands.InvokeCommand("CloseAllWindows", "Standard", null);
-                Assert.Equal(new[] { "b.txt" }, listed);
+                Assert.Equal(new[] { "b.txt", "c.txt" }, listed);
                 Assert.Empty(ServiceManager.Documents);
-                Assert.Equal("b2", File.ReadAllText(b));
+                Assert.Equal("b2c3", File.ReadAllText(b) + File.ReadAllText(c));
             });
         }
 
