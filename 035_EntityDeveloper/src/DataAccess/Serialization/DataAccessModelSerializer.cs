@@ -1551,6 +1551,8 @@ namespace EntityDeveloper.DataAccess.Serialization
 					prop = new DataAccessProperty();
 					prop.ParentClass = parentClass;
 					prop.Name = name;
+					// "nullable" is written only when true.
+					prop.Nullable = false;
 					parentClass.AddProperty(prop);
 					if (parentClass is DataAccessClass)
 					{
