@@ -21,11 +21,15 @@ namespace EntityDeveloper
       return model;
     }
 
-    // Of the ORMs that share an extension (LINQ to SQL and LinqConnect), the file goes to the first
-    // whose database providers include the one the file names, else to one whose providers no
-    // configuration section narrows, else to the first.
+    // Of the ORMs that share an extension (LINQ to SQL and LinqConnect), LinqConnect takes the files
+    // in its own namespace (a Model First one names no provider, and both serve SQL Server); else the
+    // file goes to the first whose database providers include the one the file names, else to one
+    // whose providers no configuration section narrows, else to the first.
     private static ModelDescriptor ChooseByProvider(ModelDescriptor[] owners, string fileName)
     {
+      ModelDescriptor linqConnect = EdConfiguration.GetLinqConnectDescriptor();
+      if (owners.Contains(linqConnect) && File.ReadAllText(fileName).Contains("http://schemas.devart.com/linqconnect/mapping"))
+        return linqConnect;
       string provider;
       using (Stream stream = File.OpenRead(fileName))
         provider = owners[0].GetProviderFromStream(stream);
