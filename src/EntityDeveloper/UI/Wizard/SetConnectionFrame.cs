@@ -103,9 +103,10 @@ namespace EntityDeveloper
       {
         connectionPanel.ConnectionStringBuilder.ConnectionString = connectionString;
       }
-      catch (ArgumentException)
+      catch (Exception e) when (e is ArgumentException || e is NotSupportedException)
       {
-        // The connection string of another provider: the panel starts empty.
+        // The connection string of another provider (PostgreSQL's builder refuses an unknown keyword
+        // with NotSupportedException): the panel starts empty.
       }
       connectionPanel.LoadProperties();
     }
