@@ -7,7 +7,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 {
     /// <summary>
     /// Holds a class member read from the model. Plain getters and setters with no validation.
-    /// Members default to virtual.
+    /// Members default to New, as a navigation property is made and as the writer leaves it out.
     /// </summary>
     internal class ClassMember : AttributedModelObject
     {
@@ -22,7 +22,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 
         private MemberAccess _getter;
         private MemberAccess _setter;
-        private MemberInheritanceModifier _inheritanceModifier = MemberInheritanceModifier.Virtual;
+        private MemberInheritanceModifier _inheritanceModifier = MemberInheritanceModifier.New;
 
         private string _identifier;
 
