@@ -690,7 +690,7 @@ namespace EntityDeveloper.EntityDAC.Serialization
                     {
                         // The delete settings are written only for non-many-to-many associations.
                         // Load likewise ignores them for many-to-many.
-                        if (entityAssociation.DeleteRule != AssociationDeleteAction.NoAction)
+                        if (entityAssociation.DeleteRule != AssociationDeleteAction.None)
                         {
                             writer.WriteAttributeString("DeleteRule", entityAssociation.DeleteRule.ToString());
                         }
