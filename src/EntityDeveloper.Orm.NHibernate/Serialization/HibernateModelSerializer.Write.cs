@@ -216,6 +216,9 @@ namespace EntityDeveloper.NHibernate.Serialization
           writer.WriteAttributeString("generated", EnumToDashedName(property.Generated));
         if (!string.IsNullOrEmpty(property.Formula))
           writer.WriteAttributeString("formula", property.Formula);
+        // The model file keeps a property's Nullable (true unless written), which its column's not-null doesn't set there.
+        if (serializerMode == HibernateSerializerMode.XmlConfig && !property.Nullable)
+          writer.WriteAttributeString("nullable", DesignerNamespace, BoolToText(false));
       }
       if (serializerMode == HibernateSerializerMode.XmlConfig || string.IsNullOrEmpty(property.Formula))
         WriteColumn(writer, property.GetColumn(key), key, writeDetails);

@@ -961,6 +961,11 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                        case "access":
                                                            property.Access = ParseAccessMode(reader.Value);
                                                            break;
+                                                       default:
+                                                           // The model file's designer attribute, written only when false.
+                                                           if (reader.LocalName == "nullable")
+                                                               property.Nullable = bool.Parse(reader.Value);
+                                                           break;
                                                    }
                                                });
 
