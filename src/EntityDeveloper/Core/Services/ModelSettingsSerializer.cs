@@ -110,6 +110,13 @@ namespace EntityDeveloper.Serialization
         writer.WriteAttributeString("MigrateDatabaseServer", bool.TrueString);
       if (settings.UseDatabaseComments)
         writer.WriteAttributeString("UseDatabaseComments", bool.TrueString);
+      // The wizard's config file choices, which the templates and the query executor read.
+      if (!settings.ConnectionStringInAppConfig)
+        writer.WriteAttributeString(ModelSettingsAttribute.ConnectionStringInAppConfig, bool.FalseString);
+      if (!string.IsNullOrEmpty(settings.AppConnectionStringName))
+        writer.WriteAttributeString(ModelSettingsAttribute.AppConnectionStringName, settings.AppConnectionStringName);
+      if (!settings.RegenareteConnectionStringInAppConfig)
+        writer.WriteAttributeString(ModelSettingsAttribute.RegenareteConnectionStringInAppConfig, bool.FalseString);
     }
 
     protected virtual void ReadModelSettingsOptions(XmlTextReader reader)
@@ -130,6 +137,13 @@ namespace EntityDeveloper.Serialization
       value = reader.GetAttribute("UseDatabaseComments");
       if (value != null)
         settings.UseDatabaseComments = bool.Parse(value);
+      value = reader.GetAttribute(ModelSettingsAttribute.ConnectionStringInAppConfig);
+      if (value != null)
+        settings.ConnectionStringInAppConfig = bool.Parse(value);
+      settings.AppConnectionStringName = reader.GetAttribute(ModelSettingsAttribute.AppConnectionStringName) ?? settings.AppConnectionStringName;
+      value = reader.GetAttribute(ModelSettingsAttribute.RegenareteConnectionStringInAppConfig);
+      if (value != null)
+        settings.RegenareteConnectionStringInAppConfig = bool.Parse(value);
     }
 
     protected virtual void WriteConfiguration(XmlTextWriter writer)
