@@ -40,6 +40,9 @@ namespace Backend.Tests.UI
         public void LinqConnect() { NewModel("Devart LinqConnect", ".lqml", "mainDataContext", "Devart.Data.SQLite"); }
 
         [Fact]
+        public void LinqConnectModelFirst() { NewModel("Devart LinqConnect", ".lqml", "DataContext", null); }
+
+        [Fact]
         public void LinqToSql() { NewModel("LINQ to SQL", ".dbml", "DataContext", null); }
 
         private static void NewModel(string orm, string extension, string name, string provider = "System.Data.SQLite", string key = null)
@@ -79,7 +82,7 @@ namespace Backend.Tests.UI
                 using (var cmd = setup.Connection.CreateCommand())
                 {
                     cmd.CommandText = "CREATE TABLE Category (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL); " +
-                        "CREATE TABLE Product (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL, CategoryId INTEGER NOT NULL REFERENCES Category (Id))";
+                        "CREATE TABLE Product (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL, Stock INTEGER NOT NULL, CategoryId INTEGER NOT NULL REFERENCES Category (Id))";
                     cmd.ExecuteNonQuery();
                 }
                 setup.Close();
@@ -106,7 +109,8 @@ namespace Backend.Tests.UI
                     Assert.Single(model.Settings.Templates);
                     string[] before = Directory.GetFiles(dir);
                     Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
-                    Assert.NotEmpty(Directory.GetFiles(dir).Except(before));
+                    Dictionary<string, string> generated = Directory.GetFiles(dir).Except(before).ToDictionary(f => f, System.IO.File.ReadAllText);
+                    Assert.NotEmpty(generated);
 
                     // Save (the Save dialog names the file), Close Model, Open Model: the same model comes back.
                     string[] classes = model.Classes.Select(c => c.Name).ToArray();
@@ -125,6 +129,13 @@ namespace Backend.Tests.UI
                     Assert.Equal(shown, shapes());
                     Assert.Equal(Provider == null ? 0 : 1, model.Associations.Count);
                     Assert.Single(model.Settings.Templates);
+                    // The reopened model generates the same files, and saved again it gives the same file.
+                    string saved = System.IO.File.ReadAllText(File);
+                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
+                    Assert.Equal(generated.Values, generated.Keys.Select(System.IO.File.ReadAllText));
+                    ModelProjectManager.Current.ActiveProject.SetModified(true);
+                    Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Save", "Standard", null));
+                    Assert.Equal(saved, System.IO.File.ReadAllText(File));
                     // NHibernate: the reopened model's generated mapping has the foreign key column in the collection's key and the
                     // many-to-one, the collection stays the inverse end (a set, as the class declares it), and no property takes an access NHibernate lacks.
                     if (Key != null)
@@ -164,6 +175,12 @@ namespace Backend.Tests.UI
                     ComboBox providers = frame != null ? frame.cbConnection : null;
                     if (providers != null && Provider != null)
                     {
+                        // EF Core: PostgreSQL's panel is first given a connection string in Npgsql's keywords, which its builder refuses.
+                        if (Orm == "EF Core")
+                        {
+                            providers.SelectedIndex = providers.Items.Cast<object>().ToList().FindIndex(i => i.ToString().EndsWith("(Devart.Data.PostgreSql)"));
+                            frame.ConnectionString = "Host=localhost;Username=postgres";
+                        }
                         providers.SelectedIndex = providers.Items.Cast<object>().ToList().FindIndex(i => i.ToString().EndsWith("(" + Provider + ")"));
                         if (providers.SelectedIndex < 0)
                         {
