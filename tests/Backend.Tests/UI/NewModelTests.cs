@@ -114,6 +114,7 @@ namespace Backend.Tests.UI
 
                     // Save (the Save dialog names the file), Close Model, Open Model: the same model comes back.
                     string[] classes = model.Classes.Select(c => c.Name).ToArray();
+                    ServerInfoBase target = model.Settings.ModelFirstSettings.TargetServerInfo.TargetServer;
                     IEnumerable<string> shown = shapes();
                     using (Timer timer = new Timer { Interval = 100 })
                     {
@@ -126,6 +127,7 @@ namespace Backend.Tests.UI
                     model = ModelProjectManager.Current.ActiveProject.Model;
                     Assert.Equal(new[] { Orm, Name }, new[] { model.GetModelDescriptor().OrmDescription, model.Name });
                     Assert.Equal(classes, model.Classes.Select(c => c.Name));
+                    Assert.Same(target, model.Settings.ModelFirstSettings.TargetServerInfo.TargetServer);
                     Assert.Equal(shown, shapes());
                     Assert.Equal(Provider == null ? 0 : 1, model.Associations.Count);
                     Assert.Single(model.Settings.Templates);

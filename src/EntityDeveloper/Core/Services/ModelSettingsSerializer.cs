@@ -42,6 +42,7 @@ namespace EntityDeveloper.Serialization
         WriteModelSettingsOptions(writer);
         WriteConfiguration(writer);
         WriteConnectionString(writer);
+        WriteModelFirst(writer);
         WriteAdditionalGenerationOptions(writer);
         WriteTemplates(writer);
         WriteDiagrams(writer);
@@ -79,6 +80,8 @@ namespace EntityDeveloper.Serialization
             ReadTemplates(reader);
           else if (name == ModelSettingsTag.Diagrams)
             ReadDiagrams(reader);
+          else if (name == ModelSettingsTag.ModelFirst)
+            ReadModelFirst(reader);
           else
           {
             ReadConfiguration(reader);
@@ -237,6 +240,37 @@ namespace EntityDeveloper.Serialization
       model.Settings.Diagrams.Clear();
       foreach (XmlElement element in document.DocumentElement.GetElementsByTagName(ModelSettingsTag.Diagram))
         model.Settings.AddDiagram(new ModelDiagram(element.GetAttribute(ModelSettingsAttribute.Name), model) { DefaultDiagram = element.HasAttribute(ModelSettingsAttribute.DefaultDiagram) });
+    }
+
+    // The model first choices of the wizard: storage synchronization and the target server and version.
+    private void WriteModelFirst(XmlTextWriter writer)
+    {
+      ModelFirstSettings settings = model.Settings.ModelFirstSettings;
+      if (settings.TargetServerInfo.TargetServer == null && !settings.StorageSynchronizationEnabled)
+        return;
+      writer.WriteStartElement(ModelSettingsTag.ModelFirst);
+      writer.WriteAttributeString(ModelSettingsAttribute.StorageSynchronizationEnabled, settings.StorageSynchronizationEnabled.ToString());
+      if (settings.TargetServerInfo.TargetServer != null)
+      {
+        writer.WriteStartElement(ModelSettingsTag.TargetServer);
+        writer.WriteAttributeString(ModelSettingsAttribute.Server, settings.TargetServerInfo.TargetServer.ServerType.ToString());
+        writer.WriteAttributeString(ModelSettingsAttribute.ServerVersion, settings.TargetServerInfo.TargetVersion);
+        writer.WriteEndElement();
+      }
+      writer.WriteEndElement();
+    }
+
+    private void ReadModelFirst(XmlTextReader reader)
+    {
+      XmlDocument document = new XmlDocument();
+      document.Load(reader.ReadSubtree());
+      ModelFirstSettings settings = model.Settings.ModelFirstSettings;
+      settings.StorageSynchronizationEnabled = document.DocumentElement.GetAttribute(ModelSettingsAttribute.StorageSynchronizationEnabled) == bool.TrueString;
+      XmlElement target = document.DocumentElement[ModelSettingsTag.TargetServer];
+      if (target == null)
+        return;
+      settings.TargetServerInfo.TargetServer = ServerInfoBase.GetServerInfo((ServerType)System.Enum.Parse(typeof(ServerType), target.GetAttribute(ModelSettingsAttribute.Server)));
+      settings.TargetServerInfo.TargetVersion = target.GetAttribute(ModelSettingsAttribute.ServerVersion);
     }
 
     protected virtual void WriteAdditionalGenerationOptions(XmlTextWriter writer)
