@@ -111,8 +111,8 @@ namespace EntityDeveloper
 
     protected void HideDropDownList(ComboBox cbControl)
     {
-      // wParam 0 asks the native combo box to hide its list.
-      SendMessage(cbControl.Handle, CB_SHOWDROPDOWN, (IntPtr) 0, IntPtr.Zero);
+      // Closes the list without forcing the combo's window: the host scan may end before the panel has one.
+      cbControl.DroppedDown = false;
     }
 
   
