@@ -149,10 +149,12 @@ namespace EntityDeveloper.NHibernate.Serialization
 				throw new EDApplicationException(String.Format("Cannot detect class for property '{0}'.", relationMapping.relationProperty.Name));
 			}
 
-			BaseClass relationClass = Model.Classes.FirstOrDefault(c => c.Name == relationMapping.relatedClassName && c.BaseInheritance == null);
+			// The related class is named by its full name (qualified with the mapping's namespace) or its own.
+			RelationBuildContext match = new RelationBuildContext { Source = relationMapping, Serializer = this };
+			BaseClass relationClass = Model.Classes.FirstOrDefault(c => match.MatchesClass(c) && c.BaseInheritance == null);
 			if (relationClass == null)
 			{
-				relationClass = Model.ComplexTypes.FirstOrDefault(c => c.Name == relationMapping.relatedClassName);
+				relationClass = Model.ComplexTypes.FirstOrDefault(match.MatchesComplexType);
 			}
 			if (relationClass == null)
 			{
@@ -162,7 +164,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 			// The reverse side is the pending mapping owned by the related class that points back
 			// at this owner's name. When one exists, both sides collapse into a single association
 			// and the reverse side is marked resolved so it is not built a second time.
-			PendingComponent reverseRelationMapping = pendingComponents.Find(r => r.ownerClass == relationClass && r.relatedClassName == relationMapping.ownerClass.Name);
+			PendingComponent reverseRelationMapping = pendingComponents.Find(r => r.ownerClass == relationClass && (r.relatedClassName == relationMapping.ownerClass.Name || r.relatedClassName == relationMapping.ownerClass.FullName));
 
 			if (relationMapping.indexClassName != null)
 			{
