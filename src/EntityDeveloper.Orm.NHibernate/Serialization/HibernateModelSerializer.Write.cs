@@ -70,6 +70,16 @@ namespace EntityDeveloper.NHibernate.Serialization
         writer.WriteAttributeString("default-lazy", BoolToText(false));
       foreach (HibernateTypeDef typeDef in Model.TypeDefs)
         WriteTypeDef(writer, typeDef);
+      // The model file keeps the enum types in a class of their own (read by ReadEnumTypes), ahead
+      // of the classes whose properties name them.
+      if (serializerMode == HibernateSerializerMode.XmlConfig && Model.EnumTypes.Count > 0)
+      {
+        writer.WriteStartElement("class");
+        writer.WriteAttributeString("name", "$EnumTypes");
+        foreach (EnumType enumType in Model.EnumTypes)
+          SaveEnumType(writer, enumType);
+        writer.WriteEndElement();
+      }
       foreach (HibernateClass cls in Model.Classes.OfType<HibernateClass>())
         WriteClass(writer, cls);
       foreach (HibernateFilterDef filterDef in Model.Filters)

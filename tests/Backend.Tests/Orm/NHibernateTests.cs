@@ -67,7 +67,8 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Import of mappings: an hbm.xml file becomes classes with their keys, properties and columns.
+        // Import of mappings: an hbm.xml file becomes classes with their keys, properties and columns, and
+        // a one-to-many set with its many-to-one (classes named within the mapping's namespace) one association.
         [Fact]
         public void HbmXmlImports()
         {
@@ -79,12 +80,14 @@ namespace Backend.Tests.Orm
                     "<class name=\"Customer\" table=\"customers\">" +
                     "<id name=\"Id\" type=\"Int64\" column=\"customer_id\"><generator class=\"native\" /></id>" +
                     "<property name=\"Name\" type=\"String\"><column name=\"name\" length=\"50\" not-null=\"true\" /></property>" +
-                    "</class></hibernate-mapping>");
+                    "<set name=\"Orders\" inverse=\"true\"><key column=\"customer_id\" /><one-to-many class=\"Order\" /></set>" +
+                    "</class><class name=\"Order\"><id name=\"Id\" type=\"Int64\" />" +
+                    "<many-to-one name=\"Customer\" class=\"Customer\" column=\"customer_id\" /></class></hibernate-mapping>");
                 HibernateContextModel model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
                 HibernateActionProvider actions = (HibernateActionProvider)Services.GetActionProvider(model);
                 Assert.Empty(actions.ImportMappingFiles(new[] { file }).Childs);
 
-                HibernateClass customer = (HibernateClass)model.Classes.Single();
+                HibernateClass customer = (HibernateClass)model.Classes.First();
                 Assert.Equal("Customer", customer.Name);
                 Assert.Equal("customers", customer.Table);
                 HibernateProperty id = (HibernateProperty)customer.Properties.Single(p => p.PrimaryKey);
@@ -93,6 +96,9 @@ namespace Backend.Tests.Orm
                 HibernateProperty name = (HibernateProperty)customer.Properties.Single(p => p.Name == "Name");
                 Assert.Equal(50, name.Column.Length);
                 Assert.True(name.Column.NotNull);
+                Association orders = model.Associations.Single();
+                Assert.Equal(new object[] { customer, "Customer", model.Classes[1], "Orders", Multiplicity.Many },
+                    new object[] { orders.Parent.RelationClass, orders.Parent.Name, orders.Child.RelationClass, orders.Child.Name, orders.Child.Multiplicity });
             }
             finally
             {
@@ -458,6 +464,48 @@ namespace Backend.Tests.Orm
                 Assert.True(configuration.ShowSQL);
             });
         }
+
+        // Database First on a join table gives one many-to-many (its class and one-to-manys go); New Association
+        // from the Model menu with both ends Many (their names are the editor's, from the classes) and New Enum
+        // Type: all of them survive Save, Close Model and Open.
+        [Fact]
+        public void ManyToManyAndEnumTypeSurviveSaveAndOpen()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "nh_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "Shop.hbml");
+            Func<string, bool> run = name => ServiceManager.Commands.InvokeCommand(name, "EdModelCommands", null) == CommandStatus.Handled;
+            try
+            {
+                string cs = NHibernateDatabaseTests.NewSQLiteDatabase(dir, "CREATE TABLE Customer (Id INTEGER PRIMARY KEY); CREATE TABLE Note (Id INTEGER PRIMARY KEY); CREATE TABLE Tag (Id INTEGER PRIMARY KEY);" +
+                    "CREATE TABLE CustomerTag (CustomerId INTEGER NOT NULL REFERENCES Customer (Id), TagId INTEGER NOT NULL REFERENCES Tag (Id), PRIMARY KEY (CustomerId, TagId))");
+                ShellRunner.Run(main =>
+                {
+                    ContextModel model = new HibernateModelDescriptor().CreateContextModel();
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = cs;
+                    NHibernateDatabaseTests.ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
+                    model.FullFileName = file;
+                    ModelProjectManager.Current.CreateProject(file, model, false).CreateDiagram("Shop", model.Classes.ToList(), true);
+                    Edit(() => run("AddAssociation"), f => { foreach (ComboBox multiplicity in f.Controls.Find("cbMultiplicity", true)) multiplicity.SelectedIndex = 1; });
+                    Edit(() => run("AddEnumType"), f => Enter(f, "tbName", "Color"));
+                    ServiceManager.Commands.InvokeCommand("Save", "Standard", null);
+                    ServiceManager.Commands.InvokeCommand("CloseModel", "EdFileCommands", null);
+
+                    ContextModel opened = new HibernateModelDescriptor().CreateContextModel();
+                    Services.GetModelSerializer(opened).Load(file);
+                    Assert.Equal(new[] { "Customer", "Note", "Tag" }, opened.Classes.Select(c => c.Name));
+                    Assert.Equal(new[] { "Tags Customers", "Customer Note" }, opened.Associations.Select(a => a.Parent.Name + " " + a.Child.Name + (a.Parent.Multiplicity == Multiplicity.Many && a.Child.Multiplicity == Multiplicity.Many ? "" : " not many-to-many")));
+                    Assert.Equal("Color", opened.EnumTypes.Single().Name);
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                Directory.Delete(dir, true);
+            }
+        }
     }
 
     // Database first (job 2): Update Model From Database makes a class of a table with its key, its
@@ -477,7 +525,7 @@ namespace Backend.Tests.Orm
         }
 
         // Presses Next whenever the page allows it, until the wizard closes.
-        private static void ClickThrough(ContextModel model, UpdateWizardMode mode)
+        internal static void ClickThrough(ContextModel model, UpdateWizardMode mode)
         {
             using (UpdateWizard wizard = new UpdateWizard(model, mode))
             using (Timer timer = new Timer { Interval = 200 })
@@ -492,7 +540,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        private static string NewSQLiteDatabase(string dir, string sql)
+        internal static string NewSQLiteDatabase(string dir, string sql)
         {
             string cs = "Data Source=" + Path.Combine(dir, "shop.db");
             Vendor setup = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
@@ -515,7 +563,7 @@ namespace Backend.Tests.Orm
                 model.Connection.ProviderName = provider;
                 model.Connection.ConnectionString = connectionString;
                 ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
-                HibernateClass customer = (HibernateClass)model.Classes.Single();
+                HibernateClass customer = (HibernateClass)model.Classes.First();
                 Assert.Equal("customers", customer.Table.ToLowerInvariant());
                 HibernateProperty id = (HibernateProperty)customer.Properties.Single(p => p.PrimaryKey);
                 Assert.Equal("id", id.Column.Name.ToLowerInvariant());

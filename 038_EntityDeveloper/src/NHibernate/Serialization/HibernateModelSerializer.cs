@@ -1114,13 +1114,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 
         private void ReadEnumTypes(XmlReader reader)
         {
-            ReadNestedNodes(reader, delegate
-                                                {
-                                                    if (reader.Name == "typedef")
-                                                    {
-                                                        ReadTypeDef(reader);
-                                                    }
-                                                });
+            ReadNestedNodes(reader, new EnumTypeReader { Reader = reader, Serializer = this }.ReadEnumTypeElement);
         }
 
         private HibernateFilterDef ReadFilterDef(XmlReader reader)

@@ -1085,13 +1085,16 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 
 					ReplaceRelationPropertyMapping((HibernateRelationProperty)assoc1.Parent, (HibernateRelationProperty)assoc.Parent);
 					ReplaceRelationPropertyMapping((HibernateRelationProperty)assoc2.Parent, (HibernateRelationProperty)assoc.Child);
+					SetDefaultRelationNames(assoc);
 
 					Model.AddAssociation(assoc);
 				}
 				Model.RemoveClass(helpCls);
-				// Journal entries for the removed helper class are dropped so later processing
-				// does not refer to a class no longer in the model.
-				Journal.RemoveAll(delegate(EntityDeveloper.UpdatingServices.ModelBuilder.JournalItem journalItem) { return journalItem.Object == helpCls; });
+				// The helper class goes with its two one-to-many associations; journal entries for
+				// them are dropped so later processing does not refer to what is no longer in the model.
+				Model.RemoveAssociation(assoc1);
+				Model.RemoveAssociation(assoc2);
+				Journal.RemoveAll(delegate(EntityDeveloper.UpdatingServices.ModelBuilder.JournalItem journalItem) { return journalItem.Object == helpCls || journalItem.Object == assoc1 || journalItem.Object == assoc2; });
 			}
 		}
 

@@ -107,10 +107,19 @@ namespace EntityDeveloper
       {
         if (!DialogProvider.ShowAssociationEditor(association, true))
           return false;
+        NameEnds(association);
         if (!Model.Associations.Contains(association))
           Model.AddAssociation(association);
         return true;
       }) ? association : null;
+    }
+
+    // An end the association editor left without a name is named after its class.
+    private static void NameEnds(Association association)
+    {
+      foreach (RelationProperty end in new[] { association.Parent, association.Child })
+        if (string.IsNullOrEmpty(end.Name) && end.RelationClass != null)
+          end.Name = end.GetValidRelationPropertyName(end.RelationClass.Name);
     }
 
     // Adds an association made by the caller, after the association editor when showEditor is set;
@@ -122,6 +131,7 @@ namespace EntityDeveloper
       {
         if (showEditor && !DialogProvider.ShowAssociationEditor(association, true))
           return false;
+        NameEnds(association);
         // One the caller left unnamed (made without the editor) takes the name of a new association, "Parent_Child".
         if (string.IsNullOrEmpty(association.Name))
           association.RefreshNewName();
