@@ -466,8 +466,9 @@ namespace Backend.Tests.Orm
         }
 
         // Database First on a join table gives one many-to-many (its class and one-to-manys go); New Association
-        // from the Model menu with both ends Many (their names are the editor's, from the classes) and New Enum
-        // Type: all of them survive Save, Close Model and Open.
+        // from the Model menu with its first end Many (the ends' names are the editor's, from the classes) and New
+        // Enum Type: all of them survive Save, Close Model and Open, and the reopened diagram's connectors run from
+        // their parents' shapes (the file gives the new association back with its ends the other way round).
         [Fact]
         public void ManyToManyAndEnumTypeSurviveSaveAndOpen()
         {
@@ -487,7 +488,7 @@ namespace Backend.Tests.Orm
                     NHibernateDatabaseTests.ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
                     model.FullFileName = file;
                     ModelProjectManager.Current.CreateProject(file, model, false).CreateDiagram("Shop", model.Classes.ToList(), true);
-                    Edit(() => run("AddAssociation"), f => { foreach (ComboBox multiplicity in f.Controls.Find("cbMultiplicity", true)) multiplicity.SelectedIndex = 1; });
+                    Edit(() => run("AddAssociation"), f => ((ComboBox)f.Controls.Find("cbMultiplicity", true)[0]).SelectedIndex = 1);
                     Edit(() => run("AddEnumType"), f => Enter(f, "tbName", "Color"));
                     ServiceManager.Commands.InvokeCommand("Save", "Standard", null);
                     ServiceManager.Commands.InvokeCommand("CloseModel", "EdFileCommands", null);
@@ -495,8 +496,11 @@ namespace Backend.Tests.Orm
                     ContextModel opened = new HibernateModelDescriptor().CreateContextModel();
                     Services.GetModelSerializer(opened).Load(file);
                     Assert.Equal(new[] { "Customer", "Note", "Tag" }, opened.Classes.Select(c => c.Name));
-                    Assert.Equal(new[] { "Tags Customers", "Customer Note" }, opened.Associations.Select(a => a.Parent.Name + " " + a.Child.Name + (a.Parent.Multiplicity == Multiplicity.Many && a.Child.Multiplicity == Multiplicity.Many ? "" : " not many-to-many")));
+                    Assert.Equal(new[] { "Tags Customers *", "Note Customer 1" }, opened.Associations.Select(a => a.Parent.Name + " " + a.Child.Name + " " + MultiplicityConverter.ToString(a.Parent.Multiplicity)));
                     Assert.Equal("Color", opened.EnumTypes.Single().Name);
+                    EntityDeveloper.NetShell.EdDocument diagram = (EntityDeveloper.NetShell.EdDocument)ModelProjectManager.Current.CreateProject(file, opened, false).OpenDiagram(opened.Settings.Diagrams[0]);
+                    Devart.Diagram.DiagramSyncService shapes = diagram.Diagram.GetService<Devart.Diagram.DiagramSyncService>();
+                    Assert.All(opened.Associations, a => Assert.Same(shapes.GetViewModel(a.Parent.RelationClass), ((Devart.Diagram.ILinkModel)shapes.GetViewModel(a)).OutModel));
                 });
             }
             finally

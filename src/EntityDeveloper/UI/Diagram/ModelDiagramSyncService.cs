@@ -84,6 +84,20 @@ namespace EntityDeveloper
         // (not every ORM's file keeps its model's Guid).
         ((IOidHolder)root).Oid = DomainServices.OidProvider.GetOid(contextModel);
         RemoveOrphans(root);
+        // A connector whose association the model file gives back with its ends the other way round
+        // (a file that keeps no end order) runs from the parent's shape again, where its signs are drawn.
+        foreach (ILinkModel link in root.Children.OfType<AssociationVwModel>())
+        {
+          Association association = GetDomainModel(link) as Association;
+          if (association != null && association.Parent.RelationClass != association.Child.RelationClass && GetDomainModel(link.OutModel) == association.Child.RelationClass)
+          {
+            IModel end = link.OutModel, port = link.OutPort;
+            link.OutModel = link.InModel;
+            link.OutPort = link.InPort;
+            link.InModel = end;
+            link.InPort = port;
+          }
+        }
       }
       Attach(root);
       Diagram.ModelService.SetRootModel(root);
