@@ -496,7 +496,7 @@ namespace Backend.Tests.Orm
                     ContextModel opened = new HibernateModelDescriptor().CreateContextModel();
                     Services.GetModelSerializer(opened).Load(file);
                     Assert.Equal(new[] { "Customer", "Note", "Tag" }, opened.Classes.Select(c => c.Name));
-                    Assert.Equal(new[] { "Tags Customers *", "Note Customer 1" }, opened.Associations.Select(a => a.Parent.Name + " " + a.Child.Name + " " + MultiplicityConverter.ToString(a.Parent.Multiplicity)));
+                    Assert.Equal(new[] { "Tags Customers *", "Note Customers 1" }, opened.Associations.Select(a => a.Parent.Name + " " + a.Child.Name + " " + MultiplicityConverter.ToString(a.Parent.Multiplicity)));
                     Assert.Equal("Color", opened.EnumTypes.Single().Name);
                     EntityDeveloper.NetShell.EdDocument diagram = (EntityDeveloper.NetShell.EdDocument)ModelProjectManager.Current.CreateProject(file, opened, false).OpenDiagram(opened.Settings.Diagrams[0]);
                     Devart.Diagram.DiagramSyncService shapes = diagram.Diagram.GetService<Devart.Diagram.DiagramSyncService>();

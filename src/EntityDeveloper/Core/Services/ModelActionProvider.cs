@@ -114,12 +114,13 @@ namespace EntityDeveloper
       }) ? association : null;
     }
 
-    // An end the association editor left without a name is named after its class.
+    // An end the association editor left without a name is named after its class (in the plural
+    // for a many end).
     private static void NameEnds(Association association)
     {
       foreach (RelationProperty end in new[] { association.Parent, association.Child })
         if (string.IsNullOrEmpty(end.Name) && end.RelationClass != null)
-          end.Name = end.GetValidRelationPropertyName(end.RelationClass.Name);
+          end.Name = end.GetValidRelationPropertyName(end.Multiplicity == Multiplicity.Many ? NamesValidator.GetPluralName(end.RelationClass.Name) : end.RelationClass.Name);
     }
 
     // Adds an association made by the caller, after the association editor when showEditor is set;
