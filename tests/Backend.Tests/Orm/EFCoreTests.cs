@@ -544,6 +544,35 @@ namespace Backend.Tests.Orm
             });
         }
 
+        // Model > New Enum Type: members typed into the editor's grid join the enum; opening the editor again keeps
+        // them, and Undo takes back one typed there (its row's edit is part of the editor's undo step).
+        [Fact]
+        public void EnumEditorGridAddsMembers()
+        {
+            ShellRunner.Run(main =>
+            {
+                EntityContextModel model = ShopModel();
+                model.FullFileName = Path.Combine(Path.GetTempPath(), "Enums.efml");
+                ModelProjectManager.Current.CreateProject(model.FullFileName, model, false).CreateDiagram("Shop", null, true);
+                Action<Form, string> type = (f, name) =>
+                {
+                    DataGridView grid = Named<DataGridView>(f, "gridMembers");
+                    grid.CurrentCell = grid.Rows[grid.RowCount - 1].Cells[0];
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = name;
+                    grid.EndEdit();
+                    grid.CurrentCell = grid.Rows[grid.RowCount - 1].Cells[0];
+                };
+                Edit(() => ServiceManager.Commands.InvokeCommand("AddEnumType", "EdModelCommands", null) == CommandStatus.Handled, f => { type(f, "Red"); type(f, "Green"); });
+                EnumType color = model.EnumTypes.Last();
+                Assert.Equal(new[] { "Red", "Green" }, color.Members.Select(m => m.Name));
+                Edit(() => model.GetDialogProvider().ShowEnumTypeEditor(color), f => type(f, "Blue"));
+                Assert.Equal(new[] { "Red", "Green", "Blue" }, color.Members.Select(m => m.Name));
+                ServiceManager.Commands.InvokeCommand("Undo", "Standard", null);
+                Assert.Equal(new[] { "Red", "Green" }, color.Members.Select(m => m.Name));
+            });
+        }
+
         // The model commands as the Model menu and Model Explorer invoke them (through the command service, Model
         // Explorer with its selected object): what they add is in the model and on the diagram, and stays there
         // through Save, Close Model and opening the model again.
@@ -610,6 +639,39 @@ namespace Backend.Tests.Orm
                     Assert.True(shown(shopAgain, opened.Classes.Single(c => c.Name == "Product")));
                     Assert.Single(shopAgain.Diagram.ModelService.RootModel.Children.OfType<NoteVwModel>());
                     Assert.True(shown(secondAgain, opened.Classes.Single(c => c.Name == "Client")));
+                });
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        // Model Explorer's Find On Diagrams on a class of a saved and closed diagram (found in its view file) opens
+        // that diagram with the class's shape selected.
+        [Fact]
+        public void FindOnDiagramsOpensAClosedDiagram()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "effind_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    EntityContextModel model = ShopModel();
+                    model.FullFileName = Path.Combine(dir, "Shop.efml");
+                    Class order = model.Classes.Single(c => c.Name == "Order");
+                    ModelProject project = ModelProjectManager.Current.CreateProject(model.FullFileName, model, false);
+                    project.CreateDiagram("Shop", null, true);
+                    ServiceManager.Commands.InvokeCommand("AddOnDiagram", "EdModelCommands", order);
+                    ServiceManager.Commands.InvokeCommand("Save", "Standard", null);
+                    ServiceManager.Commands.InvokeCommand("AddDiagram", "EdModelCommands", null);
+                    ServiceManager.Documents.CloseDocument(project.OpenedDiagrams.Single(d => d.ModelDiagram.Name == "Shop"), Devart.Shell.SaveOptions.NoSave);
+
+                    ServiceManager.Commands.InvokeCommand("FindOnDiagrams", "EdModelCommands", order);
+                    EdDocument shop = project.OpenedDiagrams.Single(d => d.ModelDiagram.Name == "Shop");
+                    Assert.Same(shop, ServiceManager.Documents.ActiveDocument);
+                    Assert.Same(shop.Diagram.GetService<Devart.Diagram.DiagramSyncService>().GetViewModel(order), shop.Diagram.ControllerService.SelectionService.PrimarySelection.Model);
                 });
             }
             finally
