@@ -32,22 +32,14 @@ namespace Backend.Tests.Orm
             WithProgramConfiguration(ReadProgramConfiguration);
         }
 
-        // Runs in a domain of the program's own: its config as the build installs it with this copy of the
-        // program (the EF Core folder is the one beside it).
+        // Runs in a domain of the program's own, with its config as the build installs it: the EF Core folder it names is the
+        // one the program started by other tests loads, so the process holds one native SQLite of EF Core.
         private static void WithProgramConfiguration(CrossAppDomainDelegate run)
         {
             string exe = typeof(EdGenericConfiguration).Assembly.Location;
-            string config = Path.Combine(Path.GetTempPath(), "efcore_" + Guid.NewGuid().ToString("N") + ".config");
-            XDocument document = XDocument.Load(exe + ".config");
-            document.Root.Element("entityDeveloper").Element("EFCore").SetAttributeValue("core-assemblies-path", Path.Combine(Path.GetDirectoryName(exe), "EFCore"));
-            document.Save(config);
-            AppDomain domain = AppDomain.CreateDomain("program", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = config });
+            AppDomain domain = AppDomain.CreateDomain("program", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = exe + ".config" });
             try { domain.DoCallBack(run); }
-            finally
-            {
-                AppDomain.Unload(domain);
-                File.Delete(config);
-            }
+            finally { AppDomain.Unload(domain); }
         }
 
         private static void ReadProgramConfiguration()
