@@ -37,6 +37,7 @@ namespace EntityDeveloper
             var document = new EdDocument(modelDiagram, project.Moniker, true);
             document.Initialize(project.Model, classesToAdd);
 
+            document.SetModified(project.Modified);
             var window = ServiceManager.Windows.CreateDocumentWindow(document);
             window.Activate();
 

@@ -656,8 +656,9 @@ namespace Backend.Tests.Orm
                     ModelProject project = ModelProjectManager.Current.CreateProject(model.FullFileName, model, false);
                     project.CreateDiagram("Shop", null, true);
                     ServiceManager.Commands.InvokeCommand("AddOnDiagram", "EdModelCommands", order);
-                    ServiceManager.Commands.InvokeCommand("Save", "Standard", null);
                     ServiceManager.Commands.InvokeCommand("AddDiagram", "EdModelCommands", null);
+                    Assert.True(project.OpenedDiagrams.Single(d => d.ModelDiagram.Name != "Shop").Modified);
+                    ServiceManager.Commands.InvokeCommand("Save", "Standard", null);
                     ServiceManager.Documents.CloseDocument(project.OpenedDiagrams.Single(d => d.ModelDiagram.Name == "Shop"), Devart.Shell.SaveOptions.NoSave);
 
                     ServiceManager.Commands.InvokeCommand("FindOnDiagrams", "EdModelCommands", order);
