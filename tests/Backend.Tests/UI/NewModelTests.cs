@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -23,6 +24,9 @@ namespace Backend.Tests.UI
     {
         [Fact]
         public void EntityFramework() { NewModel("Entity Framework", ".edml", "mainModel", retrieve: true); }
+
+        [Fact]
+        public void EntityFrameworkModelFirst() { NewModel("Entity Framework", ".edml", "Model", null); }
 
         [Fact]
         public void EFCore() { NewModel("EF Core", ".efml", "Model", retrieve: true); }
@@ -83,7 +87,7 @@ namespace Backend.Tests.UI
                 using (var cmd = setup.Connection.CreateCommand())
                 {
                     cmd.CommandText = "CREATE TABLE Category (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL); " +
-                        "CREATE TABLE Product (Id INTEGER PRIMARY KEY, Name TEXT NOT NULL, Stock INTEGER NOT NULL, CategoryId INTEGER NOT NULL REFERENCES Category (Id)); " +
+                        "CREATE TABLE Product (Id INTEGER PRIMARY KEY, Name VARCHAR(40) NOT NULL DEFAULT 'x', Stock INTEGER NOT NULL, CategoryId INTEGER NOT NULL REFERENCES Category (Id)); " +
                         "INSERT INTO Category VALUES (1, 'Tools'); INSERT INTO Product VALUES (1, 'Saw', 5, 1)";
                     cmd.ExecuteNonQuery();
                 }
@@ -124,10 +128,16 @@ namespace Backend.Tests.UI
                     string[] classes = model.Classes.Select(c => c.Name).ToArray();
                     ServerInfoBase target = model.Settings.ModelFirstSettings.TargetServerInfo.TargetServer;
                     IEnumerable<string> shown = shapes();
+                    // What the Properties window shows of each property, its column's facets with it (Name's length and default).
+                    Func<List<string>> facets = () => model.Classes.SelectMany(c => c.Properties).SelectMany(p => Shown(p, 1)).ToList();
+                    List<string> facetsBefore = facets();
+                    Assert.True(Provider != "System.Data.SQLite" || facetsBefore.Contains("Default='x'") || facetsBefore.Contains("DefaultValue='x'"));
+                    Assert.True(Provider != "System.Data.SQLite" || facetsBefore.Contains("Length=40") || facetsBefore.Contains("MaxLength=40"));
                     run(new[] { "Standard.Save", "EdFileCommands.CloseModel", "Standard.Open" });
                     model = ModelProjectManager.Current.ActiveProject.Model;
                     Assert.Equal(new[] { Orm, Name }, new[] { model.GetModelDescriptor().OrmDescription, model.Name });
                     Assert.Equal(classes, model.Classes.Select(c => c.Name));
+                    Assert.Equal(facetsBefore, facets());
                     Assert.Same(target, model.Settings.ModelFirstSettings.TargetServerInfo.TargetServer);
                     Assert.Equal(shown, shapes());
                     Assert.Equal(Provider == null ? 0 : 1, model.Associations.Count);
@@ -231,6 +241,18 @@ namespace Backend.Tests.UI
                     });
                 }
                 return null;
+            }
+
+            private static IEnumerable<string> Shown(object value, int depth)
+            {
+                foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(value).Cast<PropertyDescriptor>().Where(p => p.IsBrowsable))
+                {
+                    object shown = property.GetValue(value);
+                    yield return property.Name + "=" + shown;
+                    if (depth > 0 && shown != null && property.Converter is ExpandableObjectConverter)
+                        foreach (string facet in Shown(shown, depth - 1))
+                            yield return facet;
+                }
             }
 
             private static IEnumerable<Control> All(Control control)

@@ -751,7 +751,9 @@ namespace EntityDeveloper.EntityFramework.Serialization {
 			else if (!string.IsNullOrEmpty(edmx.Context.Settings.ModelFirstSettings.TargetProviderName))
 			{
 				writer.WriteAttributeString("Provider", edmx.Context.Settings.ModelFirstSettings.TargetProviderName);
-				token = edmx.Context.ManifestProvider == null ? "" : edmx.Context.ManifestProvider.DefaultProviderManifestToken;
+				// Without a manifest provider (no synchronization) the target's vendor gives the token, as it does once the file is read back.
+				token = edmx.Context.ManifestProvider != null ? edmx.Context.ManifestProvider.DefaultProviderManifestToken :
+					ProvidersManager.GetVendor(edmx.Context.Settings.ModelFirstSettings.TargetProviderName, "").GetProviderManifestToken(EntityModelSettings.EntityFrameworkVersionToVersion(edmx.Context.Settings.EntityFrameworkVersion));
 
 			}
 			writer.WriteAttributeString("ProviderManifestToken", token);
