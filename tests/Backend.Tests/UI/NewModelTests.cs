@@ -128,7 +128,7 @@ namespace Backend.Tests.UI
                     string[] classes = model.Classes.Select(c => c.Name).ToArray();
                     ServerInfoBase target = model.Settings.ModelFirstSettings.TargetServerInfo.TargetServer;
                     IEnumerable<string> shown = shapes();
-                    // What the Properties window shows of each property, its column's facets with it (Name's length and default).
+                    // Each property's browsable values with its column's facets (Name's length and default, as the Property Editor shows them).
                     Func<List<string>> facets = () => model.Classes.SelectMany(c => c.Properties).SelectMany(p => Shown(p, 1)).ToList();
                     List<string> facetsBefore = facets();
                     Assert.True(Provider != "System.Data.SQLite" || facetsBefore.Contains("Default='x'") || facetsBefore.Contains("DefaultValue='x'"));
