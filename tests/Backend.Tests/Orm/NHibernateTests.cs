@@ -82,6 +82,8 @@ namespace Backend.Tests.Orm
                 Assert.Equal(HibernateType.Int32, idLoaded.Type);
                 Assert.Equal(HibernateType.String, orderLoaded.Properties.Single(p => p.Name == "Number").Type);
                 Assert.Equal(new[] { "Order Invoice One", "Owner Invoices ZeroOrMore" }, loaded.Associations.Select(a => a.Parent.Name + " " + a.Child.Name + " " + a.Child.Multiplicity).OrderBy(n => n));
+                // The names Model Explorer shows: a new association's, "Parent_Child".
+                Assert.Equal(new[] { "Order_Invoice", "Order_Invoice1" }, loaded.Associations.Select(a => a.Name).OrderBy(n => n));
             }
             finally
             {

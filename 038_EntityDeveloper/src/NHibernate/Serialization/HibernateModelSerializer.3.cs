@@ -418,7 +418,9 @@ namespace EntityDeveloper.NHibernate.Serialization
 			}
 
 			// The association is added to the model only after every end, column set and specific
-			// mapping is in place.
+			// mapping is in place. The file keeps no association name: it takes a new association's ("Parent_Child").
+			relation.Model = Model;
+			relation.RefreshNewName();
 			Model.AddAssociation(relation);
 		}
 
