@@ -80,6 +80,22 @@ namespace EntityDeveloper.NHibernate.Serialization
           SaveEnumType(writer, enumType);
         writer.WriteEndElement();
       }
+      // Complex types that no property uses (the others are written as its components) go to a class of their own (read by ReadComplexTypes).
+      List<HibernateComplexType> unused = Model.ComplexTypes.OfType<HibernateComplexType>().Where(t => !Model.Classes.Cast<BaseClass>().Concat(Model.ComplexTypes).SelectMany(c => c.Properties).Any(p => p.Type == t)).ToList();
+      if (serializerMode == HibernateSerializerMode.XmlConfig && unused.Count > 0)
+      {
+        writer.WriteStartElement("class");
+        writer.WriteAttributeString("name", "$ComplexTypes");
+        foreach (HibernateComplexType type in unused)
+        {
+          writer.WriteStartElement("component");
+          writer.WriteAttributeString("class", BaseClass.GetFullName(type.Name, type.Namespace, type.Assembly));
+          foreach (HibernateProperty member in type.Properties.OfType<HibernateProperty>())
+            WriteProperty(writer, member, new PropertyMappingKey(), true);
+          writer.WriteEndElement();
+        }
+        writer.WriteEndElement();
+      }
       foreach (HibernateClass cls in Model.Classes.OfType<HibernateClass>())
         WriteClass(writer, cls);
       foreach (HibernateFilterDef filterDef in Model.Filters)

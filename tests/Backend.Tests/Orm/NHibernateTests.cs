@@ -492,7 +492,7 @@ namespace Backend.Tests.Orm
 
         // Database First on a join table gives one many-to-many (its class and one-to-manys go); New Association
         // from the Model menu with its first end Many (the ends' names are the editor's, from the classes) and New
-        // Enum Type: all of them survive Save, Close Model and Open, and the reopened diagram's connectors run from
+        // Enum Type and New Complex Type (used by no class): all of them survive Save, Close Model and Open, and the reopened diagram's connectors run from
         // their parents' shapes (the file gives the new association back with its ends the other way round).
         [Fact]
         public void ManyToManyAndEnumTypeSurviveSaveAndOpen()
@@ -515,6 +515,7 @@ namespace Backend.Tests.Orm
                     ModelProjectManager.Current.CreateProject(file, model, false).CreateDiagram("Shop", model.Classes.ToList(), true);
                     Edit(() => run("AddAssociation"), f => ((ComboBox)f.Controls.Find("cbMultiplicity", true)[0]).SelectedIndex = 1);
                     Edit(() => run("AddEnumType"), f => Enter(f, "tbName", "Color"));
+                    Edit(() => run("AddComplexType"), f => { });
                     ServiceManager.Commands.InvokeCommand("Save", "Standard", null);
                     ServiceManager.Commands.InvokeCommand("CloseModel", "EdFileCommands", null);
 
@@ -523,6 +524,7 @@ namespace Backend.Tests.Orm
                     Assert.Equal(new[] { "Customer", "Note", "Tag" }, opened.Classes.Select(c => c.Name));
                     Assert.Equal(new[] { "Tags Customers *", "Note Customers 1" }, opened.Associations.Select(a => a.Parent.Name + " " + a.Child.Name + " " + MultiplicityConverter.ToString(a.Parent.Multiplicity)));
                     Assert.Equal("Color", opened.EnumTypes.Single().Name);
+                    Assert.Equal(model.ComplexTypes.Single().Name, opened.ComplexTypes.Single().Name);
                     EntityDeveloper.NetShell.EdDocument diagram = (EntityDeveloper.NetShell.EdDocument)ModelProjectManager.Current.CreateProject(file, opened, false).OpenDiagram(opened.Settings.Diagrams[0]);
                     Devart.Diagram.DiagramSyncService shapes = diagram.Diagram.GetService<Devart.Diagram.DiagramSyncService>();
                     Assert.All(opened.Associations, a => Assert.Same(shapes.GetViewModel(a.Parent.RelationClass), ((Devart.Diagram.ILinkModel)shapes.GetViewModel(a)).OutModel));

@@ -1108,13 +1108,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 
         private void ReadComplexTypes(XmlReader reader)
         {
-            ReadNestedNodes(reader, delegate
-                                                {
-                                                    if (reader.Name == "typedef")
-                                                    {
-                                                        ReadTypeDef(reader);
-                                                    }
-                                                });
+            ReadNestedNodes(reader, new ComplexTypesState { Reader = reader, Serializer = this }.ReadComponentAttribute);
         }
 
         private void ReadEnumTypes(XmlReader reader)
