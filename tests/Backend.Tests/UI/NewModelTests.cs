@@ -167,6 +167,8 @@ namespace Backend.Tests.UI
                         setup.Close();
                         run(new[] { "EdModelCommands.UpdateFromDatabase" });
                         Assert.Empty(((EntityDeveloper.NHibernate.HibernateClass)model.Classes.Single(c => c.Name == "Supplier")).Schema);
+                        // The reopened association matches its foreign key: the update adds no second copy of it.
+                        Assert.Single(model.Associations);
                     }
                 });
             }

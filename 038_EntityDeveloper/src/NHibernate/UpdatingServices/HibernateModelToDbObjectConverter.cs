@@ -605,11 +605,12 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
       HibernateRelationProperty parentR = (HibernateRelationProperty) association.Parent;
       HibernateRelationProperty childR = (HibernateRelationProperty) association.Child;
 
-      // The foreign key goes on the Many side. When the child is Many and the parent is One or the
-      // child is constrained, the sides are swapped so that parentR is the referencing side.
-      if (childR.Multiplicity == Multiplicity.Many)
+      // The foreign key goes on the table of the Many end's class and its columns are mapped under the
+      // end opposite it (the many-to-one, whose Multiplicity is One), as the builder and the reader make them.
+      // When the parent is Many and the child is One or constrained, the sides are swapped so that parentR is that end.
+      if (parentR.Multiplicity == Multiplicity.Many)
       {
-        if (parentR.Multiplicity == Multiplicity.One || childR.Constrained)
+        if (childR.Multiplicity == Multiplicity.One || childR.Constrained)
         {
           // swap sides
           HibernateRelationProperty tmp = parentR;
@@ -621,7 +622,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 
       // A Many-to-Many pair gets no foreign key here unless the parent is constrained. A component
       // on the child side also gets none.
-      if (childR.Multiplicity == Multiplicity.Many)
+      if (parentR.Multiplicity == Multiplicity.Many)
       {
         if (!parentR.Constrained || (childR.RelationClass is ComplexType))
           return;
@@ -655,7 +656,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
       {
         AddRelationProperty(parentR, childR, ctbl);
         
-        if (childR.Multiplicity == Multiplicity.One && (childR.Generate))
+        if (parentR.Multiplicity == Multiplicity.One && (childR.Generate))
           AddIndexColumns(childR, ctbl);
       }
     }
@@ -729,19 +730,19 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
       // Columns are mapped when the child side is One or a separate foreign key is requested.
       // Otherwise primary key joins to primary key, and the method returns when either table lacks
       // a primary key.
-      if (childR.Multiplicity == Multiplicity.One || parentR.SeparateFK)
+      if (parentR.Multiplicity == Multiplicity.One || parentR.SeparateFK)
       {
         HibernateProperty propRef = null;
-        if (childR.Multiplicity == Multiplicity.One)
+        if (parentR.Multiplicity == Multiplicity.One)
           propRef = parentR.PropertyRef;
 
         PropertyMappingKey mappingKey = new PropertyMappingKey(null, parentR);
 
         object uniqueProperty = null;
-        if (parentR.Multiplicity != Multiplicity.One)
+        if (childR.Multiplicity != Multiplicity.One)
         {
-          if (childR.Multiplicity == Multiplicity.One && parentR.Unique ||
-              childR.Multiplicity == Multiplicity.Many && parentR.SeparateFK)
+          if (parentR.Multiplicity == Multiplicity.One && parentR.Unique ||
+              parentR.Multiplicity == Multiplicity.Many && parentR.SeparateFK)
           {
             uniqueProperty = parentR;
           }
