@@ -206,6 +206,8 @@ namespace Backend.Tests.UI
                         Mouse(diagram, "OnMouseMove", 0, press + new Size(60, 100));
                         Mouse(diagram, "OnMouseUp", 1, press + new Size(60, 100));
                         Assert.True(diagram.ControllerService.SelectionService.IsSelected(order));
+                        // The Properties window shows the class whose shape was pressed.
+                        Assert.Same(order.Class, ServiceManager.PropertyBrowser.SelectedObject);
                         PointF dropped = diagram.Snap(new PointF(before.X + 60, before.Y + 100));
                         Assert.Equal(dropped, order.Model.Location.ToPointF(diagram.ViewService.MeasureConverter));
 

@@ -222,6 +222,12 @@ namespace EntityDeveloper.NetShell
             sync = new ModelDiagramSyncService(control.Diagram, contextModel, project.NotificationMediator);
             sync.Load(IsNew ? null : ViewFilePath);
             sync.Changed += delegate { ModelProject p = Project; if (p != null) p.SetModified(true); };
+            // The elements selected on the diagram are the window's selection, which the Properties window shows.
+            control.Diagram.ControllerService.SelectionService.SelectionChanged += delegate
+            {
+                if (Window != null && sync != null)
+                    Window.SelectedObjects = control.Diagram.ControllerService.SelectionService.ModelSelections.Select(sync.GetDomainModel).Where(o => o != null).ToArray();
+            };
         }
 
         public void SaveLayout()
