@@ -131,6 +131,10 @@ namespace Backend.Tests.UI
                     // Each property's browsable values with its column's facets (Name's length and default, as the Property Editor shows them).
                     Func<List<string>> facets = () => model.Classes.SelectMany(c => c.Properties).SelectMany(p => Shown(p, 1)).ToList();
                     List<string> facetsBefore = facets();
+                    // The multiplicity signs drawn at the association's ends ("1" where the key takes no null).
+                    Func<List<string>> signs = () => ServiceManager.Documents.OfType<EdDocument>().Single().Diagram.ControllerService.Controllers.OfType<AssociationController>()
+                        .SelectMany(c => new[] { ((Devart.Diagram.LinkShape)c.Shape).OutDecoration, ((Devart.Diagram.LinkShape)c.Shape).InDecoration }).OfType<SignedDecoration>().Select(d => d.Sign).ToList();
+                    List<string> signsBefore = signs();
                     Assert.True(Provider != "System.Data.SQLite" || facetsBefore.Contains("Default='x'") || facetsBefore.Contains("DefaultValue='x'"));
                     Assert.True(Provider != "System.Data.SQLite" || facetsBefore.Contains("Length=40") || facetsBefore.Contains("MaxLength=40"));
                     run(new[] { "Standard.Save", "EdFileCommands.CloseModel", "Standard.Open" });
@@ -140,6 +144,7 @@ namespace Backend.Tests.UI
                     Assert.Equal(facetsBefore, facets());
                     Assert.Same(target, model.Settings.ModelFirstSettings.TargetServerInfo.TargetServer);
                     Assert.Equal(shown, shapes());
+                    Assert.Equal(signsBefore, signs());
                     Assert.Equal(Provider == null ? 0 : 1, model.Associations.Count);
                     Assert.Single(model.Settings.Templates);
                     // Retrieve Data on the reopened model: the class at each end of the association shows its row.

@@ -363,6 +363,13 @@ namespace EntityDeveloper.NHibernate.Serialization
 			// path are layered on top of them in the loop below.
 			parentProperty.SetColumns(parentColumns, new PropertyMappingKey((IEnumerable<object>)null));
 			childProperty.SetColumns(childColumns, new PropertyMappingKey((IEnumerable<object>)null));
+			// The one end keys on its class's key (or its property-ref), as Database First gives it; a many-to-one
+			// whose columns all take null keeps none, so the diagram draws that end 0..1 as before it was saved.
+			if (parentProperty.Multiplicity == Multiplicity.One && parentProperty.RelationClass is Class && !(parentColumns.Count > 0 && parentColumns.All(c => c.NotNull == false)))
+			{
+				foreach (Property key in parentProperty.PropertyRef != null ? new Property[] { parentProperty.PropertyRef } : ((Class)parentProperty.RelationClass).RootClass.Properties.Where(p => p.PrimaryKey).ToArray())
+					parentProperty.Properties.Add(key);
+			}
 
 			List<PendingComponent> mappings = new List<PendingComponent>();
 
