@@ -233,7 +233,7 @@ namespace EntityDeveloper
 
         internal static void RegisterCommandHandlers(CommandTargetHelper target)
         {
-            target.RegisterCommandHandlers("EditConnection", "EdModelCommands", EditConnection_Invoke, EditConnection_Update);
+            target.RegisterCommandHandlers("EditConnection", "EdModelCommands", EditConnection_Invoke, EntityDeveloper.NetShell.EntityDeveloperModule.ActiveProject_Update);
             target.RegisterCommandHandlers("AddToModel", "EdModelCommands", AddToModel_Invoke, AddToModel_Update);
             target.RegisterCommandHandlers("AddToModelWithRelatedTables", "EdModelCommands", AddToModel_Invoke, AddToModel_Update);
             target.RegisterCommandHandlers("AddToStorageModel", "EdModelCommands", AddToModel_Invoke, AddToModel_Update);
@@ -242,11 +242,6 @@ namespace EntityDeveloper
             target.RegisterCommandHandlers("GroupBySchemas", "EdModelCommands", View_Invoke, View_Update);
             target.RegisterCommandHandlers("GroupByObjects", "EdModelCommands", View_Invoke, View_Update);
             target.RegisterCommandHandlers("DbExplorerViewSubMenu", "EdModelCommands", null, View_Update);
-        }
-
-        private static void EditConnection_Update(ICommand command, ref CommandStatus status, object instance)
-        {
-            command.Enabled = ModelProjectManager.Current.ActiveProject != null;
         }
 
         // The connection editor on the active model's connection; a changed connection is the

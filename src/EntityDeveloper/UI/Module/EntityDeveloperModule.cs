@@ -232,7 +232,7 @@ namespace EntityDeveloper.NetShell
 
         #endregion
 
-        private static void ActiveProject_Update(ICommand command, ref CommandStatus status, object instance)
+        internal static void ActiveProject_Update(ICommand command, ref CommandStatus status, object instance)
         {
             command.Enabled = ModelProjectManager.Current.ActiveProject != null;
         }
