@@ -176,6 +176,8 @@ namespace Devart.Common.Web.Providers
 
         public override string CreateUserAndAccount(string userName, string password, bool requireConfirmation, IDictionary<string, object> values)
         {
+            if (string.IsNullOrEmpty(password))
+                throw new MembershipCreateUserException(MembershipCreateStatus.InvalidPassword);
             if (GetUserId(userName) != -1)
                 throw new MembershipCreateUserException(MembershipCreateStatus.DuplicateUserName);
             var columns = new List<string> { QuoteIfNeed(FindColumn(UserNameColumn) ?? UserNameColumn) };

@@ -154,6 +154,9 @@ namespace Backend.Tests.Web
             roles.Initialize(null, new NameValueCollection());
             Devart.Common.Web.WebSecurity.InitializeMembershipProvider(connectionString, membership, "SiteUsers", "Id", "Name", true);
             Devart.Common.Web.WebSecurity.InitializeRoleProvider(connectionString, roles, "SiteUsers", "Id", "Name", true);
+            // A refused sign-up leaves no user row.
+            Assert.Throws<MembershipCreateUserException>(() => membership.CreateUserAndAccount("", "", false, null));
+            Assert.Equal(-1, membership.GetUserId(""));
             string token = membership.CreateUserAndAccount("Ann", "pass-1", true, new System.Collections.Generic.Dictionary<string, object> { { "EMAIL", "ann@example.org" } });
             bool unconfirmed = membership.ValidateUser("ann", "pass-1");
             bool confirmed = membership.ConfirmAccount(token) && membership.ValidateUser("ann", "pass-1");
