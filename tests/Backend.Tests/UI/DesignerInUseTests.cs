@@ -149,6 +149,24 @@ namespace Backend.Tests.UI
             });
         }
 
+        // File > Save takes the modified mark off the main window's title, as off the document's tab.
+        [Fact]
+        public void Save_ClearsTheTitlesModifiedMark()
+        {
+            ShellRunner.Run(main =>
+            {
+                ContextModel model = new HibernateModelDescriptor().CreateContextModel();
+                OpenNew(Path.Combine(dir, "Title.hbml"), model);
+                Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Save", "Standard", null));
+                model.AddClass(model.CreateNewClass());
+                Application.DoEvents();
+                Assert.EndsWith("*", ((Form)main).Text);
+                Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Save", "Standard", null));
+                Application.DoEvents();
+                Assert.EndsWith("Diagram1", ((Form)main).Text);
+            });
+        }
+
         // Generate Database Script on a SQLite model offers SQLite as the target server.
         [Fact]
         public void GenerateScript_SQLiteModel_TargetsSQLite()

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Media;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
@@ -511,6 +512,12 @@ namespace Devart.Common
         return false;
       if (msg == WM_CLOSE && control is Form)
         control.BeginInvoke(new MethodInvoker(((Form)control).Close));
+      else // any other message reaches the control's window procedure from its thread's queue
+        control.BeginInvoke(new MethodInvoker(delegate
+        {
+          typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(control, new object[] { Message.Create(hWnd, msg, new IntPtr(wParam), new IntPtr(lParam)) });
+        }));
       return true;
     }
 
