@@ -78,6 +78,50 @@ namespace Backend.Tests.Orm
       }
     }
 
+    // Issue 28 item 7: the host makes the dynamic context with the driver's constructor arguments (none: the
+    // parameterless constructor), hands it to the driver and runs a query on it, which reaches the runtime.
+    [Fact]
+    public void HostMakesDynamicContextAndQueriesIt()
+    {
+      string dir = Path.Combine(Path.GetTempPath(), "lqpadq_" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(dir);
+      try
+      {
+        string cs = "Data Source=" + Path.Combine(dir, "shop.db");
+        Vendor vendor = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+        vendor.Open();
+        using (var cmd = vendor.Connection.CreateCommand())
+        {
+          cmd.CommandText = "CREATE TABLE customers (id integer PRIMARY KEY, name varchar(50) NOT NULL)";
+          cmd.ExecuteNonQuery();
+        }
+        vendor.Close();
+        RegisterInstall();
+        var cxInfo = new ConnectionInfo();
+        cxInfo.DatabaseInfo.Provider = ProvidersManager.SQLiteDPInvariantName;
+        cxInfo.DatabaseInfo.CustomCxString = cs;
+        var assemblyToBuild = new AssemblyName("TypedDataContext") { CodeBase = Path.Combine(dir, "TypedDataContext.dll") };
+        string nameSpace = null, typeName = null;
+        var driver = new LinqConnectDynamicDriver();
+        driver.GetSchemaAndBuildAssembly(cxInfo, assemblyToBuild, ref nameSpace, ref typeName);
+        Type contextType = Assembly.LoadFrom(assemblyToBuild.CodeBase).GetType(nameSpace + "." + typeName, true);
+
+        var context = (Devart.Data.Linq.DataContext)Activator.CreateInstance(contextType, driver.GetContextConstructorArguments(cxInfo));
+        var manager = new QueryExecutionManager();
+        driver.InitializeContext(cxInfo, context, manager);
+        Assert.Same(manager.SqlTranslationWriter, context.Log);
+        var customers = (IQueryable)contextType.GetProperty("main_customers").GetValue(context);
+        // The runtime's table takes the query; it has no translator to run it (README).
+        Assert.IsType(typeof(Devart.Data.Linq.Table<>).MakeGenericType(customers.ElementType), customers.Provider);
+        Assert.Throws<NotSupportedException>(() => customers.GetEnumerator());
+        driver.TearDownContext(cxInfo, context, manager, null);
+      }
+      finally
+      {
+        try { Directory.Delete(dir, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+      }
+    }
+
     // Job 7 (connection dialog): the dynamic driver's connection dialog opens with the stored connection, takes
     // the user's options on OK and stores them in the host's connection info.
     [Fact]
