@@ -340,7 +340,9 @@ namespace Backend.Tests.Orm
                 try
                 {
                     change(form);
-                    Find<Button>(form, "btOK").PerformClick();
+                    // Clicked after this tick, so the timer still ticks while a message is shown.
+                    Button ok = Find<Button>(form, "btOK");
+                    form.BeginInvoke((Action)ok.PerformClick);
                 }
                 catch (Exception ex) { failure = ex; form.Close(); }
             };
@@ -438,6 +440,50 @@ namespace Backend.Tests.Orm
                 Edit(() => dialogs.ShowDialog(dialogs.CreateModelPropertiesFrame(), "Model properties edit", true), f => Enter(f, "tbContextName", "StoreContext"));
                 Assert.Equal("StoreContext", model.ContextName);
             });
+        }
+
+        // Issue 34, item 3: Model > New Association with the dialog's defaults ("Add foreign key
+        // properties to the child class" ticked) adds the association and the child's foreign key
+        // property, which a key with an id generator gives; both open back from the saved .enml.
+        [Fact]
+        public void NewAssociation_AddsForeignKeyProperty()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "dacfk_" + Guid.NewGuid().ToString("N") + ".enml");
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    EntityDacModelDescriptor descriptor = new EntityDacModelDescriptor();
+                    EntityContextModel model = (EntityContextModel)descriptor.CreateContextModel();
+                    model.Name = "Shop";
+                    foreach (string name in new[] { "Customer", "Order" })
+                    {
+                        Class cls = model.CreateNewClass();
+                        model.AddClass(cls);
+                        cls.Name = name;
+                        Property key = model.CreateNewProperty();
+                        cls.AddProperty(key);
+                        key.Name = "Id";
+                        key.Type = EntityDataType.Integer;
+                        key.PrimaryKey = true;
+                        key.IdGenerator = new EntityIdentityGenerator();
+                    }
+                    Edit(() => model.GetActionProvider().AddNewAssociation() != null, f => { });
+                    Services.GetModelSerializer(model).Save(file);
+
+                    EntityContextModel loaded = (EntityContextModel)descriptor.CreateContextModel();
+                    Services.GetModelSerializer(loaded).Load(file);
+                    Association association = loaded.Associations.Single();
+                    Assert.Equal("Customer", association.Parent.RelationClass.Name);
+                    Assert.Equal("CustomerId", association.Child.Properties.Single().Name);
+                    Assert.Equal(new[] { "Id", "CustomerId" }, association.Child.RelationClass.Properties.Select(p => p.Name));
+                });
+            }
+            finally
+            {
+                File.Delete(file);
+                File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
+            }
         }
 
         internal static string ShopSql(string integer, string real)

@@ -306,10 +306,13 @@ namespace EntityDeveloper
       return destProperty;
     }
 
-    // The ORMs copy into the new property of their kind that is passed in.
+    // The ORMs copy into the new property of their kind that is passed in, joined to this
+    // property's model (the model makes it without one) so settings that need the model copy.
     public Property Clone()
     {
-      return CopyProperty(Model.CreateNewProperty());
+      Property property = Model.CreateNewProperty();
+      property.IntitializeModel(Model);
+      return CopyProperty(property);
     }
   }
 }
