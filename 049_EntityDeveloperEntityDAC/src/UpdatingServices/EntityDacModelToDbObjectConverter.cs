@@ -97,12 +97,13 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices
             string columnName = property.PropertyMapping.GetSource(key).Name;
             columnName = TargetServer.UnQuoteName(columnName);
             string serverDataType = property.ServerDataType;
-            // A property added while the storage is not kept in step with the model has no column
-            // yet: it gets the one its name and type give, named and typed as the model-first
-            // mapper makes them.
-            if (string.IsNullOrEmpty(columnName) && string.IsNullOrEmpty(serverDataType) && !property.IsComplexParent && (property.IsEnumType || property.Type is EntityDataType))
+            // A property added while the storage is not kept in step with the model has no server
+            // type yet: it gets the one its type gives and, without a column name, the name its
+            // name gives, as the model-first mapper makes them.
+            if (string.IsNullOrEmpty(serverDataType) && !property.IsComplexParent && (property.IsEnumType || property.Type is EntityDataType))
             {
-                columnName = NamesValidator.GetValidName(property.Name, Model.Settings.ModelFirstSettings.DbObjectMemberRules);
+                if (string.IsNullOrEmpty(columnName))
+                    columnName = NamesValidator.GetValidName(property.Name, Model.Settings.ModelFirstSettings.DbObjectMemberRules);
                 ServerDataTypeInfo info = new ServerDataTypeInfo(property.MaxLength, property.Precision, property.Scale);
                 info.IsFixedLength = property.FixedLength;
                 info.IsUnicode = property.Unicode;

@@ -187,6 +187,45 @@ namespace Backend.Tests.Orm
             }
         }
 
+        // Issue 34, item 4: a property added to a model from the database with a column name
+        // (Source) and no server type reaches the database with Update Database From Model, under
+        // that name and with the type its .NET type gives (SQLite; the converter is the same for
+        // every server).
+        [Fact]
+        public void UpdateDatabaseFromModel_AddsNamedColumnWithoutServerType()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "dacsrc_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string cs = "Data Source=" + Path.Combine(dir, "shop.db");
+            try
+            {
+                Vendor setup = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+                setup.Open();
+                using (var cmd = setup.Connection.CreateCommand())
+                {
+                    cmd.CommandText = "CREATE TABLE products (id INTEGER PRIMARY KEY)";
+                    cmd.ExecuteNonQuery();
+                }
+                setup.Close();
+                ShellRunner.Run(main =>
+                {
+                    ContextModel model = DesignerInUseTests.FromDatabase(setup);
+                    EntityProperty stock = (EntityProperty)model.GetActionProvider().AddNewProperty(model.Classes.Single(), true);
+                    stock.Name = "Stock";
+                    stock.Type = EntityDataType.Integer;
+                    stock.Source = "stock";
+                    UpdateWizardTests.ClickThrough(model, UpdateWizardMode.UpdateToDatabase);
+                    Assert.Equal(new[] { "id", "stock" }, UpdateWizardTests.Table(cs, "products").Columns.Select(c => c.Name));
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
         // Job 5: Model > Generate Code runs the plug-in's templates: code-mapped entities with their
         // metadata classes, attribute-mapped entities, XML-mapped entities with the mapping file,
         // each with the context.
