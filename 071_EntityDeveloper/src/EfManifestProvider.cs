@@ -289,8 +289,8 @@ namespace EntityDeveloper
 
                 if (servicesType != null)
                 {
-                    // Create instance of DbProviderServices
-                    object dbProviderServices = Activator.CreateInstance(servicesType);
+                    // Create instance of DbProviderServices (the SQL Server one's constructor is private)
+                    object dbProviderServices = Activator.CreateInstance(servicesType, true);
                     // GetDbProviderManifest is protected on the services class, so it is called
                     // with NonPublic binding; GetMethod returns null if the name or signature
                     // differs, and Invoke then throws.
@@ -306,8 +306,11 @@ namespace EntityDeveloper
                             var primitiveTypeName = (string)type.GetType().GetProperty("Name").GetValue(type, null);
                             var primitiveTypeKind = type.GetType().GetProperty("PrimitiveTypeKind").GetValue(type, null).ToString();
 
-                            var sType = new StoragePrimitiveType(primitiveTypeName,
-                                (EntityDataType)Enum.Parse(typeof(EntityDataType), primitiveTypeKind));
+                            // A kind with no model data type (SQL Server's HierarchyId) is left out.
+                            EntityDataType entityDataType;
+                            if (!Enum.TryParse(primitiveTypeKind, out entityDataType))
+                                continue;
+                            var sType = new StoragePrimitiveType(primitiveTypeName, entityDataType);
                             list.Add(sType);
 
                             var facetDescriptions = ((ICollection)type.GetType().GetProperty("FacetDescriptions").GetValue(type, null));

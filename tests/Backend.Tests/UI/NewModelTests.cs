@@ -28,6 +28,10 @@ namespace Backend.Tests.UI
         [Fact]
         public void EntityFrameworkModelFirst() { NewModel("Entity Framework", ".edml", "Model", null); }
 
+        // With the storage part kept in sync, the target server (SQL Server, the wizard's default) gives the store types.
+        [Fact]
+        public void EntityFrameworkModelFirstSynchronized() { NewModel("Entity Framework", ".edml", "Model", null, sync: true); }
+
         [Fact]
         public void EFCore() { NewModel("EF Core", ".efml", "Model", retrieve: true); }
 
@@ -49,13 +53,13 @@ namespace Backend.Tests.UI
         [Fact]
         public void LinqToSql() { NewModel("LINQ to SQL", ".dbml", "DataContext", null); }
 
-        private static void NewModel(string orm, string extension, string name, string provider = "System.Data.SQLite", string key = null, bool retrieve = false)
+        private static void NewModel(string orm, string extension, string name, string provider = "System.Data.SQLite", string key = null, bool retrieve = false, bool sync = false)
         {
             string exe = typeof(EdGenericConfiguration).Assembly.Location;
             string dir = Path.Combine(Path.GetTempPath(), "newmodel_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             AppDomain domain = AppDomain.CreateDomain("program", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = exe + ".config" });
-            try { domain.DoCallBack(new Case { Orm = orm, File = Path.Combine(dir, "Shop" + extension), Name = name, Provider = provider, Key = key, Retrieve = retrieve }.Run); }
+            try { domain.DoCallBack(new Case { Orm = orm, File = Path.Combine(dir, "Shop" + extension), Name = name, Provider = provider, Key = key, Retrieve = retrieve, Sync = sync }.Run); }
             finally
             {
                 AppDomain.Unload(domain);
@@ -68,7 +72,7 @@ namespace Backend.Tests.UI
         private sealed class Case
         {
             public string Orm, File, Name, Provider, Key;
-            public bool Retrieve;
+            public bool Retrieve, Sync;
             private bool pressing;
 
             public void Run()
@@ -119,6 +123,21 @@ namespace Backend.Tests.UI
                         .OfType<ShapeObjectControllerBase>().Select(c => c.Class.Name).OrderBy(n => n).ToList();
                     Assert.Equal(model.Classes.Select(c => c.Name).OrderBy(n => n), shapes());
                     Assert.Single(model.Settings.Templates);
+                    // Synchronized, a class's key and string get columns of the target server's store types.
+                    if (Sync)
+                    {
+                        Class order = model.CreateNewClass();
+                        model.AddClass(order);
+                        order.Name = "Order";
+                        foreach (var type in new[] { EntityDeveloper.EntityFramework.EntityDataType.Int32, EntityDeveloper.EntityFramework.EntityDataType.String })
+                        {
+                            Property property = model.CreateNewProperty();
+                            order.AddProperty(property);
+                            property.Name = type.ToString();
+                            property.Type = type;
+                        }
+                        order.Properties[0].PrimaryKey = true;
+                    }
                     string[] before = Directory.GetFiles(dir);
                     Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
                     Dictionary<string, string> generated = Directory.GetFiles(dir).Except(before).ToDictionary(f => f, System.IO.File.ReadAllText);
@@ -143,6 +162,7 @@ namespace Backend.Tests.UI
                     Assert.Equal(classes, model.Classes.Select(c => c.Name));
                     Assert.Equal(facetsBefore, facets());
                     Assert.Same(target, model.Settings.ModelFirstSettings.TargetServerInfo.TargetServer);
+                    Assert.True(!Sync || model.Settings.ModelFirstSettings.StorageSynchronizationEnabled);
                     Assert.Equal(shown, shapes());
                     Assert.Equal(signsBefore, signs());
                     Assert.Equal(Provider == null ? 0 : 1, model.Associations.Count);
@@ -209,6 +229,7 @@ namespace Backend.Tests.UI
                 {
                     if (Provider == null)
                         controls.OfType<RadioButton>().Where(r => r.Name == "rbModelFirst" && r.Visible).ToList().ForEach(r => r.Checked = true);
+                    controls.OfType<CheckBox>().Where(c => c.Name == "chkSynchronization" && c.Visible && Sync).ToList().ForEach(c => c.Checked = true);
                     SetConnectionFrame frame = controls.OfType<SetConnectionFrame>().SingleOrDefault(c => c.Visible);
                     ComboBox providers = frame != null ? frame.cbConnection : null;
                     if (providers != null && Provider != null)
