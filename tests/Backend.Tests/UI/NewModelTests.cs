@@ -123,11 +123,11 @@ namespace Backend.Tests.UI
                         .OfType<ShapeObjectControllerBase>().Select(c => c.Class.Name).OrderBy(n => n).ToList();
                     Assert.Equal(model.Classes.Select(c => c.Name).OrderBy(n => n), shapes());
                     Assert.Single(model.Settings.Templates);
-                    // Synchronized, a class's key and string get columns of the target server's store types.
+                    // Synchronized, a class made by Model > New Class (its editor opens on a table mapping and no rows) and its key and string get columns of the target server's store types.
                     if (Sync)
                     {
-                        Class order = model.CreateNewClass();
-                        model.AddClass(order);
+                        run(new[] { "EdModelCommands.AddClass" });
+                        Class order = model.Classes.Single();
                         order.Name = "Order";
                         foreach (var type in new[] { EntityDeveloper.EntityFramework.EntityDataType.Int32, EntityDeveloper.EntityFramework.EntityDataType.String })
                         {
@@ -210,7 +210,7 @@ namespace Backend.Tests.UI
 
             // Answers the dialog that is up: the ORM list, the Save and Open dialogs, the wizard's page (the
             // SQLite file through the provider on the connection page, Model First on the first page when
-            // no provider is given), then Next. Any other window is a failure, given by its text.
+            // no provider is given), then Next; the class editor, then OK. Any other window is a failure, given by its text.
             private string Answer(string cs)
             {
                 Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
@@ -249,7 +249,7 @@ namespace Backend.Tests.UI
                         frame.ConnectionString = cs;
                     }
                 }
-                else
+                else if (!controls.OfType<EntityDeveloper.EditorDialogs.BaseClassFrame>().Any())
                 {
                     foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f.Modal).Reverse().ToList())
                         open.Close();

@@ -53,7 +53,8 @@ namespace EntityDeveloper.EditorDialogs
     protected override void Init()
     {
       base.Init();
-      SetColumnsEditable(FocusedNode == null ? null : FocusedNode.GetValue(tlcObject) as IEdit);
+      if (FocusedNode != null)
+        SetColumnsEditable(FocusedNode.GetValue(tlcObject) as IEdit);
     }
 
     public virtual PropertyMappingsDataSource CreatePropertyDataSource(PropertyMappingsViewGrid owner, BaseClass mappedClass, Property prop, PropertyMappingKey key)
