@@ -129,14 +129,14 @@ namespace Backend.Tests.UI
                         run(new[] { "EdModelCommands.AddClass" });
                         Class order = model.Classes.Single();
                         order.Name = "Order";
-                        foreach (var type in new[] { EntityDeveloper.EntityFramework.EntityDataType.Int32, EntityDeveloper.EntityFramework.EntityDataType.String })
+                        // The two properties come from the editor's Add Property (Answer), the first as the key.
+                        var types = new[] { EntityDeveloper.EntityFramework.EntityDataType.Int32, EntityDeveloper.EntityFramework.EntityDataType.String };
+                        for (int i = 0; i < types.Length; i++)
                         {
-                            Property property = model.CreateNewProperty();
-                            order.AddProperty(property);
-                            property.Name = type.ToString();
-                            property.Type = type;
+                            order.Properties[i].Name = types[i].ToString();
+                            order.Properties[i].Type = types[i];
                         }
-                        order.Properties[0].PrimaryKey = true;
+                        Assert.True(order.Properties[0].PrimaryKey);
                     }
                     string[] before = Directory.GetFiles(dir);
                     Assert.Equal(CommandStatus.Handled, ServiceManager.Commands.InvokeCommand("Generate", "EdModelCommands", null));
@@ -210,7 +210,7 @@ namespace Backend.Tests.UI
 
             // Answers the dialog that is up: the ORM list, the Save and Open dialogs, the wizard's page (the
             // SQLite file through the provider on the connection page, Model First on the first page when
-            // no provider is given), then Next; the class editor, then OK. Any other window is a failure, given by its text.
+            // no provider is given), then Next; the class editor (synchronized: Add Property twice), then OK. Any other window is a failure, given by its text.
             private string Answer(string cs)
             {
                 Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
@@ -254,6 +254,14 @@ namespace Backend.Tests.UI
                     foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f.Modal).Reverse().ToList())
                         open.Close();
                     return form.Text + ": " + string.Join(" ", controls.Select(c => c.Text));
+                }
+                // Synchronized, the class editor first gets two properties through its grid menu's Add Property.
+                // (pressed in the tick: it opens no dialog, and what it throws takes the program's error path).
+                else if (Sync && controls.OfType<EntityDeveloper.EditorDialogs.BaseClassFrame>().Single().ModifiedClass.Properties.Count < 2)
+                {
+                    ((DevExpress.XtraBars.BarItem)typeof(EntityDeveloper.EditorDialogs.BaseClassFrame).GetField("btAdd", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .GetValue(controls.OfType<EntityDeveloper.EditorDialogs.BaseClassFrame>().Single())).PerformClick();
+                    return null;
                 }
                 Button next = (Button)form.AcceptButton ?? controls.OfType<Button>().Single(b => b.Text == "Save" || b.Text == "Open");
                 if (next.Enabled)

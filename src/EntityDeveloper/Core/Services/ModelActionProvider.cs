@@ -28,6 +28,7 @@ namespace EntityDeveloper
       UndoHelper.ExecuteInTransaction("Add Property", () =>
       {
         property = CreateNewProperty(cls);
+        property.Name = NamesValidator.GetValidPropertyName(cls);
         cls.AddProperty(property);
         return true;
       });
