@@ -32,6 +32,9 @@ namespace Backend.Tests.UI
         public void EFCore() { NewModel("EF Core", ".efml", "Model", retrieve: true); }
 
         [Fact]
+        public void EFCoreDevartSQLite() { NewModel("EF Core", ".efml", "Model", "Devart.Data.SQLite", retrieve: true); }
+
+        [Fact]
         public void NHibernate() { NewModel("NHibernate", ".hbml", "Model", key: "CategoryId", retrieve: true); }
 
         [Fact]
