@@ -135,7 +135,7 @@ namespace Devart.Data.Linq.Vs
 
                 // GetCurrentSelection can return a null hierarchy pointer when nothing is
                 // selected; the null check below covers a failed cast as well.
-                IVsHierarchy selectedHierarchy = Marshal.GetTypedObjectForIUnknown(
+                IVsHierarchy selectedHierarchy = hierarchyPtr == IntPtr.Zero ? null : Marshal.GetTypedObjectForIUnknown(
                     hierarchyPtr,
                     typeof(IVsHierarchy)) as IVsHierarchy;
                 if (selectedHierarchy != null)
@@ -206,7 +206,7 @@ namespace Devart.Data.Linq.Vs
 					out multiItemSelect,
 					out selectionContainerPtr);
 
-				IVsHierarchy selectedHierarchy = Marshal.GetTypedObjectForIUnknown(
+				IVsHierarchy selectedHierarchy = hierarchyPtr == IntPtr.Zero ? null : Marshal.GetTypedObjectForIUnknown(
 					hierarchyPtr,
 					typeof(IVsHierarchy)) as IVsHierarchy;
 				if (selectedHierarchy != null)
