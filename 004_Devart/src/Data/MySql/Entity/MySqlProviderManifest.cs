@@ -177,14 +177,14 @@ namespace Devart.Data.MySql.Entity
         // variable length binary
         case "blob":
         // Binary kinds keep MaxLength when it is given. Note that "binary" is reported here as
-        // variable length.
+        // fixed length.
         case "tinyblob":
         case "mediumblob":
         case "longblob":
         case "binary":
           storeTypeKind = PrimitiveTypeKind.Binary;
           isUnbounded = !FacetReader.TryGetMaxLengthFromTypeUsage(storeType, out maxLength);
-          isFixedLength = false;
+          isFixedLength = storetypeName == "binary";
           break;
 
         case "varbinary":
