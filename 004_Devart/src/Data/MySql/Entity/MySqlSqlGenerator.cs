@@ -129,9 +129,11 @@ namespace Devart.Data.MySql.Entity
         case PrimitiveKind.DateTimeOffset:
           ao = " AS DATETIME)";
           break;
+        // The kinds are named out of step with their types (see ClrTypeMapper): Single is a
+        // double and Int16 a float, so their values keep their fractions.
         case PrimitiveKind.Single:
         case PrimitiveKind.Int16:
-          ao = " AS SIGNED)";
+          ao = " AS DOUBLE)";
           break;
         case PrimitiveKind.Double:
           ao = " AS DECIMAL)";
