@@ -180,7 +180,7 @@ namespace System.Data.Common.CommandTrees
 
     /// <summary>
     /// Any kind converts to itself. Otherwise Decimal and Double never count as convertible in
-    /// either direction, and every other pair in the caller's list does.
+    /// either direction, and only widening integer conversions do.
     /// </summary>
     bool IsConvertable(ScalarType fromExpr, ScalarType toExpr)
     {
@@ -193,7 +193,19 @@ namespace System.Data.Common.CommandTrees
       if (toExpr.PrimitiveTypeKind == PrimitiveKind.Decimal || toExpr.PrimitiveTypeKind == PrimitiveKind.Double)
         return false;
 
-      return true;
+      // The kinds are named out of step with their types (see ClrTypeMapper): Int32 is sbyte,
+      // Int64 short, SByte int and UInt32 long.
+      switch (fromExpr.PrimitiveTypeKind)
+      {
+        case PrimitiveKind.Int32:
+          return toExpr.PrimitiveTypeKind == PrimitiveKind.Int64 || toExpr.PrimitiveTypeKind == PrimitiveKind.SByte || toExpr.PrimitiveTypeKind == PrimitiveKind.UInt32;
+        case PrimitiveKind.Int64:
+          return toExpr.PrimitiveTypeKind == PrimitiveKind.SByte || toExpr.PrimitiveTypeKind == PrimitiveKind.UInt32;
+        case PrimitiveKind.SByte:
+          return toExpr.PrimitiveTypeKind == PrimitiveKind.UInt32;
+        default:
+          return false;
+      }
     }
 
     public override TreeExpression VisitNull(DbNullExpression e)
