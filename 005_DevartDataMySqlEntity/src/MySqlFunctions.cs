@@ -952,7 +952,7 @@ namespace Devart.Data.MySql.Entity
 		}
 		
 		[EdmFunction("Devart.Data.MySql", "microsecond")]
-		public static DateTime? Microsecond(DateTime? arg) 
+		public static long? Microsecond(DateTime? arg) 
 		{
 			throw new NotSupportedException("This function can only be invoked from LINQ to Entities.");
 		}
