@@ -145,6 +145,7 @@ namespace Devart.Common.Entity
 			}
 			// A property or constant operand is written bare, while compound operands are wrapped
 			// in parentheses.
+			int parameterCount = this.parameterMap != null ? this.ParameterList.Count : 0;
 			this.AppendBinary(node.Left, !(node.Left.IsAnyOf(new ExpressionKind2[]
 			{
 				ExpressionKind2.Property,
@@ -156,7 +157,10 @@ namespace Devart.Common.Entity
 			})));
 			// Must follow AppendBinary, because it reads the parameter that the right operand just
 			// added.
-			this.RecordParameter(node.Left, node.Right);
+			if (this.parameterMap == null || this.ParameterList.Count > parameterCount)
+			{
+				this.RecordParameter(node.Left, node.Right);
+			}
 		}
 
 		public override void VisitLike(LikeExpression node)
