@@ -105,7 +105,7 @@ namespace Devart.Common.Entity
 
 		public override void VisitNullaryNode(NullaryNode nullaryNode)
 		{
-			this.VisitBinary((BinaryNode)nullaryNode);
+			this.CheckNotNull(nullaryNode, "expression");
 		}
 
 		/// <summary>
