@@ -26,10 +26,10 @@ namespace Devart.Data.PostgreSql.Entity
 				case LikeOperator.Like:
 					this.sql.Append(" LIKE ");
 					return;
-				// ILike is written as plain LIKE in DML, so it is case-sensitive here, unlike the
+				// ILike is written as ILIKE in DML, so it is case-insensitive here, like the
 				// query translator, which emits ILIKE.
 				case LikeOperator.ILike:
-					this.sql.Append(" LIKE ");
+					this.sql.Append(" ILIKE ");
 					return;
 				case LikeOperator.SimilarTo:
 					this.sql.Append(" SIMILAR TO ");
