@@ -29,6 +29,7 @@ namespace Devart.Data.PostgreSql.DurableInstancing
 
         private Guid ServiceDeploymentHash;
         private long ServiceDeploymentId;
+        private bool ServiceDeploymentCreated;
         private long LockToken;
 
         public SaveInstanceCommand(InstancePersistenceContext instanceContext, InstancePersistenceCommand command, PgSqlInstanceStore store, DbInstanceStoreLock storeLock, Transaction transaction, TimeSpan operationTimeout, AsyncCallback asyncCallback, object state)
@@ -70,7 +71,7 @@ namespace Devart.Data.PostgreSql.DurableInstancing
             // A deployment id obtained from CreateServiceDeployment is cached only after the save
             // succeeded. A rolled-back insert therefore never leaves an id in the process-wide
             // cache that has no database row.
-            if (ServiceDeploymentHash != Guid.Empty && ServiceDeploymentId == 0)
+            if (ServiceDeploymentHash != Guid.Empty && ServiceDeploymentCreated)
             {
                 AddCachedServiceDeploymentId();
             }
@@ -191,6 +192,7 @@ namespace Devart.Data.PostgreSql.DurableInstancing
                     param.Value = serviceNamespace ?? (object)DBNull.Value;
                     cmd.Parameters.Add(param);
                     ServiceDeploymentId = (long)cmd.ExecuteScalar();
+                    ServiceDeploymentCreated = true;
                 }
             }
         }
