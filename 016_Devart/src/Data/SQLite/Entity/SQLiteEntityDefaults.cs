@@ -140,8 +140,8 @@ namespace Devart.Data.SQLite.Entity
 
       string sqlCheckDatabaseExists = BuildCountQuery(storeItems, noStoreItems);
 
-      // Returns true when the count of matching rows in sqlite_master is above zero.
-      return Convert.ToInt32(ExecScalar(sqlCheckDatabaseExists)) > 0;
+      // Returns true when the count of matching rows in sqlite_master is zero.
+      return Convert.ToInt32(ExecScalar(sqlCheckDatabaseExists)) == 0;
     }
 
     protected override string BuildCountQuery(IEnumerable<EntitySet> storeItems, bool noStoreItems)
