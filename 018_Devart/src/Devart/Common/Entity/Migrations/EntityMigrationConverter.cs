@@ -368,7 +368,7 @@ namespace Devart.Common.Entity.Migrations {
       column.FullName = QuoteSingleId(operation.Name);
       // A missing nullability is treated as nullable.
       column.IsNullable = operation.IsNullable ?? true;
-      column.IsIdentity = operation.IsIdentity;
+      column.IsIdentity = isIdentity;
       column.IsTimestamp = operation.IsTimestamp;
       column.ServerType = GetStoreType(operation, isPrimaryKeyColumn, isIdentity, operation.StoreType);
       column.DefaultValue = GetDefaultValue(column, operation, isPrimaryKeyColumn, isAddedColumn);
@@ -716,7 +716,8 @@ namespace Devart.Common.Entity.Migrations {
     protected virtual DbAction Visit(AddPrimaryKeyOperation operation) {
       var primaryKey = ObjectFactory.CreatePrimaryKey();
 
-      primaryKey.TableName = QuoteComplexTableName(operation.Table, null);
+      string tableName = string.IsNullOrEmpty(operation.Schema) || operation.Table.Contains('.') ? operation.Table : operation.Schema + '.' + operation.Table;
+      primaryKey.TableName = QuoteComplexTableName(tableName, null);
       primaryKey.FullName = CreatePrimaryFullName(operation.GetPrimaryKeyOperation());
       primaryKey.Columns = operation.Columns.Select(column => QuoteSingleId(column)).ToList();
 
