@@ -12,12 +12,12 @@ namespace Devart.Data.SQLite.Entity.Design
     }
 
     /// <summary>
-    /// Emits a UseDevartSQLite call only when providerOptions equals "Encoding"; otherwise it
+    /// Emits a UseDevartSQLite call only when providerOptions names the C# language; otherwise it
     /// returns null.
     /// </summary>
     public string GenerateUseProvider(string connectionString, string providerOptions)
     {
-      if(providerOptions == "Encoding")
+      if(providerOptions == "CSharp")
       {
         return ".UseDevartSQLite(@\"" + SqlLiteral(connectionString) + "\")";
       }
