@@ -19,16 +19,16 @@ namespace Devart.Data.SQLite.Entity
       DateTime dt = (DateTime)value;
       StringBuilder sb = new StringBuilder(120);
       // Milliseconds are written only when nonzero, for example 03:04:05 versus 03:04:05.120. Both
-      // forms go through SQLite time(), which keeps only the time part.
+      // forms go through SQLite date and time functions, which keep both the date and time parts.
       if (dt.Millisecond == 0)
       {
-        sb.Append("time('");
+        sb.Append("datetime('");
         sb.Append(String.Format("{0:d4}-{1:d2}-{2:d2} {3:d2}:{4:d2}:{5:d2}", dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute, dt.Second));
         sb.Append("')");
       }
       else
       {
-        sb.Append("time('");
+        sb.Append("strftime('%Y-%m-%d %H:%M:%f', '");
         sb.Append(String.Format("{0:d4}-{1:d2}-{2:d2} {3:d2}:{4:d2}:{5:d2}.{6:d3}", dt.Year, dt.Month, dt.Day, dt.Hour, dt.Minute, dt.Second, dt.Millisecond));
         sb.Append("')");
       }

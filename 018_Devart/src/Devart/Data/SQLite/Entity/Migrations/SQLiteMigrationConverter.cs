@@ -102,8 +102,8 @@ namespace Devart.Data.SQLite.Entity.Migrations
     protected override string GetDefaultByValueForColumn(DbColumn column, PrimitiveTypeKind type, int length, object defaultValue)
     {
       // Date and time defaults are wrapped in parentheses because SQLite accepts a function call
-      // as a column default only when it is parenthesised, for example DEFAULT (time('2020-01-02
-      // 03:04:05')).
+      // as a column default only when it is parenthesised, for example DEFAULT
+      // (datetime('2020-01-02 03:04:05')).
       string quotedValue = base.GetDefaultByValueForColumn(column, type, length, defaultValue);
       switch (type)
       {
