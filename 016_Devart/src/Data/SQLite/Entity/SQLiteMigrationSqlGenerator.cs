@@ -75,7 +75,7 @@ namespace Devart.Data.SQLite.Entity
       else if (sqliteColumn.Collation != default(SQLiteCollation))
       {
         base.Builder.Append(" COLLATE ");
-        base.Builder.Append(sqliteColumn.Collation.ToString().ToUpper());
+        base.Builder.Append(sqliteColumn.Collation.ToString().ToUpperInvariant());
       }
 
       // Foreign keys are written inline on the column, since constraints cannot be added later.

@@ -89,7 +89,7 @@ namespace Devart.Data.SQLite.Entity
       else if (sqliteColumn.Collation != SQLiteCollation.None)
       {
         this.CommandBuilder.Append(" COLLATE ");
-        this.CommandBuilder.Append(sqliteColumn.Collation.ToString().ToUpper());
+        this.CommandBuilder.Append(sqliteColumn.Collation.ToString().ToUpperInvariant());
       }
 
       // An inline foreign key comes after the collation, as a REFERENCES clause on the column.
