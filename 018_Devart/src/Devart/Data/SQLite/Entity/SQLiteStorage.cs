@@ -25,7 +25,7 @@ namespace Devart.Data.SQLite.Entity
     }
 
     /// <summary>
-    /// Builds a manifest token such as "System.Data.SQLite.3.35;NonBinaryGuid"; the version part is
+    /// Builds a manifest token such as "System.Data.SQLite, 3.35;NonBinaryGuid"; the version part is
     /// left out when the major version is unknown.
     /// </summary>
     protected override string GetVersionToken(Version version)
@@ -33,7 +33,7 @@ namespace Devart.Data.SQLite.Entity
       StringBuilder token = new StringBuilder("System.Data.SQLite");
       if (version.Major != UnknownMajorVersion)
       {
-        token.Append(".");
+        token.Append(", ");
         token.Append(version.ToString());
       }
       if (NonBinaryGuid)
