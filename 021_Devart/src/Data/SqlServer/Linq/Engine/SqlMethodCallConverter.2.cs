@@ -67,7 +67,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 			{
 				res.Add(new ServerMethod(delegate(SqlFactory factory, IList<SqlExpression> args, Type resultType)
 					{
-						string format = "CONVERT({1}, CONVERT(CHAR(8), {0}, 112)) - CONVERT({1}, CONVERT(CHAR(8), {1}, 112))";
+						string format = "CONVERT({2}, CONVERT(CHAR(8), {0}, 112)) - CONVERT({2}, CONVERT(CHAR(8), {1}, 112))";
 						// A null result from the expression is turned into 0 by Coalesce.
 						return factory.Coalesce(factory.Func(format, args[0], args[1], factory.VoidTypeExpression), factory.Integer(0));
 					}
