@@ -30,7 +30,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 			{
 				// No Overs list is attached to the ignoreCase form.
 				if (ignoreCase)
-					cmList.Add(new ServerMethod(delegate (SqlFactory f, IList<SqlExpression> e, Type t) { return f.Call(t, e[0], op, e[1]); }));
+					cmList.Add(new ServerMethod(delegate (SqlFactory f, IList<SqlExpression> e, Type t) { return f.MakeBinary(op, e[0], e[1]); }));
 				else
 					cmList.Add(new ServerMethod(delegate (SqlFactory f, IList<SqlExpression> e, Type t) { return f.MakeBinary(op, f.MakeUnary(SqlNodeType.BinaryLength, e[0]), f.MakeUnary(SqlNodeType.BinaryLength, e[1])); }).
 						Overs(Args(SqlProviderType.TheVarChar, SqlProviderType.TheVarChar)).
