@@ -70,7 +70,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
             serverMethods.Add(new ServerMethod(
               delegate(SqlFactory sql, IList<SqlExpression> args, Type clrType)
               {
-                return sql.AnyNode(SqlProviderType.TheDateTime, "dateadd(dd, 0, datediff(dd, {0}, {0}))", args, clrType);
+                return sql.AnyNode(SqlProviderType.TheDateTime, "dateadd(dd, -datediff(dd, 0, {0}), {0})", args, clrType);
               }
             ).Overs(Args(SqlProviderType.TheDateTime)));
             break;
@@ -101,7 +101,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
       else switch (m.DeclaringType.FullName + "." + m.Name)
         {
           case "System.String.Length":
-          case "System.Data.Linq.Length":
+          case "Devart.Data.Linq.Binary.Length":
             serverMethods.Add(new ServerMethod(
               delegate(SqlFactory sql, IList<SqlExpression> args, Type clrType)
               {
