@@ -329,8 +329,10 @@ namespace Devart.Data.SqlServer.Linq.Engine
 				        clrType == typeof(byte) || clrType == typeof(ushort) || clrType == typeof(uint) || 
 				        clrType == typeof(ulong) || clrType == typeof(sbyte))
 				    {
-				        // A decimal converted to any integer CLR type is cast to INT, even for
-				        // long and ulong targets.
+				        // A decimal converted to long or ulong is cast to BIGINT, which truncates
+				        // as INT does; the narrower integer CLR types are cast to INT.
+				        if (clrType == typeof(long) || clrType == typeof(ulong))
+				            return sql.UnaryCast(clrType, SqlProviderType.TheBigInt, fnArgs[0]);
 				        return sql.UnaryCast(clrType, SqlProviderType.TheInt, fnArgs[0]);
 				    }
 				    break;
