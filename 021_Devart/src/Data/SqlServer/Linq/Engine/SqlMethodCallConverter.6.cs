@@ -51,9 +51,9 @@ namespace Devart.Data.SqlServer.Linq.Engine
 
 		private SqlExpression fn_Truncate_expr1(SqlFactory factory, IList<SqlExpression> operands, Type resultClrType)
 		{
-			// Rounds to length 0 with no third argument, so this form rounds and does not
-			// truncate.
-			return factory.FunctionCall(resultClrType, ToProviderType(Convert(operands[0].ProviderType, SqlProviderType.TheInt, operands[0].ProviderType)), "ROUND", new SqlExpression[] { operands[0], factory.ValueFromObject(0) });
+			// Rounds to length 0 with a nonzero third argument, so this form truncates and does not
+			// round.
+			return factory.FunctionCall(resultClrType, ToProviderType(Convert(operands[0].ProviderType, SqlProviderType.TheInt, operands[0].ProviderType)), "ROUND", new SqlExpression[] { operands[0], factory.ValueFromObject(0), factory.ValueFromObject(1) });
 		}
 
 		private SqlExpression fn_ToString(SqlFactory factory, IList<SqlExpression> operands, Type resultClrType)
