@@ -112,10 +112,10 @@ namespace Devart.Data.SqlServer.Linq.Engine
           }
           MidpointRounding mode = (MidpointRounding)converter.GetConstantValue(args[1], method);
           // Every mode other than ToEven maps to plain ROUND. Note the condition: the CASE
-          // template is emitted when mode != ToEven.
-          if (mode != MidpointRounding.ToEven)
+          // template is emitted when mode == ToEven.
+          if (mode == MidpointRounding.ToEven)
             return factory.AnyNode(GetResultProviderType(args[0]), "(CASE WHEN ((({0}) * 2) = round(({0}) * 2, 0)) AND \r\n(({0}) <> round(({0}), 0))\r\nTHEN round(({0}) / 2, 0) * 2\r\nELSE round(({0}), 0) END)", new SqlExpression[] { args[0] }, resultType);
-          return factory.FunctionCall(resultType, GetResultProviderType(args[0]), "ROUND", args);
+          return factory.FunctionCall(resultType, GetResultProviderType(args[0]), "ROUND", new SqlExpression[] { args[0], converter.sql.ValueFromObject(0, false) });
         }
 
         // With a digits argument, the same half-to-even test is applied at that precision.
