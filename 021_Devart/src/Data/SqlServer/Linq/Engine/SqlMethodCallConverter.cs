@@ -62,10 +62,9 @@ namespace Devart.Data.SqlServer.Linq.Engine
                         paramUnicodeTypes.Add(SqlProviderType.TheNVarChar);
                     }
 
-                    // Only args[0] and args[1] are passed to the SQL plus expression.
+                    // All arguments are passed to the SQL plus expression.
                     methods.Add(new ServerMethod((factory, args, clrType) =>
-                                                 sql.BinaryPlus(new List<SqlExpression>
-                                                 {args[0], args[1]}, clrType))
+                                                 sql.BinaryPlus(new List<SqlExpression>(args), clrType))
                                                .Overs(paramTypes.ToArray())
                                                .Overs(paramUnicodeTypes.ToArray()));
                     break;
@@ -93,10 +92,10 @@ namespace Devart.Data.SqlServer.Linq.Engine
             switch (method.Name)
             {
                 case "Add":
-                    // DATEADD takes the number before the date, so args[1] goes in the number slot
-                    // and args[0] goes in the date slot.
+                    // args[0] is the date and args[1] is the time span in ticks, split into whole
+                    // days and the remaining milliseconds.
                     methods.Add(new ServerMethod((factory, args, clrType) =>
-                                                dateAdd("day", args[1], args[0], false))
+                                                addTimeSpan(args[0], args[1]))
                                               .Overs(Args(SqlProviderType.TheBigInt, SqlProviderType.TheBigInt))
                                               .Overs(Args(SqlProviderType.TheDateTimeOffset, SqlProviderType.TheDateTimeOffset)));
                     break;
@@ -180,7 +179,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
             SqlExpression days = dateAdd("day", sql.Divide(toLongTerm, sql.ValueFromObject(24L * 3600L * 1000L, typeof(long), false), toLongTerm.ClrType), term1, isNullable);
             // The MS step wraps the DAY result, so the day part is added first and the millisecond
             // adjustment applies to that date.
-            return dateAdd("ms", dateMultiplyOnLong(toLongTerm, 24L * 3600L * 1000L, toLongTerm.ClrType), days, isNullable);
+            return dateAdd("ms", sql.Binary(SqlNodeType.Mod, toLongTerm, sql.ValueFromObject(24L * 3600L * 1000L, false), toLongTerm.ClrType), days, isNullable);
         }
 
         private SqlExpression addTimeSpan(SqlExpression term1, SqlExpression term2)
@@ -195,7 +194,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
             SqlExpression days = dateAdd("day", sql.Divide(term2, sql.ValueFromObject(24L * 3600L * 1000L * 10000L, typeof(long), false), term2.ClrType), term1, isNullable);
             // Dividing the ticks by 10000 gives milliseconds, because a tick is 100 ns. The MS
             // step is nested around the DAY result, so it is applied after the days.
-            return dateAdd("ms", dateMultiplyOnLong(sql.Divide(term2, sql.ValueFromObject(10000L, typeof(long), false), term2.ClrType), 24L * 3600L * 1000L, typeof(long)), days, isNullable);
+            return dateAdd("ms", sql.Binary(SqlNodeType.Mod, sql.Divide(term2, sql.ValueFromObject(10000L, typeof(long), false), term2.ClrType), sql.ValueFromObject(24L * 3600L * 1000L, false), typeof(long)), days, isNullable);
         }
 
         private SqlExpression dateTimeOffsetSub(SqlExpression term1, SqlExpression term2)
@@ -211,7 +210,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
             // This uses the same milliseconds-per-day split as dateSub, but it is built with
             // DATEADD typed for DateTimeOffset.
             SqlExpression days = dateTimeOffsetAdd("day", sql.Divide(toLongTerm, sql.ValueFromObject(24L * 3600L * 1000L, typeof(long), false), toLongTerm.ClrType), term1, isNullable);
-            return dateTimeOffsetAdd("ms", dateMultiplyOnLong(toLongTerm, 24L * 3600L * 1000L, toLongTerm.ClrType), days, isNullable);
+            return dateTimeOffsetAdd("ms", sql.Binary(SqlNodeType.Mod, toLongTerm, sql.ValueFromObject(24L * 3600L * 1000L, false), toLongTerm.ClrType), days, isNullable);
         }
 
         private SqlExpression addTimeSpanToDateTimeOffset(SqlExpression term1, SqlExpression term2)
@@ -224,7 +223,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
             // This uses the same ticks-per-day split as addTimeSpan, applied to a DateTimeOffset
             // operand.
             SqlExpression days = dateTimeOffsetAdd("day", sql.Divide(term2, sql.ValueFromObject(24L * 3600L * 1000L * 10000L, typeof(long), false), term2.ClrType), term1, isNullable);
-            return dateTimeOffsetAdd("ms", dateMultiplyOnLong(sql.Divide(term2, sql.ValueFromObject(10000L, typeof(long), false), term2.ClrType), 24L * 3600L * 1000L, typeof(long)), days, isNullable);
+            return dateTimeOffsetAdd("ms", sql.Binary(SqlNodeType.Mod, sql.Divide(term2, sql.ValueFromObject(10000L, typeof(long), false), term2.ClrType), sql.ValueFromObject(24L * 3600L * 1000L, false), typeof(long)), days, isNullable);
         }
         #endregion
     }
