@@ -202,6 +202,10 @@ namespace Devart.Data.SqlServer.Linq.Engine
 				case SqlDbType.TinyInt: return typeof(System.Byte);
 				case SqlDbType.VarBinary: return typeof(Byte[]);
 				case SqlDbType.VarChar: return typeof(System.String);
+				case SqlDbType.Date: return typeof(System.DateTime);
+				case SqlDbType.Time: return typeof(System.TimeSpan);
+				case SqlDbType.DateTime2: return typeof(System.DateTime);
+				case SqlDbType.DateTimeOffset: return typeof(System.DateTimeOffset);
 				case SqlDbType.Variant: return typeof(System.Object);
 				case SqlDbType.Xml: return typeof(System.Object);
 				case SqlDbType.Udt: return typeof(System.Object);
@@ -230,6 +234,10 @@ namespace Devart.Data.SqlServer.Linq.Engine
 				case SqlDbType.SmallInt: return typeof(System.Nullable<Int16>);
 				case SqlDbType.SmallMoney: return typeof(System.Nullable<Decimal>);
 				case SqlDbType.TinyInt: return typeof(System.Nullable<Byte>);
+				case SqlDbType.Date: return typeof(System.Nullable<DateTime>);
+				case SqlDbType.Time: return typeof(System.Nullable<TimeSpan>);
+				case SqlDbType.DateTime2: return typeof(System.Nullable<DateTime>);
+				case SqlDbType.DateTimeOffset: return typeof(System.Nullable<DateTimeOffset>);
 				default: return CreateFromDbType(type);
 			}
 		}
@@ -329,6 +337,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 				{
 					valObj = lexer.NextToken().Value;
 					scale = Convert.ToInt32(valObj);
+					lexer.NextToken();
 				}
 				// This consumes the closing parenthesis, whether or not a scale was read.
 				lexer.NextToken();
