@@ -436,9 +436,9 @@ namespace Devart.Data.SqlServer.Linq.Provider
 					case SqlDbType.NVarChar:
 					case SqlDbType.VarBinary:
 					case SqlDbType.VarChar:
-						// Variable-length types count as long only when their size is -1. The
-						// (max) instances use Int32.MaxValue instead, so they do not match here.
-						return this.Size == -1;
+						// Variable-length types count as long when their size is -1 or when they
+						// are the (max) instances, which use Int32.MaxValue.
+						return this.Size == -1 || this.Size == Int32.MaxValue;
 					default:
 						return false;
 				}
