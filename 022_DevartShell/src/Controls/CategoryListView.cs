@@ -216,7 +216,7 @@ namespace Devart.Shell.Controls
 		/// </summary>
 		public void RefreshItems()
 		{
-			List<GroupInfo> groups = null;
+			List<GroupInfo> groups = AllGroups;
 			if (tvCategories.SelectedNode != null)
 			{
 				// A node whose Tag is not a GroupInfo, such as the "all items" node from
@@ -229,8 +229,7 @@ namespace Devart.Shell.Controls
 				}
 				else groups = AllGroups;
 			}
-			// With no selected node, groups stays null and ShowGroups receives null, which the
-			// List constructor there rejects.
+			// With no selected node, every group is shown.
 			ShowGroups(groups);
 		}
 		/// <summary>
