@@ -222,10 +222,10 @@ namespace Devart.Shell.Controls {
         foreach (GroupRowInfo info in DataControllerCore.GroupInfo) {
           if (info.Handle != rowHandle)
             continue;
-          int childRowCount = GetChildRowCount(info.Handle);
+          int childRowCount = info.ChildControllerRowCount;
           controller.TotalCount = childRowCount;
           for (int i = 0; i < childRowCount; i++) {
-            object value = GetDataRow(GetChildRowHandle(info.Handle, i))[index];
+            object value = GetDataRow(info.ChildControllerRow + i)[index];
             CheckState state = checkEdit.Properties.GetStateByValue(value);
             ICheckable checkable = value as ICheckable;
             if (checkable != null && !checkable.Enabled)
@@ -489,10 +489,12 @@ namespace Devart.Shell.Controls {
       e.Appearance.FillRectangle(e.Cache, e.Bounds);
       e.Painter.DrawObject(e.Info);
       foreach (KeyValuePair<GridColumn, Dictionary<int, BaseCheckController>> pair in GroupCheckColumns) {
-        // Every group check column must have a controller for each group handle drawn; a missing
-        // key throws KeyNotFoundException. Such controllers are filled in
-        // CustomGridView_EndGrouping.
-        GroupCheckController controller = (GroupCheckController) pair.Value[e.RowHandle];
+        // A group handle without a controller for this column is skipped. Such controllers are
+        // filled in CustomGridView_EndGrouping.
+        BaseCheckController baseController;
+        if (!pair.Value.TryGetValue(e.RowHandle, out baseController))
+          continue;
+        GroupCheckController controller = (GroupCheckController) baseController;
         if (controller.ObjectState == ObjectState.Disabled)
           continue;
         int checkBoxLocation = ViewInfo.GetColumnLeftCoord(pair.Key);
