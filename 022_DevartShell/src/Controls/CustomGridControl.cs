@@ -981,7 +981,7 @@ namespace Devart.Shell.Controls
 							string dsName = string.Format("{0}: cell[{1}, {2}]", tableName, currentPosition.viewLocation[currentPosition.viewLocation.Count - 1] + 1, col + 1);
 							foreach (SearchResult result in buffer) {
 								result.Moniker = DocumentMoniker;
-								result.ViewLocation = currentPosition.viewLocation;
+								result.ViewLocation = new List<int>(currentPosition.viewLocation);
 								result.ColumnNumber = col;
 								result.LocationInfo = dsName;
 								result.TextSpan = null;
