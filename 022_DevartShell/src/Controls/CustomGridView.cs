@@ -195,7 +195,7 @@ namespace Devart.Shell.Controls
       {
         if (customizationForm == null)
         {
-          customizationForm = new FormCustomizeColumns(this, false);
+          customizationForm = new FormCustomizeColumns(this, allowReorderingDuringCustomization);
           customizationForm.HelpRequested += new HelpEventHandler(customizationForm_HelpRequested);
         }
 
