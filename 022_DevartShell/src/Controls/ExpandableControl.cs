@@ -24,6 +24,7 @@ namespace Devart.Shell.Controls
         private bool isExpanded = true;
         private const int HeaderLabelLeft = 20;
         private bool loading = false;
+        private bool expandEnabled = true;
 
         private System.ComponentModel.Container components = null;
 
@@ -155,8 +156,9 @@ namespace Devart.Shell.Controls
         {
             set
             {
+                expandEnabled = value;
                 btButton.Visible = value;
-                if (btButton.Visible)
+                if (value)
                 {
                     lbLabel.Left = HeaderLabelLeft;
                     lbLabel.Height = ButtonHeight;
@@ -178,7 +180,7 @@ namespace Devart.Shell.Controls
             }
             get
             {
-                return btButton.Visible;
+                return expandEnabled;
             }
         }
         #endregion
