@@ -362,11 +362,12 @@ namespace Devart.Shell.Controls
             {
                 if (allowReorder)
                 {
-                    // All columns are hidden first, then each checked item gets the next visible
-                    // index, so list order becomes grid order. Unchecked and non-customizable
-                    // columns stay hidden.
+                    // All listed columns are hidden first, then each checked item gets the next visible
+                    // index, so list order becomes grid order. Unchecked columns stay hidden;
+                    // non-customizable columns keep their visibility.
                     foreach (GridColumn column in view.Columns)
-                        column.VisibleIndex = -1;
+                        if (column.OptionsColumn.ShowInCustomizationForm)
+                            column.VisibleIndex = -1;
                     for (int i = 0; i < chkColumns.Items.Count; i++)
                     {
                         GridColumn column = (GridColumn)chkColumns.Items[i];
