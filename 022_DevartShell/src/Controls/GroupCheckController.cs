@@ -43,13 +43,14 @@ namespace Devart.Shell.Controls
             {
                 foreach (int selectedRow in ((ColumnView)view).GetSelectedRows())
                 {
-                    BaseCheckController selectedRowController = view.IsGroupRow(selectedRow) ?
-                        view.GroupCheckColumns[column][selectedRow] :
+                    GroupCheckController selectedRowController = view.IsGroupRow(selectedRow) ?
+                        view.GroupCheckColumns[column][selectedRow] as GroupCheckController :
                         null;
 
                     if (selectedRowController != null)
-                        selectedRowController.Toggle();
+                        selectedRowController.ToggleInternal();
                 }
+                view.RefreshData();
             }
             else
             {
@@ -84,9 +85,9 @@ namespace Devart.Shell.Controls
             {
                 while (index < totalCount)
                 {
-                    // TotalCount is used as the number of children, so child indexes run from 0 to
-                    // TotalCount - 1 under rowHandle.
-                    int childRowHandle = view.GetChildRowHandle(rowHandle, index);
+                    // TotalCount is the number of data rows under the group, at any depth; they
+                    // follow its first data row.
+                    int childRowHandle = view.GetDataRowHandleByGroupRowHandle(rowHandle) + index;
                     view.SetCellCheckState(column, childRowHandle, State, checkEdit);
                     index++;
                 }
