@@ -287,7 +287,7 @@ namespace Devart.Shell.Controls
 		private void UpdateOptionAppearance(string optionName, DataRow row)
 		{
 			// A null row means the row is found by option id; if the option has no row (it was
-			// filtered out at load), row stays null and the assignment below throws.
+			// filtered out at load), there is nothing to update.
 			if (row == null)
 				for (int i = 0; i < dtOptions.Rows.Count; i++)
 					if ((string)dtOptions.Rows[i][colId] == optionName)
@@ -295,6 +295,8 @@ namespace Devart.Shell.Controls
 						row = dtOptions.Rows[i];
 						break;
 					}
+			if (row == null)
+				return;
 
 			row[colValue.Ordinal] = GetOptionValue(optionName);
 			row[colText.Ordinal] = GetOptionDisplayText(optionName);
