@@ -365,7 +365,7 @@ namespace Devart.Shell.Controls
 			{
 				CommandStatus currentres = res;
 				ICommandTarget target = ActiveCommandTarget;
-				if (target != null)
+				if (target != null && target != this)
 					res = target.InvokeCommand(command, instance);
 				if (res == CommandStatus.NotSupported)
 					res = currentres;
