@@ -199,7 +199,7 @@ namespace Devart.Shell.Controls
             if (isUnderVs)
                 ProcessDialogKey(e.KeyData);
             if (e.KeyCode == Keys.Return)
-                NavigateOutline();
+                NavigateOutline(SelectedNode);
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
@@ -588,7 +588,11 @@ namespace Devart.Shell.Controls
 
         private void NavigateOutline()
         {
-            var node = GetNodeAt(PointToClient(MousePosition));
+            NavigateOutline(GetNodeAt(PointToClient(MousePosition)));
+        }
+
+        private void NavigateOutline(Node node)
+        {
             if (node != null)
             {
                 var navigateSuccessful = true;
