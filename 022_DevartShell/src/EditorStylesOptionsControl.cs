@@ -224,7 +224,8 @@ namespace Devart.Shell
       {
         internalChange = true;
         WinUtils.FixFPU();
-        currentFontName = (string)cbFontFamily.SelectedItem;
+        if (cbFontFamily.SelectedItem != null)
+          currentFontName = (string)cbFontFamily.SelectedItem;
         DrawFont();
       }
       finally
