@@ -90,10 +90,15 @@ namespace Devart.Shell
                     int barIndex = filter.Filter.IndexOf('|') + 1;
                     if (barIndex == 0) { continue; }
 
-                    // The list is keyed by DisplayPosition, so two listed filters with the same
-                    // position make SortedList.Add throw.
+                    // The list is keyed by DisplayPosition, so listed filters with the same
+                    // position are joined into one item in the order they are met.
                     if ((filter.Usage & usageMask) == usageMask)
-                        items.Add(filter.DisplayPosition, filter.Filter);
+                    {
+                        if (items.ContainsKey(filter.DisplayPosition))
+                            items[filter.DisplayPosition] += "|" + filter.Filter;
+                        else
+                            items.Add(filter.DisplayPosition, filter.Filter);
+                    }
 
                     if (includeAnyFilterInAll && (filter.Usage & FilterUsages.IncludeFilterInCommonFilesMask) == FilterUsages.IncludeFilterInCommonFilesMask)
                     {
@@ -129,10 +134,10 @@ namespace Devart.Shell
                 string[] extensions = pm.GetProjectExtensions(Guid.Empty);
                 if (extensions != null)
                 {
-                    if (anyFilters == null) anyFilters = "";
+                    if (anyFilters == null) anyFilters = GlossaryRes.GenericFileFilter + "|";
                     foreach (string s in extensions)
                     {
-                        if (anyFilters != string.Empty) anyFilters += ";";
+                        if (!anyFilters.EndsWith("|")) anyFilters += ";";
                         anyFilters += "*." + s;
                     }
                 }
