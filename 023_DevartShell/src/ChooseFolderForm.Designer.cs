@@ -686,7 +686,7 @@ namespace Devart.Shell
 					cbNamedFolders.Properties.Items.Remove(cbNamedFolders.Text);
 				currentSet = ShellRes.ChooseFolderForm_cbNamedFolders_Text;
 				cbNamedFolders.SelectedIndex = 0;
-				btnRemoveFolder.Enabled = namedSets.Count > 0;
+				btnRemoveFolder.Enabled = lbxSelectedFolders.Items.Count > 0 && lbxSelectedFolders.SelectedIndex >= 0;
 			}
 			finally
 			{
