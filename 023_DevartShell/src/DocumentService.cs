@@ -247,7 +247,9 @@ namespace Devart.Shell
                                                               // where the project orders
                         {
                             items.Remove(projectInfo.Key);
+                            i--; // the removed entry stood before the current one
                             projectInfo.Key = saveInfo;
+                            projectHash[project] = projectInfo;
                         }
                     }
                     else
@@ -926,7 +928,9 @@ namespace Devart.Shell
             get
             {
                 IDocument doc = curSearchDoc;
-                if (Count < 2 || doc == null)
+                // A closed current or starting document is never met in the walk, which would
+                // then wrap forever.
+                if (Count < 2 || doc == null || InnerList.IndexOf(doc) < 0 || InnerList.IndexOf(startSearchDoc) < 0)
                     return null;
 
                 bool exists = false;
@@ -1226,9 +1230,9 @@ namespace Devart.Shell
             {
                 string moniker = document.Moniker;
                 IPersistFileFormat persistFileFormat = document as IPersistFileFormat;
-                // A new file-backed document is given a path in the current default directory,
-                // under its current file name.
-                if (persistFileFormat != null && document.IsNew)
+                // A new file-backed document without a target path is given a path in the current
+                // default directory, under its current file name.
+                if (persistFileFormat != null && document.IsNew && string.IsNullOrEmpty(newMoniker))
                     newMoniker = Path.Combine(defaultDirectory, Path.GetFileName(document.Moniker));
 
                 // no save operation, return
