@@ -240,7 +240,7 @@ namespace Devart.Shell {
 
 		public string ShortcutContext {
 			get {
-				ICommandTarget commandTarget = ActiveView as ICommandTarget;
+				ICommandTarget commandTarget = ActiveView != null ? ActiveView.Control as ICommandTarget : null;
 				return commandTarget != null ? commandTarget.ShortcutContext : String.Empty;
 			}
 		}
