@@ -642,7 +642,7 @@ namespace Devart.Shell
 			ICommand command = (ICommand)lbxCommandList.SelectedItem;
 			IShortcutContext context = (IShortcutContext)cbContexts.SelectedItem;
 			IShortcutTableEntry shortcutEntry = null;
-			if (command != null && currentScheme != null && (firstKey != 0 || secondKey != 0) && context.Name != null)
+			if (command != null && currentScheme != null && (firstKey != 0 || secondKey != 0) && context != null && context.Name != null)
 			{
 				currentScheme.AssignCommandShortcut(command.Name, command.Group, context.Name, firstKey, secondKey);
 
