@@ -403,9 +403,10 @@ namespace Devart.Shell
             int index = IndexOfError(error);
             if (index < 0)
                 return;
-            gridView.FocusedRowHandle = index;
+            int rowHandle = gridView.GetRowHandle(index);
+            gridView.FocusedRowHandle = rowHandle;
             gridView.ClearSelection();
-            gridView.SelectRow(index);
+            gridView.SelectRow(rowHandle);
         }
 
         private void LoadFromRegistry()
@@ -487,7 +488,7 @@ namespace Devart.Shell
             ErrorCategory category = (ErrorCategory)row.ItemArray[(int)ColumnIndex.Category];
 
             // The focus is checked before removal because the row handles shift afterward.
-            bool focused = (gridView.FocusedRowHandle == index);
+            bool focused = (gridView.FocusedRowHandle == gridView.GetRowHandle(index));
 
             if (category == ErrorCategory.Error || category == ErrorCategory.Critical)
                 errorCount--;
