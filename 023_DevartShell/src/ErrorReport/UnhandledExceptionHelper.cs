@@ -203,14 +203,18 @@ namespace Devart.Shell.ErrorReport
 
       bool isMessageException = ex is MessageException;
       foreach (IErrorHandler handler in errorHandlers)
-        if (isMessageException = handler.IsMessageException(sender, ex))
+        if (handler.IsMessageException(sender, ex)) {
+          isMessageException = true;
           break;
+        }
 
       if (isMessageException) {
         bool showMessage = ex is MessageException;
         foreach (IErrorHandler handler in errorHandlers)
-          if (showMessage = handler.ShouldShowMessageException(sender, ex))
+          if (handler.ShouldShowMessageException(sender, ex)) {
+            showMessage = true;
             break;
+          }
         if (!showMessage)
           throw ex;
         ReportDelegate(sender, ex, false, false, true);
