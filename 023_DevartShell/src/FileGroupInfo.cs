@@ -129,7 +129,7 @@ namespace Devart.Shell
                   {
                     Tracer.WriteException(e);
                   }
-                  if (templateFiles != null)
+                  if (templateFiles != null && pattern != null)
                   {
                     foreach (string fileName in templateFiles)
                     {
@@ -158,8 +158,7 @@ namespace Devart.Shell
 
                       // Format arguments: {0} a marker number, {1} file name without extension,
                       // {2} extension, {3} template title or file name, {4} template description
-                      // or registry key name. A null pattern makes Format throw, which stops this
-                      // key's remaining files.
+                      // or registry key name. A key without a pattern lists none of its files.
                       string adjustedPattern = string.Format(CultureInfo.CurrentCulture, pattern, 123456789, itemName, fileExt, template == null ? itemName : template.Title, template == null ? templateName : template.Description);
 
                       // The marker shows where {0} landed after formatting and is swapped back to
