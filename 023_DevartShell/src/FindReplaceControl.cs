@@ -450,9 +450,9 @@ namespace Devart.Shell {
         // current mode's values are taken from them and the other mode's from the stored fields.
         pattern = ctrl.SearchInFiles ? ctrl.pattern : ctrl.CurrentPattern;
         sifPattern = ctrl.SearchInFiles ? ctrl.CurrentPattern : ctrl.sifPattern;
-        sifOptions = ctrl.SearchInFiles ? ctrl.CurrentOptions : ctrl.sifOptions;
+        TextSearchOptions sifOpts = ctrl.SearchInFiles ? ctrl.CurrentOptions : ctrl.sifOptions;
         TextSearchOptions opts = ctrl.SearchInFiles ? ctrl.options : ctrl.CurrentOptions;
-        sifOptions = opts;
+        sifOptions = sifOpts;
         options = opts;
         useBoxIndex = ctrl.cbUse.SelectedIndex;
       }
