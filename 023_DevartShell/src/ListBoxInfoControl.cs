@@ -247,7 +247,7 @@ namespace Devart.Shell
         private void lbxItems_MouseDown(object sender, MouseEventArgs e)
         {
             // Clears the item under the cursor on press; MouseUp then raises ItemClick.
-            if (e.Button == MouseButtons.Left) lbxItems.SetSelected(lbxItems.IndexFromPoint(e.Location), false);
+            if (e.Button == MouseButtons.Left && lbxItems.IndexFromPoint(e.Location) >= 0) lbxItems.SetSelected(lbxItems.IndexFromPoint(e.Location), false);
         }
 
         private void lbxItems_KeyDown(object sender, KeyEventArgs e)
