@@ -195,7 +195,13 @@ namespace Devart.Shell {
 					return true;
 				// Compares the file's product version, not the assembly version, with the
 				// requested version; a mismatch is shown and rejects the file.
-				Version vAssembly = new Version(FileVersionInfo.GetVersionInfo(path).ProductVersion);
+				Version vAssembly;
+				try {
+					vAssembly = new Version(FileVersionInfo.GetVersionInfo(path).ProductVersion);
+				} catch (Exception ex) {
+					Tracer.WriteException(ex);
+					return false;
+				}
 				if (vAssembly.CompareTo(version) != 0)
 					MessageBox.Show(string.Format("Version invaid: Expected: {0}, Actual: {1}\r\nPath:{2}", version, vAssembly, path));
 				return vAssembly.CompareTo(version) == 0;
