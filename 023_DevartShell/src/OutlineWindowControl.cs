@@ -155,16 +155,16 @@ namespace Devart.Shell
 			if (document == doc && doc.Window != null)
 			{
 				CurrentControl = null;
-
-				// The index only advances when nothing is removed, because RemoveAt shifts the
-				// remaining controls down.
-				for (int i = 0; i < Controls.Count;)
-					if (Controls[i].Tag == document)
-						Controls.RemoveAt(i);
-					else
-						i++;
 				document = null;
 			}
+
+			// The index only advances when nothing is removed, because RemoveAt shifts the
+			// remaining controls down.
+			for (int i = 0; i < Controls.Count;)
+				if (Controls[i].Tag == doc && Controls[i] != currentControl)
+					Controls.RemoveAt(i);
+				else
+					i++;
 		}
 		private IToolWindow outlineWindow;
 
