@@ -396,7 +396,7 @@ public class ProductUpdateForm : SizeableDialog
           filePath = Path.Combine(edFilePath.Text, fileName);
         else
         {
-          break;
+          return;
         }
       }
 
