@@ -132,12 +132,15 @@ namespace Devart.Shell
             if (xmlIn.IsStartElement(XmlTagActiveKeyMapping))
                 activeSchemeName = xmlIn.ReadElementString(XmlTagActiveKeyMapping);
 
-            // NOTE Is need read all schemes
-            foreach (ShortcutScheme scheme in schemes) {
-                scheme.LoadFromXml(xmlIn);
+            // The named scheme becomes active before the tables are read, since switching
+            // unloads the old scheme and loads the new one from its file.
+            foreach (ShortcutScheme scheme in schemes)
                 if (!string.IsNullOrEmpty(activeSchemeName) && scheme.Name == activeSchemeName)
-                    activeScheme = scheme;
-            }
+                    ActiveScheme = scheme;
+
+            // NOTE Is need read all schemes
+            foreach (ShortcutScheme scheme in schemes)
+                scheme.LoadFromXml(xmlIn);
         }
 
         public void LoadDefaults()
@@ -606,7 +609,8 @@ namespace Devart.Shell
                 // A, A's inheritance is dropped. Longer cycles such as A to B to C to A are not
                 // detected here.
                 if (!string.IsNullOrEmpty(context.InheritedContextName) &&
-                    !context.InheritedContextName.Equals(context.Name, StringComparison.CurrentCultureIgnoreCase))
+                    !context.InheritedContextName.Equals(context.Name, StringComparison.CurrentCultureIgnoreCase) &&
+                    contexts[context.InheritedContextName] != null)
                 {
                     // Case-insensitive self-reference is skipped before this point, so a context
                     // never inherits itself.
