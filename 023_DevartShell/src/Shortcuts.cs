@@ -753,7 +753,7 @@ namespace Devart.Shell
 			while (i < Count)
 			{
 				if (this[i].FirstKey == firstKey && (this[i].SecondKey == Shortcut.None || secondKey == Shortcut.None))
-					RemoveAt(i);
+					Remove(this[i]);
 				else
 					i++;
 			}
