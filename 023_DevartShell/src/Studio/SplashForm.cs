@@ -136,6 +136,7 @@ namespace Devart.Shell.Studio
 			{
 				Update();
 				closeOnInputIvent = true;
+				splashForm.SetBitmap(splashImage, 255);
 				splashForm.Cursor = Cursors.Arrow;
 				while (closeOnInputIvent)
 				{
