@@ -134,8 +134,11 @@ namespace Devart.Shell.Studio {
     /// With no output window, every marshaled action is dropped, including queued text and errors.
     /// </summary>
     protected override void OnOutputAction(OutputAction action, string paneName, object[] args) {
-      if (outputWindow == null)
+      if (outputWindow == null) {
+        if (action == OutputAction.OutputText)
+          lock (syncObject) currentTotalOutputSize -= ((string)args[0]).Length;
         return;
+      }
       switch (action) {
         case OutputAction.OutputError:
           InternalOutputErrorString(paneName, (string)args[0], (IError)args[1]);
