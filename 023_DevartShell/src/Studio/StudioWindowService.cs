@@ -789,7 +789,7 @@ namespace Devart.Shell.Studio
 		private void RecentWindow_Update(ICommand command, ref CommandStatus status, object instance)
 		{
 			int index = (int)this.commandToRecentWindow[command];
-			if (index >= Math.Min(this.windowStack.Count, this.recentWindowsDisplayCount))
+			if (this.windowStack == null || index >= Math.Min(this.windowStack.Count, this.recentWindowsDisplayCount))
 			{
 				command.Enabled = false;
 				command.Visible = false;
@@ -950,7 +950,7 @@ namespace Devart.Shell.Studio
 
 		private void WindowWindows_Update(ICommand command, ref CommandStatus status, object instance)
 		{
-			command.Enabled = command.Visible = this.windowStack.Count > 0;
+			command.Enabled = command.Visible = this.windowStack != null && this.windowStack.Count > 0;
 		}
 
 		private void WindowWindows_Invoke(ICommand command, ref CommandStatus status, object instance)
@@ -1041,7 +1041,7 @@ namespace Devart.Shell.Studio
 
 		private void WindowProminent_Update(ICommand command, ref CommandStatus status, object instance)
 		{
-			command.Enabled = command.Visible = !this.documentManager.LayoutLock;
+			command.Enabled = command.Visible = this.documentManager != null && !this.documentManager.LayoutLock;
 			command.Checked = command.Enabled && this.documentManager.ActiveLeaf != null &&
 				this.documentManager.ProminentLeaf == this.documentManager.ActiveLeaf;
 		}
@@ -1060,7 +1060,7 @@ namespace Devart.Shell.Studio
 
 		private void WindowRebalance_Update(ICommand command, ref CommandStatus status, object instance)
 		{
-			command.Enabled = command.Visible = !this.documentManager.LayoutLock;
+			command.Enabled = command.Visible = this.documentManager != null && !this.documentManager.LayoutLock;
 		}
 
 		private void WindowRebalance_Invoke(ICommand command, ref CommandStatus status, object instance)
@@ -1524,12 +1524,15 @@ namespace Devart.Shell.Studio
 				this.dockingManager.FloatingFormActivated -= new DockingManager.FloatingFormHandler(this.dockingManager_FloatingFormActivated);
 				this.dockingManager.WindowActivated -= new DockingManager.WindowHandler(this.dockingManager_WindowActivated);
 
-				this.documentManager.TabControlCreated -= new TabbedGroups.TabControlCreatedHandler(this.documentManager_TabControlCreated);
-				this.documentManager.TabControlRemoved -= new TabbedGroups.TabControlRemovedHandler(this.documentManager_TabControlRemoved);
-				this.documentManager.PageChanged -= new TabbedGroups.PageChangeHandler(this.documentManager_PageChanged);
-				this.documentManager.PageRemoving -= new TabbedGroups.PageRemovingHandler(this.documentManager_PageRemoving);
-				this.documentManager.PageCloseRequest -= new TabbedGroups.PageCloseRequestHandler(this.documentManager_PageCloseRequest);
-				this.documentManager.PageContextMenu -= new TabbedGroups.PageContextMenuHandler(this.documentManager_PageContextMenu);
+				if (this.documentManager != null)
+				{
+					this.documentManager.TabControlCreated -= new TabbedGroups.TabControlCreatedHandler(this.documentManager_TabControlCreated);
+					this.documentManager.TabControlRemoved -= new TabbedGroups.TabControlRemovedHandler(this.documentManager_TabControlRemoved);
+					this.documentManager.PageChanged -= new TabbedGroups.PageChangeHandler(this.documentManager_PageChanged);
+					this.documentManager.PageRemoving -= new TabbedGroups.PageRemovingHandler(this.documentManager_PageRemoving);
+					this.documentManager.PageCloseRequest -= new TabbedGroups.PageCloseRequestHandler(this.documentManager_PageCloseRequest);
+					this.documentManager.PageContextMenu -= new TabbedGroups.PageContextMenuHandler(this.documentManager_PageContextMenu);
+				}
 			}
 		}
 
