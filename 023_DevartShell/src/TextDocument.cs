@@ -239,13 +239,14 @@ namespace Devart.Shell
 			base.CreateViewControl(view);
 			if (view.Control == null)
 			{
+				string currentText = Text;
 				textEditor = ServiceManager.TextEditors.CreateEditor(EditorType);
 				((IPropertyProvider)textEditor).SetProperty("Inplaced", false);
 				textEditor.TextChanged += textEditor_TextChanged;
 				((DocumentView)view).Control = textEditor as IDocumentViewControl;
 				textEditor.Document = this;
 				loading = true;
-				textEditor.Text = Text;
+				textEditor.Text = currentText;
 				loading = false;
 			}
 			view.Visible = true;
