@@ -54,11 +54,12 @@ namespace Devart.Shell {
 
 		/// <summary>
 		/// Bars or tool windows not found at this point are skipped without error. The queue is
-		/// then dropped, so registration calls made after initialization hit a null table.
+		/// then emptied, so registration calls made after initialization are applied the same way.
 		/// </summary>
 		private void InitializeRegisteredContexts() {
 			foreach (CommandContextInfo contextInfo in registeredContexts.Values) {
-				IUIContext context = uicontexts.Add(contextInfo.Name, contextInfo.Id);
+				IUIContext context = uicontexts[contextInfo.Name];
+				if (context == null) context = uicontexts.Add(contextInfo.Name, contextInfo.Id);
 				foreach (string barName in contextInfo.AttachedBars) {
 					ICommandBar bar = ServiceManager.CommandBars[barName];
 					if (bar != null)
@@ -71,7 +72,6 @@ namespace Devart.Shell {
 				}
 			}
 			registeredContexts.Clear();
-			registeredContexts = null;
 		}
 		#endregion protected & private methods
 
@@ -137,9 +137,9 @@ namespace Devart.Shell {
 			else suspendUIContextChangesCounter--;
 			if (suspendUIContextChangesCounter <= 0) {
 				suspendUIContextChangesCounter = 0;
-				// BeginUpdate and EndUpdate batch the bar redraws. This assumes a BarManager was
+				// BeginUpdate and EndUpdate batch the bar redraws when a BarManager was
 				// found in Globals at initialization.
-				barManager.BeginUpdate();
+				if (barManager != null) barManager.BeginUpdate();
 				innerActivation = true;
 				try {
 					// Deactivations run before activations, so bars or windows shared between
@@ -151,7 +151,7 @@ namespace Devart.Shell {
 				}
 				finally {
 					innerActivation = false;
-					barManager.EndUpdate();
+					if (barManager != null) barManager.EndUpdate();
 				}
 				suspendedContextChanges.Clear();
 			}
@@ -165,6 +165,7 @@ namespace Devart.Shell {
 			if (registeredContexts[contextName] != null)
 				((CommandContextInfo)registeredContexts[contextName]).Id = id;
 			else registeredContexts[contextName] = new CommandContextInfo(contextName, id);
+			if (initialized && uicontexts != null) InitializeRegisteredContexts();
 		}
 
 		public void SetCommandBarAutoVisibility(string commandBarName, string contextName) {
@@ -173,12 +174,14 @@ namespace Devart.Shell {
 			// which a later RegisterUIContext overwrites.
 			if (contextInfo == null) registeredContexts[contextName] = contextInfo = new CommandContextInfo(contextName, Guid.Empty);
 			contextInfo.AttachCommandBar(commandBarName);
+			if (initialized && uicontexts != null) InitializeRegisteredContexts();
 		}
 
 		public void SetToolWindowAutoVisibility(Guid toolWindowID, string contextName) {
 			CommandContextInfo contextInfo = registeredContexts[contextName] as CommandContextInfo;
 			if (contextInfo == null) registeredContexts[contextName] = contextInfo = new CommandContextInfo(contextName, Guid.Empty);
 			contextInfo.AttachToolWindow(toolWindowID);
+			if (initialized && uicontexts != null) InitializeRegisteredContexts();
 		}
 		#endregion IUIContextsService members
 
