@@ -269,7 +269,7 @@ namespace Devart.Shell
         {
           if (errorHandler != null)
           {
-            if (ProcessError(errorHandler, controller, setting, e))
+            if (!ProcessError(errorHandler, controller, setting, e))
               break;
           }
           else
@@ -308,6 +308,7 @@ namespace Devart.Shell
 
       UserSettingInfo serialized = UserSettingInfo.Empty;
       IUserSettings controller = null;
+      int depth = xmlIn.Depth;
 
       try
       {
@@ -337,7 +338,17 @@ namespace Devart.Shell
       catch (Exception e)
       {
         if (errorHandler != null)
+        {
           errorHandler(serialized, controller, e, ref result);
+          if (result)
+          {
+            // Moves past the failed Settings element so the next pass starts on its sibling.
+            xmlIn.MoveToElement();
+            while (xmlIn.Depth > depth)
+              xmlIn.Read();
+            xmlIn.Skip();
+          }
+        }
         else
           throw;
       }
