@@ -11,7 +11,8 @@ namespace Devart.Shell
 	{
 		public VisualStyleService()
 		{
-			this.Style = (VisualStyle)ServiceManager.Options.GetValue("Shell", "VisualStyle");
+			this.style = (VisualStyle)ServiceManager.Options.GetValue("Shell", "VisualStyle");
+			SetupDevExpressStyle(this.style);
 			ServiceManager.Options.OptionsChanged += new OptionsChangedEventHandler(OptionsChanged);
 		}
 

@@ -18,9 +18,10 @@ namespace Devart.Shell
     /// </summary>
     public VisualStyleService()
     {
-      // The style is applied at construction; the property setter applies DevExpress styles only
-      // when the value changes.
-      Style = (VisualStyle)ServiceManager.Options.GetValue("Shell", "VisualStyle");
+      // The style is applied at construction directly, since the property setter applies
+      // DevExpress styles only when the value changes.
+      style = (VisualStyle)ServiceManager.Options.GetValue("Shell", "VisualStyle");
+      SetupDevExpressStyle(style);
       ServiceManager.Options.OptionsChanged += new OptionsChangedEventHandler(OptionsChanged);
     }
     private void OptionsChanged(string optionGroupId)
