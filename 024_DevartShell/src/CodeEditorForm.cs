@@ -145,6 +145,7 @@ namespace Devart.Shell
       set
       {
         lbCaption.Text = value;
+        ResizeEditor();
       }
     }
 
