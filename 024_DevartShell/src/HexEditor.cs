@@ -732,10 +732,8 @@ namespace Devart.Shell
                     GotoOffset(caretPos.byteOffset);
                     break;
                 case Keys.End:
-                    // Moves to the row's last byte. On a short last row this can go past the data,
-                    // and GotoOffset then ignores it.
-                    caretPos.byteOffset += hexFormatter.RowBytesCount - 1 - caretPos.byteOffset % hexFormatter.RowBytesCount;
-                    GotoOffset(caretPos.byteOffset);
+                    // Moves to the row's last byte; on a short last row, to the last byte of the data.
+                    GotoOffset(Math.Min(caretPos.byteOffset + hexFormatter.RowBytesCount - 1 - caretPos.byteOffset % hexFormatter.RowBytesCount, lastDataLength - 1));
                     break;
                 case Keys.PageUp:
                 case Keys.PageDown:
