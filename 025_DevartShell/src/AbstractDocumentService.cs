@@ -133,10 +133,15 @@ namespace Devart.Shell
 					if (index != 0)
 					{
 						// A filter is listed only if it has every bit of the mask, not just any of
-						// them. SortedList.Add throws ArgumentException when two listed filters
-						// share a DisplayPosition.
+						// them. Listed filters that share a DisplayPosition are joined into one
+						// entry.
 						if ((df.Usage & usageMask) == usageMask)
-							list.Add(df.DisplayPosition, df.Filter);
+						{
+							if (list.ContainsKey(df.DisplayPosition))
+								list[df.DisplayPosition] += "|" + df.Filter;
+							else
+								list.Add(df.DisplayPosition, df.Filter);
+						}
 
 						if (addNonFiles && (df.Usage & FilterUsages.NonFilesEditing) == FilterUsages.NonFilesEditing)
 						{
@@ -171,14 +176,14 @@ namespace Devart.Shell
 				string[] projectExtensions = projects.GetProjectExtensions(System.Guid.Empty);
 				if (projectExtensions != null)
 				{
-					// Starting from "" rather than null makes sure the combined entry exists when
-					// only project extensions are present. The String.Empty test keeps a leading
-					// ';' off the first pattern, but that entry then gets no description.
+					// Starting from the generic description rather than null makes sure the
+					// combined entry exists, with a description, when only project extensions are
+					// present. The trailing '|' test keeps a leading ';' off the first pattern.
 					if (nonFilesFilter == null)
-						nonFilesFilter = "";
+						nonFilesFilter = GlossaryRes.GenericFileFilter + "|";
 					foreach (string extension in projectExtensions)
 					{
-						if (nonFilesFilter != String.Empty)
+						if (!nonFilesFilter.EndsWith("|"))
 							nonFilesFilter += ";";
 						nonFilesFilter += "*." + extension;
 					}
