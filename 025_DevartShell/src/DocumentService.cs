@@ -225,7 +225,9 @@ namespace Devart.Shell
 						else if (projInfo.Key != itemSaveInfo)
 						{
 							items.Remove(projInfo.Key);
+							i--;
 							projInfo.Key = itemSaveInfo;
+							projectGroups[proj] = projInfo;
 						}
 					}
 					else
@@ -634,7 +636,7 @@ namespace Devart.Shell
 				// Cycling needs at least two documents. The loop wraps by resetting i to -1 and
 				// stops on reaching startSearchDoc again, so each other document is tried at most
 				// once.
-				if (Count < 2 || doc == null)
+				if (Count < 2 || doc == null || InnerList.IndexOf(doc) < 0 || InnerList.IndexOf(startSearchDoc) < 0)
 					return null;
 
 				// iterate next after curSearchDoc
@@ -850,7 +852,7 @@ namespace Devart.Shell
 				string oldMoniker = document.Moniker;
 				IPersistFileFormat persistFileFormat = document as IPersistFileFormat;
 
-				if (persistFileFormat != null && document.IsNew)
+				if (persistFileFormat != null && document.IsNew && string.IsNullOrEmpty(newMoniker))
 					newMoniker = Path.Combine(defaultDirectory, Path.GetFileName(document.Moniker));
 
 				if (saveOptions == SaveOptions.SaveNone)
