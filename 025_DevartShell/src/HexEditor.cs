@@ -70,6 +70,9 @@ namespace Devart.Shell
       ReadOnly = true;
       hexFormatter.DataFormatDone += new EventHandler(DataFormatted);
       hexFormatter.PageFormatDone += new EventHandler(PageFormatted);
+      KeyDown += new KeyEventHandler(editor_KeyDown);
+      MouseUp += new MouseEventHandler(HexEditor_MouseUp);
+      SelectionChanged += new EventHandler(HexEditor_SelectionChanged);
 
       TextChanged += new EventHandler<TextChangedEventArgs>(HexEditor_TextChanged);
     }
@@ -308,8 +311,7 @@ namespace Devart.Shell
           break;
 
         case Keys.End:
-          caretPos.byteOffset += (hexFormatter.RowBytesCount - caretPos.byteOffset % hexFormatter.RowBytesCount - 1);
-          GotoOffset(caretPos.byteOffset);
+          GotoOffset(Math.Min(caretPos.byteOffset + (hexFormatter.RowBytesCount - caretPos.byteOffset % hexFormatter.RowBytesCount - 1), lastDataLength - 1));
           break;
 
         case Keys.PageDown:
