@@ -29,7 +29,7 @@ namespace Devart.Shell
     private char substitutionChar = '.';
     private byte[] data;
     private string formattedText = String.Empty;
-    private Thread formatterThread;
+    private volatile Thread formatterThread;
     private bool formatDone;
     private bool formatAborted;
 
@@ -180,6 +180,7 @@ namespace Devart.Shell
     {
       try
       {
+        byte[] data = this.data;
         int textLength = data.Length;
         addressWidth = GetAddressWidth(textLength);
         // Only a size hint for the builder, e.g. 20 bytes with 2-digit addresses gives 72 * 2 =
@@ -203,7 +204,7 @@ namespace Devart.Shell
         StringBuilder txtLine = new StringBuilder(TxtPartWidth);
         int i = -1, bytesCount = 0, lineCount = 0, columnCount = 0;
 
-        while (++i < textLength && !formatAborted)
+        while (++i < textLength && !formatAborted && formatterThread == Thread.CurrentThread)
         {
           hexLine.AppendFormat(fieldFormatHex, data[i]);
           // Decoded one byte at a time, so each byte gives exactly one text-column character.
@@ -236,9 +237,10 @@ namespace Devart.Shell
             columnCount = 0;
           }
         }
-        if (formatAborted)
+        if (formatAborted || formatterThread != Thread.CurrentThread)
         {
-          formattedText = String.Empty;
+          if (formatterThread == Thread.CurrentThread)
+            formattedText = String.Empty;
           return;
         }
         // A short last row is padded up to the hex width so its text column lines up with the rows
@@ -261,8 +263,13 @@ namespace Devart.Shell
       }
       catch (System.OutOfMemoryException ex)
       {
-        // OutOfMemoryException is rethrown as the application's message exception.
-        throw new MessageException(ErrorsRes.OutOfMemoryMessage, ex);
+        // OutOfMemoryException is rethrown as the application's message exception on the UI
+        // thread; left on the worker thread it would end the process.
+        MessageException error = new MessageException(ErrorsRes.OutOfMemoryMessage, ex);
+        if (ServiceManager.SyncInvoke.InvokeRequired)
+          ServiceManager.SyncInvoke.BeginInvoke(new ThreadStart(delegate { throw error; }), null);
+        else
+          throw error;
       }
     }
 
