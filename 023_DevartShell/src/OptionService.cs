@@ -652,13 +652,14 @@ namespace Devart.Shell
         #region ICacheable Members
 
         /// <summary>
-        /// Only the children are cleared; pagesLoaded stays set, so RootNode will not reload them
-        /// from the registry.
+        /// Only the children are cleared; pagesLoaded is reset, so the tree is reloaded from the
+        /// registry.
         /// </summary>
         public void DiscardLoadedData()
         {
             if (rootNode != null)
                 rootNode.SubNodes.Clear();
+            pagesLoaded = false;
         }
 
         public void LoadFromCache(Stream stream)

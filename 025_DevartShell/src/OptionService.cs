@@ -588,10 +588,11 @@ namespace Devart.Shell
         /// </summary>
         public void DiscardLoadedData()
         {
-            // Keeps the root object; pagesLoaded stays set, so the tree is not reloaded from the
+            // Keeps the root object; pagesLoaded is reset, so the tree is reloaded from the
             // registry.
             if (rootNode != null)
                 rootNode.SubNodes.Clear();
+            pagesLoaded = false;
         }
         /// <summary>
         /// Loads cache from a stream.
