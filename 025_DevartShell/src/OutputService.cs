@@ -305,10 +305,9 @@ namespace Devart.Shell
               	string paneName = panename;
               	// IconId and canContainErrors are read as strings. ShowTime and Position are cast
               	// to int, so a value of another registry type throws and that pane is skipped.
-              	// Only an absent ShowTime falls back to the boolean false, and that unboxing also
-              	// throws and skips the pane.
+              	// An absent ShowTime falls back to 0.
               	int iconIndex = int.Parse(paneKey.GetValue("IconId", "-1") as string);
-              	int showTime = (int)paneKey.GetValue("ShowTime", false);
+              	int showTime = (int)paneKey.GetValue("ShowTime", 0);
               	int position = (int)paneKey.GetValue("Position", -1);
               	bool canContainErrors = bool.Parse((string)paneKey.GetValue("canContainErrors", "False"));
               
