@@ -536,7 +536,15 @@ namespace Devart.Shell.Projects
             hierarchyControl.RemoveHierarchy(objectViewHierarchy);
           }
           if (findResultsHierarchy != null)
+          {
              hierarchyControl.RemoveHierarchy(findResultsHierarchy);
+             hierarchyControl.LineVisibility = Crownwood.DotNetMagic.Controls.LineBoxVisibility.Nowhere;
+             hierarchyControl.BoxVisibility = Crownwood.DotNetMagic.Controls.LineBoxVisibility.Nowhere;
+             hierarchyControl.BorderIndent.ResetLeft();
+             hierarchyControl.BorderIndent.ResetTop();
+             findResultsHierarchy = null;
+             btClearSearch.Enabled = false;
+          }
            callback.UpdateObjectView += new EventHandler(UpdateObjectView);
            objectViewHierarchy = project.CreateViewHierarchy();
            hierarchyControl.AddHierarchy(objectViewHierarchy);
