@@ -86,10 +86,9 @@ namespace Devart.Shell
 					StreamHelper.WriteGuid(stream, id);
 			}
 
-			// The registration table is released after saving, so SaveToCache can run only once
-			// per instance.
+			// The registration table is emptied after saving; later registrations and saves find
+			// an empty table.
 			registeredContexts.Clear();
-			registeredContexts = null;
 		}
 
 		public void DiscardLoadedData()

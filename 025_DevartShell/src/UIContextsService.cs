@@ -102,10 +102,9 @@ namespace Devart.Shell
           }
       }
 
-      // After this, registeredContexts is null. Register calls that follow would then throw, as
-      // would SaveToCache in the cacheable subclass.
+      // After this, registeredContexts is empty; later Register calls only record new entries.
       registeredContexts.Clear();
-      registeredContexts = null;
+      registeredContexts = new Hashtable();
     }
     #endregion
     #region IUIContextsService
@@ -307,7 +306,7 @@ namespace Devart.Shell
       }
       
       registeredContexts.Clear();
-      registeredContexts = null;
+      registeredContexts = new Hashtable();
     }
     public void DiscardLoadedData()
     {
