@@ -280,7 +280,7 @@ namespace Devart.Shell.Vs
           if ( tokenInfo.Type == TokenType.Identifier )
           {
             ( pBuffer as IVsTextLines ).GetLineText( iLine + nLine, tokenInfo.StartIndex, iLine + nLine, 
-              tokenInfo.EndIndex, out text );
+              tokenInfo.EndIndex + 1, out text );
             arrayList.Add( text );
           }
         }
