@@ -208,7 +208,7 @@ namespace Devart.Shell.Vs
 			}
 			get
 			{
-				if (IsValid)
+				if (marker != null)
 				{
 					Microsoft.VisualStudio.TextManager.Interop.TextSpan[] span = new Microsoft.VisualStudio.TextManager.Interop.TextSpan[1];
 
@@ -247,12 +247,12 @@ namespace Devart.Shell.Vs
 			if (IsValid)
 			{
 				IsValid = false;
+				// Remove is called while IsValid is already false but the native marker is still
+				// attached, so Remove drops the marker from its line list without calling back.
+				owner.Remove(this);
 				marker.UnadviseClient();
 				marker.Invalidate();
 				marker = null;
-				// Remove is called while IsValid is already false, so Remove returns early and the
-				// marker stays in its line list.
-				owner.Remove(this);
 				owner = null;
 			}
 		}
@@ -392,8 +392,11 @@ namespace Devart.Shell.Vs
 			VsTextMarker textMarker = (VsTextMarker)obj;
 
 			if (textMarker.IsValid)
-				textMarker.IsValid = false;
-			else
+			{
+				textMarker.Delete();
+				return;
+			}
+			else if (textMarker.Marker == null)
 				return;
 
 			InternalDeleteMarker(textMarker);
@@ -814,10 +817,10 @@ namespace Devart.Shell.Vs
 
 				// save
 				Microsoft.VisualStudio.Shell.Interop.VSSAVEFLAGS flags = 0;
-				// A plain Save uses the shell's save-copy flag; other options leave the flags at
+				// A plain Save uses the shell's save flag; other options leave the flags at
 				// zero.
 				if (mask_options == SaveOptions.Save)
-					flags = Microsoft.VisualStudio.Shell.Interop.VSSAVEFLAGS.VSSAVE_SaveCopyAs;
+					flags = Microsoft.VisualStudio.Shell.Interop.VSSAVEFLAGS.VSSAVE_Save;
 				else if (mask_options == SaveOptions.SaveAs)
 					flags = Microsoft.VisualStudio.Shell.Interop.VSSAVEFLAGS.VSSAVE_SaveAs;
 
@@ -996,9 +999,14 @@ namespace Devart.Shell.Vs
 										}
 										catch
 										{
-											// A file that can't be created skips this number
-											// without incrementing num, so with fixNumber false
-											// the same name is retried.
+											// A file that can't be replaced skips this number
+											// and moves on to the next one; when no file can be
+											// created there at all (e.g. a read-only or missing
+											// folder) or the name has no number, the error is
+											// passed on.
+											if (!System.IO.File.Exists(moniker) || moniker == moniker_in)
+												throw;
+											num++;
 											continue;
 										}
 										break;
