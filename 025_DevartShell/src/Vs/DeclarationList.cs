@@ -69,6 +69,7 @@ namespace Devart.Shell.Vs
           !( bool )ServiceManager.Options.GetValue( "Text", "CommittedBySpace" ) )
         {
           ls.GetSource( textView ).DismissCompletor();
+          res = textSoFar;
         }
         else
         {
