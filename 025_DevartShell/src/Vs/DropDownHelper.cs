@@ -90,10 +90,27 @@ namespace Devart.Shell.Vs
 			lock(navObject)
 			{
 				navObject.Synchronize(new Point(col, line));
+				FillList(0, dropDownTypes);
+				FillList(1, dropDownMembers);
 			}
-			// The provider, not this method, updates selectedType; a negative value tells the base
-			// class there is nothing to select.
-			return (selectedType >= 0);
+			selectedType = FindEntry(dropDownTypes, line, col);
+			selectedMember = FindEntry(dropDownMembers, line, col);
+			// The selection is the entry whose span holds the caret; a negative value tells the base
+			// class there is nothing to select. The lists were refilled, so the bar is always
+			// refreshed.
+			return true;
+		}
+
+		private static int FindEntry(ArrayList list, int line, int col)
+		{
+			int found = -1;
+			for(int i = 0; i < list.Count; i++)
+			{
+				DropDownMember member = list[i] as DropDownMember;
+				if(member != null && TextSpanHelper.ContainsInclusive(member.Span, line, col))
+					found = i;
+			}
+			return found;
 		}
 
 		public override int SetDropdownBar(IVsDropdownBar bar)
