@@ -63,6 +63,16 @@ namespace Devart.Shell.Vs
 			IVsSolution solution = sp.GetService(typeof(SVsSolution)) as IVsSolution;
 
 			IntPtr ptrNode = Marshal.GetIUnknownForObject(node);
+			uint cmdId;
+			try
+			{
+				cmdId = (uint)(int)ptrNode;
+			}
+			catch (OverflowException)
+			{
+				Marshal.Release(ptrNode);
+				throw;
+			}
 			Guid g = Guid.Empty;
 			IEnumHierarchies enumHierarchies = null;
 			solution.GetProjectEnum((uint)__VSENUMPROJFLAGS.EPF_ALLPROJECTS, ref g, out enumHierarchies);
@@ -80,7 +90,7 @@ namespace Devart.Shell.Vs
 				{
 					// The node's IUnknown pointer is passed as the command id, narrowed to 32
 					// bits, and the returned HRESULT is read as the item id.
-					itemId = (uint)hierarchy.ExecCommand((uint)(int)ptrNode, ref g, Constants.CmdIdGetItemIdFromNode, 0, IntPtr.Zero, IntPtr.Zero);
+					itemId = (uint)hierarchy.ExecCommand(cmdId, ref g, Constants.CmdIdGetItemIdFromNode, 0, IntPtr.Zero, IntPtr.Zero);
 					// A result is accepted only if it falls strictly between 0x4000 and
 					// 0x80000000, or is the root id; anything else is taken as "not in this
 					// hierarchy".
@@ -89,6 +99,7 @@ namespace Devart.Shell.Vs
 						break;
 
 					hierarchy = null;
+					itemId = uint.MaxValue;
 				}
 			}
 
