@@ -126,7 +126,7 @@ namespace Devart.Shell.Vs
       IntPtr unkDocView = Marshal.GetIUnknownForObject(window.Editor);
       ppunkDocView = unkDocView;
       // The editor object serves as both the view and the document data.
-      ppunkDocData = unkDocView;
+      ppunkDocData = Marshal.GetIUnknownForObject(window.Editor);
       cmdUI = ((VsDocumentWindow)window).GuidCmdUI;
 
       return VSConstants.S_OK;
