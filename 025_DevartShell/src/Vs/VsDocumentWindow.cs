@@ -303,10 +303,10 @@ namespace Devart.Shell.Vs
 
     public void Close()
     {
-      // Modified documents are discarded silently and unmodified ones are force-saved. A false
+      // Modified documents are force-saved and unmodified ones are closed without saving. A false
       // result from CloseDocument surfaces as OperationAbortedException.
       if (!ServiceManager.Documents.CloseDocument(document,
-          document.Modified ? SaveOptions.SilentlyDiscardChanges : SaveOptions.ForceSave))
+          document.Modified ? SaveOptions.ForceSave : SaveOptions.SilentlyDiscardChanges))
         throw new OperationAbortedException();
     }
 
@@ -336,7 +336,7 @@ namespace Devart.Shell.Vs
       }
       set
       {
-        hierarchy = null;
+        hierarchy = value;
       }
     }
 
