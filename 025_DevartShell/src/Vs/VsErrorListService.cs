@@ -220,14 +220,14 @@ namespace Devart.Shell.Vs
       IList<IError> removed = new List<IError>();
       lock (SyncRoot)
       {
-        // Clear empties errorList and notifies the provider for each error; Tasks is not cleared
-        // here.
+        // Clear empties errorList and Tasks and notifies the provider for each error.
         foreach (VsError vsError in errorList)
         {
           NotifyProviderOfErrorRemoval(vsError.Error);
           removed.Add(vsError.Error);
         }
         errorList.Clear();
+        Tasks.Clear();
       }
       if (removed.Count > 0)      
         EnqueueCall(new Action<ErrorListEventArgs>(OnErrorsRemoved),
@@ -311,8 +311,8 @@ namespace Devart.Shell.Vs
     }
 
     /// <summary>
-    /// The empty check is made before taking the lock. Only errorList is sorted, and listeners see
-    /// a removal of all errors followed by a re-add in the new order.
+    /// The empty check is made before taking the lock. errorList is sorted and Tasks rebuilt in the
+    /// same order, and listeners see a removal of all errors followed by a re-add in the new order.
     /// </summary>
     public void SortErrors(Comparison<IError> comparison)
     {
@@ -324,6 +324,9 @@ namespace Devart.Shell.Vs
         {
           return comparison(x.Error, y.Error);
         });
+        Tasks.Clear();
+        foreach (VsError vsError in errorList)
+          Tasks.Add(vsError.ErrorTask);
         matches = GetErrors();
       }
       EnqueueCall(new Action<ErrorListEventArgs>(OnErrorsRemoved),
@@ -371,6 +374,7 @@ namespace Devart.Shell.Vs
     /// </summary>
     public void Unload()
     {
+      ServiceManager.Documents.DocumentSaved -= OnDocumentSaved;
       lock (SyncRoot)
       {
         errorList.Clear();
