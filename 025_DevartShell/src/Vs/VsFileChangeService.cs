@@ -124,12 +124,15 @@ namespace Devart.Shell.Vs
       {
         // enable raising events      
         foreach (string fileName in files.Keys)
+        {
+          fileChanges.SyncFile(fileName);
           IgnoreFile(fileName, false);
+        }
       }
       else
       { // disable raising events
-        // While events are disabled, each file is ignored and then synced, so changes made during
-        // the pause are not reported later.
+        // While events are disabled, each file is ignored; files are synced again before events are
+        // re-enabled, so changes made during the pause are not reported later.
         foreach (string fileName in files.Keys)
         {
           IgnoreFile(fileName, true);

@@ -114,6 +114,9 @@ namespace Devart.Shell.Vs
       {
         foreach (string fileName in files.Keys)
         {
+          // Syncing brings the file's stored state up to date, so changes made while events were
+          // off are not reported later as new.
+          fileChanges.SyncFile(fileName);
           IgnoreFile(fileName, false);
         }
       }
@@ -122,8 +125,6 @@ namespace Devart.Shell.Vs
         foreach (string fileName in files.Keys)
         {
           IgnoreFile(fileName, true);
-          // Syncing brings the file's stored state up to date, so changes made while events are
-          // off are not reported later as new.
           fileChanges.SyncFile(fileName);
         }
       }
