@@ -733,7 +733,7 @@ namespace Devart.Shell.Vs
             if (itemid == ItemId)
                 return this;
             if (ItemId != (uint)VSConstants.VSITEMID.Root)
-                return Root.GetItem(itemid);
+                return Root != null ? Root.GetItem(itemid) : null;
             return FindItem(itemid, true);
         }
 
@@ -785,7 +785,7 @@ namespace Devart.Shell.Vs
             {
                 System.IntPtr p = System.Runtime.InteropServices.Marshal.GetIUnknownForObject(item);
                 System.Runtime.InteropServices.Marshal.Release(p);
-                return (uint)(System.Int32)p;
+                return unchecked((uint)p.ToInt64());
             }
             VsHierarchyNode root = Root;
             if ((ItemId != (uint)VSConstants.VSITEMID.Root) && (root != null) && (root != this))
@@ -900,7 +900,7 @@ namespace Devart.Shell.Vs
         /// </summary>
         public int RemoveItem(VsHierarchyNode item, bool fDelete)
         {
-            if (item == null || !ValidateItem(item.ItemId, item))
+            if (item == null || item.Parent != this || !ValidateItem(item.ItemId, item))
                 return VSConstants.E_INVALIDARG;
             VsHierarchy2 hier = Root as VsHierarchy2;
             if (hier != null)
