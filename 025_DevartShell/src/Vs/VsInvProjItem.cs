@@ -76,10 +76,10 @@ public class VsInvProjItem : VsHierarchyNode
 		if(document == null)
 			return false;
 		Documents.SaveOptions saveOptions = 0;
-		// Save As removes the item after saving silently; Save Copy As shows a dialog; silent save
-		// is not supported and throws.
+		// Save As asks for the new name in the shell's Save As dialog; Save Copy As shows a dialog;
+		// silent save is not supported and throws.
 		if(saveFlags == VSSAVEFLAGS.VSSAVE_SaveAs)
-			saveOptions = Documents.SaveOptions.RemoveAfter | Documents.SaveOptions.Silent;
+			saveOptions = Documents.SaveOptions.SaveAs;
 		else if(saveFlags == VSSAVEFLAGS.VSSAVE_SaveCopyAs)
 			saveOptions = Documents.SaveOptions.Dialog;
 		else if(saveFlags == VSSAVEFLAGS.VSSAVE_SilentSave)
