@@ -146,13 +146,12 @@ namespace Devart.Shell.Vs
           return true;
 
         case VsHIProperty.ProjectDir:
-          // Falls through to the base call after setting pvar, so the base result decides the
-          // final value.
+          // Returns the folder of the project file, or an empty string when there is no moniker.
           if (string.IsNullOrEmpty(Moniker))
             pvar = string.Empty;
           else
             pvar = Path.GetDirectoryName(Moniker);
-          break;
+          return true;
 
         case VsHIProperty.ConfigurationProvider:
           pvar = configProvider;
