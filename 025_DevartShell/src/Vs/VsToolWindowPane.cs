@@ -137,9 +137,9 @@ namespace Devart.Shell.Vs
 			if (cs != null)
 			{
 				ICommandTarget ct = null;
-				// toolWindow is dereferenced without a null check, unlike in Window and
+				// toolWindow is checked for null, as in Window and
 				// OnToolWindowCreated.
-				if (toolWindow.IsControlCreated)
+				if (toolWindow != null && toolWindow.IsControlCreated)
 				{
 					ct = toolWindow.HostedControl as ICommandTarget;
 				}
@@ -169,7 +169,7 @@ namespace Devart.Shell.Vs
 			if (cs != null)
 			{
 				ICommandTarget ct = null;
-				if (toolWindow.IsControlCreated)
+				if (toolWindow != null && toolWindow.IsControlCreated)
 				{
 					ct = toolWindow.HostedControl as ICommandTarget;
 				}
