@@ -21,9 +21,10 @@ namespace Devart.Shell.Vs
 
       try
       {
-        shell.FindToolWindow(0, ref rguidPersistenceSlot, out ppWindow);
+        int hr = shell.FindToolWindow(0, ref rguidPersistenceSlot, out ppWindow);
         // The document view of the project tree window is the hierarchy window.
-        ppWindow.GetProperty((int)__VSFPROPID.VSFPROPID_DocView, out pvar);
+        if (ErrorHandler.Succeeded(hr) && ppWindow != null)
+          ppWindow.GetProperty((int)__VSFPROPID.VSFPROPID_DocView, out pvar);
       }
       finally
       {
