@@ -76,7 +76,7 @@ namespace Devart.Shell
 
 			if (projectClosingDelegates != null)
 			{
-				foreach (ProjectClosingEventHandler d in projectClosingDelegates)
+				foreach (ProjectClosingEventHandler d in projectClosingDelegates.ToArray())
 				{
 					// Handlers run in the order they were added. The first one that sets cancel
 					// stops the loop, so later handlers are never asked.

@@ -201,7 +201,7 @@ namespace Devart.Shell
 			bool shouldCancel = false;
 
 			if (projectClosingDelegates != null) {
-			    foreach (ProjectClosingEventHandler d in projectClosingDelegates) {
+			    foreach (ProjectClosingEventHandler d in projectClosingDelegates.ToArray()) {
     				d(project, ref shouldCancel);
 				    if (shouldCancel)
 					    break;
