@@ -29,7 +29,7 @@ namespace Devart.Shell
         if (barItem == null)
           return base.CaptionVisible;
         else
-          return barItem.PaintStyle != BarItemPaintStyle.CaptionGlyph;
+          return barItem.PaintStyle == BarItemPaintStyle.CaptionGlyph;
       }
       set
       {
@@ -117,9 +117,9 @@ namespace Devart.Shell
       item.ItemClick += new ItemClickEventHandler(Button_Click);
       item.BeforePopup += new EventHandler(Button_BeforePopup);
 
-      LinkAttachedCommandBar();
       CaptionVisible = showCaption;
       BarItem = item;
+      LinkAttachedCommandBar();
     }
 
     private void LinkAttachedCommandBar()
