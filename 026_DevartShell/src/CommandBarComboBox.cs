@@ -50,8 +50,7 @@ namespace Devart.Shell
         nativeComboBox.SelectedValueChanged += new EventHandler(SelectedValueChanged);
         nativeComboBox.EditValueChangedFiringMode = EditValueChangedFiringMode.Buffered;
       }
-      if (type != CommandBarControlType.ComboBox)
-        nativeComboBox.SelectedIndexChanged += new EventHandler(SelectedIndexChanged);
+      nativeComboBox.SelectedIndexChanged += new EventHandler(SelectedIndexChanged);
       nativeComboBox.QueryPopUp += new CancelEventHandler(nativeComboBox_QueryPopUp);
       nativeComboBox.DrawItem += new ListBoxDrawItemEventHandler(comboBox_DrawItem);
       parentBar.BarManager.RepositoryItems.Add(nativeComboBox);
