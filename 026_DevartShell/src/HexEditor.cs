@@ -79,7 +79,7 @@ namespace Devart.Shell
       ReadOnly = true;
       hexFormatter.DataFormatDone += new EventHandler(DataFormatted);
       hexFormatter.PageFormatDone += new EventHandler(PageFormatted);
-      TextChanged += new EventHandler<TextChangedEventArgs>(HexEditor_TextChanged);
+      base.TextChanged += new EventHandler(HexEditor_TextChanged);
     }
 
     public bool IsEmpty { get { return Lines.IsEmpty; } }
@@ -324,10 +324,10 @@ namespace Devart.Shell
         GotoOffset(caretPos.byteOffset);
         break;
       case Keys.End:
-        // Moves to the last byte of the current row. For example, offset 20 becomes 31.
-        caretPos.byteOffset += hexFormatter.RowBytesCount - 
-          caretPos.byteOffset % hexFormatter.RowBytesCount - 1;
-        GotoOffset(caretPos.byteOffset);
+        // Moves to the last byte of the current row (offset 20 becomes 31), or of the data on a
+        // short last row.
+        GotoOffset(Math.Min(caretPos.byteOffset + hexFormatter.RowBytesCount -
+          caretPos.byteOffset % hexFormatter.RowBytesCount - 1, lastDataLength - 1));
         break;
       case Keys.PageUp:
       case Keys.PageDown:
@@ -379,10 +379,10 @@ namespace Devart.Shell
       Text = hexFormatter.FormattedText;
     }
 
-    private void HexEditor_TextChanged(object sender, TextChangedEventArgs args)
+    private void HexEditor_TextChanged(object sender, EventArgs args)
     {
       if (TextChanged != null)
-        TextChanged(sender, args);
+        TextChanged(sender, new TextChangedEventArgs());
     }
 
     private void HexEditor_MouseUp(object sender, MouseEventArgs e)
