@@ -197,6 +197,7 @@ namespace Devart.Shell
       StringBuilder txtText = null;
       StringBuilder hexText = null;
       StringBuilder outputText = null;
+      byte[] data = this.data;
 
       try {
         int dataLength = data.Length;
@@ -223,7 +224,7 @@ namespace Devart.Shell
         byte rowCounter = 0, colCounter = 0; 
         int pageRowCounter = 0;
 
-        while (++k < dataLength && !formatAborted)
+        while (++k < dataLength && !formatAborted && formatterThread == Thread.CurrentThread)
         {
           // Format hex byte
           hexText.AppendFormat(byteFormat, data[k]);
@@ -270,6 +271,8 @@ namespace Devart.Shell
           formattedText = string.Empty;
           return;
         }
+        if (formatterThread != Thread.CurrentThread)
+          return;
 
         // A partial last row remains. txtText then holds one char per byte in that row, so
         // dataLength - txtText.Length is that row's first offset.
@@ -291,9 +294,13 @@ namespace Devart.Shell
         formattedText = outputText.ToString();
         OnDataFormatted(EventArgs.Empty);
       } catch (OutOfMemoryException ex) {
-        // Out-of-memory while building a large dump is rethrown as a message exception with a
-        // user-facing text.
-        throw new MessageException(ErrorsRes.OutOfMemoryMessage, ex);
+        // Out-of-memory while building a large dump is rethrown on the UI thread as a message
+        // exception with a user-facing text.
+        MessageException error = new MessageException(ErrorsRes.OutOfMemoryMessage, ex);
+        if (ServiceManager.SyncInvoke.InvokeRequired)
+          ServiceManager.SyncInvoke.BeginInvoke(new ThreadStart(delegate { throw error; }), null);
+        else
+          throw error;
       }
     }
     /// <summary>
