@@ -292,7 +292,7 @@ namespace Devart.Shell.Vs
 					if (tokenInfo.Type == TokenType.Identifier)
 					{
 						hr = (pBuffer as IVsTextLines).GetLineText(iLine + line,
-							tokenInfo.StartIndex, iLine + line, tokenInfo.EndIndex, out text);
+							tokenInfo.StartIndex, iLine + line, tokenInfo.EndIndex + 1, out text);
 
 						resultList.Add(text);
 					}
@@ -503,12 +503,13 @@ namespace Devart.Shell.Vs
 			try
 			{
 				// A space commits only when the Text option CommittedBySpace is set. Otherwise the
-				// completion list is closed and nothing is inserted.
+				// completion list is closed and the typed text is kept.
 				if (commitCharacter == ' ' &&
 				 !(bool)ServiceManager.Options.GetValue("Text", "CommittedBySpace"))
 				{
 					// If commit happens on <space>, it shouldn't committed
 					ls.GetSource(textView).DismissCompletor();
+					result = textSoFar;
 				}
 				else
 				{
