@@ -118,10 +118,14 @@ namespace Devart.Shell.Vs
       lock (this.navObject)
       {
         this.navObject.Synchronize(new Point(col, line));
+        FillList(0, dropDownTypes);
+        FillList(1, dropDownMembers);
+        // The base dropdown lists are filled here, and each selection is the provider's for the
+        // caret, as the shell's own code editor takes it.
+        selectedType = this.navObject.GetSelectedIndex(0);
+        selectedMember = this.navObject.GetSelectedIndex(1);
       }
-      // The base dropdown lists are not filled here. The result depends only on the selection
-      // indexes passed in.
-      return (selectedType >= 0);
+      return true;
     }
 
     public override int SetDropdownBar(IVsDropdownBar bar)
