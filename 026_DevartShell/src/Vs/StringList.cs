@@ -155,7 +155,7 @@ namespace Devart.Shell.Vs
               {
                 hr = textStream.GetStream(0, cChars, pBuffer);
                 if (hr == VSConstants.S_OK)
-                  s = Marshal.PtrToStringUni(pBuffer);
+                  s = Marshal.PtrToStringUni(pBuffer, cChars);
               }
             }
             finally
