@@ -308,14 +308,16 @@ namespace Devart.Shell.Vs
 				int result;
 				int canceled;
 				VSSAVEFLAGS fileSaveFlags = 0;
-				// SaveIfDirty maps to Save Copy As. Any other option keeps flags 0, which is a
+				// SaveIfDirty maps to a plain save. Any other option keeps flags 0, which is a
 				// plain save.
 				if (mainOption == SaveOptions.SaveIfDirty)
-					fileSaveFlags = VSSAVEFLAGS.VSSAVE_SaveCopyAs;
+					fileSaveFlags = VSSAVEFLAGS.VSSAVE_Save;
 				else if (mainOption == SaveOptions.SaveAsIfNew)
 					fileSaveFlags = VSSAVEFLAGS.VSSAVE_SaveAs;
 				result = uiShell.SaveDocDataToFile(fileSaveFlags, window.Editor, (newMoniker != null) ? newMoniker : document.Moniker, out savedAs, out canceled);
 				if (canceled != 0)
+					return false;
+				if (result < 0)
 					return false;
 
 				// If the shell saved under a new path, the running document table is renamed so
@@ -421,7 +423,7 @@ namespace Devart.Shell.Vs
 
 					// The loop tries candidates until one is open neither under its full path nor
 					// under its bare file name, and its file can be created empty. Files that
-					// cannot be created are skipped.
+					// cannot be replaced are skipped; where none can be created, the error is passed on.
 					while (true) {
 						moniker = monikerTemplate.Replace("<name>", isDefault ? docData.GetNextName() : string.Format(nameFormat, fileIndex));
 						IVsRunningDocumentTable docTable = (IVsRunningDocumentTable)serviceProvider.GetService(typeof(SVsRunningDocumentTable));
@@ -446,14 +448,17 @@ namespace Devart.Shell.Vs
 									FileStream fs = File.Create(moniker);
 									fs.Close();
 								} catch {
+									// A folder where no file can be created fails every name.
+									if (!File.Exists(moniker))
+										throw;
+									fileIndex++;
 									continue;
 								}
 								break;
 							}
 						}
-						// The counter increments only when the name is taken. A failed create
-						// retries with the same fileIndex, and advances only on a new default
-						// counter value.
+						// The counter increments when the name is taken. A file that is there
+						// but cannot be replaced also advances fileIndex before the next attempt.
 						fileIndex++;
 					}
 				}
