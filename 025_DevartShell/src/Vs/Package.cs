@@ -163,7 +163,7 @@ namespace Devart.Shell.Vs
 						next++;
 						added++;
 					}
-					if (hiddenTextSession.AddHiddenRegions(1, added, batch, null) <= 0)
+					if (hiddenTextSession.AddHiddenRegions(1, added, batch, null) != VSConstants.S_OK)
 					{
 						break;
 					}

@@ -221,7 +221,7 @@ namespace Devart.Shell.Vs
 
                     int hr = hiddenSession.AddHiddenRegions((uint)CHANGE_HIDDEN_REGION_FLAGS.chrNonUndoable, count, newRegions, null);
                     // Adding stops as soon as the session returns S_FALSE or any failure code.
-                    if (hr <= 0)
+                    if (hr != VSConstants.S_OK)
                     {
                         break;
                     }
