@@ -212,6 +212,7 @@ namespace Devart.Shell.Vs
           removedErrors.Add(error.Error);
         }
         this.errorList.Clear();
+        this.Tasks.Clear();
       }
       if (removedErrors.Count > 0)
         EnqueueCall<ErrorListEventArgs>(new Action<ErrorListEventArgs>(OnErrorsRemoved), new ErrorListEventArgs(removedErrors));
@@ -299,12 +300,15 @@ namespace Devart.Shell.Vs
       IList<IError> errors;
       lock (this.SyncRoot)
       {
-        // Only the local list is reordered; listeners learn of the new order through a Removed
-        // event followed by an Added event for the whole list.
+        // The local list is reordered and the tasks are re-added in the same order; listeners learn
+        // of the new order through a Removed event followed by an Added event for the whole list.
         this.errorList.Sort(delegate(VsError x, VsError y)
         {
           return comparison(x.Error, y.Error);
         });
+        this.Tasks.Clear();
+        foreach (VsError item in this.errorList)
+          this.Tasks.Add(item.ErrorTask);
         errors = this.GetErrors();
       }
       EnqueueCall<ErrorListEventArgs>(new Action<ErrorListEventArgs>(OnErrorsRemoved), new ErrorListEventArgs(errors));
@@ -347,6 +351,7 @@ namespace Devart.Shell.Vs
     /// </summary>
     public void Unload()
     {
+      ServiceManager.Documents.DocumentSaved -= new DocumentSavedEventHandler(OnDocumentSaved);
       lock (this.SyncRoot)
       {
         this.errorList.Clear();
