@@ -20,7 +20,7 @@ namespace Devart.Shell.Vs {
     /// </summary>
     /// <returns>The solution explorer</returns>
     public static IVsUIHierarchyWindow GetSolutionExplorer(IServiceProvider sp) {
-      // Returns null only when the frame reports no document view. An exception from
+      // Returns null when no frame is found or the frame reports no document view. An exception from
       // FindToolWindow or GetProperty still propagates after the finally block.
       object windowFrameObj = null;
       IVsWindowFrame windowFrame = null;
@@ -30,7 +30,8 @@ namespace Devart.Shell.Vs {
       Guid solutionExplorer = ToolWindows.ProjectManager;
       try {
         shellService.FindToolWindow(0, ref solutionExplorer, out windowFrame);
-        windowFrame.GetProperty((int)__VSFPROPID.VSFPROPID_DocView, out windowFrameObj);
+        if (windowFrame != null)
+          windowFrame.GetProperty((int)__VSFPROPID.VSFPROPID_DocView, out windowFrameObj);
       }
       finally {
         if (windowFrameObj != null) {
