@@ -130,9 +130,9 @@ namespace Devart.Shell.Vs
 					hr = multiItemSelect.GetSelectedItems(0,numberOfItemsSelected,vSelection);
 					for(i = 0; i < numberOfItemsSelected; i++) {
 						hierItem = vSelection[i].pHier as VsHierarchyNode;
-						// The item is reassigned only when the hierarchy is one of ours. Otherwise
-						// the previous iteration's item would be added again.
-						if(hierItem != null) item = hierItem.GetItem(vSelection[i].itemid);
+						// The item is looked up only when the hierarchy is one of ours, and is
+						// cleared otherwise so the previous iteration's item is not added again.
+						item = hierItem != null ? hierItem.GetItem(vSelection[i].itemid) : null;
 						if(item != null) array.Add(item);
 					}
 				}
@@ -272,10 +272,10 @@ namespace Devart.Shell.Vs
 		public int ParseCanonicalName(string pszName,out uint pitemid) {
 			pitemid = (uint)0;
 			try {
-				// Parsing as int and then casting lets negative text such as "-2" map to the
-				// special ids. Text that is not a number, or that overflows, lands in the catch
-				// and gives S_FALSE.
-				pitemid = (uint)(int)Convert.ToInt32(pszName);
+				// Parsing as a 64-bit integer and then casting lets negative text such as "-2"
+				// and the unsigned decimal text from GetCanonicalName map to the same ids. Text
+				// that is not a number, or that overflows, lands in the catch and gives S_FALSE.
+				pitemid = unchecked((uint)Convert.ToInt64(pszName));
 				if(ValidateItem(pitemid,null) == false) return VsConst.E_INVALIDARG;
 			} catch {
 				return S_FALSE;
