@@ -498,7 +498,7 @@ namespace Devart.Shell.Vs
           return false;
         case VsHIProperty.Root:
           // Always gives the root id regardless of which node is asked.
-          pvar = new IntPtr(VSConstants.VSITEMID_ROOT);
+          pvar = new IntPtr(unchecked((int)VSConstants.VSITEMID_ROOT));
           break;
         case VsHIProperty.ChildrenEnumerated:
           pvar = false;
@@ -718,7 +718,7 @@ namespace Devart.Shell.Vs
         // The id is the node's COM IUnknown pointer value, so it stays stable for the object's
         // lifetime and is unique among live nodes; the reference is released at once because only
         // the address is kept. On 64-bit processes the cast keeps only the low 32 bits.
-        return (uint)(int)unk;
+        return unchecked((uint)unk.ToInt64());
       }
       VsHierarchyNode root = Root;
       if (itemId != VSConstants.VSITEMID_ROOT && root != null && 
