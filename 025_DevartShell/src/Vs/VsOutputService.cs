@@ -67,8 +67,11 @@ namespace Devart.Shell.Vs
       Dictionary<string, IVsOutputWindowPane> threadPanes;
       // A redirect set by the current thread wins over the shared pane and is never cached in the
       // shared table.
-      if (redirectMap.TryGetValue(Thread.CurrentThread, out threadPanes) && threadPanes.TryGetValue(paneName, out pane))
-        return pane;
+      lock (redirectLock)
+      {
+        if (redirectMap.TryGetValue(Thread.CurrentThread, out threadPanes) && threadPanes.TryGetValue(paneName, out pane))
+          return pane;
+      }
 
       pane = panes[paneName] as IVsOutputWindowPane;
       if (pane == null)
@@ -234,22 +237,25 @@ namespace Devart.Shell.Vs
     {
       Thread thread = Thread.CurrentThread;
       Dictionary<string, IVsOutputWindowPane> panes;
-      if (!redirectMap.TryGetValue(thread, out panes))
+      lock (redirectLock)
       {
-        // Nothing to remove, so no empty map is created for this thread.
+        if (!redirectMap.TryGetValue(thread, out panes))
+        {
+          // Nothing to remove, so no empty map is created for this thread.
+          if (pane == null)
+            return;
+          panes = new Dictionary<string, IVsOutputWindowPane>();
+          redirectMap[thread] = panes;
+        }
         if (pane == null)
-          return;
-        panes = new Dictionary<string, IVsOutputWindowPane>();
-        redirectMap[thread] = panes;
+        {
+          panes.Remove(paneName);
+          if (panes.Count == 0)
+            redirectMap.Remove(thread);
+        }
+        else
+          panes[paneName] = pane;
       }
-      if (pane == null)
-      {
-        panes.Remove(paneName);
-        if (panes.Count == 0)
-          redirectMap.Remove(thread);
-      }
-      else
-        panes[paneName] = pane;
     }
 
     #endregion
@@ -260,5 +266,6 @@ namespace Devart.Shell.Vs
     private Hashtable paneNames;           // Pane name to display name
     private List<string> noTimePanes;          // Pane names without time shown
     private Dictionary<Thread,Dictionary<string, IVsOutputWindowPane>> redirectMap; // Thread to Pane Name to Pane
+    private readonly object redirectLock = new object();
   }
 }

@@ -29,6 +29,7 @@ namespace Devart.Shell.Vs
     /// and only for the calling thread. Redirected panes are never added to the cache.
     /// </summary>
     Dictionary<Thread, Dictionary<string, IVsOutputWindowPane>> redirectMap;
+    private readonly object redirectLock = new object();
     /// <summary>
     /// Returns an instance of the VsOutputService class.
     /// </summary>
@@ -75,9 +76,11 @@ namespace Devart.Shell.Vs
     private IVsOutputWindowPane GetVsPane(string paneName) {
       IVsOutputWindowPane pane = null;
       Dictionary<string, IVsOutputWindowPane> list;
-      if (redirectMap.TryGetValue(Thread.CurrentThread, out list)) {
-        if (list.TryGetValue(paneName, out pane))
-          return pane;
+      lock (redirectLock) {
+        if (redirectMap.TryGetValue(Thread.CurrentThread, out list)) {
+          if (list.TryGetValue(paneName, out pane))
+            return pane;
+        }
       }
       pane = panes[paneName] as IVsOutputWindowPane;
       if (pane == null) {
@@ -259,19 +262,21 @@ namespace Devart.Shell.Vs
     public void RedirectThreadOutput(string paneName, IVsOutputWindowPane pane) {
       Thread thread = Thread.CurrentThread;
       Dictionary<string, IVsOutputWindowPane> list;
-      if (!redirectMap.TryGetValue(thread, out list)) {
-        if (pane == null)
-          return;
-        list = new Dictionary<string, IVsOutputWindowPane>();
-        redirectMap[thread] = list;
+      lock (redirectLock) {
+        if (!redirectMap.TryGetValue(thread, out list)) {
+          if (pane == null)
+            return;
+          list = new Dictionary<string, IVsOutputWindowPane>();
+          redirectMap[thread] = list;
+        }
+        if (pane == null) {
+          list.Remove(paneName);
+          if (list.Count == 0)
+            redirectMap.Remove(thread);
+        }
+        else
+          list[paneName] = pane;
       }
-      if (pane == null) {
-        list.Remove(paneName);
-        if (list.Count == 0)
-          redirectMap.Remove(thread);
-      }
-      else
-        list[paneName] = pane;
     }
   }
 }
