@@ -49,6 +49,8 @@ namespace Devart.Shell.Vs {
 			// GetIUnknownForObject AddRefs, so pNode is released after the loop.
 			IntPtr pNode = Marshal.GetIUnknownForObject(node);
 
+			try
+			{
 			Guid guidProject = Guid.Empty;
 			IEnumHierarchies enumHier;
 			solution.GetProjectEnum(
@@ -65,17 +67,23 @@ namespace Devart.Shell.Vs {
 				if (hierarchy == null)
 					continue;
 				
-				// The node's IUnknown pointer is passed in as the command group argument, cast
-				// down to 32 bits. The item id comes back in the HRESULT.
-				itemId = (uint)hierarchy.ExecCommand((uint)(int)pNode, ref guidProject, Constants.CmdIdGetItemIdFromNode, 0, IntPtr.Zero, IntPtr.Zero);
+				// The node's IUnknown pointer is passed in as the command group argument, cut
+				// down to its low 32 bits as VsHierarchyNode.AllocateItemId does. The item id
+				// comes back in the HRESULT.
+				itemId = (uint)hierarchy.ExecCommand(unchecked((uint)pNode.ToInt64()), ref guidProject, Constants.CmdIdGetItemIdFromNode, 0, IntPtr.Zero, IntPtr.Zero);
 				// Only a root item or an id in (0x4000, 0x80000000) counts as a hit; any other
 				// value means this hierarchy does not own the node.
 				if ((itemId > 0x4000 && itemId < 0x80000000) || itemId == (uint)VSConstants.VSITEMID.Root)
 					break;
 				
 				hierarchy = null;
+				itemId = (uint)VSConstants.VSITEMID.Nil;
 			}
-			Marshal.Release(pNode);
+			}
+			finally
+			{
+				Marshal.Release(pNode);
+			}
 			return (itemId != (uint)VSConstants.VSITEMID.Nil);
 		}
 		
