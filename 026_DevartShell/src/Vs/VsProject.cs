@@ -94,7 +94,7 @@ namespace Devart.Shell.Vs
 						pvar = Path.GetDirectoryName(Moniker);
 					else
 						pvar = String.Empty;
-          break;
+          return true;
 
         case VsHIProperty.ConfigurationProvider:
           pvar = configProvider;
