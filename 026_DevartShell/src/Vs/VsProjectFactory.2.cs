@@ -144,6 +144,7 @@ namespace Devart.Shell.Vs
       // The same IUnknown serves as both view and data.
       IntPtr unk = Marshal.GetIUnknownForObject(window.Editor);
       ppunkDocView = unk;
+      Marshal.AddRef(unk);
       ppunkDocData = unk;
       cmdUI = (window as VsDocumentWindow).GuidCmdUI;
       return VSConstants.S_OK;
