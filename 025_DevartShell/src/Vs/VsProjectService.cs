@@ -300,8 +300,8 @@ namespace Devart.Shell.Vs
 				// These flag values have to stay equal to the masks decoded in
 				// UpdateProjectCfg_Begin and UpdateProjectCfg_Done.
 				case ProjectUpdateOperation.Build: updateActionFlags = 0x10000; break;
-				case ProjectUpdateOperation.Clean: updateActionFlags = 0x20000; break;
-				case ProjectUpdateOperation.Deploy: updateActionFlags = 0x100000; break;
+				case ProjectUpdateOperation.Clean: updateActionFlags = 0x100000; break;
+				case ProjectUpdateOperation.Deploy: updateActionFlags = 0x20000; break;
 				case ProjectUpdateOperation.Rebuild: updateActionFlags = 0x400000; break;
 				default: throw new ArgumentException("Invalid update operation.", "operation");
 			}
@@ -496,8 +496,8 @@ namespace Devart.Shell.Vs
 				switch (action)
 				{
 					case 0x10000: operation = ProjectUpdateOperation.Build; break;
-					case 0x20000: operation = ProjectUpdateOperation.Clean; break;
-					case 0x100000: operation = ProjectUpdateOperation.Deploy; break;
+					case 0x20000: operation = ProjectUpdateOperation.Deploy; break;
+					case 0x100000: operation = ProjectUpdateOperation.Clean; break;
 					case 0x400000: operation = ProjectUpdateOperation.Rebuild; break;
 					default: operation = ProjectUpdateOperation.None; break;
 				}
@@ -528,8 +528,8 @@ namespace Devart.Shell.Vs
 				switch (action)
 				{
 					case 0x10000: operation = ProjectUpdateOperation.Build; break;
-					case 0x20000: operation = ProjectUpdateOperation.Clean; break;
-					case 0x100000: operation = ProjectUpdateOperation.Deploy; break;
+					case 0x20000: operation = ProjectUpdateOperation.Deploy; break;
+					case 0x100000: operation = ProjectUpdateOperation.Clean; break;
 					case 0x400000: operation = ProjectUpdateOperation.Rebuild; break;
 					default: operation = ProjectUpdateOperation.None; break;
 				}

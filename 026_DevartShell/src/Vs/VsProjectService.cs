@@ -18,8 +18,8 @@ namespace Devart.Shell.Vs {
 		/// None.
 		/// </summary>
 		private const uint OperationBuild = 0x00010000;
-		private const uint OperationClean = 0x00020000;
-		private const uint OperationDeploy = 0x00100000;
+		private const uint OperationClean = (uint)VSSOLNBUILDUPDATEFLAGS.SBF_OPERATION_CLEAN;
+		private const uint OperationDeploy = (uint)VSSOLNBUILDUPDATEFLAGS.SBF_OPERATION_DEPLOY;
 		private const uint OperationRebuild = 0x00400000;
 		/// <summary>
 		/// Command ID in the standard 97 command set; both ShowConfigurationDialog and the
