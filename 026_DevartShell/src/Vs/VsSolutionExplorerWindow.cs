@@ -223,7 +223,7 @@ namespace Devart.Shell.Vs
       while(node != null) {
         // We use invisible symbol \001 to split node's associated texts.
         if(res != string.Empty)
-          res += '\u0001';
+          res = res.Insert(0, "\u0001");
         res = res.Insert(0, node.EditText);
         node = node.ParentNode;
       }
