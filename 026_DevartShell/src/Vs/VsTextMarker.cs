@@ -106,7 +106,9 @@ namespace Devart.Shell.Vs
 				// Replacing the marker deletes the old one first, which also unregisters this
 				// object from its owner collection.
 				if (marker != value) {
+					VsTextMarkerCollection currentOwner = owner;
 					Delete();
+					owner = currentOwner;
 					marker = value;
 					if (marker != null) {
 						valid = true;
