@@ -141,8 +141,8 @@ namespace Devart.Shell.Vs
 			if (cmds != null)
 			{
 				ICommandTarget target = null;
-				// Here toolWindow is dereferenced without a null check.
-				if (toolWindow.IsControlCreated)
+				// The hosted control is asked only when a tool window was found.
+				if (toolWindow != null && toolWindow.IsControlCreated)
 					target = toolWindow.HostedControl as ICommandTarget;
 				if (target != null)
 					result = cmds.QueryStatus(ref pguidCmdGroup, cCmds, prgCmds, pCmdText, target, null);
@@ -166,7 +166,7 @@ namespace Devart.Shell.Vs
 			if (cmds != null)
 			{
 				ICommandTarget target = null;
-				if (toolWindow.IsControlCreated)
+				if (toolWindow != null && toolWindow.IsControlCreated)
 					target = toolWindow.HostedControl as ICommandTarget;
 				if (target != null)
 					result = cmds.Exec(ref pguidCmdGroup, nCmdID, nCmdexecopt, pvaIn, pvaOut, target, null);
