@@ -409,7 +409,7 @@ namespace Devart.Shell
           catch (NotSupportedException) { }
 
           if (!ServiceManager.Messages.AskQuestion(ServiceManager.MainWindow, ShellSR.ProductUpdate_SaveFileError) || !AskForFolder())
-            break;
+            return;
           installationFile = Path.Combine(edFilePath.Text, fileName);
         }
 
