@@ -74,7 +74,8 @@ namespace Devart.Shell.Wizards
 					{
 						resourceStream = assembly.GetManifestResourceStream(resourceName);
 						if (resourceStream != null)
-							pnPicture.Image = Image.FromStream(resourceStream);
+							using (Image image = Image.FromStream(resourceStream))
+								pnPicture.Image = new Bitmap(image);
 					}
 					finally
 					{
