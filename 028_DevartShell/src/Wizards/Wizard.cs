@@ -749,12 +749,17 @@ namespace Devart.Shell.Wizards
 		{
 			// Only created pages are disposed. The list is then dropped, so the wizard cannot be
 			// used after this.
-			for (int i = 0; i < pages.Count; i++)
-				if (pages[i].Value != null)
-					pages[i].Value.Dispose();
-			pages.Clear();
-			pages = null;
-			form.Dispose();
+			if (pages != null)
+			{
+				for (int i = 0; i < pages.Count; i++)
+					if (pages[i].Value != null)
+						pages[i].Value.Dispose();
+				pages.Clear();
+				pages = null;
+			}
+			if (form != null)
+				form.Dispose();
+			form = null;
 		}
 
 		protected string GetPageId(int step)
