@@ -70,10 +70,9 @@ namespace Devart.Shell
 		/// </summary>
 		private void ShowF1ContextHelp()
 		{
-			// The keyword list is rebuilt only when some context changed, so it must already
-			// exist; if it was never built and nothing is dirty, activeKeywords is still null
-			// here.
-			if (UpdateHelpContexts(activeContextCollection))
+			// The keyword list is rebuilt when some context changed, or when it has not been
+			// built yet.
+			if (UpdateHelpContexts(activeContextCollection) || activeKeywords == null)
 				RebuildActiveKeywords(null);
 
 			// The list is sorted ascending by priority and usage, so walking backwards picks the
