@@ -40,7 +40,7 @@ namespace MSHelpControls
             remove {
                 object obj1 = this;
                 lock (obj1) {
-                    int num = this.m_aEventSinkHelpers.Count;
+                    int num = (this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count;
                     int num2 = 0;
                     if ((0 >= num)) {
                         return;
@@ -91,7 +91,7 @@ namespace MSHelpControls
             remove {
                 object obj1 = this;
                 lock (obj1) {
-                    int num = this.m_aEventSinkHelpers.Count;
+                    int num = (this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count;
                     int num2 = 0;
                     if ((0 >= num)) {
                         return;
