@@ -28,9 +28,9 @@ namespace EntityDeveloper.DataAccess
       if (value is string)
       {
         string sValue = (string)value;
-        // Any string starting with "Default", such as "Default (Lazy)", maps back to null, so the
+        // "Default" or any string starting with "Default (", such as "Default (Lazy)", maps back to null, so the
         // shown default text round-trips.
-        if (sValue.StartsWith("Default"))
+        if (sValue == "Default" || sValue.StartsWith("Default ("))
           return null;
       }
       return base.ConvertFrom(context, culture, value);
