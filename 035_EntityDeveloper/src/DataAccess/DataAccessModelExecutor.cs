@@ -272,11 +272,17 @@ namespace EntityDeveloper.DataAccess
 			process.StartInfo.Arguments += " -reference:\"" + Path.Combine(assemblyPath, "Telerik.OpenAccess.35.Extensions.dll") + "\"";
 			process.StartInfo.Arguments += " -reference:\"" + Path.Combine(assemblyPath, "Telerik.OpenAccess.40.Extensions.dll") + "\"";
             process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+			process.StartInfo.CreateNoWindow = true;
+			process.StartInfo.UseShellExecute = false;
+			process.StartInfo.RedirectStandardOutput = true;
+			process.OutputDataReceived += new DataReceivedEventHandler(OutputHandler);
 			process.Start();
+			process.BeginOutputReadLine();
 			// Blocks until enhancement ends; the assembly must not load before it is rewritten.
 			process.WaitForExit();
+			int exitCode = process.ExitCode;
 			process.Close();
-			if (!String.IsNullOrEmpty(errors))
+			if (!String.IsNullOrEmpty(errors) || exitCode != 0)
 				throw new EDApplicationException("The operation cannot be performed. There were errors when running enhancer.exe. Errors:" + errors);
 		}
 
