@@ -122,9 +122,9 @@ namespace EntityDeveloper.DataAccess
           return typeof(byte[]);
 
         case DataAccessType.UnicodeCharacter:
-          // UnicodeCharacter maps to uint here, while ToDatabaseType treats it as a one-character
+          // UnicodeCharacter maps to char here, while ToDatabaseType treats it as a one-character
           // string.
-          return typeof(uint);
+          return typeof(char);
 
         case DataAccessType.Date:
         case DataAccessType.DateTime:
