@@ -261,8 +261,10 @@ namespace EntityDeveloper.DataAccess.Dialogs {
 			Inheritance disableTypeInheritance = baseClass == null ? null : baseClass.BaseInheritance;
 
 			cbType.Enabled = disableTypeInheritance == null; // disable selceted type if need
-			if (disableTypeInheritance != null)
+			if (disableTypeInheritance != null) {
 				cbType.SelectedIndex = (int)disableTypeInheritance.Type; // selc disabled type
+				newInheritanceType = (InheritanceType)cbType.SelectedIndex;
+			}
 
 			gbDiscriminatorValue.Visible = newInheritanceType == InheritanceType.TablePerHierarchy;
 			gbDiscriminator.Visible = gbDiscriminatorValue.Visible && baseClass != null && disableTypeInheritance == null;

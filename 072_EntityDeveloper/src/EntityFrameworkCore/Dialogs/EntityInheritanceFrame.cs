@@ -367,7 +367,10 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
             // Setting SelectedIndex here raises cbType_SelectedIndexChanged again.
             cbType.Enabled = baseClassParent == null;
             if (baseClassParent != null)
+            {
                 cbType.SelectedIndex = (int)baseClassParent.Type;
+                type = (InheritanceType)cbType.SelectedIndex;
+            }
 
             gbDiscriminatorValue.Visible = type == InheritanceType.TablePerHierarchy;
             // The column editor is shown only for a root base class, since a base that has its own
