@@ -219,7 +219,7 @@ namespace EntityDeveloper.DataAccess.Dialogs
         /// </summary>
         private void CloseDialog( object sender, System.EventArgs e )
         {
-            Form topForm = this.Parent.FindForm();
+            Form topForm = this.Parent != null ? this.Parent.FindForm() : null;
             if (topForm != null)
                 topForm.FormBorderStyle = FormBorderStyle.FixedDialog;
         }
