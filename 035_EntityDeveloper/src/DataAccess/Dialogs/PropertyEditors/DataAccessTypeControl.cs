@@ -179,7 +179,7 @@ namespace EntityDeveloper.DataAccess.Dialogs.PropertyEditors
                 CloseDropDown();
                 CustomTypeDialog dlg = new CustomTypeDialog();
                 // The dialog starts from the current type's text.
-                dlg.TypeName = SelectedType.ToString();
+                dlg.TypeName = SelectedType != null ? SelectedType.ToString() : string.Empty;
                 if (dlg.ShowDialog() == DialogResult.OK)
                 {
                     _selectedType = dlg.TypeName;
