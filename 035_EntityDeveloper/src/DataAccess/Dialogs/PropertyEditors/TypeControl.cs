@@ -120,6 +120,7 @@ namespace EntityDeveloper.DataAccess.Dialogs.PropertyEditors
 		private void CustomTypeDialog_Load(object sender, EventArgs e)
 		{
 			this.tbTypeName.Text = TypeName;
+			this.bOK.Enabled = this.tbTypeName.Text.Trim() != "";
 		}
 
 		private void tbTypeName_TextChanged(object sender, EventArgs e)
