@@ -103,12 +103,12 @@ namespace EntityDeveloper.DataAccess
     }
 
     /// <summary>
-    /// Any text starting with "Default", including "Default (Lazy)", maps back to null, meaning
-    /// "use the model default".
+    /// The text "Default", alone or followed by the model default in parentheses such as
+    /// "Default (Lazy)", maps back to null, meaning "use the model default".
     /// </summary>
     public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
     {
-      if (value is string && ((string)value).StartsWith("Default"))
+      if (value is string && ((string)value == "Default" || ((string)value).StartsWith("Default (")))
       {
         return null;
       }
