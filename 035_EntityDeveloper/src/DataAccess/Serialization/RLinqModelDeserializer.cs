@@ -1027,7 +1027,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 				memberBasedPK.GeneratorMember = true;
 
 			DataAccessProperty memberBasedVersion;
-			if ((memberBasedVersion = (DataAccessProperty)ormClass.Properties.FirstOrDefault(p => p.Name == versionMemberName)) != null)
+			if ((memberBasedVersion = ormClass.Properties.OfType<DataAccessProperty>().FirstOrDefault(p => p.FieldName == versionMemberName)) != null)
 				memberBasedVersion.Version = true;
 
 			// The class joins the model only now. Lookups by name made while its fields were read
