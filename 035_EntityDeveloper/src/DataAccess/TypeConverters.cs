@@ -25,7 +25,7 @@ namespace EntityDeveloper.DataAccess
         {
             if (destinationType == typeof(string))
             {
-                return ((DataAccessDiscriminator)value).Column.Name;
+                return value == null ? string.Empty : ((DataAccessDiscriminator)value).Column.Name;
             }
             return base.ConvertTo(context, culture, value, destinationType);
         }
@@ -33,11 +33,12 @@ namespace EntityDeveloper.DataAccess
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
             // A typed string renames the discriminator column of the class being edited, and the
-            // value is still passed on to the base conversion.
+            // renamed discriminator is returned.
             if (value is string && context != null)
             {
                 var c = (DataAccessClass)context.Instance;
                 c.Discriminator.Column.Name = (string)value;
+                return c.Discriminator;
             }
             return base.ConvertFrom(context, culture, value);
         }
