@@ -766,7 +766,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 
 							foreach (Property p in parentProperties)
 							{
-								if (!assoc.Child.Properties.Contains(p))
+								if (!child.Properties.Contains(p))
 								{
 									equals = false;
 									break;
@@ -777,7 +777,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 							{
 								foreach (Property p in childProperties)
 								{
-									if (!assoc.Parent.Properties.Contains(p))
+									if (!parent.Properties.Contains(p))
 									{
 										equals = false;
 										break;
