@@ -874,7 +874,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 
 							foreach (DataAccessProperty prop in properties)
 							{
-								if (!assoc.Child.Properties.Contains(prop))
+								if (!c.Properties.Contains(prop))
 								{
 									suitable = false;
 									break;
@@ -885,7 +885,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 							{
 								foreach (DataAccessProperty prop in refProperties)
 								{
-									if (!assoc.Parent.Properties.Contains(prop))
+									if (!p.Properties.Contains(prop))
 									{
 										suitable = false;
 										break;
