@@ -478,6 +478,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 			foreach (DbTable t in tables)
 			{
 				DbForeignKey fkConstr = new DbForeignKey(t);
+				FillFKConstraintDeleteUpdateActions(fkConstr, parentAssoc, childAssoc);
 
 				DataAccessClass firstClass = (DataAccessClass)parentAssoc.RelationClass;
 				DbTable refTable;
@@ -541,9 +542,9 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 			if (parentAssociation.Multiplicity == Multiplicity.ZeroOrOne && childAssociation.Multiplicity == Multiplicity.ZeroOrOne)
 				return;
 
-			// When one side is zero-or-one, its dependent flag decides cascade delete. Otherwise
-			// the parent's flag decides.
-			DataAccessRelationProperty referencedAssoc = (childAssociation.Multiplicity == Multiplicity.ZeroOrOne) ? childAssociation : parentAssociation;
+			// Unless the child end is One, its dependent flag decides cascade delete (the model
+			// builder marks it from a cascading key). Otherwise the parent's flag decides.
+			DataAccessRelationProperty referencedAssoc = (childAssociation.Multiplicity != Multiplicity.One) ? childAssociation : parentAssociation;
 			if (referencedAssoc.IsDependent)
 				fkConstraint.DeleteAction = DbChangeAction.Cascade;
 		}
