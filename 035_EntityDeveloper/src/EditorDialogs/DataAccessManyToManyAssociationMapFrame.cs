@@ -326,7 +326,7 @@ namespace EntityDeveloper.EditorDialogs
 
         /// <summary>
         /// Rebuilds both ends from scratch. Each old property's mapping reference is cleared first,
-        /// then the lists are emptied, and then every row in each grid is added back. A row's
+        /// then the lists are emptied, and then every row with a property in each grid is added back. A row's
         /// property name must match a property of the end's class, or GetPropertyByName throws.
         /// </summary>
         public void AcceptChanges()
@@ -347,7 +347,7 @@ namespace EntityDeveloper.EditorDialogs
 
             foreach (DataGridViewRow row in dgViewParent.Rows)
             {
-                if (!row.IsNewRow)
+                if (!row.IsNewRow && !String.IsNullOrEmpty((string)row.Cells[0].Value))
                 {
                     DataAccessProperty mapping = GetPropertyByName(ModifiedAssociation.Parent.RelationClass, (string)row.Cells[0].Value);
                     ModifiedAssociation.Parent.Properties.Add(mapping);
@@ -357,7 +357,7 @@ namespace EntityDeveloper.EditorDialogs
 
             foreach (DataGridViewRow row in dgViewChild.Rows)
             {
-                if (!row.IsNewRow)
+                if (!row.IsNewRow && !String.IsNullOrEmpty((string)row.Cells[0].Value))
                 {
                     DataAccessProperty mapping = GetPropertyByName(ModifiedAssociation.Child.RelationClass, (string)row.Cells[0].Value);
                     ModifiedAssociation.Child.Properties.Add(mapping);
