@@ -111,9 +111,9 @@ namespace EntityDeveloper.EntityDAC.EditorDialogs
       else
         cbClass2.SelectedIndex = (cbClass2.Items.Count > 1) ? 1 : 0;
 
-      // An association without a name skips base initialisation and the hookups below.
+      // An association without a name, whose classes were already set, is named here.
       if (this.ModifiedAssociation.Name == string.Empty)
-        return;
+        ModifiedAssociation.RefreshNewName();
 
       base.InitControlsValues();
 

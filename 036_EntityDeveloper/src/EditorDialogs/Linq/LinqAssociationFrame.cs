@@ -118,7 +118,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
 
 			if (ModifiedAssociation.Name == string.Empty)
 			{
-				return;
+				ModifiedAssociation.RefreshNewName();
 			}
 			base.InitControlsValues();
 			cbCardinality.SelectedIndexChanged += cbCardinality_SelectedIndexChanged;
