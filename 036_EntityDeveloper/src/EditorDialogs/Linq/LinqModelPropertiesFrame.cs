@@ -293,6 +293,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
             this.tbContextNamespace.Size = new System.Drawing.Size(321, 21);
             this.tbContextNamespace.TabIndex = 6;
             this.tbContextNamespace.Leave += new System.EventHandler(this.TextBox_DoNotValidateOnLoad);
+            this.tbContextNamespace.Validating += new System.ComponentModel.CancelEventHandler(this.tbContextNamespace_Validating);
             // 
             // tbEntityNamespace
             // 
@@ -303,6 +304,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
             this.tbEntityNamespace.Size = new System.Drawing.Size(321, 21);
             this.tbEntityNamespace.TabIndex = 8;
             this.tbEntityNamespace.Leave += new System.EventHandler(this.TextBox_DoNotValidateOnLoad);
+            this.tbEntityNamespace.Validating += new System.ComponentModel.CancelEventHandler(this.tbEntityNamespace_Validating);
             // 
             // cbInheritanceModifier
             // 
@@ -326,6 +328,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
             this.tbName.Size = new System.Drawing.Size(321, 21);
             this.tbName.TabIndex = 2;
             this.tbName.Leave += new System.EventHandler(this.TextBox_DoNotValidateOnLoad);
+            this.tbName.Validating += new System.ComponentModel.CancelEventHandler(this.tbName_Validating);
             // 
             // cbSerializationMode
             // 
