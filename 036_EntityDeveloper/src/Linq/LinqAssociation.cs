@@ -180,18 +180,17 @@ namespace EntityDeveloper.Linq {
         }
       }
 
-      // Child.RelationClass and Child.ParentClass are read without null checks, although the
-      // checks above allow RelationClass to be null.
+      // An end class not yet set is named as empty text.
       if (!DeleteOnNull && Cardinality != LinqCardinality.ManyToMany) {
         if (Child.Properties.Any(a => !a.Nullable)) {
           res.Add(string.Format("Association '{0}' is based on a non-nullable property(ies). " +
                   "In case any '{1}' object is removed from '{2}'.'{3}', an exception will be thrown." +
-                  "It is recommended to set the 'Delete On Null' association property to True for this association.", Name, Child.RelationClass.Name, Child.ParentClass.Name, Child.Name));
+                  "It is recommended to set the 'Delete On Null' association property to True for this association.", Name, Child.RelationClass?.Name, Child.ParentClass?.Name, Child.Name));
         }
       }
 
       // check association end properties
-      if (Cardinality != LinqCardinality.ManyToMany) {
+      if (Cardinality != LinqCardinality.ManyToMany && Parent.RelationClass != null) {
         // The warning is raised only when the parent properties cover neither all primary key
         // properties nor all properties flagged Unicode.
         if (!Parent.RelationClass.AllProperties.Where(p => p.PrimaryKey).All(p => Parent.Properties.Contains(p))) {
