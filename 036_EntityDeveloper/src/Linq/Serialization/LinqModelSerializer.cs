@@ -2443,7 +2443,7 @@ namespace EntityDeveloper.Linq.Serialization
                 throw new LinqParseException("Can't load modification method mapping.");
 
             // Old arguments are copied because RebuildArgumentMappings replaces the list;
-            // properties are then carried over by parameter name, and RowVersion is not kept.
+            // properties and RowVersion are then carried over by parameter name.
             Collection<LinqClassMethodMappingArgument> oldMappingArguments = new Collection<LinqClassMethodMappingArgument>();
 
             foreach (LinqClassMethodMappingArgument arg in linqClassMethodMapping.ArgumentMappings)
@@ -2459,6 +2459,7 @@ namespace EntityDeveloper.Linq.Serialization
                     if (mappingArg.Parameter.Name == arg.Parameter.Name)
                     {
                         mappingArg.Property = arg.Property;
+                        mappingArg.RowVersion = arg.RowVersion;
                         break;
                     }
                 }
