@@ -155,17 +155,17 @@ namespace EntityDeveloper.Linq.UpdatingServices
     }
 
     /// <summary>
-    /// The fallback key from unique properties is applied before the base call drops the database
+    /// The fallback key from unique properties is applied after the base call drops the database
     /// key.
     /// </summary>
     public override void DropPrimaryKey(DbPrimaryKey pk)
     {
       var items = GetMultipleMappedModelObjects(pk.Table).Cast<Class>().ToList();
+      base.DropPrimaryKey(pk);
       foreach (var cls in items)
       {
         MakeFirstPrimaryKey(cls);
       }
-      base.DropPrimaryKey(pk);
     }
 
     protected override void ConvertColumn(DbColumn column, Property property, BaseClass cls, EntityDeveloper.UpdatingServices.ModelBuilder.PropertyUpdates ignoreUpdates)
