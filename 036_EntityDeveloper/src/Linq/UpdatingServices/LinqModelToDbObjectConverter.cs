@@ -236,6 +236,10 @@ namespace EntityDeveloper.Linq.UpdatingServices
       {
         DbTable child = modelObjectsMap.Get<DbTable>(association.Child.RelationClass);
         DbTable parent = modelObjectsMap.Get<DbTable>(association.Parent.RelationClass);
+        foreach (LinqProperty dep in ((LinqAssociation)association).Child.Properties)
+          modelObjectsMap.Get<DbColumn>(dep);
+        foreach (LinqProperty prin in ((LinqAssociation)association).Parent.Properties)
+          modelObjectsMap.Get<DbColumn>(prin);
 
         DbForeignKey foreignKey = child.AddNewForeignKey();
         foreignKey.Name = "FK_" + child.Name + "_" + association.Parent.Name;
