@@ -18,7 +18,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
 		/// The index of each entry is the value read and written in the TargetFramework switch and
 		/// in AcceptChanges; reordering this list changes which framework is saved.
 		/// </summary>
-		private static string[] frameworks = { ".NET Framework", "Windows Phone", "Silverlight", "Metro", ".NET Core", ".NET 5", ".NET 6" , ".NET 7", ".NET 8" };
+		private static string[] frameworks = { ".NET Framework", "Silverlight 4", "Silverlight 5", "Metro", ".NET Core", "Windows Phone Silverlight", "Windows Phone 8" , "Windows Phone 7.1", "Windows Phone 7" };
 
 		#endregion
 
@@ -227,7 +227,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
 
 		/// <summary>
 		/// Writes back by index; index 4 always stores NetCore3, whichever .NET Core value was
-		/// loaded, and the .NET 5 to 8 entries store Windows Phone values.
+		/// loaded.
 		/// </summary>
 		public override void AcceptChanges()
 		{
