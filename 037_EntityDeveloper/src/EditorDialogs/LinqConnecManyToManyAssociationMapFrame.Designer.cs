@@ -341,14 +341,14 @@ namespace EntityDeveloper.EditorDialogs
 
       foreach (DataGridViewRow row in dgViewParent.Rows)
       {
-        if (!row.IsNewRow){
+        if (!row.IsNewRow && !string.IsNullOrEmpty((string)row.Cells[0].Value)){
           modifiedAssociation.Parent.Properties.Add(GetProperty(modifiedAssociation.Parent.RelationClass, (string)row.Cells[0].Value));
           modifiedAssociation.Parent.LinkColumns.Add((string)row.Cells[1].Value);
         }
       }
       foreach (DataGridViewRow row in dgViewChild.Rows)
       {
-        if (!row.IsNewRow)
+        if (!row.IsNewRow && !string.IsNullOrEmpty((string)row.Cells[0].Value))
         {
           modifiedAssociation.Child.Properties.Add(GetProperty(modifiedAssociation.Child.RelationClass, (string)row.Cells[0].Value));
           modifiedAssociation.Child.LinkColumns.Add((string)row.Cells[1].Value);
