@@ -72,8 +72,8 @@ namespace EntityDeveloper.Linq.UpdatingServices
                 var exisitingAssocsBetween =
                     linqAssociations.Where(
                         a =>
-                        (a.Parent.RelationClass == rp1.RelationClass && a.Child.RelationClass == rp2.RelationClass ||
-                         a.Parent.RelationClass == rp2.RelationClass && a.Child.RelationClass == rp1.RelationClass) &&
+                        (a.Parent.RelationClass == class1 && a.Child.RelationClass == class2 ||
+                         a.Parent.RelationClass == class2 && a.Child.RelationClass == class1) &&
                         (a.Parent.Multiplicity == Multiplicity.Many && a.Child.Multiplicity == Multiplicity.Many))
                         .ToList();
                 // Skip if the two classes already have a many-to-many association in either
