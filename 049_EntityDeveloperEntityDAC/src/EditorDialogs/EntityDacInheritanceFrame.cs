@@ -198,7 +198,7 @@ namespace EntityDeveloper.EntityDAC.EditorDialogs
         #endregion
         private void EntityDacInheritanceFrame_ParentChanged(object sender, EventArgs e)
         {
-            Form form = this.Parent.FindForm();
+            Form form = this.Parent?.FindForm();
             if (form != null) { form.FormBorderStyle = FormBorderStyle.FixedDialog; }
         }
         /// <summary>

@@ -174,7 +174,7 @@ namespace EntityDeveloper.EditorDialogs
 		private void PropertyFrame_ParentChanged(object sender, EventArgs e)
 		{
 			// A fixed border makes the host form skip saving and restoring its state.
-			Form form = this.Parent.FindForm();
+			Form form = this.Parent?.FindForm();
 			if (form != null)
 				form.FormBorderStyle = FormBorderStyle.FixedDialog;
 		}

@@ -109,7 +109,7 @@ namespace EntityDeveloper.EditorDialogs.Linq {
     }
 
     private void LinqInheritanceFrame_ParentChanged(object sender, EventArgs e) {
-      Form parentForm = this.Parent.FindForm();
+      Form parentForm = this.Parent?.FindForm();
       if (parentForm != null) {
         parentForm.FormBorderStyle = FormBorderStyle.FixedDialog;
       }

@@ -240,7 +240,7 @@ namespace EntityDeveloper.NHibernate.Dialogs
         private void ChildForm_ParentChanged(object sender, EventArgs e)
         {
             // Hosting the frame makes the parent form a fixed-size dialog.
-            var form = Parent.FindForm();
+            var form = Parent?.FindForm();
             if (form != null) form.FormBorderStyle = FormBorderStyle.FixedDialog;
         }
 
