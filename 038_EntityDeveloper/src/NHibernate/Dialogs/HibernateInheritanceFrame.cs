@@ -397,8 +397,8 @@ namespace EntityDeveloper.NHibernate.Dialogs
 		/// </summary>
 		private void UpdateInheritanceTypeRelatedControls()
 		{
-			// Read before the combo may be reset below, so visibility follows the type as it was
-			// when the method was entered.
+			// Updated below when the combo is reset, so visibility follows the type that is
+			// finally selected.
 			InheritanceType selType = (InheritanceType) cbType.SelectedIndex;
 			Class baseClass = (HibernateClass) cbBaseClass.SelectedItem;
 			Inheritance inh = (baseClass == null) ? null : baseClass.BaseInheritance;
@@ -407,6 +407,7 @@ namespace EntityDeveloper.NHibernate.Dialogs
 			if (inh != null)
 			{
 				cbType.SelectedIndex = (int) inh.Type;
+				selType = inh.Type;
 			}
 
 			gbDiscriminatorValue.Visible = selType == InheritanceType.Descriminator;
@@ -423,7 +424,7 @@ namespace EntityDeveloper.NHibernate.Dialogs
 
             // The typed text is stored before the column dialog opens so the dialog edits the
             // current name.
-            discrClass.Discriminator.Column.Name = discrColumnEditor.Text;
+            discrClass.Discriminator.Column.Name = GetDiscriminatorColumnName();
 
 			HibernateColumnFrame frame = new HibernateColumnFrame();
 
@@ -434,7 +435,7 @@ namespace EntityDeveloper.NHibernate.Dialogs
 			
 			if (dialogProvider.ShowDialog(frame, "Column edit", true))
 			{
-				discrColumnEditor.Text = frame.Column.Name;
+				SetDiscriminatorColumnName(frame.Column.Name);
 			}
 		}
 
