@@ -340,14 +340,14 @@ namespace EntityDeveloper.NHibernate.Dialogs
 
       if (pnGenerated.Visible)
       {
-        ModifiedProperty.Generated = (HibernatePropertyGenerated)cbGenerated.SelectedItem;
+        ModifiedProperty.Generated = cbGenerated.SelectedItem is HibernatePropertyGenerated ? (HibernatePropertyGenerated)cbGenerated.SelectedItem : HibernatePropertyGenerated.Never;
       }
       else
       {
         ModifiedProperty.Generated = HibernatePropertyGenerated.Never;
       }
 
-      if (pnProperty.Visible)
+      if (!checkPrimaryKey.Checked && !chbVersion.Checked)
       {
         ModifiedProperty.Insert = chbInsert.Checked;
         ModifiedProperty.Update = chbUpdate.Checked;
