@@ -23,6 +23,7 @@ namespace EntityDeveloper.NHibernate.Dialogs
     private bool isLoading;
     private PopupContainerEdit cbIndexType2;
     private HibernateTypeControl hibernateTypeControl1;
+    private bool indexShowComplexTypes;
     private PopupContainerEdit cbClass2;
     private HibernateTypeControl hibernateClassTypeControl2;
     private System.ComponentModel.IContainer components = null;
@@ -85,6 +86,7 @@ namespace EntityDeveloper.NHibernate.Dialogs
 
       hibernateTypeControl1 = new HibernateTypeControl(null);
       hibernateTypeControl1.ShowClasses = true;
+      indexShowComplexTypes = hibernateTypeControl1.ShowComplexTypes;
       hibernateTypeControl1.Dock = DockStyle.Fill;
       popup = new PopupContainerControl();
       popup.Controls.Add(hibernateTypeControl1);
@@ -349,6 +351,8 @@ namespace EntityDeveloper.NHibernate.Dialogs
         case HibernateCollectionType.Array:
         {
           cbIndexType2.Enabled = true;
+          hibernateTypeControl1.ShowClasses = true;
+          hibernateTypeControl1.ShowComplexTypes = indexShowComplexTypes;
           // List and Array indexes must be integer types; Map keys may be any type.
           hibernateTypeControl1.IntegerTypesOnly = relationProperty.CollectionType != HibernateCollectionType.Map;
           hibernateTypeControl1.SelectedType = relationProperty.IndexType;
