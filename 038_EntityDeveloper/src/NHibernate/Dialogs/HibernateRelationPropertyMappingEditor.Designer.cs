@@ -131,8 +131,8 @@ namespace EntityDeveloper.NHibernate.Dialogs {
 
 		public void UpdateControlStates () {
 			HibernateRelationProperty from = (HibernateRelationProperty)torelation.OppositeRelationProperty;
-            pnConstrained.Visible = torelation.Multiplicity == Multiplicity.Many 
-                && from.Multiplicity == Multiplicity.Many;
+            pnConstrained.Visible = torelation.Multiplicity == Multiplicity.One 
+                && from.Multiplicity == Multiplicity.One;
 			cbConstrained.Checked = GetMappingObject().Constrained;
             // FK
 			pnForeignKey.Visible = from.Multiplicity == Multiplicity.One;
