@@ -353,8 +353,8 @@ namespace EntityDeveloper.NHibernate.Dialogs.PropertyEditors
         CloseDropDown();
 
         CustomTypeDialog dlg = new CustomTypeDialog();
-        // SelectedType must be non-null here or ToString throws.
-        dlg.TypeName = SelectedType.ToString();
+        // A null SelectedType is passed to the dialog as an empty name.
+        dlg.TypeName = SelectedType != null ? SelectedType.ToString() : string.Empty;
         DialogResult result = dlg.ShowDialog();
         if (result == DialogResult.OK) {
           selectedType = dlg.TypeName;
