@@ -74,11 +74,12 @@ namespace EntityDeveloper.NHibernate
                     iesiCollectionsAssembly = prov.ResolveReferencedAssembly("Iesi.Collections");
                 }
 
-                // Overwrites whatever the solution provider resolved for NHibernate and
-                // FluentNHibernate; only the Iesi.Collections result survives. A null result falls
-                // through to the configured path below.
-                nhibernateAssembly = Assembly.LoadWithPartialName("NHibernate");
-                fluentNHibernateAssembly = Assembly.LoadWithPartialName("FluentNHibernate");
+                // Falls back to a partial-name load only for what the solution provider did not
+                // resolve. A null result falls through to the configured path below.
+                if (nhibernateAssembly == null)
+                    nhibernateAssembly = Assembly.LoadWithPartialName("NHibernate");
+                if (fluentNHibernateAssembly == null)
+                    fluentNHibernateAssembly = Assembly.LoadWithPartialName("FluentNHibernate");
                 if (nhibernateAssembly != null)
                     return;
             }
