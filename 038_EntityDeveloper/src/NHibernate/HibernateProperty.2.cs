@@ -130,7 +130,7 @@ namespace EntityDeveloper.NHibernate
 
         public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {
-            if (context != null)
+            if (context != null && context.Instance is HibernateProperty)
             {
                 HibernateProperty property = (HibernateProperty)context.Instance;
                 var parentClass = property.ParentClass as HibernateClass;
