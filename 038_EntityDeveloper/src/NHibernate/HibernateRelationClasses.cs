@@ -102,12 +102,13 @@ namespace EntityDeveloper.NHibernate {
     #region ICloneable Members
 
     /// <summary>
-    /// Only PropertyRef, Schema and Table are copied; Constrained and SeparateFK revert to false in
-    /// the copy.
+    /// PropertyRef, Schema, Table, Constrained and SeparateFK are all copied.
     /// </summary>
     public object Clone() {
       return new HibernateRelationPropertyMappingObject {
         PropertyRef = this.propertyRef,
+        Constrained = this.constrained,
+        SeparateFK = this.separateFK,
         Schema = this.schema,
         Table = this.table
       };
