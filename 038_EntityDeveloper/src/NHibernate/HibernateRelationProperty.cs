@@ -44,10 +44,10 @@ namespace EntityDeveloper.NHibernate {
 		[DataMember] private HibernateRelationFetch fetch;
 		[DataMember] private bool optimisticLock;
 		/// <summary>
-		/// This field has no DataMember, so NotFound is not persisted by the data contract. A
-		/// deserialized instance gets the enum's default value, not the value last set in the grid.
+		/// NotFound is persisted by the data contract, so a deserialized instance keeps the value
+		/// last set in the grid.
 		/// </summary>
-		private HibernateRelationNotFound notFound;
+		[DataMember] private HibernateRelationNotFound notFound;
 		
 		#endregion
 		#region Many To One 
