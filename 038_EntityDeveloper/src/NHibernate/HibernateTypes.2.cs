@@ -11,8 +11,10 @@ namespace EntityDeveloper.NHibernate
   [DataContract]
   public partial class HibernateCache : NotifiedPropertyObjectBase
   {
+    [DataMember]
     private HibernateCacheUsage? usage;
 
+    [DataMember]
     private string region;
 
     public HibernateCache()
