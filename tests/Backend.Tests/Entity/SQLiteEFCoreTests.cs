@@ -228,6 +228,7 @@ namespace Backend.Tests.Entity
                         Id = table.Column<int>(nullable: false).Annotation("Devart.Data.SQLite:Autoincrement", true),
                         AuthorId = table.Column<int>(nullable: false),
                         Title = table.Column<string>(nullable: true),
+                        Added = table.Column<DateTime>(nullable: false, defaultValue: new DateTime(2020, 1, 2, 3, 4, 5)),
                     },
                     constraints: table =>
                     {
@@ -258,6 +259,7 @@ namespace Backend.Tests.Entity
                 connection.Open();
                 string books = (string)new SQLiteCommand("SELECT sql FROM sqlite_master WHERE name = 'Books'", connection).ExecuteScalar();
                 Assert.Contains("\"Id\" INTEGER PRIMARY KEY AUTOINCREMENT", books);
+                Assert.Equal("2020-01-02 03:04:05", new SQLiteCommand("SELECT Added || '' FROM Books LIMIT 1", connection).ExecuteScalar());
                 Assert.Equal("Authors.Id CASCADE", new SQLiteCommand("SELECT \"table\" || '.' || \"to\" || ' ' || on_delete FROM pragma_foreign_key_list('Books')", connection).ExecuteScalar());
                 Assert.Equal(1L, new SQLiteCommand("SELECT COUNT(*) FROM sqlite_master WHERE type = 'index' AND name = 'IX_Books_AuthorId'", connection).ExecuteScalar());
             }
