@@ -241,5 +241,23 @@ namespace Backend.Tests.Shell
                 Assert.EndsWith("AB", hex.Text.TrimEnd());
             });
         }
+
+        [Fact]
+        public void HexEditor_EndOnShortLastRow_GoesToLastByte()
+        {
+            ShellRunner.Run(mainForm =>
+            {
+                ITextEditor hex = ServiceManager.TextEditors.CreateEditor(TextEditorType.Hex);
+                ((IHexEditor)hex).Data = new byte[20];
+                for (int i = 0; i < 200 && hex.IsEmpty; i++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
+                ((IHexEditor)hex).Offset = 17;
+                typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(((Control)hex).Controls.OfType<IHexEditor>().Single(), new object[] { new KeyEventArgs(Keys.End) });
+                Assert.Equal(19, ((IHexEditor)hex).Offset);
+            });
+        }
     }
 }
