@@ -355,5 +355,40 @@ namespace Backend.Tests.Shell
                 Assert.Equal("Table", view.FocusedColumn.FieldName);
             });
         }
+
+        [Fact]
+        public void FindInFiles_InOpenDataGrid_EachResultGoesToItsCell()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "b4_fifgrid");
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "data.test"), "");
+            ShellRunner.Run(mainForm =>
+            {
+                DataTable table = new DataTable("Entities");
+                table.Columns.Add("Name");
+                table.Columns.Add("Table");
+                table.Rows.Add("Order", "ORDERS");
+                table.Rows.Add("Line", "ORDER_LINES");
+                table.Rows.Add("Customer", "CUSTOMERS");
+                GridHost host = new GridHost(table);
+                new TestDocument(Path.Combine(dir, "data.test"), host).Open();
+                ServiceManager.Commands.InvokeCommand("FindInFiles", "Standard", null);
+                Control find = ServiceManager.Windows.FindToolWindow(FindReplaceId).HostedControl;
+                Child<MRUEdit>(find, "cbFind").Text = "order";
+                Child<ComboBoxEdit>(find, "cbLookIn").Text = dir;
+                Child<MRUEdit>(find, "cbFileTypes").Text = "*.test";
+                Child<SimpleButton>(find, "btnFindAll").PerformClick();
+                Control results = ServiceManager.Windows.FindToolWindow(FindResultsId).HostedControl;
+                Assert.Equal(3, ((FindResultsControl)results).Count);
+                GridView view = (GridView)host.Grid.MainView;
+                Item(results, "Go To Next Location").PerformClick();
+                Assert.Equal(0, view.FocusedRowHandle);
+                Assert.Equal("Name", view.FocusedColumn.FieldName);
+                Item(results, "Go To Next Location").PerformClick();
+                Item(results, "Go To Next Location").PerformClick();
+                Assert.Equal(1, view.FocusedRowHandle);
+                Assert.Equal("Table", view.FocusedColumn.FieldName);
+            });
+        }
     }
 }
