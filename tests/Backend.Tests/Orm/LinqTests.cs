@@ -101,6 +101,41 @@ namespace Backend.Tests.Orm
       }
     }
 
+    // The row version an update function's argument reads (Version="Original") opens back with the
+    // .lqml model.
+    [Fact]
+    public void LinqConnectFunctionMappingKeepsArgumentVersion()
+    {
+      string file = Path.Combine(Path.GetTempPath(), "linqconnect_" + Guid.NewGuid().ToString("N") + ".lqml");
+      try
+      {
+        LinqConnectModelDescriptor descriptor = new LinqConnectModelDescriptor();
+        LinqConnectContextModel model = (LinqConnectContextModel)descriptor.CreateContextModel();
+        model.Name = "ShopDataContext";
+        LinqClass order = AddKeyedClass(model, "Order");
+        Method method = model.CreateNewMethod();
+        model.AddMethod(method);
+        method.Name = "UpdateOrder";
+        LinqMethodParameter parameter = (LinqMethodParameter)model.CreateNewMethodParameter();
+        method.Parameters.Add(parameter);
+        parameter.Name = "Id";
+        parameter.Type = "System.Int32";
+        order.UpdateMethodMapping.Method = method;
+        order.UpdateMethodMapping.ArgumentMappings.Add(new LinqClassMethodMappingArgument(parameter, (LinqProperty)order.Properties[0], RowVersion.Original));
+        Services.GetModelSerializer(model).Save(file);
+        Assert.Contains("Version=\"Original\"", File.ReadAllText(file));
+
+        LinqConnectContextModel loaded = (LinqConnectContextModel)descriptor.CreateContextModel();
+        Services.GetModelSerializer(loaded).Load(file);
+        LinqClassMethodMappingArgument argument = ((LinqClass)loaded.Classes.Single()).UpdateMethodMapping.ArgumentMappings.Single();
+        Assert.Equal(new object[] { "Id", "Id", RowVersion.Original }, new object[] { argument.Parameter.Name, argument.Property.Name, argument.RowVersion });
+      }
+      finally
+      {
+        File.Delete(file);
+      }
+    }
+
     // A many-to-many association (both ends Many, as the database-first builder makes it from a
     // link table) keeps its cardinality and is saved with its link table and columns.
     [Fact]
