@@ -490,6 +490,33 @@ namespace Backend.Tests.Orm
             });
         }
 
+        // Job 7: the property editor of a complex-typed property saves Insert, cleared on its General
+        // tab, when OK is pressed on its Mapping tab.
+        [Fact]
+        public void PropertyEditorSavesGeneralTabFromMappingTab()
+        {
+            ShellRunner.Run(main =>
+            {
+                HibernateContextModel model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+                HibernateClass order = (HibernateClass)model.CreateNewClass();
+                model.AddClass(order);
+                order.Name = "Order";
+                ComplexType address = model.CreateNewComplexType();
+                model.AddComplexType(address);
+                address.Name = "Address";
+                HibernateProperty shipTo = (HibernateProperty)model.CreateNewProperty();
+                order.AddProperty(shipTo);
+                shipTo.Name = "ShipTo";
+                shipTo.Type = address;
+                Edit(() => Services.GetDialogProvider(model).ShowPropertyEditor(shipTo, true, false), f =>
+                {
+                    Find<CheckBox>(f, "chbInsert").Checked = false;
+                    Find<TabControl>(f, "tabControl").SelectedTab = Find<TabPage>(f, "tpMapping");
+                });
+                Assert.False(shipTo.Insert);
+            });
+        }
+
         // Database First on a join table gives one many-to-many (its class and one-to-manys go); New Association
         // from the Model menu with its first end Many (the ends' names are the editor's, from the classes) and New
         // Enum Type and New Complex Type (used by no class): all of them survive Save, Close Model and Open, and the reopened diagram's connectors run from
