@@ -289,6 +289,36 @@ namespace Backend.Tests.Orm
             }
         }
 
+        // Job 3: a cascading foreign key read from the database is created again with its cascade
+        // when the model updates another database.
+        [Fact]
+        public void UpdateDatabaseKeepsCascadeDelete()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "da3c_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string cs = NewSQLiteDatabase(dir, "CREATE TABLE customers (id int PRIMARY KEY);CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id) ON DELETE CASCADE)");
+                string target = "Data Source=" + Path.Combine(dir, "target.db");
+                ShellRunner.Run(main =>
+                {
+                    DataAccessContextModel model = (DataAccessContextModel)CreateDescriptor().CreateContextModel();
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = cs;
+                    ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
+                    model.Connection.ConnectionString = target;
+                    ClickThrough(model, UpdateWizardMode.UpdateToDatabase);
+                });
+                Assert.Equal(DbChangeAction.Cascade, Table(target, "orders").ForeignKeys.Single().DeleteAction);
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
         private static string[] Tables(string cs)
         {
             Vendor vendor = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
