@@ -127,6 +127,32 @@ namespace Backend.Tests.Orm
             }
         }
 
+        // Job 1: the version member that an .rlinq class's concurrency element names by its field
+        // is imported as the class's version property.
+        [Fact]
+        public void RLinqModelImportsVersionMember()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "da_" + Guid.NewGuid().ToString("N") + ".rlinq");
+            File.WriteAllText(file,
+                "<DomainModel name=\"ShopModel\" xmlns=\"http://www.telerik.com/ORM\">" +
+                "<orm:orm name=\"ShopModel\" xmlns:orm=\"http://tempuri.org/ORM\"><orm:namespace name=\"Shop\" default=\"true\">" +
+                "<orm:class name=\"Order\"><orm:table name=\"orders\" /><orm:concurrency strategy=\"version\" field-name=\"_rowVersion\" />" +
+                "<orm:field name=\"_id\" property=\"Id\" type=\"System.Int32\"><orm:column name=\"id\" sql-type=\"integer\" primary-key=\"true\" ado-type=\"Int32\" /></orm:field>" +
+                "<orm:field name=\"_rowVersion\" property=\"RowVersion\" type=\"System.Int32\"><orm:column name=\"row_version\" sql-type=\"integer\" ado-type=\"Int32\" /></orm:field>" +
+                "</orm:class></orm:namespace></orm:orm></DomainModel>");
+            try
+            {
+                DataAccessContextModel model = (DataAccessContextModel)CreateDescriptor().CreateContextModel();
+                Services.GetModelSerializer(model).Load(file);
+                Assert.Equal(new[] { "RowVersion" }, model.Classes.Single().Properties.Cast<DataAccessProperty>().Where(p => p.Version).Select(p => p.Name));
+            }
+            finally
+            {
+                File.Delete(file);
+                File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
+            }
+        }
+
         private static readonly PropertyInfo CanNext = typeof(WizardPage).GetProperty("CanNext", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 
         // Presses Next whenever the page allows it, until the wizard closes; gives the pages shown.
