@@ -604,6 +604,44 @@ namespace Backend.Tests.Orm
             }
         }
 
+        // Job 6: a many-to-many association's editor accepts a map row whose property is left
+        // blank, and keeps the mapped properties.
+        [Fact]
+        public void ManyToManyEditorSkipsRowWithoutProperty()
+        {
+            ShellRunner.Run(main =>
+            {
+                DataAccessContextModel model = (DataAccessContextModel)CreateDescriptor().CreateContextModel();
+                DataAccessClass[] classes = new[] { "Customer", "Order" }.Select(name =>
+                {
+                    DataAccessClass cls = (DataAccessClass)model.CreateNewClass();
+                    model.AddClass(cls);
+                    cls.Name = name;
+                    DataAccessProperty key = (DataAccessProperty)model.CreateNewProperty();
+                    cls.AddProperty(key);
+                    key.Name = "Id";
+                    key.Type = DataAccessType.Int32;
+                    key.PrimaryKey = true;
+                    return cls;
+                }).ToArray();
+                DataAccessAssociation association = (DataAccessAssociation)model.CreateNewAssociation();
+                association.Parent.RelationClass = classes[0];
+                association.Child.RelationClass = classes[1];
+                association.Parent.Multiplicity = association.Child.Multiplicity = Multiplicity.Many;
+                association.Name = "Customer_Order";
+                association.Parent.Properties.Add(classes[0].Properties[0]);
+                association.Child.Properties.Add(classes[1].Properties[0]);
+                Edit(() => Services.GetDialogProvider(model).ShowAssociationEditor(association, true), f =>
+                {
+                    DataGridView grid = Find<DataGridView>(f, "dgViewParent");
+                    DataGridViewRow row = new DataGridViewRow();
+                    row.CreateCells(grid, "", "note");
+                    grid.Rows.Add(row);
+                });
+                Assert.Equal(new[] { "Id" }, association.Parent.Properties.Select(p => p.Name));
+            });
+        }
+
         // Job 7: a LINQ query on a Data Access model is generated and prepared up to loading the
         // Telerik runtime, which is not installed here: the executor ends with its own message that
         // names the missing assembly and where to configure it.
