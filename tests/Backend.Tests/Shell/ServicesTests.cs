@@ -186,6 +186,44 @@ namespace Backend.Tests.Shell
             Assert.Contains("refused", text, StringComparison.OrdinalIgnoreCase);
         }
 
+        // The installer can't be written (a folder has its name) and the user declines another folder:
+        // the download is not told complete and no update path is stored.
+        [Fact]
+        public void CheckUpdates_InstallerNotSaved_UserDeclines_NothingStored()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "b6-save-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "Setup.exe"));
+            List<string> shown = new List<string>();
+            Timer answer = new Timer { Interval = 50 };
+            answer.Tick += delegate
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && IsMessageBox(f));
+                if (box == null)
+                    return;
+                shown.Add(MessageText(box));
+                Click(box, box.Controls.OfType<Button>().Any(b => b.Text.Replace("&", "") == "No") ? "No" : "OK");
+            };
+            ServeUpdate("99.1.2", new StringWriter(), url => CheckUpdates(url, f => { }, form =>
+            {
+                form.Controls.Find("chkSaveFile", true).OfType<CheckBox>().Single().Checked = true;
+                form.Controls.Find("chkJustDownload", true).OfType<CheckBox>().Single().Checked = false;
+                form.Controls.Find("edFilePath", true).Single().Text = folder;
+                answer.Start();
+                form.Controls.Find("btUpdate", true).OfType<Button>().Single().PerformClick();
+                Stopwatch time = Stopwatch.StartNew();
+                while (shown.Count == 0 && time.Elapsed.TotalSeconds < 30)
+                    Application.DoEvents();
+                answer.Dispose();
+                // The form closes itself at the first download progress, which a small file may not report.
+                form.Close();
+            }));
+            string root = new StudioInitParameters(EdProductInfo.Instance).RegistryRoot;
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(root + @"Options\Update"))
+                Assert.Equal("", key.GetValue("ProductUpdatePath", "") as string);
+            Assert.Equal(new[] { "Cannot save the installation file. Do you want to choose another folder?" }, shown);
+            Directory.Delete(folder, true);
+        }
+
         [Fact]
         public void CheckUpdates_CancelInWaitDialog_CancelsRequest()
         {
