@@ -127,6 +127,32 @@ namespace Backend.Tests.Orm
             }
         }
 
+        // Job 1: the version member that an .rlinq class's concurrency element names by its field
+        // is imported as the class's version property.
+        [Fact]
+        public void RLinqModelImportsVersionMember()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "da_" + Guid.NewGuid().ToString("N") + ".rlinq");
+            File.WriteAllText(file,
+                "<DomainModel name=\"ShopModel\" xmlns=\"http://www.telerik.com/ORM\">" +
+                "<orm:orm name=\"ShopModel\" xmlns:orm=\"http://tempuri.org/ORM\"><orm:namespace name=\"Shop\" default=\"true\">" +
+                "<orm:class name=\"Order\"><orm:table name=\"orders\" /><orm:concurrency strategy=\"version\" field-name=\"_rowVersion\" />" +
+                "<orm:field name=\"_id\" property=\"Id\" type=\"System.Int32\"><orm:column name=\"id\" sql-type=\"integer\" primary-key=\"true\" ado-type=\"Int32\" /></orm:field>" +
+                "<orm:field name=\"_rowVersion\" property=\"RowVersion\" type=\"System.Int32\"><orm:column name=\"row_version\" sql-type=\"integer\" ado-type=\"Int32\" /></orm:field>" +
+                "</orm:class></orm:namespace></orm:orm></DomainModel>");
+            try
+            {
+                DataAccessContextModel model = (DataAccessContextModel)CreateDescriptor().CreateContextModel();
+                Services.GetModelSerializer(model).Load(file);
+                Assert.Equal(new[] { "RowVersion" }, model.Classes.Single().Properties.Cast<DataAccessProperty>().Where(p => p.Version).Select(p => p.Name));
+            }
+            finally
+            {
+                File.Delete(file);
+                File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
+            }
+        }
+
         private static readonly PropertyInfo CanNext = typeof(WizardPage).GetProperty("CanNext", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 
         // Presses Next whenever the page allows it, until the wizard closes; gives the pages shown.
@@ -280,6 +306,36 @@ namespace Backend.Tests.Orm
                     Assert.Equal(new[] { "Id", "Name", "Price" }, Table(cs, "Products").Columns.Select(c => c.Name));
                     Assert.NotNull(Table(cs, "Other"));
                 });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
+        // Job 3: a cascading foreign key read from the database is created again with its cascade
+        // when the model updates another database.
+        [Fact]
+        public void UpdateDatabaseKeepsCascadeDelete()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "da3c_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string cs = NewSQLiteDatabase(dir, "CREATE TABLE customers (id int PRIMARY KEY);CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id) ON DELETE CASCADE)");
+                string target = "Data Source=" + Path.Combine(dir, "target.db");
+                ShellRunner.Run(main =>
+                {
+                    DataAccessContextModel model = (DataAccessContextModel)CreateDescriptor().CreateContextModel();
+                    model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
+                    model.Connection.ConnectionString = cs;
+                    ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
+                    model.Connection.ConnectionString = target;
+                    ClickThrough(model, UpdateWizardMode.UpdateToDatabase);
+                });
+                Assert.Equal(DbChangeAction.Cascade, Table(target, "orders").ForeignKeys.Single().DeleteAction);
             }
             finally
             {
@@ -546,6 +602,44 @@ namespace Backend.Tests.Orm
                 File.Delete(file);
                 File.Delete(ModelSettingsSerializer.GetModelSettingsFileName(file));
             }
+        }
+
+        // Job 6: a many-to-many association's editor accepts a map row whose property is left
+        // blank, and keeps the mapped properties.
+        [Fact]
+        public void ManyToManyEditorSkipsRowWithoutProperty()
+        {
+            ShellRunner.Run(main =>
+            {
+                DataAccessContextModel model = (DataAccessContextModel)CreateDescriptor().CreateContextModel();
+                DataAccessClass[] classes = new[] { "Customer", "Order" }.Select(name =>
+                {
+                    DataAccessClass cls = (DataAccessClass)model.CreateNewClass();
+                    model.AddClass(cls);
+                    cls.Name = name;
+                    DataAccessProperty key = (DataAccessProperty)model.CreateNewProperty();
+                    cls.AddProperty(key);
+                    key.Name = "Id";
+                    key.Type = DataAccessType.Int32;
+                    key.PrimaryKey = true;
+                    return cls;
+                }).ToArray();
+                DataAccessAssociation association = (DataAccessAssociation)model.CreateNewAssociation();
+                association.Parent.RelationClass = classes[0];
+                association.Child.RelationClass = classes[1];
+                association.Parent.Multiplicity = association.Child.Multiplicity = Multiplicity.Many;
+                association.Name = "Customer_Order";
+                association.Parent.Properties.Add(classes[0].Properties[0]);
+                association.Child.Properties.Add(classes[1].Properties[0]);
+                Edit(() => Services.GetDialogProvider(model).ShowAssociationEditor(association, true), f =>
+                {
+                    DataGridView grid = Find<DataGridView>(f, "dgViewParent");
+                    DataGridViewRow row = new DataGridViewRow();
+                    row.CreateCells(grid, "", "note");
+                    grid.Rows.Add(row);
+                });
+                Assert.Equal(new[] { "Id" }, association.Parent.Properties.Select(p => p.Name));
+            });
         }
 
         // Job 7: a LINQ query on a Data Access model is generated and prepared up to loading the
