@@ -243,10 +243,10 @@ namespace EntityDeveloper.NHibernate.Serialization
         writer.WriteAttributeString("optimistic-lock", this.BoolToText(relationProperty.OptimisticLock));
       if (relationProperty.NotFound != HibernateRelationNotFound.Exception)
         writer.WriteAttributeString("not-found", this.EnumToDashedName((System.Enum) relationProperty.NotFound));
-      // The check is made on the mapping object, but the name written comes from the relation
-      // property's own PropertyRef.
+      // The check is made on the mapping object, and the name written comes from the same
+      // mapping object's PropertyRef.
       if (propertyMappingObject.PropertyRef != null)
-        writer.WriteAttributeString("property-ref", relationProperty.PropertyRef.Name);
+        writer.WriteAttributeString("property-ref", propertyMappingObject.PropertyRef.Name);
       if (!string.IsNullOrEmpty(relationProperty.Formula))
         writer.WriteAttributeString("formula", relationProperty.Formula);
       if (serializerMode == HibernateSerializerMode.XmlConfig)
