@@ -613,7 +613,7 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                         ReadCollection(reader, tclass);
                                                         break;
                                                      
-                                                    case "index":
+                                                    case "map":
                                                         ReadCollection(reader, tclass);
                                                         break;
                         
@@ -1300,11 +1300,14 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                    break;
 
                                                case "callable":
-                                                   method.IsCallable = true;
+                                                   method.IsCallable = value.ToBool(false);
                                                    // A callable query takes its own name as the
                                                    // procedure name, and once Procedure is set the SQL
                                                    // body text below is ignored.
-                                                   method.Procedure = reader.GetAttribute("name"); 
+                                                   if (method.IsCallable)
+                                                   {
+                                                       method.Procedure = reader.GetAttribute("name");
+                                                   }
                                                    break;
 
                                                //Custom attributes
