@@ -566,6 +566,8 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 
     private void AddTableUniqueColumn(DbTable table, DbColumn column, object uniqueProperty, string uniqueName)
     {
+      if (table == null)
+        return;
       DbUniqueKey uniqueKey;
 
       if (!_createdUniqueKeys.TryGetValue(new Tuple<DbTable, object>(table, uniqueProperty), out uniqueKey))
