@@ -527,7 +527,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 			}
 			// A foreign key to non-primary columns needs a PropertyRef: the one property, or a
 			// component holding them all.
-			if (!primaryFK)
+			if (!primaryFK && properties.Count > 0)
 			{
 				HibernateProperty propertyRef = null;
 				if (properties.Count == 1)
@@ -535,8 +535,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 				else
 				{
 					ComplexType complexType;
-					// properties is empty when no referenced column maps to a property, and then
-					// properties[0] throws.
+					// properties holds at least one entry here, as checked above.
 					BaseClass oldCls = properties[0].ParentClass;
 					complexType = oldCls as ComplexType;
 					if (complexType != null)
