@@ -96,8 +96,9 @@ namespace Devart.Data.MySql.DurableInstancing
         {
           // Values are formatted straight into the SQL text, one tuple per key, with IsAssociated
           // fixed at 1.
-          string[] rows = keys.Select( key => String.Format( "('{0}','{1}','{2}','{3}','{4}')", key.KeyId, surrogateInstanceId, 1, key.BinaryData.Array == null ? "NULL" : key.BinaryData.Array.ToArray().ToString(), encodingOption)).ToArray();
+          string[] rows = keys.Select( key => String.Format( "('{0}','{1}','{2}',{3},'{4}')", key.KeyId, surrogateInstanceId, 1, ":p_properties", encodingOption)).ToArray();
           cmd.CommandText = "insert into KeysTable (Id, SurrogateInstanceId, IsAssociated, Properties, EncodingOption) values " + String.Join(",", rows);
+          cmd.Parameters.Add("p_properties", keys[0].BinaryData.Array == null ? (object) DBNull.Value : keys[0].BinaryData.Array.ToArray());
           cmd.ExecuteNonQuery();
         }
         using (MySqlCommand command2 = new MySqlCommand("AssociateKeys", connection))
