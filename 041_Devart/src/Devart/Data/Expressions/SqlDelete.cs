@@ -15,6 +15,8 @@ namespace Devart.Data.Expressions {
         n.Table = (SqlTable)Table.Clone();
       if (Where != null)
         n.Where = (SqlExpression)Where.Clone();
+      if (Returning != null)
+        n.Returning = (SqlSelect)Returning.Clone();
       return n;
     }
   }
