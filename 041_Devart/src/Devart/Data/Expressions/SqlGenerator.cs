@@ -349,8 +349,8 @@ namespace Devart.Data.Expressions
 						break;
 
 					default:
-						// Other types rely on ToString, which follows the current culture.
-						sql.Append(expr.Value.ToString());
+						// Other types are written with the invariant culture, so numbers always use a dot.
+						sql.Append(Convert.ToString(expr.Value, CultureInfo.InvariantCulture));
 						break;
 				}
 			}
