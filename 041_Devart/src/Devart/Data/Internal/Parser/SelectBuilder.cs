@@ -230,7 +230,7 @@ namespace Devart.Data.Internal.Parser {
       if (Utils.IsEmpty(option))
         return;
 
-      if (option.ToLower() == "distinct") {
+      if (option.ToLowerInvariant() == "distinct") {
         Distinct = true;
       }
     }
