@@ -39,7 +39,8 @@ namespace Devart.Data.Internal.Parser
     
     public void CopyFrom(SourcePosition position)
     {
-      this.Move(position.Line, position.Column);
+      this.Line = position.Line;
+      this.Column = position.Column;
     }
     
     /// <summary>
