@@ -74,6 +74,7 @@ namespace Devart.Data.Internal.Parser
           this.linesBuffer = new LineList();
 
         this.source = this.linesBuffer;
+        this.source.Clear();
         foreach (String st in value)
           this.source.Add(st);
       }
@@ -233,6 +234,9 @@ namespace Devart.Data.Internal.Parser
         State = Begin(scanState, LineIndex, Text, ref TokenStart, ref cachedLength, ref scanToken);
         // For example, a token found at offset 4 with length 3 leaves Cursor at 7.
         Cursor = TokenStart + cachedLength;
+        // The rest of the line had no rule, so the search continues on the next line.
+        if (TokenStart >= Text.Length)
+          return Advance();
       }
 
       return scanToken;
@@ -651,14 +655,18 @@ namespace Devart.Data.Internal.Parser
             buffer.Append(this.sourceLineBreak);
         }
 
-        if (buffer.Length >= 2)
-          buffer.Remove(buffer.Length - 2, 2);
+        int lastBreakLength = (Count > 0 && this.multiLineComments != null && multiLineComments.BinarySearch(Count - 1) > -1) ?
+          1 :
+          this.sourceLineBreak.Length;
+        if (Count > 0)
+          buffer.Remove(buffer.Length - lastBreakLength, lastBreakLength);
 
         return buffer.ToString();
       }
       set
       {
         this.Clear();
+        this.multiLineComments = null;
         if (value != null && value != String.Empty)
         {
           System.IO.StringReader reader = new System.IO.StringReader(value);
