@@ -107,9 +107,9 @@ namespace Devart.Data.SQLite
     public void Dispose()
     {
       _connection = null;
-      // Dispose always disposes the function whatever OwnsHandle says, and a second call throws
-      // because _function is null by then.
-      _function.Dispose();
+      // The function is disposed only when the binding owns it, and only once.
+      if (_ownsHandle && _function != null)
+        _function.Dispose();
       _function = null;
       _readDelegate = null;
       _writeDelegate = null;
