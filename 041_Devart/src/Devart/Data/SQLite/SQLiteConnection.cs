@@ -193,8 +193,9 @@ namespace Devart.Data.SQLite
       SQLiteDbCommand command = new SQLiteDbCommand("ROLLBACK", this);
       try
       {
-        // Unlike Commit, a successful ROLLBACK here does not clear the active transaction.
+        // As with Commit, the active transaction is cleared only after ROLLBACK succeeds.
         command.ExecuteNonQuery();
+        this.SetActiveTransaction((SQLiteTransaction)null);
       }
       catch (global::System.Exception exception)
       {
@@ -800,7 +801,7 @@ namespace Devart.Data.SQLite
     public void BackupTo(SQLiteConnection destination, string destinationName, string sourceName, int backupTimeout)
     {
       // A page count of -1 asks each backup step to copy all remaining pages. Because it is never
-      // zero, the loop ends only on DONE or on a timeout exception.
+      // zero, the loop ends only on DONE or on an exception.
       int pageCount = -1;
       int sleepTime = 100;
       if (this.State != global::System.Data.ConnectionState.Open)
@@ -831,8 +832,8 @@ namespace Devart.Data.SQLite
           if (result == 101)
             break;
           // Codes 5 (BUSY) and 6 (LOCKED) mean another connection holds the database. The loop
-          // waits sleepTime milliseconds and tries the same step again. Any other code falls
-          // through to the next step.
+          // waits sleepTime milliseconds and tries the same step again. Code 0 (OK) goes on to the
+          // next step, and any other code is raised as an exception.
           if ((result == 6 || result == 5) && sleepTime > 0)
           {
             // The elapsed time is taken in unsigned arithmetic so it stays correct when
@@ -843,6 +844,8 @@ namespace Devart.Data.SQLite
               throw new SQLiteException(result, "Backup timeout expired.");
             global::System.Threading.Thread.Sleep(sleepTime);
           }
+          else if (result != 0 && result != 5 && result != 6)
+            throw new SQLiteException(result, "A error occurred on the current command.");
         }
         while (pageCount != 0);
       }
