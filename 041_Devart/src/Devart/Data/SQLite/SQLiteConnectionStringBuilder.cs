@@ -1950,7 +1950,7 @@ namespace Devart.Data.SQLite
 
     public void SetForeignKeyConstraints(ForeignKeyMode value)
     {
-      base.SetValue("Foreign Key Constraints", (int) value);
+      base.SetValue("Foreign Key Constraints", FormatForeignKeyMode(value));
       _foreignKeyConstraints = value;
     }
 
@@ -1994,7 +1994,7 @@ namespace Devart.Data.SQLite
 
     public void SetSecureDelete(SecureDeleteMode value)
     {
-      base.SetValue("Secure Delete", (int) value);
+      base.SetValue("Secure Delete", FormatSecureDeleteMode(value));
       _secureDelete = value;
     }
 
