@@ -167,17 +167,23 @@ namespace Devart.Data.SQLite
             }
             else
             {
-                sb.Remove(StartPosition, EndPosition - StartPosition + 1);
-                // The span being replaced still uses the unshifted positions. When earlier nodes
-                // change length, the caller must shift positions before this point.
-                sb.Insert(StartPosition, this.ToString());
+                // The span is first shifted by the running delta, and the delta then takes the
+                // length change of the rendered text.
+                ShiftPositions(delta);
+                int oldLength = EndPosition - StartPosition + 1;
+                string text = this.ToString();
+                sb.Remove(StartPosition, oldLength);
+                sb.Insert(StartPosition, text);
+                EndPosition = StartPosition + text.Length - 1;
+                delta += text.Length - oldLength;
             }
         }
 
         public override string ToString()
         {
             string s = string.Empty;
-            // A null or empty-string value omits that keyword. For example, limit 10 and offset 5
+            // A null or empty-string value omits that keyword, except that an offset without a
+            // limit renders "LIMIT -1". For example, limit 10 and offset 5
             // render as "LIMIT 10 OFFSET 5".
             if (limitValue != null && limitValue.GetValue() != null)
             {
@@ -189,8 +195,9 @@ namespace Devart.Data.SQLite
             {
                 if (!(offsetValue.GetValue() is string) || !Utils.IsEmpty(offsetValue.GetValue() as string))
                 {
-                    if (s != string.Empty)
-                        s = s + " ";
+                    if (s == string.Empty)
+                        s = "LIMIT -1";
+                    s = s + " ";
                     s = s + "OFFSET " + offsetValue.ToString();
                 }
             }
