@@ -358,7 +358,10 @@ namespace Devart.Data.SQLite
 				{
 					index = (int)mapping;
 				}
-				this.GetField(values, index, this.reader, ordinal);
+				if (index >= 0)
+				{
+					this.GetField(values, index, this.reader, ordinal);
+				}
 			}
 			return values;
 		}
