@@ -252,9 +252,9 @@ namespace Devart.Data.SQLite
 
                   int n1 = GetParamIndex(this.sqlParamList, paramName);
 
-                  // When parameter checking is off, a named marker that matches a user parameter
-                  // is skipped, so that parameter is not carried into the rebuilt collection.
-                  if (!ParameterCheck && n1 != -1 && prefix != '?')
+                  // When parameter checking is off, a named marker that matches no user parameter
+                  // is skipped, so no new parameter is created for it.
+                  if (!ParameterCheck && n1 == -1 && prefix != '?')
                     continue;
 
                   int n2 = paramCollection.IndexOf(paramName);
@@ -364,6 +364,9 @@ namespace Devart.Data.SQLite
 
       if (startRow > 0)
       {
+        // SQLite takes OFFSET only after a LIMIT; -1 means no limit.
+        if (maxRows <= 0)
+          sb.Append("\r\n LIMIT -1");
         sb.Append("\r\n OFFSET ");
         sb.Append(startRow);
       }
