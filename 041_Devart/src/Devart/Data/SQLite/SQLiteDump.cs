@@ -174,12 +174,12 @@ namespace Devart.Data.SQLite
 
       ArrayList attachedSchemas = new ArrayList();
       List<string> innerTableList = new List<string>();
-      // Each pass assigns rather than appends, so with several schemas only the tables of the last
-      // one listed are kept.
+      // The tables of every listed schema are collected, each qualified with its schema name.
       if (InnerTables.Count == 0)
       {
         foreach (string schema in FSchemaList)
-          innerTableList = GetTables(schema);
+          foreach (string table in GetTables(schema))
+            innerTableList.Add((QuoteIdentifier ? SqliteHelper.QuoteString(schema) : SqliteHelper.QuoteIdentifier(schema)) + "." + table);
       }
       else
       {
@@ -230,8 +230,8 @@ namespace Devart.Data.SQLite
           if (BackupSchema)
           {
             // ATTACH is emitted once per schema, before its first table, so later statements can
-            // refer to it. With IncludeDrop set, no attachment is written here.
-            if ((!IncludeDrop) && (!attachedSchemas.Contains(schemaName)))
+            // refer to it. With IncludeDrop set, a DETACH is written before it.
+            if (!attachedSchemas.Contains(schemaName))
             {
               attachedSchemas.Add(schemaName);
               DumpSchemaAttachment(schemaName, textWriter);
@@ -495,7 +495,7 @@ namespace Devart.Data.SQLite
           textWriter.Write(SqliteHelper.QuoteString(schemaName));
         else
           textWriter.Write(SqliteHelper.QuoteIdentifier(schemaName));
-        textWriter.Write("\n");
+        textWriter.Write(";\n");
       }
 
       if (!SqliteHelper.IsNullOrEmpty(path))
