@@ -58,7 +58,7 @@ namespace Devart.Data.SQLite
 
     protected sealed override object GetResult(SQLiteConnection context, object state)
     {
-      return this.ComputeResult(context, (TResult)state);
+      return this.ComputeResult(context, state == null ? default(TResult) : (TResult)state);
     }
   }
 
@@ -94,7 +94,7 @@ namespace Devart.Data.SQLite
 
     protected sealed override object GetResult(SQLiteConnection context, object state)
     {
-      return this.ComputeResult(context, (TResult)state);
+      return this.ComputeResult(context, state == null ? default(TResult) : (TResult)state);
     }
   }
 
@@ -130,7 +130,7 @@ namespace Devart.Data.SQLite
 
     protected sealed override object GetResult(SQLiteConnection context, object state)
     {
-      return this.ComputeResult(context, (TResult)state);
+      return this.ComputeResult(context, state == null ? default(TResult) : (TResult)state);
     }
   }
 
@@ -166,7 +166,7 @@ namespace Devart.Data.SQLite
 
     protected sealed override object GetResult(SQLiteConnection context, object state)
     {
-      return this.ComputeResult(context, (TResult)state);
+      return this.ComputeResult(context, state == null ? default(TResult) : (TResult)state);
     }
   }
 
@@ -202,7 +202,7 @@ namespace Devart.Data.SQLite
 
     protected sealed override object GetResult(SQLiteConnection context, object state)
     {
-      return this.ComputeResult(context, (TResult)state);
+      return this.ComputeResult(context, state == null ? default(TResult) : (TResult)state);
     }
   }
 
@@ -238,7 +238,7 @@ namespace Devart.Data.SQLite
 
     protected sealed override object GetResult(SQLiteConnection context, object state)
     {
-      return this.ComputeResult(context, (TResult)state);
+      return this.ComputeResult(context, state == null ? default(TResult) : (TResult)state);
     }
   }
 
@@ -274,7 +274,7 @@ namespace Devart.Data.SQLite
 
     protected sealed override object GetResult(SQLiteConnection context, object state)
     {
-      return this.ComputeResult(context, (TResult)state);
+      return this.ComputeResult(context, state == null ? default(TResult) : (TResult)state);
     }
   }
 
@@ -310,7 +310,7 @@ namespace Devart.Data.SQLite
 
     protected sealed override object GetResult(SQLiteConnection context, object state)
     {
-      return this.ComputeResult(context, (TResult)state);
+      return this.ComputeResult(context, state == null ? default(TResult) : (TResult)state);
     }
   }
 
@@ -345,7 +345,7 @@ namespace Devart.Data.SQLite
 
     protected sealed override object GetResult(SQLiteConnection context, object state)
     {
-      return this.ComputeResult(context, (TResult)state);
+      return this.ComputeResult(context, state == null ? default(TResult) : (TResult)state);
     }
   }
 #endif
