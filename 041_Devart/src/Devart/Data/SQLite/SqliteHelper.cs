@@ -353,6 +353,8 @@ namespace Devart.Data.SQLite
       if (code == TypeCode.Object)
       {
         if (type == typeof(SQLiteText))
+          return SqliteStorageType.Text;
+        if (type == typeof(DateTimeOffset))
           return SqliteStorageType.DateTime;
         if (type == typeof(SqliteBlob))
           return SqliteStorageType.Blob;
