@@ -337,7 +337,7 @@ namespace Devart.Data.SQLite
 				{
 					command = new SalesforceConnection2(this);
 					if (String.Compare(this.ServerVersion(), "03.06") >= 0)
-						command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA sqlite_temp_store={0}", SqliteConnectionStringBuilder.FormatTempStoreMode(this.GetOptions().ab())));
+						command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA temp_store={0}", SqliteConnectionStringBuilder.FormatTempStoreMode(this.GetOptions().ab())));
 					else
 						command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA temp_store={0}", SqliteConnectionStringBuilder.FormatTempStoreMode(this.GetOptions().ab())));
 					command.b(this.GetOptions().w());
