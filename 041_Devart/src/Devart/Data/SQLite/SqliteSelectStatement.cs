@@ -332,7 +332,7 @@ namespace Devart.Data.SQLite
 					string newStrNodes = CreateExpressions1(res, newexprs);
 
 					// fix expression nodes locations
-					foreach (ModifierSpan nodes in _tempExprs1)
+					foreach (ModifierSpan nodes in newexprs)
 					{
 						nodes.StartPosition += baseLoc;
 						nodes.EndPosition += baseLoc;
