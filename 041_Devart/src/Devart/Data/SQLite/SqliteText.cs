@@ -117,11 +117,11 @@ namespace Devart.Data.SQLite
     }
 
     /// <summary>
-    /// This uses the base reference hash, so texts that are equal by content may hash differently.
+    /// The hash is taken from the text, so texts that are equal by content hash alike.
     /// </summary>
     public override int GetHashCode()
     {
-      return base.GetHashCode();
+      return this.l() ? 0 : this.GetBuffer().GetHashCode();
     }
 
     XmlSchema IXmlSerializable.GetSchema() 
@@ -139,7 +139,8 @@ namespace Devart.Data.SQLite
 
       // The XML text is encoded with ab.a() and stored in the buffer while textValue is left
       // untouched, so a textValue that is already set still takes priority in GetBuffer.
-      base.buffer = new MemoryStream(ab.a().GetBytes(reader.ReadElementString()));
+      byte[] bytes = ab.a().GetBytes(reader.ReadElementString());
+      base.buffer = new MemoryStream(bytes, 0, bytes.Length, true, true);
       base.isNull = false;
     }
 
@@ -373,8 +374,8 @@ namespace Devart.Data.SQLite
     public override string ToString() {
 			if (isNull || buffer == null)
 				return "";
-			// The hex uses the whole backing array, which can include unused bytes beyond Length.
-			return "X'" + Utils.ByteArrayToHexString(buffer.GetBuffer()) + "'";
+			// The hex covers only the bytes up to Length.
+			return "X'" + Utils.ByteArrayToHexString(buffer.ToArray()) + "'";
     }
     #region IXmlSerializable Members
 
@@ -395,7 +396,8 @@ namespace Devart.Data.SQLite
       string str = reader.ReadElementString();
       if (str.Length != 0)
       {
-        buffer = new MemoryStream(Convert.FromBase64String(str));
+        byte[] data = Convert.FromBase64String(str);
+        buffer = new MemoryStream(data, 0, data.Length, true, true);
         isNull = false;
       }
       
@@ -407,7 +409,7 @@ namespace Devart.Data.SQLite
       if (this.l())
         SqliteHelper.WriteNilAttribute(writer);
       else
-        writer.WriteString(Convert.ToBase64String(this.GetBuffer()));
+        writer.WriteString(Convert.ToBase64String(this.GetBuffer(), 0, (int)this.Length));
     }
 
     #endregion
