@@ -68,9 +68,9 @@ namespace Devart.Data.SQLite
       while (offset < System.Int32.MaxValue)
       {
         current = System.Runtime.InteropServices.Marshal.ReadByte(ptr, offset);
-        // The loop stops at two consecutive zero bytes, not at an aligned UTF-16 null; the offset
-        // check stops a leading zero byte from counting as the previous one.
-        if (current == 0 && previous == 0 && offset != 0)
+        // The loop stops at an aligned UTF-16 null; the offset check makes sure both zero bytes
+        // belong to the same character.
+        if (current == 0 && previous == 0 && (offset & 1) == 1)
         {
           break;
         }
