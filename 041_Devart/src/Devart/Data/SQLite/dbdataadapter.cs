@@ -406,7 +406,7 @@ namespace Devart.Data.SQLite
           {
             string fieldName = dataReader.GetName(i);
 
-            // A duplicate name gets the smallest suffix not used by the table, earlier fields or
+            // A duplicate name gets the smallest suffix not used by earlier fields or
             // any reader column: a second "id" becomes "id1", or "id2" if "id1" is taken.
             if (fieldNamesList.IndexOf(fieldName) >= 0)
             {
@@ -416,7 +416,7 @@ namespace Devart.Data.SQLite
                 string newFieldName = fieldName + j;
 
                 bool testNamesFlag = false;
-                if (dataTable.Columns[newFieldName] != null || fieldNamesList.IndexOf(newFieldName) >= 0)
+                if (fieldNamesList.IndexOf(newFieldName) >= 0)
                   testNamesFlag = true;
                 else
                   for (int n = 0; n < fCount; n++)
@@ -446,7 +446,10 @@ namespace Devart.Data.SQLite
 
             bool colFound = false;
 
-            // An existing column is matched by the de-duplicated reader name, before any mapping
+            if (mapping != null && mapping.ColumnMappings.Contains(fieldName))
+              fieldName = mapping.ColumnMappings[fieldName].DataSetColumn;
+
+            // An existing column is matched by the de-duplicated reader name, after any mapping
             // is applied.
             int colIndex = dataTable.Columns.IndexOf(fieldName);
             if (colIndex >= 0)
@@ -457,9 +460,6 @@ namespace Devart.Data.SQLite
               if (indexMap != null)
                 indexMap[i] = colIndex;
             }
-
-            if (mapping != null && mapping.ColumnMappings.Contains(fieldName))
-              fieldName = mapping.ColumnMappings[fieldName].DataSetColumn;
 
             if (!colFound)
             {
