@@ -79,8 +79,8 @@ namespace Devart.Data.Salesforce
 		{
 			DeleteResult[] result = this.Service.ExecuteDelete(ids);
 
-			DeleteResult dr = result[0];
-			if (!dr.success) throw new InvalidOperationException(dr.errors[0].message);
+			foreach (DeleteResult dr in result)
+				if (!dr.success) throw new InvalidOperationException(dr.errors[0].message);
 			return result.Length;
 		}
 
