@@ -629,6 +629,7 @@ namespace Devart.Data.Salesforce
                 Expressions.SqlExpressionType rightType = binary.Right.Type;
                 Expressions.SqlExpression leftExpression = null;
                 Expressions.SqlExpression rightExpression = null;
+                Expressions.BinaryOperation operation = binary.Operation;
                 // setAlias is true once the join column pair for the current ON clause is known;
                 // later column=column comparisons in that clause are not taken as the join key.
                 bool setAlias = !string.IsNullOrEmpty(leftColumnName);
@@ -720,12 +721,13 @@ namespace Devart.Data.Salesforce
                             return null;
                         
                         // The operands are swapped so the column always comes first, e.g. "5 <
-                        // Amount" becomes "Amount < 5". The operator is copied unchanged, so the
-                        // comparison direction is not reversed.
+                        // Amount" becomes "Amount > 5". Ordering operators are mirrored so the
+                        // comparison keeps its meaning.
                         leftExpression = Visit(binary.Right);
                         if (leftExpression == null)
                             return null;
                         rightExpression = Visit(binary.Left);
+                        operation = MirrorComparison(binary.Operation);
                         break;
                     case Expressions.SqlExpressionType.CoreFunction:
                         if (rightType != Expressions.SqlExpressionType.Column && 
@@ -748,10 +750,27 @@ namespace Devart.Data.Salesforce
                     withinOr -= 1;
 
                 Expressions.SqlBinary newBinary = new Expressions.SqlBinary();
-                newBinary.Operation = binary.Operation;
+                newBinary.Operation = operation;
                 newBinary.Left = leftExpression;
                 newBinary.Right = rightExpression;
                 return newBinary;
+            }
+
+            private static Expressions.BinaryOperation MirrorComparison(Expressions.BinaryOperation operation)
+            {
+                switch (operation)
+                {
+                    case Expressions.BinaryOperation.LessThan:
+                        return Expressions.BinaryOperation.GreaterThan;
+                    case Expressions.BinaryOperation.GreaterThan:
+                        return Expressions.BinaryOperation.LessThan;
+                    case Expressions.BinaryOperation.LessThanOrEquals:
+                        return Expressions.BinaryOperation.GreaterThanOrEquals;
+                    case Expressions.BinaryOperation.GreaterThanOrEquals:
+                        return Expressions.BinaryOperation.LessThanOrEquals;
+                    default:
+                        return operation;
+                }
             }
 
             protected override Expressions.SqlExpression VisitCase(Expressions.SqlCase sqlCase)
