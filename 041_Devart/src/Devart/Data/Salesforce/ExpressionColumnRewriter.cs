@@ -38,6 +38,21 @@ namespace Devart.Data.Salesforce
           return (SqlColumn)column.Clone();
       }
 
+      /// <summary>
+      /// Returns the operator that keeps a comparison's meaning when its operands are swapped.
+      /// </summary>
+      private static BinaryOperation MirrorOperation(BinaryOperation operation)
+      {
+        switch (operation)
+        {
+          case BinaryOperation.LessThan: return BinaryOperation.GreaterThan;
+          case BinaryOperation.GreaterThan: return BinaryOperation.LessThan;
+          case BinaryOperation.LessThanOrEquals: return BinaryOperation.GreaterThanOrEquals;
+          case BinaryOperation.GreaterThanOrEquals: return BinaryOperation.LessThanOrEquals;
+          default: return operation;
+        }
+      }
+
       protected override SqlExpression VisitCoreFunction(SqlCoreFunction expression)
       {
         return null;
@@ -49,6 +64,7 @@ namespace Devart.Data.Salesforce
         var right = expression.Right.Type;
         SqlExpression left2 = null;
         SqlExpression right2 = null;
+        BinaryOperation operation = expression.Operation;
         switch (left)
         {
           case SqlExpressionType.Binary:
@@ -83,12 +99,13 @@ namespace Devart.Data.Salesforce
             if (right != SqlExpressionType.Column)
               return null;
 
-            // The column is moved to the left but the operator is kept unchanged, so an asymmetric
-            // comparison such as 5 < col reads afterwards as col < 5.
+            // The column is moved to the left and the operator is mirrored, so an asymmetric
+            // comparison such as 5 < col reads afterwards as col > 5.
             left2 = CloneColumn(expression.Right);
             if (left2 == null)
               return null;
             right2 = (SqlExpression)expression.Left.Clone();
+            operation = MirrorOperation(operation);
             break;
 
           default:
@@ -96,7 +113,7 @@ namespace Devart.Data.Salesforce
         }
 
         SqlBinary result = new SqlBinary();
-        result.Operation = expression.Operation;
+        result.Operation = operation;
         result.Left = left2;
         result.Right = right2;
         return result;
