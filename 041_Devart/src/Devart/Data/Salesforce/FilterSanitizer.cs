@@ -60,6 +60,7 @@ namespace Devart.Data.Salesforce
         SqlExpressionType right = binary.Right.Type;
         SqlExpression newLeft = null;
         SqlExpression newRight = null;
+        BinaryOperation newOperation = binary.Operation;
 
         // Filters out LIKE, arithmetic and any other operator before the operand shapes are
         // examined.
@@ -99,20 +100,21 @@ namespace Devart.Data.Salesforce
             if (right != SqlExpressionType.Column)
               return null;
             
-            // A constant on the left is swapped to the right without flipping the operator, so "5
-            // < Amount" becomes "Amount < 5".
+            // A constant on the left is swapped to the right and the operator is mirrored, so "5
+            // < Amount" becomes "Amount > 5".
             newLeft = TransformColumn(binary.Right);
             if (newLeft == null)
               return null;
 
             newRight = (SqlExpression)binary.Left.Clone();
+            newOperation = MirrorOperation(binary.Operation);
             break;
           default:
             return null;
         }
 
         SqlBinary operation = new SqlBinary();
-        operation.Operation = binary.Operation;
+        operation.Operation = newOperation;
         operation.Left = newLeft;
         operation.Right = newRight;
 
@@ -247,6 +249,23 @@ namespace Devart.Data.Salesforce
           return null;
 
         return (SqlColumn)col.Clone();
+      }
+
+      private static BinaryOperation MirrorOperation(BinaryOperation operation)
+      {
+        switch (operation)
+        {
+          case BinaryOperation.GreaterThan:
+            return BinaryOperation.LessThan;
+          case BinaryOperation.GreaterThanOrEquals:
+            return BinaryOperation.LessThanOrEquals;
+          case BinaryOperation.LessThan:
+            return BinaryOperation.GreaterThan;
+          case BinaryOperation.LessThanOrEquals:
+            return BinaryOperation.GreaterThanOrEquals;
+          default:
+            return operation;
+        }
       }
 
       private bool IsBinaryTransformOperation(BinaryOperation operation)
