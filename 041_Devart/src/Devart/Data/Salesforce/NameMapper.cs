@@ -64,8 +64,8 @@ namespace Devart.Data.Salesforce
 					IFieldInfo fldInfo = objInfo.GetField(column.Name);
 					column.Name = fldInfo.ApiName;
 
-					// The column's table is set to the object name, not its API name.
-					column.TableName = objInfo.Name;
+					// The column's table is set to the object name when a table is forced, otherwise to its API name.
+					column.TableName = this.changeColumnTable ? objInfo.Name : objInfo.ApiName;
 				}
 				base.VisitColumn(column);
 			}
