@@ -344,8 +344,8 @@ namespace Devart.Data.Salesforce
                 // that table then gets tagindex 2.
                 info = (globalIndex << 16) + 1;
               }
-              // Position and counter are each masked to 8 bits, so values above 255 wrap around.
-              int index = (info >> 16) & 0x000000FF;
+              // The counter is masked to 8 bits, so counter values above 255 wrap around.
+              int index = info >> 16;
               int tagindex = (info & 0x000000FF) + 1;
               prefixes[prefix] = (index << 16) + tagindex;
               accessor = new NestedElementReader(index, tagindex);
