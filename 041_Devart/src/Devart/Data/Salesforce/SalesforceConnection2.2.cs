@@ -98,7 +98,7 @@ namespace Devart.Data.Salesforce
 
             BasicHttpBinding binding = new BasicHttpBinding(BasicHttpSecurityMode.Transport);
             NameQuoting.SetProperty(binding, "MaxReceivedMessageSize", Int32.MaxValue);
-            NameQuoting.SetProperty(binding, "MaxValue", Int32.MaxValue);
+            NameQuoting.SetProperty(binding, "MaxBufferSize", Int32.MaxValue);
             binding.OpenTimeout = timeout;
             binding.CloseTimeout = timeout;
             binding.SendTimeout = sendTimeout;
