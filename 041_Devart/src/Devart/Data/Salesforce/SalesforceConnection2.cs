@@ -825,7 +825,7 @@ namespace Devart.Data.Salesforce
         {
           sendTimeout = value;
           if (binding != null)
-            binding.SendTimeout = TimeSpan.FromSeconds(sendTimeout);
+            binding.SendTimeout = sendTimeout > 0 ? TimeSpan.FromSeconds(sendTimeout) : TimeSpan.MaxValue;
         }
       }
     }
