@@ -637,6 +637,8 @@ namespace Devart.Data.Salesforce
                             for (; recordIndex < lastIndex; recordIndex++)
                                 loadResults[recordIndex] = new SalesforceLoaderResult { Id = null, Success = false, ErrorText = batchEntry.Batch.GetStateMessage() };
                         }
+                        else
+                            recordIndex += batchEntry.RowCount;
                     }
                     else
                         _socker.ReadBatchResult(batchEntry.Batch, (id, success, errorText) => loadResults[recordIndex++] = new SalesforceLoaderResult { Id = id, Success = success, ErrorText = errorText });
