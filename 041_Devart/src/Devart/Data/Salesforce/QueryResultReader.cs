@@ -90,12 +90,12 @@ namespace Devart.Data.Salesforce
     {
       this._index++;
       // On reaching the end of a page that is not final, the next page is fetched with the locator
-      // and reading restarts at its first record; the fetched page is assumed to carry a records
-      // array.
+      // and reading restarts at its first record; a fetched page without a records array counts as
+      // empty.
       if ((this._index >= this._length) && !this._queryResult.done)
       {
         this._queryResult = this._connection.queryMore(this._queryResult.queryLocator);
-        this._length = this._queryResult.records.Length;
+        this._length = this._queryResult.records == null ? 0 : this._queryResult.records.Length;
         this._index = 0;
       }
       return this._index < this._length;

@@ -57,7 +57,7 @@ internal sealed class SalesforceResultSet : IResultSet, IDataRecord {
   // resets to 0. If that page is empty, Read returns false.
   if (position >= recordCount && !queryResult.done) {
    queryResult = connection.c(queryResult.queryLocator);
-   recordCount = queryResult.records.Length;
+   recordCount = (queryResult.records != null) ? queryResult.records.Length : 0;
    position = 0;
   }
   return position < recordCount;
