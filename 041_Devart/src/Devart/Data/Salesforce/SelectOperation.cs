@@ -94,7 +94,7 @@ namespace Devart.Data.Salesforce
         // Uncached tables are loaded into their temporary tables only on the first Execute. The
         // list is then dropped, so later executions reuse the loaded data and are not
         // parameter-dependent.
-        if ((useCachedQueries != null) && (useCachedQueries.Count > 0))
+        if (!recordsAffected && (useCachedQueries != null) && (useCachedQueries.Count > 0))
         {
           for (int i = 0; i < useCachedQueries.Count; i++)
           {
@@ -309,6 +309,7 @@ namespace Devart.Data.Salesforce
           IFieldInfo fieldInfo = oi.GetField(c.Name);
           
           SchemaHelper.CopyField(fieldInfo, info);
+          info.Alias = c.Alias;
         }
         else
         {
@@ -693,7 +694,7 @@ namespace Devart.Data.Salesforce
         result.Scoped = union.Scoped || oldScope != null;
 
         scope = oldScope;
-        if (scope != null)
+        if (scope != null && scope.inFrom)
           scope.AddInput(result);
         return result;
       }
