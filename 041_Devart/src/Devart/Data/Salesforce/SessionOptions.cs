@@ -153,13 +153,12 @@ namespace Devart.Data.Salesforce {
     }
 
     /// <summary>
-    /// Only the first result is checked. A failure in any later record of the batch still counts
+    /// Every result is checked. A failure in any record of the batch throws instead of counting
     /// toward the returned total.
     /// </summary>
     private int UpdateBatch(Devart.Data.Internal.PartnerService.sObject[] records) {
       Devart.Data.Internal.PartnerService.SaveResult[] results = this.Service.b(records, this.updateOptions);
-      Devart.Data.Internal.PartnerService.SaveResult first = results[0];
-      if (!first.success) throw new System.InvalidOperationException(first.errors[0].message);
+      foreach (Devart.Data.Internal.PartnerService.SaveResult result in results) if (!result.success) throw new System.InvalidOperationException(result.errors[0].message);
       return results.Length;
     }
 
