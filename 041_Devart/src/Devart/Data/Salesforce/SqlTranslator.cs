@@ -205,7 +205,7 @@ namespace Devart.Data.Salesforce
 			protected override void VisitConstant(Devart.Data.Expressions.SqlConstant constant)
 			{
 				// Strings, dates and times go through SchemaHelper so they come out as SQL
-				// literals. Any other value is written with its default ToString form.
+				// literals. Any other value is written with its invariant-culture string form.
 				if (constant.ValueType == Devart.Data.Expressions.SqlDataType.String)
 				{
 					this.builder.Append(SchemaHelper.a((string)constant.Value));
@@ -220,7 +220,7 @@ namespace Devart.Data.Salesforce
 				}
 				else
 				{
-					this.builder.Append(constant.Value);
+					this.builder.Append(System.Convert.ToString(constant.Value, System.Globalization.CultureInfo.InvariantCulture));
 				}
 			}
 
@@ -317,11 +317,16 @@ namespace Devart.Data.Salesforce
 			{
 				this.builder.Append(function.Name);
 				this.builder.Append("(");
-				// Arguments are written one after another with no separator, so any function that
-				// takes more than one argument runs its arguments together.
+				// Arguments are written one after another, separated by commas.
+				bool needsComma = false;
 				foreach (Devart.Data.Expressions.SqlExpression argument in function.Arguments)
 				{
+					if (needsComma)
+					{
+						this.builder.Append(", ");
+					}
 					this.Visit(argument);
+					needsComma = true;
 				}
 				this.builder.Append(")");
 			}
