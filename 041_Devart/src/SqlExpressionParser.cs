@@ -131,12 +131,6 @@ internal partial class SqlExpressionParser : BaseParser
     /// </summary>
     public void ParseComparisonExpression() {
         ITokenStream tokens = (ITokenStream)ari;
-        // While aqe is above zero, a 44 followed by 63, 60 or 64 returns at once without consuming
-        // anything, so that pass does not go into the optional-prefix forms.
-        if (aqe > 0 && this.a(new int[0]) && tokens.a(1) == 44) {
-            int following = tokens.a(2);
-            if (following == 63 || following == 60 || following == 64) return;
-        }
         try {
             try {
                 int alternative = 4;
@@ -536,7 +530,7 @@ internal partial class SqlExpressionParser : BaseParser
                 if (aqe == 0) {
                     // Built only when aqe is zero. Otherwise the method returns null even after a
                     // successful parse.
-                    exp = BaseParser.a(" {0} ", new object[] { "is", not });
+                    exp = BaseParser.a(" {0} {1} ", new object[] { "is", not });
                 }
                 ((IRecognizer)this).a(NullExprSet);
                 ParseNullLiteral();
