@@ -117,11 +117,12 @@ namespace EntityDeveloper.LinqPad
             connectionFrame.Name = "setConnectionFrame";
             connectionFrame.TabIndex = 1;
             this.setConnectionFramePanel.Controls.Add(connectionFrame);
-            // These assignments raise the TextChanged handlers, which copy the values back into
-            // info and refresh the OK button.
+            // These assignments raise the TextChanged handlers when the text differs, which copy
+            // the values back into info; SetButtons then refreshes the OK button in every case.
             this.tbAssembly.Text = info.CustomTypeInfo.CustomAssemblyPath;
             this.cbTypeName.Text = info.CustomTypeInfo.CustomTypeName;
             this.tbAppConfig.Text = info.AppConfigPath;
+            SetButtons();
             this.chkRememberConnection.Checked = this.info.Persist;
 
             if (String.IsNullOrEmpty(info.DatabaseInfo.CustomCxString))
