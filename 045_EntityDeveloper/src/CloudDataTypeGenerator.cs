@@ -66,7 +66,7 @@ namespace EntityDeveloper
 					sb.Append("DOUBLE");
 					break;
 				case "System.Int16":
-					sb.Append("SMALL");
+					sb.Append("SHORT");
 					break;
 				// UInt16 and UInt32 share the keyword of the next larger signed type.
 				case "System.UInt16":
