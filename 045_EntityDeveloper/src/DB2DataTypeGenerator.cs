@@ -127,11 +127,11 @@ namespace EntityDeveloper
 					sb.Append("BIGINT");
 					break;
 
-				// UInt64 becomes NUMERIC(38) so it can hold the full unsigned range.
+				// UInt64 becomes NUMERIC(31) so it can hold the full unsigned range.
 				case TypesHelper.UInt64FullName:
 					sb.Append("NUMERIC");
 					maxLength = -1;
-					precision = 38;
+					precision = 31;
 					scale = 0;
 					break;
 
@@ -147,10 +147,10 @@ namespace EntityDeveloper
 						{
 							sb.Append("CHAR");
 
-							// A fixed CHAR is clamped to 1..255; anything outside, including
-							// unset, becomes 255.
-							if (maxLength < 1 || maxLength > 255)
-								maxLength = 255;
+							// A fixed CHAR is clamped to 1..254; anything outside, including
+							// unset, becomes 254.
+							if (maxLength < 1 || maxLength > 254)
+								maxLength = 254;
 						}
 						else if (maxLength > maximiumLength)
 							sb.Append("CLOB");
