@@ -193,8 +193,8 @@ ORDER BY Position", EscapeLiteral(schemaName));
 
     public string GetColumnsKeysDescribeSql(string catalogName, string schemaName)
     {
-      // Joins on schema and constraint name because constraint names are unique only within a
-      // schema. One row per key column, ordered by ColSeq across all constraints.
+      // Joins on schema, table and constraint name because constraint names are unique only within a
+      // table. One row per key column, ordered by ColSeq across all constraints.
       return string.Format(@"SELECT 
  c.CONSTNAME,
  c.TABNAME,
@@ -203,7 +203,7 @@ ORDER BY Position", EscapeLiteral(schemaName));
  c.ColSeq AS Position,
  c.TABSCHEMA
  FROM SYSCAT.TABCONST i
- INNER JOIN SYSCAT.KEYCOLUSE c ON (i.TABSCHEMA = c.TABSCHEMA AND i.CONSTNAME = c.CONSTNAME)
+ INNER JOIN SYSCAT.KEYCOLUSE c ON (i.TABSCHEMA = c.TABSCHEMA AND i.TABNAME = c.TABNAME AND i.CONSTNAME = c.CONSTNAME)
  WHERE i.TABSCHEMA  = '{0}' AND (i.TYPE = 'P' OR i.TYPE = 'U' OR i.TYPE = 'F')
  ORDER BY Position", EscapeLiteral(schemaName));
     }
@@ -224,7 +224,7 @@ i.TYPE,
 r.UPDATERULE,
 r.DELETERULE
 FROM SYSCAT.REFERENCES r
-LEFT JOIN SYSCAT.TABCONST i ON (i.TABSCHEMA = r.REFTABSCHEMA AND i.CONSTNAME = r.REFKEYNAME)
+LEFT JOIN SYSCAT.TABCONST i ON (i.TABSCHEMA = r.REFTABSCHEMA AND i.TABNAME = r.REFTABNAME AND i.CONSTNAME = r.REFKEYNAME)
 WHERE r.TABSCHEMA = '{0}'", EscapeLiteral(schemaName));
     }
 
@@ -239,9 +239,8 @@ WHERE r.TABSCHEMA = '{0}'", EscapeLiteral(schemaName));
     /// </summary>
     public string GetCrossSchemaRelationDescribeSql(string catalogName, string names)
     {
-      // Both KEYCOLUSE joins are on constraint only, so a multi-column key yields every pairing of
-      // referencing and referenced columns; callers must match them. The <> keeps only references
-      // that leave their own schema.
+      // Referencing and referenced columns are paired by their position in the key (COLSEQ), one
+      // row per pair. The <> keeps only references that leave their own schema.
       return string.Format(@"SELECT 
 r.TABSCHEMA as CONSTRAINT_SCHEMA,
 r.CONSTNAME as CONSTRAINT_NAME,
@@ -254,8 +253,8 @@ ref.COLNAME as REFERENCED_COLUMN_NAME,
 r.UPDATERULE,
 r.DELETERULE
 FROM SYSCAT.REFERENCES r
-INNER JOIN SYSCAT.KEYCOLUSE col ON (col.TABSCHEMA = r.TABSCHEMA AND col.CONSTNAME = r.CONSTNAME)
-INNER JOIN SYSCAT.KEYCOLUSE ref ON (ref.TABSCHEMA = r.REFTABSCHEMA AND ref.CONSTNAME = r.REFKEYNAME)
+INNER JOIN SYSCAT.KEYCOLUSE col ON (col.TABSCHEMA = r.TABSCHEMA AND col.TABNAME = r.TABNAME AND col.CONSTNAME = r.CONSTNAME)
+INNER JOIN SYSCAT.KEYCOLUSE ref ON (ref.TABSCHEMA = r.REFTABSCHEMA AND ref.TABNAME = r.REFTABNAME AND ref.CONSTNAME = r.REFKEYNAME AND ref.COLSEQ = col.COLSEQ)
 WHERE r.TABSCHEMA <> r.REFTABSCHEMA AND r.TABSCHEMA in {0}
 ORDER BY CONSTRAINT_SCHEMA, CONSTRAINT_NAME", names);
     }
