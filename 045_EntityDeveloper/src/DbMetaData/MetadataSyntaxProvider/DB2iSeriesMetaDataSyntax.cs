@@ -212,8 +212,8 @@ ORDER BY ROUTINE_NAME",
         }
 
         /// <summary>
-        /// The inner join with ROUTINE_TYPE = 'FUNCTION' limits the listed parameters to functions,
-        /// so procedure parameters are not returned by this query.
+        /// The inner join with ROUTINE_TYPE limits the listed parameters to functions and procedures,
+        /// so parameters of both are returned by this query.
         /// </summary>
         public string GetParametersDescribeSql(string catalogName, string schemaName)
         {
@@ -236,7 +236,7 @@ Par.ROW_TYPE
   FROM QSYS2.SYSPARMS Par INNER JOIN
        QSYS2.SYSROUTINES F ON (Par.SPECIFIC_SCHEMA = F.SPECIFIC_SCHEMA AND
                                Par.SPECIFIC_NAME = F.SPECIFIC_NAME AND
-                               F.ROUTINE_TYPE = 'FUNCTION')
+                               F.ROUTINE_TYPE IN ('FUNCTION', 'PROCEDURE'))
 WHERE Par.ROW_TYPE <> 'C' AND Par.ROW_TYPE <> 'R' AND F.ROUTINE_SCHEMA = '{0}'
 ORDER BY ROUTINENAME, ORDINAL_POSITION", 
                 EscapeLiteral(schemaName)
