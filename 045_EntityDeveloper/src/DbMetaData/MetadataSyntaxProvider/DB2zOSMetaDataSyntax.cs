@@ -141,8 +141,8 @@ ORDER BY Position",
 
         /// <summary>
         /// The update rule is returned as the constant 'A' because only the delete rule is read
-        /// from SYSRELS. The join on the referenced table can yield one row per constraint on that
-        /// table.
+        /// from SYSRELS. The join on the referenced table keeps only the constraint whose index
+        /// enforces the parent key.
         /// </summary>
         public string GetAllForeignKeysDescribeSql(string catalogName, string schemaName)
         {
@@ -156,7 +156,7 @@ i.TYPE,
 'A' AS UPDATERULE,
 r.DELETERULE
 FROM SYSIBM.SYSRELS r
-LEFT JOIN SYSIBM.SYSTABCONST i ON (i.TBCREATOR = r.REFTBCREATOR AND i.TBNAME = r.REFTBNAME)
+LEFT JOIN SYSIBM.SYSTABCONST i ON (i.TBCREATOR = r.REFTBCREATOR AND i.TBNAME = r.REFTBNAME AND i.IXOWNER = r.IXOWNER AND i.IXNAME = r.IXNAME)
 WHERE r.CREATOR = '{0}'", 
                 EscapeLiteral(schemaName)
             );
