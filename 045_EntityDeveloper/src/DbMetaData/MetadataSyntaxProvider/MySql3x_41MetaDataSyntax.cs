@@ -58,9 +58,9 @@ namespace EntityDeveloper.DbMetaData.MetadataSyntaxProvider
 
 		public string GetAllSchemaDescribeSql(string catalogName)
 		{
-			// A null or empty name is replaced by "*" unescaped. Otherwise the name is used as a
+			// A null or empty name is replaced by "%" unescaped. Otherwise the name is used as a
 			// LIKE pattern, so % and _ in it still act as wildcards.
-			return string.Format(SHOW_DATABASES, !string.IsNullOrEmpty(catalogName) ? EscapeLiteral(catalogName) : "*");
+			return string.Format(SHOW_DATABASES, !string.IsNullOrEmpty(catalogName) ? EscapeLiteral(catalogName) : "%");
 		}
 
 		public string GetSchemaDescribeSql(string catalogName, string schemaNameTemplate)
