@@ -263,9 +263,9 @@ namespace EntityDeveloper.DbMetaData.Specific
 						currentKey = key;
 						record = new CrossSchemaRelationRecord();
 						record.ConstraintName = constraintName;
-						// Column 2 is also the table name read above, so RelationConstraintName
-						// takes that value.
-						record.RelationConstraintName = reader.GetString(2);
+						// Column 5 holds the referenced constraint name, mirroring column 1 on the
+						// referencing side.
+						record.RelationConstraintName = reader.GetString(5);
 						record.SchemaName = schemaName;
 						record.RelationSchemaName = reader.GetString(4);
 						record.TableName = tableName;
