@@ -49,9 +49,9 @@ namespace EntityDeveloper.DbMetaData.Specific
 				// Use cached routines
 				routinesList = new Dictionary<string, DbProcedureBase>();
 				foreach (var procedure in lazySchema.Procedures)
-					routinesList.Add(procedure.Name, procedure);
+					routinesList.Add("PROCEDURE_" + procedure.Name, procedure);
 				foreach (var function in lazySchema.Functions)
-					routinesList.Add(function.Name, function);
+					routinesList.Add("FUNCTION_" + function.Name, function);
 			}
 			else
 			{
@@ -553,6 +553,11 @@ namespace EntityDeveloper.DbMetaData.Specific
 			return null;
 		}
 
+		private static bool StartsWithWord(string text, string word)
+		{
+			return text.IndexOf(word) == 0 && text.Length > word.Length && char.IsWhiteSpace(text[word.Length]);
+		}
+
 		///<summary>
 		/// Find next comma that is not inside parenthesis or quotes.
 		/// </summary>
@@ -615,17 +620,17 @@ namespace EntityDeveloper.DbMetaData.Specific
 
 			// "inout" starts with "in", so it must be tested before "in"; "out" cannot be confused
 			// with either. Each direction skips its word plus one following character.
-			if (paramText.IndexOf(OutDirection) == 0)
+			if (StartsWithWord(paramText, OutDirection))
 			{
 				parameter.ParameterDirection = ParameterDirection.Output;
 				skipFrom += OutDirection.Length + 1;
 			}
-			else if (paramText.IndexOf(InOutDirection) == 0)
+			else if (StartsWithWord(paramText, InOutDirection))
 			{
 				parameter.ParameterDirection = ParameterDirection.InputOutput;
 				skipFrom += InOutDirection.Length + 1;
 			}
-			else if (paramText.IndexOf(InDirection) == 0)
+			else if (StartsWithWord(paramText, InDirection))
 				skipFrom += InDirection.Length + 1;
 
 			paramText = paramText.Substring(skipFrom).TrimStart(' ');
