@@ -68,7 +68,8 @@ namespace EntityDeveloper.DbMetaData.Specific
         while (reader.Read())
         {
 					ConstraintRecordData constraintRecord = GetConstraintData(reader, constraintTypes);
-          ProcessConstraint(constraintRecord, columns, constraints);
+          if (constraintRecord != null)
+            ProcessConstraint(constraintRecord, columns, constraints);
         }
 
         foreach (ConstraintInfo constraint in constraints.Values)
