@@ -49,8 +49,8 @@ namespace EntityDeveloper.DbMetaData.Specific
 		{
 			// return value
 			string parName = reader.IsDBNull(1) ? null : reader.GetString(1);
-			// Unsigned is false for the return-value row, because its name column is null.
-			bool isUnsigned = !reader.IsDBNull(1) && reader.GetString(8).ToLower().Contains("unsigned");
+			// Unsigned is read from the full type text in column 8, for parameters and return values alike.
+			bool isUnsigned = !reader.IsDBNull(8) && reader.GetString(8).ToLower().Contains("unsigned");
 
 			// A row without a parameter name describes a function's return value.
 			if (string.IsNullOrEmpty(parName))
