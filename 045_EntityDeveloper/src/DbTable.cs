@@ -115,8 +115,8 @@ namespace EntityDeveloper
         }
 
         /// <summary>
-        /// Collects the foreign keys in this schema whose Table is this table; keys in other
-        /// schemas are not searched.
+        /// Collects the foreign keys in this schema whose Table or ReferencedTable is this table;
+        /// keys in other schemas are not searched.
         /// </summary>
         public override List<DbObject> GetDependencies()
         {
@@ -127,7 +127,7 @@ namespace EntityDeveloper
             {
                 foreach (DbForeignKey fk in t.ForeignKeys)
                 {
-                    if (fk.Table == this)
+                    if (fk.Table == this || fk.ReferencedTable == this)
                         dependencies.Add(fk);
                 }
             }
