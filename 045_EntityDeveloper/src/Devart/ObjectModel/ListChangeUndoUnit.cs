@@ -56,6 +56,8 @@ namespace Devart.ObjectModel
 						// Reinserts the removed items in order from their old index. For example,
 						// items A and B removed at 2 go back to positions 2 and 3.
 						int index = this.listChanges.OldStartingIndex;
+						if(index < 0)
+							index = this.list.Count;
 						foreach(object item in this.listChanges.OldItems) {
 							this.list.Insert(index, item);
 							index++;
@@ -88,6 +90,8 @@ namespace Devart.ObjectModel
 			switch(this.listChanges.Action) {
 				case NotifyCollectionChangedAction.Add: {
 						int index = this.listChanges.NewStartingIndex;
+						if(index < 0)
+							index = this.list.Count;
 						foreach(object item in this.listChanges.NewItems) {
 							this.list.Insert(index, item);
 							index++;
