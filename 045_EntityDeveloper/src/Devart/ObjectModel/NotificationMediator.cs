@@ -291,7 +291,7 @@ namespace Devart.ObjectModel
 
       if (e.List is INotifyCollectionChanged)
       {
-        if (subscribeElements && element.Count == 1)
+        if (subscribeElements && !listOwners.ContainsKey(e.List))
         {
           ((INotifyCollectionChanged)e.List).CollectionChanged +=
                 new NotifyCollectionChangedEventHandler(OnCollectionChanged);
