@@ -24,9 +24,11 @@ namespace EntityDeveloper {
 			//We must replace enum names with Description
 		{
 			if (value == null) { return null; }
-			// Enum.GetName returns null for a value with no named member, so GetField fails for
-			// combined flags or undefined values.
-			var fi = EnumType.GetField(Enum.GetName(EnumType, value));
+			// Enum.GetName returns null for a value with no named member, so combined flags or
+			// undefined values fall back to ToString.
+			var name = Enum.GetName(EnumType, value);
+			if (name == null) { return value.ToString(); }
+			var fi = EnumType.GetField(name);
 			var dna = (DescriptionAttribute)Attribute.GetCustomAttribute(fi, typeof(DescriptionAttribute));
 			if (dna != null) { return dna.Description; } else { return value.ToString(); }
 		}
