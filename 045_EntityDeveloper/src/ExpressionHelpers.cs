@@ -69,7 +69,7 @@ namespace EntityDeveloper {
 
 		public static Type MakeNullable(Type type) {
 			// Value types include Nullable<T> itself, for which MakeGenericType throws.
-			if (type.IsValueType) return typeof(Nullable<>).MakeGenericType(type);
+			if (type.IsValueType && Nullable.GetUnderlyingType(type) == null) return typeof(Nullable<>).MakeGenericType(type);
 			else return type;
 		}
 
