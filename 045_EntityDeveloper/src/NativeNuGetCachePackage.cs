@@ -73,7 +73,7 @@ namespace EntityDeveloper
                         // itself.
                         string nativeFolder = Directory.Exists(nativeDllPath) ? nativeDllPath : architecturePath;
                         if (string.IsNullOrEmpty(Directory.EnumerateFiles(nativeFolder, targetDllName).FirstOrDefault()))
-                            break;
+                            continue;
 
                         directory = nativeFolder;
                         break;
