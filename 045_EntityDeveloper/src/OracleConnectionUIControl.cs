@@ -83,9 +83,11 @@ namespace EntityDeveloper
                 cbDirect_CheckedChanged(null, null);
 				if (directSupported)
                 {
-                    // A missing Direct key means false. bool.Parse throws on text other than true
-                    // or false.
-                    cbDirect.Checked = ConnectionStringBuilder["Direct"] != null && bool.Parse(ConnectionStringBuilder["Direct"].ToString()); 
+                    // A missing Direct key means false, unless no client home was found. bool.Parse
+                    // throws on text other than true or false.
+                    cbDirect.Checked = ConnectionStringBuilder["Direct"] != null ? bool.Parse(ConnectionStringBuilder["Direct"].ToString()) : cbHome.Items.Count == 0; 
+                    if (cbDirect.Checked && ConnectionStringBuilder["Direct"] == null)
+                        SetProperty("Direct", bool.TrueString);
                 }
 				else
 				{
