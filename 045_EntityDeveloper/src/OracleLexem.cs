@@ -41,7 +41,7 @@ namespace EntityDeveloper
 		public const int NUMBER = 3027;
 		public const int DATE = 3028;
 		public const int RAW = 3029;
-		public const int ROWID = 3020;
+		public const int ROWID = 3030;
 
 		static public Hashtable symbols;
 		static public Hashtable keywords;
