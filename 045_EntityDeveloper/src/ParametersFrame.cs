@@ -217,7 +217,7 @@ namespace EntityDeveloper
 
                 if (lastSelIndex >= 0 && lastSelIndex < lvParamName.Items.Count)
                     SelectedParamIndex = lastSelIndex;
-                else
+                else if (lvParamName.Items.Count > 0)
                     SelectedParamIndex = 0;
             }
             else
