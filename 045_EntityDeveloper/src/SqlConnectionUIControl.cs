@@ -312,11 +312,12 @@ namespace EntityDeveloper
           // The first call blocks on the network scan; later calls return the cached list.
           ArrayList dsList = SqlUtils.GetDataSources();
 
-          // Set before filling so a later drop-down does not clear and refill the list.
-          this.dataSourcesDropped = true;
-
           if (dsList.Count > 0 &&  CanPerformAsyncThreadOperation())
+          {
             this.cbServerName.Invoke(new OneObjectArgMethod(AddDataSources), new object[] { dsList });
+            // Set once filled so a later drop-down does not clear and refill the list.
+            this.dataSourcesDropped = true;
+          }
         }
         catch
         {
