@@ -324,8 +324,8 @@ namespace EntityDeveloper.TemplateEngine
                 else if (_indent > value)
                 {
                     // On an outdent, if the buffer ends with a newline followed by the old indent,
-                    // the trailing indent is removed and the newline kept. With an indent of 2 and
-                    // length 4, "x\r\n        " becomes "x\r\n".
+                    // the trailing indent is cut down to the new level and the newline kept. With an
+                    // indent of 2 lowered to 0 and length 4, "x\r\n        " becomes "x\r\n".
                     string value1 = eoln + indentString;
                     // The strict greater-than leaves a buffer that holds nothing but the newline
                     // and indent untouched.
@@ -343,8 +343,8 @@ namespace EntityDeveloper.TemplateEngine
 
                         if (!str_not_found)
                         {
-                            Result.Remove(Result.Length - value1.Length + eoln.Length,
-                                value1.Length - eoln.Length);
+                            Result.Remove(Result.Length - (_indent - value) * _indentLength,
+                                (_indent - value) * _indentLength);
                         }
                     }
                 }
