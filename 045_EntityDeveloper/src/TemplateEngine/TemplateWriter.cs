@@ -25,12 +25,12 @@ namespace EntityDeveloper.TemplateEngine
     }
 
     /// <summary>
-    /// Adds raw code and a space but no line break, so consecutive statements share one line.
+    /// Adds raw code followed by a line break, so each statement ends its own line.
     /// </summary>
     public void WriteStatement(string text)
     {
       source.Append(text);
-      source.Append(" ");
+      source.AppendLine();
     }
 
     public abstract void WriteHeader();
