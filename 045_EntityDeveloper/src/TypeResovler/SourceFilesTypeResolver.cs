@@ -213,7 +213,11 @@ namespace EntityDeveloper.TypeResovler
       if (cleanType.EndsWith("()"))
         elementType = cleanType.Remove(cleanType.Length - 2);
       else {
-        elementType = this.ParseGenericElementType(cleanType);
+        int ofIndex = cleanType.IndexOf("(Of ", StringComparison.OrdinalIgnoreCase);
+        string genericType = cleanType;
+        if (ofIndex > 0 && cleanType.EndsWith(")"))
+          genericType = cleanType.Substring(0, ofIndex) + "<" + cleanType.Substring(ofIndex + 4, cleanType.Length - ofIndex - 5) + ">";
+        elementType = this.ParseGenericElementType(genericType);
       }
       
       // Only one nullable form is removed: "Integer?" becomes "Integer" and then "System.Int32"
