@@ -484,8 +484,8 @@ namespace EntityDeveloper.UpdatingServices
     public class DbCursorDifference : Difference<DbCursor>
     {
         /// <summary>
-        /// Compares cursors by their column lists only; the tree is never empty-checked, so the
-        /// pair is always filed by the base Empty value.
+        /// Compares cursors by their column lists only; the pair is empty only when the base is
+        /// empty and the column tree is empty.
         /// </summary>
         public static DbCursorDifference GetDifference(DbCursor source, DbCursor target, ComparisonOptions comparisonOptions)
         {
@@ -502,6 +502,8 @@ namespace EntityDeveloper.UpdatingServices
         }
 
         public DbColumnDifferenceTree Columns { get; private set; }
+
+        public override bool Empty { get { return base.Empty && Columns.Empty; } }
     }
 
     public class DbForeignKeyDifferenceTree : DifferenceTree<DbForeignKey, DbForeignKeyDifference>
