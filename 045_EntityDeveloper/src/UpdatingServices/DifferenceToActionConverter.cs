@@ -37,7 +37,7 @@ namespace EntityDeveloper.UpdatingServices {
 			if (obj.Renamed) {
 				// Constraints that depend on the renamed object are dropped before the rename and
 				// recreated after it.
-				ProcessDependencies(obj.Source.GetDependencies(), true);
+				ProcessDependencies(obj.Target.GetDependencies(), true);
 			}
 		}
 
