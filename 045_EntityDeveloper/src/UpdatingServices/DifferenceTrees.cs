@@ -49,16 +49,16 @@ namespace EntityDeveloper.UpdatingServices
         }
 
         /// <summary>
-        /// Undoes a rename by splitting the pair back into a drop of the source and an add of the
-        /// target. Only differences marked Renamed and still listed as changed are touched;
+        /// Undoes a rename by splitting the pair back into a drop of the target and an add of the
+        /// source. Only differences marked Renamed and still listed as changed are touched;
         /// anything else returns false and leaves the lists unchanged.
         /// </summary>
         public virtual bool CancelRenaming(T2 difference, T target, T source)
         {
             if (difference.Renamed && this.ChangedObjects.Contains(difference))
             {
-                this.droppedObjects.Add(source);
-                this.addedObjects.Add(target);
+                this.droppedObjects.Add(target);
+                this.addedObjects.Add(source);
                 this.ChangedObjects.Remove(difference);
                 return true;
             }
