@@ -392,7 +392,7 @@ namespace EntityDeveloper.EntityDAC
                 // includes the entity name. Otherwise the class name does not affect them.
                 if (Model.Settings.ModelFirstSettings.PrimaryKeyColumnRule.Contains("%entity name%"))
                 {
-                    linqProperty.Source = GetColumnName(linqProperty, "");
+                    linqProperty.Source = ServerInfo.QuoteIfNeed(GetDbObjectName(GetColumnName(linqProperty, ""), ModelFirstSettings.DbObjectMemberRules));
                 }
             }
         }
@@ -644,7 +644,7 @@ namespace EntityDeveloper.EntityDAC
                             value = value.Replace("\"\"", "\"");
                         }
                         else
-                            return "'" + value + "'";
+                            return "'" + value.Replace("'", "''") + "'";
                     }
                 }
             }
