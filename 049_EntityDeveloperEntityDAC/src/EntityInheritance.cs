@@ -96,12 +96,13 @@ namespace EntityDeveloper.EntityDAC
 
             for (int i = 0; i < tPTColumnMappings.Count; i++)
             {
-                if (string.IsNullOrEmpty(tPTColumnMappings[i].BaseJoinProperty.Source))
+                if (tPTColumnMappings[i].BaseJoinProperty == null || string.IsNullOrEmpty(tPTColumnMappings[i].BaseJoinProperty.Source))
                 {
+                    string baseJoinPropertyName = tPTColumnMappings[i].BaseJoinProperty != null ? tPTColumnMappings[i].BaseJoinProperty.Name : string.Empty;
                     if (!validator)
-                        throw new EDApplicationException(string.Format("Invalid inheritance '{0}'. The Source property value cannot be empty: '{1}'", Name, tPTColumnMappings[i].BaseJoinProperty.Name));
+                        throw new EDApplicationException(string.Format("Invalid inheritance '{0}'. The Source property value cannot be empty: '{1}'", Name, baseJoinPropertyName));
 
-                    result.Add(string.Format("Invalid inheritance '{0}'. The Source property value cannot be empty: '{1}'", Name, tPTColumnMappings[i].BaseJoinProperty.Name));
+                    result.Add(string.Format("Invalid inheritance '{0}'. The Source property value cannot be empty: '{1}'", Name, baseJoinPropertyName));
                 }
 
                 if (string.IsNullOrEmpty(tPTColumnMappings[i].ThisJoinColumn))
@@ -116,7 +117,7 @@ namespace EntityDeveloper.EntityDAC
                 // 0-1, 0-2 and 1-2 each report, so one duplicate can yield several messages.
                 for (int j = i + 1; j < tPTColumnMappings.Count; j++)
                 {
-                    if (tPTColumnMappings[j].BaseJoinProperty == tPTColumnMappings[i].BaseJoinProperty)
+                    if (tPTColumnMappings[i].BaseJoinProperty != null && tPTColumnMappings[j].BaseJoinProperty == tPTColumnMappings[i].BaseJoinProperty)
                     {
                         if (!validator)
                             throw new EDApplicationException(string.Format("Invalid inheritance '{0}'. The some join property is listed more than once: '{1}'", Name, tPTColumnMappings[i].BaseJoinProperty.Name));
