@@ -257,15 +257,14 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices {
         }
 
         /// <summary>
-        /// The fallback key is computed before the base call, while the primary key flags are still
-        /// set. Because CalcEntityKey returns early when any property is a key, whether this has
-        /// any effect depends on what the base call does afterward.
+        /// The fallback key is computed after the base call, once the primary key flags are
+        /// cleared, so the unique-key columns can become the entity key.
         /// </summary>
         public override void DropPrimaryKey(DbPrimaryKey pk) {
+            base.DropPrimaryKey(pk);
             foreach (Class cls in GetMultipleMappedModelObjects(pk.Table).ToList()) {
                 CalcEntityKey(cls);
             }
-            base.DropPrimaryKey(pk);
         }
 
         protected override void ConvertColumn(DbColumn column, Property property, BaseClass cls, ModelBuilder.PropertyUpdates ignoreUpdates) {
@@ -501,9 +500,9 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices {
         }
 
         /// <summary>
-        /// The parent-side association end (assoc.Parent) must sit on the referencing class and
-        /// hold the child's foreign-key properties, and the child end must sit on the referenced
-        /// class. The matching is in both directions and ignores order. Foreign-key columns with no
+        /// The child end (assoc.Child) must hold the child's foreign-key properties and the parent
+        /// end the referenced key properties; each end's ParentClass is the opposite class. The
+        /// matching is in both directions and ignores order. Foreign-key columns with no
         /// mapped property are left out, so partial mappings can still match on counts.
         /// </summary>
         private List<EntityAssociation> FindMappedAssociations(DbForeignKey dbForeignKey) {
@@ -528,7 +527,7 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices {
                     }
 
                     foreach (EntityAssociation assoc in childClass.Model.Associations) {
-                        if (assoc.Child.ParentClass == parentClass && assoc.Parent.ParentClass == childClass && assoc.Child.Properties.Count == parentProperties.Count && assoc.Parent.Properties.Count == childProperties.Count) {
+                        if (assoc.Child.ParentClass == parentClass && assoc.Parent.ParentClass == childClass && assoc.Child.Properties.Count == childProperties.Count && assoc.Parent.Properties.Count == parentProperties.Count) {
                             bool tablePropsEqualed = true;
                             foreach (var prop in childProperties) {
                                 if (!assoc.Child.Properties.Contains(prop)) {
