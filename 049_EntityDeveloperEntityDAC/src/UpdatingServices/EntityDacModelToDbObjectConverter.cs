@@ -243,6 +243,12 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices
 				DbTable table1 = modelObjectsMap.Get<DbTable>(association.Child.RelationClass);
 				DbTable table2 = modelObjectsMap.Get<DbTable>(association.Parent.RelationClass);
 
+				EntityAssociation entityAssociation = (EntityAssociation)association;
+				// Child and parent properties pair up by position, so both lists must be in
+				// matching order.
+				List<DbColumn> childColumns = entityAssociation.Child.Properties.Cast<EntityProperty>().Select(p => modelObjectsMap.Get<DbColumn>(p)).ToList();
+				List<DbColumn> parentColumns = entityAssociation.Parent.Properties.Cast<EntityProperty>().Select(p => modelObjectsMap.Get<DbColumn>(p)).ToList();
+
 				DbForeignKey dbForeignKey = table1.AddNewForeignKey();
 				// Example: child table Orders and parent end Customer give FK_Orders_Customer.
 				dbForeignKey.Name = "FK_" + table1.Name + "_" + association.Parent.Name;
@@ -270,13 +276,8 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices
 				}
 
 
-                EntityAssociation entityAssociation = (EntityAssociation)association;
-                // Child and parent properties pair up by position, so both lists must be in
-                // matching order.
-                foreach (EntityProperty p in entityAssociation.Child.Properties)
-                    dbForeignKey.Columns.Add(modelObjectsMap.Get<DbColumn>(p));
-                foreach (EntityProperty p in entityAssociation.Parent.Properties)
-                    dbForeignKey.ReferencedColumns.Add(modelObjectsMap.Get<DbColumn>(p));
+                dbForeignKey.Columns.AddRange(childColumns);
+                dbForeignKey.ReferencedColumns.AddRange(parentColumns);
             }
             catch
             {
@@ -331,11 +332,11 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices
             int position = 1;
             foreach (EntityMethodParameter par in entityMethod.Parameters)
             {
-                // The parameter is added before the check, so a parameter with no source or type
-                // still takes a slot but is left unfilled and does not use up a position number.
-                DbProcedureParameter param = procedure.AddNewParameter();
+                // A parameter with no source or type is skipped and does not use up a position
+                // number.
 				if (string.IsNullOrEmpty(par.Source) || string.IsNullOrEmpty(par.DbType))
                     continue;
+                DbProcedureParameter param = procedure.AddNewParameter();
 
                 param.Name = par.Source;
                 if (par.Type is EntityEnumType)
