@@ -502,7 +502,8 @@ namespace EntityDeveloper
                         if (dr["IS_RESULT"].ToString().ToUpper().Contains("YES"))
                         {
                             bReturnScalar = true;
-                            returnFrom = vendor.GetTypeFromServerType(dr["DataType"].ToString(), dr["Length"].ToString()).FullName;
+                            if (vendor != null)
+                                returnFrom = vendor.GetTypeFromServerType(dr["DataType"].ToString(), dr["Length"].ToString()).FullName;
                         }
                         else
                         {
@@ -540,8 +541,11 @@ namespace EntityDeveloper
 
                             parameter.Name = nameValue;
 
-                            parameter.Type = vendor.GetTypeFromServerType(dr["DataType"].ToString(), dr["Length"].ToString()).FullName;
-                            parameter.DbType = vendor.GetServerDataType(dr["DataType"].ToString(), dr["Length"].ToString(), dr["Precision"].ToString(), dr["Scale"].ToString());
+                            if (vendor != null)
+                            {
+                                parameter.Type = vendor.GetTypeFromServerType(dr["DataType"].ToString(), dr["Length"].ToString()).FullName;
+                                parameter.DbType = vendor.GetServerDataType(dr["DataType"].ToString(), dr["Length"].ToString(), dr["Precision"].ToString(), dr["Scale"].ToString());
+                            }
                             // Only IN, OUT and INOUT, compared case-insensitively, are mapped. Any
                             // other value leaves the parameter's default direction.
                             switch (dr["Direction"].ToString().ToUpper())
@@ -591,6 +595,7 @@ namespace EntityDeveloper
                             if (newName == string.Empty)
                                 newName = NamesValidator.GetValidIdentifier(Convert.ToString(dr["Name"].ToString(), CultureInfo.CurrentCulture));
                             nameValue = newName;
+                        }
                             // Names are deduplicated within this result set, in the same way as
                             // parameters: "column", "column1", "column2".
                             int j = 1;
@@ -608,10 +613,9 @@ namespace EntityDeveloper
                                     }
                                 }
                                 if (found)
-                                    nameTemp = newName + (j++).ToString();
+                                    nameTemp = nameValue + (j++).ToString();
                             }
                             nameValue = nameTemp;
-                        }
 
                         column.Name = nameValue;
 
@@ -620,8 +624,11 @@ namespace EntityDeveloper
                         else
                             column.Source = Convert.ToString(dr["Name"].ToString(), CultureInfo.CurrentCulture);
 
-                        column.Type = vendor.GetTypeFromServerType(dr["DataType"].ToString(), dr["Length"].ToString()).FullName;
-                        column.DbType = vendor.GetServerDataType(dr["DataType"].ToString(), dr["Length"].ToString(), dr["Precision"].ToString(), dr["Scale"].ToString());
+                        if (vendor != null)
+                        {
+                            column.Type = vendor.GetTypeFromServerType(dr["DataType"].ToString(), dr["Length"].ToString()).FullName;
+                            column.DbType = vendor.GetServerDataType(dr["DataType"].ToString(), dr["Length"].ToString(), dr["Precision"].ToString(), dr["Scale"].ToString());
+                        }
                         column.CanBeNull = bool.Parse(dr["Nullable"].ToString());
 
                         columns.Add(column);
@@ -821,7 +828,8 @@ namespace EntityDeveloper
                         else
                             property.IsVersion = false;
 
-                        property.ServerDataType = vendor.GetServerDataType(objectInfo.Columns().Rows[i]);
+                        if (vendor != null)
+                            property.ServerDataType = vendor.GetServerDataType(objectInfo.Columns().Rows[i]);
                         property.ReadOnly = bool.Parse(objectInfo.Columns().Rows[i]["IsReadOnly"].ToString());
 
                         ((LinqClass)classBase).AddProperty(property);
