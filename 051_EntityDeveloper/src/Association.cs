@@ -161,7 +161,7 @@ namespace EntityDeveloper
 
             if (checkPropertiesType)
             {
-                for (int i = 0; i < association.Child.Properties.Count; i++)
+                for (int i = 0; i < association.Child.Properties.Count && i < association.Parent.Properties.Count; i++)
                 {
                     if (association.Child.Properties[i].Type != association.Parent.Properties[i].Type)
                     {
