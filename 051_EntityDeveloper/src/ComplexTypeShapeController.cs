@@ -207,6 +207,10 @@ namespace EntityDeveloper
                     controllerForModel.Execute(command);
                 }
             }
+            else
+            {
+                base.ExecuteCommand(sender, e);
+            }
         }
 
         /// <summary>
