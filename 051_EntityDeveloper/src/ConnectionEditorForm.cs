@@ -126,8 +126,8 @@ namespace EntityDeveloper {
         }
         /// <summary>
         /// The OK button carries DialogResult.OK, so the form closes after this handler unless
-        /// DialogResult is reset to None. Only the uninitialized-connection-string case below does
-        /// that and keeps the dialog open for editing.
+        /// DialogResult is reset to None. The catch below does that on any failure and keeps the
+        /// dialog open for editing.
         /// </summary>
         private void btOK_Click(object sender, EventArgs e) {
             DbConnection dbConnection = null;
@@ -156,6 +156,11 @@ namespace EntityDeveloper {
                 {
                     DialogResult = DialogResult.None;
                     MessageBox.Show("Connection properties are not properly initialized.", "Entity Developer for dotConnect", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                }
+                else
+                {
+                    DialogResult = DialogResult.None;
+                    MessageBox.Show(ex.Message, "Entity Developer for dotConnect", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
             }
             finally
