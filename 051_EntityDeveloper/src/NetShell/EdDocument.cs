@@ -22,8 +22,8 @@ namespace EntityDeveloper.NetShell
             if (StartupInfo.IsUnderVs)
             {
                 vsThemeService = ServiceManager.TryGetService<IVsThemeService>();
-                // The theme is tracked only when themed colours are on; the handler is never
-                // detached in this class.
+                // The theme is tracked only when themed colours are on; the handler is
+                // detached when the document closes.
                 if (vsThemeService != null && vsThemeService.UseThemedColors)
                 {
                     vsThemeService.ThemeChanged += vsThemeService_ThemeChanged;                    
@@ -70,6 +70,8 @@ namespace EntityDeveloper.NetShell
         public override void OnClose()
         {
             ErrorList.Clear(this);
+            if (vsThemeService != null)
+                vsThemeService.ThemeChanged -= vsThemeService_ThemeChanged;
         }
 
         protected virtual IErrorProvider CreateErrorProvider()
