@@ -129,11 +129,11 @@ namespace EntityDeveloper.Options.Diagram
 		{
 			EdDiagramOptions defaultDiagramOptions = new EdDiagramOptions();
 			DocumentOptions.AssignDiagramOptions(defaultDiagramOptions);
-			// This assigns the field, not the property, so no view change notice is raised and the
-			// Changed handler stays attached to the replaced ViewOptions, not the new one.
+			// Going through the property raises a view change notice and moves the Changed handler
+			// to the new ViewOptions.
 			// DocumentOptions is reset in place through AssignDiagramOptions, which keeps its
 			// handler.
-			this.viewOptions = new Devart.Diagram.ViewOptions();
+			ViewOptions = new Devart.Diagram.ViewOptions();
 		}
 
 		// Events
@@ -203,9 +203,9 @@ namespace EntityDeveloper.Options.Diagram
 			ResetPrintOptions();
 			ResetPageOptions();
 			DocumentOptions = new EdDiagramOptions();
-			// Same as in ResetDiagramOptions: the field is set directly, so the new ViewOptions
-			// gets no Changed handler and its edits raise no notice from this group.
-			this.viewOptions = new Devart.Diagram.ViewOptions();
+			// Same as in ResetDiagramOptions: the property is set, so the new ViewOptions
+			// gets the Changed handler and its edits raise a notice from this group.
+			ViewOptions = new Devart.Diagram.ViewOptions();
 
 			if (Devart.Controls.ThemedImages.UseMetro)
 			{
