@@ -315,6 +315,7 @@ namespace EntityDeveloper.Options.Diagram
 
                 localViewOptions = (ViewOptions)defaultOptionsGroup.ViewOptions.Clone();
                 this.diagramOptionsControl.SetOptions(localViewOptions, localEdDiagramOptions);
+                this.notationOptionsControl.SetOptions(localEdDiagramOptions, localViewOptions);
             }
         }
 
