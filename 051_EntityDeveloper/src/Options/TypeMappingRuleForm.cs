@@ -112,6 +112,7 @@ namespace EntityDeveloper.Options
       int? scaleTo = null;
       int? lengthFrom = null;
       int? lengthTo = null;
+      try {
 
       // A box inside a disabled group reports Enabled as false, so ranges the server type does not
       // support are saved as null.
@@ -122,7 +123,7 @@ namespace EntityDeveloper.Options
           precisionStart = null;
         }
         else {
-          precisionStart = int.Parse(tbPrecisionStart.Text);
+          precisionStart = int.Parse(tbPrecisionStart.Text, System.Globalization.NumberStyles.Number);
         }
       }
 
@@ -131,7 +132,7 @@ namespace EntityDeveloper.Options
           precisionTo = null;
         }
         else {
-          precisionTo = int.Parse(tbPrecisionTo.Text);
+          precisionTo = int.Parse(tbPrecisionTo.Text, System.Globalization.NumberStyles.Number);
         }
       }
       
@@ -140,7 +141,7 @@ namespace EntityDeveloper.Options
           scaleFrom = null;
         }
         else {
-          scaleFrom = int.Parse(tbScaleFrom.Text);
+          scaleFrom = int.Parse(tbScaleFrom.Text, System.Globalization.NumberStyles.Number);
         }
       }
 
@@ -149,7 +150,7 @@ namespace EntityDeveloper.Options
           scaleTo = null;
         }
         else {
-          scaleTo = int.Parse(tbScaleTo.Text);
+          scaleTo = int.Parse(tbScaleTo.Text, System.Globalization.NumberStyles.Number);
         }
       }
 
@@ -158,7 +159,7 @@ namespace EntityDeveloper.Options
           lengthFrom = null;
         }
         else {
-          lengthFrom = int.Parse(tbLengthFrom.Text);
+          lengthFrom = int.Parse(tbLengthFrom.Text, System.Globalization.NumberStyles.Number);
         }
       }
 
@@ -167,11 +168,10 @@ namespace EntityDeveloper.Options
           lengthTo = null;
         }
         else {
-          lengthTo = int.Parse(tbLengthTo.Text);
+          lengthTo = int.Parse(tbLengthTo.Text, System.Globalization.NumberStyles.Number);
         }
       }
 
-      try {
         // Equal ends are allowed, so From 10 and To 10 passes, but From 10 and To 5 throws.
         if (precisionStart.HasValue && precisionTo.HasValue) {
           if ((precisionStart > precisionTo) && precisionStart.HasValue && precisionTo.HasValue)
