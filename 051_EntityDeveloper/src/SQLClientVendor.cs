@@ -21,8 +21,8 @@ namespace EntityDeveloper
 
 		/// <summary>
 		/// This builds a column type string such as decimal(18,2) NOT NULL IDENTITY from a row of
-		/// column metadata. Note that char is not given a length here, while the overload below
-		/// does give it one.
+		/// column metadata. Note that char is given a length here, as the overload below
+		/// also does.
 		/// </summary>
 		public override string GetServerDataType(DataRow columnMetadata)
 		{
@@ -40,6 +40,7 @@ namespace EntityDeveloper
 					string numScale = columnMetadata["NumericScale"].ToString();
 					dataType = dataType + startParameters + numPrecision + "," + numScale + endParameters;
 					break;
+				case "char":
 				case "nchar":
 					string length1 = columnMetadata["ColumnSize"].ToString();
 					dataType = dataType + startParameters + length1 + endParameters;
@@ -214,11 +215,11 @@ namespace EntityDeveloper
 		public override DataTable GetViews(string schemaName)
 		{
 			DataTable tbl = this.connection.GetSchema("Views", new string[] { this.connection.Database, schemaName });
-			// On servers older than 2005, this keeps only the rows whose TABLE_SCHEMA is
+			// On servers older than 2005, this removes the rows whose TABLE_SCHEMA is
 			// INFORMATION_SCHEMA.
 			if (!VendorHelper.IsSqlServer2005Plus(this.connection.ServerVersion))
 			{
-				VendorHelper.RemoveRows(ref tbl, "TABLE_SCHEMA <> 'INFORMATION_SCHEMA'");
+				VendorHelper.RemoveRows(ref tbl, "TABLE_SCHEMA = 'INFORMATION_SCHEMA'");
 			}
 			tbl.Columns["TABLE_NAME"].ColumnName = "Name";
 			tbl.Columns["TABLE_SCHEMA"].ColumnName = "Schema";
@@ -288,9 +289,9 @@ namespace EntityDeveloper
 			tbl.Columns["ROUTINE_TYPE"].ColumnName = "Type";
 			for (int i = 0; i < tbl.Rows.Count; i++)
 			{
-				// The check is case-insensitive and matches SP_ anywhere in the name, not only at
-				// the start. So a procedure named usp_Get is dropped too.
-				if (tbl.Rows[i]["Name"].ToString().ToUpper().Contains("SP_"))
+				// The check is case-insensitive and matches SP_ only at the start of the name.
+				// So a procedure named usp_Get is kept.
+				if (tbl.Rows[i]["Name"].ToString().ToUpper().StartsWith("SP_"))
 				{
 					tbl.Rows.RemoveAt(i);
 					i--;
@@ -323,9 +324,9 @@ namespace EntityDeveloper
 			tbl.Columns["ROUTINE_TYPE"].ColumnName = "Type";
 			for (int i = 0; i < tbl.Rows.Count; i++)
 			{
-				// This matches FN_ anywhere in the name in the same way, so a function like
-				// calc_fn_total is dropped too.
-				if (tbl.Rows[i]["Name"].ToString().ToUpper().Contains("FN_"))
+				// This matches FN_ only at the start of the name in the same way, so a function like
+				// calc_fn_total is kept.
+				if (tbl.Rows[i]["Name"].ToString().ToUpper().StartsWith("FN_"))
 				{
 					tbl.Rows.RemoveAt(i);
 					i--;
