@@ -40,7 +40,8 @@ namespace EntityDeveloper
             Wizard.AddedClasses.AddRange(Wizard.Model.Classes);
 
             // Passed on for the import result page to show.
-            Wizard.ErrorLog = importFrame.Data;
+            if (importFrame != null)
+                Wizard.ErrorLog = importFrame.Data;
             return base.OnDeactivate(forward);
         }
 
