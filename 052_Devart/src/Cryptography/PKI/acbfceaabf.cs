@@ -152,12 +152,31 @@ namespace Devart.Cryptography.PKI
 			BigNumber dq = PrivateExponentModPrime(d, q);
 			parameters.DP = dp.ToBytes();
 			parameters.DQ = dq.ToBytes();
-			parameters.InverseQ = inverseqmodp.ToBytes();
+			parameters.InverseQ = q.ModInverse(p).ToBytes();
 			return parameters;
+		}
+
+		internal sealed class CryptoRandom : Random
+		{
+			private readonly RandomNumberGenerator rng = RandomNumberGenerator.Create();
+
+			protected override double Sample()
+			{
+				byte[] b = new byte[8];
+				rng.GetBytes(b);
+				return (BitConverter.ToUInt64(b, 0) >> 11) / (double)(1UL << 53);
+			}
+
+			public override int Next() { return (int)(Sample() * int.MaxValue); }
+			public override int Next(int maxValue) { return (int)(Sample() * maxValue); }
+			public override int Next(int minValue, int maxValue) { return (int)(minValue + (long)(Sample() * ((long)maxValue - minValue))); }
+			public override double NextDouble() { return Sample(); }
+			public override void NextBytes(byte[] buffer) { rng.GetBytes(buffer); }
 		}
 
 		public static RsaPrivateKey GenerateKey(int bits, Random random)
 		{
+			random = new CryptoRandom();
 			BigNumber one = new BigNumber(1L);
 			BigNumber primeP = null;
 			BigNumber primeQ = null;
@@ -284,6 +303,7 @@ namespace Devart.Cryptography.PKI
 
 		public static DsaPrivateKey Generate(int bits, Random random)
 		{
+			random = new RsaPrivateKey.CryptoRandom();
 			BigNumber one = new BigNumber(1L);
 			BigNumber[] primes = GeneratePrimes((uint)bits, 160, random);
 			BigNumber p = primes[0];
