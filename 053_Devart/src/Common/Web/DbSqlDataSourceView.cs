@@ -41,7 +41,8 @@ namespace Devart.Common.Web
       if (recordCountCommand == null)
         throw new InvalidOperationException("Record count command was not prepared.");
       bool shouldCloseConnection = recordCountCommand.Connection.State == ConnectionState.Closed;
-      recordCountCommand.Connection.Open();
+      if (shouldCloseConnection)
+        recordCountCommand.Connection.Open();
       try
       {
         using (IDataReader dr = recordCountCommand.ExecuteReader())
