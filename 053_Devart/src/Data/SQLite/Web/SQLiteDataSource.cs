@@ -128,9 +128,9 @@ namespace Devart.Data.SQLite.Web
 						// same connection as the select.
 						this.SetRecordCountCommand(new SQLiteCommand("select count(*) from (" + e.Command.CommandText + ") a", (SQLiteConnection)e.Command.Connection));
 
-						// Any ORDER BY in the original text is dropped while parsing, so when no
-						// sort expression is given the rewritten select has no ordering.
-						SQLiteSelectStatement selectStatement = SQLiteSelectStatement.Parse(e.Command.CommandText, ParserBehavior.SkipOrderBy);
+						// Any ORDER BY in the original text is kept while parsing unless a sort
+						// expression is given, so pages follow the original ordering.
+						SQLiteSelectStatement selectStatement = SQLiteSelectStatement.Parse(e.Command.CommandText, string.IsNullOrEmpty(e.Arguments.SortExpression) ? default(ParserBehavior) : ParserBehavior.SkipOrderBy);
 
 						if (!string.IsNullOrEmpty(e.Arguments.SortExpression))
 						{
