@@ -209,7 +209,11 @@ namespace EntityDeveloper
         /// </summary>
         internal void ResetEntityEntitySetAuto()
         {
-            entitySetAuto = GetValidEntitySetName(this, Name);
+            string schema;
+            string name;
+            string trimPrefix;
+            ParseClassName(Name, out name, out schema, out trimPrefix);
+            entitySetAuto = GetValidEntitySetName(this, name);
         }
 
 	    /// <summary>
@@ -458,13 +462,11 @@ namespace EntityDeveloper
         {
             get
             {
-                // After reversing, the farthest base's properties come first and this class's own
-                // come last; for C : B : A, the order is A, B, C.
+                // The farthest base's properties come first and this class's own come last; for
+                // C : B : A, the order is A, B, C.
                 List<Property> props = GetBaseProperties(BaseClass, null);
                 if(props == null)
                     props = new List<Property>();
-                else
-                    props.Reverse();
 
 
                 foreach (Property prop in Properties)
@@ -531,8 +533,7 @@ namespace EntityDeveloper
         [Browsable(false)]
         public List<Property> BaseProperties
         {
-            // Unlike AllProperties, this is not reversed, so the nearest base's properties come
-            // first.
+            // As in AllProperties, the farthest base's properties come first.
             get { return GetBaseProperties(BaseClass, null); }
         }
 
