@@ -52,8 +52,10 @@ namespace EntityDeveloper.EditorDialogs
                 chkAddForeignProperties.Checked = true;
                 // Setting Checked raises CheckedChanged, which disables the grid. The auto option
                 // is allowed only when the parent multiplicity is not None and the child's is
-                // None.
+                // None; a disabled box adds nothing, so the grid is enabled again.
                 chkAddForeignProperties.Enabled = CanAddForeignPropertiesChecked();
+                if (!chkAddForeignProperties.Enabled)
+                    InitReleationPropertiesGridState(true);
             }
 
             InitReleationPropertiesGrid();
