@@ -185,7 +185,7 @@ namespace EntityDeveloper.EditorDialogs
 						member.Name = (string)e.Value;
 						break;
 					case 1:
-						member.Value = (string)e.Value;
+						member.Value = e.Value as string;
 						break;
 				}
 			}
