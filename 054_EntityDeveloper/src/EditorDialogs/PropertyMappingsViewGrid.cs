@@ -174,6 +174,8 @@ namespace EntityDeveloper.EditorDialogs
                             break;
                     }
                     MappableDbColumn source = this.GetSourceForEdit();
+                    if (source == null)
+                        break;
                     // Only a changed name is written. SetSource acts only for nested keys, so for
                     // a top-level key the rename on the edit source is the whole change.
                     if (columnName != source.Name)
