@@ -570,7 +570,7 @@ namespace EntityDeveloper
       else if (TryReplaceSuffix(lowerSuffixName, new[] { "ays", "eys", "iys", "oys", "uys" }, 1, string.Empty, out newSuffix)) ;
       else if (TryReplaceSuffix(lowerSuffixName, new[] { "ies" }, 3, "y", out newSuffix)) ;
       else if (TryReplaceSuffix(lowerSuffixName, new[] { "men" }, 2, "an", out newSuffix)) ;
-      else if (TryReplaceSuffix(lowerSuffixName, new[] { "knives", "lives", "wives" }, 2, "fe", out newSuffix)) ;
+      else if (TryReplaceSuffix(lowerSuffixName, new[] { "knives", "lives", "wives" }, 3, "fe", out newSuffix)) ;
       else if (TryReplaceSuffix(lowerSuffixName, new[] { "alves", "elves", "olves", "eaves", "arves", "thieves", "loaves" }, 3, "f", out newSuffix)) ;
       else if (TryReplaceSuffix(lowerSuffixName, new[] { "teeth" }, 4, "ooth", out newSuffix)) ;
       else if (TryReplaceSuffix(lowerSuffixName, new[] { "mice" }, 3, "ouse", out newSuffix)) ;
