@@ -39,7 +39,7 @@ namespace EntityDeveloper.NetShell
         private Regex expression;
 
         public RegexModelSearchCriteria(Regex expression)
-            : this(expression.ToString(), expression.Options, 0)
+            : this(expression.ToString(), expression.Options, TextSearchOptions.CaseSensitive)
         {
         }
 
