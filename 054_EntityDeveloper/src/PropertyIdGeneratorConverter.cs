@@ -118,8 +118,8 @@ namespace EntityDeveloper
         {
             if (context != null)
             {
-                Property property = (Property)context.Instance;
-                if (property.CanUseGenerator())
+                Property property = context.Instance as Property;
+                if (property != null && property.CanUseGenerator())
                     return true;
             }
 
