@@ -136,7 +136,7 @@ namespace EntityDeveloper
         rbTpt.Visible =
         lbTpt.Visible = false;
 
-        var deltaHeight = rbTpt.Top - rbTpc.Top;
+        var deltaHeight = rbTpc.Top - rbTpt.Top;
 
         rbTpc.Top -= deltaHeight;
         lbTpc.Top -= deltaHeight;
@@ -322,9 +322,15 @@ namespace EntityDeveloper
 
     private void lbPreviewTpc_Click(object sender, EventArgs e)
     {
-      // Applies the typed name first so the editor shows it. An invalid name throws out of this
-      // handler.
-      UpdateBaseTpcClassName();
+      // Applies the typed name first so the editor shows it. An invalid name is reported and the
+      // editor is not opened.
+      try {
+        UpdateBaseTpcClassName();
+      }
+      catch (EDApplicationException ex) {
+        ServiceManager.Messages.ShowError(ServiceManager.Windows.DialogOwner, ex.Message);
+        return;
+      }
       var host = Services.GetDialogProvider(Wizard.Model);
       host.ShowClassEditor(Wizard.NewTpcBaseClass, false, true, false);
     }
