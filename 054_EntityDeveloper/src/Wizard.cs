@@ -75,6 +75,11 @@ namespace EntityDeveloper
         }
       }
 
+      if (currentPage != null && pages.Contains(currentPage))
+      {
+        Current = currentPage;
+      }
+
       // Pages that AddPages did not return again are hidden and detached from the form.
       if (deletedPages != null)
       {
