@@ -32,7 +32,7 @@ namespace Devart.Data.QuickBooks
       return new DeletedRecordsCommand(Connection, expression);
     }
 
-    private sealed class DeletedRecordsCommand : IQueryExecutor
+    private sealed class DeletedRecordsCommand : QueryCommand
     {
       private string procedureName;
       private string[] parameterNames;
