@@ -205,7 +205,7 @@ namespace Devart.Data.QuickBooks
                         // The object name strips "RefId" (5 chars) from normal columns, e.g.
                         // "CustomerRefId" gives "Customer", or "Id" (2 chars) from a line-item
                         // key, e.g. "InvoiceId" gives "Invoice".
-                        string objectName = (idField == "" ? column.n().Substring(0, column.n().Length - 5) : column.n().Substring(0, column.n().Length - 2));
+                        string objectName = (column.n() != idField ? column.n().Substring(0, column.n().Length - 5) : column.n().Substring(0, column.n().Length - 2));
                         string targetName = objectName;
                         switch (targetName)
                         {
