@@ -123,7 +123,7 @@ namespace Devart.Data.QuickBooks
 				{
 					if (remainingKeyColumns.Contains((FieldMetadata)columnProperties[i]))
 						remainingKeyColumns.Remove((FieldMetadata)columnProperties[i]);
-					if (columnProperties[i].IsReadOnly())
+					if (keyColumnProperties[0].Equals((FieldMetadata)columnProperties[i]))
 						idIndex = i;
 				}
 			}
