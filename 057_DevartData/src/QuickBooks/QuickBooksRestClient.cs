@@ -93,7 +93,7 @@ namespace Devart.Data.QuickBooks
 		{
 			// Only a hard delete adds the operation parameter. A soft delete posts the body
 			// unchanged, so the body itself must already carry the deactivation.
-			string parameters = !softDelete ? "&operation = delete" : "";
+			string parameters = !softDelete ? "&operation=delete" : "";
 			JsonObject result = this.PostEntity(entityName, body, false, parameters);
 			int resultCount = 0;
 			if (!softDelete)
