@@ -30,7 +30,7 @@ namespace Devart.Data.QuickBooks
 							var result = (SqlSelect)subSelect.Accept(rewriter);
 							if (result != null)
 								return result;
-							if (subSelect.Where == null)
+							if (subSelect.Where == null || subSelect.Limit != null || HasExpressionColumn(subSelect))
 								break;
 							// Removing WHERE is the only fallback, so the loop runs at most twice.
 							subSelect.Where = null;
@@ -42,6 +42,16 @@ namespace Devart.Data.QuickBooks
 
 				return null;
 			}
+		}
+
+		private static bool HasExpressionColumn(SqlSelect select)
+		{
+			if (select.Columns == null)
+				return false;
+			for (var i = 0; i < select.Columns.Count; i++)
+				if (select.Columns[i].IsExpression)
+					return true;
+			return false;
 		}
 		
 		/// <summary>
