@@ -161,7 +161,9 @@ namespace Devart.Data.Rest
 					}
 					// An unrecognized or missing content type still keeps the status code, but the
 					// body is dropped.
-					throw new JsonRestException(text, ex, httpWebResponse.StatusCode, null);
+					HttpStatusCode statusCode = httpWebResponse.StatusCode;
+					httpWebResponse.Close();
+					throw new JsonRestException(text, ex, statusCode, null);
 				}
 				else
 				{
