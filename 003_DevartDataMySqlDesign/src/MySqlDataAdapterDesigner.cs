@@ -38,10 +38,10 @@ namespace Devart.Data.MySql.Design
     {
       get 
       { 
-        // The service type is resolved by assembly-qualified name, using the file name of this
+        // The service type is resolved by assembly-qualified name, using the full name of this
         // designer's own assembly.
         return "Devart.Data.MySql.Design.MySqlDswHelperService, " + 
-          GetType().Assembly.GetFiles()[0].Name;
+          GetType().Assembly.FullName;
       }
     }
 

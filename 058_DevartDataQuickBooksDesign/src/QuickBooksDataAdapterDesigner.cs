@@ -47,9 +47,9 @@ namespace Devart.Data.QuickBooks.Design
     {
       get
       {
-        // Assumes the assembly has at least one file. The first file's name is used as the
+        // The full name of this designer's assembly is used as the
         // assembly part of the type name.
-        return "Devart.Data.QuickBooks.Design.QuickBooksDswHelperService, " + GetType().Assembly.GetFiles()[0].Name;
+        return "Devart.Data.QuickBooks.Design.QuickBooksDswHelperService, " + GetType().Assembly.FullName;
       }
     }
 

@@ -33,7 +33,7 @@ namespace Devart.Data.Salesforce.Design
 		protected override string DswHelperServiceFullName
 		{
 			// Assembly-qualified type name that uses the file name of this assembly's first file.
-			get	{ return "Devart.Data.Salesforce.Design.SalesforceDswHelperService, " + this.GetType().Assembly.GetFiles()[0].Name; }
+			get	{ return "Devart.Data.Salesforce.Design.SalesforceDswHelperService, " + this.GetType().Assembly.FullName; }
 		}
 
 		private ComponentEventMonitor dataMonitor;
