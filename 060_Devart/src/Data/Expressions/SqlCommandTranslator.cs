@@ -696,6 +696,10 @@ namespace Devart.Data.Expressions
       {
         SqlSelect sqlSelect = this.ToSelect (expression.Input.Expression, expression.Input.VariableName);
         SqlSelect result = this.PrepareSelect (sqlSelect, expression.ExpressionKind);
+        result.OrderBy = new List<OrderItem> (expression.SortOrder.Count);
+        foreach (DbSortClause dbSortClause in expression.SortOrder)
+          result.AddOrderBy (dbSortClause.Expression.Accept<SqlExpression> ((DbExpressionVisitor<SqlExpression>) this),
+            dbSortClause.Ascending);
         SqlLimit sqlLimit = result.Limit ?? new SqlLimit ();
         sqlLimit.Offset = expression.Count.Accept<SqlExpression> ((DbExpressionVisitor<SqlExpression>) this);
         result.Limit = sqlLimit;
@@ -983,16 +987,16 @@ namespace Devart.Data.Expressions
         switch (kind)
         {
           case DbExpressionKind.Filter:
-            // A filter merges only while the select has no WHERE and no projection, so the
-            // predicate is never applied after a projection.
-            return select.Where == null && !select.HasColumns;
+            // A filter merges only while the select has no WHERE, no projection and no limit, so
+            // the predicate is never applied after a projection.
+            return select.Where == null && !select.HasColumns && select.Limit == null;
           case DbExpressionKind.Project:
             return !select.HasColumns && !select.IsDistinct;
           case DbExpressionKind.Limit:
-            // Limit and Skip merge only if their own part of the limit is still free.
+            // Limit merges only if its count is still free; Skip merges only when there is no limit.
             return select.Limit == null || select.Limit.Count == null;
           case DbExpressionKind.Skip:
-            return select.Limit == null || select.Limit.Offset == null;
+            return select.Limit == null;
           case DbExpressionKind.Sort:
             return !select.HasColumns && !select.HasGroupBy && !select.HasOrderBy;
           case DbExpressionKind.Distinct:
