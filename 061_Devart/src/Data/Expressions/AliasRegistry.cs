@@ -17,19 +17,19 @@ namespace Devart.Data.Expressions
 			// Inputs with no alias are not tracked. Registering the same alias twice throws,
 			// because Dictionary.Add rejects duplicate keys.
 			if (!string.IsNullOrEmpty(input.Alias))
-				scope.Add(input.Alias.ToUpper(), input);
+				scope.Add(input.Alias.ToUpperInvariant(), input);
 		}
 
 		internal void Register(string alias, SqlInput input)
 		{
 			if (!string.IsNullOrEmpty(alias))
-				scope.Add(alias.ToUpper(), input);
+				scope.Add(alias.ToUpperInvariant(), input);
 		}
 
 		internal void Unregister(SqlInput input)
 		{
 			if (!string.IsNullOrEmpty(input.Alias))
-				scope.Remove(input.Alias.ToUpper());
+				scope.Remove(input.Alias.ToUpperInvariant());
 
 			// Walks nested inputs so that aliases registered inside a select, join or union are
 			// released along with the outer one.
@@ -56,8 +56,8 @@ namespace Devart.Data.Expressions
 		internal SqlInput Find(string alias)
 		{
 			SqlInput result;
-			// Returns null when the alias is unknown. A null alias throws on ToUpper.
-			scope.TryGetValue(alias.ToUpper(), out result);
+			// Returns null when the alias is unknown. A null alias throws on ToUpperInvariant.
+			scope.TryGetValue(alias.ToUpperInvariant(), out result);
 			return result;
 		}
 	}
