@@ -773,6 +773,12 @@ namespace Devart.Data.Expressions
 
         result = ScopeSelect(result, expression.ExpressionKind);
 
+        result.OrderBy = new List<OrderItem>(expression.SortOrder.Count);
+        foreach (DbSortClause column in expression.SortOrder)
+        {
+          result.AddOrderBy(column.Expression.Accept(this), column.Ascending);
+        }
+
         SqlLimit limit = result.Limit ?? new SqlLimit();
         limit.Offset = expression.Count.Accept(this);
         result.Limit = limit;
@@ -1130,14 +1136,14 @@ namespace Devart.Data.Expressions
         switch (kind)
         {
           case DbExpressionKind.Filter:
-            // An existing WHERE blocks a merge rather than being combined with AND.
-            return (sqlSelect.Where == null) && !sqlSelect.HasColumns;
+            // An existing WHERE or a limit blocks a merge rather than being combined with AND.
+            return (sqlSelect.Where == null) && !sqlSelect.HasColumns && sqlSelect.Limit == null;
           case DbExpressionKind.Project:
             return !sqlSelect.HasColumns && !sqlSelect.IsDistinct;
           case DbExpressionKind.Limit:
             return sqlSelect.Limit == null || sqlSelect.Limit.Count == null;
           case DbExpressionKind.Skip:
-            return sqlSelect.Limit == null || sqlSelect.Limit.Offset == null;
+            return sqlSelect.Limit == null;
           case DbExpressionKind.Sort:
             return !sqlSelect.HasColumns && !sqlSelect.HasGroupBy && !sqlSelect.HasOrderBy;
           case DbExpressionKind.Distinct:
