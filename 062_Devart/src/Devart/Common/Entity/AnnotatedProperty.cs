@@ -251,15 +251,15 @@ namespace Devart.Common.Entity
       }
       set
       {
-        // When the model is read-only, the value is recorded locally and then still passed on to
+        // When the model is read-only, the value is recorded locally instead of being passed on to
         // the base indexer.
         if (IsModelReadonly())
         {
           RemoveLocalAnnotation(name);
           AddLocalAnnotation(name, value);
         }
-
-        base[name] = value;
+        else
+          base[name] = value;
       }
     }
 
