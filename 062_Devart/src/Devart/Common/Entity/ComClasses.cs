@@ -57,6 +57,13 @@ namespace Devart.Common.Entity
       InternalTransaction.Rollback();
     }
 
+    protected override void Dispose(bool disposing)
+    {
+      if (disposing && internalTransaction != null)
+        internalTransaction.Dispose();
+      base.Dispose(disposing);
+    }
+
     /// <summary>
     /// Hides rather than overrides Dispose, so this body runs only when called through the
     /// ConnectionTransaction type; a call through DbTransaction or IDisposable skips the field
@@ -236,14 +243,13 @@ namespace Devart.Common.Entity
     }
 
     /// <summary>
-    /// ConsumeDataReader runs as soon as the base task is started, not after it completes, so it
-    /// may read RecordsAffected before the base has finished with the reader.
+    /// ConsumeDataReader runs after the base task completes, so it reads RecordsAffected only
+    /// once the base has finished with the reader.
     /// </summary>
-    protected override Task ConsumeAsync(RelationalDataReader reader, CancellationToken cancellationToken = default)
+    protected override async Task ConsumeAsync(RelationalDataReader reader, CancellationToken cancellationToken = default)
     {
-      var taskResult = base.ConsumeAsync(reader, cancellationToken);
+      await base.ConsumeAsync(reader, cancellationToken).ConfigureAwait(false);
       ConsumeDataReader(reader);
-      return taskResult;
     }
     private void ConsumeDataReader(RelationalDataReader reader)
     {
