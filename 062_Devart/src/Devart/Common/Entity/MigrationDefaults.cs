@@ -62,7 +62,10 @@ namespace Devart.Common.Entity
                     AssemblyName assemblyName = assembly.GetName();
                     if (!assemblyName.Name.StartsWith("System") && !assemblyName.Name.StartsWith("Microsoft") && !assemblyName.Name.StartsWith("Devart"))
                     {
-                        assemblyName.Name.StartsWith("EntityFramework");
+                        if (assemblyName.Name.StartsWith("EntityFramework"))
+                        {
+                            return true;
+                        }
                     }
                 }
             }
