@@ -117,12 +117,12 @@ namespace Devart.Common.Entity
                         string formattedSchema = EscapeLiteral(FormatName(schemaName));
                         builder.AppendFormat("{0} = '{1}'", schemaColumn, formattedSchema);
                     }
-                    if (tableColumn != null)
+                    if (tableColumn != null && tableNamesBySchema[schemaName].Count > 0)
                     {
                         builder.Append(" AND ");
                     }
                 }
-                if (tableColumn != null)
+                if (tableColumn != null && tableNamesBySchema[schemaName].Count > 0)
                 {
                     List<string> tableNames = tableNamesBySchema[schemaName];
                     // A single table uses "=" rather than "IN" with one item.
