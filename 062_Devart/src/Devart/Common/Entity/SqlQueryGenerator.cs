@@ -112,9 +112,8 @@ namespace Devart.Common.Entity
                     Sql.Append(((float)value).ToString(CultureInfo.InvariantCulture));
                     break;
                 default:
-                    // Other kinds are written with the current culture's ToString and without
-                    // quotes.
-                    Sql.Append(value.ToString());
+                    // Other kinds are written by the base generator through their type mapping.
+                    base.VisitSqlConstant(sqlConstantExpression);
                     break;
             }
             return sqlConstantExpression;
