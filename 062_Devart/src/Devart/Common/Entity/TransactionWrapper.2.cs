@@ -3,7 +3,7 @@ namespace Devart.Common.Entity
 	using System;
 	using System.Data;
 	using System.Data.Common;
-	internal class TransactionWrapper : DbTransaction, IDisposable
+	internal partial class TransactionWrapper : DbTransaction, IDisposable
 	{
 		private ConnectionWrapper connection;
 
