@@ -126,6 +126,7 @@ namespace Devart.Data.Salesforce.Vs
       // Only the first command in prgCmds is checked; an empty array throws.
       if (executingCommand(guidCmdGr, prgCmds[0].cmdID))
       {
+        prgCmds[0].cmdf = (uint)(OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_ENABLED);
         return VSConstants.S_OK;
       }
       else
