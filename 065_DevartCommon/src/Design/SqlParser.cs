@@ -35,7 +35,7 @@ namespace Devart.Common.Design
                 // restores the quote that was open before it.
                 if (quoteChar == '\\')
                     quoteChar = lastQuote;
-                else if (c == '`' || c == '"' || c == '[' || c == ']')
+                else if (c == '`' || c == '"' || c == '\'' || c == '[' || c == ']')
                 {
                     if (quoteChar == '\0')
                         quoteChar = c;
