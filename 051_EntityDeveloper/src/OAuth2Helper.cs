@@ -20,13 +20,13 @@ namespace EntityDeveloper
                 throw new InvalidOperationException("Authorization failed.");
 
             StringBuilder requestTokenQuery = new StringBuilder();
-            // Values are appended without URL encoding, so a code, secret or redirect URI holding
-            // '&' or '=' would split into extra form fields.
-            requestTokenQuery.Append("code=").Append(code);
+            // Values are URL-encoded, so a code, secret or redirect URI holding '&' or '=' stays
+            // one form field.
+            requestTokenQuery.Append("code=").Append(Uri.EscapeDataString(code));
             requestTokenQuery.Append("&grant_type=authorization_code");
-            requestTokenQuery.Append("&client_id=").Append(clientId);
-            requestTokenQuery.Append("&client_secret=").Append(clientSecret);
-            requestTokenQuery.Append("&redirect_uri=").Append(redirectUri);
+            requestTokenQuery.Append("&client_id=").Append(Uri.EscapeDataString(clientId ?? ""));
+            requestTokenQuery.Append("&client_secret=").Append(Uri.EscapeDataString(clientSecret ?? ""));
+            requestTokenQuery.Append("&redirect_uri=").Append(Uri.EscapeDataString(redirectUri ?? ""));
 
             byte[] requestTokenData = System.Text.Encoding.UTF8.GetBytes(requestTokenQuery.ToString());
 

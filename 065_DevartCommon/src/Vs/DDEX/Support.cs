@@ -268,20 +268,20 @@ namespace Devart.Common.Vs.DDEX
 				throw new InvalidOperationException("Authorization failed.");
 
 			StringBuilder sb = new StringBuilder();
-			// The body is either form-encoded or a hand-built JSON object; values are inserted
-			// without escaping in both forms.
+			// The body is either form-encoded or a hand-built JSON object; form values are
+			// URL-encoded, JSON values are inserted without escaping.
 			if (!jsonBody)
 			{
-				sb.Append("code=").Append(code);
+				sb.Append("code=").Append(Uri.EscapeDataString(code));
 				sb.Append("&grant_type=authorization_code");
 
 				if (!String.IsNullOrEmpty(clientId))
-					sb.Append("&client_id=").Append(clientId);
+					sb.Append("&client_id=").Append(Uri.EscapeDataString(clientId));
 
 				if (!String.IsNullOrEmpty(clientSecret))
-					sb.Append("&client_secret=").Append(clientSecret);
+					sb.Append("&client_secret=").Append(Uri.EscapeDataString(clientSecret));
 
-				sb.Append("&redirect_uri=").Append(redirectUri);
+				sb.Append("&redirect_uri=").Append(Uri.EscapeDataString(redirectUri ?? ""));
 			}
 			else
 			{
@@ -357,12 +357,15 @@ namespace Devart.Common.Vs.DDEX
 
 			using (var decompress = JsonReaderWriterFactory.CreateJsonReader(stream, new XmlDictionaryReaderQuotas()))
 			{
-				while (decompress.Read())
+				decompress.Read();
+				while (!decompress.EOF)
 				{
 					// Any element whose name matches is taken, at any nesting depth; a later match
 					// overwrites an earlier one.
-					if (map.ContainsKey(decompress.Name))
+					if (decompress.NodeType == XmlNodeType.Element && map.ContainsKey(decompress.Name))
 						map[decompress.Name] = decompress.ReadElementContentAsString();
+					else
+						decompress.Read();
 				}
 			}
 			return string.Join(",", map.Values.ToArray());
