@@ -119,11 +119,15 @@ namespace Devart.Cryptography
 
     /// <summary>
     /// The result array is exactly inputCount bytes. The same checks apply as for TransformBlock,
-    /// so inputCount must be positive and a multiple of c(); a count of zero throws
-    /// ArgumentException.
+    /// so inputCount must be a multiple of c(); a count of zero returns an empty
+    /// array.
     /// </summary>
     public virtual byte[] TransformFinalBlock(byte[] inputBuffer, int inputOffset, int inputCount)
     {
+      if (inputCount == 0)
+      {
+        return new byte[0];
+      }
       byte[] output = new byte[inputCount];
       TransformBlock(inputBuffer, inputOffset, inputCount, output, 0);
       return output;
