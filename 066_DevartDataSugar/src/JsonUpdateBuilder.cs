@@ -254,7 +254,7 @@ namespace Devart.Data.Sugar
 
       // Employee records that are inserted are always given employee_status "Active".
       if (tableName == "Employees" && isInsert)
-        jobject.Add("employee_status", JToken.FromObject("Active"));
+        jobject["employee_status"] = JToken.FromObject("Active");
 
       return jobject.ToString();
     }
