@@ -52,7 +52,7 @@ namespace Devart.Data.Sugar
 						}
 						// A query that failed with no WHERE cannot be saved by dropping one, so
 						// this ends the loop; at most two passes run.
-						if (sqlSelect.Where == null)
+						if (sqlSelect.Where == null || sqlSelect.Limit != null || (sqlSelect.Columns != null && sqlSelect.Columns.Exists(c => c.IsExpression)))
 						{
 							break;
 						}
@@ -234,6 +234,7 @@ namespace Devart.Data.Sugar
 				}
 				SqlNodeType type = binary.Left.Type;
 				SqlNodeType type2 = binary.Right.Type;
+				BinaryOperation operation = binary.Operation;
 				SqlNode sqlNode;
 				SqlNode sqlNode2;
 				switch (type)
@@ -325,8 +326,13 @@ namespace Devart.Data.Sugar
 				case SqlNodeType.Null:
 				case SqlNodeType.Bitwise:
 					// A constant on the left is swapped to the right, so the column is always the
-					// left operand. The operator itself is not mirrored.
+					// left operand. The operator is mirrored to match.
 					if (type2 != SqlNodeType.Column)
+					{
+						return null;
+					}
+					operation = FlatSelectRewriter.Mirror(binary.Operation);
+					if (this.VisitBinary(new SqlBinary { Operation = operation, Left = binary.Right, Right = binary.Left }) == null)
 					{
 						return null;
 					}
@@ -346,7 +352,7 @@ namespace Devart.Data.Sugar
 				}
 				return new SqlBinary
 				{
-					Operation = binary.Operation,
+					Operation = operation,
 					Left = sqlNode,
 					Right = sqlNode2
 				};
@@ -357,6 +363,23 @@ namespace Devart.Data.Sugar
 				// Relies on the order of the enum: every operation up to GreaterThanOrEqual counts
 				// as a supported comparison.
 				return operation <= BinaryOperation.GreaterThanOrEqual;
+			}
+
+			private static BinaryOperation Mirror(BinaryOperation operation)
+			{
+				switch (operation)
+				{
+				case BinaryOperation.LessThan:
+					return BinaryOperation.GreaterThan;
+				case BinaryOperation.GreaterThan:
+					return BinaryOperation.LessThan;
+				case BinaryOperation.LessThanOrEqual:
+					return BinaryOperation.GreaterThanOrEqual;
+				case BinaryOperation.GreaterThanOrEqual:
+					return BinaryOperation.LessThanOrEqual;
+				default:
+					return operation;
+				}
 			}
 
 			public override SqlNode VisitLike(SqlLike like)
