@@ -114,6 +114,7 @@ namespace Devart.Data.Sugar
                 memoryStream.Position = 0;
                 return this.ExecuteWithReconnect(() =>
                 {
+                    memoryStream.Position = 0;
                     var headers = new Dictionary<string, string>();
                     headers.Add("OAuth-Token", this.accessToken);
                     if (id == null)
@@ -237,14 +238,14 @@ namespace Devart.Data.Sugar
         }
 
         /// <summary>
-        /// A restored session builds its client with both certificate-ignore flags false, whatever
-        /// the options say.
+        /// A restored session builds its client with the certificate-ignore flags from the options,
+        /// as Login does.
         /// </summary>
         protected override bool RestoreSession(Dictionary<string, string> state)
         {
             if (state.TryGetValue("token", out this.accessToken))
             {
-                this.client = new Devart.RestClient.RestHttpClient(this.options.GetProxyOptions(), false, false, false);
+                this.client = new Devart.RestClient.RestHttpClient(this.options.GetProxyOptions(), this.options.GetIgnoreCertificateNameMismatch(), this.options.GetIgnoreCertificateUntrusted(), false);
                 this.client.SetTraceSource(this.GetSettings().GetTraceSource());
                 return true;
             }
