@@ -203,14 +203,16 @@ namespace Devart.Data.Sugar
           emailJson.Add("email_address", JToken.FromObject(value));
           emailJson.Add("primary_address", JToken.FromObject(true));
           emailJson.Add("reply_to_address", JToken.FromObject(false));
-          emailJson.Add("invalid_email", JToken.FromObject(false));
-          emailJson.Add("opt_out", JToken.FromObject(false));
+          if (emailJson["invalid_email"] == null)
+            emailJson.Add("invalid_email", JToken.FromObject(false));
+          if (emailJson["opt_out"] == null)
+            emailJson.Add("opt_out", JToken.FromObject(false));
           return;
         }
         else if (ci.PropName == "invalid_email" && !string.IsNullOrEmpty(value as string))
         {
           // If invalid_email or opt_out comes before email1, emailJson already holds that key, and
-          // the Add for it under email1 throws.
+          // email1 keeps the value set here.
           if (emailJson == null)
           {
             emailJson = new JObject();
@@ -318,7 +320,7 @@ namespace Devart.Data.Sugar
           else
             jobject.Add(ci.PropName, new JValue(JsonUpdateBuilder.FormatJsonValue(ci, value)));
         }
-        else if (ci.DataType == DbType.Boolean && value != null)
+        else if (ci.DataType == DbType.Boolean && !isNull)
           jobject.Add(ci.PropName, new JValue(Convert.ToBoolean(value)));
         else
           jobject.Add(ci.PropName, new JValue(JsonUpdateBuilder.FormatJsonValue(ci, value)));
