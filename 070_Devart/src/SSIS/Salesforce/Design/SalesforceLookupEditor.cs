@@ -548,6 +548,7 @@ namespace Devart.SSIS.Salesforce.Design
 		private bool CheckConstraintPairsCompatible(out string errorMsg)
 		{
 			errorMsg = "";
+			HashSet<string> usedInputCols = new HashSet<string>();
 			for (int i = 0; i < ConstraintGrid.Rows.Count; i++)
 			{
 				DataGridViewRow row = ConstraintGrid.Rows[i];
@@ -562,6 +563,13 @@ namespace Devart.SSIS.Salesforce.Design
 					if (isInputColStrNull ^ isKeyColNull)
 					{
 						errorMsg = "Referential constraint columns are specified incorrectly. Referential columns must be specified in pairs.";
+						return false;
+					}
+					if (isInputColStrNull)
+						continue;
+					if (!usedInputCols.Add(inputColStr))
+					{
+						errorMsg = "Each input column can be used in only one referential constraint pair.";
 						return false;
 					}
 
@@ -584,7 +592,7 @@ namespace Devart.SSIS.Salesforce.Design
 		{
 			Dictionary<string, string> constraint = new Dictionary<string,string>();
 			foreach (DataGridViewRow row in ConstraintGrid.Rows)
-				if (!row.IsNewRow)
+				if (!row.IsNewRow && !string.IsNullOrEmpty((string)row.Cells[0].Value))
 					constraint.Add((string)row.Cells[0].Value, (string)row.Cells[1].Value);
 			return constraint;
 		}
