@@ -328,17 +328,17 @@ namespace Devart.SSIS.Salesforce
 		}		
 		private void SetAdditionalProperties()
 		{
-			// A field value fills a builder value only when that value is empty. A secret that is
-			// already in the builder wins over the field.
-			if (connectionStringBuilder.Password == "")
+			// A field value replaces the builder value whenever the two differ, so the current
+			// property value is always the one used.
+			if (connectionStringBuilder.Password != Password)
 				connectionStringBuilder.Password = Password;
-			if (connectionStringBuilder.SecurityToken == "")
+			if (connectionStringBuilder.SecurityToken != SecurityToken)
 				connectionStringBuilder.SecurityToken = SecurityToken;
-			if (connectionStringBuilder.ProxyPassword == "")
+			if (connectionStringBuilder.ProxyPassword != ProxyPassword)
 				connectionStringBuilder.ProxyPassword = ProxyPassword;
-			if (connectionStringBuilder.ClientSecret == "")
+			if (connectionStringBuilder.ClientSecret != ClientSecret)
 				connectionStringBuilder.ClientSecret = ClientSecret;
-			if (connectionStringBuilder.RefreshToken == "")
+			if (connectionStringBuilder.RefreshToken != RefreshToken)
 				connectionStringBuilder.RefreshToken = RefreshToken;
 		}
 		private void SetValue(string propertyName, object newValue)
@@ -447,8 +447,8 @@ namespace Devart.SSIS.Salesforce
 		/// </summary>
 		private SalesforceConnectionStringBuilder connectionStringBuilder = new SalesforceConnectionStringBuilder();
 		/// <summary>
-		/// Starts as "" rather than null, so the == "" checks in SetAdditionalProperties treat an
-		/// unset secret as empty.
+		/// Starts as "" rather than null, so an unset secret matches the builder's empty value in
+		/// SetAdditionalProperties.
 		/// </summary>
 		private string password = "";
 		private string securityToken = "";
