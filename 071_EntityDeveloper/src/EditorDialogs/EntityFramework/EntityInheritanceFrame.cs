@@ -471,7 +471,8 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
       else
         tbDerivedValue.Text = string.Empty;
 
-      InitStorageColumnControl(baseClass, derivedClass, baseTable, baseCondition != null ? baseCondition.Column : null);
+      InitStorageColumnControl(baseClass, derivedClass, baseTable, baseCondition != null ? baseCondition.Column :
+        (derivedCondition != null ? derivedCondition.Column : null));
     }
 
     /// <summary>
