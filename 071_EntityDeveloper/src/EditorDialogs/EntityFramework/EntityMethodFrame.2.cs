@@ -486,7 +486,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
                     {
                         this.methodParameterBindingSource.DataSource = null;
 
-                        StorageFunction sp = (StorageFunction)ModifiedMethod.Model.StorageModel.Functions.ElementAt(cbSource.SelectedIndex - 1);
+                        StorageFunction sp = (StorageFunction)cbSource.SelectedItem;
                         EntityFrameworkStorageActionProvider.RebuildMethodFromStorage(ModifiedMethod, sp);
                         methodParameterBindingSource.DataSource = ModifiedMethod.Parameters;
                         base.InitReturnTypeControls();

@@ -197,6 +197,11 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
 			{
 				Method.MethodKind = EntityMethodKind.FunctionImport;
 			}
+			else
+			{
+				Method.MethodKind = EntityMethodKind.FunctionImport;
+				Method.DefiningExpression = definingExpressionEdit.Text;
+			}
 		}
 
 		private void btnEditRecordType_Click(object sender, ButtonPressedEventArgs e)
@@ -264,7 +269,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
 						methodParameterBindingSource.DataSource = null;
 
 						StorageFunction function =
-							(StorageFunction)Method.Model.StorageModel.Functions.ElementAt(cbSource.SelectedIndex - 1);
+							(StorageFunction)cbSource.SelectedItem;
 
 						StorageActionProvider.ResetMethodFromFunction(Method, function);
 
