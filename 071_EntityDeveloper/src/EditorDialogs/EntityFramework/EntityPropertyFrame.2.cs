@@ -427,17 +427,20 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
             controlsPanel.Enabled = visible;
             controlsPanel.Visible = visible;
 
-            // This needs GetBaseDialog to be non-null. The dialog's minimum height moves by the
+            // This runs only when GetBaseDialog is non-null. The dialog's minimum height moves by the
             // same amount, so a collapsed section frees space and an expanded one claims it back.
             var form = GetBaseDialog;
-            var minSize = form.MinimumSize;
-            minSize.Height += change;
-            form.MinimumSize = minSize;
+            if (form != null)
+            {
+                var minSize = form.MinimumSize;
+                minSize.Height += change;
+                form.MinimumSize = minSize;
 
-            // The form itself shrinks only on hide. On show, only the minimum size grows, which
-            // makes the form grow if it is now below the new minimum.
-            if (change < 0)
-                form.Height += change;
+                // The form itself shrinks only on hide. On show, only the minimum size grows, which
+                // makes the form grow if it is now below the new minimum.
+                if (change < 0)
+                    form.Height += change;
+            }
 
             actionButton.Refresh();
 
