@@ -216,7 +216,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
             {
                 // The cast assumes each row object of an entity class grid is an
                 // EntityPropertyDataSource.
-                riStorageColumnMappingComboBoxEdit.Buttons[0].Visible = ((EntityPropertyDataSource)edit).GetStorage() != null;
+                riStorageColumnMappingComboBoxEdit.Buttons[0].Visible = edit != null && ((EntityPropertyDataSource)edit).GetStorage() != null;
                 RefreshDiscriminatorList();
             }
             else
