@@ -165,7 +165,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
       else
         _tbDerivedValue.Text = String.Empty;
 
-      FillColumns(baseClass, derivedClass, baseClassEntity, baseClassConditionMapping != null ? baseClassConditionMapping.Column : null);
+      FillColumns(baseClass, derivedClass, baseClassEntity, baseClassConditionMapping != null ? baseClassConditionMapping.Column : (derivedClassConditionMapping != null ? derivedClassConditionMapping.Column : null));
     }
 
     private bool GetEntityAndConditionMapping(EntityClassMapping classMapping, bool showError, out StorageEntity classEntity, out ConditionMapping classConditionMapping)
