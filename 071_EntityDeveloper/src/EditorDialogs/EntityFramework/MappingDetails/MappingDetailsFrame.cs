@@ -624,6 +624,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.MappingDetails {
         /// to correct the input.
         /// </summary>
         public override void AcceptChanges() {
+            List<EntityTableMapping> clearedTableMappings = new List<EntityTableMapping>();
             if (!string.IsNullOrEmpty(this.QueryEditor.Text)) {
                 // The warning is shown only when the entity had no query view before and one is
                 // now being added. Editing an existing query view commits without asking. Any
@@ -640,6 +641,9 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.MappingDetails {
                 // A query view replaces table mapping, so every table mapping is dropped once the
                 // query text is non-empty. This runs only after the user has confirmed or the
                 // query view already existed.
+                foreach (EntityTableMapping clearedTableMapping in this.entity.ClassMapping.TableMappings) {
+                    clearedTableMappings.Add(clearedTableMapping);
+                }
                 this.entity.ClassMapping.TableMappings.Clear();
             }
 
@@ -648,6 +652,9 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.MappingDetails {
             try {
                 this.entity.ClassMapping.QueryView = this.QueryEditor.Text;
             } catch (Exception ex) {
+                foreach (EntityTableMapping clearedTableMapping in clearedTableMappings) {
+                    this.entity.ClassMapping.TableMappings.Add(clearedTableMapping);
+                }
                 ServiceManager.Messages.ShowError(ServiceManager.Windows.DialogOwner, ex);
                 ((Form)(base.GetBaseDialog)).DialogResult = DialogResult.None;
             }
