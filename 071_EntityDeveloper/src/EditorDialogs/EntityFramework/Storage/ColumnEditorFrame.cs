@@ -77,9 +77,10 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
 			try
 			{
 				CheckPropertyFromTextBox(_column, "Name", this.tbName);
-				// SelectedItem is null when nothing in the list matches, which stores a null data
-				// type.
-				_column.DataType = this.cbType.SelectedItem as string;
+				// SelectedItem is null when nothing in the list matches; the existing data type is
+				// then kept.
+				if (this.cbType.SelectedItem != null)
+					_column.DataType = this.cbType.SelectedItem as string;
 
 				// An empty box means the size is unset; -1 stores that, and ApplyNewDataType turns
 				// any negative value back into an empty box.

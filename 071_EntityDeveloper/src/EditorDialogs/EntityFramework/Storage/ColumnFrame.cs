@@ -453,8 +453,9 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage {
     public override void AcceptChanges() {
       try {
         this.CheckPropertyFromTextBox(this.modifiedColumn, "Name", this.tbName, null);
-        // If nothing is selected, DataType becomes null.
-        this.modifiedColumn.DataType = this.cbType.SelectedItem as string;
+        // If nothing is selected, the existing data type is kept.
+        if (this.cbType.SelectedItem != null)
+          this.modifiedColumn.DataType = this.cbType.SelectedItem as string;
 
         // An empty spin box means "not set" and is stored as -1. TypeChanged shows any negative
         // value as empty, so the two stay a round trip.
