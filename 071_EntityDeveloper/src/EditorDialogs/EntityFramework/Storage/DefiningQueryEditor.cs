@@ -222,8 +222,8 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage {
     protected override void OnCommandTextChanged(object sender, EventArgs e) {
       SetModified(IsModified() || sender != null);
       if(Model != null && !IsEditable) {
-        // For an existing entity, Accept is enabled only while the query text is blank.
-        RaiseEnabledAccept(string.IsNullOrEmpty(SqlTextBox.Text.Trim()));
+        // For an existing entity, Accept is enabled only while the query text is not blank.
+        RaiseEnabledAccept(!string.IsNullOrEmpty(SqlTextBox.Text.Trim()));
       }
     }
 
