@@ -63,10 +63,11 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
         private void LoadRelation()
         {
             this.nameTextBox.Text = this.Relation.Name;
-            // A many-to-many end pair has no delete action, so the combo is left disabled and its
-            // text is not loaded.
+            // A many-to-many end pair has no delete action, so the combo is left disabled; its
+            // text still holds the stored value so that AcceptChanges can write it back.
             if (this.Relation.Parent.Multiplicity == Multiplicity.Many && this.Relation.Child.Multiplicity == Multiplicity.Many)
             {
+                this.deleteActionComboBox.Text = this.Relation.DeleteAction.ToString();
                 this.deleteActionComboBox.Enabled = false;
                 this.deleteActionLabel.Enabled = false;
             }

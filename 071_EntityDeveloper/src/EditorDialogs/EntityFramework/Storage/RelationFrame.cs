@@ -63,11 +63,12 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
         {
             tbName.Text = ModifiedRelation.Name;
 
-            // When both ends are ZeroOrMore the delete action is disabled and not loaded from the
-            // relation.
+            // When both ends are ZeroOrMore the delete action is disabled; its text still holds the
+            // stored value so that AcceptChanges can write it back.
             if (ModifiedRelation.Parent.Multiplicity == Multiplicity.Many &&
                 ModifiedRelation.Child.Multiplicity == Multiplicity.Many)
             {
+                cbDeleteAction.Text = ModifiedRelation.DeleteAction.ToString();
                 cbDeleteAction.Enabled = false;
                 lbDeleteAction.Enabled = false;
             }
