@@ -72,7 +72,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
         {
           // A missing storage type is filled from the manifest so that IndexOf in
           // LoadParameterDetails can find it in cbDataType.
-          if (parameter.StoragePrimitiveType == null)
+          if (parameter.StoragePrimitiveType == null && ((EntityContextModel)Model).ManifestProvider != null)
             parameter.StoragePrimitiveType = ((EntityContextModel)Model).ManifestProvider.GetEdmPrimitiveType(parameter.Type, parameter.Precision, parameter.Scale);
         }
 
@@ -153,8 +153,11 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
 
       // IndexOf returns -1 when the type is not in the list, which leaves the combo box with no
       // selection.
+      bool wasLoading = Loading;
+      Loading = true;
       cbDataType.SelectedIndex = cbDataType.Items.IndexOf(parameter.StoragePrimitiveType);
       DirectionComboBox.SelectedIndex = DirectionComboBox.Items.IndexOf(ParameterDirectionConverter.ToString(parameter.Direction));
+      Loading = wasLoading;
 
       UpdateValueEditor(parameter);
 
@@ -229,7 +232,11 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
       if (Loading)
         return;
 
-      this.SelectedParameter.Direction = (ParameterDirection)DirectionComboBox.Items[this.DirectionComboBox.SelectedIndex];
+      if (this.SelectedParameter == null || this.DirectionComboBox.SelectedIndex < 0)
+        return;
+
+      string directionName = (string)DirectionComboBox.Items[this.DirectionComboBox.SelectedIndex];
+      this.SelectedParameter.Direction = Enum.GetValues(typeof(ParameterDirection)).Cast<ParameterDirection>().First(d => ParameterDirectionConverter.ToString(d) == directionName);
       Dirty = true;
     }
 
@@ -500,6 +507,9 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
       if (this.SelectedParameter == null)
         return;
 
+      if (this.cbDataType.SelectedIndex < 0)
+        return;
+
       StorageParameter parameter = this.SelectedParameter;
       parameter.StoragePrimitiveType = (StoragePrimitiveType)this.cbDataType.Items[this.cbDataType.SelectedIndex];
       parameter.Type = parameter.StoragePrimitiveType.Name;
@@ -679,6 +689,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
       this.DirectionComboBox.Name = "cbDirection";
       this.DirectionComboBox.Size = new System.Drawing.Size(183, 21);
       this.DirectionComboBox.TabIndex = 4;
+      this.DirectionComboBox.SelectedIndexChanged += new System.EventHandler(this.cbDirection_SelectedIndexChanged);
       // 
       // cbDataType
       // 
