@@ -295,6 +295,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
 			this.cbDirection.Name = "cbDirection";
 			this.cbDirection.Size = new System.Drawing.Size(183, 21);
 			this.cbDirection.TabIndex = 4;
+			this.cbDirection.SelectedIndexChanged += new System.EventHandler(this.cbDirection_SelectedIndexChanged);
 			// 
 			// cbDataType
 			// 
@@ -541,17 +542,14 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
 		}
 
 		/// <summary>
-		/// Single pass in list order: Parameter1, Parameter2 in that order yield Parameter3.
+		/// Lowest free number: Parameter1 and Parameter2 in any order yield Parameter3.
 		/// </summary>
 		private string GetDefaultParameterName()
 		{
 			int n = 1;
 			
-			foreach (StorageParameter p in parameters)
-			{
-				if (p.Name == PARAM_NAME + n.ToString())
-					n++;
-			}
+			while (parameters.Any(p => p.Name == PARAM_NAME + n.ToString()))
+				n++;
 
 			return PARAM_NAME + n.ToString();
 		}
@@ -574,8 +572,15 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
 			if (loadingParam)
 				return;
 
-			SelectedParameter.Direction = (ParameterDirection)cbDirection.Items[cbDirection.SelectedIndex];
-			modified = true;
+			if (SelectedParameter == null || cbDirection.SelectedIndex < 0)
+				return;
+
+			string text = (string)cbDirection.Items[cbDirection.SelectedIndex];
+			if (ParameterDirectionConverter.ToString(SelectedParameter.Direction) != text)
+			{
+				SelectedParameter.Direction = ParameterDirectionConverter.Parse(text);
+				modified = true;
+			}
 		}
 
 		private void btAdd_Click(object sender, System.EventArgs e)
@@ -811,7 +816,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
 			if (loadingParam)
 				return;
 
-			if (SelectedParameter == null)
+			if (SelectedParameter == null || cbDataType.SelectedIndex < 0)
 				return;
 
 			StorageParameter parameter = this.SelectedParameter;
