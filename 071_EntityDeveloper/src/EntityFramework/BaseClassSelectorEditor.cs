@@ -7,8 +7,8 @@ using System.ComponentModel;
 namespace EntityDeveloper.EntityFramework
 {
   /// <summary>
-  /// Offers "(None)" and every other class in the model as the base class. The class itself and its
-  /// direct derived classes are left out.
+  /// Offers "(None)" and every other class in the model as the base class. The class itself and all
+  /// classes derived from it are left out.
   /// </summary>
   class BaseClassSelectorEditor : ObjectSelectorEditor
   {
@@ -32,10 +32,20 @@ namespace EntityDeveloper.EntityFramework
 
         foreach (EntityClass t in ((EntityClass)context.Instance).Model.Classes)
         {
-          if (t != current && t.BaseType != current)
+          if (!IsSameOrDerived(t, current))
             selector.AddNode(t.Name, t, null);
         }
       }
+    }
+
+    private static bool IsSameOrDerived(EntityClass t, EntityClass current)
+    {
+      for (EntityClass c = t; c != null; c = c.BaseType as EntityClass)
+      {
+        if (c == current)
+          return true;
+      }
+      return false;
     }
 
     public override void SetValue(object value)
