@@ -151,7 +151,7 @@ namespace EntityDeveloper.EntityFramework {
       // Mapping needs both loaded item collections. When either schema has errors, MslErrors and
       // ViewGenerationErrors stay as they were, so they may be null or hold the previous run's
       // lists.
-      if(SsdlErrors.Count == 0 && CsdlErrors.Count == 0) {
+      if(storeItemCollection != null && conceptualItemCollection != null) {
         var storageMappingItems =
           new StorageMappingItemCollection(efAssembly, this.edmSchemaErrorCollection.ClrType);
         var storageMappingItemCollection = storageMappingItems.Create(conceptualItemCollection,
