@@ -205,8 +205,26 @@ namespace EntityDeveloper.EntityFramework
 		{
 			get
 			{
-				// This cast assumes a pre-EF6 ObjectContext; an EF6 context would throw here.
-				return ((ObjectContext)Context).ObjectStateManager.GetObjectStateEntries(EntityState.Added | EntityState.Deleted | EntityState.Modified).ToList().Count != 0;
+				// A pre-EF6 ObjectContext is queried directly; an EF6 context is queried through reflection.
+				if (Context is ObjectContext)
+					return ((ObjectContext)Context).ObjectStateManager.GetObjectStateEntries(EntityState.Added | EntityState.Deleted | EntityState.Modified).ToList().Count != 0;
+
+				Type qrType = Context.GetType();
+				if (!qrType.IsSubclassOf("System.Data.Entity.Core.Objects.ObjectContext"))
+					throw new InvalidOperationException("Unexpected context type.");
+
+				PropertyInfo stateManagerProperty = qrType.GetProperty("ObjectStateManager");
+				if (stateManagerProperty == null)
+					throw new InvalidOperationException("Unexpected ObjectContext implementation.");
+
+				object stateManager = stateManagerProperty.GetValue(Context, null);
+				MethodInfo getEntriesMethod = stateManager == null ? null : stateManager.GetType().GetMethods().FirstOrDefault(m => m.Name == "GetObjectStateEntries" && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsEnum);
+				if (getEntriesMethod == null)
+					throw new InvalidOperationException("Unexpected ObjectContext implementation.");
+
+				object states = Enum.ToObject(getEntriesMethod.GetParameters()[0].ParameterType, (int)(EntityState.Added | EntityState.Deleted | EntityState.Modified));
+				System.Collections.IEnumerable entries = (System.Collections.IEnumerable)getEntriesMethod.Invoke(stateManager, new object[] { states });
+				return entries != null && entries.GetEnumerator().MoveNext();
 			}
 		}
 
@@ -439,7 +457,7 @@ namespace EntityDeveloper.EntityFramework
 				case "Devart.Data.PostgreSql":
 					// Spatial support is turned off for the previously used Devart provider before
 					// it is turned on for the current one.
-					if (!string.IsNullOrEmpty(lastUsedSpatialProviderName))
+					if (!string.IsNullOrEmpty(lastUsedSpatialProviderName) && lastUsedSpatialProviderName != "System.Data.SqlClient")
 						AssignGlogalSpatialService(false, lastUsedSpatialProviderName);
 					AssignGlogalSpatialService(true, Model.Connection.ProviderName);
 					break;
