@@ -46,9 +46,9 @@ namespace EntityDeveloper.EntityFramework
 		{
 			get
 			{
-				// Reads the model's provider rather than the cached field, and throws if none is
-				// set.
-				EfManifestProvider manifestProvider = Model.ManifestProvider;
+				// Prefers the cached provider, falls back to the model's provider, and throws if
+				// none is set.
+				EfManifestProvider manifestProvider = _efManifestProvider ?? Model.ManifestProvider;
 				if (manifestProvider == null)
 					throw new EDApplicationException("Provider is not specified. Customize mapping synchronization settings in the Synchronization->Mapping node of the Model Settings dialog box or specify the connection in" + " Database Explorer.");
 				return manifestProvider;
@@ -73,9 +73,9 @@ namespace EntityDeveloper.EntityFramework
 				return;
 
 			EntityTableMapping mapping = CreateTableMapping(entityClass);
-			// CreateTableMapping returns null for classes with a query view, so
-			// mapping.StorageEntity would throw; callers only pass classes it handles.
-			if (mapping.StorageEntity != null)
+			// CreateTableMapping returns null for classes with a query view; such classes get no
+			// table.
+			if (mapping != null && mapping.StorageEntity != null)
 			{
 				_storageModel.AddEntity(mapping.StorageEntity);
 				if (addAllProperties)
@@ -1005,15 +1005,15 @@ namespace EntityDeveloper.EntityFramework
 			// When one side is a table-per-concrete-type derivation of the other, the table roles
 			// are swapped, matching AddSimpleAssociationMapping.
 			if (childClass.BaseInheritance != null && childClass.BaseInheritance.Type == InheritanceType.TPC && childClass.BaseInheritance.BaseClass == parentClass)
-				childStorageEntity = ((EntityClass)association.Child.RelationClass).ClassMapping.GetDefaultStorageEntity();
+				childStorageEntity = childClass.ClassMapping.GetDefaultStorageEntity();
 			else
-				childStorageEntity = ((EntityClass)association.Parent.RelationClass).ClassMapping.GetDefaultStorageEntity();
+				childStorageEntity = parentClass.ClassMapping.GetDefaultStorageEntity();
 
 			StorageEntity parenStorageEntity = null;
 			if (parentClass.BaseInheritance != null && parentClass.BaseInheritance.Type == InheritanceType.TPC && parentClass.BaseInheritance.BaseClass == childClass)
-				parenStorageEntity = ((EntityClass)association.Parent.RelationClass).ClassMapping.GetDefaultStorageEntity();
+				parenStorageEntity = parentClass.ClassMapping.GetDefaultStorageEntity();
 			else
-				parenStorageEntity = ((EntityClass)association.Child.RelationClass).ClassMapping.GetDefaultStorageEntity();
+				parenStorageEntity = childClass.ClassMapping.GetDefaultStorageEntity();
 
 			if (childStorageEntity == null || parenStorageEntity == null)
 				return null;
