@@ -184,10 +184,23 @@ namespace EntityDeveloper.EntityFramework
     {
       get
       {
-        // This cast assumes a context of the pre-version-6 ObjectContext type.
-        return ((ObjectContext)CurrentContext)
-          .ObjectStateManager
-          .GetObjectStateEntries(EntityState.Added | EntityState.Deleted | EntityState.Modified).ToList().Count > 0;
+        // A context from Entity Framework 6 or later does not derive from this ObjectContext, so its
+        // state manager is reached through reflection.
+        if (CurrentContext is ObjectContext)
+          return ((ObjectContext)CurrentContext)
+            .ObjectStateManager
+            .GetObjectStateEntries(EntityState.Added | EntityState.Deleted | EntityState.Modified).ToList().Count > 0;
+        PropertyInfo stateManager = CurrentContext.GetType().GetProperty("ObjectStateManager");
+        if (stateManager == null)
+          throw new InvalidOperationException("Unexpected ObjectContext implementation.");
+        object manager = stateManager.GetValue(CurrentContext, null);
+        MethodInfo getEntries = manager == null ? null : manager.GetType().GetMethods()
+          .FirstOrDefault(m => m.Name == "GetObjectStateEntries" && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsEnum);
+        if (getEntries == null)
+          throw new InvalidOperationException("Unexpected ObjectContext implementation.");
+        object state = Enum.ToObject(getEntries.GetParameters()[0].ParameterType, (int)(EntityState.Added | EntityState.Deleted | EntityState.Modified));
+        IEnumerable entries = (IEnumerable)getEntries.Invoke(manager, new object[] { state });
+        return entries != null && entries.GetEnumerator().MoveNext();
       }
     }
 
@@ -409,6 +422,7 @@ namespace EntityDeveloper.EntityFramework
         case "System.Data.SqlClient":
           {
             ChangeSpatialServices(false, lastAdoNetProviderName);
+            lastAdoNetProviderName = EntityModel.Connection.ProviderName;
             return;
           }
         default:
@@ -417,9 +431,10 @@ namespace EntityDeveloper.EntityFramework
 
       // Support is turned off on the previous provider before it is turned on for the current one,
       // so that only one provider has it enabled at a time.
-      if (!string.IsNullOrEmpty(lastAdoNetProviderName))
+      if (!string.IsNullOrEmpty(lastAdoNetProviderName) && lastAdoNetProviderName != "System.Data.SqlClient")
         ChangeSpatialServices(false, lastAdoNetProviderName);
       ChangeSpatialServices(true, EntityModel.Connection.ProviderName);
+      lastAdoNetProviderName = EntityModel.Connection.ProviderName;
     }
     private void ChangeSpatialServices(bool value, string adoNetInvariant)
     {
