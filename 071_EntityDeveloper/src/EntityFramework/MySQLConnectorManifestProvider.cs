@@ -308,9 +308,10 @@ namespace EntityDeveloper.EntityFramework
           serverDataType = "tinyint";
           break;
 
-        // A manifest "tinyint" means an unsigned byte column here, while "sbyte" is rewritten to a
-        // signed tinyint above.
-        case "tinyint":
+        // A manifest "utinyint" means an unsigned byte column and is written as an unsigned
+        // tinyint, while "sbyte" is rewritten to a signed tinyint above.
+        case "utinyint":
+          serverDataType = "tinyint";
           isUnsigned = true;
           break;
 
