@@ -62,7 +62,7 @@ namespace EntityDeveloper.EntityFramework
 		private int _maxVarchar2Length = 4000;
 		private int _maxCharLength = 2000;
 
-		private static List<StoragePrimitiveType> _edmPrimitiveTypes = null;
+		private List<StoragePrimitiveType> _edmPrimitiveTypes = null;
 
 		public override List<StoragePrimitiveType> EdmPrimitiveTypes
 		{
