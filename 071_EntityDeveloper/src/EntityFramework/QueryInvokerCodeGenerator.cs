@@ -25,6 +25,11 @@ namespace EntityDeveloper.EntityFramework
       this.skippedAssociations = skippedAssociations;
     }
 
+    private static string DoubleQuotes(string s)
+    {
+      return s == null ? null : s.Replace("\"", "\"\"");
+    }
+
     protected override string CreateCsCode()
     {
       StringBuilder sb = new StringBuilder(1000);
@@ -67,7 +72,7 @@ namespace QueryInvoker {
 
       // Execute returns the query unenumerated, and the finally block closes the connection before
       // the caller enumerates the result.
-      sb.AppendLine(string.Format("        return context.CreateQuery<object>(@\"{0}\");", Query));
+      sb.AppendLine(string.Format("        return context.CreateQuery<object>(@\"{0}\");", DoubleQuotes(Query)));
 
       sb.Append(@"      }
       finally {
@@ -121,7 +126,7 @@ Namespace QueryInvoker
             Try
                 _context.Connection.Open()
 ");
-      sb.AppendLine(string.Format(@"Return _context.CreateQuery(Of Object)(""{0}"")", Query));
+      sb.AppendLine(string.Format(@"Return _context.CreateQuery(Of Object)(""{0}"")", DoubleQuotes(Query)));
 
       sb.Append(@"Finally
                 _context.Connection.Close()
