@@ -1366,6 +1366,9 @@ namespace EntityDeveloper.EntityFramework.Serialization
 								throw new EdmException(String.Format(AttributeMissingError, "Name", "Member", reader.LineNumber));
 
 							enumType.AddMember(enumTypeMember);
+
+							if (reader.IsEmptyElement)
+								enumTypeMember = null;
 						}
 						else if (name == "Documentation")
 						{
@@ -2253,7 +2256,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			foreach (EntityMethod function in context.Methods.Where(m => ((EntityMethod)m).MethodKind == EntityMethodKind.FunctionImport))
 			{
 				if (!IsValidable(function))
-					return;
+					continue;
 
 				writer.WriteStartElement("FunctionImport");
 				MarkValidationStart(function);
@@ -2411,7 +2414,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			foreach (EntityMethod function in context.Methods.Where(m => ((EntityMethod)m).MethodKind == EntityMethodKind.ModelDefinedFunction))
 			{
 				if (!IsValidable(function))
-					return;
+					continue;
 
 				writer.WriteStartElement("Function");
 				MarkValidationStart(function);
