@@ -379,6 +379,13 @@ namespace EntityDeveloper.EntityFramework.Serialization
 						}
 						else if (localName == "EntitySetMapping")
 						{
+							// A fragment given inline on EntitySetMapping has no closing
+							// MappingFragment tag, so it is committed here.
+							if (storageEntity != null)
+							{
+								entityClassMapping.TableMappings.Add(mappingFragment);
+								storageEntity = null;
+							}
 							return entityClass;
 						}
 						break;
