@@ -46,6 +46,13 @@ namespace Backend.Tests.Core
         }
 
         [Fact]
+        public void StatementEndingInACommentKeepsTheTextAfterIt()
+        {
+            List<OutputFile> files = Translate("<#@ template language=\"C#\" #>\r\n<# output.Extension = \".txt\"; output.PushOutputRedirection(\"Out\"); // greeting #>Hello<# output.PopOutputRedirection(); #>");
+            Assert.Equal("Hello", files[1].Source.ToString());
+        }
+
+        [Fact]
         public void CompileErrorIsReported()
         {
             EDApplicationException e = Assert.Throws<EDApplicationException>(() => Translate("<#@ template language=\"C#\" #>\r\n<# int count = \"none\"; #>"));
