@@ -81,6 +81,30 @@ namespace Backend.Tests.Core
             Assert.Equal(3, actions.Count);
         }
 
+        [Fact]
+        public void RenamedTableDropsTheKeysOfTheOldTable()
+        {
+            var database = new DbDataSource();
+            DbSchema dbSchema = database.AddNewSchema();
+            dbSchema.Name = "dbo";
+            DbTable regions = Table(dbSchema, "Regions", "Id");
+            DbTable clients = Table(dbSchema, "Clients", "Id", "RegionId");
+            DbForeignKey dbKey = clients.AddNewForeignKey(new List<string> { "RegionId" }, regions, new List<string> { "Id" });
+            var model = new DbDataSource();
+            DbSchema modelSchema = model.AddNewSchema();
+            modelSchema.Name = "dbo";
+            DbTable modelRegions = Table(modelSchema, "Regions", "Id");
+            DbTable customers = Table(modelSchema, "Customers", "Id", "RegionId");
+            DbForeignKey modelKey = customers.AddNewForeignKey(new List<string> { "RegionId" }, modelRegions, new List<string> { "Id" });
+
+            var difference = DbDatabaseDifference.GetDifference(database, model, new ComparisonOptions(false));
+            difference.Schemas.ChangedObjects.Cast<DbSchemaDifference>().Single().TablesAndViews.ResolveRename(customers, clients);
+            var actions = new List<UpdateAction>();
+            new DifferenciesVisitorWithIgnoreList(new List<object>()).Visit(difference, new DifferenceToActionConverter(actions));
+
+            Assert.Contains(actions, a => a.ActionType == UpdateActionType.Drop && a.Source == modelKey);
+        }
+
         // An ORM plug-in's rejector with no rules of its own.
         private class PlainRejector : DifferenciesRejector { }
 
