@@ -53,6 +53,13 @@ namespace Backend.Tests.Core
         }
 
         [Fact]
+        public void OutdentKeepsTheRemainingIndent()
+        {
+            List<OutputFile> files = Translate("<#@ template language=\"C#\" #>\r\n<# output.Extension = \".txt\"; output.PushOutputRedirection(\"Out\"); output.Indent = 1; #>a\r\n<# output.Indent = 2; #>b\r\n<# output.Indent = 1; #>c<# output.PopOutputRedirection(); #>");
+            Assert.Equal("    a\r\n        b\r\n    c", files[1].Source.ToString());
+        }
+
+        [Fact]
         public void CompileErrorIsReported()
         {
             EDApplicationException e = Assert.Throws<EDApplicationException>(() => Translate("<#@ template language=\"C#\" #>\r\n<# int count = \"none\"; #>"));
