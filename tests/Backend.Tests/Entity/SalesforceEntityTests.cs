@@ -42,6 +42,13 @@ namespace Backend.Tests.Entity
                     + "(SELECT Extent1.Id AS Id, Extent1.Name AS Name, Extent1.NumberOfEmployees AS NumberOfEmployees FROM Account AS Extent1 "
                     + "WHERE (Extent1.Name = :p__linq__0) AND (Extent1.NumberOfEmployees > 10)) AS Project1 ORDER BY Project1.Name ASC",
                     ((ObjectQuery)query).ToTraceString());
+                // Paging keeps the skip's order; a skip or a filter over a limited select runs over that select's rows.
+                IQueryable<SalesforceEfAccount> accounts = context.CreateObjectSet<SalesforceEfAccount>();
+                Assert.Equal("SELECT Extent1.Id AS Id FROM Account AS Extent1 ORDER BY Extent1.Name ASC LIMIT 2 OFFSET 1", ((ObjectQuery)accounts.OrderBy(a => a.Name).Skip(1).Take(2).Select(a => a.Id)).ToTraceString());
+                Assert.Equal("SELECT Limit1.Id AS Id FROM (SELECT Extent1.Id AS Id, Extent1.Name AS Name, Extent1.NumberOfEmployees AS NumberOfEmployees FROM Account AS Extent1 "
+                    + "ORDER BY Extent1.Name ASC LIMIT 5) AS Limit1 ORDER BY Limit1.Name ASC LIMIT 9223372036854775807 OFFSET 1", ((ObjectQuery)accounts.OrderBy(a => a.Name).Take(5).Skip(1).Select(a => a.Id)).ToTraceString());
+                Assert.Equal("SELECT Limit1.Id AS Id FROM (SELECT Id AS Id, Name AS Name, NumberOfEmployees AS NumberOfEmployees FROM Account LIMIT 5) AS Limit1 "
+                    + "WHERE Limit1.NumberOfEmployees > 10", ((ObjectQuery)accounts.Take(5).Where(a => a.NumberOfEmployees > 10).Select(a => a.Id)).ToTraceString());
             }
         }
 
