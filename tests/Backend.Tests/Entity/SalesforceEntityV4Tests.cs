@@ -115,6 +115,12 @@ namespace Backend.Tests.Entity
                     Assert.Equal("SELECT Extent1.Id AS Id FROM Account AS Extent1 WHERE (Extent1.NumberOfEmployees > :p__linq__0) AND (NOT ('Bolt' = Extent1.Name))",
                         ((ObjectQuery)query).ToTraceString());
                     Assert.Equal(new[] { acme.Id }, query.ToArray());
+                    // Paging keeps the skip's order; a skip or a filter over a limited select runs over that select's rows.
+                    Assert.Equal("SELECT Extent1.Id AS Id FROM Account AS Extent1 ORDER BY Extent1.Name ASC LIMIT 2 OFFSET 1", ((ObjectQuery)accounts.OrderBy(a => a.Name).Skip(1).Take(2).Select(a => a.Id)).ToTraceString());
+                    Assert.Equal("SELECT Limit1.Id AS Id FROM (SELECT Extent1.Id AS Id, Extent1.Name AS Name, Extent1.NumberOfEmployees AS NumberOfEmployees FROM Account AS Extent1 "
+                        + "ORDER BY Extent1.Name ASC LIMIT 5) AS Limit1 ORDER BY Limit1.Name ASC LIMIT 9223372036854775807 OFFSET 1", ((ObjectQuery)accounts.OrderBy(a => a.Name).Take(5).Skip(1).Select(a => a.Id)).ToTraceString());
+                    Assert.Equal("SELECT Limit1.Id AS Id FROM (SELECT Id AS Id, Name AS Name, NumberOfEmployees AS NumberOfEmployees FROM Account LIMIT 5) AS Limit1 "
+                        + "WHERE Limit1.NumberOfEmployees > 10", ((ObjectQuery)accounts.Take(5).Where(a => a.NumberOfEmployees > 10).Select(a => a.Id)).ToTraceString());
                     acme.NumberOfEmployees = 60;
                     accounts.DeleteObject(bolt);
                     Assert.Equal(2, context.SaveChanges());
