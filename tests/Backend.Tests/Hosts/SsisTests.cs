@@ -83,6 +83,9 @@ namespace Backend.Tests.Hosts
         var connection = (DbConnection)loaded.AcquireConnection(null);
         var built = new DbConnectionStringBuilder { ConnectionString = connection.ConnectionString };
         Assert.Equal(new[] { "admin", "secret", "TOKEN" }, new[] { "User Id", "Password", "Security Token" }.Select(key => built[key]));
+        // A secret changed after a connection was built is the one the next connection uses.
+        ((SalesforceConnectionManager)loaded.InnerObject).Password = "changed";
+        Assert.Equal("changed", new DbConnectionStringBuilder { ConnectionString = ((DbConnection)loaded.AcquireConnection(null)).ConnectionString }["Password"]);
 
         // The provider's own exception (the provider is not referenced here: its SQLite types clash with the SQLite provider's).
         Assert.Equal("SalesforceException", Assert.ThrowsAny<DbException>(() => connection.Open()).GetType().Name);
