@@ -26,6 +26,12 @@ namespace Backend.Tests.Vs
             Assert.Equal("5.1.10.0", report.Id);
             Assert.EndsWith("\r\nEdition: Trial", report.Details);
             Assert.Equal("dotConnect for Salesforce 5.1 Trial", report.Title);
+
+            // Its Server Explorer command target claims the refresh command as supported and enabled.
+            var refresh = new[] { new Microsoft.VisualStudio.OLE.Interop.OLECMD { cmdID = 12292 } };
+            Guid commands = new Guid("74d21311-2aee-11d1-8bfb-00a0c90f26f7");
+            Assert.Equal(0, new Devart.Data.Salesforce.Vs.DataExplorerCommandTarget(null).QueryStatus(ref commands, 1, refresh, IntPtr.Zero));
+            Assert.Equal(3u, refresh[0].cmdf);
         }
 
         // Job 5 (connection UI): the connection dialog's properties are complete once User Id and Password are set;
