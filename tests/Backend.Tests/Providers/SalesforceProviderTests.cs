@@ -83,6 +83,11 @@ namespace Backend.Tests.Providers
 
                 Assert.Equal(1, new SalesforceCommand("DELETE FROM Account WHERE Name = 'Cedar'", connection).ExecuteNonQuery());
                 Assert.Equal(new[] { "Alder", "Birch" }, Column(connection, "SELECT Name FROM Account ORDER BY Name"));
+
+                // A constant on the left keeps the comparison's direction.
+                new SalesforceCommand("UPDATE Account SET NumberOfEmployees = 3 WHERE Name = 'Alder'", connection).ExecuteNonQuery();
+                new SalesforceCommand("UPDATE Account SET NumberOfEmployees = 10 WHERE Name = 'Birch'", connection).ExecuteNonQuery();
+                Assert.Equal(new[] { "Birch" }, Column(connection, "SELECT Name FROM Account WHERE 5 < NumberOfEmployees"));
             }
         }
         private static SqlExpression Parse(string sql)
