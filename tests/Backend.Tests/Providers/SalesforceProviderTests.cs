@@ -239,6 +239,37 @@ namespace Backend.Tests.Providers
             }
         }
 
+        // The cache's SQLite adapter fills a table twice into the same columns, with and without a column mapping.
+        [Fact]
+        public void CacheAdapterRefillsIntoTheSameColumns()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "sfadapter" + Guid.NewGuid().ToString("N") + ".db");
+            File.WriteAllBytes(file, new byte[0]);
+            try
+            {
+                using (var connection = new salesforce::Devart.Data.SQLite.SQLiteConnection("Data Source=" + file))
+                {
+                    connection.Open();
+                    new salesforce::Devart.Data.SQLite.SQLiteDbCommand("CREATE TABLE t (a INTEGER, b TEXT); INSERT INTO t VALUES (1, 'x')", connection).ExecuteNonQuery();
+                    var duplicates = new DataSet();
+                    var adapter = new salesforce::Devart.Data.SQLite.SQLiteDataAdapter("SELECT a AS id, a AS id FROM t", connection);
+                    adapter.Fill(duplicates);
+                    adapter.Fill(duplicates);
+                    Assert.Equal(new[] { "id", "id1" }, duplicates.Tables[0].Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+                    var mapped = new DataSet();
+                    adapter = new salesforce::Devart.Data.SQLite.SQLiteDataAdapter("SELECT a, b FROM t", connection);
+                    adapter.TableMappings.Add("Table", "Table").ColumnMappings.Add("b", "Text");
+                    adapter.Fill(mapped);
+                    adapter.Fill(mapped);
+                    Assert.Equal(new[] { "a", "Text" }, mapped.Tables[0].Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         [Fact]
         public void MonitorReportsCommands()
         {
