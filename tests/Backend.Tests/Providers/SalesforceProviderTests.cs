@@ -337,6 +337,16 @@ namespace Backend.Tests.Providers
             select = (SqlSelect)Parse("SELECT Industry, COUNT(Id) FROM Account GROUP BY Industry HAVING COUNT(Id) > 1");
             Assert.Equal("SELECT Industry, COUNT(Id) FROM Account GROUP BY Industry HAVING COUNT(Id) > 1", SqlTranslator.ToSql(select));
             Assert.Equal("N", ((SqlSelect)Parse("SELECT Name AS N FROM Account")).Columns[0].Alias);
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("SELECT Name FROM Account WHERE AnnualRevenue > 1.5", SqlTranslator.ToSql(Parse("SELECT Name FROM Account WHERE AnnualRevenue > 1.5")));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
