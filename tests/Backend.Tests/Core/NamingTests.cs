@@ -16,6 +16,7 @@ namespace Backend.Tests.Core
             var classRules = new NamingRules("", "", "tbl_;t_", "_tab", NameCase.Capitalized, Pluralization.Singularize, true, true);
             Assert.Equal("OrderItem", classRules.Convert("tbl_order_items"));
             Assert.Equal("Person", classRules.Convert("t_people_tab"));
+            Assert.Equal("Knife", classRules.Convert("knives"));
             Assert.Equal("Address", classRules.Convert("ADDRESS"));
             Assert.Equal("T", classRules.Convert("t_"));
             var setRules = new NamingRules(NameCase.Unchanged, Pluralization.Pluralize, false, true);
