@@ -105,6 +105,8 @@ namespace Backend.Tests.Core
             Assert.Equal(new[] { "Person", "Employee" }, new[] { inheritance.BaseClass.Name, inheritance.DerivedClass.Name });
             Assert.Equal(InheritanceType.TPT, inheritance.DerivedClass.InheritanceType);
             Assert.Empty(wizard.Model.Associations);
+            // The base class's properties in their order, then the derived class's own.
+            Assert.Equal(inheritance.BaseClass.Properties.Concat(inheritance.DerivedClass.Properties), ((Class)inheritance.DerivedClass).AllProperties);
         }
 
         [Theory]
