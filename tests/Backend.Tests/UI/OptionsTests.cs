@@ -98,6 +98,29 @@ namespace Backend.Tests.UI
         }
 
         [Fact]
+        public void TypeMappingRule_LengthTypedWithGroupSeparator_IsSaved()
+        {
+            // The length box shows group separators ("n0"), so a typed "1,000" is a length of 1000.
+            ShellRunner.Run(mainForm =>
+            {
+                EditOptions((form, select) =>
+                {
+                    select(@"Servers\MySQL");
+                    Func<Exception> ruleForm = Answer(f => f.Name == "TypeMappingRuleForm", dialog =>
+                    {
+                        Find<ComboBoxEdit>(dialog, "cbNetType").Text = "String";
+                        Find<ComboBoxEdit>(dialog, "cbServerType").Text = "varchar";
+                        Find<TextEdit>(dialog, "tbLengthTo").Text = "1,000";
+                        Find<Button>(dialog, "btOk").PerformClick();
+                    });
+                    Find<Button>(form, "btAddRule").PerformClick();
+                    Assert.Null(ruleForm());
+                });
+                Assert.Equal(1000, ((ServersOptionsGroup)ServiceManager.Options.GetOptionGroup("ServersOptions")).MySqlServerOptions.TypeMappingRules.Last().LengthMax);
+            });
+        }
+
+        [Fact]
         public void GeneralAndNHibernatePages_ChangesAreKeptForNextStart()
         {
             bool checkUpdates = true;
