@@ -464,6 +464,15 @@ namespace Backend.Tests.Orm
         Edit(() => dialogs.ShowAssociationEditor(association, false), f => Enter(f, "tbName1", "Buyer"));
         Assert.Equal("Buyer", association.Parent.Name);
 
+        // A new one-to-one association adds no key properties, so its pairs are typed in the grid.
+        LinqAssociation oneToOne = (LinqAssociation)model.CreateNewAssociation();
+        oneToOne.Cardinality = LinqCardinality.OneToOne;
+        oneToOne.Parent.RelationClass = customer;
+        oneToOne.Child.RelationClass = order;
+        oneToOne.Parent.Properties.Add(customer.Properties[0]);
+        oneToOne.Child.Properties.Add(order.Properties[0]);
+        Edit(() => dialogs.ShowAssociationEditor(oneToOne, true), f => Assert.True(Find<DataGridView>(f, "dgViewProperties").Enabled));
+
         LinqInheritance inheritance = (LinqInheritance)model.CreateNewInheritance();
         inheritance.BaseClass = customer;
         inheritance.DerivedClass = order;
