@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using Devart.ObjectModel;
 using Devart.Ole.UndoManager;
 using EntityDeveloper;
@@ -36,7 +37,7 @@ namespace Backend.Tests.Core
         }
         class TDescriptor : ModelDescriptor
         {
-            public bool Complex, Tpt;
+            public bool Complex, Tpt, Tpc;
             protected override ContextModel CreateContextModelInstance() { return new TModel(); }
             protected override ModelActionProvider CreateActionProvider() { return new TActions(); }
             protected override ModelDialogProvider CreateDialogProvider() { return null; }
@@ -50,6 +51,7 @@ namespace Backend.Tests.Core
             public override string OrmDescription { get { return "Test"; } }
             public override bool IsComplexTypeSupported { get { return Complex; } }
             public override bool IsTptSupported(ContextModel model) { return Tpt; }
+            public override bool IsTpcSupported(ContextModel model) { return Tpc; }
         }
 
         // Two classes with keys Id and common Name and Code, linked one to zero-or-one.
@@ -107,6 +109,19 @@ namespace Backend.Tests.Core
             Assert.Empty(wizard.Model.Associations);
             // The base class's properties in their order, then the derived class's own.
             Assert.Equal(inheritance.BaseClass.Properties.Concat(inheritance.DerivedClass.Properties), ((Class)inheritance.DerivedClass).AllProperties);
+        }
+
+        // Without TPT the start page moves the TPC option up into the TPT option's place.
+        [Fact]
+        public void StartPageMovesTpcIntoTheHiddenTptPlace()
+        {
+            TransformWizard wizard = Wizard(new TDescriptor { Complex = true, Tpc = true });
+            typeof(Wizard).GetField("form", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(wizard, typeof(TransformWizard).GetMethod("CreateForm", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wizard, null));
+            TransformWizardStartPage page = new TransformWizardStartPage(wizard);
+            Control tpt = page.Controls.Find("rbTpt", true).Single(), tpc = page.Controls.Find("rbTpc", true).Single();
+            int top = tpt.Top;
+            page.OnActivateInternal(true);
+            Assert.Equal(top, tpc.Top);
         }
 
         [Theory]
