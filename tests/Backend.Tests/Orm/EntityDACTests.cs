@@ -169,12 +169,21 @@ namespace Backend.Tests.Orm
                         customer.Properties[0].PrimaryKey = true;
                         customer.Properties[1].Type = EntityDataType.WideString;
                         customer.Properties[1].MaxLength = 50;
+                        // A text default with an apostrophe becomes a SQL literal with it doubled.
+                        customer.Properties[1].DefaultValue = "O'Brien";
 
                         Assert.Contains("UpdateWizScriptPage", UpdateWizardTests.ClickThrough(model, UpdateWizardMode.UpdateToDatabase));
                         DbTable table = UpdateWizardTests.Table(cs, "Customers");
                         Assert.Equal(new[] { "Id", "Name" }, table.Columns.Select(c => c.Name));
                         Assert.Equal("Id", Assert.Single(table.PrimaryKey.Columns).Name);
                         Assert.Equal(50, table.Columns[1].MaxLength);
+
+                        // With a key column rule naming the entity, renaming the class renames the key column by the
+                        // member naming rules, as adding the key named it.
+                        model.Settings.ModelFirstSettings.DbObjectMemberRules.CodeCase = NameCase.Upper;
+                        model.Settings.ModelFirstSettings.PrimaryKeyColumnRule = "%entity name%_%property name%";
+                        customer.Name = "Client";
+                        Assert.Equal("CLIENT_ID", ((EntityProperty)customer.Properties[0]).Source);
                     }
                     finally { ModelProjectManager.Current.RemoveProject(project); }
                 });
