@@ -124,6 +124,12 @@ namespace Backend.Tests.Orm
                 Association orders = model.Associations.Single();
                 Assert.Equal(new object[] { customer, "Customer", model.Classes[1], "Orders", Multiplicity.Many },
                     new object[] { orders.Parent.RelationClass, orders.Parent.Name, orders.Child.RelationClass, orders.Child.Name, orders.Child.Multiplicity });
+
+                // A map collection is read as the set is.
+                File.WriteAllText(file, File.ReadAllText(file).Replace("<set name=\"Orders\" inverse=\"true\"><key column=\"customer_id\" />", "<map name=\"Orders\" inverse=\"true\"><key column=\"customer_id\" /><index column=\"id\" type=\"Int64\" />").Replace("</set>", "</map>"));
+                model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+                Assert.Empty(((HibernateActionProvider)Services.GetActionProvider(model)).ImportMappingFiles(new[] { file }).Childs);
+                Assert.Equal(HibernateCollectionType.Map, ((HibernateRelationProperty)model.Associations.Single().Child).CollectionType);
             }
             finally
             {
