@@ -38,6 +38,12 @@ namespace Backend.Tests.Providers
                 verifier.ImportParameters(new RSAParameters { Modulus = parameters.Modulus, Exponent = parameters.Exponent });
                 Assert.True(verifier.VerifyData(message, "SHA256", rsaSignature));
             }
+            // The full private parameters (CRT coefficient InverseQ = Q^-1 mod P) sign as the key does.
+            using (var signer = new RSACryptoServiceProvider())
+            {
+                signer.ImportParameters(rsa.ToRsaParameters());
+                rsa.Verify(message, signer.SignData(message, "SHA256"));
+            }
         }
 
         [Fact]
