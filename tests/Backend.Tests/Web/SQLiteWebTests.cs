@@ -72,6 +72,11 @@ namespace Backend.Tests.Web
             var rows = ((IEnumerable)source.Select(arguments)).Cast<System.Data.DataRowView>().Select(r => r["name"]).ToArray();
             Assert.Equal(new object[] { "a", "b", "c", "d", "e" }, rows);
             Assert.Equal(5, arguments.TotalRowCount);
+            // With no sort expression the select keeps its own ORDER BY.
+            source = new SQLiteDataSource(ConnectionString, "SELECT id, name FROM items ORDER BY name");
+            source.DataPagingMode = DataPagingMode.Auto;
+            rows = ((IEnumerable)source.Select(new DataSourceSelectArguments())).Cast<System.Data.DataRowView>().Select(r => r["name"]).ToArray();
+            Assert.Equal(new object[] { "a", "b", "c", "d", "e" }, rows);
         }
     }
 }
