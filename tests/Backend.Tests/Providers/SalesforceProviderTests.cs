@@ -12,6 +12,8 @@ using salesforce::Devart.Data.Internal.Parser;
 using salesforce::Devart.Data.Salesforce;
 using salesforce::Devart.Data.Salesforce.Bulk;
 using System.ComponentModel;
+using System.Globalization;
+using System.Threading;
 using Xunit;
 
 namespace Backend.Tests.Providers
@@ -337,15 +339,17 @@ namespace Backend.Tests.Providers
             select = (SqlSelect)Parse("SELECT Industry, COUNT(Id) FROM Account GROUP BY Industry HAVING COUNT(Id) > 1");
             Assert.Equal("SELECT Industry, COUNT(Id) FROM Account GROUP BY Industry HAVING COUNT(Id) > 1", SqlTranslator.ToSql(select));
             Assert.Equal("N", ((SqlSelect)Parse("SELECT Name AS N FROM Account")).Columns[0].Alias);
-            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            // The service's SQL and the cache's SQLite text keep a dot in numbers whatever the culture.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             try
             {
                 Assert.Equal("SELECT Name FROM Account WHERE AnnualRevenue > 1.5", SqlTranslator.ToSql(Parse("SELECT Name FROM Account WHERE AnnualRevenue > 1.5")));
+                Assert.Equal("SELECT Name FROM Account WHERE AnnualRevenue > 1.5", salesforce::Devart.Data.Expressions.SqlGenerator.Perform(Parse("SELECT Name FROM Account WHERE AnnualRevenue > 1.5")));
             }
             finally
             {
-                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                Thread.CurrentThread.CurrentCulture = culture;
             }
         }
     }
