@@ -11,6 +11,7 @@ using Devart.Data.Expressions;
 using salesforce::Devart.Data.Internal.Parser;
 using salesforce::Devart.Data.Salesforce;
 using salesforce::Devart.Data.Salesforce.Bulk;
+using salesforce::Devart.Data.SQLite;
 using System.ComponentModel;
 using System.Globalization;
 using System.Threading;
@@ -321,6 +322,50 @@ namespace Backend.Tests.Providers
                 Assert.Equal(2, sent.GetRecordsProcessed());
                 Assert.Equal(new[] { "Fir", "Pine" }, Column(connection, "SELECT Name FROM Account ORDER BY Name"));
             }
+        }
+
+        // The internal SQLite layer under the data cache: its connection settings, paged reads and rewritten LIMIT.
+        [Fact]
+        public void CacheSqliteLayerPagesAndAppliesSettings()
+        {
+            using (var connection = new SQLiteConnection("Data Source=:memory:;Temp Store=Memory"))
+            {
+                connection.Open();
+                Assert.Equal(2L, Convert.ToInt64(new SQLiteDbCommand("PRAGMA temp_store", connection).ExecuteScalar()));
+                new SQLiteDbCommand("CREATE TABLE t (a INTEGER)", connection).ExecuteNonQuery();
+                new SQLiteDbCommand("INSERT INTO t VALUES (1), (2)", connection).ExecuteNonQuery();
+                using (var reader = new SQLiteDbCommand("SELECT a FROM t ORDER BY a", connection).ExecutePageReader(CommandBehavior.Default, 1, 0))
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal(2L, Convert.ToInt64(reader.GetValue(0)));
+                }
+                SqliteSelectStatement statement = SqliteSelectStatement.Parse("SELECT a FROM t ORDER BY a LIMIT 5", ParserBehavior.All);
+                statement.Limit.SetLimit(100);
+                Assert.Equal("SELECT a FROM t ORDER BY a LIMIT 100", statement.ToString());
+                Assert.Equal("SELECT a FROM t ORDER BY a LIMIT 100", statement.ToString());
+                statement.Limit = new LimitClause("1", "");
+                Assert.Equal(2L, Convert.ToInt64(new SQLiteDbCommand(statement.ToString(), connection).ExecuteScalar()));
+                // User aggregates over no rows give their empty state's result.
+                connection.RegisterFunction(new RowCount());
+                connection.RegisterFunction(new Total());
+                Assert.Equal(0L, Convert.ToInt64(new SQLiteDbCommand("SELECT ROW_COUNT() FROM t WHERE a > 5", connection).ExecuteScalar()));
+                Assert.Equal(0L, Convert.ToInt64(new SQLiteDbCommand("SELECT TOTAL_OF(a) FROM t WHERE a > 5", connection).ExecuteScalar()));
+                Assert.Equal(3L, Convert.ToInt64(new SQLiteDbCommand("SELECT TOTAL_OF(a) FROM t", connection).ExecuteScalar()));
+            }
+        }
+
+        private sealed class RowCount : SQLiteAggregateFunction<long>
+        {
+            public RowCount() : base("ROW_COUNT") { }
+            protected override void Accumulate(SQLiteConnection context, ref long state) { state++; }
+            protected override long ComputeResult(SQLiteConnection context, long state) { return state; }
+        }
+
+        private sealed class Total : SQLiteAggregateFunction<long, long>
+        {
+            public Total() : base("TOTAL_OF") { }
+            protected override void Accumulate(long value, SQLiteConnection context, ref long state) { state += value; }
+            protected override long ComputeResult(SQLiteConnection context, long state) { return state; }
         }
 
         [Fact]
