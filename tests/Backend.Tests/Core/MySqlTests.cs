@@ -145,6 +145,28 @@ namespace Backend.Tests.Core
             });
         }
 
+        // A function's unsigned int result, read as long (INFORMATION_SCHEMA, 5.5.3 on), and a parameter name that begins with a
+        // direction word, as the 5.0 to 5.5.2 readers take it from mysql.proc.
+        [Fact]
+        public void MySqlRoutineSignaturesAreRead()
+        {
+            ShellRunner.Run(main =>
+            {
+                Vendor vendor = server.NewDatabase("CREATE FUNCTION next_id(inputId int) RETURNS int unsigned RETURN inputId + 1;");
+                DbObjectsProvider.ShowExceptions = true;
+                DbSchema schema = Assert.Single(new LazyDbDataSource(vendor, true).Schemas, s => s.Name == vendor.Connection.Database);
+                Assert.Equal(typeof(long), Assert.Single(schema.Functions).ReturnDataType);
+
+                schema = Assert.Single(new LazyDbDataSource(vendor, true).Schemas, s => s.Name == vendor.Connection.Database);
+                new EntityDeveloper.DbMetaData.Specific.MySql51MetaDataProvider(MySqlServerInfo.Instance, vendor.Connection, false, false).FillRoutines(schema);
+                DbProcedureParameter input = Assert.Single(Assert.Single(schema.Functions).Parameters);
+                Assert.Equal("inputid", input.Name);
+                Assert.Equal(ParameterDirection.Input, input.ParameterDirection);
+                vendor.Close();
+                DbObjectsProvider.ShowExceptions = false;
+            });
+        }
+
         [Fact]
         public void MySqlDatabaseIsUpdatedFromSourceSchema()
         {
