@@ -56,6 +56,16 @@ namespace Backend.Tests.Core
                 live.Close();
             });
         }
+        // The column types the DB2 and cloud generators write stay within what those servers take.
+        [Fact]
+        public void Db2AndCloudTypeNamesAreValid()
+        {
+            var db2 = new DB2DataTypeGenerator(new Version(9, 7));
+            Assert.Equal("NUMERIC(31)", db2.GetServerTypeName("System.UInt64", new ServerDataTypeInfo(-1, -1, -1), ServerDataTypeGenerationBehaviour.GenerateDimensions));
+            Assert.Equal("CHAR(254)", db2.GetServerTypeName("System.String", new ServerDataTypeInfo(-1, -1, -1) { IsFixedLength = true }, ServerDataTypeGenerationBehaviour.GenerateDimensions));
+            Assert.Equal("SHORT", new CloudDataTypeGenerator(new Version(1, 0)).GetServerTypeName("System.Int16", new ServerDataTypeInfo(-1, -1, -1), ServerDataTypeGenerationBehaviour.GenerateDimensions));
+        }
+
             // SQLite alters no column in place: the optimizer makes the table anew, in one step.
         [Fact]
         public void SqliteTableIsRebuiltToDropAndAlterColumns()
