@@ -52,6 +52,8 @@ namespace Backend.Tests.Core
                 DbTable orders = schema.Tables.Single(t => t.Name == "Orders");
                 Assert.Equal(new[] { "Id", "CustomerId", "Total" }, orders.Columns.Select(c => c.Name));
                 Assert.Equal("Customers", Assert.Single(orders.ForeignKeys).ReferencedTable.Name);
+                // The key that references Customers depends on it (dropped and made anew when Customers is renamed).
+                Assert.Contains(orders.ForeignKeys[0], schema.Tables.Single(t => t.Name == "Customers").GetDependencies());
                 model.Close();
                 live.Close();
             });
