@@ -658,7 +658,7 @@ namespace Backend.Tests.Orm
             {
                 ShellRunner.Run(main =>
                 {
-                    EntityContextModel model = ImportedModel(dir, "CREATE TABLE customers (id int PRIMARY KEY, name varchar(50));" +
+                    EntityContextModel model = ImportedModel(dir, "CREATE TABLE customers (id int PRIMARY KEY, name varchar(50), memo text);" +
                         "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id));" +
                         "CREATE TABLE notes (id int PRIMARY KEY)");
                     object dialogs = model.GetDialogProvider();
@@ -680,6 +680,12 @@ namespace Backend.Tests.Orm
                     });
                     Assert.Equal("full_name", name.Name);
                     Assert.False(name.Nullable);
+                    // A column whose type the column editor does not list (text, as a model file may give it) keeps its type.
+                    var memo = (EntityDeveloper.EntityFramework.Storage.StorageColumn)customers.Columns.Single(c => c.Name == "memo");
+                    memo.DataType = "text";
+                    Edit(() => show("ShowColumnEditor", memo), f => SetText(f, "tbName", "remark"));
+                    Assert.Equal("remark", memo.Name);
+                    Assert.Equal("text", memo.DataType);
                     // A table defined by a query: the query is edited as SQL text, its columns kept as they are.
                     var notes = (EntityDeveloper.EntityFramework.Storage.StorageEntity)model.StorageModel.Entities.Single(t => t.Name == "notes");
                     notes.DefiningQuery = "SELECT id FROM orders";
