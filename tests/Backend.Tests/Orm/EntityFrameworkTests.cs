@@ -168,6 +168,17 @@ namespace Backend.Tests.Orm
                     Association association = model.Associations.Single(a => a != manyToMany);
                     Assert.Equal(association.Parent.RelationClass.Name, association.Parent.Name);
                     Assert.Equal(model.Associations.Select(a => a.Name + " " + a.Parent.Name + " " + a.Child.Name), loaded.Associations.Select(a => a.Name + " " + a.Parent.Name + " " + a.Child.Name));
+                    // The short form of an entity set mapping (TypeName and StoreEntitySet on EntitySetMapping itself) opens with its table mapping.
+                    XDocument xml = XDocument.Load(file);
+                    XElement fragment = xml.Descendants().Single(e => e.Name.LocalName == "MappingFragment" && ((string)e.Attribute("StoreEntitySet")).EndsWith("products") && !((string)e.Attribute("StoreEntitySet")).Contains("order"));
+                    XElement setMapping = fragment.Parent.Parent;
+                    setMapping.SetAttributeValue("TypeName", (string)fragment.Parent.Attribute("TypeName"));
+                    setMapping.SetAttributeValue("StoreEntitySet", (string)fragment.Attribute("StoreEntitySet"));
+                    setMapping.ReplaceNodes(fragment.Elements());
+                    xml.Save(file);
+                    loaded = (EntityContextModel)CreateDescriptor().CreateContextModel();
+                    Services.GetModelSerializer(loaded).Load(file);
+                    Assert.Equal("id", ((EntityClass)loaded.Classes.Single(c => c.Name.EndsWith("products", StringComparison.OrdinalIgnoreCase) && !c.Name.ToLowerInvariant().Contains("order"))).ClassMapping.TableMappings.Single().ColumnMappings.Single().Column.Name.ToLowerInvariant());
                 });
             }
             finally
