@@ -313,6 +313,15 @@ namespace Backend.Tests.Orm
                     var rows = ((BindingSource)Find<DevExpress.XtraGrid.GridControl>(frame).DataSource).Cast<object>();
                     Assert.Equal(new[] { "first", "second" }, rows.Select(r => (string)r.GetType().GetProperty("Note").GetValue(r)));
                     Assert.Contains("FROM [Orders]", Find<TextBox>(frame).Text);
+                    // An Entity SQL query with a double-quoted string literal runs as well.
+                    using (ModelQueryExecutor executor = Services.CreateQueryExecutor(model))
+                    {
+                        executor.QueryType = QueryType.Regular;
+                        executor.Query = "select value o from " + model.Classes.Single().EntitySet + " as o where o.Note = \"second\"";
+                        executor.Execute();
+                        object row = Assert.Single(((System.Collections.IEnumerable)executor.Result).Cast<object>());
+                        Assert.Equal("second", row.GetType().GetProperty("Note").GetValue(row));
+                    }
                 });
             }
             finally
