@@ -77,6 +77,21 @@ namespace Backend.Tests.Orm
             }
         }
 
+        // The store types the MySQL Connector/NET manifest gives the server: its "tinyint" (an SByte property) is a signed
+        // tinyint, its "utinyint" (a Byte property) an unsigned one.
+        [Fact]
+        public void MySqlConnectorTinyintTypes()
+        {
+            foreach (string type in new[] { "tinyint", "utinyint" })
+            {
+                string serverType = type, defaultValue = null;
+                int precision = -1, scale = -1, maxLength = -1;
+                bool unsigned = false;
+                new MySQLConnectorManifestProvider().DemanifestizeStorageItem(ref serverType, ref precision, ref scale, ref maxLength, ref unsigned, ref defaultValue);
+                Assert.Equal("tinyint " + (type == "utinyint"), serverType + " " + unsigned);
+            }
+        }
+
         private static readonly PropertyInfo CanNext = typeof(WizardPage).GetProperty("CanNext", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 
         // Presses Next whenever the page allows it, until the wizard closes; gives the pages shown. With
