@@ -641,6 +641,18 @@ namespace Backend.Tests.Orm
                     Edit(() => dialogs.ShowInheritanceEditor(inheritance, true, new List<BaseClass>(), true),
                         f => ((ComboBox)f.Controls.Find("cbType", true).Single()).SelectedIndex = (int)InheritanceType.TPC);
                     Assert.Equal(InheritanceType.TPC, inheritance.Type);
+                    // A table-per-hierarchy derived class whose condition alone names the discriminator keeps it on OK.
+                    EntityClass customer = (EntityClass)model.Classes.Single(c => c.Name.EndsWith("customers"));
+                    EntityClass gold = (EntityClass)model.CreateNewClass();
+                    model.AddClass(gold);
+                    gold.Name = "Gold";
+                    var goldTable = new EntityDeveloper.EntityFramework.Mapping.EntityTableMapping(gold, customer.ClassMapping.GetDefaultStorageEntity());
+                    goldTable.Conditions.Add(new EntityDeveloper.EntityFramework.Mapping.ConditionMapping { Column = (EntityDeveloper.EntityFramework.Storage.StorageColumn)customer.ClassMapping.GetDefaultStorageEntity().Columns.Single(c => c.Name == "name"), Value = "gold" });
+                    gold.ClassMapping.TableMappings.Add(goldTable);
+                    var tph = new EntityInheritance(customer, gold) { Type = InheritanceType.TPH };
+                    model.AddInheritance(tph);
+                    Edit(() => dialogs.ShowInheritanceEditor(tph, true, new List<BaseClass>(), true), f => { });
+                    Assert.Equal("name gold", string.Join(",", gold.ClassMapping.GetDefaultTableMapping().Conditions.Select(c => c.Column.Name + " " + c.Value)));
                     Class order = model.Classes.Single(c => c.Name.EndsWith("orders"));
                     Edit(() => dialogs.ShowClassEditor(order, true, false, false), f => SetText(f, "tbName", "Purchase"));
                     Assert.Equal("Purchase", order.Name);
