@@ -52,10 +52,22 @@ namespace Backend.Tests.Core
                 DbTable orders = schema.Tables.Single(t => t.Name == "Orders");
                 Assert.Equal(new[] { "Id", "CustomerId", "Total" }, orders.Columns.Select(c => c.Name));
                 Assert.Equal("Customers", Assert.Single(orders.ForeignKeys).ReferencedTable.Name);
+                // The key that references Customers depends on it (dropped and made anew when Customers is renamed).
+                Assert.Contains(orders.ForeignKeys[0], schema.Tables.Single(t => t.Name == "Customers").GetDependencies());
                 model.Close();
                 live.Close();
             });
         }
+        // The column types the DB2 and cloud generators write stay within what those servers take.
+        [Fact]
+        public void Db2AndCloudTypeNamesAreValid()
+        {
+            var db2 = new DB2DataTypeGenerator(new Version(9, 7));
+            Assert.Equal("NUMERIC(31)", db2.GetServerTypeName("System.UInt64", new ServerDataTypeInfo(-1, -1, -1), ServerDataTypeGenerationBehaviour.GenerateDimensions));
+            Assert.Equal("CHAR(254)", db2.GetServerTypeName("System.String", new ServerDataTypeInfo(-1, -1, -1) { IsFixedLength = true }, ServerDataTypeGenerationBehaviour.GenerateDimensions));
+            Assert.Equal("SHORT", new CloudDataTypeGenerator(new Version(1, 0)).GetServerTypeName("System.Int16", new ServerDataTypeInfo(-1, -1, -1), ServerDataTypeGenerationBehaviour.GenerateDimensions));
+        }
+
             // SQLite alters no column in place: the optimizer makes the table anew, in one step.
         [Fact]
         public void SqliteTableIsRebuiltToDropAndAlterColumns()

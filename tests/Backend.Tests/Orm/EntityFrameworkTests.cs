@@ -77,6 +77,21 @@ namespace Backend.Tests.Orm
             }
         }
 
+        // The store types the MySQL Connector/NET manifest gives the server: its "tinyint" (an SByte property) is a signed
+        // tinyint, its "utinyint" (a Byte property) an unsigned one.
+        [Fact]
+        public void MySqlConnectorTinyintTypes()
+        {
+            foreach (string type in new[] { "tinyint", "utinyint" })
+            {
+                string serverType = type, defaultValue = null;
+                int precision = -1, scale = -1, maxLength = -1;
+                bool unsigned = false;
+                new MySQLConnectorManifestProvider().DemanifestizeStorageItem(ref serverType, ref precision, ref scale, ref maxLength, ref unsigned, ref defaultValue);
+                Assert.Equal("tinyint " + (type == "utinyint"), serverType + " " + unsigned);
+            }
+        }
+
         private static readonly PropertyInfo CanNext = typeof(WizardPage).GetProperty("CanNext", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
 
         // Presses Next whenever the page allows it, until the wizard closes; gives the pages shown. With
@@ -168,6 +183,17 @@ namespace Backend.Tests.Orm
                     Association association = model.Associations.Single(a => a != manyToMany);
                     Assert.Equal(association.Parent.RelationClass.Name, association.Parent.Name);
                     Assert.Equal(model.Associations.Select(a => a.Name + " " + a.Parent.Name + " " + a.Child.Name), loaded.Associations.Select(a => a.Name + " " + a.Parent.Name + " " + a.Child.Name));
+                    // The short form of an entity set mapping (TypeName and StoreEntitySet on EntitySetMapping itself) opens with its table mapping.
+                    XDocument xml = XDocument.Load(file);
+                    XElement fragment = xml.Descendants().Single(e => e.Name.LocalName == "MappingFragment" && ((string)e.Attribute("StoreEntitySet")).EndsWith("products") && !((string)e.Attribute("StoreEntitySet")).Contains("order"));
+                    XElement setMapping = fragment.Parent.Parent;
+                    setMapping.SetAttributeValue("TypeName", (string)fragment.Parent.Attribute("TypeName"));
+                    setMapping.SetAttributeValue("StoreEntitySet", (string)fragment.Attribute("StoreEntitySet"));
+                    setMapping.ReplaceNodes(fragment.Elements());
+                    xml.Save(file);
+                    loaded = (EntityContextModel)CreateDescriptor().CreateContextModel();
+                    Services.GetModelSerializer(loaded).Load(file);
+                    Assert.Equal("id", ((EntityClass)loaded.Classes.Single(c => c.Name.EndsWith("products", StringComparison.OrdinalIgnoreCase) && !c.Name.ToLowerInvariant().Contains("order"))).ClassMapping.TableMappings.Single().ColumnMappings.Single().Column.Name.ToLowerInvariant());
                 });
             }
             finally
@@ -302,6 +328,15 @@ namespace Backend.Tests.Orm
                     var rows = ((BindingSource)Find<DevExpress.XtraGrid.GridControl>(frame).DataSource).Cast<object>();
                     Assert.Equal(new[] { "first", "second" }, rows.Select(r => (string)r.GetType().GetProperty("Note").GetValue(r)));
                     Assert.Contains("FROM [Orders]", Find<TextBox>(frame).Text);
+                    // An Entity SQL query with a double-quoted string literal runs as well.
+                    using (ModelQueryExecutor executor = Services.CreateQueryExecutor(model))
+                    {
+                        executor.QueryType = QueryType.Regular;
+                        executor.Query = "select value o from " + model.Classes.Single().EntitySet + " as o where o.Note = \"second\"";
+                        executor.Execute();
+                        object row = Assert.Single(((System.Collections.IEnumerable)executor.Result).Cast<object>());
+                        Assert.Equal("second", row.GetType().GetProperty("Note").GetValue(row));
+                    }
                 });
             }
             finally
@@ -606,6 +641,18 @@ namespace Backend.Tests.Orm
                     Edit(() => dialogs.ShowInheritanceEditor(inheritance, true, new List<BaseClass>(), true),
                         f => ((ComboBox)f.Controls.Find("cbType", true).Single()).SelectedIndex = (int)InheritanceType.TPC);
                     Assert.Equal(InheritanceType.TPC, inheritance.Type);
+                    // A table-per-hierarchy derived class whose condition alone names the discriminator keeps it on OK.
+                    EntityClass customer = (EntityClass)model.Classes.Single(c => c.Name.EndsWith("customers"));
+                    EntityClass gold = (EntityClass)model.CreateNewClass();
+                    model.AddClass(gold);
+                    gold.Name = "Gold";
+                    var goldTable = new EntityDeveloper.EntityFramework.Mapping.EntityTableMapping(gold, customer.ClassMapping.GetDefaultStorageEntity());
+                    goldTable.Conditions.Add(new EntityDeveloper.EntityFramework.Mapping.ConditionMapping { Column = (EntityDeveloper.EntityFramework.Storage.StorageColumn)customer.ClassMapping.GetDefaultStorageEntity().Columns.Single(c => c.Name == "name"), Value = "gold" });
+                    gold.ClassMapping.TableMappings.Add(goldTable);
+                    var tph = new EntityInheritance(customer, gold) { Type = InheritanceType.TPH };
+                    model.AddInheritance(tph);
+                    Edit(() => dialogs.ShowInheritanceEditor(tph, true, new List<BaseClass>(), true), f => { });
+                    Assert.Equal("name gold", string.Join(",", gold.ClassMapping.GetDefaultTableMapping().Conditions.Select(c => c.Column.Name + " " + c.Value)));
                     Class order = model.Classes.Single(c => c.Name.EndsWith("orders"));
                     Edit(() => dialogs.ShowClassEditor(order, true, false, false), f => SetText(f, "tbName", "Purchase"));
                     Assert.Equal("Purchase", order.Name);
@@ -658,7 +705,7 @@ namespace Backend.Tests.Orm
             {
                 ShellRunner.Run(main =>
                 {
-                    EntityContextModel model = ImportedModel(dir, "CREATE TABLE customers (id int PRIMARY KEY, name varchar(50));" +
+                    EntityContextModel model = ImportedModel(dir, "CREATE TABLE customers (id int PRIMARY KEY, name varchar(50), memo text);" +
                         "CREATE TABLE orders (id int PRIMARY KEY, customer_id int NOT NULL REFERENCES customers(id));" +
                         "CREATE TABLE notes (id int PRIMARY KEY)");
                     object dialogs = model.GetDialogProvider();
@@ -680,6 +727,12 @@ namespace Backend.Tests.Orm
                     });
                     Assert.Equal("full_name", name.Name);
                     Assert.False(name.Nullable);
+                    // A column whose type the column editor does not list (text, as a model file may give it) keeps its type.
+                    var memo = (EntityDeveloper.EntityFramework.Storage.StorageColumn)customers.Columns.Single(c => c.Name == "memo");
+                    memo.DataType = "text";
+                    Edit(() => show("ShowColumnEditor", memo), f => SetText(f, "tbName", "remark"));
+                    Assert.Equal("remark", memo.Name);
+                    Assert.Equal("text", memo.DataType);
                     // A table defined by a query: the query is edited as SQL text, its columns kept as they are.
                     var notes = (EntityDeveloper.EntityFramework.Storage.StorageEntity)model.StorageModel.Entities.Single(t => t.Name == "notes");
                     notes.DefiningQuery = "SELECT id FROM orders";

@@ -11,7 +11,10 @@ using Devart.Data.Expressions;
 using salesforce::Devart.Data.Internal.Parser;
 using salesforce::Devart.Data.Salesforce;
 using salesforce::Devart.Data.Salesforce.Bulk;
+using salesforce::Devart.Data.SQLite;
 using System.ComponentModel;
+using System.Globalization;
+using System.Threading;
 using Xunit;
 
 namespace Backend.Tests.Providers
@@ -83,6 +86,11 @@ namespace Backend.Tests.Providers
 
                 Assert.Equal(1, new SalesforceCommand("DELETE FROM Account WHERE Name = 'Cedar'", connection).ExecuteNonQuery());
                 Assert.Equal(new[] { "Alder", "Birch" }, Column(connection, "SELECT Name FROM Account ORDER BY Name"));
+
+                // A constant on the left keeps the comparison's direction.
+                new SalesforceCommand("UPDATE Account SET NumberOfEmployees = 3 WHERE Name = 'Alder'", connection).ExecuteNonQuery();
+                new SalesforceCommand("UPDATE Account SET NumberOfEmployees = 10 WHERE Name = 'Birch'", connection).ExecuteNonQuery();
+                Assert.Equal(new[] { "Birch" }, Column(connection, "SELECT Name FROM Account WHERE 5 < NumberOfEmployees"));
             }
         }
         private static SqlExpression Parse(string sql)
@@ -234,6 +242,37 @@ namespace Backend.Tests.Providers
             }
         }
 
+        // The cache's SQLite adapter fills a table twice into the same columns, with and without a column mapping.
+        [Fact]
+        public void CacheAdapterRefillsIntoTheSameColumns()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "sfadapter" + Guid.NewGuid().ToString("N") + ".db");
+            File.WriteAllBytes(file, new byte[0]);
+            try
+            {
+                using (var connection = new salesforce::Devart.Data.SQLite.SQLiteConnection("Data Source=" + file))
+                {
+                    connection.Open();
+                    new salesforce::Devart.Data.SQLite.SQLiteDbCommand("CREATE TABLE t (a INTEGER, b TEXT); INSERT INTO t VALUES (1, 'x')", connection).ExecuteNonQuery();
+                    var duplicates = new DataSet();
+                    var adapter = new salesforce::Devart.Data.SQLite.SQLiteDataAdapter("SELECT a AS id, a AS id FROM t", connection);
+                    adapter.Fill(duplicates);
+                    adapter.Fill(duplicates);
+                    Assert.Equal(new[] { "id", "id1" }, duplicates.Tables[0].Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+                    var mapped = new DataSet();
+                    adapter = new salesforce::Devart.Data.SQLite.SQLiteDataAdapter("SELECT a, b FROM t", connection);
+                    adapter.TableMappings.Add("Table", "Table").ColumnMappings.Add("b", "Text");
+                    adapter.Fill(mapped);
+                    adapter.Fill(mapped);
+                    Assert.Equal(new[] { "a", "Text" }, mapped.Tables[0].Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         [Fact]
         public void MonitorReportsCommands()
         {
@@ -285,6 +324,50 @@ namespace Backend.Tests.Providers
             }
         }
 
+        // The internal SQLite layer under the data cache: its connection settings, paged reads and rewritten LIMIT.
+        [Fact]
+        public void CacheSqliteLayerPagesAndAppliesSettings()
+        {
+            using (var connection = new SQLiteConnection("Data Source=:memory:;Temp Store=Memory"))
+            {
+                connection.Open();
+                Assert.Equal(2L, Convert.ToInt64(new SQLiteDbCommand("PRAGMA temp_store", connection).ExecuteScalar()));
+                new SQLiteDbCommand("CREATE TABLE t (a INTEGER)", connection).ExecuteNonQuery();
+                new SQLiteDbCommand("INSERT INTO t VALUES (1), (2)", connection).ExecuteNonQuery();
+                using (var reader = new SQLiteDbCommand("SELECT a FROM t ORDER BY a", connection).ExecutePageReader(CommandBehavior.Default, 1, 0))
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal(2L, Convert.ToInt64(reader.GetValue(0)));
+                }
+                SqliteSelectStatement statement = SqliteSelectStatement.Parse("SELECT a FROM t ORDER BY a LIMIT 5", ParserBehavior.All);
+                statement.Limit.SetLimit(100);
+                Assert.Equal("SELECT a FROM t ORDER BY a LIMIT 100", statement.ToString());
+                Assert.Equal("SELECT a FROM t ORDER BY a LIMIT 100", statement.ToString());
+                statement.Limit = new LimitClause("1", "");
+                Assert.Equal(2L, Convert.ToInt64(new SQLiteDbCommand(statement.ToString(), connection).ExecuteScalar()));
+                // User aggregates over no rows give their empty state's result.
+                connection.RegisterFunction(new RowCount());
+                connection.RegisterFunction(new Total());
+                Assert.Equal(0L, Convert.ToInt64(new SQLiteDbCommand("SELECT ROW_COUNT() FROM t WHERE a > 5", connection).ExecuteScalar()));
+                Assert.Equal(0L, Convert.ToInt64(new SQLiteDbCommand("SELECT TOTAL_OF(a) FROM t WHERE a > 5", connection).ExecuteScalar()));
+                Assert.Equal(3L, Convert.ToInt64(new SQLiteDbCommand("SELECT TOTAL_OF(a) FROM t", connection).ExecuteScalar()));
+            }
+        }
+
+        private sealed class RowCount : SQLiteAggregateFunction<long>
+        {
+            public RowCount() : base("ROW_COUNT") { }
+            protected override void Accumulate(SQLiteConnection context, ref long state) { state++; }
+            protected override long ComputeResult(SQLiteConnection context, long state) { return state; }
+        }
+
+        private sealed class Total : SQLiteAggregateFunction<long, long>
+        {
+            public Total() : base("TOTAL_OF") { }
+            protected override void Accumulate(long value, SQLiteConnection context, ref long state) { state += value; }
+            protected override long ComputeResult(SQLiteConnection context, long state) { return state; }
+        }
+
         [Fact]
         public void SqlIsParsedIntoExpressionsAndWrittenBack()
         {
@@ -301,6 +384,18 @@ namespace Backend.Tests.Providers
             select = (SqlSelect)Parse("SELECT Industry, COUNT(Id) FROM Account GROUP BY Industry HAVING COUNT(Id) > 1");
             Assert.Equal("SELECT Industry, COUNT(Id) FROM Account GROUP BY Industry HAVING COUNT(Id) > 1", SqlTranslator.ToSql(select));
             Assert.Equal("N", ((SqlSelect)Parse("SELECT Name AS N FROM Account")).Columns[0].Alias);
+            // The service's SQL and the cache's SQLite text keep a dot in numbers whatever the culture.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("SELECT Name FROM Account WHERE AnnualRevenue > 1.5", SqlTranslator.ToSql(Parse("SELECT Name FROM Account WHERE AnnualRevenue > 1.5")));
+                Assert.Equal("SELECT Name FROM Account WHERE AnnualRevenue > 1.5", salesforce::Devart.Data.Expressions.SqlGenerator.Perform(Parse("SELECT Name FROM Account WHERE AnnualRevenue > 1.5")));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }

@@ -90,12 +90,12 @@ namespace Devart.Data.Salesforce
     {
       this._index++;
       // On reaching the end of a page that is not final, the next page is fetched with the locator
-      // and reading restarts at its first record; the fetched page is assumed to carry a records
-      // array.
+      // and reading restarts at its first record; a fetched page without a records array counts as
+      // empty.
       if ((this._index >= this._length) && !this._queryResult.done)
       {
         this._queryResult = this._connection.queryMore(this._queryResult.queryLocator);
-        this._length = this._queryResult.records.Length;
+        this._length = this._queryResult.records == null ? 0 : this._queryResult.records.Length;
         this._index = 0;
       }
       return this._index < this._length;
@@ -344,8 +344,8 @@ namespace Devart.Data.Salesforce
                 // that table then gets tagindex 2.
                 info = (globalIndex << 16) + 1;
               }
-              // Position and counter are each masked to 8 bits, so values above 255 wrap around.
-              int index = (info >> 16) & 0x000000FF;
+              // The counter is masked to 8 bits, so counter values above 255 wrap around.
+              int index = info >> 16;
               int tagindex = (info & 0x000000FF) + 1;
               prefixes[prefix] = (index << 16) + tagindex;
               accessor = new NestedElementReader(index, tagindex);
