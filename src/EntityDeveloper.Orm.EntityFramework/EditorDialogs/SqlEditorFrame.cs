@@ -189,6 +189,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
         tbName.Text = function.Name;
         tbName.ReadOnly = !IsNewInstance;
         sqlTextBox.Text = function.CommandText ?? string.Empty;
+        parametersFrame.Model = Model;
         parametersFrame.ShowParameters(new System.Collections.ObjectModel.Collection<EntityDeveloper.EntityFramework.Storage.StorageParameter>(function.Parameters.Cast<EntityDeveloper.EntityFramework.Storage.StorageParameter>().ToList()));
         SetModified(false);
       }

@@ -742,6 +742,10 @@ namespace Backend.Tests.Orm
                     model.StorageModel.Functions.Add(procedure);
                     Edit(() => show("ShowFunctionEditor", procedure), f => SetText(f, "tbFunctionName", "find_orders"));
                     Assert.Equal("find_orders", procedure.Name);
+                    // A function with command text opens in the SQL editor, whose parameters page reads the model's types.
+                    procedure.CommandText = "SELECT id FROM orders";
+                    Edit(() => show("ShowFunctionEditor", procedure), f => SetText(f, "sqlTextBox", "SELECT id FROM customers"));
+                    Assert.Equal("SELECT id FROM customers", procedure.CommandText);
                 });
             }
             finally
