@@ -727,7 +727,7 @@ namespace Devart.Data.Salesforce
                         if (leftExpression == null)
                             return null;
                         rightExpression = Visit(binary.Left);
-                        operation = MirrorComparison(binary.Operation);
+                        operation = FilterSanitizer.MirrorOperation(binary.Operation);
                         break;
                     case Expressions.SqlExpressionType.CoreFunction:
                         if (rightType != Expressions.SqlExpressionType.Column && 
@@ -754,23 +754,6 @@ namespace Devart.Data.Salesforce
                 newBinary.Left = leftExpression;
                 newBinary.Right = rightExpression;
                 return newBinary;
-            }
-
-            private static Expressions.BinaryOperation MirrorComparison(Expressions.BinaryOperation operation)
-            {
-                switch (operation)
-                {
-                    case Expressions.BinaryOperation.LessThan:
-                        return Expressions.BinaryOperation.GreaterThan;
-                    case Expressions.BinaryOperation.GreaterThan:
-                        return Expressions.BinaryOperation.LessThan;
-                    case Expressions.BinaryOperation.LessThanOrEquals:
-                        return Expressions.BinaryOperation.GreaterThanOrEquals;
-                    case Expressions.BinaryOperation.GreaterThanOrEquals:
-                        return Expressions.BinaryOperation.LessThanOrEquals;
-                    default:
-                        return operation;
-                }
             }
 
             protected override Expressions.SqlExpression VisitCase(Expressions.SqlCase sqlCase)

@@ -38,21 +38,6 @@ namespace Devart.Data.Salesforce
           return (SqlColumn)column.Clone();
       }
 
-      /// <summary>
-      /// Returns the operator that keeps a comparison's meaning when its operands are swapped.
-      /// </summary>
-      private static BinaryOperation MirrorOperation(BinaryOperation operation)
-      {
-        switch (operation)
-        {
-          case BinaryOperation.LessThan: return BinaryOperation.GreaterThan;
-          case BinaryOperation.GreaterThan: return BinaryOperation.LessThan;
-          case BinaryOperation.LessThanOrEquals: return BinaryOperation.GreaterThanOrEquals;
-          case BinaryOperation.GreaterThanOrEquals: return BinaryOperation.LessThanOrEquals;
-          default: return operation;
-        }
-      }
-
       protected override SqlExpression VisitCoreFunction(SqlCoreFunction expression)
       {
         return null;
@@ -105,7 +90,7 @@ namespace Devart.Data.Salesforce
             if (left2 == null)
               return null;
             right2 = (SqlExpression)expression.Left.Clone();
-            operation = MirrorOperation(operation);
+            operation = FilterSanitizer.MirrorOperation(operation);
             break;
 
           default:

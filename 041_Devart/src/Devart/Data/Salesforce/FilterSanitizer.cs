@@ -17,6 +17,26 @@ namespace Devart.Data.Salesforce
         return (SqlSelect)transformator.Visit(select);
     }
 
+    /// <summary>
+    /// Returns the operator that keeps a comparison's meaning when its operands are swapped.
+    /// </summary>
+    internal static BinaryOperation MirrorOperation(BinaryOperation operation)
+    {
+      switch (operation)
+      {
+        case BinaryOperation.GreaterThan:
+          return BinaryOperation.LessThan;
+        case BinaryOperation.GreaterThanOrEquals:
+          return BinaryOperation.LessThanOrEquals;
+        case BinaryOperation.LessThan:
+          return BinaryOperation.GreaterThan;
+        case BinaryOperation.LessThanOrEquals:
+          return BinaryOperation.GreaterThanOrEquals;
+        default:
+          return operation;
+      }
+    }
+
     private sealed class FilterSanitizerVisitor : SqlTransformVisitor
     {
       /// <summary>
@@ -249,23 +269,6 @@ namespace Devart.Data.Salesforce
           return null;
 
         return (SqlColumn)col.Clone();
-      }
-
-      private static BinaryOperation MirrorOperation(BinaryOperation operation)
-      {
-        switch (operation)
-        {
-          case BinaryOperation.GreaterThan:
-            return BinaryOperation.LessThan;
-          case BinaryOperation.GreaterThanOrEquals:
-            return BinaryOperation.LessThanOrEquals;
-          case BinaryOperation.LessThan:
-            return BinaryOperation.GreaterThan;
-          case BinaryOperation.LessThanOrEquals:
-            return BinaryOperation.GreaterThanOrEquals;
-          default:
-            return operation;
-        }
       }
 
       private bool IsBinaryTransformOperation(BinaryOperation operation)
