@@ -156,21 +156,11 @@ namespace Devart.Cryptography.PKI
 			return parameters;
 		}
 
+		// Key material is drawn from a cryptographic source; BigNumber takes its random bits through NextBytes.
 		internal sealed class CryptoRandom : Random
 		{
 			private readonly RandomNumberGenerator rng = RandomNumberGenerator.Create();
 
-			protected override double Sample()
-			{
-				byte[] b = new byte[8];
-				rng.GetBytes(b);
-				return (BitConverter.ToUInt64(b, 0) >> 11) / (double)(1UL << 53);
-			}
-
-			public override int Next() { return (int)(Sample() * int.MaxValue); }
-			public override int Next(int maxValue) { return (int)(Sample() * maxValue); }
-			public override int Next(int minValue, int maxValue) { return (int)(minValue + (long)(Sample() * ((long)maxValue - minValue))); }
-			public override double NextDouble() { return Sample(); }
 			public override void NextBytes(byte[] buffer) { rng.GetBytes(buffer); }
 		}
 
