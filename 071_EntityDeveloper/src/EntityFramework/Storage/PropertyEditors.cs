@@ -93,9 +93,8 @@ namespace EntityDeveloper.EntityFramework.Storage
 		public override TypeConverter.StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
 		{
 			var standardValues = new List<string>();
-			// Assumes a single StorageFunction is selected. A multi-selection array would fail
-			// this cast.
-			var func = (StorageFunction)context.Instance;
+			// For a multi-selection the first StorageFunction supplies the list.
+			var func = context.Instance as StorageFunction ?? ((IEnumerable)context.Instance).Cast<StorageFunction>().First();
 
 			// A function that is neither composable nor concealed gets only "(None)". Otherwise
 			// the list holds the provider's primitive types sorted by name, and stays empty when
@@ -246,8 +245,10 @@ namespace EntityDeveloper.EntityFramework.Storage
 
 		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
 		{
-			// The cast assumes value is a ChangeAction, whatever destinationType is. Other enum
-			// members fall back to the standard enum text.
+			// The cast assumes a non-null value is a ChangeAction, whatever destinationType is.
+			// Other enum members fall back to the standard enum text.
+			if (value == null)
+				return base.ConvertTo(context, culture, value, destinationType);
 			switch ((ChangeAction)value)
 			{
 				case ChangeAction.None:
