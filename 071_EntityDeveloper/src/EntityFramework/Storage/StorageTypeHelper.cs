@@ -91,8 +91,8 @@ namespace EntityDeveloper.EntityFramework.Storage
     public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
     {
       List<string> l = new List<string>();
-      // Assumes a single StorageFunction. Under a multi-selection this cast throws.
-      StorageFunction f = (StorageFunction)context.Instance;
+      // Under a multi-selection the first selected StorageFunction supplies the list.
+      StorageFunction f = context.Instance as StorageFunction ?? ((System.Collections.IEnumerable)context.Instance).OfType<StorageFunction>().First();
 
       // A plain, non-composable, non-concealed function may only return nothing. Otherwise the
       // choices are the provider's EDM primitive types sorted by name, and the list is empty when
