@@ -153,7 +153,6 @@ namespace EntityDeveloper.EntityFramework
 						{
 							if (!remove)
 								continue;
-							mapper.RemoveClassMapping((Class)modelObject);
 						}
 
 						if (((Class)modelObject).IsAbstract)
@@ -172,6 +171,9 @@ namespace EntityDeveloper.EntityFramework
 								ServiceManager.Messages.ShowError(ServiceManager.Windows.DialogOwner, string.Format("The class '{0}' must not be abstract.", modelObject.Name), "Entity Developer");
 							return false;
 						}
+						// An existing mapping is removed only once the class is not skipped.
+						if (mappedObjects.Contains(modelObject))
+							mapper.RemoveClassMapping((Class)modelObject);
 						mapper.AddClassMapping((Class)modelObject);
 					}
 					else if (modelObject is Association)
@@ -826,9 +828,11 @@ namespace EntityDeveloper.EntityFramework
 			UndoHelper.ExecuteInTransaction("Columns migration", () =>
 			{
 				foreach (StorageColumn column in columns)
-				{
 					table.Columns.Remove(column);
-					// Removing the column first can shorten the list, so an index past the end
+
+				foreach (StorageColumn column in columns)
+				{
+					// Removing the columns first can shorten the list, so an index past the end
 					// would throw on Insert; in that case the column is appended instead.
 					if (index <= table.Columns.Count)
 						table.Columns.Insert(index, column);

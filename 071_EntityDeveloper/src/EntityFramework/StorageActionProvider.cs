@@ -191,15 +191,12 @@ namespace EntityDeveloper.EntityFramework
 				{
 					if (modelObject is Class)
 					{
-						// An existing mapping is removed before it is added again. Without this
-						// removal, Yes would leave the old mapping in place next to the new one.
 						if (modelObjectsForAsk.Contains(modelObject))
 						{
 							if (recreateForAll == false)
 							{
 								continue;
 							}
-							mapper.RemoveClassMapping((Class)modelObject);
 						}
 
 						// Abstract classes are not mapped. With several objects the user may skip
@@ -223,6 +220,13 @@ namespace EntityDeveloper.EntityFramework
 								Devart.Shell.ServiceManager.Messages.ShowError(Devart.Shell.ServiceManager.Windows.DialogOwner, string.Format("The class '{0}' must not be abstract.", modelObject.Name), "Entity Developer");
 								return false;
 							}
+						}
+
+						// An existing mapping is removed before it is added again. Without this
+						// removal, Yes would leave the old mapping in place next to the new one.
+						if (modelObjectsForAsk.Contains(modelObject))
+						{
+							mapper.RemoveClassMapping((Class)modelObject);
 						}
 
 						mapper.AddClassMapping((Class)modelObject);
@@ -1020,10 +1024,14 @@ namespace EntityDeveloper.EntityFramework
 			{
 				foreach (StorageColumn column in columns)
 				{
-					// Each column is removed before it is inserted. If the index falls past the
+					parentEntity.Columns.Remove(column);
+				}
+
+				foreach (StorageColumn column in columns)
+				{
+					// All columns are removed before any is inserted. If the index falls past the
 					// shortened list, the column is appended instead. For example, moving columns
 					// A and B to index 2 of [A,B,C,D] gives [C,D,A,B].
-					parentEntity.Columns.Remove(column);
 					if (index <= parentEntity.Columns.Count)
 					{
 						parentEntity.Columns.Insert(index, column);
