@@ -53,9 +53,9 @@ namespace EntityDeveloper.EntityFramework
 
     public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
     {
-      // The drop-down is shown only for function imports. Other method kinds get no editor. An
-      // instance that is not an EntityMethod would throw here.
-      if (context != null && context.Instance != null && (context.Instance as EntityMethod).MethodKind != EntityMethodKind.FunctionImport)
+      // The drop-down is shown only for a single function import. Other method kinds, and a
+      // multi-selection (an instance that is not an EntityMethod), get no editor.
+      if (context != null && context.Instance != null && (!(context.Instance is EntityMethod) || (context.Instance as EntityMethod).MethodKind != EntityMethodKind.FunctionImport))
         return UITypeEditorEditStyle.None;
 
       return base.GetEditStyle(context);

@@ -122,7 +122,7 @@ namespace EntityDeveloper.EntityFramework
         {
             // Only model-defined functions get the modal button; any other method kind shows no
             // editor.
-            if (context != null && context.Instance != null && ((EntityMethod)context.Instance).MethodKind != EntityMethodKind.ModelDefinedFunction)
+            if (context != null && context.Instance != null && (!(context.Instance is EntityMethod) || ((EntityMethod)context.Instance).MethodKind != EntityMethodKind.ModelDefinedFunction))
                 return UITypeEditorEditStyle.None;
             return UITypeEditorEditStyle.Modal;
         }
