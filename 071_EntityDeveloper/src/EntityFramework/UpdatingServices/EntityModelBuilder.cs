@@ -981,7 +981,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     {
       StorageFunction storageFunction = this.GetStorageFunction(procParameter.Procedure, matchFuncParams);
       if (storageFunction != null)
-        return storageFunction.Parameters.OfType<StorageParameter>().Where<StorageParameter>((Func<StorageParameter, bool>) (p => ((ModelObjectBase) p).Name == procParameter.Name)).FirstOrDefault<StorageParameter>();
+        return storageFunction.Parameters.OfType<StorageParameter>().Where<StorageParameter>((Func<StorageParameter, bool>) (p => ((ModelObjectBase) p).Name == procParameter.Name || p.OriginalName == procParameter.Name)).FirstOrDefault<StorageParameter>();
       return (StorageParameter) null;
     }
 
