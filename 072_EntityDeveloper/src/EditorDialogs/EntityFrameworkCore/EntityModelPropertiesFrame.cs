@@ -954,8 +954,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFrameworkCore
         }
                 
         // If the stored version is not in the list, for example a Devart provider with a low
-        // target framework, SelectedItem stays unset. AcceptChanges would then parse an empty Text
-        // and throw.
+        // target framework, SelectedItem stays unset. AcceptChanges then keeps the stored version.
         cbEfVersion.SelectedItem = GetEfVersionLabel(settings.EntityFrameworkCoreVersion);
       }
     }
@@ -1030,7 +1029,8 @@ namespace EntityDeveloper.EditorDialogs.EntityFrameworkCore
       GetEntityModel().DefaultSchema = this.tbDefaultSchema.Text;
 
       EntityModelSettings settings = GetEntityModel().Settings;
-      settings.EntityFrameworkCoreVersion = ParseEfVersion(cbEfVersion.Text);      
+      if (cbEfVersion.SelectedItem != null)
+        settings.EntityFrameworkCoreVersion = ParseEfVersion(cbEfVersion.Text);      
       // The current stored value is passed so that an existing .NET Framework version is kept when
       // the ".NET Framework" item is chosen.
       settings.TargetFramework = ParseTargetFramework((string)cbTargetFramework.SelectedItem, GetEntityModel().Settings.TargetFramework);
@@ -1134,6 +1134,9 @@ namespace EntityDeveloper.EditorDialogs.EntityFrameworkCore
 
     private void OnTargetFrameworkSelectedIndexChanged(object sender, EventArgs e)
     {
+      // Removing the selected item (SetupParameters) leaves no selection until it selects another.
+      if (cbTargetFramework.SelectedItem == null)
+        return;
       // Parsing against the stored framework keeps this preview in step with what AcceptChanges
       // will save.
       TargetFramework tf = ParseTargetFramework((string)cbTargetFramework.SelectedItem, GetEntityModel().Settings.TargetFramework);
@@ -1237,6 +1240,9 @@ namespace EntityDeveloper.EditorDialogs.EntityFrameworkCore
             SelectTargetFromework(GetEntityModel().Settings.TargetFramework);
           }
         }
+
+        if (cbTargetFramework.SelectedItem == null && cbTargetFramework.Items.Count > 0)
+          cbTargetFramework.SelectedIndex = 0;
       }
       else
       {
