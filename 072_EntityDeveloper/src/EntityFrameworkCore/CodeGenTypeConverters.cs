@@ -41,6 +41,7 @@ namespace EntityDeveloper.EntityFrameworkCore
       if (value is string && (context != null))
       {
         ((EntityClass)context.Instance).Discriminator.Column.Name = (string)value;
+        return ((EntityClass)context.Instance).Discriminator;
       }
       return base.ConvertFrom(context, culture, value);
     }
