@@ -96,7 +96,10 @@ namespace EntityDeveloper.DataAccess.Dialogs
             if (fMappingValue != null && fMappingValue.MappingKey.PropertyPath.Count > 0 &&
                 ((fMappingValue.MappingKey.PropertyPath[0] is DataAccessProperty && !fMappingValue.MappingKey.PropertyPath.Any(p => p is DataAccessRelationProperty)) || 
                     fMappingValue.MappingKey.PropertyPath[0] is DataAccessAssociation))
+            {
                 cbMappingMode.SelectedIndex = (int)fMappingValue.MappingState;
+                cbMappingMode.Enabled = true;
+            }
             else
             {
                 cbMappingMode.SelectedIndex = 0;

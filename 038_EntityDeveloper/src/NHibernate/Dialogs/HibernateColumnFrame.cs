@@ -116,7 +116,10 @@ namespace EntityDeveloper.NHibernate.Dialogs
                   (_mappingValue.MappingKey.PropertyPath[0] is HibernateRelationProperty &&
                    ((HibernateRelationProperty) _mappingValue.MappingKey.PropertyPath[0]).RelationClass is
                        ComplexType))))
+            {
                 cbMappingMode.SelectedIndex = (int) _mappingValue.MappingState;
+                cbMappingMode.Enabled = true;
+            }
             else
             {
                 cbMappingMode.SelectedIndex = 0;

@@ -101,6 +101,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
         // Combo item order (Custom, Default, No mapping) must match the ColumnMappingState values,
         // because the index is cast directly.
         cbMappingMode.SelectedIndex = (int)mappingValue.MappingState;
+        cbMappingMode.Enabled = true;
       }
       else
       {
