@@ -504,7 +504,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs.PropertyEditors
 
         CustomTypeDialog dlg = new CustomTypeDialog();
         // The dialog starts with the current type's text, whatever kind of value that is.
-        dlg.TypeName = SelectedType.ToString();
+        dlg.TypeName = SelectedType != null ? SelectedType.ToString() : string.Empty;
         if (dlg.ShowDialog() == DialogResult.OK)
         {
           // A custom type is stored as a plain string. Only this path raises CustomTypeSelected; a
