@@ -94,12 +94,15 @@ namespace EntityDeveloper.NHibernate
             }
             set
             {
-                // Setting any usage other than Property resets NotNull to false, even for
-                // Discriminator, unlike the usage constructor, which sets it true. The change is
-                // made without notification.
+                // Discriminator sets NotNull to true and any other usage apart from Property resets
+                // it to false, as in the usage constructor. The change is made without notification.
                 this.usage = value;
                
-                if (this.usage != HibernateColumnUsage.Property)
+                if (this.usage == HibernateColumnUsage.Discriminator)
+                {
+                    this.notNull = true;
+                }
+                else if (this.usage != HibernateColumnUsage.Property)
                 {
                     this.notNull = false;
                 } 

@@ -77,9 +77,11 @@ namespace EntityDeveloper.EntityFrameworkCore
       {
         fUsage = value;
 
-        // Any usage other than Property forces NotNull to false, which also applies to
-        // Discriminator and so overrides the true set by the constructor.
-        if (fUsage != EntityColumnUsage.Property)
+        // Discriminator forces NotNull to true, and any other usage apart from Property forces it
+        // to false, as in the constructor.
+        if (fUsage == EntityColumnUsage.Discriminator)
+          fNotNull = true;
+        else if (fUsage != EntityColumnUsage.Property)
           fNotNull = false;
       }
     }
