@@ -95,9 +95,10 @@ namespace EntityDeveloper.EntityFrameworkCore
 					return EntityDataType.Boolean;
 				case TypeCode.Byte:
 					return EntityDataType.Byte;
-				// Char has no data type of its own and is stored as Byte.
+				// Char has no data type of its own and is stored as String, as in the EF plug-in, so
+				// every character fits and a char column reads back as text.
 				case TypeCode.Char:
-					return EntityDataType.Byte;
+					return EntityDataType.String;
 				case TypeCode.DateTime:
 					return EntityDataType.DateTime;
 				case TypeCode.Decimal:
