@@ -394,9 +394,9 @@ namespace EntityDeveloper.EntityFrameworkCore
 		/// <returns>Assembly</returns>
 		private Assembly AssemblyResolveHandler(object sender, ResolveEventArgs args)
 		{
-			// Inside the IDE, only the name pairs registered in PrepareReferences are redirected,
-			// and only to an assembly that is already loaded; otherwise null lets normal binding
-			// fail.
+			// Inside the IDE, when name pairs are registered in PrepareReferences, only those are
+			// redirected, and only to an assembly that is already loaded; otherwise null lets
+			// normal binding fail. Without registered pairs, assemblies are loaded from the folder.
 			if (StartupInfo.IsUnderVs && customAppDomainAssebliesNames != null)
 			{
 				string assemblyFullName;
@@ -405,7 +405,7 @@ namespace EntityDeveloper.EntityFrameworkCore
 					return AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(assembly => assembly.FullName == assemblyFullName);
 				}
 			}
-			else if (!StartupInfo.IsUnderVs)
+			else
 			{
 				string asemblyFileName = args.Name;
 				// The display name is cut at the first comma, so "X, Version=..." looks up X.dll
