@@ -70,9 +70,8 @@ namespace EntityDeveloper.EntityFrameworkCore
     #region ICloneable Members
 
     /// <summary>
-    /// Only the getter and setter access, join table, prefix and shadow flag are copied here; value
-    /// generation, constructor parameter, key index and alternate key settings are left at the
-    /// destination's own values.
+    /// The getter and setter access, join table, prefix, shadow flag, value generation, constructor
+    /// parameter, key index and alternate key settings are copied here.
     /// </summary>
     protected override Property CopyProperty(Property destProperty)
     {
@@ -84,6 +83,11 @@ namespace EntityDeveloper.EntityFrameworkCore
       destProp.joinTable = joinTable;
       destProp.prefix = prefix;
       destProp.shadow = shadow;
+      destProp.valueGenerated = valueGenerated;
+      destProp.constructorParameter = constructorParameter;
+      destProp.primaryKeyIndex = primaryKeyIndex;
+      destProp.alternateKey = alternateKey;
+      destProp.alternateKeyName = alternateKeyName;
 
       return destProp;
     }
@@ -343,10 +347,10 @@ namespace EntityDeveloper.EntityFrameworkCore
           {
             entityClass.ConcurrencyProperty = this;
           }
-          else
+          else if (entityClass.ConcurrencyProperty == this)
           {
-            // Clearing the flag on any property clears the class's concurrency property, even when
-            // a different property holds it.
+            // Clearing the flag clears the class's concurrency property only when this property
+            // holds it.
             entityClass.ConcurrencyProperty = null;
           }
         }
