@@ -818,11 +818,9 @@ namespace EntityDeveloper.DataAccess.Serialization
 
 				if (mappedColumn == null || mappedColumn.NotNull != column.NotNull)
 				{
-					// notNull is written only when the column sets it explicitly; the fallback to
-					// the property's nullability is not used for output.
-					bool notNull = column.NotNull ?? !((PropertyMappingValue)column.Owner).Property.Nullable;
+					// notNull is written only when the column sets it explicitly.
 					if (column.NotNull != null)
-						writer.WriteAttributeString("not-null", notNull.ToString());
+						writer.WriteAttributeString("not-null", column.NotNull.Value.ToString());
 				}
 				if ((mappedColumn == null || mappedColumn.Length != column.Length) && column.Length != null)
 					writer.WriteAttributeString("length", column.Length.ToString());

@@ -969,11 +969,10 @@ namespace EntityDeveloper.EntityFrameworkCore.Serialization
           writer.WriteAttributeString("default", column.Default);
         if (predefinedColumn == null || predefinedColumn.NotNull != column.NotNull)
         {
-          // The nullable fallback is computed but used only when NotNull is set. An unset NotNull
-          // therefore writes no attribute, and the property's Nullable flag decides on load.
-          bool notNull = column.NotNull ?? !((Property)((EntityDeveloper.Mapping.PropertyMappingValue)column.Owner).Property).Nullable;
+          // The value is written only when NotNull is set. An unset NotNull therefore writes
+          // no attribute, and the property's Nullable flag decides on load.
           if (column.NotNull != null)
-            writer.WriteAttributeString("not-null", notNull.ToString());
+            writer.WriteAttributeString("not-null", column.NotNull.Value.ToString());
         }
         // Operator precedence groups this as (predefined != null && HasValue) ? differs :
         // HasValue. So a column with no length of its own writes nothing even when the default
