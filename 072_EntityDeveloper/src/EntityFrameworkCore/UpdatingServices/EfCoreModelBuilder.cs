@@ -40,14 +40,8 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 			// of a table's classes depends on this pass having run first.
 			foreach (EntityClass entityClass in GetEntityModel().Classes)
 			{
-				// An abstract TPH root and a TPT derived class have no table of their own to key
-				// by here, so they are skipped and a schema object never resolves to them.
-				if (entityClass.IsAbstract && entityClass.InheritanceType == InheritanceType.TablePerClassHierarchy)
-					continue;
-
-				if (entityClass.BaseClass != null && entityClass.InheritanceType == InheritanceType.TablePerType)
-					continue;
-
+				// Every class is keyed by its table here, including an abstract TPH root and a TPT
+				// derived class, so a schema object resolves to them.
 				string schemaName = entityClass.Schema;
 
 				if (string.IsNullOrEmpty(schemaName))
@@ -1058,7 +1052,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 							bool containsAll = true;
 							foreach (Property property in list2)
 							{
-								if (! association.Child.Properties.Contains(property))
+								if (! entityRelationProperty2.Properties.Contains(property))
 								{
 									containsAll = false;
 									break;
@@ -1069,7 +1063,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 							{
 								foreach (Property property in list3)
 								{
-									if (!association.Parent.Properties.Contains(property))
+									if (!entityRelationProperty.Properties.Contains(property))
 									{
 										containsAll = false;
 										break;

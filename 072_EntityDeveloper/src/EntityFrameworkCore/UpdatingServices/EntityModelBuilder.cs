@@ -32,8 +32,8 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
     }
 
     /// <summary>
-    /// Builds the class-to-table map before any changes are applied. Classes with no table of their
-    /// own are skipped: abstract UseType classes and derived TablePerType classes.
+    /// Builds the class-to-table map before any changes are applied. Abstract UseType classes, with
+    /// no table of their own, are skipped; a derived TablePerType class is keyed by its own table.
     /// </summary>
     protected override void InternalBeginUpdate()
     {
@@ -44,9 +44,6 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
       foreach (EntityClass cls in Model.Classes)
       {
         if (cls.IsAbstract && cls.InheritanceType == InheritanceType.UseType)
-          continue;
-
-        if (cls.BaseClass != null && cls.InheritanceType == InheritanceType.TablePerType)
           continue;
 
         string schemaName = cls.Schema;
