@@ -1146,10 +1146,12 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 					schemaName = GetEntityModel().DefaultSchema;
 				schemaName = ToDbName(schemaName);
 
-				// Schema falls back to the model default and then to the vendor's current schema,
-				// as in InternalBeginUpdate.
+				// Schema falls back to the model default, then the model-first target schema and then
+				// the vendor's current schema, as in InternalBeginUpdate.
 				if (string.IsNullOrEmpty(schemaName))
-					schemaName = Services.GetVendor(GetEntityModel()).CurrentSchema;
+					schemaName = !string.IsNullOrEmpty(GetEntityModel().Settings.ModelFirstSettings.TargetSchema)
+						? GetEntityModel().Settings.ModelFirstSettings.TargetSchema
+						: Services.GetVendor(GetEntityModel()).CurrentSchema;
 
 				string tableName = association.JoinTable;
 

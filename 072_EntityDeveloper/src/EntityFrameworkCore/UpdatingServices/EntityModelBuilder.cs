@@ -949,7 +949,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
               bool found = true;
               foreach (EntityProperty prop in childProperties)
               {
-                if (!association.Child.Properties.Contains(prop))
+                if (!childRole.Properties.Contains(prop))
                 {
                   found = false;
                   break;
@@ -960,7 +960,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
               {
                 foreach (EntityProperty prop in parentProperties)
                 {
-                  if (!association.Parent.Properties.Contains(prop))
+                  if (!parentRole.Properties.Contains(prop))
                   {
                     found = false;
                     break;
@@ -1043,10 +1043,13 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
           joinTableSchema = ((EntityContextModel)Model).DefaultSchema;
         joinTableSchema = UnquoteName(joinTableSchema);
 
-        // The fallback order here is join table schema, then model default, then vendor current
-        // schema. It follows the order used for classes, so the keys compare equal.
+        // The fallback order here is join table schema, then model default, then model-first target
+        // schema, then vendor current schema. It follows the order used for classes, so the keys
+        // compare equal.
         if (String.IsNullOrEmpty(joinTableSchema))
-          joinTableSchema = Services.GetVendor(Model).CurrentSchema;
+          joinTableSchema = !String.IsNullOrEmpty(Model.Settings.ModelFirstSettings.TargetSchema) ?
+            Model.Settings.ModelFirstSettings.TargetSchema :
+            Services.GetVendor(Model).CurrentSchema;
 
         string joinTableName = association.JoinTable;
         if (String.IsNullOrEmpty(joinTableName))
