@@ -250,6 +250,9 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices {
     }
 
     static bool IsAutoIncrementSupported(object propertyType) {
+      if (!(propertyType is EntityDataType)) {
+        return false;
+      }
       switch((EntityDataType)propertyType) {
         case EntityDataType.Byte:
         case EntityDataType.SByte:
@@ -720,7 +723,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices {
                 if (!commonColumnNames.Contains(info.Column.GetUsedName())) {
                   column.Nullable = true;
                 }
-                this.AddColumn(table, column, new PropertyMappingKey(null), info.IsPrimaryKey, 0);
+                this.AddColumn(table, column, new PropertyMappingKey(null), info.IsPrimaryKey, info.PrimaryKeyIndex);
               }
             }
 
@@ -799,7 +802,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices {
           }
         }
 
-        this.AddColumn(foreignKey.Table, column, key, processPrimaryKey, 0);
+        this.AddColumn(foreignKey.Table, column, key, processPrimaryKey, property.PrimaryKeyIndex);
         if (foreignKey.ReferencedTable != null) {
           DbColumn referencedColumn = this.dbColumns[new CompositeKey<DbCursor, EntityColumn>(foreignKey.ReferencedTable, referencedEntityColumn)];
           if (referencedColumn != null) {
