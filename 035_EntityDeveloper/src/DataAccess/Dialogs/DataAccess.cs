@@ -276,14 +276,14 @@ namespace EntityDeveloper.DataAccess.Dialogs {
             if (baseClass == null) return;
 
             // save name
-            baseClass.Discriminator.Column.Name = tbColumn.Text;
+            baseClass.Discriminator.Column.Name = XmlSafe();
 
             DataAccessColumnFrame colFrame = new DataAccessColumnFrame();
 			colFrame.Model = modifiedInheritance.Model;
 			colFrame.Column = baseClass.Discriminator.Column;
 			ModelDialogProvider dProvider = Services.GetDialogProvider(this.Model);
 			if (dProvider.ShowDialog(colFrame, "Column edit", true)) {
-				tbColumn.Text = colFrame.Column.Name;
+				FillColumnName(colFrame.Column.Name);
             }
 		}
 

@@ -124,7 +124,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 
 			EntityModelSettings modelSettings = (EntityModelSettings)inheritance.Model.Settings;
 			// The choices in cbType are a prefix of TypeDescriptions, so SelectedIndex can be cast
-			// straight to InheritanceType. Older versions get a fixed, disabled list.
+			// straight to InheritanceType. Older versions get a shorter, disabled list.
 			if (modelSettings.EntityFrameworkCoreVersion >= EntityFrameworkCoreVersion.Version7)
 			{
 				// the full range of supported inheritance relationships
@@ -158,11 +158,10 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 				}
 				else
 				{
-					// Here index 1 is the last description, not the enum value 1, so the cast in
-					// AcceptChanges depends on this list and UpdateControls keeping them aligned.
-					cbType.Items.Add(Inheritance.TypeDescriptions.First());
-					cbType.Items.Add(Inheritance.TypeDescriptions.Last());
-					cbType.SelectedIndex = 1;
+					// The full list keeps the index equal to the enum value, so the cast in
+					// AcceptChanges and UpdateControls reads the stored type.
+					cbType.Items.AddRange(Inheritance.TypeDescriptions);
+					cbType.SelectedIndex = (int)inheritance.Type;
 				}
 				cbType.Enabled = false;
 			}
@@ -363,11 +362,14 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
             EntityClass baseClass = (EntityClass)cbBaseClass.SelectedItem;
             Inheritance baseClassParent = baseClass == null ? null : baseClass.BaseInheritance;
 
-            // A base that already inherits forces the same inheritance type and locks cbType.
+            // A base that already inherits forces the same inheritance type and locks cbType; a
+            // shorter list of an older version gets the descriptions up to that type first.
             // Setting SelectedIndex here raises cbType_SelectedIndexChanged again.
             cbType.Enabled = baseClassParent == null;
             if (baseClassParent != null)
             {
+                while (cbType.Items.Count <= (int)baseClassParent.Type)
+                    cbType.Items.Add(Inheritance.TypeDescriptions[cbType.Items.Count]);
                 cbType.SelectedIndex = (int)baseClassParent.Type;
                 type = (InheritanceType)cbType.SelectedIndex;
             }
@@ -385,15 +387,14 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 			if (baseClass == null)
                 return;
             // Text typed into the edit is stored on the column before the editor opens, so the
-            // editor starts from it. While the watermark is shown, this stores the watermark text
-            // as the name.
-            baseClass.Discriminator.Column.Name = columnEdit.Text;
+            // editor starts from it. While the watermark is shown, this stores an empty name.
+            baseClass.Discriminator.Column.Name = GetDiscriminatorColumnName();
 
             var newProperties = new EntityColumnFrame { Model = inheritance.Model };
             newProperties.Column = baseClass.Discriminator.Column;
 
 			if (Services.GetDialogProvider(Model).ShowDialog(newProperties, "Column edit", true))
-                columnEdit.Text = newProperties.Column.Name;
+                SetDiscriminatorColumnName(newProperties.Column.Name);
 		}
 
 		private string GetDiscriminatorColumnName()
