@@ -52,6 +52,15 @@ namespace Backend.Tests.Orm
                 id.PrimaryKey = true;
                 id.Column.Name = "ORDER_ID";
                 id.Column.SqlType = "integer";
+                // A derived class stored in the same table, its discriminator column's Not Null left unset.
+                Class special = model.CreateNewClass();
+                model.AddClass(special);
+                special.Name = "SpecialOrder";
+                Inheritance inheritance = model.CreateNewInheritance();
+                inheritance.BaseClass = order;
+                inheritance.DerivedClass = special;
+                model.AddInheritance(inheritance);
+                order.Discriminator.Column.NotNull = null;
                 Services.GetModelSerializer(model).Save(file);
                 Assert.Contains("Order", File.ReadAllText(file));
 
@@ -60,6 +69,7 @@ namespace Backend.Tests.Orm
                 Assert.Equal(file, loaded.FullFileName);
                 Assert.Equal("ShopModel", loaded.Name);
                 Assert.Equal(DataAccessLoadBehavior.Eager, loaded.DefaultLoadBehavior);
+                Assert.Contains(loaded.Inheritances, i => i.DerivedClass.Name == "SpecialOrder");
                 DataAccessProperty idLoaded = (DataAccessProperty)loaded.Classes.Single(c => c.Name == "Order").Properties.Single();
                 Assert.Equal("Id", idLoaded.Name);
                 Assert.Equal(DataAccessType.Int32, idLoaded.Type);

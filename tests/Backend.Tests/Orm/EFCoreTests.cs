@@ -73,6 +73,15 @@ namespace Backend.Tests.Orm
                 order.AddProperty(note);
                 note.Name = "Note";
                 note.Nullable = false;
+                // A derived class stored in the same table, its discriminator column's Not Null left unset.
+                Class special = model.CreateNewClass();
+                model.AddClass(special);
+                special.Name = "SpecialOrder";
+                Inheritance inheritance = model.CreateNewInheritance();
+                inheritance.BaseClass = order;
+                inheritance.DerivedClass = special;
+                model.AddInheritance(inheritance);
+                ((EntityClass)order).Discriminator.Column.NotNull = null;
                 Services.GetModelSerializer(model).Save(file);
                 Assert.Contains("Order", File.ReadAllText(file));
 
@@ -85,6 +94,7 @@ namespace Backend.Tests.Orm
                 Assert.Equal("Id", idLoaded.Name);
                 Assert.Equal(EntityDataType.Int32, idLoaded.Type);
                 Assert.False(loaded.Classes.Single(c => c.Name == "Order").Properties[1].Nullable);
+                Assert.Contains(loaded.Inheritances, i => i.DerivedClass.Name == "SpecialOrder");
             }
             finally
             {
@@ -170,6 +180,8 @@ namespace Backend.Tests.Orm
                     Assert.Equal(new[] { "id", "customer_id", "total" }, order.Properties.Select(p => p.Name));
                     // SQLite's INTEGER is 64-bit, the servers' int 32-bit.
                     Assert.Equal(server == "SQLite" ? EntityDataType.Int64 : EntityDataType.Int32, order.Properties[1].Type);
+                    // A column read as System.Char (by a type rule) becomes a String property, as a char column holds text.
+                    Assert.Equal(EntityDataType.String, typeof(char).ToEntityDataType(false));
                     Assert.True(order.Properties[0].PrimaryKey);
                     Assert.Single(model.Associations);
                 });
@@ -322,6 +334,42 @@ namespace Backend.Tests.Orm
                     ClickThrough(model, UpdateWizardMode.UpdateToDatabase);
                     Assert.Equal(new[] { "Id", "Name", "Price" }, Table(cs, "Products").Columns.Select(c => c.Name));
                     Assert.NotNull(Table(cs, "Other"));
+                    // An abstract table-per-hierarchy root keyed by two properties, with an enum property generated on
+                    // add, and a table-per-type derived class: both tables keep the key's order, and Update Model From
+                    // Database finds each class by its table.
+                    EntityClass line = (EntityClass)model.CreateNewClass(), special = (EntityClass)model.CreateNewClass(), note = (EntityClass)model.CreateNewClass();
+                    model.AddClass(line);
+                    line.Name = "Line";
+                    line.InheritanceModifier = ClassInheritanceModifier.Abstract;
+                    model.AddClass(special);
+                    special.Name = "SpecialLine";
+                    model.AddClass(note);
+                    note.Name = "LineNote";
+                    EnumType kind = model.CreateNewEnumType();
+                    kind.Name = "Kind";
+                    model.AddEnumType(kind);
+                    product = line; // add() now adds to Line
+                    add("OrderId", EntityDataType.Int32).PrimaryKey = true;
+                    add("LineNo", EntityDataType.Int32).PrimaryKey = true;
+                    EntityProperty kindProperty = (EntityProperty)add("Kind", EntityDataType.Int32);
+                    kindProperty.Type = kind;
+                    kindProperty.ValueGenerated = EntityValueGenerated.OnAdd;
+                    Inheritance inheritance = model.CreateNewInheritance();
+                    inheritance.BaseClass = line;
+                    inheritance.DerivedClass = special;
+                    model.AddInheritance(inheritance);
+                    Inheritance tpt = model.CreateNewInheritance();
+                    tpt.BaseClass = line;
+                    tpt.DerivedClass = note;
+                    tpt.Type = InheritanceType.TablePerType;
+                    model.AddInheritance(tpt);
+                    ClickThrough(model, UpdateWizardMode.UpdateToDatabase);
+                    Assert.Contains("PRIMARY KEY (OrderId, LineNo)", CreateSql(cs, "Lines"));
+                    Assert.Contains("PRIMARY KEY (OrderId, LineNo)", CreateSql(cs, "LineNotes"));
+                    NewSQLiteDatabase(dir, "ALTER TABLE Lines ADD COLUMN Note TEXT; ALTER TABLE LineNotes ADD COLUMN Text TEXT"); // the same file
+                    ClickThrough(model, UpdateWizardMode.UpdateFromDatabase);
+                    Assert.Contains(line.Properties, p => p.Name == "Note");
+                    Assert.Contains(note.Properties, p => p.Name == "Text");
                 });
             }
             finally
@@ -533,6 +581,35 @@ namespace Backend.Tests.Orm
                 model.Settings.TargetFramework = TargetFramework.Net8;
                 Edit(() => dialogs.ShowModelSettingsDialog(), f => text(f, "tbContextNamespace", "Shop.Data"));
                 Assert.Equal("Shop.Data", model.ContextNamespace);
+                // An EF Core 3 model: a TPC inheritance keeps its type through OK, and a TPH inheritance given a base
+                // whose own inheritance is TPT takes TPT, though its type list held TPH only.
+                model.Settings.EntityFrameworkCoreVersion = EntityFrameworkCoreVersion.Version3;
+                Inheritance special = model.Inheritances.Single();
+                special.Type = InheritanceType.TablePerConcreteType;
+                Edit(() => dialogs.ShowInheritanceEditor(special, true, null, false), f => { });
+                Assert.Equal(InheritanceType.TablePerConcreteType, special.Type);
+                special.Type = InheritanceType.TablePerType;
+                EntityClass gift = (EntityClass)model.CreateNewClass();
+                model.AddClass(gift);
+                gift.Name = "Gift";
+                Inheritance giftInheritance = model.CreateNewInheritance();
+                giftInheritance.BaseClass = model.Classes.Single(c => c.Name == "Customer");
+                giftInheritance.DerivedClass = gift;
+                model.AddInheritance(giftInheritance);
+                Edit(() => dialogs.ShowInheritanceEditor(giftInheritance, true, null, true), f => Named<ComboBox>(f, "cbBaseClass").SelectedItem = special.DerivedClass);
+                Assert.Equal(InheritanceType.TablePerType, giftInheritance.Type);
+                // Choosing EF Core 5 drops the .NET Framework item the model had selected: the first item left is chosen.
+                model.Settings.EntityFrameworkCoreVersion = EntityFrameworkCoreVersion.Version3;
+                model.Settings.TargetFramework = TargetFramework.Framework4_6;
+                Edit(() => dialogs.ShowModelSettingsDialog(), f => Named<ComboBox>(f, "cbEfVersion").SelectedItem = "EF Core 5");
+                Assert.Equal(EntityFrameworkCoreVersion.Version5, model.Settings.EntityFrameworkCoreVersion);
+                Assert.Equal(TargetFramework.NetCore30, model.Settings.TargetFramework);
+                // A stored version the provider isn't offered (Salesforce has no EF Core 2) is kept.
+                model.Connection.ProviderName = ProvidersManager.dcSalesforceInvariantName;
+                model.Settings.EntityFrameworkCoreVersion = EntityFrameworkCoreVersion.Version2;
+                Edit(() => dialogs.ShowModelSettingsDialog(), f => text(f, "tbContextNamespace", "Shop.Model"));
+                Assert.Equal("Shop.Model", model.ContextNamespace);
+                Assert.Equal(EntityFrameworkCoreVersion.Version2, model.Settings.EntityFrameworkCoreVersion);
             });
         }
 
@@ -755,10 +832,12 @@ namespace Backend.Tests.Orm
                 ModelActionProvider actions = model.GetActionProvider();
                 EntityClass order = (EntityClass)model.Classes.Single(c => c.Name == "Order");
                 order.Table = "Orders";
+                ((EntityProperty)order.Properties.Single(p => p.Name == "Note")).ValueGenerated = EntityValueGenerated.OnAddOrUpdate;
 
                 Assert.True(actions.SplitTable(order, "OrderNote", order.Properties.Where(p => p.Name == "Note").ToList()));
                 EntityClass orderNote = (EntityClass)model.Classes.Single(c => c.Name == "OrderNote");
                 Assert.Equal(new[] { "Id", "Note" }, orderNote.Properties.Select(p => p.Name));
+                Assert.Equal(EntityValueGenerated.OnAddOrUpdate, ((EntityProperty)orderNote.Properties[1]).ValueGenerated);
                 Assert.Equal("Orders", orderNote.Table);
                 Association split = model.Associations.Single(a => a.Child.RelationClass == orderNote);
                 Assert.NotEqual(Multiplicity.Many, split.Parent.Multiplicity);
@@ -814,6 +893,22 @@ namespace Backend.Tests.Orm
         private static T Find<T>(Control parent) where T : Control
         {
             return parent as T ?? parent.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(c => c != null);
+        }
+
+        // The CREATE TABLE statement SQLite keeps for the table (its key in the order the statement gave).
+        private static string CreateSql(string cs, string name)
+        {
+            Vendor vendor = ProvidersManager.GetVendor(ProvidersManager.SQLiteDPInvariantName, cs);
+            vendor.Open();
+            try
+            {
+                using (var cmd = vendor.Connection.CreateCommand())
+                {
+                    cmd.CommandText = "SELECT sql FROM sqlite_master WHERE name = '" + name + "'";
+                    return (string)cmd.ExecuteScalar();
+                }
+            }
+            finally { vendor.Close(); }
         }
 
         private static DbTable Table(string cs, string name)

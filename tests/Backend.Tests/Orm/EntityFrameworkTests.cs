@@ -519,6 +519,49 @@ namespace Backend.Tests.Orm
             }
         }
 
+        // Job 7: Create Storage and Mapping on several classes that have storage: Yes recreates it, and
+        // an abstract one among them that the user skips keeps its table.
+        [Fact]
+        public void CreateStorageAndMappingSkipsAbstractClass()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ef7m_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                ShellRunner.Run(main =>
+                {
+                    EntityContextModel model = ImportedModel(dir, "CREATE TABLE customers (id int PRIMARY KEY, name varchar(50));" +
+                        "CREATE TABLE vips (id int PRIMARY KEY REFERENCES customers(id), level int)");
+                    ModelActionProvider actions = model.GetActionProvider();
+                    Assert.True(actions.TransformAssociationsToTptInheritances(actions.GetTptConvertibleAssociations(model.Associations.ToList())));
+                    Class customers = model.Classes.Single(c => c.Name.EndsWith("customers"));
+                    customers.InheritanceModifier = ClassInheritanceModifier.Abstract;
+                    Queue<string> answers = new Queue<string>(new[] { "Yes", "Skip" });
+                    Timer timer = new Timer { Interval = 50 };
+                    timer.Tick += delegate
+                    {
+                        Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                        Button button = form == null ? null : Find<Button>(form, b => b.Text.Replace("&", "") == (answers.Count > 0 ? answers.Peek() : "Cancel"));
+                        if (button != null && answers.Count > 0)
+                            answers.Dequeue();
+                        button?.PerformClick();
+                    };
+                    timer.Start();
+                    try { model.StorageModel.ActionProvider.CreateStorageAndMapping(model.Classes.Cast<ModelObjectBase>().ToList()); }
+                    finally { timer.Dispose(); }
+                    Assert.Empty(answers);
+                    Assert.Contains(model.StorageModel.Entities, t => t.Name == "customers");
+                    Assert.Same(model.StorageModel.Entities.Single(t => t.Name == "customers"), ((EntityClass)customers).ClassMapping.GetDefaultStorageEntity());
+                });
+            }
+            finally
+            {
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                try { Directory.Delete(dir, true); } catch (IOException) { }
+            }
+        }
+
         // Job 9: Edit > Find in Model on an EF model searches what the plug-in's search service names, the
         // storage tables and columns among them.
         [Fact]
@@ -591,9 +634,10 @@ namespace Backend.Tests.Orm
             return control.Text + " " + string.Join(" ", control.Controls.Cast<Control>().Select(AllText));
         }
 
-        private static T Find<T>(Control parent) where T : Control
+        private static T Find<T>(Control parent, Func<T, bool> fits = null) where T : Control
         {
-            return parent as T ?? parent.Controls.Cast<Control>().Select(Find<T>).FirstOrDefault(c => c != null);
+            T found = parent as T;
+            return found != null && (fits == null || fits(found)) ? found : parent.Controls.Cast<Control>().Select(c => Find(c, fits)).FirstOrDefault(c => c != null);
         }
 
         private static void SetText(Form form, string name, string value)
