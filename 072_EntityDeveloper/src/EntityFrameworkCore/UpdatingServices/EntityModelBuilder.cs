@@ -32,8 +32,8 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
     }
 
     /// <summary>
-    /// Builds the class-to-table map before any changes are applied. Classes with no table of their
-    /// own are skipped: abstract UseType classes and derived TablePerType classes.
+    /// Builds the class-to-table map before any changes are applied. Abstract UseType classes, with
+    /// no table of their own, are skipped; a derived TablePerType class is keyed by its own table.
     /// </summary>
     protected override void InternalBeginUpdate()
     {
@@ -44,9 +44,6 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
       foreach (EntityClass cls in Model.Classes)
       {
         if (cls.IsAbstract && cls.InheritanceType == InheritanceType.UseType)
-          continue;
-
-        if (cls.BaseClass != null && cls.InheritanceType == InheritanceType.TablePerType)
           continue;
 
         string schemaName = cls.Schema;
@@ -952,7 +949,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
               bool found = true;
               foreach (EntityProperty prop in childProperties)
               {
-                if (!association.Child.Properties.Contains(prop))
+                if (!childRole.Properties.Contains(prop))
                 {
                   found = false;
                   break;
@@ -963,7 +960,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
               {
                 foreach (EntityProperty prop in parentProperties)
                 {
-                  if (!association.Parent.Properties.Contains(prop))
+                  if (!parentRole.Properties.Contains(prop))
                   {
                     found = false;
                     break;
@@ -1046,10 +1043,13 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
           joinTableSchema = ((EntityContextModel)Model).DefaultSchema;
         joinTableSchema = UnquoteName(joinTableSchema);
 
-        // The fallback order here is join table schema, then model default, then vendor current
-        // schema. It follows the order used for classes, so the keys compare equal.
+        // The fallback order here is join table schema, then model default, then model-first target
+        // schema, then vendor current schema. It follows the order used for classes, so the keys
+        // compare equal.
         if (String.IsNullOrEmpty(joinTableSchema))
-          joinTableSchema = Services.GetVendor(Model).CurrentSchema;
+          joinTableSchema = !String.IsNullOrEmpty(Model.Settings.ModelFirstSettings.TargetSchema) ?
+            Model.Settings.ModelFirstSettings.TargetSchema :
+            Services.GetVendor(Model).CurrentSchema;
 
         string joinTableName = association.JoinTable;
         if (String.IsNullOrEmpty(joinTableName))
