@@ -196,7 +196,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Issue 34, item 4: a property added to a model from the database with a column name
+        // A property added to a model from the database with a column name
         // (Source) and no server type reaches the database with Update Database From Model, under
         // that name and with the type its .NET type gives (SQLite; the converter is the same for
         // every server).
@@ -490,7 +490,7 @@ namespace Backend.Tests.Orm
             });
         }
 
-        // Issue 34, item 3: Model > New Association with the dialog's defaults ("Add foreign key
+        // Model > New Association with the dialog's defaults ("Add foreign key
         // properties to the child class" ticked) adds the association and the child's foreign key
         // property, which a key with an id generator gives; both open back from the saved .enml.
         [Fact]

@@ -78,7 +78,7 @@ namespace Backend.Tests.Orm
       }
     }
 
-    // Issue 28 item 7: the host makes the dynamic context with the driver's constructor arguments (none: the
+    // The host makes the dynamic context with the driver's constructor arguments (none: the
     // parameterless constructor), hands it to the driver and runs a query on it, which reaches the runtime.
     [Fact]
     public void HostMakesDynamicContextAndQueriesIt()
