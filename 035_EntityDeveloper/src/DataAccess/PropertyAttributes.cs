@@ -31,18 +31,18 @@ namespace EntityDeveloper.DataAccess
 
   public class PropertyKindAttribute : Attribute
   {
-    private DataAccessPropertyKind a;
+    private DataAccessPropertyKind kind;
 
     public PropertyKindAttribute(DataAccessPropertyKind kind)
     {
-      this.a = kind;
+      this.kind = kind;
     }
 
     public DataAccessPropertyKind Kind
     {
       get
       {
-        return this.a;
+        return this.kind;
       }
     }
 
@@ -58,7 +58,7 @@ namespace EntityDeveloper.DataAccess
 
     public override int GetHashCode()
     {
-      return this.a.GetHashCode();
+      return this.kind.GetHashCode();
     }
   }
 
