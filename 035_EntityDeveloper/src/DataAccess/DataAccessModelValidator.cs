@@ -66,17 +66,17 @@ namespace EntityDeveloper.DataAccess
     {
       List<string> entitySetNames;
 
-      // Pairwise scan from num + 1 reports each pair of classes sharing a table and schema once,
+      // Pairwise scan from classIndex + 1 reports each pair of classes sharing a table and schema once,
       // attached to the earlier class.
-      for (int num = 0; num < this.model.Classes.Count; num = num + 1)
+      for (int classIndex = 0; classIndex < this.model.Classes.Count; classIndex = classIndex + 1)
       {
-        DataAccessClass currentClass = (DataAccessClass)this.model.Classes[num];
-        string text = currentClass.GetUsedTableName();
-        for (int i = num + 1; i < this.model.Classes.Count; i = i + 1)
+        DataAccessClass currentClass = (DataAccessClass)this.model.Classes[classIndex];
+        string tableName = currentClass.GetUsedTableName();
+        for (int i = classIndex + 1; i < this.model.Classes.Count; i = i + 1)
         {
           DataAccessClass otherClass = (DataAccessClass)this.model.Classes[i];
           string usedTableName = otherClass.GetUsedTableName();
-          if ((text == usedTableName) && (currentClass.Schema == otherClass.Schema))
+          if ((tableName == usedTableName) && (currentClass.Schema == otherClass.Schema))
           {
             this.AddWarning(currentClass, string.Format("The classes '{0}' and '{1}' use the same table '{2}'. Use table per hierarchy inheritance to map several classes to the one table.", (object)currentClass.Name, (object)otherClass.Name, (object)currentClass.Table));
           }
@@ -102,10 +102,10 @@ namespace EntityDeveloper.DataAccess
         }
         // Key properties are collected once and reused below for both the version-key clash and
         // the primary-key placement rules.
-        DataAccessProperty[] array = currentClass.Properties.Where(prop => prop.PrimaryKey).OfType<DataAccessProperty>().ToArray<DataAccessProperty>();
+        DataAccessProperty[] keyProperties = currentClass.Properties.Where(prop => prop.PrimaryKey).OfType<DataAccessProperty>().ToArray<DataAccessProperty>();
         Inheritance inheritance = currentClass.BaseInheritance;
         System.Collections.ObjectModel.Collection<Inheritance> derivedInheritances = currentClass.DerivedInheritances;
-        foreach (DataAccessProperty versionProperty in array.Where(prop => prop.Version))
+        foreach (DataAccessProperty versionProperty in keyProperties.Where(prop => prop.Version))
         {
           this.AddError(currentClass, string.Format("Invalid class '{0}': The property name '{1}' is both an identity and a version property.", currentClass.Name, versionProperty.Name));
         }
@@ -143,7 +143,7 @@ namespace EntityDeveloper.DataAccess
         }
         // Without keys, a root class is fine only as the base of a concrete (TPC) hierarchy that
         // has derived classes; a TPC-derived class always needs keys.
-        if (array.Length == 0)
+        if (keyProperties.Length == 0)
         {
           if (inheritance == null)
           {
@@ -169,35 +169,35 @@ namespace EntityDeveloper.DataAccess
           this.AddError(currentClass, string.Format("Derived class '{0}' cannot have primary key.", currentClass.Name));
         }
         IList<KeyValuePair<PropertyMappingKey, DataAccessColumn>> allColumns = currentClass.GetAllColumns(false);
-        // Upper bound Count - 1 because the inner loop starts at num2 + 1; with zero or one column
+        // Upper bound Count - 1 because the inner loop starts at columnIndex + 1; with zero or one column
         // nothing is compared.
-        for (int num2 = 0; num2 < allColumns.Count - 1; num2 = num2 + 1)
+        for (int columnIndex = 0; columnIndex < allColumns.Count - 1; columnIndex = columnIndex + 1)
         {
-          KeyValuePair<PropertyMappingKey, DataAccessColumn> keyValuePair = allColumns[num2];
+          KeyValuePair<PropertyMappingKey, DataAccessColumn> keyValuePair = allColumns[columnIndex];
           string usedName = keyValuePair.Value.GetUsedName(keyValuePair.Key);
-          for (int k = num2 + 1; k < allColumns.Count; k = k + 1)
+          for (int k = columnIndex + 1; k < allColumns.Count; k = k + 1)
           {
             KeyValuePair<PropertyMappingKey, DataAccessColumn> keyValuePair2 = allColumns[k];
             string usedName2 = keyValuePair2.Value.GetUsedName(keyValuePair2.Key);
             if (usedName == usedName2)
             {
-              string text2 = keyValuePair.Key.ToString();
+              string firstPropertyName = keyValuePair.Key.ToString();
               // The owning property name is appended so columns nested under a complex property
               // can be told apart in the message.
               if (keyValuePair.Value.Owner != null && keyValuePair.Value.Owner is EntityDeveloper.Mapping.PropertyMappingValue)
               {
-                text2 += ((EntityDeveloper.Mapping.PropertyMappingValue)keyValuePair.Value.Owner).Property.Name;
+                firstPropertyName += ((EntityDeveloper.Mapping.PropertyMappingValue)keyValuePair.Value.Owner).Property.Name;
               }
-              string text3 = keyValuePair2.Key.ToString();
+              string secondPropertyName = keyValuePair2.Key.ToString();
               if (keyValuePair2.Value.Owner != null && keyValuePair2.Value.Owner is EntityDeveloper.Mapping.PropertyMappingValue)
               {
-                text3 += ((EntityDeveloper.Mapping.PropertyMappingValue)keyValuePair2.Value.Owner).Property.Name;
+                secondPropertyName += ((EntityDeveloper.Mapping.PropertyMappingValue)keyValuePair2.Value.Owner).Property.Name;
               }
               this.AddWarning(currentClass, string.Format("Class '{0}': The properties '{1}' and '{2}' use the same database column '{3}'.", new object[]
 							{
 								currentClass.Name,
-								text2,
-								text3,
+								firstPropertyName,
+								secondPropertyName,
 								usedName
 							}));
               // Only the first later duplicate is reported for each column, but a third duplicate
@@ -210,9 +210,9 @@ namespace EntityDeveloper.DataAccess
       for (int j = 0; j < this.model.ComplexTypes.Count; j = j + 1)
       {
         DataAccessComplexType dataAccessComplexType = (DataAccessComplexType)this.model.ComplexTypes[j];
-        for (int num3 = 0; num3 < dataAccessComplexType.Properties.Count; num3 = num3 + 1)
+        for (int propertyIndex = 0; propertyIndex < dataAccessComplexType.Properties.Count; propertyIndex = propertyIndex + 1)
         {
-          DataAccessProperty dataAccessProperty = (DataAccessProperty)dataAccessComplexType.Properties[num3];
+          DataAccessProperty dataAccessProperty = (DataAccessProperty)dataAccessComplexType.Properties[propertyIndex];
           if (dataAccessComplexType.Name == dataAccessProperty.Name)
           {
             this.AddError(dataAccessComplexType, string.Format("Invalid  type '{0}': The property name '{1}' is not valid. Property name should be different from class name.", (object)dataAccessComplexType.Name, (object)dataAccessProperty.Name));
@@ -230,9 +230,9 @@ namespace EntityDeveloper.DataAccess
           // duplicate warning.
           if (!string.IsNullOrEmpty(dataAccessProperty.Column.Name))
           {
-            for (int k2 = num3 + 1; k2 < dataAccessComplexType.Properties.Count; k2 = k2 + 1)
+            for (int otherPropertyIndex = propertyIndex + 1; otherPropertyIndex < dataAccessComplexType.Properties.Count; otherPropertyIndex = otherPropertyIndex + 1)
             {
-              DataAccessProperty dataAccessProperty2 = (DataAccessProperty)dataAccessComplexType.Properties[k2];
+              DataAccessProperty dataAccessProperty2 = (DataAccessProperty)dataAccessComplexType.Properties[otherPropertyIndex];
               if (dataAccessProperty.Column.Name == dataAccessProperty2.Column.Name)
               {
                 this.AddWarning(dataAccessComplexType, string.Format("Invalid  type '{0}': The properties '{1}' and '{2}' use the same database column '{3}'.", new object[]
@@ -270,13 +270,13 @@ namespace EntityDeveloper.DataAccess
         {
           this.AddError(dataAccessMethod, string.Format("Invalid method '{0}': A stored procedure must be specified.", (object)dataAccessMethod.Name));
         }
-        for (int k3 = j + 1; k3 < this.model.Methods.Count; k3 = k3 + 1)
+        for (int otherMethodIndex = j + 1; otherMethodIndex < this.model.Methods.Count; otherMethodIndex = otherMethodIndex + 1)
         {
           // Duplicate signatures are reported on the later method, so the first occurrence stays
           // error-free.
-          if (dataAccessMethod.MethodSignature == this.model.Methods[k3].MethodSignature)
+          if (dataAccessMethod.MethodSignature == this.model.Methods[otherMethodIndex].MethodSignature)
           {
-            this.AddError(this.model.Methods[k3], string.Format("Each member name in an OpenAccessContext must be unique. A member with name '{0}' is already defined.", (object)this.model.Methods[k3]));
+            this.AddError(this.model.Methods[otherMethodIndex], string.Format("Each member name in an OpenAccessContext must be unique. A member with name '{0}' is already defined.", (object)this.model.Methods[otherMethodIndex]));
           }
         }
         // The opposite of the property rule: a method cannot return a struct complex type, only a
@@ -346,12 +346,12 @@ namespace EntityDeveloper.DataAccess
           }
           // Columns are grouped by their used name; a group larger than one is a column shared by
           // several properties across the hierarchy.
-          using (IEnumerator<IGrouping<string,DataAccessColumn>> enumerator3 = ((from column in list
+          using (IEnumerator<IGrouping<string,DataAccessColumn>> enumerator = ((from column in list
           select column).GroupBy(column => column.GetUsedName())).GetEnumerator())
           {
-            while (enumerator3.MoveNext())
+            while (enumerator.MoveNext())
             {
-              var grouping = enumerator3.Current;
+              var grouping = enumerator.Current;
               if (grouping.Count<DataAccessColumn>() > 1)
               {
                 // With no server types set, the .NET property types must match; once any server
