@@ -41,11 +41,11 @@ namespace EntityDeveloper.EntityFrameworkCore
 			// already checked for EntityClass.
 			EntityClass classRef = (EntityClass)context.Instance;
 
-			EntityDeveloper.EntityFrameworkCore.Dialogs.PropertyEditors.EntityJoinTablesFrame cF = new
+			EntityDeveloper.EntityFrameworkCore.Dialogs.PropertyEditors.EntityJoinTablesFrame joinTableDialog = new
 				EntityDeveloper.EntityFrameworkCore.Dialogs.PropertyEditors.EntityJoinTablesFrame();
 
-			cF.Class = classRef;
-			Services.GetDialogProvider(classRef.Model).ShowDialog(cF, "Join Tables edit", true);
+			joinTableDialog.Class = classRef;
+			Services.GetDialogProvider(classRef.Model).ShowDialog(joinTableDialog, "Join Tables edit", true);
 			// The dialog changes JoinTables on the class itself, so the same collection is
 			// returned whether the user accepts or cancels.
 			return classRef.JoinTables;
