@@ -600,8 +600,8 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 					{
 						return true;
 					}
-					bool flag2;
-					flag = bool.TryParse(defaultValue, out flag2);
+					bool parsedValue;
+					flag = bool.TryParse(defaultValue, out parsedValue);
 				}
 				else
 				{
@@ -1007,23 +1007,23 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 			{
 				foreach (EntityClass entityClass2 in GetMappedClasses(foreignKey.ReferencedTable))
 				{
-					List<EntityProperty> list2 = new List<EntityProperty>();
+					List<EntityProperty> foreignKeyProperties = new List<EntityProperty>();
 					foreach (DbColumn column in foreignKey.Columns)
 					{
 						EntityProperty entityProperty = GetMappedProperties(entityClass, column).FirstOrDefault<EntityProperty>();
 						if (entityProperty != null)
 						{
-							list2.Add(entityProperty);
+							foreignKeyProperties.Add(entityProperty);
 						}
 					}
 
-					List<EntityProperty> list3 = new List<EntityProperty>();
+					List<EntityProperty> referencedProperties = new List<EntityProperty>();
 					foreach (DbColumn referencedColumn in foreignKey.ReferencedColumns)
 					{
 						EntityProperty entityProperty2 = GetMappedProperties(entityClass2, referencedColumn).FirstOrDefault<EntityProperty>();
 						if (entityProperty2 != null)
 						{
-							list3.Add(entityProperty2);
+							referencedProperties.Add(entityProperty2);
 						}
 					}
 
@@ -1046,11 +1046,11 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 
 						if (entityRelationProperty.RelationClass == entityClass2 &&
 						    entityRelationProperty2.RelationClass == entityClass &&
-						    entityRelationProperty2.Properties.Count == list3.Count &&
-						    entityRelationProperty.Properties.Count == list2.Count)
+						    entityRelationProperty2.Properties.Count == referencedProperties.Count &&
+						    entityRelationProperty.Properties.Count == foreignKeyProperties.Count)
 						{
 							bool containsAll = true;
-							foreach (Property property in list2)
+							foreach (Property property in foreignKeyProperties)
 							{
 								if (! entityRelationProperty2.Properties.Contains(property))
 								{
@@ -1061,7 +1061,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 
 							if (containsAll)
 							{
-								foreach (Property property in list3)
+								foreach (Property property in referencedProperties)
 								{
 									if (!entityRelationProperty.Properties.Contains(property))
 									{
