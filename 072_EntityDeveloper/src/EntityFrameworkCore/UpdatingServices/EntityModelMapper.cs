@@ -198,17 +198,17 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
           int? nullable = (entityProperty.Column).Length;
           // Column value wins, then the model default, then -1 as "unset"; e.g. Length null with
           // DefaultLength 50 gives 50, and both null give -1.
-          int num = ((nullable ?? this.Model.DefaultLength) ?? -1);
+          int length = ((nullable ?? this.Model.DefaultLength) ?? -1);
           nullable = (entityProperty.Column).Precision;
           int? defaultPrecision = this.Model.DefaultPrecision;
-          int val = ((nullable ?? defaultPrecision) ?? -1);
+          int precision = ((nullable ?? defaultPrecision) ?? -1);
           nullable = (entityProperty.Column).Scale;
           defaultPrecision = this.Model.DefaultScale;
-          int val1 = ((nullable ?? defaultPrecision) ?? -1);
+          int scale = ((nullable ?? defaultPrecision) ?? -1);
           bool? unicode = (entityProperty.Column).Unicode;
           bool defaultUnicode = unicode ?? this.Model.DefaultUnicode;
 
-          ServerDataTypeInfo typeInfo = new ServerDataTypeInfo(num, val, val1);
+          ServerDataTypeInfo typeInfo = new ServerDataTypeInfo(length, precision, scale);
           typeInfo.IsFixedLength = (entityProperty.Column).FixedLength;
           typeInfo.IsUnicode = defaultUnicode ;
           // An explicit NotNull on the column overrides the property's Nullable; NotNull true
