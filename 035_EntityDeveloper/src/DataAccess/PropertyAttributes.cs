@@ -143,9 +143,9 @@ namespace EntityDeveloper.DataAccess
       // Slot 0 is left null for the "Default" entry, so the array is one longer than the enum;
       // e.g. 3 members give 4 entries.
       object[] array = new object[values.Length + 1];
-      for (int num = 0; num < values.Length; num = num + 1)
+      for (int i = 0; i < values.Length; i = i + 1)
       {
-        array[num + 1] = values.GetValue(num);
+        array[i + 1] = values.GetValue(i);
       }
       return new StandardValuesCollection(array);
     }
