@@ -82,11 +82,11 @@ namespace EntityDeveloper.EntityDAC
         if ((entityClass.InheritanceModifier == ClassInheritanceModifier.Abstract) && ((entityClass.BaseInheritance != null) || (entityClass.DerivedInheritances.Count > 0)))
         {
           if (entityClass.InheritanceType == InheritanceType.TablePerType)
-            AddError((IValidable)entityClass, string.Format("Abstract class '{0}' cannot participate in a Table Per Type inheritance.", entityClass.Name));
+            AddError(entityClass, string.Format("Abstract class '{0}' cannot participate in a Table Per Type inheritance.", entityClass.Name));
         }
         if (!NamesValidator.IsValidIdentifier(entityClass.Name))
         {
-          this.AddError((IValidable)entityClass, string.Format("The class name '{0}' is not valid.", (object)entityClass.Name));
+          this.AddError(entityClass, string.Format("The class name '{0}' is not valid.", entityClass.Name));
         }
 
         for (i = 0; i < entityClass.Properties.Count; i++)
@@ -95,12 +95,12 @@ namespace EntityDeveloper.EntityDAC
           {
             if (!TargetServer.CheckPredefinedServerType(((EntityProperty)entityClass.Properties[i]).ServerDataType))
             {
-              this.AddError((IValidable)entityClass.Properties[i], string.Format("The ServerDataType value of the Column element '{0}' in the Type element '{1}' is not valid. The data type '{2}' is not supported.", (object)entityClass.Properties[i].Name, (object)entityClass.Name, ((EntityProperty)entityClass.Properties[i]).ServerDataType));
+              this.AddError(entityClass.Properties[i], string.Format("The ServerDataType value of the Column element '{0}' in the Type element '{1}' is not valid. The data type '{2}' is not supported.", entityClass.Properties[i].Name, entityClass.Name, ((EntityProperty)entityClass.Properties[i]).ServerDataType));
             }
           }
           if (!NamesValidator.IsValidIdentifier(entityClass.Properties[i].Name))
           {
-            this.AddError((IValidable)entityClass, string.Format("The property name '{0}' in the class '{1}' is not valid.", (object)entityClass.Properties[i].Name, (object)entityClass.Name));
+            this.AddError(entityClass, string.Format("The property name '{0}' in the class '{1}' is not valid.", entityClass.Properties[i].Name, entityClass.Name));
             // Stops at the first invalid property name, so later properties in this class get no
             // server type, name or Source checks.
             break;
@@ -112,7 +112,7 @@ namespace EntityDeveloper.EntityDAC
           {
             if (((EntityProperty)entityClass.Properties[i]).Source != String.Empty && ((EntityProperty)entityClass.Properties[i]).Source == (((EntityProperty)entityClass.Properties[j]).Source))
             {
-              this.AddError((IValidable)entityClass, string.Format("The property Source '{0}' in the class '{1}' has been used already.", ((EntityProperty)entityClass.Properties[i]).Source, (object)entityClass.Name));
+              this.AddError(entityClass, string.Format("The property Source '{0}' in the class '{1}' has been used already.", ((EntityProperty)entityClass.Properties[i]).Source, entityClass.Name));
               // Reports a repeated Source once per property i; a Source used three times is still
               // reported twice, by the first and second occurrence.
               break;
@@ -126,13 +126,13 @@ namespace EntityDeveloper.EntityDAC
         // Only root classes must declare a key; a class with a base inheritance is assumed to take
         // its key from the base.
         if (inh == null && keyProperties.Count() == 0)
-          this.AddError((IValidable)entityClass, string.Format("Class '{0}' has no primary key.", (object)entityClass.Name));
+          this.AddError(entityClass, string.Format("Class '{0}' has no primary key.", entityClass.Name));
 
         foreach (RelationProperty relationProperty in entityClass.RelationProperties)
         {
           if (!NamesValidator.IsValidIdentifier(relationProperty.Name))
           {
-            this.AddError((IValidable)entityClass, string.Format("The navigation property name '{0}' in the class '{1}' is not valid.", (object)relationProperty.Name, (object)entityClass.Name));
+            this.AddError(entityClass, string.Format("The navigation property name '{0}' in the class '{1}' is not valid.", relationProperty.Name, entityClass.Name));
             break;
           }
         }
@@ -146,7 +146,7 @@ namespace EntityDeveloper.EntityDAC
         {
           if (((EntityClass)(this.entityDACModel.Classes[i1])).Source != String.Empty && ((EntityClass)(this.entityDACModel.Classes[i1])).Source == ((EntityClass)(this.entityDACModel.Classes[j1])).Source)
           {
-            this.AddError((IValidable)this.entityDACModel.Classes[i1], string.Format("The Table element '{0}' has been used already. Mapping multiple classes to the same table may lead to runtime errors.", (object)((EntityClass)this.entityDACModel.Classes[i1]).Source));
+            this.AddError(this.entityDACModel.Classes[i1], string.Format("The Table element '{0}' has been used already. Mapping multiple classes to the same table may lead to runtime errors.", ((EntityClass)this.entityDACModel.Classes[i1]).Source));
           }
         }
       }
@@ -155,7 +155,7 @@ namespace EntityDeveloper.EntityDAC
       {
         if (!NamesValidator.IsValidIdentifier(complexType.Name))
         {
-          this.AddError((IValidable)complexType, string.Format("The complex type name '{0}' is not valid.", (object)complexType.Name));
+          this.AddError(complexType, string.Format("The complex type name '{0}' is not valid.", complexType.Name));
         }
 
         for (i = 0; i < complexType.Properties.Count; i++)
@@ -164,12 +164,12 @@ namespace EntityDeveloper.EntityDAC
           {
             if (!TargetServer.CheckPredefinedServerType(((EntityProperty)complexType.Properties[i]).ServerDataType))
             {
-              this.AddError((IValidable)complexType.Properties[i], string.Format("The ServerDataType value of the property '{0}' in the type '{1}' is not valid. The data type '{2}' is not supported.", (object)complexType.Properties[i].Name, (object)complexType.Name, ((EntityProperty)complexType.Properties[i]).ServerDataType));
+              this.AddError(complexType.Properties[i], string.Format("The ServerDataType value of the property '{0}' in the type '{1}' is not valid. The data type '{2}' is not supported.", complexType.Properties[i].Name, complexType.Name, ((EntityProperty)complexType.Properties[i]).ServerDataType));
             }
           }
           if (!NamesValidator.IsValidIdentifier(complexType.Properties[i].Name))
           {
-            this.AddError((IValidable)complexType, string.Format("The property name '{0}' in the type '{1}' is not valid.", (object)complexType.Properties[i].Name, (object)complexType.Name));
+            this.AddError(complexType, string.Format("The property name '{0}' in the type '{1}' is not valid.", complexType.Properties[i].Name, complexType.Name));
             break;
           }
 
@@ -177,7 +177,7 @@ namespace EntityDeveloper.EntityDAC
           {
             if (((EntityProperty)complexType.Properties[i]).Source != String.Empty && ((EntityProperty)complexType.Properties[i]).Source == (((EntityProperty)complexType.Properties[j]).Source))
             {
-              this.AddError((IValidable)complexType, string.Format("The property Source '{0}' in the type '{1}' has been used already.", ((EntityProperty)complexType.Properties[i]).Source, (object)complexType.Name));
+              this.AddError(complexType, string.Format("The property Source '{0}' in the type '{1}' has been used already.", ((EntityProperty)complexType.Properties[i]).Source, complexType.Name));
               break;
             }
           }
@@ -203,7 +203,7 @@ namespace EntityDeveloper.EntityDAC
           // same data context.
           if (myDict.Keys.Contains(method.Name))
           {
-            this.AddError((IValidable)method, string.Format("Each member name in an DataContext must be unique. A member with name '{0}' is already defined.", (object)method.Name));
+            this.AddError(method, string.Format("Each member name in an DataContext must be unique. A member with name '{0}' is already defined.", method.Name));
           }
 
           foreach (EntityMethodParameter methodParameter in method.Parameters)
@@ -212,7 +212,7 @@ namespace EntityDeveloper.EntityDAC
             {
               if (!TargetServer.CheckPredefinedServerType(methodParameter.DbType))
               {
-                this.AddError((IValidable)method, string.Format("The DbType value of the parameter '{0}' in the method '{1}' is not valid. The data type '{2}' is not supported.", (object)methodParameter.Name, (object)method.Name, methodParameter.DbType));
+                this.AddError(method, string.Format("The DbType value of the parameter '{0}' in the method '{1}' is not valid. The data type '{2}' is not supported.", methodParameter.Name, method.Name, methodParameter.DbType));
               }
             }
           }
@@ -227,7 +227,7 @@ namespace EntityDeveloper.EntityDAC
           {
             if (entityDACModel.Methods[i2].MethodSignature == (entityDACModel.Methods[j2]).MethodSignature)
             {
-              this.AddError((IValidable)entityDACModel.Methods[j2], string.Format("Each member name in an DataContext must be unique. A member with name '{0}' is already defined.", (object)entityDACModel.Methods[j2]));
+              this.AddError(entityDACModel.Methods[j2], string.Format("Each member name in an DataContext must be unique. A member with name '{0}' is already defined.", entityDACModel.Methods[j2]));
             }
           }
         }
@@ -264,12 +264,12 @@ namespace EntityDeveloper.EntityDAC
         {
           // A primary key filled by IdentityGenerator needs AutoSync OnInsert or Always so the
           // generated value is read back; any other setting warns.
-          if (((EntityProperty)entityProperty).PrimaryKey &&
-            (((EntityProperty)entityProperty).IdGenerator is IdentityGenerator) &&
-            (((EntityProperty)entityProperty).AutoSync != EntityPropertyAutoSync.OnInsert) &&
-            (((EntityProperty)entityProperty).AutoSync != EntityPropertyAutoSync.Always))
+          if (entityProperty.PrimaryKey &&
+            (entityProperty.IdGenerator is IdentityGenerator) &&
+            (entityProperty.AutoSync != EntityPropertyAutoSync.OnInsert) &&
+            (entityProperty.AutoSync != EntityPropertyAutoSync.Always))
           {
-            this.AddWarning((IValidable)entityClass, string.Format("The AutoSync attribute of the property '{0}' in the class '{1}' needs to be 'OnInsert' when IdGenerator is IdentityGenerator and IsPrimaryKey is 'True'.", new object[] { (object)entityProperty.Name, (object)entityClass.Name }));
+            this.AddWarning(entityClass, string.Format("The AutoSync attribute of the property '{0}' in the class '{1}' needs to be 'OnInsert' when IdGenerator is IdentityGenerator and IsPrimaryKey is 'True'.", new object[] { entityProperty.Name, entityClass.Name }));
           }
 
           string name = entityProperty.Name;
@@ -280,7 +280,7 @@ namespace EntityDeveloper.EntityDAC
           }
           if (NamesValidator.IsKeyword(name))
           {
-            this.AddWarning((IValidable)entityClass, string.Format("The property name '{0}' in the class '{1}' is a Delphi reserved word.", new object[] { (object)name, (object)entityClass.Name }));
+            this.AddWarning(entityClass, string.Format("The property name '{0}' in the class '{1}' is a Delphi reserved word.", new object[] { name, entityClass.Name }));
           }
 
         }
@@ -291,9 +291,9 @@ namespace EntityDeveloper.EntityDAC
         foreach (EntityProperty entityProperty in entityClass.Properties)
         {
           // Unlike the identity rule above, only OnInsert is accepted here; Always still warns.
-          if (entityProperty.IsVersion && ((Property)entityProperty).PrimaryKey && (entityProperty.AutoSync != EntityPropertyAutoSync.OnInsert))
+          if (entityProperty.IsVersion && entityProperty.PrimaryKey && (entityProperty.AutoSync != EntityPropertyAutoSync.OnInsert))
           {
-            this.AddWarning((IValidable)entityClass, string.Format("The AutoSync attribute of the property '{0}' in the class '{1}' needs to be 'OnInsert' IsVersion and IsPrimaryKey are 'True'.", new object[] { (object)entityProperty.Name, (object)entityClass.Name }));
+            this.AddWarning(entityClass, string.Format("The AutoSync attribute of the property '{0}' in the class '{1}' needs to be 'OnInsert' IsVersion and IsPrimaryKey are 'True'.", new object[] { entityProperty.Name, entityClass.Name }));
           }
         }
       }
@@ -320,7 +320,7 @@ namespace EntityDeveloper.EntityDAC
         foreach (MethodParameter parameter in method.Parameters)
         {
           if (!CheckIdentifier(parameter.Name, language))
-            AddWarning((IValidable)method, string.Format("The {0} name '{1}' is not compatible with the current language option. It will be changed during generation.", (object)"parameter", (object)parameter.Name));
+            AddWarning(method, string.Format("The {0} name '{1}' is not compatible with the current language option. It will be changed during generation.", "parameter", parameter.Name));
         }
       }
     }

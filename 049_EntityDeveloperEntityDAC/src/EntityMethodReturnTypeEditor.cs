@@ -37,9 +37,9 @@ namespace EntityDeveloper.EntityDAC
                 // added without selection.
                 if (editMethod.ReturnType is EntityDataType
                     && (EntityDataType)editMethod.ReturnType == value)
-                    selector.SelectedNode = selector.AddNode(((object)value).ToString(), value, null);
+                    selector.SelectedNode = selector.AddNode(value.ToString(), value, null);
                 else
-                    selector.AddNode(((object)value).ToString(), value, null);
+                    selector.AddNode(value.ToString(), value, null);
             }
 
             List<ModelObjectBase> objectList = new List<ModelObjectBase>();

@@ -865,7 +865,7 @@ namespace EntityDeveloper.EntityDAC.Serialization
             writer.WriteStartElement("ElementType");
             // A complex type is referenced by its ToString form. ReadElementType looks it up by
             // the same form.
-            writer.WriteAttributeString("Type", ((object)complexType).ToString());
+            writer.WriteAttributeString("Type", complexType.ToString());
             writer.WriteEndElement();
         }
 
