@@ -78,7 +78,7 @@ namespace EntityDeveloper.DataAccess
           string usedTableName = otherClass.GetUsedTableName();
           if ((tableName == usedTableName) && (currentClass.Schema == otherClass.Schema))
           {
-            this.AddWarning(currentClass, string.Format("The classes '{0}' and '{1}' use the same table '{2}'. Use table per hierarchy inheritance to map several classes to the one table.", (object)currentClass.Name, (object)otherClass.Name, (object)currentClass.Table));
+            this.AddWarning(currentClass, string.Format("The classes '{0}' and '{1}' use the same table '{2}'. Use table per hierarchy inheritance to map several classes to the one table.", currentClass.Name, otherClass.Name, currentClass.Table));
           }
         }
         for (int j = 0; j < currentClass.Properties.Count; j = j + 1)
@@ -86,7 +86,7 @@ namespace EntityDeveloper.DataAccess
           DataAccessProperty property = (DataAccessProperty)currentClass.Properties[j];
           if (currentClass.Name == property.Name)
           {
-            this.AddError(currentClass, string.Format("Invalid class '{0}': The property name '{1}' is not valid. Property name should be different from class name.", (object)currentClass.Name, (object)property.Name));
+            this.AddError(currentClass, string.Format("Invalid class '{0}': The property name '{1}' is not valid. Property name should be different from class name.", currentClass.Name, property.Name));
           }
           // A complex type used as a property of a class must be a struct; a reference-type
           // complex type is rejected here.
@@ -215,7 +215,7 @@ namespace EntityDeveloper.DataAccess
           DataAccessProperty dataAccessProperty = (DataAccessProperty)dataAccessComplexType.Properties[propertyIndex];
           if (dataAccessComplexType.Name == dataAccessProperty.Name)
           {
-            this.AddError(dataAccessComplexType, string.Format("Invalid  type '{0}': The property name '{1}' is not valid. Property name should be different from class name.", (object)dataAccessComplexType.Name, (object)dataAccessProperty.Name));
+            this.AddError(dataAccessComplexType, string.Format("Invalid  type '{0}': The property name '{1}' is not valid. Property name should be different from class name.", dataAccessComplexType.Name, dataAccessProperty.Name));
           }
           if (dataAccessProperty.IsComplexType && !((DataAccessComplexType)dataAccessProperty.Type).IsStruct)
           {
@@ -264,11 +264,11 @@ namespace EntityDeveloper.DataAccess
         DataAccessMethod dataAccessMethod = (DataAccessMethod)this.model.Methods[j];
         if (entitySetNames.Contains(dataAccessMethod.Name))
         {
-          this.AddError(dataAccessMethod, string.Format("Each member name in an OpenAccessContext must be unique. A member with name '{0}' is already defined.", (object)dataAccessMethod.Name));
+          this.AddError(dataAccessMethod, string.Format("Each member name in an OpenAccessContext must be unique. A member with name '{0}' is already defined.", dataAccessMethod.Name));
         }
         if (string.IsNullOrEmpty(dataAccessMethod.Procedure))
         {
-          this.AddError(dataAccessMethod, string.Format("Invalid method '{0}': A stored procedure must be specified.", (object)dataAccessMethod.Name));
+          this.AddError(dataAccessMethod, string.Format("Invalid method '{0}': A stored procedure must be specified.", dataAccessMethod.Name));
         }
         for (int otherMethodIndex = j + 1; otherMethodIndex < this.model.Methods.Count; otherMethodIndex = otherMethodIndex + 1)
         {
@@ -276,14 +276,14 @@ namespace EntityDeveloper.DataAccess
           // error-free.
           if (dataAccessMethod.MethodSignature == this.model.Methods[otherMethodIndex].MethodSignature)
           {
-            this.AddError(this.model.Methods[otherMethodIndex], string.Format("Each member name in an OpenAccessContext must be unique. A member with name '{0}' is already defined.", (object)this.model.Methods[otherMethodIndex]));
+            this.AddError(this.model.Methods[otherMethodIndex], string.Format("Each member name in an OpenAccessContext must be unique. A member with name '{0}' is already defined.", this.model.Methods[otherMethodIndex]));
           }
         }
         // The opposite of the property rule: a method cannot return a struct complex type, only a
         // reference one.
         if (dataAccessMethod.ReturnType is DataAccessComplexType && ((DataAccessComplexType)dataAccessMethod.ReturnType).IsStruct)
         {
-          this.AddError(dataAccessMethod, string.Format("Invalid method '{0}': IsStruct for the complex type '{1}' is set to true, and this type will be defined as a value type. It cannot be used as a return type of a method.", (object)dataAccessMethod.Name, (object)((DataAccessComplexType)dataAccessMethod.ReturnType).Name));
+          this.AddError(dataAccessMethod, string.Format("Invalid method '{0}': IsStruct for the complex type '{1}' is set to true, and this type will be defined as a value type. It cannot be used as a return type of a method.", dataAccessMethod.Name, ((DataAccessComplexType)dataAccessMethod.ReturnType).Name));
         }
         // A return type that is itself a list is scanned for complex types, each struct entry
         // getting its own error.
@@ -293,7 +293,7 @@ namespace EntityDeveloper.DataAccess
           {
             if (dataAccessComplexType2.IsStruct)
             {
-              this.AddError(dataAccessMethod, string.Format("Invalid method '{0}': IsStruct for the complex type '{1}' is set to true, and this type will be defined as a value type. It cannot be used as a return type of a method.", (object)dataAccessMethod.Name, (object)dataAccessComplexType2.Name));
+              this.AddError(dataAccessMethod, string.Format("Invalid method '{0}': IsStruct for the complex type '{1}' is set to true, and this type will be defined as a value type. It cannot be used as a return type of a method.", dataAccessMethod.Name, dataAccessComplexType2.Name));
             }
           }
         }

@@ -298,7 +298,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 			// A named unique key groups every column that carries the same name into one key. A
 			// plain unique flag makes a single-column key named like KEY_Orders_Code.
 			if (dataAccessColumn.UniqueKey != "")
-				AddUniqueKeyColumn((DbTable)cursor, column, (object)dataAccessColumn.UniqueKey, dataAccessColumn.UniqueKey);
+				AddUniqueKeyColumn((DbTable)cursor, column, dataAccessColumn.UniqueKey, dataAccessColumn.UniqueKey);
 			else if (dataAccessColumn.Unique)
 				AddUniqueKeyColumn((DbTable)cursor, column, dataAccessColumn, String.Format("KEY_{0}_{1}", cursor.Name, column.Name));
 
