@@ -129,7 +129,7 @@ namespace EntityDeveloper.EntityFrameworkCore
             foreach (EntityInheritance inheritance in convertibleAssociations.Keys)
             {
                 //The code below is required to make sure that columns that will be generated for the inheritance 
-                //are unique to the inheritance, see TT27099
+                //are unique to the inheritance.
                 EntityClass dc = (EntityClass)inheritance.DerivedClass;
                 IList<EntityColumn> columns = dc.GetKeyColumns();
 
