@@ -9,7 +9,7 @@ namespace EntityDeveloper.EntityDAC.EditorDialogs
             : base()
 		{
             InitializeComponent();
-            HelpKeyword = (HelpKeywords)3009;
+            HelpKeyword = HelpKeywords.LinqComplexTypeEditor;
 
             // This frame offers no access setting, so its label and combo are hidden.
             lbAccess.Visible = false;

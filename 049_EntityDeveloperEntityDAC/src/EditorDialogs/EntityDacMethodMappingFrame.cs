@@ -19,7 +19,7 @@ namespace EntityDeveloper.EntityDAC.EditorDialogs
             : base("Stored Procedure Mapping")
 		{
             InitializeComponent();
-            HelpKeyword = (HelpKeywords)3010;
+            HelpKeyword = HelpKeywords.LinqConfigureBehavior;
 
             storageProperties = new Dictionary<string, EntityProperty>(10);
             currentClassMethodMapping = null;

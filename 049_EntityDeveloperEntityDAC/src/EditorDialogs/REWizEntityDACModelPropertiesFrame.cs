@@ -264,7 +264,7 @@ namespace EntityDeveloper.EntityDAC.EditorDialogs
       this.Controls.Add(this.lbDataContextClassName);
       this.Name = "REWizEntityDacModelPropertiesFrame";
       this.Size = new System.Drawing.Size(317, 300);
-      this.HelpKeyword = ((HelpKeywords)(3012));
+      this.HelpKeyword = HelpKeywords.MSLinqCreateWizardModelProperties;
       this.ResumeLayout(false);
       this.PerformLayout();
     }
