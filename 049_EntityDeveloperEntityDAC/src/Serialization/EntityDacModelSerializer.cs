@@ -43,8 +43,7 @@ namespace EntityDeveloper.EntityDAC.Serialization
 
         protected override ModelSettingsSerializer CreateModelSettingsSerializer()
         {
-            ModelSettingsSerializer serializer = new EntityDacModelSettingsSerializer(this.Model);
-            return serializer;
+            return new EntityDacModelSettingsSerializer(this.Model);
         }
 
         public override void SaveModel(Stream stream)
