@@ -1371,7 +1371,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Serialization
       try
       {
         EntityClass entity = new EntityClass();
-        ((BaseClass)entity).IntitializeModel(Model);
+        entity.IntitializeModel(Model);
 
         try
         {
@@ -1956,7 +1956,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Serialization
       if (complexType == null)
       {
         complexType = new EntityComplexType();
-        ((BaseClass)complexType).IntitializeModel(Model);
+        complexType.IntitializeModel(Model);
         complexType.Name = nameRelevantType;
 
         // The root namespace is applied only when it differs from the model default.
@@ -1995,13 +1995,13 @@ namespace EntityDeveloper.EntityFrameworkCore.Serialization
           entityProperty.ParentClass = propertyHolderClass;
           entityProperty.Name = propertyName;
           propertyHolderClass.AddProperty(entityProperty);
-          ((Property)entityProperty).Type = complexType;
+          entityProperty.Type = complexType;
 
           this.PatchEntityProperty(entityProperty);
 
           ReadAttributes(reader, () => this.ReadComplexTypeReferenceNodeDefinition(reader, entityProperty));
         }
-        else if (((Property)entityProperty).Type != complexType)
+        else if (entityProperty.Type != complexType)
         {
           return entityProperty;
         }
@@ -2189,7 +2189,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Serialization
           if (string.IsNullOrEmpty(containerNamespace))
             containerNamespace = ((EntityContextModel)Model).GetDefaultNamespace();
           EntityComplexType entityComplex = this.SetupNodeComponentDescendantProperty(reader, classTypeName, containerNamespace + "." + entity.Name);
-          ((Property)entityProperty).Type = entityComplex;
+          entityProperty.Type = entityComplex;
 
           this.PatchEntityProperty(entityProperty);
 
@@ -2517,7 +2517,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Serialization
       switch (r.LocalName)
       {
         case "inheritance-modifier":
-          ((Property)entityProperty).InheritanceModifier = ParseEnum<MemberInheritanceModifier>(r.Value);
+          entityProperty.InheritanceModifier = ParseEnum<MemberInheritanceModifier>(r.Value);
           break;
         case "modifier":
           entityProperty.GetterModifier = ParseEnum<MemberAccess>(r.Value);

@@ -116,7 +116,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
       // When a property stops being a complex type, its column name is rebuilt first, because a
       // complex-typed property's own column name is not set by the later call.
       if (changedAttribute == "Type" && !property.IsComplexType && oldValue is ComplexType)
-        ((EntityProperty) property).Column.Name = this.ServerInfo.QuoteIfNeed(this.GetDbObjectName(((ModelObjectBase) property).Name, this.ModelFirstSettings.DbObjectMemberRules));
+        ((EntityProperty) property).Column.Name = this.ServerInfo.QuoteIfNeed(this.GetDbObjectName(property.Name, this.ModelFirstSettings.DbObjectMemberRules));
       this.GeneratePropertyMapping((EntityProperty) property, changedAttribute, new PropertyMappingKey((IEnumerable<object>) null));
     }
 
@@ -143,7 +143,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
       // regenerated only on a full pass or a Name change.
       if (!string.IsNullOrEmpty(entityClass.RawSQLQuery) || !string.IsNullOrEmpty(changedAttribute) && !(changedAttribute == "Name"))
         return;
-      string dbObjectName = this.GetDbObjectName(((ModelObjectBase) entityClass).Name, this.ModelFirstSettings.DbObjectRules);
+      string dbObjectName = this.GetDbObjectName(entityClass.Name, this.ModelFirstSettings.DbObjectRules);
       entityClass.Table = this.ServerInfo.QuoteIfNeed(dbObjectName);
     }
 
@@ -151,8 +151,8 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
     {
       bool flag = string.IsNullOrEmpty(changedAttribute);
       if (flag || changedAttribute == "Name")
-        entityProperty.Column.Name = this.ServerInfo.QuoteIfNeed(this.GetDbObjectName(((ModelObjectBase) entityProperty).Name, this.ModelFirstSettings.DbObjectMemberRules));
-      ComplexType type = ((Property) entityProperty).Type as ComplexType;
+        entityProperty.Column.Name = this.ServerInfo.QuoteIfNeed(this.GetDbObjectName(entityProperty.Name, this.ModelFirstSettings.DbObjectMemberRules));
+      ComplexType type = entityProperty.Type as ComplexType;
       if (type == null)
       {
                 // Only a blank change or one of the listed column-affecting attributes rebuilds
