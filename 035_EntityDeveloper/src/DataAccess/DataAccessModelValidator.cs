@@ -90,13 +90,13 @@ namespace EntityDeveloper.DataAccess
           }
           // A complex type used as a property of a class must be a struct; a reference-type
           // complex type is rejected here.
-          if (((Property)property).IsComplexType && !((DataAccessComplexType)((Property)property).Type).IsStruct)
+          if (property.IsComplexType && !((DataAccessComplexType)property.Type).IsStruct)
           {
             this.AddError(currentClass, string.Format("Invalid class '{0}': The property name '{1}' is not valid. IsStruct for the complex type '{2}' is set to false, and this type will be defined as a reference type. It cannot be used as a class property type.", new object[]
 						{
 							currentClass.Name,
 							property.Name,
-							((DataAccessComplexType)((Property)property).Type).Name
+							((DataAccessComplexType)property.Type).Name
 						}));
           }
         }

@@ -249,7 +249,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 		protected override void AddColumn(DbCursor table, Property property)
 		{
 			PropertyMappingKey key = new PropertyMappingKey(null);
-			AddPropertyColumns(table, (DataAccessProperty)property, key, ((Property)property).PrimaryKey);
+			AddPropertyColumns(table, (DataAccessProperty)property, key, property.PrimaryKey);
 		}
 
 		private void AddPropertyColumns(DbCursor cursor, DataAccessProperty property, PropertyMappingKey prefix, bool isPropertyPrimaryKey)
