@@ -127,8 +127,8 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
       if (inheritance.Type != InheritanceType.TablePerHierarchy)
         return;
       EntityClass derivedClass = (EntityClass) inheritance.DerivedClass;
-      derivedClass.Table = (string) null;
-      derivedClass.Schema = (string) null;
+      derivedClass.Table = null;
+      derivedClass.Schema = null;
     }
 
     public override void RemoveInheritanceMapping(Class baseClass, Class derviedClass, InheritanceType inheritanceType)
@@ -170,7 +170,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
                     return;
                 // Extends the mapping key's path with this property so nested complex-type members
                 // are keyed by the full path from the owning class.
-                key = new PropertyMappingKey((IEnumerable<object>)key.PropertyPath, (object)entityProperty);
+                key = new PropertyMappingKey(key.PropertyPath, entityProperty);
                 foreach (EntityProperty entityProperty1 in type.Properties)
                     this.GeneratePropertyMapping(entityProperty1, "", key);
             }
