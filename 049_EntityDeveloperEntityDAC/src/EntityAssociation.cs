@@ -138,9 +138,9 @@ namespace EntityDeveloper.EntityDAC
                     if(Parent.Properties[j] == Parent.Properties[i])
                     {
                         if(!validator)
-                            throw new EDApplicationException(string.Format("Invalid association '{0}'. The some property is listed more than once: '{1}'", this.Name, ((EntityDeveloper.ModelObjectBase)Parent.Properties[i]).Name));
+                            throw new EDApplicationException(string.Format("Invalid association '{0}'. The some property is listed more than once: '{1}'", this.Name, Parent.Properties[i].Name));
                         else
-                            result.Add(string.Format("Invalid association '{0}'. The some property is listed more than once: '{1}'", this.Name, ((EntityDeveloper.ModelObjectBase)Parent.Properties[i]).Name));
+                            result.Add(string.Format("Invalid association '{0}'. The some property is listed more than once: '{1}'", this.Name, Parent.Properties[i].Name));
                     }
 
             for (int i = 0; i < Child.Properties.Count; i++)
@@ -148,9 +148,9 @@ namespace EntityDeveloper.EntityDAC
                     if (Child.Properties[j] == Child.Properties[i])
                     {
                         if(!validator)
-                            throw new EDApplicationException(string.Format("Invalid association '{0}'. The some property is listed more than once: '{1}'", this.Name, ((EntityDeveloper.ModelObjectBase)Child.Properties[i]).Name));
+                            throw new EDApplicationException(string.Format("Invalid association '{0}'. The some property is listed more than once: '{1}'", this.Name, Child.Properties[i].Name));
                         else
-                            result.Add(string.Format("Invalid association '{0}'. The some property is listed more than once: '{1}'", this.Name, ((EntityDeveloper.ModelObjectBase)Child.Properties[i]).Name));
+                            result.Add(string.Format("Invalid association '{0}'. The some property is listed more than once: '{1}'", this.Name, Child.Properties[i].Name));
                     }
 
             if (checkProperties && this.Cardinality != AssociationCardinality.ManyToMany)
@@ -162,9 +162,9 @@ namespace EntityDeveloper.EntityDAC
                     if ((i < Parent.Properties.Count) && !object.Equals(this.Child.Properties[i].Type, Parent.Properties[i].Type))
                     {
                         if(!validator)
-                            throw new EDApplicationException(string.Format("Invalid association '{0}'. Properties do not have matching types: '{1}', '{2}'", this.Name, ((EntityDeveloper.ModelObjectBase)Parent.Properties[i]).Name, ((EntityDeveloper.ModelObjectBase)Child.Properties[i]).Name));
+                            throw new EDApplicationException(string.Format("Invalid association '{0}'. Properties do not have matching types: '{1}', '{2}'", this.Name, Parent.Properties[i].Name, Child.Properties[i].Name));
                         else
-                            result.Add(string.Format("Invalid association '{0}'. Properties do not have matching types: '{1}', '{2}'", this.Name, ((EntityDeveloper.ModelObjectBase)Parent.Properties[i]).Name, ((EntityDeveloper.ModelObjectBase)Child.Properties[i]).Name));
+                            result.Add(string.Format("Invalid association '{0}'. Properties do not have matching types: '{1}', '{2}'", this.Name, Parent.Properties[i].Name, Child.Properties[i].Name));
                     }
             }
 

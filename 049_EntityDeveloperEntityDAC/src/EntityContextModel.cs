@@ -258,7 +258,7 @@ namespace EntityDeveloper.EntityDAC {
         if (cla.BaseClass == null) {
           (result).Add(cla);
           foreach (EntityClass child in cla.DerivedClasses) {
-            if (!((Collection<EntityClass>)result).Contains(child))
+            if (!result.Contains(child))
               (result).Add(child);
           }
         }

@@ -52,7 +52,7 @@ namespace EntityDeveloper.EntityDAC
             // If the model descriptor does not support complex types, only complex types already
             // used as method return types are offered. They are gathered from single results and
             // from list results, without duplicates.
-            if (Services.GetModelDescriptor((ContextModel)((EntityMethod)context.Instance).ContextModel).IsComplexTypeSupported)
+            if (Services.GetModelDescriptor(((EntityMethod)context.Instance).ContextModel).IsComplexTypeSupported)
             {
                 foreach (EntityComplexType complexType in from c in ((EntityMethod)context.Instance).ContextModel.ComplexTypes
                                                           orderby c.Name

@@ -29,7 +29,7 @@ namespace EntityDeveloper.EntityDAC.EditorDialogs
                 // The root data source exposes no cells of its own. Its children are the class's
                 // properties, and ExpandAll shows the nested complex-type properties without the
                 // user opening them.
-                this.tlMappings.DataSource = new ClassMappingsDataSource((Class)mappedClass);
+                this.tlMappings.DataSource = new ClassMappingsDataSource(mappedClass);
                 this.tlMappings.ExpandAll();
             }
         }

@@ -174,7 +174,7 @@ namespace EntityDeveloper.EntityDAC.EditorDialogs
                     if (info.NewCellData is ComplexType)
                     {
                         prop.Type = info.NewCellData;
-                        ((TreeList)owner).RefreshDataSource();
+                        owner.RefreshDataSource();
                         return;
                     }
                     else
@@ -187,7 +187,7 @@ namespace EntityDeveloper.EntityDAC.EditorDialogs
                             prop.Type = (EntityDataType)info.NewCellData;
 
                         if (complex)
-                            ((TreeList)owner).RefreshDataSource();
+                            owner.RefreshDataSource();
 
                         return;
                     }

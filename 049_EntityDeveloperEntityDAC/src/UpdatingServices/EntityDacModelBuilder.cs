@@ -512,7 +512,7 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices {
                 foreach (EntityClass parentClass in FindMappedClasses(dbForeignKey.ReferencedTable)) {
                     List<EntityProperty> childProperties = new List<EntityProperty>();
                     foreach (DbColumn fkColumn in dbForeignKey.Columns) {
-                        EntityProperty childProperty = this.FindMappedProperties(fkColumn, (BaseClass)childClass).FirstOrDefault();
+                        EntityProperty childProperty = this.FindMappedProperties(fkColumn, childClass).FirstOrDefault();
                         if (childProperty != null) {
                             childProperties.Add(childProperty);
                         }
@@ -520,7 +520,7 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices {
 
                     List<EntityProperty> parentProperties = new List<EntityProperty>();
                     foreach (DbColumn fkRefColumn in dbForeignKey.ReferencedColumns) {
-                        EntityProperty parentProperty = this.FindMappedProperties(fkRefColumn, (BaseClass)parentClass).FirstOrDefault();
+                        EntityProperty parentProperty = this.FindMappedProperties(fkRefColumn, parentClass).FirstOrDefault();
                         if (parentProperty != null) {
                             parentProperties.Add(parentProperty);
                         }

@@ -438,7 +438,7 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices
 				{
 					EntityInheritanceColumnMapping basemapping = baseClassInheritance.TPTColumnMappings.FirstOrDefault(m => m.BaseJoinProperty == mapping.BaseJoinProperty);
 					if (basemapping == null)
-						throw new EDApplicationException(string.Format("Key property {0} is not mapped in the base inheritance", ((ModelObjectBase)mapping.BaseJoinProperty).Name));
+						throw new EDApplicationException(string.Format("Key property {0} is not mapped in the base inheritance", mapping.BaseJoinProperty.Name));
 					foreignKeyColumns.Add(TargetServer.UnQuoteName(basemapping.ThisJoinColumn));
 				}
 			}
@@ -477,8 +477,8 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices
 			// primary key columns in number, or no link table is built.
 			if (a.Parent.Properties.Count == 0 || a.Parent.Properties.Count != a.Parent.LinkColumns.Count ||
 				a.Child.Properties.Count == 0 || a.Child.Properties.Count != a.Child.LinkColumns.Count ||
-                ((DbCursor)end1Table).Columns.Where(col => col.IsPrimaryKey).Count() != a.Parent.LinkColumns.Count ||
-                ((DbCursor)end2Table).Columns.Where(col => col.IsPrimaryKey).Count() != a.Child.LinkColumns.Count)
+                end1Table.Columns.Where(col => col.IsPrimaryKey).Count() != a.Parent.LinkColumns.Count ||
+                end2Table.Columns.Where(col => col.IsPrimaryKey).Count() != a.Child.LinkColumns.Count)
 				return;
 
             DbSchema schema = GetSchema(schemaName);
@@ -494,15 +494,15 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices
             List<DbColumn> linkTableColumns = new List<DbColumn>();
             
 			int i = 0;
-            foreach (DbColumn endPrimaryKeyColumn in ((DbCursor)endTable).Columns.Where(col => col.IsPrimaryKey))
+            foreach (DbColumn endPrimaryKeyColumn in endTable.Columns.Where(col => col.IsPrimaryKey))
             {
-                DbColumn linkTableColumn = ((DbCursor)linkTable).AddNewColumn();
-                if (!((DbTableBase)linkTable).IsContainPrimaryKey)
+                DbColumn linkTableColumn = linkTable.AddNewColumn();
+                if (!linkTable.IsContainPrimaryKey)
                 {
-                    ((DbTableBase)linkTable).PrimaryKey = new DbPrimaryKey((DbTableBase)linkTable);
-                    ((DbTableBase)linkTable).PrimaryKey.Name = "PK_" + linkTable.Name;
+                    linkTable.PrimaryKey = new DbPrimaryKey(linkTable);
+                    linkTable.PrimaryKey.Name = "PK_" + linkTable.Name;
                 }
-                ((DbTableBase)linkTable).PrimaryKey.Columns.Add(linkTableColumn);
+                linkTable.PrimaryKey.Columns.Add(linkTableColumn);
                 linkTableColumn.Nullable = false;
 				// Link column names are taken by position, matching the order of the end table's
 				// primary key columns.
@@ -528,7 +528,7 @@ namespace EntityDeveloper.EntityDAC.UpdatingServices
 			dbForeignKey.Name = "FK_" + linkTable.Name + "_" + endTable.Name;
 			dbForeignKey.Columns.AddRange(linkColumns);
 			dbForeignKey.ReferencedTable = endTable;
-            dbForeignKey.ReferencedColumns.AddRange(((DbCursor)endTable).Columns.Where(col => col.IsPrimaryKey));
+            dbForeignKey.ReferencedColumns.AddRange(endTable.Columns.Where(col => col.IsPrimaryKey));
 			return dbForeignKey;
         }
 
