@@ -75,7 +75,7 @@ namespace EntityDeveloper.DataAccess.Dialogs
             ((DataAccessColumn) prop.PropertyMapping.Source).Unique = false;
 
             prop.Access = DataAccessKind.Default;
-            ((Property) prop).IdGenerator = null;
+            prop.IdGenerator = null;
 
             prop.DefaultValue = null;
             prop.GetterModifier = MemberAccess.Public;
@@ -106,7 +106,7 @@ namespace EntityDeveloper.DataAccess.Dialogs
             cbInheritance1.SelectedIndex = (int)this.ModifiedAssociation.Parent.InheritanceModifier;
             cbInheritance2.SelectedIndex = (int)this.ModifiedAssociation.Child.InheritanceModifier;
 
-            Cardinality cardinality = ((DataAccessAssociation) this.ModifiedAssociation).GetCardinality();
+            Cardinality cardinality = this.ModifiedAssociation.GetCardinality();
             // The index is taken straight from the enum value, so this works only while the order
             // of GetSupportedCardinality matches the numeric values of Cardinality.
             cbCardinality.SelectedIndex = (int) cardinality;
@@ -162,7 +162,7 @@ namespace EntityDeveloper.DataAccess.Dialogs
         {
             // Many-to-many associations are edited in the join-table frame instead of the
             // key-property grid, so the grid is turned off and hidden.
-            if( ((DataAccessAssociation) this.ModifiedAssociation).GetCardinality() != Cardinality.ManyToMany )
+            if( this.ModifiedAssociation.GetCardinality() != Cardinality.ManyToMany )
             {
                 base.InitReleationPropertiesGrid();
                 dgViewProperties.Visible = true;
@@ -293,7 +293,7 @@ namespace EntityDeveloper.DataAccess.Dialogs
             catch (Exception ex)
             {
                 Messages.ShowError(Windows.DialogOwner, ex);
-                ((Form) GetBaseDialog).DialogResult = DialogResult.None;
+                GetBaseDialog.DialogResult = DialogResult.None;
                 return;
             }
             try
@@ -303,7 +303,7 @@ namespace EntityDeveloper.DataAccess.Dialogs
             catch (Exception ex)
             {
                 Messages.ShowError(Windows.DialogOwner, ex);
-                ((Form)GetBaseDialog).DialogResult = DialogResult.None;
+                GetBaseDialog.DialogResult = DialogResult.None;
                 return;
             }
 
@@ -320,7 +320,7 @@ namespace EntityDeveloper.DataAccess.Dialogs
 
         protected override void AcceptReleationPropertiesChanges()
         {
-            if (((DataAccessAssociation) this.ModifiedAssociation).GetCardinality() == Cardinality.ManyToMany)
+            if (this.ModifiedAssociation.GetCardinality() == Cardinality.ManyToMany)
             {
                 manyToManyFrame.AcceptChanges();
             }
@@ -337,8 +337,8 @@ namespace EntityDeveloper.DataAccess.Dialogs
                 {
                     prop.PropertyMapping.ClearRefs(ModifiedAssociation.Child);
                 }
-                ((DataAccessAssociation) this.ModifiedAssociation).JoinTable = null;
-                ((DataAccessAssociation) this.ModifiedAssociation).JoinTableSchema = null;
+                this.ModifiedAssociation.JoinTable = null;
+                this.ModifiedAssociation.JoinTableSchema = null;
 
                 base.AcceptReleationPropertiesChanges();
             }
@@ -388,7 +388,7 @@ namespace EntityDeveloper.DataAccess.Dialogs
 
                 // The cardinality is read back from the association instead of using
                 // newCardinality, so the UI follows what the multiplicities actually produce.
-                CardinalityChanged(oldCardinality, ((DataAccessAssociation) this.ModifiedAssociation).GetCardinality());
+                CardinalityChanged(oldCardinality, this.ModifiedAssociation.GetCardinality());
             }
         }
         protected void ClearAssociationMapping()
@@ -402,8 +402,8 @@ namespace EntityDeveloper.DataAccess.Dialogs
                 prop.PropertyMapping.ClearRefs(ModifiedAssociation.Child);
             }
 
-            ((DataAccessAssociation) this.ModifiedAssociation).JoinTable = null;
-            ((DataAccessAssociation) this.ModifiedAssociation).JoinTableSchema = null;
+            this.ModifiedAssociation.JoinTable = null;
+            this.ModifiedAssociation.JoinTableSchema = null;
 
             // The key property lists are emptied only after their mapping references are cleared,
             // so the cleared properties no longer point into either end.

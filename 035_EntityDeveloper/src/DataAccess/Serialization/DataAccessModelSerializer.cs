@@ -1069,7 +1069,7 @@ namespace EntityDeveloper.DataAccess.Serialization
 								switch (reader.LocalName)
 								{
 									case "name":
-										((ModelObjectBase)Model).Name = reader.Value;
+										Model.Name = reader.Value;
 										break;
 									case "xmlns":
 										break;

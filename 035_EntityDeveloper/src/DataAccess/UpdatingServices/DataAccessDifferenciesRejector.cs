@@ -57,12 +57,12 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
         // the opposite side, the one holding the database column.
         if (converter.ColumnsInfo.TryGetValue(columnDiff.Source, out var classInfo))
         {
-          dataAccessColumn = classInfo.Column as DataAccessColumn;
+          dataAccessColumn = classInfo.Column;
           modelColumn = columnDiff.Target;
         }
         else if (converter.ColumnsInfo.TryGetValue(columnDiff.Target, out classInfo))
         {
-          dataAccessColumn = classInfo.Column as DataAccessColumn;
+          dataAccessColumn = classInfo.Column;
           modelColumn = columnDiff.Source;
         }
 

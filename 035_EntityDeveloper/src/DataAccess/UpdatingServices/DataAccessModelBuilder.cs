@@ -325,7 +325,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 				uniqueKeyName = null;
 			DataAccessClass dataAccessClass;
 			bool caseSensitive = TargetServer.CaseSensitive;
-			foreach(DataAccessClass cls in this.FindClasses((DbTableBase)dbUniqueKey.Table))
+			foreach(DataAccessClass cls in this.FindClasses(dbUniqueKey.Table))
 			{
                 dataAccessClass = cls;
                 foreach (KeyValuePair<PropertyMappingKey, DataAccessColumn> propertyMappingKey in dataAccessClass.GetAllColumns(false))
@@ -364,7 +364,7 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 		public override void DropUniqueKey(DbUniqueKey dbUniqueKey)
 		{
 			bool caseSensitive = TargetServer.CaseSensitive;
-			foreach (DataAccessClass dataAccessClass in this.FindClasses((DbTableBase)dbUniqueKey.Table))
+			foreach (DataAccessClass dataAccessClass in this.FindClasses(dbUniqueKey.Table))
 			{
                 IList<KeyValuePair<PropertyMappingKey, DataAccessColumn>> allColumns = dataAccessClass.GetAllColumns(false);
                 foreach (KeyValuePair<PropertyMappingKey, DataAccessColumn> keyValuePair in allColumns)

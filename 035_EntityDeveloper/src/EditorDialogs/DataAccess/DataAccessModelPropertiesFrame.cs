@@ -104,7 +104,7 @@ namespace EntityDeveloper.EditorDialogs.DataAccess
             // An empty box stands for "no default length"; AcceptChanges reads empty text back as
             // null.
             if (TypedModel.DefaultLength.HasValue)
-                tbLength.Value = (decimal)TypedModel.DefaultLength.Value;
+                tbLength.Value = TypedModel.DefaultLength.Value;
             else
                 tbLength.Text = "";
 

@@ -85,7 +85,7 @@ namespace EntityDeveloper.DataAccess.Dialogs.PropertyEditors
 					TreeNode node = root.Nodes.Add(type.ToString());
 					node.Tag = type;
 					// The selection may be given either as the enum value or as its name.
-					if ((SelectedType is DataAccessType && (DataAccessType)type == ((DataAccessType)SelectedType)) || (SelectedType is string && type.ToString() == (string)SelectedType))
+					if ((SelectedType is DataAccessType && type == ((DataAccessType)SelectedType)) || (SelectedType is string && type.ToString() == (string)SelectedType))
 					{
 						_tree.SelectedNode = node;
 						root.Expand();
@@ -201,7 +201,7 @@ namespace EntityDeveloper.DataAccess.Dialogs.PropertyEditors
 
             PopupContainerControl popup = Parent as PopupContainerControl;
             if (popup != null && popup.OwnerEdit != null)
-                ((PopupBaseEdit)popup.OwnerEdit).ClosePopup();
+                popup.OwnerEdit.ClosePopup();
         }
         #endregion
 
