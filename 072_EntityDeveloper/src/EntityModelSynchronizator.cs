@@ -25,7 +25,7 @@ namespace EntityDeveloper
           // Copies the column length into the owning property's validation limit; -1, which stands
           // for no length, becomes null, so 50 gives a limit of 50 and -1 clears it.
           if (column.Owner is Mapping.PropertyMappingValue && ((Mapping.PropertyMappingValue)column.Owner).Property != null)
-            ((Property)((Mapping.PropertyMappingValue)column.Owner).Property).ValidateMaxLength = (column.Length < 0 ? null : column.Length);
+            ((Mapping.PropertyMappingValue)column.Owner).Property.ValidateMaxLength = (column.Length < 0 ? null : column.Length);
         }
       }
       else

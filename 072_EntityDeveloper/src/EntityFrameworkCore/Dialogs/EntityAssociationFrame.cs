@@ -59,7 +59,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs {
             ((EntityColumn)fkProperty.PropertyMapping.Source).UniqueKey = null;
             ((EntityColumn)fkProperty.PropertyMapping.Source).Unique = false;
             fkProperty.ValueGenerated = EntityValueGenerated.Never;
-            ((Property)fkProperty).IdGenerator = null;
+            fkProperty.IdGenerator = null;
             fkProperty.DefaultValue = null;
             fkProperty.GetterModifier = MemberAccess.Public;
             fkProperty.SetterModifier = MemberAccess.Public;

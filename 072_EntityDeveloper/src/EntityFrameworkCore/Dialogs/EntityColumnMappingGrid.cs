@@ -40,7 +40,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 				// A join table is not part of a model itself, so the model comes from its base
 				// class.
 				if (base.DataSource is EntityJoinTable)
-					return ((BaseClass)((EntityJoinTable)this.DataSource).BaseClass).Model;
+					return ((EntityJoinTable)this.DataSource).BaseClass.Model;
 
 				return base.Model;
 			}
@@ -162,7 +162,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 			// A new type control is built on each popup and read back in riType_QueryResultValue,
 			// so the popup must open before a result is queried.
 			this.dataTypeControl = new EntityDataTypeControl(null);
-			this.dataTypeControl.Model = (EntityContextModel)((EditorDialogs.BasePropertyViewGrid)this).Model;
+			this.dataTypeControl.Model = (EntityContextModel)this.Model;
             this.dataTypeControl.SelectedType = base.FocusedNode.GetValue(this.tlcType);
             this.dataTypeControl.Dock = System.Windows.Forms.DockStyle.Fill;
             PopupContainerControl popupControl = new PopupContainerControl();
@@ -223,7 +223,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 
 					string colName = "";
 					if (dialog.Column != null)
-						colName = ((EntityColumn)dialog.Column).Name;
+						colName = dialog.Column.Name;
 
 					// The row shows the chosen column's name, or empty when no column was set.
 					FocusedNode.SetValue(this.tlcMappingColumn, colName);

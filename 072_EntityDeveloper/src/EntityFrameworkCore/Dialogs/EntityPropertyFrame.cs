@@ -143,7 +143,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 			{
 				var message = string.Format("An item named '{0}' already exists. Please choose a different name.", ModifiedProperty.Name);
 				Devart.Shell.ServiceManager.Messages.ShowError(Devart.Shell.ServiceManager.Windows.DialogOwner, message);
-				((Form)GetBaseDialog).DialogResult = DialogResult.None;
+				GetBaseDialog.DialogResult = DialogResult.None;
 			}
 
 			if (!ModifiedProperty.IsComplexParent)

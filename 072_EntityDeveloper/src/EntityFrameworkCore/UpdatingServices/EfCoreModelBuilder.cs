@@ -91,7 +91,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 			if (TargetServer.IsSchemasSupported && GetEntityModel().Settings.PreserveSchemaName)
 			{
 				string defaultSchema = (ToDbName(GetEntityModel().DefaultSchema));
-				string schemaName = ((DbSchemaObject) table).Schema.Name;
+				string schemaName = table.Schema.Name;
 
 				// The schema is stored only when it differs from the model default; a table in the
 				// default schema keeps whatever schema the class already had.
@@ -108,14 +108,14 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 				entityClass.Schema = "";
 			}
 
-			string tableName = ((DbObject) table).Name;
+			string tableName = table.Name;
 			if (TargetServer.NeedQuote(tableName))
 				tableName = ServerInfoBase.UniversalQuote(tableName);
 
 			entityClass.Table = tableName;
 			// The map key uses the raw database names, not the quoted ones stored on the class,
 			// because GetMappedClasses builds its key from the raw DbTableBase names too.
-			this.classTables[entityClass] = GetFullTableName(((DbSchemaObject) table).Schema.Name, ((DbObject) table).Name);
+			this.classTables[entityClass] = GetFullTableName(table.Schema.Name, table.Name);
 
 			// A table with no primary key becomes a query type when the EF Core version setting is
 			// 2 or higher.
@@ -817,7 +817,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 
 			var function = procedure as DbFunction;
 
-			if (function != null && ((DbProcedureBase) function).FunctionType == FunctionType.ScalarFunction)
+			if (function != null && function.FunctionType == FunctionType.ScalarFunction)
 			{
 				EntityDataType newType = function.ReturnDataType.ToEntityDataType(false);
 
@@ -835,16 +835,16 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 			// and the schema is kept only when PreserveSchemaName is on.
 			bool flag = this.TargetServer.IsPackagesSupported && procedure.Package != null &&
 			            !string.IsNullOrEmpty(procedure.Package.Name);
-			if (this.TargetServer.IsSchemasSupported && !string.IsNullOrEmpty(((DbSchemaObject) procedure).Schema.Name) &&
+			if (this.TargetServer.IsSchemasSupported && !string.IsNullOrEmpty(procedure.Schema.Name) &&
 			    this.GetEntityModel().Settings.PreserveSchemaName)
 			{
-				stringBuilder.Append(this.TargetServer.QuoteIfNeed(((DbSchemaObject) procedure).Schema.Name) + ".");
+				stringBuilder.Append(this.TargetServer.QuoteIfNeed(procedure.Schema.Name) + ".");
 			}
 			if (flag)
 			{
 				stringBuilder.Append(this.TargetServer.QuoteIfNeed(procedure.Package.Name) + ".");
 			}
-			stringBuilder.Append(this.TargetServer.QuoteIfNeed(base.TargetServer.NativeProcedureName(((DbObject) procedure).Name), true));
+			stringBuilder.Append(this.TargetServer.QuoteIfNeed(base.TargetServer.NativeProcedureName(procedure.Name), true));
 			return stringBuilder.ToString();
 		}
 

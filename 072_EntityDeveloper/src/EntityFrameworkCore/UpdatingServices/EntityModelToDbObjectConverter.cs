@@ -93,7 +93,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices {
       }
 
       return this.AddTable(entityClass.Schema, entityClass.Table != "" ? entityClass.Table : entityClass.GetDefaultTableName(),
-        (cls as BaseClass).Documentation.Summary, cls);
+        cls.Documentation.Summary, cls);
     }
 
     private DbTable AddTable(string schemaName, string tableName, string comment, object keyObject) {
@@ -824,9 +824,9 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices {
       if (entityClass.Triggers.Count > 0) {
         foreach (var entityTrigger in entityClass.Triggers) {
           if (!table.Triggers.Any(e => e.Name == entityTrigger.Name)) {
-            DbTrigger trigger = new DbTrigger((DbTableBase)table);
+            DbTrigger trigger = new DbTrigger(table);
             trigger.Name = entityTrigger.Name;
-            ((DbTableBase)table).Triggers.Add(trigger);
+            table.Triggers.Add(trigger);
           }
         }
       }
