@@ -289,11 +289,11 @@ namespace EntityDeveloper.DataAccess
         // getting its own error.
         if (dataAccessMethod.ReturnType is IList)
         {
-          foreach (DataAccessComplexType dataAccessComplexType2 in ((IList)dataAccessMethod.ReturnType).OfType<DataAccessComplexType>())
+          foreach (DataAccessComplexType returnedComplexType in ((IList)dataAccessMethod.ReturnType).OfType<DataAccessComplexType>())
           {
-            if (dataAccessComplexType2.IsStruct)
+            if (returnedComplexType.IsStruct)
             {
-              this.AddError(dataAccessMethod, string.Format("Invalid method '{0}': IsStruct for the complex type '{1}' is set to true, and this type will be defined as a value type. It cannot be used as a return type of a method.", dataAccessMethod.Name, dataAccessComplexType2.Name));
+              this.AddError(dataAccessMethod, string.Format("Invalid method '{0}': IsStruct for the complex type '{1}' is set to true, and this type will be defined as a value type. It cannot be used as a return type of a method.", dataAccessMethod.Name, returnedComplexType.Name));
             }
           }
         }
@@ -330,23 +330,23 @@ namespace EntityDeveloper.DataAccess
       {
         this.AddWarningList(inheritance, inheritance.GetWarnings());
       }
-      foreach (DataAccessClass dataAccessClass2 in this.model.Classes)
+      foreach (DataAccessClass rootClass in this.model.Classes)
       {
         // Only roots whose derived inheritances are all constructor-based (also true when there
         // are none) are checked, since base and derived columns then share one table.
-        if (dataAccessClass2.DerivedInheritances.All(i => i.Type == InheritanceType.TablePerHierarchy) && dataAccessClass2.BaseInheritance == null)
+        if (rootClass.DerivedInheritances.All(i => i.Type == InheritanceType.TablePerHierarchy) && rootClass.BaseInheritance == null)
         {
-          List<DataAccessColumn> list = new List<DataAccessColumn>();
-          list.AddRange(from keyValuePair in dataAccessClass2.GetAllColumns(true)
+          List<DataAccessColumn> hierarchyColumns = new List<DataAccessColumn>();
+          hierarchyColumns.AddRange(from keyValuePair in rootClass.GetAllColumns(true)
           select keyValuePair.Value);
-          foreach (DataAccessClass dataAccessClass3 in dataAccessClass2.DerivedClasses)
+          foreach (DataAccessClass derivedClass in rootClass.DerivedClasses)
           {
-            list.AddRange(from keyValuePair in dataAccessClass3.GetAllColumns(true)
+            hierarchyColumns.AddRange(from keyValuePair in derivedClass.GetAllColumns(true)
             select keyValuePair.Value);
           }
           // Columns are grouped by their used name; a group larger than one is a column shared by
           // several properties across the hierarchy.
-          using (IEnumerator<IGrouping<string,DataAccessColumn>> enumerator = ((from column in list
+          using (IEnumerator<IGrouping<string,DataAccessColumn>> enumerator = ((from column in hierarchyColumns
           select column).GroupBy(column => column.GetUsedName())).GetEnumerator())
           {
             while (enumerator.MoveNext())
@@ -360,12 +360,12 @@ namespace EntityDeveloper.DataAccess
                 {
                   if (grouping.Any(column => column.Owner is EntityDeveloper.Mapping.PropertyMappingValue && grouping.Any(column1 => column1.Owner is EntityDeveloper.Mapping.PropertyMappingValue && column != column1 && !object.Equals(((EntityDeveloper.Mapping.PropertyMappingValue)column1.Owner).Property.Type, ((EntityDeveloper.Mapping.PropertyMappingValue)column.Owner).Property.Type))))
                   {
-                    this.AddWarning(dataAccessClass2, string.Format("Invalid polymorphic mappings for inheritance base class '{0}'. Types of the properties, mapped to the same column '{1}' must match.", dataAccessClass2.Name, grouping.Key));
+                    this.AddWarning(rootClass, string.Format("Invalid polymorphic mappings for inheritance base class '{0}'. Types of the properties, mapped to the same column '{1}' must match.", rootClass.Name, grouping.Key));
                   }
                 }
                 else if (grouping.Any(column => !string.IsNullOrEmpty(column.SqlType) && grouping.Any(column1 => column1 != column && !string.IsNullOrEmpty(column1.SqlType) && !string.Equals(column1.SqlType, column.SqlType, StringComparison.InvariantCultureIgnoreCase))))
                 {
-                  this.AddWarning(dataAccessClass2, string.Format("Invalid polymorphic mappings for the inheritance base class '{0}'. Server type of the column '{1}' in mappings of one property does not matches to the server type of this column in the mappings of another property.", dataAccessClass2.Name, grouping.Key));
+                  this.AddWarning(rootClass, string.Format("Invalid polymorphic mappings for the inheritance base class '{0}'. Server type of the column '{1}' in mappings of one property does not matches to the server type of this column in the mappings of another property.", rootClass.Name, grouping.Key));
                 }
               }
             }
