@@ -291,16 +291,16 @@ namespace EntityDeveloper.EntityFrameworkCore
 		/// </summary>
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
 		{
-			IWindowsFormsEditorService service1 = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
-			if (service1 != null)
+			IWindowsFormsEditorService editorService = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
+			if (editorService != null)
 			{
-				EntityDataTypeControl TypeControl = new EntityDataTypeControl(service1);
+				EntityDataTypeControl TypeControl = new EntityDataTypeControl(editorService);
 				// Assumes a single EntityProperty is selected; a multi-selection throws
 				// InvalidCastException here.
 				EntityProperty ClassProperty = (EntityProperty)context.Instance;
 				TypeControl.Model = (EntityContextModel)ClassProperty.Model;
 				TypeControl.SelectedType = ClassProperty.Type;
-				service1.DropDownControl(TypeControl);
+				editorService.DropDownControl(TypeControl);
 
 				// The control's SelectedType is returned whether or not the user changed it.
 				return TypeControl.SelectedType;
