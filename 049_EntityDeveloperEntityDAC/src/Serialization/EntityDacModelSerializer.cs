@@ -43,8 +43,7 @@ namespace EntityDeveloper.EntityDAC.Serialization
 
         protected override ModelSettingsSerializer CreateModelSettingsSerializer()
         {
-            ModelSettingsSerializer serializer = new EntityDacModelSettingsSerializer(this.Model);
-            return serializer;
+            return new EntityDacModelSettingsSerializer(this.Model);
         }
 
         public override void SaveModel(Stream stream)
@@ -865,7 +864,7 @@ namespace EntityDeveloper.EntityDAC.Serialization
             writer.WriteStartElement("ElementType");
             // A complex type is referenced by its ToString form. ReadElementType looks it up by
             // the same form.
-            writer.WriteAttributeString("Type", ((object)complexType).ToString());
+            writer.WriteAttributeString("Type", complexType.ToString());
             writer.WriteEndElement();
         }
 

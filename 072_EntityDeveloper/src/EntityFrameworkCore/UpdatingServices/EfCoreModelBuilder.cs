@@ -91,7 +91,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 			if (TargetServer.IsSchemasSupported && GetEntityModel().Settings.PreserveSchemaName)
 			{
 				string defaultSchema = (ToDbName(GetEntityModel().DefaultSchema));
-				string schemaName = ((DbSchemaObject) table).Schema.Name;
+				string schemaName = table.Schema.Name;
 
 				// The schema is stored only when it differs from the model default; a table in the
 				// default schema keeps whatever schema the class already had.
@@ -108,14 +108,14 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 				entityClass.Schema = "";
 			}
 
-			string tableName = ((DbObject) table).Name;
+			string tableName = table.Name;
 			if (TargetServer.NeedQuote(tableName))
 				tableName = ServerInfoBase.UniversalQuote(tableName);
 
 			entityClass.Table = tableName;
 			// The map key uses the raw database names, not the quoted ones stored on the class,
 			// because GetMappedClasses builds its key from the raw DbTableBase names too.
-			this.classTables[entityClass] = GetFullTableName(((DbSchemaObject) table).Schema.Name, ((DbObject) table).Name);
+			this.classTables[entityClass] = GetFullTableName(table.Schema.Name, table.Name);
 
 			// A table with no primary key becomes a query type when the EF Core version setting is
 			// 2 or higher.
@@ -600,8 +600,8 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 					{
 						return true;
 					}
-					bool flag2;
-					flag = bool.TryParse(defaultValue, out flag2);
+					bool parsedValue;
+					flag = bool.TryParse(defaultValue, out parsedValue);
 				}
 				else
 				{
@@ -817,7 +817,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 
 			var function = procedure as DbFunction;
 
-			if (function != null && ((DbProcedureBase) function).FunctionType == FunctionType.ScalarFunction)
+			if (function != null && function.FunctionType == FunctionType.ScalarFunction)
 			{
 				EntityDataType newType = function.ReturnDataType.ToEntityDataType(false);
 
@@ -835,16 +835,16 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 			// and the schema is kept only when PreserveSchemaName is on.
 			bool flag = this.TargetServer.IsPackagesSupported && procedure.Package != null &&
 			            !string.IsNullOrEmpty(procedure.Package.Name);
-			if (this.TargetServer.IsSchemasSupported && !string.IsNullOrEmpty(((DbSchemaObject) procedure).Schema.Name) &&
+			if (this.TargetServer.IsSchemasSupported && !string.IsNullOrEmpty(procedure.Schema.Name) &&
 			    this.GetEntityModel().Settings.PreserveSchemaName)
 			{
-				stringBuilder.Append(this.TargetServer.QuoteIfNeed(((DbSchemaObject) procedure).Schema.Name) + ".");
+				stringBuilder.Append(this.TargetServer.QuoteIfNeed(procedure.Schema.Name) + ".");
 			}
 			if (flag)
 			{
 				stringBuilder.Append(this.TargetServer.QuoteIfNeed(procedure.Package.Name) + ".");
 			}
-			stringBuilder.Append(this.TargetServer.QuoteIfNeed(base.TargetServer.NativeProcedureName(((DbObject) procedure).Name), true));
+			stringBuilder.Append(this.TargetServer.QuoteIfNeed(base.TargetServer.NativeProcedureName(procedure.Name), true));
 			return stringBuilder.ToString();
 		}
 
@@ -1007,23 +1007,23 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 			{
 				foreach (EntityClass entityClass2 in GetMappedClasses(foreignKey.ReferencedTable))
 				{
-					List<EntityProperty> list2 = new List<EntityProperty>();
+					List<EntityProperty> foreignKeyProperties = new List<EntityProperty>();
 					foreach (DbColumn column in foreignKey.Columns)
 					{
 						EntityProperty entityProperty = GetMappedProperties(entityClass, column).FirstOrDefault<EntityProperty>();
 						if (entityProperty != null)
 						{
-							list2.Add(entityProperty);
+							foreignKeyProperties.Add(entityProperty);
 						}
 					}
 
-					List<EntityProperty> list3 = new List<EntityProperty>();
+					List<EntityProperty> referencedProperties = new List<EntityProperty>();
 					foreach (DbColumn referencedColumn in foreignKey.ReferencedColumns)
 					{
 						EntityProperty entityProperty2 = GetMappedProperties(entityClass2, referencedColumn).FirstOrDefault<EntityProperty>();
 						if (entityProperty2 != null)
 						{
-							list3.Add(entityProperty2);
+							referencedProperties.Add(entityProperty2);
 						}
 					}
 
@@ -1046,11 +1046,11 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 
 						if (entityRelationProperty.RelationClass == entityClass2 &&
 						    entityRelationProperty2.RelationClass == entityClass &&
-						    entityRelationProperty2.Properties.Count == list3.Count &&
-						    entityRelationProperty.Properties.Count == list2.Count)
+						    entityRelationProperty2.Properties.Count == referencedProperties.Count &&
+						    entityRelationProperty.Properties.Count == foreignKeyProperties.Count)
 						{
 							bool containsAll = true;
-							foreach (Property property in list2)
+							foreach (Property property in foreignKeyProperties)
 							{
 								if (! entityRelationProperty2.Properties.Contains(property))
 								{
@@ -1061,7 +1061,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 
 							if (containsAll)
 							{
-								foreach (Property property in list3)
+								foreach (Property property in referencedProperties)
 								{
 									if (!entityRelationProperty.Properties.Contains(property))
 									{

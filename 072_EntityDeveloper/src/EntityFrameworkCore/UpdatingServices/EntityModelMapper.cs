@@ -116,7 +116,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
       // When a property stops being a complex type, its column name is rebuilt first, because a
       // complex-typed property's own column name is not set by the later call.
       if (changedAttribute == "Type" && !property.IsComplexType && oldValue is ComplexType)
-        ((EntityProperty) property).Column.Name = this.ServerInfo.QuoteIfNeed(this.GetDbObjectName(((ModelObjectBase) property).Name, this.ModelFirstSettings.DbObjectMemberRules));
+        ((EntityProperty) property).Column.Name = this.ServerInfo.QuoteIfNeed(this.GetDbObjectName(property.Name, this.ModelFirstSettings.DbObjectMemberRules));
       this.GeneratePropertyMapping((EntityProperty) property, changedAttribute, new PropertyMappingKey((IEnumerable<object>) null));
     }
 
@@ -127,8 +127,8 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
       if (inheritance.Type != InheritanceType.TablePerHierarchy)
         return;
       EntityClass derivedClass = (EntityClass) inheritance.DerivedClass;
-      derivedClass.Table = (string) null;
-      derivedClass.Schema = (string) null;
+      derivedClass.Table = null;
+      derivedClass.Schema = null;
     }
 
     public override void RemoveInheritanceMapping(Class baseClass, Class derviedClass, InheritanceType inheritanceType)
@@ -143,7 +143,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
       // regenerated only on a full pass or a Name change.
       if (!string.IsNullOrEmpty(entityClass.RawSQLQuery) || !string.IsNullOrEmpty(changedAttribute) && !(changedAttribute == "Name"))
         return;
-      string dbObjectName = this.GetDbObjectName(((ModelObjectBase) entityClass).Name, this.ModelFirstSettings.DbObjectRules);
+      string dbObjectName = this.GetDbObjectName(entityClass.Name, this.ModelFirstSettings.DbObjectRules);
       entityClass.Table = this.ServerInfo.QuoteIfNeed(dbObjectName);
     }
 
@@ -151,8 +151,8 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
     {
       bool flag = string.IsNullOrEmpty(changedAttribute);
       if (flag || changedAttribute == "Name")
-        entityProperty.Column.Name = this.ServerInfo.QuoteIfNeed(this.GetDbObjectName(((ModelObjectBase) entityProperty).Name, this.ModelFirstSettings.DbObjectMemberRules));
-      ComplexType type = ((Property) entityProperty).Type as ComplexType;
+        entityProperty.Column.Name = this.ServerInfo.QuoteIfNeed(this.GetDbObjectName(entityProperty.Name, this.ModelFirstSettings.DbObjectMemberRules));
+      ComplexType type = entityProperty.Type as ComplexType;
       if (type == null)
       {
                 // Only a blank change or one of the listed column-affecting attributes rebuilds
@@ -170,7 +170,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
                     return;
                 // Extends the mapping key's path with this property so nested complex-type members
                 // are keyed by the full path from the owning class.
-                key = new PropertyMappingKey((IEnumerable<object>)key.PropertyPath, (object)entityProperty);
+                key = new PropertyMappingKey(key.PropertyPath, entityProperty);
                 foreach (EntityProperty entityProperty1 in type.Properties)
                     this.GeneratePropertyMapping(entityProperty1, "", key);
             }
@@ -198,17 +198,17 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
           int? nullable = (entityProperty.Column).Length;
           // Column value wins, then the model default, then -1 as "unset"; e.g. Length null with
           // DefaultLength 50 gives 50, and both null give -1.
-          int num = ((nullable ?? this.Model.DefaultLength) ?? -1);
+          int length = ((nullable ?? this.Model.DefaultLength) ?? -1);
           nullable = (entityProperty.Column).Precision;
           int? defaultPrecision = this.Model.DefaultPrecision;
-          int val = ((nullable ?? defaultPrecision) ?? -1);
+          int precision = ((nullable ?? defaultPrecision) ?? -1);
           nullable = (entityProperty.Column).Scale;
           defaultPrecision = this.Model.DefaultScale;
-          int val1 = ((nullable ?? defaultPrecision) ?? -1);
+          int scale = ((nullable ?? defaultPrecision) ?? -1);
           bool? unicode = (entityProperty.Column).Unicode;
           bool defaultUnicode = unicode ?? this.Model.DefaultUnicode;
 
-          ServerDataTypeInfo typeInfo = new ServerDataTypeInfo(num, val, val1);
+          ServerDataTypeInfo typeInfo = new ServerDataTypeInfo(length, precision, scale);
           typeInfo.IsFixedLength = (entityProperty.Column).FixedLength;
           typeInfo.IsUnicode = defaultUnicode ;
           // An explicit NotNull on the column overrides the property's Nullable; NotNull true
