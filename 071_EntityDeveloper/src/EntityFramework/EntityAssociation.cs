@@ -35,8 +35,8 @@ namespace EntityDeveloper.EntityFramework
         /// These two are not data members; they are rebuilt empty after deserialization, so their
         /// contents are not persisted.
         /// </summary>
-        private EntityAssociationFunctionMapping d;
-        private EntityAssociationFunctionMapping e;
+        private EntityAssociationFunctionMapping insertFunctionMapping;
+        private EntityAssociationFunctionMapping deleteFunctionMapping;
 
         #endregion
 
@@ -54,8 +54,8 @@ namespace EntityDeveloper.EntityFramework
             };
             child = new EntityRelationProperty(this);
             c = new EntityAssociationMapping(this);
-            d = new EntityAssociationFunctionMapping(this);
-            e = new EntityAssociationFunctionMapping(this);
+            insertFunctionMapping = new EntityAssociationFunctionMapping(this);
+            deleteFunctionMapping = new EntityAssociationFunctionMapping(this);
         }
 
         /// <summary>
@@ -65,8 +65,8 @@ namespace EntityDeveloper.EntityFramework
         [OnDeserialized]
         private void OnDeserializedMethod(StreamingContext context)
         {
-            d = new EntityAssociationFunctionMapping(this);
-            e = new EntityAssociationFunctionMapping(this);
+            insertFunctionMapping = new EntityAssociationFunctionMapping(this);
+            deleteFunctionMapping = new EntityAssociationFunctionMapping(this);
         }
         #endregion
 
@@ -392,7 +392,7 @@ namespace EntityDeveloper.EntityFramework
         [Browsable(false)]
         public EntityAssociationFunctionMapping InsertFunctionMapping
         {
-            get { return d; }
+            get { return insertFunctionMapping; }
         }
 
         [Category("Stored Procedure Mapping")]
@@ -404,7 +404,7 @@ namespace EntityDeveloper.EntityFramework
         [Browsable(false)]
         public EntityAssociationFunctionMapping DeleteFunctionMapping
         {
-            get { return e; }
+            get { return deleteFunctionMapping; }
         }
 
         #endregion
