@@ -41,7 +41,7 @@ namespace EntityDeveloper
 			{
 				if (throwIfNotFound)
 					throw;
-				return (Assembly)null;
+				return null;
 			}
 			DbProviderFactory dbProviderFactory = vendor.ProviderFactory;
 			if (dbProviderFactory == null)
@@ -54,7 +54,7 @@ namespace EntityDeveloper
 				if (serviceProvider == null)
 					return null;
 				object service = serviceProvider.GetService(typeof(DbProviderServices));
-				return service == null ? (Assembly)null : service.GetType().Assembly;
+				return service == null ? null : service.GetType().Assembly;
 			}
 			else
 			{
@@ -70,10 +70,10 @@ namespace EntityDeveloper
 				{
 					// A load failure returns null unless exceptions were requested.
 					if (throwIfNotFound)
-						throw new InvalidOperationException(string.Format("Can't load provider assembly {0}.dll.", (object)assemblyName.Name));
+						throw new InvalidOperationException(string.Format("Can't load provider assembly {0}.dll.", assemblyName.Name));
 				}
 			}
-			return (Assembly)null;
+			return null;
 		}
 
 		public static Assembly GetStandardProviderAssembly(string providerFactoryType, EntityFrameworkVersion version, bool throwIfNotFound = false)
@@ -90,7 +90,7 @@ namespace EntityDeveloper
 						providerAssemblyName = "System.Data.Entity";
 					providerAssembly = loadAssemblyType(providerAssemblyName, structureProvider);
 					if (throwIfNotFound && providerAssembly == null)
-						throw new InvalidOperationException(string.Format("Can't load provider assembly {0}.dll.", (object)providerAssemblyName));
+						throw new InvalidOperationException(string.Format("Can't load provider assembly {0}.dll.", providerAssemblyName));
 					break;
 				case "FirebirdSql.Data.FirebirdClient":
 					// For EF 1, 4 and 5 the Firebird client assembly itself is used. It is found
@@ -100,7 +100,7 @@ namespace EntityDeveloper
 					{
 						if (structureProvider != null)
 							providerAssembly = structureProvider.ResolveReferencedAssembly(providerFactoryType);
-						if (providerAssembly == (Assembly)null)
+						if (providerAssembly == null)
 						{
 							DbProviderFactory providerFactory = ProvidersManager.GetVendor(providerFactoryType, "").ProviderFactory;
 							if (providerFactory != null)
@@ -112,7 +112,7 @@ namespace EntityDeveloper
 						providerAssemblyName = "EntityFramework.Firebird";
 						providerAssembly = loadAssemblyType(providerAssemblyName, structureProvider);
 						if (throwIfNotFound && providerAssembly == null)
-							throw new InvalidOperationException(string.Format("Can't load provider assembly {0}.dll.", (object)providerAssemblyName));
+							throw new InvalidOperationException(string.Format("Can't load provider assembly {0}.dll.", providerAssemblyName));
 					}
 					else
 					{
@@ -120,7 +120,7 @@ namespace EntityDeveloper
 					}
 					break;
 				case "MySql.Data.MySqlClient":
-					string fallbackAssemblyName = (string)null;
+					string fallbackAssemblyName = null;
 					if (version == EntityFrameworkVersion.Version1 || version == EntityFrameworkVersion.Version4)
 					{
 						providerAssemblyName = "MySql.Data.Entity";
@@ -134,8 +134,8 @@ namespace EntityDeveloper
 						if (version != EntityFrameworkVersion.Version6)
 						{
 							if (throwIfNotFound)
-								throw new InvalidOperationException(string.Format("Provider '{0}' does not support this EntityFramework version.", (object)providerFactoryType));
-							return (Assembly)null;
+								throw new InvalidOperationException(string.Format("Provider '{0}' does not support this EntityFramework version.", providerFactoryType));
+							return null;
 						}
 						else
 						{
@@ -146,13 +146,13 @@ namespace EntityDeveloper
 						}
 					}
 					providerAssembly = loadAssemblyType(providerAssemblyName, structureProvider);
-					if (providerAssembly == (Assembly)null && !string.IsNullOrEmpty(fallbackAssemblyName))
+					if (providerAssembly == null && !string.IsNullOrEmpty(fallbackAssemblyName))
 					{
 						providerAssemblyName = fallbackAssemblyName;
 						providerAssembly = loadAssemblyType(providerAssemblyName, structureProvider);
 					}
-					if (throwIfNotFound && providerAssembly == (Assembly)null)
-						throw new InvalidOperationException(string.Format("Can't load provider assembly {0}.dll.", (object)providerAssemblyName));
+					if (throwIfNotFound && providerAssembly == null)
+						throw new InvalidOperationException(string.Format("Can't load provider assembly {0}.dll.", providerAssemblyName));
 					break;
 				case "Npgsql":
 					if (version == EntityFrameworkVersion.Version5)
@@ -162,12 +162,12 @@ namespace EntityDeveloper
 					else
 					{
 						if (throwIfNotFound)
-							throw new InvalidOperationException(string.Format("Provider '{0}' does not support this EntityFramework version.", (object)providerFactoryType));
-						return (Assembly)null;
+							throw new InvalidOperationException(string.Format("Provider '{0}' does not support this EntityFramework version.", providerFactoryType));
+						return null;
 					}
 					providerAssembly = loadAssemblyType(providerAssemblyName, structureProvider);
-					if (throwIfNotFound && providerAssembly == (Assembly)null)
-						throw new InvalidOperationException(string.Format("Can't load provider assembly {0}.dll.", (object)providerAssemblyName));
+					if (throwIfNotFound && providerAssembly == null)
+						throw new InvalidOperationException(string.Format("Can't load provider assembly {0}.dll.", providerAssemblyName));
 					break;
 				case "System.Data.SQLite":
 					if (version == EntityFrameworkVersion.Version6)
@@ -177,12 +177,12 @@ namespace EntityDeveloper
 					else
 					{
 						if (throwIfNotFound)
-							throw new InvalidOperationException(string.Format("Provider '{0}' does not support this EntityFramework version.", (object)providerFactoryType));
-						return (Assembly)null;
+							throw new InvalidOperationException(string.Format("Provider '{0}' does not support this EntityFramework version.", providerFactoryType));
+						return null;
 					}
 					providerAssembly = loadAssemblyType(providerAssemblyName, structureProvider);
-					if (throwIfNotFound && providerAssembly == (Assembly)null)
-						throw new InvalidOperationException(string.Format("Can't load provider assembly {0}.dll.", (object)providerAssemblyName));
+					if (throwIfNotFound && providerAssembly == null)
+						throw new InvalidOperationException(string.Format("Can't load provider assembly {0}.dll.", providerAssemblyName));
 					break;
 				default:
 					return null;
@@ -197,13 +197,13 @@ namespace EntityDeveloper
 		{
 			Assembly providerAssembly = null;
 			providerAssembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == assemblyName);
-			if (providerAssembly != (Assembly)null)
+			if (providerAssembly != null)
 			{
 				return providerAssembly;
 			}
 			if (provider != null)
 				providerAssembly = provider.ResolveReferencedAssembly(assemblyName);
-			if (providerAssembly == (Assembly)null)
+			if (providerAssembly == null)
 			{
 				providerAssembly = Assembly.LoadWithPartialName(assemblyName);
 			}

@@ -38,14 +38,14 @@ namespace EntityDeveloper.EntityFramework.Storage
 
     public static bool EntityNameExists(EntityStorageModel model, string name) { return Taken(EntityNames(model), name); }
     public static bool IsEntityNameUnique(EntityStorageModel model, string name) { return !EntityNameExists(model, name); }
-    public static bool EntitySetNameExists(StorageEntity entity, string name) { return entity.StorageModel != null && Taken(EntitySetNames((EntityStorageModel)entity.StorageModel, entity), name); }
+    public static bool EntitySetNameExists(StorageEntity entity, string name) { return entity.StorageModel != null && Taken(EntitySetNames(entity.StorageModel, entity), name); }
     public static bool RelationNameExists(EntityStorageModel model, string name) { return Taken(model.Relations.Select(r => r.Name), name); }
     public static bool FunctionNameExists(EntityStorageModel model, string name) { return Taken(model.Functions.Select(f => f.Name), name); }
     public static bool ColumnNameExists(StorageTableBase table, string name) { return Taken(table.Columns.Select(c => c.Name), name); }
     public static bool ParameterNameExists(StorageFunctionBase function, string name) { return Taken(function.Parameters.Select(p => p.Name), name); }
 
     public static string CreateUniqueEntityName(EntityStorageModel model, string name) { return Unique(EntityNames(model), name); }
-    public static string CreateUniqueEntitySetName(StorageEntity entity, string name) { return entity.StorageModel == null ? name : Unique(EntitySetNames((EntityStorageModel)entity.StorageModel, entity), name); }
+    public static string CreateUniqueEntitySetName(StorageEntity entity, string name) { return entity.StorageModel == null ? name : Unique(EntitySetNames(entity.StorageModel, entity), name); }
     public static string CreateUniqueConstraintName(EntityStorageModel model, string name) { return Unique(model.Relations.Select(r => r.Name), name); }
     public static string CreateUniqueFunctionName(EntityStorageModel model, string name) { return Unique(model.Functions.Select(f => f.Name), name); }
     public static string CreateUniqueColumnName(StorageTableBase table, string name) { return Unique(table.Columns.Select(c => c.Name), name); }

@@ -40,7 +40,7 @@ namespace EntityDeveloper.EntityFramework
 
     private static bool IsSameOrDerived(EntityClass t, EntityClass current)
     {
-      for (EntityClass c = t; c != null; c = c.BaseType as EntityClass)
+      for (EntityClass c = t; c != null; c = c.BaseType)
       {
         if (c == current)
           return true;

@@ -167,7 +167,7 @@ namespace EntityDeveloper.EntityFramework
             }
             // Association insert/delete function mappings and the related class's method mappings
             // can also reference this property, so they are cleared as well.
-            foreach (EntityRelationProperty relation in (Collection<RelationProperty>)@class.RelationProperties)
+            foreach (EntityRelationProperty relation in @class.RelationProperties)
             {
                 ((EntityAssociation)relation.Association).InsertFunctionMapping.ClearPropertyReferences(property);
                 ((EntityAssociation)relation.Association).DeleteFunctionMapping.ClearPropertyReferences(property);

@@ -351,7 +351,7 @@ namespace EntityDeveloper.EntityFramework
 				foreach (CopiedObjectInfo co in deserializedObjects.Where(o => o.ModelObject is Association))
 				{
 					EntityAssociation association = (EntityAssociation)co.ModelObject;
-					foreach (StorageModelObjectBase storageObj in ((List<object>)co.DependencyObjects).OfType<StorageModelObjectBase>())
+					foreach (StorageModelObjectBase storageObj in co.DependencyObjects.OfType<StorageModelObjectBase>())
 					{
 						if (storageObj is StorageEntity)
 						{
@@ -484,11 +484,11 @@ namespace EntityDeveloper.EntityFramework
 					// before the derived property is removed, so nothing is left mapped to a
 					// property that is gone.
 					CopyColumnMapping(currentProperty, propertyToMove, derivedClass, true);
-					((EntityClass)derivedClass).Properties.Remove(currentProperty);
+					derivedClass.Properties.Remove(currentProperty);
 				}
 				//rename duplicated relation properties
-				foreach (RelationProperty derivedProperty in ((BaseClass)inheritance.DerivedClass).RelationProperties.Where(derivedProperty =>
-					((BaseClass)inheritance.BaseClass).RelationProperties.Any(baseProperty => baseProperty.Name == derivedProperty.Name)).ToList())
+				foreach (RelationProperty derivedProperty in inheritance.DerivedClass.RelationProperties.Where(derivedProperty =>
+					inheritance.BaseClass.RelationProperties.Any(baseProperty => baseProperty.Name == derivedProperty.Name)).ToList())
 				{
 					// Relation properties that clash by name get the derived class name as a
 					// prefix, so the inherited and own members stay distinct once the inheritance

@@ -215,9 +215,9 @@ namespace EntityDeveloper.EntityFramework
 			if (targetType is EntityEnumType)
 			{
                 if (!nullable)
-                    return (string)((EntityEnumType)targetType).TypeName;
+                    return ((EntityEnumType)targetType).TypeName;
                 else 
-				    return modelCodeProvider.FormatNullable((string)((EntityEnumType)targetType).TypeName);
+				    return modelCodeProvider.FormatNullable(((EntityEnumType)targetType).TypeName);
 			}
 
 			string typeName;

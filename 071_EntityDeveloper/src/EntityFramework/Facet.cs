@@ -41,7 +41,7 @@ namespace EntityDeveloper.EntityFramework {
 		protected Facet(bool defaultValue, bool isConstant) {
 			this.minValue		= -1;
 			this.maxValue		= -1;
-			this.defaultValue	= (object)defaultValue;
+			this.defaultValue	= defaultValue;
 			this.isConstant		= isConstant;
 		}
 		/// <summary>

@@ -324,11 +324,11 @@ namespace EntityDeveloper.EntityFramework
         if (isMapping)
           ParseMappingFragmentLines(error);
 
-        ((List<ValidationError>)Result).Add(error);
+        Result.Add(error);
 
         foreach (IValidable target in FindTargets(error, stream))
         {
-          ((List<ValidationError>)target.Validator.Result).Add(error);
+          target.Validator.Result.Add(error);
           error.Targets.Add(target);
         }
       }

@@ -635,7 +635,7 @@ namespace EntityDeveloper.EntityFramework
 		public override void SetParameterDbType(DbParameter dbParam, StorageParameter param)
 		{
 			EntityDataType dt = param.StoragePrimitiveType.EntityDataType;
-			switch ((EntityDataType)dt)
+			switch (dt)
 			{
 				case EntityDataType.Unknown:
 				    // Parameters of unknown kind are bound as binary.

@@ -24,17 +24,17 @@ namespace EntityDeveloper.NetShell
       {
         // Each parent is added before its children, so the targets keep the order in which the
         // model lists them.
-        targets.Add((ModelObjectBase)storageEntity);
+        targets.Add(storageEntity);
         foreach (StorageColumn column in storageEntity.Columns)
-          targets.Add((ModelObjectBase)column);
+          targets.Add(column);
       }
 
       foreach (StorageFunction function in ((EntityContextModel)contextModel).StorageModel.Functions)
       {
-        targets.Add((ModelObjectBase)function);
+        targets.Add(function);
 
         foreach (StorageParameter param in function.Parameters)
-          targets.Add((ModelObjectBase)param);
+          targets.Add(param);
       }
         
       foreach (StorageRelation relation in ((EntityContextModel)contextModel).StorageModel.Relations)

@@ -845,7 +845,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
         {
           var mapper = new EntityModelMapper(currentContext);
           var column = mapper.CreateDiscriminatorColumn(table, baseClass.Name);
-          var dialogProvider = (EntityFrameworkDialogProvider)Services.GetDialogProvider((ContextModel)currentContext);
+          var dialogProvider = (EntityFrameworkDialogProvider)Services.GetDialogProvider(currentContext);
           // The column is added to the table only if the editor is confirmed. It is appended last
           // and selected there.
           if (dialogProvider.ShowColumnEditor(column, false))
@@ -975,7 +975,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
         {
           // CreatedObjects is optional; when it is null, kept classes are not reported.
           if (CreatedObjects != null)
-            CreatedObjects.Add((BaseClass)cls);
+            CreatedObjects.Add(cls);
         }
         else
           this.Model.RemoveClass(cls);

@@ -87,7 +87,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
                 if (!string.IsNullOrEmpty(entityContextModel.Settings.AppConnectionStringName))
                     tbConnectionStringName.Text = entityContextModel.Settings.AppConnectionStringName;
                 else
-                    tbConnectionStringName.Text = EntityDeveloper.ModelSettings.GetDefaultAppConnectionStringName(((ModelObjectBase)entityContextModel).Name);
+                    tbConnectionStringName.Text = EntityDeveloper.ModelSettings.GetDefaultAppConnectionStringName(entityContextModel.Name);
                 chbResaveConnection.Checked = value.Settings.RegenareteConnectionStringInAppConfig;
 
                 TargetFramework targetFramework = entityContextModel.Settings.TargetFramework;

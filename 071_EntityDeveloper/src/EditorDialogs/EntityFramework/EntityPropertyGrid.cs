@@ -63,7 +63,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
 
                 // With several table mappings the column is shown as "Table.Column" to tell
                 // same-named columns apart.
-                return _entity.ClassMapping.TableMappings.Count > 1 ? ((ModelObjectBase)Column.Parent).Name + "." + ((ModelObjectBase)Column).Name : ((ModelObjectBase)Column).Name;
+                return _entity.ClassMapping.TableMappings.Count > 1 ? Column.Parent.Name + "." + Column.Name : Column.Name;
             }
         }
 

@@ -1677,7 +1677,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 				// An existing TypeAccess custom attribute is updated in place and written by
 				// WriteExtendedAttributes. Otherwise TypeAccess is written only when access is not
 				// Public.
-				var contextClassAccessAttribute = GetTypeAccessAttribute(((ModelObjectBase)context).CustomAttributes);
+				var contextClassAccessAttribute = GetTypeAccessAttribute(context.CustomAttributes);
 				if (contextClassAccessAttribute != null)
 				{
 					contextClassAccessAttribute.Value = context.Access.ToString();
@@ -1976,7 +1976,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			if (eProp.ConcurrencyMode != EntityConcurrencyMode.None)
 				writer.WriteAttributeString("ConcurrencyMode", eProp.ConcurrencyMode.ToString());
 
-			SaveGetterSetterAccess(eProp.Getter, ((ModelObjectBase)prop).CustomAttributes, eProp.Setter);
+			SaveGetterSetterAccess(eProp.Getter, prop.CustomAttributes, eProp.Setter);
 
 			// Version 1 keeps StoreGeneratedPattern in the designer namespace. Later versions use
 			// the annotation namespace.
@@ -2055,7 +2055,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 				// Protected for code generation, and the original value goes to the designer
 				// namespace.
 				var access = role.Getter == MemberAccess.Internal ? MemberAccess.Protected : role.Getter;
-				var attrGetterAccess = GetGetterAccessAttribute(((ModelObjectBase)role).CustomAttributes);
+				var attrGetterAccess = GetGetterAccessAttribute(role.CustomAttributes);
 
 				if (attrGetterAccess != null)
 				{
@@ -2075,7 +2075,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			if (role.Setter != MemberAccess.Public)
 			{
 				var access = role.Setter == MemberAccess.Internal ? MemberAccess.Protected : role.Setter;
-				var attrSetterAccess = GetSetterAccessAttribute(((ModelObjectBase)role).CustomAttributes);
+				var attrSetterAccess = GetSetterAccessAttribute(role.CustomAttributes);
 
 				if (attrSetterAccess != null)
 				{

@@ -54,7 +54,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
             // does nothing.
             if (!this.edmx.Streaming)
                 return;
-            IValidable validable = element as IValidable;
+            IValidable validable = element;
             // Elements that are not IValidable are never checked, so no position is stored for
             // them.
             if (validable == null)
@@ -70,7 +70,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
         {
             if (!this.edmx.Streaming)
                 return;
-            IValidable validable = element as IValidable;
+            IValidable validable = element;
             if (validable == null)
                 return;
             // Same flush as in MarkValidationStart, so the end line covers everything written for

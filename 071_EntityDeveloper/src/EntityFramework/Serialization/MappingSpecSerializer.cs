@@ -1439,7 +1439,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 
 		private void WriteComplexTypeColumnMapping(ColumnMappingPartition complexColumnMapping)
 		{
-			WriteComplexColumnMappingBeginTag((MappingPartition)complexColumnMapping);
+			WriteComplexColumnMappingBeginTag(complexColumnMapping);
 			foreach (ColumnMapping columnMapping in complexColumnMapping.Items)
 			{
 				WriteColumnMapping(columnMapping);
@@ -1448,7 +1448,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			{
 				WriteComplexTypeColumnMapping(complexType);
 			}
-			WriteComplexColumnMappingEndTag((MappingPartition)complexColumnMapping);
+			WriteComplexColumnMappingEndTag(complexColumnMapping);
 		}
 
 		private void WriteEntitySetMapping(EntityClass entityClass, ref bool entitySetMappingStarted)

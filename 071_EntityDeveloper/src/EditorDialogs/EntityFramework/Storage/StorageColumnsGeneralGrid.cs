@@ -46,7 +46,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
 
 		#region Constructor 
 
-		public StorageColumnsGeneralGrid() : this((IContainer) null)
+		public StorageColumnsGeneralGrid() : this(null)
 		{
 		}
 
