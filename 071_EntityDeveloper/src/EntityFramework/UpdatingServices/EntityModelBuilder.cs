@@ -327,7 +327,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         // Any property whose value differs from what the old column would have produced counts as
         // edited by the user, and that aspect is excluded from the update. For example, a property
         // renamed by hand keeps its name when the column is renamed.
-        ModelBuilder.PropertyUpdates ignoreUpdates = (ModelBuilder.PropertyUpdates) 0;
+        ModelBuilder.PropertyUpdates ignoreUpdates = ModelBuilder.PropertyUpdates.None;
         if (this.GetValidPropertyName(property.ParentClass, name, property.Name) != property.Name)
           ignoreUpdates |= ModelBuilder.PropertyUpdates.Name;
         if (storeGeneratedPattern != property.StoreGeneratedPattern)
@@ -430,7 +430,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     {
       EntityProperty entityProperty = new EntityProperty();
       entityProperty.ParentClass = parent;
-      this.ConvertColumn(storageColumn, entityProperty, (ModelBuilder.PropertyUpdates) 0);
+      this.ConvertColumn(storageColumn, entityProperty, ModelBuilder.PropertyUpdates.None);
       return entityProperty;
     }
 
@@ -447,7 +447,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 
       this.SetColumnProperties(storageColumn, column);
 
-      this.ConvertColumn(storageColumn, (EntityProperty)property, (ModelBuilder.PropertyUpdates) 0);
+      this.ConvertColumn(storageColumn, (EntityProperty)property, ModelBuilder.PropertyUpdates.None);
     }
 
     /// <summary>
