@@ -16,7 +16,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
   public class EntityModelBuilder : ModelBuilder
   {
     public EntityModelBuilder(ContextModel contextModel, DbObjectMap objectMap)
-      : base((ContextModel) contextModel)
+      : base(contextModel)
     {
     }
 
@@ -49,8 +49,8 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     public EntityClass AddStorageEntity(StorageEntity storageEntity)
     {
       EntityClass entityClass = this.CreateClass(storageEntity);
-      this.Model.AddClass((Class) entityClass);
-      this.LogAction((ModelObjectBase) entityClass, string.Empty);
+      this.Model.AddClass(entityClass);
+      this.LogAction(entityClass, string.Empty);
       return entityClass;
     }
 
@@ -67,7 +67,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         foreach (EntityClass childClass in childClasses)
         {
           EntityAssociation associationTemp = EntityModelBuilder.CreateAssociation(storageRelation, parentClass, childClass, this.Model);
-          this.Model.AddAssociation((Association) associationTemp, false);
+          this.Model.AddAssociation(associationTemp, false);
           this.SetDefaultRelationNames(associationTemp);
           // A null internal name hides the navigation property. An empty name keeps the generated
           // default.
@@ -86,8 +86,8 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     public override void AddStorageFunctionBase(StorageFunctionBase storageFunctionBase)
     {
       EntityMethod method = this.CreateMethod((StorageFunction) storageFunctionBase, this.PromptToObtainProcedureResultSet);
-      this.Model.AddMethod((Method) method);
-      this.LogAction((ModelObjectBase) method, string.Empty);
+      this.Model.AddMethod(method);
+      this.LogAction(method, string.Empty);
     }
 
     /// <summary>
@@ -98,16 +98,16 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     {
       // The express condition is checked before anything is added, so a refused class leaves the
       // storage model unchanged too.
-      if (!Services.ExpressConditionValid((ContextModel) this.Model))
+      if (!Services.ExpressConditionValid(this.Model))
         throw new EDApplicationException(EntityDeveloperConstants.CantAddClassExpress);
 
-      StorageEntity storageEntity = (StorageEntity) this.GetMappedModelObject((DbObject) table);
+      StorageEntity storageEntity = (StorageEntity) this.GetMappedModelObject(table);
       if (storageEntity == null)
           storageEntity = this.AddTableToStorage(table);
 
       // In storage-only mode the storage entity is created without an entity class.
       if (!this.UpdateStorageModelOnly)
-        this.AddStorageTableBase((StorageTableBase) storageEntity);
+        this.AddStorageTableBase(storageEntity);
     }
 
     /// <summary>
@@ -117,7 +117,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     /// <param name="newTable">The new table.</param>
     public override void UpdateTable(DbTableBase oldTable, DbTableBase newTable)
     {
-        StorageEntity storageEntity = (StorageEntity) this.GetMappedModelObject((DbObject) oldTable);
+        StorageEntity storageEntity = (StorageEntity) this.GetMappedModelObject(oldTable);
       bool nameChanged = false;
       bool descriptionChanged = false;
       if (storageEntity == null)
@@ -126,12 +126,12 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 
       // Dots are removed from the database name before comparing or creating names, so a qualified
       // name yields one identifier.
-      if (storageEntity.Name != ((DbObject) newTable).Name.Replace(".", ""))
+      if (storageEntity.Name != newTable.Name.Replace(".", ""))
       {
-          storageEntity.Name = StorageNames.CreateUniqueEntityName(this.Model.StorageModel, ((DbObject) newTable).Name.Replace(".", ""));
+          storageEntity.Name = StorageNames.CreateUniqueEntityName(this.Model.StorageModel, newTable.Name.Replace(".", ""));
           nameChanged = true;
       }
-      storageEntity.Source = ((DbObject) newTable).Name;
+      storageEntity.Source = newTable.Name;
         StorageEntity storageEntity1 = storageEntity;
       int num;
       // A view is stored as entity type 1 and a table as type 0.
@@ -140,7 +140,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       else
         num = 1;
       storageEntity1.Type = (StorageEntityType) num;
-      string str = ModelUtils.SanitizeXmlString(((DbObject) newTable).Comment, false);
+      string str = ModelUtils.SanitizeXmlString(newTable.Comment, false);
       if (!string.Equals(storageEntity.Documentation.Summary, str) && this.Model.Settings.UseDatabaseComments)
       {
         storageEntity.Documentation.Summary = str;
@@ -156,7 +156,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         if (entityClass.BaseClass == null || ((EntityClass)entityClass.BaseClass).ClassMapping.TableMappings.Count != 1 || ((EntityClass)entityClass.BaseClass).ClassMapping.TableMappings[0].Table != storageEntity)
         {
           if (nameChanged)
-              entityClass.Name = this.GetValidClassName(((DbSchemaObject)newTable).Schema.Name, ((DbObject)newTable).Name, entityClass.Name);
+              entityClass.Name = this.GetValidClassName(newTable.Schema.Name, newTable.Name, entityClass.Name);
 
           if (descriptionChanged)
             entityClass.Documentation.Summary = str;
@@ -170,7 +170,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     /// <param name="table">The table.</param>
     public override void DropTable(DbTableBase table)
     {
-        StorageEntity entity = (StorageEntity)this.GetMappedModelObject((DbObject)table);
+        StorageEntity entity = (StorageEntity)this.GetMappedModelObject(table);
       if (entity == null)
         throw new ArgumentNullException("storageEntity");
       this.Model.StorageModel.RemoveEntity(entity, true);
@@ -184,27 +184,27 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     /// <exception cref="ApplicationException">This exception throws if connection wasn't initialized.</exception>
     public EntityClass CreateClass(StorageEntity storageEntity)
     {
-      if (Services.GetVendor((ContextModel) this.Model) == null)
+      if (Services.GetVendor(this.Model) == null)
           throw new EDApplicationException("Connection must be initialized for this operation.");
       EntityClass entityClass = new EntityClass();
 
       EntityContextModel entityContextModel = storageEntity.StorageModel.EntityContextModel;
 
-      entityClass.IntitializeModel((ContextModel) entityContextModel);
+      entityClass.IntitializeModel(entityContextModel);
       string schema = storageEntity.Schema;
-      string str = ((ModelObjectBase) storageEntity).Name;
+      string str = storageEntity.Name;
       if (!string.IsNullOrEmpty(storageEntity.Source))
         str = storageEntity.Source;
-      entityClass.Name = ModelBuilder.GetValidClassName((ContextModel) entityContextModel, schema, str);
+      entityClass.Name = ModelBuilder.GetValidClassName(entityContextModel, schema, str);
       EntityTableMapping entityTableMapping = new EntityTableMapping(entityClass, storageEntity);
       foreach (StorageColumn column in storageEntity.Columns)
       {
-        Property property = this.CreateProperty(column, (BaseClass) entityClass, Services.GetVendor((ContextModel) this.Model));
+        Property property = this.CreateProperty(column, entityClass, Services.GetVendor(this.Model));
 
         entityClass.Properties.Add(property);
           entityTableMapping.ColumnMappings.Add(new EntityDeveloper.Mapping.ColumnMapping(column, property));
       }
-      entityClass.ClassMapping.TableMappings.Add((TableMapping) entityTableMapping);
+      entityClass.ClassMapping.TableMappings.Add(entityTableMapping);
       entityClass.Documentation.Summary = storageEntity.Documentation.Summary;
       entityClass.Documentation.LongDescription = storageEntity.Documentation.LongDescription;
       return entityClass;
@@ -226,18 +226,18 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       else
         num = 1;
       storageEntity1.Type = (StorageEntityType) num;
-      storageEntity.Name = StorageNames.CreateUniqueEntityName(this.Model.StorageModel, ((DbObject) table).Name.Replace(".", ""));
-      storageEntity.Source = ((DbObject) table).Name;
+      storageEntity.Name = StorageNames.CreateUniqueEntityName(this.Model.StorageModel, table.Name.Replace(".", ""));
+      storageEntity.Source = table.Name;
       if (this.Model.Settings.PreserveSchemaName)
-        storageEntity.Schema = ((DbSchemaObject) table).Schema.Name;
+        storageEntity.Schema = table.Schema.Name;
       if (this.Model.Settings.UseDatabaseComments)
-        storageEntity.Documentation.Summary = ModelUtils.SanitizeXmlString(((DbObject) table).Comment, false);
-      foreach (DbColumn column in ((DbCursor) table).Columns)
+        storageEntity.Documentation.Summary = ModelUtils.SanitizeXmlString(table.Comment, false);
+      foreach (DbColumn column in table.Columns)
         this.AddColumnToStorage(storageEntity, column);
       bool isEntityKeyCalculated = this.CalcEntityKey(storageEntity);
 
       this.Model.StorageModel.AddEntity(storageEntity);
-      this.LogAction((ModelObjectBase) storageEntity, isEntityKeyCalculated ? string.Format("Table or view '{0}' has no primary key columns, and the entity key for the corresponding storage entity was calculated automatically from other fields.", (object) table.ToString()) : string.Empty);
+      this.LogAction(storageEntity, isEntityKeyCalculated ? string.Format("Table or view '{0}' has no primary key columns, and the entity key for the corresponding storage entity was calculated automatically from other fields.", table.ToString()) : string.Empty);
       return storageEntity;
     }
 
@@ -248,7 +248,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     /// <exception cref="ArgumentNullException">Storage entity was not found.</exception>
     public override void AddColumn(DbColumn column)
     {
-        StorageEntity storageEntity = (StorageEntity) this.GetMappedModelObject((DbObject) column.Owner);
+        StorageEntity storageEntity = (StorageEntity) this.GetMappedModelObject(column.Owner);
       if (storageEntity == null)
         throw new ArgumentNullException("storageEntity");
 
@@ -256,7 +256,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       List<Property> propertyList = new List<Property>();
       foreach (EntityClass entityClass in this.Model.Classes)
       {
-          EntityTableMapping entityTableMapping = entityClass.ClassMapping.TableMappings.OfType<EntityTableMapping>().FirstOrDefault<EntityTableMapping>((Func<EntityTableMapping, bool>) (tm => tm.StorageEntity == storageEntity));
+          EntityTableMapping entityTableMapping = entityClass.ClassMapping.TableMappings.OfType<EntityTableMapping>().FirstOrDefault<EntityTableMapping>(tm => tm.StorageEntity == storageEntity);
         if (entityTableMapping != null)
         {
           // A derived class that shares its base's single table gets no separate property; the
@@ -264,28 +264,28 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
           if (entityClass.BaseClass == null || ((EntityClass)entityClass.BaseClass).ClassMapping.TableMappings.Count != 1 || ((EntityClass)entityClass.BaseClass).ClassMapping.TableMappings[0].Table != storageEntity)
           {
             EntityClass targetClass = entityClass;
-            Property property1 = (Property) null;
+            Property property1 = null;
             // In table-per-hierarchy the property goes on the root class, created once per root
             // even when several derived classes map the table.
             if (entityClass.BaseClass != null && entityClass.InheritanceType == InheritanceType.TPH)
             {
               while (targetClass.BaseClass != null)
                 targetClass = (EntityClass)targetClass.BaseClass;
-              Property property2 = propertyList.FirstOrDefault<Property>((Func<Property, bool>) (p => p.ParentClass == targetClass));
+              Property property2 = propertyList.FirstOrDefault<Property>(p => p.ParentClass == targetClass);
               if (property2 == null)
               {
-                property2 = (Property) this.CreateProperty(storageColumn, (BaseClass) targetClass, Services.GetVendor((ContextModel) this.Model));
+                property2 = this.CreateProperty(storageColumn, targetClass, Services.GetVendor(this.Model));
                 propertyList.Add(property2);
               }
                 property1 = property2;
             }
             else
-                property1 = (Property) this.CreateProperty(storageColumn, (BaseClass) targetClass, Services.GetVendor((ContextModel) this.Model));
+                property1 = this.CreateProperty(storageColumn, targetClass, Services.GetVendor(this.Model));
             if (!targetClass.Properties.Contains(property1))
             {
               // The property is placed at the column's position when that position exists in the
               // property list, and appended otherwise.
-              int index = storageColumn.Parent.Columns.IndexOf((StorageColumnBase) storageColumn);
+              int index = storageColumn.Parent.Columns.IndexOf(storageColumn);
               if (index >= 0 && index < targetClass.Properties.Count)
                 targetClass.InsertProperty(index, property1);
               else
@@ -310,12 +310,12 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     /// <exception cref="ArgumentNullException">Storage column and Storage table column were not found.</exception>
     public override void UpdateColumn(DbColumn oldColumn, DbColumn newColumn)
     {
-        StorageColumn storageColumn = (StorageColumn) this.GetMappedModelObject((DbObject) oldColumn);
+        StorageColumn storageColumn = (StorageColumn) this.GetMappedModelObject(oldColumn);
         if (storageColumn == null)
             throw new ArgumentNullException("storageColumn");
         // The old name, documentation and store pattern are captured before SetColumnProperties
         // overwrites them, because the user-edit checks below compare against these old values.
-        string name = ((ModelObjectBase)storageColumn).Name;
+        string name = storageColumn.Name;
         string summary1 = ((StorageColumnBase)storageColumn).Documentation.Summary;
       string longDescription = storageColumn.Documentation.LongDescription;
       StoreGeneratedPattern storeGeneratedPattern = storageColumn.StoreGeneratedPattern;
@@ -334,7 +334,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
           ignoreUpdates |= ModelBuilder.PropertyUpdates.StoreGeneratedPattern;
         if (longDescription != property.Documentation.LongDescription)
           ignoreUpdates |= ModelBuilder.PropertyUpdates.Description;
-        if (summary1 != ((Property)property).Documentation.Summary)
+        if (summary1 != property.Documentation.Summary)
           ignoreUpdates |= ModelBuilder.PropertyUpdates.Summary;
         // Properties with a non-primitive type, such as an enum or complex type, keep their type.
         if (!(property.Type is EntityDataType))
@@ -353,7 +353,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     /// <param name="newForeignKey">The new database foreign key.</param>
     public override void UpdateForeignKey(DbForeignKey oldForeignKey, DbForeignKey newForeignKey)
     {
-        StorageRelation storageRelation = (StorageRelation) this.GetMappedModelObject((DbObject) oldForeignKey);
+        StorageRelation storageRelation = (StorageRelation) this.GetMappedModelObject(oldForeignKey);
       if (storageRelation == null)
         throw new ArgumentNullException("storageRelation");
       // When the delete action is unchanged, nothing else about the foreign key is updated.
@@ -409,7 +409,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     /// <exception cref="ArgumentNullException">Storage column and Storage table column were not found.</exception>
     public override void DropColumn(DbColumn column)
     {
-        StorageColumn storageColumn = (StorageColumn)this.GetMappedModelObject((DbObject) column);
+        StorageColumn storageColumn = (StorageColumn)this.GetMappedModelObject(column);
       if (storageColumn == null)
         throw new ArgumentNullException("storageColumn");
         StorageEntity parent = storageColumn.Parent;
@@ -482,7 +482,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
             throw new EDApplicationException($"The column '{storageColumn.Name}' has unsupported data type '{storageColumn.DataType}'. Cannot create class for entity '{storageColumn.Parent.Name}'.");
           throw new EDApplicationException($"The column '{storageColumn.Name}' has unsupported data type '{storageColumn.DataType}'.");
         }
-          property.Type = (object) manifestedType.EntityDataType;
+          property.Type = manifestedType.EntityDataType;
       }
       if (manifestedType.EntityDataType == EntityDataType.String || manifestedType.EntityDataType == EntityDataType.Binary)
       {
@@ -520,7 +520,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
           property.Precision = -1;
         property.Scale = -1;
       }
-      if (storageColumn.DefaultValue != null && this.Model.ManifestProvider.IsValidDefaultValue((EntityStorageColumnBase)storageColumn, manifestedType))
+      if (storageColumn.DefaultValue != null && this.Model.ManifestProvider.IsValidDefaultValue(storageColumn, manifestedType))
           property.DefaultValue = storageColumn.DefaultValue;
       if ((ignoreUpdates & ModelBuilder.PropertyUpdates.Summary) != ModelBuilder.PropertyUpdates.Summary)
           property.Documentation.Summary = ((StorageColumnBase)storageColumn).Documentation.Summary;
@@ -539,7 +539,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         StorageColumn storageColumn = new StorageColumn();
 
       this.SetColumnProperties(storageColumn, column);
-      int insertIndex = ((DbCursor)(DbTableBase)column.Owner).Columns.IndexOf(column);
+      int insertIndex = ((DbTableBase)column.Owner).Columns.IndexOf(column);
       if (insertIndex >= 0 && insertIndex < storageClass.Columns.Count)
           storageClass.InsertColumn(insertIndex, storageColumn);
       else
@@ -576,10 +576,10 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         // provider rejects as a literal is treated as store-generated (Identity).
         if (this.Model.Settings.DetectFunctionBasedColumnDefault && !string.IsNullOrEmpty(storageColumn.DefaultValue) && storageColumn.DefaultValue.ToUpper() != "NULL")
         {
-          StoragePrimitiveType primitiveType = (StoragePrimitiveType) this.Model.ManifestProvider.GetEdmPrimitiveType(storageColumn.DataType, storageColumn.Precision, storageColumn.Scale);
+          StoragePrimitiveType primitiveType = this.Model.ManifestProvider.GetEdmPrimitiveType(storageColumn.DataType, storageColumn.Precision, storageColumn.Scale);
           if (primitiveType != null)
           {
-            if (!this.Model.ManifestProvider.IsValidDefaultValue((EntityStorageColumnBase) storageColumn, primitiveType))
+            if (!this.Model.ManifestProvider.IsValidDefaultValue(storageColumn, primitiveType))
                 storageColumn.StoreGeneratedPattern = StoreGeneratedPattern.Identity;
           }
           else
@@ -587,12 +587,12 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         }
       }
       if (this.Model.Settings.UseDatabaseComments)
-        storageColumn.Documentation.Summary = ModelUtils.SanitizeXmlString(((DbObject) column).Comment, false);
-        this.Model.ManifestProvider.ManifestizeColumn(storageColumn, (DbColumn) column);
+        storageColumn.Documentation.Summary = ModelUtils.SanitizeXmlString(column.Comment, false);
+        this.Model.ManifestProvider.ManifestizeColumn(storageColumn, column);
       if (!isExtendedStorePattern)
         return;
-      StoragePrimitiveType edmPrimitiveType = (StoragePrimitiveType) this.Model.ManifestProvider.GetEdmPrimitiveType(storageColumn.DataType, storageColumn.Precision, storageColumn.Scale);
-      if (edmPrimitiveType != null && !this.Model.ManifestProvider.IsValidDefaultValue((EntityStorageColumnBase) storageColumn, edmPrimitiveType))
+      StoragePrimitiveType edmPrimitiveType = this.Model.ManifestProvider.GetEdmPrimitiveType(storageColumn.DataType, storageColumn.Precision, storageColumn.Scale);
+      if (edmPrimitiveType != null && !this.Model.ManifestProvider.IsValidDefaultValue(storageColumn, edmPrimitiveType))
           storageColumn.StoreGeneratedPattern = StoreGeneratedPattern.Identity;
     }
 
@@ -602,7 +602,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     /// <param name="pk">The database primary key object.</param>
     public override void AddPrimaryKey(DbPrimaryKey pk)
     {
-        StorageEntity storageEntity = (StorageEntity) this.GetMappedModelObject((DbObject) ((DbConstraint)pk).Table);
+        StorageEntity storageEntity = (StorageEntity) this.GetMappedModelObject(pk.Table);
       if (storageEntity == null)
         return;
       this.AddPrimaryKeyToStorageEntity(storageEntity, pk);
@@ -617,17 +617,17 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     {
       // If the entity was logged earlier as having a calculated key, that message is replaced,
       // since a real primary key now exists.
-      JournalItem builderJournalItem = ((IEnumerable<JournalItem>) this.Journal).Where<JournalItem>((Func<JournalItem, bool>) (itm => itm.Object == storageEntity && itm.Comment != null && itm.Comment.Contains("has no primary key"))).FirstOrDefault<JournalItem>();
+      JournalItem builderJournalItem = this.Journal.Where<JournalItem>(itm => itm.Object == storageEntity && itm.Comment != null && itm.Comment.Contains("has no primary key")).FirstOrDefault<JournalItem>();
       if (builderJournalItem != null)
       {
-          this.LogAction((ModelObjectBase)storageEntity, string.Empty);
+          this.LogAction(storageEntity, string.Empty);
         this.Journal.Remove(builderJournalItem);
       }
       // Old key flags are cleared on the storage entity and every mapped class before the new key
       // columns are set, so columns no longer in the key lose the flag.
       EntityModelBuilder.ResetStorageEntityKey(storageEntity);
       foreach (EntityClass entityClass in this.GetEntityClassesByStorageEntity(storageEntity))
-        EntityModelBuilder.ResetClassKey((Class) entityClass);
+        EntityModelBuilder.ResetClassKey(entityClass);
       foreach (DbColumn column in pk.Columns)
       {
             StorageColumn storageColumn = this.GetStorageColumnByStorageEntityAndTableColumn(storageEntity, column);
@@ -646,7 +646,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     /// <param name="pk">The database primary key object.</param>
     public override void DropPrimaryKey(DbPrimaryKey pk)
     {
-        StorageEntity storageEntity = (StorageEntity) this.GetMappedModelObject((DbObject) ((DbConstraint)pk).Table);
+        StorageEntity storageEntity = (StorageEntity) this.GetMappedModelObject(pk.Table);
       if (storageEntity == null)
         throw new ArgumentNullException("storageEntity");
       foreach (DbColumn column in pk.Columns)
@@ -674,13 +674,13 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     public bool CalcEntityKey(StorageEntity storageEntity)
     {
       // An existing primary key column returns false and leaves the key untouched.
-      if (storageEntity.Columns.Any<StorageColumnBase>((Func<StorageColumnBase, bool>) (c => c.PrimaryKey)))
+      if (storageEntity.Columns.Any<StorageColumnBase>(c => c.PrimaryKey))
         return false;
       // Unique columns are preferred: all of them become the key. Failing that, every non-nullable
       // non-binary column does. For example, a view with non-nullable columns Id, Name and a
       // non-nullable binary Photo gets the key (Id, Name). With neither kind of column nothing is
       // set and the result is false.
-      if (storageEntity.Columns.Any<StorageColumnBase>((Func<StorageColumnBase, bool>) (c => c.IsUnique)))
+      if (storageEntity.Columns.Any<StorageColumnBase>(c => c.IsUnique))
       {
         foreach (StorageColumn column in storageEntity.Columns)
         {
@@ -689,7 +689,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         }
         return true;
       }
-      if (storageEntity.Columns.Any<StorageColumnBase>((Func<StorageColumnBase, bool>) (c => !c.Nullable && ((StorageColumn) c).EntityDataType != EntityDataType.Binary)))
+      if (storageEntity.Columns.Any<StorageColumnBase>(c => !c.Nullable && ((StorageColumn) c).EntityDataType != EntityDataType.Binary))
       {
         foreach (StorageColumn column in storageEntity.Columns)
         {
@@ -719,13 +719,13 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     /// <param name="foreignKey">The database foreign key object.</param>
     public override void AddForeignKey(DbForeignKey foreignKey)
     {
-        StorageRelation storageRelation = (StorageRelation) this.GetMappedModelObject((DbObject) foreignKey);
+        StorageRelation storageRelation = (StorageRelation) this.GetMappedModelObject(foreignKey);
       if (storageRelation != null)
         return;
         storageRelation = this.AddRelationToStorage(foreignKey);
       if (storageRelation == null)
         return;
-      this.AddStorageRelationBase((StorageRelationBase) storageRelation);
+      this.AddStorageRelationBase(storageRelation);
     }
 
     /// <summary>
@@ -735,7 +735,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     /// <exception cref="ArgumentNullException">Storage relation with database foreign key object was not found.</exception>
     public override void DropForeignKey(DbForeignKey foreignKey)
     {
-        StorageRelation storageRelation = (StorageRelation)this.GetMappedModelObject((DbObject) foreignKey);
+        StorageRelation storageRelation = (StorageRelation)this.GetMappedModelObject(foreignKey);
       if (storageRelation == null)
         throw new ArgumentNullException("storageRelation");
       this.Model.StorageModel.RemoveRelation(storageRelation, true);
@@ -753,7 +753,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     {
       EntityAssociation entityAssociation = new EntityAssociation();
 
-      entityAssociation.IntitializeModel((ContextModel) context);
+      entityAssociation.IntitializeModel(context);
       entityAssociation.Parent.RelationClass = parent;
       entityAssociation.Child.RelationClass = child;
       entityAssociation.Child.Multiplicity = relation.Child.Multiplicity;
@@ -780,28 +780,28 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     {
       StorageRelation storageRelation = new StorageRelation();
       storageRelation.DeleteAction = this.TranslateChangeAction(foreignKey.DeleteAction);
-      storageRelation.Name = StorageNames.CreateUniqueConstraintName(this.Model.StorageModel, ((DbObject) foreignKey).Name);
-      storageRelation.Parent.RelationTable = (StorageEntity) this.GetMappedModelObject((DbObject) foreignKey.ReferencedTable);
+      storageRelation.Name = StorageNames.CreateUniqueConstraintName(this.Model.StorageModel, foreignKey.Name);
+      storageRelation.Parent.RelationTable = (StorageEntity) this.GetMappedModelObject(foreignKey.ReferencedTable);
       // A null result means the foreign key references a table or column not in the storage model;
       // the caller then adds nothing.
       if (storageRelation.Parent.RelationTable == null)
-        return (StorageRelation) null;
+        return null;
 
       foreach (DbColumn referencedColumn in foreignKey.ReferencedColumns)
       {
-        if (this.GetMappedModelObject((DbObject) referencedColumn) is StorageColumn storageColumn)
+        if (this.GetMappedModelObject(referencedColumn) is StorageColumn storageColumn)
         {
             storageRelation.Parent.Columns.Add(storageColumn);
         }
         else
           return null;
       }
-        storageRelation.Child.RelationTable = (StorageEntity) this.GetMappedModelObject((DbObject)foreignKey.Table);
+        storageRelation.Child.RelationTable = (StorageEntity) this.GetMappedModelObject(foreignKey.Table);
       if (storageRelation.Child.RelationTable == null)
-        return (StorageRelation) null;
+        return null;
       foreach (DbColumn column in foreignKey.Columns)
       {
-        if (this.GetMappedModelObject((DbObject) column) is EntityDeveloper.EntityFramework.Storage.StorageColumn storageColumn)
+        if (this.GetMappedModelObject(column) is EntityDeveloper.EntityFramework.Storage.StorageColumn storageColumn)
         {
             storageRelation.Child.Columns.Add(storageColumn);
         }
@@ -820,7 +820,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       // key of their tables. For example, a parent key of 2 columns referenced by a child whose 2
       // primary key columns are the foreign key gives One / ZeroOrOne; a child that uses only 1 of
       // its 2 key columns falls through to one-to-many.
-      if (relation.Parent.Columns.All<StorageColumn>((Func<StorageColumn, bool>) (c => c.PrimaryKey)) && relation.Parent.Columns.Count == relation.Parent.RelationTable.Columns.Count<StorageColumnBase>((Func<StorageColumnBase, bool>) (c => c.PrimaryKey)) && (relation.Child.Columns.All<StorageColumn>((Func<StorageColumn, bool>) (c => c.PrimaryKey)) && relation.Child.Columns.Count == relation.Child.RelationTable.Columns.Count<StorageColumnBase>((Func<StorageColumnBase, bool>) (c => c.PrimaryKey))))
+      if (relation.Parent.Columns.All<StorageColumn>(c => c.PrimaryKey) && relation.Parent.Columns.Count == relation.Parent.RelationTable.Columns.Count<StorageColumnBase>(c => c.PrimaryKey) && (relation.Child.Columns.All<StorageColumn>(c => c.PrimaryKey) && relation.Child.Columns.Count == relation.Child.RelationTable.Columns.Count<StorageColumnBase>(c => c.PrimaryKey)))
       {
         relation.Parent.Multiplicity = Multiplicity.One;
         relation.Child.Multiplicity = Multiplicity.ZeroOrOne;
@@ -829,7 +829,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       {
         // A required parent (One) needs at least one child column and no nullable child column. An
         // empty child column list or any nullable foreign key column makes the parent ZeroOrOne.
-        if (relation.Child.Columns.Count != 0 && relation.Child.Columns.FirstOrDefault<StorageColumn>((Func<StorageColumn, bool>) (c => c.Nullable)) == null)
+        if (relation.Child.Columns.Count != 0 && relation.Child.Columns.FirstOrDefault<StorageColumn>(c => c.Nullable) == null)
         {
           relation.Parent.Multiplicity = Multiplicity.One;
           relation.Child.Multiplicity = Multiplicity.Many;
@@ -862,7 +862,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
           if (entityProperty != null && !entityProperty.PrimaryKey)
           {
             ((EntityClass)ass.Child.RelationClass).ClassMapping.RemoveColumnMapping(column);
-            ((EntityClass)ass.Child.RelationClass).Properties.Remove((Property) entityProperty);
+            ((EntityClass)ass.Child.RelationClass).Properties.Remove(entityProperty);
           }
         }
       }
@@ -881,28 +881,28 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     protected override ModelObjectBase GetMappedModelObject(DbObject dbObject)
     {
       if (dbObject is DbTableBase)
-        return (ModelObjectBase) this.GetStorageEntity((DbTableBase) dbObject);
+        return this.GetStorageEntity((DbTableBase) dbObject);
       if (dbObject is DbColumn)
-        return (ModelObjectBase) this.GetStorageColumn((DbColumn) dbObject);
+        return this.GetStorageColumn((DbColumn) dbObject);
       if (dbObject is DbForeignKey)
-        return (ModelObjectBase) this.GetStorageRelation((DbForeignKey) dbObject);
+        return this.GetStorageRelation((DbForeignKey) dbObject);
       if (dbObject is DbProcedureBase)
-        return (ModelObjectBase) this.GetStorageFunction((DbProcedureBase) dbObject, true);
+        return this.GetStorageFunction((DbProcedureBase) dbObject, true);
       if (dbObject is DbProcedureParameter)
-        return (ModelObjectBase) this.GetStorageParameter((DbProcedureParameter) dbObject, true);
-      return (ModelObjectBase) null;
+        return this.GetStorageParameter((DbProcedureParameter) dbObject, true);
+      return null;
     }
 
     private StorageEntity GetStorageEntity(DbTableBase dbTable)
     {
-      return this.Model.StorageModel.Entities.OfType<StorageEntity>().FirstOrDefault<StorageEntity>((Func<StorageEntity, bool>)(ent =>
+      return this.Model.StorageModel.Entities.OfType<StorageEntity>().FirstOrDefault<StorageEntity>(ent =>
       {
         // Entities with a defining query never match a table. An empty schema or source falls back
         // to the current schema or entity name, and case sensitivity follows the target server.
-        if (string.IsNullOrEmpty(ent.DefiningQuery) && string.Compare(((string)((DbSchemaObject)dbTable).Schema.Name), (!string.IsNullOrEmpty(ent.Schema) ? ent.Schema : this.Vendor.CurrentSchema), !this.TargetServer.CaseSensitive)==0)
-        return string.Compare(((string) ((DbObject) dbTable).Name), (!string.IsNullOrEmpty(ent.Source) ? ent.Source : ((ModelObjectBase) ent).Name), !this.TargetServer.CaseSensitive) == 0;
+        if (string.IsNullOrEmpty(ent.DefiningQuery) && string.Compare(dbTable.Schema.Name, (!string.IsNullOrEmpty(ent.Schema) ? ent.Schema : this.Vendor.CurrentSchema), !this.TargetServer.CaseSensitive)==0)
+        return string.Compare(dbTable.Name, (!string.IsNullOrEmpty(ent.Source) ? ent.Source : ent.Name), !this.TargetServer.CaseSensitive) == 0;
         return false;
-      }));
+      });
     }
 
     private StorageColumn GetStorageColumn(DbColumn dbColumn)
@@ -913,14 +913,14 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     private StorageColumn GetStorageColumnByStorageEntityAndTableColumn(StorageEntity storageEntity, DbColumn dbColumn)
     {
       if (storageEntity != null)
-        return (StorageColumn) storageEntity.Columns.FirstOrDefault<StorageColumnBase>((Func<StorageColumnBase, bool>) (c => string.Compare(c.Name, dbColumn.Name, !this.TargetServer.CaseSensitive) == 0));
-      return (StorageColumn) null;
+        return (StorageColumn) storageEntity.Columns.FirstOrDefault<StorageColumnBase>(c => string.Compare(c.Name, dbColumn.Name, !this.TargetServer.CaseSensitive) == 0);
+      return null;
     }
 
     private StorageRelation GetStorageRelation(DbForeignKey foreignKey)
     {
-      StorageEntity storageEntity1 = this.GetStorageEntity((DbTableBase) foreignKey.ReferencedTable);
-      StorageEntity storageEntity2 = this.GetStorageEntity((DbTableBase) foreignKey.Table);
+      StorageEntity storageEntity1 = this.GetStorageEntity(foreignKey.ReferencedTable);
+      StorageEntity storageEntity2 = this.GetStorageEntity(foreignKey.Table);
       if (storageEntity1 != null && storageEntity2 != null)
       {
           foreach (StorageRelation relation in this.Model.StorageModel.Relations)
@@ -934,12 +934,12 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
             for (int i = 0; i < foreignKey.ReferencedColumns.Count; ++i)
             {
               // First throws if a named column is missing from the storage entity.
-              if (!relation.Parent.Columns.Contains((StorageColumn)(object) storageEntity1.Columns.First<StorageColumnBase>((Func<StorageColumnBase, bool>) (c => string.Compare(c.Name, foreignKey.ReferencedColumns[i].Name, !this.TargetServer.CaseSensitive) == 0))))
+              if (!relation.Parent.Columns.Contains((StorageColumn)(object) storageEntity1.Columns.First<StorageColumnBase>(c => string.Compare(c.Name, foreignKey.ReferencedColumns[i].Name, !this.TargetServer.CaseSensitive) == 0)))
               {
                 matchedColumns = false;
                 break;
               }
-              if (!relation.Child.Columns.Contains((StorageColumn)(object) storageEntity2.Columns.First<StorageColumnBase>((Func<StorageColumnBase, bool>) (c => string.Compare(c.Name, foreignKey.Columns[i].Name, !this.TargetServer.CaseSensitive) == 0))))
+              if (!relation.Child.Columns.Contains((StorageColumn)(object) storageEntity2.Columns.First<StorageColumnBase>(c => string.Compare(c.Name, foreignKey.Columns[i].Name, !this.TargetServer.CaseSensitive) == 0)))
               {
                 matchedColumns = false;
                 break;
@@ -950,39 +950,39 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
           }
         }
       }
-      return (StorageRelation) null;
+      return null;
     }
 
     private StorageFunction GetStorageFunction(DbProcedureBase proc, bool matchParameters)
     {
         // Package members are matched by the name "Package.Name".
-        string str = proc.Package != null && !string.IsNullOrEmpty(proc.Package.Name) ? proc.Package.Name + "." + ((DbObject)proc).Name : ((DbObject)proc).Name;
-      return this.Model.StorageModel.Functions.OfType<StorageFunction>().FirstOrDefault<StorageFunction>((Func<StorageFunction, bool>) (f =>
+        string str = proc.Package != null && !string.IsNullOrEmpty(proc.Package.Name) ? proc.Package.Name + "." + proc.Name : proc.Name;
+      return this.Model.StorageModel.Functions.OfType<StorageFunction>().FirstOrDefault<StorageFunction>(f =>
       {
         if (string.IsNullOrEmpty(f.CommandText))
         {
-          if(string.Compare(((DbSchemaObject)proc).Schema.Name, !string.IsNullOrEmpty(f.Schema) ? f.Schema : this.Vendor.CurrentSchema, !this.TargetServer.CaseSensitive)==0) 
+          if(string.Compare(proc.Schema.Name, !string.IsNullOrEmpty(f.Schema) ? f.Schema : this.Vendor.CurrentSchema, !this.TargetServer.CaseSensitive)==0) 
           {
-            if (string.Compare(str, !string.IsNullOrEmpty(f.StoreProcedureName) ? f.StoreProcedureName : ((ModelObjectBase) f).Name, !this.TargetServer.CaseSensitive) == 0)
+            if (string.Compare(str, !string.IsNullOrEmpty(f.StoreProcedureName) ? f.StoreProcedureName : f.Name, !this.TargetServer.CaseSensitive) == 0)
             {
               // REF CURSOR parameters are not stored as parameters, so they are left out of the
               // count before comparing.
               if (matchParameters)
-                return ((Collection<StorageParameterBase>) f.Parameters).Count == proc.Parameters.Count<DbProcedureParameter>((Func<DbProcedureParameter, bool>) (p => !string.Equals(p.ServerDataType, "REF CURSOR", StringComparison.InvariantCultureIgnoreCase)));
+                return f.Parameters.Count == proc.Parameters.Count<DbProcedureParameter>(p => !string.Equals(p.ServerDataType, "REF CURSOR", StringComparison.InvariantCultureIgnoreCase));
               return true;
             }
           }
         }
         return false;
-      }));
+      });
     }
 
     private StorageParameter GetStorageParameter(DbProcedureParameter procParameter, bool matchFuncParams)
     {
       StorageFunction storageFunction = this.GetStorageFunction(procParameter.Procedure, matchFuncParams);
       if (storageFunction != null)
-        return storageFunction.Parameters.OfType<StorageParameter>().Where<StorageParameter>((Func<StorageParameter, bool>) (p => ((ModelObjectBase) p).Name == procParameter.Name || p.OriginalName == procParameter.Name)).FirstOrDefault<StorageParameter>();
-      return (StorageParameter) null;
+        return storageFunction.Parameters.OfType<StorageParameter>().Where<StorageParameter>(p => p.Name == procParameter.Name || p.OriginalName == procParameter.Name).FirstOrDefault<StorageParameter>();
+      return null;
     }
 
     private List<EntityClass> GetEntityClassesByStorageEntity(StorageEntity storageEntity)
@@ -1011,7 +1011,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       foreach (Class @class in this.Model.Classes)
       {
           ClassMapping classMapping = ((EntityClass)@class).ClassMapping;
-        EntityTableMapping entityTableMapping1 = classMapping.TableMappings.OfType<EntityTableMapping>().FirstOrDefault<EntityTableMapping>((Func<EntityTableMapping, bool>) (tm => tm.StorageEntity == storageColumn.Parent));
+        EntityTableMapping entityTableMapping1 = classMapping.TableMappings.OfType<EntityTableMapping>().FirstOrDefault<EntityTableMapping>(tm => tm.StorageEntity == storageColumn.Parent);
         if (entityTableMapping1 != null)
         {
             EntityTableMapping tableMap = entityTableMapping1;
@@ -1031,12 +1031,12 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 
     public override Method AddProcedure(DbProcedureBase procedure, bool prompt)
     {
-      if (!Services.ExpressConditionValid((ContextModel) this.Model))
+      if (!Services.ExpressConditionValid(this.Model))
         throw new EDApplicationException(EntityDeveloperConstants.CantAddMethodExpress);
 
-      StorageFunction storageFunction = (StorageFunction) this.GetMappedModelObject((DbObject) procedure);
+      StorageFunction storageFunction = (StorageFunction) this.GetMappedModelObject(procedure);
       if (storageFunction == null)
-          storageFunction = this.AddProcedureToStorage((DbProcedureBase)procedure);
+          storageFunction = this.AddProcedureToStorage(procedure);
 
       if (IsMethodCreationEnabled)
       {
@@ -1047,30 +1047,30 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         string packageName;
         string funcName;
         storageFunction.ParseName(this.TargetServer, out schemaName, out packageName, out funcName);
-        foreach (StorageParameter storageParameter in (Collection<StorageParameterBase>) storageFunction.Parameters)
+        foreach (StorageParameter storageParameter in storageFunction.Parameters)
         {
-          MethodParameter methodParameter = (MethodParameter) this.CreateParameter((EntityMethod) method, storageParameter);
-          methodParameter.Method = (Method) method;
+          MethodParameter methodParameter = this.CreateParameter(method, storageParameter);
+          methodParameter.Method = method;
           method.Parameters.Add(methodParameter);
         }
 
-        this.SetMethodNames((EntityMethod)method, storageFunction, schemaName, funcName);
+        this.SetMethodNames(method, storageFunction, schemaName, funcName);
         // Result sets are added unless the function is composable with a non-void return type.
         if (!storageFunction.IsComposable || string.IsNullOrEmpty(storageFunction.ReturnType) || !(storageFunction.ReturnType.ToLower() != "void"))
-          this.AddResultSets((Method)method, (DbProcedureBase)procedure, prompt);
-        this.Model.AddMethod((Method) method);
-        return (Method) method;
+          this.AddResultSets(method, procedure, prompt);
+        this.Model.AddMethod(method);
+        return method;
       }
-      return (Method) null;
+      return null;
     }
 
     public override void UpdateProcedure(DbProcedureBase oldProcedure, DbProcedureBase newProcedure, bool prompt)
     {
-        StorageFunction storageFunction = (StorageFunction)this.GetMappedModelObject((DbObject)oldProcedure);
+        StorageFunction storageFunction = (StorageFunction)this.GetMappedModelObject(oldProcedure);
         if (storageFunction == null)
             throw new ArgumentNullException("storageFunction");
         bool descriptionChanged = false;
-        string summary = ModelUtils.SanitizeXmlString(((DbObject)newProcedure).Comment, false);
+        string summary = ModelUtils.SanitizeXmlString(newProcedure.Comment, false);
 
         if (!string.Equals(storageFunction.Documentation.Summary, summary) && this.Model.Settings.UseDatabaseComments)
         {
@@ -1086,7 +1086,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 
     public override void DropProcedure(DbProcedureBase procedure)
     {
-        StorageFunction storageFunction = (StorageFunction) this.GetMappedModelObject((DbObject) procedure);
+        StorageFunction storageFunction = (StorageFunction) this.GetMappedModelObject(procedure);
       if (storageFunction == null)
         throw new ArgumentNullException("storageFunction");
       this.Model.StorageModel.RemoveFunction(storageFunction, true);
@@ -1118,21 +1118,21 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 
     private void SetStorageFunctionProperties(StorageFunction storageFunc, DbProcedureBase proc)
     {
-      if (storageFunc.Name != ((DbObject)proc).Name.Replace(".", ""))
+      if (storageFunc.Name != proc.Name.Replace(".", ""))
       {
-          storageFunc.Name = StorageNames.CreateUniqueFunctionName(this.Model.StorageModel, ((DbObject) proc).Name.Replace(".", ""));
+          storageFunc.Name = StorageNames.CreateUniqueFunctionName(this.Model.StorageModel, proc.Name.Replace(".", ""));
       }
       if (this.Model.Settings.PreserveSchemaName)
-        storageFunc.Schema = ((DbSchemaObject) proc).Schema.Name;
+        storageFunc.Schema = proc.Schema.Name;
       if (this.TargetServer.IsPackagesSupported && proc.Package != null && !string.IsNullOrEmpty(proc.Package.Name))
-          storageFunc.StoreProcedureName = proc.Package.Name + "." + ((DbObject) proc).Name;
+          storageFunc.StoreProcedureName = proc.Package.Name + "." + proc.Name;
       else
-          storageFunc.StoreProcedureName = ((DbObject) proc).Name;
+          storageFunc.StoreProcedureName = proc.Name;
       storageFunc.BuiltIn = false;
       storageFunc.Aggregate = false;
       storageFunc.NiladicFunction = false;
       if (this.Model.Settings.UseDatabaseComments)
-        storageFunc.Documentation.Summary = ModelUtils.SanitizeXmlString(((DbObject) proc).Comment, false);
+        storageFunc.Documentation.Summary = ModelUtils.SanitizeXmlString(proc.Comment, false);
       DbFunction dbFunction = proc as DbFunction;
       if (dbFunction != null)
       {
@@ -1187,18 +1187,18 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     /// <exception cref="ApplicationException">Connection must be initialized for this operation. </exception>
     public void InitMethod(EntityMethod method, StorageFunction storageFunction, bool propmt)
     {
-      if (Services.GetVendor((ContextModel) this.Model) == null)
+      if (Services.GetVendor(this.Model) == null)
         throw new EDApplicationException("Connection must be initialized for this operation.");
       method.StorageProcedure = storageFunction;
       string schemaName;
       string packageName;
       string funcName;
       storageFunction.ParseName(this.TargetServer, out schemaName, out packageName, out funcName);
-      foreach (StorageParameter storageParameter in (Collection<StorageParameterBase>) storageFunction.Parameters)
+      foreach (StorageParameter storageParameter in storageFunction.Parameters)
       {
-        MethodParameter methodParameter = (MethodParameter) this.CreateParameter(method, storageParameter);
-        methodParameter.Method = (Method) method;
-        ((Method)method).Parameters.Add(methodParameter);
+        MethodParameter methodParameter = this.CreateParameter(method, storageParameter);
+        methodParameter.Method = method;
+        method.Parameters.Add(methodParameter);
       }
 
       SetMethodNames(method, storageFunction, schemaName, funcName);
@@ -1208,15 +1208,15 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       {
         DbSchema schema = new DbDataSource().AddNewSchema();
         schema.Name = schemaName;
-        DbPackage dbPackage = (DbPackage) null;
+        DbPackage dbPackage = null;
         if (!string.IsNullOrEmpty(packageName))
         {
           dbPackage = schema.AddNewPackage();
           dbPackage.Name = packageName;
         }
-        DbProcedure dbSp = !(dbPackage != (DbPackage) null) ? schema.AddNewProcedure() : dbPackage.AddNewProcedure();
+        DbProcedure dbSp = !(dbPackage != null) ? schema.AddNewProcedure() : dbPackage.AddNewProcedure();
         dbSp.Name = funcName;
-        DbCursor resultSet = ((DbProcedureBase) dbSp).AddNewResultSet();
+        DbCursor resultSet = dbSp.AddNewResultSet();
         foreach (StorageTableValuedFunctionColumn column in storageFunction.ResultColumns)
         {
           DbColumn dbColumn = resultSet.AddNewColumn();
@@ -1228,47 +1228,47 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
           dbColumn.Precision = column.Precision;
           dbColumn.Scale = column.Scale;
           dbColumn.DefaultValue = ModelUtils.SanitizeXmlString(column.DefaultValue, true);
-          StoragePrimitiveType primitiveType = (StoragePrimitiveType) this.Model.ManifestProvider.GetEdmPrimitiveType(column.DataType, column.Precision, column.Scale);
+          StoragePrimitiveType primitiveType = this.Model.ManifestProvider.GetEdmPrimitiveType(column.DataType, column.Precision, column.Scale);
           if (primitiveType != null)
             dbColumn.DataType = ModelToDbConverter.ToClrType(primitiveType.EntityDataType);
           dbColumn.ServerDataType = column.DataType;
           this.Model.ManifestProvider.DemanifestizeColumn(dbColumn, column);
           dbColumn.IsLong = this.TargetServer.GetIsLong(dbColumn.ServerDataType);
         }
-        this.AddResultSets((Method)method, ((DbProcedureBase)dbSp).ResultSets);
+        this.AddResultSets(method, dbSp.ResultSets);
       }
       else
       {
         if (!storageFunction.IsComposable || string.IsNullOrEmpty(storageFunction.ReturnType) || !(storageFunction.ReturnType.ToLower() != "void"))
-          this.AddResultSets((Method)method, schemaName, packageName, funcName, storageFunction.ReturnType, "from EF storage part", propmt);
+          this.AddResultSets(method, schemaName, packageName, funcName, storageFunction.ReturnType, "from EF storage part", propmt);
       }
     }
 
     private void SetMethodNames(EntityMethod method, StorageFunction storageFunction, string schemaName, string funcName)
     {
-      if (Services.GetVendor((ContextModel) this.Model) == null)
+      if (Services.GetVendor(this.Model) == null)
         throw new EDApplicationException("Connection must be initialized for this operation.");
       // A composable function can become a method only when it returns columns under Version3 or
       // later; scalar functions are refused.
       if (storageFunction.IsComposable && (storageFunction.ResultColumns.Count <= 0 || this.Model.Settings.EntityFrameworkVersion < EntityFrameworkVersion.Version5))
         throw new EDApplicationException($"Cannot create method for a storage function '{storageFunction.Name}' that can be composed. Only stored procedures may be mapped.");
 
-      method.Name = ModelBuilder.GetValidMethodName(this.Model, schemaName, funcName, (Method) method);
+      method.Name = ModelBuilder.GetValidMethodName(this.Model, schemaName, funcName, method);
 
       method.Documentation.Summary = storageFunction.Documentation.Summary;
       method.Documentation.LongDescription = storageFunction.Documentation.LongDescription;
       if (storageFunction.IsComposable && !string.IsNullOrEmpty(storageFunction.ReturnType) && storageFunction.ReturnType.ToLower() != "void")
       {
-          StoragePrimitiveType manifestType = (StoragePrimitiveType)this.Model.ManifestProvider.GetEdmPrimitiveType(storageFunction.ReturnType, -1, -1);
+          StoragePrimitiveType manifestType = this.Model.ManifestProvider.GetEdmPrimitiveType(storageFunction.ReturnType, -1, -1);
         if (manifestType == null)
           throw new EDApplicationException($"The function '{storageFunction.Name}' has unsupported return type '{storageFunction.ReturnType}'.");
-          method.ReturnType = (object) manifestType.EntityDataType;
+          method.ReturnType = manifestType.EntityDataType;
       }
     }
 
     private List<EntityMethod> GetEntityMethodsByStorageFunction(StorageFunction storageFunction)
     {
-      return this.Model.Methods.OfType<EntityMethod>().Where<EntityMethod>((Func<EntityMethod, bool>) (m => m.StorageProcedure == storageFunction)).ToList<EntityMethod>();
+      return this.Model.Methods.OfType<EntityMethod>().Where<EntityMethod>(m => m.StorageProcedure == storageFunction).ToList<EntityMethod>();
     }
 
     private List<EntityClassMethodMapping> GetEntityClassMethodMappingsByStorageFunction(StorageFunction storageFunction)
@@ -1296,35 +1296,35 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       StorageFunction storageFunction = this.GetStorageFunction(parameter.Procedure, false);
       if (storageFunction == null)
         throw new ArgumentNullException("storageFunction");
-      StorageParameter storageParameter = this.AddParameterToStorage(storageFunction, (DbProcedureParameter) parameter);
+      StorageParameter storageParameter = this.AddParameterToStorage(storageFunction, parameter);
       foreach (EntityMethod entityMethod in this.GetEntityMethodsByStorageFunction(storageFunction))
       {
           EntityMethodParameter methodParameter = this.CreateParameter(entityMethod, storageParameter);
-          methodParameter.Method = (Method)entityMethod;
-          int index = ((Collection<StorageParameterBase>) storageFunction.Parameters).IndexOf((StorageParameterBase) storageParameter);
+          methodParameter.Method = entityMethod;
+          int index = storageFunction.Parameters.IndexOf(storageParameter);
         if (index >= 0 && index < entityMethod.Parameters.Count)
-            entityMethod.Parameters.Insert(index, (MethodParameter) methodParameter);
+            entityMethod.Parameters.Insert(index, methodParameter);
         else
-            entityMethod.Parameters.Add((MethodParameter) methodParameter);
+            entityMethod.Parameters.Add(methodParameter);
       }
     }
 
     public override void UpdateProcedureParameter(DbProcedureParameter oldProcedureParameter, DbProcedureParameter newProcedureParameter)
     {
-        StorageParameter storageParameter = (StorageParameter) this.GetMappedModelObject((DbObject) oldProcedureParameter);
+        StorageParameter storageParameter = (StorageParameter) this.GetMappedModelObject(oldProcedureParameter);
       if (storageParameter == null)
         throw new ArgumentNullException("storageParameter");
         this.SetStorageParameterProperties(storageParameter, newProcedureParameter);
-      StorageFunction storageFunction = (StorageFunction) this.GetMappedModelObject((DbObject) newProcedureParameter.Procedure);
+      StorageFunction storageFunction = (StorageFunction) this.GetMappedModelObject(newProcedureParameter.Procedure);
       if (storageFunction == null)
         throw new ArgumentNullException("storageFunction");
         // Database positions start at 1, so 1 is subtracted to get the list index.
-        this.UpdateObjectPosition((IList) storageFunction.Parameters, (object) storageParameter, newProcedureParameter.Position - 1);
+        this.UpdateObjectPosition(storageFunction.Parameters, storageParameter, newProcedureParameter.Position - 1);
       foreach (EntityMethod entityMethod in this.GetEntityMethodsByStorageFunction(storageFunction))
       {
           EntityMethodParameter methodParameter = entityMethod.FindMethodParameter(storageParameter);
-          this.SetEntityMethodParameterPeroperties((EntityMethodParameter) methodParameter, storageParameter);
-          this.UpdateObjectPosition((IList) entityMethod.Parameters, (object)methodParameter, newProcedureParameter.Position - 1);
+          this.SetEntityMethodParameterPeroperties(methodParameter, storageParameter);
+          this.UpdateObjectPosition(entityMethod.Parameters, methodParameter, newProcedureParameter.Position - 1);
       }
     }
 
@@ -1344,7 +1344,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       this.SetStorageParameterProperties(storageParameter, parameter);
       // Positions start at 1. Out-of-range positions, including 0 or less, append the parameter.
       int insertIndex = parameter.Position - 1;
-      if (insertIndex >= 0 && insertIndex < ((Collection<StorageParameterBase>) storageFunction.Parameters).Count)
+      if (insertIndex >= 0 && insertIndex < storageFunction.Parameters.Count)
         storageFunction.InsertParameter(insertIndex, storageParameter);
       else
         storageFunction.AddParameter(storageParameter);
@@ -1391,7 +1391,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         storageColumn.FixedLength = this.TargetServer.GetIsFixedLength(column.ServerDataType);
         storageColumn.Nullable = column.Nullable;
         storageColumn.DefaultValue = ModelUtils.SanitizeXmlString(column.DefaultValue, true);
-        this.Model.ManifestProvider.ManifestizeColumn(storageColumn, (DbColumn)column);
+        this.Model.ManifestProvider.ManifestizeColumn(storageColumn, column);
     }
 
     /// <summary>
@@ -1404,7 +1404,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     public EntityMethodParameter CreateParameter(EntityMethod method, StorageParameter storageParam)
     {
       EntityMethodParameter entityMethodParameter = new EntityMethodParameter();
-      entityMethodParameter.Method = (Method)method;
+      entityMethodParameter.Method = method;
       this.SetEntityMethodParameterPeroperties(entityMethodParameter, storageParam);
       return entityMethodParameter;
     }
@@ -1416,7 +1416,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       if (storageParam.StoragePrimitiveType == null && this.Vendor != null)
           storageParam.StoragePrimitiveType = this.Model.ManifestProvider.GetEdmPrimitiveType(storageParam.Type, storageParam.Precision, storageParam.Scale);
       if (storageParam.StoragePrimitiveType != null)
-          parameter.Type = (object) storageParam.StoragePrimitiveType.EntityDataType;
+          parameter.Type = storageParam.StoragePrimitiveType.EntityDataType;
       else
         throw new EDApplicationException($"The parameter '{storageParam.Name}' has unsupported data type '{storageParam.Type}'. Cannot create method for function '{storageParam.Function.Name}'.");
       if (storageParam.StoragePrimitiveType.EntityDataType == EntityDataType.String || storageParam.StoragePrimitiveType.EntityDataType == EntityDataType.Binary)
@@ -1495,7 +1495,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       // Finds pure link tables: a child table that is the many side of exactly two required
       // one-to-many relations and is itself never a parent. Any other relation count, or any
       // relation pointing at the table, leaves it as an ordinary entity.
-      foreach (var storageTableWithTheirFKRelations in storageModel.Relations.OfType<StorageRelation>().GroupBy<StorageRelation, StorageEntity>((Func<StorageRelation, StorageEntity>) (fk => fk.Child.RelationTable)).Where<IGrouping<StorageEntity, StorageRelation>>((Func<IGrouping<StorageEntity, StorageRelation>, bool>) (t => ((IEnumerable<StorageRelation>) t).Count<StorageRelation>((Func<StorageRelation, bool>) (r => r.Parent.Multiplicity == Multiplicity.One && r.Child.Multiplicity == Multiplicity.Many)) == 2)).Select(t => new
+      foreach (var storageTableWithTheirFKRelations in storageModel.Relations.OfType<StorageRelation>().GroupBy<StorageRelation, StorageEntity>(fk => fk.Child.RelationTable).Where<IGrouping<StorageEntity, StorageRelation>>(t => t.Count<StorageRelation>(r => r.Parent.Multiplicity == Multiplicity.One && r.Child.Multiplicity == Multiplicity.Many) == 2).Select(t => new
       {
         Entity = t.Key,
         ParentRelations = t.ToList<StorageRelation>(),
@@ -1504,7 +1504,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       {
         StorageRole storageRole1 = storageTableWithTheirFKRelations.ParentRelations[0].Child;
         StorageRole storageRole2 = storageTableWithTheirFKRelations.ParentRelations[1].Child;
-        StorageRole storageRole3 = (StorageRole) null;
+        StorageRole storageRole3 = null;
         StorageEntity storageEntity1 = storageTableWithTheirFKRelations.ParentRelations[0].Parent.RelationTable;
         StorageEntity storageEntity2 = storageTableWithTheirFKRelations.ParentRelations[1].Parent.RelationTable;
         StorageEntity storageTable = storageTableWithTheirFKRelations.Entity;
@@ -1516,14 +1516,14 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         // column sets. For example, a table with columns A and B, where A references one parent
         // and B the other, qualifies; a third payload column C makes the counts differ (3 vs 2)
         // and the table is kept.
-        if (storageTable.Columns.Count == storageRole1.Columns.Count + storageRole2.Columns.Count && storageTable.Columns.OfType<StorageColumn>().ToList<StorageColumn>().TrueForAll((Predicate<StorageColumn>) (c => storageRole1.Columns.Contains((StorageColumn) c) || storageRole2.Columns.Contains((StorageColumn) c))) && (storageRole1.Columns.ToList<StorageColumn>().TrueForAll((Predicate<StorageColumn>) (c => storageTable.Columns.Contains((StorageColumnBase) c))) && storageRole2.Columns.ToList<StorageColumn>().TrueForAll((Predicate<StorageColumn>) (c => storageTable.Columns.Contains((StorageColumnBase) c)))))
+        if (storageTable.Columns.Count == storageRole1.Columns.Count + storageRole2.Columns.Count && storageTable.Columns.OfType<StorageColumn>().ToList<StorageColumn>().TrueForAll(c => storageRole1.Columns.Contains(c) || storageRole2.Columns.Contains(c)) && (storageRole1.Columns.ToList<StorageColumn>().TrueForAll(c => storageTable.Columns.Contains(c)) && storageRole2.Columns.ToList<StorageColumn>().TrueForAll(c => storageTable.Columns.Contains(c))))
         {
-          EntityClass entityClass1 = this.Model.Classes.OfType<EntityClass>().Where<EntityClass>((Func<EntityClass, bool>) (ec => ec.ClassMapping.TableMappings.Count > 0 && ec.ClassMapping.TableMappings[0].Table == storageEntity1)).FirstOrDefault<EntityClass>();
-          EntityClass entityClass2 = this.Model.Classes.OfType<EntityClass>().Where<EntityClass>((Func<EntityClass, bool>) (ec => ec.ClassMapping.TableMappings.Count > 0 && ec.ClassMapping.TableMappings[0].Table == storageEntity2)).FirstOrDefault<EntityClass>();
+          EntityClass entityClass1 = this.Model.Classes.OfType<EntityClass>().Where<EntityClass>(ec => ec.ClassMapping.TableMappings.Count > 0 && ec.ClassMapping.TableMappings[0].Table == storageEntity1).FirstOrDefault<EntityClass>();
+          EntityClass entityClass2 = this.Model.Classes.OfType<EntityClass>().Where<EntityClass>(ec => ec.ClassMapping.TableMappings.Count > 0 && ec.ClassMapping.TableMappings[0].Table == storageEntity2).FirstOrDefault<EntityClass>();
           // A many-to-many association is added only when none already maps the same pair of
           // tables in either direction, and only when both end classes exist. Running detection
           // again therefore adds no duplicate.
-          if (this.Model.Associations.OfType<EntityAssociation>().Where<EntityAssociation>((Func<EntityAssociation, bool>) (a => (a.AssociationMapping.Parent.StorageEntity == storageRole1.RelationTable && a.AssociationMapping.Child.StorageEntity == storageRole2.RelationTable || a.AssociationMapping.Parent.StorageEntity == storageRole2.RelationTable && a.AssociationMapping.Child.StorageEntity == storageRole1.RelationTable) && (a.Parent.Multiplicity == Multiplicity.Many && a.Child.Multiplicity == Multiplicity.Many))).ToList<EntityAssociation>().Count == 0 && entityClass1 != null && entityClass2 != null)
+          if (this.Model.Associations.OfType<EntityAssociation>().Where<EntityAssociation>(a => (a.AssociationMapping.Parent.StorageEntity == storageRole1.RelationTable && a.AssociationMapping.Child.StorageEntity == storageRole2.RelationTable || a.AssociationMapping.Parent.StorageEntity == storageRole2.RelationTable && a.AssociationMapping.Child.StorageEntity == storageRole1.RelationTable) && (a.Parent.Multiplicity == Multiplicity.Many && a.Child.Multiplicity == Multiplicity.Many)).ToList<EntityAssociation>().Count == 0 && entityClass1 != null && entityClass2 != null)
           {
               EntityAssociation relation = (EntityAssociation)this.Model.CreateNewAssociation();
               ((Association)relation).Parent.RelationClass = entityClass1;
@@ -1532,20 +1532,20 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
               ((Association)relation).Parent.Multiplicity = Multiplicity.Many;
               relation.AssociationMapping.MapRoles(storageRole1, storageRole2, storageRole3);
               relation.RefreshNewName();
-              this.Model.AddAssociation((Association) relation);
-              this.SetDefaultRelationNames((Association) relation);
+              this.Model.AddAssociation(relation);
+              this.SetDefaultRelationNames(relation);
           }
           // The link table's classes and their associations are removed even when no new association
           // was created, because an existing many-to-many association already covers them.
-          foreach (EntityClass entityClass3 in this.Model.Classes.OfType<EntityClass>().Where<EntityClass>((Func<EntityClass, bool>) (ec => ec.ClassMapping.TableMappings.Any<TableMapping>((Func<TableMapping, bool>) (tm => tm.Table == storageTable)))).ToList<EntityClass>())
+          foreach (EntityClass entityClass3 in this.Model.Classes.OfType<EntityClass>().Where<EntityClass>(ec => ec.ClassMapping.TableMappings.Any<TableMapping>(tm => tm.Table == storageTable)).ToList<EntityClass>())
           {
             EntityClass joinClass = entityClass3;
-            foreach (Association joinAssociation in this.Model.Associations.Where<Association>((Func<Association, bool>) (a => a.Parent.RelationClass == joinClass || a.Child.RelationClass == joinClass)).ToList<Association>())
+            foreach (Association joinAssociation in this.Model.Associations.Where<Association>(a => a.Parent.RelationClass == joinClass || a.Child.RelationClass == joinClass).ToList<Association>())
               this.Model.RemoveAssociation(joinAssociation);
-            this.Model.RemoveClass((Class) joinClass);
+            this.Model.RemoveClass(joinClass);
             // Journal entries for the removed join class are dropped so the log does not report an
             // addition that no longer exists in the model.
-            this.Journal.RemoveAll((Predicate<JournalItem>) (j => j.Object == joinClass));
+            this.Journal.RemoveAll(j => j.Object == joinClass);
           }
         }
       }
@@ -1554,7 +1554,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     public static EntityDataType DataTypeToEntityDataTypes(Type type)
     {
       // A null type and any unrecognized type map to String.
-      if (type == (Type) null)
+      if (type == null)
         return EntityDataType.String;
       switch (Type.GetTypeCode(type))
       {
@@ -1586,7 +1586,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
           return EntityDataType.SByte;
         default:
           // Byte arrays and types whose full name ends in ".Data.Linq.Binary" map to Binary.
-          if (type == typeof (byte[]) || type != (Type) null && type.FullName.EndsWith(".Data.Linq.Binary"))
+          if (type == typeof (byte[]) || type != null && type.FullName.EndsWith(".Data.Linq.Binary"))
             return EntityDataType.Binary;
           if (type == typeof (Guid))
             return EntityDataType.Guid;
