@@ -249,8 +249,7 @@ namespace EntityDeveloper.EntityFramework
 
         public override List<string> GetWarnings()
         {
-            var res = new List<string>();
-            return res;
+            return new List<string>();
         }
 
         public override void ValidateName(string name)

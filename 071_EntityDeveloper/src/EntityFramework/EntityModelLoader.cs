@@ -389,8 +389,7 @@ namespace EntityDeveloper.EntityFramework
 
 			public object CreateErrorList()
 			{
-				object errorList = Activator.CreateInstance(GetErrorListType());
-				return errorList;
+				return Activator.CreateInstance(GetErrorListType());
 			}
 
 			public bool HasErrors(object value)

@@ -132,14 +132,13 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
           nameChanged = true;
       }
       storageEntity.Source = newTable.Name;
-        StorageEntity storageEntity1 = storageEntity;
       int num;
       // A view is stored as entity type 1 and a table as type 0.
       if (!(newTable is DbView))
         num = 0;
       else
         num = 1;
-      storageEntity1.Type = (StorageEntityType) num;
+      storageEntity.Type = (StorageEntityType) num;
       string str = ModelUtils.SanitizeXmlString(newTable.Comment, false);
       if (!string.Equals(storageEntity.Documentation.Summary, str) && this.Model.Settings.UseDatabaseComments)
       {
@@ -219,13 +218,12 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     {
       StorageEntity storageEntity = new StorageEntity();
       storageEntity.StorageModel = this.Model.StorageModel;
-      StorageEntity storageEntity1 = storageEntity;
       int num;
       if (!(table is DbView))
         num = 0;
       else
         num = 1;
-      storageEntity1.Type = (StorageEntityType) num;
+      storageEntity.Type = (StorageEntityType) num;
       storageEntity.Name = StorageNames.CreateUniqueEntityName(this.Model.StorageModel, table.Name.Replace(".", ""));
       storageEntity.Source = table.Name;
       if (this.Model.Settings.PreserveSchemaName)
@@ -1014,8 +1012,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         EntityTableMapping entityTableMapping1 = classMapping.TableMappings.OfType<EntityTableMapping>().FirstOrDefault<EntityTableMapping>(tm => tm.StorageEntity == storageColumn.Parent);
         if (entityTableMapping1 != null)
         {
-            EntityTableMapping tableMap = entityTableMapping1;
-          foreach (EntityDeveloper.Mapping.ColumnMapping columnMapping in tableMap.ColumnMappings)
+          foreach (EntityDeveloper.Mapping.ColumnMapping columnMapping in entityTableMapping1.ColumnMappings)
           {
             if (columnMapping.Column == storageColumn && columnMapping.Property != null)
               entityPropertyList.Add((EntityProperty) columnMapping.Property);
@@ -1537,9 +1534,8 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
           }
           // The link table's classes and their associations are removed even when no new association
           // was created, because an existing many-to-many association already covers them.
-          foreach (EntityClass entityClass3 in this.Model.Classes.OfType<EntityClass>().Where<EntityClass>(ec => ec.ClassMapping.TableMappings.Any<TableMapping>(tm => tm.Table == storageTable)).ToList<EntityClass>())
+          foreach (EntityClass joinClass in this.Model.Classes.OfType<EntityClass>().Where<EntityClass>(ec => ec.ClassMapping.TableMappings.Any<TableMapping>(tm => tm.Table == storageTable)).ToList<EntityClass>())
           {
-            EntityClass joinClass = entityClass3;
             foreach (Association joinAssociation in this.Model.Associations.Where<Association>(a => a.Parent.RelationClass == joinClass || a.Child.RelationClass == joinClass).ToList<Association>())
               this.Model.RemoveAssociation(joinAssociation);
             this.Model.RemoveClass(joinClass);
