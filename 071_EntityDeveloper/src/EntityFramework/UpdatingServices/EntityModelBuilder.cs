@@ -262,34 +262,34 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
           if (entityClass.BaseClass == null || ((EntityClass)entityClass.BaseClass).ClassMapping.TableMappings.Count != 1 || ((EntityClass)entityClass.BaseClass).ClassMapping.TableMappings[0].Table != storageEntity)
           {
             EntityClass targetClass = entityClass;
-            Property property1 = null;
+            Property property = null;
             // In table-per-hierarchy the property goes on the root class, created once per root
             // even when several derived classes map the table.
             if (entityClass.BaseClass != null && entityClass.InheritanceType == InheritanceType.TPH)
             {
               while (targetClass.BaseClass != null)
                 targetClass = (EntityClass)targetClass.BaseClass;
-              Property property2 = propertyList.FirstOrDefault<Property>(p => p.ParentClass == targetClass);
-              if (property2 == null)
+              Property rootProperty = propertyList.FirstOrDefault<Property>(p => p.ParentClass == targetClass);
+              if (rootProperty == null)
               {
-                property2 = this.CreateProperty(storageColumn, targetClass, Services.GetVendor(this.Model));
-                propertyList.Add(property2);
+                rootProperty = this.CreateProperty(storageColumn, targetClass, Services.GetVendor(this.Model));
+                propertyList.Add(rootProperty);
               }
-                property1 = property2;
+                property = rootProperty;
             }
             else
-                property1 = this.CreateProperty(storageColumn, targetClass, Services.GetVendor(this.Model));
-            if (!targetClass.Properties.Contains(property1))
+                property = this.CreateProperty(storageColumn, targetClass, Services.GetVendor(this.Model));
+            if (!targetClass.Properties.Contains(property))
             {
               // The property is placed at the column's position when that position exists in the
               // property list, and appended otherwise.
               int index = storageColumn.Parent.Columns.IndexOf(storageColumn);
               if (index >= 0 && index < targetClass.Properties.Count)
-                targetClass.InsertProperty(index, property1);
+                targetClass.InsertProperty(index, property);
               else
-                  targetClass.AddProperty(property1);
+                  targetClass.AddProperty(property);
             }
-            entityTableMapping.ColumnMappings.Add(new EntityDeveloper.Mapping.ColumnMapping(storageColumn, property1));
+            entityTableMapping.ColumnMappings.Add(new EntityDeveloper.Mapping.ColumnMapping(storageColumn, property));
           }
         }
       }
@@ -314,7 +314,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         // The old name, documentation and store pattern are captured before SetColumnProperties
         // overwrites them, because the user-edit checks below compare against these old values.
         string name = storageColumn.Name;
-        string summary1 = ((StorageColumnBase)storageColumn).Documentation.Summary;
+        string summary = ((StorageColumnBase)storageColumn).Documentation.Summary;
       string longDescription = storageColumn.Documentation.LongDescription;
       StoreGeneratedPattern storeGeneratedPattern = storageColumn.StoreGeneratedPattern;
 
@@ -332,7 +332,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
           ignoreUpdates |= ModelBuilder.PropertyUpdates.StoreGeneratedPattern;
         if (longDescription != property.Documentation.LongDescription)
           ignoreUpdates |= ModelBuilder.PropertyUpdates.Description;
-        if (summary1 != property.Documentation.Summary)
+        if (summary != property.Documentation.Summary)
           ignoreUpdates |= ModelBuilder.PropertyUpdates.Summary;
         // Properties with a non-primitive type, such as an enum or complex type, keep their type.
         if (!(property.Type is EntityDataType))
@@ -917,27 +917,27 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 
     private StorageRelation GetStorageRelation(DbForeignKey foreignKey)
     {
-      StorageEntity storageEntity1 = this.GetStorageEntity(foreignKey.ReferencedTable);
-      StorageEntity storageEntity2 = this.GetStorageEntity(foreignKey.Table);
-      if (storageEntity1 != null && storageEntity2 != null)
+      StorageEntity parentEntity = this.GetStorageEntity(foreignKey.ReferencedTable);
+      StorageEntity childEntity = this.GetStorageEntity(foreignKey.Table);
+      if (parentEntity != null && childEntity != null)
       {
           foreach (StorageRelation relation in this.Model.StorageModel.Relations)
         {
           // The parent column count is compared to the foreign key's own columns and the child
           // count to the referenced columns. This works only when the two counts are equal, which
           // a foreign key normally has.
-          if (relation.Parent.RelationTable == storageEntity1 && relation.Child.RelationTable == storageEntity2 && (relation.Parent.Columns.Count == foreignKey.Columns.Count && relation.Child.Columns.Count == foreignKey.ReferencedColumns.Count))
+          if (relation.Parent.RelationTable == parentEntity && relation.Child.RelationTable == childEntity && (relation.Parent.Columns.Count == foreignKey.Columns.Count && relation.Child.Columns.Count == foreignKey.ReferencedColumns.Count))
           {
             bool matchedColumns = true;
             for (int i = 0; i < foreignKey.ReferencedColumns.Count; ++i)
             {
               // First throws if a named column is missing from the storage entity.
-              if (!relation.Parent.Columns.Contains((StorageColumn)(object) storageEntity1.Columns.First<StorageColumnBase>(c => string.Compare(c.Name, foreignKey.ReferencedColumns[i].Name, !this.TargetServer.CaseSensitive) == 0)))
+              if (!relation.Parent.Columns.Contains((StorageColumn)(object) parentEntity.Columns.First<StorageColumnBase>(c => string.Compare(c.Name, foreignKey.ReferencedColumns[i].Name, !this.TargetServer.CaseSensitive) == 0)))
               {
                 matchedColumns = false;
                 break;
               }
-              if (!relation.Child.Columns.Contains((StorageColumn)(object) storageEntity2.Columns.First<StorageColumnBase>(c => string.Compare(c.Name, foreignKey.Columns[i].Name, !this.TargetServer.CaseSensitive) == 0)))
+              if (!relation.Child.Columns.Contains((StorageColumn)(object) childEntity.Columns.First<StorageColumnBase>(c => string.Compare(c.Name, foreignKey.Columns[i].Name, !this.TargetServer.CaseSensitive) == 0)))
               {
                 matchedColumns = false;
                 break;
@@ -986,18 +986,18 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     private List<EntityClass> GetEntityClassesByStorageEntity(StorageEntity storageEntity)
     {
       List<EntityClass> entityClassList = new List<EntityClass>();
-      foreach (EntityClass entityClass1 in this.Model.Classes)
+      foreach (EntityClass entityClass in this.Model.Classes)
       {
-        if (entityClass1.ClassMapping.TableMappings.Count == 1 && ((EntityTableMapping) entityClass1.ClassMapping.TableMappings[0]).StorageEntity == storageEntity)
+        if (entityClass.ClassMapping.TableMappings.Count == 1 && ((EntityTableMapping) entityClass.ClassMapping.TableMappings[0]).StorageEntity == storageEntity)
         {
-          EntityClass entityClass2 = entityClass1;
-          if (entityClass1.BaseInheritance != null && entityClass1.BaseInheritance.Type == InheritanceType.TPH)
+          EntityClass targetClass = entityClass;
+          if (entityClass.BaseInheritance != null && entityClass.BaseInheritance.Type == InheritanceType.TPH)
           {
-            while (entityClass2.BaseClass != null)
-              entityClass2 = (EntityClass) entityClass2.BaseClass;
+            while (targetClass.BaseClass != null)
+              targetClass = (EntityClass) targetClass.BaseClass;
           }
-          if (!entityClassList.Contains(entityClass2))
-            entityClassList.Add(entityClass2);
+          if (!entityClassList.Contains(targetClass))
+            entityClassList.Add(targetClass);
         }
       }
       return entityClassList;
@@ -1009,10 +1009,10 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       foreach (Class @class in this.Model.Classes)
       {
           ClassMapping classMapping = ((EntityClass)@class).ClassMapping;
-        EntityTableMapping entityTableMapping1 = classMapping.TableMappings.OfType<EntityTableMapping>().FirstOrDefault<EntityTableMapping>(tm => tm.StorageEntity == storageColumn.Parent);
-        if (entityTableMapping1 != null)
+        EntityTableMapping entityTableMapping = classMapping.TableMappings.OfType<EntityTableMapping>().FirstOrDefault<EntityTableMapping>(tm => tm.StorageEntity == storageColumn.Parent);
+        if (entityTableMapping != null)
         {
-          foreach (EntityDeveloper.Mapping.ColumnMapping columnMapping in entityTableMapping1.ColumnMappings)
+          foreach (EntityDeveloper.Mapping.ColumnMapping columnMapping in entityTableMapping.ColumnMappings)
           {
             if (columnMapping.Column == storageColumn && columnMapping.Property != null)
               entityPropertyList.Add((EntityProperty) columnMapping.Property);
@@ -1499,35 +1499,35 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         ChildRelations = storageModel.Relations.OfType<StorageRelation>().Where<StorageRelation>((Func<StorageRelation, bool>) (fk => fk.Parent.RelationTable == t.Key))
       }).Where(t => t.ChildRelations.Count<StorageRelation>() == 0))
       {
-        StorageRole storageRole1 = storageTableWithTheirFKRelations.ParentRelations[0].Child;
-        StorageRole storageRole2 = storageTableWithTheirFKRelations.ParentRelations[1].Child;
-        StorageRole storageRole3 = null;
-        StorageEntity storageEntity1 = storageTableWithTheirFKRelations.ParentRelations[0].Parent.RelationTable;
-        StorageEntity storageEntity2 = storageTableWithTheirFKRelations.ParentRelations[1].Parent.RelationTable;
+        StorageRole firstChildRole = storageTableWithTheirFKRelations.ParentRelations[0].Child;
+        StorageRole secondChildRole = storageTableWithTheirFKRelations.ParentRelations[1].Child;
+        StorageRole secondParentRole = null;
+        StorageEntity firstParentTable = storageTableWithTheirFKRelations.ParentRelations[0].Parent.RelationTable;
+        StorageEntity secondParentTable = storageTableWithTheirFKRelations.ParentRelations[1].Parent.RelationTable;
         StorageEntity storageTable = storageTableWithTheirFKRelations.Entity;
         // When both foreign keys point at the same table (a self-referencing link), the second
         // parent role is passed to the mapping so the two ends can be told apart.
-        if (storageEntity1 == storageEntity2)
-          storageRole3 = storageTableWithTheirFKRelations.ParentRelations[1].Parent;
+        if (firstParentTable == secondParentTable)
+          secondParentRole = storageTableWithTheirFKRelations.ParentRelations[1].Parent;
         // The table qualifies only when its columns are exactly the union of both foreign key
         // column sets. For example, a table with columns A and B, where A references one parent
         // and B the other, qualifies; a third payload column C makes the counts differ (3 vs 2)
         // and the table is kept.
-        if (storageTable.Columns.Count == storageRole1.Columns.Count + storageRole2.Columns.Count && storageTable.Columns.OfType<StorageColumn>().ToList<StorageColumn>().TrueForAll(c => storageRole1.Columns.Contains(c) || storageRole2.Columns.Contains(c)) && (storageRole1.Columns.ToList<StorageColumn>().TrueForAll(c => storageTable.Columns.Contains(c)) && storageRole2.Columns.ToList<StorageColumn>().TrueForAll(c => storageTable.Columns.Contains(c))))
+        if (storageTable.Columns.Count == firstChildRole.Columns.Count + secondChildRole.Columns.Count && storageTable.Columns.OfType<StorageColumn>().ToList<StorageColumn>().TrueForAll(c => firstChildRole.Columns.Contains(c) || secondChildRole.Columns.Contains(c)) && (firstChildRole.Columns.ToList<StorageColumn>().TrueForAll(c => storageTable.Columns.Contains(c)) && secondChildRole.Columns.ToList<StorageColumn>().TrueForAll(c => storageTable.Columns.Contains(c))))
         {
-          EntityClass entityClass1 = this.Model.Classes.OfType<EntityClass>().Where<EntityClass>(ec => ec.ClassMapping.TableMappings.Count > 0 && ec.ClassMapping.TableMappings[0].Table == storageEntity1).FirstOrDefault<EntityClass>();
-          EntityClass entityClass2 = this.Model.Classes.OfType<EntityClass>().Where<EntityClass>(ec => ec.ClassMapping.TableMappings.Count > 0 && ec.ClassMapping.TableMappings[0].Table == storageEntity2).FirstOrDefault<EntityClass>();
+          EntityClass firstParentClass = this.Model.Classes.OfType<EntityClass>().Where<EntityClass>(ec => ec.ClassMapping.TableMappings.Count > 0 && ec.ClassMapping.TableMappings[0].Table == firstParentTable).FirstOrDefault<EntityClass>();
+          EntityClass secondParentClass = this.Model.Classes.OfType<EntityClass>().Where<EntityClass>(ec => ec.ClassMapping.TableMappings.Count > 0 && ec.ClassMapping.TableMappings[0].Table == secondParentTable).FirstOrDefault<EntityClass>();
           // A many-to-many association is added only when none already maps the same pair of
           // tables in either direction, and only when both end classes exist. Running detection
           // again therefore adds no duplicate.
-          if (this.Model.Associations.OfType<EntityAssociation>().Where<EntityAssociation>(a => (a.AssociationMapping.Parent.StorageEntity == storageRole1.RelationTable && a.AssociationMapping.Child.StorageEntity == storageRole2.RelationTable || a.AssociationMapping.Parent.StorageEntity == storageRole2.RelationTable && a.AssociationMapping.Child.StorageEntity == storageRole1.RelationTable) && (a.Parent.Multiplicity == Multiplicity.Many && a.Child.Multiplicity == Multiplicity.Many)).ToList<EntityAssociation>().Count == 0 && entityClass1 != null && entityClass2 != null)
+          if (this.Model.Associations.OfType<EntityAssociation>().Where<EntityAssociation>(a => (a.AssociationMapping.Parent.StorageEntity == firstChildRole.RelationTable && a.AssociationMapping.Child.StorageEntity == secondChildRole.RelationTable || a.AssociationMapping.Parent.StorageEntity == secondChildRole.RelationTable && a.AssociationMapping.Child.StorageEntity == firstChildRole.RelationTable) && (a.Parent.Multiplicity == Multiplicity.Many && a.Child.Multiplicity == Multiplicity.Many)).ToList<EntityAssociation>().Count == 0 && firstParentClass != null && secondParentClass != null)
           {
               EntityAssociation relation = (EntityAssociation)this.Model.CreateNewAssociation();
-              ((Association)relation).Parent.RelationClass = entityClass1;
-              ((Association)relation).Child.RelationClass = entityClass2;
+              ((Association)relation).Parent.RelationClass = firstParentClass;
+              ((Association)relation).Child.RelationClass = secondParentClass;
               ((Association)relation).Child.Multiplicity = Multiplicity.Many;
               ((Association)relation).Parent.Multiplicity = Multiplicity.Many;
-              relation.AssociationMapping.MapRoles(storageRole1, storageRole2, storageRole3);
+              relation.AssociationMapping.MapRoles(firstChildRole, secondChildRole, secondParentRole);
               relation.RefreshNewName();
               this.Model.AddAssociation(relation);
               this.SetDefaultRelationNames(relation);
