@@ -100,11 +100,11 @@ namespace EntityDeveloper.EntityFramework.Serialization
 							}
 							else if (localName == "EntitySetMapping")
 							{
-								Class entityClass1 = ParseEntitySetMapping();
+								Class entityClass = ParseEntitySetMapping();
 								// The cast assumes every class in model.Classes is an EntityClass.
 								// ParseEntitySetMapping already makes the same assumption in its
 								// lookups.
-								FixDerivedClasses((EntityClass)entityClass1);
+								FixDerivedClasses((EntityClass)entityClass);
 							}
 							else if (localName == "AssociationSetMapping")
 							{
@@ -1472,7 +1472,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 
 			bool writeTypeOf = ((mappingClass.BaseClass != null) && (mappingClass.BaseClass.InheritanceType == InheritanceType.TPH)
 				&& (mappingClass.InheritanceModifier != ClassInheritanceModifier.Abstract));
-			bool mappingFragmentEmpty1 = ((mappingClass.ClassMapping.TableMappings.Count > 0) && (tablePerType == false)) || (writeTypeOf);
+			bool writeMappingFragment = ((mappingClass.ClassMapping.TableMappings.Count > 0) && (tablePerType == false)) || (writeTypeOf);
 
 			if (queryViewEmpty == false)
 			{
@@ -1486,7 +1486,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 				writer.WriteEndElement();
 			}
 
-			if (mappingFragmentEmpty1)
+			if (writeMappingFragment)
 			{
 				WriteEntitySetMapping(queryViewClass, ref firstMappingFragment);
 				writer.WriteStartElement("EntityTypeMapping");
@@ -1544,11 +1544,11 @@ namespace EntityDeveloper.EntityFramework.Serialization
 
 			// Derived classes are written inside the same EntitySetMapping, recursing through
 			// every level of the hierarchy.
-			foreach (EntityClass class1 in model.Classes)
+			foreach (EntityClass derivedClass in model.Classes)
 			{
-				if (class1.BaseType == mappingClass)
+				if (derivedClass.BaseType == mappingClass)
 				{
-					WriteEntityTypeMapping(queryViewClass, class1, ref firstMappingFragment);
+					WriteEntityTypeMapping(queryViewClass, derivedClass, ref firstMappingFragment);
 				}
 			}
 		}
