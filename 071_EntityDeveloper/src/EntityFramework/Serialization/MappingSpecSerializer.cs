@@ -424,7 +424,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			if (firstEntityTypeMapping)
 			{
 				firstEntityTypeMapping = false;
-				// The first EntityTypeMapping decides firstMappingFragment. When Schema.h is false
+				// The first EntityTypeMapping decides firstMappingFragment. When Schema.IsTypeOfWrapped is false
 				// for the type name, the class's BaseType decides instead, so a derived class
 				// counts as true.
 				firstMappingFragment = edmx.Csdl.Schema.IsTypeOfWrapped(typeName);
@@ -1490,9 +1490,9 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			{
 				WriteEntitySetMapping(queryViewClass, ref firstMappingFragment);
 				writer.WriteStartElement("EntityTypeMapping");
-				// Two different Schema helpers produce the TypeName: g for non-hierarchy types and
-				// abstract leaves, e otherwise. Which one is used must match what
-				// ParseEntityTypeMapping expects on read.
+				// Two different Schema helpers produce the TypeName: WrapInIsTypeOf for non-hierarchy
+				// types and abstract leaves, QualifyWithNamespace otherwise. Which one is used must
+				// match what ParseEntityTypeMapping expects on read.
 				if (mappingClass.InheritanceType != InheritanceType.TPH || (mappingClass.InheritanceModifier == ClassInheritanceModifier.Abstract && mappingClass.DerivedClasses.Count == 0))
 				{
 					writer.WriteAttributeString("TypeName", edmx.Csdl.Schema.WrapInIsTypeOf(mappingClass.Name));
