@@ -74,17 +74,17 @@ namespace EntityDeveloper.EntityFramework
 		void InitDbConfigurationManagerForEF41()
 		{
  			Type type = assembly.GetType("System.Data.Entity.Infrastructure.DependencyResolution.DbConfigurationManager", false);
-			Type type1 = assembly.GetType("System.Data.Entity.Infrastructure.DependencyResolution.DbConfigurationLoader", false);
-			Type type0 = assembly.GetType("System.Data.Entity.Infrastructure.DependencyResolution.DbConfigurationFinder", false);
+			Type loaderType = assembly.GetType("System.Data.Entity.Infrastructure.DependencyResolution.DbConfigurationLoader", false);
+			Type finderType = assembly.GetType("System.Data.Entity.Infrastructure.DependencyResolution.DbConfigurationFinder", false);
 			if (type == null)
 				throw new InvalidOperationException("Unexpected System.Data.Entity.Infrastructure.DependencyResolution.DbConfigurationManager implementation.");
-            if (type1 == null)
+            if (loaderType == null)
                 throw new InvalidOperationException("Unexpected System.Data.Entity.Infrastructure.DependencyResolution.DbConfigurationLoader implementation.");
-            if (type0 == null)
+            if (finderType == null)
                 throw new InvalidOperationException("Unexpected System.Data.Entity.Infrastructure.DependencyResolution.DbConfigurationFinder implementation.");
-			ConstructorInfo ctc = type.GetConstructor(new Type[] { type1, type0 });
-            ConstructorInfo ctcl = type1.GetConstructor(new Type[] { });
-            ConstructorInfo ctf = type0.GetConstructor(new Type[] { });
+			ConstructorInfo ctc = type.GetConstructor(new Type[] { loaderType, finderType });
+            ConstructorInfo ctcl = loaderType.GetConstructor(new Type[] { });
+            ConstructorInfo ctf = finderType.GetConstructor(new Type[] { });
             object cfg = ctcl.Invoke(new object[] { });
             object cfgfinder = ctf.Invoke(new object[] { });
 			object cfgman = ctc.Invoke(new object[] { cfg, cfgfinder });

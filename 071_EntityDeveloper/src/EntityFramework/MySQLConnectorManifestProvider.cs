@@ -275,18 +275,18 @@ namespace EntityDeveloper.EntityFramework
       // characters long, are read as booleans. For example, "b'1'" gives True and "0" gives False.
       // Anything else goes to the base conversion.
       if (primitiveType.EntityDataType == EntityDataType.Boolean && (defaultValue.Length == 1 || (defaultValue.Length == 4 && defaultValue.StartsWith("b'") && defaultValue.EndsWith("'")))) {
-        char char0;
+        char bit;
 
         if (defaultValue.Length == 1) {
-          char0 = defaultValue[0];
+          bit = defaultValue[0];
         } else {
-          char0 = defaultValue[2];
+          bit = defaultValue[2];
         }
 
-        if (char0 == '\0' || char0 == '0')
+        if (bit == '\0' || bit == '0')
           return bool.FalseString;
 
-        if (char0 == '\u0001' || char0 == '1')
+        if (bit == '\u0001' || bit == '1')
           return bool.TrueString;
 
         return base.ManifestizeDefaultValue(primitiveType, defaultValue);
