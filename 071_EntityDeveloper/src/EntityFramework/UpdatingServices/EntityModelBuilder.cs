@@ -139,10 +139,10 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       else
         num = 1;
       storageEntity.Type = (StorageEntityType) num;
-      string str = ModelUtils.SanitizeXmlString(newTable.Comment, false);
-      if (!string.Equals(storageEntity.Documentation.Summary, str) && this.Model.Settings.UseDatabaseComments)
+      string comment = ModelUtils.SanitizeXmlString(newTable.Comment, false);
+      if (!string.Equals(storageEntity.Documentation.Summary, comment) && this.Model.Settings.UseDatabaseComments)
       {
-        storageEntity.Documentation.Summary = str;
+        storageEntity.Documentation.Summary = comment;
         descriptionChanged = true;
       }
 
@@ -158,7 +158,7 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
               entityClass.Name = this.GetValidClassName(newTable.Schema.Name, newTable.Name, entityClass.Name);
 
           if (descriptionChanged)
-            entityClass.Documentation.Summary = str;
+            entityClass.Documentation.Summary = comment;
         }
       }
     }
@@ -191,10 +191,10 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
 
       entityClass.IntitializeModel(entityContextModel);
       string schema = storageEntity.Schema;
-      string str = storageEntity.Name;
+      string name = storageEntity.Name;
       if (!string.IsNullOrEmpty(storageEntity.Source))
-        str = storageEntity.Source;
-      entityClass.Name = ModelBuilder.GetValidClassName(entityContextModel, schema, str);
+        name = storageEntity.Source;
+      entityClass.Name = ModelBuilder.GetValidClassName(entityContextModel, schema, name);
       EntityTableMapping entityTableMapping = new EntityTableMapping(entityClass, storageEntity);
       foreach (StorageColumn column in storageEntity.Columns)
       {
@@ -760,8 +760,8 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
         entityAssociation.DeleteCascaded = true;
       if (!string.IsNullOrEmpty(relation.Name.Trim()))
       {
-        string str = relation.Name.Trim();
-        entityAssociation.Name = entityAssociation.GetValidName(NamesValidator.GetValidIdentifier(str));
+        string relationName = relation.Name.Trim();
+        entityAssociation.Name = entityAssociation.GetValidName(NamesValidator.GetValidIdentifier(relationName));
       }
       if (!context.Settings.IncludeForeignKeysInModel || context.Settings.EntityFrameworkVersion == EntityFrameworkVersion.Version1)
         entityAssociation.AssociationMapping.MapRelation(relation.Child, relation.Parent, relation);
@@ -954,14 +954,14 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     private StorageFunction GetStorageFunction(DbProcedureBase proc, bool matchParameters)
     {
         // Package members are matched by the name "Package.Name".
-        string str = proc.Package != null && !string.IsNullOrEmpty(proc.Package.Name) ? proc.Package.Name + "." + proc.Name : proc.Name;
+        string qualifiedName = proc.Package != null && !string.IsNullOrEmpty(proc.Package.Name) ? proc.Package.Name + "." + proc.Name : proc.Name;
       return this.Model.StorageModel.Functions.OfType<StorageFunction>().FirstOrDefault<StorageFunction>(f =>
       {
         if (string.IsNullOrEmpty(f.CommandText))
         {
           if(string.Compare(proc.Schema.Name, !string.IsNullOrEmpty(f.Schema) ? f.Schema : this.Vendor.CurrentSchema, !this.TargetServer.CaseSensitive)==0) 
           {
-            if (string.Compare(str, !string.IsNullOrEmpty(f.StoreProcedureName) ? f.StoreProcedureName : f.Name, !this.TargetServer.CaseSensitive) == 0)
+            if (string.Compare(qualifiedName, !string.IsNullOrEmpty(f.StoreProcedureName) ? f.StoreProcedureName : f.Name, !this.TargetServer.CaseSensitive) == 0)
             {
               // REF CURSOR parameters are not stored as parameters, so they are left out of the
               // count before comparing.
