@@ -100,30 +100,30 @@ namespace EntityDeveloper
                 EntityContextModel entityContextModel = (EntityContextModel)base.Model;
                 if (entityContextModel.Settings.TargetFramework == TargetFramework.Net8_0)
                 {
-                    // Index 5 is the position of Net8Name in TargetFrameworkNames. The specific
+                    // Net8Index is the position of Net8Name in TargetFrameworkNames. The specific
                     // .NET versions are tested before IsNetCore() so that they are not collapsed
                     // into the generic ".NET Core" entry.
-                    cbTargetFramework.SelectedIndex = 5;
+                    cbTargetFramework.SelectedIndex = Net8Index;
                 }
                 else if (entityContextModel.Settings.TargetFramework == TargetFramework.Net7_0)
                 {
-                    cbTargetFramework.SelectedIndex = 4;
+                    cbTargetFramework.SelectedIndex = Net7Index;
                 }
                 else if (entityContextModel.Settings.TargetFramework == TargetFramework.Net6_0)
                 {
-                    cbTargetFramework.SelectedIndex = 3;
+                    cbTargetFramework.SelectedIndex = Net6Index;
                 }
                 else if (entityContextModel.Settings.TargetFramework == TargetFramework.Net5_0)
                 {
-                    cbTargetFramework.SelectedIndex = 2;
+                    cbTargetFramework.SelectedIndex = Net5Index;
                 }
                 else if (entityContextModel.Settings.TargetFramework.IsNetCore())
                 {
-                    cbTargetFramework.SelectedIndex = 1;
+                    cbTargetFramework.SelectedIndex = NetCoreIndex;
                 }
                 else
                 {
-                    cbTargetFramework.SelectedIndex = 0;
+                    cbTargetFramework.SelectedIndex = NetFrameworkIndex;
                 }
 
                 // The list is rebuilt on every activation because the allowed versions depend on
