@@ -24,12 +24,12 @@ namespace EntityDeveloper.EntityFramework
     {
         #region Fields
 
-        [DataMember]
-        private string hk;
-        [DataMember]
-        private bool hl;
-        [DataMember]
-        private EntityAssociationMapping c;
+        [DataMember(Name = "hk")]
+        private string associationSet;
+        [DataMember(Name = "hl")]
+        private bool deleteCascaded;
+        [DataMember(Name = "c")]
+        private EntityAssociationMapping associationMapping;
 
         /// <summary>
         /// These two are not data members; they are rebuilt empty after deserialization, so their
@@ -45,15 +45,15 @@ namespace EntityDeveloper.EntityFramework
         public EntityAssociation()
             : base()
         {
-            hk = string.Empty;
-            hl = false;
+            associationSet = string.Empty;
+            deleteCascaded = false;
             // End 1 starts with multiplicity OneToMany; End 2 keeps its default.
             parent = new EntityRelationProperty(this)
             {
                 Multiplicity = Multiplicity.OneToMany
             };
             child = new EntityRelationProperty(this);
-            c = new EntityAssociationMapping(this);
+            associationMapping = new EntityAssociationMapping(this);
             insertFunctionMapping = new EntityAssociationFunctionMapping(this);
             deleteFunctionMapping = new EntityAssociationFunctionMapping(this);
         }
@@ -288,9 +288,9 @@ namespace EntityDeveloper.EntityFramework
             // "OrderItems" gives "OrderItemsSet".
             get 
             {
-                if (string.IsNullOrEmpty(hk))
+                if (string.IsNullOrEmpty(associationSet))
                     return Name + "Set";
-                return hk; 
+                return associationSet; 
             }
             set 
             {
@@ -312,7 +312,7 @@ namespace EntityDeveloper.EntityFramework
                     if (contextModel != null && IsAssociationSetNameTaken((EntityContextModel) contextModel, value))
                         throw new EDApplicationException(string.Format("An item named '{0}' already exists. Please choose a different name.", value));
                     SendPropertyChanging("AssociationSet");
-                    hk = value; 
+                    associationSet = value; 
                     SendPropertyChanged("AssociationSet"); 
                 }
             }
@@ -321,7 +321,7 @@ namespace EntityDeveloper.EntityFramework
         [Browsable(false)]
         internal bool IsAuroGenerateAssociationSet
         {
-            get { return string.IsNullOrEmpty(hk); }
+            get { return string.IsNullOrEmpty(associationSet); }
         }
 
         [DefaultValue(false)]
@@ -337,18 +337,18 @@ namespace EntityDeveloper.EntityFramework
                 // Many-to-many associations always report false, whatever value is stored.
                 if (Parent.Multiplicity == Multiplicity.Many && Child.Multiplicity == Multiplicity.Many)
                     return false;
-                return hl; 
+                return deleteCascaded; 
             }
             set 
             {
-                if (hl != value)
+                if (deleteCascaded != value)
                 {
                     // Turning the flag on is refused for many-to-many; turning it off is always
                     // allowed.
                     if (value && Parent.Multiplicity == Multiplicity.Many && Child.Multiplicity == Multiplicity.Many)
                         throw new EDApplicationException("Cannot check Delete Cascaded property for Many To Many association.");
                     SendPropertyChanging("DeleteCascaded");
-                    hl = value; 
+                    deleteCascaded = value; 
                     SendPropertyChanged("DeleteCascaded"); 
                 }
             }
@@ -379,7 +379,7 @@ namespace EntityDeveloper.EntityFramework
         [Browsable(false)]
         public new EntityAssociationMapping AssociationMapping
         {
-            get { return c; }
+            get { return associationMapping; }
         }
 
         [Category("Stored Procedure Mapping")]

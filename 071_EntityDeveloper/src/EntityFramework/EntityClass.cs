@@ -31,10 +31,10 @@ namespace EntityDeveloper.EntityFramework
     {
         #region Fields
 
-        [DataMember]
-        private bool hm;
-        [DataMember]
-        private EntityClassMapping hn;
+        [DataMember(Name = "hm")]
+        private bool hasStream;
+        [DataMember(Name = "hn")]
+        private EntityClassMapping classMapping;
 
         #endregion
                   
@@ -44,7 +44,7 @@ namespace EntityDeveloper.EntityFramework
         {
             // The mapping is created here and also serialized, so a deserialized instance keeps
             // its stored mapping rather than a fresh one.
-            hn = new EntityClassMapping(this);
+            classMapping = new EntityClassMapping(this);
         }
 
         #endregion
@@ -259,15 +259,15 @@ namespace EntityDeveloper.EntityFramework
         [RefreshProperties(RefreshProperties.Repaint)]
         public bool HasStream
         {
-            get { return this.hm; }
+            get { return this.hasStream; }
             set
             {
                 // Notifications fire only on an actual change, so setting the same value raises no
                 // events.
-                if (this.hm != value)
+                if (this.hasStream != value)
                 {
                     SendPropertyChanging("HasStream");
-                    this.hm = value;
+                    this.hasStream = value;
                     SendPropertyChanged("HasStream");
                 }
             }
@@ -331,7 +331,7 @@ namespace EntityDeveloper.EntityFramework
         [Browsable(false)]
         public EntityClassMapping ClassMapping
         {
-            get { return hn; }
+            get { return classMapping; }
         }
 
         /// <summary>
