@@ -132,13 +132,13 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
           nameChanged = true;
       }
       storageEntity.Source = newTable.Name;
-      int num;
-      // A view is stored as entity type 1 and a table as type 0.
+      StorageEntityType entityType;
+      // A view is stored as a View entity and a table as a Table entity.
       if (!(newTable is DbView))
-        num = 0;
+        entityType = StorageEntityType.Table;
       else
-        num = 1;
-      storageEntity.Type = (StorageEntityType) num;
+        entityType = StorageEntityType.View;
+      storageEntity.Type = entityType;
       string comment = ModelUtils.SanitizeXmlString(newTable.Comment, false);
       if (!string.Equals(storageEntity.Documentation.Summary, comment) && this.Model.Settings.UseDatabaseComments)
       {
@@ -218,12 +218,12 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
     {
       StorageEntity storageEntity = new StorageEntity();
       storageEntity.StorageModel = this.Model.StorageModel;
-      int num;
+      StorageEntityType entityType;
       if (!(table is DbView))
-        num = 0;
+        entityType = StorageEntityType.Table;
       else
-        num = 1;
-      storageEntity.Type = (StorageEntityType) num;
+        entityType = StorageEntityType.View;
+      storageEntity.Type = entityType;
       storageEntity.Name = StorageNames.CreateUniqueEntityName(this.Model.StorageModel, table.Name.Replace(".", ""));
       storageEntity.Source = table.Name;
       if (this.Model.Settings.PreserveSchemaName)
