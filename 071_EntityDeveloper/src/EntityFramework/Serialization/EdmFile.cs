@@ -55,8 +55,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
             if (!this.edmx.Streaming)
                 return;
             IValidable validable = element;
-            // Elements that are not IValidable are never checked, so no position is stored for
-            // them.
+            // A null element is never checked, so no position is stored for it.
             if (validable == null)
                 return;
             // Flush before reading the newline count, so text still buffered in the XmlTextWriter
