@@ -31,10 +31,10 @@ namespace EntityDeveloper.EntityFramework
     {
         #region Fields
 
-        [DataMember]
-        private bool hm;
-        [DataMember]
-        private EntityClassMapping hn;
+        [DataMember(Name = "hm")]
+        private bool hasStream;
+        [DataMember(Name = "hn")]
+        private EntityClassMapping classMapping;
 
         #endregion
                   
@@ -44,7 +44,7 @@ namespace EntityDeveloper.EntityFramework
         {
             // The mapping is created here and also serialized, so a deserialized instance keeps
             // its stored mapping rather than a fresh one.
-            hn = new EntityClassMapping(this);
+            classMapping = new EntityClassMapping(this);
         }
 
         #endregion
@@ -167,7 +167,7 @@ namespace EntityDeveloper.EntityFramework
             }
             // Association insert/delete function mappings and the related class's method mappings
             // can also reference this property, so they are cleared as well.
-            foreach (EntityRelationProperty relation in (Collection<RelationProperty>)@class.RelationProperties)
+            foreach (EntityRelationProperty relation in @class.RelationProperties)
             {
                 ((EntityAssociation)relation.Association).InsertFunctionMapping.ClearPropertyReferences(property);
                 ((EntityAssociation)relation.Association).DeleteFunctionMapping.ClearPropertyReferences(property);
@@ -259,15 +259,15 @@ namespace EntityDeveloper.EntityFramework
         [RefreshProperties(RefreshProperties.Repaint)]
         public bool HasStream
         {
-            get { return this.hm; }
+            get { return this.hasStream; }
             set
             {
                 // Notifications fire only on an actual change, so setting the same value raises no
                 // events.
-                if (this.hm != value)
+                if (this.hasStream != value)
                 {
                     SendPropertyChanging("HasStream");
-                    this.hm = value;
+                    this.hasStream = value;
                     SendPropertyChanged("HasStream");
                 }
             }
@@ -331,7 +331,7 @@ namespace EntityDeveloper.EntityFramework
         [Browsable(false)]
         public EntityClassMapping ClassMapping
         {
-            get { return hn; }
+            get { return classMapping; }
         }
 
         /// <summary>

@@ -54,9 +54,8 @@ namespace EntityDeveloper.EntityFramework.Serialization
             // does nothing.
             if (!this.edmx.Streaming)
                 return;
-            IValidable validable = element as IValidable;
-            // Elements that are not IValidable are never checked, so no position is stored for
-            // them.
+            IValidable validable = element;
+            // A null element is never checked, so no position is stored for it.
             if (validable == null)
                 return;
             // Flush before reading the newline count, so text still buffered in the XmlTextWriter
@@ -70,7 +69,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
         {
             if (!this.edmx.Streaming)
                 return;
-            IValidable validable = element as IValidable;
+            IValidable validable = element;
             if (validable == null)
                 return;
             // Same flush as in MarkValidationStart, so the end line covers everything written for

@@ -100,11 +100,11 @@ namespace EntityDeveloper.EntityFramework.Serialization
 							}
 							else if (localName == "EntitySetMapping")
 							{
-								Class entityClass1 = ParseEntitySetMapping();
+								Class entityClass = ParseEntitySetMapping();
 								// The cast assumes every class in model.Classes is an EntityClass.
 								// ParseEntitySetMapping already makes the same assumption in its
 								// lookups.
-								FixDerivedClasses((EntityClass)entityClass1);
+								FixDerivedClasses((EntityClass)entityClass);
 							}
 							else if (localName == "AssociationSetMapping")
 							{
@@ -424,7 +424,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			if (firstEntityTypeMapping)
 			{
 				firstEntityTypeMapping = false;
-				// The first EntityTypeMapping decides firstMappingFragment. When Schema.h is false
+				// The first EntityTypeMapping decides firstMappingFragment. When Schema.IsTypeOfWrapped is false
 				// for the type name, the class's BaseType decides instead, so a derived class
 				// counts as true.
 				firstMappingFragment = edmx.Csdl.Schema.IsTypeOfWrapped(typeName);
@@ -1439,7 +1439,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 
 		private void WriteComplexTypeColumnMapping(ColumnMappingPartition complexColumnMapping)
 		{
-			WriteComplexColumnMappingBeginTag((MappingPartition)complexColumnMapping);
+			WriteComplexColumnMappingBeginTag(complexColumnMapping);
 			foreach (ColumnMapping columnMapping in complexColumnMapping.Items)
 			{
 				WriteColumnMapping(columnMapping);
@@ -1448,7 +1448,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 			{
 				WriteComplexTypeColumnMapping(complexType);
 			}
-			WriteComplexColumnMappingEndTag((MappingPartition)complexColumnMapping);
+			WriteComplexColumnMappingEndTag(complexColumnMapping);
 		}
 
 		private void WriteEntitySetMapping(EntityClass entityClass, ref bool entitySetMappingStarted)
@@ -1472,7 +1472,7 @@ namespace EntityDeveloper.EntityFramework.Serialization
 
 			bool writeTypeOf = ((mappingClass.BaseClass != null) && (mappingClass.BaseClass.InheritanceType == InheritanceType.TPH)
 				&& (mappingClass.InheritanceModifier != ClassInheritanceModifier.Abstract));
-			bool mappingFragmentEmpty1 = ((mappingClass.ClassMapping.TableMappings.Count > 0) && (tablePerType == false)) || (writeTypeOf);
+			bool writeMappingFragment = ((mappingClass.ClassMapping.TableMappings.Count > 0) && (tablePerType == false)) || (writeTypeOf);
 
 			if (queryViewEmpty == false)
 			{
@@ -1486,13 +1486,13 @@ namespace EntityDeveloper.EntityFramework.Serialization
 				writer.WriteEndElement();
 			}
 
-			if (mappingFragmentEmpty1)
+			if (writeMappingFragment)
 			{
 				WriteEntitySetMapping(queryViewClass, ref firstMappingFragment);
 				writer.WriteStartElement("EntityTypeMapping");
-				// Two different Schema helpers produce the TypeName: g for non-hierarchy types and
-				// abstract leaves, e otherwise. Which one is used must match what
-				// ParseEntityTypeMapping expects on read.
+				// Two different Schema helpers produce the TypeName: WrapInIsTypeOf for non-hierarchy
+				// types and abstract leaves, QualifyWithNamespace otherwise. Which one is used must
+				// match what ParseEntityTypeMapping expects on read.
 				if (mappingClass.InheritanceType != InheritanceType.TPH || (mappingClass.InheritanceModifier == ClassInheritanceModifier.Abstract && mappingClass.DerivedClasses.Count == 0))
 				{
 					writer.WriteAttributeString("TypeName", edmx.Csdl.Schema.WrapInIsTypeOf(mappingClass.Name));
@@ -1544,11 +1544,11 @@ namespace EntityDeveloper.EntityFramework.Serialization
 
 			// Derived classes are written inside the same EntitySetMapping, recursing through
 			// every level of the hierarchy.
-			foreach (EntityClass class1 in model.Classes)
+			foreach (EntityClass derivedClass in model.Classes)
 			{
-				if (class1.BaseType == mappingClass)
+				if (derivedClass.BaseType == mappingClass)
 				{
-					WriteEntityTypeMapping(queryViewClass, class1, ref firstMappingFragment);
+					WriteEntityTypeMapping(queryViewClass, derivedClass, ref firstMappingFragment);
 				}
 			}
 		}
