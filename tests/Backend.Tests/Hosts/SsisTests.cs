@@ -58,7 +58,7 @@ namespace Backend.Tests.Hosts
       }
     }
 
-    // Job 2 (070): the package's Salesforce connection manager keeps its secrets out of the connection string and
+    // The package's Salesforce connection manager keeps its secrets out of the connection string and
     // in its saved XML, builds the connection with them, and the provider's licence check refuses to open it
     // before any request reaches the server. The fields' SSIS types map without a connection.
     [Fact]
@@ -105,7 +105,7 @@ namespace Backend.Tests.Hosts
       Assert.Equal(DataType.DT_NTEXT, type);
     }
 
-    // Job 2 (070): the lookup component's editor opens on the component's connection and offers its upstream
+    // The lookup component's editor opens on the component's connection and offers its upstream
     // columns, naming same-named ones by their source; the connection manager's editor opens on the manager.
     // Both close with Cancel, and the designer is told that nothing changed.
     [Fact]

@@ -29,7 +29,7 @@ namespace Backend.Tests.Orm
             return (DataAccessModelDescriptor)Activator.CreateInstance(Type.GetType(typeName, true), true);
         }
 
-        // Job 1: a model made through the descriptor is saved as .daml (with its settings file) and
+        // A model made through the descriptor is saved as .daml (with its settings file) and
         // opens back with its class, key property, column and model defaults.
         [Fact]
         public void ModelSavesAndOpens()
@@ -85,7 +85,7 @@ namespace Backend.Tests.Orm
         }
     
 
-        // Job 1: an .rlinq model opens (imported) with its namespace, class, table, key and columns,
+        // An .rlinq model opens (imported) with its namespace, class, table, key and columns,
         // and gets the predefined Data Access template, which Generate Code runs.
         [Fact]
         public void RLinqModelImports()
@@ -137,7 +137,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 1: the version member that an .rlinq class's concurrency element names by its field
+        // The version member that an .rlinq class's concurrency element names by its field
         // is imported as the class's version property.
         [Fact]
         public void RLinqModelImportsVersionMember()
@@ -202,7 +202,7 @@ namespace Backend.Tests.Orm
             return cs;
         }
 
-        // Job 2: Update Model From Database on a Data Access model makes classes with their keys,
+        // Update Model From Database on a Data Access model makes classes with their keys,
         // typed properties, columns and the association of the foreign key, from SQLite, PostgreSQL
         // and MariaDB; a second run after a new column adds its property.
         [Theory]
@@ -280,7 +280,7 @@ namespace Backend.Tests.Orm
             finally { vendor.Close(); }
         }
 
-        // Job 3: Update Database From Model on a model-first Data Access model creates its table in
+        // Update Database From Model on a model-first Data Access model creates its table in
         // SQLite, then adds the column of a new property and keeps the other table.
         [Fact]
         public void UpdateDatabaseFromModel()
@@ -325,7 +325,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 3: a cascading foreign key read from the database is created again with its cascade
+        // A cascading foreign key read from the database is created again with its cascade
         // when the model updates another database.
         [Fact]
         public void UpdateDatabaseKeepsCascadeDelete()
@@ -371,7 +371,7 @@ namespace Backend.Tests.Orm
             finally { vendor.Close(); }
         }
 
-        // Job 4: Model > Validate reports a class without a key as an error, and nothing once it has one.
+        // Model > Validate reports a class without a key as an error, and nothing once it has one.
         [Fact]
         public void ValidationReportsClassWithoutKey()
         {
@@ -408,7 +408,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 5: Model > Generate Code with the plug-in's "Telerik Data Access C#" template writes the
+        // Model > Generate Code with the plug-in's "Telerik Data Access C#" template writes the
         // context and persistent classes, which compile.
         [Fact]
         public void GeneratedCodeCompiles()
@@ -504,7 +504,7 @@ namespace Backend.Tests.Orm
             textBox.Text = text;
         }
 
-        // Job 6: each editor of the Data Access dialog provider opens on its object and saves what
+        // Each editor of the Data Access dialog provider opens on its object and saves what
         // is edited in it: class, property, complex type, enum type, method, association,
         // inheritance, model properties, and the model settings' configuration page (runtime backend, cache and
         // logging settings), which the model file keeps.
@@ -614,7 +614,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 6: a many-to-many association's editor accepts a map row whose property is left
+        // A many-to-many association's editor accepts a map row whose property is left
         // blank, and keeps the mapped properties.
         [Fact]
         public void ManyToManyEditorSkipsRowWithoutProperty()
@@ -652,7 +652,7 @@ namespace Backend.Tests.Orm
             });
         }
 
-        // Job 7: a LINQ query on a Data Access model is generated and prepared up to loading the
+        // A LINQ query on a Data Access model is generated and prepared up to loading the
         // Telerik runtime, which is not installed here: the executor ends with its own message that
         // names the missing assembly and where to configure it.
         [Fact]

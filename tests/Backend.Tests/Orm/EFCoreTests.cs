@@ -49,7 +49,7 @@ namespace Backend.Tests.Orm
             Assert.IsType<EntityConfigurationSection>(ProductInfo.OpenConfiguration().GetSection("entityDeveloper/EFCore"));
         }
 
-        // Job 1: a model made through the plug-in's descriptor is saved as .efml (with its settings
+        // A model made through the plug-in's descriptor is saved as .efml (with its settings
         // file) and opens back with its classes, properties (a NOT NULL one too) and EF Core version.
         [Fact]
         public void ModelSavesAndOpens()
@@ -142,7 +142,7 @@ namespace Backend.Tests.Orm
             return cs;
         }
 
-        // Job 2: Update Model From Database on an EF Core model makes entity classes with their keys,
+        // Update Model From Database on an EF Core model makes entity classes with their keys,
         // typed properties and the association of the foreign key, from SQLite, PostgreSQL and MariaDB.
         [Theory]
         [InlineData("SQLite")]
@@ -202,7 +202,7 @@ namespace Backend.Tests.Orm
             return Path.Combine(root, id.ToLowerInvariant(), version, "lib", "netstandard2.0", file);
         }
 
-        // Job 5: Model > Generate Code with the plug-in's "EF Core C#" template writes the context and
+        // Model > Generate Code with the plug-in's "EF Core C#" template writes the context and
         // entity classes, which compile against EF Core 3.1.
         [Fact]
         public void GeneratedCodeCompilesAgainstEFCore31()
@@ -256,7 +256,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 4: Model > Validate checks the model against its EF Core version: a DateOnly property
+        // Model > Validate checks the model against its EF Core version: a DateOnly property
         // over SQLite is an error for EF Core 5 and valid for EF Core 8.
         [Fact]
         public void ValidationFollowsTheEFCoreVersion()
@@ -300,7 +300,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 3: Update Database From Model on a model-first EF Core model creates its table (named after the class set) in SQLite,
+        // Update Database From Model on a model-first EF Core model creates its table (named after the class set) in SQLite,
         // then adds the column of a new property.
         [Fact]
         public void UpdateDatabaseFromModel()
@@ -380,7 +380,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 6: Retrieve Data (Model Explorer's command) on an entity class runs its LINQ query through EF Core 3.1, read from the folder the
+        // Retrieve Data (Model Explorer's command) on an entity class runs its LINQ query through EF Core 3.1, read from the folder the
         // program's config section entityDeveloper/EFCore names, against SQLite: the grid shows the rows, the SQL page what EF Core ran.
         [Fact]
         public void PreviewDataRunsThroughEFCore31()
@@ -549,7 +549,7 @@ namespace Backend.Tests.Orm
             return (T)parent.Controls.Find(name, true).Single();
         }
 
-        // Job 8: each editor of the plug-in opens for its model object (as a double-click on the diagram opens it)
+        // Each editor of the plug-in opens for its model object (as a double-click on the diagram opens it)
         // and OK saves the edit into the model.
         [Fact]
         public void EditorsSaveTheirChange()
@@ -784,7 +784,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 7: a class's Raw SQL Query property opens the SQL query editor (as its editor in the property grid does);
+        // A class's Raw SQL Query property opens the SQL query editor (as its editor in the property grid does);
         // OK stores the query and, once asked, regenerates the class's properties from the query's result on SQLite.
         [Fact]
         public void SqlQueryRegeneratesProperties()
@@ -820,7 +820,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 8: the model actions of the plug-in: table splitting moves properties into a new class on the same
+        // The model actions of the plug-in: table splitting moves properties into a new class on the same
         // table joined one-to-one, a one-to-one association becomes a TPT inheritance, and a property in an
         // association can't be deleted while another can.
         [Fact]
@@ -871,7 +871,7 @@ namespace Backend.Tests.Orm
             });
         }
 
-        // Job 8: Edit > Find in Model searches the targets the plug-in names (its search service), the model's
+        // Edit > Find in Model searches the targets the plug-in names (its search service), the model's
         // methods among them.
         [Fact]
         public void FindInModel()

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Backend.Tests.Orm
 {
-    // Job 1 of the EntityDAC plug-in (part 049): a model made through the plug-in's descriptor is
+    // The EntityDAC plug-in (part 049): a model made through the plug-in's descriptor is
     // saved as .enml and opens back with its classes, properties, their field types and keys.
     [Collection("Program")]
     public class EntityDACTests
@@ -67,7 +67,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 4: Model > Validate in the running program lists the plug-in's errors and warnings.
+        // Model > Validate in the running program lists the plug-in's errors and warnings.
         [Fact]
         public void Validate_ListsModelErrors()
         {
@@ -105,7 +105,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 2: Update Model From Database (the plug-in's model builder) reads a database into
+        // Update Model From Database (the plug-in's model builder) reads a database into
         // the model: tables as classes with their sources, columns as typed properties with the
         // key, the foreign key as an association. Here SQLite; PostgreSQL and MariaDB below.
         [Fact]
@@ -134,7 +134,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 3: model first, the plug-in's mapper gives the new class its table and columns (the
+        // Model first, the plug-in's mapper gives the new class its table and columns (the
         // table named in the plural); Update Database From Model (its model-to-database converter
         // and differences rejector) creates them in a SQLite database.
         [Fact]
@@ -235,7 +235,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 5: Model > Generate Code runs the plug-in's templates: code-mapped entities with their
+        // Model > Generate Code runs the plug-in's templates: code-mapped entities with their
         // metadata classes, attribute-mapped entities, XML-mapped entities with the mapping file,
         // each with the context.
         [Fact]
@@ -292,7 +292,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 6: each of the seven id generators offered for a key property in the Properties window
+        // Each of the seven id generators offered for a key property in the Properties window
         // is chosen there, gets its setting edited and opens back from the saved .enml.
         [Fact]
         public void IdGeneratorsChosenInPropertyGridSave()
@@ -418,7 +418,7 @@ namespace Backend.Tests.Orm
                 binding.WriteValue();
         }
 
-        // Job 6: each editor of the plug-in's dialog provider opens on its object in the running
+        // Each editor of the plug-in's dialog provider opens on its object in the running
         // program and keeps the change confirmed with OK: class, property, method, association,
         // inheritance, enum type, complex type, class mapping, model properties.
         [Fact]

@@ -19,7 +19,7 @@ using Xunit;
 
 namespace Backend.Tests.Orm
 {
-    // Jobs 1, 4 and 5 of the Entity Framework plug-in (part 071, assembly EntityDeveloper.Orm.EntityFramework): the
+    // The Entity Framework plug-in (part 071, assembly EntityDeveloper.Orm.EntityFramework): the
     // descriptor the program's configuration names for "Entity Framework" makes a model that is saved as
     // .edml and as .edmx (SSDL, CSDL, MSL, designer settings) and opens back. The plug-in is reached as the
     // program reaches it, by the type name in EntityDeveloper.exe.config.
@@ -132,7 +132,7 @@ namespace Backend.Tests.Orm
             return vendor;
         }
 
-        // Job 2: Update Model From Database on a new EF model makes the entities of the tables with their keys,
+        // Update Model From Database on a new EF model makes the entities of the tables with their keys,
         // typed properties and the association of the foreign key, a link table's many-to-many association,
         // and their storage tables, from SQLite, PostgreSQL and MariaDB; the model saves and opens again.
         [Theory]
@@ -206,7 +206,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 4: Model > Validate in the running program on an EF model: the plug-in's validator lists
+        // Model > Validate in the running program on an EF model: the plug-in's validator lists
         // a storage table no entity maps as a warning, and, as the model names no data provider whose
         // EF6 provider services it could load, says that EF6 validation isn't available for it.
         [Fact]
@@ -245,7 +245,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 5: Model > Generate Code in the running program with the template the descriptor offers
+        // Model > Generate Code in the running program with the template the descriptor offers
         // first ("Entity C#", EntityObject classes and their ObjectContext); the code compiles against
         // Entity Framework 6, the version a new model targets here.
         [Fact]
@@ -297,7 +297,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 6: Retrieve Data (Model Explorer's command) on a class of a model imported from SQLite runs the Entity SQL query of its entity set in the program through
+        // Retrieve Data (Model Explorer's command) on a class of a model imported from SQLite runs the Entity SQL query of its entity set in the program through
         // Entity Framework 6.4.4 and the EF6 provider of System.Data.SQLite: the grid shows the rows, the SQL page what EF ran.
         [Fact]
         public void PreviewDataRunsThroughEF6()
@@ -347,7 +347,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 3: Update Database From Model on a model-first EF model creates the table of a new entity in
+        // Update Database From Model on a model-first EF model creates the table of a new entity in
         // SQLite, then adds the column of a new property; the table already there stays.
         [Fact]
         public void UpdateDatabaseFromModel()
@@ -395,7 +395,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 7: model actions on an EF model open in the program: its database objects are imported
+        // Model actions on an EF model open in the program: its database objects are imported
         // (entities with their storage tables), a one-to-one association on the keys becomes a TPT
         // inheritance, a table is split into two entities, an enum type is added (refused for EF 4
         // models), and a class deleted with its storage takes its table along.
@@ -467,7 +467,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 7: classes copied (Edit > Copy) on the diagram of one EF model are pasted (Edit > Paste) on
+        // Classes copied (Edit > Copy) on the diagram of one EF model are pasted (Edit > Paste) on
         // the diagram of another with their storage: the tables they map to and the constraint of the
         // association between them come along; pasted through the model actions without storage, the
         // copies are left unmapped.
@@ -519,7 +519,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 7: Create Storage and Mapping on several classes that have storage: Yes recreates it, and
+        // Create Storage and Mapping on several classes that have storage: Yes recreates it, and
         // an abstract one among them that the user skips keeps its table.
         [Fact]
         public void CreateStorageAndMappingSkipsAbstractClass()
@@ -562,7 +562,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 9: Edit > Find in Model on an EF model searches what the plug-in's search service names, the
+        // Edit > Find in Model on an EF model searches what the plug-in's search service names, the
         // storage tables and columns among them.
         [Fact]
         public void FindInModel()
@@ -663,7 +663,7 @@ namespace Backend.Tests.Orm
             return model;
         }
 
-        // Job 8: the editors of the conceptual model (inheritance, class, property, mapping details,
+        // The editors of the conceptual model (inheritance, class, property, mapping details,
         // association, complex type, method, model properties) open for their objects (as a double-click
         // opens them) and OK saves the edit into the model.
         [Fact]
@@ -738,7 +738,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 8: the editors of the storage model (table, column, defining query, constraint, stored
+        // The editors of the storage model (table, column, defining query, constraint, stored
         // procedure) open for their objects and OK saves the edit.
         [Fact]
         public void StorageEditorsSaveTheirChange()

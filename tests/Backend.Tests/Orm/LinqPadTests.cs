@@ -26,7 +26,7 @@ namespace Backend.Tests.Orm
         key.SetValue("InstallDir", Path.GetDirectoryName(typeof(ContextModel).Assembly.Location));
     }
 
-    // Job 7 (dynamic driver): the schema of a SQLite database is read into a LinqConnect model, the model's
+    // Dynamic driver: the schema of a SQLite database is read into a LinqConnect model, the model's
     // template generates the context, CodeDom compiles it into the asked assembly, and the explorer tree lists
     // the tables with their columns, keys and links.
     [Fact]
@@ -122,7 +122,7 @@ namespace Backend.Tests.Orm
       }
     }
 
-    // Job 7 (connection dialog): the dynamic driver's connection dialog opens with the stored connection, takes
+    // Connection dialog: the dynamic driver's connection dialog opens with the stored connection, takes
     // the user's options on OK and stores them in the host's connection info.
     [Fact]
     public void DynamicDriverConnectionDialogStoresConnection()
@@ -195,7 +195,7 @@ namespace LinqPadShop
   }
 }";
 
-    // Job 7 (static driver): the driver lists the context types of the user's assembly and reads the chosen
+    // Static driver: the driver lists the context types of the user's assembly and reads the chosen
     // one: tables with their columns, keys and links, and the context's functions.
     [Fact]
     public void StaticDriverReadsContextAssembly()

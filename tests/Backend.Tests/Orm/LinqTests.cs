@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Backend.Tests.Orm
 {
-  // Job 1 of the LINQ plug-ins (parts 036, 037, 042): a LinqConnect model made through the
+  // The LINQ plug-ins (parts 036, 037, 042): a LinqConnect model made through the
   // plug-in's descriptor is saved as .lqml, a LINQ to SQL model as Microsoft .dbml, and each opens
   // back with its classes and properties.
   [Collection("Program")]
@@ -206,7 +206,7 @@ namespace Backend.Tests.Orm
       vendor.Close();
     }
 
-    // Job 2: Update Model From Database on a LinqConnect model makes a class per table with its key
+    // Update Model From Database on a LinqConnect model makes a class per table with its key
     // and columns, and the link table becomes one named many-to-many association; a second update
     // adds a new column and keeps the association; the model validates, saves and opens again.
     [Theory]
@@ -286,7 +286,7 @@ namespace Backend.Tests.Orm
       }
     }
 
-    // Job 3: Update Database From Model on a model-first LinqConnect model with a TPT hierarchy
+    // Update Database From Model on a model-first LinqConnect model with a TPT hierarchy
     // creates the base table and the derived table, whose join column references the base key.
     [Fact]
     public void UpdateDatabaseFromModelWithTpt()
@@ -345,7 +345,7 @@ namespace Backend.Tests.Orm
       }
     }
 
-    // Job 4: Model > Validate lists a property named as its class as an error, and Model > Generate
+    // Model > Validate lists a property named as its class as an error, and Model > Generate
     // Code with the descriptor's "LINQ to SQL C#" template writes the data context and entity
     // classes, which compile against System.Data.Linq.
     [Fact]
@@ -399,7 +399,7 @@ namespace Backend.Tests.Orm
       }
     }
 
-    // Job 5: each editor of the LinqConnect dialog provider (its own and those of the LINQ base)
+    // Each editor of the LinqConnect dialog provider (its own and those of the LINQ base)
     // opens on its object and saves what is edited in it: class, property, association,
     // inheritance, method and model properties.
     [Fact]
@@ -443,7 +443,7 @@ namespace Backend.Tests.Orm
       });
     }
 
-    // Job 5: each editor of the LINQ to SQL dialog provider (the LINQ base's) opens on its object
+    // Each editor of the LINQ to SQL dialog provider (the LINQ base's) opens on its object
     // and saves what is edited in it: association, inheritance, method and model properties.
     [Fact]
     public void MsLinqEditorsSaveTheirChanges()

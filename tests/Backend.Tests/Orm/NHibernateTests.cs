@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Backend.Tests.Orm
 {
-    // Job 1 of the NHibernate plug-in (part 038, assembly EntityDeveloper.Orm.NHibernate): the descriptor
+    // The NHibernate plug-in (part 038, assembly EntityDeveloper.Orm.NHibernate): the descriptor
     // the program's configuration names for "NHibernate" makes a model that is saved as .hbml (a
     // hibernate-mapping document, with its settings file) and opens back with its class, key and
     // properties.
@@ -270,7 +270,7 @@ namespace Backend.Tests.Orm
             }
         }
 
-        // Job 7: in the Properties window an id generator is chosen for the key and edited, and a
+        // In the Properties window an id generator is chosen for the key and edited, and a
         // filter and a type definition are added to the model through their collection editors; all
         // three save with the .hbml model and open back.
         [Fact]
@@ -421,7 +421,7 @@ namespace Backend.Tests.Orm
             return parent.Controls.Find(name, true).OfType<T>().First();
         }
 
-        // Job 7: each editor of the dialog provider opens on its object and saves what is edited in
+        // Each editor of the dialog provider opens on its object and saves what is edited in
         // it: class, property, complex type, enum type, method, association, inheritance, model
         // properties and the NHibernate configuration page of the model settings.
         [Fact]
@@ -496,7 +496,7 @@ namespace Backend.Tests.Orm
             });
         }
 
-        // Job 7: the property editor of a complex-typed property saves Insert, cleared on its General
+        // The property editor of a complex-typed property saves Insert, cleared on its General
         // tab, when OK is pressed on its Mapping tab.
         [Fact]
         public void PropertyEditorSavesGeneralTabFromMappingTab()
@@ -670,7 +670,7 @@ namespace Backend.Tests.Orm
             UpdateModelFrom(ProvidersManager.MySQLConnectorNETInvariantName, vendor.ConnectionString);
         }
 
-        // Job 6: an HQL query runs from the designer on NHibernate (the path to its assemblies
+        // An HQL query runs from the designer on NHibernate (the path to its assemblies
         // from the program's NHibernate options) against a SQLite database.
         [Fact]
         public void HqlQueryRuns()

@@ -14,7 +14,7 @@ namespace Backend.Tests.Vs
     [Collection("Program")]
     public class EntityDeveloperVsTests
     {
-        // Job 1: the custom tool of a model file reads the model through its ORM's descriptor (the program's
+        // The custom tool of a model file reads the model through its ORM's descriptor (the program's
         // configuration names it) and writes the code of the model's template beside the model, nested under the
         // model's item of the project.
         [Theory]
@@ -61,7 +61,7 @@ namespace Backend.Tests.Vs
             }
         }
 
-        // Job 2: the EF Core add-item wizard takes the EF Core version from the project's target framework and
+        // The EF Core add-item wizard takes the EF Core version from the project's target framework and
         // offers the provider's package of that version (an SDK project for .NET 8 with Npgsql; an old-style
         // project for .NET Framework 4.6.1 with SQL Server and lazy-loading proxies).
         [Fact]

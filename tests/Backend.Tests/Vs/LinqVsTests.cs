@@ -11,7 +11,7 @@ namespace Backend.Tests.Vs
     [Collection("Program")]
     public class LinqVsTests
     {
-        // Job 6: with a model selected in Solution Explorer, Refresh Classes runs the model's custom tool and Export
+        // With a model selected in Solution Explorer, Refresh Classes runs the model's custom tool and Export
         // SQL Metadata writes the model's database side to <model>.map, added to the project.
         [Fact]
         public void MenuCommandsWorkOnTheSelectedModel()

@@ -15,7 +15,7 @@ namespace Backend.Tests.Vs
     [Collection("Program")]
     public class MySqlVsTests
     {
-        // Job 4: the package's service callback (the one InitializeAsync registers) makes its DDEX object factory,
+        // The package's service callback (the one InitializeAsync registers) makes its DDEX object factory,
         // which makes the provider's comparers, and the package reports its product, version and edition.
         // Visual Studio's package base can't be constructed outside Visual Studio (its thread helper needs WPF),
         // so the package is made without running its constructors; what is checked is the package's own code.

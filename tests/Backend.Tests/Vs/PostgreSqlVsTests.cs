@@ -11,7 +11,7 @@ namespace Backend.Tests.Vs
     [Collection("Program")]
     public class PostgreSqlVsTests
     {
-        // Job 4: loaded as VsHost loads it, the package's service callback makes its DDEX object factory and the
+        // Loaded as VsHost loads it, the package's service callback makes its DDEX object factory and the
         // package reports its product, version and (trial) edition.
         [Fact]
         public void PackageServesItsFactoryAndReportsTheProduct()
@@ -25,7 +25,7 @@ namespace Backend.Tests.Vs
             Assert.Equal("dotConnect for PostgreSQL 8.3 Trial", report.Title);
         }
 
-        // Job 4: the identifier converter splits a name into the type's parts (right-aligned, dots inside quotes
+        // The identifier converter splits a name into the type's parts (right-aligned, dots inside quotes
         // kept), unquotes them, and quotes back only the parts that need it.
         [Fact]
         public void IdentifierConverterSplitsAndQuotesNames()

@@ -9,7 +9,7 @@ namespace Backend.Tests.Vs
     [Collection("Program")]
     public class SQLiteVsTests
     {
-        // Job 4: loaded as VsHost loads it, the callback the package declares with its services makes its DDEX
+        // Loaded as VsHost loads it, the callback the package declares with its services makes its DDEX
         // object factory, and the package reports its product, version and (trial) edition.
         [Fact]
         public void PackageServesItsFactoryAndReportsTheProduct()

@@ -15,7 +15,7 @@ namespace Backend.Tests.Vs
     [Collection("Program")]
     public class SalesforceVsTests
     {
-        // Job 4: loaded as VsHost loads it, the package's asynchronous service callback makes its DDEX object factory
+        // Loaded as VsHost loads it, the package's asynchronous service callback makes its DDEX object factory
         // and the package reports its product, version and (trial) edition.
         [Fact]
         public void PackageServesItsFactoryAndReportsTheProduct()
@@ -34,7 +34,7 @@ namespace Backend.Tests.Vs
             Assert.Equal(3u, refresh[0].cmdf);
         }
 
-        // Job 5 (connection UI): the connection dialog's properties are complete once User Id and Password are set;
+        // Connection UI: the connection dialog's properties are complete once User Id and Password are set;
         // Host and Security Token are optional.
         [Fact]
         public void ConnectionPropertiesAreCompleteWithUserAndPassword()
@@ -51,7 +51,7 @@ namespace Backend.Tests.Vs
             return control.Controls.Find(name, true).Single();
         }
 
-        // Job 5 (connection UI): the factory's connection control, shown, loads the connection string; a password
+        // Connection UI: the factory's connection control, shown, loads the connection string; a password
         // typed in completes the properties and shows masked in the dialog's connection string.
         [Fact]
         public void ConnectionDialogEditsTheConnectionProperties()
@@ -70,7 +70,7 @@ namespace Backend.Tests.Vs
             }
         }
 
-        // Job 5 (enumeration): the enumerator the data object support names for tables reaches the provider's
+        // Enumeration: the enumerator the data object support names for tables reaches the provider's
         // connection, which the licence check refuses; the concept mapper it names types columns from the native
         // type names of the metadata without a connection.
         [Fact]
@@ -86,7 +86,7 @@ namespace Backend.Tests.Vs
             Assert.Equal((int)salesforce::Devart.Data.Salesforce.SalesforceType.Int, ServerExplorerHost.MapToConcept(connection, "ProviderDataType", "int"));
         }
 
-        // Job 5 (identifier resolution): the connection's converter right-aligns a name into the type's parts and
+        // Identifier resolution: the connection's converter right-aligns a name into the type's parts and
         // quotes a reserved word back; the resolver keeps a full identifier.
         [Fact]
         public void ConnectionConvertsAndResolvesIdentifiers()

@@ -8,7 +8,7 @@ namespace Backend.Tests.Vs
     [Collection("Program")]
     public class ShellVsTests
     {
-        // Job 3: run as VsHost runs it (the shell package makes and starts VsShell on the IDE's services, after
+        // Run as VsHost runs it (the shell package makes and starts VsShell on the IDE's services, after
         // the IDE's setup pass built its UI cache), the shell's documents, commands and windows are its Visual
         // Studio services, and a shell tool window is one of the IDE's tool window frames. In a process of its
         // own: the shell's service manager is one per process here.
