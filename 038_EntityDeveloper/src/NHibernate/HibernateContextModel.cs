@@ -150,7 +150,7 @@ namespace EntityDeveloper.NHibernate
         [DisplayName("Default Cascade")]
         [Description("Default cascade for associations."),
         DefaultValue(HibernateRelationCascade.None),
-	    TypeConverter(typeof(RelationCascadeConverter2))]
+	    TypeConverter(typeof(DefaultCascadeConverter))]
         public HibernateRelationCascade DefaultCascade
         {
             get

@@ -5,9 +5,9 @@ namespace EntityDeveloper.NHibernate
     /// <summary>
     /// Limits the cascade choices in the property grid to None and SaveUpdate.
     /// </summary>
-    internal class RelationCascadeConverter2 : EnumConverter
+    internal class DefaultCascadeConverter : EnumConverter
     {
-        public RelationCascadeConverter2() : base(typeof(HibernateRelationCascade))
+        public DefaultCascadeConverter() : base(typeof(HibernateRelationCascade))
         {
         }
 
