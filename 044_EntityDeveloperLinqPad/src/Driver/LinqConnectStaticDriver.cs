@@ -124,7 +124,7 @@ namespace EntityDeveloper.LinqPad.Driver
 			try
 			{
 				DriverSetup.Initialize();
-				ConnectionDialog2 dlg = new ConnectionDialog2(cxInfo, new LinqConnectModelDescriptor());
+				StaticConnectionDialog dlg = new StaticConnectionDialog(cxInfo, new LinqConnectModelDescriptor());
 				return dlg.ShowDialog() == DialogResult.OK;
 			}
 			catch (FileNotFoundException)

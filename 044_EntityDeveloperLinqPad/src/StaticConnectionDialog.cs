@@ -14,7 +14,7 @@ using EntityDeveloper.EditorDialogs;
 
 namespace EntityDeveloper.LinqPad
 {
-    internal class ConnectionDialog2 : System.Windows.Forms.Form
+    internal class StaticConnectionDialog : System.Windows.Forms.Form
     {
         #region Fields
 
@@ -50,7 +50,7 @@ namespace EntityDeveloper.LinqPad
 
         #region Constructors
 
-        public ConnectionDialog2(IConnectionInfo info, ModelDescriptor modelDescriptor)
+        public StaticConnectionDialog(IConnectionInfo info, ModelDescriptor modelDescriptor)
 		{
 			InitializeComponent();
 
@@ -563,7 +563,7 @@ namespace EntityDeveloper.LinqPad
             this.odConfigurationFile.Filter = "Assembly files (*.config)|*.config";
             this.odConfigurationFile.Title = "Choose application config file";
             // 
-            // ConnectionDialog2
+            // StaticConnectionDialog
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
