@@ -692,9 +692,9 @@ namespace EntityDeveloper.NHibernate.Serialization
 
 		/// <summary>
 		/// Enum types declared in the model take precedence over built-in Hibernate types. When
-		/// neither matches, the raw string is returned unchanged and isCtArray is set by TryParse.
+		/// neither matches, the raw string is returned unchanged and isNullable is set by TryParse.
 		/// </summary>
-		private object ResolveType(string s, out bool isCtArray)
+		private object ResolveType(string s, out bool isNullable)
 		{
 			if (!string.IsNullOrEmpty(s))
 			{
@@ -703,13 +703,13 @@ namespace EntityDeveloper.NHibernate.Serialization
 
 				if (hibernateEnumType != null)
 				{
-					isCtArray = false;
+					isNullable = false;
 					return hibernateEnumType;
 				}
 			}
 
 			HibernateType hibernateType;
-			if (HibernateTypes.TryParse(s, out hibernateType, out isCtArray))
+			if (HibernateTypes.TryParse(s, out hibernateType, out isNullable))
 			{
 				return hibernateType;
 			}

@@ -953,8 +953,8 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                    switch (reader.Name)
                                                    {
                                                        case "type":
-                                                           bool hasMappingInfo;
-                                                           property.Type = ResolveType(reader.Value, out hasMappingInfo);
+                                                           bool isNullable;
+                                                           property.Type = ResolveType(reader.Value, out isNullable);
                                                            typeRead = true;
                                                            break;
 
@@ -1161,8 +1161,8 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                                    break;
 
                                                                case "type":
-                                                                   bool hasMappingInfo;
-                                                                   param.Type = Convert.ToString(ResolveType(reader.Value, out hasMappingInfo));
+                                                                   bool isNullable;
+                                                                   param.Type = Convert.ToString(ResolveType(reader.Value, out isNullable));
                                                                    break;
                                                            }
                                                        }); 
@@ -1374,8 +1374,8 @@ namespace EntityDeveloper.NHibernate.Serialization
 
                                 case "return-scalar":
                                     {
-                                        bool hasMappingInfo;
-                                        method.ReturnType = ResolveType(reader.GetAttribute("type"), out hasMappingInfo);
+                                        bool isNullable;
+                                        method.ReturnType = ResolveType(reader.GetAttribute("type"), out isNullable);
                                         break;
                                     }
 
@@ -1485,8 +1485,8 @@ namespace EntityDeveloper.NHibernate.Serialization
                             break;
 
                         case "type":
-                            bool hasMappingInfo;
-                            param.Type = ResolveType(reader.Value, out hasMappingInfo);
+                            bool isNullable;
+                            param.Type = ResolveType(reader.Value, out isNullable);
                             break;
                     }
                 });
