@@ -358,7 +358,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 					case "property":
 					case "timestamp":
 					case "version":
-						this.Context.Serializer.ReadProperty2(this.Context.Reader, this.Class, this.Class, new EntityDeveloper.Mapping.PropertyMappingKey(null));
+						this.Context.Serializer.ReadScalarProperty(this.Context.Reader, this.Class, this.Class, new EntityDeveloper.Mapping.PropertyMappingKey(null));
 						return;
 					case "properties":
 						this.Context.Serializer.ReadClassContents(this.Context.Reader, this.Class, false);
@@ -567,7 +567,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 						// Members inside a join are added to the owning class and then tied to the
 						// join table, which is how the model records that they live in the joined
 						// table.
-						this.Serializer.ReadProperty2(this.Reader, this.Class, this.Class, new EntityDeveloper.Mapping.PropertyMappingKey(null)).JoinTable = this.JoinTable;
+						this.Serializer.ReadScalarProperty(this.Reader, this.Class, this.Class, new EntityDeveloper.Mapping.PropertyMappingKey(null)).JoinTable = this.JoinTable;
 						return;
 					case "component":
 					case "dynamic-component":
@@ -672,14 +672,14 @@ namespace EntityDeveloper.NHibernate.Serialization
 				}
 				else
 				{
-					this.Serializer.ReadProperty2(this.Reader, this.Class, this.Class, new EntityDeveloper.Mapping.PropertyMappingKey(null)).NaturalId = this.IsNaturalId;
+					this.Serializer.ReadScalarProperty(this.Reader, this.Class, this.Class, new EntityDeveloper.Mapping.PropertyMappingKey(null)).NaturalId = this.IsNaturalId;
 					return;
 				}
 				this.Serializer.ReadProperty(this.Reader, this.Class, this.Class, new EntityDeveloper.Mapping.PropertyMappingKey(null)).NaturalId = this.IsNaturalId;
 			}
 		}
 
-		private sealed class PropertyNameMatcher2
+		private sealed class ScalarPropertyNameMatcher
 		{
 			public string Name;
 			public System.Xml.XmlReader Reader;
@@ -700,7 +700,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 			/// whether column data was given.
 			/// </summary>
 			public bool ColumnRead;
-			public EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.PropertyNameMatcher2 Context;
+			public EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ScalarPropertyNameMatcher Context;
 			internal void ReadColumnAttribute()
 			{
 				string name = this.Context.Reader.Name;
@@ -798,7 +798,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 			}
 		}
 
-		private sealed class PropertyAttributeReader2
+		private sealed class ScalarPropertyAttributeReader
 		{
 			public bool IsTypeRead;
 			public EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.PropertyBindingState Context;

@@ -342,7 +342,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 				switch (Reader.Name)
 				{
 					case "property":
-						Serializer.ReadProperty2(Reader, Owner, OwnerClass, MappingKey);
+						Serializer.ReadScalarProperty(Reader, Owner, OwnerClass, MappingKey);
 						break;
 					case "nested-composite-element":
 						Serializer.ReadProperty(Reader, Owner, OwnerClass, MappingKey);

@@ -159,7 +159,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 					case "property":
 						// A property inside a component is read with no owning class. Only the
 						// complex type and key mapping carry context.
-						this.Serializer.ReadProperty2(Reader, this.ComplexType, null, this.KeyMapping);
+						this.Serializer.ReadScalarProperty(Reader, this.ComplexType, null, this.KeyMapping);
 						break;
 					case "component":
 						this.Serializer.ReadProperty(Reader, this.ComplexType, null, this.KeyMapping);
@@ -327,7 +327,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 				switch (this.Context.Reader.Name)
 				{
 					case "property":
-						this.Context.Serializer.ReadProperty2(this.Context.Reader, ComplexType, this.Context.Class, this.Context.KeyMapping);
+						this.Context.Serializer.ReadScalarProperty(this.Context.Reader, ComplexType, this.Context.Class, this.Context.KeyMapping);
 						break;
 					case "component":
 					case "nested-composite-element":

@@ -555,10 +555,10 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                 {
                                                     case "id":
                                                         // Id, version, timestamp and plain properties all go
-                                                        // through ReadProperty2 with an empty mapping key,
+                                                        // through ReadScalarProperty with an empty mapping key,
                                                         // so they map straight to the property's own column
                                                         // rather than to a component-specific mapping.
-                                                        ReadProperty2(reader, tclass, null, new PropertyMappingKey());
+                                                        ReadScalarProperty(reader, tclass, null, new PropertyMappingKey());
                                                         break;
 
                                                     case "composite-id":
@@ -570,19 +570,19 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                         break;
 
                                                     case "version":
-                                                        // ReadProperty2 already assigns VersionProperty, but
+                                                        // ReadScalarProperty already assigns VersionProperty, but
                                                         // only for a newly created property; assigning it
                                                         // here also covers a version element whose property
                                                         // already exists.
-                                                        tclass.VersionProperty = ReadProperty2(reader, tclass, null, new PropertyMappingKey());
+                                                        tclass.VersionProperty = ReadScalarProperty(reader, tclass, null, new PropertyMappingKey());
                                                         break;
 
                                                     case "timestamp":
-                                                        ReadProperty2(reader, tclass, null, new PropertyMappingKey());
+                                                        ReadScalarProperty(reader, tclass, null, new PropertyMappingKey());
                                                         break;
 
                                                     case "property":
-                                                        ReadProperty2(reader, tclass, null, new PropertyMappingKey());
+                                                        ReadScalarProperty(reader, tclass, null, new PropertyMappingKey());
                                                         break;
 
                                                     case "many-to-one":
@@ -869,7 +869,7 @@ namespace EntityDeveloper.NHibernate.Serialization
                                                 switch (reader.Name)
                                                 {
                                                     case "property":
-                                                        ReadProperty2(reader, tclass, tclass, new PropertyMappingKey());
+                                                        ReadScalarProperty(reader, tclass, tclass, new PropertyMappingKey());
                                                         break;
 
                                                     case "many-to-one":
@@ -888,7 +888,7 @@ namespace EntityDeveloper.NHibernate.Serialization
             }
         }
 
-        private HibernateProperty ReadProperty2(XmlReader reader, BaseClass bclass, Class mainClass, PropertyMappingKey propertyMappingKey)
+        private HibernateProperty ReadScalarProperty(XmlReader reader, BaseClass bclass, Class mainClass, PropertyMappingKey propertyMappingKey)
         {
             string name;
             // Only id may omit name, and it then defaults to Id. Every other element requires a
