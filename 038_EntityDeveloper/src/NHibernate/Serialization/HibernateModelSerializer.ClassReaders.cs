@@ -28,7 +28,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 						{
 							break;
 						}
-						Context.Model2.DefaultSchema = Reader.Value;
+						Context.Model.DefaultSchema = Reader.Value;
 						return;
 					case "default-cascade":
 						Context.State.Serializer.mappingDefaults.cascade = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.NHibernate.HibernateRelationCascade>(Reader.Value);
@@ -36,7 +36,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 						{
 							break;
 						}
-						Context.Model2.DefaultCascade = Context.State.Serializer.mappingDefaults.cascade;
+						Context.Model.DefaultCascade = Context.State.Serializer.mappingDefaults.cascade;
 						return;
 					case "auto-import":
 						if (!Context.State.ApplyToModel)
@@ -45,7 +45,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 						}
 						// bool.Parse accepts only "true" or "false" in any case and throws on
 						// values like "1", so a malformed document stops the read here.
-						Context.Model2.AutoImport = bool.Parse(Reader.Value);
+						Context.Model.AutoImport = bool.Parse(Reader.Value);
 						return;
 					case "assembly":
 						Context.State.Serializer.mappingDefaults.defaultName = Reader.Value;
@@ -53,7 +53,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 						{
 							break;
 						}
-						Context.Model2.DefaultAssembly = Reader.Value;
+						Context.Model.DefaultAssembly = Reader.Value;
 						return;
 					case "namespace":
 						Context.State.Serializer.mappingDefaults.defaultSchema = Reader.Value;
@@ -61,7 +61,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 						{
 							break;
 						}
-						Context.Model2.DefaultNamespace = Reader.Value;
+						Context.Model.DefaultNamespace = Reader.Value;
 						return;
 					case "default-access":
 						Context.State.Serializer.mappingDefaults.accessMode = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseAccessMode(Reader.Value);
@@ -75,7 +75,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 						{
 							break;
 						}
-						Context.Model2.DefaultAccess = Context.State.Serializer.mappingDefaults.accessMode;
+						Context.Model.DefaultAccess = Context.State.Serializer.mappingDefaults.accessMode;
 						return;
 					case "default-lazy":
 						Context.State.Serializer.mappingDefaults.Lazy = bool.Parse(Reader.Value);
@@ -83,17 +83,17 @@ namespace EntityDeveloper.NHibernate.Serialization
 						{
 							break;
 						}
-						Context.Model2.DefaultLazy = Context.State.Serializer.mappingDefaults.Lazy;
+						Context.Model.DefaultLazy = Context.State.Serializer.mappingDefaults.Lazy;
 						return;
 					default:
 						name = Reader.LocalName;
 						switch (name)
 						{
 							case "name":
-								Context.Model2.Name = Reader.Value;
+								Context.Model.Name = Reader.Value;
 								return;
 							case "modifier":
-								Context.Model2.Modifier = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.ClassAccess>(Reader.Value);
+								Context.Model.Modifier = EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ParseEnum<EntityDeveloper.ClassAccess>(Reader.Value);
 								return;
 							// Namespace declarations are skipped so they are not stored as
 							// extended attributes.
@@ -102,7 +102,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 							default:
 								// Any attribute not recognised above is kept as an extended
 								// attribute on the model, so it is not lost.
-								Context.State.Serializer.ReadExtendedAttribute(Reader, Context.Model2);
+								Context.State.Serializer.ReadExtendedAttribute(Reader, Context.Model);
 								break;
 						}
 						break;
@@ -162,7 +162,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 						name = Reader.LocalName;
 						if (name == "Attributes")
 						{
-							Context.State.Serializer.LoadModelObjectAttributes(Reader, Context.Model2);
+							Context.State.Serializer.LoadModelObjectAttributes(Reader, Context.Model);
 						}
 						break;
 				}
@@ -171,7 +171,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 
 		private sealed class ModelContext
 		{
-			public EntityDeveloper.NHibernate.HibernateContextModel Model2;
+			public EntityDeveloper.NHibernate.HibernateContextModel Model;
 			public EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.ImportState State;
 		}
 

@@ -279,7 +279,7 @@ namespace EntityDeveloper.NHibernate.Serialization
                     {
                         // The first mapping read (the model file itself) gives the model its
                         // defaults, so its classes don't take them as their own.
-                        ReaderContext root = new ReaderContext { Reader = reader, Context = new ModelContext { Model2 = Model, State = new ImportState { ApplyToModel = setDefaults, Serializer = this } } };
+                        ReaderContext root = new ReaderContext { Reader = reader, Context = new ModelContext { Model = Model, State = new ImportState { ApplyToModel = setDefaults, Serializer = this } } };
                         ReadAttributes(reader, root.ReadRootAttribute);
                     }
                     finally
