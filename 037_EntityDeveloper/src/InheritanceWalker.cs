@@ -15,7 +15,7 @@ namespace EntityDeveloper
 			// for inheritance elements.
 			List<IList> result = base.GetElementInfo(element);
 			if(element is LinqConnectInheritance)
-				result.Add((IList)((LinqConnectInheritance)element).TPTColumnMappings);
+				result.Add(((LinqConnectInheritance)element).TPTColumnMappings);
 
 			return result;
 		}

@@ -93,7 +93,7 @@ namespace EntityDeveloper.Linq
       base.FillTreeWithData(selector, context, provider);
       SelectorNode node = null;
       Property = (Property)context.Instance;
-      string type = ((Property)(LinqProperty)context.Instance).Type.ToString();
+      string type = ((LinqProperty)context.Instance).Type.ToString();
 
       selector.Clear();
       // Model and parent are used here before the null check below, so both must be present.

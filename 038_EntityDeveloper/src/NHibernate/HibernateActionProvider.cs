@@ -318,7 +318,7 @@ namespace EntityDeveloper.NHibernate
                     // with an empty name gets a name worked out for this inheritance.
                     HibernateColumn cloneColumn = new HibernateColumn(column);
                     if (cloneColumn.Name == "")
-                        cloneColumn.Name = column.GetColumnName(new PropertyMappingKey((IEnumerable<object>)null, inheritance));
+                        cloneColumn.Name = column.GetColumnName(new PropertyMappingKey(null, inheritance));
 
                     columns[i] = cloneColumn;
                 }

@@ -86,11 +86,11 @@ namespace EntityDeveloper.NHibernate
                     // another type would throw InvalidCastException here.
                     if (assoc.Parent.RelationClass is ComplexType)
                         ((HibernateRelationProperty)assoc.Parent).RelationPropertyMapping.ClearPropertyRefs(property);
-                    if ((HibernateProperty)((HibernateRelationProperty)assoc.Parent).PropertyRef == property)
+                    if (((HibernateRelationProperty)assoc.Parent).PropertyRef == property)
                         ((HibernateRelationProperty)assoc.Parent).PropertyRef = null;
                     if (assoc.Child.RelationClass is ComplexType)
                         ((HibernateRelationProperty)assoc.Child).RelationPropertyMapping.ClearPropertyRefs(property);
-                    if ((HibernateProperty)((HibernateRelationProperty)assoc.Child).PropertyRef == property)
+                    if (((HibernateRelationProperty)assoc.Child).PropertyRef == property)
                         ((HibernateRelationProperty)assoc.Child).PropertyRef = null;
                 }
             }

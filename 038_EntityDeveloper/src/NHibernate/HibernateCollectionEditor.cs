@@ -84,7 +84,7 @@ namespace EntityDeveloper.NHibernate
             canceled = false;
             // Cancel sets canceled, and the delegate returns false, which tells the transaction to
             // discard the edit.
-            Services.GetUndoHelper((ContextModel)(HibernateContextModel)context.Instance).
+            Services.GetUndoHelper((HibernateContextModel)context.Instance).
                 ExecuteInTransaction("TypeDefs edit", delegate
                     {
                         value = base.EditValue(context, provider, value);

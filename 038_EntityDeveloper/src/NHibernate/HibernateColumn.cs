@@ -496,7 +496,7 @@ namespace EntityDeveloper.NHibernate
                 case HibernateColumnUsage.CollectionId:
                     return "Id";
                 case HibernateColumnUsage.Discriminator:
-                    return ((HibernateDiscriminator)(object)this.Owner).Owner.GetDefaultTableName();
+                    return ((HibernateDiscriminator)this.Owner).Owner.GetDefaultTableName();
             }
             // Reached for any usage value not handled above.
             throw new InvalidOperationException();

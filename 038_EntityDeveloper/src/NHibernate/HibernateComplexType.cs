@@ -55,7 +55,7 @@ namespace EntityDeveloper.NHibernate
         [Description("Specifies the visibility level of the type.")]
         public ClassAccess Modifier
         {
-            get { return (ClassAccess)Access; }
+            get { return Access; }
             set { Access = value; }
         }
 
@@ -111,7 +111,7 @@ namespace EntityDeveloper.NHibernate
         [Browsable(false)]
         public new ClassAccess Access
         {
-            get { return (ClassAccess)base.Access; }
+            get { return base.Access; }
             set { base.Access = value; }
         }
 

@@ -15,7 +15,7 @@ namespace EntityDeveloper.NHibernate
     {
         private HibernateContextModel model;
 
-        public HibernateModelValidator(HibernateContextModel model) : base((ContextModel) model)
+        public HibernateModelValidator(HibernateContextModel model) : base(model)
         {
             this.model = model;
         }
@@ -237,7 +237,7 @@ namespace EntityDeveloper.NHibernate
                     select p)
                 {
                     HibernateParameter hibParameter = (HibernateParameter) parameter;
-                    base.AddError((IValidable) hibMethod, string.Format("The direction of the parameter '{0}' in the method '{1}' is not valid. Only the input parameter direction is supported.", hibParameter.Name, hibMethod.Name));
+                    base.AddError(hibMethod, string.Format("The direction of the parameter '{0}' in the method '{1}' is not valid. Only the input parameter direction is supported.", hibParameter.Name, hibMethod.Name));
                 }
                 if (!string.IsNullOrEmpty(hibMethod.Procedure))
                 {
@@ -248,7 +248,7 @@ namespace EntityDeveloper.NHibernate
                         // DbType is filled in.
                         if (((base.TargetServer != null) && !string.IsNullOrEmpty(hibParameter.DbType)) && !base.TargetServer.CheckPredefinedServerType(hibParameter.DbType))
                         {
-                            base.AddError((IValidable) hibMethod, string.Format("The DbType value of the parameter '{0}' in the method '{1}' is not valid. The data type '{2}' is not supported.", new object[] { hibParameter.Name, hibMethod.Name, hibParameter.DbType }));
+                            base.AddError(hibMethod, string.Format("The DbType value of the parameter '{0}' in the method '{1}' is not valid. The data type '{2}' is not supported.", new object[] { hibParameter.Name, hibMethod.Name, hibParameter.DbType }));
                         }
                     }
                 }
@@ -280,7 +280,7 @@ namespace EntityDeveloper.NHibernate
                     {
                         // Attached to no object, so the message is model-level rather than tied to
                         // a typeDef.
-                        base.AddError((IValidable) null, string.Format("Each typeDef name in a model must be unique. A typeDef with name '{0}' is already defined.", this.model.TypeDefs[otherTypeDefIndex]));
+                        base.AddError(null, string.Format("Each typeDef name in a model must be unique. A typeDef with name '{0}' is already defined.", this.model.TypeDefs[otherTypeDefIndex]));
                     }
                 }
             }

@@ -137,7 +137,7 @@ namespace EntityDeveloper.NHibernate
       {
         // Backfield is never stored: it is turned into Property before the comparison, so choosing
         // Backfield over an existing Property is a no-op.
-        if (((HibernateAccessMode?)value) == HibernateAccessMode.Backfield)
+        if (value == HibernateAccessMode.Backfield)
         {
           value = HibernateAccessMode.Property;
         }

@@ -67,7 +67,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
 
 		public new LinqAssociation ModifiedAssociation
 		{
-			set { base.ModifiedAssociation = (Association) value; }
+			set { base.ModifiedAssociation = value; }
 			// Yields null when the base holds an association that is not a LinqAssociation.
 			get { return base.ModifiedAssociation as LinqAssociation; }
 		}

@@ -142,7 +142,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
 
 		private void tlMappings_ValidateNode(object sender, ValidateNodeEventArgs e)
 		{
-			((TreeList)e.Node.TreeList).RefreshDataSource();
+			e.Node.TreeList.RefreshDataSource();
 		}
 
 		#region Component Designer generated code		

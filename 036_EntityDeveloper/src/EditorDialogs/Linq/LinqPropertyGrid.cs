@@ -33,7 +33,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
 			this.tlcReadOnly = new TreeListColumn();
 			this.tlcServerDataType = new TreeListColumn();
 
-			((RepositoryItemButtonEdit)rTypes).TextEditStyle = TextEditStyles.DisableTextEditor;
+			rTypes.TextEditStyle = TextEditStyles.DisableTextEditor;
 			// Writes the chosen item straight into the focused node, so a pick takes effect
 			// without leaving the cell.
 			rTypes.SelectedIndexChanged += new EventHandler(rTypes_SelectedIndexChanged);

@@ -131,7 +131,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
 					{
 						MappableDbColumn source = prop.PropertyMapping.GetSourceForEdit(Path);
 						source.Name = info.NewCellData.ToString();
-						prop.PropertyMapping.SetSource(Path, mappedType, (MapableProperty)prop, source);
+						prop.PropertyMapping.SetSource(Path, mappedType, prop, source);
 					}
 				}
 			}

@@ -1331,7 +1331,7 @@ namespace EntityDeveloper.Linq.Serialization
                     LinqProperty parentProp = owner.Properties.FirstOrDefault(new Func<Property, bool>(s => s.Name == spmap.Property)) as LinqProperty;
                     if (parentProp != null)
                     {
-                        LinqMappingColumnObject oldColumn = (LinqMappingColumnObject)spmap.Column;
+                        LinqMappingColumnObject oldColumn = spmap.Column;
                         LinqMappingColumnObject currentColumn = (LinqMappingColumnObject)parentProp.PropertyMapping.Source;
 
                         // Values missing from the file fall back to the property's default column,
@@ -1727,7 +1727,7 @@ namespace EntityDeveloper.Linq.Serialization
                                     ReadDocumentation(rdr, isForeignKey ? linqAssociation.Parent.Documentation : linqAssociation.Child.Documentation);
 
                                 if (rdr.LocalName == "Attribute" && rdr.NamespaceURI.Equals("http://devart.com/schemas/EntityDeveloper/1.0", StringComparison.InvariantCultureIgnoreCase))
-                                    LoadModelObjectAttribute(rdr, isForeignKey ? (AttributedModelObject)linqAssociation.Parent : (AttributedModelObject)linqAssociation.Child);
+                                    LoadModelObjectAttribute(rdr, isForeignKey ? linqAssociation.Parent : linqAssociation.Child);
                             }
                             break;
                         case XmlNodeType.EndElement:
@@ -1847,7 +1847,7 @@ namespace EntityDeveloper.Linq.Serialization
                             property.ReadOnly = bool.Parse(rdr.Value);
                         break;
                     case "IsPrimaryKey":
-                        if (!isValueType && !((Property)property).IsComplexParent)
+                        if (!isValueType && !property.IsComplexParent)
                             property.PrimaryKey = bool.Parse(rdr.Value);
                         break;
                     case "IsDbGenerated":

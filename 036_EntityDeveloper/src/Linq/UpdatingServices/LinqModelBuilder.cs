@@ -389,9 +389,9 @@ namespace EntityDeveloper.Linq.UpdatingServices
     {
       List<LinqAssociation> result = new List<LinqAssociation>();
 
-      foreach (LinqClass child in GetLinqClasses((DbTableBase)dbForeignKey.Table))
+      foreach (LinqClass child in GetLinqClasses(dbForeignKey.Table))
       {
-        foreach (LinqClass parent in GetLinqClasses((DbTableBase)dbForeignKey.ReferencedTable))
+        foreach (LinqClass parent in GetLinqClasses(dbForeignKey.ReferencedTable))
         {
           List<LinqProperty> childProperties = new List<LinqProperty>();
           foreach (DbColumn childColumns in dbForeignKey.Columns)

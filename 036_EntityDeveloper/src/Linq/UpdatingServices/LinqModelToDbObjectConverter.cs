@@ -57,7 +57,7 @@ namespace EntityDeveloper.Linq.UpdatingServices
 		    DbTable table = GetSchema(schemaName).AddNewTable();
 			table.Name = tableName;
 			if (Model.Settings.UseDatabaseComments)
-				table.Comment = ((BaseClass)@class).Documentation.Summary;
+				table.Comment = @class.Documentation.Summary;
 			modelObjectsMap.Add(@class, table);
 			return table;
 		}
@@ -69,7 +69,7 @@ namespace EntityDeveloper.Linq.UpdatingServices
 		protected override void AddColumn(DbCursor table, Property property)
 		{
 			// A null path means the column belongs directly to the table, not to a complex type.
-			Mapping.PropertyMappingKey propertyMappingKey = new Mapping.PropertyMappingKey((IEnumerable<object>)null);
+			Mapping.PropertyMappingKey propertyMappingKey = new Mapping.PropertyMappingKey(null);
 			AddColumn(table, (LinqProperty)property, propertyMappingKey);
 		}
 

@@ -212,10 +212,10 @@ namespace EntityDeveloper.EditorDialogs.Linq
           // root's key.
           if(property.PrimaryKey && !property.IsComplexType && !property.IsComplexParent)
           {
-            columnBaseProperty.Items.Add(((ModelObjectBase)property).Name);
+            columnBaseProperty.Items.Add(property.Name);
           }
         }
-        columnBaseProperty.HeaderText = ((ModelObjectBase)Base(baseType)).Name + " Properties";
+        columnBaseProperty.HeaderText = Base(baseType).Name + " Properties";
       }
 
       if(derivedType != null)
@@ -233,7 +233,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
       // items would not be a valid combo value.
       foreach(var item in this.modifiedInheritance.TPTColumnMappings)
       {
-        dgViewInheritanceColumnMapping.Rows.Add(((ModelObjectBase)item.BaseJoinProperty).Name, item.ThisJoinColumn);
+        dgViewInheritanceColumnMapping.Rows.Add(item.BaseJoinProperty.Name, item.ThisJoinColumn);
       }
     }
 
@@ -241,7 +241,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
     {
       if(baseType != null)
       {
-        columnBaseProperty.HeaderText = ((ModelObjectBase)Base(baseType)).Name + " Properties";
+        columnBaseProperty.HeaderText = Base(baseType).Name + " Properties";
         // Changing the base class drops all rows, since their property names may not exist on the
         // new root.
         dgViewInheritanceColumnMapping.Rows.Clear();
@@ -251,7 +251,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
         {
           if(property.PrimaryKey && !property.IsComplexType && !property.IsComplexParent)
           {
-            columnBaseProperty.Items.Add(((ModelObjectBase)property).Name);
+            columnBaseProperty.Items.Add(property.Name);
           }
         }
       }

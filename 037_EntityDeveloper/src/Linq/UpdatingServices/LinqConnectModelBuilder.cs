@@ -47,8 +47,8 @@ namespace EntityDeveloper.Linq.UpdatingServices
 
             foreach (var item in q)
             {
-                LinqRelationProperty rp1 = (LinqRelationProperty)item.ParentRelations[0].Child;
-                LinqRelationProperty rp2 = (LinqRelationProperty)item.ParentRelations[1].Child;
+                LinqRelationProperty rp1 = item.ParentRelations[0].Child;
+                LinqRelationProperty rp2 = item.ParentRelations[1].Child;
                 LinqClass class1 = (LinqClass)item.ParentRelations[0].Parent.RelationClass;
                 LinqClass class2 = (LinqClass)item.ParentRelations[1].Parent.RelationClass;
                 LinqClass peer = (LinqClass)item.Class;

@@ -31,7 +31,7 @@ namespace EntityDeveloper.Linq.UpdatingServices
     protected override void InitDbForeignKeyColumns(DbForeignKey foreignKey, LinqAssociation linqAssociation)
     {
       LinqClass parentClass = linqAssociation.Child.RelationClass as LinqClass;
-      foreach (var property in ((RelationProperty)linqAssociation.Child).Properties)
+      foreach (var property in linqAssociation.Child.Properties)
       {
         var parentInheritance = parentClass.BaseInheritance as LinqConnectInheritance;
         if (parentInheritance != null && parentInheritance.Type == InheritanceType.TPT)
@@ -55,7 +55,7 @@ namespace EntityDeveloper.Linq.UpdatingServices
 
       // Same rule on the referenced side, looked up in the referenced table.
       LinqClass childClass = linqAssociation.Parent.RelationClass as LinqClass;
-      foreach (var property in ((RelationProperty)linqAssociation.Parent).Properties)
+      foreach (var property in linqAssociation.Parent.Properties)
       {
         var childInheritance = childClass.BaseInheritance as LinqConnectInheritance;
         if (childInheritance != null && childInheritance.Type == InheritanceType.TPT)
@@ -108,7 +108,7 @@ namespace EntityDeveloper.Linq.UpdatingServices
         if (string.IsNullOrEmpty(tptColumn.ThisJoinColumn))
           return;
 
-        DbColumn dbColumn = AddSimpleColumn(derivedTable, (LinqProperty)tptColumn.BaseJoinProperty, null, false, false);
+        DbColumn dbColumn = AddSimpleColumn(derivedTable, tptColumn.BaseJoinProperty, null, false, false);
         if (dbColumn == null)
           return;
         // Each join column takes the type of the base key property but the name from the mapping.

@@ -112,13 +112,13 @@ namespace EntityDeveloper.NHibernate.Dialogs {
       // prefer the second class so the two ends differ, or a complex type when the model has no
       // classes.
       if ( ModifiedAssociation.Parent.RelationClass == null )
-          ModifiedAssociation.Parent.RelationClass = (BaseClass)Model.Classes.FirstOrDefault();
+          ModifiedAssociation.Parent.RelationClass = Model.Classes.FirstOrDefault();
       if ( ModifiedAssociation.Child.RelationClass == null )
       {
           if ( Model.Classes.Count > 0 )
-            ModifiedAssociation.Child.RelationClass = Model.Classes.Count > 1 ? (BaseClass)Model.Classes[1] : (BaseClass)Model.Classes.FirstOrDefault();
+            ModifiedAssociation.Child.RelationClass = Model.Classes.Count > 1 ? Model.Classes[1] : Model.Classes.FirstOrDefault();
           else
-            ModifiedAssociation.Child.RelationClass = (BaseClass)Model.ComplexTypes.FirstOrDefault();
+            ModifiedAssociation.Child.RelationClass = Model.ComplexTypes.FirstOrDefault();
       }
 
       parentPropertiesFrame = CreateFrameForProperty((HibernateRelationProperty)modifiedAssociation.Parent);

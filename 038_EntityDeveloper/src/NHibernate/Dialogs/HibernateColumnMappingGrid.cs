@@ -270,7 +270,7 @@ namespace EntityDeveloper.NHibernate.Dialogs
 
                 if (dataSource != null)
                 {
-                    hFrame.DefaultNotNull = !((Property)dataSource.Property).Nullable;
+                    hFrame.DefaultNotNull = !dataSource.Property.Nullable;
                 }
                 
                 // A non-empty property path means the property is reached through an inheritance,

@@ -91,7 +91,7 @@ namespace EntityDeveloper.NHibernate.Dialogs
       lbResult.Text = sb.ToString();
 
       if (!error)
-        this.pageErrors.Parent = (Control)null;
+        this.pageErrors.Parent = null;
       else
       {
         pageErrors.Parent = tabControl;

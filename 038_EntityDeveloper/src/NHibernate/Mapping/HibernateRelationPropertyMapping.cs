@@ -22,7 +22,7 @@ namespace EntityDeveloper.NHibernate.Mapping {
       fProperty = property;
 
       // An empty path marks the default mapping, which GetSource returns for null or empty keys.
-      var key = new PropertyMappingKey((IEnumerable<object>)null);
+      var key = new PropertyMappingKey(null);
       fSource = new HibernateRelationPropertyMappingValue(key, null, property);
       fSpecificSource = new HibernateRelationPropertyMappingValueCollection();
     }

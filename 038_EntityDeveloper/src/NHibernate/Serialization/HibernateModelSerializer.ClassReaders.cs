@@ -121,7 +121,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 					case "class":
 						// A top-level class has no inheritance info; the subclass cases pass the
 						// inheritance kind, and the parent comes from their "extends" attribute.
-						Context.State.Serializer.ReadClass(Reader, (EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.InheritanceInfo)null);
+						Context.State.Serializer.ReadClass(Reader, null);
 						return;
 					case "subclass":
 						inheritance = new EntityDeveloper.NHibernate.Serialization.HibernateModelSerializer.InheritanceInfo(EntityDeveloper.InheritanceType.TablePerHierarchy);

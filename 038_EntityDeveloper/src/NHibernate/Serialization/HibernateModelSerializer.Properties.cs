@@ -125,7 +125,7 @@ namespace EntityDeveloper.NHibernate.Serialization
             }
 
             // Properties read directly in the complex type start from an empty path.
-            EntityDeveloper.Mapping.PropertyMappingKey parentKey = new EntityDeveloper.Mapping.PropertyMappingKey((IEnumerable<object>)null);
+            EntityDeveloper.Mapping.PropertyMappingKey parentKey = new EntityDeveloper.Mapping.PropertyMappingKey(null);
 
             // Nodes other than those listed are skipped without error.
             this.ReadNestedNodes(reader, delegate
@@ -328,7 +328,7 @@ namespace EntityDeveloper.NHibernate.Serialization
                 HibernateComplexType complexType = null;
                 HibernateProperty idProperty = null;
 
-                EntityDeveloper.Mapping.PropertyMappingKey idParentKey = new EntityDeveloper.Mapping.PropertyMappingKey((IEnumerable<object>)null);
+                EntityDeveloper.Mapping.PropertyMappingKey idParentKey = new EntityDeveloper.Mapping.PropertyMappingKey(null);
 
                 // A named identifier becomes a composite key property whose type is a complex
                 // type; without a name the key properties are added directly to the class.
@@ -1106,7 +1106,7 @@ namespace EntityDeveloper.NHibernate.Serialization
         /// </summary>
         private void MapAllProperties()
         {
-            EntityDeveloper.Mapping.PropertyMappingKey classMappingKey = new EntityDeveloper.Mapping.PropertyMappingKey((IEnumerable<object>)null);
+            EntityDeveloper.Mapping.PropertyMappingKey classMappingKey = new EntityDeveloper.Mapping.PropertyMappingKey(null);
 
             foreach (HibernateClass modelClass in this.Model.Classes)
             {                

@@ -25,7 +25,7 @@ namespace EntityDeveloper.NHibernate.Serialization
 				switch (Reader.LocalName)
 				{
 					case "name":
-						((ModelObjectBase)Parameter).Name = Reader.Value;
+						Parameter.Name = Reader.Value;
 						break;
 					case "source":
 						Parameter.Source = Reader.Value;

@@ -361,8 +361,8 @@ namespace EntityDeveloper.NHibernate.Serialization
 
 			// The default column sets use a key with a null path. Mappings specific to a property
 			// path are layered on top of them in the loop below.
-			parentProperty.SetColumns(parentColumns, new PropertyMappingKey((IEnumerable<object>)null));
-			childProperty.SetColumns(childColumns, new PropertyMappingKey((IEnumerable<object>)null));
+			parentProperty.SetColumns(parentColumns, new PropertyMappingKey(null));
+			childProperty.SetColumns(childColumns, new PropertyMappingKey(null));
 			// The one end keys on its class's key (or its property-ref), as Database First gives it; a many-to-one
 			// whose columns all take null keeps none, so the diagram draws that end 0..1 as before it was saved.
 			if (parentProperty.Multiplicity == Multiplicity.One && parentProperty.RelationClass is Class && !(parentColumns.Count > 0 && parentColumns.All(c => c.NotNull == false)))

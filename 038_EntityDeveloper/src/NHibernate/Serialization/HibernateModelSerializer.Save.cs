@@ -17,7 +17,7 @@ namespace EntityDeveloper.NHibernate.Serialization
     private void WriteColumn(XmlWriter writer, HibernateColumn column, PropertyMappingKey key, bool writeDetails)
     {
       string name;
-      HibernateColumn baseColumn = (HibernateColumn) null;
+      HibernateColumn baseColumn = null;
       if (serializerMode == HibernateSerializerMode.XmlConfig)
       {
         name = column.Name;
@@ -48,7 +48,7 @@ namespace EntityDeveloper.NHibernate.Serialization
           bool notNull;
           if (!column.NotNull.HasValue)
           {
-            Property property = (Property) ((PropertyMappingValue) column.Owner).Property;
+            Property property = ((PropertyMappingValue) column.Owner).Property;
             notNull = !property.Nullable;
           }
           else
@@ -89,13 +89,13 @@ namespace EntityDeveloper.NHibernate.Serialization
           // type generator, which can render it with the length, precision and scale filled in.
           if (serializerMode == HibernateSerializerMode.XmlMapping)
           {
-            IBaseDataTypeGenerator dataTypeGenerator = (IBaseDataTypeGenerator) null;
-            if (Services.GetVendor((ContextModel) this.Model) != null)
+            IBaseDataTypeGenerator dataTypeGenerator = null;
+            if (Services.GetVendor(this.Model) != null)
             {
-              ServerInfoBase serverInfo = Services.GetVendor((ContextModel) this.Model).ServerInfo;
+              ServerInfoBase serverInfo = Services.GetVendor(this.Model).ServerInfo;
               // The vendor's generator is built for the last entry in SupportedVersions. That
               // entry is treated as the target version.
-              dataTypeGenerator = serverInfo.CreateDataTypeGenerator(serverInfo.GetVersion(Enumerable.Last<string>((IEnumerable<string>) serverInfo.SupportedVersions)));
+              dataTypeGenerator = serverInfo.CreateDataTypeGenerator(serverInfo.GetVersion(Enumerable.Last<string>(serverInfo.SupportedVersions)));
             }
             else if (this.Model.Settings.ModelFirstSettings.TargetServerInfo.TargetServer != null)
             {
@@ -103,7 +103,7 @@ namespace EntityDeveloper.NHibernate.Serialization
             }
             if (dataTypeGenerator != null)
             {
-              DbColumn dbColumn = new DbColumn((DbSchemaObject) null);
+              DbColumn dbColumn = new DbColumn(null);
               dbColumn.ServerDataType = sqlType;
               // Each value falls back first to the model default and then to -1. For example,
               // Length null with DefaultLength 255 gives MaxLength 255.
@@ -178,9 +178,9 @@ namespace EntityDeveloper.NHibernate.Serialization
         // Only an explicit False laziness is written. Any other value is left for the runtime
         // default.
         if (relationProperty.Lazy.HasValue && relationProperty.Lazy.Value == HibernateRelationLazy.False)
-          writer.WriteAttributeString("lazy", this.EnumToDashedName((System.Enum) relationProperty.Lazy));
+          writer.WriteAttributeString("lazy", this.EnumToDashedName(relationProperty.Lazy));
         if (relationProperty.Cascade.HasValue)
-          writer.WriteAttributeString("cascade", this.EnumToDashedName((System.Enum) relationProperty.Cascade));
+          writer.WriteAttributeString("cascade", this.EnumToDashedName(relationProperty.Cascade));
         if (mapping.Constrained)
           writer.WriteAttributeString("constrained", this.BoolToText(true));
         // When the other end holds the separate foreign key, this end points to that end through
@@ -189,7 +189,7 @@ namespace EntityDeveloper.NHibernate.Serialization
           writer.WriteAttributeString("property-ref", hibernateRelationProperty.Name);
         // Join is treated as the default fetch mode here, so only other modes are written.
         if (relationProperty.Fetch != HibernateRelationFetch.Join)
-          writer.WriteAttributeString("fetch", this.EnumToDashedName((System.Enum) relationProperty.Fetch));
+          writer.WriteAttributeString("fetch", this.EnumToDashedName(relationProperty.Fetch));
         if (relationProperty.Access.HasValue)
           writer.WriteAttributeString("access", this.AccessModeToText(relationProperty.Access.Value));
         if (!string.IsNullOrEmpty(relationProperty.Formula))
@@ -198,16 +198,16 @@ namespace EntityDeveloper.NHibernate.Serialization
         {
           writer.WriteAttributeString("AssociationGuid", "http://schemas.example/EntityDeveloper/1.0", relationProperty.Association.Guid);
           if (relationProperty.InheritanceModifier != MemberInheritanceModifier.Inherited)
-            writer.WriteAttributeString("inheritance-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName((System.Enum) relationProperty.InheritanceModifier));
+            writer.WriteAttributeString("inheritance-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName(relationProperty.InheritanceModifier));
           if (relationProperty.GetterModifier != MemberAccess.Public)
-            writer.WriteAttributeString("getter-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName((System.Enum) relationProperty.GetterModifier));
+            writer.WriteAttributeString("getter-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName(relationProperty.GetterModifier));
           if (relationProperty.SetterModifier != MemberAccess.Public)
-            writer.WriteAttributeString("setter-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName((System.Enum) relationProperty.SetterModifier));
+            writer.WriteAttributeString("setter-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName(relationProperty.SetterModifier));
           if (!string.IsNullOrEmpty(relationProperty.DisplayName))
             writer.WriteAttributeString("DisplayName", "http://schemas.example/EntityDeveloper/1.0", relationProperty.DisplayName);
-          this.WriteExtendedAttributes(writer, (ModelObjectBase) relationProperty);
+          this.WriteExtendedAttributes(writer, relationProperty);
           this.WriteDocumentationIfNeeded(writer, relationProperty.Documentation);
-          this.SaveModelObjectAttributes(writer, (AttributedModelObject) relationProperty);
+          this.SaveModelObjectAttributes(writer, relationProperty);
         }
         writer.WriteEndElement();
       }
@@ -224,11 +224,11 @@ namespace EntityDeveloper.NHibernate.Serialization
       string replaceAssembly = string.IsNullOrEmpty(ReplaceAssembly) ? ((IHibernateClass) relationClass).Assembly : "";
       writer.WriteAttributeString("class", BaseClass.GetFullName(relationClass.Name, ((IHibernateClass) relationClass).Namespace, replaceAssembly));
       if (relationProperty.Cascade.HasValue)
-        writer.WriteAttributeString("cascade", this.EnumToDashedName((System.Enum) relationProperty.Cascade));
+        writer.WriteAttributeString("cascade", this.EnumToDashedName(relationProperty.Cascade));
       if (relationProperty.Fetch != HibernateRelationFetch.Join)
-        writer.WriteAttributeString("fetch", this.EnumToDashedName((System.Enum) relationProperty.Fetch));
+        writer.WriteAttributeString("fetch", this.EnumToDashedName(relationProperty.Fetch));
       if (relationProperty.Lazy.HasValue && relationProperty.Lazy.Value == HibernateRelationLazy.False)
-        writer.WriteAttributeString("lazy", this.EnumToDashedName((System.Enum) relationProperty.Lazy));
+        writer.WriteAttributeString("lazy", this.EnumToDashedName(relationProperty.Lazy));
       // Update, Insert and OptimisticLock are written only when false, and Unique only when true.
       // Each is written only when it departs from the default.
       if (!relationProperty.Update)
@@ -242,7 +242,7 @@ namespace EntityDeveloper.NHibernate.Serialization
       if (!relationProperty.OptimisticLock)
         writer.WriteAttributeString("optimistic-lock", this.BoolToText(relationProperty.OptimisticLock));
       if (relationProperty.NotFound != HibernateRelationNotFound.Exception)
-        writer.WriteAttributeString("not-found", this.EnumToDashedName((System.Enum) relationProperty.NotFound));
+        writer.WriteAttributeString("not-found", this.EnumToDashedName(relationProperty.NotFound));
       // The check is made on the mapping object, and the name written comes from the same
       // mapping object's PropertyRef.
       if (propertyMappingObject.PropertyRef != null)
@@ -257,16 +257,16 @@ namespace EntityDeveloper.NHibernate.Serialization
           writer.WriteAttributeString("one_to_one", "http://schemas.example/EntityDeveloper/1.0", "True");
         writer.WriteAttributeString("AssociationGuid", "http://schemas.example/EntityDeveloper/1.0", relationProperty.Association.Guid);
         if (relationProperty.InheritanceModifier != MemberInheritanceModifier.Inherited)
-          writer.WriteAttributeString("inheritance-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName((System.Enum) relationProperty.InheritanceModifier));
+          writer.WriteAttributeString("inheritance-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName(relationProperty.InheritanceModifier));
         if (relationProperty.GetterModifier != MemberAccess.Public)
-          writer.WriteAttributeString("getter-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName((System.Enum) relationProperty.GetterModifier));
+          writer.WriteAttributeString("getter-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName(relationProperty.GetterModifier));
         if (relationProperty.SetterModifier != MemberAccess.Public)
-          writer.WriteAttributeString("setter-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName((System.Enum) relationProperty.SetterModifier));
+          writer.WriteAttributeString("setter-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName(relationProperty.SetterModifier));
         if (!string.IsNullOrEmpty(relationProperty.DisplayName))
           writer.WriteAttributeString("DisplayName", "http://schemas.example/EntityDeveloper/1.0", relationProperty.DisplayName);
-        this.WriteExtendedAttributes(writer, (ModelObjectBase) relationProperty);
+        this.WriteExtendedAttributes(writer, relationProperty);
         this.WriteDocumentationIfNeeded(writer, relationProperty.Documentation);
-        this.SaveModelObjectAttributes(writer, (AttributedModelObject) relationProperty);
+        this.SaveModelObjectAttributes(writer, relationProperty);
       }
       // In runtime files, a formula replaces the column elements. The project file keeps its
       // columns in every case.
@@ -292,7 +292,7 @@ namespace EntityDeveloper.NHibernate.Serialization
         propertyRef = propertyMappingObject.PropertyRef;
       // The element name comes from the collection type, for example set, bag, list, map, array or
       // idbag.
-      writer.WriteStartElement(this.EnumToDashedName((System.Enum) relationProperty.CollectionType));
+      writer.WriteStartElement(this.EnumToDashedName(relationProperty.CollectionType));
       writer.WriteAttributeString("name", relationProperty.Name);
       // A table is written for many-to-many, and for a collection of components owned by an entity
       // through one-to-many. Both are stored in a separate table.
@@ -308,14 +308,14 @@ namespace EntityDeveloper.NHibernate.Serialization
           writer.WriteAttributeString("schema", propertyMappingObject.Schema);
       }
       if (relationProperty.Lazy.HasValue)
-        writer.WriteAttributeString("lazy", this.EnumToDashedName((System.Enum) relationProperty.Lazy));
+        writer.WriteAttributeString("lazy", this.EnumToDashedName(relationProperty.Lazy));
       // Inverse takes effect only when the opposite end is generated. An inverse flag on a
       // one-sided association is ignored.
       bool flag = hibernateRelationProperty.Generate && relationProperty.Inverse;
       if (flag)
         writer.WriteAttributeString("inverse", this.BoolToText(true));
       if (relationProperty.Cascade.HasValue)
-        writer.WriteAttributeString("cascade", this.EnumToDashedName((System.Enum) relationProperty.Cascade));
+        writer.WriteAttributeString("cascade", this.EnumToDashedName(relationProperty.Cascade));
       HibernateCollectionType collectionType;
       if (!string.IsNullOrEmpty(relationProperty.Sort))
       {
@@ -329,7 +329,7 @@ namespace EntityDeveloper.NHibernate.Serialization
       if (!string.IsNullOrEmpty(relationProperty.Where))
         writer.WriteAttributeString("where", relationProperty.Where);
       if (relationProperty.Fetch != HibernateRelationFetch.Join)
-        writer.WriteAttributeString("fetch", this.EnumToDashedName((System.Enum) relationProperty.Fetch));
+        writer.WriteAttributeString("fetch", this.EnumToDashedName(relationProperty.Fetch));
       // A batch size of 1 or less is treated as no batching.
       if (relationProperty.BatchSize > 1)
         writer.WriteAttributeString("batch-size", relationProperty.BatchSize.ToString());
@@ -346,16 +346,16 @@ namespace EntityDeveloper.NHibernate.Serialization
       {
         writer.WriteAttributeString("AssociationGuid", "http://schemas.example/EntityDeveloper/1.0", relationProperty.Association.Guid);
         if (relationProperty.InheritanceModifier != MemberInheritanceModifier.Inherited)
-          writer.WriteAttributeString("inheritance-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName((System.Enum) relationProperty.InheritanceModifier));
+          writer.WriteAttributeString("inheritance-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName(relationProperty.InheritanceModifier));
         if (relationProperty.GetterModifier != MemberAccess.Public)
-          writer.WriteAttributeString("getter-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName((System.Enum) relationProperty.GetterModifier));
+          writer.WriteAttributeString("getter-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName(relationProperty.GetterModifier));
         if (relationProperty.SetterModifier != MemberAccess.Public)
-          writer.WriteAttributeString("setter-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName((System.Enum) relationProperty.SetterModifier));
+          writer.WriteAttributeString("setter-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName(relationProperty.SetterModifier));
         if (!string.IsNullOrEmpty(relationProperty.DisplayName))
           writer.WriteAttributeString("DisplayName", "http://schemas.example/EntityDeveloper/1.0", relationProperty.DisplayName);
-        this.WriteExtendedAttributes(writer, (ModelObjectBase) relationProperty);
+        this.WriteExtendedAttributes(writer, relationProperty);
         this.WriteDocumentationIfNeeded(writer, relationProperty.Documentation);
-        this.SaveModelObjectAttributes(writer, (AttributedModelObject) relationProperty);
+        this.SaveModelObjectAttributes(writer, relationProperty);
       }
       if (relationProperty.Cache.Usage.HasValue)
         this.WriteCache(writer, relationProperty.Cache);
@@ -381,9 +381,9 @@ namespace EntityDeveloper.NHibernate.Serialization
         {
           // An association component is written under a key made of the association itself, so its
           // column overrides resolve per association.
-          PropertyMappingKey componentKey = new PropertyMappingKey((IEnumerable<object>) new List<object>()
+          PropertyMappingKey componentKey = new PropertyMappingKey(new List<object>()
           {
-            (object) hibernateAssociation
+            hibernateAssociation
           });
           this.WriteCompositeElement(writer, hibernateAssociation.ManyToManyComponent, componentKey, relationProperty);
         }
@@ -394,9 +394,9 @@ namespace EntityDeveloper.NHibernate.Serialization
       {
         // A component collection uses a key made of the relation property, so the same component
         // type can map to different columns in each collection.
-        PropertyMappingKey componentKey = new PropertyMappingKey((IEnumerable<object>) new object[1]
+        PropertyMappingKey componentKey = new PropertyMappingKey(new object[1]
         {
-          (object) relationProperty
+          relationProperty
         });
         this.WriteCompositeElement(writer, (HibernateComplexType) relationProperty.RelationClass, componentKey, relationProperty);
       }
@@ -407,7 +407,7 @@ namespace EntityDeveloper.NHibernate.Serialization
         string replaceAssembly = string.IsNullOrEmpty(ReplaceAssembly) ? hibernateClass.Assembly : "";
         writer.WriteAttributeString("class", BaseClass.GetFullName(hibernateClass.Name, hibernateClass.Namespace, replaceAssembly));
         if (relationProperty.NotFound != HibernateRelationNotFound.Exception)
-          writer.WriteAttributeString("not-found", this.EnumToDashedName((System.Enum) relationProperty.NotFound));
+          writer.WriteAttributeString("not-found", this.EnumToDashedName(relationProperty.NotFound));
         writer.WriteEndElement();
       }
       if (relationProperty.Filter != null)
@@ -427,13 +427,13 @@ namespace EntityDeveloper.NHibernate.Serialization
       string replaceAssembly = string.IsNullOrEmpty(ReplaceAssembly) ? ((IHibernateClass) relationClass).Assembly : "";
       writer.WriteAttributeString("class", BaseClass.GetFullName(relationClass.Name, ((IHibernateClass) relationClass).Namespace, replaceAssembly));
       if (relationProperty.Fetch2 != HibernateRelationFetch.Join)
-        writer.WriteAttributeString("fetch", this.EnumToDashedName((System.Enum) relationProperty.Fetch2));
+        writer.WriteAttributeString("fetch", this.EnumToDashedName(relationProperty.Fetch2));
       if (relationProperty.NotFound != HibernateRelationNotFound.Exception)
-        writer.WriteAttributeString("not-found", this.EnumToDashedName((System.Enum) relationProperty.NotFound));
+        writer.WriteAttributeString("not-found", this.EnumToDashedName(relationProperty.NotFound));
       if (relationProperty.PropertyRef != null)
         writer.WriteAttributeString("property-ref", relationProperty.PropertyRef.Name);
-      foreach (HibernateColumn column in (IEnumerable<HibernateColumn>) relationProperty.GetColumns((PropertyMappingKey) null))
-        this.WriteColumn(writer, column, (PropertyMappingKey) null, !isInverse);
+      foreach (HibernateColumn column in (IEnumerable<HibernateColumn>) relationProperty.GetColumns(null))
+        this.WriteColumn(writer, column, null, !isInverse);
       writer.WriteEndElement();
     }
 
@@ -444,13 +444,13 @@ namespace EntityDeveloper.NHibernate.Serialization
       string replaceAssembly = string.IsNullOrEmpty(ReplaceAssembly) ? ((IHibernateClass) relationClass).Assembly : "";
       writer.WriteAttributeString("class", BaseClass.GetFullName(relationClass.Name, ((IHibernateClass) relationClass).Namespace, replaceAssembly));
       if (relationProperty.Fetch2 != HibernateRelationFetch.Join)
-        writer.WriteAttributeString("fetch", this.EnumToDashedName((System.Enum) relationProperty.Fetch2));
+        writer.WriteAttributeString("fetch", this.EnumToDashedName(relationProperty.Fetch2));
       if (relationProperty.NotFound != HibernateRelationNotFound.Exception)
-        writer.WriteAttributeString("not-found", this.EnumToDashedName((System.Enum) relationProperty.NotFound));
+        writer.WriteAttributeString("not-found", this.EnumToDashedName(relationProperty.NotFound));
       if (relationProperty.PropertyRef != null)
         writer.WriteAttributeString("property-ref", relationProperty.PropertyRef.Name);
-      foreach (HibernateColumn column in (IEnumerable<HibernateColumn>) relationProperty.GetColumns((PropertyMappingKey) null))
-        this.WriteColumn(writer, column, (PropertyMappingKey) null, !isInverse);
+      foreach (HibernateColumn column in (IEnumerable<HibernateColumn>) relationProperty.GetColumns(null))
+        this.WriteColumn(writer, column, null, !isInverse);
       writer.WriteEndElement();
     }
 
@@ -480,22 +480,22 @@ namespace EntityDeveloper.NHibernate.Serialization
         {
           writer.WriteAttributeString("AssociationGuid", "http://schemas.example/EntityDeveloper/1.0", oppositeRelationProperty.Association.Guid);
           if (oppositeRelationProperty.InheritanceModifier != MemberInheritanceModifier.Inherited)
-            writer.WriteAttributeString("inheritance-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName((System.Enum) oppositeRelationProperty.InheritanceModifier));
+            writer.WriteAttributeString("inheritance-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName(oppositeRelationProperty.InheritanceModifier));
           if (oppositeRelationProperty.GetterModifier != MemberAccess.Public)
-            writer.WriteAttributeString("getter-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName((System.Enum) oppositeRelationProperty.GetterModifier));
+            writer.WriteAttributeString("getter-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName(oppositeRelationProperty.GetterModifier));
           if (oppositeRelationProperty.SetterModifier != MemberAccess.Public)
-            writer.WriteAttributeString("setter-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName((System.Enum) oppositeRelationProperty.SetterModifier));
+            writer.WriteAttributeString("setter-modifier", "http://schemas.example/EntityDeveloper/1.0", this.EnumToDashedName(oppositeRelationProperty.SetterModifier));
           if (!string.IsNullOrEmpty(oppositeRelationProperty.DisplayName))
             writer.WriteAttributeString("DisplayName", "http://schemas.example/EntityDeveloper/1.0", oppositeRelationProperty.DisplayName);
-          this.WriteExtendedAttributes(writer, (ModelObjectBase) oppositeRelationProperty);
+          this.WriteExtendedAttributes(writer, oppositeRelationProperty);
           this.WriteDocumentationIfNeeded(writer, oppositeRelationProperty.Documentation);
-          this.SaveModelObjectAttributes(writer, (AttributedModelObject) oppositeRelationProperty);
+          this.SaveModelObjectAttributes(writer, oppositeRelationProperty);
         }
         writer.WriteEndElement();
       }
       foreach (HibernateProperty property in complexType.Properties)
       {
-        if (((Property) property).IsComplexType)
+        if (property.IsComplexType)
           this.WriteNestedCompositeElement(writer, property, key);
         else
           this.WriteProperty(writer, property, key, true);
@@ -506,16 +506,16 @@ namespace EntityDeveloper.NHibernate.Serialization
     private void WriteNestedCompositeElement(XmlWriter writer, HibernateProperty property, PropertyMappingKey key)
     {
       writer.WriteStartElement("nested-composite-element");
-      HibernateComplexType type = (HibernateComplexType) ((Property) property).Type;
+      HibernateComplexType type = (HibernateComplexType) property.Type;
       writer.WriteAttributeString("name", property.Name);
       string replaceAssembly = string.IsNullOrEmpty(ReplaceAssembly) ? type.Assembly : "";
       writer.WriteAttributeString("class", BaseClass.GetFullName(type.Name, type.Namespace, replaceAssembly));
       // The key path is extended with this property, so nested columns resolve their overrides
       // along the full path.
-      key = new PropertyMappingKey((IEnumerable<object>) key.PropertyPath, (object) property);
+      key = new PropertyMappingKey(key.PropertyPath, property);
       foreach (HibernateProperty childProperty in type.Properties)
       {
-        if (((Property) childProperty).IsComplexType)
+        if (childProperty.IsComplexType)
           this.WriteNestedCompositeElement(writer, childProperty, key);
         else
           this.WriteProperty(writer, childProperty, key, true);
@@ -532,7 +532,7 @@ namespace EntityDeveloper.NHibernate.Serialization
       if (serializerMode == HibernateSerializerMode.XmlConfig)
         localName = collectionId.Column.Name;
       else
-        localName = ((HibernateColumn) collectionId.Column).GetUsedName((PropertyMappingKey) null);
+        localName = collectionId.Column.GetUsedName(null);
       writer.WriteAttributeString("column", localName);
       writer.WriteAttributeString("type", this.GetColumnTypeName(collectionId.Type, new HibernateEnumStorageMode?()));
       this.WriteColumn(writer, collectionId.Column);

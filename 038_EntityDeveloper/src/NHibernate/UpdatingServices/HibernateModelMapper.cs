@@ -117,7 +117,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 
 		public override void AddPropertyMapping(Property property)
 		{
-			this.ModifyProperty((HibernateProperty)property, string.Empty, new PropertyMappingKey((IEnumerable<object>)null));
+			this.ModifyProperty((HibernateProperty)property, string.Empty, new PropertyMappingKey(null));
 		}
 
 		public override void ModifyPropertyMapping(Property property, string changedAttribute, object oldValue)
@@ -129,7 +129,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 			{
 				((HibernateProperty)property).Column.Name = base.ServerInfo.QuoteIfNeed(base.GetDbObjectName(property.Name, base.ModelFirstSettings.DbObjectMemberRules));
 			}
-			this.ModifyProperty((HibernateProperty)property, changedAttribute, new PropertyMappingKey((IEnumerable<object>)null));
+			this.ModifyProperty((HibernateProperty)property, changedAttribute, new PropertyMappingKey(null));
 		}
 
 		public override void AddInheritanceMapping(Inheritance inheritance)

@@ -56,7 +56,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
       foreach (HibernateRelationPropertyMappingValue relationPropertyMappingValue in relationPropertyMappingValues)
       {
         HibernateAssociation cb = (HibernateAssociation)relationPropertyMappingValue.RelationProperty.Association;
-        HibernateRelationProperty fkBeside = (HibernateRelationProperty)relationPropertyMappingValue.RelationProperty;
+        HibernateRelationProperty fkBeside = relationPropertyMappingValue.RelationProperty;
         HibernateRelationProperty fkOpposite = (HibernateRelationProperty)relationPropertyMappingValue.RelationProperty.OppositeRelationProperty;
         HibernateRelationPropertyMappingObject relationPropertyMappingObject = fkBeside.RelationPropertyMapping.GetSource(relationPropertyMappingValue.MappingKey);
 

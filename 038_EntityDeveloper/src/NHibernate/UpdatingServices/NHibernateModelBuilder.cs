@@ -272,7 +272,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 					}
 
 					bool isExist = false;
-					foreach (HibernateClass cls in GetClasses((DbTableBase)dbUniqueKey.Table))
+					foreach (HibernateClass cls in GetClasses(dbUniqueKey.Table))
 					{
 						foreach (KeyValuePair<EntityDeveloper.Mapping.PropertyMappingKey, HibernateColumn> column in cls.GetAllColumns(false))
 							if (column.Value.UniqueKey == uniqueKeyName)
@@ -291,7 +291,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 				uniqueKeyName = null;
 
 			bool caseSensitive = TargetServer.CaseSensitive;
-			foreach (HibernateClass cls in GetClasses((DbTableBase)dbUniqueKey.Table))
+			foreach (HibernateClass cls in GetClasses(dbUniqueKey.Table))
 			{
 				IList<KeyValuePair<EntityDeveloper.Mapping.PropertyMappingKey, HibernateColumn>> clmList = cls.GetAllColumns(false);
 				HibernateRelationProperty lastProperty = null;
@@ -351,7 +351,7 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 		public override void DropUniqueKey(DbUniqueKey dbUniqueKey)
 		{
 			bool caseSensitive = TargetServer.CaseSensitive;
-			foreach (HibernateClass cls in GetClasses((DbTableBase)dbUniqueKey.Table))
+			foreach (HibernateClass cls in GetClasses(dbUniqueKey.Table))
 			{
 				IList<KeyValuePair<EntityDeveloper.Mapping.PropertyMappingKey, HibernateColumn>> clmList = cls.GetAllColumns(false);
 				HibernateRelationProperty lastProperty = null;

@@ -28,7 +28,7 @@ namespace EntityDeveloper.Linq
                 case MethodType.SPRS:
                 case MethodType.TVFRS:
                     {
-                        string returnType = ((ModelObjectBase)(BaseClass)ReturnType).Name;
+                        string returnType = ((BaseClass)ReturnType).Name;
 
                         // An empty ContextNamespace falls back to the model name.
                         string contextNamespace = !string.IsNullOrEmpty(((LinqContextModel)Model).ContextNamespace) ? ((LinqContextModel)Model).ContextNamespace : Model.Name;
