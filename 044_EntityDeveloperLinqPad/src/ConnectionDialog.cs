@@ -98,7 +98,7 @@ namespace EntityDeveloper.LinqPad
                 SetIncludeViews(chkIncludeViews.Checked);
                 SetIncludeAllSchemas(chkIncludeAllSchemas.Checked);
 
-                (databaseFirstNamingRulesFrame as NamingRulesFrame).AcceptChanges();
+                databaseFirstNamingRulesFrame.AcceptChanges();
 
                 // AcceptChanges comes first, so the settings read here include the user's edits in
                 // the naming frame.

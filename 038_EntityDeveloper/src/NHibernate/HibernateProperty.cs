@@ -878,7 +878,7 @@ namespace EntityDeveloper.NHibernate
       // The old entry is removed first so each key keeps at most one specific column.
       PropertyMapping.SpecificSource.Remove(key);
 
-      PropertyMappingValue mapping = new PropertyMappingValue(key, owner, this, column as MappableDbColumn);
+      PropertyMappingValue mapping = new PropertyMappingValue(key, owner, this, column);
 
       PropertyMapping.SpecificSource.Add(mapping);
     }

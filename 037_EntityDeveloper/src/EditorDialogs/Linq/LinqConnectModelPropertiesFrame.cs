@@ -180,9 +180,9 @@ namespace EntityDeveloper.EditorDialogs.Linq
 				base.ModifiedLinqContextModel = value;
 				// Settings is cast with as, so a model whose settings are not ModelSettings makes
 				// these lines throw a NullReferenceException.
-				chbDetectManyToMany.Checked = (value.Settings as ModelSettings).DetectManyToManyAssociations;
-				chbDetectTPTInheritance.Checked = (value.Settings as ModelSettings).DetectTPTInheritance;
-				switch((value.Settings as ModelSettings).TargetFramework)
+				chbDetectManyToMany.Checked = value.Settings.DetectManyToManyAssociations;
+				chbDetectTPTInheritance.Checked = value.Settings.DetectTPTInheritance;
+				switch(value.Settings.TargetFramework)
 				{
 					case TargetFramework.WindowsPhone7:
 						cbTargetFramework.SelectedIndex = 8;
@@ -208,7 +208,7 @@ namespace EntityDeveloper.EditorDialogs.Linq
 					// Every framework that IsNetCore reports true for shares index 4, and anything
 					// else falls to index 0.
 					default:
-						if( (value.Settings as ModelSettings).TargetFramework.IsNetCore() )
+						if( value.Settings.TargetFramework.IsNetCore() )
 						{
 							cbTargetFramework.SelectedIndex = 4;
 						}
@@ -233,27 +233,27 @@ namespace EntityDeveloper.EditorDialogs.Linq
 		{
 			base.AcceptChanges();
 
-			(ModifiedLinqContextModel.Settings as ModelSettings).DetectManyToManyAssociations = chbDetectManyToMany.Checked;
-			(ModifiedLinqContextModel.Settings as ModelSettings).DetectTPTInheritance = chbDetectTPTInheritance.Checked;
+			ModifiedLinqContextModel.Settings.DetectManyToManyAssociations = chbDetectManyToMany.Checked;
+			ModifiedLinqContextModel.Settings.DetectTPTInheritance = chbDetectTPTInheritance.Checked;
 
 			if(cbTargetFramework.SelectedIndex == 8)
-				(ModifiedLinqContextModel.Settings as ModelSettings).TargetFramework = TargetFramework.WindowsPhone7;
+				ModifiedLinqContextModel.Settings.TargetFramework = TargetFramework.WindowsPhone7;
 			else if(cbTargetFramework.SelectedIndex == 7)
-				(ModifiedLinqContextModel.Settings as ModelSettings).TargetFramework = TargetFramework.WindowsPhone71;
+				ModifiedLinqContextModel.Settings.TargetFramework = TargetFramework.WindowsPhone71;
 			else if(cbTargetFramework.SelectedIndex == 6)
-				(ModifiedLinqContextModel.Settings as ModelSettings).TargetFramework = TargetFramework.WindowsPhone8;
+				ModifiedLinqContextModel.Settings.TargetFramework = TargetFramework.WindowsPhone8;
 			else if(cbTargetFramework.SelectedIndex == 5)
-				(ModifiedLinqContextModel.Settings as ModelSettings).TargetFramework = TargetFramework.WindowsPhoneSilverlight;
+				ModifiedLinqContextModel.Settings.TargetFramework = TargetFramework.WindowsPhoneSilverlight;
 			else if(cbTargetFramework.SelectedIndex == 4)
-				(ModifiedLinqContextModel.Settings as ModelSettings).TargetFramework = TargetFramework.NetCore3;
+				ModifiedLinqContextModel.Settings.TargetFramework = TargetFramework.NetCore3;
 			else if(cbTargetFramework.SelectedIndex == 3)
-				(ModifiedLinqContextModel.Settings as ModelSettings).TargetFramework = TargetFramework.Metro;
+				ModifiedLinqContextModel.Settings.TargetFramework = TargetFramework.Metro;
 			else if(cbTargetFramework.SelectedIndex == 2)
-				(ModifiedLinqContextModel.Settings as ModelSettings).TargetFramework = TargetFramework.Silverlight5;
+				ModifiedLinqContextModel.Settings.TargetFramework = TargetFramework.Silverlight5;
 			else if(cbTargetFramework.SelectedIndex == 1)
-				(ModifiedLinqContextModel.Settings as ModelSettings).TargetFramework = TargetFramework.Silverlight4;
+				ModifiedLinqContextModel.Settings.TargetFramework = TargetFramework.Silverlight4;
 			else
-				(ModifiedLinqContextModel.Settings as ModelSettings).TargetFramework = TargetFramework.Default;
+				ModifiedLinqContextModel.Settings.TargetFramework = TargetFramework.Default;
 		}
 
 		#endregion
