@@ -85,8 +85,7 @@ namespace EntityDeveloper.NHibernate
                     displayProps.Add(prop);
                 }
             }
-            var result = new PropertyDescriptorCollection(displayProps.ToArray());
-            return result;
+            return new PropertyDescriptorCollection(displayProps.ToArray());
         }
     }
     
