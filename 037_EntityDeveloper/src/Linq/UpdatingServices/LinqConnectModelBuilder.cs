@@ -23,7 +23,7 @@ namespace EntityDeveloper.Linq.UpdatingServices
             // Detection runs after the base update, so it sees the classes and associations that
             // update built.
             if (Model.Settings.DetectManyToManyAssociations)
-                DetectManyToManyAssociations2();
+                DetectManyToManyAssociations();
         }
 
         protected override List<Association> GetManyToManyAssociations(DbTable table)
@@ -34,7 +34,7 @@ namespace EntityDeveloper.Linq.UpdatingServices
             return Model.Associations.OfType<LinqConnectAssociation>().Where(a => a.Cardinality == LinqCardinality.ManyToMany && string.Compare(a.JoinTable, className, !isCaseSensitive) == 0).OfType<Association>().ToList();
         }
 
-        private void DetectManyToManyAssociations2()
+        private void DetectManyToManyAssociations()
         {
             // A candidate link class is the child in exactly two optional many-to-one associations
             // and the parent in none.
