@@ -401,7 +401,7 @@ namespace EntityDeveloper.NHibernate.Dialogs
 			if (p.Multiplicity == Multiplicity.ZeroOrMore && c.Multiplicity == Multiplicity.ZeroOrMore && association.ManyToManyComponent != null)
 			{
 				PropertyMappingKey key = new PropertyMappingKey(new List<object>(new object[] { association }));
-				info.Children.Add(new CompositeElementTreeData2(owner, association, key));
+				info.Children.Add(new ManyToManyCompositeElementTreeData(owner, association, key));
 			}
 		}
 
@@ -724,13 +724,13 @@ namespace EntityDeveloper.NHibernate.Dialogs
 		#endregion
 	}
 
-	class CompositeElementTreeData2: ITreeListData, IVirtualTreeListData
+	class ManyToManyCompositeElementTreeData: ITreeListData, IVirtualTreeListData
 	{
 		private PropertyMappingsViewGrid owner;
 		private HibernateAssociation asoc;
 		private PropertyMappingKey pk;
 
-		public CompositeElementTreeData2(PropertyMappingsViewGrid owner, HibernateAssociation association, PropertyMappingKey mappingkey)
+		public ManyToManyCompositeElementTreeData(PropertyMappingsViewGrid owner, HibernateAssociation association, PropertyMappingKey mappingkey)
 		{
 			this.owner = owner;
 			this.asoc = association;
