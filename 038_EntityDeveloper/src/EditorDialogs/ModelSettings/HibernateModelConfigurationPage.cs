@@ -40,9 +40,9 @@ namespace EntityDeveloper.EditorDialogs.ModelSettings
 
             // The separate file name is derived from the model file name, so a model "Model1.hbml"
             // shows "Model1.hbml.cfg.xml".
-            string configFileName2 = Model.FileName + ".cfg.xml";
-            rbSaveToSeparateFile.Text = string.Format("Save configuration in &separate {0} file", configFileName2);
-            toolTip.SetToolTip(rbSaveToSeparateFile, string.Format("Determines if NHibernate configuration settings should be saved in separate {0} file.", configFileName2));
+            string separateConfigFileName = Model.FileName + ".cfg.xml";
+            rbSaveToSeparateFile.Text = string.Format("Save configuration in &separate {0} file", separateConfigFileName);
+            toolTip.SetToolTip(rbSaveToSeparateFile, string.Format("Determines if NHibernate configuration settings should be saved in separate {0} file.", separateConfigFileName));
 
             rbNotSaveConfiguration.Text = "&Not to save the configuration";
             toolTip.SetToolTip(rbNotSaveConfiguration, "Specifies that NHibernate configuration settings should not be saved.");
