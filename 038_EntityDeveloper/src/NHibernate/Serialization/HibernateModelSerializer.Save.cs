@@ -311,8 +311,8 @@ namespace EntityDeveloper.NHibernate.Serialization
         writer.WriteAttributeString("lazy", this.EnumToDashedName(relationProperty.Lazy));
       // Inverse takes effect only when the opposite end is generated. An inverse flag on a
       // one-sided association is ignored.
-      bool flag = hibernateRelationProperty.Generate && relationProperty.Inverse;
-      if (flag)
+      bool isInverse = hibernateRelationProperty.Generate && relationProperty.Inverse;
+      if (isInverse)
         writer.WriteAttributeString("inverse", this.BoolToText(true));
       if (relationProperty.Cascade.HasValue)
         writer.WriteAttributeString("cascade", this.EnumToDashedName(relationProperty.Cascade));
@@ -364,7 +364,7 @@ namespace EntityDeveloper.NHibernate.Serialization
         this.WriteCollectionId(writer, relationProperty.CollectionId);
       // In the key, column details are written unless this side is inverse. The one exception is a
       // parent of a components collection, which always writes them.
-      this.WriteKey(writer, hibernateRelationProperty.GetColumns(key), propertyRef, !flag || hibernateRelationProperty.IsParentOfComponentsCollection, hibernateRelationProperty);
+      this.WriteKey(writer, hibernateRelationProperty.GetColumns(key), propertyRef, !isInverse || hibernateRelationProperty.IsParentOfComponentsCollection, hibernateRelationProperty);
       collectionType = relationProperty.CollectionType;
       // Indexed collections (map, list and array) need an index element after the key.
       switch (collectionType)
@@ -388,7 +388,7 @@ namespace EntityDeveloper.NHibernate.Serialization
           this.WriteCompositeElement(writer, hibernateAssociation.ManyToManyComponent, componentKey, relationProperty);
         }
         else
-          this.WriteManyToMany(writer, relationProperty, flag);
+          this.WriteManyToMany(writer, relationProperty, isInverse);
       }
       else if (relationProperty.RelationClass is ComplexType)
       {
