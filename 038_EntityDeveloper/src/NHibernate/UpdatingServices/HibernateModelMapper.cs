@@ -167,8 +167,8 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 
 		private void ModifyProperty(HibernateProperty property, string changedAttribute, PropertyMappingKey mappingKey)
 		{
-			bool flag = string.IsNullOrEmpty(changedAttribute);
-			if (flag || changedAttribute == "Name")
+			bool isFullPass = string.IsNullOrEmpty(changedAttribute);
+			if (isFullPass || changedAttribute == "Name")
 			{
 				property.Column.Name = base.ServerInfo.QuoteIfNeed(base.GetDbObjectName(property.Name, base.ModelFirstSettings.DbObjectMemberRules));
 			}
@@ -177,14 +177,14 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 			{
 				// Only these attributes, or a full pass with an empty attribute, affect the SQL
 				// type; any other change leaves SqlType as it was.
-				if (!flag && !(changedAttribute == "Type") && !(changedAttribute == "MaxLength") && !(changedAttribute == "Scale") && !(changedAttribute == "Precision") && !(changedAttribute == "Unicode") && !(changedAttribute == "FixedLength") && !(changedAttribute == "DefaultValue") && !(changedAttribute == "Nullable") && !(changedAttribute == "Generated"))
+				if (!isFullPass && !(changedAttribute == "Type") && !(changedAttribute == "MaxLength") && !(changedAttribute == "Scale") && !(changedAttribute == "Precision") && !(changedAttribute == "Unicode") && !(changedAttribute == "FixedLength") && !(changedAttribute == "DefaultValue") && !(changedAttribute == "Nullable") && !(changedAttribute == "Generated"))
 				{
 					return;
 				}
 				this.UpdateProperty(property, mappingKey);
 				return;
 			}
-			else if (flag)
+			else if (isFullPass)
 			{
 				PropertyMappingKey propertyMappingKey = new PropertyMappingKey(mappingKey.PropertyPath, property);
 				foreach (HibernateProperty property2 in complexType.Properties)
@@ -217,10 +217,10 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 			int length = property.Column.Length.HasValue ? property.Column.Length.Value : this.Model.DefaultLength.HasValue ? this.Model.DefaultLength.Value : -1;
 			int precision = property.Column.Precision.HasValue ? property.Column.Precision.Value : this.Model.DefaultPrecision.HasValue ? this.Model.DefaultPrecision.Value : -1;
 			int scale = property.Column.Scale.HasValue ? property.Column.Scale.Value : this.Model.DefaultScale.HasValue ? this.Model.DefaultScale.Value : -1;
-			bool flag = property.Column.Unicode.HasValue ? property.Column.Unicode.Value : this.Model.DefaultUnicode;
+			bool isUnicode = property.Column.Unicode.HasValue ? property.Column.Unicode.Value : this.Model.DefaultUnicode;
 			ServerDataTypeInfo serverDataTypeInfo = new ServerDataTypeInfo(length, precision, scale);
 			serverDataTypeInfo.IsFixedLength = property.Column.FixedLength;
-			serverDataTypeInfo.IsUnicode = flag;
+			serverDataTypeInfo.IsUnicode = isUnicode;
 			// An explicit NotNull on the column wins over the property's Nullable flag; NotNull =
 			// true gives IsNullable = false.
 			serverDataTypeInfo.IsNullable = (property.Column.NotNull.HasValue ? (!property.Column.NotNull.Value) : property.Nullable);
