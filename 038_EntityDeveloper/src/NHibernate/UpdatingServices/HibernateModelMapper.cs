@@ -54,10 +54,10 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 			}
 			foreach (ComplexType complexType in this.Model.ComplexTypes)
 			{
-				foreach (HibernateProperty hibernateProperty2 in ((HibernateComplexType)complexType).Properties)
+				foreach (HibernateProperty complexTypeProperty in ((HibernateComplexType)complexType).Properties)
 				{
-					hibernateProperty2.PropertyMapping.ClearRefs();
-					this.RemoveHibernateColumn(hibernateProperty2.Column);
+					complexTypeProperty.PropertyMapping.ClearRefs();
+					this.RemoveHibernateColumn(complexTypeProperty.Column);
 				}
 			}
 			foreach (HibernateAssociation hibernateAssociation in this.Model.Associations)
