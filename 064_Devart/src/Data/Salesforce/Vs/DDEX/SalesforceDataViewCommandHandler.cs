@@ -22,8 +22,7 @@ namespace Devart.Data.Salesforce.Vs.DDEX
             if (command.GroupGuid == SalesforceDataViewCommands.guidDataCmdSet)
             {
                 int cmdId = command.CommandId;
-                // These literals equal cmdidNewQuery and cmdidBrowseData.
-                if ((cmdId == 13608) || (cmdId == 12384))
+                if ((cmdId == SalesforceDataViewCommands.cmdidNewQuery) || (cmdId == SalesforceDataViewCommands.cmdidBrowseData))
                 {
                     status.Supported = true;
                     status.Visible = true;
@@ -48,7 +47,7 @@ namespace Devart.Data.Salesforce.Vs.DDEX
             if (command.GroupGuid == SalesforceDataViewCommands.guidDataCmdSet)
             {
                 // NewQuery runs before the base executes the command.
-                if (command.CommandId == 13608)
+                if (command.CommandId == SalesforceDataViewCommands.cmdidNewQuery)
                 {
                     this.NewQuery();
                     obj2 = base.ExecuteCommand(itemId, command, executionOption, arguments);

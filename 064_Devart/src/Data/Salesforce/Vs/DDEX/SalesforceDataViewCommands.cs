@@ -3,10 +3,6 @@ using System.Runtime.InteropServices;
 
 namespace Devart.Data.Salesforce.Vs.DDEX
 {
-    /// <summary>
-    /// The handler compares command ids as literals, so changing these values alone changes nothing
-    /// there.
-    /// </summary>
     static class SalesforceDataViewCommands //DataViewCommands
     {
         // Fields
