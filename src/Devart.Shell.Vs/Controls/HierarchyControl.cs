@@ -79,7 +79,7 @@ namespace Devart.Shell.Controls
       Node treeNode = Find(Nodes, node);
       string path = string.Empty;
       for (; treeNode != null; treeNode = treeNode.Parent)
-        path = path.Length == 0 ? treeNode.Text : treeNode.Text + '\u0001' + path;
+        path = path.Length == 0 ? treeNode.Text : treeNode.Text + Constants.PathSeparator + path;
       return path;
     }
 
