@@ -320,10 +320,10 @@ namespace Devart.Shell.Controls
     /// </summary>
     private static int GetLuminocity(Color col)
     {
-      int num = Math.Max(Math.Max(col.R, col.G), col.B);
-      int num1 = Math.Min(Math.Min(col.R, col.G), col.B);
+      int max = Math.Max(Math.Max(col.R, col.G), col.B);
+      int min = Math.Min(Math.Min(col.R, col.G), col.B);
 
-      int num2 = num + num1;
+      int num2 = max + min;
 
       return ((num2 * 240) + 255) / 510;
     }

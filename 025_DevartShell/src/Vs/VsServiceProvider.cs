@@ -32,10 +32,10 @@ namespace Devart.Shell.Vs
       if (sp.QueryService(ref serviceId, ref iid, out ptr) < 0 || ptr == IntPtr.Zero)
         return null;
 
-      object obj2 = System.Runtime.InteropServices.Marshal.GetObjectForIUnknown(ptr);
+      object service = System.Runtime.InteropServices.Marshal.GetObjectForIUnknown(ptr);
       // Drops the reference added by QueryService; the wrapper keeps its own.
       System.Runtime.InteropServices.Marshal.Release(ptr);
-      return obj2;
+      return service;
     }
 
     public VsServiceProvider(Microsoft.VisualStudio.OLE.Interop.IServiceProvider provider)

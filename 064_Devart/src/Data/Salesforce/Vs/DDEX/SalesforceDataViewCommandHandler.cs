@@ -43,25 +43,25 @@ namespace Devart.Data.Salesforce.Vs.DDEX
 
         public override object ExecuteCommand(int itemId, OleCommand command, OleCommandExecutionOption executionOption, object arguments)
         {
-            object obj2 = null;
+            object result = null;
             if (command.GroupGuid == SalesforceDataViewCommands.guidDataCmdSet)
             {
                 // NewQuery runs before the base executes the command.
                 if (command.CommandId == SalesforceDataViewCommands.cmdidNewQuery)
                 {
                     this.NewQuery();
-                    obj2 = base.ExecuteCommand(itemId, command, executionOption, arguments);
+                    result = base.ExecuteCommand(itemId, command, executionOption, arguments);
                 }
                 else
                 {
-                    obj2 = base.ExecuteCommand(itemId, command, executionOption, arguments);
+                    result = base.ExecuteCommand(itemId, command, executionOption, arguments);
                 }
             }
             else
             {
-                obj2 = base.ExecuteCommand(itemId, command, executionOption, arguments);
+                result = base.ExecuteCommand(itemId, command, executionOption, arguments);
             }
-            return obj2;
+            return result;
         }
 
         private void NewQuery()
