@@ -323,9 +323,7 @@ namespace Devart.Shell.Controls
       int max = Math.Max(Math.Max(col.R, col.G), col.B);
       int min = Math.Min(Math.Min(col.R, col.G), col.B);
 
-      int num2 = max + min;
-
-      return ((num2 * 240) + 255) / 510;
+      return (((max + min) * 240) + 255) / 510;
     }
   }
 }

@@ -248,8 +248,7 @@ namespace Devart.Shell.Controls
 
         public static ComboBoxEdit CreateComboBoxEdit()
         {
-            var dropSchema = new ComboBoxEdit();
-            return dropSchema;
+            return new ComboBoxEdit();
         }
 
         public static ComboBoxWithActiveItem CreateComboBoxWithActiveItem()

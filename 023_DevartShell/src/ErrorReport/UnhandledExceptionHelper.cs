@@ -178,8 +178,7 @@ namespace Devart.Shell.ErrorReport
       System.Reflection.FieldInfo fi = ctxType.GetField("threadExceptionHandler", BindingFlags.Instance | BindingFlags.NonPublic);
       if (fi == null)
         return null;
-      System.Threading.ThreadExceptionEventHandler teeh = fi.GetValue(ctxInstance) as System.Threading.ThreadExceptionEventHandler;
-      return teeh;
+      return fi.GetValue(ctxInstance) as System.Threading.ThreadExceptionEventHandler;
     }
 
     internal static void TraceException(object sender, Exception ex)
@@ -432,8 +431,7 @@ namespace Devart.Shell.ErrorReport
     private static int WrappedWndProc(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam)
     {
       try {
-        int result = CallPrevWndProc(procTable, hWnd, msg, wParam, lParam);
-        return result;
+        return CallPrevWndProc(procTable, hWnd, msg, wParam, lParam);
       }
       catch (Exception ex) {
         object control = Control.FromHandle(hWnd);

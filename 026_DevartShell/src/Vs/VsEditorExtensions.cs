@@ -354,8 +354,7 @@ namespace Devart.Shell.Vs
 
         public override Microsoft.VisualStudio.Package.CompletionSet CreateCompletionSet()
         {
-            CompletionSet compSet = new CustomCompletionSet(this.LanguageService.GetImageList(), this);
-            return compSet;
+            return new CustomCompletionSet(this.LanguageService.GetImageList(), this);
         }
 
         public override void MethodTip(IVsTextView textView, int line, int index, TokenInfo info)

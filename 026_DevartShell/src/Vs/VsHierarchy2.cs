@@ -293,8 +293,7 @@ namespace Devart.Shell.Vs
 		}
 		public int SetGuidProperty(uint itemid,int propid,ref Guid rguid) {
 			Guid newId = rguid;
-			int hr = SetProperty(itemid,propid,newId);
-			return hr;
+			return SetProperty(itemid,propid,newId);
 		}
 		public int GetProperty(uint itemid,int propid,out object pvar) {
 			pvar = null;

@@ -354,8 +354,7 @@ namespace Devart.Shell.Vs
         return VSConstants.E_NOTIMPL;
 
       pcActual[0] = 0;
-      int hr = GetPlatformNames(celt, rgbstr, pcActual);
-      return hr;
+      return GetPlatformNames(celt, rgbstr, pcActual);
     }
 
     /// <summary>

@@ -530,8 +530,7 @@ namespace Devart.Shell.Vs
     public virtual int OpenItem(uint itemid, ref Guid rguidLogicalView, IntPtr punkDocDataExisting, out IVsWindowFrame ppWindowFrame)
     {
       Guid empty = Guid.Empty;
-      int hr = OpenItemWithSpecific(itemid,1, ref empty, String.Empty, ref rguidLogicalView , punkDocDataExisting, out ppWindowFrame);
-      return hr;
+      return OpenItemWithSpecific(itemid,1, ref empty, String.Empty, ref rguidLogicalView , punkDocDataExisting, out ppWindowFrame);
     }
 
     public virtual int OpenItemWithSpecific(uint itemid, uint grfEditorFlags, ref Guid rguidEditorType, string pszPhysicalView,

@@ -185,8 +185,7 @@ namespace Devart.Shell.Vs
 			ITextSearchProvider searchProvider = Window as ITextSearchProvider;
 			if (searchProvider == null)
 				return null;
-			ISearchable searchable = searchProvider.SearchTarget as ISearchable;
-			return searchable;
+			return searchProvider.SearchTarget as ISearchable;
 		}
 
 		int IVsFindTarget.Find(string pszSearch, uint grfOptions, int fResetStartPoint, IVsFindHelper pHelper, out uint pResult)
