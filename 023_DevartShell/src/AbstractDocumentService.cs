@@ -1074,7 +1074,7 @@ namespace Devart.Shell
             {
               try
               {
-                IDocument doc = (IDocument)this[i];
+                IDocument doc = this[i];
                 doc.Reload(((IPersistFileFormat)doc).FileName);
               }
               catch (Exception ex)

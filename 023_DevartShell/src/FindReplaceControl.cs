@@ -2357,7 +2357,7 @@ namespace Devart.Shell {
       cbFind.SelectionStart = caretPosition;
     }
     private void btnPatternListFind_Clicked(object sender, EventArgs e) {
-      PopupMenu popup = (SearchPattern)CurrentPattern == SearchPattern.Regex ? this.regexPopup : this.wildcardPopup;
+      PopupMenu popup = CurrentPattern == SearchPattern.Regex ? this.regexPopup : this.wildcardPopup;
       popup.ShowPopup(this.btnPatternListFind.Parent.PointToScreen(new Point(this.btnPatternListFind.Right, this.btnPatternListFind.Top)));
     }
     private void btnPatternListReplace_Clicked(object sender, EventArgs e) {

@@ -93,7 +93,7 @@ namespace Devart.Shell
       {
         // The replaced icon is disposed before the new one is stored.
         if (this.icon != null) this.icon.Dispose();
-        this.icon = value as Image;
+        this.icon = value;
       }
     }
 

@@ -20,7 +20,7 @@ namespace Devart.Shell.Vs
     {
       if (index < 0 || index >= GetCount())
         return string.Empty;
-      return (provider[index] as IListMember).DisplayText;
+      return provider[index].DisplayText;
     }
   }
 }

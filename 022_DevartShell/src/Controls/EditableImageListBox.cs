@@ -84,7 +84,7 @@ namespace Devart.Shell.Controls
 			r.X += 2;
 			r.Width -= 3;
 			edInplace.Bounds = r;
-			edInplace.Text = ((object)SelectedItem).ToString();
+			edInplace.Text = SelectedItem.ToString();
 			edInplace.Focus();
 			edInplace.SelectAll();
 			Invalidate();

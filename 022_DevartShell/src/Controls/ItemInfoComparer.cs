@@ -22,8 +22,8 @@ namespace Devart.Shell.Controls
 			// Items with DisplayOrder 0 or above come first in numeric order; negative ones
 			// follow, sorted by DisplayName ignoring case. For example orders 2, -1 "b", 0, -1 "A"
 			// sort as 0, 2, "A", "b".
-			ItemInfo iix = (ItemInfo)x;
-			ItemInfo iiy = (ItemInfo)y;
+			ItemInfo iix = x;
+			ItemInfo iiy = y;
 			if (iix.DisplayOrder >= 0 && iiy.DisplayOrder >= 0)
 			{
 				if (iix.DisplayOrder < iiy.DisplayOrder)

@@ -77,7 +77,7 @@ namespace Devart.Shell.Wizards {
             suppressButtonStateUpdate = true;
             try {
                 this.tcSettings.Nodes.Clear();
-                string settingsPath = ((object)Wizard.GetProperty("UserSettings")).ToString();
+                string settingsPath = Wizard.GetProperty("UserSettings").ToString();
                 ArrangeNode(Registry.LocalMachine.OpenSubKey(settingsPath), this.tcSettings.Nodes);
                 tcSettings.ExpandAll();
                 // Through AfterCheck this cascades the check to every node, hidden ones too.
@@ -372,7 +372,7 @@ namespace Devart.Shell.Wizards {
 
         private void btnBrowse_Click(object sender, EventArgs e) {
             UserSettingsWizard wizard = (UserSettingsWizard)Wizard;
-            string currPath = ((object)Wizard.GetProperty("WizardPropertySettingsPath")).ToString();
+            string currPath = Wizard.GetProperty("WizardPropertySettingsPath").ToString();
             if (!wizard.ShowSettingsDialog(DialogType.OpenDialog, currPath, null))
                 return;
 

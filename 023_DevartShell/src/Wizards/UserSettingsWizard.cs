@@ -234,11 +234,11 @@ namespace Devart.Shell.Wizards
       }
       else if (propertyName == WizardPropertySettingsPath)
       {
-        currentSettingsPath = (string)value.ToString();
+        currentSettingsPath = value.ToString();
       }
       else if (propertyName == WizardPropertySettingsFileName)
       {
-        currentSettingsFileName = (string)value.ToString();
+        currentSettingsFileName = value.ToString();
       }
       else if (propertyName == WizardPropertySettingsNeedSave)
       {

@@ -72,7 +72,7 @@ namespace Devart.Shell.Vs
     {
       fontAttrs = (uint)DROPDOWNFONTATTR.FONTATTR_PLAIN;
 
-      DropDownMember member = GetMember(combo, entry) as DropDownMember;
+      DropDownMember member = GetMember(combo, entry);
       if (member != null)
       {
         fontAttrs = (uint)member.FontAttr;
@@ -83,7 +83,7 @@ namespace Devart.Shell.Vs
     public override int GetEntryImage(int combo, int entry, out int imgIndex)
     {
       imgIndex = -1;
-      DropDownMember member = GetMember(combo, entry) as DropDownMember;
+      DropDownMember member = GetMember(combo, entry);
       if (member != null)
         imgIndex = member.Glyph;
       return VSConstants.S_OK;
@@ -99,7 +99,7 @@ namespace Devart.Shell.Vs
     public override int GetEntryText(int combo, int entry, out string text)
     {
       text = null;
-      DropDownMember member = GetMember(combo, entry) as DropDownMember;
+      DropDownMember member = GetMember(combo, entry);
       if (member != null)
       {
         text = member.Label;

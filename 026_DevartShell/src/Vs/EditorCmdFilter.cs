@@ -60,8 +60,8 @@ namespace Devart.Shell.Vs {
     public int Exec(ref Guid pguidCmdGroup, uint nCmdID, uint nCmdexecopt, IntPtr pvaIn, IntPtr pvaOut) {
       // Registered command handlers see every command before the built-in routing below; S_OK from
       // them ends processing.
-      if (vsCommandService.Exec(ref pguidCmdGroup, nCmdID, nCmdexecopt, pvaIn, pvaOut, this.textEditor, null) == (int) VSConstants.S_OK)
-        return (int) VSConstants.S_OK;
+      if (vsCommandService.Exec(ref pguidCmdGroup, nCmdID, nCmdexecopt, pvaIn, pvaOut, this.textEditor, null) == VSConstants.S_OK)
+        return VSConstants.S_OK;
 
       if (pguidCmdGroup == VsMenus.guidStandardCommandSet2K) {
         if (nCmdID == CmdRightClick) {
@@ -91,10 +91,10 @@ namespace Devart.Shell.Vs {
               int res = s.ShowContextMenu(0, ref g, TextEditorPopupMenuId, pt, null);
             }
           }
-          return (int) VSConstants.S_OK;
+          return VSConstants.S_OK;
         } else if (nCmdID == CmdReturn) {
           if (textEditor.OnKeyAction(Keys.Enter, false))
-            return (int) VSConstants.S_OK;
+            return VSConstants.S_OK;
         } else if (nCmdID == CmdPaste) {
           // The clipboard text is captured before the next target performs the paste; a failed
           // read leaves it null and only skips the after-paste callback, not the paste itself.
@@ -104,7 +104,7 @@ namespace Devart.Shell.Vs {
           int res = nextCmdTarget.Exec(ref pguidCmdGroup, nCmdID, nCmdexecopt, pvaIn, pvaOut);
           // The callback runs only when the downstream paste succeeded and there was text to
           // paste.
-          if (res == (int) VSConstants.S_OK && !String.IsNullOrEmpty(str))
+          if (res == VSConstants.S_OK && !String.IsNullOrEmpty(str))
             textEditor.OnAfterPaste(str);
           return res;
         }
@@ -124,8 +124,8 @@ namespace Devart.Shell.Vs {
       // Only single-command queries are customized; batched queries go straight to the next
       // target.
       if (cCmds == 1) {
-        if (vsCommandService.QueryStatus(ref pguidCmdGroup, cCmds, prgCmds, pCmdText, this.textEditor, null) == (int) VSConstants.S_OK)
-          return (int) VSConstants.S_OK;
+        if (vsCommandService.QueryStatus(ref pguidCmdGroup, cCmds, prgCmds, pCmdText, this.textEditor, null) == VSConstants.S_OK)
+          return VSConstants.S_OK;
 
         if (pguidCmdGroup == VsMenus.guidStandardCommandSet97) {
           if (prgCmds[0].cmdID == CmdJumpToSpecific) {
@@ -133,22 +133,22 @@ namespace Devart.Shell.Vs {
             // views; for a non-debuggable document it stays visible but disabled.
             if (standalone || document == null || !fTextView) {
               prgCmds[0].cmdf = (uint) (OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_INVISIBLE);
-              return (int) VSConstants.S_OK;
+              return VSConstants.S_OK;
             } else if (!document.Debuggable) {
               prgCmds[0].cmdf = (uint) OLECMDF.OLECMDF_SUPPORTED;
-              return (int) VSConstants.S_OK;
+              return VSConstants.S_OK;
             }
           } else if (prgCmds[0].cmdID == CmdFindControl ||
                      prgCmds[0].cmdID == CmdReplace ||
                      prgCmds[0].cmdID == CmdNewFile) {
             if (!fTextView) {
               prgCmds[0].cmdf = (uint) (OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_INVISIBLE);
-              return (int) VSConstants.S_OK;
+              return VSConstants.S_OK;
             }
           } else if (prgCmds[0].cmdID == CmdNextView || prgCmds[0].cmdID == CmdPrevView) {
             if (!fTextView) {
               prgCmds[0].cmdf = (uint) (OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_INVISIBLE);
-              return (int) VSConstants.S_OK;
+              return VSConstants.S_OK;
             } else {
               ICommandTarget ctEditor = document as ICommandTarget;
               ICommandTarget ctView = null;
@@ -156,9 +156,9 @@ namespace Devart.Shell.Vs {
                 ctView = document.Window.ActiveView.Control as ICommandTarget;
               // When no handler reports status for view switching, the command is hidden rather
               // than left to the default text view.
-              if (((IVsCommandService) ServiceManager.Commands).QueryStatus(ref pguidCmdGroup, cCmds, prgCmds, pCmdText, ctEditor, ctView) != (int) VSConstants.S_OK)
+              if (((IVsCommandService) ServiceManager.Commands).QueryStatus(ref pguidCmdGroup, cCmds, prgCmds, pCmdText, ctEditor, ctView) != VSConstants.S_OK)
                 prgCmds[0].cmdf = (uint) (OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_INVISIBLE);
-              return (int) VSConstants.S_OK;
+              return VSConstants.S_OK;
             }
           }
         } else if (pguidCmdGroup == VsMenus.guidStandardCommandSet2K) {
@@ -168,7 +168,7 @@ namespace Devart.Shell.Vs {
             prgCmds[0].cmdf = 0;
             if ((bool) textEditor.GetProperty("AllowBookmarks"))
               prgCmds[0].cmdf = (uint) (OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_ENABLED);
-            return (int) VSConstants.S_OK;
+            return VSConstants.S_OK;
           }
         }
       }

@@ -385,7 +385,7 @@ namespace Devart.Shell.Vs {
 					value.vt = (ushort)((uint)VarEnum.VT_BSTR | (uint)VarEnum.VT_ARRAY);
 					// The array pointer is stored in a 32-bit field, so this path assumes a 32-bit
 					// process.
-					value.variant = (int)(IntPtr)arr;
+					value.variant = (int)arr;
 					Marshal.StructureToPtr(value, pvaOut, true);
 				}
 				else if(value.vt == (uint)VarEnum.VT_BSTR) {
@@ -400,7 +400,7 @@ namespace Devart.Shell.Vs {
 					if(text == null) text = string.Empty;
 
 					value.vt = (ushort)VarEnum.VT_BSTR;
-					value.variant = (int)(IntPtr)Marshal.StringToBSTR(text);
+					value.variant = (int)Marshal.StringToBSTR(text);
 					Marshal.StructureToPtr(value, pvaOut, true);
 				}
 			}

@@ -190,7 +190,7 @@ namespace Devart.Shell.Vs
     {
       pszCfgName = pszCfgName.ToLower();
 
-      for(int i = 0; i < (int)configs.Count; i++)
+      for(int i = 0; i < configs.Count; i++)
       {
         VsProjConfig config = (VsProjConfig)configs[i];
 
@@ -208,7 +208,7 @@ namespace Devart.Shell.Vs
     {
       pszPlatformName = pszPlatformName.ToLower();
 
-      for(int i = 0; i < (int)platforms.Count; i++)
+      for(int i = 0; i < platforms.Count; i++)
       {
         string platformName = (string)platforms[i];
 
@@ -339,7 +339,7 @@ namespace Devart.Shell.Vs
       else
       {
         int i = 0;
-        for(; i < (int)celt && i < (int)platforms.Count; i++)
+        for(; i < (int)celt && i < platforms.Count; i++)
           rgbstr[i] = (string)platforms[i];
 
         pcActual[0] = (uint)i;

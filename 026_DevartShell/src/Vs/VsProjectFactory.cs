@@ -94,7 +94,7 @@ namespace Devart.Shell.Vs
         pfCanCreate = 1;
       else
         pfCanCreate = 0;
-      return (int)VSConstants.S_OK;
+      return VSConstants.S_OK;
     }
 
     int IVsProjectFactory.Close()
