@@ -376,7 +376,7 @@ namespace Devart.Shell {
         groupName: "Edit",
         text: TextEditorSR.EditDecreaseIndentCmdText,
         tooltip: TextEditorSR.EditDecreaseIndentCmdToolTip,
-        imageId: 208,
+        imageId: ImageConsts.DecreaseIndent,
         behaviour: CommandBehaviour.Session | CommandBehaviour.Interface);
 
       commandService.AddCommand(
@@ -385,7 +385,7 @@ namespace Devart.Shell {
         groupName: "Edit", 
         text: TextEditorSR.EditIncreaseIndentCmdText,
         tooltip: TextEditorSR.EditIncreaseIndentCmdToolTip,
-        imageId: 209,
+        imageId: ImageConsts.IncreaseIndent,
         behaviour: CommandBehaviour.Session | CommandBehaviour.Interface);
 
       commandService.AddCommand(
@@ -394,7 +394,7 @@ namespace Devart.Shell {
         groupName: "Edit", 
         text: TextEditorSR.EditToggleBookmarkCmdText,
         tooltip: TextEditorSR.EditToggleBookmarkCmdToolTip,
-        imageId: 200,
+        imageId: ImageConsts.ToggleBookmark,
         behaviour: CommandBehaviour.Session | CommandBehaviour.Interface);
 
       commandService.AddCommand(
@@ -403,7 +403,7 @@ namespace Devart.Shell {
         groupName: "Edit", 
         text: TextEditorSR.EditPrevBookmarkCmdText,
         tooltip: TextEditorSR.EditPrevBookmarkCmdToolTip,
-        imageId: 201,
+        imageId: ImageConsts.PrevBookmark,
         behaviour: CommandBehaviour.Session | CommandBehaviour.Interface);
 
       commandService.AddCommand(
@@ -412,7 +412,7 @@ namespace Devart.Shell {
         groupName: "Edit", 
         text: TextEditorSR.EditNextBookmarkCmdText,
         tooltip: TextEditorSR.EditNextBookmarkCmdToolTip,
-        imageId: 202,
+        imageId: ImageConsts.NextBookmark,
         behaviour: CommandBehaviour.Session | CommandBehaviour.Interface);
 
       commandService.AddCommand(
@@ -421,7 +421,7 @@ namespace Devart.Shell {
         groupName: "Edit", 
         text: TextEditorSR.EditClearBookmarksCmdText,
         tooltip: TextEditorSR.EditClearBookmarksCmdToolTip,
-        imageId: 203,
+        imageId: ImageConsts.ClearBookmarks,
         behaviour: CommandBehaviour.Session | CommandBehaviour.Interface);
 
       commandService.AddCommand(
@@ -448,7 +448,7 @@ namespace Devart.Shell {
         groupName: "Edit", 
         text: TextEditorSR.EditViewSpacesCmdText,
         tooltip: TextEditorSR.EditViewSpacesCmdTooltip,
-        imageId: 213,
+        imageId: ImageConsts.ViewSpaces,
         behaviour: CommandBehaviour.Session | CommandBehaviour.Interface);
 
       commandService.AddCommand(
@@ -457,7 +457,7 @@ namespace Devart.Shell {
         groupName: "Edit", 
         text: TextEditorSR.EditWordWrapCmdText,
         tooltip: TextEditorSR.EditWordWrapCmdTooltip,
-        imageId: 212, 
+        imageId: ImageConsts.WordWrap, 
         behaviour: CommandBehaviour.Session | CommandBehaviour.Interface);
 
       commandService.AddCommand(
@@ -466,7 +466,7 @@ namespace Devart.Shell {
         groupName: "Edit", 
         text: TextEditorSR.ShowLineNumbersCmdText,
         tooltip: TextEditorSR.ShowLineNumbersCmdTooltip,
-        imageId: 219,
+        imageId: ImageConsts.LineNumbers,
         behaviour: CommandBehaviour.Session | CommandBehaviour.Interface);
 
       // Commands with the Command behaviour, such as this one, are referenced below as the

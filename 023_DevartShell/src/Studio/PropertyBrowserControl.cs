@@ -66,7 +66,7 @@ namespace Devart.Shell.Studio
       { 
         // The description button is only wired into the grid toolbar when the service allows
         // descriptions; otherwise the whole lower panel is hidden.
-        btDescription.ImageIndex = ServiceManager.Images.GetImageIndex(402);
+        btDescription.ImageIndex = ServiceManager.Images.GetImageIndex(ImageConsts.ShowDescription);
         btDescription.Manager = propertyGrid.Toolbar.Manager;
         propertyGrid.Toolbar.LinksPersistInfo.Add(new LinkPersistInfo(btDescription, true));
         propertyGrid.Properties.SelectedGridItemChanged += new SelectedGridItemChangedEventHandler(Properties_SelectedGridItemChanged);

@@ -18,32 +18,32 @@ namespace Devart.Shell.Projects
         {
             ICommandService commands = ServiceManager.Commands;
 
-            commands.AddCommand("OpenProject", "Project", "File", ProjectsSR.FileProjectOpenCmdText, ProjectsSR.FileProjectOpenCmdTooltip, 105, CommandBehaviour.ExecuteOnly);
+            commands.AddCommand("OpenProject", "Project", "File", ProjectsSR.FileProjectOpenCmdText, ProjectsSR.FileProjectOpenCmdTooltip, ImageConsts.OpenProject, CommandBehaviour.ExecuteOnly);
             commands.AddCommand("CloseProject", "Project", "File", ProjectsSR.FileCloseProjectCmdText, ProjectsSR.FileCloseProjectCmdTooltip, -1, CommandBehaviour.Disable);
 
             commands.AddCommand("ShowProjectManager", "Project", "View", ProjectsSR.ViewProjectManagerCmdText, 
-                ProjectsSR.ViewProjectManagerCmdToolTip, 100, CommandBehaviour.ExecuteOnly);
+                ProjectsSR.ViewProjectManagerCmdToolTip, ImageConsts.ProjectManager, CommandBehaviour.ExecuteOnly);
             commands.AddCommand("ShowObjectView", "Project", "View", ProjectsSR.ViewObjectViewCmdText, 
-                ProjectsSR.ViewObjectViewCmdToolTip, 101, CommandBehaviour.ExecuteOnly);
+                ProjectsSR.ViewObjectViewCmdToolTip, ImageConsts.ObjectViewWindow, CommandBehaviour.ExecuteOnly);
 
             commands.AddCommand("ProjectCfgCombo", "Project", "Project", ProjectsSR.ProjectConfigurationCmdText, ProjectsSR.ProjectConfigurationCmdToolTip, -1, CommandBehaviour.Disable);
             // The build and deploy captions are format strings with one placeholder, filled here
             // with an empty string so the initial text carries no project name.
-            commands.AddCommand("BuildProject", "Project", "Project", string.Format(CultureInfo.CurrentCulture, ProjectsSR.ProjectBuildCmdText, string.Empty), string.Format(CultureInfo.CurrentCulture, ProjectsSR.ProjectBuildCmdTooltip, string.Empty), 106, CommandBehaviour.JustExecute);
-            commands.AddCommand("CancelBuild", "Project", "Project", ProjectsSR.ProjectCancelBuildCmdText, ProjectsSR.ProjectCancelBuildCmdTooltip, 107, CommandBehaviour.CheckedFixed);
-            commands.AddCommand("Deploy", "Project", "Project", string.Format(CultureInfo.CurrentCulture, ProjectsSR.ProjectDeployCmdText, string.Empty), string.Format(CultureInfo.CurrentCulture, ProjectsSR.ProjectDeployCmdTooltip, string.Empty), 108, CommandBehaviour.JustExecute);
-            commands.AddCommand("CancelDeploy", "Project", "Project", ProjectsSR.ProjectCancelDeployCmdText, ProjectsSR.ProjectCancelDeployCmdTooltip, 109, CommandBehaviour.CheckedFixed);
+            commands.AddCommand("BuildProject", "Project", "Project", string.Format(CultureInfo.CurrentCulture, ProjectsSR.ProjectBuildCmdText, string.Empty), string.Format(CultureInfo.CurrentCulture, ProjectsSR.ProjectBuildCmdTooltip, string.Empty), ImageConsts.BuildProject, CommandBehaviour.JustExecute);
+            commands.AddCommand("CancelBuild", "Project", "Project", ProjectsSR.ProjectCancelBuildCmdText, ProjectsSR.ProjectCancelBuildCmdTooltip, ImageConsts.CancelBuild, CommandBehaviour.CheckedFixed);
+            commands.AddCommand("Deploy", "Project", "Project", string.Format(CultureInfo.CurrentCulture, ProjectsSR.ProjectDeployCmdText, string.Empty), string.Format(CultureInfo.CurrentCulture, ProjectsSR.ProjectDeployCmdTooltip, string.Empty), ImageConsts.DeployProject, CommandBehaviour.JustExecute);
+            commands.AddCommand("CancelDeploy", "Project", "Project", ProjectsSR.ProjectCancelDeployCmdText, ProjectsSR.ProjectCancelDeployCmdTooltip, ImageConsts.CancelDeploy, CommandBehaviour.CheckedFixed);
             commands.AddCommand("BuildOrder", "Project", "Project", ProjectsSR.ProjectBuildOrderCmdText, ProjectsSR.ProjectBuildOrderCmdTooltip, -1, CommandBehaviour.ExecuteOnly);
             commands.AddCommand("ConfigurationManager", "Project", "Project", ProjectsSR.ProjectCfgManagerCmdText, ProjectsSR.ProjectCfgManagerCmdTooltip, -1, CommandBehaviour.ExecuteOnly);
 
             commands.AddCommand("ProjectItemOpen", "Project", "Project", StringsRes.OpenCmdText, StringsRes.OpenCmdTooltip, -1, CommandBehaviour.ExecuteOnly);
-            commands.AddCommand("AddNewFile", "Project", "Project", ProjectsSR.ProjectAddNewFileCmdText, ProjectsSR.ProjectAddNewFileCmdTooltip, 43, CommandBehaviour.JustExecute);
-            commands.AddCommand("AddExFile", "Project", "Project", ProjectsSR.ProjectAddExFileCmdText, ProjectsSR.ProjectAddExFileCmdTooltip, 1, CommandBehaviour.Disable);
-            commands.AddCommand("AddFolder", "Project", "Project", ProjectsSR.AddFolderCmdText, ProjectsSR.AddFolderCmdTooltip, 41, CommandBehaviour.Disable);
+            commands.AddCommand("AddNewFile", "Project", "Project", ProjectsSR.ProjectAddNewFileCmdText, ProjectsSR.ProjectAddNewFileCmdTooltip, ImageConsts.NewFile, CommandBehaviour.JustExecute);
+            commands.AddCommand("AddExFile", "Project", "Project", ProjectsSR.ProjectAddExFileCmdText, ProjectsSR.ProjectAddExFileCmdTooltip, ImageConsts.Open, CommandBehaviour.Disable);
+            commands.AddCommand("AddFolder", "Project", "Project", ProjectsSR.AddFolderCmdText, ProjectsSR.AddFolderCmdTooltip, ImageConsts.NewFolder, CommandBehaviour.Disable);
             commands.AddCommand("Exclude", "Project", "Project", ProjectsSR.ProjectExcludeCmdText, ProjectsSR.ProjectExcludeCmdTooltip, -1, CommandBehaviour.Disable);
             // Text and tooltip are left empty here, so whatever caption this command shows is not
             // set in this method.
-            commands.AddCommand("ProjectProperties", "Project", "Project", "", "", 21, CommandBehaviour.CheckedFixed);
+            commands.AddCommand("ProjectProperties", "Project", "Project", "", "", ImageConsts.Properties, CommandBehaviour.CheckedFixed);
 
             commands.AddCommand("SortAlphabetically", "Project", "Project", ProjectsSR.SortAlphabeticallyCmdText, ProjectsSR.SortAlphabeticallyCmdToolTip, -1, CommandBehaviour.ExecuteOnly);
             commands.AddCommand("SortByObjectType", "Project", "Project", ProjectsSR.SortByObjectTypeCmdText, ProjectsSR.SortByObjectTypeCmdToolTip, -1, CommandBehaviour.ExecuteOnly);
