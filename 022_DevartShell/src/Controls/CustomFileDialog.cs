@@ -439,13 +439,13 @@ namespace Devart.Shell.Controls
         openfilename.lpstrFilter = this.filter.Replace('|', char.MinValue) + "\0";
         // The buffer is kept in a field because the hook's OK handling reads the selected names
         // back through it.
-        this.charBuffer = CharBuffer.CreateBuffer(8192);
+        this.charBuffer = CharBuffer.CreateBuffer(BufferLength);
         if (this.fileNames != null)
           this.charBuffer.PutString(this.fileNames[0]);
         openfilename.lpstrFile = this.charBuffer.AllocCoTaskMem();
         // Must match the 8192-character buffer, or the dialog could write past the allocated
         // memory.
-        openfilename.nMaxFile = 8192;
+        openfilename.nMaxFile = BufferLength;
         openfilename.lpstrTitle = this.Title;
         if (this.defaultExt != null && this.AddExtension)
           openfilename.lpstrDefExt = this.defaultExt;
@@ -668,12 +668,12 @@ namespace Devart.Shell.Controls
     {
       if (this.cbEncoding == null || this.FileDialogType == FileDialogType.SaveFile)
         return;
-      CharBuffer charBuffer = CharBuffer.CreateBuffer(8192);
+      CharBuffer charBuffer = CharBuffer.CreateBuffer(BufferLength);
       IntPtr num = this.charBuffer.AllocCoTaskMem();
       try
       {
         // A negative result means the path could not be retrieved, so the picker is left as it is.
-        if (UnsafeNativeMethods.SendMessage(hwnd, 1125, 8192, num.ToInt32()) < 0)
+        if (UnsafeNativeMethods.SendMessage(hwnd, 1125, BufferLength, num.ToInt32()) < 0)
           return;
         Thread.MemoryBarrier();
         charBuffer.PutCoTaskMem(num);

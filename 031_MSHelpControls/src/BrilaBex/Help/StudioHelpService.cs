@@ -471,7 +471,7 @@ namespace BrilaBex.Help
       if (keywordTable.ContainsKey(keyword))
         return (int)keywordTable[keyword];
       else
-        return 117;
+        return Constants.TopicNotFoundId;
     }
 
     void UpdateSyncInfo(string url)
