@@ -116,7 +116,7 @@ namespace Devart.Shell
 			if (folders != null && folders.Length != 0)
 			{
 				foreach (string folder in folders)
-					lbxDirectoryContent.Items.Add(new ImageListBoxItem(folder, ServiceManager.Images.GetImageIndex(39)));
+					lbxDirectoryContent.Items.Add(new ImageListBoxItem(folder, ServiceManager.Images.GetImageIndex(ImageConsts.Folder)));
 			}
 			
 			btnAddFolder.Enabled = lbxDirectoryContent.SelectedIndex >= 0 && lbxDirectoryContent.Items.Count > 0;

@@ -242,7 +242,7 @@ namespace Devart.Shell
           supportSplittedLayout.IsLayoutActive = value == ViewLayout.Splitted;
           if (value == ViewLayout.Normal)
           {
-            btnChangeLayout.ImageIndex = ServiceManager.Images.GetImageIndex(81);
+            btnChangeLayout.ImageIndex = ServiceManager.Images.GetImageIndex(ImageConsts.NormalLayout);
             ShowAdditionalViews(false);
             btnShowAdditionalViews.Enabled = false;
             if (subLeaf != null)
@@ -270,7 +270,7 @@ namespace Devart.Shell
           }
           else
           {
-            btnChangeLayout.ImageIndex = ServiceManager.Images.GetImageIndex(82);
+            btnChangeLayout.ImageIndex = ServiceManager.Images.GetImageIndex(ImageConsts.SplittedLayout);
             OpenView(MainView);
             EnsureSubLeafCreated(null);
           }
@@ -775,12 +775,12 @@ namespace Devart.Shell
         btnChangeLayout.Alignment = DevExpress.XtraBars.BarItemLinkAlignment.Right;
         btnChangeLayout.Caption = ShellSR.ChangeDocumentViewLayoutText;
         btnChangeLayout.Hint = ShellSR.ChangeDocumentViewLayoutToolTip;
-        btnChangeLayout.ImageIndex = ServiceManager.Images.GetImageIndex(btnChangeLayout.Checked ? 81 : 82);
+        btnChangeLayout.ImageIndex = ServiceManager.Images.GetImageIndex(btnChangeLayout.Checked ? ImageConsts.NormalLayout : ImageConsts.SplittedLayout);
         btnChangeLayout.CheckedChanged += btnChangeLayout_CheckedChanged;
         toolBar.AddItem(btnChangeLayout).BeginGroup = true;
 
         btnChangeMainView = new DevExpress.XtraBars.BarButtonItem(barManager, ShellSR.ChangeMainDocumentViewText,
-          ServiceManager.Images.GetImageIndex(80));
+          ServiceManager.Images.GetImageIndex(ImageConsts.ChangeMainView));
         btnChangeMainView.Alignment = DevExpress.XtraBars.BarItemLinkAlignment.Right;
         btnChangeMainView.Enabled = false;
         btnChangeMainView.Hint = ShellSR.ChangeMainDocumentViewToolTip;
@@ -788,7 +788,7 @@ namespace Devart.Shell
         toolBar.AddItem(btnChangeMainView);
 
         btnShowAdditionalViews = new DevExpress.XtraBars.BarButtonItem(barManager, ShellSR.HideAdditionalViewsText,
-          ServiceManager.Images.GetImageIndex(79));
+          ServiceManager.Images.GetImageIndex(ImageConsts.Expand));
         btnShowAdditionalViews.Alignment = DevExpress.XtraBars.BarItemLinkAlignment.Right;
         bool visibleAdditional = false;
         foreach (IDocumentView documentView in document.Views)
@@ -922,7 +922,7 @@ namespace Devart.Shell
     {
       if(show)
       {
-        btnShowAdditionalViews.ImageIndex = ServiceManager.Images.GetImageIndex(78);
+        btnShowAdditionalViews.ImageIndex = ServiceManager.Images.GetImageIndex(ImageConsts.Collapse);
         // Showing restores the splitter and the stored main view share.
         viewsManager.ResizeBarVector = 4;
 				SetMainLeafSpace(supportSplittedLayout.MainViewSpace);
@@ -939,7 +939,7 @@ namespace Devart.Shell
 					document.Window.ActiveView = MainView;
 				if (ActiveView != MainView)
 					return;//customer do not desire switching
-        btnShowAdditionalViews.ImageIndex = ServiceManager.Images.GetImageIndex(79);
+        btnShowAdditionalViews.ImageIndex = ServiceManager.Images.GetImageIndex(ImageConsts.Expand);
         // Making the main leaf prominent hides the sub leaf; ResizeBarVector 0 hides the splitter.
         viewsManager.ProminentLeaf = mainLeaf;//show - true; hide - false
         viewsManager.ResizeBarVector = 0;

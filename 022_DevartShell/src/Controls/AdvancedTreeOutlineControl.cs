@@ -106,8 +106,8 @@ namespace Devart.Shell.Controls
         {
             barManager.Images = ServiceManager.Images.ImageList;
 
-            btAutoRefresh.ImageIndex = ServiceManager.Images.GetImageIndex(83);
-            btRefresh.ImageIndex = ServiceManager.Images.GetImageIndex(53);
+            btAutoRefresh.ImageIndex = ServiceManager.Images.GetImageIndex(ImageConsts.AutoRefresh);
+            btRefresh.ImageIndex = ServiceManager.Images.GetImageIndex(ImageConsts.Refresh);
         }
 
         private void LoadSettings()
