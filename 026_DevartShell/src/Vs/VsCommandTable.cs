@@ -23,15 +23,14 @@ namespace Devart.Shell.Vs
 			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.NextDocument, "NextDocument", "Standard");
 			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.PrevDocument, "PrevDocument", "Standard");
 
-			// Where a numeric ID is used, it is taken as it stands in the standard 97 command set.
-			commands.AddCommand(guidVSStandardCommandSet97, 338, "Rename", "Standard");
-			commands.AddCommand(guidVSStandardCommandSet97, 221, "NewFile", "Standard");
-			commands.AddCommand(guidVSStandardCommandSet97, 222, "Open", "Standard");
-			commands.AddCommand(guidVSStandardCommandSet97, 223, "Close", "Standard");
-			commands.AddCommand(guidVSStandardCommandSet97, 217, "OpenProject", "Standard");
+			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.EditLabel, "Rename", "Standard");
+			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.FileNew, "NewFile", "Standard");
+			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.FileOpen, "Open", "Standard");
+			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.FileClose, "Close", "Standard");
+			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.OpenProject, "OpenProject", "Standard");
 			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.CloseSolution, "CloseProject", "Standard");
 			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.SaveProjectItem, "Save", "Standard");
-			commands.AddCommand(guidVSStandardCommandSet97, 226, "SaveAs", "Standard");
+			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.SaveProjectItemAs, "SaveAs", "Standard");
 			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.SaveSolution, "SaveAll", "Standard");
 			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.Print, "Print", "Standard");
 			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.Exit, "Exit", "Standard");
@@ -45,30 +44,30 @@ namespace Devart.Shell.Vs
 
 			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.Find, "Find", "TextEditor");
 			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.Replace, "Replace", "TextEditor");
-			commands.AddCommand(guidVSStandardCommandSet97, 277, "FindInFiles", "TextEditor");
-			commands.AddCommand(guidVSStandardCommandSet97, 278, "ReplaceInFiles", "TextEditor");
+			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.FindInFiles, "FindInFiles", "TextEditor");
+			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.ReplaceInFiles, "ReplaceInFiles", "TextEditor");
 			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.Goto, "GotoLine", "TextEditor");
 
-			commands.AddCommand(guidVSStandardCommandSet97, 236, "ShowErrorList", "Standard");
-			commands.AddCommand(guidVSStandardCommandSet97, 239, "ShowDocOutline", "Standard");
-			commands.AddCommand(guidVSStandardCommandSet97, 599, "ShowObjectView", "Standard");
+			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.TaskListWindow, "ShowErrorList", "Standard");
+			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.DocOutlineWindow, "ShowDocOutline", "Standard");
+			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.ClassView, "ShowObjectView", "Standard");
 			// Unlike most entries, the category here is Project and not Standard.
-			commands.AddCommand(guidVSStandardCommandSet97, 234, "ShowProjectManager", "Project");
+			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.ProjectExplorer, "ShowProjectManager", "Project");
 			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.Properties, "ShowProperties", "Standard");
 
 			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.AddNewItem, "AddNewFile", "Project");
 			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.AddExistingItem, "AddExFile", "Project");
-			commands.AddCommand(guidVSStandardCommandSet97, 245, "AddFolder", "Project");
-			commands.AddCommand(guidVSStandardCommandSet97, 413, "ProjectUnload", "Project");
-			commands.AddCommand(guidVSStandardCommandSet97, 412, "ProjectReload", "Project");
+			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.NewFolder, "AddFolder", "Project");
+			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.UnloadProject, "ProjectUnload", "Project");
+			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.ReloadProject, "ProjectReload", "Project");
 			commands.AddCommand(guidVSStandardCommandSet97, (int)VSConstants.VSStd97CmdID.SetStartupProject, "ProjectSetAsStartup", "Project");
 
 			// User commands
 			Guid guidVSStandardCommandSet2K = VSConstants.VSStd2K;
 			// These IDs are in the VSStd2K group, not the 97 set, and their names must match those
 			// added in VsStandardCommands.SetupUI.
-			commands.AddCommand(guidVSStandardCommandSet2K, 1610, "CopyFullPath", "Standard");
-			commands.AddCommand(guidVSStandardCommandSet2K, 1642, "OpenContaningFolder", "Standard");
+			commands.AddCommand(guidVSStandardCommandSet2K, (int)VSConstants.VSStd2KCmdID.CopyFullPathName, "CopyFullPath", "Standard");
+			commands.AddCommand(guidVSStandardCommandSet2K, (int)VSConstants.VSStd2KCmdID.BrowseToFileInExplorer, "OpenContaningFolder", "Standard");
 		}
 	}
 }
