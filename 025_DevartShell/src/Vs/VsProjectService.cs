@@ -367,7 +367,7 @@ namespace Devart.Shell.Vs
 			IVsUIShell uishell = ((System.IServiceProvider)this.serviceProvider).GetService(typeof(SVsUIShell)) as IVsUIShell;
 			Guid g = VSConstants.GUID_VSStandardCommandSet97;
 			object obj = null;
-			uishell.PostExecCommand(ref g, 0x303, 0, ref obj);
+			uishell.PostExecCommand(ref g, (uint)VSConstants.VSStd97CmdID.SlnCfgMgr, 0, ref obj);
 		}
 
 		/// <summary>
@@ -621,7 +621,7 @@ namespace Devart.Shell.Vs
 			IVsUIShell uishell = (IVsUIShell)serviceProvider.GetService(typeof(SVsUIShell).GUID);
 			Guid g = Microsoft.VisualStudio.Shell.VsMenus.guidStandardCommandSet97;
 			object obj = null;
-			uishell.PostExecCommand(ref g, 0x303, 0, ref obj);
+			uishell.PostExecCommand(ref g, (uint)VSConstants.VSStd97CmdID.SlnCfgMgr, 0, ref obj);
 		}
 
 		#endregion

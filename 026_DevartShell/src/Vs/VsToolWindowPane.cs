@@ -219,7 +219,7 @@ namespace Devart.Shell.Vs
 				if ((options & (__VSFINDOPTIONS)0x00000400) != 0) { converted |= TextSearchOptions.ExtendedFindWhatCharGroup; }
 				if ((options & (__VSFINDOPTIONS)0x00000100) != 0) { converted |= TextSearchOptions.WildCards; }
 				if ((options & (__VSFINDOPTIONS)0x00000200) != 0) { converted |= TextSearchOptions.FindWhatCharGroupMatch; }
-				if ((options & (__VSFINDOPTIONS)0x00002000) != 0) { converted |= TextSearchOptions.RegularExpression; }
+				if ((options & __VSFINDOPTIONS.FR_RegExpr) != 0) { converted |= TextSearchOptions.RegularExpression; }
 				if ((options & __VSFINDOPTIONS.FR_Hidden) != 0) { converted |= TextSearchOptions.SearchHidden; }
 				if ((options & __VSFINDOPTIONS.FR_Selection) != 0) { converted |= TextSearchOptions.SelectionScope; }
 				if ((options & __VSFINDOPTIONS.FR_WholeWord) != 0) { converted |= TextSearchOptions.MatchWholeWord; }
