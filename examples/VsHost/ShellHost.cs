@@ -29,7 +29,7 @@ namespace VsHost
       // The IDE: its executable (here this host) and edition; the shell answers no properties.
       string devenv = typeof(ShellHost).Assembly.Location;
       services.Add(typeof(EnvDTE.DTE).GUID, new Automation<EnvDTE.DTE>().On("get_FileName", a => devenv).On("get_Edition", a => "Community").Object);
-      services.Add(typeof(SVsShell).GUID, new Automation<IVsShell>().On("GetProperty", a => -2147467263).On("AdviseBroadcastMessages", a => 0).On("UnadviseBroadcastMessages", a => 0).Object);
+      services.Add(typeof(SVsShell).GUID, new Automation<IVsShell>().On("GetProperty", a => Microsoft.VisualStudio.VSConstants.E_NOTIMPL).On("AdviseBroadcastMessages", a => 0).On("UnadviseBroadcastMessages", a => 0).Object);
       services.Add(typeof(SLocalRegistry).GUID, new LocalRegistry());
       services.Add(typeof(SVsShellMonitorSelection).GUID, new Automation<IVsMonitorSelection>().On("AdviseSelectionEvents", a => 0).On("UnadviseSelectionEvents", a => 0).Object);
       services.Add(typeof(SVsUIShell).GUID, new Automation<IVsUIShell>().Object);
@@ -132,7 +132,7 @@ namespace VsHost
         if (!services.TryGetValue(guidService, out service))
         {
           ppvObject = IntPtr.Zero;
-          return unchecked((int)0x80004002); // E_NOINTERFACE
+          return Microsoft.VisualStudio.VSConstants.E_NOINTERFACE;
         }
         ppvObject = Marshal.GetIUnknownForObject(service);
         return 0;
