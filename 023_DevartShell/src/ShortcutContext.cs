@@ -103,8 +103,7 @@ namespace Devart.Shell
 			// The first key fills the low 32 bits and the second key the high 32 bits. For
 			// example, keys 0x1 and 0x2 give 0x0000000200000001. RebuildShortcutIndexes packs keys
 			// the same way.
-			object c = doubleShortcutIndex[f | (s << 32)];
-			return c as ICommand;
+			return doubleShortcutIndex[f | (s << 32)] as ICommand;
 		}
 
 		/// <summary>

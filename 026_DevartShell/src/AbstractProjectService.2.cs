@@ -402,9 +402,7 @@ namespace Devart.Shell
 			// uses the path as given.
 			if (String.IsNullOrEmpty(projectPath) & createNew)
 				projectPath = GenerateProjectPath(factoryId);
-			IProject project = factory.CreateProject(projectPath, createNew);
-
-			return project;
+			return factory.CreateProject(projectPath, createNew);
 		}
 		
 		public void RegisterProjectFactory(Guid factoryId, IProjectFactory factory)

@@ -376,9 +376,8 @@ namespace Devart.Shell.Vs
     {
       Guid guidEditorType = Guid.Empty;
       Guid rGuidLogicalView = VSConstants.LOGVIEWID_Primary; 
-      int hr = AddItemWithSpecific(itemidLoc, dwAddItemOperation, pszItemName, cFilesToOpen, rgpszFilesToOpen,
+      return AddItemWithSpecific(itemidLoc, dwAddItemOperation, pszItemName, cFilesToOpen, rgpszFilesToOpen,
         hwndDlgOwner, 1, ref guidEditorType, string.Empty, ref rGuidLogicalView, pResult);
-      return hr;
     }
 
     /// <summary>

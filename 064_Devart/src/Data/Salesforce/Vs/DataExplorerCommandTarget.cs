@@ -167,8 +167,7 @@ namespace Devart.Data.Salesforce.Vs
         {
           try
           {
-            object obj = Marshal.GetObjectForIUnknown(pHier);
-            return obj as IVsDataExplorerConnection;
+            return Marshal.GetObjectForIUnknown(pHier) as IVsDataExplorerConnection;
           }
           finally
           {
