@@ -47,7 +47,7 @@ namespace Devart.Shell
 		public int Add(IAsyncOperation operation)
 		{
 			// Appends at the end; the base collection rejects null.
-			return List.Add((object)operation);
+			return List.Add(operation);
 		}
 
 		/// <summary>
@@ -57,7 +57,7 @@ namespace Devart.Shell
 		public void Remove(IAsyncOperation operation)
 		{
 			// Removing an operation that is not in the collection throws.
-			List.Remove((object)operation);
+			List.Remove(operation);
 		}
 
 		/// <summary>
@@ -67,7 +67,7 @@ namespace Devart.Shell
 		/// <returns>Index of item or -1 if not make it.</returns>
 		public int IndexOf(IAsyncOperation operation)
 		{
-			return List.IndexOf((object)operation);
+			return List.IndexOf(operation);
 		}
 	}
 	#endregion

@@ -403,7 +403,7 @@ namespace Devart.Shell
                                             try {
                                                 // A DisplayOrder that is not a DWORD fails the cast
                                                 // and keeps the default of -1.
-                                                displayOrder = (int)schemeKey.GetValue("DisplayOrder", (object)displayOrder);
+                                                displayOrder = (int)schemeKey.GetValue("DisplayOrder", displayOrder);
                                             }
                                             catch {
                                             }

@@ -216,7 +216,7 @@ namespace Devart.Shell.Controls
             value
           };
         else
-          this.fileNames = (string[])null;
+          this.fileNames = null;
       }
     }
 
@@ -360,7 +360,7 @@ namespace Devart.Shell.Controls
 
     public DialogResult ShowDialog()
     {
-      return this.ShowDialog((IWin32Window) null);
+      return this.ShowDialog(null);
     }
 
     /// <summary>
@@ -391,13 +391,13 @@ namespace Devart.Shell.Controls
         {
           SaveFileDialog saveFileDialog = new SaveFileDialog();
           saveFileDialog.OverwritePrompt = this.overwritePrompt;
-          fileDialog = (FileDialog) saveFileDialog;
+          fileDialog = saveFileDialog;
         }
         else
         {
           OpenFileDialog openFileDialog = new OpenFileDialog();
           openFileDialog.Multiselect = this.multiselect;
-          fileDialog = (FileDialog) openFileDialog;
+          fileDialog = openFileDialog;
         }
         fileDialog.AddExtension = this.addExtension;
         fileDialog.CheckFileExists = this.checkFileExists;
@@ -483,7 +483,7 @@ namespace Devart.Shell.Controls
       finally
       {
         // The unmanaged file buffer is freed here on every path, including exceptions.
-        this.charBuffer = (CharBuffer) null;
+        this.charBuffer = null;
         if (openfilename.lpstrFile != IntPtr.Zero)
           Marshal.FreeCoTaskMem(openfilename.lpstrFile);
       }
@@ -506,17 +506,17 @@ namespace Devart.Shell.Controls
             if (this.cbEncoding != null)
             {
               this.cbEncoding.Dispose();
-              this.cbEncoding = (ComboBox) null;
+              this.cbEncoding = null;
             }
             if (this.lbEncoding != null)
             {
               this.lbEncoding.Dispose();
-              this.lbEncoding = (Label) null;
+              this.lbEncoding = null;
             }
             if (this.sizeableNativeWindow != null)
             {
               this.sizeableNativeWindow.ReleaseHandle();
-              this.sizeableNativeWindow = (SizeableNativeWindow) null;
+              this.sizeableNativeWindow = null;
               break;
             }
             else
@@ -655,7 +655,7 @@ namespace Devart.Shell.Controls
         // selected.
         if (this.encoding != null && shownEncoding.CodePage == this.encoding.CodePage)
           index1 = index2;
-        this.cbEncoding.Items.Add((object) string.Format("{0} - Codepage {1}", (object) shownEncoding.DisplayName, (object) shownEncoding.CodePage));
+        this.cbEncoding.Items.Add(string.Format("{0} - Codepage {1}", shownEncoding.DisplayName, shownEncoding.CodePage));
       }
       this.cbEncoding.SelectedIndex = index1;
     }
@@ -677,7 +677,7 @@ namespace Devart.Shell.Controls
           return;
         Thread.MemoryBarrier();
         charBuffer.PutCoTaskMem(num);
-        string[] multiselectFileNames = (string[]) null;
+        string[] multiselectFileNames = null;
         if (this.Multiselect)
           multiselectFileNames = this.GetMultiselectFiles(charBuffer);
         else
@@ -704,7 +704,7 @@ namespace Devart.Shell.Controls
       }
       finally
       {
-        charBuffer = (CharBuffer) null;
+        charBuffer = null;
         if (num != IntPtr.Zero)
           Marshal.FreeCoTaskMem(num);
         Thread.MemoryBarrier();
@@ -737,7 +737,7 @@ namespace Devart.Shell.Controls
         if (index > -1)
           this.encoding = this.shownEncodings[index].GetEncoding();
         else
-          this.encoding = (Encoding) null;
+          this.encoding = null;
         try
         {
           return this.OnFileOk();
@@ -775,12 +775,12 @@ namespace Devart.Shell.Controls
       {
         if (fileName[0] != '\\' && (fileName.Length <= 3 || fileName[1] != ':' || fileName[2] != '\\'))
           fileName = directoryName + fileName;
-        arrayList.Add((object) fileName);
+        arrayList.Add(fileName);
         fileName = charBuffer.GetString();
       }
       while (fileName.Length > 0);
       string[] array = new string[arrayList.Count];
-      arrayList.CopyTo((Array) array, 0);
+      arrayList.CopyTo(array, 0);
       return array;
     }
 
@@ -869,7 +869,7 @@ namespace Devart.Shell.Controls
       if (this.FileOk != null)
       {
         CancelEventArgs e = new CancelEventArgs();
-        this.FileOk((object) this, e);
+        this.FileOk(this, e);
         return !e.Cancel;
       }
       else

@@ -270,7 +270,7 @@ namespace Devart.Shell.Vs
 			return VsConst.S_OK;
 		}
 		public int ParseCanonicalName(string pszName,out uint pitemid) {
-			pitemid = (uint)0;
+			pitemid = 0;
 			try {
 				// Parsing as a 64-bit integer and then casting lets negative text such as "-2"
 				// and the unsigned decimal text from GetCanonicalName map to the same ids. Text
