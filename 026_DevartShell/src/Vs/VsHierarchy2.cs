@@ -270,7 +270,7 @@ namespace Devart.Shell.Vs
 			return VsConst.S_OK;
 		}
 		public int ParseCanonicalName(string pszName,out uint pitemid) {
-			pitemid = (uint)0;
+			pitemid = 0;
 			try {
 				// Parsing as a 64-bit integer and then casting lets negative text such as "-2"
 				// and the unsigned decimal text from GetCanonicalName map to the same ids. Text
@@ -293,8 +293,7 @@ namespace Devart.Shell.Vs
 		}
 		public int SetGuidProperty(uint itemid,int propid,ref Guid rguid) {
 			Guid newId = rguid;
-			int hr = SetProperty(itemid,propid,newId);
-			return hr;
+			return SetProperty(itemid,propid,newId);
 		}
 		public int GetProperty(uint itemid,int propid,out object pvar) {
 			pvar = null;

@@ -376,9 +376,8 @@ namespace Devart.Shell.Vs
     {
       Guid guidEditorType = Guid.Empty;
       Guid rGuidLogicalView = VSConstants.LOGVIEWID_Primary; 
-      int hr = AddItemWithSpecific(itemidLoc, dwAddItemOperation, pszItemName, cFilesToOpen, rgpszFilesToOpen,
+      return AddItemWithSpecific(itemidLoc, dwAddItemOperation, pszItemName, cFilesToOpen, rgpszFilesToOpen,
         hwndDlgOwner, 1, ref guidEditorType, string.Empty, ref rGuidLogicalView, pResult);
-      return hr;
     }
 
     /// <summary>
@@ -530,8 +529,7 @@ namespace Devart.Shell.Vs
     public virtual int OpenItem(uint itemid, ref Guid rguidLogicalView, IntPtr punkDocDataExisting, out IVsWindowFrame ppWindowFrame)
     {
       Guid empty = Guid.Empty;
-      int hr = OpenItemWithSpecific(itemid,1, ref empty, String.Empty, ref rguidLogicalView , punkDocDataExisting, out ppWindowFrame);
-      return hr;
+      return OpenItemWithSpecific(itemid,1, ref empty, String.Empty, ref rguidLogicalView , punkDocDataExisting, out ppWindowFrame);
     }
 
     public virtual int OpenItemWithSpecific(uint itemid, uint grfEditorFlags, ref Guid rguidEditorType, string pszPhysicalView,
