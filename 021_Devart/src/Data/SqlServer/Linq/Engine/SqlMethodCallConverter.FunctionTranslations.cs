@@ -12,7 +12,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 		/// Emits REPLACE(source, old, new) with the three arguments passed through in their
 		/// original order.
 		/// </summary>
-		private SqlExpression cb(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression StringReplace(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return this.sql.FunctionCall(clrType, SqlProviderType.TheVarChar, "REPLACE", (IEnumerable<SqlExpression>) new SqlExpression[] 
 			{ 
@@ -22,7 +22,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 			});
 		}
 
-		private SqlExpression ca(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression StringSubstring(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			// The start index is shifted by one because the query index is zero-based and
 			// SUBSTRING counts from 1, so 0 becomes 1 and 4 becomes 5.
@@ -34,7 +34,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 			});
 		}
 
-		private SqlExpression b9(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression StringSubstringToEnd(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			// The length argument is the whole source length, which only needs to reach the end of
 			// the string. Shifting the start by one means the count is always at least as large as
@@ -42,7 +42,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 			return this.sql.FunctionCall(clrType, SqlProviderType.TheVarChar, "SUBSTRING", (IEnumerable<SqlExpression>) new SqlExpression[] { fnArgs[0], this.sql.Add(fnArgs[1], 1, fnArgs[1].ClrType), this.sql.CLRLENGTH(fnArgs[0])});
 		}
 
-		private SqlExpression b8(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression StringTrim(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			// RTRIM is applied inside LTRIM so that both ends are trimmed with one expression and
 			// no temporary value.
@@ -50,49 +50,49 @@ namespace Devart.Data.SqlServer.Linq.Engine
 
 		}
 
-		private SqlExpression b7(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression StringToLower(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return this.sql.FunctionCall(clrType, SqlProviderType.TheVarChar, "LOWER", (IEnumerable<SqlExpression>) new SqlExpression[] { fnArgs[0] });
 		}
 
-		private SqlExpression b6(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression StringToUpper(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return this.sql.FunctionCall(clrType, SqlProviderType.TheVarChar, "UPPER", (IEnumerable<SqlExpression>) new SqlExpression[] { fnArgs[0] });
 		}
 
-		private SqlExpression b5(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression StringGetChar(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			// A length of 1 with the start shifted by one selects the single character at a
 			// zero-based position, so position 2 reads SUBSTRING(s, 3, 1).
 			return this.sql.FunctionCall(clrType, SqlProviderType.TheVarChar, "SUBSTRING", (IEnumerable<SqlExpression>) new SqlExpression[] { fnArgs[0], this.sql.Add(fnArgs[1], 1, fnArgs[1].ClrType), this.sql.ValueFromObject((object)1, false)});
 		}
 
-		private SqlExpression b4(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression StringCompare(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return base.CreateComparison(fnArgs[0], fnArgs[1]);
 		}
 
-		private static SqlExpression b3(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private static SqlExpression TimeSpanAdd(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return sql.Add(clrType, new SqlExpression[] { fnArgs[0], fnArgs[1] });
 		}
 
-		private static SqlExpression b2(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private static SqlExpression TimeSpanSubtract(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return sql.Subtract(fnArgs[0], fnArgs[1], clrType);
 		}
 
-		private SqlExpression b1(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression TimeSpanCompare(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return base.CreateComparison(fnArgs[0], fnArgs[1]);
 		}
 
-		private SqlExpression b0(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression TimeSpanDuration(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return this.sql.FunctionCall(clrType, SqlProviderType.TheDateTimeOffset, "ABS", (IEnumerable<SqlExpression>) new SqlExpression[] { fnArgs[0] });
 		}
 
-		private SqlExpression bz(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression TimeSpanNegate(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			var negative = (SqlSimpleTypeExpression)(object)this.sql.Unary(SqlNodeType.Negate, fnArgs[0]);
 			// The negated node is given an explicit SQL type taken from the argument's family.
@@ -102,7 +102,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 			return negative;
 		}
 
-		private static SqlExpression by(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private static SqlExpression NewDateTime(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			// Reorders (year, month, day) into (month, day, year) and builds text of the form
 			// mm/dd/yyyy. Style 101 is the U.S. format that CONVERT parses back to DATETIME, so
@@ -111,40 +111,40 @@ namespace Devart.Data.SqlServer.Linq.Engine
 				new SqlExpression[] { fnArgs[1], fnArgs[2], fnArgs[0] }, clrType);
 		}
 
-		private static SqlExpression bx(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private static SqlExpression NewDateTimeFromParts(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return sql.AnyNode(SqlProviderType.TheDateTime, "CONVERT(DATETIME, \r\nCONVERT(NCHAR(2), ({0})) + '/' + \r\nCONVERT(NCHAR(2), ({1})) + '/' + \r\nCONVERT(NCHAR(4), ({2})), 101)",
 				new SqlExpression[] { fnArgs[1], fnArgs[2], fnArgs[0] }, clrType);
 		}
 
-		private SqlExpression bw(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression DateTimeCompare(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return base.CreateComparison(fnArgs[0], fnArgs[1]);
 		}
 
-		private SqlExpression bv(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression DateTimeAdd(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return this.RewriteDateTime(fnArgs[0], fnArgs[1]);
 		}
 
-		private SqlExpression bu(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression DateTimeAddMonths(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			// The arguments are passed in reverse order, with fnArgs[1] first and fnArgs[0]
 			// second.
 			return this.CreateDatePartExpression("MONTH", fnArgs[1], fnArgs[0], false);
 		}
 
-		private SqlExpression bt(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression DateTimeAddYears(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return this.CreateDatePartExpression("YEAR", fnArgs[1], fnArgs[0], false);
 		}
 
-		private SqlExpression bs(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression DateTimeAddMilliseconds(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return this.AddPeriodToTime(fnArgs[0], fnArgs[1]);
 		}
 
-		private SqlExpression br(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression DateTimeAddSeconds(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			// Seconds are turned into milliseconds (x1000) before being added, so 5 seconds
 			// becomes 5000.
@@ -152,7 +152,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 			return this.AddPeriodToTime(fnArgs[0], operand);
 		}
 
-		private SqlExpression bq(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression DateTimeAddMinutes(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			// Minutes are turned into milliseconds: 60 * 1000 = 60000, so 2 minutes becomes
 			// 120000.
@@ -160,28 +160,28 @@ namespace Devart.Data.SqlServer.Linq.Engine
 			return this.AddPeriodToTime(fnArgs[0], operand);
 		}
 
-		private SqlExpression bp(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression DateTimeAddHours(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			// Hours are turned into milliseconds: 60 * 60 * 1000 = 3600000.
 			SqlExpression operand = this.sql.Multiply(fnArgs[1].ClrType, new SqlExpression[] { fnArgs[1], sql.ValueFromObject((object)3600000L, typeof(long), false) });
 			return this.AddPeriodToTime(fnArgs[0], operand);
 		}
 
-		private SqlExpression bo(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression DateTimeAddDays(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			// Days are turned into milliseconds: 24 * 3600000 = 86400000 (0x5265c00).
 			SqlExpression operand = this.sql.Multiply(fnArgs[1].ClrType, new SqlExpression[] { fnArgs[1], sql.ValueFromObject((object)0x5265c00L, typeof(long), false) });
 			return this.AddPeriodToTime(fnArgs[0], operand);
 		}
 
-			private SqlExpression bn(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+			private SqlExpression MathAbs(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 			{
 				// The result type is taken from the argument's type family. An integer argument is
 				// widened no lower than INT before the most precise type is chosen.
 				return sql.FunctionCall(clrType, this.GetMostPreciseCommonRealTypeInFamily(this.GetLessPreciseCommonRealTypeInFamily(fnArgs[0].ProviderType, SqlProviderType.TheInt, fnArgs[0].ProviderType)), "ABS", fnArgs);
 			}
 
-		private static SqlExpression bm(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private static SqlExpression MathBigMul(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			// Both operands are cast to long before multiplying, so the product is computed in 64
 			// bits and not in the narrower input type.
@@ -192,12 +192,12 @@ namespace Devart.Data.SqlServer.Linq.Engine
 			});
 		}
 
-			private SqlExpression bl(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+			private SqlExpression MathCeiling(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 			{
                 return sql.FunctionCall(clrType, this.GetMostPreciseCommonRealTypeInFamily(this.GetLessPreciseCommonRealTypeInFamily(fnArgs[0].ProviderType, SqlProviderType.TheInt, fnArgs[0].ProviderType)), "CEILING", fnArgs);
 			}
 
-			private SqlExpression bk(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+			private SqlExpression MathCosh(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 			{
 				SqlExpression x = fnArgs[0];
 				SqlExpression dX = this.sql.FunctionCall(typeof(double), SqlProviderType.TheFloat, "EXP", new SqlExpression[] { x });
@@ -208,12 +208,12 @@ namespace Devart.Data.SqlServer.Linq.Engine
 				return sql.Divide(sql.Add(clrType, new SqlExpression[] { dX, dNegX }), sql.ValueFromObject((object)2L, false), clrType);
 			}
 
-			private SqlExpression bj(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+			private SqlExpression MathFloor(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 			{
                 return sql.FunctionCall(clrType, this.GetMostPreciseCommonRealTypeInFamily(this.GetLessPreciseCommonRealTypeInFamily(fnArgs[0].ProviderType, SqlProviderType.TheInt, fnArgs[0].ProviderType)), "FLOOR", fnArgs);
 			}
 
-			private SqlExpression bi(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+			private SqlExpression MathLogWithBase(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 			{
 				// Computes a logarithm in an arbitrary base as LOG(value) / LOG(base). A base of 1
 				// gives a zero denominator.
@@ -222,12 +222,12 @@ namespace Devart.Data.SqlServer.Linq.Engine
 				return sql.Divide(numerator, denominator, clrType);
 			}
 
-		private static SqlExpression bh(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private static SqlExpression MathLog(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return sql.AnyNode(SqlProviderType.TheFloat, "LOG({0})", fnArgs, clrType);
 		}
 
-		private static SqlExpression bg(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private static SqlExpression MathMin(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			SqlExpression left = fnArgs[0];
 			SqlExpression expr2 = fnArgs[1];
@@ -237,7 +237,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 			return sql.SearchedCase(new SqlExpression[] { condition, expr2 }, left);
 		}
 
-		private static SqlExpression bf(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private static SqlExpression MathMax(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			SqlExpression left = fnArgs[0];
 			SqlExpression expr4 = fnArgs[1];
@@ -247,25 +247,25 @@ namespace Devart.Data.SqlServer.Linq.Engine
 			return sql.SearchedCase(new SqlExpression[] { condition, left }, expr4);
 		}
 
-		private SqlExpression be(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression MathPow(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return sql.FunctionCall(clrType, this.GetMostPreciseCommonRealTypeInFamily(this.GetLessPreciseCommonRealTypeInFamily(fnArgs[0].ProviderType, SqlProviderType.TheInt, fnArgs[0].ProviderType)), "POWER", fnArgs); 
 		}
 
-			private SqlExpression bd(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+			private SqlExpression MathRound(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 			{
 				// ROUND with a precision of 0 rounds to a whole number.
 				return sql.FunctionCall(clrType, this.GetMostPreciseCommonRealTypeInFamily(this.GetLessPreciseCommonRealTypeInFamily(fnArgs[0].ProviderType, SqlProviderType.TheInt, fnArgs[0].ProviderType)), "ROUND", (IEnumerable<SqlExpression>) new SqlExpression[] { fnArgs[0], sql.ValueFromObject((object) 0) });
             }
 
-			private SqlExpression bc(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+			private SqlExpression MathTruncate(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 			{
 				// A third ROUND argument that is nonzero makes SQL Server truncate instead of
 				// round, so 2.7 becomes 2.
 				return sql.FunctionCall(clrType, this.GetMostPreciseCommonRealTypeInFamily(this.GetLessPreciseCommonRealTypeInFamily(fnArgs[0].ProviderType, SqlProviderType.TheInt, fnArgs[0].ProviderType)), "ROUND", (IEnumerable<SqlExpression>) new SqlExpression[] { fnArgs[0], sql.ValueFromObject((object) 0), sql.ValueFromObject((object) 1) });
 			}
 
-			private SqlExpression bb(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+			private SqlExpression MathSinh(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 			{
 				SqlExpression x = fnArgs[0];
 				SqlExpression dX = this.sql.FunctionCall(typeof(double), SqlProviderType.TheFloat, "EXP", new SqlExpression[] { x });
@@ -275,12 +275,12 @@ namespace Devart.Data.SqlServer.Linq.Engine
 				return sql.Divide(sql.Subtract(dX, dNegX, clrType), sql.ValueFromObject((object)2L, false), clrType);
 			}
 
-			private SqlExpression ba(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+			private SqlExpression DateTimePlusTimeSpan(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 			{
 				return this.RewriteDateTime(fnArgs[0], fnArgs[1]);
 			}
 
-		private static SqlExpression a9(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private static SqlExpression DateTimeDifferenceInTicks(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 				// The difference is split into whole days times 86400000 plus the remaining
 				// milliseconds. A single DATEDIFF in MILLISECOND overflows int after about 24
@@ -288,7 +288,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 				return sql.AnyNode(SqlProviderType.TheDateTimeOffset, "CONVERT(BigInt,((CONVERT(BigInt,DATEDIFF(DAY,{1},{0})))*86400000)+DATEDIFF(MILLISECOND,DATEADD(DAY,DATEDIFF(DAY,{1},{0}),{1}),{0})) * 10000", fnArgs, clrType);
 		}
 
-		private static SqlExpression a8(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private static SqlExpression DateTimeAddTicks(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 				// Ticks are split into whole days (864000000000 ticks per day) and the leftover
 				// milliseconds within a day. Both fit the int DATEADD expects, while adding all
@@ -297,27 +297,27 @@ namespace Devart.Data.SqlServer.Linq.Engine
 				return sql.AnyNode(fnArgs[0].ProviderType, "DATEADD(ms,(({1})/10000) % 86400000,DATEADD(day,({1})/864000000000,{0}))", fnArgs, clrType);
 		}
 
-		private static SqlExpression a7(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private static SqlExpression OperatorAdd(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 				return sql.Add(clrType, new SqlExpression[] { fnArgs[0], fnArgs[1] });
 		}
 
-		private static SqlExpression a6(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private static SqlExpression OperatorSubtract(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return sql.Subtract(fnArgs[0], fnArgs[1], clrType);
 		}
 
-		private static SqlExpression a5(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private static SqlExpression OperatorModulus(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return sql.Binary(SqlNodeType.Mod, fnArgs[0], fnArgs[1], clrType);
 		}
 
-		private SqlExpression a4(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression OperatorCompare(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			return base.CreateComparison(fnArgs[0], fnArgs[1]);
 		}
 
-		private SqlExpression a3(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
+		private SqlExpression ConvertToType(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			// The switch tests the most precise type in the source's family, so any decimal or
 			// char width takes the same branch.
