@@ -107,14 +107,11 @@ namespace Devart.Data.SqlServer.Linq.Engine
     }
 
     // The state of a string conversion: the converter, the LIKE pattern format and the method translated.
-    private sealed partial class ds
+    private sealed partial class StringPatternConversion
     {
-      public SqlMethodCallConverter jk;
-      public string jj;
-      public MethodBase jl;
       public SqlMethodCallConverter converter;
+      public string likeFormat;
       public MethodBase method;
-      public string functionName;
     }
   }
 }

@@ -14,7 +14,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 {
   internal partial class SqlMethodCallConverter : DbMethodCallConverter
   {
-    private sealed partial class ds
+    private sealed partial class StringPatternConversion
     {
       /// <summary>
       /// Converts a string pattern call to a case-insensitive LIKE by wrapping both the column and
@@ -25,21 +25,21 @@ namespace Devart.Data.SqlServer.Linq.Engine
       {
         if (args[1].NodeType != SqlNodeType.Value)
         {
-          throw new NotSupportedException(string.Format("Only arguments that can be evaluated on the client are supported for the String.{0} method.", jl.Name));
+          throw new NotSupportedException(string.Format("Only arguments that can be evaluated on the client are supported for the String.{0} method.", method.Name));
         }
         bool requiresEscaping;
         // '~' is the LIKE escape character. When requiresEscaping is set, the text held a LIKE
         // wildcard or the escape character itself, and the ESCAPE clause has to be emitted.
-        string escapedText = jk.EscapeLikeText(args[1], '~', out requiresEscaping);
+        string escapedText = converter.EscapeLikeText(args[1], '~', out requiresEscaping);
         SqlExpression left = args[0];
-        // jj is a format string with one slot for the escaped text. The wildcards it adds around
+        // likeFormat is a format string with one slot for the escaped text. The wildcards it adds around
         // the slot decide which kind of match this is.
-        SqlExpression right = jk.sql.ValueFromObject(string.Format(jj, escapedText), true);
+        SqlExpression right = converter.sql.ValueFromObject(string.Format(likeFormat, escapedText), true);
         // Both sides are uppercased so the match does not depend on the collation's case rules.
-        left = jk.sql.FunctionCall(left.ProviderType, "UPPER", new SqlExpression[] { left });
-        right = jk.sql.FunctionCall(right.ProviderType, "UPPER", new SqlExpression[] { right });
+        left = converter.sql.FunctionCall(left.ProviderType, "UPPER", new SqlExpression[] { left });
+        right = converter.sql.FunctionCall(right.ProviderType, "UPPER", new SqlExpression[] { right });
         if (requiresEscaping)
-          return factory.Like(left, right, jk.sql.ValueFromObject("~", false));
+          return factory.Like(left, right, converter.sql.ValueFromObject("~", false));
         return factory.Like(left, right, null);
       }
 
@@ -51,13 +51,13 @@ namespace Devart.Data.SqlServer.Linq.Engine
       {
         if (args[1].NodeType != SqlNodeType.Value)
         {
-          throw new NotSupportedException(string.Format("Only arguments that can be evaluated on the client are supported for the String.{0} method.", jl.Name));
+          throw new NotSupportedException(string.Format("Only arguments that can be evaluated on the client are supported for the String.{0} method.", method.Name));
         }
         bool requiresEscaping;
-        string escapedText = jk.EscapeLikeText(args[1], '~', out requiresEscaping);
-        SqlExpression pattern = jk.sql.ValueFromObject(string.Format(jj, escapedText), true);
+        string escapedText = converter.EscapeLikeText(args[1], '~', out requiresEscaping);
+        SqlExpression pattern = converter.sql.ValueFromObject(string.Format(likeFormat, escapedText), true);
         if (requiresEscaping)
-          return factory.Like(args[0], pattern, jk.sql.ValueFromObject("~", false));
+          return factory.Like(args[0], pattern, converter.sql.ValueFromObject("~", false));
         return factory.Like(args[0], pattern, null);
       }
 
@@ -68,13 +68,13 @@ namespace Devart.Data.SqlServer.Linq.Engine
       {
         if (args[1].NodeType != SqlNodeType.Value)
         {
-          throw new NotSupportedException(string.Format("Only arguments that can be evaluated on the client are supported for the String.{0} method.", jl.Name));
+          throw new NotSupportedException(string.Format("Only arguments that can be evaluated on the client are supported for the String.{0} method.", method.Name));
         }
         bool requiresEscaping;
-        string escapedText = jk.EscapeLikeText(args[1], '~', out requiresEscaping);
-        SqlExpression pattern = jk.sql.ValueFromObject(string.Format(jj, escapedText), true);
+        string escapedText = converter.EscapeLikeText(args[1], '~', out requiresEscaping);
+        SqlExpression pattern = converter.sql.ValueFromObject(string.Format(likeFormat, escapedText), true);
         if (requiresEscaping)
-          return factory.Like(args[0], pattern, jk.sql.ValueFromObject("~", false));
+          return factory.Like(args[0], pattern, converter.sql.ValueFromObject("~", false));
         return factory.Like(args[0], pattern, null);
       }
     }
