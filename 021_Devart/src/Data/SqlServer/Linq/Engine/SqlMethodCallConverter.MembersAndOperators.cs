@@ -175,18 +175,18 @@ namespace Devart.Data.SqlServer.Linq.Engine
       return bo;
     }
 
-    private ProviderType GetProviderTypeMoreLeft(ProviderType A_0, ProviderType A_1, ProviderType A_2)
+    private ProviderType GetProviderTypeMoreLeft(ProviderType left, ProviderType right, ProviderType fallback)
     {
-      ProviderType ret = GetProviderTypeMoreLeft(A_0, A_1);
+      ProviderType ret = GetProviderTypeMoreLeft(left, right);
       if (ret == null)
-        return A_2;
+        return fallback;
       return ret;
     }
 
-    private ProviderType GetProviderTypeMoreLeft(ProviderType A_0, ProviderType A_1)
+    private ProviderType GetProviderTypeMoreLeft(ProviderType left, ProviderType right)
     {
-      SqlDbType t0 = ((SqlProviderType)A_0).SqlDbType;
-      SqlDbType t1 = ((SqlProviderType)A_1).SqlDbType;
+      SqlDbType t0 = ((SqlProviderType)left).SqlDbType;
+      SqlDbType t1 = ((SqlProviderType)right).SqlDbType;
       int p0 = GetTypePrecedence(t0);
       int p1 = GetTypePrecedence(t1);
 
@@ -195,19 +195,19 @@ namespace Devart.Data.SqlServer.Linq.Engine
       if (p0 == 0 || p1 == 0)
         return null;
 
-      // On equal precedence the right operand's type wins. Int with Int returns A_1.
+      // On equal precedence the right operand's type wins. Int with Int returns right.
       if (p0 > p1)
-        return A_0;
+        return left;
       else
-        return A_1;
+        return right;
     }
 
     /// <summary>
     /// Ranks numeric types from Bit (1) to Float (8). Any other type gets 0.
     /// </summary>
-    private static int GetTypePrecedence(SqlDbType A_0)
+    private static int GetTypePrecedence(SqlDbType type)
     {
-      switch (A_0)
+      switch (type)
       {
         case SqlDbType.Bit:
           return 1;
@@ -230,9 +230,9 @@ namespace Devart.Data.SqlServer.Linq.Engine
       }
     }
 
-    private static Exception Unsupported(MethodBase A_0)
+    private static Exception Unsupported(MethodBase method)
     {
-      return new NotSupportedException(string.Format("Method '{0}' has no supported translation to SQL.", (object)A_0.Name));
+      return new NotSupportedException(string.Format("Method '{0}' has no supported translation to SQL.", (object)method.Name));
     }
   }
 }
