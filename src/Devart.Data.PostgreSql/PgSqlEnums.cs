@@ -81,8 +81,3 @@ namespace Devart.Data.PostgreSql
         Xml
     }
 }
-
-// The builder part names this namespace in a using directive; nothing of it is called.
-namespace Devart.Common.Devart.Data.PostgreSql194820
-{
-}

@@ -285,8 +285,3 @@ namespace Devart.Cryptography
         }
     }
 }
-
-// The key part names this namespace in a using directive; nothing of it is called.
-namespace Devart.Cryptography.Devart.Data.PostgreSql194820
-{
-}

@@ -2,7 +2,6 @@ using System;
 using System.Security.Cryptography;
 
 using Devart.Security.Ssh;
-using Devart.Cryptography.Devart.Data.PostgreSql194820;
 
 namespace Devart.Cryptography.PKI
 {

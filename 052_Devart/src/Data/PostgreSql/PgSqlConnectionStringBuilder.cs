@@ -1,5 +1,4 @@
 using Devart.Common;
-using Devart.Common.Devart.Data.PostgreSql194820;
 using System;
 using System.Collections;
 using System.ComponentModel;
