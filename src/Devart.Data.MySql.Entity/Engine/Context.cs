@@ -45,7 +45,7 @@ namespace Devart.Data.MySql.Entity
     {
         private readonly Dictionary<string, MySqlContext> contexts = new Dictionary<string, MySqlContext>();
 
-        public MySqlContext a(string token)
+        public MySqlContext GetContext(string token)
         {
             return GetDbProviderManifest(token);
         }

@@ -1,6 +1,6 @@
-// Own code (stand-in for the providers' full query engine, under the short names part 004's MySqlSqlGenerator
+// Own code (stand-in for the providers' full query engine, under the names part 004's MySqlSqlGenerator
 // overrides and calls): writes the SQL of an Entity Framework query tree as nested SELECT statements; the
-// MySQL generator supplies LIMIT (JoinClause), CAST, the select fragment, the quoting translator and dialect.
+// MySQL generator supplies LIMIT (LimitClause), CAST, the select fragment, the quoting translator and dialect.
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
@@ -12,7 +12,7 @@ using System.Text;
 namespace Devart.Common.Entity
 {
     // A piece of SQL text.
-    internal abstract class o
+    internal abstract class SqlFragment
     {
         public abstract void WriteSql(StringBuilder sql);
 
@@ -25,11 +25,11 @@ namespace Devart.Common.Entity
     }
 
     // SQL text built from parts.
-    internal class i : o
+    internal class CompositeSqlFragment : SqlFragment
     {
         private readonly List<object> parts = new List<object>();
 
-        public void c(object part)
+        public void Append(object part)
         {
             parts.Add(part);
         }
@@ -43,7 +43,7 @@ namespace Devart.Common.Entity
         {
             foreach (object part in parts)
             {
-                var fragment = part as o;
+                var fragment = part as SqlFragment;
                 if (fragment != null)
                     fragment.WriteSql(sql);
                 else
@@ -52,21 +52,21 @@ namespace Devart.Common.Entity
         }
     }
 
-    internal abstract class ao : i
+    internal abstract class SqlBuilderBase : CompositeSqlFragment
     {
     }
 
-    internal class SqlBuilder : ao
+    internal class SqlBuilder : SqlBuilderBase
     {
-        public SqlBuilder(e4 generator)
+        public SqlBuilder(SqlGeneratorBase generator)
         {
         }
     }
 
     // The alias a FROM item goes by.
-    internal class s
+    internal class AliasSymbol
     {
-        public s(string name)
+        public AliasSymbol(string name)
         {
             Name = name;
         }
@@ -75,41 +75,41 @@ namespace Devart.Common.Entity
     }
 
     // The rows of a join: each input's variable name bound to the alias of its FROM item.
-    internal class JoinSymbol : s
+    internal class JoinSymbol : AliasSymbol
     {
         public JoinSymbol(string name) : base(name)
         {
-            Members = new Dictionary<string, s>();
+            Members = new Dictionary<string, AliasSymbol>();
         }
 
-        public Dictionary<string, s> Members { get; private set; }
+        public Dictionary<string, AliasSymbol> Members { get; private set; }
     }
 
-    // Nested scopes of variable names bound to FROM aliases: b() enters one, a() leaves it.
+    // Nested scopes of variable names bound to FROM aliases: EnterScope() enters one, LeaveScope() leaves it.
     internal class SymbolScopes
     {
-        private readonly List<Dictionary<string, s>> scopes = new List<Dictionary<string, s>> { new Dictionary<string, s>() };
+        private readonly List<Dictionary<string, AliasSymbol>> scopes = new List<Dictionary<string, AliasSymbol>> { new Dictionary<string, AliasSymbol>() };
 
-        public void b()
+        public void EnterScope()
         {
-            scopes.Add(new Dictionary<string, s>());
+            scopes.Add(new Dictionary<string, AliasSymbol>());
         }
 
-        public void a()
+        public void LeaveScope()
         {
             scopes.RemoveAt(scopes.Count - 1);
         }
 
-        public void Add(string name, s symbol)
+        public void Add(string name, AliasSymbol symbol)
         {
             scopes[scopes.Count - 1][name] = symbol;
         }
 
-        public s Lookup(string name)
+        public AliasSymbol Lookup(string name)
         {
             for (int n = scopes.Count - 1; n >= 0; n--)
             {
-                s symbol;
+                AliasSymbol symbol;
                 if (scopes[n].TryGetValue(name, out symbol))
                     return symbol;
             }
@@ -118,26 +118,26 @@ namespace Devart.Common.Entity
     }
 
     // A SELECT statement being built.
-    internal abstract class dq : o
+    internal abstract class SelectStatement : SqlFragment
     {
-        private readonly e4 generator;
-        private readonly ao orderBy;
+        private readonly SqlGeneratorBase generator;
+        private readonly SqlBuilderBase orderBy;
 
-        protected dq(e4 generator)
+        protected SelectStatement(SqlGeneratorBase generator)
         {
             this.generator = generator;
             orderBy = generator.NewBuilder();
-            Where = new List<o>();
+            Where = new List<SqlFragment>();
         }
 
-        public i Columns { get; set; }
+        public CompositeSqlFragment Columns { get; set; }
         public bool IsDistinct { get; set; }
-        public o From { get; set; }
-        public s FromAlias { get; set; }
-        public List<o> Where { get; private set; }
-        public i GroupBy { get; set; }
+        public SqlFragment From { get; set; }
+        public AliasSymbol FromAlias { get; set; }
+        public List<SqlFragment> Where { get; private set; }
+        public CompositeSqlFragment GroupBy { get; set; }
 
-        public ao k()
+        public SqlBuilderBase GetOrderBy()
         {
             return orderBy;
         }
@@ -184,24 +184,24 @@ namespace Devart.Common.Entity
         }
     }
 
-    // LIMIT offset, count of a select: b() the offset, a() the row count.
-    internal class JoinClause : o
+    // LIMIT offset, count of a select: GetOffset() the offset, GetLimit() the row count.
+    internal class LimitClause : SqlFragment
     {
-        private readonly o offset;
-        private readonly o limit;
+        private readonly SqlFragment offset;
+        private readonly SqlFragment limit;
 
-        public JoinClause(o offset, o limit)
+        public LimitClause(SqlFragment offset, SqlFragment limit)
         {
             this.offset = offset;
             this.limit = limit;
         }
 
-        public o b()
+        public SqlFragment GetOffset()
         {
             return offset;
         }
 
-        public o a()
+        public SqlFragment GetLimit()
         {
             return limit;
         }
@@ -221,20 +221,20 @@ namespace Devart.Common.Entity
         }
     }
 
-    internal class SelectFragment : dq
+    internal class SelectFragment : SelectStatement
     {
-        private JoinClause limit;
+        private LimitClause limit;
 
-        public SelectFragment(e4 generator) : base(generator)
+        public SelectFragment(SqlGeneratorBase generator) : base(generator)
         {
         }
 
-        public JoinClause a()
+        public LimitClause GetLimit()
         {
             return limit;
         }
 
-        public void a(JoinClause value)
+        public void SetLimit(LimitClause value)
         {
             limit = value;
         }
@@ -287,28 +287,28 @@ namespace Devart.Common.Entity
         public bool Ascending { get; private set; }
     }
 
-    // OUTER/CROSS APPLY (kinds aq/g).
-    internal class bw : TreeExpression
+    // OUTER/CROSS APPLY (kinds OuterApply/CrossApply).
+    internal class ApplyExpression : TreeExpression
     {
-        public bw(ExpressionTrait kind) : base(kind) { }
+        public ApplyExpression(ExpressionTrait kind) : base(kind) { }
     }
 
     // EXCEPT.
-    internal class b0 : TreeExpression
+    internal class ExceptExpression : TreeExpression
     {
-        public b0() : base(ExpressionTrait.Operand) { }
+        public ExceptExpression() : base(ExpressionTrait.Operand) { }
     }
 
     // INTERSECT.
-    internal class v : TreeExpression
+    internal class IntersectExpression : TreeExpression
     {
-        public v() : base(ExpressionTrait.Operand) { }
+        public IntersectExpression() : base(ExpressionTrait.Operand) { }
     }
 
     // A value written as it is.
-    internal class f : ScalarType
+    internal class RawValueExpression : ScalarType
     {
-        public f(object value, PrimitiveKind kind) : base(ExpressionTrait.Value, kind)
+        public RawValueExpression(object value, PrimitiveKind kind) : base(ExpressionTrait.Value, kind)
         {
             Value = value;
         }
@@ -316,43 +316,43 @@ namespace Devart.Common.Entity
         public object Value { get; private set; }
     }
 
-    // SKIP: a() the input, b() the count, c() the sort keys.
-    internal class d5 : TreeExpression
+    // SKIP: GetInput() the input, GetCount() the count, GetSortKeys() the sort keys.
+    internal class SkipExpression : TreeExpression
     {
         private readonly InputBinding input;
         private readonly TreeExpression count;
         private readonly IList<SortItem> sortKeys;
 
-        public d5(InputBinding input, IList<SortItem> sortKeys, TreeExpression count) : base(ExpressionTrait.Skip)
+        public SkipExpression(InputBinding input, IList<SortItem> sortKeys, TreeExpression count) : base(ExpressionTrait.Skip)
         {
             this.input = input;
             this.sortKeys = sortKeys;
             this.count = count;
         }
 
-        public InputBinding a() { return input; }
-        public TreeExpression b() { return count; }
-        public IList<SortItem> c() { return sortKeys; }
+        public InputBinding GetInput() { return input; }
+        public TreeExpression GetCount() { return count; }
+        public IList<SortItem> GetSortKeys() { return sortKeys; }
     }
 
-    // LIMIT: c() the input, a() the row count.
-    internal class bm : TreeExpression
+    // LIMIT: GetInput() the input, GetLimit() the row count.
+    internal class LimitExpression : TreeExpression
     {
         private readonly TreeExpression input;
         private readonly TreeExpression limit;
 
-        public bm(TreeExpression input, TreeExpression limit) : base(ExpressionTrait.Limit)
+        public LimitExpression(TreeExpression input, TreeExpression limit) : base(ExpressionTrait.Limit)
         {
             this.input = input;
             this.limit = limit;
         }
 
-        public TreeExpression c() { return input; }
-        public TreeExpression a() { return limit; }
+        public TreeExpression GetInput() { return input; }
+        public TreeExpression GetLimit() { return limit; }
     }
 
     // The translator of names (quoting).
-    internal abstract class fy
+    internal abstract class NameTranslator
     {
         protected abstract string Translate(string name);
 
@@ -362,7 +362,7 @@ namespace Devart.Common.Entity
         }
     }
 
-    internal abstract class ExpressionTranslatorBase : fy
+    internal abstract class ExpressionTranslatorBase : NameTranslator
     {
         protected ExpressionTranslatorBase(object context)
         {
@@ -373,7 +373,7 @@ namespace Devart.Common.Entity
     }
 
     // The SQL dialect: names of functions and the concatenation.
-    internal abstract class ek
+    internal abstract class SqlDialect
     {
         public abstract string Concat(string left, string right);
         public abstract string IndexOf(string value, string text);
@@ -390,42 +390,42 @@ namespace Devart.Common.Entity
         }
     }
 
-    internal abstract class e4
+    internal abstract class SqlGeneratorBase
     {
         private readonly object context;
-        private fy translator;
-        private ek dialect;
+        private NameTranslator translator;
+        private SqlDialect dialect;
         private int aliasCount;
-        protected readonly Stack<dq> ti = new Stack<dq>();
-        protected readonly SymbolScopes tj = new SymbolScopes();
+        protected readonly Stack<SelectStatement> selectStack = new Stack<SelectStatement>();
+        protected readonly SymbolScopes symbolScopes = new SymbolScopes();
         private List<DbParameter> parameters;
         private Func<DbParameter> createParameter;
 
-        protected e4(object context)
+        protected SqlGeneratorBase(object context)
         {
             this.context = context;
         }
 
-        protected object d()
+        protected object GetContextObject()
         {
             return context;
         }
 
-        protected abstract dq CreateSelectFragment();
-        protected abstract ao CreateSqlBuilder();
-        protected abstract fy CreateTranslator();
-        protected abstract ek GetDialect();
-        protected abstract void WriteCastExpression(i builder, object value, ScalarType type);
+        protected abstract SelectStatement CreateSelectFragment();
+        protected abstract SqlBuilderBase CreateSqlBuilder();
+        protected abstract NameTranslator CreateTranslator();
+        protected abstract SqlDialect GetDialect();
+        protected abstract void WriteCastExpression(CompositeSqlFragment builder, object value, ScalarType type);
 
-        public abstract o VisitApplyExpression(bw e);
-        public abstract o VisitExcept(b0 e);
-        public abstract o VisitIntersect(v e);
-        public abstract o VisitAe(LiteralExpression e);
-        public abstract o VisitF(f e);
-        public abstract o VisitBinding(d5 e);
-        public abstract o VisitLimit(bm e);
+        public abstract SqlFragment VisitApplyExpression(ApplyExpression e);
+        public abstract SqlFragment VisitExcept(ExceptExpression e);
+        public abstract SqlFragment VisitIntersect(IntersectExpression e);
+        public abstract SqlFragment VisitLiteral(LiteralExpression e);
+        public abstract SqlFragment VisitRawValue(RawValueExpression e);
+        public abstract SqlFragment VisitSkip(SkipExpression e);
+        public abstract SqlFragment VisitLimit(LimitExpression e);
 
-        internal ao NewBuilder()
+        internal SqlBuilderBase NewBuilder()
         {
             return CreateSqlBuilder();
         }
@@ -435,7 +435,7 @@ namespace Devart.Common.Entity
             return (translator ?? (translator = CreateTranslator())).Quote(name);
         }
 
-        private ek Dialect
+        private SqlDialect Dialect
         {
             get { return dialect ?? (dialect = GetDialect()); }
         }
@@ -450,46 +450,46 @@ namespace Devart.Common.Entity
 
         #region Relational nodes
 
-        private dq ToSelect(DbExpression e)
+        private SelectStatement ToSelect(DbExpression e)
         {
             switch (e.ExpressionKind)
             {
                 case DbExpressionKind.Scan:
                 {
-                    dq select = CreateSelectFragment();
-                    i from = CreateSqlBuilder();
-                    from.c(TableName(((DbScanExpression)e).Target));
+                    SelectStatement select = CreateSelectFragment();
+                    CompositeSqlFragment from = CreateSqlBuilder();
+                    from.Append(TableName(((DbScanExpression)e).Target));
                     select.From = from;
-                    select.FromAlias = new s(NewAlias());
+                    select.FromAlias = new AliasSymbol(NewAlias());
                     return select;
                 }
                 case DbExpressionKind.Filter:
                 {
                     var filter = (DbFilterExpression)e;
-                    dq select = BindInput(filter.Input, q => q.Columns == null && !q.HasLimit && !q.IsDistinct);
+                    SelectStatement select = BindInput(filter.Input, q => q.Columns == null && !q.HasLimit && !q.IsDistinct);
                     select.Where.Add(Scalar(filter.Predicate));
-                    tj.a();
+                    symbolScopes.LeaveScope();
                     return select;
                 }
                 case DbExpressionKind.Project:
                 {
                     var project = (DbProjectExpression)e;
-                    dq select = BindInput(project.Input, q => q.Columns == null && !q.IsDistinct);
+                    SelectStatement select = BindInput(project.Input, q => q.Columns == null && !q.IsDistinct);
                     select.Columns = Columns(project.Projection);
-                    tj.a();
+                    symbolScopes.LeaveScope();
                     return select;
                 }
                 case DbExpressionKind.Sort:
                 {
                     var sort = (DbSortExpression)e;
-                    dq select = BindInput(sort.Input, q => q.Columns == null && !q.HasLimit && !q.IsDistinct);
-                    a(select.k(), sort.SortOrder.Select(k => new SortItem(new StoreNode(k.Expression), k.Ascending)).ToList());
-                    tj.a();
+                    SelectStatement select = BindInput(sort.Input, q => q.Columns == null && !q.HasLimit && !q.IsDistinct);
+                    AppendOrderBy(select.GetOrderBy(), sort.SortOrder.Select(k => new SortItem(new StoreNode(k.Expression), k.Ascending)).ToList());
+                    symbolScopes.LeaveScope();
                     return select;
                 }
                 case DbExpressionKind.Distinct:
                 {
-                    dq select = ToSelect(((DbDistinctExpression)e).Argument);
+                    SelectStatement select = ToSelect(((DbDistinctExpression)e).Argument);
                     if (select.IsDistinct || select.HasLimit)
                         select = Wrap(select, NewAlias());
                     select.IsDistinct = true;
@@ -498,13 +498,13 @@ namespace Devart.Common.Entity
                 case DbExpressionKind.Limit:
                 {
                     var limit = (DbLimitExpression)e;
-                    return (dq)VisitLimit(new bm(new StoreNode(limit.Argument), new StoreNode(limit.Limit)));
+                    return (SelectStatement)VisitLimit(new LimitExpression(new StoreNode(limit.Argument), new StoreNode(limit.Limit)));
                 }
                 case DbExpressionKind.Skip:
                 {
                     var skip = (DbSkipExpression)e;
                     var keys = skip.SortOrder.Select(k => new SortItem(new StoreNode(k.Expression), k.Ascending)).ToList();
-                    return (dq)VisitBinding(new d5(new InputBinding(new StoreNode(skip.Input.Expression), skip.Input.VariableName), keys, new StoreNode(skip.Count)));
+                    return (SelectStatement)VisitSkip(new SkipExpression(new InputBinding(new StoreNode(skip.Input.Expression), skip.Input.VariableName), keys, new StoreNode(skip.Count)));
                 }
                 case DbExpressionKind.GroupBy:
                     return GroupBy((DbGroupByExpression)e);
@@ -514,21 +514,21 @@ namespace Devart.Common.Entity
                     return Join(e);
                 case DbExpressionKind.CrossApply:
                 case DbExpressionKind.OuterApply:
-                    return (dq)VisitApplyExpression(new bw(e.ExpressionKind == DbExpressionKind.OuterApply ? ExpressionTrait.aq : ExpressionTrait.g));
+                    return (SelectStatement)VisitApplyExpression(new ApplyExpression(e.ExpressionKind == DbExpressionKind.OuterApply ? ExpressionTrait.OuterApply : ExpressionTrait.CrossApply));
                 case DbExpressionKind.NewInstance:
                 {
                     // A collection of values ({1}, the one row Any and All project over): one SELECT per element.
-                    i rows = CreateSqlBuilder();
+                    CompositeSqlFragment rows = CreateSqlBuilder();
                     var elements = ((DbNewInstanceExpression)e).Arguments;
                     for (int n = 0; n < elements.Count; n++)
                     {
-                        rows.c(n == 0 ? "(SELECT " : " UNION ALL SELECT ");
-                        rows.c(Columns(elements[n]));
+                        rows.Append(n == 0 ? "(SELECT " : " UNION ALL SELECT ");
+                        rows.Append(Columns(elements[n]));
                     }
-                    rows.c(")");
-                    dq select = CreateSelectFragment();
+                    rows.Append(")");
+                    SelectStatement select = CreateSelectFragment();
                     select.From = rows;
-                    select.FromAlias = new s(NewAlias());
+                    select.FromAlias = new AliasSymbol(NewAlias());
                     return select;
                 }
                 default:
@@ -537,43 +537,43 @@ namespace Devart.Common.Entity
         }
 
         // SELECT keys, aggregates FROM input GROUP BY keys; the columns go by the names of the result row.
-        private dq GroupBy(DbGroupByExpression group)
+        private SelectStatement GroupBy(DbGroupByExpression group)
         {
-            dq select = ToSelect(group.Input.Expression);
+            SelectStatement select = ToSelect(group.Input.Expression);
             if (select.Columns != null || select.HasLimit || select.IsDistinct || select.GroupBy != null)
                 select = Wrap(select, NewAlias());
-            tj.b();
-            tj.Add(group.Input.VariableName, select.FromAlias);
-            tj.Add(group.Input.GroupVariableName, select.FromAlias);
+            symbolScopes.EnterScope();
+            symbolScopes.Add(group.Input.VariableName, select.FromAlias);
+            symbolScopes.Add(group.Input.GroupVariableName, select.FromAlias);
             var properties = ((RowType)((CollectionType)group.ResultType.EdmType).TypeUsage.EdmType).Properties;
-            i columns = CreateSqlBuilder();
-            i keys = CreateSqlBuilder();
+            CompositeSqlFragment columns = CreateSqlBuilder();
+            CompositeSqlFragment keys = CreateSqlBuilder();
             int n = 0;
             foreach (DbExpression key in group.Keys)
             {
                 if (n > 0)
                 {
-                    columns.c(", ");
-                    keys.c(", ");
+                    columns.Append(", ");
+                    keys.Append(", ");
                 }
-                i sql = Scalar(key);
-                keys.c(sql);
-                columns.c(sql);
-                columns.c(" AS ");
-                columns.c(Quote(properties[n++].Name));
+                CompositeSqlFragment sql = Scalar(key);
+                keys.Append(sql);
+                columns.Append(sql);
+                columns.Append(" AS ");
+                columns.Append(Quote(properties[n++].Name));
             }
             foreach (DbAggregate aggregate in group.Aggregates)
             {
                 if (n > 0)
-                    columns.c(", ");
+                    columns.Append(", ");
                 var function = ((DbFunctionAggregate)aggregate).Function;
                 string name = function.NamespaceName == "Edm" && function.Name == "BigCount" ? "COUNT" : function.Name;
-                columns.c(name + "(" + (((DbFunctionAggregate)aggregate).Distinct ? "DISTINCT " : ""));
-                columns.c(string.Join(", ", aggregate.Arguments.Select(a => Scalar(a).ToString())));
-                columns.c(") AS ");
-                columns.c(Quote(properties[n++].Name));
+                columns.Append(name + "(" + (((DbFunctionAggregate)aggregate).Distinct ? "DISTINCT " : ""));
+                columns.Append(string.Join(", ", aggregate.Arguments.Select(a => Scalar(a).ToString())));
+                columns.Append(") AS ");
+                columns.Append(Quote(properties[n++].Name));
             }
-            tj.a();
+            symbolScopes.LeaveScope();
             select.Columns = columns;
             if (group.Keys.Count > 0)
                 select.GroupBy = keys;
@@ -582,7 +582,7 @@ namespace Devart.Common.Entity
 
         // FROM left AS t0 INNER|LEFT OUTER|CROSS JOIN right AS t1 ON condition; the join's variable
         // reaches each side through its JoinSymbol.
-        private dq Join(DbExpression e)
+        private SelectStatement Join(DbExpression e)
         {
             IList<DbExpressionBinding> inputs;
             DbExpression condition = null;
@@ -597,57 +597,57 @@ namespace Devart.Common.Entity
                 kind = e.ExpressionKind == DbExpressionKind.InnerJoin ? " INNER JOIN " : " LEFT OUTER JOIN ";
             }
             var symbol = new JoinSymbol(NewAlias());
-            i from = CreateSqlBuilder();
-            tj.b();
+            CompositeSqlFragment from = CreateSqlBuilder();
+            symbolScopes.EnterScope();
             for (int n = 0; n < inputs.Count; n++)
             {
                 if (n > 0)
-                    from.c(kind);
+                    from.Append(kind);
                 var scan = inputs[n].Expression as DbScanExpression;
                 string alias = NewAlias();
                 if (scan != null)
-                    from.c(TableName(scan.Target));
+                    from.Append(TableName(scan.Target));
                 else
                 {
-                    from.c("(");
-                    from.c(ToSelect(inputs[n].Expression));
-                    from.c(")");
+                    from.Append("(");
+                    from.Append(ToSelect(inputs[n].Expression));
+                    from.Append(")");
                 }
-                from.c(" AS " + Quote(alias));
-                symbol.Members[inputs[n].VariableName] = new s(alias);
-                tj.Add(inputs[n].VariableName, symbol.Members[inputs[n].VariableName]);
+                from.Append(" AS " + Quote(alias));
+                symbol.Members[inputs[n].VariableName] = new AliasSymbol(alias);
+                symbolScopes.Add(inputs[n].VariableName, symbol.Members[inputs[n].VariableName]);
             }
             if (condition != null)
             {
-                from.c(" ON ");
-                from.c(Scalar(condition));
+                from.Append(" ON ");
+                from.Append(Scalar(condition));
             }
-            tj.a();
-            dq select = CreateSelectFragment();
+            symbolScopes.LeaveScope();
+            SelectStatement select = CreateSelectFragment();
             select.From = from;
             select.FromAlias = symbol;
             return select;
         }
 
-        private dq BindInput(DbExpressionBinding input, Func<dq, bool> canExtend)
+        private SelectStatement BindInput(DbExpressionBinding input, Func<SelectStatement, bool> canExtend)
         {
-            dq select = ToSelect(input.Expression);
+            SelectStatement select = ToSelect(input.Expression);
             if (!canExtend(select))
                 select = Wrap(select, NewAlias());
-            tj.b();
-            tj.Add(input.VariableName, select.FromAlias);
+            symbolScopes.EnterScope();
+            symbolScopes.Add(input.VariableName, select.FromAlias);
             return select;
         }
 
-        private dq Wrap(dq inner, string alias)
+        private SelectStatement Wrap(SelectStatement inner, string alias)
         {
-            dq select = CreateSelectFragment();
-            i from = CreateSqlBuilder();
-            from.c("(");
-            from.c(inner);
-            from.c(")");
+            SelectStatement select = CreateSelectFragment();
+            CompositeSqlFragment from = CreateSqlBuilder();
+            from.Append("(");
+            from.Append(inner);
+            from.Append(")");
             select.From = from;
-            select.FromAlias = new s(alias);
+            select.FromAlias = new AliasSymbol(alias);
             return select;
         }
 
@@ -663,9 +663,9 @@ namespace Devart.Common.Entity
             return Quote(string.IsNullOrEmpty(table) ? set.Name : table);
         }
 
-        private i Columns(DbExpression projection)
+        private CompositeSqlFragment Columns(DbExpression projection)
         {
-            i builder = CreateSqlBuilder();
+            CompositeSqlFragment builder = CreateSqlBuilder();
             var row = projection as DbNewInstanceExpression;
             if (row == null)
             {
@@ -676,63 +676,63 @@ namespace Devart.Common.Entity
             for (int n = 0; n < row.Arguments.Count; n++)
             {
                 if (n > 0)
-                    builder.c(", ");
+                    builder.Append(", ");
                 Append(builder, row.Arguments[n]);
-                builder.c(" AS ");
-                builder.c(Quote(properties[n].Name));
+                builder.Append(" AS ");
+                builder.Append(Quote(properties[n].Name));
             }
             return builder;
         }
 
         // The select of an input (a part of the tree in a StoreNode) with the alias its rows go by.
-        protected o a(TreeExpression input, string variableName, TreeExpression inputExpression, out s symbol)
+        protected SqlFragment TranslateInput(TreeExpression input, string variableName, TreeExpression inputExpression, out AliasSymbol symbol)
         {
-            dq select = ToSelect(((StoreNode)input).Expression);
+            SelectStatement select = ToSelect(((StoreNode)input).Expression);
             symbol = select.FromAlias;
             return select;
         }
 
-        protected o a(TreeExpression input, bool bindVariables)
+        protected SqlFragment TranslateInput(TreeExpression input, bool bindVariables)
         {
             return ToSelect(((StoreNode)input).Expression);
         }
 
         // Whether a LIMIT can go on the select itself.
-        protected bool a(dq select, ExpressionTrait kind)
+        protected bool CanTakeClause(SelectStatement select, ExpressionTrait kind)
         {
             return select.Columns == null && !select.HasLimit && !select.IsDistinct;
         }
 
-        protected o a(dq select, string alias, TreeExpression input, out s symbol)
+        protected SqlFragment WrapSelect(SelectStatement select, string alias, TreeExpression input, out AliasSymbol symbol)
         {
-            dq wrapped = Wrap(select, alias == "top" ? NewAlias() : alias);
+            SelectStatement wrapped = Wrap(select, alias == "top" ? NewAlias() : alias);
             symbol = wrapped.FromAlias;
             return wrapped;
         }
 
-        protected void a(dq select, string name, s symbol)
+        protected void AddSymbol(SelectStatement select, string name, AliasSymbol symbol)
         {
-            a(select, name, symbol, true);
+            AddSymbol(select, name, symbol, true);
         }
 
-        protected void a(dq select, string name, s symbol, bool addToScope)
+        protected void AddSymbol(SelectStatement select, string name, AliasSymbol symbol, bool addToScope)
         {
             if (addToScope)
-                tj.Add(name, symbol);
+                symbolScopes.Add(name, symbol);
         }
 
-        protected void a(ao orderBy, IList<SortItem> keys)
+        protected void AppendOrderBy(SqlBuilderBase orderBy, IList<SortItem> keys)
         {
             foreach (SortItem key in keys)
             {
                 if (!orderBy.IsEmpty)
-                    orderBy.c(", ");
-                orderBy.c(Scalar(((StoreNode)key.Key).Expression));
-                orderBy.c(key.Ascending ? " ASC" : " DESC");
+                    orderBy.Append(", ");
+                orderBy.Append(Scalar(((StoreNode)key.Key).Expression));
+                orderBy.Append(key.Ascending ? " ASC" : " DESC");
             }
         }
 
-        protected o d(TreeExpression value)
+        protected SqlFragment TranslateScalar(TreeExpression value)
         {
             return Scalar(((StoreNode)value).Expression);
         }
@@ -741,74 +741,74 @@ namespace Devart.Common.Entity
 
         #region Scalar nodes
 
-        protected o a(LiteralExpression e)
+        protected SqlFragment TranslateLiteral(LiteralExpression e)
         {
             return Value(e.Value);
         }
 
-        protected o a(f e)
+        protected SqlFragment TranslateRawValue(RawValueExpression e)
         {
-            i builder = CreateSqlBuilder();
-            builder.c(e.Value);
+            CompositeSqlFragment builder = CreateSqlBuilder();
+            builder.Append(e.Value);
             return builder;
         }
 
         // Writes a value: the text NULL as it is, anything else as a parameter.
-        protected void a(i builder, object value)
+        protected void AppendValue(CompositeSqlFragment builder, object value)
         {
             if (value is string && (string)value == "NULL")
-                builder.c("NULL");
+                builder.Append("NULL");
             else
-                builder.c(Value(value));
+                builder.Append(Value(value));
         }
 
-        private o Value(object value)
+        private SqlFragment Value(object value)
         {
             DbParameter parameter = createParameter();
             parameter.ParameterName = "p" + parameters.Count;
             parameter.Value = value ?? DBNull.Value;
             parameters.Add(parameter);
-            i builder = CreateSqlBuilder();
-            builder.c(":" + parameter.ParameterName);
+            CompositeSqlFragment builder = CreateSqlBuilder();
+            builder.Append(":" + parameter.ParameterName);
             return builder;
         }
 
-        private i Scalar(DbExpression e)
+        private CompositeSqlFragment Scalar(DbExpression e)
         {
-            i builder = CreateSqlBuilder();
+            CompositeSqlFragment builder = CreateSqlBuilder();
             Append(builder, e);
             return builder;
         }
 
-        private void Append(i builder, DbExpression e)
+        private void Append(CompositeSqlFragment builder, DbExpression e)
         {
             switch (e.ExpressionKind)
             {
                 case DbExpressionKind.Constant:
-                    builder.c(VisitAe(new LiteralExpression(((DbConstantExpression)e).Value, PrimitiveKind.None)));
+                    builder.Append(VisitLiteral(new LiteralExpression(((DbConstantExpression)e).Value, PrimitiveKind.None)));
                     return;
                 case DbExpressionKind.Null:
-                    builder.c("NULL");
+                    builder.Append("NULL");
                     return;
                 case DbExpressionKind.ParameterReference:
-                    builder.c(":" + ((DbParameterReferenceExpression)e).ParameterName);
+                    builder.Append(":" + ((DbParameterReferenceExpression)e).ParameterName);
                     return;
                 case DbExpressionKind.VariableReference:
-                    builder.c(Quote(tj.Lookup(((DbVariableReferenceExpression)e).VariableName).Name));
+                    builder.Append(Quote(symbolScopes.Lookup(((DbVariableReferenceExpression)e).VariableName).Name));
                     return;
                 case DbExpressionKind.Property:
                 {
                     var property = (DbPropertyExpression)e;
                     var variable = property.Instance as DbVariableReferenceExpression;
-                    var join = variable != null ? tj.Lookup(variable.VariableName) as JoinSymbol : null;
+                    var join = variable != null ? symbolScopes.Lookup(variable.VariableName) as JoinSymbol : null;
                     if (join != null)
                     {
-                        builder.c(Quote(join.Members[property.Property.Name].Name));
+                        builder.Append(Quote(join.Members[property.Property.Name].Name));
                         return;
                     }
                     Append(builder, property.Instance);
-                    builder.c(".");
-                    builder.c(Quote(property.Property.Name));
+                    builder.Append(".");
+                    builder.Append(Quote(property.Property.Name));
                     return;
                 }
                 case DbExpressionKind.Equals: Binary(builder, (DbBinaryExpression)e, " = "); return;
@@ -824,39 +824,39 @@ namespace Devart.Common.Entity
                 case DbExpressionKind.Multiply: Arithmetic(builder, (DbArithmeticExpression)e, " * "); return;
                 case DbExpressionKind.Divide: Arithmetic(builder, (DbArithmeticExpression)e, " / "); return;
                 case DbExpressionKind.Not:
-                    builder.c("NOT (");
+                    builder.Append("NOT (");
                     Append(builder, ((DbNotExpression)e).Argument);
-                    builder.c(")");
+                    builder.Append(")");
                     return;
                 case DbExpressionKind.IsEmpty:
-                    builder.c("(NOT EXISTS (");
-                    builder.c(ToSelect(((DbIsEmptyExpression)e).Argument));
-                    builder.c("))");
+                    builder.Append("(NOT EXISTS (");
+                    builder.Append(ToSelect(((DbIsEmptyExpression)e).Argument));
+                    builder.Append("))");
                     return;
                 case DbExpressionKind.IsNull:
-                    builder.c("(");
+                    builder.Append("(");
                     Append(builder, ((DbIsNullExpression)e).Argument);
-                    builder.c(" IS NULL)");
+                    builder.Append(" IS NULL)");
                     return;
                 case DbExpressionKind.Like:
                 {
                     var like = (DbLikeExpression)e;
-                    builder.c("(");
+                    builder.Append("(");
                     Append(builder, like.Argument);
-                    builder.c(" LIKE ");
+                    builder.Append(" LIKE ");
                     Append(builder, like.Pattern);
                     if (like.Escape.ExpressionKind != DbExpressionKind.Null)
                     {
-                        builder.c(" ESCAPE ");
+                        builder.Append(" ESCAPE ");
                         Append(builder, like.Escape);
                     }
-                    builder.c(")");
+                    builder.Append(")");
                     return;
                 }
                 case DbExpressionKind.Cast:
                 {
                     var cast = (DbCastExpression)e;
-                    i inner = Scalar(cast.Argument);
+                    CompositeSqlFragment inner = Scalar(cast.Argument);
                     var type = new CastExpression(null, Kind(cast.ResultType));
                     WriteCastExpression(builder, inner, type);
                     return;
@@ -864,17 +864,17 @@ namespace Devart.Common.Entity
                 case DbExpressionKind.Case:
                 {
                     var @case = (DbCaseExpression)e;
-                    builder.c("CASE");
+                    builder.Append("CASE");
                     for (int n = 0; n < @case.When.Count; n++)
                     {
-                        builder.c(" WHEN ");
+                        builder.Append(" WHEN ");
                         Append(builder, @case.When[n]);
-                        builder.c(" THEN ");
+                        builder.Append(" THEN ");
                         Append(builder, @case.Then[n]);
                     }
-                    builder.c(" ELSE ");
+                    builder.Append(" ELSE ");
                     Append(builder, @case.Else);
-                    builder.c(" END");
+                    builder.Append(" END");
                     return;
                 }
                 case DbExpressionKind.Function:
@@ -883,17 +883,17 @@ namespace Devart.Common.Entity
                     string[] arguments = function.Arguments.Select(a => Scalar(a).ToString()).ToArray();
                     string canonical = function.Function.NamespaceName == "Edm" ? Dialect.CanonicalFunction(function.Function.Name, arguments) : null;
                     if (function.Function.NamespaceName == "Edm" && function.Function.Name == "Concat")
-                        builder.c(Dialect.Concat(arguments[0], arguments[1]));
+                        builder.Append(Dialect.Concat(arguments[0], arguments[1]));
                     else if (function.Function.NamespaceName == "Edm" && function.Function.Name == "IndexOf")
-                        builder.c(Dialect.IndexOf(arguments[0], arguments[1]));
+                        builder.Append(Dialect.IndexOf(arguments[0], arguments[1]));
                     else if (canonical != null)
-                        builder.c(canonical);
+                        builder.Append(canonical);
                     else if (function.Function.NamespaceName == "Devart.Data.MySql" && function.Function.Name == "collate" && function.Arguments[1] is DbConstantExpression)
-                        builder.c("(" + arguments[0] + " COLLATE " + Quote((string)((DbConstantExpression)function.Arguments[1]).Value) + ")");
+                        builder.Append("(" + arguments[0] + " COLLATE " + Quote((string)((DbConstantExpression)function.Arguments[1]).Value) + ")");
                     else if (function.Function.NamespaceName == "Devart.Data.MySql")
-                        builder.c(Dialect.StoreFunction(function.Function.Name, arguments));
+                        builder.Append(Dialect.StoreFunction(function.Function.Name, arguments));
                     else
-                        builder.c(function.Function.Name + "(" + string.Join(", ", arguments) + ")");
+                        builder.Append(function.Function.Name + "(" + string.Join(", ", arguments) + ")");
                     return;
                 }
                 default:
@@ -901,22 +901,22 @@ namespace Devart.Common.Entity
             }
         }
 
-        private void Binary(i builder, DbBinaryExpression e, string op)
+        private void Binary(CompositeSqlFragment builder, DbBinaryExpression e, string op)
         {
-            builder.c("(");
+            builder.Append("(");
             Append(builder, e.Left);
-            builder.c(op);
+            builder.Append(op);
             Append(builder, e.Right);
-            builder.c(")");
+            builder.Append(")");
         }
 
-        private void Arithmetic(i builder, DbArithmeticExpression e, string op)
+        private void Arithmetic(CompositeSqlFragment builder, DbArithmeticExpression e, string op)
         {
-            builder.c("(");
+            builder.Append("(");
             Append(builder, e.Arguments[0]);
-            builder.c(op);
+            builder.Append(op);
             Append(builder, e.Arguments[1]);
-            builder.c(")");
+            builder.Append(")");
         }
 
         private static PrimitiveKind Kind(TypeUsage type)
@@ -934,7 +934,7 @@ namespace Devart.Data.MySql.Entity
 {
     using Devart.Common.Entity;
 
-    internal class MySqlDialect : ek
+    internal class MySqlDialect : SqlDialect
     {
         public static readonly MySqlDialect Standard = new MySqlDialect();
 

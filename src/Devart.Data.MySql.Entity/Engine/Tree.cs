@@ -13,7 +13,7 @@ namespace Devart.Common.Entity
         None, All, Value, Parameter, Operand, Property, Function, Null,
         Equals, NotEquals, GreaterThan, GreaterThanOrEquals, LessThan, LessThanOrEquals,
         And, Or, Not, Like, Cast, Case, Scan, Filter, Project, Sort, Limit, Skip, Join,
-        g, aq
+        CrossApply, OuterApply
     }
 
     internal enum ExpressionEvaluationContext

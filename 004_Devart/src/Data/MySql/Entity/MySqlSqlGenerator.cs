@@ -3,12 +3,12 @@ using Devart.Common.Entity;
 
 namespace Devart.Data.MySql.Entity
 {
-  internal class MySqlSqlGenerator : e4
+  internal class MySqlSqlGenerator : SqlGeneratorBase
   {
-    private static MySqlSqlGenerator td;
+    private static MySqlSqlGenerator instance;
 
-    public MySqlSqlGenerator(MySqlContext A_0)
-      : base(A_0)
+    public MySqlSqlGenerator(MySqlContext context)
+      : base(context)
     {
     }
 
@@ -16,179 +16,179 @@ namespace Devart.Data.MySql.Entity
     {
       // The first call creates the shared generator for the "MySQL" provider, and later calls
       // return that same instance.
-      if (td == null)
-        td = new MySqlSqlGenerator(ProviderFactory.Registry.a("MySQL"));
-      return td;
+      if (instance == null)
+        instance = new MySqlSqlGenerator(ProviderFactory.Registry.GetContext("MySQL"));
+      return instance;
     }
 
-    public override o VisitApplyExpression(bw A_0)
+    public override SqlFragment VisitApplyExpression(ApplyExpression expression)
     {
-      string ao;
-      if (A_0.ExpressionKind == ExpressionTrait.aq)
-        ao = "OUTER APPLY";
-      else if (A_0.ExpressionKind == ExpressionTrait.g)
-        ao = "CROSS APPLY";
+      string applyText;
+      if (expression.ExpressionKind == ExpressionTrait.OuterApply)
+        applyText = "OUTER APPLY";
+      else if (expression.ExpressionKind == ExpressionTrait.CrossApply)
+        applyText = "CROSS APPLY";
       else
-        throw new ArgumentException(string.Format("Unexpected expression kind '{0}'", (object) A_0.ExpressionKind));
+        throw new ArgumentException(string.Format("Unexpected expression kind '{0}'", (object) expression.ExpressionKind));
       // Both OUTER APPLY and CROSS APPLY always end in NotSupportedException; any other kind
       // raises ArgumentException first.
-      throw new NotSupportedException(string.Format("{0} is not supported by MySQL.", (object) ao));
+      throw new NotSupportedException(string.Format("{0} is not supported by MySQL.", (object) applyText));
     }
 
-    public override o VisitExcept(b0 A_0)
+    public override SqlFragment VisitExcept(ExceptExpression expression)
     {
       throw new NotSupportedException("EXCEPT is not supported by MySQL.");
     }
 
-    public override o VisitIntersect(v A_0)
+    public override SqlFragment VisitIntersect(IntersectExpression expression)
     {
       throw new NotSupportedException("INTERSECT is not supported by MySQL.");
     }
 
-    public override o VisitAe(LiteralExpression A_0)
+    public override SqlFragment VisitLiteral(LiteralExpression expression)
     {
-      return base.a(A_0);
+      return base.TranslateLiteral(expression);
     }
 
-    public override o VisitF(f A_0)
+    public override SqlFragment VisitRawValue(RawValueExpression expression)
     {
-      return base.a(A_0);
+      return base.TranslateRawValue(expression);
     }
 
-    public override o VisitBinding(d5 A_0)
+    public override SqlFragment VisitSkip(SkipExpression expression)
     {
-      s ao;
-      SelectFragment ap = (SelectFragment) this.a(A_0.a().Expression, A_0.a().VariableName, A_0.a().Expression, out ao);
+      AliasSymbol symbol;
+      SelectFragment select = (SelectFragment) this.TranslateInput(expression.GetInput().Expression, expression.GetInput().VariableName, expression.GetInput().Expression, out symbol);
       // If the current fragment cannot take this expression kind, it is wrapped in a new fragment
       // so the binding applies to the wrapped result.
-      if (!this.a((dq) ap, A_0.ExpressionKind))
-        ap = (SelectFragment) this.a((dq) ap, A_0.a().VariableName, A_0.a().Expression, out ao);
-      if (A_0.c().Count > 0)
+      if (!this.CanTakeClause((SelectStatement) select, expression.ExpressionKind))
+        select = (SelectFragment) this.WrapSelect((SelectStatement) select, expression.GetInput().VariableName, expression.GetInput().Expression, out symbol);
+      if (expression.GetSortKeys().Count > 0)
       {
         // Push and Pop stay paired around the nested translation so the fragment stack is back at
         // its prior depth afterwards.
-        ti.Push(ap);
-        tj.b();
-        this.a((dq) ap, A_0.a().VariableName, ao);
-        this.a(ap.k(), A_0.c());
-        tj.a();
-        ti.Pop();
+        selectStack.Push(select);
+        symbolScopes.EnterScope();
+        this.AddSymbol((SelectStatement) select, expression.GetInput().VariableName, symbol);
+        this.AppendOrderBy(select.GetOrderBy(), expression.GetSortKeys());
+        symbolScopes.LeaveScope();
+        selectStack.Pop();
       }
-      JoinClause aq;
-      // The second part of an existing join clause is kept while its first part is replaced.
-      if (ap.a() == null)
-        aq = new JoinClause(this.d(A_0.b()), null);
+      LimitClause limit;
+      // The second part of an existing limit clause is kept while its first part is replaced.
+      if (select.GetLimit() == null)
+        limit = new LimitClause(this.TranslateScalar(expression.GetCount()), null);
       else
-        aq = new JoinClause(this.d(A_0.b()), ap.a().a());
-      ap.a(aq);
-      return (o) ap;
+        limit = new LimitClause(this.TranslateScalar(expression.GetCount()), select.GetLimit().GetLimit());
+      select.SetLimit(limit);
+      return (SqlFragment) select;
     }
 
-    public override o VisitLimit(bm A_0)
+    public override SqlFragment VisitLimit(LimitExpression expression)
     {
-      SelectFragment ao = (SelectFragment) this.a(A_0.c(), false);
-      JoinClause ap;
+      SelectFragment select = (SelectFragment) this.TranslateInput(expression.GetInput(), false);
+      LimitClause limit;
       // A fragment that cannot take a limit is wrapped under the alias "top" before the limit is
       // attached.
-      if (!this.a((dq) ao, A_0.ExpressionKind))
+      if (!this.CanTakeClause((SelectStatement) select, expression.ExpressionKind))
       {
-        s aq;
-        ao = (SelectFragment) this.a((dq) ao, "top", A_0.c(), out aq);
-        this.a((dq) ao, "top", aq, false);
+        AliasSymbol symbol;
+        select = (SelectFragment) this.WrapSelect((SelectStatement) select, "top", expression.GetInput(), out symbol);
+        this.AddSymbol((SelectStatement) select, "top", symbol, false);
       }
-      // The first part of an existing join clause is kept and only the row limit is set.
-      if (ao.a() == null)
-        ap = new JoinClause(null, this.d(A_0.a()));
+      // The first part of an existing limit clause is kept and only the row limit is set.
+      if (select.GetLimit() == null)
+        limit = new LimitClause(null, this.TranslateScalar(expression.GetLimit()));
       else
-        ap = new JoinClause(ao.a().b(), this.d(A_0.a()));
-      ao.a(ap);
-      return (o) ao;
+        limit = new LimitClause(select.GetLimit().GetOffset(), this.TranslateScalar(expression.GetLimit()));
+      select.SetLimit(limit);
+      return (SqlFragment) select;
     }
 
-    protected override dq CreateSelectFragment()
+    protected override SelectStatement CreateSelectFragment()
     {
-      return (dq) new SelectFragment(this);
+      return (SelectStatement) new SelectFragment(this);
     }
 
-    protected override void WriteCastExpression(Devart.Common.Entity.i A_0, object A_1, ScalarType A_2)
+    protected override void WriteCastExpression(Devart.Common.Entity.CompositeSqlFragment builder, object value, ScalarType type)
     {
-      string ao = (string) null;
-      PrimitiveKind ap = A_2.PrimitiveTypeKind;
-      switch (ap)
+      string typeSuffix = (string) null;
+      PrimitiveKind kind = type.PrimitiveTypeKind;
+      switch (kind)
       {
         case PrimitiveKind.Binary:
-          ao = " AS BINARY)";
+          typeSuffix = " AS BINARY)";
           break;
         case PrimitiveKind.String:
-          ao = " AS CHAR)";
+          typeSuffix = " AS CHAR)";
           break;
         case PrimitiveKind.Time:
-          ao = " AS TIME)";
+          typeSuffix = " AS TIME)";
           break;
         case PrimitiveKind.Byte:
         case PrimitiveKind.DateTimeOffset:
-          ao = " AS DATETIME)";
+          typeSuffix = " AS DATETIME)";
           break;
         // The kinds are named out of step with their types (see ClrTypeMapper): Single is a
         // double and Int16 a float, so their values keep their fractions.
         case PrimitiveKind.Single:
         case PrimitiveKind.Int16:
-          ao = " AS DOUBLE)";
+          typeSuffix = " AS DOUBLE)";
           break;
         case PrimitiveKind.Double:
-          ao = " AS DECIMAL)";
+          typeSuffix = " AS DECIMAL)";
           break;
         case PrimitiveKind.Int32:
         case PrimitiveKind.Int64:
         case PrimitiveKind.SByte:
         case PrimitiveKind.UInt32:
-          ao = " AS SIGNED)";
+          typeSuffix = " AS SIGNED)";
           break;
         case PrimitiveKind.Boolean:
-          string aq = A_1 as string;
+          string text = value as string;
           // The literal text "NULL" is written bare, because a NULL needs no 0/1 normalising.
-          bool ar = aq == null || aq != "NULL";
-          if (ar)
-            A_0.c((object) "IF(CAST(");
-          this.a(A_0, A_1);
-          if (ar)
-            A_0.c((object) " AS SIGNED)=0, 0, 1)");
+          bool wrapAsBoolean = text == null || text != "NULL";
+          if (wrapAsBoolean)
+            builder.Append((object) "IF(CAST(");
+          this.AppendValue(builder, value);
+          if (wrapAsBoolean)
+            builder.Append((object) " AS SIGNED)=0, 0, 1)");
           return;
         case PrimitiveKind.Decimal:
-          ao = " AS UNSIGNED)";
+          typeSuffix = " AS UNSIGNED)";
           break;
         case PrimitiveKind.Guid:
-          ao = " AS CHAR)";
+          typeSuffix = " AS CHAR)";
           break;
         // Xml and Geography values are written with no CAST wrapper.
         case PrimitiveKind.Xml:
         case PrimitiveKind.Geography:
-          this.a(A_0, A_1);
+          this.AppendValue(builder, value);
           return;
       }
-      A_0.c((object) "CAST(");
-      this.a(A_0, A_1);
-      A_0.c((object) ao);
+      builder.Append((object) "CAST(");
+      this.AppendValue(builder, value);
+      builder.Append((object) typeSuffix);
     }
 
-    protected override ao CreateSqlBuilder()
+    protected override SqlBuilderBase CreateSqlBuilder()
     {
-      return (ao) new SqlBuilder(this);
+      return (SqlBuilderBase) new SqlBuilder(this);
     }
 
-    protected override fy CreateTranslator()
+    protected override NameTranslator CreateTranslator()
     {
-      return (fy) new MySqlExpressionTranslator(this.GetContext());
+      return (NameTranslator) new MySqlExpressionTranslator(this.GetContext());
     }
 
-    protected override ek GetDialect()
+    protected override SqlDialect GetDialect()
     {
       return MySqlDialect.Standard;
     }
 
     internal MySqlContext GetContext()
     {
-      return (MySqlContext) base.d();
+      return (MySqlContext) base.GetContextObject();
     }
   }
 }
