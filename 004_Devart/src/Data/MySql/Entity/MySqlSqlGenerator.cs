@@ -29,10 +29,10 @@ namespace Devart.Data.MySql.Entity
       else if (expression.ExpressionKind == ExpressionTrait.CrossApply)
         applyText = "CROSS APPLY";
       else
-        throw new ArgumentException(string.Format("Unexpected expression kind '{0}'", (object) expression.ExpressionKind));
+        throw new ArgumentException(string.Format("Unexpected expression kind '{0}'", expression.ExpressionKind));
       // Both OUTER APPLY and CROSS APPLY always end in NotSupportedException; any other kind
       // raises ArgumentException first.
-      throw new NotSupportedException(string.Format("{0} is not supported by MySQL.", (object) applyText));
+      throw new NotSupportedException(string.Format("{0} is not supported by MySQL.", applyText));
     }
 
     public override SqlFragment VisitExcept(ExceptExpression expression)
@@ -61,15 +61,15 @@ namespace Devart.Data.MySql.Entity
       SelectFragment select = (SelectFragment) this.TranslateInput(expression.GetInput().Expression, expression.GetInput().VariableName, expression.GetInput().Expression, out symbol);
       // If the current fragment cannot take this expression kind, it is wrapped in a new fragment
       // so the binding applies to the wrapped result.
-      if (!this.CanTakeClause((SelectStatement) select, expression.ExpressionKind))
-        select = (SelectFragment) this.WrapSelect((SelectStatement) select, expression.GetInput().VariableName, expression.GetInput().Expression, out symbol);
+      if (!this.CanTakeClause(select, expression.ExpressionKind))
+        select = (SelectFragment) this.WrapSelect(select, expression.GetInput().VariableName, expression.GetInput().Expression, out symbol);
       if (expression.GetSortKeys().Count > 0)
       {
         // Push and Pop stay paired around the nested translation so the fragment stack is back at
         // its prior depth afterwards.
         selectStack.Push(select);
         symbolScopes.EnterScope();
-        this.AddSymbol((SelectStatement) select, expression.GetInput().VariableName, symbol);
+        this.AddSymbol(select, expression.GetInput().VariableName, symbol);
         this.AppendOrderBy(select.GetOrderBy(), expression.GetSortKeys());
         symbolScopes.LeaveScope();
         selectStack.Pop();
@@ -81,7 +81,7 @@ namespace Devart.Data.MySql.Entity
       else
         limit = new LimitClause(this.TranslateScalar(expression.GetCount()), select.GetLimit().GetLimit());
       select.SetLimit(limit);
-      return (SqlFragment) select;
+      return select;
     }
 
     public override SqlFragment VisitLimit(LimitExpression expression)
@@ -90,11 +90,11 @@ namespace Devart.Data.MySql.Entity
       LimitClause limit;
       // A fragment that cannot take a limit is wrapped under the alias "top" before the limit is
       // attached.
-      if (!this.CanTakeClause((SelectStatement) select, expression.ExpressionKind))
+      if (!this.CanTakeClause(select, expression.ExpressionKind))
       {
         AliasSymbol symbol;
-        select = (SelectFragment) this.WrapSelect((SelectStatement) select, "top", expression.GetInput(), out symbol);
-        this.AddSymbol((SelectStatement) select, "top", symbol, false);
+        select = (SelectFragment) this.WrapSelect(select, "top", expression.GetInput(), out symbol);
+        this.AddSymbol(select, "top", symbol, false);
       }
       // The first part of an existing limit clause is kept and only the row limit is set.
       if (select.GetLimit() == null)
@@ -102,17 +102,17 @@ namespace Devart.Data.MySql.Entity
       else
         limit = new LimitClause(select.GetLimit().GetOffset(), this.TranslateScalar(expression.GetLimit()));
       select.SetLimit(limit);
-      return (SqlFragment) select;
+      return select;
     }
 
     protected override SelectStatement CreateSelectFragment()
     {
-      return (SelectStatement) new SelectFragment(this);
+      return new SelectFragment(this);
     }
 
     protected override void WriteCastExpression(Devart.Common.Entity.CompositeSqlFragment builder, object value, ScalarType type)
     {
-      string typeSuffix = (string) null;
+      string typeSuffix = null;
       PrimitiveKind kind = type.PrimitiveTypeKind;
       switch (kind)
       {
@@ -149,10 +149,10 @@ namespace Devart.Data.MySql.Entity
           // The literal text "NULL" is written bare, because a NULL needs no 0/1 normalising.
           bool wrapAsBoolean = text == null || text != "NULL";
           if (wrapAsBoolean)
-            builder.Append((object) "IF(CAST(");
+            builder.Append("IF(CAST(");
           this.AppendValue(builder, value);
           if (wrapAsBoolean)
-            builder.Append((object) " AS SIGNED)=0, 0, 1)");
+            builder.Append(" AS SIGNED)=0, 0, 1)");
           return;
         case PrimitiveKind.Decimal:
           typeSuffix = " AS UNSIGNED)";
@@ -166,19 +166,19 @@ namespace Devart.Data.MySql.Entity
           this.AppendValue(builder, value);
           return;
       }
-      builder.Append((object) "CAST(");
+      builder.Append("CAST(");
       this.AppendValue(builder, value);
-      builder.Append((object) typeSuffix);
+      builder.Append(typeSuffix);
     }
 
     protected override SqlBuilderBase CreateSqlBuilder()
     {
-      return (SqlBuilderBase) new SqlBuilder(this);
+      return new SqlBuilder(this);
     }
 
     protected override NameTranslator CreateTranslator()
     {
-      return (NameTranslator) new MySqlExpressionTranslator(this.GetContext());
+      return new MySqlExpressionTranslator(this.GetContext());
     }
 
     protected override SqlDialect GetDialect()
