@@ -87,7 +87,7 @@ namespace Devart.Data.PostgreSql
         internal override void Open()
         {
             connection.Open();
-            string initialization = ((ax)Options).Builder.d();
+            string initialization = ((ax)Options).Builder.GetInitializationCommand();
             if (initialization != "")
                 using (NpgsqlCommand command = new NpgsqlCommand(initialization, connection))
                     command.ExecuteNonQuery();

@@ -9,13 +9,13 @@ namespace Devart.Common
     // Small checks and conversions the providers share.
     internal static class CommonUtils
     {
-        internal static void a(object value, string name)
+        internal static void CheckArgumentNotNull(object value, string name)
         {
             if (value == null)
                 throw new ArgumentNullException(name);
         }
 
-        internal static bool a(Hashtable table, string key, out object value)
+        internal static bool TryGetValue(Hashtable table, string key, out object value)
         {
             value = table[key];
             return value != null;
@@ -28,12 +28,12 @@ namespace Devart.Common
                 throw new InvalidOperationException(MessageResources.a("ConnectionMustBeOpen"));
         }
 
-        internal static bool c(string left, string right, bool ignoreCase)
+        internal static bool StringEquals(string left, string right, bool ignoreCase)
         {
             return string.Compare(left, right, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal) == 0;
         }
 
-        internal static string d(string value)
+        internal static string ToTrimmedLower(string value)
         {
             return (value ?? "").Trim().ToLower(CultureInfo.InvariantCulture);
         }
@@ -42,26 +42,26 @@ namespace Devart.Common
     // Converts connection-string values given as text or as typed values.
     public static class ValueConverter
     {
-        internal static string a(object value)
+        internal static string ToStringValue(object value)
         {
             return value == null ? "" : Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
         public static string ToString(object value)
         {
-            return a(value);
+            return ToStringValue(value);
         }
 
         public static bool ToBoolean(object value)
         {
-            return d(value);
+            return ToBooleanValue(value);
         }
 
-        internal static bool d(object value)
+        internal static bool ToBooleanValue(object value)
         {
             if (value is bool)
                 return (bool)value;
-            switch (CommonUtils.d(a(value)))
+            switch (CommonUtils.ToTrimmedLower(ToStringValue(value)))
             {
                 case "true":
                 case "yes":
@@ -73,19 +73,19 @@ namespace Devart.Common
                 case "":
                     return false;
             }
-            throw new ArgumentException(MessageResources.a("InvalidBoolean", a(value)));
+            throw new ArgumentException(MessageResources.a("InvalidBoolean", ToStringValue(value)));
         }
 
         public static int ToInt32(object value)
         {
-            return asp(value);
+            return ToInt32Value(value);
         }
 
-        internal static int asp(object value)
+        internal static int ToInt32Value(object value)
         {
             if (value is int)
                 return (int)value;
-            return int.Parse(a(value).Trim(), CultureInfo.InvariantCulture);
+            return int.Parse(ToStringValue(value).Trim(), CultureInfo.InvariantCulture);
         }
     }
 }

@@ -7,11 +7,11 @@ using System.Globalization;
 namespace Devart.Common
 {
     // The base of the providers' connection-string builders: the typed properties of a builder write their
-    // keyword into the string through a()/b(); the initialization and run-once commands live here.
+    // keyword into the string through WriteKeyword(); the initialization and run-once commands live here.
     public abstract class ConnectionStringBuilderBase : DbConnectionStringBuilder
     {
-        internal string asq = "";
-        internal string asr = "";
+        internal string initializationCommand = "";
+        internal string runOnceCommand = "";
         private Hashtable propertyDescriptors;
 
         public virtual bool EquivalentTo(ConnectionStringBuilderBase connectionStringBuilder, bool loginOnly)
@@ -20,17 +20,17 @@ namespace Devart.Common
         }
 
         // A bool or int keyword; the value is written as text.
-        internal void a(string keyword, bool value)
+        internal void WriteKeyword(string keyword, bool value)
         {
             base[keyword] = value.ToString();
         }
 
-        internal void a(string keyword, int value)
+        internal void WriteKeyword(string keyword, int value)
         {
             base[keyword] = value.ToString(CultureInfo.InvariantCulture);
         }
 
-        internal void b(string keyword, string value)
+        internal void WriteKeyword(string keyword, string value)
         {
             base[keyword] = value ?? "";
         }
@@ -38,64 +38,64 @@ namespace Devart.Common
         // A keyword's value written into the string as text.
         protected void SetValue(string keyword, object value)
         {
-            base[keyword] = value is bool ? value.ToString() : ValueConverter.a(value);
+            base[keyword] = value is bool ? value.ToString() : ValueConverter.ToStringValue(value);
         }
 
-        protected static string ConvertToString(object value) { return ValueConverter.a(value); }
-        protected static bool ConvertToBoolean(object value) { return ValueConverter.d(value); }
-        protected static int ConvertToInt32(object value) { return ValueConverter.asp(value); }
+        protected static string ConvertToString(object value) { return ValueConverter.ToStringValue(value); }
+        protected static bool ConvertToBoolean(object value) { return ValueConverter.ToBooleanValue(value); }
+        protected static int ConvertToInt32(object value) { return ValueConverter.ToInt32Value(value); }
 
         // The property descriptors are built again on the next request.
-        internal void b()
+        internal void ResetPropertyDescriptors()
         {
             propertyDescriptors = null;
         }
 
-        internal void b(string value)
+        internal void SetInitializationCommand(string value)
         {
-            b("Initialization Command", value);
-            asq = value ?? "";
+            WriteKeyword("Initialization Command", value);
+            initializationCommand = value ?? "";
         }
 
-        internal void c(string value)
+        internal void SetRunOnceCommand(string value)
         {
-            b("Run Once Command", value);
-            asr = value ?? "";
+            WriteKeyword("Run Once Command", value);
+            runOnceCommand = value ?? "";
         }
 
-        internal string d()
+        internal string GetInitializationCommand()
         {
-            return asq;
+            return initializationCommand;
         }
 
         // The two commands under the names the builders give them.
         public string InitializationCommand
         {
-            get { return asq; }
-            set { b(value); }
+            get { return initializationCommand; }
+            set { SetInitializationCommand(value); }
         }
 
         public string RunOnceCommand
         {
-            get { return asr; }
-            set { c(value); }
+            get { return runOnceCommand; }
+            set { SetRunOnceCommand(value); }
         }
 
         internal string initializationCommandInternal
         {
-            get { return asq; }
-            set { asq = value ?? ""; }
+            get { return initializationCommand; }
+            set { initializationCommand = value ?? ""; }
         }
 
         internal string runOnceCommandInternal
         {
-            get { return asr; }
-            set { asr = value ?? ""; }
+            get { return runOnceCommand; }
+            set { runOnceCommand = value ?? ""; }
         }
 
-        internal string e()
+        internal string GetRunOnceCommand()
         {
-            return asr;
+            return runOnceCommand;
         }
 
         protected override void GetProperties(Hashtable propertyDescriptors)
@@ -107,19 +107,19 @@ namespace Devart.Common
         protected string GetString(string keyword, string defaultValue)
         {
             object value;
-            return base.TryGetValue(keyword, out value) ? ValueConverter.a(value) : defaultValue;
+            return base.TryGetValue(keyword, out value) ? ValueConverter.ToStringValue(value) : defaultValue;
         }
 
         protected int GetInt(string keyword, int defaultValue)
         {
             object value;
-            return base.TryGetValue(keyword, out value) ? ValueConverter.asp(value) : defaultValue;
+            return base.TryGetValue(keyword, out value) ? ValueConverter.ToInt32Value(value) : defaultValue;
         }
 
         protected bool GetBool(string keyword, bool defaultValue)
         {
             object value;
-            return base.TryGetValue(keyword, out value) ? ValueConverter.d(value) : defaultValue;
+            return base.TryGetValue(keyword, out value) ? ValueConverter.ToBooleanValue(value) : defaultValue;
         }
     }
 
@@ -141,7 +141,7 @@ namespace Devart.Common
             this.isReadOnly = isReadOnly;
         }
 
-        internal void a(bool redirected)
+        internal void SetIsRedirected(bool redirected)
         {
             isRedirected = redirected;
         }

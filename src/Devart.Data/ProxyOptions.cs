@@ -43,13 +43,13 @@ namespace Devart.Common
             this.password = password;
         }
 
-        internal string b() { return host; }
-        internal int c() { return port; }
-        internal string d() { return user; }
-        internal string e() { return password; }
-        internal void a(string value) { host = value; }
-        internal void a(int value) { port = value; }
-        internal void b(string value) { user = value; }
-        internal void c(string value) { password = value; }
+        internal string GetHost() { return host; }
+        internal int GetPort() { return port; }
+        internal string GetUser() { return user; }
+        internal string GetPassword() { return password; }
+        internal void SetHost(string value) { host = value; }
+        internal void SetPort(int value) { port = value; }
+        internal void SetUser(string value) { user = value; }
+        internal void SetPassword(string value) { password = value; }
     }
 }

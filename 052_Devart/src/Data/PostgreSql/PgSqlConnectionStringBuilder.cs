@@ -61,7 +61,7 @@ namespace Devart.Data.PostgreSql
       this.applicationName = "";
       this.defaultFetchAll = true;
       this.validateConnection = false;
-      this.asq = "";
+      this.initializationCommand = "";
       this.transactionErrorBehavior = TransactionErrorBehavior.None;
       this.targetSession = TargetSession.SuppressLoadBalancing;
       this.joinStatementNotices = true;
@@ -83,12 +83,12 @@ namespace Devart.Data.PostgreSql
 
     internal void ClearPropertyDescriptors()
     {
-      this.b();
+      this.ResetPropertyDescriptors();
     }
 
     public override bool ContainsKey(string keyword)
     {
-      CommonUtils.a(keyword, "keyword");
+      CommonUtils.CheckArgumentNotNull(keyword, "keyword");
       return PgSqlConnectionStringBuilder.keywords.ContainsKey(keyword);
     }
 
@@ -102,7 +102,7 @@ namespace Devart.Data.PostgreSql
       bool result;
       if (loginOnly)
       {
-        result = (this.Password == pgSqlConnectionStringBuilder.Password && CommonUtils.c(this.UserId, pgSqlConnectionStringBuilder.UserId, true) && CommonUtils.c(this.Host, pgSqlConnectionStringBuilder.Host, true) && this.Port == pgSqlConnectionStringBuilder.Port && CommonUtils.c(this.Database, pgSqlConnectionStringBuilder.Database, true));
+        result = (this.Password == pgSqlConnectionStringBuilder.Password && CommonUtils.StringEquals(this.UserId, pgSqlConnectionStringBuilder.UserId, true) && CommonUtils.StringEquals(this.Host, pgSqlConnectionStringBuilder.Host, true) && this.Port == pgSqlConnectionStringBuilder.Port && CommonUtils.StringEquals(this.Database, pgSqlConnectionStringBuilder.Database, true));
       }
       else
       {
@@ -212,9 +212,9 @@ namespace Devart.Data.PostgreSql
         case PgSqlConnectionStringBuilder.Keywords.ValidateConnection:
           return this.ValidateConnection;
         case PgSqlConnectionStringBuilder.Keywords.InitializationCommand:
-          return this.d();
+          return this.GetInitializationCommand();
         case PgSqlConnectionStringBuilder.Keywords.RunOnceCommand:
-          return this.e();
+          return this.GetRunOnceCommand();
         case PgSqlConnectionStringBuilder.Keywords.TransactionErrorBehavior:
           return this.TransactionErrorBehavior;
         case PgSqlConnectionStringBuilder.Keywords.TargetSession:
@@ -236,9 +236,9 @@ namespace Devart.Data.PostgreSql
 
     private PgSqlConnectionStringBuilder.Keywords GetIndex(string keyword)
     {
-      CommonUtils.a(keyword, "keyword");
+      CommonUtils.CheckArgumentNotNull(keyword, "keyword");
       object obj;
-      if (CommonUtils.a(PgSqlConnectionStringBuilder.keywords, keyword, out obj))
+      if (CommonUtils.TryGetValue(PgSqlConnectionStringBuilder.keywords, keyword, out obj))
       {
         return (PgSqlConnectionStringBuilder.Keywords)obj;
       }
@@ -267,7 +267,7 @@ namespace Devart.Data.PostgreSql
         }
         Attribute[] attributeArrayFromCollection = this.GetAttributeArrayFromCollection(propertyDescriptor.Attributes);
         ConnectionStringPropertyDescriptor descriptor = new ConnectionStringPropertyDescriptor(propertyDescriptor.Name, propertyDescriptor.ComponentType, propertyDescriptor.PropertyType, isReadOnly, attributeArrayFromCollection);
-        descriptor.a(isRedirected);
+        descriptor.SetIsRedirected(isRedirected);
         propertyDescriptors[displayName] = descriptor;
       }
       base.GetProperties(propertyDescriptors);
@@ -275,10 +275,10 @@ namespace Devart.Data.PostgreSql
 
     public override bool Remove(string keyword)
     {
-      CommonUtils.a(keyword, "keyword");
+      CommonUtils.CheckArgumentNotNull(keyword, "keyword");
       object obj;
       bool result;
-      if (CommonUtils.a(PgSqlConnectionStringBuilder.keywords, keyword, out obj))
+      if (CommonUtils.TryGetValue(PgSqlConnectionStringBuilder.keywords, keyword, out obj))
       {
         base.Remove(PgSqlConnectionStringBuilder.validKeywords[(int)obj]);
         this.Reset((PgSqlConnectionStringBuilder.Keywords)obj);
@@ -395,16 +395,16 @@ namespace Devart.Data.PostgreSql
           this.sslOld = false;
           return;
         case PgSqlConnectionStringBuilder.Keywords.ProxyHost:
-          this.proxyOptions.a("");
+          this.proxyOptions.SetHost("");
           return;
         case PgSqlConnectionStringBuilder.Keywords.ProxyPort:
-          this.proxyOptions.a(3128);
+          this.proxyOptions.SetPort(3128);
           return;
         case PgSqlConnectionStringBuilder.Keywords.ProxyUser:
-          this.proxyOptions.b("");
+          this.proxyOptions.SetUser("");
           return;
         case PgSqlConnectionStringBuilder.Keywords.ProxyPassword:
-          this.proxyOptions.c("");
+          this.proxyOptions.SetPassword("");
           return;
         case PgSqlConnectionStringBuilder.Keywords.KeepConnected:
           this.keepConnected = 0;
@@ -440,10 +440,10 @@ namespace Devart.Data.PostgreSql
           this.validateConnection = false;
           return;
         case PgSqlConnectionStringBuilder.Keywords.InitializationCommand:
-          this.asq = "";
+          this.initializationCommand = "";
           return;
         case PgSqlConnectionStringBuilder.Keywords.RunOnceCommand:
-          this.asr = "";
+          this.runOnceCommand = "";
           return;
         case PgSqlConnectionStringBuilder.Keywords.TransactionErrorBehavior:
           this.transactionErrorBehavior = TransactionErrorBehavior.None;
@@ -463,16 +463,16 @@ namespace Devart.Data.PostgreSql
 
     public override bool ShouldSerialize(string keyword)
     {
-      CommonUtils.a(keyword, "keyword");
+      CommonUtils.CheckArgumentNotNull(keyword, "keyword");
       object obj;
-      return CommonUtils.a(PgSqlConnectionStringBuilder.keywords, keyword, out obj) && base.ShouldSerialize(PgSqlConnectionStringBuilder.validKeywords[(int)obj]);
+      return CommonUtils.TryGetValue(PgSqlConnectionStringBuilder.keywords, keyword, out obj) && base.ShouldSerialize(PgSqlConnectionStringBuilder.validKeywords[(int)obj]);
     }
 
     public override bool TryGetValue(string keyword, out object value)
     {
       object obj;
       bool result;
-      if (CommonUtils.a(PgSqlConnectionStringBuilder.keywords, keyword, out obj))
+      if (CommonUtils.TryGetValue(PgSqlConnectionStringBuilder.keywords, keyword, out obj))
       {
         value = this.GetAt((PgSqlConnectionStringBuilder.Keywords)obj);
         result = true;
@@ -512,7 +512,7 @@ namespace Devart.Data.PostgreSql
       {
         return (ProtocolVersion)value;
       }
-      string text = CommonUtils.d(ValueConverter.a(value));
+      string text = CommonUtils.ToTrimmedLower(ValueConverter.ToStringValue(value));
       switch (text)
       {
         case "":
@@ -559,7 +559,7 @@ namespace Devart.Data.PostgreSql
       {
         return (TransactionErrorBehavior)value;
       }
-      string text = CommonUtils.d(ValueConverter.a(value));
+      string text = CommonUtils.ToTrimmedLower(ValueConverter.ToStringValue(value));
       switch (text)
       {
         case "":
@@ -571,7 +571,7 @@ namespace Devart.Data.PostgreSql
         case "rollback transaction":
           return TransactionErrorBehavior.RollbackTransaction;
       }
-      throw new ArgumentException(string.Format("Can not determine transaction error behavior: {0}.", ValueConverter.a(value)));
+      throw new ArgumentException(string.Format("Can not determine transaction error behavior: {0}.", ValueConverter.ToStringValue(value)));
     }
 
     internal static string TransactionErrorBehaviorToString(TransactionErrorBehavior value)
@@ -593,7 +593,7 @@ namespace Devart.Data.PostgreSql
       {
         return (TargetSession)value;
       }
-      string text = CommonUtils.d(ValueConverter.a(value));
+      string text = CommonUtils.ToTrimmedLower(ValueConverter.ToStringValue(value));
       switch (text)
       {
         case "":
@@ -616,7 +616,7 @@ namespace Devart.Data.PostgreSql
         case "standby":
           return TargetSession.Standby;
       }
-      throw new ArgumentException(string.Format("Can not determine target session: {0}.", ValueConverter.a(value)));
+      throw new ArgumentException(string.Format("Can not determine target session: {0}.", ValueConverter.ToStringValue(value)));
     }
 
     internal static string TargetSessionToString(TargetSession value)
@@ -654,7 +654,7 @@ namespace Devart.Data.PostgreSql
       {
         return (SslMode)value;
       }
-      string text = ValueConverter.a(value).ToLower();
+      string text = ValueConverter.ToStringValue(value).ToLower();
       switch (text)
       {
         case "allow":
@@ -698,7 +698,7 @@ namespace Devart.Data.PostgreSql
       {
         return (SshAuthenticationType)value;
       }
-      string text = CommonUtils.d(ValueConverter.a(value));
+      string text = CommonUtils.ToTrimmedLower(ValueConverter.ToStringValue(value));
       switch (text)
       {
         case "password":
@@ -727,154 +727,154 @@ namespace Devart.Data.PostgreSql
           switch (this.GetIndex(keyword))
           {
             case PgSqlConnectionStringBuilder.Keywords.Pooling:
-              this.Pooling = ValueConverter.d(value);
+              this.Pooling = ValueConverter.ToBooleanValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.MinPoolSize:
-              this.MinPoolSize = ValueConverter.asp(value);
+              this.MinPoolSize = ValueConverter.ToInt32Value(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.MaxPoolSize:
-              this.MaxPoolSize = ValueConverter.asp(value);
+              this.MaxPoolSize = ValueConverter.ToInt32Value(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.ConnectionLifetime:
-              this.ConnectionLifetime = ValueConverter.asp(value);
+              this.ConnectionLifetime = ValueConverter.ToInt32Value(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.UserId:
-              this.UserId = ValueConverter.a(value);
+              this.UserId = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.Password:
-              this.Password = ValueConverter.a(value);
+              this.Password = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.Host:
-              this.Host = ValueConverter.a(value);
+              this.Host = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.Database:
-              this.Database = ValueConverter.a(value);
+              this.Database = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.Port:
-              this.Port = ValueConverter.asp(value);
+              this.Port = ValueConverter.ToInt32Value(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.ConnectionTimeout:
-              this.ConnectionTimeout = ValueConverter.asp(value);
+              this.ConnectionTimeout = ValueConverter.ToInt32Value(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.DefaultCommandTimeout:
-              this.DefaultCommandTimeout = ValueConverter.asp(value);
+              this.DefaultCommandTimeout = ValueConverter.ToInt32Value(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.Charset:
-              this.Charset = ValueConverter.a(value);
+              this.Charset = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.Unicode:
-              this.Unicode = ValueConverter.d(value);
+              this.Unicode = ValueConverter.ToBooleanValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.Protocol:
               this.Protocol = PgSqlConnectionStringBuilder.ConvertToProtocol(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.Schema:
-              this.Schema = ValueConverter.a(value);
+              this.Schema = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.PersistSecurityInfo:
-              this.PersistSecurityInfo = ValueConverter.d(value);
+              this.PersistSecurityInfo = ValueConverter.ToBooleanValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.IntegratedSecurity:
-              this.IntegratedSecurity = ValueConverter.d(value);
+              this.IntegratedSecurity = ValueConverter.ToBooleanValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.SshHost:
-              this.SshHost = ValueConverter.a(value);
+              this.SshHost = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.SshPort:
-              this.SshPort = ValueConverter.asp(value);
+              this.SshPort = ValueConverter.ToInt32Value(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.SshUser:
-              this.SshUser = ValueConverter.a(value);
+              this.SshUser = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.SshPassword:
-              this.SshPassword = ValueConverter.a(value);
+              this.SshPassword = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.SshCipherList:
-              this.SshCipherList = ValueConverter.a(value);
+              this.SshCipherList = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.SshPrivateKey:
-              this.SshPrivateKey = ValueConverter.a(value);
+              this.SshPrivateKey = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.SshPassphrase:
-              this.SshPassphrase = ValueConverter.a(value);
+              this.SshPassphrase = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.SshAuthenticationType:
               this.SshAuthenticationType = PgSqlConnectionStringBuilder.ConvertToSshAuthenticationType(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.SshHostKey:
-              this.SshHostKey = ValueConverter.a(value);
+              this.SshHostKey = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.SshStrictHostKeyChecking:
-              this.SshStrictHostKeyChecking = ValueConverter.d(value);
+              this.SshStrictHostKeyChecking = ValueConverter.ToBooleanValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.SslMode:
               this.SslMode = PgSqlConnectionStringBuilder.ConvertToSslMode(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.SslCipherList:
-              this.SslCipherList = ValueConverter.a(value);
+              this.SslCipherList = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.SslCACert:
-              this.SslCACert = ValueConverter.a(value);
+              this.SslCACert = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.SslCert:
-              this.SslCert = ValueConverter.a(value);
+              this.SslCert = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.SslKey:
-              this.SslKey = ValueConverter.a(value);
+              this.SslKey = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.SslTlsProtocol:
-              this.SslTlsProtocol = ValueConverter.a(value);
+              this.SslTlsProtocol = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.SslOld:
-              this.SslOld = ValueConverter.d(value);
+              this.SslOld = ValueConverter.ToBooleanValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.ProxyHost:
-              this.ProxyHost = ValueConverter.a(value);
+              this.ProxyHost = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.ProxyPort:
-              this.ProxyPort = ValueConverter.asp(value);
+              this.ProxyPort = ValueConverter.ToInt32Value(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.ProxyUser:
-              this.ProxyUser = ValueConverter.a(value);
+              this.ProxyUser = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.ProxyPassword:
-              this.ProxyPassword = ValueConverter.a(value);
+              this.ProxyPassword = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.KeepConnected:
-              this.KeepConnected = ValueConverter.asp(value);
+              this.KeepConnected = ValueConverter.ToInt32Value(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.Enlist:
-              this.Enlist = ValueConverter.d(value);
+              this.Enlist = ValueConverter.ToBooleanValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.TransactionScopeLocal:
-              this.TransactionScopeLocal = ValueConverter.d(value);
+              this.TransactionScopeLocal = ValueConverter.ToBooleanValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.AllowDateTimeOffset:
-              this.AllowDateTimeOffset = ValueConverter.d(value);
+              this.AllowDateTimeOffset = ValueConverter.ToBooleanValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.KeepAlive:
-              this.KeepAlive = ValueConverter.asp(value);
+              this.KeepAlive = ValueConverter.ToInt32Value(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.UnpreparedExecute:
-              this.UnpreparedExecute = ValueConverter.d(value);
+              this.UnpreparedExecute = ValueConverter.ToBooleanValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.IgnoreUnnamedParameters:
-              this.IgnoreUnnamedParameters = ValueConverter.d(value);
+              this.IgnoreUnnamedParameters = ValueConverter.ToBooleanValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.DefaultFetchAll:
-              this.DefaultFetchAll = ValueConverter.d(value);
+              this.DefaultFetchAll = ValueConverter.ToBooleanValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.ApplicationName:
-              this.ApplicationName = ValueConverter.a(value);
+              this.ApplicationName = ValueConverter.ToStringValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.ValidateConnection:
-              this.ValidateConnection = ValueConverter.d(value);
+              this.ValidateConnection = ValueConverter.ToBooleanValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.InitializationCommand:
-              this.b(ValueConverter.a(value));
+              this.SetInitializationCommand(ValueConverter.ToStringValue(value));
               return;
             case PgSqlConnectionStringBuilder.Keywords.RunOnceCommand:
-              this.c(ValueConverter.a(value));
+              this.SetRunOnceCommand(ValueConverter.ToStringValue(value));
               return;
             case PgSqlConnectionStringBuilder.Keywords.TransactionErrorBehavior:
               this.TransactionErrorBehavior = PgSqlConnectionStringBuilder.ConvertToTransactionErrorBehavior(value);
@@ -883,10 +883,10 @@ namespace Devart.Data.PostgreSql
               this.TargetSession = PgSqlConnectionStringBuilder.ConvertToTargetSession(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.JoinStatementNotices:
-              this.JoinStatementNotices = ValueConverter.d(value);
+              this.JoinStatementNotices = ValueConverter.ToBooleanValue(value);
               return;
             case PgSqlConnectionStringBuilder.Keywords.ForceIPv4:
-              this.ForceIPv4 = ValueConverter.d(value);
+              this.ForceIPv4 = ValueConverter.ToBooleanValue(value);
               return;
           }
           throw new NotSupportedException(MessageResources.a("KeywordNotSupported", keyword));
@@ -916,7 +916,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Pooling", value);
+        base.WriteKeyword("Pooling", value);
         this.pooling = value;
       }
     }
@@ -933,7 +933,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Min Pool Size", value);
+        base.WriteKeyword("Min Pool Size", value);
         this.minPoolSize = value;
       }
     }
@@ -950,7 +950,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Max Pool Size", value);
+        base.WriteKeyword("Max Pool Size", value);
         this.maxPoolSize = value;
       }
     }
@@ -967,7 +967,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Connection Lifetime", value);
+        base.WriteKeyword("Connection Lifetime", value);
         this.connectionLifetime = value;
       }
     }
@@ -984,7 +984,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("User Id", value);
+        base.WriteKeyword("User Id", value);
         this.userId = value;
       }
     }
@@ -1002,7 +1002,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("Password", value);
+        base.WriteKeyword("Password", value);
         this.password = value;
       }
     }
@@ -1020,7 +1020,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("Host", value);
+        base.WriteKeyword("Host", value);
         this.host = value;
       }
     }
@@ -1038,7 +1038,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("Database", value);
+        base.WriteKeyword("Database", value);
         this.database = value;
       }
     }
@@ -1056,7 +1056,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Port", value);
+        base.WriteKeyword("Port", value);
         this.port = value;
       }
     }
@@ -1073,7 +1073,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Connection Timeout", value);
+        base.WriteKeyword("Connection Timeout", value);
         this.connectionTimeout = value;
       }
     }
@@ -1090,7 +1090,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Default Command Timeout", value);
+        base.WriteKeyword("Default Command Timeout", value);
         this.defaultCommandTimeout = value;
       }
     }
@@ -1108,7 +1108,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("Character Set", value);
+        base.WriteKeyword("Character Set", value);
         this.charset = value;
       }
     }
@@ -1125,7 +1125,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("Protocol", PgSqlConnectionStringBuilder.ProtocolToString(value));
+        base.WriteKeyword("Protocol", PgSqlConnectionStringBuilder.ProtocolToString(value));
         this.protocol = value;
       }
     }
@@ -1142,7 +1142,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Unicode", value);
+        base.WriteKeyword("Unicode", value);
         this.unicode = value;
       }
     }
@@ -1160,7 +1160,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("Initial Schema", value);
+        base.WriteKeyword("Initial Schema", value);
         this.schema = value;
       }
     }
@@ -1177,7 +1177,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Persist Security Info", value);
+        base.WriteKeyword("Persist Security Info", value);
         this.persistSecurityInfo = value;
       }
     }
@@ -1194,7 +1194,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Integrated Security", value);
+        base.WriteKeyword("Integrated Security", value);
         this.integratedSecurity = value;
       }
     }
@@ -1211,7 +1211,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("SSH Host", value);
+        base.WriteKeyword("SSH Host", value);
         this.sshHost = value;
       }
     }
@@ -1228,7 +1228,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("SSH Port", value);
+        base.WriteKeyword("SSH Port", value);
         this.sshPort = value;
       }
     }
@@ -1245,7 +1245,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("SSH User", value);
+        base.WriteKeyword("SSH User", value);
         this.sshUser = value;
       }
     }
@@ -1263,7 +1263,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("SSH Password", value);
+        base.WriteKeyword("SSH Password", value);
         this.sshPassword = value;
       }
     }
@@ -1280,7 +1280,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("SSH Cipher List", value);
+        base.WriteKeyword("SSH Cipher List", value);
         this.sshCipherList = value;
       }
     }
@@ -1298,7 +1298,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("SSH Private Key", value);
+        base.WriteKeyword("SSH Private Key", value);
         this.sshPrivateKey = value;
       }
     }
@@ -1316,7 +1316,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("SSH Passphrase", value);
+        base.WriteKeyword("SSH Passphrase", value);
         this.sshPassphrase = value;
       }
     }
@@ -1333,7 +1333,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("SSH Authentication Type", value.ToString());
+        base.WriteKeyword("SSH Authentication Type", value.ToString());
         this.sshAuthenticationType = value;
       }
     }
@@ -1351,7 +1351,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("SSH Host Key", value.ToString());
+        base.WriteKeyword("SSH Host Key", value.ToString());
         this.sshHostKey = value;
       }
     }
@@ -1368,7 +1368,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("SSH Strict Host Key Checking", value.ToString());
+        base.WriteKeyword("SSH Strict Host Key Checking", value.ToString());
         this.sshStrictHostKeyChecking = value;
       }
     }
@@ -1385,7 +1385,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("SSLMode", PgSqlConnectionStringBuilder.SslModeToString(value));
+        base.WriteKeyword("SSLMode", PgSqlConnectionStringBuilder.SslModeToString(value));
         this.sslMode = value;
       }
     }
@@ -1402,7 +1402,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("SSL Cipher List", value);
+        base.WriteKeyword("SSL Cipher List", value);
         this.sslCipherList = value;
       }
     }
@@ -1420,7 +1420,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("SSL CA Cert", value);
+        base.WriteKeyword("SSL CA Cert", value);
         this.sslCACert = value;
       }
     }
@@ -1438,7 +1438,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("SSL Cert", value);
+        base.WriteKeyword("SSL Cert", value);
         this.sslCert = value;
       }
     }
@@ -1456,7 +1456,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("SSL Key", value);
+        base.WriteKeyword("SSL Key", value);
         this.sslKey = value;
       }
     }
@@ -1473,7 +1473,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("SSL TLS Protocol", value);
+        base.WriteKeyword("SSL TLS Protocol", value);
         this.sslTlsProtocol = value;
       }
     }
@@ -1486,7 +1486,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("SSL Old", value);
+        base.WriteKeyword("SSL Old", value);
         this.sslOld = value;
       }
     }
@@ -1499,12 +1499,12 @@ namespace Devart.Data.PostgreSql
     {
       get
       {
-        return this.proxyOptions.b();
+        return this.proxyOptions.GetHost();
       }
       set
       {
-        base.b("Proxy Host", value);
-        this.proxyOptions.a(value);
+        base.WriteKeyword("Proxy Host", value);
+        this.proxyOptions.SetHost(value);
       }
     }
 
@@ -1516,12 +1516,12 @@ namespace Devart.Data.PostgreSql
     {
       get
       {
-        return this.proxyOptions.c();
+        return this.proxyOptions.GetPort();
       }
       set
       {
-        base.a("Proxy Port", value);
-        this.proxyOptions.a(value);
+        base.WriteKeyword("Proxy Port", value);
+        this.proxyOptions.SetPort(value);
       }
     }
 
@@ -1533,12 +1533,12 @@ namespace Devart.Data.PostgreSql
     {
       get
       {
-        return this.proxyOptions.d();
+        return this.proxyOptions.GetUser();
       }
       set
       {
-        base.b("Proxy User", value);
-        this.proxyOptions.b(value);
+        base.WriteKeyword("Proxy User", value);
+        this.proxyOptions.SetUser(value);
       }
     }
 
@@ -1550,12 +1550,12 @@ namespace Devart.Data.PostgreSql
     {
       get
       {
-        return this.proxyOptions.e();
+        return this.proxyOptions.GetPassword();
       }
       set
       {
-        base.b("Proxy Password", value);
-        this.proxyOptions.c(value);
+        base.WriteKeyword("Proxy Password", value);
+        this.proxyOptions.SetPassword(value);
       }
     }
 
@@ -1572,7 +1572,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Keep Connected", value);
+        base.WriteKeyword("Keep Connected", value);
         this.keepConnected = value;
       }
     }
@@ -1589,7 +1589,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Enlist", value);
+        base.WriteKeyword("Enlist", value);
         this.enlist = value;
       }
     }
@@ -1606,7 +1606,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Transaction Scope Local", value);
+        base.WriteKeyword("Transaction Scope Local", value);
         this.transactionScopeLocal = value;
       }
     }
@@ -1623,7 +1623,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("AllowDateTimeOffset", value);
+        base.WriteKeyword("AllowDateTimeOffset", value);
         this.allowDateTimeOffset = value;
       }
     }
@@ -1641,7 +1641,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Keep Alive", value);
+        base.WriteKeyword("Keep Alive", value);
         this.keepAlive = value;
       }
     }
@@ -1658,7 +1658,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Unprepared Execute", value);
+        base.WriteKeyword("Unprepared Execute", value);
         this.unpreparedExecute = value;
       }
     }
@@ -1675,7 +1675,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Ignore Unnamed Parameters", value);
+        base.WriteKeyword("Ignore Unnamed Parameters", value);
         this.ignoreUnnamedParameters = value;
       }
     }
@@ -1692,7 +1692,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Default FetchAll", value);
+        base.WriteKeyword("Default FetchAll", value);
         this.defaultFetchAll = value;
       }
     }
@@ -1709,7 +1709,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("ApplicationName", value);
+        base.WriteKeyword("ApplicationName", value);
         this.applicationName = value;
       }
     }
@@ -1726,7 +1726,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Validate Connection", value);
+        base.WriteKeyword("Validate Connection", value);
         this.validateConnection = value;
       }
     }
@@ -1743,7 +1743,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        this.b("Transaction Error Behavior", PgSqlConnectionStringBuilder.TransactionErrorBehaviorToString(value));
+        this.WriteKeyword("Transaction Error Behavior", PgSqlConnectionStringBuilder.TransactionErrorBehaviorToString(value));
         this.transactionErrorBehavior = value;
       }
     }
@@ -1761,7 +1761,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.b("Target Session", PgSqlConnectionStringBuilder.TargetSessionToString(value));
+        base.WriteKeyword("Target Session", PgSqlConnectionStringBuilder.TargetSessionToString(value));
         this.targetSession = value;
       }
     }
@@ -1779,7 +1779,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("Join Statement Notices", value);
+        base.WriteKeyword("Join Statement Notices", value);
         this.joinStatementNotices = value;
       }
     }
@@ -1797,7 +1797,7 @@ namespace Devart.Data.PostgreSql
       }
       set
       {
-        base.a("force IPv4", value);
+        base.WriteKeyword("force IPv4", value);
         this.forceIPv4 = value;
       }
     }
