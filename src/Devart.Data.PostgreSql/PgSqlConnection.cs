@@ -21,7 +21,7 @@ namespace Devart.Data.PostgreSql
 
         internal override ConnectionFactoryBase ConnectionFactory
         {
-            get { return PgSqlConnectionFactory.aoi; }
+            get { return PgSqlConnectionFactory.instance; }
         }
 
         protected override DbProviderFactory DbProviderFactory
@@ -58,18 +58,18 @@ namespace Devart.Data.PostgreSql
         }
 
         // The open transaction of this connection (set by PgSqlTransaction once BEGIN has run).
-        internal void a(PgSqlTransaction value)
+        internal void SetTransaction(PgSqlTransaction value)
         {
             transaction = value;
         }
 
         // Commits and rolls back the open transaction on the server.
-        internal void u()
+        internal void ExecuteCommit()
         {
             Execute("COMMIT");
         }
 
-        internal void v()
+        internal void ExecuteRollback()
         {
             if (State == ConnectionState.Open)
                 Execute("ROLLBACK");

@@ -6,13 +6,13 @@ namespace Devart.Data.PostgreSql
 {
     internal partial class PgSqlConnectionFactory
     {
-        internal static readonly PgSqlConnectionFactory aoi;
+        internal static readonly PgSqlConnectionFactory instance;
     }
 
     // The options of a PostgreSQL connection string, read by the connection-string builder.
-    internal class ax : ConnectionOptions
+    internal class PgSqlConnectionOptions : ConnectionOptions
     {
-        internal ax(string connectionString) : base(connectionString)
+        internal PgSqlConnectionOptions(string connectionString) : base(connectionString)
         {
             Builder = new PgSqlConnectionStringBuilder(connectionString);
         }
@@ -20,11 +20,11 @@ namespace Devart.Data.PostgreSql
         internal PgSqlConnectionStringBuilder Builder { get; private set; }
 
         // Whether the connection goes through an SSH tunnel, and where.
-        internal bool d() { return Builder.SshHost != ""; }
-        internal string b() { return Builder.SshHost; }
-        internal int c() { return Builder.SshPort; }
-        internal string k() { return Builder.SshUser; }
-        internal string e() { return Builder.SshPassword; }
+        internal bool UsesSsh() { return Builder.SshHost != ""; }
+        internal string GetSshHost() { return Builder.SshHost; }
+        internal int GetSshPort() { return Builder.SshPort; }
+        internal string GetSshUser() { return Builder.SshUser; }
+        internal string GetSshPassword() { return Builder.SshPassword; }
 
         // The Npgsql connection string for these options.
         internal string ToNpgsql()
@@ -74,7 +74,7 @@ namespace Devart.Data.PostgreSql
     {
         private readonly NpgsqlConnection connection;
 
-        internal PgSqlPhysicalConnection(ax options, PgSqlConnection owner) : base(options, owner)
+        internal PgSqlPhysicalConnection(PgSqlConnectionOptions options, PgSqlConnection owner) : base(options, owner)
         {
             connection = new NpgsqlConnection(options.ToNpgsql());
         }
@@ -87,13 +87,13 @@ namespace Devart.Data.PostgreSql
         internal override void Open()
         {
             connection.Open();
-            string initialization = ((ax)Options).Builder.GetInitializationCommand();
+            string initialization = ((PgSqlConnectionOptions)Options).Builder.GetInitializationCommand();
             if (initialization != "")
                 using (NpgsqlCommand command = new NpgsqlCommand(initialization, connection))
                     command.ExecuteNonQuery();
         }
 
-        internal bool p()
+        internal bool IsOpen()
         {
             return connection.State == System.Data.ConnectionState.Open;
         }
@@ -103,7 +103,7 @@ namespace Devart.Data.PostgreSql
     {
         private static readonly m tracer = new m("PgSql");
 
-        internal static m a()
+        internal static m GetTracer()
         {
             return tracer;
         }
@@ -111,6 +111,6 @@ namespace Devart.Data.PostgreSql
 
     internal static class PgSqlFactoryHolder
     {
-        internal static readonly PgSqlProviderFactory aos = PgSqlProviderFactory.Instance;
+        internal static readonly PgSqlProviderFactory Factory = PgSqlProviderFactory.Instance;
     }
 }

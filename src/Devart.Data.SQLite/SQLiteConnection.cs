@@ -198,21 +198,21 @@ namespace Devart.Data.SQLite
 
         public override void Commit()
         {
-            End(bv.b, "COMMIT");
+            End(TransactionEvent.Commit, "COMMIT");
         }
 
         public override void Rollback()
         {
-            End(bv.c, "ROLLBACK");
+            End(TransactionEvent.Rollback, "ROLLBACK");
         }
 
-        private void End(bv action, string sql)
+        private void End(TransactionEvent action, string sql)
         {
-            d();
+            CheckNotCompleted();
             CommonUtils.a(connection);
-            a(action, connection);
+            TraceBefore(action, connection);
             connection.Execute(sql);
-            b(action, connection);
+            TraceAfter(action, connection);
             open = false;
             Dispose(true);
         }
@@ -234,20 +234,20 @@ namespace Devart.Data.SQLite
 
         private void OnSavepoint(string sql, string name)
         {
-            d();
+            CheckNotCompleted();
             CommonUtils.a(connection);
             connection.Execute(sql + SQLiteUtils.QuoteIfNeed(name));
         }
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && !aqp)
+            if (disposing && !isCompleted)
             {
                 connection.a(null);
                 if (open && connection.State == ConnectionState.Open)
                     connection.Execute("ROLLBACK");
                 open = false;
-                aqp = true;
+                isCompleted = true;
                 connection = null;
             }
         }

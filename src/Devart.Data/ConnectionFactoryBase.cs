@@ -67,18 +67,18 @@ namespace Devart.Common
         }
 
         // The owner connection the command builder works for, and whether it quotes identifiers.
-        internal DbConnection bj()
+        internal DbConnection GetOwnerConnection()
         {
             return Owner as DbConnection;
         }
 
-        internal bool bk()
+        internal bool GetQuoteIdentifiers()
         {
             return true;
         }
 
         // The distributed transaction the connection is enlisted in (none: local transactions only).
-        internal System.Transactions.Transaction bt()
+        internal System.Transactions.Transaction GetDistributedTransaction()
         {
             return null;
         }
@@ -94,7 +94,7 @@ namespace Devart.Common
             this.name = name;
         }
 
-        internal void a(MonitorTracePoint point, string text, object sender)
+        internal void Trace(MonitorTracePoint point, string text, object sender)
         {
             DbMonitor.OnTrace(point, name + ": " + text, sender);
         }
@@ -117,23 +117,23 @@ namespace Devart.Common
 
         protected internal abstract bool IsConnected(ConnectionContext context);
 
-        internal void a(bool disposing)
+        internal void Dispose(bool disposing)
         {
         }
 
-        internal ConnectionOptions a(string connectionString)
+        internal ConnectionOptions ParseOptions(string connectionString)
         {
             return CreateOptions(connectionString, null);
         }
 
         // A new open physical connection for owner.
-        internal ConnectionContext a(ConnectionOptions options, cd owner)
+        internal ConnectionContext OpenConnection(ConnectionOptions options, cd owner)
         {
             ConnectionContext context = CreateConnection(options, null, owner);
             context.Info = CreateConnectionInfo(options);
-            Tracer.a(MonitorTracePoint.BeforeEvent, "Open", owner);
+            Tracer.Trace(MonitorTracePoint.BeforeEvent, "Open", owner);
             context.Open();
-            Tracer.a(MonitorTracePoint.AfterEvent, "Open", owner);
+            Tracer.Trace(MonitorTracePoint.AfterEvent, "Open", owner);
             return context;
         }
     }

@@ -72,14 +72,14 @@ namespace Devart.Common
             {
                 if (state != ConnectionState.Closed)
                     throw new InvalidOperationException(MessageResources.a("ConnectionStringChange"));
-                options = ConnectionFactory.a(value ?? "");
+                options = ConnectionFactory.ParseOptions(value ?? "");
                 connectionString = value ?? "";
             }
         }
 
         internal ConnectionOptions ConnectionOptions
         {
-            get { return options ?? (options = ConnectionFactory.a(connectionString)); }
+            get { return options ?? (options = ConnectionFactory.ParseOptions(connectionString)); }
         }
 
         public override ConnectionState State
@@ -88,7 +88,7 @@ namespace Devart.Common
         }
 
         // The physical connection while open.
-        internal ConnectionContext p()
+        internal ConnectionContext GetPhysicalConnection()
         {
             return context;
         }
@@ -96,7 +96,7 @@ namespace Devart.Common
         // Whether the open connection is enlisted in a distributed transaction.
         public bool InDistributedTransaction
         {
-            get { return context != null && context.bt() != null; }
+            get { return context != null && context.GetDistributedTransaction() != null; }
         }
 
         internal DbConnection InnerConnection
@@ -145,7 +145,7 @@ namespace Devart.Common
         {
             if (state == ConnectionState.Open)
                 return;
-            context = ConnectionFactory.a(ConnectionOptions, this);
+            context = ConnectionFactory.OpenConnection(ConnectionOptions, this);
             SetState(ConnectionState.Open);
         }
 
@@ -154,7 +154,7 @@ namespace Devart.Common
             if (state == ConnectionState.Closed)
                 return;
             OnClosing();
-            ConnectionFactory.Tracer.a(MonitorTracePoint.BeforeEvent, "Close", this);
+            ConnectionFactory.Tracer.Trace(MonitorTracePoint.BeforeEvent, "Close", this);
             context.Close();
             context = null;
             SetState(ConnectionState.Closed);

@@ -4,18 +4,18 @@ using System.Data.Common;
 namespace Devart.Common
 {
     // What the monitor is told a transaction does.
-    internal enum bv
+    internal enum TransactionEvent
     {
-        a,
-        b,
-        c
+        Begin,
+        Commit,
+        Rollback
     }
 
     // The base of the providers' transactions: the disposed flag, the check that the transaction is still
     // usable and the monitor events around commit and rollback.
     public abstract class TransactionBase : DbTransaction
     {
-        internal bool aqp;
+        internal bool isCompleted;
 
         // The connection of the transaction, as the provider keeps it.
         protected new abstract DbConnection Connection { get; }
@@ -25,23 +25,23 @@ namespace Devart.Common
             get { return Connection; }
         }
 
-        internal void d()
+        internal void CheckNotCompleted()
         {
-            if (aqp)
+            if (isCompleted)
                 throw new InvalidOperationException(MessageResources.a("TransactionCompleted"));
         }
 
-        internal void a(bv action, DbConnection connection)
+        internal void TraceBefore(TransactionEvent action, DbConnection connection)
         {
             var owner = connection as DbConnectionBase;
-            if (owner != null && action != bv.a)
-                owner.OnTransactionStateChanging(new TransactionStateChangeEventArgs(action == bv.b ? TransactionAction.Commit : TransactionAction.Rollback));
-            DbMonitor.OnTrace(MonitorTracePoint.BeforeEvent, action == bv.b ? "Commit" : action == bv.c ? "Rollback" : "Begin", connection);
+            if (owner != null && action != TransactionEvent.Begin)
+                owner.OnTransactionStateChanging(new TransactionStateChangeEventArgs(action == TransactionEvent.Commit ? TransactionAction.Commit : TransactionAction.Rollback));
+            DbMonitor.OnTrace(MonitorTracePoint.BeforeEvent, action == TransactionEvent.Commit ? "Commit" : action == TransactionEvent.Rollback ? "Rollback" : "Begin", connection);
         }
 
-        internal void b(bv action, DbConnection connection)
+        internal void TraceAfter(TransactionEvent action, DbConnection connection)
         {
-            DbMonitor.OnTrace(MonitorTracePoint.AfterEvent, action == bv.b ? "Commit" : action == bv.c ? "Rollback" : "Begin", connection);
+            DbMonitor.OnTrace(MonitorTracePoint.AfterEvent, action == TransactionEvent.Commit ? "Commit" : action == TransactionEvent.Rollback ? "Rollback" : "Begin", connection);
         }
     }
 }

@@ -22,12 +22,12 @@ namespace Devart.Data.PostgreSql {
 		}
 
 		internal PgSqlTransaction(PgSqlConnection connection, System.Data.IsolationLevel isolationLevel) {
-			this.alw = connection;
-			this.alx = isolationLevel;
+			this.connection = connection;
+			this.isolationLevel = isolationLevel;
 			
 			// This check runs before BEGIN is sent, so a refused transaction never opens one on
 			// the server.
-			if (connection.p().bt() != null) {
+			if (connection.GetPhysicalConnection().GetDistributedTransaction() != null) {
 				throw new System.InvalidOperationException("Local transaction can not be started while in a distributed transaction.");
 			}
 			using (PgSqlCommand local = new PgSqlCommand(null, connection)) {
@@ -61,90 +61,90 @@ namespace Devart.Data.PostgreSql {
 			}
 			// This is set only after BEGIN has succeeded. Dispose reads it to decide whether a
 			// rollback is still owed.
-			this.aly = true;
-			connection.a(this);
+			this.isActive = true;
+			connection.SetTransaction(this);
 		}
 
 		protected override void Dispose(bool disposing) {
-			// aqp makes disposal run only once. A transaction still open here is rolled back
-			// through the same v() call that Rollback uses.
-			if (disposing && !this.aqp) {
+			// isCompleted makes disposal run only once. A transaction still open here is rolled back
+			// through the same ExecuteRollback() call that Rollback uses.
+			if (disposing && !this.isCompleted) {
 				if (this.PgConnection != null) {
-					this.PgConnection.a(null);
-					if (this.aly) {
-						this.a(global::Devart.Common.bv.c, this.alw);
-						this.PgConnection.v();
-						this.b(global::Devart.Common.bv.c, this.alw);
+					this.PgConnection.SetTransaction(null);
+					if (this.isActive) {
+						this.TraceBefore(global::Devart.Common.TransactionEvent.Rollback, this.connection);
+						this.PgConnection.ExecuteRollback();
+						this.TraceAfter(global::Devart.Common.TransactionEvent.Rollback, this.connection);
 					}
 				}
-				this.aqp = true;
-				this.alw = null;
+				this.isCompleted = true;
+				this.connection = null;
 			}
 		}
 
 		public override void Commit() {
-			this.d();
-			global::Devart.Common.CommonUtils.a(this.alw);
-			this.a(global::Devart.Common.bv.b, this.alw);
-			this.alw.u();
-			this.b(global::Devart.Common.bv.b, this.alw);
+			this.CheckNotCompleted();
+			global::Devart.Common.CommonUtils.a(this.connection);
+			this.TraceBefore(global::Devart.Common.TransactionEvent.Commit, this.connection);
+			this.connection.ExecuteCommit();
+			this.TraceAfter(global::Devart.Common.TransactionEvent.Commit, this.connection);
 			// This is cleared before Dispose so that disposing after a commit does not also roll
 			// back.
-			this.aly = false;
+			this.isActive = false;
 			this.Dispose(true);
 		}
 
 		public override void Rollback() {
-			this.d();
-			global::Devart.Common.CommonUtils.a(this.alw);
-			this.a(global::Devart.Common.bv.c, this.alw);
-			this.alw.v();
-			this.b(global::Devart.Common.bv.c, this.alw);
+			this.CheckNotCompleted();
+			global::Devart.Common.CommonUtils.a(this.connection);
+			this.TraceBefore(global::Devart.Common.TransactionEvent.Rollback, this.connection);
+			this.connection.ExecuteRollback();
+			this.TraceAfter(global::Devart.Common.TransactionEvent.Rollback, this.connection);
 			// This is cleared before Dispose so the rollback is not issued a second time.
-			this.aly = false;
+			this.isActive = false;
 			this.Dispose(true);
 		}
 
 		public void Savepoint(string name) {
-			this.d();
-			global::Devart.Common.CommonUtils.a(this.alw);
+			this.CheckNotCompleted();
+			global::Devart.Common.CommonUtils.a(this.connection);
 			// The name goes through QuoteIfNeed before it is joined into the SQL text.
-			new PgSqlCommand("SAVEPOINT " + PgSqlUtils.QuoteIfNeed(name), alw) {
+			new PgSqlCommand("SAVEPOINT " + PgSqlUtils.QuoteIfNeed(name), connection) {
 				CommandTimeout = 0
 			}.ExecuteNonQuery();
 		}
 
 		public void RollbackToSavepoint(string name) {
-			this.d();
-			global::Devart.Common.CommonUtils.a(this.alw);
-			new PgSqlCommand("ROLLBACK TO SAVEPOINT " + PgSqlUtils.QuoteIfNeed(name), alw) {
+			this.CheckNotCompleted();
+			global::Devart.Common.CommonUtils.a(this.connection);
+			new PgSqlCommand("ROLLBACK TO SAVEPOINT " + PgSqlUtils.QuoteIfNeed(name), connection) {
 				CommandTimeout = 0
 			}.ExecuteNonQuery();
 		}
 
 		public void ReleaseSavepoint(string name) {
-			this.d();
-			global::Devart.Common.CommonUtils.a(this.alw);
-			new PgSqlCommand("RELEASE SAVEPOINT " + PgSqlUtils.QuoteIfNeed(name), alw) {
+			this.CheckNotCompleted();
+			global::Devart.Common.CommonUtils.a(this.connection);
+			new PgSqlCommand("RELEASE SAVEPOINT " + PgSqlUtils.QuoteIfNeed(name), connection) {
 				CommandTimeout = 0
 			}.ExecuteNonQuery();
 		}
 
 		protected override DbConnection Connection {
 			get {
-				return this.alw;
+				return this.connection;
 			}
 		}
 
 		public override System.Data.IsolationLevel IsolationLevel {
 			get {
-				return this.alx;
+				return this.isolationLevel;
 			}
 		}
 
 		public PgSqlConnection PgConnection {
 			get {
-				return this.alw;
+				return this.connection;
 			}
 		}
 	}
@@ -152,53 +152,53 @@ namespace Devart.Data.PostgreSql {
 	internal partial class PgSqlConnectionFactory : global::Devart.Common.ConnectionFactoryBase {
 		/// <summary>
 		/// The constructor is private. The static constructor creates the only instance and stores
-		/// it in aoi.
+		/// it in instance.
 		/// </summary>
 		private PgSqlConnectionFactory() {
 		}
 
 		~PgSqlConnectionFactory() {
-			this.a(true);
+			this.Dispose(true);
 		}
 		
 		protected override global::Devart.Common.ConnectionOptions CreateOptions(string connectionString, global::Devart.Common.ConnectionOptions previous) {
-			return new ax(connectionString);
+			return new PgSqlConnectionOptions(connectionString);
 		}
 
 		protected override global::Devart.Common.ConnectionInfo CreateConnectionInfo(global::Devart.Common.ConnectionOptions connectionOptions) {
-			ax options = (ax) connectionOptions;
-			if (options.d()) {
-				return new global::Devart.Common.ConnectionInfo(false, options.b(), options.c(), options.k(), options.e(), false, true);
+			PgSqlConnectionOptions options = (PgSqlConnectionOptions) connectionOptions;
+			if (options.UsesSsh()) {
+				return new global::Devart.Common.ConnectionInfo(false, options.GetSshHost(), options.GetSshPort(), options.GetSshUser(), options.GetSshPassword(), false, true);
 			}
 			return null;
 		}
 
 		public override System.Data.Common.DbProviderFactory ProviderFactory {
 			get {
-				return PgSqlFactoryHolder.aos;
+				return PgSqlFactoryHolder.Factory;
 			}
 		}
 
 		protected override global::Devart.Common.CommandBuilder CreateAdapter(global::Devart.Common.ConnectionContext context) {
-			return new PgSqlCommandBuilder(context.bj(), context.bk());
+			return new PgSqlCommandBuilder(context.GetOwnerConnection(), context.GetQuoteIdentifiers());
 		}
 
 		protected override global::Devart.Common.ConnectionContext CreateConnection(global::Devart.Common.ConnectionOptions options, object poolGroup, global::Devart.Common.cd owner) {
-			return new PgSqlPhysicalConnection((ax) options, owner as PgSqlConnection);
+			return new PgSqlPhysicalConnection((PgSqlConnectionOptions) options, owner as PgSqlConnection);
 		}
 
 		internal override global::Devart.Common.m Tracer {
 			get {
-				return TraceRegistry.a();
+				return TraceRegistry.GetTracer();
 			}
 		}
 
 		protected internal override bool IsConnected(global::Devart.Common.ConnectionContext context) {
-			return ((PgSqlPhysicalConnection) context).p();
+			return ((PgSqlPhysicalConnection) context).IsOpen();
 		}
 
 		static PgSqlConnectionFactory() {
-			PgSqlConnectionFactory.aoi = new PgSqlConnectionFactory();
+			PgSqlConnectionFactory.instance = new PgSqlConnectionFactory();
 		}
 	}
 }
