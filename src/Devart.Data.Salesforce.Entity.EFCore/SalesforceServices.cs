@@ -15,9 +15,9 @@ using Microsoft.EntityFrameworkCore.ValueGeneration;
 namespace Devart.Common.Entity
 {
   // The guard the metadata extensions call: the argument itself, or an ArgumentNullException naming it.
-  internal static class g
+  internal static class ArgumentCheck
   {
-    public static T a<T>(T value, string parameterName) where T : class
+    public static T NotNull<T>(T value, string parameterName) where T : class
     {
       ArgumentGuard.ThrowIfNull(value, parameterName);
       return value;

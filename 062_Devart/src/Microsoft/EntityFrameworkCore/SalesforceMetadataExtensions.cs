@@ -16,7 +16,7 @@ namespace Microsoft.EntityFrameworkCore
     {
       // A fresh annotations wrapper is built on every call, so nothing is cached and each call
       // reflects the model's current annotations.
-      return new RelationalModelAnnotations(g.a(model, "model"));
+      return new RelationalModelAnnotations(ArgumentCheck.NotNull(model, "model"));
     }
 
     /// <summary>
@@ -37,7 +37,7 @@ namespace Microsoft.EntityFrameworkCore
     /// <param name="entityType">An entity type.</param>
     public static IRelationalEntityTypeAnnotations Salesforce(this IEntityType entityType)
     {
-      return new RelationalEntityTypeAnnotations(g.a(entityType, "entityType"));
+      return new RelationalEntityTypeAnnotations(ArgumentCheck.NotNull(entityType, "entityType"));
     }
 
     /// <summary>
@@ -58,7 +58,7 @@ namespace Microsoft.EntityFrameworkCore
     /// <param name="property">A property.</param>
     public static IRelationalPropertyAnnotations Salesforce(this IProperty property)
     {
-      return new RelationalPropertyAnnotations(g.a(property, "property"));
+      return new RelationalPropertyAnnotations(ArgumentCheck.NotNull(property, "property"));
     }
 
     /// <summary>
@@ -78,7 +78,7 @@ namespace Microsoft.EntityFrameworkCore
     /// <param name="key">A key.</param>
     public static IRelationalKeyAnnotations Salesforce(this IKey key)
     {
-      return new RelationalKeyAnnotations(g.a(key, "key"));
+      return new RelationalKeyAnnotations(ArgumentCheck.NotNull(key, "key"));
     }
 
     /// <summary>
@@ -98,7 +98,7 @@ namespace Microsoft.EntityFrameworkCore
     /// <param name="index">An index.</param>
     public static IRelationalIndexAnnotations Salesforce(this IIndex index)
     {
-      return new RelationalIndexAnnotations(g.a(index, "index"));
+      return new RelationalIndexAnnotations(ArgumentCheck.NotNull(index, "index"));
     }
 
     /// <summary>
@@ -118,7 +118,7 @@ namespace Microsoft.EntityFrameworkCore
     {
       // The parameter name passed with the foreign key matches the parameter, so a failed check
       // reports the caller's argument name.
-      return new RelationalForeignKeyAnnotations(g.a(foreignKey, "foreignKey"));
+      return new RelationalForeignKeyAnnotations(ArgumentCheck.NotNull(foreignKey, "foreignKey"));
     }
 
     /// <summary>

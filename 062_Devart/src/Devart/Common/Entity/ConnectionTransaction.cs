@@ -16,8 +16,8 @@ namespace Devart.Common.Entity
     {
       // Both arguments are checked before either field is assigned, so a rejected argument leaves
       // no partly initialized instance.
-      g.a(connection, "connection");
-      g.a(internalTransaction, "internalTransaction");
+      ArgumentCheck.NotNull(connection, "connection");
+      ArgumentCheck.NotNull(internalTransaction, "internalTransaction");
       dp = connection;
       InternalTransaction = internalTransaction;
     }
