@@ -18,9 +18,9 @@ namespace Devart.Data.ReportingServices {
         public virtual IDataParameterCollection GetParameters() {
             IDataParameterCollection parameters = new DataParameterCollection();
             System.Data.IDbCommand command = GetDbCommand();
-            if (CommandType.TableDirect != this.e()) {
+            if (CommandType.TableDirect != this.GetCommandType()) {
                 char prefix; ArrayList names;
-                if (this.e() == CommandType.StoredProcedure) {
+                if (this.GetCommandType() == CommandType.StoredProcedure) {
                     IEnumerator procedureEnumerator = base.ExtractProcedureParameters().GetEnumerator();
                     while (procedureEnumerator.MoveNext()) {
                         IDataParameter procedureParameter = new ProcedureParameter((System.Data.IDataParameter) procedureEnumerator.Current);

@@ -54,7 +54,7 @@ namespace Devart.Data.ReportingServices {
             }
             set {
                 transactionWrapper = (TransactionWrapper) value;
-                GetDbCommand().Transaction = transactionWrapper.ad();
+                GetDbCommand().Transaction = transactionWrapper.GetUnderlyingTransaction();
             }
         }
 
@@ -177,9 +177,9 @@ namespace Devart.Data.ReportingServices {
             parameters = new ArrayList(count);
             // Reads through the wrapper collection, so the Parameters property must already have
             // been read to create it, or this dereferences null.
-            ParameterCollectionWrapper.ParameterCollectionEnumerator enumerator = parameterCollection.a();
+            ParameterCollectionWrapper.ParameterCollectionEnumerator enumerator = parameterCollection.GetParameterEnumerator();
             while (enumerator.MoveNext()) {
-                DataParameter parameter = enumerator.b();
+                DataParameter parameter = enumerator.GetCurrentParameter();
                 parameters.Add(parameter);
             }
         }

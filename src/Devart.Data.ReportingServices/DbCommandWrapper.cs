@@ -8,7 +8,7 @@ namespace Devart.Data.ReportingServices
     private ParameterCollectionWrapper parameterCollection;
     private TransactionWrapper transactionWrapper;
 
-    protected CommandType e()
+    protected CommandType GetCommandType()
     {
       return (CommandType)GetDbCommand().CommandType;
     }

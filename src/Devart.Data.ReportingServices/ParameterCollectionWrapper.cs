@@ -20,14 +20,14 @@ namespace Devart.Data.ReportingServices
       return Parameters.Add(((DataParameter)parameter).GetParameter());
     }
 
-    internal ParameterCollectionEnumerator a()
+    internal ParameterCollectionEnumerator GetParameterEnumerator()
     {
       return new ParameterCollectionEnumerator(Parameters.GetEnumerator());
     }
 
     IEnumerator IEnumerable.GetEnumerator()
     {
-      return a();
+      return GetParameterEnumerator();
     }
 
     internal class ParameterCollectionEnumerator : IEnumerator
@@ -49,14 +49,14 @@ namespace Devart.Data.ReportingServices
         parameters.Reset();
       }
 
-      internal DataParameter b()
+      internal DataParameter GetCurrentParameter()
       {
         return new DataParameter((System.Data.IDataParameter)parameters.Current);
       }
 
       object IEnumerator.Current
       {
-        get { return b(); }
+        get { return GetCurrentParameter(); }
       }
     }
   }

@@ -8,19 +8,19 @@ namespace Devart.Data.ReportingServices
     {
     }
 
-    internal System.Data.IDbTransaction ad()
+    internal System.Data.IDbTransaction GetUnderlyingTransaction()
     {
       return (System.Data.IDbTransaction)UnderlyingObject;
     }
 
     public void Commit()
     {
-      ad().Commit();
+      GetUnderlyingTransaction().Commit();
     }
 
     public void Rollback()
     {
-      ad().Rollback();
+      GetUnderlyingTransaction().Rollback();
     }
   }
 }
