@@ -1,6 +1,6 @@
 // Own code: the base of 060's SalesforceProviderServices, an EF v4 provider manifest read from the provider
-// manifest this assembly embeds, under the names 060 overrides and calls (b reads the manifest, a builds the
-// exception of a type without a store type, az is the store namespace).
+// manifest this assembly embeds, under the names 060 overrides and calls (GetManifestReader reads the manifest,
+// CreateNoStoreTypeException builds the exception of a type without a store type, StoreNamespace is the store namespace).
 using System;
 using System.Data;
 using System.Data.Common;
@@ -16,19 +16,19 @@ namespace Devart.Common.Entity
     private const string ManifestResource = "Devart.Data.Salesforce.Entity.ProviderManifest.ProviderManifest.xml";
 
     // The Namespace of the embedded ProviderManifest.xml.
-    internal const string az = "Devart.Data.Salesforce";
+    internal const string StoreNamespace = "Devart.Data.Salesforce";
 
     protected ProviderServicesBase()
-      : base(ProviderServicesBase.b(ManifestResource))
+      : base(ProviderServicesBase.GetManifestReader(ManifestResource))
     {
     }
 
-    internal static XmlReader b(string resourceName)
+    internal static XmlReader GetManifestReader(string resourceName)
     {
       return XmlReader.Create(typeof(ProviderServicesBase).Assembly.GetManifestResourceStream(resourceName));
     }
 
-    internal static NotSupportedException a(TypeUsage edmType, PrimitiveTypeKind primitiveTypeKind)
+    internal static NotSupportedException CreateNoStoreTypeException(TypeUsage edmType, PrimitiveTypeKind primitiveTypeKind)
     {
       return new NotSupportedException(string.Format("There is no store type corresponding to the EDM type '{0}' of primitive type '{1}'.", edmType, primitiveTypeKind));
     }
@@ -78,14 +78,14 @@ namespace Devart.Common.Entity
   internal static class FacetReader
   {
     // The MaxLength of a string or binary type, when it is given and bounded.
-    internal static bool a(TypeUsage type, out int maxLength)
+    internal static bool TryGetMaxLength(TypeUsage type, out int maxLength)
     {
       maxLength = 0;
       PrimitiveType primitiveType = type.EdmType as PrimitiveType;
       if (primitiveType == null || (primitiveType.PrimitiveTypeKind != PrimitiveTypeKind.String && primitiveType.PrimitiveTypeKind != PrimitiveTypeKind.Binary))
         return false;
       Facet facet;
-      if (!type.Facets.TryGetValue(FacetNames.a, false, out facet) || facet.Value == null || facet.IsUnbounded)
+      if (!type.Facets.TryGetValue(FacetNames.MaxLength, false, out facet) || facet.Value == null || facet.IsUnbounded)
         return false;
       maxLength = (int)facet.Value;
       return true;
@@ -94,7 +94,7 @@ namespace Devart.Common.Entity
 
   internal static class FacetNames
   {
-    internal static readonly string a = "MaxLength";
+    internal static readonly string MaxLength = "MaxLength";
   }
 
   // What SalesforceProviderServices.GetProviderManifest is handed (it reads nothing of it).
@@ -102,18 +102,18 @@ namespace Devart.Common.Entity
   {
   }
 
-  // The process-wide provider settings the command-tree translator reads (d() the settings, b() how null values
+  // The process-wide provider settings the command-tree translator reads (GetCurrent() the settings, GetInsertNullBehaviour() how null values
   // are inserted: as NULL, since nothing in 060 sets another behaviour).
   internal sealed class ProviderSettings
   {
     private static readonly ProviderSettings settings = new ProviderSettings();
 
-    internal static ProviderSettings d()
+    internal static ProviderSettings GetCurrent()
     {
       return settings;
     }
 
-    internal InsertNullBehaviour b()
+    internal InsertNullBehaviour GetInsertNullBehaviour()
     {
       return InsertNullBehaviour.InsertNull;
     }

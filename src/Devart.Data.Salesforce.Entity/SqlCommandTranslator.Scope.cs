@@ -1,5 +1,5 @@
-// Own code: the two members of 060's SqlTreeVisitor no part holds: its scope b (the inputs registered by alias, kept
-// by 061's AliasRegistry) and a, the translation of a binary expression (as 061's VisitBinary does).
+// Own code: the two members of 060's SqlTreeVisitor no part holds: its scope InputScope (the inputs registered by alias, kept
+// by 061's AliasRegistry) and TranslateBinary, the translation of a binary expression (as 061's VisitBinary does).
 using System.Data.Common.CommandTrees;
 using System.Data.Metadata.Edm;
 
@@ -9,26 +9,26 @@ namespace Devart.Data.Expressions
   {
     private sealed partial class SqlTreeVisitor
     {
-      private sealed class b
+      private sealed class InputScope
       {
         private readonly AliasRegistry registry = new AliasRegistry ();
 
-        internal void a (SqlInput input)
+        internal void Register (SqlInput input)
         {
           this.registry.Register (input);
         }
 
-        internal void a (string alias, SqlInput input)
+        internal void Register (string alias, SqlInput input)
         {
           this.registry.Register (alias, input);
         }
 
-        internal void al (SqlInput input)
+        internal void Unregister (SqlInput input)
         {
           this.registry.Unregister (input);
         }
 
-        internal SqlInput a (string alias)
+        internal SqlInput Find (string alias)
         {
           return this.registry.Find (alias);
         }
@@ -36,7 +36,7 @@ namespace Devart.Data.Expressions
 
       // A DateTime parameter compared with a DateTime property takes the property's type (its store type decides
       // how the value is sent); casts around the parameter are looked through.
-      private SqlExpression a (DbExpression left, DbExpression right, DbExpressionKind kind)
+      private SqlExpression TranslateBinary (DbExpression left, DbExpression right, DbExpressionKind kind)
       {
         SqlBinary sqlBinary = new SqlBinary ();
         sqlBinary.Operation = SqlTreeVisitor.GetBinaryOperation (kind);

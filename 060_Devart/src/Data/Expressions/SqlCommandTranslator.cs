@@ -59,7 +59,7 @@ namespace Devart.Data.Expressions
       /// Every input (table, select, join or union) is registered here under its binding variable
       /// name, and column references are later resolved through it.
       /// </summary>
-      private b scope;
+      private InputScope scope;
       /// <summary>
       /// Each table keeps the scan it came from, so that its full member list can be listed when an
       /// enclosing select needs explicit columns.
@@ -79,7 +79,7 @@ namespace Devart.Data.Expressions
 
       internal SqlTreeVisitor ()
       {
-        this.scope = new b ();
+        this.scope = new InputScope ();
         this.tableScans = new Dictionary<SqlTable, DbScanExpression> ();
         this.columnAliases = new Dictionary<SqlInput, Dictionary<string, string>> ();
         this.path = new string[10];
@@ -110,12 +110,12 @@ namespace Devart.Data.Expressions
           // visitor's tables and not into this one. Only this visitor's scope learns about the
           // table, under the name "target".
           sqlInsert.Table = (SqlTable) tree.Target.Expression.Accept (targetVisitor);
-          this.scope.a ("target", (SqlInput) sqlInsert.Table);
+          this.scope.Register ("target", (SqlInput) sqlInsert.Table);
           // When the setting says to omit nulls, any SET clause whose value is a literal null is
           // dropped, so the column is left out of the statement and does not receive an explicit
           // NULL.
           bool omitNulls =
-            Devart.Common.Entity.ProviderSettings.d ().b () == Devart.Common.Entity.InsertNullBehaviour.Omit;
+            Devart.Common.Entity.ProviderSettings.GetCurrent ().GetInsertNullBehaviour () == Devart.Common.Entity.InsertNullBehaviour.Omit;
           foreach (DbSetClause setClause in tree.SetClauses)
           {
             // A column and its value are always added together, which keeps the two lists the same
@@ -143,11 +143,11 @@ namespace Devart.Data.Expressions
           // This has the same target handling as an insert: the table is visited separately and
           // registered in scope as "target" before the SET clauses and the predicate are visited.
           sqlUpdate.Table = (SqlTable) tree.Target.Expression.Accept (targetVisitor);
-          this.scope.a ("target", (SqlInput) sqlUpdate.Table);
+          this.scope.Register ("target", (SqlInput) sqlUpdate.Table);
           // Null omission uses the insert setting here as well. Dropping a null clause means the
           // column keeps its stored value and is not set to NULL.
           bool omitNulls =
-            Devart.Common.Entity.ProviderSettings.d ().b () == Devart.Common.Entity.InsertNullBehaviour.Omit;
+            Devart.Common.Entity.ProviderSettings.GetCurrent ().GetInsertNullBehaviour () == Devart.Common.Entity.InsertNullBehaviour.Omit;
           foreach (DbSetClause setClause in tree.SetClauses)
           {
             if (!omitNulls || setClause.Value.ExpressionKind != DbExpressionKind.Null)
@@ -171,7 +171,7 @@ namespace Devart.Data.Expressions
         using (SqlTreeVisitor targetVisitor = new SqlTreeVisitor ())
         {
           sqlDelete.Table = (SqlTable) tree.Target.Expression.Accept (targetVisitor);
-          this.scope.a ("target", (SqlInput) sqlDelete.Table);
+          this.scope.Register ("target", (SqlInput) sqlDelete.Table);
           // A delete has no SET clauses and no returning part, so only the predicate needs the
           // scope.
           sqlDelete.Where = tree.Predicate.Accept<SqlExpression> ((DbExpressionVisitor<SqlExpression>) this);
@@ -195,7 +195,7 @@ namespace Devart.Data.Expressions
         this.columnAliases.Clear ();
         // After Dispose the visitor cannot convert anything more, because scope, tables, aliases
         // and path are set to null.
-        this.scope = (b) null;
+        this.scope = (InputScope) null;
         this.tableScans = (Dictionary<SqlTable, DbScanExpression>) null;
         this.columnAliases = (Dictionary<SqlInput, Dictionary<string, string>>) null;
         this.path = (string[]) null;
@@ -295,7 +295,7 @@ namespace Devart.Data.Expressions
         // num == 0 means the column hangs directly off a variable, for example x.Id.
         if (num == 0)
         {
-          SqlInput sqlInput = this.scope.a (this.path[num]);
+          SqlInput sqlInput = this.scope.Find (this.path[num]);
           if (sqlInput != null)
           {
             // An unscoped select is only a wrapper, so the column belongs to whatever that select
@@ -318,7 +318,7 @@ namespace Devart.Data.Expressions
           // supplies the owner alias.
           for (; num >= 0; --num)
           {
-            SqlInput sqlInput = this.scope.a (this.path[num]);
+            SqlInput sqlInput = this.scope.Find (this.path[num]);
             if (sqlInput == null || !sqlInput.Scoped)
             {
               // The first unscoped select that is met is remembered as a fallback owner, in case
@@ -388,17 +388,17 @@ namespace Devart.Data.Expressions
       public override SqlExpression Visit (
         DbComparisonExpression expression)
       {
-        return this.a (expression.Left, expression.Right, expression.ExpressionKind);
+        return this.TranslateBinary (expression.Left, expression.Right, expression.ExpressionKind);
       }
 
       public override SqlExpression Visit (DbAndExpression expression)
       {
-        return this.a (expression.Left, expression.Right, expression.ExpressionKind);
+        return this.TranslateBinary (expression.Left, expression.Right, expression.ExpressionKind);
       }
 
       public override SqlExpression Visit (DbOrExpression expression)
       {
-        return this.a (expression.Left, expression.Right, expression.ExpressionKind);
+        return this.TranslateBinary (expression.Left, expression.Right, expression.ExpressionKind);
       }
 
       public override SqlExpression Visit (DbNotExpression expression)
@@ -630,7 +630,7 @@ namespace Devart.Data.Expressions
         SqlSelect sqlSelect = this.ToSelect (input.Expression, input.VariableName);
         // The group variable is bound to the same input select, so keys and aggregates that refer
         // to it resolve like references to the input variable.
-        this.scope.a (input.GroupVariableName, (SqlInput) sqlSelect);
+        this.scope.Register (input.GroupVariableName, (SqlInput) sqlSelect);
         SqlSelect result = this.PrepareSelect (sqlSelect, expression.ExpressionKind);
         for (int index = 0; index < expression.Keys.Count; ++index)
         {
@@ -766,7 +766,7 @@ namespace Devart.Data.Expressions
         // The alias is set even when it is null; inputs with a null alias are registered the same
         // way as named ones.
         input.Alias = alias;
-        this.scope.a (input);
+        this.scope.Register (input);
         return input;
       }
 
@@ -837,8 +837,8 @@ namespace Devart.Data.Expressions
         // The scoped flag is set before the columns are collected, because CollectColumns requires
         // a scoped select or union.
         input.Scoped = true;
-        this.scope.al (input);
-        this.scope.a (input);
+        this.scope.Unregister (input);
+        this.scope.Register (input);
         if (input.Type != SqlExpressionType.Select)
           return;
         SqlSelect sqlSelect = (SqlSelect) input;

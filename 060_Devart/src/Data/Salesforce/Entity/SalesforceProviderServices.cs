@@ -17,7 +17,7 @@ namespace Devart.Data.Salesforce.Entity
     /// </summary>
     private static XmlReader GetProviderManifest(ConnectionContext context)
     {
-      return ProviderServicesBase.b("Devart.Data.Salesforce.Entity.ProviderManifest.ProviderManifest.xml");
+      return ProviderServicesBase.GetManifestReader("Devart.Data.Salesforce.Entity.ProviderManifest.ProviderManifest.xml");
     }
 
     /// <summary>
@@ -50,7 +50,7 @@ namespace Devart.Data.Salesforce.Entity
         case "string":
           // When no length facet is read, the string usage is left without a maximum length;
           // otherwise that length is applied.
-          flag = !FacetReader.a(storeType, out maximumLength);
+          flag = !FacetReader.TryGetMaxLength(storeType, out maximumLength);
           isUnicode = true;
           isFixedLength = false;
           if (flag)
@@ -63,7 +63,7 @@ namespace Devart.Data.Salesforce.Entity
           return TypeUsage.CreateDateTimeTypeUsage(edmPrimitiveType, null);
         case "binary":
           // Binary follows the same rule as string: a length is applied only when one is read.
-          flag = !FacetReader.a(storeType, out maximumLength);
+          flag = !FacetReader.TryGetMaxLength(storeType, out maximumLength);
           isFixedLength = false;
           if (flag)
             return TypeUsage.CreateBinaryTypeUsage(edmPrimitiveType, isFixedLength);
@@ -83,7 +83,7 @@ namespace Devart.Data.Salesforce.Entity
       switch (primitiveTypeKind)
       {
         case PrimitiveTypeKind.Binary:
-          Facet facet1 = facets[FacetNames.a];
+          Facet facet1 = facets[FacetNames.MaxLength];
           // An unbounded or null length, or one over 8000, becomes an unsized binary; e.g. 9000
           // gives no length, 100 gives length 100.
           bool flag1 = facet1.IsUnbounded || facet1.Value == null || (int) facet1.Value > 8000;
@@ -118,7 +118,7 @@ namespace Devart.Data.Salesforce.Entity
           // All integer widths map to int; Int64 values are not checked against the store range.
           return TypeUsage.CreateDefaultTypeUsage(this.StoreTypeNameToStorePrimitiveType["int"]);
         case PrimitiveTypeKind.String:
-          Facet facet2 = facets[FacetNames.a];
+          Facet facet2 = facets[FacetNames.MaxLength];
           // Strings use the same 8000 cutoff as binary and are always Unicode and variable length.
           bool flag2 = facet2.IsUnbounded || facet2.Value == null || (int) facet2.Value > 8000;
           int length1 = flag2 ? int.MaxValue : (int) facet2.Value;
@@ -126,7 +126,7 @@ namespace Devart.Data.Salesforce.Entity
             return TypeUsage.CreateStringTypeUsage(this.StoreTypeNameToStorePrimitiveType["string"], true, false);
           return TypeUsage.CreateStringTypeUsage(this.StoreTypeNameToStorePrimitiveType["string"], true, false, length1);
         default:
-          throw ProviderServicesBase.a(edmType, primitiveTypeKind);
+          throw ProviderServicesBase.CreateNoStoreTypeException(edmType, primitiveTypeKind);
       }
     }
 
@@ -134,7 +134,7 @@ namespace Devart.Data.Salesforce.Entity
     {
       get
       {
-        return SalesforceProviderServices.az;
+        return SalesforceProviderServices.StoreNamespace;
       }
     }
 
