@@ -9,8 +9,8 @@ namespace Devart.Data.Sugar.Entity
 {
   internal class SugarRelationalConnection : EntityConnectionBase
   {
-    public SugarRelationalConnection(RelationalConnectionDependencies A_0)
-      : base(A_0)
+    public SugarRelationalConnection(RelationalConnectionDependencies dependencies)
+      : base(dependencies)
     {
     }
 
@@ -20,10 +20,10 @@ namespace Devart.Data.Sugar.Entity
       return (DbConnection) new SugarDbConnection(this.ConnectionString);
     }
 
-    protected override RelationalOptionsExtension FindSugarOptionsExtension(IDbContextOptions A_0)
+    protected override RelationalOptionsExtension FindSugarOptionsExtension(IDbContextOptions options)
     {
       // Only the first SugarOptionsExtension counts; returns null when the options hold none.
-      return (RelationalOptionsExtension) ((IEnumerable) A_0.Extensions).OfType<SugarOptionsExtension>().FirstOrDefault<SugarOptionsExtension>();
+      return (RelationalOptionsExtension) ((IEnumerable) options.Extensions).OfType<SugarOptionsExtension>().FirstOrDefault<SugarOptionsExtension>();
     }
   }
 }
