@@ -54,9 +54,9 @@ namespace Devart.Data.ReportingServices {
             ArrayList names = new ArrayList();
             // Text that starts with '=' is an expression, not a query, so it yields no parameters.
             if (!string.IsNullOrEmpty(commandText) && '=' != commandText[0] && -1 != commandText.IndexOfAny(new char[] {prefix, '?'})) {
-                ParameterCharPattern = string.Format(CultureInfo.InvariantCulture, "([{0}{1}])", new object[] {i, prefix});
+                ParameterCharPattern = string.Format(CultureInfo.InvariantCulture, "([{0}{1}])", new object[] {ParameterNameCharClass, prefix});
                 ParameterCharRegex = new Regex(ParameterCharPattern, RegexOptions.Multiline);
-                Regex nameRegex = new Regex(string.Format(CultureInfo.InvariantCulture, "\\G([{0}][{1}]+|\\?)", new object[] {prefix, i}), RegexOptions.Multiline);
+                Regex nameRegex = new Regex(string.Format(CultureInfo.InvariantCulture, "\\G([{0}][{1}]+|\\?)", new object[] {prefix, ParameterNameCharClass}), RegexOptions.Multiline);
                 int position = 0;
                 while (position < commandText.Length) {
                     if (SkipToken(commandText, ref position)) {
@@ -194,9 +194,9 @@ namespace Devart.Data.ReportingServices {
         }
 
         static DbCommandAnalyzer() {
-            SkippableTokenPattern = string.Format(CultureInfo.InvariantCulture, "({0}|{1})", new object[] {p, h});
-            CommentOrLiteralPattern = string.Format(CultureInfo.InvariantCulture, "({0}|{1})", new object[] {g, m});
-            ParameterSearchRegex = new Regex(b, RegexOptions.Multiline | RegexOptions.IgnoreCase);
+            SkippableTokenPattern = string.Format(CultureInfo.InvariantCulture, "({0}|{1})", new object[] {SystemVariablePattern, BackQuotedNamePattern});
+            CommentOrLiteralPattern = string.Format(CultureInfo.InvariantCulture, "({0}|{1})", new object[] {CommentPattern, QuotedLiteralPattern});
+            ParameterSearchRegex = new Regex(VariableStatementPattern, RegexOptions.Multiline | RegexOptions.IgnoreCase);
             ParameterBoundaryRegex = new Regex("\\G(\\s|\\S)\\b[ds]", RegexOptions.Multiline | RegexOptions.IgnoreCase);
             // The trailing "\s*" can match empty, so callers test the match length before treating
             // a token as skipped.

@@ -11,10 +11,10 @@ namespace Devart.Data.ReportingServices {
 
         object[] IDataMultiValueParameter.Values {
             get {
-                return w;
+                return values;
             }
             set {
-                w = value;
+                values = value;
             }
         }
     }

@@ -59,7 +59,7 @@ namespace Devart.Data.MySql
             return CreateCommand();
         }
 
-        internal void a(MySqlTransaction value)
+        internal void SetTransaction(MySqlTransaction value)
         {
             transaction = value;
         }
@@ -279,7 +279,7 @@ namespace Devart.Data.MySql
         {
             if (disposing && !isCompleted)
             {
-                connection.a(null);
+                connection.SetTransaction(null);
                 if (open && connection.State == ConnectionState.Open)
                     connection.Execute("ROLLBACK");
                 open = false;

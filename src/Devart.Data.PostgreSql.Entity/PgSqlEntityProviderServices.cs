@@ -169,7 +169,7 @@ namespace Devart.Data.PostgreSql.Entity
         {
             if (Transaction == null)
                 return base.ExecuteNonQuery();
-            return PgSqlConnectionBatchRegistry.Instance.AttachCommand(new EntityCommand(this)).c();
+            return PgSqlConnectionBatchRegistry.Instance.AttachCommand(new EntityCommand(this)).ExecuteAndCountRows();
         }
     }
 

@@ -6,16 +6,16 @@ namespace Devart.Data.ReportingServices
   internal partial class DbCommandAnalyzer
   {
     // Characters of a parameter name after its prefix.
-    private const string i = "\\w";
+    private const string ParameterNameCharClass = "\\w";
     // Tokens skipped whole besides comments, literals and bracketed names: system variables (@@name) and
     // back-quoted names.
-    private const string p = "@@\\w+";
-    private const string h = "`[^`]*`";
+    private const string SystemVariablePattern = "@@\\w+";
+    private const string BackQuotedNamePattern = "`[^`]*`";
     // Comments (line and block) and quoted literals (a doubled quote stays inside).
-    private const string g = "--[^\\r\\n]*|/\\*[\\s\\S]*?\\*/";
-    private const string m = "'(?:[^']|'')*'|\"(?:[^\"]|\"\")*\"";
+    private const string CommentPattern = "--[^\\r\\n]*|/\\*[\\s\\S]*?\\*/";
+    private const string QuotedLiteralPattern = "'(?:[^']|'')*'|\"(?:[^\"]|\"\")*\"";
     // The start of a statement that declares or assigns variables.
-    private const string b = "\\G(DECLARE|SET|SELECT)\\b";
+    private const string VariableStatementPattern = "\\G(DECLARE|SET|SELECT)\\b";
 
     private static string ParameterCharPattern;
     private static Regex ParameterCharRegex;

@@ -3,6 +3,6 @@ namespace Devart.Data.ReportingServices
   // The other half of 007's MultiValueParameter: the list of values it holds.
   internal partial class MultiValueParameter
   {
-    private object[] w;
+    private object[] values;
   }
 }

@@ -59,7 +59,7 @@ namespace Devart.Data.SQLite
             return CreateCommand();
         }
 
-        internal void a(SQLiteTransaction value)
+        internal void SetTransaction(SQLiteTransaction value)
         {
             transaction = value;
         }
@@ -243,7 +243,7 @@ namespace Devart.Data.SQLite
         {
             if (disposing && !isCompleted)
             {
-                connection.a(null);
+                connection.SetTransaction(null);
                 if (open && connection.State == ConnectionState.Open)
                     connection.Execute("ROLLBACK");
                 open = false;

@@ -228,12 +228,12 @@ namespace Devart.Common.Entity
   // A data reader that reads through another one; the derived reader decides how each value is read and what its schema is.
   internal abstract class DataReaderBase : DbDataReader
   {
-    protected readonly DbDataReader bj;
+    protected readonly DbDataReader reader;
     protected readonly List<ColumnDescriptor> columns;
 
     protected DataReaderBase(DbDataReader reader, List<ColumnDescriptor> columns)
     {
-      bj = reader;
+      this.reader = reader;
       this.columns = columns;
     }
 
@@ -253,22 +253,22 @@ namespace Devart.Common.Entity
     public override bool IsDBNull(int ordinal) { return ReadValue(ordinal) == DBNull.Value; }
     public override object this[int ordinal] { get { return ReadValue(ordinal); } }
     public override object this[string name] { get { return ReadValue(GetOrdinal(name)); } }
-    public override int FieldCount { get { return bj.FieldCount; } }
-    public override bool HasRows { get { return bj.HasRows; } }
-    public override bool IsClosed { get { return bj.IsClosed; } }
-    public override int RecordsAffected { get { return bj.RecordsAffected; } }
-    public override int Depth { get { return bj.Depth; } }
-    public override bool Read() { return bj.Read(); }
-    public override bool NextResult() { return bj.NextResult(); }
-    public override string GetName(int ordinal) { return bj.GetName(ordinal); }
-    public override int GetOrdinal(string name) { return bj.GetOrdinal(name); }
-    public override string GetDataTypeName(int ordinal) { return bj.GetDataTypeName(ordinal); }
-    public override Type GetFieldType(int ordinal) { return bj.GetFieldType(ordinal); }
+    public override int FieldCount { get { return reader.FieldCount; } }
+    public override bool HasRows { get { return reader.HasRows; } }
+    public override bool IsClosed { get { return reader.IsClosed; } }
+    public override int RecordsAffected { get { return reader.RecordsAffected; } }
+    public override int Depth { get { return reader.Depth; } }
+    public override bool Read() { return reader.Read(); }
+    public override bool NextResult() { return reader.NextResult(); }
+    public override string GetName(int ordinal) { return reader.GetName(ordinal); }
+    public override int GetOrdinal(string name) { return reader.GetOrdinal(name); }
+    public override string GetDataTypeName(int ordinal) { return reader.GetDataTypeName(ordinal); }
+    public override Type GetFieldType(int ordinal) { return reader.GetFieldType(ordinal); }
     public override bool GetBoolean(int ordinal) { return Convert.ToBoolean(GetValue(ordinal)); }
     public override byte GetByte(int ordinal) { return Convert.ToByte(GetValue(ordinal)); }
-    public override long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length) { return bj.GetBytes(ordinal, dataOffset, buffer, bufferOffset, length); }
+    public override long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length) { return reader.GetBytes(ordinal, dataOffset, buffer, bufferOffset, length); }
     public override char GetChar(int ordinal) { return Convert.ToChar(GetValue(ordinal)); }
-    public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length) { return bj.GetChars(ordinal, dataOffset, buffer, bufferOffset, length); }
+    public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length) { return reader.GetChars(ordinal, dataOffset, buffer, bufferOffset, length); }
     public override DateTime GetDateTime(int ordinal) { return Convert.ToDateTime(GetValue(ordinal)); }
     public override decimal GetDecimal(int ordinal) { return Convert.ToDecimal(GetValue(ordinal)); }
     public override double GetDouble(int ordinal) { return Convert.ToDouble(GetValue(ordinal)); }
@@ -279,7 +279,7 @@ namespace Devart.Common.Entity
     public override long GetInt64(int ordinal) { return Convert.ToInt64(GetValue(ordinal)); }
     public override string GetString(int ordinal) { return (string)GetValue(ordinal); }
     public override System.Collections.IEnumerator GetEnumerator() { return new DbEnumerator(this); }
-    public override void Close() { bj.Close(); }
+    public override void Close() { reader.Close(); }
   }
 
   // The provider's type mapping source: CLR types and store type names mapped to the provider's type mappings.

@@ -37,13 +37,13 @@ namespace Devart.Common
         }
 
         // Runs the command and returns the rows it changed.
-        public virtual int c()
+        public virtual int ExecuteAndCountRows()
         {
             return ExecuteNonQuery();
         }
 
         // Prepares the command.
-        public virtual void i()
+        public virtual void PrepareCommand()
         {
             Prepare();
         }

@@ -154,7 +154,7 @@ namespace Devart.Security.Ssh
 
     internal abstract class PacketWriterBase
     {
-        internal SshSession api;
+        internal SshSession session;
     }
 }
 

@@ -48,14 +48,14 @@ namespace Devart.Common.Entity
 			}
 		}
 
-		public override int c()
+		public override int ExecuteAndCountRows()
 		{
 			// Always reports one affected row, so callers that check the row count accept the
 			// deferred command.
 			return 1;
 		}
 
-		public override void i()
+		public override void PrepareCommand()
 		{
 		}
 

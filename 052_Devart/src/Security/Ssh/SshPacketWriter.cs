@@ -9,23 +9,23 @@ namespace Devart.Security.Ssh
 	{
 		internal SshPacketWriter(SshSession session)
 		{
-			api = session;
+			this.session = session;
 		}
 
 		public void SendPacket (SshPacket packet)
 		{
-			api.SendPacket (packet);
+			session.SendPacket (packet);
 		}
 
 		public void LogError (Exception exception, string message)
 		{
-			api.SetError (exception, message);
-			api.sshConn.SetError (exception, message);
+			session.SetError (exception, message);
+			session.sshConn.SetError (exception, message);
 		}
 
 		public void Flush()
 		{
-			api.sshConn.ClearError();
+			session.sshConn.ClearError();
 		}
 	}
 }

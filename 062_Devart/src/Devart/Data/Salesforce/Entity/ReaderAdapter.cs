@@ -21,9 +21,9 @@ namespace Devart.Data.Salesforce.Entity
     {
       // Null columns are checked first so callers always receive DBNull.Value for them, never the
       // reader's own null value.
-      if (bj.IsDBNull(index))
+      if (reader.IsDBNull(index))
         return DBNull.Value;
-      return bj.GetValue(index);
+      return reader.GetValue(index);
     }
 
     protected override Devart.Common.DbDataTable BuildDataTable()
