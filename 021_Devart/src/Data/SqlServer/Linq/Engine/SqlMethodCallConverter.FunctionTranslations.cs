@@ -64,7 +64,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 		{
 			// A length of 1 with the start shifted by one selects the single character at a
 			// zero-based position, so position 2 reads SUBSTRING(s, 3, 1).
-			return this.sql.FunctionCall(clrType, SqlProviderType.TheVarChar, "SUBSTRING", (IEnumerable<SqlExpression>) new SqlExpression[] { fnArgs[0], this.sql.Add(fnArgs[1], 1, fnArgs[1].ClrType), this.sql.ValueFromObject((object)1, false)});
+			return this.sql.FunctionCall(clrType, SqlProviderType.TheVarChar, "SUBSTRING", (IEnumerable<SqlExpression>) new SqlExpression[] { fnArgs[0], this.sql.Add(fnArgs[1], 1, fnArgs[1].ClrType), this.sql.ValueFromObject(1, false)});
 		}
 
 		private SqlExpression StringCompare(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
@@ -94,7 +94,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 
 		private SqlExpression TimeSpanNegate(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
-			var negative = (SqlSimpleTypeExpression)(object)this.sql.Unary(SqlNodeType.Negate, fnArgs[0]);
+			var negative = (SqlSimpleTypeExpression)this.sql.Unary(SqlNodeType.Negate, fnArgs[0]);
 			// The negated node is given an explicit SQL type taken from the argument's family.
 			// Leaving the type inferred from Negate alone could change the result type.
 			negative.SetSqlType(this.GetLessPreciseCommonRealTypeInFamily(fnArgs[0].ProviderType, SqlProviderType.TheSmallInt,
@@ -148,7 +148,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 		{
 			// Seconds are turned into milliseconds (x1000) before being added, so 5 seconds
 			// becomes 5000.
-			SqlExpression operand = this.sql.Multiply(fnArgs[1].ClrType, new SqlExpression[] { fnArgs[1], sql.ValueFromObject((object)1000L, typeof(long), false) });
+			SqlExpression operand = this.sql.Multiply(fnArgs[1].ClrType, new SqlExpression[] { fnArgs[1], sql.ValueFromObject(1000L, typeof(long), false) });
 			return this.AddPeriodToTime(fnArgs[0], operand);
 		}
 
@@ -156,21 +156,21 @@ namespace Devart.Data.SqlServer.Linq.Engine
 		{
 			// Minutes are turned into milliseconds: 60 * 1000 = 60000, so 2 minutes becomes
 			// 120000.
-			SqlExpression operand = this.sql.Multiply(fnArgs[1].ClrType, new SqlExpression[] { fnArgs[1], sql.ValueFromObject((object)60000L, typeof(long), false) });
+			SqlExpression operand = this.sql.Multiply(fnArgs[1].ClrType, new SqlExpression[] { fnArgs[1], sql.ValueFromObject(60000L, typeof(long), false) });
 			return this.AddPeriodToTime(fnArgs[0], operand);
 		}
 
 		private SqlExpression DateTimeAddHours(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			// Hours are turned into milliseconds: 60 * 60 * 1000 = 3600000.
-			SqlExpression operand = this.sql.Multiply(fnArgs[1].ClrType, new SqlExpression[] { fnArgs[1], sql.ValueFromObject((object)3600000L, typeof(long), false) });
+			SqlExpression operand = this.sql.Multiply(fnArgs[1].ClrType, new SqlExpression[] { fnArgs[1], sql.ValueFromObject(3600000L, typeof(long), false) });
 			return this.AddPeriodToTime(fnArgs[0], operand);
 		}
 
 		private SqlExpression DateTimeAddDays(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			// Days are turned into milliseconds: 24 * 3600000 = 86400000 (0x5265c00).
-			SqlExpression operand = this.sql.Multiply(fnArgs[1].ClrType, new SqlExpression[] { fnArgs[1], sql.ValueFromObject((object)0x5265c00L, typeof(long), false) });
+			SqlExpression operand = this.sql.Multiply(fnArgs[1].ClrType, new SqlExpression[] { fnArgs[1], sql.ValueFromObject(0x5265c00L, typeof(long), false) });
 			return this.AddPeriodToTime(fnArgs[0], operand);
 		}
 
@@ -205,7 +205,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 				SqlExpression dNegX = this.sql.FunctionCall(typeof(double), SqlProviderType.TheFloat, "EXP", new SqlExpression[] { negX });
 				// Computes (e^x + e^-x) / 2. The argument expression is used in two places, so it
 				// appears twice in the generated SQL.
-				return sql.Divide(sql.Add(clrType, new SqlExpression[] { dX, dNegX }), sql.ValueFromObject((object)2L, false), clrType);
+				return sql.Divide(sql.Add(clrType, new SqlExpression[] { dX, dNegX }), sql.ValueFromObject(2L, false), clrType);
 			}
 
 			private SqlExpression MathFloor(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
@@ -255,14 +255,14 @@ namespace Devart.Data.SqlServer.Linq.Engine
 			private SqlExpression MathRound(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 			{
 				// ROUND with a precision of 0 rounds to a whole number.
-				return sql.FunctionCall(clrType, this.GetMostPreciseCommonRealTypeInFamily(this.GetLessPreciseCommonRealTypeInFamily(fnArgs[0].ProviderType, SqlProviderType.TheInt, fnArgs[0].ProviderType)), "ROUND", (IEnumerable<SqlExpression>) new SqlExpression[] { fnArgs[0], sql.ValueFromObject((object) 0) });
+				return sql.FunctionCall(clrType, this.GetMostPreciseCommonRealTypeInFamily(this.GetLessPreciseCommonRealTypeInFamily(fnArgs[0].ProviderType, SqlProviderType.TheInt, fnArgs[0].ProviderType)), "ROUND", (IEnumerable<SqlExpression>) new SqlExpression[] { fnArgs[0], sql.ValueFromObject(0) });
             }
 
 			private SqlExpression MathTruncate(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 			{
 				// A third ROUND argument that is nonzero makes SQL Server truncate instead of
 				// round, so 2.7 becomes 2.
-				return sql.FunctionCall(clrType, this.GetMostPreciseCommonRealTypeInFamily(this.GetLessPreciseCommonRealTypeInFamily(fnArgs[0].ProviderType, SqlProviderType.TheInt, fnArgs[0].ProviderType)), "ROUND", (IEnumerable<SqlExpression>) new SqlExpression[] { fnArgs[0], sql.ValueFromObject((object) 0), sql.ValueFromObject((object) 1) });
+				return sql.FunctionCall(clrType, this.GetMostPreciseCommonRealTypeInFamily(this.GetLessPreciseCommonRealTypeInFamily(fnArgs[0].ProviderType, SqlProviderType.TheInt, fnArgs[0].ProviderType)), "ROUND", (IEnumerable<SqlExpression>) new SqlExpression[] { fnArgs[0], sql.ValueFromObject(0), sql.ValueFromObject(1) });
 			}
 
 			private SqlExpression MathSinh(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
@@ -272,7 +272,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 				SqlExpression negX = this.sql.Unary(SqlNodeType.Negate, x);
 				SqlExpression dNegX = this.sql.FunctionCall(typeof(double), SqlProviderType.TheFloat, "EXP", new SqlExpression[] { negX });
 				// Computes (e^x - e^-x) / 2.
-				return sql.Divide(sql.Subtract(dX, dNegX, clrType), sql.ValueFromObject((object)2L, false), clrType);
+				return sql.Divide(sql.Subtract(dX, dNegX, clrType), sql.ValueFromObject(2L, false), clrType);
 			}
 
 			private SqlExpression DateTimePlusTimeSpan(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
@@ -322,7 +322,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 			// The switch tests the most precise type in the source's family, so any decimal or
 			// char width takes the same branch.
 			ProviderType type = base.TypeProvider.MostPreciseTypeInFamily(fnArgs[0].ProviderType);
-			switch (((SqlProviderType)(object)type).SqlDbType)
+			switch (((SqlProviderType)type).SqlDbType)
 			{
 				case System.Data.SqlDbType.Decimal:
 				    if (clrType == typeof(short) || clrType == typeof(int) || clrType == typeof(long) || 
@@ -343,7 +343,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 				    {
 				        // Text is turned into bool by comparing it with the literal 'true'. Any
 				        // other text yields false.
-				        return sql.Binary(SqlNodeType.EQ, fnArgs[0], sql.ValueFromObject((object)"true"), clrType);
+				        return sql.Binary(SqlNodeType.EQ, fnArgs[0], sql.ValueFromObject("true"), clrType);
 				    }
 				    break;
 			}

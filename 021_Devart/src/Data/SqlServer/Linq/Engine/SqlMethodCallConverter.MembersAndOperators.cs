@@ -232,7 +232,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
 
     private static Exception Unsupported(MethodBase method)
     {
-      return new NotSupportedException(string.Format("Method '{0}' has no supported translation to SQL.", (object)method.Name));
+      return new NotSupportedException(string.Format("Method '{0}' has no supported translation to SQL.", method.Name));
     }
   }
 }
