@@ -34,24 +34,24 @@ namespace Devart.Common.Entity
             return parameter;
         }
 
-        internal static DbType DbTypeOf(PrimitiveTypeKind2 kind)
+        internal static DbType DbTypeOf(SqlPrimitiveKind kind)
         {
             switch (kind)
             {
-                case PrimitiveTypeKind2.Binary: return DbType.Binary;
-                case PrimitiveTypeKind2.Boolean: return DbType.Boolean;
-                case PrimitiveTypeKind2.Byte: return DbType.Byte;
-                case PrimitiveTypeKind2.DateTime: return DbType.DateTime;
-                case PrimitiveTypeKind2.DateTimeOffset: return DbType.DateTimeOffset;
-                case PrimitiveTypeKind2.Decimal: return DbType.Decimal;
-                case PrimitiveTypeKind2.Double: return DbType.Double;
-                case PrimitiveTypeKind2.Guid: return DbType.Guid;
-                case PrimitiveTypeKind2.Single: return DbType.Single;
-                case PrimitiveTypeKind2.SByte: return DbType.SByte;
-                case PrimitiveTypeKind2.Int16: return DbType.Int16;
-                case PrimitiveTypeKind2.Int32: return DbType.Int32;
-                case PrimitiveTypeKind2.Int64: return DbType.Int64;
-                case PrimitiveTypeKind2.Time: return DbType.Time;
+                case SqlPrimitiveKind.Binary: return DbType.Binary;
+                case SqlPrimitiveKind.Boolean: return DbType.Boolean;
+                case SqlPrimitiveKind.Byte: return DbType.Byte;
+                case SqlPrimitiveKind.DateTime: return DbType.DateTime;
+                case SqlPrimitiveKind.DateTimeOffset: return DbType.DateTimeOffset;
+                case SqlPrimitiveKind.Decimal: return DbType.Decimal;
+                case SqlPrimitiveKind.Double: return DbType.Double;
+                case SqlPrimitiveKind.Guid: return DbType.Guid;
+                case SqlPrimitiveKind.Single: return DbType.Single;
+                case SqlPrimitiveKind.SByte: return DbType.SByte;
+                case SqlPrimitiveKind.Int16: return DbType.Int16;
+                case SqlPrimitiveKind.Int32: return DbType.Int32;
+                case SqlPrimitiveKind.Int64: return DbType.Int64;
+                case SqlPrimitiveKind.Time: return DbType.Time;
                 default: return DbType.String;
             }
         }

@@ -5,7 +5,7 @@ namespace Devart.Common.Entity
 {
     internal static class ErrorHelper
     {
-        public static Exception UnexpectedExpressionKind(ExpressionKind2 kind)
+        public static Exception UnexpectedExpressionKind(SqlExpressionKind kind)
         {
             return new InvalidOperationException(string.Format("Unexpected expression kind '{0}'.", kind));
         }

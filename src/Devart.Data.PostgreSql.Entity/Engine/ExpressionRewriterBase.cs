@@ -45,13 +45,13 @@ namespace System.Data.Common.CommandTrees
             parameterPosition = 0;
         }
 
-        protected virtual PrimitiveTypeKind2 MapTypeUsage(TypeUsage type, out int databaseSpecificType)
+        protected virtual SqlPrimitiveKind MapTypeUsage(TypeUsage type, out int databaseSpecificType)
         {
             databaseSpecificType = 0;
             return ExpressionTranslator.KindOf(type);
         }
 
-        protected virtual void ResolveReturnTypeCode(string originalParameterName, ref int position, ref PrimitiveTypeKind2 primitiveTypeKind)
+        protected virtual void ResolveReturnTypeCode(string originalParameterName, ref int position, ref SqlPrimitiveKind primitiveTypeKind)
         {
         }
 
@@ -73,7 +73,7 @@ namespace System.Data.Common.CommandTrees
 
         protected TypedExpression GetTypedResult(CaseExpression caseExpression)
         {
-            return caseExpression.ThenExpressions.Concat(new[] { caseExpression.ElseExpression }).OfType<TypedExpression>().FirstOrDefault(t => !t.IsKind(ExpressionKind2.Parameter));
+            return caseExpression.ThenExpressions.Concat(new[] { caseExpression.ElseExpression }).OfType<TypedExpression>().FirstOrDefault(t => !t.IsKind(SqlExpressionKind.Parameter));
         }
 
         protected TypeUsage CreateResultType(TypeUsage type)
@@ -84,12 +84,12 @@ namespace System.Data.Common.CommandTrees
         // A comparison with NULL on one side becomes IS NULL (or NOT IS NULL for <>).
         protected void TryRewriteNullComparison(ComparisonExpression comparison, ref SqlExpression result)
         {
-            SqlExpression other = comparison.Right.IsKind(ExpressionKind2.Null) ? comparison.Left : comparison.Left.IsKind(ExpressionKind2.Null) ? comparison.Right : null;
+            SqlExpression other = comparison.Right.IsKind(SqlExpressionKind.Null) ? comparison.Left : comparison.Left.IsKind(SqlExpressionKind.Null) ? comparison.Right : null;
             if (other == null)
                 return;
-            if (comparison.IsKind(ExpressionKind2.Equals))
+            if (comparison.IsKind(SqlExpressionKind.Equals))
                 result = new IsNullExpression(other, null);
-            else if (comparison.IsKind(ExpressionKind2.NotEquals))
+            else if (comparison.IsKind(SqlExpressionKind.NotEquals))
                 result = new NegationExpression(new IsNullExpression(other, null));
         }
 
@@ -100,7 +100,7 @@ namespace System.Data.Common.CommandTrees
         // A constant on the left goes to the right side.
         protected void NormalizeComparison(ref ComparisonExpression comparison, ref SqlExpression result)
         {
-            if (comparison.Left.IsKind(ExpressionKind2.Constant) && !comparison.Right.IsKind(ExpressionKind2.Constant) && (comparison.IsKind(ExpressionKind2.Equals) || comparison.IsKind(ExpressionKind2.NotEquals)))
+            if (comparison.Left.IsKind(SqlExpressionKind.Constant) && !comparison.Right.IsKind(SqlExpressionKind.Constant) && (comparison.IsKind(SqlExpressionKind.Equals) || comparison.IsKind(SqlExpressionKind.NotEquals)))
             {
                 SqlExpression left = comparison.Left;
                 comparison.Left = comparison.Right;
@@ -147,16 +147,16 @@ namespace System.Data.Common.CommandTrees
             return new NewInstanceExpression(bindings);
         }
 
-        private ExpressionKind2 KindOf(DbExpressionKind kind)
+        private SqlExpressionKind KindOf(DbExpressionKind kind)
         {
             switch (kind)
             {
-                case DbExpressionKind.Equals: return ExpressionKind2.Equals;
-                case DbExpressionKind.NotEquals: return ExpressionKind2.NotEquals;
-                case DbExpressionKind.LessThan: return ExpressionKind2.LessThan;
-                case DbExpressionKind.LessThanOrEquals: return ExpressionKind2.LessThanOrEquals;
-                case DbExpressionKind.GreaterThan: return ExpressionKind2.GreaterThan;
-                default: return ExpressionKind2.GreaterThanOrEquals;
+                case DbExpressionKind.Equals: return SqlExpressionKind.Equals;
+                case DbExpressionKind.NotEquals: return SqlExpressionKind.NotEquals;
+                case DbExpressionKind.LessThan: return SqlExpressionKind.LessThan;
+                case DbExpressionKind.LessThanOrEquals: return SqlExpressionKind.LessThanOrEquals;
+                case DbExpressionKind.GreaterThan: return SqlExpressionKind.GreaterThan;
+                default: return SqlExpressionKind.GreaterThanOrEquals;
             }
         }
 
@@ -202,7 +202,7 @@ namespace System.Data.Common.CommandTrees
         public override SqlExpression Visit(DbParameterReferenceExpression e)
         {
             int dbType;
-            PrimitiveTypeKind2 kind = MapTypeUsage(e.ResultType, out dbType);
+            SqlPrimitiveKind kind = MapTypeUsage(e.ResultType, out dbType);
             int position = parameterPosition++;
             ResolveReturnTypeCode(e.ParameterName, ref position, ref kind);
             return new ParameterExpression(e.ParameterName, kind, dbType);
@@ -221,7 +221,7 @@ namespace System.Data.Common.CommandTrees
         public override SqlExpression Visit(DbCastExpression e)
         {
             int dbType;
-            PrimitiveTypeKind2 kind = MapTypeUsage(e.ResultType, out dbType);
+            SqlPrimitiveKind kind = MapTypeUsage(e.ResultType, out dbType);
             return new CastExpression(e.Argument.Accept(this), kind, dbType);
         }
 

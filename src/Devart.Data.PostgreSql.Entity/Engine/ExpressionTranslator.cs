@@ -170,7 +170,7 @@ namespace Devart.Common.Entity
     // A part of the query tree as the provider tree carries it.
     internal class StoreTreeNode : SqlExpression
     {
-        public StoreTreeNode(DbExpression expression) : base(ExpressionKind2.Other)
+        public StoreTreeNode(DbExpression expression) : base(SqlExpressionKind.Other)
         {
             Expression = expression;
         }
@@ -421,14 +421,14 @@ namespace Devart.Common.Entity
                 case DbExpressionKind.GroupBy:
                     return GroupBy((DbGroupByExpression)e);
                 case DbExpressionKind.CrossJoin:
-                    return (SelectStatement)TranslateJoin(((DbCrossJoinExpression)e).Inputs.Select(i => new ExpressionBinding(new StoreTreeNode(i.Expression), i.VariableName)).ToList(), ExpressionKind2.CrossJoin, "CROSS JOIN", null);
+                    return (SelectStatement)TranslateJoin(((DbCrossJoinExpression)e).Inputs.Select(i => new ExpressionBinding(new StoreTreeNode(i.Expression), i.VariableName)).ToList(), SqlExpressionKind.CrossJoin, "CROSS JOIN", null);
                 case DbExpressionKind.InnerJoin:
                 case DbExpressionKind.LeftOuterJoin:
                 case DbExpressionKind.FullOuterJoin:
                 {
                     var join = (DbJoinExpression)e;
-                    var kind = e.ExpressionKind == DbExpressionKind.InnerJoin ? ExpressionKind2.InnerJoin : e.ExpressionKind == DbExpressionKind.LeftOuterJoin ? ExpressionKind2.LeftOuterJoin : ExpressionKind2.FullOuterJoin;
-                    string text = kind == ExpressionKind2.InnerJoin ? "INNER JOIN" : kind == ExpressionKind2.LeftOuterJoin ? "LEFT OUTER JOIN" : "FULL OUTER JOIN";
+                    var kind = e.ExpressionKind == DbExpressionKind.InnerJoin ? SqlExpressionKind.InnerJoin : e.ExpressionKind == DbExpressionKind.LeftOuterJoin ? SqlExpressionKind.LeftOuterJoin : SqlExpressionKind.FullOuterJoin;
+                    string text = kind == SqlExpressionKind.InnerJoin ? "INNER JOIN" : kind == SqlExpressionKind.LeftOuterJoin ? "LEFT OUTER JOIN" : "FULL OUTER JOIN";
                     var inputs = new List<ExpressionBinding> { new ExpressionBinding(new StoreTreeNode(join.Left.Expression), join.Left.VariableName), new ExpressionBinding(new StoreTreeNode(join.Right.Expression), join.Right.VariableName) };
                     return (SelectStatement)TranslateJoin(inputs, kind, text, new StoreTreeNode(join.JoinCondition));
                 }
@@ -436,7 +436,7 @@ namespace Devart.Common.Entity
                 case DbExpressionKind.OuterApply:
                 {
                     var apply = (DbApplyExpression)e;
-                    return (SelectStatement)VisitSetClause(new RowSetExpression(e.ExpressionKind == DbExpressionKind.CrossApply ? ExpressionKind2.CrossApply : ExpressionKind2.OuterApply,
+                    return (SelectStatement)VisitSetClause(new RowSetExpression(e.ExpressionKind == DbExpressionKind.CrossApply ? SqlExpressionKind.CrossApply : SqlExpressionKind.OuterApply,
                         new ExpressionBinding(new StoreTreeNode(apply.Input.Expression), apply.Input.VariableName), new ExpressionBinding(new StoreTreeNode(apply.Apply.Expression), apply.Apply.VariableName)));
                 }
                 case DbExpressionKind.NewInstance:
@@ -597,7 +597,7 @@ namespace Devart.Common.Entity
         }
 
         // Whether a LIMIT or OFFSET can go on the select itself.
-        protected bool IsCompatible(SelectStatement select, ExpressionKind2 kind)
+        protected bool IsCompatible(SelectStatement select, SqlExpressionKind kind)
         {
             return select.Columns == null && !select.HasLimit && !select.IsDistinct;
         }
@@ -627,7 +627,7 @@ namespace Devart.Common.Entity
 
         // FROM input AS t1 <joinText> input AS t2 [ON condition]; each input sees the variables of those before it
         // (LATERAL), and the join's variable reaches each side through its JoinSymbol.
-        protected SqlFragment TranslateJoin(IList<ExpressionBinding> inputs, ExpressionKind2 kind, string joinText, SqlExpression condition)
+        protected SqlFragment TranslateJoin(IList<ExpressionBinding> inputs, SqlExpressionKind kind, string joinText, SqlExpression condition)
         {
             var symbol = new JoinSymbol(NewAlias());
             var from = CreateSqlBuilder();
@@ -846,47 +846,47 @@ namespace Devart.Common.Entity
             builder.Append(Binding.ParameterPrefix + parameter.ParameterName);
         }
 
-        internal static PrimitiveTypeKind2 KindOf(object value)
+        internal static SqlPrimitiveKind KindOf(object value)
         {
-            if (value is int) return PrimitiveTypeKind2.Int32;
-            if (value is long) return PrimitiveTypeKind2.Int64;
-            if (value is short) return PrimitiveTypeKind2.Int16;
-            if (value is byte) return PrimitiveTypeKind2.Byte;
-            if (value is bool) return PrimitiveTypeKind2.Boolean;
-            if (value is decimal) return PrimitiveTypeKind2.Decimal;
-            if (value is double) return PrimitiveTypeKind2.Double;
-            if (value is float) return PrimitiveTypeKind2.Single;
-            if (value is DateTime) return PrimitiveTypeKind2.DateTime;
-            if (value is DateTimeOffset) return PrimitiveTypeKind2.DateTimeOffset;
-            if (value is TimeSpan) return PrimitiveTypeKind2.Time;
-            if (value is Guid) return PrimitiveTypeKind2.Guid;
-            if (value is byte[]) return PrimitiveTypeKind2.Binary;
-            return PrimitiveTypeKind2.String;
+            if (value is int) return SqlPrimitiveKind.Int32;
+            if (value is long) return SqlPrimitiveKind.Int64;
+            if (value is short) return SqlPrimitiveKind.Int16;
+            if (value is byte) return SqlPrimitiveKind.Byte;
+            if (value is bool) return SqlPrimitiveKind.Boolean;
+            if (value is decimal) return SqlPrimitiveKind.Decimal;
+            if (value is double) return SqlPrimitiveKind.Double;
+            if (value is float) return SqlPrimitiveKind.Single;
+            if (value is DateTime) return SqlPrimitiveKind.DateTime;
+            if (value is DateTimeOffset) return SqlPrimitiveKind.DateTimeOffset;
+            if (value is TimeSpan) return SqlPrimitiveKind.Time;
+            if (value is Guid) return SqlPrimitiveKind.Guid;
+            if (value is byte[]) return SqlPrimitiveKind.Binary;
+            return SqlPrimitiveKind.String;
         }
 
-        internal static PrimitiveTypeKind2 KindOf(TypeUsage type)
+        internal static SqlPrimitiveKind KindOf(TypeUsage type)
         {
             var primitive = type.EdmType as PrimitiveType;
             if (primitive == null)
-                return PrimitiveTypeKind2.String;
-            PrimitiveTypeKind2 kind;
-            return Enum.TryParse(primitive.PrimitiveTypeKind.ToString(), out kind) ? kind : PrimitiveTypeKind2.String;
+                return SqlPrimitiveKind.String;
+            SqlPrimitiveKind kind;
+            return Enum.TryParse(primitive.PrimitiveTypeKind.ToString(), out kind) ? kind : SqlPrimitiveKind.String;
         }
 
         private string StoreTypeName(TypeUsage type)
         {
             switch (KindOf(type))
             {
-                case PrimitiveTypeKind2.Int16: return "smallint";
-                case PrimitiveTypeKind2.Int32: return "int";
-                case PrimitiveTypeKind2.Int64: return "bigint";
-                case PrimitiveTypeKind2.Decimal: return "numeric";
-                case PrimitiveTypeKind2.Double: return "double precision";
-                case PrimitiveTypeKind2.Single: return "real";
-                case PrimitiveTypeKind2.Boolean: return "boolean";
-                case PrimitiveTypeKind2.DateTime: return "timestamp";
-                case PrimitiveTypeKind2.Guid: return "uuid";
-                case PrimitiveTypeKind2.Binary: return "bytea";
+                case SqlPrimitiveKind.Int16: return "smallint";
+                case SqlPrimitiveKind.Int32: return "int";
+                case SqlPrimitiveKind.Int64: return "bigint";
+                case SqlPrimitiveKind.Decimal: return "numeric";
+                case SqlPrimitiveKind.Double: return "double precision";
+                case SqlPrimitiveKind.Single: return "real";
+                case SqlPrimitiveKind.Boolean: return "boolean";
+                case SqlPrimitiveKind.DateTime: return "timestamp";
+                case SqlPrimitiveKind.Guid: return "uuid";
+                case SqlPrimitiveKind.Binary: return "bytea";
                 default: return "text";
             }
         }

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace Devart.Common.Entity
 {
-    internal enum ExpressionKind2
+    internal enum SqlExpressionKind
     {
         None, All, And, Or, Not, Constant, Parameter, Property, Function, Literal, Null,
         Equals, NotEquals, LessThan, LessThanOrEquals, GreaterThan, GreaterThanOrEquals,
@@ -16,7 +16,7 @@ namespace Devart.Common.Entity
         Like, IsNull, In, Cast, Case, Skip, Limit, Filter, Project, Sort, Scan, UnionAll, Distinct, Element, Other
     }
 
-    internal enum PrimitiveTypeKind2
+    internal enum SqlPrimitiveKind
     {
         Binary, Boolean, Byte, DateTime, Decimal, Double, Guid, Single, SByte, Int16, Int32, Int64, String, Time, DateTimeOffset
     }
@@ -45,31 +45,31 @@ namespace Devart.Common.Entity
 
     internal abstract class SqlExpression
     {
-        private ExpressionKind2 kind;
+        private SqlExpressionKind kind;
 
-        protected SqlExpression(ExpressionKind2 kind)
+        protected SqlExpression(SqlExpressionKind kind)
         {
             this.kind = kind;
         }
 
-        public ExpressionKind2 ExpressionKind { get { return kind; } }
+        public SqlExpressionKind ExpressionKind { get { return kind; } }
 
-        protected void SetKind(ExpressionKind2 value)
+        protected void SetKind(SqlExpressionKind value)
         {
             kind = value;
         }
 
-        public bool IsKind(ExpressionKind2 value)
+        public bool IsKind(SqlExpressionKind value)
         {
             return kind == value;
         }
 
-        public bool IsAnyKind(ExpressionKind2[] kinds)
+        public bool IsAnyKind(SqlExpressionKind[] kinds)
         {
             return kinds.Contains(kind);
         }
 
-        public bool IsAnyOf(ExpressionKind2[] kinds)
+        public bool IsAnyOf(SqlExpressionKind[] kinds)
         {
             return kinds.Contains(kind);
         }
@@ -93,21 +93,21 @@ namespace Devart.Common.Entity
     // A node with a store type: the primitive kind and the provider's own type code.
     internal abstract class TypedExpression : SqlExpression
     {
-        protected TypedExpression(ExpressionKind2 kind, PrimitiveTypeKind2 typeKind, int databaseSpecificType) : base(kind)
+        protected TypedExpression(SqlExpressionKind kind, SqlPrimitiveKind typeKind, int databaseSpecificType) : base(kind)
         {
             PrimitiveTypeKind = typeKind;
             DatabaseSpecificType = databaseSpecificType;
         }
 
-        public PrimitiveTypeKind2 PrimitiveTypeKind { get; set; }
+        public SqlPrimitiveKind PrimitiveTypeKind { get; set; }
         public int DatabaseSpecificType { get; set; }
-        public PrimitiveTypeKind2 ValueTypeKind { get { return PrimitiveTypeKind; } }
+        public SqlPrimitiveKind ValueTypeKind { get { return PrimitiveTypeKind; } }
         public int ValueDbType { get { return DatabaseSpecificType; } }
     }
 
     internal class UnaryNode : SqlExpression
     {
-        public UnaryNode(ExpressionKind2 kind, SqlExpression operand) : base(kind)
+        public UnaryNode(SqlExpressionKind kind, SqlExpression operand) : base(kind)
         {
             Operand = operand;
         }
@@ -122,7 +122,7 @@ namespace Devart.Common.Entity
 
     internal class BinaryNode : SqlExpression
     {
-        public BinaryNode(ExpressionKind2 kind, SqlExpression left, SqlExpression right) : base(kind)
+        public BinaryNode(SqlExpressionKind kind, SqlExpression left, SqlExpression right) : base(kind)
         {
             Left = left;
             Right = right;
@@ -135,31 +135,31 @@ namespace Devart.Common.Entity
     // The AND of a DML condition.
     internal class CommandTreeNode : BinaryNode
     {
-        public CommandTreeNode(SqlExpression left, SqlExpression right) : base(ExpressionKind2.And, left, right) { }
+        public CommandTreeNode(SqlExpression left, SqlExpression right) : base(SqlExpressionKind.And, left, right) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitCommandTree(this); }
     }
 
     internal class OrExpression : BinaryNode
     {
-        public OrExpression(SqlExpression left, SqlExpression right) : base(ExpressionKind2.Or, left, right) { }
+        public OrExpression(SqlExpression left, SqlExpression right) : base(SqlExpressionKind.Or, left, right) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitRef(this); }
     }
 
     internal class NegationExpression : UnaryNode
     {
-        public NegationExpression(SqlExpression operand) : base(ExpressionKind2.Not, operand) { }
+        public NegationExpression(SqlExpression operand) : base(SqlExpressionKind.Not, operand) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitDistinct(this); }
     }
 
     internal class NullaryNode : BinaryNode
     {
-        public NullaryNode(ExpressionKind2 kind) : base(kind, null, null) { }
+        public NullaryNode(SqlExpressionKind kind) : base(kind, null, null) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitNullaryNode(this); }
     }
 
     internal class ConstantExpression : TypedExpression
     {
-        public ConstantExpression(object value, PrimitiveTypeKind2 typeKind) : base(ExpressionKind2.Constant, typeKind, 0)
+        public ConstantExpression(object value, SqlPrimitiveKind typeKind) : base(SqlExpressionKind.Constant, typeKind, 0)
         {
             Value = value;
         }
@@ -170,7 +170,7 @@ namespace Devart.Common.Entity
 
     internal class ParameterExpression : TypedExpression
     {
-        public ParameterExpression(string name, PrimitiveTypeKind2 typeKind, int dbType) : base(ExpressionKind2.Parameter, typeKind, dbType)
+        public ParameterExpression(string name, SqlPrimitiveKind typeKind, int dbType) : base(SqlExpressionKind.Parameter, typeKind, dbType)
         {
             Name = name;
         }
@@ -181,7 +181,7 @@ namespace Devart.Common.Entity
 
     internal class CastExpression : TypedExpression
     {
-        public CastExpression(SqlExpression operand, PrimitiveTypeKind2 typeKind, int dbType) : base(ExpressionKind2.Cast, typeKind, dbType)
+        public CastExpression(SqlExpression operand, SqlPrimitiveKind typeKind, int dbType) : base(SqlExpressionKind.Cast, typeKind, dbType)
         {
             Operand = operand;
         }
@@ -192,19 +192,19 @@ namespace Devart.Common.Entity
 
     internal class NullExpression : TypedExpression
     {
-        public NullExpression(PrimitiveTypeKind2 typeKind, int dbType) : base(ExpressionKind2.Null, typeKind, dbType) { }
+        public NullExpression(SqlPrimitiveKind typeKind, int dbType) : base(SqlExpressionKind.Null, typeKind, dbType) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitVariable(this); }
     }
 
     internal class NullLiteralExpression : TypedExpression
     {
-        public NullLiteralExpression(PrimitiveTypeKind2 typeKind, int dbType) : base(ExpressionKind2.Null, typeKind, dbType) { }
+        public NullLiteralExpression(SqlPrimitiveKind typeKind, int dbType) : base(SqlExpressionKind.Null, typeKind, dbType) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitNullLiteral(this); }
     }
 
     internal class LiteralNode : SqlExpression
     {
-        public LiteralNode(string text) : base(ExpressionKind2.Literal)
+        public LiteralNode(string text) : base(SqlExpressionKind.Literal)
         {
             Text = text;
         }
@@ -215,21 +215,21 @@ namespace Devart.Common.Entity
 
     internal class VariableExpression : SqlExpression
     {
-        public VariableExpression(string name) : base(ExpressionKind2.Other) { Name = name; }
+        public VariableExpression(string name) : base(SqlExpressionKind.Other) { Name = name; }
         public string Name { get; set; }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitVariable(this); }
     }
 
     internal class ParameterRefExpression : SqlExpression
     {
-        public ParameterRefExpression(string name) : base(ExpressionKind2.Parameter) { Name = name; }
+        public ParameterRefExpression(string name) : base(SqlExpressionKind.Parameter) { Name = name; }
         public string Name { get; set; }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitParameterRef(this); }
     }
 
     internal class InstancePropertyExpression : SqlExpression
     {
-        public InstancePropertyExpression(SqlExpression instance, string propertyName) : base(ExpressionKind2.Property)
+        public InstancePropertyExpression(SqlExpression instance, string propertyName) : base(SqlExpressionKind.Property)
         {
             Instance = instance;
             PropertyName = propertyName;
@@ -242,7 +242,7 @@ namespace Devart.Common.Entity
 
     internal class FunctionArgsExpression : SqlExpression
     {
-        public FunctionArgsExpression(string name, IList<SqlExpression> arguments) : base(ExpressionKind2.Function)
+        public FunctionArgsExpression(string name, IList<SqlExpression> arguments) : base(SqlExpressionKind.Function)
         {
             Name = name;
             Arguments = arguments;
@@ -268,7 +268,7 @@ namespace Devart.Common.Entity
 
     internal class LikeExpression : SqlExpression
     {
-        public LikeExpression(SqlExpression input, SqlExpression pattern, SqlExpression escape) : base(ExpressionKind2.Like)
+        public LikeExpression(SqlExpression input, SqlExpression pattern, SqlExpression escape) : base(SqlExpressionKind.Like)
         {
             Input = input;
             Pattern = pattern;
@@ -287,7 +287,7 @@ namespace Devart.Common.Entity
 
     internal class IsNullExpression : UnaryNode
     {
-        public IsNullExpression(SqlExpression check, SqlExpression replacement) : base(ExpressionKind2.IsNull, check)
+        public IsNullExpression(SqlExpression check, SqlExpression replacement) : base(SqlExpressionKind.IsNull, check)
         {
             Replacement = replacement;
         }
@@ -299,7 +299,7 @@ namespace Devart.Common.Entity
 
     internal class CaseExpression : SqlExpression
     {
-        public CaseExpression() : base(ExpressionKind2.Case)
+        public CaseExpression() : base(SqlExpressionKind.Case)
         {
             WhenExpressions = new List<SqlExpression>();
             ThenExpressions = new List<SqlExpression>();
@@ -348,7 +348,7 @@ namespace Devart.Common.Entity
 
     internal class NewInstanceExpression : SqlExpression
     {
-        public NewInstanceExpression(IList<ExpressionBinding> bindings) : base(ExpressionKind2.Other)
+        public NewInstanceExpression(IList<ExpressionBinding> bindings) : base(SqlExpressionKind.Other)
         {
             Bindings = bindings;
         }
@@ -360,7 +360,7 @@ namespace Devart.Common.Entity
 
     internal class NestedCollection : UnaryNode
     {
-        public NestedCollection(SqlExpression operand, IList<SqlExpression> items) : base(ExpressionKind2.In, operand)
+        public NestedCollection(SqlExpression operand, IList<SqlExpression> items) : base(SqlExpressionKind.In, operand)
         {
             Items = items;
         }
@@ -373,7 +373,7 @@ namespace Devart.Common.Entity
 
     internal class PairExpression : SqlExpression
     {
-        public PairExpression(object first, object second) : base(ExpressionKind2.Other)
+        public PairExpression(object first, object second) : base(SqlExpressionKind.Other)
         {
             First = first;
             Second = second;
@@ -386,7 +386,7 @@ namespace Devart.Common.Entity
 
     internal class ExpressionListBase : SqlExpression
     {
-        public ExpressionListBase(IList<SqlExpression> items) : base(ExpressionKind2.Other) { Items = items; }
+        public ExpressionListBase(IList<SqlExpression> items) : base(SqlExpressionKind.Other) { Items = items; }
         public IList<SqlExpression> Items { get; private set; }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitListExpression(this); }
     }
@@ -394,7 +394,7 @@ namespace Devart.Common.Entity
     // Query nodes: the relational operators over bindings.
     internal class RowSetExpression : SqlExpression
     {
-        public RowSetExpression(ExpressionKind2 kind, ExpressionBinding input, ExpressionBinding apply) : base(kind)
+        public RowSetExpression(SqlExpressionKind kind, ExpressionBinding input, ExpressionBinding apply) : base(kind)
         {
             Input = input;
             Apply = apply;
@@ -408,44 +408,44 @@ namespace Devart.Common.Entity
 
     internal class BindingListExpression : SqlExpression
     {
-        public BindingListExpression(IList<ExpressionBinding> bindings) : base(ExpressionKind2.CrossJoin) { Bindings = bindings; }
+        public BindingListExpression(IList<ExpressionBinding> bindings) : base(SqlExpressionKind.CrossJoin) { Bindings = bindings; }
         public IList<ExpressionBinding> Bindings { get; private set; }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitBindingList(this); }
     }
 
     internal class RelationExpression : UnaryNode
     {
-        public RelationExpression(SqlExpression operand) : base(ExpressionKind2.Scan, operand) { }
+        public RelationExpression(SqlExpression operand) : base(SqlExpressionKind.Scan, operand) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitRelation(this); }
     }
 
     internal class FilterExpression : UnaryNode
     {
-        public FilterExpression(SqlExpression operand) : base(ExpressionKind2.Filter, operand) { }
+        public FilterExpression(SqlExpression operand) : base(SqlExpressionKind.Filter, operand) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitFilter(this); }
     }
 
     internal class ProjectExpression : UnaryNode
     {
-        public ProjectExpression(SqlExpression operand) : base(ExpressionKind2.Project, operand) { }
+        public ProjectExpression(SqlExpression operand) : base(SqlExpressionKind.Project, operand) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitProject(this); }
     }
 
     internal class SortExpression : UnaryNode
     {
-        public SortExpression(SqlExpression operand) : base(ExpressionKind2.Sort, operand) { }
+        public SortExpression(SqlExpression operand) : base(SqlExpressionKind.Sort, operand) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitSort(this); }
     }
 
     internal class GroupByExpression : UnaryNode
     {
-        public GroupByExpression(SqlExpression operand) : base(ExpressionKind2.Other, operand) { }
+        public GroupByExpression(SqlExpression operand) : base(SqlExpressionKind.Other, operand) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitGroupBy(this); }
     }
 
     internal class LimitExpression : UnaryNode
     {
-        public LimitExpression(SqlExpression input, SqlExpression limit) : base(ExpressionKind2.Limit, input)
+        public LimitExpression(SqlExpression input, SqlExpression limit) : base(SqlExpressionKind.Limit, input)
         {
             Limit = limit;
         }
@@ -457,7 +457,7 @@ namespace Devart.Common.Entity
 
     internal class SkipExpression : SqlExpression
     {
-        public SkipExpression(ExpressionBinding input, IList<SortClause> sortOrder, SqlExpression count) : base(ExpressionKind2.Skip)
+        public SkipExpression(ExpressionBinding input, IList<SortClause> sortOrder, SqlExpression count) : base(SqlExpressionKind.Skip)
         {
             Input = input;
             SortOrder = sortOrder;
@@ -471,62 +471,62 @@ namespace Devart.Common.Entity
 
     internal class OffsetExpression : UnaryNode
     {
-        public OffsetExpression(SqlExpression operand) : base(ExpressionKind2.Skip, operand) { }
+        public OffsetExpression(SqlExpression operand) : base(SqlExpressionKind.Skip, operand) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitOffset(this); }
     }
 
     internal class DistinctExpression : UnaryNode
     {
-        public DistinctExpression(SqlExpression operand) : base(ExpressionKind2.Distinct, operand) { }
+        public DistinctExpression(SqlExpression operand) : base(SqlExpressionKind.Distinct, operand) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitDistinct(this); }
     }
 
     internal class DerefExpression : UnaryNode
     {
-        public DerefExpression(SqlExpression operand) : base(ExpressionKind2.Other, operand) { }
+        public DerefExpression(SqlExpression operand) : base(SqlExpressionKind.Other, operand) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitDeref(this); }
     }
 
     internal class TypeTestExpression : UnaryNode
     {
-        public TypeTestExpression(SqlExpression operand) : base(ExpressionKind2.Other, operand) { }
+        public TypeTestExpression(SqlExpression operand) : base(SqlExpressionKind.Other, operand) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitTypeTest(this); }
     }
 
     internal class CastNode : UnaryNode
     {
-        public CastNode(SqlExpression operand) : base(ExpressionKind2.Cast, operand) { }
+        public CastNode(SqlExpression operand) : base(SqlExpressionKind.Cast, operand) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitCast(this); }
     }
 
     internal class AggregateExpression : UnaryNode
     {
-        public AggregateExpression(SqlExpression operand) : base(ExpressionKind2.Function, operand) { }
+        public AggregateExpression(SqlExpression operand) : base(SqlExpressionKind.Function, operand) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitAggregate(this); }
     }
 
     internal class RefExpression : BinaryNode
     {
-        public RefExpression(SqlExpression left, SqlExpression right) : base(ExpressionKind2.Other, left, right) { }
+        public RefExpression(SqlExpression left, SqlExpression right) : base(SqlExpressionKind.Other, left, right) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitRef(this); }
     }
 
     internal class BranchExpression : BinaryNode
     {
-        public BranchExpression(SqlExpression left, SqlExpression right) : base(ExpressionKind2.Other, left, right) { }
+        public BranchExpression(SqlExpression left, SqlExpression right) : base(SqlExpressionKind.Other, left, right) { }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitBranch(this); }
     }
 
     internal class UnionAllExpression : BinaryNode
     {
-        public UnionAllExpression(SqlExpression left, SqlExpression right) : base(ExpressionKind2.UnionAll, left, right) { }
+        public UnionAllExpression(SqlExpression left, SqlExpression right) : base(SqlExpressionKind.UnionAll, left, right) { }
         public TypeUsage ResultType { get; set; }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitUnionAll(this); }
     }
 
     internal class JoinExpression : SqlExpression
     {
-        public JoinExpression(ExpressionKind2 kind, ExpressionBinding input, SqlExpression condition) : base(kind)
+        public JoinExpression(SqlExpressionKind kind, ExpressionBinding input, SqlExpression condition) : base(kind)
         {
             Input = input;
             Condition = condition;
@@ -539,7 +539,7 @@ namespace Devart.Common.Entity
 
     internal class ApplyExpression : SqlExpression
     {
-        public ApplyExpression(ExpressionBinding left, ExpressionBinding right, SqlExpression condition) : base(ExpressionKind2.CrossApply)
+        public ApplyExpression(ExpressionBinding left, ExpressionBinding right, SqlExpression condition) : base(SqlExpressionKind.CrossApply)
         {
             Left = left;
             Right = right;
@@ -554,7 +554,7 @@ namespace Devart.Common.Entity
 
     internal class NotExpression : SqlExpression
     {
-        public NotExpression(ExpressionBinding input, SqlExpression predicate) : base(ExpressionKind2.Not)
+        public NotExpression(ExpressionBinding input, SqlExpression predicate) : base(SqlExpressionKind.Not)
         {
             Input = input;
             Predicate = predicate;
@@ -567,7 +567,7 @@ namespace Devart.Common.Entity
 
     internal class IsEmptyExpression : SqlExpression
     {
-        public IsEmptyExpression(ExpressionBinding input, SqlExpression predicate) : base(ExpressionKind2.Other)
+        public IsEmptyExpression(ExpressionBinding input, SqlExpression predicate) : base(SqlExpressionKind.Other)
         {
             Input = input;
             Predicate = predicate;
@@ -580,7 +580,7 @@ namespace Devart.Common.Entity
 
     internal class EntityRefExpression : SqlExpression
     {
-        public EntityRefExpression(SqlExpression target) : base(ExpressionKind2.Other) { Target = target; }
+        public EntityRefExpression(SqlExpression target) : base(SqlExpressionKind.Other) { Target = target; }
         public SqlExpression Target { get; set; }
         public override void Accept(SqlTreeVisitor visitor) { visitor.VisitEntityRef(this); }
     }
@@ -599,7 +599,7 @@ namespace Devart.Common.Entity
 
     internal class SelectExpression : SqlExpression
     {
-        public SelectExpression(BindingBase input, IList<ExpressionBinding> keys, IList<AggregateItem> aggregates) : base(ExpressionKind2.Other)
+        public SelectExpression(BindingBase input, IList<ExpressionBinding> keys, IList<AggregateItem> aggregates) : base(SqlExpressionKind.Other)
         {
             Input = input;
             Keys = keys;
@@ -614,7 +614,7 @@ namespace Devart.Common.Entity
 
     internal class PropertyBindingExpression : SqlExpression
     {
-        public PropertyBindingExpression(ExpressionBinding input, IList<SortKey> sortKeys, SqlExpression count) : base(ExpressionKind2.Skip)
+        public PropertyBindingExpression(ExpressionBinding input, IList<SortKey> sortKeys, SqlExpression count) : base(SqlExpressionKind.Skip)
         {
             Input = input;
             SortKeys = sortKeys;
@@ -629,7 +629,7 @@ namespace Devart.Common.Entity
 
     internal class FunctionBindingExpression : SqlExpression
     {
-        public FunctionBindingExpression(ExpressionBinding input, IList<SortKey> sortKeys) : base(ExpressionKind2.Sort)
+        public FunctionBindingExpression(ExpressionBinding input, IList<SortKey> sortKeys) : base(SqlExpressionKind.Sort)
         {
             Input = input;
             SortKeys = sortKeys;
@@ -643,13 +643,13 @@ namespace Devart.Common.Entity
     // A table or view the model maps (the source of a column).
     internal class MetaSource : SqlExpression
     {
-        public MetaSource(string name) : base(ExpressionKind2.Scan) { Name = name; }
+        public MetaSource(string name) : base(SqlExpressionKind.Scan) { Name = name; }
         public string Name { get; set; }
     }
 
     internal class EntityBase : SqlExpression
     {
-        public EntityBase(string name, SqlExpression instance) : base(ExpressionKind2.Property)
+        public EntityBase(string name, SqlExpression instance) : base(SqlExpressionKind.Property)
         {
             Name = name;
             Instance = instance;

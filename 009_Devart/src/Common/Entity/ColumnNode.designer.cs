@@ -1,6 +1,6 @@
 namespace Devart.Common.Entity {
     internal class ColumnNode : UnaryNode {
-        public ColumnNode(ExpressionKind2 kind, SqlExpression operand) 
+        public ColumnNode(SqlExpressionKind kind, SqlExpression operand) 
             : base(kind, operand) {}
         
         public override void Accept(SqlTreeVisitor visitor) {

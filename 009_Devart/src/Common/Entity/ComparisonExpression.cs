@@ -2,7 +2,7 @@ namespace Devart.Common.Entity
 {
     internal class ComparisonExpression : BinaryNode
     {
-        public ComparisonExpression(ExpressionKind2 kind, SqlExpression left, SqlExpression right)
+        public ComparisonExpression(SqlExpressionKind kind, SqlExpression left, SqlExpression right)
             : base(kind, left, right)
         {
 
@@ -13,12 +13,12 @@ namespace Devart.Common.Entity
         /// </summary>
         public void SetNone()
         {
-            this.SetKind(ExpressionKind2.None);
+            this.SetKind(SqlExpressionKind.None);
         }
 
         public void SetAll()
         {
-            this.SetKind(ExpressionKind2.All);
+            this.SetKind(SqlExpressionKind.All);
         }
 
         public override void Accept(SqlTreeVisitor visitor)

@@ -96,7 +96,7 @@ namespace Devart.Common.Entity
 			// Only non-null, non-literal values produce parameters, so the newest parameter is
 			// assumed to belong to this value. The method must therefore run right after the right
 			// side is visited.
-			if (value.ExpressionKind != ExpressionKind2.Null && value.ExpressionKind != ExpressionKind2.Literal)
+			if (value.ExpressionKind != SqlExpressionKind.Null && value.ExpressionKind != SqlExpressionKind.Literal)
 			{
 				this.parameterMap[propertyName] = (DbParameter)this.ParameterList[this.ParameterList.Count - 1];
 			}
@@ -106,14 +106,14 @@ namespace Devart.Common.Entity
 		{
 			// Operands that are already AND or equality expressions are left unwrapped, and
 			// everything else is parenthesized. For example, a=1 AND (b OR c).
-			this.AppendBinary(node.Left, !(node.Left.IsAnyOf(new ExpressionKind2[]
+			this.AppendBinary(node.Left, !(node.Left.IsAnyOf(new SqlExpressionKind[]
 			{
-				ExpressionKind2.And,
-				ExpressionKind2.Equals
-			})), " AND ", node.Right, !(node.Right.IsAnyOf(new ExpressionKind2[]
+				SqlExpressionKind.And,
+				SqlExpressionKind.Equals
+			})), " AND ", node.Right, !(node.Right.IsAnyOf(new SqlExpressionKind[]
 			{
-				ExpressionKind2.And,
-				ExpressionKind2.Equals
+				SqlExpressionKind.And,
+				SqlExpressionKind.Equals
 			})));
 		}
 
@@ -122,22 +122,22 @@ namespace Devart.Common.Entity
 			string comparison = null;
 			switch (node.ExpressionKind)
 			{
-				case ExpressionKind2.LessThan:
+				case SqlExpressionKind.LessThan:
 					comparison = ProviderSettings.SqlFormatting.LessThan;
 					break;
-				case ExpressionKind2.LessThanOrEquals:
+				case SqlExpressionKind.LessThanOrEquals:
 					comparison = ProviderSettings.SqlFormatting.LessThanOrEqual;
 					break;
-				case ExpressionKind2.NotEquals:
+				case SqlExpressionKind.NotEquals:
 					comparison = ProviderSettings.SqlFormatting.NotEqual;
 					break;
-				case ExpressionKind2.GreaterThan:
+				case SqlExpressionKind.GreaterThan:
 					comparison = ProviderSettings.SqlFormatting.GreaterThan;
 					break;
-				case ExpressionKind2.GreaterThanOrEquals:
+				case SqlExpressionKind.GreaterThanOrEquals:
 					comparison = ProviderSettings.SqlFormatting.GreaterThanOrEqual;
 					break;
-				case ExpressionKind2.Equals:
+				case SqlExpressionKind.Equals:
 					comparison = ProviderSettings.SqlFormatting.Equal;
 					break;
 				default:
@@ -146,14 +146,14 @@ namespace Devart.Common.Entity
 			// A property or constant operand is written bare, while compound operands are wrapped
 			// in parentheses.
 			int parameterCount = this.parameterMap != null ? this.ParameterList.Count : 0;
-			this.AppendBinary(node.Left, !(node.Left.IsAnyOf(new ExpressionKind2[]
+			this.AppendBinary(node.Left, !(node.Left.IsAnyOf(new SqlExpressionKind[]
 			{
-				ExpressionKind2.Property,
-				ExpressionKind2.Constant
-			})), comparison, node.Right, !(node.Right.IsAnyOf(new ExpressionKind2[]
+				SqlExpressionKind.Property,
+				SqlExpressionKind.Constant
+			})), comparison, node.Right, !(node.Right.IsAnyOf(new SqlExpressionKind[]
 			{
-				ExpressionKind2.Constant,
-				ExpressionKind2.Property
+				SqlExpressionKind.Constant,
+				SqlExpressionKind.Property
 			})));
 			// Must follow AppendBinary, because it reads the parameter that the right operand just
 			// added.
@@ -174,7 +174,7 @@ namespace Devart.Common.Entity
 			node.Pattern.Accept(this);
 			// ESCAPE is written only when an escape expression is present, meaning it is not a
 			// Null node.
-			if (!node.Escape.IsKind(ExpressionKind2.Null))
+			if (!node.Escape.IsKind(SqlExpressionKind.Null))
 			{
 				this.AppendEscape(node);
 			}
@@ -251,14 +251,14 @@ namespace Devart.Common.Entity
 
 		public override void VisitRef(OrExpression node)
 		{
-			this.AppendBinary(node.Left, !(node.Left.IsAnyOf(new ExpressionKind2[]
+			this.AppendBinary(node.Left, !(node.Left.IsAnyOf(new SqlExpressionKind[]
 			{
-				ExpressionKind2.Or,
-				ExpressionKind2.Equals
-			})), " OR ", node.Right, !(node.Right.IsAnyOf(new ExpressionKind2[]
+				SqlExpressionKind.Or,
+				SqlExpressionKind.Equals
+			})), " OR ", node.Right, !(node.Right.IsAnyOf(new SqlExpressionKind[]
 			{
-				ExpressionKind2.Or,
-				ExpressionKind2.Equals
+				SqlExpressionKind.Or,
+				SqlExpressionKind.Equals
 			})));
 		}
 

@@ -1,6 +1,6 @@
 namespace Devart.Common.Entity {
     internal class ParameterNode : UnaryNode {
-        public ParameterNode(ExpressionKind2 kind, SqlExpression operand) 
+        public ParameterNode(SqlExpressionKind kind, SqlExpression operand) 
             : base(kind, operand) {}
         
         public override void Accept(SqlTreeVisitor visitor) {

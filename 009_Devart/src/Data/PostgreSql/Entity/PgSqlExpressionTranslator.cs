@@ -35,15 +35,15 @@ namespace Devart.Data.PostgreSql.Entity
 		{
 			string applyKeyword, lateralJoin;
 			SqlExpression joinCondition;
-			if (expression.ExpressionKind == ExpressionKind2.OuterApply)
+			if (expression.ExpressionKind == SqlExpressionKind.OuterApply)
 			{
 				applyKeyword = "OUTER APPLY";
 				lateralJoin = "LEFT JOIN LATERAL";
 				// OUTER APPLY becomes LEFT JOIN LATERAL with the condition ON true, because a LEFT
 				// JOIN needs a condition. CROSS JOIN LATERAL takes none.
-				joinCondition = new ConstantExpression(true, PrimitiveTypeKind2.Boolean);
+				joinCondition = new ConstantExpression(true, SqlPrimitiveKind.Boolean);
 			}
-			else if (expression.ExpressionKind == ExpressionKind2.CrossApply)
+			else if (expression.ExpressionKind == SqlExpressionKind.CrossApply)
 			{
 				applyKeyword = "CROSS APPLY";
 				lateralJoin = "CROSS JOIN LATERAL";
@@ -64,7 +64,7 @@ namespace Devart.Data.PostgreSql.Entity
 				expression.Input,
 				expression.Apply
 			};
-			return this.TranslateJoin((IList<ExpressionBinding>)inputs, ExpressionKind2.CrossJoin, lateralJoin, joinCondition);
+			return this.TranslateJoin((IList<ExpressionBinding>)inputs, SqlExpressionKind.CrossJoin, lateralJoin, joinCondition);
 		}
 
 		public override SqlFragment VisitPropertyBinding(SkipExpression expression)
@@ -169,7 +169,7 @@ namespace Devart.Data.PostgreSql.Entity
 
 		protected override bool IsConcatFunction(SqlExpression expression)
 		{
-			if (expression.IsKind(ExpressionKind2.Function))
+			if (expression.IsKind(SqlExpressionKind.Function))
 			{
 				EdmFunctionExpression function = expression as EdmFunctionExpression;
 				if (function != null && function.NamespaceName == "Edm" && ((FunctionArgsExpression)function).Name == "Concat")
@@ -193,10 +193,10 @@ namespace Devart.Data.PostgreSql.Entity
 			PgSqlDataType dataType = (PgSqlDataType)expression.DatabaseSpecificType;
 			switch (expression.PrimitiveTypeKind)
 			{
-				case PrimitiveTypeKind2.Binary:
+				case SqlPrimitiveKind.Binary:
 					typeName = "bytea";
 					break;
-				case PrimitiveTypeKind2.String:
+				case SqlPrimitiveKind.String:
 					switch (dataType)
 					{
 						case PgSqlDataType.VarChar:
@@ -238,7 +238,7 @@ namespace Devart.Data.PostgreSql.Entity
 							break;
 					}
 					break;
-				case PrimitiveTypeKind2.Time:
+				case SqlPrimitiveKind.Time:
 					switch (dataType)
 					{
 						case PgSqlDataType.Interval:
@@ -253,7 +253,7 @@ namespace Devart.Data.PostgreSql.Entity
 							break;
 					}
 					break;
-				case PrimitiveTypeKind2.DateTime:
+				case SqlPrimitiveKind.DateTime:
 					switch (dataType)
 					{
 						case PgSqlDataType.Date:
@@ -268,33 +268,33 @@ namespace Devart.Data.PostgreSql.Entity
 							break;
 					}
 					break;
-				case PrimitiveTypeKind2.DateTimeOffset:
+				case SqlPrimitiveKind.DateTimeOffset:
 					typeName = "timestamptz";
 					break;
-				case PrimitiveTypeKind2.Single:
+				case SqlPrimitiveKind.Single:
 					typeName = "real";
 					break;
-				case PrimitiveTypeKind2.Double:
+				case SqlPrimitiveKind.Double:
 					typeName = "double precision";
 					break;
-				case PrimitiveTypeKind2.Decimal:
+				case SqlPrimitiveKind.Decimal:
 					typeName = "numeric";
 					break;
-				case PrimitiveTypeKind2.Byte:
-				case PrimitiveTypeKind2.SByte:
-				case PrimitiveTypeKind2.Int16:
+				case SqlPrimitiveKind.Byte:
+				case SqlPrimitiveKind.SByte:
+				case SqlPrimitiveKind.Int16:
 					typeName = "smallint";
 					break;
-				case PrimitiveTypeKind2.Int32:
+				case SqlPrimitiveKind.Int32:
 					typeName = "int";
 					break;
-				case PrimitiveTypeKind2.Int64:
+				case SqlPrimitiveKind.Int64:
 					typeName = "bigint";
 					break;
-				case PrimitiveTypeKind2.Boolean:
+				case SqlPrimitiveKind.Boolean:
 					typeName = "boolean";
 					break;
-				case PrimitiveTypeKind2.Guid:
+				case SqlPrimitiveKind.Guid:
 					typeName = "uuid";
 					break;
 			}

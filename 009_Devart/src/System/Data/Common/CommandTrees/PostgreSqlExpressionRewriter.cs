@@ -39,10 +39,10 @@ namespace System.Data.Common.CommandTrees
 		/// For DateTime, String and Time kinds, the base type code is replaced by the PostgreSQL
 		/// type. Other kinds keep the code the base assigned.
 		/// </summary>
-		protected override PrimitiveTypeKind2 MapTypeUsage(TypeUsage type, out int databaseSpecificType)
+		protected override SqlPrimitiveKind MapTypeUsage(TypeUsage type, out int databaseSpecificType)
 		{
-			PrimitiveTypeKind2 typeKind = base.MapTypeUsage(type, out databaseSpecificType);
-			if (typeKind == PrimitiveTypeKind2.DateTime || typeKind == PrimitiveTypeKind2.String || typeKind == PrimitiveTypeKind2.Time)
+			SqlPrimitiveKind typeKind = base.MapTypeUsage(type, out databaseSpecificType);
+			if (typeKind == SqlPrimitiveKind.DateTime || typeKind == SqlPrimitiveKind.String || typeKind == SqlPrimitiveKind.Time)
 			{
 				PgSqlDataType dataType = type.ToPgSqlType();
 				if (dataType == PgSqlDataType.Json || dataType == PgSqlDataType.JsonB)
@@ -58,7 +58,7 @@ namespace System.Data.Common.CommandTrees
 		/// Only the three names listed here change position; any other name leaves position and
 		/// primitiveTypeKind as they came in.
 		/// </summary>
-		protected override void ResolveReturnTypeCode(string originalParameterName, ref int position, ref PrimitiveTypeKind2 primitiveTypeKind)
+		protected override void ResolveReturnTypeCode(string originalParameterName, ref int position, ref SqlPrimitiveKind primitiveTypeKind)
 		{
 			// A special treatment of PostgreSql parameters
 			switch (originalParameterName)
@@ -95,7 +95,7 @@ namespace System.Data.Common.CommandTrees
 			for (int i = 0; i < caseExpression.ThenExpressions.Count; i++)
 			{
 				SqlExpression thenExpression = caseExpression.ThenExpressions[i];
-				if (thenExpression.IsKind(ExpressionKind2.Parameter))
+				if (thenExpression.IsKind(SqlExpressionKind.Parameter))
 				{
 					if (ttype == null)
 					{
@@ -107,7 +107,7 @@ namespace System.Data.Common.CommandTrees
 				}
 			}
 
-			if (caseExpression.ElseExpression != null && caseExpression.ElseExpression.IsKind(ExpressionKind2.Parameter))
+			if (caseExpression.ElseExpression != null && caseExpression.ElseExpression.IsKind(SqlExpressionKind.Parameter))
 			{
 				if (ttype == null)
 				{
@@ -198,7 +198,7 @@ namespace System.Data.Common.CommandTrees
 			if (typedExpression == null)
 				return false;
 
-			if (typedExpression.PrimitiveTypeKind != PrimitiveTypeKind2.String)
+			if (typedExpression.PrimitiveTypeKind != SqlPrimitiveKind.String)
 				return false;
 
 			PgSqlDataType dataType = (PgSqlDataType)typedExpression.DatabaseSpecificType;
@@ -208,7 +208,7 @@ namespace System.Data.Common.CommandTrees
 
 		private CastExpression CreateText(SqlExpression sqlExpression)
 		{
-			return new CastExpression(sqlExpression, PrimitiveTypeKind2.String, TextTypeCode);
+			return new CastExpression(sqlExpression, SqlPrimitiveKind.String, TextTypeCode);
 		}
 
 		/// <summary>
@@ -217,7 +217,7 @@ namespace System.Data.Common.CommandTrees
 		/// </summary>
 		private void VisitBinaryExpression(ComparisonExpression be)
 		{
-			if (!be.IsAnyKind(new[] { ExpressionKind2.Equal, ExpressionKind2.NotEqual }))
+			if (!be.IsAnyKind(new[] { SqlExpressionKind.Equal, SqlExpressionKind.NotEqual }))
 				return;
 
 			bool leftTypeshouldBeStripped = ShouldStripNulls(be.Left);
@@ -248,17 +248,17 @@ namespace System.Data.Common.CommandTrees
 		/// </summary>
 		private void VisitCaseExpression(ComparisonExpression e)
 		{
-			if (!e.IsAnyKind(new[] { ExpressionKind2.Equal, ExpressionKind2.NotEqual }))
+			if (!e.IsAnyKind(new[] { SqlExpressionKind.Equal, SqlExpressionKind.NotEqual }))
 				return;
 
-			if (e.Left.IsKind(ExpressionKind2.Parameter) || !e.Right.IsKind(ExpressionKind2.Parameter))
+			if (e.Left.IsKind(SqlExpressionKind.Parameter) || !e.Right.IsKind(SqlExpressionKind.Parameter))
 				return;
 
 			// This cast relies on every parameter expression being a TypedExpression.
 			TypedExpression rightTypedExpression = (TypedExpression)e.Right;
-			if (rightTypedExpression.PrimitiveTypeKind == PrimitiveTypeKind2.Int32 ||
-				rightTypedExpression.PrimitiveTypeKind == PrimitiveTypeKind2.Int64 ||
-				rightTypedExpression.PrimitiveTypeKind == PrimitiveTypeKind2.Int16)
+			if (rightTypedExpression.PrimitiveTypeKind == SqlPrimitiveKind.Int32 ||
+				rightTypedExpression.PrimitiveTypeKind == SqlPrimitiveKind.Int64 ||
+				rightTypedExpression.PrimitiveTypeKind == SqlPrimitiveKind.Int16)
 			{
 				e.Right = new CastExpression(e.Right, rightTypedExpression.PrimitiveTypeKind, rightTypedExpression.DatabaseSpecificType);
 			}
@@ -283,7 +283,7 @@ namespace System.Data.Common.CommandTrees
 				if (functionExpression.FunctionName == PgSqlJsonFunctions.ToJsonName || functionExpression.FunctionName == PgSqlJsonFunctions.ToJsonbName)
 				{
 					SqlExpression expr = functionExpression.Arguments[0];
-					if (expr.IsAnyKind(new[] { ExpressionKind2.Constant, ExpressionKind2.Parameter }))
+					if (expr.IsAnyKind(new[] { SqlExpressionKind.Constant, SqlExpressionKind.Parameter }))
 					{
 						TypedExpression unknownType = (TypedExpression)expr;
 						SqlExpression converted = new CastExpression(expr, unknownType.PrimitiveTypeKind, unknownType.DatabaseSpecificType);
@@ -295,7 +295,7 @@ namespace System.Data.Common.CommandTrees
 					for (int i = 0; i < functionExpression.Arguments.Count; i++)
 					{
 						SqlExpression expr = functionExpression.Arguments[i];
-						if (expr.IsKind(ExpressionKind2.Parameter))
+						if (expr.IsKind(SqlExpressionKind.Parameter))
 						{
 							TypedExpression unknownType = (TypedExpression)expr;
 							SqlExpression converted = new CastExpression(expr, unknownType.PrimitiveTypeKind, unknownType.DatabaseSpecificType);
@@ -329,10 +329,10 @@ namespace System.Data.Common.CommandTrees
 			for (int i = 0; i < functionExpression.Arguments.Count; i++)
 			{
 				SqlExpression argument = functionExpression.Arguments[i];
-				if (argument.IsKind(ExpressionKind2.Parameter))
+				if (argument.IsKind(SqlExpressionKind.Parameter))
 				{
 					ParameterExpression parameter = (ParameterExpression)argument;
-					if (parameter.ValueTypeKind == PrimitiveTypeKind2.DateTime || parameter.ValueTypeKind == PrimitiveTypeKind2.DateTimeOffset)
+					if (parameter.ValueTypeKind == SqlPrimitiveKind.DateTime || parameter.ValueTypeKind == SqlPrimitiveKind.DateTimeOffset)
 					{
 						CastExpression convNull = new CastExpression(parameter, parameter.ValueTypeKind, parameter.ValueDbType);
 						functionExpression.Arguments[i] = convNull;
@@ -350,16 +350,16 @@ namespace System.Data.Common.CommandTrees
 			NewInstanceExpression newInstanceExpression = (NewInstanceExpression)base.VisitNewInstance(e);
 			foreach (ExpressionBinding pair in newInstanceExpression.Bindings)
 			{
-				if (pair.Expression.IsKind(ExpressionKind2.Constant))
+				if (pair.Expression.IsKind(SqlExpressionKind.Constant))
 				{
 					ConstantExpression constant = (ConstantExpression)pair.Expression;
-					if (constant.ValueTypeKind == PrimitiveTypeKind2.String)
+					if (constant.ValueTypeKind == SqlPrimitiveKind.String)
 					{
 						CastExpression convNull = new CastExpression(constant, constant.ValueTypeKind, constant.ValueDbType);
 						pair.Expression = convNull;
 					}
 				}
-				else if (pair.Expression.IsKind(ExpressionKind2.Parameter))
+				else if (pair.Expression.IsKind(SqlExpressionKind.Parameter))
 				{
 					ParameterExpression parameter = (ParameterExpression)pair.Expression;
 					CastExpression convNull = new CastExpression(parameter, parameter.ValueTypeKind, parameter.ValueDbType);
