@@ -44,11 +44,11 @@ namespace Devart.Data.MySql.Entity.Migrations
     }
 
     // Runs MySqlMigration over the operations for a manifest.
-    internal class MigrationSqlGenerator2
+    internal class MigrationSqlFacade
     {
         private readonly DateTime historyGenerationStarted;
 
-        public MigrationSqlGenerator2(DateTime historyGenerationStarted)
+        public MigrationSqlFacade(DateTime historyGenerationStarted)
         {
             this.historyGenerationStarted = historyGenerationStarted;
             LastHistoryInsertTimestamp = historyGenerationStarted;

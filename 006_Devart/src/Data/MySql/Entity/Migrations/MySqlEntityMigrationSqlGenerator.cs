@@ -24,7 +24,7 @@ namespace Devart.Data.MySql.Entity.Migrations
       // No connection is used; generation works from the manifest token alone.
       object connection = null;
       ProviderManifest providerServices = GetEntityProviderServices(providerManifestToken);
-      MigrationSqlGenerator2 generator = GetSqlFacade(connection);
+      MigrationSqlFacade generator = GetSqlFacade(connection);
       IEnumerable<MigrationStatement> res = generator.GenerateStatements(migrationOperations, providerServices);
       // Taken after GenerateStatements returns, so if the result is enumerated lazily this may
       // read the timestamp before the statements are produced.
@@ -37,9 +37,9 @@ namespace Devart.Data.MySql.Entity.Migrations
       return ManifestResolver.Instance.Resolve(providerManifestToken);
     }
 
-    private MigrationSqlGenerator2 GetSqlFacade(object connection)
+    private MigrationSqlFacade GetSqlFacade(object connection)
     {
-      return new MigrationSqlGenerator2(generatedAtUtc);
+      return new MigrationSqlFacade(generatedAtUtc);
     }
   }
 }
