@@ -401,7 +401,7 @@ namespace Devart.Data.PostgreSql.Entity {
             if (value == null)
                 parameter.Value = (object)DBNull.Value;
             else
-                parameter.Value = (object)this._wktConverter.ConvertToProvider(value);
+                parameter.Value = this._wktConverter.ConvertToProvider(value);
             if (nullable.HasValue)
                 parameter.IsNullable = nullable.Value;
             return parameter;

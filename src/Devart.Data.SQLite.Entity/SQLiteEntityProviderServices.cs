@@ -182,7 +182,7 @@ namespace Devart.Data.SQLite.Entity
                     table.PrimaryKeyColumns.AddRange(keys.Select(k => SQLiteSqlGenerator.Quote(k.Name)));
                 foreach (AssociationSet association in associations)
                 {
-                    ReferentialConstraint constraint = ((AssociationType)association.ElementType).ReferentialConstraints.FirstOrDefault();
+                    ReferentialConstraint constraint = association.ElementType.ReferentialConstraints.FirstOrDefault();
                     if (constraint == null || association.AssociationSetEnds[constraint.ToRole.Name].EntitySet != set)
                         continue;
                     var key = new ForeignKey

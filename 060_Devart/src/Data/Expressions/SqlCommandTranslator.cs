@@ -130,7 +130,7 @@ namespace Devart.Data.Expressions
           // through this visitor, so the table it yields is also registered in this visitor's
           // tables.
           if (tree.Returning != null)
-            sqlInsert.Returning = this.CreateReturning ((DbExpressionBinding) tree.Target, tree.Returning);
+            sqlInsert.Returning = this.CreateReturning (tree.Target, tree.Returning);
         }
         return sqlInsert;
       }
@@ -160,7 +160,7 @@ namespace Devart.Data.Expressions
           // resolve against "target".
           sqlUpdate.Where = tree.Predicate.Accept<SqlExpression> ((DbExpressionVisitor<SqlExpression>) this);
           if (tree.Returning != null)
-            sqlUpdate.Returning = this.CreateReturning ((DbExpressionBinding) tree.Target, tree.Returning);
+            sqlUpdate.Returning = this.CreateReturning (tree.Target, tree.Returning);
         }
         return sqlUpdate;
       }

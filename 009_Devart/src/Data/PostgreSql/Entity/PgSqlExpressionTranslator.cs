@@ -82,7 +82,7 @@ namespace Devart.Data.PostgreSql.Entity
 				selectStatementStack.Push((SelectStatement)select);
 				symbolScope.Enter();
 				this.AddFromSymbol((SelectStatement)select, expression.Input.VariableName, fromSymbol);
-				base.AddSortKeys(select.OrderBy, (IList<SortClause>)expression.SortOrder);
+				base.AddSortKeys(select.OrderBy, expression.SortOrder);
 				symbolScope.Exit();
 				selectStatementStack.Pop();
 			}

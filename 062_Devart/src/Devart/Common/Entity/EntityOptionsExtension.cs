@@ -54,7 +54,7 @@ namespace Devart.Common.Entity
     /// <returns>EntityExtensionInfo.</returns>
     protected virtual EntityExtensionInfo CreateEntityExtensionInfo()
     {
-      return new EntityExtensionInfo((EntityOptionsExtension) this);
+      return new EntityExtensionInfo(this);
     }
 
     /// <summary>

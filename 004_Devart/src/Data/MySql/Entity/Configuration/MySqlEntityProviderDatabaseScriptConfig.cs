@@ -57,7 +57,7 @@ namespace Devart.Data.MySql.Entity.Configuration
     {
       // Seeds the element from the current singleton values, so attributes missing from the file
       // keep the values already in effect.
-      Transfer((MySqlEntityProviderDatabaseScriptConfigurationSection.CopyFromSchemaElement)MySqlEntityProviderConfig.Instance.DatabaseScript.Schema, this);
+      Transfer(MySqlEntityProviderConfig.Instance.DatabaseScript.Schema, this);
     }
 
     protected override void PostDeserialize()
@@ -66,7 +66,7 @@ namespace Devart.Data.MySql.Entity.Configuration
 
       // Runs after the file is parsed, so the file's values overwrite the singleton's CharacterSet
       // and Collate.
-      Donate(this, (MySqlEntityProviderDatabaseScriptConfigurationSection.CopyFromSchemaElement)MySqlEntityProviderConfig.Instance.DatabaseScript.Schema);
+      Donate(this, MySqlEntityProviderConfig.Instance.DatabaseScript.Schema);
     }
 
     static void Donate(MySqlEntityProviderSchemaConfigurationElement donor, MySqlEntityProviderDatabaseScriptConfigurationSection.CopyFromSchemaElement patient)
