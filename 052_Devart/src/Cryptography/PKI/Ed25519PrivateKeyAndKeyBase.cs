@@ -119,8 +119,7 @@ namespace Devart.Cryptography.PKI
 				privateKeyHashed[0] &= 248;
 				privateKeyHashed[31] &= 63;
 				privateKeyHashed[31] |= 64;
-				byte[] generatedPublicKey = this.engine.GetScalarOperations().MultiplyGenerator(privateKeyHashed).ToEncoded();
-				return generatedPublicKey;
+				return this.engine.GetScalarOperations().MultiplyGenerator(privateKeyHashed).ToEncoded();
 			}
 		}
 

@@ -433,12 +433,10 @@ namespace Devart.Data.Expressions
 
       public override SqlExpression Visit(DbIsNullExpression expression)
       {
-        SqlUnary unary = new SqlUnary() {
+        return new SqlUnary() {
           Operation = UnaryOperation.IsNull,
           Argument = expression.Argument.Accept(this)
         };
-
-        return unary;
       }
 
       public override SqlExpression Visit(DbIsEmptyExpression expression)

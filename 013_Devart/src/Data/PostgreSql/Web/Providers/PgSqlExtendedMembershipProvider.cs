@@ -30,9 +30,7 @@ namespace Devart.Data.PostgreSql.Web.Providers
 
     protected override DbDatabaseManager CreateDatabaseManager()
     {
-      var manager = new PgSqlDatabaseManager(connectionString);
-
-      return manager;
+      return new PgSqlDatabaseManager(connectionString);
     }
 
     protected override DbType GetColumnType(Type type)
