@@ -293,7 +293,7 @@ VALUES
                 string.Format(CultureInfo.InvariantCulture,
                   "{0} events were discarded since last notification was made at {1} because the event buffer capacity was exceeded.",
                   discardedCount, lastNotification.ToString("r", CultureInfo.InvariantCulture)),
-                6001, 50301,
+                WebEventCodes.WebEventProviderInformation, WebEventCodes.SqlProviderEventsDropped,
                 null);
               cmd.ExecuteNonQuery();
             }
