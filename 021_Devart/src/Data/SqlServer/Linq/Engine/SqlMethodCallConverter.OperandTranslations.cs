@@ -325,14 +325,14 @@ namespace Devart.Data.SqlServer.Linq.Engine
 			// 36,000,000,000 is the number of 100-nanosecond ticks in one hour (3,600 s ×
 			// 10,000,000). Each part is converted to long before multiplying because 23 ×
 			// 36,000,000,000 does not fit in an int.
-			var hours = factory.Multiply(typeof(long), new SqlExpression[] { factory.ConvertTo(typeof(long), hour), factory.ValueFromObject(36000000000L) });
+			var hours = factory.Multiply(typeof(long), new SqlExpression[] { factory.ConvertTo(typeof(long), hour), factory.ValueFromObject(TimeSpan.TicksPerHour) });
 			// 600,000,000 ticks per minute (60 s × 10,000,000).
-			var minutes = factory.Multiply(typeof(long), new SqlExpression[] { factory.ConvertTo(typeof(long), minute), factory.ValueFromObject(600000000L) });
+			var minutes = factory.Multiply(typeof(long), new SqlExpression[] { factory.ConvertTo(typeof(long), minute), factory.ValueFromObject(TimeSpan.TicksPerMinute) });
 			// 10,000,000 ticks per second.
-			var seconds = factory.Multiply(typeof(long), new SqlExpression[] { factory.ConvertTo(typeof(long), second), factory.ValueFromObject(10000000L) });
+			var seconds = factory.Multiply(typeof(long), new SqlExpression[] { factory.ConvertTo(typeof(long), second), factory.ValueFromObject(TimeSpan.TicksPerSecond) });
 			// 10,000 ticks per millisecond. For 01:02:03.004 the sum is 36,000,000,000 +
 			// 1,200,000,000 + 30,000,000 + 40,000 = 37,230,040,000 ticks.
-			var milliseconds = factory.Multiply(typeof(long), new SqlExpression[] { factory.ConvertTo(typeof(long), millisecond), factory.ValueFromObject(10000L) });
+			var milliseconds = factory.Multiply(typeof(long), new SqlExpression[] { factory.ConvertTo(typeof(long), millisecond), factory.ValueFromObject(TimeSpan.TicksPerMillisecond) });
 			// The summed tick count becomes a TimeSpan, so the result holds only the time-of-day
 			// part of the operand, and the date part is dropped.
 			return sql.ConvertTo(typeof(TimeSpan), factory.Add(typeof(long), new SqlExpression[] { hours, minutes, seconds, milliseconds }));
