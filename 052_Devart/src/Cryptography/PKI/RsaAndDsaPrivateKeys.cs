@@ -259,10 +259,10 @@ namespace Devart.Cryptography.PKI
 			// r and s are each left-padded with zeros to hash.Length bytes and stored back to
 			// back.
 			byte[] ret = new byte[hash.Length * 2];
-			byte[] rom = r.ToBytes();
-			byte[] jpn = s.ToBytes();
-			Array.Copy(rom, 0, ret, hash.Length - rom.Length, rom.Length);
-			Array.Copy(jpn, 0, ret, hash.Length * 2 - jpn.Length, jpn.Length);
+			byte[] rBytes = r.ToBytes();
+			byte[] sBytes = s.ToBytes();
+			Array.Copy(rBytes, 0, ret, hash.Length - rBytes.Length, rBytes.Length);
+			Array.Copy(sBytes, 0, ret, hash.Length * 2 - sBytes.Length, sBytes.Length);
 			return ret;
 		}
 
