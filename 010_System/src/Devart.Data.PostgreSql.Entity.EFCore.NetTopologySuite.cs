@@ -436,7 +436,7 @@ namespace Devart.Data.PostgreSql.Entity {
             // in the generated code. The string is then parsed by a default WKTReader in the
             // emitted expression.
             if (srid != -1)
-                str = string.Format("SRID={0};", (object)srid) + str;
+                str = string.Format("SRID={0};", srid) + str;
             return str;
         }
     }

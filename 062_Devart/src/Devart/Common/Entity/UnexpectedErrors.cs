@@ -23,7 +23,7 @@ namespace Devart.Common.Entity
 
     internal static Exception CreateUnexpectedLikeType(LikeType likeType)
     {
-      return new InvalidOperationException(string.Format("Unexpected like type '{0}'.", (object) likeType));
+      return new InvalidOperationException(string.Format("Unexpected like type '{0}'.", likeType));
     }
 
     internal static Exception CreateUnexpectedPrimitiveTypeKind(PrimitiveTypeKind typeKind)
@@ -36,7 +36,7 @@ namespace Devart.Common.Entity
     {
       // The message includes both the type kind and the raw store type code, so a mapping failure
       // can be found.
-      return new InvalidOperationException(string.Format("Unexpected type usage: PrimitiveTypeKind '{0}', DatabaseSpecificType: '{1}'.", (object) typeUsage.GetTypeKind(), (object) typeUsage.GetDatabaseType()));
+      return new InvalidOperationException(string.Format("Unexpected type usage: PrimitiveTypeKind '{0}', DatabaseSpecificType: '{1}'.", typeUsage.GetTypeKind(), typeUsage.GetDatabaseType()));
     }
   }
 }
