@@ -230,21 +230,21 @@ namespace Devart.Data.SqlServer.Linq.Engine
 		private static SqlExpression MathMin(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			SqlExpression left = fnArgs[0];
-			SqlExpression expr2 = fnArgs[1];
+			SqlExpression right = fnArgs[1];
 			// The CASE returns the second argument when the first is greater, which yields the
 			// smaller value. When the values are equal, the first is returned.
-			SqlExpression condition = sql.Binary(SqlNodeType.GT, left, expr2, typeof(bool));
-			return sql.SearchedCase(new SqlExpression[] { condition, expr2 }, left);
+			SqlExpression condition = sql.Binary(SqlNodeType.GT, left, right, typeof(bool));
+			return sql.SearchedCase(new SqlExpression[] { condition, right }, left);
 		}
 
 		private static SqlExpression MathMax(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
 		{
 			SqlExpression left = fnArgs[0];
-			SqlExpression expr4 = fnArgs[1];
-			SqlExpression condition = sql.Binary(SqlNodeType.GT, left, expr4, typeof(bool));
+			SqlExpression right = fnArgs[1];
+			SqlExpression condition = sql.Binary(SqlNodeType.GT, left, right, typeof(bool));
 			// Mirrors the previous method and returns the first argument when it is greater, which
 			// yields the larger value.
-			return sql.SearchedCase(new SqlExpression[] { condition, left }, expr4);
+			return sql.SearchedCase(new SqlExpression[] { condition, left }, right);
 		}
 
 		private SqlExpression MathPow(SqlFactory sql, IList<SqlExpression> fnArgs, Type clrType)
