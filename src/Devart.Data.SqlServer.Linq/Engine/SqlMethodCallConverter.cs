@@ -23,11 +23,11 @@ namespace Devart.Data.SqlServer.Linq.Engine
     protected override List<ServerMethod> GetServerMethods(MethodBase method)
     {
       if (method.DeclaringType == typeof(string))
-        return String(method);
+        return InitStringServerMethods(method);
       if (method.DeclaringType == typeof(DateTime))
         return InitDateTimeServerMethods(method);
       if (method.DeclaringType == typeof(DateTimeOffset))
-        return Date(method);
+        return InitDateTimeOffsetServerMethods(method);
       return base.GetServerMethods(method);
     }
 

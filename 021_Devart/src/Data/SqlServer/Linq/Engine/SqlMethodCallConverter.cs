@@ -14,7 +14,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
     {
         #region ServerMethods
 
-        private List<ServerMethod> String(MethodBase method)
+        private List<ServerMethod> InitStringServerMethods(MethodBase method)
         {
             List<ServerMethod> methods = new List<ServerMethod>();
             ParameterInfo[] paramsInfo = method.GetParameters();
@@ -85,7 +85,7 @@ namespace Devart.Data.SqlServer.Linq.Engine
         }
 
 #pragma warning disable 0618
-        private List<ServerMethod> Date(MethodBase method)
+        private List<ServerMethod> InitDateTimeOffsetServerMethods(MethodBase method)
         {
             List<ServerMethod> methods = new List<ServerMethod>();
 
