@@ -401,7 +401,7 @@ namespace Devart.Data.PostgreSql.Entity {
             if (value == null)
                 parameter.Value = (object)DBNull.Value;
             else
-                parameter.Value = (object)this._wktConverter.ConvertToProvider(value);
+                parameter.Value = this._wktConverter.ConvertToProvider(value);
             if (nullable.HasValue)
                 parameter.IsNullable = nullable.Value;
             return parameter;
@@ -436,7 +436,7 @@ namespace Devart.Data.PostgreSql.Entity {
             // in the generated code. The string is then parsed by a default WKTReader in the
             // emitted expression.
             if (srid != -1)
-                str = string.Format("SRID={0};", (object)srid) + str;
+                str = string.Format("SRID={0};", srid) + str;
             return str;
         }
     }

@@ -23,11 +23,11 @@ namespace Devart.Data.SqlServer.Linq.Engine
     protected override List<ServerMethod> GetServerMethods(MethodBase method)
     {
       if (method.DeclaringType == typeof(string))
-        return String(method);
+        return InitStringServerMethods(method);
       if (method.DeclaringType == typeof(DateTime))
         return InitDateTimeServerMethods(method);
       if (method.DeclaringType == typeof(DateTimeOffset))
-        return Date(method);
+        return InitDateTimeOffsetServerMethods(method);
       return base.GetServerMethods(method);
     }
 
@@ -107,14 +107,11 @@ namespace Devart.Data.SqlServer.Linq.Engine
     }
 
     // The state of a string conversion: the converter, the LIKE pattern format and the method translated.
-    private sealed partial class ds
+    private sealed partial class StringPatternConversion
     {
-      public SqlMethodCallConverter jk;
-      public string jj;
-      public MethodBase jl;
       public SqlMethodCallConverter converter;
+      public string likeFormat;
       public MethodBase method;
-      public string functionName;
     }
   }
 }
