@@ -243,7 +243,7 @@ namespace EntityDeveloper {
         }
       }
 
-      linkShape.Pen = (Pen)pen;
+      linkShape.Pen = pen;
 
       // True only when both ends are Many. The in end is then drawn with a diamond instead of an
       // arrow.
@@ -273,7 +273,7 @@ namespace EntityDeveloper {
           SmoothingMode = SmoothingMode.AntiAlias
         };
       }
-      linkShape.OutDecoration.Pen = (Pen)outerPen;
+      linkShape.OutDecoration.Pen = outerPen;
       linkShape.OutDecoration.Pen.LineJoin = LineJoin.Bevel;
 
       var childMult = Association.Child.Multiplicity;
@@ -305,7 +305,7 @@ namespace EntityDeveloper {
         linkShape.InDecoration.SmoothingMode = SmoothingMode.AntiAlias;
       }
 
-      linkShape.InDecoration.Pen = (Pen)outerPen;
+      linkShape.InDecoration.Pen = outerPen;
       linkShape.InDecoration.Pen.LineJoin = LineJoin.Bevel;
 
       shapeToFill.HintText = GetHint();

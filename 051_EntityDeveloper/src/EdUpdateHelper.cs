@@ -152,7 +152,7 @@ namespace EntityDeveloper
 				Version latestVersion = new Version(latestVersionString);
 				// The dialog appears only when the reported version is strictly newer than the
 				// running one.
-				if (latestVersion > (Version)ServiceManager.Shell.ProductInfo.Version)
+				if (latestVersion > ServiceManager.Shell.ProductInfo.Version)
 					new EntityDeveloper.Dialogs.CheckProductVersionsForm().ShowDialog(ServiceManager.MainWindow);
 			}
 		}

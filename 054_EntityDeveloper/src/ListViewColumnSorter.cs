@@ -57,9 +57,9 @@ public class ListViewColumnSorter : IComparer, IComparer<ListViewItem>
         int compareResult;
         ListViewItem listviewX, listviewY;
 
-        // Cast the objects to be compared to ListViewItem objects
-        listviewX = (ListViewItem)x;
-        listviewY = (ListViewItem)y;
+        // The two items to be compared
+        listviewX = x;
+        listviewY = y;
 
         // Compare the two items
         compareResult = ObjectCompare.Compare(listviewX.SubItems[ColumnToSort].Text,

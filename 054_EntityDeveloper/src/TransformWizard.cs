@@ -421,7 +421,7 @@ namespace EntityDeveloper
             foreach (Property property in propertiesForCopy)
             {
                 // Clones are reparented so the selected classes keep their own properties.
-                var cloneProperty = (Property)property.Clone();
+                var cloneProperty = property.Clone();
                 cloneProperty.ParentClass = newBaseClass;
                 newBaseClass.Properties.Add(cloneProperty);
             }

@@ -259,7 +259,7 @@ namespace EntityDeveloper.EditorDialogs
 
         protected virtual Property CreateFKProperty(Property pkProperty)
         {
-            var newProp = pkProperty.Clone() as Property;
+            var newProp = pkProperty.Clone();
             newProp.ParentClass = ModifiedAssociation.Child.RelationClass;
 
             // If the child already has the key's name, the parent class name is prefixed. For

@@ -449,11 +449,11 @@ namespace EntityDeveloper.DbMetaData.Specific
 				DbFunction func = routine as DbFunction;
 				if (func.FunctionType == FunctionType.ScalarValuedFunction)
 				{
-					((DbFunction)func).ReturnType = serverType;
-					((DbFunction)func).ReturnTypeLength = length;
-					((DbFunction)func).ReturnTypePrecision = precision;
-					((DbFunction)func).ReturnTypeScale = scale;
-					((DbFunction)func).ReturnDataType = dataType;
+					func.ReturnType = serverType;
+					func.ReturnTypeLength = length;
+					func.ReturnTypePrecision = precision;
+					func.ReturnTypeScale = scale;
+					func.ReturnDataType = dataType;
 				}
 				else if (func.FunctionType == FunctionType.TableValuedFunction)
 				{

@@ -142,7 +142,7 @@ namespace EntityDeveloper
         if (dbObject == null)
         {
           IDifference diff = obj as IDifference;
-          dbObject = (diff != null ? (diff.Source ?? diff.Target) : null) as DbObject;
+          dbObject = diff != null ? (diff.Source ?? diff.Target) : null;
         }
         string name = dbObject != null ? dbObject.Name : obj.ToString();
         TreeNode node = NewNode(string.Format("{0} ({1})", name, action), obj);
