@@ -172,8 +172,7 @@ namespace EntityDeveloper
 
 			using (var sr = new StreamReader(stream))
 			{
-				string result = sr.ReadToEnd();
-				return result;
+				return sr.ReadToEnd();
 			}
 		}
 	}

@@ -76,8 +76,7 @@ namespace EntityDeveloper
 
             using (System.IO.StreamReader reader = new System.IO.StreamReader(stream))
             {
-                string text = reader.ReadToEnd();
-                return text;
+                return reader.ReadToEnd();
             }
         }
 

@@ -714,8 +714,7 @@ namespace EntityDeveloper.EditorDialogs {
 
         object ICloneable.Clone() {
           // The clone is a fresh parser; parameters and parsed state are not copied.
-          CsTemplateParser parser = new CsTemplateParser();
-          return parser;
+          return new CsTemplateParser();
         }
     }
 }

@@ -105,8 +105,7 @@ namespace EntityDeveloper.EditorDialogs {
 
     object ICloneable.Clone() {
       // The clone reloads the scheme for the same language.
-      LanguageParser parser = new LanguageParser(this.Language);
-      return parser;
+      return new LanguageParser(this.Language);
     }
   }
 }

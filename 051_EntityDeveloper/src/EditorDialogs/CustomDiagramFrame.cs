@@ -338,8 +338,7 @@ namespace EntityDeveloper.EditorDialogs
     private SolidBrush GetSolidBrush(Color systemColor)
     {
       Color value = DevExpress.LookAndFeel.LookAndFeelHelper.GetSystemColor(tvDatabase.LookAndFeel, systemColor);
-      SolidBrush result = new SolidBrush(value);
-      return result;
+      return new SolidBrush(value);
     }
   }
 }

@@ -237,8 +237,7 @@ namespace EntityDeveloper.EditorDialogs
 			{
                 if (this.MapableProperty == null)
                     return null;
-				MappableDbColumn source = MapableProperty.PropertyMapping.GetSource(propertyKeyMapping);
-				return source;
+				return MapableProperty.PropertyMapping.GetSource(propertyKeyMapping);
 			}
 			else return null;
 		}
@@ -249,8 +248,7 @@ namespace EntityDeveloper.EditorDialogs
             {
                 if (this.MapableProperty == null)
                     return null;
-                MappableDbColumn source = MapableProperty.PropertyMapping.GetSourceForEdit(propertyKeyMapping);
-                return source;
+                return MapableProperty.PropertyMapping.GetSourceForEdit(propertyKeyMapping);
             }
             else return null;
         }

@@ -382,8 +382,7 @@ namespace EntityDeveloper.DbMetaData.Specific
 
         protected override Dictionary<int, DbColumn> FillColumns(DbSchema schema, Dictionary<string, DbTableBase> tables)
         {
-            var columns = base.FillColumns(schema, tables);
-            return columns;
+            return base.FillColumns(schema, tables);
         }
 
         protected override ConstraintRecordData GetConstraintData(IDataReader reader)
@@ -616,8 +615,7 @@ namespace EntityDeveloper.DbMetaData.Specific
         {
             var packageName = reader.IsDBNull(1) ? string.Empty : reader.GetString(1);
             var routineName = reader.GetString(0);
-            var id = OracleRoutineMetaData.CalculateId(packageName, routineName);
-            return id;
+            return OracleRoutineMetaData.CalculateId(packageName, routineName);
         }
 
         private OracleOverloadedRoutineMetaData GetOrCreateOverloadedData(OracleRoutineMetaData routine, string overloadVersion)
