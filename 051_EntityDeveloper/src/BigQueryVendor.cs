@@ -145,39 +145,39 @@ namespace EntityDeveloper
 		/// </summary>
 		public string OAuthQueryToConnectionString(DbConnectionStringBuilder strBuilder, string query, Dictionary<string, string> parameters)
 		{
-			string refreshToken = null;
+			string code = null;
 			if (!string.IsNullOrEmpty(query))
 			{
 				query = query.TrimStart(new char[]
 				{
 					'?'
 				});
-				foreach (string text in query.Split(new char[]
+				foreach (string part in query.Split(new char[]
 				{
 					'&'
 				}))
 				{
 					// A pair with no '=' yields a one-element array, so a bare "code" key would
 					// throw an index error on the next access.
-					string[] array2 = text.Split(new char[]
+					string[] pair = part.Split(new char[]
 					{
 						'='
 					});
 					// If several "code" pairs appear, the last one wins; if none appears, null is
 					// passed on to the exchange.
-					if (array2[0] == "code")
+					if (pair[0] == "code")
 					{
-						refreshToken = array2[1];
+						code = pair[1];
 					}
 				}
 			}
-			string text2 = Core.OAuthTokenProvider.GetRefreshToken(refreshToken, ClientId, ClientSecret, ClientRedirectUrl, AccessTokenUri, "refresh_token", "application/x-www-form-urlencoded;charset=\"utf-8\"", false, null);
+			string refreshToken = Core.OAuthTokenProvider.GetRefreshToken(code, ClientId, ClientSecret, ClientRedirectUrl, AccessTokenUri, "refresh_token", "application/x-www-form-urlencoded;charset=\"utf-8\"", false, null);
 			// A fresh builder is used, so only the three keys below end up in the result and any
 			// earlier values are dropped.
 			DbConnectionStringBuilder dbConnectionStringBuilder = this.CreateConnectionStringBuilder();
 			dbConnectionStringBuilder["Client Id"] = ClientId;
 			dbConnectionStringBuilder["Client Secret"] = ClientSecret;
-			dbConnectionStringBuilder["Refresh Token"] = text2;
+			dbConnectionStringBuilder["Refresh Token"] = refreshToken;
 			return dbConnectionStringBuilder.ToString();
 		}
 
