@@ -43,8 +43,8 @@ namespace EntityDeveloper.DbMetaData.Specific
     /// </summary>
     protected override DbTableBase FillTableInfo(IDataReader reader, DbSchema schema)
     {
-      string sql1 = "VIEW";
-      bool isIsSoch = string.Compare(reader.GetString(1), sql1) == 0;
+      string viewType = "VIEW";
+      bool isView = string.Compare(reader.GetString(1), viewType) == 0;
       DbTableBase table = schema.AddNewTable();
       table.Name = reader.GetString(0);
       return table;
