@@ -74,9 +74,9 @@ namespace EntityDeveloper.EditorDialogs
 
     public static void EnableNavigation(BindingSource bSource, Button btRemove, GroupBox gbDetails)
     {
-        bool flag = bSource.Count == 0;
-        btRemove.Enabled = !flag;
-        gbDetails.Enabled = !flag;
+        bool isEmpty = bSource.Count == 0;
+        btRemove.Enabled = !isEmpty;
+        gbDetails.Enabled = !isEmpty;
     }
   }
 }
