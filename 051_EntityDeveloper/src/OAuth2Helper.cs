@@ -58,8 +58,7 @@ namespace EntityDeveloper
                 {
                     response = (HttpWebResponse)ex.Response;
 
-                    string text = ReadText(response);
-                    throw new InvalidOperationException(text);
+                    throw new InvalidOperationException(ReadText(response));
                 }
                 else
                     throw;
