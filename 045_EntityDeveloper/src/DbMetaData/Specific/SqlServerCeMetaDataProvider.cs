@@ -8,6 +8,7 @@ namespace EntityDeveloper.DbMetaData.Specific
     using System.IO;
     using EntityDeveloper.DbMetaData.Data;
     using EntityDeveloper.DbMetaData.MetadataSyntaxProvider;
+    using Syntax = EntityDeveloper.DbMetaData.MetadataSyntaxProvider.SqlServerCeMetaDataSyntax;
 
     /// <summary>
     /// Specific part of the base class MetaDataProvider for SQL Server Compact
@@ -59,7 +60,7 @@ namespace EntityDeveloper.DbMetaData.Specific
         protected override DbTableBase FillTableInfo(IDataReader reader, DbSchema schema)
         {
             // This is an exact, case-sensitive match against uppercase "VIEW".
-            bool isView = string.Compare(reader.GetString(1), "VIEW") == 0;
+            bool isView = string.Compare(reader.GetString(Syntax.TABLE_TYPE_INDEX), "VIEW") == 0;
             DbTableBase table;
             if (isView)
             {
@@ -70,7 +71,7 @@ namespace EntityDeveloper.DbMetaData.Specific
                 table = schema.AddNewTable();
             }
 
-            table.Name = reader.GetString(0);
+            table.Name = reader.GetString(Syntax.TABLE_NAME_TABLEINFO_INDEX);
             return table;
         }
 
@@ -82,7 +83,7 @@ namespace EntityDeveloper.DbMetaData.Specific
         /// <returns>Column object that fill by information in current record reader</returns>
         protected override DbColumn FillColumnInfo(IDataReader reader, Dictionary<string, DbTableBase> tables)
         {
-            var tableName = reader.GetString(0);
+            var tableName = reader.GetString(Syntax.TABLE_NAME_COLUMNSINFO_INDEX);
             // The presence check uses the raw table name, while the lookup below goes through
             // GetTableId, so both must produce the same key.
             if (!tables.ContainsKey(tableName))
@@ -97,23 +98,23 @@ namespace EntityDeveloper.DbMetaData.Specific
         protected override DbColumn FillColumnInfo(IDataReader reader,DbTableBase table)
         {
             DbColumn column = table.AddNewColumn();
-            column.Name = reader.GetString(1);
+            column.Name = reader.GetString(Syntax.COLUMN_NAME_COLUMNINFO_INDEX);
 
-            column.ServerDataType = reader.GetString(4);
+            column.ServerDataType = reader.GetString(Syntax.COLUMN_DATA_TYPE_INDEX);
             // A null character length, which applies to non-character types, is stored as -1.
-            column.MaxLength = reader.IsDBNull(5) ? -1 : reader.GetInt32(5);
+            column.MaxLength = reader.IsDBNull(Syntax.COLUMN_LENGTH_INDEX) ? -1 : reader.GetInt32(Syntax.COLUMN_LENGTH_INDEX);
             // Precision and Scale are assigned only further down, so the type lookup sees their
             // initial values.
             column.DataType = GetTypeFromServerType(column.ServerDataType, column.MaxLength, column.Precision, column.Scale, false);
-            column.DefaultValue = reader.IsDBNull(10) ? null : reader.GetString(10);
-            column.IsIdentity = ConvertToBool(reader[11].ToString());
-            column.Nullable = ConvertToBool(reader[3].ToString());
+            column.DefaultValue = reader.IsDBNull(Syntax.COLUMN_DEFAULT_INDEX) ? null : reader.GetString(Syntax.COLUMN_DEFAULT_INDEX);
+            column.IsIdentity = ConvertToBool(reader[Syntax.COLUMN_IDENTITY_INDEX].ToString());
+            column.Nullable = ConvertToBool(reader[Syntax.COLUMN_IS_NULLABLE_INDEX].ToString());
             column.IsExpression = false;
             column.IsUnsigned = false;
             column.IsLong = ServerInfo.GetIsLong(column.ServerDataType);
 
-            column.Precision = reader.IsDBNull(6) ? -1 : reader.GetInt16(6);
-            column.Scale = reader.IsDBNull(7) ? -1 : reader.GetInt16(7);
+            column.Precision = reader.IsDBNull(Syntax.COLUMN_PRECISION_INDEX) ? -1 : reader.GetInt16(Syntax.COLUMN_PRECISION_INDEX);
+            column.Scale = reader.IsDBNull(Syntax.COLUMN_SCALE_INDEX) ? -1 : reader.GetInt16(Syntax.COLUMN_SCALE_INDEX);
 
             if (column.DataType == typeof(string))
             {
@@ -141,10 +142,10 @@ namespace EntityDeveloper.DbMetaData.Specific
         {
             return new ConstraintRecordData
                        {
-                           TableName = reader.GetString(1),
-                           ColumnName = reader.GetString(2),
-                           Type = reader.GetString(3),
-                           Name = reader.GetString(0)
+                           TableName = reader.GetString(Syntax.TABLE_NAME_KEYINFO_INDEX),
+                           ColumnName = reader.GetString(Syntax.COLUMN_NAME_KEYINFO_INDEX),
+                           Type = reader.GetString(Syntax.CONSTRAINT_TYPE_INDEX),
+                           Name = reader.GetString(Syntax.CONSTRAINT_NAME_INDEX)
                        };
         }
 
@@ -159,10 +160,10 @@ namespace EntityDeveloper.DbMetaData.Specific
                                                Dictionary<string, DbTableBase> tables,
                                                Dictionary<int, ConstraintInfo> constraints)
         {
-            var fkName = reader.GetString(0);
-            var refName = reader.GetString(1);
-            var delAction = reader.IsDBNull(3) ? string.Empty : reader.GetString(3);
-            var updAction = reader.IsDBNull(2) ? string.Empty : reader.GetString(2);
+            var fkName = reader.GetString(Syntax.CONSTRAINT_NAME_FK_INDEX);
+            var refName = reader.GetString(Syntax.RELATION_CONSTRAIN_NAME_FK_INDEX);
+            var delAction = reader.IsDBNull(Syntax.DELETE_RULE_FK_INDEX) ? string.Empty : reader.GetString(Syntax.DELETE_RULE_FK_INDEX);
+            var updAction = reader.IsDBNull(Syntax.UPDATE_RULE_FK_INDEX) ? string.Empty : reader.GetString(Syntax.UPDATE_RULE_FK_INDEX);
 
             ConstraintInfo constraint;
             ConstraintInfo constraintReferenced;
