@@ -152,9 +152,9 @@ namespace EntityDeveloper.DbMetaData.Specific
 		{
 			string name = reader.GetString(0);
 			string tableName = reader.GetString(1);
-			string refTableName = reader.GetString(2);
-			string type = reader.GetString(3);
-			string pkName = reader.GetString(4);
+			string refConstraintName = reader.GetString(2);
+			string refTableName = reader.GetString(3);
+			string refConstraintType = reader.GetString(4);
 			// Delete rule is column 6 and update rule column 5; a null rule maps to
 			// DbChangeAction.None.
 			string deleteRule = reader.IsDBNull(6) ? String.Empty : reader.GetString(6);
@@ -169,9 +169,9 @@ namespace EntityDeveloper.DbMetaData.Specific
 				// The key must be built exactly as GetConstraintId builds it for constraint rows,
 				// or the lookup fails.
 				key = GetConstraintId(name, tableName, "F");
-				// The referenced key is looked up by table, type and name in that argument order,
+				// The referenced key is looked up by its name, table and type in that argument order,
 				// the same three-part hash that built the dictionary entry.
-				keyPk = GetConstraintId(refTableName, type, pkName);
+				keyPk = GetConstraintId(refConstraintName, refTableName, refConstraintType);
 				constraint = constraints[key];
 				pkConstraint = constraints[keyPk];
 			}
