@@ -227,7 +227,7 @@ namespace EntityDeveloper.DbMetaData.Specific
 		protected override void FillForeignKey(IDataReader reader, Dictionary<string, DbTableBase> tables, Dictionary<int, ConstraintInfo> constraints)
 		{
 			string foreignKeyName = reader.GetString(0);
-			string constraintName = reader.GetString(2);
+			string tableName = reader.GetString(2);
 			string referenceConstraintName = reader.GetString(3);
 			string referenceTableName = reader.GetString(5);
 
@@ -244,7 +244,7 @@ namespace EntityDeveloper.DbMetaData.Specific
 			// of failing the whole load.
 			try
 			{
-				constraintId = GetConstraintId(foreignKeyName, constraintName, "FOREIGN KEY");
+				constraintId = GetConstraintId(foreignKeyName, tableName, "FOREIGN KEY");
 				refConstraintId = GetConstraintId(referenceConstraintName, referenceTableName, referenceConstraintType);
 
                 constrInfo = constraints[constraintId];
