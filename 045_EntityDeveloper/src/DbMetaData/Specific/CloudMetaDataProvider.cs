@@ -137,8 +137,8 @@ namespace EntityDeveloper.DbMetaData.Specific
       Dictionary<string, DbTableBase> tables,
       Dictionary<int, ConstraintInfo> constraints)
     {
-      string fkTName = reader.GetString(0);
-      string rPName = reader.GetString(1);
+      string fkName = reader.GetString(0);
+      string refName = reader.GetString(1);
 
       string deleteAction = reader.IsDBNull(3) ? string.Empty : reader.GetString(3);
       string updateAction = reader.IsDBNull(2) ? string.Empty : reader.GetString(2);
@@ -151,8 +151,8 @@ namespace EntityDeveloper.DbMetaData.Specific
       // error.
       try
       {
-        fkId = GetConstraintId(fkTName);
-        pId = GetConstraintId(rPName);
+        fkId = GetConstraintId(fkName);
+        pId = GetConstraintId(refName);
         fk = constraints[fkId];
         parent = constraints[pId];
       }
@@ -164,7 +164,7 @@ namespace EntityDeveloper.DbMetaData.Specific
       if (table == null)
         return;
       DbForeignKey foreignKey = table.AddNewForeignKey();
-      foreignKey.Name = fkTName;
+      foreignKey.Name = fkName;
       foreignKey.ReferencedTable = tables[GetTableId(parent.TableName)] as DbTable;
       foreignKey.DeleteAction = GetChangeAction(deleteAction);
       foreignKey.UpdateAction = GetChangeAction(updateAction);
