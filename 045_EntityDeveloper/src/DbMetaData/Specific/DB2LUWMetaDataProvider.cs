@@ -7,6 +7,7 @@ using System.Text;
 
 using EntityDeveloper.DbMetaData.Data;
 using EntityDeveloper.DbMetaData.MetadataSyntaxProvider;
+using Syntax = EntityDeveloper.DbMetaData.MetadataSyntaxProvider.DB2LUWMetaDataSyntax;
 
 namespace EntityDeveloper.DbMetaData.Specific
 {
@@ -67,19 +68,19 @@ namespace EntityDeveloper.DbMetaData.Specific
 		{
 			// Schema names come back blank-padded, so trailing spaces are removed before they are
 			// used as keys.
-			return reader.GetString(0).TrimEnd();
+			return reader.GetString(Syntax.SCHEMA_NAME_INDEX).TrimEnd();
 		}
 
 		protected override DbTableBase FillTableInfo(IDataReader reader, DbSchema schema)
 		{
 			// Anything other than type "T" becomes a view, so unrecognised object types are listed
 			// as views.
-			bool IsView = !String.Equals(reader.GetString(1), "T", StringComparison.InvariantCultureIgnoreCase);
+			bool IsView = !String.Equals(reader.GetString(Syntax.TABLE_TYPE_TABLES_INDEX), "T", StringComparison.InvariantCultureIgnoreCase);
 			DbTableBase dbTableBase = IsView
 				? schema.AddNewView()
 				: (DbTableBase)schema.AddNewTable();
-			dbTableBase.Name = reader.GetString(0);
-			dbTableBase.Comment = reader.GetValue(2) as string;
+			dbTableBase.Name = reader.GetString(Syntax.TABLE_NAME_TABLES_INDEX);
+			dbTableBase.Comment = reader.GetValue(Syntax.TABLE_COMMENT_TABLES_INDEX) as string;
 			return dbTableBase;
 		}
 
@@ -88,7 +89,7 @@ namespace EntityDeveloper.DbMetaData.Specific
 		/// </summary>
 		protected override DbColumn FillColumnInfo(IDataReader reader, Dictionary<string, DbTableBase> tables)
 		{
-			string tableName = reader.GetString(0);
+			string tableName = reader.GetString(Syntax.TABLE_NAME_COLUMNSINFO_INDEX);
 			string keyTable = GetTableId(tableName);
 			if (tables.ContainsKey(keyTable))
 			{
@@ -101,8 +102,8 @@ namespace EntityDeveloper.DbMetaData.Specific
 		protected override DbColumn FillColumnInfo(IDataReader reader, DbTableBase table)
 		{
 			DbColumn dbColumn = table.AddNewColumn();
-			dbColumn.Name = reader.GetString(1);
-			dbColumn.ServerDataType = reader.GetString(4);
+			dbColumn.Name = reader.GetString(Syntax.COLUMN_NAME_COLUMNINFO_INDEX);
+			dbColumn.ServerDataType = reader.GetString(Syntax.COLUMN_DATA_TYPE_INDEX);
 
 			// Maps the server's type spelling onto the predefined type name, so later checks
 			// compare against the canonical name.
@@ -113,31 +114,31 @@ namespace EntityDeveloper.DbMetaData.Specific
 			// types a length only when the type supports one. A null column gives -1.
 			if (dbColumn.ServerDataType.ToLowerInvariant() == "float" || dbColumn.ServerDataType.ToLowerInvariant() == "decfloat" || dbColumn.ServerDataType.ToLowerInvariant() == "timestamp")
 			{
-				dbColumn.Precision = reader.IsDBNull(6) ? -1 : Convert.ToInt32(reader.GetValue(6));
+				dbColumn.Precision = reader.IsDBNull(Syntax.COLUMN_PRECISION_INDEX) ? -1 : Convert.ToInt32(reader.GetValue(Syntax.COLUMN_PRECISION_INDEX));
 			}
 			else if (dbColumn.ServerDataType.ToLowerInvariant() == "numeric" || dbColumn.ServerDataType.ToLowerInvariant() == "decimal")
 			{
-				dbColumn.Precision = reader.IsDBNull(6) ? -1 : Convert.ToInt32(reader.GetValue(6));
-				dbColumn.Scale = reader.IsDBNull(7) ? -1 : Convert.ToInt32(reader.GetValue(7));
+				dbColumn.Precision = reader.IsDBNull(Syntax.COLUMN_PRECISION_INDEX) ? -1 : Convert.ToInt32(reader.GetValue(Syntax.COLUMN_PRECISION_INDEX));
+				dbColumn.Scale = reader.IsDBNull(Syntax.COLUMN_SCALE_INDEX) ? -1 : Convert.ToInt32(reader.GetValue(Syntax.COLUMN_SCALE_INDEX));
 			}
 			else if (typeInfo == null || typeInfo.IsLengthSupport)
 			{
-				dbColumn.MaxLength = reader.IsDBNull(5) ? -1 : Convert.ToInt32(reader.GetValue(5));
+				dbColumn.MaxLength = reader.IsDBNull(Syntax.COLUMN_LENGTH_INDEX) ? -1 : Convert.ToInt32(reader.GetValue(Syntax.COLUMN_LENGTH_INDEX));
 			}
 			dbColumn.DataType = GetTypeFromServerType(dbColumn.ServerDataType, dbColumn.MaxLength, dbColumn.Precision, dbColumn.Scale, false);
-			dbColumn.IsIdentity = ConvertToBool(reader[10].ToString());
+			dbColumn.IsIdentity = ConvertToBool(reader[Syntax.COLUMN_IS_IDENTITY_INDEX].ToString());
 			// Identity columns get no default value even if the catalog holds one.
-			dbColumn.DefaultValue = dbColumn.IsIdentity || reader.IsDBNull(8)
+			dbColumn.DefaultValue = dbColumn.IsIdentity || reader.IsDBNull(Syntax.COLUMN_DEFAULT_INDEX)
 				? null
-				: reader.GetString(8);
-			dbColumn.Nullable = ConvertToBool(reader[3].ToString());
-			dbColumn.Comment = reader.IsDBNull(9) ? null : reader.GetString(9);
+				: reader.GetString(Syntax.COLUMN_DEFAULT_INDEX);
+			dbColumn.Nullable = ConvertToBool(reader[Syntax.COLUMN_IS_NULLABLE_INDEX].ToString());
+			dbColumn.Comment = reader.IsDBNull(Syntax.COLUMN_COMMENT_INDEX) ? null : reader.GetString(Syntax.COLUMN_COMMENT_INDEX);
 			dbColumn.IsUnsigned = false;
 			dbColumn.IsLong = ServerInfo.GetIsLong(dbColumn.ServerDataType);
 			// A column is a row version only when both its type and its name are ROWID, compared
 			// case-insensitively.
 			dbColumn.IsRowVersion = (String.Compare(dbColumn.ServerDataType, "ROWID", true) == 0 && String.Compare(dbColumn.Name, "ROWID", true) == 0);
-			dbColumn.IsExpression = !reader.IsDBNull(11) && ConvertToBool(reader[11].ToString());
+			dbColumn.IsExpression = !reader.IsDBNull(Syntax.COLUMN_COMPUTED_INDEX) && ConvertToBool(reader[Syntax.COLUMN_COMPUTED_INDEX].ToString());
 			dbColumn.IsReadOnly = dbColumn.IsRowVersion || dbColumn.IsExpression;
 			dbColumn.Unicode = false;   
 			return dbColumn;
@@ -145,20 +146,20 @@ namespace EntityDeveloper.DbMetaData.Specific
 
 		protected override ConstraintRecordData GetConstraintData(IDataReader reader)
 		{
-			return new ConstraintRecordData { TableName = reader.GetString(1), ColumnName = reader.GetString(2), Type = reader.GetString(3), Name = reader.GetString(0) };
+			return new ConstraintRecordData { TableName = reader.GetString(Syntax.TABLE_NAME_KEYINFO_INDEX), ColumnName = reader.GetString(Syntax.COLUMN_NAME_KEYINFO_INDEX), Type = reader.GetString(Syntax.CONSTRAINT_TYPE_INDEX), Name = reader.GetString(Syntax.CONSTRAINT_NAME_INDEX) };
 		}
 
 		protected override void FillForeignKey(IDataReader reader, Dictionary<string, DbTableBase> tables, Dictionary<int, ConstraintInfo> constraints)
 		{
-			string name = reader.GetString(0);
-			string tableName = reader.GetString(1);
-			string refConstraintName = reader.GetString(2);
-			string refTableName = reader.GetString(3);
-			string refConstraintType = reader.GetString(4);
+			string name = reader.GetString(Syntax.CONSTRAINT_NAME_FK_INDEX);
+			string tableName = reader.GetString(Syntax.TABLE_NAME_FK_INDEX);
+			string refConstraintName = reader.GetString(Syntax.RELATION_CONSTRAIN_NAME_FK_INDEX);
+			string refTableName = reader.GetString(Syntax.RELATION_TABLE_NAME_FK_INDEX);
+			string refConstraintType = reader.GetString(Syntax.RELATION_CONSTRAINT_TYPE_FK_INDEX);
 			// Delete rule is column 6 and update rule column 5; a null rule maps to
 			// DbChangeAction.None.
-			string deleteRule = reader.IsDBNull(6) ? String.Empty : reader.GetString(6);
-			string updateRule = reader.IsDBNull(5) ? String.Empty : reader.GetString(5);
+			string deleteRule = reader.IsDBNull(Syntax.DELETE_RULE_FK_INDEX) ? String.Empty : reader.GetString(Syntax.DELETE_RULE_FK_INDEX);
+			string updateRule = reader.IsDBNull(Syntax.UPDATE_RULE_FK_INDEX) ? String.Empty : reader.GetString(Syntax.UPDATE_RULE_FK_INDEX);
 			
 			ConstraintInfo constraint;
 			ConstraintInfo pkConstraint;
@@ -252,9 +253,9 @@ namespace EntityDeveloper.DbMetaData.Specific
 			using (IDataReader reader = command.ExecuteReader())
 				while (reader.Read())
 				{
-					string schemaName = reader.GetString(0);
-					string tableName = reader.GetString(2);
-					string constraintName = reader.GetString(1);
+					string schemaName = reader.GetString(Syntax.CONSTRAINT_SCHEMA_CROSS_SCHEMA_INDEX);
+					string tableName = reader.GetString(Syntax.TABLE_NAME_CROSS_SCHEMA_INDEX);
+					string constraintName = reader.GetString(Syntax.CONSTRAINT_NAME_CROSS_SCHEMA_INDEX);
 					// Rows for one constraint must arrive consecutively; a hash change starts a
 					// new record and later rows add columns to it.
 					int key = (schemaName + "$" + tableName + "$" + constraintName).GetHashCode();
@@ -265,19 +266,19 @@ namespace EntityDeveloper.DbMetaData.Specific
 						record.ConstraintName = constraintName;
 						// Column 5 holds the referenced constraint name, mirroring column 1 on the
 						// referencing side.
-						record.RelationConstraintName = reader.GetString(5);
+						record.RelationConstraintName = reader.GetString(Syntax.RELATION_CONSTRAINT_NAME_CROSS_SCHEMA_INDEX);
 						record.SchemaName = schemaName;
-						record.RelationSchemaName = reader.GetString(4);
+						record.RelationSchemaName = reader.GetString(Syntax.RELATION_CONSTRAINT_SCHEMA_CROSS_SCHEMA_INDEX);
 						record.TableName = tableName;
-						record.RelationTableName = reader.GetString(6);
-						record.Update_Rule = GetChangeAction(reader.GetString(8));
-						record.Delete_Rule = GetChangeAction(reader.GetString(9));
+						record.RelationTableName = reader.GetString(Syntax.RELATION_TABLE_NAME_CROSS_SCHEMA_INDEX);
+						record.Update_Rule = GetChangeAction(reader.GetString(Syntax.UPDATE_RULE_CROSS_SCHEMA_INDEX));
+						record.Delete_Rule = GetChangeAction(reader.GetString(Syntax.DELETE_RULE_CROSS_SCHEMA_INDEX));
 						relations.Add(record);
 					}
 					if (record != null)
 					{
-						record.ColumnNames.Add(reader.GetString(3));
-						record.RelationColumnNames.Add(reader.GetString(7));
+						record.ColumnNames.Add(reader.GetString(Syntax.COLUMN_NAME_CROSS_SCHEMA_INDEX));
+						record.RelationColumnNames.Add(reader.GetString(Syntax.RELATION_COLUMN_NAME_CROSS_SCHEMA_INDEX));
 					}
 				}
 			return relations;
@@ -314,9 +315,9 @@ namespace EntityDeveloper.DbMetaData.Specific
 			using (IDataReader reader = command.ExecuteReader())
 				while (reader.Read())
 				{
-					string name = reader.GetString(0);
-					string specificName = Convert.ToString(reader.GetValue(1));
-					string type = Convert.ToString(reader.GetValue(3));
+					string name = reader.GetString(Syntax.ROUTINE_NAME_ROUTINES_INDEX);
+					string specificName = Convert.ToString(reader.GetValue(Syntax.ROUTINE_SPECIFICNAME_ROUTINES_INDEX));
+					string type = Convert.ToString(reader.GetValue(Syntax.ROUTINE_FUNCTIONTYPE_ROUTINES_INDEX));
 					DbProcedureBase rountine;
 					// A blank or whitespace function type marks a stored procedure; "T" marks a
 					// table-valued function and anything else a scalar one.
@@ -332,13 +333,13 @@ namespace EntityDeveloper.DbMetaData.Specific
 					}
 					Db2Rountine dr = new Db2Rountine(rountine);
 					dr.Rountine.Name = name;
-					dr.Rountine.Comment = reader.GetValue(6) as string;
-					dr.ResultSets = !reader.IsDBNull(5) ? Convert.ToInt32(reader.GetValue(5)) : 0;
-					dr.ID = Convert.ToInt32(reader.GetValue(2));
+					dr.Rountine.Comment = reader.GetValue(Syntax.ROUTINE_COMMENT_ROUTINES_INDEX) as string;
+					dr.ResultSets = !reader.IsDBNull(Syntax.ROUTINE_RESULTSETS_ROUTINES_INDEX) ? Convert.ToInt32(reader.GetValue(Syntax.ROUTINE_RESULTSETS_ROUTINES_INDEX)) : 0;
+					dr.ID = Convert.ToInt32(reader.GetValue(Syntax.ROUTINE_ROUTINEID_ROUTINES_INDEX));
 					dr.SpecificName = specificName;
 					if (dr.Rountine.FunctionType == FunctionType.ScalarValuedFunction)
 					{
-						((DbFunction)dr.Rountine).ReturnType = reader.GetString(4);
+						((DbFunction)dr.Rountine).ReturnType = reader.GetString(Syntax.ROUTINE_RETURN_TYPE_ROUTINES_INDEX);
 						((DbFunction)dr.Rountine).ReturnTypeLength = -1;
 						((DbFunction)dr.Rountine).ReturnDataType = GetTypeFromServerType(((DbFunction)dr.Rountine).ReturnType, ((DbFunction)dr.Rountine).ReturnTypeLength, ((DbFunction)dr.Rountine).ReturnTypePrecision, ((DbFunction)dr.Rountine).ReturnTypeScale, false);
 					}
@@ -418,7 +419,7 @@ namespace EntityDeveloper.DbMetaData.Specific
 			using (IDataReader reader = command.ExecuteReader())
 				while (reader.Read())
 				{
-					string specificName = reader.GetString(1);
+					string specificName = reader.GetString(Syntax.PARAMETERS_ROUTINE_SPECIFICNAME_INDEX);
 					if (routinesList.ContainsKey(specificName))
 						ProcessArgument(reader, routinesList[specificName].Rountine);
 				}
@@ -428,17 +429,17 @@ namespace EntityDeveloper.DbMetaData.Specific
 		{
 			// Column 9 tells whether the row is a return value or result column rather than a
 			// parameter.
-			string type = reader.GetString(9);
-			string serverType = reader.GetString(5);
+			string type = reader.GetString(Syntax.PARAMETERS_PARAMETER_ROWTYPE_INDEX);
+			string serverType = reader.GetString(Syntax.PARAMETERS_PARAMETER_TYPE_INDEX);
 			int length = -1;
 
 			PredefineServerDataType typeInfo = ServerInfo.ServerDataTypes.FirstOrDefault(t => t.CheckTypeName(serverType));
 			if (typeInfo != null)
 				serverType = typeInfo.Name;
 			if (typeInfo == null || typeInfo.IsLengthSupport)
-				length = reader.IsDBNull(6) ? -1 : Convert.ToInt32(reader.GetValue(6));
-			int precision = reader.IsDBNull(7) ? -1 : Convert.ToInt32(reader.GetValue(7));
-			int scale = reader.IsDBNull(8) ? -1 : Convert.ToInt32(reader.GetValue(8));
+				length = reader.IsDBNull(Syntax.PARAMETERS_PARAMETER_LENGTH_INDEX) ? -1 : Convert.ToInt32(reader.GetValue(Syntax.PARAMETERS_PARAMETER_LENGTH_INDEX));
+			int precision = reader.IsDBNull(Syntax.PARAMETERS_PARAMETER_PRECISION_INDEX) ? -1 : Convert.ToInt32(reader.GetValue(Syntax.PARAMETERS_PARAMETER_PRECISION_INDEX));
+			int scale = reader.IsDBNull(Syntax.PARAMETERS_PARAMETER_SCALE_INDEX) ? -1 : Convert.ToInt32(reader.GetValue(Syntax.PARAMETERS_PARAMETER_SCALE_INDEX));
 
 
 			Type dataType = GetTypeFromServerType(serverType, length, precision, scale, false);
@@ -461,7 +462,7 @@ namespace EntityDeveloper.DbMetaData.Specific
 					// in reader order.
 					DbColumn column = new DbColumn(func);
 					func.ResultColumns.Add(column);
-					column.Name = reader.IsDBNull(2) ? string.Empty : reader.GetString(2);
+					column.Name = reader.IsDBNull(Syntax.PARAMETERS_PARAMETER_NAME_INDEX) ? string.Empty : reader.GetString(Syntax.PARAMETERS_PARAMETER_NAME_INDEX);
 					column.ServerDataType = serverType;
 					column.MaxLength = length;
 					column.Precision = precision;
@@ -472,9 +473,9 @@ namespace EntityDeveloper.DbMetaData.Specific
 				return;
 			}
 			DbProcedureParameter parameter = routine.AddNewParameter();
-			parameter.Name = reader.IsDBNull(2) ? String.Empty : reader.GetString(2);
-			parameter.ParameterDirection = GetDirection(reader.GetString(4));
-			parameter.Position = reader.IsDBNull(3) ? -1 : Convert.ToInt32(reader.GetValue(3));
+			parameter.Name = reader.IsDBNull(Syntax.PARAMETERS_PARAMETER_NAME_INDEX) ? String.Empty : reader.GetString(Syntax.PARAMETERS_PARAMETER_NAME_INDEX);
+			parameter.ParameterDirection = GetDirection(reader.GetString(Syntax.PARAMETERS_PARAMETER_DIRECTION_INDEX));
+			parameter.Position = reader.IsDBNull(Syntax.PARAMETERS_PARAMETER_ORDINAL_INDEX) ? -1 : Convert.ToInt32(reader.GetValue(Syntax.PARAMETERS_PARAMETER_ORDINAL_INDEX));
 			parameter.ServerDataType = serverType;
 			parameter.Length = length;
 			parameter.Precision = precision;
