@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using EntityDeveloper.DbMetaData.Data;
 using EntityDeveloper.DbMetaData.MetadataSyntaxProvider;
+using Syntax = EntityDeveloper.DbMetaData.MetadataSyntaxProvider.FirebirdMetaDataSyntax;
 
 namespace EntityDeveloper.DbMetaData.Specific
 {
@@ -46,21 +47,21 @@ namespace EntityDeveloper.DbMetaData.Specific
         protected override DbTableBase FillTableInfo(IDataReader reader, DbSchema schema)
         {
             // Column 2 is the view flag; columns 0 and 1 hold the name and description.
-            var is_view = reader.GetBoolean(2);
+            var is_view = reader.GetBoolean(Syntax.TABLE_TYPE_TABLEINFO_INDEX);
 
             var table = is_view ? schema.AddNewView() : (DbTableBase) schema.AddNewTable();
 
             // Firebird pads system-table CHAR values with spaces, so every name read from the
             // reader is trimmed on the right.
-            table.Name = reader.GetString(0).TrimEnd(' ');
-            table.Comment = reader.IsDBNull(1) ? null : reader.GetString(1).TrimEnd(' ');
+            table.Name = reader.GetString(Syntax.TABLE_NAME_TABLEINFO_INDEX).TrimEnd(' ');
+            table.Comment = reader.IsDBNull(Syntax.TABLE_COMMENT_TABLEINFO_INDEX) ? null : reader.GetString(Syntax.TABLE_COMMENT_TABLEINFO_INDEX).TrimEnd(' ');
 
             return table;
         }
 
         protected override DbColumn FillColumnInfo(IDataReader reader, Dictionary<string, DbTableBase> tables)
         {
-            var tableName = reader.GetString(0).TrimEnd(' ');
+            var tableName = reader.GetString(Syntax.TABLE_NAME_COLUMNSINFO_INDEX).TrimEnd(' ');
 
             // Throws KeyNotFoundException if the column's table was not loaded first, so tables
             // must be filled before columns.
@@ -72,16 +73,16 @@ namespace EntityDeveloper.DbMetaData.Specific
         {
             var column = table.AddNewColumn();
 
-            column.Name = reader.GetString(1).TrimEnd(' ');
+            column.Name = reader.GetString(Syntax.COLUMN_NAME_COLUMNINFO_INDEX).TrimEnd(' ');
 
-            var typeCode = reader.GetInt32(4);
+            var typeCode = reader.GetInt32(Syntax.COLUMN_DATA_TYPE_INDEX);
 
             // -1 marks a missing subtype, which never matches the subtype 1 or 2 checks below.
-            var subType = !reader.IsDBNull(5) ?
-                          reader.GetInt32(5) : -1;
+            var subType = !reader.IsDBNull(Syntax.COLUMN_SUBTYPE_TYPE_INDEX) ?
+                          reader.GetInt32(Syntax.COLUMN_SUBTYPE_TYPE_INDEX) : -1;
 
-            var charset = !reader.IsDBNull(9) ? 
-                          reader.GetString(9).TrimEnd(' ') : null;
+            var charset = !reader.IsDBNull(Syntax.COLUMN_CHARACTER_SET_INDEX) ? 
+                          reader.GetString(Syntax.COLUMN_CHARACTER_SET_INDEX).TrimEnd(' ') : null;
 
             var serverType = GetServerDataType(typeCode, subType, charset);
             var length = -1;
@@ -92,19 +93,19 @@ namespace EntityDeveloper.DbMetaData.Specific
             // one of the two groups is ever set.
             if (serverType.ToUpperInvariant() == "NUMERIC" || serverType.ToUpperInvariant() == "DECIMAL")
             {
-                precision = reader.IsDBNull(6) ? -1 : reader.GetInt32(6);
+                precision = reader.IsDBNull(Syntax.COLUMN_PRECISION_INDEX) ? -1 : reader.GetInt32(Syntax.COLUMN_PRECISION_INDEX);
                 // Firebird reports scale as a negative number, e.g. -2 for two decimal places, so
                 // the absolute value is used.
-                scale = reader.IsDBNull(7) ? -1 : Math.Abs(reader.GetInt32(7));
+                scale = reader.IsDBNull(Syntax.COLUMN_SCALE_INDEX) ? -1 : Math.Abs(reader.GetInt32(Syntax.COLUMN_SCALE_INDEX));
             }
             else
             {
-                length = reader.IsDBNull(8) ? -1 : reader.GetInt32(8);
+                length = reader.IsDBNull(Syntax.COLUMN_LENGTH_INDEX) ? -1 : reader.GetInt32(Syntax.COLUMN_LENGTH_INDEX);
             }
 
             // A non-null column 15 marks an array column; its size information is folded into the
             // type text instead of the column properties.
-            if (!reader.IsDBNull(15))
+            if (!reader.IsDBNull(Syntax.COLUMN_ARRAY_UPPER_BOUND))
             {
                 if (length > 0)
                 {
@@ -127,12 +128,12 @@ namespace EntityDeveloper.DbMetaData.Specific
 
                 serverType += "[";
                 // The lower bound is optional; without it the type ends as "[10]".
-                if (!reader.IsDBNull(14))
+                if (!reader.IsDBNull(Syntax.COLUMN_ARRAY_LOWER_BOUND))
                 {
-                    serverType += reader.GetString(14) + ":";
+                    serverType += reader.GetString(Syntax.COLUMN_ARRAY_LOWER_BOUND) + ":";
                 }
 
-                serverType += reader.GetString(15) + "]";
+                serverType += reader.GetString(Syntax.COLUMN_ARRAY_UPPER_BOUND) + "]";
             }
             else
             {
@@ -150,7 +151,7 @@ namespace EntityDeveloper.DbMetaData.Specific
                 column.ServerDataType, column.MaxLength, column.Precision, column.Scale, false);
 
 
-            column.DefaultValue = reader.IsDBNull(12) ? null : reader.GetString(12);
+            column.DefaultValue = reader.IsDBNull(Syntax.COLUMN_DEFAULT_INDEX) ? null : reader.GetString(Syntax.COLUMN_DEFAULT_INDEX);
 
             // Firebird stores default values as DDL, e.g. DEFAULT 'Kursk'.
             // The DEFAULT keyword and the enclosing quotes are removed to get the raw value: Kursk
@@ -168,17 +169,17 @@ namespace EntityDeveloper.DbMetaData.Specific
             }
         
             // A null or false NOT NULL flag in column 3 means the column accepts nulls.
-            column.Nullable = reader.IsDBNull(3) || !reader.GetBoolean(3);
-            column.Comment = reader.IsDBNull(13) ? null : reader.GetString(13).TrimEnd(' ');
+            column.Nullable = reader.IsDBNull(Syntax.COLUMN_IS_NOT_NULL_INDEX) || !reader.GetBoolean(Syntax.COLUMN_IS_NOT_NULL_INDEX);
+            column.Comment = reader.IsDBNull(Syntax.COLUMN_COMMENT_INDEX) ? null : reader.GetString(Syntax.COLUMN_COMMENT_INDEX).TrimEnd(' ');
 
             //Firebird doesn't support Unsigned data types
             column.IsUnsigned = false;
             // Uses the final server type text, so array suffixes are part of what is checked.
             column.IsLong = ServerInfo.GetIsLong(column.ServerDataType);
-            column.IsExpression = !reader.IsDBNull(11) && reader.GetBoolean(11);
+            column.IsExpression = !reader.IsDBNull(Syntax.COLUMN_COMPUTED_INDEX) && reader.GetBoolean(Syntax.COLUMN_COMPUTED_INDEX);
             // Computed columns cannot be written, so they are always read-only.
             column.IsReadOnly = column.IsExpression;
-            column.Collation = reader.IsDBNull(10) ? null : reader.GetString(10).TrimEnd(' ');
+            column.Collation = reader.IsDBNull(Syntax.COLUMN_COLLATION_NAME_INDEX) ? null : reader.GetString(Syntax.COLUMN_COLLATION_NAME_INDEX).TrimEnd(' ');
 
             // The Unicode flag only applies to string columns; every other type gets false.
             if (column.DataType == typeof(string) && !string.IsNullOrEmpty(charset))
@@ -327,10 +328,10 @@ namespace EntityDeveloper.DbMetaData.Specific
         {
             return new ConstraintRecordData
             {
-                 TableName = reader.GetString(1).TrimEnd(' '),
-                 ColumnName = reader.GetString(2).TrimEnd(' '),
-                 Type = reader.GetString(3).TrimEnd(' '),
-                 Name = reader.GetString(0).TrimEnd(' ') 
+                 TableName = reader.GetString(Syntax.TABLE_NAME_KEYINFO_INDEX).TrimEnd(' '),
+                 ColumnName = reader.GetString(Syntax.COLUMN_NAME_KEYINFO_INDEX).TrimEnd(' '),
+                 Type = reader.GetString(Syntax.CONSTRAINT_TYPE_INDEX).TrimEnd(' '),
+                 Name = reader.GetString(Syntax.CONSTRAINT_NAME_INDEX).TrimEnd(' ') 
             };
         }
 
@@ -343,12 +344,12 @@ namespace EntityDeveloper.DbMetaData.Specific
             Dictionary<string, DbTableBase> tables, 
             Dictionary<int, ConstraintInfo> constraints)
         {
-            var constraintName = reader.GetString(0).TrimEnd(' ');
-            var uniqueConstraintName = reader.GetString(1).TrimEnd(' ');
+            var constraintName = reader.GetString(Syntax.CONSTRAINT_NAME_FK_INDEX).TrimEnd(' ');
+            var uniqueConstraintName = reader.GetString(Syntax.RELATION_CONSTRAIN_NAME_FK_INDEX).TrimEnd(' ');
             // Column 3 holds the delete rule and column 2 the update rule; a missing rule becomes
             // an empty string.
-            var deleteRule = reader.IsDBNull(3) ? string.Empty : reader.GetString(3).TrimEnd(' ');
-            var updateRule = reader.IsDBNull(2) ? string.Empty : reader.GetString(2).TrimEnd(' ');
+            var deleteRule = reader.IsDBNull(Syntax.DELETE_RULE_FK_INDEX) ? string.Empty : reader.GetString(Syntax.DELETE_RULE_FK_INDEX).TrimEnd(' ');
+            var updateRule = reader.IsDBNull(Syntax.UPDATE_RULE_FK_INDEX) ? string.Empty : reader.GetString(Syntax.UPDATE_RULE_FK_INDEX).TrimEnd(' ');
             ConstraintInfo constraint, uniqueConstraint;
             int constraintId, uniqueConstraintId;
 
@@ -459,8 +460,8 @@ namespace EntityDeveloper.DbMetaData.Specific
             {
                 while (reader.Read())
                 {
-                    string procedureName = reader.GetString(0).TrimEnd(' ');
-                    int outputParameters = reader.IsDBNull(1) ? 0 : reader.GetInt32(1);
+                    string procedureName = reader.GetString(Syntax.PROCEDURE_NAME_ROUTINES_INDEX).TrimEnd(' ');
+                    int outputParameters = reader.IsDBNull(Syntax.PROCEDURE_OUTPUTS_ROUTINES_INDEX) ? 0 : reader.GetInt32(Syntax.PROCEDURE_OUTPUTS_ROUTINES_INDEX);
                     // A routine with output parameters is loaded as a function: one output makes
                     // it scalar, several make it table-valued.
                     bool isFunction = outputParameters > 0;
@@ -485,7 +486,7 @@ namespace EntityDeveloper.DbMetaData.Specific
                         routine.FunctionType = FunctionType.StoredProcedure;
                     }
                     routine.Name = procedureName;
-                    routine.Comment = reader.IsDBNull(2) ? null : reader.GetString(2).TrimEnd(' ');
+                    routine.Comment = reader.IsDBNull(Syntax.PROCEDURE_DESCRIPTION_ROUTINES_INDEX) ? null : reader.GetString(Syntax.PROCEDURE_DESCRIPTION_ROUTINES_INDEX).TrimEnd(' ');
                     routinesList.Add(procedureName, routine);
                 }
             }
@@ -500,7 +501,7 @@ namespace EntityDeveloper.DbMetaData.Specific
             {
                 while (reader.Read())
                 {
-                    string procedureName = reader.GetString(0).TrimEnd(' ');
+                    string procedureName = reader.GetString(Syntax.PROCEDURE_NAME_PARAMETERS_INDEX).TrimEnd(' ');
                     // Parameters of routines that were not loaded are ignored.
                     if (routinesList.ContainsKey(procedureName))
                     {
@@ -513,23 +514,23 @@ namespace EntityDeveloper.DbMetaData.Specific
 
         private void ProcessArgument(IDataReader reader, DbProcedureBase routine)
         {
-            string paramName = reader.IsDBNull(1) ? string.Empty : reader.GetString(1).TrimEnd(' ');
-            bool isOutput = !reader.IsDBNull(3) && reader.GetInt32(3) == 1;
-            int typeCode = reader.GetInt32(5);
-            int subType = !reader.IsDBNull(6) ? reader.GetInt32(6) : -1;
+            string paramName = reader.IsDBNull(Syntax.PARAMETER_NAME_PARAMETERS_INDEX) ? string.Empty : reader.GetString(Syntax.PARAMETER_NAME_PARAMETERS_INDEX).TrimEnd(' ');
+            bool isOutput = !reader.IsDBNull(Syntax.DIRECTION_PARAMETERS_INDEX) && reader.GetInt32(Syntax.DIRECTION_PARAMETERS_INDEX) == 1;
+            int typeCode = reader.GetInt32(Syntax.PARAMETER_DATA_TYPE_PARAMETERS_INDEX);
+            int subType = !reader.IsDBNull(Syntax.PARAMETER_SUBTYPE_TYPE_PARAMETERS_INDEX) ? reader.GetInt32(Syntax.PARAMETER_SUBTYPE_TYPE_PARAMETERS_INDEX) : -1;
             // An empty character set is passed, so parameter types never get the NCHAR forms.
             var serverType = GetServerDataType(typeCode, subType, "");
 
             // Here the array suffix is added before the NUMERIC check, so an array of NUMERIC
             // keeps -1 precision and scale and reads a length instead.
-            if (!reader.IsDBNull(11))
+            if (!reader.IsDBNull(Syntax.PARAMETER_ARRAY_UPPER_BOUND_PARAMETERS_INDEX))
             {
                 serverType += "[";
-                if (!reader.IsDBNull(10))
+                if (!reader.IsDBNull(Syntax.PARAMETER_ARRAY_LOWER_BOUND_PARAMETERS_INDEX))
                 {
-                    serverType += reader.GetString(10) + ":";
+                    serverType += reader.GetString(Syntax.PARAMETER_ARRAY_LOWER_BOUND_PARAMETERS_INDEX) + ":";
                 }
-                serverType += reader.GetString(11) + "]";
+                serverType += reader.GetString(Syntax.PARAMETER_ARRAY_UPPER_BOUND_PARAMETERS_INDEX) + "]";
             }
 
             int length = -1;
@@ -538,15 +539,15 @@ namespace EntityDeveloper.DbMetaData.Specific
 
             if (serverType.ToUpperInvariant() == "NUMERIC" || serverType.ToUpperInvariant() == "DECIMAL")
             {
-                precision = reader.IsDBNull(7) ? -1 : reader.GetInt32(7);
-                scale = reader.IsDBNull(8) ? -1 : Math.Abs(reader.GetInt32(8));
+                precision = reader.IsDBNull(Syntax.PARAMETER_PRECISION_PARAMETERS_INDEX) ? -1 : reader.GetInt32(Syntax.PARAMETER_PRECISION_PARAMETERS_INDEX);
+                scale = reader.IsDBNull(Syntax.PARAMETER_SCALE_PARAMETERS_INDEX) ? -1 : Math.Abs(reader.GetInt32(Syntax.PARAMETER_SCALE_PARAMETERS_INDEX));
             }
             else
             {
-                length = reader.IsDBNull(9) ? -1 : reader.GetInt32(9);
+                length = reader.IsDBNull(Syntax.PARAMETER_LENGTH_PARAMETERS_INDEX) ? -1 : reader.GetInt32(Syntax.PARAMETER_LENGTH_PARAMETERS_INDEX);
             }
 
-            string desc = reader.IsDBNull(12) ? null : reader.GetString(12).TrimEnd(' ');            
+            string desc = reader.IsDBNull(Syntax.PARAMETER_COMMENT_PARAMETERS_INDEX) ? null : reader.GetString(Syntax.PARAMETER_COMMENT_PARAMETERS_INDEX).TrimEnd(' ');            
 
             if (isOutput)
             {
@@ -577,7 +578,7 @@ namespace EntityDeveloper.DbMetaData.Specific
                         MaxLength = length,
                         Precision = precision,
                         Scale = scale,
-                        Nullable = reader.IsDBNull(4) || !reader.GetBoolean(4),
+                        Nullable = reader.IsDBNull(Syntax.PARAMETER_IS_NOT_NULL_PARAMETERS_INDEX) || !reader.GetBoolean(Syntax.PARAMETER_IS_NOT_NULL_PARAMETERS_INDEX),
                         Comment = desc,
                     };
 
@@ -594,7 +595,7 @@ namespace EntityDeveloper.DbMetaData.Specific
                 parameter.IsUnsigned = false;
                 // Firebird numbers parameters from 0, so 1 is added; -1 means the position is
                 // unknown.
-                parameter.Position = reader.IsDBNull(2) ? -1 : Convert.ToInt32(reader.GetValue(2)) + 1;
+                parameter.Position = reader.IsDBNull(Syntax.POSITION_PARAMETERS_INDEX) ? -1 : Convert.ToInt32(reader.GetValue(Syntax.POSITION_PARAMETERS_INDEX)) + 1;
                 parameter.Comment = desc;
                 parameter.ServerDataType = serverType;
                 parameter.DataType = GetTypeFromServerType(serverType, length, precision, scale, false);
