@@ -6,6 +6,7 @@ using System.Text;
 using System.Data.Common;
 using EntityDeveloper.DbMetaData.Data;
 using EntityDeveloper.DbMetaData.MetadataSyntaxProvider;
+using Syntax = EntityDeveloper.DbMetaData.MetadataSyntaxProvider.PgSqlMetaDataSyntax;
 
 
 namespace EntityDeveloper.DbMetaData.Specific
@@ -68,13 +69,13 @@ namespace EntityDeveloper.DbMetaData.Specific
 
 		protected override string GetSchemaName(IDataReader reader)
 		{
-			return reader.GetString(0);
+			return reader.GetString(Syntax.SCHEMA_NAME_INDEX);
 		}
 
 		protected override DbTableBase FillTableInfo(IDataReader reader, DbSchema schema)
 		{
-			bool isView = (String.Compare(reader.GetValue(1).ToString(), "v", true) == 0);
-			bool isMaterializedView = (String.Compare(reader.GetValue(1).ToString(), "m", true) == 0);
+			bool isView = (String.Compare(reader.GetValue(Syntax.TABLE_TYPE_TABLES_INDEX).ToString(), "v", true) == 0);
+			bool isMaterializedView = (String.Compare(reader.GetValue(Syntax.TABLE_TYPE_TABLES_INDEX).ToString(), "m", true) == 0);
 			
 			DbTableBase table;
 			if (isView || isMaterializedView)
@@ -86,15 +87,15 @@ namespace EntityDeveloper.DbMetaData.Specific
 				table = schema.AddNewTable();
 			}
 
-			table.Name = reader.GetString(0);
-			table.Comment = reader.GetValue(2) as string;
+			table.Name = reader.GetString(Syntax.TABLE_NAME_TABLES_INDEX);
+			table.Comment = reader.GetValue(Syntax.TABLE_COMMENT_TABLES_INDEX) as string;
 			
 			return table;
 		}
 
 		protected override DbColumn FillColumnInfo(IDataReader reader, Dictionary<string, DbTableBase> tables)
 		{
-			string tableFullName = reader.GetString(0);
+			string tableFullName = reader.GetString(Syntax.TABLE_NAME_COLUMNSINFO_INDEX);
 			DbTableBase table = tables[GetTableId(tableFullName)];
 
 			return FillColumnInfo(reader, table);
@@ -103,16 +104,16 @@ namespace EntityDeveloper.DbMetaData.Specific
 		protected override DbColumn FillColumnInfo(System.Data.IDataReader reader, DbTableBase table)
 		{
 			DbColumn column = table.AddNewColumn();
-			column.Name = reader.GetString(1);
+			column.Name = reader.GetString(Syntax.COLUMN_NAME_COLUMNINFO_INDEX);
 
-			string serverDataType = reader.GetValue(4).ToString();
+			string serverDataType = reader.GetValue(Syntax.COLUMN_DATA_TYPE_INDEX).ToString();
 
-			column.IsEnumType = ConvertToBool(reader[14].ToString());
+			column.IsEnumType = ConvertToBool(reader[Syntax.COLUMN_IS_ENUM_TYPE_COLUMNINFO_INDEX].ToString());
 
 			// Arrays
 			if (serverVersion.Major > 8 || serverVersion.Major == 8 && serverVersion.Minor >= 4)
 			{
-				bool isArray = ConvertToBool(reader[15].ToString());
+				bool isArray = ConvertToBool(reader[Syntax.COLUMN_IS_ARRAY_TYPE_COLUMNINFO_INDEX].ToString());
 				if (isArray)
 				{
 					// Array types arrive with a leading underscore in their element type name,
@@ -124,14 +125,14 @@ namespace EntityDeveloper.DbMetaData.Specific
 
 			if (serverDataType.ToLower() == "numeric" || serverDataType.ToLower() == "decimal")
 			{
-				column.Precision = reader.IsDBNull(6) ? -1 : reader.GetInt32(6);
-				column.Scale = reader.IsDBNull(7) ? -1 : reader.GetInt32(7);
+				column.Precision = reader.IsDBNull(Syntax.COLUMN_PRECISION_INDEX) ? -1 : reader.GetInt32(Syntax.COLUMN_PRECISION_INDEX);
+				column.Scale = reader.IsDBNull(Syntax.COLUMN_SCALE_INDEX) ? -1 : reader.GetInt32(Syntax.COLUMN_SCALE_INDEX);
 			}
 			else 
 				if (serverDataType.ToLower() == "interval" || serverDataType.ToLower().StartsWith("time") ||
 						serverDataType.ToLower().StartsWith("timestamp"))
 				{
-					column.Precision = reader.IsDBNull(8) ? -1 : reader.GetInt32(8);
+					column.Precision = reader.IsDBNull(Syntax.COLUMN_DATATIME_PRECISION_INDEX) ? -1 : reader.GetInt32(Syntax.COLUMN_DATATIME_PRECISION_INDEX);
 
 					//by default timestamp has precision scale 6, but it is not specified in database, so it's a trick
 					if (serverDataType.ToLower().StartsWith("timestamp") && column.Precision == 6)
@@ -141,7 +142,7 @@ namespace EntityDeveloper.DbMetaData.Specific
 				}
 				else
 				{
-					column.MaxLength = reader.IsDBNull(5) ? -1 : reader.GetInt32(5);
+					column.MaxLength = reader.IsDBNull(Syntax.COLUMN_LENGTH_INDEX) ? -1 : reader.GetInt32(Syntax.COLUMN_LENGTH_INDEX);
 				}
 
 			// For arrays, the size facets are folded into the type name and reset to -1, e.g.
@@ -149,7 +150,7 @@ namespace EntityDeveloper.DbMetaData.Specific
 			// 2)[]".
 			if (serverVersion.Major > 8 || serverVersion.Major == 8 && serverVersion.Minor >= 4)
 			{
-				bool isArray = ConvertToBool(reader[15].ToString());
+				bool isArray = ConvertToBool(reader[Syntax.COLUMN_IS_ARRAY_TYPE_COLUMNINFO_INDEX].ToString());
 				if (isArray)
 				{
 					if (column.MaxLength > 0)
@@ -179,11 +180,11 @@ namespace EntityDeveloper.DbMetaData.Specific
 
 			column.ServerDataType = serverDataType;
 			column.DataType = GetTypeFromServerType(column.ServerDataType, column.MaxLength, column.Precision, column.Scale, false);
-			column.IsUnique = ConvertToBool(reader[10].ToString());
-			column.IsIdentity = ConvertToBool(reader[12].ToString());
+			column.IsUnique = ConvertToBool(reader[Syntax.COLUMN_IS_UNIQUE_INDEX].ToString());
+			column.IsIdentity = ConvertToBool(reader[Syntax.COLUMN_IS_IDENTITY_INDEX].ToString());
 			// Identity columns get no default, so their generator expression is not taken as a
 			// literal default.
-			column.DefaultValue = column.IsIdentity || reader.IsDBNull(9) ? null : reader.GetValue(9).ToString();
+			column.DefaultValue = column.IsIdentity || reader.IsDBNull(Syntax.COLUMN_DEFAULT_INDEX) ? null : reader.GetValue(Syntax.COLUMN_DEFAULT_INDEX).ToString();
 
 			// Patch: PostgreSQL returns the default value in the format 'default_value'::type
 			if (!string.IsNullOrEmpty(column.DefaultValue) && column.DefaultValue.LastIndexOf("'::", StringComparison.InvariantCultureIgnoreCase) > 0 && column.DefaultValue[0] == '\'')
@@ -191,19 +192,19 @@ namespace EntityDeveloper.DbMetaData.Specific
 				column.DefaultValue = column.DefaultValue.Remove(column.DefaultValue.LastIndexOf("'::", StringComparison.InvariantCultureIgnoreCase) + 1);
 			}
 
-			column.Nullable = ConvertToBool(reader[3].ToString());
-			column.Comment = reader.IsDBNull(11) ? null : reader.GetValue(11).ToString();
+			column.Nullable = ConvertToBool(reader[Syntax.COLUMN_IS_NULLABLE_INDEX].ToString());
+			column.Comment = reader.IsDBNull(Syntax.COLUMN_COMMENT_INDEX) ? null : reader.GetValue(Syntax.COLUMN_COMMENT_INDEX).ToString();
 			column.IsUnsigned = false;
 			column.IsLong = ServerInfo.GetIsLong(column.ServerDataType);
 			column.IsRowVersion = IsRowVersion(column.ServerDataType);
 			column.IsExpression = column.IsRowVersion;	
 			column.IsReadOnly = column.IsRowVersion;
 
-			if (column.DataType == typeof(string) && !reader.IsDBNull(13))
+			if (column.DataType == typeof(string) && !reader.IsDBNull(Syntax.COLUMN_ENCODING_COLUMNINFO_INDEX))
 			{
 				// Only string columns get Unicode, and only when the encoding in column 13 is
 				// UTF8, compared case-insensitively.
-				column.Unicode = String.Compare(reader.GetValue(13).ToString(), "UTF8", true) == 0;
+				column.Unicode = String.Compare(reader.GetValue(Syntax.COLUMN_ENCODING_COLUMNINFO_INDEX).ToString(), "UTF8", true) == 0;
 			}
 			else
 			{
@@ -217,23 +218,23 @@ namespace EntityDeveloper.DbMetaData.Specific
 		{
 			return new ConstraintRecordData
 			       	{
-						TableName = reader.GetString(1),
-						ColumnName = reader.GetString(2),
-						Type = reader.GetValue(3).ToString(),
-						Name = reader.GetString(0)
+						TableName = reader.GetString(Syntax.TABLE_NAME_KEYINFO_INDEX),
+						ColumnName = reader.GetString(Syntax.COLUMN_NAME_KEYINFO_INDEX),
+						Type = reader.GetValue(Syntax.CONSTRAINT_TYPE_INDEX).ToString(),
+						Name = reader.GetString(Syntax.CONSTRAINT_NAME_INDEX)
 					};
 		}
 
 		protected override void FillForeignKey(IDataReader reader, Dictionary<string, DbTableBase> tables, Dictionary<int, ConstraintInfo> constraints)
 		{
-			string foreignKeyName = reader.GetString(0);
-			string tableName = reader.GetString(2);
-			string referenceConstraintName = reader.GetString(3);
-			string referenceTableName = reader.GetString(5);
+			string foreignKeyName = reader.GetString(Syntax.CONSTRAINT_NAME_FK_INDEX);
+			string tableName = reader.GetString(Syntax.TABLE_NAME_FK_INDEX);
+			string referenceConstraintName = reader.GetString(Syntax.RELATION_CONSTRAIN_NAME_FK_INDEX);
+			string referenceTableName = reader.GetString(Syntax.RELATION_TABLE_NAME_FK_INDEX);
 
-			string referenceConstraintType = GetReferenceConstraintType(reader.GetValue(8).ToString());
-			string deleteRule = reader.IsDBNull(7) ? string.Empty : reader.GetValue(7).ToString();
-			string updateRule = reader.IsDBNull(6) ? string.Empty : reader.GetValue(6).ToString();
+			string referenceConstraintType = GetReferenceConstraintType(reader.GetValue(Syntax.RELATION_CONSTRAINT_TYPE_FK_INDEX).ToString());
+			string deleteRule = reader.IsDBNull(Syntax.DELETE_RULE_FK_INDEX) ? string.Empty : reader.GetValue(Syntax.DELETE_RULE_FK_INDEX).ToString();
+			string updateRule = reader.IsDBNull(Syntax.UPDATE_RULE_FK_INDEX) ? string.Empty : reader.GetValue(Syntax.UPDATE_RULE_FK_INDEX).ToString();
 
 			ConstraintInfo constrInfo;
 			ConstraintInfo refConstrInfo;
@@ -277,8 +278,8 @@ namespace EntityDeveloper.DbMetaData.Specific
 				// so "{2,1}" maps to Columns[1] then Columns[0].
 				if (serverVersion.Major > 8 || serverVersion.Major == 8 && serverVersion.Minor >= 4)
 				{
-					List<int> foreignColumns = ParseIntArray(reader.IsDBNull(9) ? string.Empty : reader.GetValue(9).ToString());
-					List<int> referenceColumns = ParseIntArray(reader.IsDBNull(10) ? string.Empty : reader.GetValue(10).ToString());
+					List<int> foreignColumns = ParseIntArray(reader.IsDBNull(Syntax.CONSTRAINT_KEY_INDEXES) ? string.Empty : reader.GetValue(Syntax.CONSTRAINT_KEY_INDEXES).ToString());
+					List<int> referenceColumns = ParseIntArray(reader.IsDBNull(Syntax.REFERENCED_CONSTRAINT_KEY_INDEXES) ? string.Empty : reader.GetValue(Syntax.REFERENCED_CONSTRAINT_KEY_INDEXES).ToString());
 					// Both arrays must be non-empty and of equal length; otherwise the fallback
 					// below pairs columns by order.
 					if (foreignColumns.Count > 0 && foreignColumns.Count == referenceColumns.Count)
@@ -361,13 +362,13 @@ namespace EntityDeveloper.DbMetaData.Specific
 			{
 				while (routinesReader.Read())
 				{
-					string routinName = routinesReader.GetString(1);
+					string routinName = routinesReader.GetString(Syntax.ROUTINE_NAME_ROUTINES_INDEX);
 					// Key is name plus the value of column 2, e.g. "calc_16384"; the parameter
 					// query must return keys in the same form for ProcessArguments to match them.
-					string routineKey = routinName + "_" + Convert.ToString(routinesReader.GetValue(2));
+					string routineKey = routinName + "_" + Convert.ToString(routinesReader.GetValue(Syntax.ROUTINE_OID_ROUTINES_INDEX));
 
 					DbFunctionPostgreSQL dbFunction = new DbFunctionPostgreSQL(schema.AddNewFunction());
-					dbFunction.DbFunction.ReturnType = routinesReader.GetValue(3).ToString();
+					dbFunction.DbFunction.ReturnType = routinesReader.GetValue(Syntax.ROUTINE_RETURN_TYPE_ROUTINES_INDEX).ToString();
 					// Facets start as unknown; a function-result row in ProcessArguments may
 					// overwrite the return type and facets.
 					dbFunction.DbFunction.ReturnTypeLength = dbFunction.DbFunction.ReturnTypePrecision = dbFunction.DbFunction.ReturnTypeScale = -1;
@@ -377,9 +378,9 @@ namespace EntityDeveloper.DbMetaData.Specific
 					    dbFunction.DbFunction.ReturnTypeScale, false);
 					dbFunction.DbFunction.FunctionType = FunctionType.ScalarValuedFunction;
 					dbFunction.DbFunction.Name = routinName;
-					dbFunction.DbFunction.Comment = routinesReader.GetValue(7) as string;
-					dbFunction.Language = routinesReader.GetValue(5) as string;
-					dbFunction.IsReturnSet = routinesReader.GetBoolean(6);
+					dbFunction.DbFunction.Comment = routinesReader.GetValue(Syntax.ROUTINE_COMMENT_ROUTINES_INDEX) as string;
+					dbFunction.Language = routinesReader.GetValue(Syntax.ROUTINE_LANGUAGE_ROUTINES_INDEX) as string;
+					dbFunction.IsReturnSet = routinesReader.GetBoolean(Syntax.ROUTINE_ISRETURNSET_ROUTINES_INDEX);
 
 					// Add throws on a duplicate key, so the query must return each routine only
 					// once.
@@ -527,7 +528,7 @@ namespace EntityDeveloper.DbMetaData.Specific
 			{
 				while (argsReader.Read())
 				{
-					string routineKey = argsReader.GetString(0);
+					string routineKey = argsReader.GetString(Syntax.ROUTINE_NAME_PARAMETERS_INDEX);
 					// Parameter rows for routines not loaded for this schema are ignored.
 					if (routinesList.ContainsKey(routineKey))
 					{
@@ -542,30 +543,30 @@ namespace EntityDeveloper.DbMetaData.Specific
 		{
 			// A function-result row fills the return type instead of adding a parameter; for a
 			// routine that is not a DbFunction this throws.
-			bool isFunctionResult = ConvertToBool(reader[4].ToString());
+			bool isFunctionResult = ConvertToBool(reader[Syntax.IS_RESULT_PARAMETERS_INDEX].ToString());
 			if (isFunctionResult)
 			{
 				DbFunction function = routine as DbFunction;
 				if (function == null)
 					throw new ArgumentException("routine");
 
-				function.ReturnType = reader.GetValue(5).ToString();
-				function.ReturnTypeLength = reader.IsDBNull(6) ? -1 : reader.GetInt32(6);
-				function.ReturnTypePrecision = reader.IsDBNull(7) ? -1 : reader.GetByte(7);
-				function.ReturnTypeScale = reader.IsDBNull(8) ? -1 : reader.GetInt32(8);
+				function.ReturnType = reader.GetValue(Syntax.DATA_TYPE_PARAMETERS_INDEX).ToString();
+				function.ReturnTypeLength = reader.IsDBNull(Syntax.LENGTH_PARAMETERS_INDEX) ? -1 : reader.GetInt32(Syntax.LENGTH_PARAMETERS_INDEX);
+				function.ReturnTypePrecision = reader.IsDBNull(Syntax.PRECISION_PARAMETERS_INDEX) ? -1 : reader.GetByte(Syntax.PRECISION_PARAMETERS_INDEX);
+				function.ReturnTypeScale = reader.IsDBNull(Syntax.SCALE_PARAMETERS_INDEX) ? -1 : reader.GetInt32(Syntax.SCALE_PARAMETERS_INDEX);
 				function.ReturnDataType = GetTypeFromServerType(function.ReturnType, function.ReturnTypeLength, function.ReturnTypePrecision, function.ReturnTypeScale, false);
 			}
 			else
 			{
 				DbProcedureParameter parameter = routine.AddNewParameter();
-				parameter.ServerDataType = reader.GetString(5);
-				parameter.ParameterDirection = GetDirection(reader.GetValue(3).ToString());
+				parameter.ServerDataType = reader.GetString(Syntax.DATA_TYPE_PARAMETERS_INDEX);
+				parameter.ParameterDirection = GetDirection(reader.GetValue(Syntax.DIRECTION_PARAMETERS_INDEX).ToString());
 				parameter.IsUnsigned = false;
-				parameter.Length = reader.IsDBNull(6) ? -1 : reader.GetInt32(6);
-				parameter.Name = !reader.IsDBNull(1) ? reader.GetString(1).TrimEnd(new char[] { '"' }).TrimStart(new char[] { '"' }) : string.Empty;
-				parameter.Position = reader.IsDBNull(2) ? -1 : reader.GetInt32(2);
-				parameter.Precision = reader.IsDBNull(7) ? -1 : reader.GetByte(7);
-				parameter.Scale = reader.IsDBNull(8) ? -1 : reader.GetInt32(8);
+				parameter.Length = reader.IsDBNull(Syntax.LENGTH_PARAMETERS_INDEX) ? -1 : reader.GetInt32(Syntax.LENGTH_PARAMETERS_INDEX);
+				parameter.Name = !reader.IsDBNull(Syntax.PARAMETER_NAME_PARAMETERS_INDEX) ? reader.GetString(Syntax.PARAMETER_NAME_PARAMETERS_INDEX).TrimEnd(new char[] { '"' }).TrimStart(new char[] { '"' }) : string.Empty;
+				parameter.Position = reader.IsDBNull(Syntax.POSITION_PARAMETERS_INDEX) ? -1 : reader.GetInt32(Syntax.POSITION_PARAMETERS_INDEX);
+				parameter.Precision = reader.IsDBNull(Syntax.PRECISION_PARAMETERS_INDEX) ? -1 : reader.GetByte(Syntax.PRECISION_PARAMETERS_INDEX);
+				parameter.Scale = reader.IsDBNull(Syntax.SCALE_PARAMETERS_INDEX) ? -1 : reader.GetInt32(Syntax.SCALE_PARAMETERS_INDEX);
 				// Unnamed parameters get a positional name, e.g. position 2 gives "$2"; with no
 				// position this gives "$-1".
 				if (string.IsNullOrEmpty(parameter.Name))
@@ -664,9 +665,9 @@ namespace EntityDeveloper.DbMetaData.Specific
 			{
 				while (reader.Read())
 				{
-					string schema = reader.GetString(0);
-					string table = reader.GetString(4);
-					string constraint = reader.GetString(1);
+					string schema = reader.GetString(Syntax.CONSTRAINT_SCHEMA_CROSS_SCHEMA_INDEX);
+					string table = reader.GetString(Syntax.TABLE_NAME_CROSS_SCHEMA_INDEX);
+					string constraint = reader.GetString(Syntax.CONSTRAINT_NAME_CROSS_SCHEMA_INDEX);
 					// Rows are grouped by a hash of schema, table and constraint; rows of one
 					// relation must arrive one after another, or that relation is split into
 					// several records.
@@ -677,21 +678,21 @@ namespace EntityDeveloper.DbMetaData.Specific
 						id = nameHash;
 						record = new CrossSchemaRelationRecord();
 						record.ConstraintName = constraint;
-						record.RelationConstraintName = reader.GetString(3);
+						record.RelationConstraintName = reader.GetString(Syntax.RELATION_CONSTRAINT_NAME_CROSS_SCHEMA_INDEX);
 						record.SchemaName = schema;
-						record.RelationSchemaName = reader.GetString(2);
+						record.RelationSchemaName = reader.GetString(Syntax.RELATION_CONSTRAINT_SCHEMA_CROSS_SCHEMA_INDEX);
 						record.TableName = table;
-						record.RelationTableName = reader.GetString(6);
-						record.Update_Rule = GetChangeAction(reader.GetValue(8).ToString());
-						record.Delete_Rule = GetChangeAction(reader.GetValue(9).ToString());
+						record.RelationTableName = reader.GetString(Syntax.RELATION_TABLE_NAME_CROSS_SCHEMA_INDEX);
+						record.Update_Rule = GetChangeAction(reader.GetValue(Syntax.UPDATE_RULE_CROSS_SCHEMA_INDEX).ToString());
+						record.Delete_Rule = GetChangeAction(reader.GetValue(Syntax.DELETE_RULE_CROSS_SCHEMA_INDEX).ToString());
 
 						records.Add(record);
 					}
 
 					if (record != null)
 					{
-						record.ColumnNames.Add(reader.GetString(5));
-						record.RelationColumnNames.Add(reader.GetString(7));
+						record.ColumnNames.Add(reader.GetString(Syntax.COLUMN_NAME_CROSS_SCHEMA_INDEX));
+						record.RelationColumnNames.Add(reader.GetString(Syntax.RELATION_COLUMN_NAME_CROSS_SCHEMA_INDEX));
 					}
 				}
 			}
