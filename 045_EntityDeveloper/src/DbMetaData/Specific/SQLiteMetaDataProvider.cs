@@ -9,6 +9,7 @@ namespace EntityDeveloper.DbMetaData.Specific
     using System.Text.RegularExpressions;
     using EntityDeveloper.DbMetaData.Data;
     using EntityDeveloper.DbMetaData.MetadataSyntaxProvider;
+    using Syntax = EntityDeveloper.DbMetaData.MetadataSyntaxProvider.SQLiteMetaDataSyntax;
 
     /// <summary>
     /// Specific part of the base class MetaDataProvider for SQLite
@@ -47,7 +48,7 @@ namespace EntityDeveloper.DbMetaData.Specific
         /// <returns>Current Schema Name</returns>
         protected override string GetSchemaName(IDataReader reader)
         {
-            return reader.GetString(1);
+            return reader.GetString(Syntax.SCHEMA_NAME_INDEX);
         }
 
         /// <summary>
@@ -60,7 +61,7 @@ namespace EntityDeveloper.DbMetaData.Specific
         {
             // The comparison is case-sensitive and exact, so any type value other than lowercase
             // "view" is read as a table.
-            bool isView = string.Compare(reader.GetString(1), "view") == 0;
+            bool isView = string.Compare(reader.GetString(Syntax.TABLE_TYPE_INDEX), "view") == 0;
             DbTableBase table;
             if (isView)
             {
@@ -71,7 +72,7 @@ namespace EntityDeveloper.DbMetaData.Specific
                 table = schema.AddNewTable();
             }
 
-            table.Name = reader.GetString(0);
+            table.Name = reader.GetString(Syntax.TABLE_NAME_TABLEINFO_INDEX);
             return table;
         }
 
@@ -136,10 +137,10 @@ namespace EntityDeveloper.DbMetaData.Specific
         {
             // Column Creation + First info
             DbColumn column = table.AddNewColumn();
-            column.Name = reader.GetString(1);
+            column.Name = reader.GetString(Syntax.COLUMN_NAME_COLUMNINFO_INDEX);
 
             // Additional Information
-            string dataTypeName = reader.GetString(2);
+            string dataTypeName = reader.GetString(Syntax.COLUMN_DATA_TYPE_INDEX);
             string pureDataType;
 
             int dataLen;
@@ -153,7 +154,7 @@ namespace EntityDeveloper.DbMetaData.Specific
             // Precision and Scale are still unset at this point and are only assigned -1 further
             // down, so the type lookup sees whatever values the new column starts with.
             column.DataType = GetTypeFromServerType(column.ServerDataType, column.MaxLength, column.Precision, column.Scale, false);
-            column.DefaultValue = reader.IsDBNull(4) ? null : reader.GetString(4);
+            column.DefaultValue = reader.IsDBNull(Syntax.COLUMN_DEFAULT_VALUE_INDEX) ? null : reader.GetString(Syntax.COLUMN_DEFAULT_VALUE_INDEX);
             // A declared default of NULL, in any letter case, is stored as no default at all.
             if (String.Equals(column.DefaultValue, "NULL", StringComparison.InvariantCultureIgnoreCase))
             {
@@ -162,10 +163,10 @@ namespace EntityDeveloper.DbMetaData.Specific
 
             // Column 5 is the primary-key flag, where any value other than "0" counts as part of
             // the key. In a composite key it holds the column's position, such as 1 or 2.
-            var isPrimaryKey = !string.Equals(reader[5].ToString(), "0");
+            var isPrimaryKey = !string.Equals(reader[Syntax.COLUMN_PRIMARY_KEY_INDEX].ToString(), "0");
 
             // Primary-key columns are never nullable, whatever the not-null flag in column 3 says.
-            column.Nullable = !isPrimaryKey && !ConvertToBool(reader[3].ToString());
+            column.Nullable = !isPrimaryKey && !ConvertToBool(reader[Syntax.COLUMN_IS_NULLABLE_INDEX].ToString());
             column.IsLong = ServerInfo.GetIsLong(pureDataType);
             // An INTEGER primary key is treated as an identity only when the server option asks
             // for it. The check ignores case, but a type such as "int" does not qualify.
@@ -260,14 +261,14 @@ namespace EntityDeveloper.DbMetaData.Specific
             // This cast yields null for a view. That is only safe while the describe query returns
             // no foreign-key rows for views.
             var dbTable = table as DbTable;
-            var foreignKeyId = Convert.ToString(reader.GetValue(0));
-            var refTable = reader.GetString(2);
-            var thisColumn = reader.GetString(3);
-            var refColumn = reader.IsDBNull(4) ? string.Empty : reader.GetString(4);
-            var delAction = reader.IsDBNull(6) ? string.Empty : reader.GetString(6);
+            var foreignKeyId = Convert.ToString(reader.GetValue(Syntax.ID_FK_INDEX));
+            var refTable = reader.GetString(Syntax.RELATION_TABLE_NAME_FK_INDEX);
+            var thisColumn = reader.GetString(Syntax.SOURCE_COLUMN_NAME_FK_INDEX);
+            var refColumn = reader.IsDBNull(Syntax.RELATION_COLUMN_NAME_FK_INDEX) ? string.Empty : reader.GetString(Syntax.RELATION_COLUMN_NAME_FK_INDEX);
+            var delAction = reader.IsDBNull(Syntax.DELETE_RULE_FK_INDEX) ? string.Empty : reader.GetString(Syntax.DELETE_RULE_FK_INDEX);
             // Column 5 holds the update action and column 6 the delete action, which is why they
             // are read in reverse order.
-            var updAction = reader.IsDBNull(5) ? string.Empty : reader.GetString(5);
+            var updAction = reader.IsDBNull(Syntax.UPDATE_RULE_FK_INDEX) ? string.Empty : reader.GetString(Syntax.UPDATE_RULE_FK_INDEX);
 
 
             var refTableId = GetTableId(refTable);
