@@ -32,15 +32,15 @@ namespace EntityDeveloper.DbMetaData.Specific
 
     protected override string GetSchemaName(IDataReader reader)
     {
-      return reader.GetString(0);
+      return reader.GetString(MySql3x_41MetaDataSyntax.SCHEMA_NAME_INDEX);
     }
 
     protected override DbTableBase FillTableInfo(IDataReader reader, DbSchema schema)
     {
-      string tableSchemaName = reader.GetString(0);
+      string tableSchemaName = reader.GetString(MySql3x_41MetaDataSyntax.TABLE_NAME_TABLEINFO_INDEX);
 
       DbTable table = schema.AddNewTable();
-      table.Name = reader.GetString(0);
+      table.Name = reader.GetString(MySql3x_41MetaDataSyntax.TABLE_NAME_TABLEINFO_INDEX);
       table.Comment = string.Empty;
       return table;
     }
