@@ -58,8 +58,7 @@ namespace EntityDeveloper
                 {
                     response = (HttpWebResponse)ex.Response;
 
-                    string text = ReadText(response);
-                    throw new InvalidOperationException(text);
+                    throw new InvalidOperationException(ReadText(response));
                 }
                 else
                     throw;
@@ -76,8 +75,7 @@ namespace EntityDeveloper
 
             using (System.IO.StreamReader reader = new System.IO.StreamReader(stream))
             {
-                string text = reader.ReadToEnd();
-                return text;
+                return reader.ReadToEnd();
             }
         }
 
