@@ -613,7 +613,7 @@ internal partial class SqlExpressionParser : BaseParser
 		}
 	}
 
-#if SALESFORCE_PARSER_COPIES // left out: ParseAssignment is built from SqlExpressionParser.6.cs (the fuller copy)
+#if SALESFORCE_PARSER_COPIES // left out: ParseAssignment is built from SqlExpressionParser.DmlAndPredicates.cs (the fuller copy)
 	public void ParseAssignment()
 	{
 		try

@@ -945,7 +945,7 @@ internal partial class SqlExpressionParser : BaseParser
 		return ;
 	}
 
-#if SALESFORCE_PARSER_COPIES // left out: ParseValueList is built from SqlExpressionParser.6.cs (the fuller copy)
+#if SALESFORCE_PARSER_COPIES // left out: ParseValueList is built from SqlExpressionParser.DmlAndPredicates.cs (the fuller copy)
 	/// <summary>
 	/// Each value becomes a ValueList node appended in order. The list is always parenthesized and
 	/// holds at least one value, so "()" fails at ParseValueExpression.
