@@ -1,5 +1,5 @@
 // Own code: the contracts of the statement operations, their result sets and the schema provider, and the field
-// list a result set describes, written from their implementations (041's *Operation, *ResultSet, D3.cs) and callers.
+// list a result set describes, written from their implementations (041's *Operation, *ResultSet, OperationFactory2.cs) and callers.
 using System;
 using System.Collections.Generic;
 using System.Data;
