@@ -1,6 +1,6 @@
 // Own code: the script and statement lexer of the internal SQLite classes (Lexer, Token, TokenType) and its
 // keyword tables (SQLiteKeywords), written from SQLiteScript, SqliteSelectStatement, LimitClause (in
-// SQLiteDataReader.cs) and SqliteHelper. Token ids: symbols 1000 + their place in Lexer.Symbols, words of the
+// LimitClause.cs) and SqliteHelper. Token ids: symbols 1000 + their place in Lexer.Symbols, words of the
 // first table 2000 + their place, words of the second table 3000 + their place; the ids the callers test are
 // listed at their top.
 using System;
