@@ -12,10 +12,10 @@ internal partial class SqlExpressionParser : BaseParser {
     /// </summary>
     public bool TestFirstAlternative() {
         // The depth counter must be raised before the rule runs: while it is above zero, a failed
-        // match sets base.h instead of throwing, which is what lets this method return false.
-        aqe++;
-        int start = ((ITokenStream)ari).c();
-        aps.a("synpred260", start, aqe);
+        // match sets base.Failed instead of throwing, which is what lets this method return false.
+        BacktrackingLevel++;
+        int start = ((ITokenStream)Input).Mark();
+        BacktrackLog.BeginPredicate("synpred260", start, BacktrackingLevel);
         try {
             b0();
         } catch (RecognitionException re) {
@@ -23,114 +23,114 @@ internal partial class SqlExpressionParser : BaseParser {
         }
         // Read the failure flag before clearing it; once cleared, a failed trial would look like a
         // match.
-        bool success = !base.h;
-        aps.a(base.h, aqe);
-        ((ITokenStream)ari).c(start);
-        aqe--;
+        bool success = !base.Failed;
+        BacktrackLog.EndPredicate(base.Failed, BacktrackingLevel);
+        ((ITokenStream)Input).Rewind(start);
+        BacktrackingLevel--;
         // Cleared so a failed trial does not leave the outer parse marked as failed.
-        base.h = false;
+        base.Failed = false;
         return success;
     }
 
     public bool TestSecondAlternative() {
-        aqe++;
-        int start = ((ITokenStream)ari).c();
-        aps.a("synpred210", start, aqe);
+        BacktrackingLevel++;
+        int start = ((ITokenStream)Input).Mark();
+        BacktrackLog.BeginPredicate("synpred210", start, BacktrackingLevel);
         try {
             b6();
         } catch (RecognitionException re) {
             Console.Error.WriteLine("impossible: "+re);
         }
-        bool success = !base.h;
-        aps.a(base.h, aqe);
-        ((ITokenStream)ari).c(start);
-        aqe--;
-        base.h = false;
+        bool success = !base.Failed;
+        BacktrackLog.EndPredicate(base.Failed, BacktrackingLevel);
+        ((ITokenStream)Input).Rewind(start);
+        BacktrackingLevel--;
+        base.Failed = false;
         return success;
     }
 
     public bool TestThirdAlternative() {
-        aqe++;
-        int start = ((ITokenStream)ari).c();
-        aps.a("synpred257", start, aqe);
+        BacktrackingLevel++;
+        int start = ((ITokenStream)Input).Mark();
+        BacktrackLog.BeginPredicate("synpred257", start, BacktrackingLevel);
         try {
             eu();
         } catch (RecognitionException re) {
             Console.Error.WriteLine("impossible: "+re);
         }
-        bool success = !base.h;
-        aps.a(base.h, aqe);
-        ((ITokenStream)ari).c(start);
-        aqe--;
-        base.h = false;
+        bool success = !base.Failed;
+        BacktrackLog.EndPredicate(base.Failed, BacktrackingLevel);
+        ((ITokenStream)Input).Rewind(start);
+        BacktrackingLevel--;
+        base.Failed = false;
         return success;
     }
 
     public bool TestFourthAlternative() {
-        aqe++;
-        int start = ((ITokenStream)ari).c();
-        aps.a("synpred256", start, aqe);
+        BacktrackingLevel++;
+        int start = ((ITokenStream)Input).Mark();
+        BacktrackLog.BeginPredicate("synpred256", start, BacktrackingLevel);
         try {
             bt();
         } catch (RecognitionException re) {
             Console.Error.WriteLine("impossible: "+re);
         }
-        bool success = !base.h;
-        aps.a(base.h, aqe);
-        ((ITokenStream)ari).c(start);
-        aqe--;
-        base.h = false;
+        bool success = !base.Failed;
+        BacktrackLog.EndPredicate(base.Failed, BacktrackingLevel);
+        ((ITokenStream)Input).Rewind(start);
+        BacktrackingLevel--;
+        base.Failed = false;
         return success;
     }
 
     public bool TestFifthAlternative() {
-        aqe++;
-        int start = ((ITokenStream)ari).c();
-        aps.a("synpred449", start, aqe);
+        BacktrackingLevel++;
+        int start = ((ITokenStream)Input).Mark();
+        BacktrackLog.BeginPredicate("synpred449", start, BacktrackingLevel);
         try {
             dl();
         } catch (RecognitionException re) {
             Console.Error.WriteLine("impossible: "+re);
         }
-        bool success = !base.h;
-        aps.a(base.h, aqe);
-        ((ITokenStream)ari).c(start);
-        aqe--;
-        base.h = false;
+        bool success = !base.Failed;
+        BacktrackLog.EndPredicate(base.Failed, BacktrackingLevel);
+        ((ITokenStream)Input).Rewind(start);
+        BacktrackingLevel--;
+        base.Failed = false;
         return success;
     }
 
     public bool TestSixthAlternative() {
-        aqe++;
-        int start = ((ITokenStream)ari).c();
-        aps.a("synpred259", start, aqe);
+        BacktrackingLevel++;
+        int start = ((ITokenStream)Input).Mark();
+        BacktrackLog.BeginPredicate("synpred259", start, BacktrackingLevel);
         try {
             cm();
         } catch (RecognitionException re) {
             Console.Error.WriteLine("impossible: "+re);
         }
-        bool success = !base.h;
-        aps.a(base.h, aqe);
-        ((ITokenStream)ari).c(start);
-        aqe--;
-        base.h = false;
+        bool success = !base.Failed;
+        BacktrackLog.EndPredicate(base.Failed, BacktrackingLevel);
+        ((ITokenStream)Input).Rewind(start);
+        BacktrackingLevel--;
+        base.Failed = false;
         return success;
     }
 
     public bool TestSeventhAlternative() {
-        aqe++;
-        int start = ((ITokenStream)ari).c();
-        aps.a("synpred258", start, aqe);
+        BacktrackingLevel++;
+        int start = ((ITokenStream)Input).Mark();
+        BacktrackLog.BeginPredicate("synpred258", start, BacktrackingLevel);
         try {
             ea();
         } catch (RecognitionException re) {
             Console.Error.WriteLine("impossible: "+re);
         }
-        bool success = !base.h;
-        aps.a(base.h, aqe);
-        ((ITokenStream)ari).c(start);
-        aqe--;
-        base.h = false;
+        bool success = !base.Failed;
+        BacktrackLog.EndPredicate(base.Failed, BacktrackingLevel);
+        ((ITokenStream)Input).Rewind(start);
+        BacktrackingLevel--;
+        base.Failed = false;
         return success;
     }
 
@@ -138,18 +138,18 @@ internal partial class SqlExpressionParser : BaseParser {
 
     private void InitializeState() {
         this.State = new ParserState(this);
-        this.State.j = new xa.ym(this.ComputeSpecialTransition);
+        this.State.SpecialTransition = new ParserDfa.SpecialTransitionHandler(this.ComputeSpecialTransition);
     }
 
-    protected internal int ComputeSpecialTransition(xa dfa, int s, ITokenStream input) {
+    protected internal int ComputeSpecialTransition(ParserDfa dfa, int s, ITokenStream input) {
         int start = s;
         // State 0 is the only state resolved here: the trial from fp() picks 4 on a match, 2
         // otherwise.
         if (s == 0) {
-            int lookahead = input.a(1);
-            int index = input.b();
+            int lookahead = input.LA(1);
+            int index = input.Index;
             // The consumed token is restored by seeking back to index before returning.
-            input.d();
+            input.Consume();
             s = -1;
             if (fp()) {
                 s = 4;
@@ -157,16 +157,16 @@ internal partial class SqlExpressionParser : BaseParser {
             else {
                 s = 2;
             }
-            input.d(index);
+            input.Seek(index);
             if (s >= 0) return s;
         }
 
         // Inside a trial, report failure through the flag rather than throwing, so the enclosing
         // Test method can return false.
-        if (aqe > 0) {base.h = true; return -1;}
+        if (BacktrackingLevel > 0) {base.Failed = true; return -1;}
         NoViableAltException nvae =
-            new NoViableAltException(dfa.a(), 36, start, input);
-        dfa.a(nvae);
+            new NoViableAltException(dfa.Description, 36, start, input);
+        dfa.Error(nvae);
         throw nvae;
     }
 }

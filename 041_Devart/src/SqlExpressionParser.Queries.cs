@@ -5,7 +5,7 @@ using Devart.Data.Internal.Parser;
 internal partial class SqlExpressionParser : BaseParser
 {
     /// <summary>
-    /// Returns the alias text only when aqe is zero; in every other case, including a recognition
+    /// Returns the alias text only when BacktrackingLevel is zero; in every other case, including a recognition
     /// error, the result stays null.
     /// </summary>
     public string ParseAlias()
@@ -18,56 +18,56 @@ internal partial class SqlExpressionParser : BaseParser
             int alt34 = 2;
             // Looks one token ahead to decide whether a name part comes before the required token
             // 34.
-            int LA34_0 = ((ITokenStream)ari).a(1);
-            this.a(-1, apt ? null : new int[] { 34 }, true);
+            int LA34_0 = ((ITokenStream)Input).LA(1);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 34 }, true);
 
             // The name branch needs token 71 as the second token, so a lone token 34 falls through
             // with alt34 left at 2.
-            if (LA34_0 == b(1, new int[0]))
+            if (LA34_0 == PredictToken(1, new int[0]))
             {
-                int LA34_1 = ((ITokenStream)ari).a(2);
-                this.a(1, apt ? null : new int[] { 71 }, true);
+                int LA34_1 = ((ITokenStream)Input).LA(2);
+                this.Expect(1, SkipExpectations ? null : new int[] { 71 }, true);
                 if (LA34_1 == 71)
                     alt34 = 1;
-                else if (apr == ParseState.a)
-                    b(1, true);
+                else if (parseState == ParseState.Collecting)
+                    ClearExpected(1, true);
             }
-            else if (apr == ParseState.a)
-                b(-1, true);
+            else if (parseState == ParseState.Collecting)
+                ClearExpected(-1, true);
 
             // When alt34 is 1, the name parsed here is joined in front of the text returned by
-            // e(-1), so both parts end up in res.
+            // GetTokenText(-1), so both parts end up in res.
             if (alt34 == 1)
             {
-                ((IRecognizer)this).a(jv);
+                ((IRecognizer)this).PushFollow(jv);
                 name = ai();
-                this.a(-1, jv);
-                aqg--;
-                // Each sub-rule call is wrapped by a push and by a pop with aqg decremented, and
-                // the method returns as soon as base.h is set. Keep this order in every call site
+                this.RecordFollow(-1, jv);
+                FollowStackPointer--;
+                // Each sub-rule call is wrapped by a push and by a pop with FollowStackPointer decremented, and
+                // the method returns as soon as base.Failed is set. Keep this order in every call site
                 // so the counters stay balanced.
-                if (base.h) return res;
+                if (base.Failed) return res;
             }
 
             // Token 34 is always matched, whether or not the name branch ran.
-            b((ITokenStream)ari, 34, jw);
-            if (base.h) return res;
+            Match((ITokenStream)Input, 34, jw);
+            if (base.Failed) return res;
 
             // With no name, string.Concat treats the null as empty, so res holds only the text
-            // from e(-1).
-            if (aqe == 0)
-                res = string.Concat(name, e(-1));
+            // from GetTokenText(-1).
+            if (BacktrackingLevel == 0)
+                res = string.Concat(name, GetTokenText(-1));
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a((ITokenStream)ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover((ITokenStream)Input, re);
         }
         finally
         {
             // Every rule ends with this same finally block, and it runs on early returns as well
             // as on caught exceptions.
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
         return res;
     }
@@ -82,73 +82,73 @@ internal partial class SqlExpressionParser : BaseParser
 
         try
         {
-            b((ITokenStream)ari, 146, jx);
-            if (base.h) return;
+            Match((ITokenStream)Input, 146, jx);
+            if (base.Failed) return;
 
             int alt35 = 2;
-            int LA35_0 = ((ITokenStream)ari).a(1);
-            this.a(-1, apt ? null : new int[] { 57, 147 }, true);
+            int LA35_0 = ((ITokenStream)Input).LA(1);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 57, 147 }, true);
             // Both quantifier tokens lead into ParseDistinctQuantifier; any other token skips it.
             if (LA35_0 == 57 || LA35_0 == 147)
                 alt35 = 1;
-            else if (apr == ParseState.a)
-                b(-1, true);
+            else if (parseState == ParseState.Collecting)
+                ClearExpected(-1, true);
 
             if (alt35 == 1)
             {
-                ((IRecognizer)this).a(jy);
+                ((IRecognizer)this).PushFollow(jy);
                 distinct = ParseDistinctQuantifier();
-                this.a(-1, jy);
-                aqg--;
-                if (base.h) return;
+                this.RecordFollow(-1, jy);
+                FollowStackPointer--;
+                if (base.Failed) return;
             }
 
-            if (aqe == 0)
+            if (BacktrackingLevel == 0)
             {
                 // The distinct event fires only when the quantifier was token 147. Token 57 is
                 // consumed but raises no event.
                 if (distinct)
-                    this.a(ParserEvent.k, new object[] { "distinct" });
+                    this.Raise(ParserEvent.Modifier, new object[] { "distinct" });
             }
 
             int alt36 = 2;
-            int LA36_0 = ((ITokenStream)ari).a(1);
-            this.a(-1, apt ? null : new int[] { 242 }, true);
+            int LA36_0 = ((ITokenStream)Input).LA(1);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 242 }, true);
             if (LA36_0 == 242)
                 alt36 = 1;
-            else if (apr == ParseState.a)
-                b(-1, true);
+            else if (parseState == ParseState.Collecting)
+                ClearExpected(-1, true);
 
             if (alt36 == 1)
             {
-                ((IRecognizer)this).a(jz);
+                ((IRecognizer)this).PushFollow(jz);
                 // When token 242 is present, ParseAliasedExpression runs before the list and does
                 // not replace it.
                 ParseAliasedExpression();
-                this.a(-1, jz);
-                aqg--;
-                if (base.h) return;
+                this.RecordFollow(-1, jz);
+                FollowStackPointer--;
+                if (base.Failed) return;
             }
 
-            ((IRecognizer)this).a(j0);
+            ((IRecognizer)this).PushFollow(j0);
             ParseExpressionList2();
-            this.a(-1, j0);
-            aqg--;
-            if (base.h) return;
+            this.RecordFollow(-1, j0);
+            FollowStackPointer--;
+            if (base.Failed) return;
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a((ITokenStream)ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover((ITokenStream)Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
     /// <summary>
-    /// Returns true only for token 147 and only when aqe is zero. Token 57 and any failed match
+    /// Returns true only for token 147 and only when BacktrackingLevel is zero. Token 57 and any failed match
     /// return false.
     /// </summary>
     public bool ParseDistinctQuantifier()
@@ -158,8 +158,8 @@ internal partial class SqlExpressionParser : BaseParser
         try
         {
             int alt38 = 2;
-            int LA38_0 = ((ITokenStream)ari).a(1);
-            this.a(-1, apt ? null : new int[] { 57, 147 }, true);
+            int LA38_0 = ((ITokenStream)Input).LA(1);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 57, 147 }, true);
 
             if (LA38_0 == 57)
             {
@@ -173,34 +173,34 @@ internal partial class SqlExpressionParser : BaseParser
             {
                 // Any other lookahead token is a hard error here rather than an empty match,
                 // because this rule has no empty alternative.
-                RecognitionException nvae38 = new NoViableAltException("", 106, 0, (ITokenStream)ari);
-                b(-1, false);
-                b(nvae38);
+                RecognitionException nvae38 = new NoViableAltException("", 106, 0, (ITokenStream)Input);
+                ClearExpected(-1, false);
+                ReportError(nvae38);
                 return res;
             }
 
             switch (alt38)
             {
                 case 1:
-                    b((ITokenStream)ari, 57, j1);
-                    if (base.h) return res;
+                    Match((ITokenStream)Input, 57, j1);
+                    if (base.Failed) return res;
                     break;
                 case 2:
-                    b((ITokenStream)ari, 147, j2);
-                    if (base.h) return res;
-                    if (aqe == 0)
+                    Match((ITokenStream)Input, 147, j2);
+                    if (base.Failed) return res;
+                    if (BacktrackingLevel == 0)
                         res = true;
                     break;
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a((ITokenStream)ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover((ITokenStream)Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
         return res;
     }
@@ -215,151 +215,151 @@ internal partial class SqlExpressionParser : BaseParser
         try
         {
             int alt39 = 2;
-            int LA39_0 = ((ITokenStream)ari).a(1);
-            this.a(-1, apt ? null : new int[] { 152 }, true);
+            int LA39_0 = ((ITokenStream)Input).LA(1);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 152 }, true);
             if (LA39_0 == 152)
                 alt39 = 1;
-            else if (apr == ParseState.a)
-                b(-1, true);
+            else if (parseState == ParseState.Collecting)
+                ClearExpected(-1, true);
 
             if (alt39 == 1)
             {
-                ((IRecognizer)this).a(j3);
+                ((IRecognizer)this).PushFollow(j3);
                 az();
-                this.a(-1, j3);
-                aqg--;
-                if (base.h) return;
+                this.RecordFollow(-1, j3);
+                FollowStackPointer--;
+                if (base.Failed) return;
             }
 
             int alt40 = 2;
-            int LA40_0 = ((ITokenStream)ari).a(1);
-            this.a(-1, apt ? null : new int[] { 198 }, true);
+            int LA40_0 = ((ITokenStream)Input).LA(1);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 198 }, true);
             if (LA40_0 == 198)
                 alt40 = 1;
-            else if (apr == ParseState.a)
-                b(-1, true);
+            else if (parseState == ParseState.Collecting)
+                ClearExpected(-1, true);
 
             if (alt40 == 1)
             {
-                ((IRecognizer)this).a(j4);
+                ((IRecognizer)this).PushFollow(j4);
                 ParseExpressionStatement();
-                this.a(-1, j4);
-                aqg--;
-                if (base.h) return;
+                this.RecordFollow(-1, j4);
+                FollowStackPointer--;
+                if (base.Failed) return;
             }
 
             int alt41 = 2;
-            int LA41_0 = ((ITokenStream)ari).a(1);
-            this.a(-1, apt ? null : new int[] { 199 }, true);
+            int LA41_0 = ((ITokenStream)Input).LA(1);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 199 }, true);
             if (LA41_0 == 199)
                 alt41 = 1;
-            else if (apr == ParseState.a)
-                b(-1, true);
+            else if (parseState == ParseState.Collecting)
+                ClearExpected(-1, true);
 
             if (alt41 == 1)
             {
-                ((IRecognizer)this).a(j5);
+                ((IRecognizer)this).PushFollow(j5);
                 ParseAssignment();
-                this.a(-1, j5);
-                aqg--;
-                if (base.h) return;
+                this.RecordFollow(-1, j5);
+                FollowStackPointer--;
+                if (base.Failed) return;
             }
 
             int alt42 = 2;
-            int LA42_0 = ((ITokenStream)ari).a(1);
-            this.a(-1, apt ? null : new int[] { 202 }, true);
+            int LA42_0 = ((ITokenStream)Input).LA(1);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 202 }, true);
             if (LA42_0 == 202)
                 alt42 = 1;
-            else if (apr == ParseState.a)
-                b(-1, true);
+            else if (parseState == ParseState.Collecting)
+                ClearExpected(-1, true);
 
             if (alt42 == 1)
             {
-                ((IRecognizer)this).a(j6);
+                ((IRecognizer)this).PushFollow(j6);
                 ParseAdditive();
-                this.a(-1, j6);
-                aqg--;
-                if (base.h) return;
+                this.RecordFollow(-1, j6);
+                FollowStackPointer--;
+                if (base.Failed) return;
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a((ITokenStream)ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover((ITokenStream)Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
     /// <summary>
     /// Raises the opening event before anything is parsed, then the closing event at the end to
-    /// build the result. Both fire only when aqe is zero.
+    /// build the result. Both fire only when BacktrackingLevel is zero.
     /// </summary>
     public SqlExpression ParseQueryExpression()
     {
         SqlExpression res = null;
 
-        if (aqe == 0)
-            this.a(ParserEvent.a, new object[] { Devart.Data.Internal.Parser.i.b });
+        if (BacktrackingLevel == 0)
+            this.Raise(ParserEvent.BeginStatement, new object[] { Devart.Data.Internal.Parser.i.b });
 
         try
         {
-            ((IRecognizer)this).a(j7);
+            ((IRecognizer)this).PushFollow(j7);
             ParseSelectClause3();
-            this.a(-1, j7);
-            aqg--;
-            if (base.h) return res;
+            this.RecordFollow(-1, j7);
+            FollowStackPointer--;
+            if (base.Failed) return res;
 
-            ((IRecognizer)this).a(j8);
+            ((IRecognizer)this).PushFollow(j8);
             ParseFromWhereClauses();
-            this.a(-1, j8);
-            aqg--;
-            if (base.h) return res;
+            this.RecordFollow(-1, j8);
+            FollowStackPointer--;
+            if (base.Failed) return res;
 
             int alt43 = 2;
-            int LA43_0 = ((ITokenStream)ari).a(1);
+            int LA43_0 = ((ITokenStream)Input).LA(1);
             // Tokens 148 to 150 are the same three that ParseComparisonOperator accepts, so this
             // range check must match that method.
-            this.a(-1, apt ? null : new int[] { 148, 149, 150 }, true);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 148, 149, 150 }, true);
             if (LA43_0 >= 148 && LA43_0 <= 150)
                 alt43 = 1;
-            else if (apr == ParseState.a)
-                b(-1, true);
+            else if (parseState == ParseState.Collecting)
+                ClearExpected(-1, true);
 
             if (alt43 == 1)
             {
-                ((IRecognizer)this).a(j9);
+                ((IRecognizer)this).PushFollow(j9);
                 // ParseCombinedQuery calls ParseQueryExpression again, so a chain of combined
                 // queries nests once per operator. Each nested level also reads its own trailing
                 // clauses.
                 ParseCombinedQuery();
-                this.a(-1, j9);
-                aqg--;
-                if (base.h) return res;
+                this.RecordFollow(-1, j9);
+                FollowStackPointer--;
+                if (base.Failed) return res;
             }
 
-            ((IRecognizer)this).a(ka);
+            ((IRecognizer)this).PushFollow(ka);
             // Trailing clauses come after any combined query, so in a chain the innermost query
             // reads them first.
             ParseTrailingClauses();
-            this.a(-1, ka);
-            aqg--;
-            if (base.h) return res;
+            this.RecordFollow(-1, ka);
+            FollowStackPointer--;
+            if (base.Failed) return res;
 
             // The value built here is what is returned; on an early return res stays null.
-            if (aqe == 0)
-                res = this.Do<SqlExpression>(ParserEvent.b, new object[0]);
+            if (BacktrackingLevel == 0)
+                res = this.Do<SqlExpression>(ParserEvent.CurrentExpression, new object[0]);
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a((ITokenStream)ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover((ITokenStream)Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
         return res;
     }
@@ -372,26 +372,26 @@ internal partial class SqlExpressionParser : BaseParser
     {
         try
         {
-            ((IRecognizer)this).a(kb);
+            ((IRecognizer)this).PushFollow(kb);
             ParseComparisonOperator();
-            this.a(-1, kb);
-            aqg--;
-            if (base.h) return;
+            this.RecordFollow(-1, kb);
+            FollowStackPointer--;
+            if (base.Failed) return;
 
-            ((IRecognizer)this).a(kc);
+            ((IRecognizer)this).PushFollow(kc);
             ParseQueryExpression();
-            this.a(-1, kc);
-            aqg--;
-            if (base.h) return;
+            this.RecordFollow(-1, kc);
+            FollowStackPointer--;
+            if (base.Failed) return;
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a((ITokenStream)ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover((ITokenStream)Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -403,34 +403,34 @@ internal partial class SqlExpressionParser : BaseParser
     {
         SqlExpression res = null;
 
-        if (aqe == 0)
-            this.a(ParserEvent.a, new object[] { Devart.Data.Internal.Parser.i.b });
+        if (BacktrackingLevel == 0)
+            this.Raise(ParserEvent.BeginStatement, new object[] { Devart.Data.Internal.Parser.i.b });
 
         try
         {
-            ((IRecognizer)this).a(kd);
+            ((IRecognizer)this).PushFollow(kd);
             ParseUnaryPredicate();
-            this.a(-1, kd);
-            aqg--;
-            if (base.h) return res;
+            this.RecordFollow(-1, kd);
+            FollowStackPointer--;
+            if (base.Failed) return res;
 
-            ((IRecognizer)this).a(ke);
+            ((IRecognizer)this).PushFollow(ke);
             ParseTrailingClauses();
-            this.a(-1, ke);
-            aqg--;
-            if (base.h) return res;
+            this.RecordFollow(-1, ke);
+            FollowStackPointer--;
+            if (base.Failed) return res;
 
-            if (aqe == 0)
-                res = this.Do<SqlExpression>(ParserEvent.b, new object[0]);
+            if (BacktrackingLevel == 0)
+                res = this.Do<SqlExpression>(ParserEvent.CurrentExpression, new object[0]);
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a((ITokenStream)ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover((ITokenStream)Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
         return res;
     }
@@ -444,51 +444,51 @@ internal partial class SqlExpressionParser : BaseParser
         try
         {
             int alt44 = 2;
-            int LA44_0 = ((ITokenStream)ari).a(1);
-            this.a(-1, apt ? null : new int[] { 93 }, true);
+            int LA44_0 = ((ITokenStream)Input).LA(1);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 93 }, true);
             if (LA44_0 == 93)
             {
-                ((ITokenStream)ari).a(2);
-                // If the predicate fails while apr is ParseState.a, the result of aps.a(aqe + 1)
+                ((ITokenStream)Input).LA(2);
+                // If the predicate fails while parseState is ParseState.Collecting, the result of BacktrackLog.Get(BacktrackingLevel + 1)
                 // is passed on and the clause is skipped.
                 if (TestFourthAlternative())
                     alt44 = 1;
-                else if (apr == ParseState.a)
-                    this.a(aps.a(aqe + 1));
+                else if (parseState == ParseState.Collecting)
+                    this.RestoreState(BacktrackLog.Get(BacktrackingLevel + 1));
             }
-            else if (apr == ParseState.a)
-                b(-1, true);
+            else if (parseState == ParseState.Collecting)
+                ClearExpected(-1, true);
 
             if (alt44 == 1)
             {
-                ((IRecognizer)this).a(kf);
+                ((IRecognizer)this).PushFollow(kf);
                 k();
-                this.a(-1, kf);
-                aqg--;
-                if (base.h) return;
+                this.RecordFollow(-1, kf);
+                FollowStackPointer--;
+                if (base.Failed) return;
             }
 
             int alt45 = 2;
-            int LA45_0 = ((ITokenStream)ari).a(1);
-            this.a(-1, apt ? null : new int[] { 203 }, true);
+            int LA45_0 = ((ITokenStream)Input).LA(1);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 203 }, true);
             if (LA45_0 == 203)
             {
-                ((ITokenStream)ari).a(2);
+                ((ITokenStream)Input).LA(2);
                 if (TestThirdAlternative())
                     alt45 = 1;
-                else if (apr == ParseState.a)
-                    this.a(aps.a(aqe + 1));
+                else if (parseState == ParseState.Collecting)
+                    this.RestoreState(BacktrackLog.Get(BacktrackingLevel + 1));
             }
-            else if (apr == ParseState.a)
-                b(-1, true);
+            else if (parseState == ParseState.Collecting)
+                ClearExpected(-1, true);
 
             if (alt45 == 1)
             {
-                ((IRecognizer)this).a(kg);
+                ((IRecognizer)this).PushFollow(kg);
                 ParseLogicalChain();
-                this.a(-1, kg);
-                aqg--;
-                if (base.h) return;
+                this.RecordFollow(-1, kg);
+                FollowStackPointer--;
+                if (base.Failed) return;
             }
 
             // Clauses that start with token 205 may repeat. The loop stops at the first token 205
@@ -496,85 +496,85 @@ internal partial class SqlExpressionParser : BaseParser
             while (true)
             {
                 int alt46 = 2;
-                int LA46_0 = ((ITokenStream)ari).a(1);
-                this.a(-1, apt ? null : new int[] { 205 }, true);
+                int LA46_0 = ((ITokenStream)Input).LA(1);
+                this.Expect(-1, SkipExpectations ? null : new int[] { 205 }, true);
                 if (LA46_0 == 205)
                 {
-                    ((ITokenStream)ari).a(2);
+                    ((ITokenStream)Input).LA(2);
                     if (TestSeventhAlternative())
                         alt46 = 1;
-                    else if (apr == ParseState.a)
-                        this.a(aps.a(aqe + 1));
+                    else if (parseState == ParseState.Collecting)
+                        this.RestoreState(BacktrackLog.Get(BacktrackingLevel + 1));
                 }
-                else if (apr == ParseState.a)
-                    b(-1, true);
+                else if (parseState == ParseState.Collecting)
+                    ClearExpected(-1, true);
 
                 if (alt46 != 1)
                     break;
 
-                ((IRecognizer)this).a(kh);
+                ((IRecognizer)this).PushFollow(kh);
                 ParseComparisonTail();
-                this.a(-1, kh);
-                aqg--;
-                if (base.h) return;
+                this.RecordFollow(-1, kh);
+                FollowStackPointer--;
+                if (base.Failed) return;
             }
 
             // Clauses 168 and 219 are tried only after the repeated 205 clauses, so a 168 or 219
             // clause placed earlier is not consumed.
             int alt47 = 2;
-            int LA47_0 = ((ITokenStream)ari).a(1);
-            this.a(-1, apt ? null : new int[] { 168 }, true);
+            int LA47_0 = ((ITokenStream)Input).LA(1);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 168 }, true);
             if (LA47_0 == 168)
             {
-                ((ITokenStream)ari).a(2);
+                ((ITokenStream)Input).LA(2);
                 if (TestSixthAlternative())
                     alt47 = 1;
-                else if (apr == ParseState.a)
-                    this.a(aps.a(aqe + 1));
+                else if (parseState == ParseState.Collecting)
+                    this.RestoreState(BacktrackLog.Get(BacktrackingLevel + 1));
             }
-            else if (apr == ParseState.a)
-                b(-1, true);
+            else if (parseState == ParseState.Collecting)
+                ClearExpected(-1, true);
 
             if (alt47 == 1)
             {
-                ((IRecognizer)this).a(ki);
+                ((IRecognizer)this).PushFollow(ki);
                 ParseUnaryTail();
-                this.a(-1, ki);
-                aqg--;
-                if (base.h) return;
+                this.RecordFollow(-1, ki);
+                FollowStackPointer--;
+                if (base.Failed) return;
             }
 
             int alt48 = 2;
-            int LA48_0 = ((ITokenStream)ari).a(1);
-            this.a(-1, apt ? null : new int[] { 219 }, true);
+            int LA48_0 = ((ITokenStream)Input).LA(1);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 219 }, true);
             if (LA48_0 == 219)
             {
-                ((ITokenStream)ari).a(2);
+                ((ITokenStream)Input).LA(2);
                 if (TestFirstAlternative())
                     alt48 = 1;
-                else if (apr == ParseState.a)
-                    this.a(aps.a(aqe + 1));
+                else if (parseState == ParseState.Collecting)
+                    this.RestoreState(BacktrackLog.Get(BacktrackingLevel + 1));
             }
-            else if (apr == ParseState.a)
-                b(-1, true);
+            else if (parseState == ParseState.Collecting)
+                ClearExpected(-1, true);
 
             if (alt48 == 1)
             {
-                ((IRecognizer)this).a(kj);
+                ((IRecognizer)this).PushFollow(kj);
                 ParseBracketList();
-                this.a(-1, kj);
-                aqg--;
-                if (base.h) return;
+                this.RecordFollow(-1, kj);
+                FollowStackPointer--;
+                if (base.Failed) return;
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a((ITokenStream)ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover((ITokenStream)Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -587,8 +587,8 @@ internal partial class SqlExpressionParser : BaseParser
         try
         {
             int alt49 = 2;
-            int LA49_0 = ((ITokenStream)ari).a(1);
-            this.a(-1, apt ? null : new int[] { 68, 146 }, true);
+            int LA49_0 = ((ITokenStream)Input).LA(1);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 68, 146 }, true);
 
             if (LA49_0 == 146)
             {
@@ -600,62 +600,62 @@ internal partial class SqlExpressionParser : BaseParser
             }
             else
             {
-                RecognitionException nvae49 = new NoViableAltException("", 117, 0, (ITokenStream)ari);
-                b(-1, false);
-                b(nvae49);
+                RecognitionException nvae49 = new NoViableAltException("", 117, 0, (ITokenStream)Input);
+                ClearExpected(-1, false);
+                ReportError(nvae49);
                 return;
             }
 
             switch (alt49)
             {
                 case 1:
-                    ((IRecognizer)this).a(kk);
+                    ((IRecognizer)this).PushFollow(kk);
                     ParseQueryBlock();
-                    this.a(-1, kk);
-                    aqg--;
-                    if (base.h) return;
+                    this.RecordFollow(-1, kk);
+                    FollowStackPointer--;
+                    if (base.Failed) return;
                     break;
                 case 2:
-                    b((ITokenStream)ari, 68, kl);
-                    if (base.h) return;
-                    ((IRecognizer)this).a(km);
+                    Match((ITokenStream)Input, 68, kl);
+                    if (base.Failed) return;
+                    ((IRecognizer)this).PushFollow(km);
                     ParseUnaryPredicate();
-                    this.a(-1, km);
-                    aqg--;
-                    if (base.h) return;
+                    this.RecordFollow(-1, km);
+                    FollowStackPointer--;
+                    if (base.Failed) return;
                     // The closing token 69 must follow the inner rule, otherwise the match fails.
-                    b((ITokenStream)ari, 69, kn);
-                    if (base.h) return;
+                    Match((ITokenStream)Input, 69, kn);
+                    if (base.Failed) return;
                     break;
             }
 
             int alt50 = 2;
-            int LA50_0 = ((ITokenStream)ari).a(1);
-            this.a(-1, apt ? null : new int[] { 148, 149, 150 }, true);
+            int LA50_0 = ((ITokenStream)Input).LA(1);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 148, 149, 150 }, true);
             // An optional comparison suffix may follow either form and recurses back into this
             // rule, so chains are read from left to right.
             if (LA50_0 >= 148 && LA50_0 <= 150)
                 alt50 = 1;
-            else if (apr == ParseState.a)
-                b(-1, true);
+            else if (parseState == ParseState.Collecting)
+                ClearExpected(-1, true);
 
             if (alt50 == 1)
             {
-                ((IRecognizer)this).a(ko);
+                ((IRecognizer)this).PushFollow(ko);
                 ParseComparisonSuffix();
-                this.a(-1, ko);
-                aqg--;
-                if (base.h) return;
+                this.RecordFollow(-1, ko);
+                FollowStackPointer--;
+                if (base.Failed) return;
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a((ITokenStream)ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover((ITokenStream)Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -667,43 +667,43 @@ internal partial class SqlExpressionParser : BaseParser
     {
         try
         {
-            ((IRecognizer)this).a(kp);
+            ((IRecognizer)this).PushFollow(kp);
             ParseSelectClause3();
-            this.a(-1, kp);
-            aqg--;
-            if (base.h) return;
+            this.RecordFollow(-1, kp);
+            FollowStackPointer--;
+            if (base.Failed) return;
 
             int alt51 = 2;
-            int LA51_0 = ((ITokenStream)ari).a(1);
-            this.a(-1, apt ? null : new int[] { 151 }, true);
+            int LA51_0 = ((ITokenStream)Input).LA(1);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 151 }, true);
             if (LA51_0 == 151)
                 alt51 = 1;
-            else if (apr == ParseState.a)
-                b(-1, true);
+            else if (parseState == ParseState.Collecting)
+                ClearExpected(-1, true);
 
             if (alt51 == 1)
             {
-                ((IRecognizer)this).a(kq);
+                ((IRecognizer)this).PushFollow(kq);
                 ParseKeywordPredicate();
-                this.a(-1, kq);
-                aqg--;
-                if (base.h) return;
+                this.RecordFollow(-1, kq);
+                FollowStackPointer--;
+                if (base.Failed) return;
             }
 
-            ((IRecognizer)this).a(kr);
+            ((IRecognizer)this).PushFollow(kr);
             ParseFromWhereClauses();
-            this.a(-1, kr);
-            aqg--;
-            if (base.h) return;
+            this.RecordFollow(-1, kr);
+            FollowStackPointer--;
+            if (base.Failed) return;
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a((ITokenStream)ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover((ITokenStream)Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -717,51 +717,51 @@ internal partial class SqlExpressionParser : BaseParser
 
         try
         {
-            ((IRecognizer)this).a(ks);
+            ((IRecognizer)this).PushFollow(ks);
             item = ParseExpression();
-            this.a(-1, ks);
-            aqg--;
-            if (base.h) return;
+            this.RecordFollow(-1, ks);
+            FollowStackPointer--;
+            if (base.Failed) return;
 
-            if (aqe == 0)
-                this.a(ParserEvent.h, new object[] { NodeKind.b, item });
+            if (BacktrackingLevel == 0)
+                this.Raise(ParserEvent.AddNode, new object[] { NodeKind.b, item });
 
             // The loop ends at the first token that is not 95. A trailing 95 with no expression
             // after it is an error.
             while (true)
             {
                 int alt52 = 2;
-                int LA52_0 = ((ITokenStream)ari).a(1);
-                this.a(-1, apt ? null : new int[] { 95 }, true);
+                int LA52_0 = ((ITokenStream)Input).LA(1);
+                this.Expect(-1, SkipExpectations ? null : new int[] { 95 }, true);
                 if (LA52_0 == 95)
                     alt52 = 1;
-                else if (apr == ParseState.a)
-                    b(-1, true);
+                else if (parseState == ParseState.Collecting)
+                    ClearExpected(-1, true);
 
                 if (alt52 != 1)
                     break;
 
-                b((ITokenStream)ari, 95, kt);
-                if (base.h) return;
+                Match((ITokenStream)Input, 95, kt);
+                if (base.Failed) return;
 
-                ((IRecognizer)this).a(ku);
+                ((IRecognizer)this).PushFollow(ku);
                 item = ParseExpression();
-                this.a(-1, ku);
-                aqg--;
-                if (base.h) return;
+                this.RecordFollow(-1, ku);
+                FollowStackPointer--;
+                if (base.Failed) return;
 
-                if (aqe == 0)
-                    this.a(ParserEvent.h, new object[] { NodeKind.b, item });
+                if (BacktrackingLevel == 0)
+                    this.Raise(ParserEvent.AddNode, new object[] { NodeKind.b, item });
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a((ITokenStream)ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover((ITokenStream)Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -778,24 +778,24 @@ internal partial class SqlExpressionParser : BaseParser
         try
         {
             int alt54 = 2;
-            this.a(-1, apt ? null : new int[] { 6, 12, 14, 15, 16, 17, 27, 30, 33, 34, 41, 42, 43, 48, 62, 66, 67, 68, 75, 80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 90, 91, 92 }, true);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 6, 12, 14, 15, 16, 17, 27, 30, 33, 34, 41, 42, 43, 48, 62, 66, 67, 68, 75, 80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 90, 91, 92 }, true);
 
-            switch (this.a(1, new int[] { 6, 12, 14, 15, 16, 17, 27, 30, 33, 41, 42, 43, 48, 62, 66, 67, 68, 75, 80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 90, 91, 92 }, new int[] { 34 }))
+            switch (this.PredictName(1, new int[] { 6, 12, 14, 15, 16, 17, 27, 30, 33, 41, 42, 43, 48, 62, 66, 67, 68, 75, 80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 90, 91, 92 }, new int[] { 34 }))
             {
                 // Token 34 is ambiguous here. Followed by 71 and then 48 it starts a qualified
                 // star, while any other listed follower makes it an ordinary expression.
                 case 34:
                     {
-                        int LA54_1 = ((ITokenStream)ari).a(2);
-                        this.a(1, apt ? null : new int[] { 6, 10, 15, 17, 34, 42, 43, 46, 47, 48, 49, 50, 51, 68, 69, 71, 93, 95, 100, 102, 148, 149, 150, 151, 152, 168, 198, 199, 202, 203, 205, 219, 255 }, true);
+                        int LA54_1 = ((ITokenStream)Input).LA(2);
+                        this.Expect(1, SkipExpectations ? null : new int[] { 6, 10, 15, 17, 34, 42, 43, 46, 47, 48, 49, 50, 51, 68, 69, 71, 93, 95, 100, 102, 148, 149, 150, 151, 152, 168, 198, 199, 202, 203, 205, 219, 255 }, true);
 
                         if (LA54_1 == 71)
                         {
-                            int LA54_4 = ((ITokenStream)ari).a(3);
-                            this.a(2, apt ? null : new int[] { 34, 48 }, true);
+                            int LA54_4 = ((ITokenStream)Input).LA(3);
+                            this.Expect(2, SkipExpectations ? null : new int[] { 34, 48 }, true);
                             // The result of b(3, new int[] { 48 }) is compared before the literal
                             // 48. If that call returns 48, the ordinary-expression branch wins.
-                            if (LA54_4 == b(3, new int[] { 48 }))
+                            if (LA54_4 == PredictToken(3, new int[] { 48 }))
                             {
                                 alt54 = 2;
                             }
@@ -805,14 +805,14 @@ internal partial class SqlExpressionParser : BaseParser
                             }
                             else
                             {
-                                RecognitionException nvae54_4 = new NoViableAltException("", 122, 4, (ITokenStream)ari);
-                                b(2, false);
-                                b(nvae54_4);
+                                RecognitionException nvae54_4 = new NoViableAltException("", 122, 4, (ITokenStream)Input);
+                                ClearExpected(2, false);
+                                ReportError(nvae54_4);
                                 return res;
                             }
                         }
                         else if (LA54_1 == -1 || LA54_1 == 6 || LA54_1 == 10 || LA54_1 == 15 || LA54_1 == 17
-                            || LA54_1 == b(2, new int[] { -1, 6, 10, 15, 17, 42, 43, 46, 47, 48, 49, 50, 51, 68, 69, 71, 93, 95, 100, 102, 148, 149, 150, 151, 152, 168, 198, 199, 202, 203, 205, 219, 255 })
+                            || LA54_1 == PredictToken(2, new int[] { -1, 6, 10, 15, 17, 42, 43, 46, 47, 48, 49, 50, 51, 68, 69, 71, 93, 95, 100, 102, 148, 149, 150, 151, 152, 168, 198, 199, 202, 203, 205, 219, 255 })
                             || (LA54_1 >= 42 && LA54_1 <= 43)
                             || (LA54_1 >= 46 && LA54_1 <= 51)
                             || (LA54_1 >= 68 && LA54_1 <= 69)
@@ -827,9 +827,9 @@ internal partial class SqlExpressionParser : BaseParser
                         }
                         else
                         {
-                            RecognitionException nvae54_1 = new NoViableAltException("", 122, 1, (ITokenStream)ari);
-                            b(1, false);
-                            b(nvae54_1);
+                            RecognitionException nvae54_1 = new NoViableAltException("", 122, 1, (ITokenStream)Input);
+                            ClearExpected(1, false);
+                            ReportError(nvae54_1);
                             return res;
                         }
                     }
@@ -871,63 +871,63 @@ internal partial class SqlExpressionParser : BaseParser
                     alt54 = 2;
                     break;
                 default:
-                    RecognitionException nvae54 = new NoViableAltException("", 122, 0, (ITokenStream)ari);
-                    b(-1, false);
-                    b(nvae54);
+                    RecognitionException nvae54 = new NoViableAltException("", 122, 0, (ITokenStream)Input);
+                    ClearExpected(-1, false);
+                    ReportError(nvae54);
                     return res;
             }
 
             switch (alt54)
             {
                 case 1:
-                    ((IRecognizer)this).a(kv);
+                    ((IRecognizer)this).PushFollow(kv);
                     val = ParseStarColumn();
-                    this.a(-1, kv);
-                    aqg--;
-                    if (base.h) return res;
+                    this.RecordFollow(-1, kv);
+                    FollowStackPointer--;
+                    if (base.Failed) return res;
                     break;
                 case 2:
-                    ((IRecognizer)this).a(kw);
+                    ((IRecognizer)this).PushFollow(kw);
                     val = dp();
-                    this.a(-1, kw);
-                    aqg--;
-                    if (base.h) return res;
+                    this.RecordFollow(-1, kw);
+                    FollowStackPointer--;
+                    if (base.Failed) return res;
 
                     int alt53 = 2;
-                    int LA53_0 = ((ITokenStream)ari).a(1);
+                    int LA53_0 = ((ITokenStream)Input).LA(1);
                     // An alias is tried only when the next token is one of 6, 15, 17 or 100, or
                     // equals the value b returns for that set. Otherwise alias stays null.
-                    this.a(-1, apt ? null : new int[] { 6, 15, 17, 34, 100 }, true);
+                    this.Expect(-1, SkipExpectations ? null : new int[] { 6, 15, 17, 34, 100 }, true);
                     if (LA53_0 == 6 || LA53_0 == 15 || LA53_0 == 17
-                        || LA53_0 == b(1, new int[] { 6, 15, 17, 100 })
+                        || LA53_0 == PredictToken(1, new int[] { 6, 15, 17, 100 })
                         || LA53_0 == 100)
                         alt53 = 1;
-                    else if (apr == ParseState.a)
-                        b(-1, true);
+                    else if (parseState == ParseState.Collecting)
+                        ClearExpected(-1, true);
 
                     if (alt53 == 1)
                     {
-                        ((IRecognizer)this).a(kx);
+                        ((IRecognizer)this).PushFollow(kx);
                         alias = ParseOptionalQualifiedName();
-                        this.a(-1, kx);
-                        aqg--;
-                        if (base.h) return res;
+                        this.RecordFollow(-1, kx);
+                        FollowStackPointer--;
+                        if (base.Failed) return res;
                     }
                     break;
             }
 
             // When no alias was parsed, alias is passed as null.
-            if (aqe == 0)
-                res = this.Do<SqlExpression>(ParserEvent.d, new object[] { NodeKind.b, val, alias });
+            if (BacktrackingLevel == 0)
+                res = this.Do<SqlExpression>(ParserEvent.CreateNode, new object[] { NodeKind.b, val, alias });
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a((ITokenStream)ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover((ITokenStream)Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
         return res;
     }
@@ -939,23 +939,23 @@ internal partial class SqlExpressionParser : BaseParser
     {
         try
         {
-            b((ITokenStream)ari, 30, ky);
-            if (base.h) return;
+            Match((ITokenStream)Input, 30, ky);
+            if (base.Failed) return;
 
-            ((IRecognizer)this).a(kz);
+            ((IRecognizer)this).PushFollow(kz);
             ee();
-            this.a(-1, kz);
-            aqg--;
-            if (base.h) return;
+            this.RecordFollow(-1, kz);
+            FollowStackPointer--;
+            if (base.Failed) return;
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a((ITokenStream)ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover((ITokenStream)Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -971,47 +971,47 @@ internal partial class SqlExpressionParser : BaseParser
         try
         {
             int alt60 = 2;
-            int LA60_0 = ((ITokenStream)ari).a(1);
-            this.a(-1, apt ? null : new int[] { 34 }, true);
+            int LA60_0 = ((ITokenStream)Input).LA(1);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 34 }, true);
             // Matching against b(1, new int[0]) decides whether the qualifier is present;
             // otherwise only token 48 is expected.
-            if (LA60_0 == b(1, new int[0]))
+            if (LA60_0 == PredictToken(1, new int[0]))
                 alt60 = 1;
-            else if (apr == ParseState.a)
-                b(-1, true);
+            else if (parseState == ParseState.Collecting)
+                ClearExpected(-1, true);
 
             if (alt60 == 1)
             {
                 // The qualifier token is captured before it is consumed, since after the match the
                 // lookahead has moved past it.
-                g = ari.f(1);
-                b((ITokenStream)ari, 34, k0);
-                if (base.h) return res;
-                b((ITokenStream)ari, 71, k1);
-                if (base.h) return res;
+                g = Input.LT(1);
+                Match((ITokenStream)Input, 34, k0);
+                if (base.Failed) return res;
+                Match((ITokenStream)Input, 71, k1);
+                if (base.Failed) return res;
             }
 
-            b((ITokenStream)ari, 48, k2);
-            if (base.h) return res;
+            Match((ITokenStream)Input, 48, k2);
+            if (base.Failed) return res;
 
-            if (aqe == 0)
+            if (BacktrackingLevel == 0)
             {
                 Devart.Data.Internal.Parser.h name = new Devart.Data.Internal.Parser.h();
                 // Without a qualifier the name holds only "*".
                 if (g != null)
-                    name.a(g.a());
+                    name.a(g.GetText());
                 name.a("*");
-                res = this.Do<SqlExpression>(ParserEvent.c, new object[] { SqlExpressionType.Column, name });
+                res = this.Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Column, name });
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a((ITokenStream)ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover((ITokenStream)Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
         return res;
     }
@@ -1024,26 +1024,26 @@ internal partial class SqlExpressionParser : BaseParser
     {
         try
         {
-            ((IRecognizer)this).a(k3);
+            ((IRecognizer)this).PushFollow(k3);
             ParseComparisonOperator();
-            this.a(-1, k3);
-            aqg--;
-            if (base.h) return;
+            this.RecordFollow(-1, k3);
+            FollowStackPointer--;
+            if (base.Failed) return;
 
-            ((IRecognizer)this).a(k4);
+            ((IRecognizer)this).PushFollow(k4);
             ParseUnaryPredicate();
-            this.a(-1, k4);
-            aqg--;
-            if (base.h) return;
+            this.RecordFollow(-1, k4);
+            FollowStackPointer--;
+            if (base.Failed) return;
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a((ITokenStream)ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover((ITokenStream)Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -1056,8 +1056,8 @@ internal partial class SqlExpressionParser : BaseParser
         try
         {
             int alt55 = 3;
-            this.a(-1, apt ? null : new int[] { 148, 149, 150 }, true);
-            switch (((ITokenStream)ari).a(1))
+            this.Expect(-1, SkipExpectations ? null : new int[] { 148, 149, 150 }, true);
+            switch (((ITokenStream)Input).LA(1))
             {
                 case 148:
                     alt55 = 1;
@@ -1069,50 +1069,50 @@ internal partial class SqlExpressionParser : BaseParser
                     alt55 = 3;
                     break;
                 default:
-                    RecognitionException nvae55 = new NoViableAltException("", 125, 0, (ITokenStream)ari);
-                    b(-1, false);
-                    b(nvae55);
+                    RecognitionException nvae55 = new NoViableAltException("", 125, 0, (ITokenStream)Input);
+                    ClearExpected(-1, false);
+                    ReportError(nvae55);
                     return;
             }
 
             switch (alt55)
             {
                 case 1:
-                    b((ITokenStream)ari, 148, k5);
-                    if (base.h) return;
+                    Match((ITokenStream)Input, 148, k5);
+                    if (base.Failed) return;
 
                     int alt56 = 2;
-                    int LA56_0 = ((ITokenStream)ari).a(1);
-                    this.a(-1, apt ? null : new int[] { 57 }, true);
+                    int LA56_0 = ((ITokenStream)Input).LA(1);
+                    this.Expect(-1, SkipExpectations ? null : new int[] { 57 }, true);
                     if (LA56_0 == 57)
                         alt56 = 1;
-                    else if (apr == ParseState.a)
-                        b(-1, true);
+                    else if (parseState == ParseState.Collecting)
+                        ClearExpected(-1, true);
 
                     if (alt56 == 1)
                     {
-                        b((ITokenStream)ari, 57, k6);
-                        if (base.h) return;
+                        Match((ITokenStream)Input, 57, k6);
+                        if (base.Failed) return;
                     }
                     break;
                 case 2:
-                    b((ITokenStream)ari, 149, k7);
-                    if (base.h) return;
+                    Match((ITokenStream)Input, 149, k7);
+                    if (base.Failed) return;
                     break;
                 case 3:
-                    b((ITokenStream)ari, 150, k8);
-                    if (base.h) return;
+                    Match((ITokenStream)Input, 150, k8);
+                    if (base.Failed) return;
                     break;
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a((ITokenStream)ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover((ITokenStream)Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -1123,16 +1123,16 @@ internal partial class SqlExpressionParser : BaseParser
     {
         try
         {
-            b((ITokenStream)ari, 151, k9);
-            if (base.h) return;
+            Match((ITokenStream)Input, 151, k9);
+            if (base.Failed) return;
 
             int alt57 = 2;
-            int LA57_0 = ((ITokenStream)ari).a(1);
-            this.a(-1, apt ? null : new int[] { 30, 34 }, true);
+            int LA57_0 = ((ITokenStream)Input).LA(1);
+            this.Expect(-1, SkipExpectations ? null : new int[] { 30, 34 }, true);
 
             // The result of b(1, new int[] { 30 }) is checked first, so when it equals 30 the dh()
             // branch wins over the plain token 30.
-            if (LA57_0 == b(1, new int[] { 30 }))
+            if (LA57_0 == PredictToken(1, new int[] { 30 }))
             {
                 alt57 = 1;
             }
@@ -1142,35 +1142,35 @@ internal partial class SqlExpressionParser : BaseParser
             }
             else
             {
-                RecognitionException nvae57 = new NoViableAltException("", 126, 0, (ITokenStream)ari);
-                b(-1, false);
-                b(nvae57);
+                RecognitionException nvae57 = new NoViableAltException("", 126, 0, (ITokenStream)Input);
+                ClearExpected(-1, false);
+                ReportError(nvae57);
                 return;
             }
 
             switch (alt57)
             {
                 case 1:
-                    ((IRecognizer)this).a(la);
+                    ((IRecognizer)this).PushFollow(la);
                     dh();
-                    this.a(-1, la);
-                    aqg--;
-                    if (base.h) return;
+                    this.RecordFollow(-1, la);
+                    FollowStackPointer--;
+                    if (base.Failed) return;
                     break;
                 case 2:
-                    b((ITokenStream)ari, 30, lb);
-                    if (base.h) return;
+                    Match((ITokenStream)Input, 30, lb);
+                    if (base.Failed) return;
                     break;
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a((ITokenStream)ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover((ITokenStream)Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 }

@@ -11,15 +11,15 @@ internal partial class SqlExpressionParser : BaseParser
     /// start a predicate tail with an optional additive tail.
     /// </summary>
     public void ParseOrExpression() {
-        ITokenStream tokens = (ITokenStream)ari;
+        ITokenStream tokens = (ITokenStream)Input;
         string operand = null;
         try {
             try {
                 int alternative = 2;
-                int lookahead = tokens.a(1);
-                // Takes part in the lookahead check even when apt is set. In that case it gets a
+                int lookahead = tokens.LA(1);
+                // Takes part in the lookahead check even when SkipExpectations is set. In that case it gets a
                 // null token list, so only the checks below decide the branch.
-                this.a(-1, apt ? null : new int[] { 44, 45, 54, 55, 56, 60, 61, 63, 64 }, true);
+                this.Expect(-1, SkipExpectations ? null : new int[] { 44, 45, 54, 55, 56, 60, 61, 63, 64 }, true);
                 if (lookahead == 45 || (lookahead >= 54 && lookahead <= 56)) {
                     alternative = 1;
                 } else if (lookahead == 44 || (lookahead >= 60 && lookahead <= 61) || (lookahead >= 63 && lookahead <= 64)) {
@@ -28,25 +28,25 @@ internal partial class SqlExpressionParser : BaseParser
                     // No token fits either branch. The lookahead mark is released before the error
                     // is reported, so recovery starts from the current token.
                     RecognitionException noAlternative = new NoViableAltException("", 18, 0, tokens);
-                    b(-1, false);
-                    b(noAlternative);
+                    ClearExpected(-1, false);
+                    ReportError(noAlternative);
                     return;
                 }
                 switch (alternative) {
                 case 1:
-                    ((IRecognizer)this).a(OrOperatorSet);
+                    ((IRecognizer)this).PushFollow(OrOperatorSet);
                     operand = l();
-                    this.a(-1, OrOperatorSet);
-                    aqg--;
-                    if (base.h) return;
-                    // The operator event is raised only when aqe is zero. Passes with aqe above
+                    this.RecordFollow(-1, OrOperatorSet);
+                    FollowStackPointer--;
+                    if (base.Failed) return;
+                    // The operator event is raised only when BacktrackingLevel is zero. Passes with BacktrackingLevel above
                     // zero only test the input and have no effect on the expression builder.
-                    if (aqe == 0) {
-                        this.a(ParserEvent.c, new object[] { SqlExpressionType.Binary, operand });
+                    if (BacktrackingLevel == 0) {
+                        this.Raise(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Binary, operand });
                     }
                     int tailAlternative = 2;
-                    int tailLookahead = tokens.a(1);
-                    this.a(-1, apt ? null : new int[] { 6, 12, 14, 15, 16, 17, 27, 30, 33, 34, 41, 42, 43, 44, 57, 58, 59, 62, 66, 67, 68, 70, 75, 80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 90, 91, 92 }, true);
+                    int tailLookahead = tokens.LA(1);
+                    this.Expect(-1, SkipExpectations ? null : new int[] { 6, 12, 14, 15, 16, 17, 27, 30, 33, 34, 41, 42, 43, 44, 57, 58, 59, 62, 66, 67, 68, 70, 75, 80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 90, 91, 92 }, true);
                     // Tokens 57 to 59 lead into the comparison tail. Every other listed token
                     // leads into the concatenation tail. Any token outside both sets is a syntax
                     // error.
@@ -59,7 +59,7 @@ internal partial class SqlExpressionParser : BaseParser
                             || tailLookahead == 27
                             || tailLookahead == 30
                             || tailLookahead == 33
-                            || tailLookahead == b(1, new int[] { 6, 12, 14, 15, 16, 17, 27, 30, 33, 41, 42, 43, 44, 57, 58, 59, 62, 66, 67, 68, 70, 75, 80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 90, 91, 92 })
+                            || tailLookahead == PredictToken(1, new int[] { 6, 12, 14, 15, 16, 17, 27, 30, 33, 41, 42, 43, 44, 57, 58, 59, 62, 66, 67, 68, 70, 75, 80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 90, 91, 92 })
                             || (tailLookahead >= 41 && tailLookahead <= 44)
                             || tailLookahead == 62
                             || (tailLookahead >= 66 && tailLookahead <= 68)
@@ -70,57 +70,57 @@ internal partial class SqlExpressionParser : BaseParser
                             tailAlternative = 2;
                         } else {
                             RecognitionException noTailAlternative = new NoViableAltException("", 16, 0, tokens);
-                            b(-1, false);
-                            b(noTailAlternative);
+                            ClearExpected(-1, false);
+                            ReportError(noTailAlternative);
                             return;
                         }
                     }
                     switch (tailAlternative) {
                     case 1:
-                        ((IRecognizer)this).a(ComparisonSet);
+                        ((IRecognizer)this).PushFollow(ComparisonSet);
                         ParseComparisonTail2();
-                        this.a(-1, ComparisonSet);
-                        aqg--;
-                        if (base.h) return;
+                        this.RecordFollow(-1, ComparisonSet);
+                        FollowStackPointer--;
+                        if (base.Failed) return;
                         break;
                     case 2:
-                        ((IRecognizer)this).a(ConcatenationSet);
+                        ((IRecognizer)this).PushFollow(ConcatenationSet);
                         b5();
-                        this.a(-1, ConcatenationSet);
-                        aqg--;
-                        if (base.h) return;
+                        this.RecordFollow(-1, ConcatenationSet);
+                        FollowStackPointer--;
+                        if (base.Failed) return;
                         break;
                     }
                     break;
                 case 2:
-                    ((IRecognizer)this).a(ComparisonOperandSet);
+                    ((IRecognizer)this).PushFollow(ComparisonOperandSet);
                     ParseComparisonExpression();
-                    this.a(-1, ComparisonOperandSet);
-                    aqg--;
-                    if (base.h) return;
-                    int additiveLookahead = tokens.a(1);
-                    this.a(-1, apt ? null : new int[] { 52, 53 }, true);
+                    this.RecordFollow(-1, ComparisonOperandSet);
+                    FollowStackPointer--;
+                    if (base.Failed) return;
+                    int additiveLookahead = tokens.LA(1);
+                    this.Expect(-1, SkipExpectations ? null : new int[] { 52, 53 }, true);
                     // The additive tail is optional and starts only with token 52 or 53. When it
-                    // is absent, the mark is released only while apr is ParseState.a.
+                    // is absent, the mark is released only while parseState is ParseState.Collecting.
                     bool hasAdditiveTail = additiveLookahead >= 52 && additiveLookahead <= 53;
-                    if (!hasAdditiveTail && apr == ParseState.a) b(-1, true);
+                    if (!hasAdditiveTail && parseState == ParseState.Collecting) ClearExpected(-1, true);
                     if (hasAdditiveTail) {
-                        ((IRecognizer)this).a(AdditiveTailSet);
+                        ((IRecognizer)this).PushFollow(AdditiveTailSet);
                         ParseAdditiveExpression();
-                        this.a(-1, AdditiveTailSet);
-                        aqg--;
-                        if (base.h) return;
+                        this.RecordFollow(-1, AdditiveTailSet);
+                        FollowStackPointer--;
+                        if (base.Failed) return;
                     }
                     break;
                 }
             } catch (RecognitionException error) {
-                ((IRecognizer)this).c(error);
-                ((IRecognizer)this).a(tokens, error);
+                ((IRecognizer)this).ReportError(error);
+                ((IRecognizer)this).Recover(tokens, error);
             }
         } finally {
             // Cleanup on every exit path, including the early returns and caught errors, but only
-            // when aqe is zero and apr is ParseState.a.
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            // when BacktrackingLevel is zero and parseState is ParseState.Collecting.
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -130,17 +130,17 @@ internal partial class SqlExpressionParser : BaseParser
     /// inside the method, not rethrown.
     /// </summary>
     public void ParseComparisonExpression() {
-        ITokenStream tokens = (ITokenStream)ari;
+        ITokenStream tokens = (ITokenStream)Input;
         try {
             try {
                 int alternative = 4;
-                this.a(-1, apt ? null : new int[] { 44, 60, 61, 63, 64 }, true);
+                this.Expect(-1, SkipExpectations ? null : new int[] { 44, 60, 61, 63, 64 }, true);
                 // Token type 44 is an optional prefix shared by three branches, so the choice
                 // rests on the token after it (63, 64 or 60). Token 61 has no such prefix here.
-                switch (tokens.a(1)) {
+                switch (tokens.LA(1)) {
                 case 44:
-                    this.a(1, apt ? null : new int[] { 60, 63, 64 }, true);
-                    switch (tokens.a(2)) {
+                    this.Expect(1, SkipExpectations ? null : new int[] { 60, 63, 64 }, true);
+                    switch (tokens.LA(2)) {
                     case 63:
                         alternative = 1;
                         break;
@@ -154,8 +154,8 @@ internal partial class SqlExpressionParser : BaseParser
                         // A 44 followed by anything else is a syntax error at decision position 1.
                         // The one-token mark is released before the error is reported.
                         RecognitionException noNegatedAlternative = new NoViableAltException("", ExpectedTokenType, 1, tokens);
-                        b(1, false);
-                        b(noNegatedAlternative);
+                        ClearExpected(1, false);
+                        ReportError(noNegatedAlternative);
                         return;
                     }
                     break;
@@ -173,49 +173,49 @@ internal partial class SqlExpressionParser : BaseParser
                     break;
                 default:
                     RecognitionException noAlternative = new NoViableAltException("", ExpectedTokenType, 0, tokens);
-                    b(-1, false);
-                    b(noAlternative);
+                    ClearExpected(-1, false);
+                    ReportError(noAlternative);
                     return;
                 }
                 // Each sub-rule call is bracketed the same way: push its follow set, call it, pop
-                // the set, decrement aqg, then stop if base.h reports a failure. Keep the push and
+                // the set, decrement FollowStackPointer, then stop if base.Failed reports a failure. Keep the push and
                 // pop paired or later error recovery uses the wrong follow set.
                 switch (alternative) {
                 case 1:
-                    ((IRecognizer)this).a(BetweenSet);
+                    ((IRecognizer)this).PushFollow(BetweenSet);
                     ParseBetween();
-                    this.a(-1, BetweenSet);
-                    aqg--;
-                    if (base.h) return;
+                    this.RecordFollow(-1, BetweenSet);
+                    FollowStackPointer--;
+                    if (base.Failed) return;
                     break;
                 case 2:
-                    ((IRecognizer)this).a(InSet);
+                    ((IRecognizer)this).PushFollow(InSet);
                     ParseLike();
-                    this.a(-1, InSet);
-                    aqg--;
-                    if (base.h) return;
+                    this.RecordFollow(-1, InSet);
+                    FollowStackPointer--;
+                    if (base.Failed) return;
                     break;
                 case 3:
-                    ((IRecognizer)this).a(LikeSet);
+                    ((IRecognizer)this).PushFollow(LikeSet);
                     ParseInPredicate();
-                    this.a(-1, LikeSet);
-                    aqg--;
-                    if (base.h) return;
+                    this.RecordFollow(-1, LikeSet);
+                    FollowStackPointer--;
+                    if (base.Failed) return;
                     break;
                 case 4:
-                    ((IRecognizer)this).a(IsNullSet);
+                    ((IRecognizer)this).PushFollow(IsNullSet);
                     ParseIsNull();
-                    this.a(-1, IsNullSet);
-                    aqg--;
-                    if (base.h) return;
+                    this.RecordFollow(-1, IsNullSet);
+                    FollowStackPointer--;
+                    if (base.Failed) return;
                     break;
                 }
             } catch (RecognitionException error) {
-                ((IRecognizer)this).c(error);
-                ((IRecognizer)this).a(tokens, error);
+                ((IRecognizer)this).ReportError(error);
+                ((IRecognizer)this).Recover(tokens, error);
             }
         } finally {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -225,29 +225,29 @@ internal partial class SqlExpressionParser : BaseParser
     /// operator first.
     /// </summary>
     public void ParseAdditiveExpression() {
-        ITokenStream tokens = (ITokenStream)ari;
+        ITokenStream tokens = (ITokenStream)Input;
         string operand = null;
         try {
             try {
-                ((IRecognizer)this).a(AdditiveOperandSet);
+                ((IRecognizer)this).PushFollow(AdditiveOperandSet);
                 operand = cv();
-                this.a(-1, AdditiveOperandSet);
-                aqg--;
-                if (base.h) return;
-                if (aqe == 0) {
-                    this.a(ParserEvent.c, new object[] { SqlExpressionType.Binary, operand });
+                this.RecordFollow(-1, AdditiveOperandSet);
+                FollowStackPointer--;
+                if (base.Failed) return;
+                if (BacktrackingLevel == 0) {
+                    this.Raise(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Binary, operand });
                 }
-                ((IRecognizer)this).a(MultiplicativeSet);
+                ((IRecognizer)this).PushFollow(MultiplicativeSet);
                 b5();
-                this.a(-1, MultiplicativeSet);
-                aqg--;
-                if (base.h) return;
+                this.RecordFollow(-1, MultiplicativeSet);
+                FollowStackPointer--;
+                if (base.Failed) return;
             } catch (RecognitionException error) {
-                ((IRecognizer)this).c(error);
-                ((IRecognizer)this).a(tokens, error);
+                ((IRecognizer)this).ReportError(error);
+                ((IRecognizer)this).Recover(tokens, error);
             }
         } finally {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -256,44 +256,44 @@ internal partial class SqlExpressionParser : BaseParser
     /// match. Any other token raises a mismatch at once, with no recovery set.
     /// </summary>
     public void ParseComparisonTail2() {
-        ITokenStream tokens = (ITokenStream)ari;
+        ITokenStream tokens = (ITokenStream)Input;
         try {
             try {
-                int current = tokens.a(1);
+                int current = tokens.LA(1);
                 if (current >= 57 && current <= 59) {
-                    this.a(1, new TokenSet(new ulong[] { 0ul, 16ul }));
-                    gi();
-                    base.g = false;
-                    base.h = false;
+                    this.RecordFollow(1, new TokenSet(new ulong[] { 0ul, 16ul }));
+                    ColumnSetRecovery();
+                    base.ErrorRecovery = false;
+                    base.Failed = false;
                 } else {
                     RecognitionException mismatch = new MismatchedSetException((TokenSet)null, tokens);
-                    b(mismatch);
+                    ReportError(mismatch);
                     return;
                 }
-                ((IRecognizer)this).a(ComparisonTailSet);
+                ((IRecognizer)this).PushFollow(ComparisonTailSet);
                 ParseBracketedExpression();
-                this.a(-1, ComparisonTailSet);
-                aqg--;
-                if (base.h) return;
-                int additiveLookahead = tokens.a(1);
-                this.a(-1, apt ? null : new int[] { 52, 53 }, true);
+                this.RecordFollow(-1, ComparisonTailSet);
+                FollowStackPointer--;
+                if (base.Failed) return;
+                int additiveLookahead = tokens.LA(1);
+                this.Expect(-1, SkipExpectations ? null : new int[] { 52, 53 }, true);
                 bool hasAdditiveTail = additiveLookahead >= 52 && additiveLookahead <= 53;
-                // With no tail, the decision mark is released only in ParseState.a. This is the
+                // With no tail, the decision mark is released only in ParseState.Collecting. This is the
                 // same optional-tail rule used in ParseOrExpression.
-                if (!hasAdditiveTail && apr == ParseState.a) b(-1, true);
+                if (!hasAdditiveTail && parseState == ParseState.Collecting) ClearExpected(-1, true);
                 if (hasAdditiveTail) {
-                    ((IRecognizer)this).a(InnerTailSet);
+                    ((IRecognizer)this).PushFollow(InnerTailSet);
                     ParseAdditiveExpression();
-                    this.a(-1, InnerTailSet);
-                    aqg--;
-                    if (base.h) return;
+                    this.RecordFollow(-1, InnerTailSet);
+                    FollowStackPointer--;
+                    if (base.Failed) return;
                 }
             } catch (RecognitionException error) {
-                ((IRecognizer)this).c(error);
-                ((IRecognizer)this).a(tokens, error);
+                ((IRecognizer)this).ReportError(error);
+                ((IRecognizer)this).Recover(tokens, error);
             }
         } finally {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -302,40 +302,40 @@ internal partial class SqlExpressionParser : BaseParser
     /// values are reported together in one In event.
     /// </summary>
     public void ParseInPredicate() {
-        ITokenStream tokens = (ITokenStream)ari;
+        ITokenStream tokens = (ITokenStream)Input;
         object values = null;
         bool negated = false;
         try {
             try {
-                int lookahead = tokens.a(1);
-                this.a(-1, apt ? null : new int[] { 44 }, true);
+                int lookahead = tokens.LA(1);
+                this.Expect(-1, SkipExpectations ? null : new int[] { 44 }, true);
                 bool hasNot = lookahead == 44;
-                if (!hasNot && apr == ParseState.a) b(-1, true);
+                if (!hasNot && parseState == ParseState.Collecting) ClearExpected(-1, true);
                 if (hasNot) {
-                    b(tokens, 44, NotBetweenSet);
-                    if (base.h) return;
-                    if (aqe == 0) {
-                        // Set only when aqe is zero. In a checking pass it stays false, which is
+                    Match(tokens, 44, NotBetweenSet);
+                    if (base.Failed) return;
+                    if (BacktrackingLevel == 0) {
+                        // Set only when BacktrackingLevel is zero. In a checking pass it stays false, which is
                         // harmless because no event is raised there.
                         negated = true;
                     }
                 }
-                b(tokens, 60, InKeywordSet);
-                if (base.h) return;
-                ((IRecognizer)this).a(InListSet);
+                Match(tokens, 60, InKeywordSet);
+                if (base.Failed) return;
+                ((IRecognizer)this).PushFollow(InListSet);
                 values = ParseInList();
-                this.a(-1, InListSet);
-                aqg--;
-                if (base.h) return;
-                if (aqe == 0) {
-                    this.a(ParserEvent.c, new object[] { SqlExpressionType.In, negated, values });
+                this.RecordFollow(-1, InListSet);
+                FollowStackPointer--;
+                if (base.Failed) return;
+                if (BacktrackingLevel == 0) {
+                    this.Raise(ParserEvent.CreateExpression, new object[] { SqlExpressionType.In, negated, values });
                 }
             } catch (RecognitionException error) {
-                ((IRecognizer)this).c(error);
-                ((IRecognizer)this).a(tokens, error);
+                ((IRecognizer)this).ReportError(error);
+                ((IRecognizer)this).Recover(tokens, error);
             }
         } finally {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -345,20 +345,20 @@ internal partial class SqlExpressionParser : BaseParser
     /// of lookahead.
     /// </summary>
     public object ParseInList() {
-        ITokenStream tokens = (ITokenStream)ari;
+        ITokenStream tokens = (ITokenStream)Input;
         object result = null;
         SqlExpression single = null;
         List<SqlExpression> list = null;
         try {
             try {
                 int alternative = 2;
-                int lookahead = tokens.a(1);
-                this.a(-1, apt ? null : new int[] { 68 }, true);
+                int lookahead = tokens.LA(1);
+                this.Expect(-1, SkipExpectations ? null : new int[] { 68 }, true);
                 if (lookahead == 68) {
                     // After the first 68, token 146 selects the single form. Any other listed
                     // token, or a second 68, needs more lookahead.
-                    this.a(1, apt ? null : new int[] { 6, 12, 14, 15, 16, 17, 27, 30, 33, 34, 41, 42, 43, 44, 62, 66, 67, 68, 70, 75, 80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 90, 91, 92, 146 }, true);
-                    switch (this.a(2, new int[] { 6, 12, 14, 15, 16, 17, 27, 30, 33, 41, 42, 43, 44, 62, 66, 67, 68, 70, 75, 80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 90, 91, 92, 146 }, new int[] { 34 })) {
+                    this.Expect(1, SkipExpectations ? null : new int[] { 6, 12, 14, 15, 16, 17, 27, 30, 33, 34, 41, 42, 43, 44, 62, 66, 67, 68, 70, 75, 80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 90, 91, 92, 146 }, true);
+                    switch (this.PredictName(2, new int[] { 6, 12, 14, 15, 16, 17, 27, 30, 33, 41, 42, 43, 44, 62, 66, 67, 68, 70, 75, 80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 90, 91, 92, 146 }, new int[] { 34 })) {
                     case 6:
                     case 12:
                     case 14:
@@ -394,26 +394,26 @@ internal partial class SqlExpressionParser : BaseParser
                         alternative = 2;
                         break;
                     case 68:
-                        this.a(2, apt ? null : new int[] { 6, 12, 14, 15, 16, 17, 27, 30, 33, 34, 41, 42, 43, 44, 62, 66, 67, 68, 70, 75, 80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 90, 91, 92, 146 }, true);
-                        switch (this.a(3, new int[] { 6, 12, 14, 15, 16, 17, 27, 30, 33, 41, 42, 43, 44, 62, 66, 67, 68, 70, 75, 80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 90, 91, 92, 146 }, new int[] { 34 })) {
+                        this.Expect(2, SkipExpectations ? null : new int[] { 6, 12, 14, 15, 16, 17, 27, 30, 33, 34, 41, 42, 43, 44, 62, 66, 67, 68, 70, 75, 80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 90, 91, 92, 146 }, true);
+                        switch (this.PredictName(3, new int[] { 6, 12, 14, 15, 16, 17, 27, 30, 33, 41, 42, 43, 44, 62, 66, 67, 68, 70, 75, 80, 81, 82, 83, 84, 85, 86, 87, 88, 89, 90, 91, 92, 146 }, new int[] { 34 })) {
                         case 146:
                             alternative = 1;
                             break;
                         // Three 68 tokens in a row cannot be told apart by lookahead alone. The
-                        // syntactic predicate bm() is tried first, and when apt is set branch 2 is
+                        // syntactic predicate bm() is tried first, and when SkipExpectations is set branch 2 is
                         // taken without evaluating c9().
                         case 68:
-                            tokens.a(4);
+                            tokens.LA(4);
                             if (bm()) {
                                 alternative = 1;
-                            } else if (apt || c9()) {
+                            } else if (SkipExpectations || c9()) {
                                 alternative = 2;
                             } else {
                                 RecognitionException noPredicateAlternative = new NoViableAltException("", 22, 5, tokens);
                                 // The predicate failed in both directions. The state one level
                                 // deeper is released before the error is reported.
-                                if (apr == ParseState.a) this.a(aps.a(aqe + 1));
-                                b(noPredicateAlternative);
+                                if (parseState == ParseState.Collecting) this.RestoreState(BacktrackLog.Get(BacktrackingLevel + 1));
+                                ReportError(noPredicateAlternative);
                                 return result;
                             }
                             break;
@@ -453,8 +453,8 @@ internal partial class SqlExpressionParser : BaseParser
                             break;
                         default:
                             RecognitionException noThirdAlternative = new NoViableAltException("", 22, 3, tokens);
-                            b(2, false);
-                            b(noThirdAlternative);
+                            ClearExpected(2, false);
+                            ReportError(noThirdAlternative);
                             return result;
                         }
                         break;
@@ -463,43 +463,43 @@ internal partial class SqlExpressionParser : BaseParser
                         break;
                     default:
                         RecognitionException noSecondAlternative = new NoViableAltException("", 22, 1, tokens);
-                        b(1, false);
-                        b(noSecondAlternative);
+                        ClearExpected(1, false);
+                        ReportError(noSecondAlternative);
                         return result;
                     }
                 } else {
                     RecognitionException noAlternative = new NoViableAltException("", 22, 0, tokens);
-                    b(-1, false);
-                    b(noAlternative);
+                    ClearExpected(-1, false);
+                    ReportError(noAlternative);
                     return result;
                 }
                 switch (alternative) {
                 case 1:
-                    ((IRecognizer)this).a(TerminalSet);
+                    ((IRecognizer)this).PushFollow(TerminalSet);
                     single = ParseBracketedExpression();
-                    this.a(-1, TerminalSet);
-                    aqg--;
-                    if (base.h) return result;
+                    this.RecordFollow(-1, TerminalSet);
+                    FollowStackPointer--;
+                    if (base.Failed) return result;
                     break;
                 case 2:
-                    ((IRecognizer)this).a(ListSet);
+                    ((IRecognizer)this).PushFollow(ListSet);
                     list = ParseParenthesizedExpressions();
-                    this.a(-1, ListSet);
-                    aqg--;
-                    if (base.h) return result;
+                    this.RecordFollow(-1, ListSet);
+                    FollowStackPointer--;
+                    if (base.Failed) return result;
                     break;
                 }
-                // Only one of single or list is assigned, so a non-null single wins. When aqe is
+                // Only one of single or list is assigned, so a non-null single wins. When BacktrackingLevel is
                 // above zero the result stays null even after a successful parse.
-                if (aqe == 0) {
+                if (BacktrackingLevel == 0) {
                     if (single != null) result = single; else result = list;
                 }
             } catch (RecognitionException error) {
-                ((IRecognizer)this).c(error);
-                ((IRecognizer)this).a(tokens, error);
+                ((IRecognizer)this).ReportError(error);
+                ((IRecognizer)this).Recover(tokens, error);
             }
         } finally {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
         return result;
     }
@@ -509,59 +509,59 @@ internal partial class SqlExpressionParser : BaseParser
     /// from "is" and the optional token, and reports it as a unary expression.
     /// </summary>
     public string ParseIsNull() {
-        ITokenStream tokens = (ITokenStream)ari;
+        ITokenStream tokens = (ITokenStream)Input;
         string exp = null;
         Token2 not = null;
         try {
             try {
-                b(tokens, 61, IsKeywordSet);
-                if (base.h) return exp;
-                int lookahead = tokens.a(1);
-                this.a(-1, apt ? null : new int[] { 44 }, true);
+                Match(tokens, 61, IsKeywordSet);
+                if (base.Failed) return exp;
+                int lookahead = tokens.LA(1);
+                this.Expect(-1, SkipExpectations ? null : new int[] { 44 }, true);
                 bool hasNot = lookahead == 44;
-                if (!hasNot && apr == ParseState.a) b(-1, true);
+                if (!hasNot && parseState == ParseState.Collecting) ClearExpected(-1, true);
                 if (hasNot) {
                     // The optional token is captured before it is matched, so its text can go into
                     // the operator string.
-                    not = ari.f(1);
-                    b(tokens, 44, NullLiteralSet);
-                    if (base.h) return exp;
+                    not = Input.LT(1);
+                    Match(tokens, 44, NullLiteralSet);
+                    if (base.Failed) return exp;
                 }
-                if (aqe == 0) {
-                    // Built only when aqe is zero. Otherwise the method returns null even after a
+                if (BacktrackingLevel == 0) {
+                    // Built only when BacktrackingLevel is zero. Otherwise the method returns null even after a
                     // successful parse.
-                    exp = BaseParser.a(" {0} {1} ", new object[] { "is", not });
+                    exp = BaseParser.Format(" {0} {1} ", new object[] { "is", not });
                 }
-                ((IRecognizer)this).a(NullExprSet);
+                ((IRecognizer)this).PushFollow(NullExprSet);
                 ParseNullLiteral();
-                this.a(-1, NullExprSet);
-                aqg--;
-                if (base.h) return exp;
-                if (aqe == 0) {
-                    this.a(ParserEvent.c, new object[] { SqlExpressionType.Unary, exp });
+                this.RecordFollow(-1, NullExprSet);
+                FollowStackPointer--;
+                if (base.Failed) return exp;
+                if (BacktrackingLevel == 0) {
+                    this.Raise(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Unary, exp });
                 }
             } catch (RecognitionException error) {
-                ((IRecognizer)this).c(error);
-                ((IRecognizer)this).a(tokens, error);
+                ((IRecognizer)this).ReportError(error);
+                ((IRecognizer)this).Recover(tokens, error);
             }
         } finally {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
         return exp;
     }
 
     public void ParseNullLiteral() {
-        ITokenStream tokens = (ITokenStream)ari;
+        ITokenStream tokens = (ITokenStream)Input;
         try {
             try {
-                b(tokens, 62, NullKeywordSet);
-                if (base.h) return;
+                Match(tokens, 62, NullKeywordSet);
+                if (base.Failed) return;
             } catch (RecognitionException error) {
-                ((IRecognizer)this).c(error);
-                ((IRecognizer)this).a(tokens, error);
+                ((IRecognizer)this).ReportError(error);
+                ((IRecognizer)this).Recover(tokens, error);
             }
         } finally {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -570,63 +570,63 @@ internal partial class SqlExpressionParser : BaseParser
     /// in a pair of "nested" events, so the builder collects it apart from the outer expression.
     /// </summary>
     public void ParseBetween() {
-        ITokenStream tokens = (ITokenStream)ari;
+        ITokenStream tokens = (ITokenStream)Input;
         SqlExpression lower = null;
         SqlExpression upper = null;
         bool not = false;
         try {
             try {
-                int lookahead = tokens.a(1);
-                this.a(-1, apt ? null : new int[] { 44 }, true);
+                int lookahead = tokens.LA(1);
+                this.Expect(-1, SkipExpectations ? null : new int[] { 44 }, true);
                 bool hasNot = lookahead == 44;
-                if (!hasNot && apr == ParseState.a) b(-1, true);
+                if (!hasNot && parseState == ParseState.Collecting) ClearExpected(-1, true);
                 if (hasNot) {
-                    b(tokens, 44, BetweenStartSet);
-                    if (base.h) return;
-                    if (aqe == 0) {
+                    Match(tokens, 44, BetweenStartSet);
+                    if (base.Failed) return;
+                    if (BacktrackingLevel == 0) {
                         not = true;
                     }
                 }
-                b(tokens, 63, BetweenAndSet);
-                if (base.h) return;
-                if (aqe == 0) {
+                Match(tokens, 63, BetweenAndSet);
+                if (base.Failed) return;
+                if (BacktrackingLevel == 0) {
                     // The e event opens the nested scope before the bound is parsed and the f
                     // event closes it afterwards. An early return between them leaves the scope
                     // open.
-                    this.a(ParserEvent.e, new object[] { "nested" });
+                    this.Raise(ParserEvent.EnterScope, new object[] { "nested" });
                 }
-                ((IRecognizer)this).a(BetweenLowSet);
+                ((IRecognizer)this).PushFollow(BetweenLowSet);
                 lower = dp();
-                this.a(-1, BetweenLowSet);
-                aqg--;
-                if (base.h) return;
-                if (aqe == 0) {
-                    this.a(ParserEvent.f, new object[] { "nested" });
+                this.RecordFollow(-1, BetweenLowSet);
+                FollowStackPointer--;
+                if (base.Failed) return;
+                if (BacktrackingLevel == 0) {
+                    this.Raise(ParserEvent.ExitScope, new object[] { "nested" });
                 }
-                b(tokens, 52, BetweenKeywordSet);
-                if (base.h) return;
-                if (aqe == 0) {
-                    this.a(ParserEvent.e, new object[] { "nested" });
+                Match(tokens, 52, BetweenKeywordSet);
+                if (base.Failed) return;
+                if (BacktrackingLevel == 0) {
+                    this.Raise(ParserEvent.EnterScope, new object[] { "nested" });
                 }
-                ((IRecognizer)this).a(BetweenHighSet);
+                ((IRecognizer)this).PushFollow(BetweenHighSet);
                 upper = dp();
-                this.a(-1, BetweenHighSet);
-                aqg--;
-                if (base.h) return;
-                if (aqe == 0) {
-                    this.a(ParserEvent.f, new object[] { "nested" });
+                this.RecordFollow(-1, BetweenHighSet);
+                FollowStackPointer--;
+                if (base.Failed) return;
+                if (BacktrackingLevel == 0) {
+                    this.Raise(ParserEvent.ExitScope, new object[] { "nested" });
                 }
-                if (aqe == 0) {
+                if (BacktrackingLevel == 0) {
                     // One Between event carries the negation flag and both bounds. It is raised
                     // only after the upper bound parses without failure.
-                    this.a(ParserEvent.c, new object[] { SqlExpressionType.Between, not, lower, upper });
+                    this.Raise(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Between, not, lower, upper });
                 }
             } catch (RecognitionException error) {
-                ((IRecognizer)this).c(error);
-                ((IRecognizer)this).a(tokens, error);
+                ((IRecognizer)this).ReportError(error);
+                ((IRecognizer)this).Recover(tokens, error);
             }
         } finally {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -635,66 +635,66 @@ internal partial class SqlExpressionParser : BaseParser
     /// expression. Each sub-expression gets its own "nested" scope.
     /// </summary>
     public void ParseLike() {
-        ITokenStream tokens = (ITokenStream)ari;
+        ITokenStream tokens = (ITokenStream)Input;
         SqlExpression pattern = null;
         SqlExpression escape = null;
         bool not = false;
         try {
             try {
-                int lookahead = tokens.a(1);
-                this.a(-1, apt ? null : new int[] { 44 }, true);
+                int lookahead = tokens.LA(1);
+                this.Expect(-1, SkipExpectations ? null : new int[] { 44 }, true);
                 bool hasNot = lookahead == 44;
-                if (!hasNot && apr == ParseState.a) b(-1, true);
+                if (!hasNot && parseState == ParseState.Collecting) ClearExpected(-1, true);
                 if (hasNot) {
-                    b(tokens, 44, LikeNotSet);
-                    if (base.h) return;
-                    if (aqe == 0) {
+                    Match(tokens, 44, LikeNotSet);
+                    if (base.Failed) return;
+                    if (BacktrackingLevel == 0) {
                         not = true;
                     }
                 }
-                b(tokens, 64, LikeKeywordSet);
-                if (base.h) return;
-                if (aqe == 0) {
-                    this.a(ParserEvent.e, new object[] { "nested" });
+                Match(tokens, 64, LikeKeywordSet);
+                if (base.Failed) return;
+                if (BacktrackingLevel == 0) {
+                    this.Raise(ParserEvent.EnterScope, new object[] { "nested" });
                 }
-                ((IRecognizer)this).a(LikePatternSet);
+                ((IRecognizer)this).PushFollow(LikePatternSet);
                 pattern = dp();
-                this.a(-1, LikePatternSet);
-                aqg--;
-                if (base.h) return;
-                if (aqe == 0) {
-                    this.a(ParserEvent.f, new object[] { "nested" });
+                this.RecordFollow(-1, LikePatternSet);
+                FollowStackPointer--;
+                if (base.Failed) return;
+                if (BacktrackingLevel == 0) {
+                    this.Raise(ParserEvent.ExitScope, new object[] { "nested" });
                 }
-                int escapeLookahead = tokens.a(1);
-                this.a(-1, apt ? null : new int[] { 65 }, true);
+                int escapeLookahead = tokens.LA(1);
+                this.Expect(-1, SkipExpectations ? null : new int[] { 65 }, true);
                 bool hasEscape = escapeLookahead == 65;
                 // The escape clause is optional. When it is absent, escape stays null in the Like
                 // event.
-                if (!hasEscape && apr == ParseState.a) b(-1, true);
+                if (!hasEscape && parseState == ParseState.Collecting) ClearExpected(-1, true);
                 if (hasEscape) {
-                    b(tokens, 65, EscapeKeywordSet);
-                    if (base.h) return;
-                    if (aqe == 0) {
-                        this.a(ParserEvent.e, new object[] { "nested" });
+                    Match(tokens, 65, EscapeKeywordSet);
+                    if (base.Failed) return;
+                    if (BacktrackingLevel == 0) {
+                        this.Raise(ParserEvent.EnterScope, new object[] { "nested" });
                     }
-                    ((IRecognizer)this).a(EscapeSet);
+                    ((IRecognizer)this).PushFollow(EscapeSet);
                     escape = dp();
-                    this.a(-1, EscapeSet);
-                    aqg--;
-                    if (base.h) return;
-                    if (aqe == 0) {
-                        this.a(ParserEvent.f, new object[] { "nested" });
+                    this.RecordFollow(-1, EscapeSet);
+                    FollowStackPointer--;
+                    if (base.Failed) return;
+                    if (BacktrackingLevel == 0) {
+                        this.Raise(ParserEvent.ExitScope, new object[] { "nested" });
                     }
                 }
-                if (aqe == 0) {
-                    this.a(ParserEvent.c, new object[] { SqlExpressionType.Like, not, pattern, escape });
+                if (BacktrackingLevel == 0) {
+                    this.Raise(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Like, not, pattern, escape });
                 }
             } catch (RecognitionException error) {
-                ((IRecognizer)this).c(error);
-                ((IRecognizer)this).a(tokens, error);
+                ((IRecognizer)this).ReportError(error);
+                ((IRecognizer)this).Recover(tokens, error);
             }
         } finally {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -703,26 +703,26 @@ internal partial class SqlExpressionParser : BaseParser
     /// set for recovery.
     /// </summary>
     public void ParseBooleanLiteral2() {
-        ITokenStream tokens = (ITokenStream)ari;
+        ITokenStream tokens = (ITokenStream)Input;
         try {
             try {
-                int current = tokens.a(1);
+                int current = tokens.LA(1);
                 if (current >= 66 && current <= 67) {
-                    this.a(1, new TokenSet(new ulong[0]));
-                    gi();
-                    base.g = false;
-                    base.h = false;
+                    this.RecordFollow(1, new TokenSet(new ulong[0]));
+                    ColumnSetRecovery();
+                    base.ErrorRecovery = false;
+                    base.Failed = false;
                 } else {
                     RecognitionException mismatch = new MismatchedSetException((TokenSet)null, tokens);
-                    b(mismatch);
+                    ReportError(mismatch);
                     return;
                 }
             } catch (RecognitionException error) {
-                ((IRecognizer)this).c(error);
-                ((IRecognizer)this).a(tokens, error);
+                ((IRecognizer)this).ReportError(error);
+                ((IRecognizer)this).Recover(tokens, error);
             }
         } finally {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 }

@@ -15,7 +15,6 @@ namespace Devart.Data.Internal.Parser
 		Parsing,
 		// The parser collects the tokens that may stand at the caret for code completion.
 		Collecting,
-		a = Collecting,
 		Tracking = Collecting,
 		Recording = Collecting,
 		Completion = Collecting
@@ -35,14 +34,6 @@ namespace Devart.Data.Internal.Parser
 		ExitScope,
 		Modifier,
 		CurrentExpression,
-		a = BeginStatement,
-		b = CurrentExpression,
-		c = CreateExpression,
-		d = CreateNode,
-		e = EnterScope,
-		f = ExitScope,
-		h = AddNode,
-		k = Modifier,
 		Create = CreateNode,
 		Add = AddNode,
 		AppendNode = AddNode,
@@ -56,7 +47,6 @@ namespace Devart.Data.Internal.Parser
 		Insert,
 		Update,
 		Delete,
-		b = Select
 	}
 
 	internal enum ClauseKind
@@ -77,11 +67,8 @@ namespace Devart.Data.Internal.Parser
 	internal interface IRecognizer
 	{
 		void PushFollow(TokenSet follow);
-		void a(TokenSet follow);
 		void ReportError(RecognitionException e);
-		void c(RecognitionException e);
 		void Recover(IIntStream input, RecognitionException e);
-		void a(ITokenStream input, RecognitionException e);
 	}
 
 	// The token stream the parser reads: the scanner's tokens, handed out as the parser's own tokens.
@@ -100,17 +87,7 @@ namespace Devart.Data.Internal.Parser
 	// The ANTLR stream and DFA calls under the names the generated rules use.
 	internal static class RecognizerNames
 	{
-		public static int a(this IIntStream input, int i) { return input.LA(i); }
-		public static int b(this IIntStream input) { return input.Index; }
-		public static int c(this IIntStream input) { return input.Mark(); }
-		public static void c(this IIntStream input, int marker) { input.Rewind(marker); }
-		public static void d(this IIntStream input) { input.Consume(); }
-		public static void d(this IIntStream input, int index) { input.Seek(index); }
-		public static Token2 f(this ITokenStream input, int k) { return input.LT(k) as Token2; }
 		public static string GetText(this IToken token) { return token.Text; }
-		public static string a(this IToken token) { return token.Text; }
-		public static string a(this DFA dfa) { return dfa.Description; }
-		public static void a(this DFA dfa, NoViableAltException e) { dfa.Error(e); }
 	}
 
 	// The expected-token log of code completion: the tokens expected at each backtracking level, kept when the
@@ -136,7 +113,6 @@ namespace Devart.Data.Internal.Parser
 		}
 
 		public void Flush(int level) { Commit(level); }
-		public void b(int level) { Commit(level); }
 
 		public void Pop(int level)
 		{
@@ -150,7 +126,6 @@ namespace Devart.Data.Internal.Parser
 			marks.Push(entries.Count);
 		}
 
-		public void a(string name, int start, int level) { BeginPredicate(name, start, level); }
 
 		// A predicate's trial leaves no expectations behind.
 		public void EndPredicate(bool failed, int level)
@@ -160,7 +135,6 @@ namespace Devart.Data.Internal.Parser
 				entries.RemoveRange(count, entries.Count - count);
 		}
 
-		public void a(bool failed, int level) { EndPredicate(failed, level); }
 
 		// The saved state of a level: the number of entries at that point.
 		public object Get(int level)
@@ -168,7 +142,6 @@ namespace Devart.Data.Internal.Parser
 			return entries.Count;
 		}
 
-		public object a(int level) { return Get(level); }
 
 		public void Restore(object state)
 		{
@@ -193,14 +166,14 @@ namespace Devart.Data.Internal.Parser
 			this.owner = owner;
 		}
 
-		public xa.ym j;
+		public ParserDfa.SpecialTransitionHandler SpecialTransition;
 
 		public ParseState Mode { get; set; }
 
 		// The alternative the parser's prediction DFA chooses at the input's position.
 		public int Predict(ITokenStream input)
 		{
-			return j == null ? -1 : j(new xa(), 0, input);
+			return SpecialTransition == null ? -1 : SpecialTransition(new ParserDfa(), 0, input);
 		}
 
 		public static bool operator ==(ParserState state, ParseState mode)
@@ -250,36 +223,28 @@ namespace Devart.Data.Internal.Parser
 		public IList<RecognitionException> Errors { get { return errors; } }
 
 		public ParserInput Input { get { return input; } set { input = value; } }
-		protected ParserInput ari { get { return input; } }
 
 		public bool Failed { get { return failed; } set { failed = value; } }
-		protected bool h { get { return failed; } set { failed = value; } }
 
 		protected bool ErrorRecovery { get { return errorRecovery; } set { errorRecovery = value; } }
-		protected bool g { get { return errorRecovery; } set { errorRecovery = value; } }
 
 		protected int Backtracking { get { return backtracking; } set { backtracking = value; } }
 		protected int BacktrackingLevel { get { return backtracking; } set { backtracking = value; } }
-		protected int aqe { get { return backtracking; } set { backtracking = value; } }
 
-		protected int aqg { get { return _fsp; } set { _fsp = value; } }
 		protected int FollowStackPointer { get { return _fsp; } set { _fsp = value; } }
 		protected int FollowPointer { get { return _fsp; } set { _fsp = value; } }
 		protected int followingStackPointer { get { return _fsp; } set { _fsp = value; } }
 		protected int followingStackPointer_ { get { return _fsp; } set { _fsp = value; } }
 
 		public ParserState State { get { return state; } set { state = value; } }
-		protected ParseState apr { get { return state.Mode; } set { state.Mode = value; } }
 		protected ParseState parseState { get { return state.Mode; } set { state.Mode = value; } }
 		protected ParseState parseMode { get { return state.Mode; } set { state.Mode = value; } }
 
-		protected bool apt { get { return noExpectations; } set { noExpectations = value; } }
 		protected bool SkipExpectations { get { return noExpectations; } set { noExpectations = value; } }
 		protected bool SkipExpectedTokens { get { return noExpectations; } set { noExpectations = value; } }
 		protected bool suppressExpected { get { return noExpectations; } set { noExpectations = value; } }
 		protected bool suppressExpectedTokens { get { return noExpectations; } set { noExpectations = value; } }
 
-		protected ExpectationLog aps { get { return expectations; } }
 		protected ExpectationLog BacktrackLog { get { return expectations; } }
 		protected ExpectationLog completionTracker { get { return expectations; } }
 		protected ExpectationLog Expectations { get { return expectations; } }
@@ -322,7 +287,6 @@ namespace Devart.Data.Internal.Parser
 			throw new MismatchedTokenException(tokenType, stream);
 		}
 
-		protected IToken b(IIntStream stream, int tokenType, TokenSet followSet) { return Match(stream, tokenType, followSet); }
 
 		protected void ConsumeToken()
 		{
@@ -337,7 +301,6 @@ namespace Devart.Data.Internal.Parser
 			input.Consume();
 		}
 
-		protected void gi() { ColumnSetRecovery(); }
 
 		// The follow-set stack.
 		protected void PushFollow(TokenSet set)
@@ -350,14 +313,12 @@ namespace Devart.Data.Internal.Parser
 		}
 
 		void IRecognizer.PushFollow(TokenSet set) { PushFollow(set); }
-		void IRecognizer.a(TokenSet set) { PushFollow(set); }
 
 		// Called after a rule returns: in collecting mode the follow set of the call says what may come next.
 		protected void RecordFollow(int position, TokenSet set)
 		{
 		}
 
-		protected void a(int position, TokenSet set) { RecordFollow(position, set); }
 		protected void CheckFollow(int position, TokenSet set) { RecordFollow(position, set); }
 		protected void AfterRuleCall(int position, TokenSet set) { RecordFollow(position, set); }
 		protected void ExitFollow(int position, TokenSet set) { RecordFollow(position, set); }
@@ -377,7 +338,6 @@ namespace Devart.Data.Internal.Parser
 				expectations.Add(backtracking, token);
 		}
 
-		protected void a(int position, int[] tokens, bool add) { Expect(position, tokens, add); }
 		protected void RecordExpected(int position, int[] tokens, bool add) { Expect(position, tokens, add); }
 		protected void ExpectTokens(int position, int[] tokens, bool add) { Expect(position, tokens, add); }
 		protected void AddExpectedTokens(int position, int[] tokens, bool add) { Expect(position, tokens, add); }
@@ -389,7 +349,6 @@ namespace Devart.Data.Internal.Parser
 				expectations.Pop(backtracking);
 		}
 
-		protected void b(int position, bool keep) { ClearExpected(position, keep); }
 		protected void RecordMismatch(int position, bool keep) { ClearExpected(position, keep); }
 		protected void MarkExpectation(int position, bool keep) { ClearExpected(position, keep); }
 		protected void MarkAlternative(int position, bool keep) { ClearExpected(position, keep); }
@@ -409,7 +368,6 @@ namespace Devart.Data.Internal.Parser
 			return int.MinValue;
 		}
 
-		protected int b(int k, int[] tokens) { return PredictToken(k, tokens); }
 
 		// A lookahead where a keyword that doubles as a name counts as the name token (mapped[0]): a listed
 		// token, a reserved word and any other token stay as they are.
@@ -423,21 +381,14 @@ namespace Devart.Data.Internal.Parser
 			return la;
 		}
 
-		protected int a(int k, int[] listed, int[] mapped) { return PredictName(k, listed, mapped); }
 		protected int LookAheadAmong(int k, int[] listed, int[] mapped) { return PredictName(k, listed, mapped); }
 		protected int LookaheadToken(int k, int[] listed, int[] mapped) { return PredictName(k, listed, mapped); }
 
-		// Whether a trial of a syntactic predicate runs (of the named ones; none named: any).
-		protected bool a(int[] predicates)
-		{
-			return backtracking > 0;
-		}
 		protected int IdentifierToken(int k, int[] tokens) { return PredictToken(k, tokens); }
 		protected int ExpectedMatch(int k, int[] tokens) { return PredictToken(k, tokens); }
 		protected int LookaheadToken(int k, int[] tokens) { return PredictToken(k, tokens); }
 		protected int LookAheadAmong(int k, int[] tokens) { return PredictToken(k, tokens); }
 		protected int LookAheadExcept(int k, int[] tokens) { return PredictToken(k, tokens); }
-		protected int a(int k, int[] tokens) { return PredictToken(k, tokens); }
 
 		// The tokens of a follow set count as expected where the rule may end.
 		protected void ExpectSet(int position, TokenSet set)
@@ -454,7 +405,6 @@ namespace Devart.Data.Internal.Parser
 			expectations.Restore(saved);
 		}
 
-		protected void a(object saved) { RestoreState(saved); }
 
 		// Errors: the first error of a run is kept; the parser then recovers.
 		protected void ReportError(RecognitionException e)
@@ -467,8 +417,6 @@ namespace Devart.Data.Internal.Parser
 		}
 
 		void IRecognizer.ReportError(RecognitionException e) { ReportError(e); }
-		void IRecognizer.c(RecognitionException e) { ReportError(e); }
-		protected void b(RecognitionException e) { ReportError(e); }
 		protected void ReportException(RecognitionException e) { ReportError(e); }
 		protected void RegisterError(RecognitionException e) { ReportError(e); }
 		protected void RaiseError(RecognitionException e) { ReportError(e); }
@@ -483,7 +431,6 @@ namespace Devart.Data.Internal.Parser
 		}
 
 		void IRecognizer.Recover(IIntStream stream, RecognitionException e) { Recover(stream, e); }
-		void IRecognizer.a(ITokenStream stream, RecognitionException e) { Recover(stream, e); }
 
 		protected void CompleteRule()
 		{
@@ -498,7 +445,6 @@ namespace Devart.Data.Internal.Parser
 			return handler == null ? default(T) : (T)handler(parserEvent, args);
 		}
 
-		protected void a(ParserEvent parserEvent, object[] args) { Do<object>(parserEvent, args); }
 		protected void Raise(ParserEvent parserEvent, object[] args) { Do<object>(parserEvent, args); }
 		protected void RaiseEvent(ParserEvent parserEvent, object[] args) { Do<object>(parserEvent, args); }
 		protected void Notify(ParserEvent parserEvent, object[] args) { Do<object>(parserEvent, args); }
@@ -513,7 +459,6 @@ namespace Devart.Data.Internal.Parser
 
 		protected string TokenText(int k) { return GetTokenText(k); }
 		protected string FromToken(int k) { return GetTokenText(k); }
-		protected string e(int k) { return GetTokenText(k); }
 
 		// The text of the tokens matched between BeginCapture and EndCapture.
 		protected void BeginCapture()
@@ -559,7 +504,7 @@ namespace Devart.Data.Internal.Parser
 			return JoinTokens(separator, parts);
 		}
 
-		protected static string a(string format, object[] args)
+		protected static string Format(string format, object[] args)
 		{
 			return string.Format(format, args);
 		}

@@ -33,8 +33,8 @@ namespace Devart.Data.Internal.Parser
 	}
 
 	// The prediction DFA of the generated parser; its special transitions take the parser's token stream.
-	internal class xa : DFA
+	internal class ParserDfa : DFA
 	{
-		public delegate int ym(xa dfa, int s, ITokenStream input);
+		public delegate int SpecialTransitionHandler(ParserDfa dfa, int s, ITokenStream input);
 	}
 }

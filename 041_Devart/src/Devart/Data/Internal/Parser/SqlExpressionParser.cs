@@ -5,7 +5,7 @@ using Devart.Data.Expressions;
 
 internal partial class SqlExpressionParser : BaseParser {
     /// <summary>
-    /// Reads token 202, then one expression. The node is built only when aqe is zero, after both
+    /// Reads token 202, then one expression. The node is built only when BacktrackingLevel is zero, after both
     /// reads have returned without h being set.
     /// </summary>
     public void ParseAdditive()
@@ -15,32 +15,32 @@ internal partial class SqlExpressionParser : BaseParser {
         try {
             // Token 202 must come first. If h is set after matching it, the method returns before
             // any operand is read or any node is built.
-            b(ari, 202, ExpressionEntrySet); if (h) { return; }
-            ((IRecognizer)this).a(AddOperatorSet);
+            Match(Input, 202, ExpressionEntrySet); if (Failed) { return; }
+            ((IRecognizer)this).PushFollow(AddOperatorSet);
             add = b5();
-            a(-1, AddOperatorSet);
-            // aqg is decremented after each nested call in this file, so every push made just
+            RecordFollow(-1, AddOperatorSet);
+            // FollowStackPointer is decremented after each nested call in this file, so every push made just
             // before a sub-parse is paired with one decrement.
-            aqg--;
-            if (h) { return; }
-            // The node is built and reported only when aqe is zero. When aqe is non-zero, the
+            FollowStackPointer--;
+            if (Failed) { return; }
+            // The node is built and reported only when BacktrackingLevel is zero. When BacktrackingLevel is non-zero, the
             // expression is still consumed from the stream but no node is created.
-            if (aqe == 0) {
-                SqlExpression col = Do<SqlExpression>(ParserEvent.d, new object[] { NodeKind.e, add });
-                a(ParserEvent.h, new object[] { NodeKind.e, col });
+            if (BacktrackingLevel == 0) {
+                SqlExpression col = Do<SqlExpression>(ParserEvent.CreateNode, new object[] { NodeKind.e, add });
+                Raise(ParserEvent.AddNode, new object[] { NodeKind.e, col });
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
             // A finally block runs on every exit, including the early returns after h is checked
-            // and the catch path. aps.b is called only when aqe is zero and apr equals
-            // ParseState.a.
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            // and the catch path. BacktrackLog.Commit is called only when BacktrackingLevel is zero and parseState equals
+            // ParseState.Collecting.
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -54,35 +54,35 @@ internal partial class SqlExpressionParser : BaseParser {
 
         Devart.Data.Expressions.SqlExpression and = null;
 
-        // This flag is set only when the joining token is 204 and aqe is zero. It decides the
+        // This flag is set only when the joining token is 204 and BacktrackingLevel is zero. It decides the
         // operand order of the node built below.
         bool bool_correct = false;
 
         try {
-            b(ari, 203, AndEntrySet); if (h) { return; }
-            ((IRecognizer)this).a(AndOperandSet);
+            Match(Input, 203, AndEntrySet); if (Failed) { return; }
+            ((IRecognizer)this).PushFollow(AndOperandSet);
             add = b5();
-            a(-1, AndOperandSet);
-            aqg--;
-            if (h) { return; }
+            RecordFollow(-1, AndOperandSet);
+            FollowStackPointer--;
+            if (Failed) { return; }
             // alt starts at 2, which means "no joining token". If the next token is neither 95 nor
             // 204, the right operand stays null and only the left expression is used.
             int alt = 2;
-            int la = ari.a(1);
-            a(-1, apt ? null : new int[] { 95, 204 }, true);
+            int la = Input.LA(1);
+            Expect(-1, SkipExpectations ? null : new int[] { 95, 204 }, true);
             if (la == 95 || la == 204) {
                 alt = 1;
             }
-            else if (apr == ParseState.a) {
-                b(-1, true);
+            else if (parseState == ParseState.Collecting) {
+                ClearExpected(-1, true);
             }
             if (alt == 1) {
                 // The lookahead is read again here. Any token other than 204 or 95 raises
                 // NoViableAltException with decision 165, and the method returns without building
                 // a node.
                 int innerAlt = 2;
-                int innerLa = ari.a(1);
-                a(-1, apt ? null : new int[] { 95, 204 }, true);
+                int innerLa = Input.LA(1);
+                Expect(-1, SkipExpectations ? null : new int[] { 95, 204 }, true);
                 if (innerLa == 204) {
                     innerAlt = 1;
                 }
@@ -90,54 +90,54 @@ internal partial class SqlExpressionParser : BaseParser {
                     innerAlt = 2;
                 }
                 else {
-                    RecognitionException nvae = new NoViableAltException("", 165, 0, ari);
-                    b(-1, false);
-                    b(nvae);
+                    RecognitionException nvae = new NoViableAltException("", 165, 0, Input);
+                    ClearExpected(-1, false);
+                    ReportError(nvae);
                     return;
                 }
                 switch (innerAlt)
                 {
                     case 1 :
-                        b(ari, 204, AndKeywordSet);
-                        if (h) { return; }
-                        if (aqe == 0) {
+                        Match(Input, 204, AndKeywordSet);
+                        if (Failed) { return; }
+                        if (BacktrackingLevel == 0) {
                             bool_correct = true;
                         }
                         break;
                     case 2 :
-                        b(ari, 95, OrKeywordSet);
-                        if (h) { return; }
+                        Match(Input, 95, OrKeywordSet);
+                        if (Failed) { return; }
                         break;
                 }
-                ((IRecognizer)this).a(AndRightOperandSet);
+                ((IRecognizer)this).PushFollow(AndRightOperandSet);
                 and = b5();
-                a(-1, AndRightOperandSet);
-                aqg--;
-                if (h) { return; }
+                RecordFollow(-1, AndRightOperandSet);
+                FollowStackPointer--;
+                if (Failed) { return; }
             }
             // Operand order depends on which token joined the operands. With 204, or with no right
             // operand, the left operand comes first, giving (add, and). With 95, the order is
             // swapped to (and, add). For example, if the left expression is x and the right is y
             // joined by 95, the node receives (y, x).
-            if (aqe == 0) {
+            if (BacktrackingLevel == 0) {
                 SqlExpression or_expr = null;
                 // When no joining token was read, and stays null. The node is then built with
                 // (add, null).
                 if (bool_correct || and == null)
-                    or_expr = Do<SqlExpression>(ParserEvent.d, new object[] { NodeKind.i, add, and });
+                    or_expr = Do<SqlExpression>(ParserEvent.CreateNode, new object[] { NodeKind.i, add, and });
                 else
-                    or_expr = Do<SqlExpression>(ParserEvent.d, new object[] { NodeKind.i, and, add });
-                a(ParserEvent.h, new object[] { NodeKind.i, or_expr });
+                    or_expr = Do<SqlExpression>(ParserEvent.CreateNode, new object[] { NodeKind.i, and, add });
+                Raise(ParserEvent.AddNode, new object[] { NodeKind.i, or_expr });
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -149,39 +149,39 @@ internal partial class SqlExpressionParser : BaseParser {
     public void ParseComparisonTail()
     {
         try {
-            b(ari, 205, ComparisonEntrySet); if (h) { return; }
-            ((IRecognizer)this).a(ComparisonOperandSet2);
+            Match(Input, 205, ComparisonEntrySet); if (Failed) { return; }
+            ((IRecognizer)this).PushFollow(ComparisonOperandSet2);
             ParseOperandList();
-            a(-1, ComparisonOperandSet2);
-            aqg--;
-            if (h) { return; }
+            RecordFollow(-1, ComparisonOperandSet2);
+            FollowStackPointer--;
+            if (Failed) { return; }
             int alt = 2;
-            int la = ari.a(1);
-            a(-1, apt ? null : new int[] { 94 }, true);
+            int la = Input.LA(1);
+            Expect(-1, SkipExpectations ? null : new int[] { 94 }, true);
             if (la == 94) {
                 alt = 1;
             }
-            else if (apr == ParseState.a) {
-                b(-1, true);
+            else if (parseState == ParseState.Collecting) {
+                ClearExpected(-1, true);
             }
             if (alt == 1) {
-                b(ari, 94, ComparisonTailSet2);
-                if (h) { return; }
-                ((IRecognizer)this).a(ComparisonRightSet);
+                Match(Input, 94, ComparisonTailSet2);
+                if (Failed) { return; }
+                ((IRecognizer)this).PushFollow(ComparisonRightSet);
                 ParseExpressionList();
-                a(-1, ComparisonRightSet);
-                aqg--;
-                if (h) { return; }
+                RecordFollow(-1, ComparisonRightSet);
+                FollowStackPointer--;
+                if (Failed) { return; }
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -192,43 +192,43 @@ internal partial class SqlExpressionParser : BaseParser {
     public void ParseOperandList()
     {
         try {
-            ((IRecognizer)this).a(OperandListEntrySet);
+            ((IRecognizer)this).PushFollow(OperandListEntrySet);
             ParseOperand();
-            a(-1, OperandListEntrySet);
-            aqg--;
-            if (h) { return; }
+            RecordFollow(-1, OperandListEntrySet);
+            FollowStackPointer--;
+            if (Failed) { return; }
             // The loop exits at the first token that is not 95. A trailing 95 is therefore taken
             // as a separator, and an operand is then required after it.
             for ( ; ; ) {
                 int alt = 2;
-                int la = ari.a(1);
-                a(-1, apt ? null : new int[] { 95 }, true);
+                int la = Input.LA(1);
+                Expect(-1, SkipExpectations ? null : new int[] { 95 }, true);
                 if (la == 95) {
                     alt = 1;
                 }
-                else if (apr == ParseState.a) {
-                    b(-1, true);
+                else if (parseState == ParseState.Collecting) {
+                    ClearExpected(-1, true);
                 }
                 if (alt != 1) {
                     break;
                 }
-                b(ari, 95, OperandListSeparatorSet);
-                if (h) { return; }
-                ((IRecognizer)this).a(OperandListItemSet);
+                Match(Input, 95, OperandListSeparatorSet);
+                if (Failed) { return; }
+                ((IRecognizer)this).PushFollow(OperandListItemSet);
                 ParseOperand();
-                a(-1, OperandListItemSet);
-                aqg--;
-                if (h) { return; }
+                RecordFollow(-1, OperandListItemSet);
+                FollowStackPointer--;
+                if (Failed) { return; }
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -240,34 +240,34 @@ internal partial class SqlExpressionParser : BaseParser {
     public void ParseOperand()
     {
         try {
-            int la = ari.a(1);
+            int la = Input.LA(1);
             if (la == 82 || la == 84 || (la >= 86 && la <= 92)) {
-                a(1, new TokenSet(new ulong[] { 0UL, 16UL }));
+                RecordFollow(1, new TokenSet(new ulong[] { 0UL, 16UL }));
                 // The leading token is consumed here and the g and h flags are cleared. Only after
                 // that is the parenthesized list parsed.
-                gi();
-                base.g = false;
-                base.h = false;
+                ColumnSetRecovery();
+                base.ErrorRecovery = false;
+                base.Failed = false;
             }
             else {
-                RecognitionException mte = new MismatchedSetException(default(TokenSet), ari);
-                b(mte);
+                RecognitionException mte = new MismatchedSetException(default(TokenSet), Input);
+                ReportError(mte);
                 return;
             }
-            ((IRecognizer)this).a(OperandEntrySet);
+            ((IRecognizer)this).PushFollow(OperandEntrySet);
             ParseParenthesizedList2();
-            a(-1, OperandEntrySet);
-            aqg--;
-            if (h) { return; }
+            RecordFollow(-1, OperandEntrySet);
+            FollowStackPointer--;
+            if (Failed) { return; }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -279,10 +279,10 @@ internal partial class SqlExpressionParser : BaseParser {
     public void ParseUnaryTail()
     {
         try {
-            b(ari, 168, UnaryEntrySet); if (h) { return; }
+            Match(Input, 168, UnaryEntrySet); if (Failed) { return; }
             int alt = 2;
-            int la = ari.a(1);
-            a(-1, apt ? null : new int[] { 143, 206 }, true);
+            int la = Input.LA(1);
+            Expect(-1, SkipExpectations ? null : new int[] { 143, 206 }, true);
             if (la == 206) {
                 alt = 1;
             }
@@ -290,36 +290,36 @@ internal partial class SqlExpressionParser : BaseParser {
                 alt = 2;
             }
             else {
-                RecognitionException nvae = new NoViableAltException("", 169, 0, ari);
-                b(-1, false);
-                b(nvae);
+                RecognitionException nvae = new NoViableAltException("", 169, 0, Input);
+                ClearExpected(-1, false);
+                ReportError(nvae);
                 return;
             }
             switch (alt)
             {
                 case 1 :
-                    b(ari, 206, UnaryNotSet);
-                    if (h) { return; }
+                    Match(Input, 206, UnaryNotSet);
+                    if (Failed) { return; }
                     break;
                 case 2 :
-                    b(ari, 143, UnaryNegateSet);
-                    if (h) { return; }
-                    ((IRecognizer)this).a(MultiplicativeEntrySet);
+                    Match(Input, 143, UnaryNegateSet);
+                    if (Failed) { return; }
+                    ((IRecognizer)this).PushFollow(MultiplicativeEntrySet);
                     ParseMultiplicativeOp();
-                    a(-1, MultiplicativeEntrySet);
-                    aqg--;
-                    if (h) { return; }
+                    RecordFollow(-1, MultiplicativeEntrySet);
+                    FollowStackPointer--;
+                    if (Failed) { return; }
                     break;
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -334,8 +334,8 @@ internal partial class SqlExpressionParser : BaseParser {
             // The initial value 3 is always overwritten or left behind by the return in the
             // default case, so it never selects a branch by itself.
             int alt = 3;
-            a(-1, apt ? null : new int[] { 207, 208, 211, 212 }, true);
-            switch (ari.a(1))
+            Expect(-1, SkipExpectations ? null : new int[] { 207, 208, 211, 212 }, true);
+            switch (Input.LA(1))
             {
                 case 207:
                 case 208:
@@ -348,44 +348,44 @@ internal partial class SqlExpressionParser : BaseParser {
                     alt = 3;
                     break;
                 default:
-                    RecognitionException nvae = new NoViableAltException("", 170, 0, ari);
-                    b(-1, false);
-                    b(nvae);
+                    RecognitionException nvae = new NoViableAltException("", 170, 0, Input);
+                    ClearExpected(-1, false);
+                    ReportError(nvae);
                     return;
             }
             switch (alt)
             {
                 case 1 :
-                    ((IRecognizer)this).a(MultiplyOperatorSet);
+                    ((IRecognizer)this).PushFollow(MultiplyOperatorSet);
                     ParseFactorTail();
-                    a(-1, MultiplyOperatorSet);
-                    aqg--;
-                    if (h) { return; }
+                    RecordFollow(-1, MultiplyOperatorSet);
+                    FollowStackPointer--;
+                    if (Failed) { return; }
                     break;
                 case 2 :
-                    ((IRecognizer)this).a(DivideOperatorSet);
+                    ((IRecognizer)this).PushFollow(DivideOperatorSet);
                     ParseCallArguments();
-                    a(-1, DivideOperatorSet);
-                    aqg--;
-                    if (h) { return; }
+                    RecordFollow(-1, DivideOperatorSet);
+                    FollowStackPointer--;
+                    if (Failed) { return; }
                     break;
                 case 3 :
-                    ((IRecognizer)this).a(ModuloOperatorSet);
+                    ((IRecognizer)this).PushFollow(ModuloOperatorSet);
                     ParseBetween2();
-                    a(-1, ModuloOperatorSet);
-                    aqg--;
-                    if (h) { return; }
+                    RecordFollow(-1, ModuloOperatorSet);
+                    FollowStackPointer--;
+                    if (Failed) { return; }
                     break;
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -397,8 +397,8 @@ internal partial class SqlExpressionParser : BaseParser {
     {
         try {
             int alt = 2;
-            int la = ari.a(1);
-            a(-1, apt ? null : new int[] { 207, 208 }, true);
+            int la = Input.LA(1);
+            Expect(-1, SkipExpectations ? null : new int[] { 207, 208 }, true);
             if (la == 207) {
                 alt = 1;
             }
@@ -406,70 +406,70 @@ internal partial class SqlExpressionParser : BaseParser {
                 alt = 2;
             }
             else {
-                RecognitionException nvae = new NoViableAltException("", 172, 0, ari);
-                b(-1, false);
-                b(nvae);
+                RecognitionException nvae = new NoViableAltException("", 172, 0, Input);
+                ClearExpected(-1, false);
+                ReportError(nvae);
                 return;
             }
             switch (alt)
             {
                 case 1 :
-                    b(ari, 207, CallArgumentsOpenSet);
-                    if (h) { return; }
+                    Match(Input, 207, CallArgumentsOpenSet);
+                    if (Failed) { return; }
                     // The bracketed list is optional. It is parsed only when the token right after
                     // 207 is 68.
                     int optAlt = 2;
-                    int optLa = ari.a(1);
-                    a(-1, apt ? null : new int[] { 68 }, true);
+                    int optLa = Input.LA(1);
+                    Expect(-1, SkipExpectations ? null : new int[] { 68 }, true);
                     if (optLa == 68) {
                         optAlt = 1;
                     }
-                    else if (apr == ParseState.a) {
-                        b(-1, true);
+                    else if (parseState == ParseState.Collecting) {
+                        ClearExpected(-1, true);
                     }
                     if (optAlt == 1) {
-                        ((IRecognizer)this).a(CallArgumentSet);
+                        ((IRecognizer)this).PushFollow(CallArgumentSet);
                         ParseBracketedList2();
-                        a(-1, CallArgumentSet);
-                        aqg--;
-                        if (h) { return; }
+                        RecordFollow(-1, CallArgumentSet);
+                        FollowStackPointer--;
+                        if (Failed) { return; }
                     }
                     break;
                 case 2 :
-                    b(ari, 208, CallEmptySet);
-                    if (h) { return; }
+                    Match(Input, 208, CallEmptySet);
+                    if (Failed) { return; }
                     break;
             }
             // The loop only looks at token 95 here. The separator itself is consumed inside
             // ParseCommaItem, not in this loop.
             for ( ; ; ) {
                 int loopAlt = 2;
-                int loopLa = ari.a(1);
-                a(-1, apt ? null : new int[] { 95 }, true);
+                int loopLa = Input.LA(1);
+                Expect(-1, SkipExpectations ? null : new int[] { 95 }, true);
                 if (loopLa == 95) {
                     loopAlt = 1;
                 }
-                else if (apr == ParseState.a) {
-                    b(-1, true);
+                else if (parseState == ParseState.Collecting) {
+                    ClearExpected(-1, true);
                 }
                 if (loopAlt != 1) {
                     break;
                 }
-                ((IRecognizer)this).a(CallSeparatorSet);
+                ((IRecognizer)this).PushFollow(CallSeparatorSet);
                 ParseCommaItem();
-                a(-1, CallSeparatorSet);
-                aqg--;
-                if (h) { return; }
+                RecordFollow(-1, CallSeparatorSet);
+                FollowStackPointer--;
+                if (Failed) { return; }
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -480,22 +480,22 @@ internal partial class SqlExpressionParser : BaseParser {
     public void ParseCommaItem()
     {
         try {
-            b(ari, 95, CommaItemSet);
-            if (h) { return; }
-            ((IRecognizer)this).a(CommaItemEntrySet);
+            Match(Input, 95, CommaItemSet);
+            if (Failed) { return; }
+            ((IRecognizer)this).PushFollow(CommaItemEntrySet);
             ParseTerm();
-            a(-1, CommaItemEntrySet);
-            aqg--;
-            if (h) { return; }
+            RecordFollow(-1, CommaItemEntrySet);
+            FollowStackPointer--;
+            if (Failed) { return; }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -508,8 +508,8 @@ internal partial class SqlExpressionParser : BaseParser {
     {
         try {
             int alt = 4;
-            a(-1, apt ? null : new int[] { 134, 209, 210, 214, 215, 216 }, true);
-            switch (ari.a(1))
+            Expect(-1, SkipExpectations ? null : new int[] { 134, 209, 210, 214, 215, 216 }, true);
+            switch (Input.LA(1))
             {
                 case 134:
                 case 214:
@@ -526,61 +526,61 @@ internal partial class SqlExpressionParser : BaseParser {
                     alt = 4;
                     break;
                 default:
-                    RecognitionException nvae = new NoViableAltException("", 175, 0, ari);
-                    b(-1, false);
-                    b(nvae);
+                    RecognitionException nvae = new NoViableAltException("", 175, 0, Input);
+                    ClearExpected(-1, false);
+                    ReportError(nvae);
                     return;
             }
             switch (alt)
             {
                 case 1 :
-                    ((IRecognizer)this).a(TermLiteralSet);
+                    ((IRecognizer)this).PushFollow(TermLiteralSet);
                     ParseLiteralOrIdentifier();
-                    a(-1, TermLiteralSet);
-                    aqg--;
-                    if (h) { return; }
+                    RecordFollow(-1, TermLiteralSet);
+                    FollowStackPointer--;
+                    if (Failed) { return; }
                     break;
                 case 2 :
-                    ((IRecognizer)this).a(TermSuffixSet);
+                    ((IRecognizer)this).PushFollow(TermSuffixSet);
                     ParseNullCheck();
-                    a(-1, TermSuffixSet);
-                    aqg--;
-                    if (h) { return; }
+                    RecordFollow(-1, TermSuffixSet);
+                    FollowStackPointer--;
+                    if (Failed) { return; }
                     break;
                 case 3 :
-                    b(ari, 209, TermParenSet);
-                    if (h) { return; }
+                    Match(Input, 209, TermParenSet);
+                    if (Failed) { return; }
                     break;
                 case 4 :
-                    b(ari, 210, TermBracketSet);
-                    if (h) { return; }
+                    Match(Input, 210, TermBracketSet);
+                    if (Failed) { return; }
                     int optAlt = 2;
-                    int optLa = ari.a(1);
-                    a(-1, apt ? null : new int[] { 68 }, true);
+                    int optLa = Input.LA(1);
+                    Expect(-1, SkipExpectations ? null : new int[] { 68 }, true);
                     if (optLa == 68) {
                         optAlt = 1;
                     }
-                    else if (apr == ParseState.a) {
-                        b(-1, true);
+                    else if (parseState == ParseState.Collecting) {
+                        ClearExpected(-1, true);
                     }
                     if (optAlt == 1) {
-                        ((IRecognizer)this).a(TermBracketContentSet);
+                        ((IRecognizer)this).PushFollow(TermBracketContentSet);
                         ParseBracketedList2();
-                        a(-1, TermBracketContentSet);
-                        aqg--;
-                        if (h) { return; }
+                        RecordFollow(-1, TermBracketContentSet);
+                        FollowStackPointer--;
+                        if (Failed) { return; }
                     }
                     break;
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -591,36 +591,36 @@ internal partial class SqlExpressionParser : BaseParser {
     public void ParseCallArguments()
     {
         try {
-            b(ari, 211, CallListSet);
-            if (h) { return; }
+            Match(Input, 211, CallListSet);
+            if (Failed) { return; }
             for ( ; ; ) {
                 int alt = 2;
-                int la = ari.a(1);
-                a(-1, apt ? null : new int[] { 95 }, true);
+                int la = Input.LA(1);
+                Expect(-1, SkipExpectations ? null : new int[] { 95 }, true);
                 if (la == 95) {
                     alt = 1;
                 }
-                else if (apr == ParseState.a) {
-                    b(-1, true);
+                else if (parseState == ParseState.Collecting) {
+                    ClearExpected(-1, true);
                 }
                 if (alt != 1) {
                     break;
                 }
-                ((IRecognizer)this).a(CallListItemSet);
+                ((IRecognizer)this).PushFollow(CallListItemSet);
                 ParseCommaArgument();
-                a(-1, CallListItemSet);
-                aqg--;
-                if (h) { return; }
+                RecordFollow(-1, CallListItemSet);
+                FollowStackPointer--;
+                if (Failed) { return; }
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -631,22 +631,22 @@ internal partial class SqlExpressionParser : BaseParser {
     public void ParseCommaArgument()
     {
         try {
-            b(ari, 95, CallListCommaSet);
-            if (h) { return; }
-            ((IRecognizer)this).a(CallListArgSet);
+            Match(Input, 95, CallListCommaSet);
+            if (Failed) { return; }
+            ((IRecognizer)this).PushFollow(CallListArgSet);
             ParseSuffix();
-            a(-1, CallListArgSet);
-            aqg--;
-            if (h) { return; }
+            RecordFollow(-1, CallListArgSet);
+            FollowStackPointer--;
+            if (Failed) { return; }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -654,8 +654,8 @@ internal partial class SqlExpressionParser : BaseParser {
     {
         try {
             int alt = 2;
-            int la = ari.a(1);
-            a(-1, apt ? null : new int[] { 134, 209, 214, 215 }, true);
+            int la = Input.LA(1);
+            Expect(-1, SkipExpectations ? null : new int[] { 134, 209, 214, 215 }, true);
             // The range 214 to 215 covers exactly the two tokens 214 and 215. Together with 134,
             // these are the tokens that start a literal or identifier.
             if (la == 134 || (la >= 214 && la <= 215)) {
@@ -665,34 +665,34 @@ internal partial class SqlExpressionParser : BaseParser {
                 alt = 2;
             }
             else {
-                RecognitionException nvae = new NoViableAltException("", 177, 0, ari);
-                b(-1, false);
-                b(nvae);
+                RecognitionException nvae = new NoViableAltException("", 177, 0, Input);
+                ClearExpected(-1, false);
+                ReportError(nvae);
                 return;
             }
             switch (alt)
             {
                 case 1 :
-                    ((IRecognizer)this).a(SuffixLiteralSet);
+                    ((IRecognizer)this).PushFollow(SuffixLiteralSet);
                     ParseLiteralOrIdentifier();
-                    a(-1, SuffixLiteralSet);
-                    aqg--;
-                    if (h) { return; }
+                    RecordFollow(-1, SuffixLiteralSet);
+                    FollowStackPointer--;
+                    if (Failed) { return; }
                     break;
                 case 2 :
-                    b(ari, 209, SuffixParenSet);
-                    if (h) { return; }
+                    Match(Input, 209, SuffixParenSet);
+                    if (Failed) { return; }
                     break;
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -703,51 +703,51 @@ internal partial class SqlExpressionParser : BaseParser {
     public void ParseBetween2()
     {
         try {
-            b(ari, 212, BetweenEntrySet); if (h) { return; }
+            Match(Input, 212, BetweenEntrySet); if (Failed) { return; }
             int alt = 2;
-            int la = ari.a(1);
-            a(-1, apt ? null : new int[] { 68 }, true);
+            int la = Input.LA(1);
+            Expect(-1, SkipExpectations ? null : new int[] { 68 }, true);
             if (la == 68) {
                 alt = 1;
             }
-            else if (apr == ParseState.a) {
-                b(-1, true);
+            else if (parseState == ParseState.Collecting) {
+                ClearExpected(-1, true);
             }
             if (alt == 1) {
-                ((IRecognizer)this).a(BetweenLowerSet);
+                ((IRecognizer)this).PushFollow(BetweenLowerSet);
                 ParseBracketedList2();
-                a(-1, BetweenLowerSet);
-                aqg--;
-                if (h) { return; }
+                RecordFollow(-1, BetweenLowerSet);
+                FollowStackPointer--;
+                if (Failed) { return; }
             }
             for ( ; ; ) {
                 int loopAlt = 2;
-                int loopLa = ari.a(1);
-                a(-1, apt ? null : new int[] { 95 }, true);
+                int loopLa = Input.LA(1);
+                Expect(-1, SkipExpectations ? null : new int[] { 95 }, true);
                 if (loopLa == 95) {
                     loopAlt = 1;
                 }
-                else if (apr == ParseState.a) {
-                    b(-1, true);
+                else if (parseState == ParseState.Collecting) {
+                    ClearExpected(-1, true);
                 }
                 if (loopAlt != 1) {
                     break;
                 }
-                ((IRecognizer)this).a(BetweenSeparatorSet);
+                ((IRecognizer)this).PushFollow(BetweenSeparatorSet);
                 ParseCommaOperand();
-                a(-1, BetweenSeparatorSet);
-                aqg--;
-                if (h) { return; }
+                RecordFollow(-1, BetweenSeparatorSet);
+                FollowStackPointer--;
+                if (Failed) { return; }
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -758,22 +758,22 @@ internal partial class SqlExpressionParser : BaseParser {
     public void ParseCommaOperand()
     {
         try {
-            b(ari, 95, BetweenUpperEntrySet);
-            if (h) { return; }
-            ((IRecognizer)this).a(BetweenUpperSet);
+            Match(Input, 95, BetweenUpperEntrySet);
+            if (Failed) { return; }
+            ((IRecognizer)this).PushFollow(BetweenUpperSet);
             ParsePrimarySuffix();
-            a(-1, BetweenUpperSet);
-            aqg--;
-            if (h) { return; }
+            RecordFollow(-1, BetweenUpperSet);
+            FollowStackPointer--;
+            if (Failed) { return; }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -785,8 +785,8 @@ internal partial class SqlExpressionParser : BaseParser {
     {
         try {
             int alt = 2;
-            int la = ari.a(1);
-            a(-1, apt ? null : new int[] { 134, 214, 215, 216 }, true);
+            int la = Input.LA(1);
+            Expect(-1, SkipExpectations ? null : new int[] { 134, 214, 215, 216 }, true);
             if (la == 134 || (la >= 214 && la <= 215)) {
                 alt = 1;
             }
@@ -794,37 +794,37 @@ internal partial class SqlExpressionParser : BaseParser {
                 alt = 2;
             }
             else {
-                RecognitionException nvae = new NoViableAltException("", 180, 0, ari);
-                b(-1, false);
-                b(nvae);
+                RecognitionException nvae = new NoViableAltException("", 180, 0, Input);
+                ClearExpected(-1, false);
+                ReportError(nvae);
                 return;
             }
             switch (alt)
             {
                 case 1 :
-                    ((IRecognizer)this).a(PrimarySuffixLiteralSet);
+                    ((IRecognizer)this).PushFollow(PrimarySuffixLiteralSet);
                     ParseLiteralOrIdentifier();
-                    a(-1, PrimarySuffixLiteralSet);
-                    aqg--;
-                    if (h) { return; }
+                    RecordFollow(-1, PrimarySuffixLiteralSet);
+                    FollowStackPointer--;
+                    if (Failed) { return; }
                     break;
                 case 2 :
-                    ((IRecognizer)this).a(PrimarySuffixSubSet);
+                    ((IRecognizer)this).PushFollow(PrimarySuffixSubSet);
                     ParseNullCheck();
-                    a(-1, PrimarySuffixSubSet);
-                    aqg--;
-                    if (h) { return; }
+                    RecordFollow(-1, PrimarySuffixSubSet);
+                    FollowStackPointer--;
+                    if (Failed) { return; }
                     break;
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -836,8 +836,8 @@ internal partial class SqlExpressionParser : BaseParser {
     {
         try {
             int alt = 3;
-            a(-1, apt ? null : new int[] { 134, 214, 215 }, true);
-            switch (ari.a(1))
+            Expect(-1, SkipExpectations ? null : new int[] { 134, 214, 215 }, true);
+            switch (Input.LA(1))
             {
                 case 134:
                     alt = 1;
@@ -849,53 +849,53 @@ internal partial class SqlExpressionParser : BaseParser {
                     alt = 3;
                     break;
                 default:
-                    RecognitionException nvae = new NoViableAltException("", 182, 0, ari);
-                    b(-1, false);
-                    b(nvae);
+                    RecognitionException nvae = new NoViableAltException("", 182, 0, Input);
+                    ClearExpected(-1, false);
+                    ReportError(nvae);
                     return;
             }
             switch (alt)
             {
                 case 1 :
-                    b(ari, 134, IdentifierSet);
-                    if (h) { return; }
-                    b(ari, 213, IdentifierDotSet);
-                    if (h) { return; }
+                    Match(Input, 134, IdentifierSet);
+                    if (Failed) { return; }
+                    Match(Input, 213, IdentifierDotSet);
+                    if (Failed) { return; }
                     break;
                 case 2 :
-                    b(ari, 214, StringLiteralSet);
-                    if (h) { return; }
+                    Match(Input, 214, StringLiteralSet);
+                    if (Failed) { return; }
                     break;
                 case 3 :
-                    b(ari, 215, NumberLiteralSet);
-                    if (h) { return; }
+                    Match(Input, 215, NumberLiteralSet);
+                    if (Failed) { return; }
                     int optAlt = 2;
-                    int optLa = ari.a(1);
-                    a(-1, apt ? null : new int[] { 68 }, true);
+                    int optLa = Input.LA(1);
+                    Expect(-1, SkipExpectations ? null : new int[] { 68 }, true);
                     if (optLa == 68) {
                         optAlt = 1;
                     }
-                    else if (apr == ParseState.a) {
-                        b(-1, true);
+                    else if (parseState == ParseState.Collecting) {
+                        ClearExpected(-1, true);
                     }
                     if (optAlt == 1) {
-                        ((IRecognizer)this).a(ParenthesizedSet);
+                        ((IRecognizer)this).PushFollow(ParenthesizedSet);
                         ParseBracketedList2();
-                        a(-1, ParenthesizedSet);
-                        aqg--;
-                        if (h) { return; }
+                        RecordFollow(-1, ParenthesizedSet);
+                        FollowStackPointer--;
+                        if (Failed) { return; }
                     }
                     break;
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -906,40 +906,40 @@ internal partial class SqlExpressionParser : BaseParser {
     public void ParseNullCheck()
     {
         try {
-            b(ari, 216, NullCheckSet); if (h) { return; }
+            Match(Input, 216, NullCheckSet); if (Failed) { return; }
             int alt = 2;
-            int la = ari.a(1);
-            a(-1, apt ? null : new int[] { 217, 218 }, true);
+            int la = Input.LA(1);
+            Expect(-1, SkipExpectations ? null : new int[] { 217, 218 }, true);
             if (la >= 217 && la <= 218) {
                 alt = 1;
             }
-            else if (apr == ParseState.a) {
-                b(-1, true);
+            else if (parseState == ParseState.Collecting) {
+                ClearExpected(-1, true);
             }
             if (alt == 1) {
                 // The lookahead is checked again before consuming. The MismatchedTokenException
                 // branch is reached only if the token here is outside 217 to 218.
-                if ( ari.a(1) >= 217 && ari.a(1) <= 218 ) {
-                    a(1, new TokenSet(new ulong[0]));
-                    gi();
-                    base.g = false;
-                    base.h = false;
+                if ( Input.LA(1) >= 217 && Input.LA(1) <= 218 ) {
+                    RecordFollow(1, new TokenSet(new ulong[0]));
+                    ColumnSetRecovery();
+                    base.ErrorRecovery = false;
+                    base.Failed = false;
                 }
                 else {
-                    RecognitionException mte = new MismatchedSetException(default(TokenSet), ari);
-                    b(mte);
+                    RecognitionException mte = new MismatchedSetException(default(TokenSet), Input);
+                    ReportError(mte);
                     return;
                 }
             }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
@@ -951,49 +951,49 @@ internal partial class SqlExpressionParser : BaseParser {
     public void ParseBracketList()
     {
         try {
-            b(ari, 219, ListEntrySet);
-            if (h) { return; }
-            b(ari, 68, ListOpenSet);
-            if (h) { return; }
-            ((IRecognizer)this).a(ListItemEntrySet);
+            Match(Input, 219, ListEntrySet);
+            if (Failed) { return; }
+            Match(Input, 68, ListOpenSet);
+            if (Failed) { return; }
+            ((IRecognizer)this).PushFollow(ListItemEntrySet);
             ParseStatement();
-            a(-1, ListItemEntrySet);
-            aqg--;
-            if (h) { return; }
+            RecordFollow(-1, ListItemEntrySet);
+            FollowStackPointer--;
+            if (Failed) { return; }
             for ( ; ; ) {
                 int alt = 2;
-                int la = ari.a(1);
-                a(-1, apt ? null : new int[] { 95 }, true);
+                int la = Input.LA(1);
+                Expect(-1, SkipExpectations ? null : new int[] { 95 }, true);
                 if (la == 95) {
                     alt = 1;
                 }
-                else if (apr == ParseState.a) {
-                    b(-1, true);
+                else if (parseState == ParseState.Collecting) {
+                    ClearExpected(-1, true);
                 }
                 if (alt != 1) {
                     break;
                 }
-                b(ari, 95, ListSeparatorSet);
-                if (h) { return; }
-                ((IRecognizer)this).a(ListItemSet);
+                Match(Input, 95, ListSeparatorSet);
+                if (Failed) { return; }
+                ((IRecognizer)this).PushFollow(ListItemSet);
                 ParseStatement();
-                a(-1, ListItemSet);
-                aqg--;
-                if (h) { return; }
+                RecordFollow(-1, ListItemSet);
+                FollowStackPointer--;
+                if (Failed) { return; }
             }
             // The closing token 69 is matched only after the separator loop has ended. A 95
             // directly before 69 therefore requires one more statement to follow it.
-            b(ari, 69, ListCloseSet);
-            if (h) { return; }
+            Match(Input, 69, ListCloseSet);
+            if (Failed) { return; }
         }
         catch (RecognitionException re)
         {
-            ((IRecognizer)this).c(re);
-            ((IRecognizer)this).a(ari, re);
+            ((IRecognizer)this).ReportError(re);
+            ((IRecognizer)this).Recover(Input, re);
         }
         finally
         {
-            if (aqe == 0 && apr == ParseState.a) aps.b(aqe);
+            if (BacktrackingLevel == 0 && parseState == ParseState.Collecting) BacktrackLog.Commit(BacktrackingLevel);
         }
     }
 
