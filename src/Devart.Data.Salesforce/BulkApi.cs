@@ -60,14 +60,7 @@ namespace Devart.Data.Salesforce
 		QueryResult ExecuteQuery(string queryString);
 		DeleteResult[] ExecuteDelete(string[] ids);
 		QueryResult queryMore(string queryLocator);
-		IMetadataSource a();
-		CacheSession b();
-		QueryResult a(string queryString);
-		QueryResult b(string queryString);
-		QueryResult c(string queryLocator);
-		SaveResult[] a(sObject[] sObjects, string assignmentRuleId);
-		SaveResult[] b(sObject[] sObjects, string assignmentRuleId);
-		bool e();
+		bool UseUtcDates();
 		bool GetConverterFlag();
 		bool UseConstantTypes();
 		bool IsBulkApiProxy();

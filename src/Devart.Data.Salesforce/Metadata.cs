@@ -64,8 +64,6 @@ namespace Devart.Data.Salesforce
 		IObjectInfo DescribeTable(string name);
 		IObjectInfo Get(string name);
 		IEnumerable<IObjectInfo> GetTables();
-		IEnumerable<IObjectInfo> b();
-		IObjectInfo b(string name);
 		bool IsSchemaTable(string name);
 		Dictionary<string, string> GetSchemaTableMap();
 		bool GetConnectedTableAlias(string leftAlias, string rightAlias, string leftColumnName, string rightColumnName, out string ownerAlias, out bool isOut);

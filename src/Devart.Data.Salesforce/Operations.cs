@@ -82,11 +82,6 @@ namespace Devart.Data.Salesforce
 			return field;
 		}
 
-		internal FieldInfo a(string name, string table, string alias, DbType dbType)
-		{
-			return Add(name, table, alias, dbType);
-		}
-
 		internal void RemoveAt(int index)
 		{
 			items.RemoveAt(index);
@@ -95,11 +90,6 @@ namespace Devart.Data.Salesforce
 		internal void Init()
 		{
 			items.TrimExcess();
-		}
-
-		internal void b()
-		{
-			Init();
 		}
 	}
 }

@@ -36,15 +36,8 @@ namespace Devart.Data.Salesforce
 		QueryResult BulkApi.ExecuteQuery(string queryString) { return Query(queryString); }
 		DeleteResult[] BulkApi.ExecuteDelete(string[] ids) { return Delete(ids); }
 		QueryResult BulkApi.queryMore(string queryLocator) { return QueryMore(queryLocator); }
-		IMetadataSource BulkApi.a() { return Self.MetaDataModel; }
-		QueryResult BulkApi.a(string queryString) { return Query(queryString); }
-		QueryResult BulkApi.b(string queryString) { return QueryAll(queryString); }
-		QueryResult BulkApi.c(string queryLocator) { return QueryMore(queryLocator); }
-		CacheSession BulkApi.b() { return Self.DbCache; }
-		SaveResult[] BulkApi.a(sObject[] sObjects, string assignmentRuleId) { return Create(sObjects, assignmentRuleId); }
-		SaveResult[] BulkApi.b(sObject[] sObjects, string assignmentRuleId) { return Update(sObjects, assignmentRuleId); }
 		// Dates are read as UTC when the connection says "UTC Dates".
-		bool BulkApi.e() { return _settings.UtcDates; }
+		bool BulkApi.UseUtcDates() { return _settings.UtcDates; }
 		bool BulkApi.GetConverterFlag() { return _settings.UtcDates; }
 		// Date constants of a query are read in local time unless the connection says "UTC Dates".
 		bool BulkApi.UseConstantTypes() { return !_settings.UtcDates; }

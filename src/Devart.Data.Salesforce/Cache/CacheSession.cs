@@ -36,7 +36,6 @@ namespace Devart.Data.Salesforce
 		ITempTableHost CreateTempTableHost();
 		ITempTableHost CreateStatementResult();
 		ITempTableHost CreateCustomStatementResult();
-		ITempTableHost b();
 	}
 
 	// The settings and state of one cached table.
@@ -93,6 +92,5 @@ namespace Devart.Data.Salesforce
 		ITempTableHost CacheSession.CreateTempTableHost() { return new TempTableCommand(CreateTransaction()); }
 		ITempTableHost CacheSession.CreateStatementResult() { return new CacheStatementCommand(CreateTransaction()); }
 		ITempTableHost CacheSession.CreateCustomStatementResult() { return new TempTableCommand(CreateTransaction()); }
-		ITempTableHost CacheSession.b() { return new TempTableCommand(CreateTransaction()); }
 	}
 }

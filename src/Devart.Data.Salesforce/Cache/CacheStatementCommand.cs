@@ -17,20 +17,20 @@ namespace Devart.Data.Salesforce
 
 		public override void Prepare(object statement, ParameterInfo[] parameters)
 		{
-			b();
+			ThrowIfDisposed();
 			SqlDmlStatement dml = statement as SqlDmlStatement;
 			if (dml == null)
 				throw new InvalidOperationException("Invalid statement.");
-			command = c().b();
+			command = GetTransaction().CreateCommand();
 			command.CommandText = SqlGenerator.Perform(dml);
 			if (parameters != null)
-				a(command, parameters);
+				AddParameters(command, parameters);
 			command.Prepare();
 		}
 
 		public override IResultSet Execute(object[] parameterValues)
 		{
-			b();
+			ThrowIfDisposed();
 			if (parameterValues != null)
 				for (int i = 0; i < parameterValues.Length; i++)
 					command.Parameters[i].Value = parameterValues[i];

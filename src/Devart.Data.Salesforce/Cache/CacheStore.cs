@@ -269,17 +269,17 @@ namespace Devart.Data.Salesforce
 				this.connection = connection;
 			}
 
-			public void a(string commandText, object[] args)
+			public void ExecuteCommand(string commandText, object[] args)
 			{
 				SqliteTableHelper.ExecuteCommand(connection, commandText, args ?? new object[0]);
 			}
 
-			public void a(string tableName, IResultSet resultSet)
+			public void CopyResultSetToTable(string tableName, IResultSet resultSet)
 			{
 				SqliteTableHelper.CopyResultSetToTable(connection, tableName, resultSet);
 			}
 
-			public DbCommand b()
+			public DbCommand CreateCommand()
 			{
 				return connection.CreateSQLiteCommand();
 			}

@@ -6,18 +6,16 @@ using System.Data.Common;
 namespace Devart.Data.Salesforce
 {
 	// A statement on the cache, shared by the operation that made it and the result sets reading from it; the
-	// callers spell the calls in several ways (AddRef: a, Initialize, Container; Prepare: t, PrepareStatement;
-	// Execute: u, ExecuteStatement; CreateTemporaryTable: CreateTable; FillTemporaryTable: FillTable).
+	// callers spell the calls in several ways (AddRef: Initialize, Container; Prepare: PrepareStatement;
+	// Execute: ExecuteStatement; CreateTemporaryTable: CreateTable; FillTemporaryTable: FillTable).
 	internal interface ITempTableHost : IDisposable
 	{
-		void a();
+		void AddRef();
 		void Initialize();
 		void Container();
 		void Prepare(object statement, ParameterInfo[] parameters);
-		void t(object statement, ParameterInfo[] parameters);
 		void PrepareStatement(object statement, ParameterInfo[] parameters);
 		IResultSet Execute(object[] parameterValues);
-		IResultSet u(object[] parameterValues);
 		IResultSet ExecuteStatement(object[] parameterValues);
 		string CreateTemporaryTable(FieldInfoCollection fields);
 		void FillTemporaryTable(string tableName, IResultSet resultSet);
@@ -27,13 +25,13 @@ namespace Devart.Data.Salesforce
 		IResultSet Execute(object[] parameterValues, FieldInfoCollection requiredFields);
 	}
 
-	// The connection to the cache database a statement runs on: a(sql, args) runs a statement, a(table, rows)
-	// copies a result set into a table, b() makes a command on it.
+	// The connection to the cache database a statement runs on: ExecuteCommand(sql, args) runs a statement,
+	// CopyResultSetToTable(table, rows) copies a result set into a table, CreateCommand() makes a command on it.
 	internal interface CacheTransaction : IDisposable
 	{
-		void a(string commandText, object[] args);
-		void a(string tableName, IResultSet resultSet);
-		DbCommand b();
+		void ExecuteCommand(string commandText, object[] args);
+		void CopyResultSetToTable(string tableName, IResultSet resultSet);
+		DbCommand CreateCommand();
 	}
 
 	// Counts its holders: each AddRef is matched by a Dispose, and the last Dispose releases the statement and the
@@ -52,35 +50,25 @@ namespace Devart.Data.Salesforce
 
 		public abstract IResultSet Execute(object[] parameterValues);
 
-		public void a()
+		public void AddRef()
 		{
-			b();
+			ThrowIfDisposed();
 			references++;
 		}
 
 		public void Initialize()
 		{
-			a();
+			AddRef();
 		}
 
 		public void Container()
 		{
-			a();
-		}
-
-		public void t(object statement, ParameterInfo[] parameters)
-		{
-			Prepare(statement, parameters);
+			AddRef();
 		}
 
 		public void PrepareStatement(object statement, ParameterInfo[] parameters)
 		{
 			Prepare(statement, parameters);
-		}
-
-		public IResultSet u(object[] parameterValues)
-		{
-			return Execute(parameterValues);
 		}
 
 		public IResultSet ExecuteStatement(object[] parameterValues)
@@ -118,19 +106,19 @@ namespace Devart.Data.Salesforce
 		}
 
 		// Throws once the statement is released.
-		protected void b()
+		protected void ThrowIfDisposed()
 		{
 			if (transaction == null)
 				throw new ObjectDisposedException(GetType().Name);
 		}
 
-		protected CacheTransaction c()
+		protected CacheTransaction GetTransaction()
 		{
 			return transaction;
 		}
 
 		// Adds one parameter per entry, in order, named and typed as the entry says.
-		protected static void a(DbCommand command, ParameterInfo[] parameters)
+		protected static void AddParameters(DbCommand command, ParameterInfo[] parameters)
 		{
 			foreach (ParameterInfo info in parameters)
 			{

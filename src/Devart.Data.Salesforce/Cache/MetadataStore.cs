@@ -57,11 +57,11 @@ namespace Devart.Data.Salesforce
 		// SYS_TABLES that its statements read.
 		public void AssignMetaData(CacheTransaction transaction)
 		{
-			transaction.a("DROP TABLE IF EXISTS " + SysTables, new object[0]);
-			transaction.a("CREATE TABLE " + SysTables + " (TABLE_NAME TEXT, TABLE_TYPE TEXT, CUSTOM INTEGER)", new object[0]);
+			transaction.ExecuteCommand("DROP TABLE IF EXISTS " + SysTables, new object[0]);
+			transaction.ExecuteCommand("CREATE TABLE " + SysTables + " (TABLE_NAME TEXT, TABLE_TYPE TEXT, CUSTOM INTEGER)", new object[0]);
 			lock (sync)
 				foreach (DescribeGlobalSObjectResult item in globals.Values)
-					transaction.a("INSERT INTO " + SysTables + " VALUES ($1, 'TABLE', $2)", new object[] { item.name, item.custom ? 1 : 0 });
+					transaction.ExecuteCommand("INSERT INTO " + SysTables + " VALUES ($1, 'TABLE', $2)", new object[] { item.name, item.custom ? 1 : 0 });
 		}
 
 		// Updating while the session runs: the list is read again from the session's service.
@@ -114,16 +114,6 @@ namespace Devart.Data.Salesforce
 			names.Sort(StringComparer.OrdinalIgnoreCase);
 			foreach (string name in names)
 				yield return Get(name);
-		}
-
-		public IEnumerable<IObjectInfo> b()
-		{
-			return GetTables();
-		}
-
-		public IObjectInfo b(string name)
-		{
-			return GetObject(name);
 		}
 
 		// Besides the organization's objects, SYS_TABLES lists them; statements over it run in the cache database.

@@ -5,27 +5,27 @@ using Devart.Data.SQLite;
 
 namespace Devart.Data.Salesforce
 {
-	internal sealed class ah : CacheTransaction
+	internal sealed class CacheTransactionByName : CacheTransaction
 	{
 		private readonly SQLiteConnection connection;
 
-		public ah(string name)
+		public CacheTransactionByName(string name)
 		{
 			connection = new SQLiteConnection("Data Source=" + name);
 			connection.Open();
 		}
 
-		public void a(string commandText, object[] args)
+		public void ExecuteCommand(string commandText, object[] args)
 		{
 			SqliteTableHelper.ExecuteCommand(connection, commandText, args ?? new object[0]);
 		}
 
-		public void a(string tableName, IResultSet resultSet)
+		public void CopyResultSetToTable(string tableName, IResultSet resultSet)
 		{
 			SqliteTableHelper.CopyResultSetToTable(connection, tableName, resultSet);
 		}
 
-		public DbCommand b()
+		public DbCommand CreateCommand()
 		{
 			return connection.CreateSQLiteCommand();
 		}

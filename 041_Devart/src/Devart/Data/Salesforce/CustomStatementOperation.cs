@@ -19,7 +19,7 @@ internal sealed class CustomStatementOperation : IOperation {
  }
 
  public IResultSet Execute(object[] values, bool flag = false) {
-  PartnerService.QueryResult result = queryAll ? connection.b(text) : connection.a(text);
+  PartnerService.QueryResult result = queryAll ? connection.QueryAll(text) : connection.Query(text);
   return new SalesforceResultSet(connection, columns, result);
  }
 

@@ -44,7 +44,7 @@ namespace Devart.Data.Salesforce
 			if (entry != null)
 			{
 				// Called while the reader is open; Dispose releases the entry afterwards.
-				entry.a();
+				entry.AddRef();
 			}
 		}
 

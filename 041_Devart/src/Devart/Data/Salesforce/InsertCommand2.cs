@@ -36,7 +36,7 @@ internal sealed class InsertCommand2 : DmlOperation {
  protected override int ExecuteCore(object[] values) {
   // The single-element records array is reused, so each execution sends exactly one object.
   records[0] = builder.Build(values);
-  PartnerService.SaveResult[] results = Service.a(records, this.createOptions);
+  PartnerService.SaveResult[] results = Service.Create(records, this.createOptions);
   PartnerService.SaveResult result = results[0];
   // Only the first error message is surfaced.
   if (!result.success)
@@ -51,12 +51,12 @@ internal sealed class InsertCommand2 : DmlOperation {
   if (this.requery) {
    // cacheQuery ends with "Id = ", so the appended Id literal completes the WHERE clause.
    string query = this.cacheQuery + SchemaHelper.a(this.insertedId);
-   using (QueryResultReader reader = new QueryResultReader(ObjectName, Service, cacheFields, Service.a(query))) {
+   using (QueryResultReader reader = new QueryResultReader(ObjectName, Service, cacheFields, Service.Query(query))) {
     if (reader.Read()) {
      // The order of cacheValues matches cacheFields: unset fields first, then the insert columns.
      for (int index = 0; index < this.cacheValues.Length; index++)
       this.cacheValues[index] = reader.IsDBNull(index) ? DBNull.Value : reader.GetValue(index);
-     using (cache.u(this.cacheValues)) {
+     using (cache.Execute(this.cacheValues)) {
       return;
      }
     }
@@ -76,12 +76,12 @@ internal sealed class InsertCommand2 : DmlOperation {
     return new SingleValueResultSet(this.returningFields, this.insertedId, recordsAffected);
    else {
     string query = this.returningQuery + SchemaHelper.a(this.insertedId);
-    return new QueryResultReader(ObjectName, Service, this.returningFields, Service.a(query), recordsAffected);
+    return new QueryResultReader(ObjectName, Service, this.returningFields, Service.Query(query), recordsAffected);
    }
   }
   else {
    this.idValues[0] = this.insertedId;
-   return this.returningCache.u(this.idValues);
+   return this.returningCache.Execute(this.idValues);
   }
  }
 
@@ -92,7 +92,7 @@ internal sealed class InsertCommand2 : DmlOperation {
  }
 
  protected override IObjectInfo GetObjectInfo(Expr.SqlDmlStatement statement) {
-  IObjectInfo objectInfo = Service.a().b(statement.Table.Name);
+  IObjectInfo objectInfo = Service.GetMetaData().GetObject(statement.Table.Name);
   if ((objectInfo.Operations & DmlOperations.Insert) != DmlOperations.Insert)
    throw new InvalidOperationException(string.Format("Table '{0}' does not support INSERT statement.", objectInfo.Name));
   if (statement.HasReturning)
@@ -127,7 +127,7 @@ internal sealed class InsertCommand2 : DmlOperation {
      if (index > 0)
       query.Append(", ");
      query.Append(field.ApiName);
-     cacheFields.a(field.Name, ObjectName, field.Name, field.DbType);
+     cacheFields.Add(field.Name, ObjectName, field.Name, field.DbType);
     }
    }
    for (int columnIndex = 0; columnIndex < insert.Columns.Count; columnIndex++, parameterIndex++) {
@@ -141,7 +141,7 @@ internal sealed class InsertCommand2 : DmlOperation {
     if (unsetFields != null || columnIndex > 0)
      query.Append(", ");
     query.Append(columnField.ApiName);
-    cacheFields.a(columnField.Name, ObjectName, columnField.Name, columnField.DbType);
+    cacheFields.Add(columnField.Name, ObjectName, columnField.Name, columnField.DbType);
    }
    query.Append(" FROM ");
    query.Append(objectInfo.ApiName);
@@ -173,7 +173,7 @@ internal sealed class InsertCommand2 : DmlOperation {
   if (returning.Columns.Count == 1) {
    Expr.SqlColumn column = returning.Columns[0];
    IFieldInfo field = objectInfo.GetField(column.Name);
-   this.returningFields.a(field.Name, objectInfo.Name, column.Alias, field.DbType);
+   this.returningFields.Add(field.Name, objectInfo.Name, column.Alias, field.DbType);
    // A lone Id column needs no query; the Id returned by the save call is the result.
    if (field.IsID) {
     this.returnsIdOnly = true;
@@ -183,13 +183,13 @@ internal sealed class InsertCommand2 : DmlOperation {
   else {
    foreach (Expr.SqlColumn column in returning.Columns) {
     IFieldInfo field = objectInfo.GetField(column.Name);
-    this.returningFields.a(field.Name, objectInfo.Name, column.Alias, field.DbType);
+    this.returningFields.Add(field.Name, objectInfo.Name, column.Alias, field.DbType);
    }
   }
   
   // The clone keeps name mapping from altering the parsed statement.
   Expr.SqlSelect select = (Expr.SqlSelect)returning.Clone();
-  NameMapper.ApplyNameMapping(Service.a(), select);
+  NameMapper.ApplyNameMapping(Service.GetMetaData(), select);
   StringBuilder query = new StringBuilder();
   query.Append(SqlTranslator.ToSql(select));
   query.Append(" WHERE Id = ");
@@ -197,8 +197,8 @@ internal sealed class InsertCommand2 : DmlOperation {
  }
 
  private void PrepareCachedReturning(Expr.SqlSelect returning, IObjectInfo objectInfo) {
-  returningCache = Service.b().b();
-  ((ITempTableHost)returningCache).a();
+  returningCache = Service.GetCacheSession().CreateCustomStatementResult();
+  ((ITempTableHost)returningCache).AddRef();
   Expr.SqlSelect select = (Expr.SqlSelect)returning.Clone();
   Expr.SqlColumn idColumn = new Expr.SqlColumn();
   idColumn.TableName = objectInfo.Name;
@@ -215,7 +215,7 @@ internal sealed class InsertCommand2 : DmlOperation {
   parameter.Name = idParameter.Name;
   parameter.Type = DbType.String;
 
-  returningCache.t(select, new ParameterInfo[] { parameter });
+  returningCache.Prepare(select, new ParameterInfo[] { parameter });
   idValues = new object[1];
  }
 

@@ -27,7 +27,7 @@ namespace Devart.Data.Salesforce
 
     public CacheTransaction Create(string name)
     {
-      return new ah(name);
+      return new CacheTransactionByName(name);
     }
   }
 }

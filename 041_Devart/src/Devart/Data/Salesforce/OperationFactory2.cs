@@ -245,7 +245,7 @@ namespace Devart.Data.Salesforce {
 			table.Columns.Add("Updateable", typeof(bool));
 			table.Columns.Add("Deletable", typeof(bool));
 			table.BeginLoadData();
-			IEnumerable<IObjectInfo> objects = this.connection.a().b();
+			IEnumerable<IObjectInfo> objects = this.connection.GetMetaData().GetTables();
 			// The table filter applies only when exactly one restriction is given; an array of
 			// length two or more returns every table.
 			if (restrictions != null && restrictions.Length == 1 && !string.IsNullOrEmpty(restrictions[0]))
@@ -296,7 +296,7 @@ namespace Devart.Data.Salesforce {
 			if (restrictions != null && restrictions.Length >= 1 && !string.IsNullOrEmpty(restrictions[0]))
 			{
 				string objectName = restrictions[0];
-				IObjectInfo info = this.connection.a().b().FirstOrDefault((IObjectInfo obj) => obj.Name == objectName);
+				IObjectInfo info = this.connection.GetMetaData().GetTables().FirstOrDefault((IObjectInfo obj) => obj.Name == objectName);
 				if (info != null)
 				{
 					fields = info.Fields;
@@ -314,7 +314,7 @@ namespace Devart.Data.Salesforce {
 			{
 				// With no table restriction, columns of every object are listed, and any
 				// column-name restriction is ignored.
-				fields = this.connection.a().b().SelectMany((IObjectInfo obj) => obj.Fields);
+				fields = this.connection.GetMetaData().GetTables().SelectMany((IObjectInfo obj) => obj.Fields);
 			}
 
 			// Position counts across the whole result, not per table, so with no table restriction
@@ -416,11 +416,11 @@ namespace Devart.Data.Salesforce {
 		private void FillPrimaryKeys(string[] restrictions, bool columns, System.Data.DataTable table)
 		{
 			table.BeginLoadData();
-			IEnumerable<IObjectInfo> objects = this.connection.a().b();
+			IEnumerable<IObjectInfo> objects = this.connection.GetMetaData().GetTables();
 			if (restrictions != null && restrictions.Length >= 1 && !string.IsNullOrEmpty(restrictions[0]))
 			{
 				string indexTableName = restrictions[0];
-				objects = from obj in this.connection.a().b()
+				objects = from obj in this.connection.GetMetaData().GetTables()
 					where obj.Name == indexTableName
 					select obj;
 			}
@@ -475,11 +475,11 @@ namespace Devart.Data.Salesforce {
 		private void FillUniqueKeys(string[] restrictions, bool columns, System.Data.DataTable table)
 		{
 			table.BeginLoadData();
-			IEnumerable<IObjectInfo> objects = this.connection.a().b();
+			IEnumerable<IObjectInfo> objects = this.connection.GetMetaData().GetTables();
 			if (restrictions != null && restrictions.Length >= 1 && !string.IsNullOrEmpty(restrictions[0]))
 			{
 				string keyTableName = restrictions[0];
-				objects = from obj in this.connection.a().b()
+				objects = from obj in this.connection.GetMetaData().GetTables()
 					where obj.Name == keyTableName
 					select obj;
 			}
@@ -537,12 +537,12 @@ namespace Devart.Data.Salesforce {
 			}
 
 			table.BeginLoadData();
-			IEnumerable<IObjectInfo> objects = this.connection.a().b();
+			IEnumerable<IObjectInfo> objects = this.connection.GetMetaData().GetTables();
 			IEnumerable<IRelationshipInfo> relationships = null;
 			if (restrictions != null && restrictions.Length >= 1 && !string.IsNullOrEmpty(restrictions[0]))
 			{
 				string foreignKeyTableName = restrictions[0];
-				objects = from obj in this.connection.a().b()
+				objects = from obj in this.connection.GetMetaData().GetTables()
 					where obj.Name == foreignKeyTableName
 					select obj;
 				// Count() runs the filtered query once here, and First() runs it again below; the

@@ -18,7 +18,7 @@ internal sealed class SalesforceResultSet : IResultSet, IDataRecord {
   dateStyles = DateTimeStyles.AssumeUniversal;
   // Dates are always read as UTC when no zone is given. The adjust flag is added only when
   // connection.e() holds.
-  if (connection.e()) dateStyles |= DateTimeStyles.AdjustToUniversal;
+  if (connection.UseUtcDates()) dateStyles |= DateTimeStyles.AdjustToUniversal;
   // Starts before the first record, so the first Read lands on index 0.
   position = -1;
   recordCount = (queryResult.records != null) ? queryResult.records.Length : 0;
@@ -26,7 +26,7 @@ internal sealed class SalesforceResultSet : IResultSet, IDataRecord {
   for (int index = 0; index < columns.Length; index++) {
    fieldsInfo.Add(new FieldInfo() { Name = columns[index].Name });
   }
-  fieldsInfo.b();
+  fieldsInfo.Init();
   BuildReaders();
  }
 
@@ -56,7 +56,7 @@ internal sealed class SalesforceResultSet : IResultSet, IDataRecord {
   // When the current page is used up and more pages remain, the next page replaces it and position
   // resets to 0. If that page is empty, Read returns false.
   if (position >= recordCount && !queryResult.done) {
-   queryResult = connection.c(queryResult.queryLocator);
+   queryResult = connection.QueryMore(queryResult.queryLocator);
    recordCount = (queryResult.records != null) ? queryResult.records.Length : 0;
    position = 0;
   }

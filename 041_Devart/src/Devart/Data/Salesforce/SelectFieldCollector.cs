@@ -75,14 +75,14 @@ namespace Devart.Data.Salesforce {
               // Assumes every referenced column exists on the object. An unknown name makes
               // GetField's result unusable here.
               IFieldInfo field = pair.Value.GetField(column.Name);
-              fields.a(column.Name, pair.Value.Name, column.Alias, field.DbType);
+              fields.Add(column.Name, pair.Value.Name, column.Alias, field.DbType);
             }
           } else {
             Devart.Data.Expressions.SqlColumn idColumn = new Devart.Data.Expressions.SqlColumn();
             idColumn.Name = "Id";
             idColumn.TableName = pair.Value.Name;
             IFieldInfo idField = pair.Value.GetField(idColumn.Name);
-            fields.a(idColumn.Name, pair.Value.Name, idColumn.Alias, idField.DbType);
+            fields.Add(idColumn.Name, pair.Value.Name, idColumn.Alias, idField.DbType);
             pair.Key.AddColumn(idColumn);
           }
           results.Add(new System.Collections.Generic.KeyValuePair<Devart.Data.Expressions.SqlSelect, FieldInfoCollection>(pair.Key, fields));

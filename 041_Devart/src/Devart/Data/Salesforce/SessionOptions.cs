@@ -77,7 +77,7 @@ namespace Devart.Data.Salesforce {
         query = string.Format(this.whereQuery, converted);
         if (this.hasReturning) this.returningArguments = converted;
       }
-      Devart.Data.Internal.PartnerService.QueryResult result = this.Service.a(query);
+      Devart.Data.Internal.PartnerService.QueryResult result = this.Service.Query(query);
       // An empty match makes no update calls. updatedIds keeps the previous run's ids in that
       // case.
       if (!(result.size > 0)) return 0; else {
@@ -90,7 +90,7 @@ namespace Devart.Data.Salesforce {
         int batchSize = System.Math.Min(result.size, 200);
         var batch = new Devart.Data.Internal.PartnerService.sObject[batchSize];
         FieldInfoCollection idFields = new FieldInfoCollection();
-        idFields.a("Id", this.ObjectName, "Id", System.Data.DbType.String);
+        idFields.Add("Id", this.ObjectName, "Id", System.Data.DbType.String);
         QueryResultReader reader = new QueryResultReader(this.ObjectName, this.Service, idFields, result);
         // Every matched record receives the same field values and the same field-to-null list,
         // built once from the parameter values.
@@ -139,12 +139,12 @@ namespace Devart.Data.Salesforce {
           count = System.Math.Min(1000, this.updatedIds.Length - offset);
           string query = this.cacheQueryPrefix + idList.ToString();
           idList.Length = 0;
-          using (QueryResultReader reader = new QueryResultReader(this.ObjectName, this.Service, this.cacheFields, this.Service.a(query))) {
+          using (QueryResultReader reader = new QueryResultReader(this.ObjectName, this.Service, this.cacheFields, this.Service.Query(query))) {
             while (reader.Read()) {
               // cacheRow is reused for every row. Columns follow cacheFields order: unset key
               // fields first, then the updated columns.
               for (int column = 0; column < this.cacheRow.Length; column++) this.cacheRow[column] = reader.IsDBNull(column) ? System.DBNull.Value : reader.GetValue(column);
-              using (cache.u(this.cacheRow)) {
+              using (cache.Execute(this.cacheRow)) {
               }
             }
           }
@@ -157,7 +157,7 @@ namespace Devart.Data.Salesforce {
     /// toward the returned total.
     /// </summary>
     private int UpdateBatch(Devart.Data.Internal.PartnerService.sObject[] records) {
-      Devart.Data.Internal.PartnerService.SaveResult[] results = this.Service.b(records, this.updateOptions);
+      Devart.Data.Internal.PartnerService.SaveResult[] results = this.Service.Update(records, this.updateOptions);
       foreach (Devart.Data.Internal.PartnerService.SaveResult result in results) if (!result.success) throw new System.InvalidOperationException(result.errors[0].message);
       return results.Length;
     }
@@ -171,9 +171,9 @@ namespace Devart.Data.Salesforce {
         if (this.returningTable == null) {
           string query = this.returningQuery;
           if (this.returningArguments != null) query = string.Format(this.returningQuery, this.returningArguments);
-          return new QueryResultReader(this.ObjectName, this.Service, this.returningFields, this.Service.a(query), count);
+          return new QueryResultReader(this.ObjectName, this.Service, this.returningFields, this.Service.Query(query), count);
         }
-        return this.returningTable.u(this.returningValues);
+        return this.returningTable.Execute(this.returningValues);
       }
       finally {
         this.returningArguments = null;
@@ -191,7 +191,7 @@ namespace Devart.Data.Salesforce {
       Devart.Data.Expressions.SqlExpression where = update.Where;
       if (where != null) {
         where = (Devart.Data.Expressions.SqlExpression)where.Clone();
-        NameMapper.ApplyNameMappingWithAlias(this.Service.a(), where, objectInfo.Name);
+        NameMapper.ApplyNameMappingWithAlias(this.Service.GetMetaData(), where, objectInfo.Name);
       }
       // With a null WHERE clause this still produces the id query, which then selects all rows of
       // the object.
@@ -210,7 +210,7 @@ namespace Devart.Data.Salesforce {
     /// column-only SOQL. The rewritten filter is kept for the returning query.
     /// </summary>
     protected override IObjectInfo GetObjectInfo(Devart.Data.Expressions.SqlDmlStatement statement) {
-      IObjectInfo objectInfo = this.Service.a().b(statement.Table.Name);
+      IObjectInfo objectInfo = this.Service.GetMetaData().GetObject(statement.Table.Name);
       if ((DmlOperations.Update & objectInfo.Operations) != DmlOperations.Update) throw new System.InvalidOperationException(string.Format("Table '{0}' does not support UPDATE statement.", objectInfo.Name));
       if (statement.HasReturning) DmlOperation.ValidateReturning(objectInfo, statement.Returning);
       Devart.Data.Expressions.SqlUpdate update = (Devart.Data.Expressions.SqlUpdate)statement;
@@ -249,7 +249,7 @@ namespace Devart.Data.Salesforce {
             });
             if (i > 0) query.Append(", ");
             query.Append(keyField.ApiName);
-            this.cacheFields.a(keyField.Name, this.ObjectName, keyField.Name, keyField.DbType);
+            this.cacheFields.Add(keyField.Name, this.ObjectName, keyField.Name, keyField.DbType);
           }
         }
         for (int j = 0; j < update.Columns.Count; j++, index++) {
@@ -264,7 +264,7 @@ namespace Devart.Data.Salesforce {
           // written.
           if (unsetFields != null || j > 0) query.Append(", ");
           query.Append(field.ApiName);
-          this.cacheFields.a(field.Name, this.ObjectName, field.Name, field.DbType);
+          this.cacheFields.Add(field.Name, this.ObjectName, field.Name, field.DbType);
         }
         newParameters = parameterList.ToArray();
         this.cacheRow = new object[newParameters.Length];
@@ -305,13 +305,13 @@ namespace Devart.Data.Salesforce {
       this.returningFields = new FieldInfoCollection();
       foreach (Devart.Data.Expressions.SqlColumn column in returning.Columns) {
         IFieldInfo field = objectInfo.GetField(column.Name);
-        this.returningFields.a(field.Name, objectInfo.Name, column.Alias, field.DbType);
+        this.returningFields.Add(field.Name, objectInfo.Name, column.Alias, field.DbType);
       }
       Devart.Data.Expressions.SqlSelect select = (Devart.Data.Expressions.SqlSelect)returning.Clone();
       // Uses the column-only rewrite of the WHERE clause made in GetObjectInfo, not the raw
       // clause.
       select.Where = this.whereFilter;
-      NameMapper.ApplyNameMapping(this.Service.a(), select);
+      NameMapper.ApplyNameMapping(this.Service.GetMetaData(), select);
       this.returningQuery = SqlTranslator.ToSql(select, this.returningParameters);
     }
 
@@ -320,11 +320,11 @@ namespace Devart.Data.Salesforce {
     /// returning values.
     /// </summary>
     private void PrepareReturningTable(Devart.Data.Expressions.SqlExpression where, Devart.Data.Expressions.SqlSelect returning, IObjectInfo objectInfo) {
-      this.returningTable = this.Service.b().b();
-      ((ITempTableHost)this.returningTable).a();
+      this.returningTable = this.Service.GetCacheSession().CreateCustomStatementResult();
+      ((ITempTableHost)this.returningTable).AddRef();
       Devart.Data.Expressions.SqlSelect select = (Devart.Data.Expressions.SqlSelect)returning.Clone();
       if (where != null) select.Where = where;
-      this.returningTable.t(select, this.returningParameters);
+      this.returningTable.Prepare(select, this.returningParameters);
     }
 
     private static void AddParameterColumn(Devart.Data.Expressions.SqlUpdate update, string tableName, string columnName, string parameterName) {

@@ -12,7 +12,7 @@ internal sealed class SingleValueResultSet : IResultSet, IDataRecord {
   this.recordsAffected = recordsAffected;
   this.value = value;
   this.fieldsInfo = fieldsInfo;
-  this.fieldsInfo.b();
+  this.fieldsInfo.Init();
  }
 
  #region IResultSet Members

@@ -19,7 +19,7 @@ namespace Devart.Data.Salesforce
 
 		public string CreateTemporaryTable(FieldInfoCollection fields)
 		{
-			this.b();
+			this.ThrowIfDisposed();
 			// The name is "_" followed by a 32-character upper-case GUID, so it is unique and
 			// already in upper case. FillTemporaryTable upper-cases its argument before lookup, so
 			// the two forms match.
@@ -27,7 +27,7 @@ namespace Devart.Data.Salesforce
 			System.Guid guid = System.Guid.NewGuid();
 			string text2 = text + guid.ToString("N").ToUpper();
 			string commandText = SqliteTableHelper.BuildCreateTempTableSql(text2, fields);
-			this.c().a(commandText, new object[0]);
+			this.GetTransaction().ExecuteCommand(commandText, new object[0]);
 			// False means the table has been created but not yet filled. FillTemporaryTable sets
 			// it to true.
 			this.tempTables.Add(text2, false);
@@ -36,7 +36,7 @@ namespace Devart.Data.Salesforce
 
 		public void FillTemporaryTable(string tableName, IResultSet resultSet)
 		{
-			this.b();
+			this.ThrowIfDisposed();
 			if (string.IsNullOrEmpty(tableName))
 			{
 				throw new System.ArgumentNullException("tableName");
@@ -46,13 +46,13 @@ namespace Devart.Data.Salesforce
 			{
 				throw new System.InvalidOperationException(string.Format("Table '{0}' is not a temporary table.", tableName));
 			}
-			this.c().a(tableName, resultSet);
+			this.GetTransaction().CopyResultSetToTable(tableName, resultSet);
 			this.tempTables[tableName] = true;
 		}
 
 		public override void Prepare(object statement, ParameterInfo[] parameters)
 		{
-			this.b();
+			this.ThrowIfDisposed();
 			Devart.Data.Expressions.SqlSelect sqlSelect = statement as Devart.Data.Expressions.SqlSelect;
 			if (sqlSelect == null)
 			{
@@ -60,11 +60,11 @@ namespace Devart.Data.Salesforce
 			}
 			// Prepare must run before Execute or ExecuteWithRequiredFields, because both use
 			// this.command.
-			this.command = this.c().b();
+			this.command = this.GetTransaction().CreateCommand();
 			this.command.CommandText = Devart.Data.Expressions.SqlGenerator.Perform(sqlSelect);
 			if (parameters != null)
 			{
-				CommandBase.a(this.command, parameters);
+				CommandBase.AddParameters(this.command, parameters);
 			}
 			this.command.Prepare();
 		}
@@ -76,7 +76,7 @@ namespace Devart.Data.Salesforce
 
 		public override IResultSet Execute(object[] parameterValues)
 		{
-			this.b();
+			this.ThrowIfDisposed();
 			if (parameterValues != null)
 			{
 				this.SetParameterValues(parameterValues);
@@ -88,9 +88,9 @@ namespace Devart.Data.Salesforce
 				string name = dbDataReader.GetName(i);
 				// Result columns are typed with ToDbType, so a reader column of an unmapped CLR
 				// type makes the call throw NotSupportedException.
-				fieldInfoCollection.a(name, null, name, TempTableCommand.ToDbType(dbDataReader.GetFieldType(i)));
+				fieldInfoCollection.Add(name, null, name, TempTableCommand.ToDbType(dbDataReader.GetFieldType(i)));
 			}
-			fieldInfoCollection.b();
+			fieldInfoCollection.Init();
 			return new DataReaderResultSet(dbDataReader, fieldInfoCollection, this);
 		}
 
@@ -186,7 +186,7 @@ namespace Devart.Data.Salesforce
 				}
 				foreach (string current in this.tempTables.Keys)
 				{
-					this.c().a("DROP TABLE IF EXISTS " + current, new object[0]);
+					this.GetTransaction().ExecuteCommand("DROP TABLE IF EXISTS " + current, new object[0]);
 				}
 				this.tempTables.Clear();
 				this.tempTables = null;
