@@ -39,25 +39,25 @@ namespace Devart.Data.SQLite
 		public int RecordsAffected { get { return recordsAffected; } }
 
 		// The SQL text, the timeout in seconds, whether parameters are checked, the parameters.
-		public void a(string text) { sql = text; }
-		public string g() { return sql; }
-		public void b(int seconds) { timeout = seconds; }
-		public void c(bool check) { parameterCheck = check; }
-		public void a(ArrayList values) { parameters = values; }
-		public SqliteProviderConnection l() { return connection; }
+		public void SetCommandText(string text) { sql = text; }
+		public string GetCommandText() { return sql; }
+		public void SetTimeout(int seconds) { timeout = seconds; }
+		public void SetParameterCheck(bool check) { parameterCheck = check; }
+		public void SetParameters(ArrayList values) { parameters = values; }
+		public SqliteProviderConnection GetConnection() { return connection; }
 
 		// Prepared: the statement is compiled and kept for later runs.
-		public void b(bool isPrepared) { prepared = isPrepared; }
-		public bool n() { return prepared; }
+		public void SetPrepared(bool isPrepared) { prepared = isPrepared; }
+		public bool IsPrepared() { return prepared; }
 
 		// Compiles the statement.
-		public void f()
+		public void Prepare()
 		{
-			k();
+			EnsureCommand();
 			command.Prepare();
 		}
 
-		public void k()
+		public void EnsureCommand()
 		{
 			if (command != null)
 				return;
@@ -66,23 +66,23 @@ namespace Devart.Data.SQLite
 				command.CommandTimeout = timeout;
 		}
 
-		public void p()
+		public void PrepareCommand()
 		{
 			command.Prepare();
 		}
 
 		// Runs the statement and steps its first row.
-		public void h()
+		public void Execute()
 		{
-			k();
+			EnsureCommand();
 			BindParams();
 			firstResultPending = true;
 		}
 
 		// Runs a statement that returns no rows.
-		public void e()
+		public void ExecuteNonQuery()
 		{
-			k();
+			EnsureCommand();
 			recordsAffected = command.ExecuteNonQuery();
 		}
 
@@ -97,7 +97,7 @@ namespace Devart.Data.SQLite
 
 		public void BindParams()
 		{
-			k();
+			EnsureCommand();
 			command.Parameters.Clear();
 			if (parameters != null)
 				foreach (SQLiteParameter parameter in parameters)
@@ -107,7 +107,7 @@ namespace Devart.Data.SQLite
 
 		private void Run()
 		{
-			k();
+			EnsureCommand();
 			if (statement != null)
 				statement.Dispose();
 			Served.SQLiteDataReader reader = command.ExecuteReader();

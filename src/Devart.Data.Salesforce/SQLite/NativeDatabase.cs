@@ -27,52 +27,52 @@ namespace Devart.Data
 
 		public int CommandTimeout { get { return settings.GetDefaultCommandTimeout(); } }
 
-		public bool e() { return settings.GetUtf16(); }
-		public string ag() { return settings.GetDataSource(); }
-		public bool d() { return settings.GetPooling(); }
-		public int w() { return settings.GetDefaultCommandTimeout(); }
-		public int aj() { return settings.GetConnectionTimeout(); }
-		public int ah() { return settings.GetBusyTimeout(); }
-		public int u() { return settings.GetVersion(); }
-		public bool n() { return settings.GetFailIfMissing(); }
-		public bool v() { return settings.GetReadOnly(); }
-		public bool h() { return settings.GetTransactionScopeLocal(); }
-		public string bmd() { return settings.GetPassword(); }
-		public EncryptionMode q() { return settings.GetEncryption(); }
+		public bool GetUtf16() { return settings.GetUtf16(); }
+		public string GetDataSource() { return settings.GetDataSource(); }
+		public bool GetPooling() { return settings.GetPooling(); }
+		public int GetDefaultCommandTimeout() { return settings.GetDefaultCommandTimeout(); }
+		public int GetConnectionTimeout() { return settings.GetConnectionTimeout(); }
+		public int GetBusyTimeout() { return settings.GetBusyTimeout(); }
+		public int GetVersion() { return settings.GetVersion(); }
+		public bool GetFailIfMissing() { return settings.GetFailIfMissing(); }
+		public bool GetReadOnly() { return settings.GetReadOnly(); }
+		public bool GetTransactionScopeLocal() { return settings.GetTransactionScopeLocal(); }
+		public string GetPassword() { return settings.GetPassword(); }
+		public EncryptionMode GetEncryption() { return settings.GetEncryption(); }
 		public string ad() { return settings.GetEncryptionLicenseKey(); }
-		public string k() { return settings.GetLoadExtension(); }
-		public bool ar() { return settings.GetEnableLoadExtension(); }
-		public DateTimeFormatMode am() { return settings.GetDateTimeFormat(); }
-		public SynchronousMode x() { return settings.GetSynchronous(); }
-		public TempStoreMode ab() { return settings.GetTempStore(); }
-		public string a0() { return settings.GetTempStoreDirectory(); }
-		public bool aa() { return settings.GetFullFsync(); }
-		public ForeignKeyMode ac() { return settings.GetForeignKeyConstraints(); }
-		public bool ae() { return settings.GetRecursiveTriggers(); }
-		public bool ak() { return settings.GetReadUncommitted(); }
-		public int al() { return settings.GetMaxPageCount(); }
-		public bool an() { return settings.GetAutomaticIndex(); }
-		public bool ao() { return settings.GetCountChanges(); }
-		public bool ap() { return settings.GetCaseSensitiveLike(); }
-		public int aq() { return settings.GetThreads(); }
-		public bool at() { return settings.GetCacheSpill(); }
-		public JournalMode au() { return settings.GetJournalMode(); }
-		public int av() { return settings.GetCacheSize(); }
-		public SecureDeleteMode aw() { return settings.GetSecureDelete(); }
-		public bool ax() { return settings.GetCheckpointFullFsync(); }
-		public bool az() { return settings.GetFullColumnNames(); }
-		public LockingMode f() { return settings.GetLocking(); }
-		public bool g() { return settings.GetIgnoreCheckConstraints(); }
-		public bool i() { return settings.GetShortColumnNames(); }
-		public bool l() { return settings.GetLegacyFileFormat(); }
-		public int m() { return settings.GetWalAutoCheckpoint(); }
-		public bool o() { return settings.GetCellSizeCheck(); }
-		public int p() { return settings.GetPageSize(); }
-		public int r() { return settings.GetJournalSizeLimit(); }
-		public AutoVacuumMode s() { return settings.GetAutoVacuum(); }
-		public bool t() { return settings.GetReverseUnorderedSelects(); }
-		public bool z() { return settings.GetWritableSchema(); }
-		public string @as() { return settings.GetAttach(); }
+		public string GetLoadExtension() { return settings.GetLoadExtension(); }
+		public bool GetEnableLoadExtension() { return settings.GetEnableLoadExtension(); }
+		public DateTimeFormatMode GetDateTimeFormat() { return settings.GetDateTimeFormat(); }
+		public SynchronousMode GetSynchronous() { return settings.GetSynchronous(); }
+		public TempStoreMode GetTempStore() { return settings.GetTempStore(); }
+		public string GetTempStoreDirectory() { return settings.GetTempStoreDirectory(); }
+		public bool GetFullFsync() { return settings.GetFullFsync(); }
+		public ForeignKeyMode GetForeignKeyConstraints() { return settings.GetForeignKeyConstraints(); }
+		public bool GetRecursiveTriggers() { return settings.GetRecursiveTriggers(); }
+		public bool GetReadUncommitted() { return settings.GetReadUncommitted(); }
+		public int GetMaxPageCount() { return settings.GetMaxPageCount(); }
+		public bool GetAutomaticIndex() { return settings.GetAutomaticIndex(); }
+		public bool GetCountChanges() { return settings.GetCountChanges(); }
+		public bool GetCaseSensitiveLike() { return settings.GetCaseSensitiveLike(); }
+		public int GetThreads() { return settings.GetThreads(); }
+		public bool GetCacheSpill() { return settings.GetCacheSpill(); }
+		public JournalMode GetJournalMode() { return settings.GetJournalMode(); }
+		public int GetCacheSize() { return settings.GetCacheSize(); }
+		public SecureDeleteMode GetSecureDelete() { return settings.GetSecureDelete(); }
+		public bool GetCheckpointFullFsync() { return settings.GetCheckpointFullFsync(); }
+		public bool GetFullColumnNames() { return settings.GetFullColumnNames(); }
+		public LockingMode GetLocking() { return settings.GetLocking(); }
+		public bool GetIgnoreCheckConstraints() { return settings.GetIgnoreCheckConstraints(); }
+		public bool GetShortColumnNames() { return settings.GetShortColumnNames(); }
+		public bool GetLegacyFileFormat() { return settings.GetLegacyFileFormat(); }
+		public int GetWalAutoCheckpoint() { return settings.GetWalAutoCheckpoint(); }
+		public bool GetCellSizeCheck() { return settings.GetCellSizeCheck(); }
+		public int GetPageSize() { return settings.GetPageSize(); }
+		public int GetJournalSizeLimit() { return settings.GetJournalSizeLimit(); }
+		public AutoVacuumMode GetAutoVacuum() { return settings.GetAutoVacuum(); }
+		public bool GetReverseUnorderedSelects() { return settings.GetReverseUnorderedSelects(); }
+		public bool GetWritableSchema() { return settings.GetWritableSchema(); }
+		public string GetAttach() { return settings.GetAttach(); }
 		public bool BinaryGuid() { return settings.GetBinaryGuid(); }
 	}
 }
@@ -95,8 +95,8 @@ namespace Devart.Data.SQLite
 
 		internal System.Data.SQLite.SQLiteConnection Connection { get { return connection; } }
 
-		// Opens the file (read-only when asked). An encryption key is applied afterwards (b).
-		public void a(string fileName, EncryptionMode encryption, string password, bool readOnly)
+		// Opens the file (read-only when asked). An encryption key is applied afterwards (SetPassword).
+		public void Open(string fileName, EncryptionMode encryption, string password, bool readOnly)
 		{
 			System.Data.SQLite.SQLiteConnectionStringBuilder builder = new System.Data.SQLite.SQLiteConnectionStringBuilder();
 			builder.DataSource = fileName;
@@ -107,35 +107,35 @@ namespace Devart.Data.SQLite
 		}
 
 		// Whether the database is closed.
-		public bool k()
+		public bool IsClosed()
 		{
 			return connection == null || connection.State != ConnectionState.Open;
 		}
 
-		public void h()
+		public void Close()
 		{
 			if (connection != null)
 				connection.Close();
 		}
 
 		// The key of an encrypted database, and a new key for it.
-		public void b(string password)
+		public void SetPassword(string password)
 		{
 			connection.ChangePassword(password);
 		}
 
-		public void d(string password)
+		public void ChangePassword(string password)
 		{
 			connection.ChangePassword(password);
 		}
 
 		// Extension loading on or off, and one extension loaded.
-		public void a(bool enable)
+		public void EnableExtensions(bool enable)
 		{
 			connection.EnableExtensions(enable);
 		}
 
-		public void a(string fileName, string entryPoint)
+		public void LoadExtension(string fileName, string entryPoint)
 		{
 			if (entryPoint == null)
 				connection.LoadExtension(fileName);
@@ -144,19 +144,19 @@ namespace Devart.Data.SQLite
 		}
 
 		// The time to wait on a locked database, in milliseconds.
-		public void a(int busyTimeout)
+		public void SetBusyTimeout(int busyTimeout)
 		{
 			connection.BusyTimeout = busyTimeout;
 		}
 
 		// The rowid of the last inserted row.
-		public long i()
+		public long GetLastInsertRowId()
 		{
 			return connection.LastInsertRowId;
 		}
 
 		// The version of the SQLite library.
-		public static string c()
+		public static string GetLibraryVersion()
 		{
 			return System.Data.SQLite.SQLiteConnection.SQLiteVersion;
 		}
@@ -205,7 +205,7 @@ namespace Devart.Common
 	internal abstract partial class ProviderConnectionBase : IDisposable
 	{
 		// The database of the connection.
-		public Devart.Data.SQLite.NativeDatabase o()
+		public Devart.Data.SQLite.NativeDatabase GetDatabase()
 		{
 			return ((Devart.Data.SQLite.SqliteProviderConnection)this).GetStore();
 		}
@@ -238,8 +238,9 @@ namespace Devart.Common
 	internal delegate void TransactionStateChangedEventHandler(object sender, TransactionStateChangeEventArgs e);
 
 	// The connection to the database a driver opens (its provider connection), with the state, the transaction
-	// notifications and the commands and readers it keeps; the subclass gives its data source (j), database
-	// (p), connection timeout (h), data-source change (a) and provider factory (w).
+	// notifications and the commands and readers it keeps; the subclass gives its data source
+	// (GetDataSourceCore), database (GetDatabase), connection timeout (GetConnectionTimeout), data-source change
+	// (SetDataSourceCore) and provider factory (GetProviderFactory).
 	internal abstract partial class ProxyConnection : DbConnection
 	{
 		private readonly ProxyDriver driver;
@@ -279,13 +280,13 @@ namespace Devart.Common
 		}
 
 		public override ConnectionState State { get { return state; } }
-		public override string Database { get { return p(); } }
-		public override string DataSource { get { return j(); } }
-		public override int ConnectionTimeout { get { return h(); } }
+		public override string Database { get { return GetDatabase(); } }
+		public override string DataSource { get { return GetDataSourceCore(); } }
+		public override int ConnectionTimeout { get { return GetConnectionTimeout(); } }
 		public override string ServerVersion { get { return provider == null ? null : provider.ServerVersion(); } }
 
 		// The options of the connection string, parsed once per string.
-		internal object an()
+		internal object GetOptions()
 		{
 			if (options == null)
 				options = new Devart.Data.ConnectionOptions2(connectionString);
@@ -293,7 +294,7 @@ namespace Devart.Common
 		}
 
 		// The provider connection while the connection is open.
-		internal ProviderConnectionBase ae()
+		internal ProviderConnectionBase GetProvider()
 		{
 			return provider;
 		}
@@ -310,8 +311,8 @@ namespace Devart.Common
 			}
 			if (state == ConnectionState.Open)
 				return;
-			provider = driver.Open((Devart.Data.ConnectionOptions2)an(), this);
-			b(ConnectionState.Open);
+			provider = driver.Open((Devart.Data.ConnectionOptions2)GetOptions(), this);
+			SetState(ConnectionState.Open);
 		}
 
 		public virtual void Open2()
@@ -334,12 +335,12 @@ namespace Devart.Common
 			provider = null;
 			if (closing != null)
 				closing.Close();
-			b(ConnectionState.Closed);
+			SetState(ConnectionState.Closed);
 		}
 
 		public override void ChangeDatabase(string databaseName)
 		{
-			a(databaseName);
+			SetDataSourceCore(databaseName);
 		}
 
 		protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
@@ -350,13 +351,13 @@ namespace Devart.Common
 		// A command of the provider factory on this connection.
 		protected override DbCommand CreateDbCommand()
 		{
-			DbCommand command = w().CreateCommand();
+			DbCommand command = GetProviderFactory().CreateCommand();
 			command.Connection = this;
 			return command;
 		}
 
 		// The state a subclass or designer sets.
-		internal void b(ConnectionState newState)
+		internal void SetState(ConnectionState newState)
 		{
 			ConnectionState old = state;
 			state = newState;
@@ -364,49 +365,49 @@ namespace Devart.Common
 				OnStateChange(new StateChangeEventArgs(old, newState));
 		}
 
-		// Transaction notifications: before (a) and after (b) a transaction is begun, committed or rolled back.
-		internal void a(TransactionAction action)
+		// Transaction notifications: before (OnTransactionStateChanging) and after (OnTransactionStateChanged) a transaction is begun, committed or rolled back.
+		internal void OnTransactionStateChanging(TransactionAction action)
 		{
 			TransactionStateChangingEventHandler handler = TransactionStateChanging;
 			if (handler != null)
 				handler(this, new TransactionStateChangeEventArgs(action));
 		}
 
-		internal void b(TransactionAction action)
+		internal void OnTransactionStateChanged(TransactionAction action)
 		{
 			TransactionStateChangedEventHandler handler = TransactionStateChanged;
 			if (handler != null)
 				handler(this, new TransactionStateChangeEventArgs(action));
 		}
 
-		internal void a(object sender, TransactionStateChangeEventArgs e)
+		internal void HandleTransactionStateChanging(object sender, TransactionStateChangeEventArgs e)
 		{
-			a(e.Action);
+			OnTransactionStateChanging(e.Action);
 		}
 
-		internal void b(object sender, TransactionStateChangeEventArgs e)
+		internal void HandleTransactionStateChanged(object sender, TransactionStateChangeEventArgs e)
 		{
-			b(e.Action);
+			OnTransactionStateChanged(e.Action);
 		}
 
 		// The name and the owner a designer gives the connection.
-		internal string g() { return name; }
-		internal void b(string value) { name = value; }
-		internal object f() { return owner; }
-		internal void a(object value) { owner = value; }
+		internal string GetName() { return name; }
+		internal void SetName(string value) { name = value; }
+		internal object GetOwner() { return owner; }
+		internal void SetOwner(object value) { owner = value; }
 
 		// The commands on the connection and the readers open on it.
-		internal void b(DbCommand command)
+		internal void AddCommand(DbCommand command)
 		{
 			commands.Add(new WeakReference(command));
 		}
 
-		internal void a(DbCommand command)
+		internal void RemoveCommand(DbCommand command)
 		{
 			commands.RemoveAll(r => !r.IsAlive || ReferenceEquals(r.Target, command));
 		}
 
-		internal void a(DbDataReader reader)
+		internal void AddDataReader(DbDataReader reader)
 		{
 			readers.Add(new WeakReference(reader));
 		}
@@ -416,13 +417,13 @@ namespace Devart.Common
 			readers.RemoveAll(r => !r.IsAlive || ReferenceEquals(r.Target, reader));
 		}
 
-		protected virtual string j() { return null; }
-		protected virtual void a(string value) { }
-		public virtual string p() { return null; }
-		protected virtual int h() { return 15; }
-		public virtual string x() { return ConnectionString; }
-		public virtual void j(string value) { ConnectionString = value; }
-		protected virtual DbProviderFactory w() { return null; }
+		protected virtual string GetDataSourceCore() { return null; }
+		protected virtual void SetDataSourceCore(string value) { }
+		public virtual string GetDatabase() { return null; }
+		protected virtual int GetConnectionTimeout() { return 15; }
+		public virtual string GetConnectionString() { return ConnectionString; }
+		public virtual void SetConnectionString(string value) { ConnectionString = value; }
+		protected virtual DbProviderFactory GetProviderFactory() { return null; }
 		protected internal virtual bool HasActiveTransaction() { return false; }
 	}
 
@@ -434,7 +435,7 @@ namespace Devart.Common
 		internal abstract ProviderConnectionBase Open(Devart.Data.ConnectionOptions2 options, ProxyConnection owner);
 
 		// Pooling on or off for the connections opened from now on.
-		internal void a(bool value)
+		internal void SetPooling(bool value)
 		{
 			pooling = value;
 		}
@@ -442,7 +443,7 @@ namespace Devart.Common
 		internal bool Pooling { get { return pooling; } }
 
 		// Drops the idle connections kept for the connection's string; none are kept here.
-		internal void b(ProxyConnection connection)
+		internal void ClearPool(ProxyConnection connection)
 		{
 		}
 	}

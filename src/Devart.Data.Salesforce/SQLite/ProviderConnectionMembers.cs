@@ -57,7 +57,7 @@ namespace Devart.Common
 		internal void a(System.Data.ConnectionState state)
 		{
 			if (p != null)
-				p.b(state);
+				p.SetState(state);
 		}
 
 		// Whether the connection lies in its pool.
@@ -114,7 +114,7 @@ namespace Devart.Common
 		internal void a(ConnectionStatus status, bool raiseEvents)
 		{
 			if (raiseEvents)
-				b(System.Data.ConnectionState.Closed);
+				SetState(System.Data.ConnectionState.Closed);
 		}
 	}
 }
@@ -126,7 +126,7 @@ namespace Devart.Data.SQLite
 		// Registers a command with the connection it was first given at design time.
 		internal static void a(ProxyConnection connection, DbCommandBase command)
 		{
-			connection.b(command);
+			connection.AddCommand(command);
 		}
 	}
 }

@@ -131,10 +131,10 @@ namespace Devart.Common
 	internal abstract partial class ProxyConnection
 	{
 		// The connection's options (SQLiteScript reads the command timeout from them).
-		internal object Console { get { return an(); } }
+		internal object Console { get { return GetOptions(); } }
 
 		// Whether the database's text is UTF-16.
-		internal bool IsUnicode { get { return ((Devart.Data.ConnectionOptions2)an()).e(); } }
+		internal bool IsUnicode { get { return ((Devart.Data.ConnectionOptions2)GetOptions()).GetUtf16(); } }
 	}
 }
 

@@ -55,7 +55,7 @@ namespace Devart.Data.SQLite
       // connection is closed.
       lock (this)
       {
-        SqliteProviderConnection providerConnection = this.ae() as SqliteProviderConnection;
+        SqliteProviderConnection providerConnection = this.GetProvider() as SqliteProviderConnection;
         if (providerConnection == null)
           throw new global::System.InvalidOperationException(Devart.Common.a.bch("ConnMustOpen"));
         return providerConnection;
@@ -98,7 +98,7 @@ namespace Devart.Data.SQLite
 
     public static void SetPooling(bool pooling)
     {
-      DriverHolder.Instance2.a(pooling);
+      DriverHolder.Instance2.SetPooling(pooling);
     }
 
     /// <summary>
@@ -107,7 +107,7 @@ namespace Devart.Data.SQLite
     /// <param name="connection">Specifies a SQLite connection.</param>
     public static void ClearPool(SQLiteConnection connection)
     {
-      DriverHolder.Instance2.b(connection);
+      DriverHolder.Instance2.ClearPool(connection);
     }
 
     /// <summary>
@@ -141,11 +141,11 @@ namespace Devart.Data.SQLite
       // The base begin notifications wrap the construction of the transaction. The state handlers
       // are attached only afterwards, so later commits and rollbacks of this transaction reach the
       // base class.
-      base.a(global::Devart.Common.TransactionAction.Begin);
+      base.OnTransactionStateChanging(global::Devart.Common.TransactionAction.Begin);
       SQLiteTransaction transaction = new SQLiteTransaction(this, lockMode);
-      base.b(global::Devart.Common.TransactionAction.Begin);
-      transaction.StateChanging += new global::Devart.Common.TransactionStateChangingEventHandler(base.a);
-      transaction.StateChanged += new global::Devart.Common.TransactionStateChangedEventHandler(base.b);
+      base.OnTransactionStateChanged(global::Devart.Common.TransactionAction.Begin);
+      transaction.StateChanging += new global::Devart.Common.TransactionStateChangingEventHandler(base.HandleTransactionStateChanging);
+      transaction.StateChanged += new global::Devart.Common.TransactionStateChangedEventHandler(base.HandleTransactionStateChanged);
       return transaction;
     }
 
@@ -393,7 +393,7 @@ namespace Devart.Data.SQLite
         SqliteProviderConnection providerConnection = this.GetNativeConnection();
         if (providerConnection != null)
         {
-          providerConnection.GetStore().a(enable);
+          providerConnection.GetStore().EnableExtensions(enable);
           this.extensionsEnabled = enable;
         }
       }
@@ -414,17 +414,17 @@ namespace Devart.Data.SQLite
         {
           if (!this.extensionsEnabled)
           {
-            providerConnection.GetStore().a(true);
+            providerConnection.GetStore().EnableExtensions(true);
             enabledHere = true;
           }
-          providerConnection.GetStore().a(fileName, entryPoint);
+          providerConnection.GetStore().LoadExtension(fileName, entryPoint);
         }
         finally
         {
           // Only the state this method changed is restored. If loading had been enabled through
           // EnableExtensions, it stays enabled.
           if (enabledHere)
-            providerConnection.GetStore().a(false);
+            providerConnection.GetStore().EnableExtensions(false);
         }
       }
     }
@@ -444,31 +444,31 @@ namespace Devart.Data.SQLite
     /// </summary>
     public void ChangePassword(string password)
     {
-      ConnectionOptions2 options = this.an() as ConnectionOptions2;
+      ConnectionOptions2 options = this.GetOptions() as ConnectionOptions2;
       if (options == null)
         return;
       // Any encryption mode not listed here is rejected before the open-state check. An
       // unsupported mode therefore fails with NotSupportedException even on a closed connection.
-      if (options.q() != EncryptionMode.See && options.q() != EncryptionMode.SqliteCrypt && options.q() != EncryptionMode.SqlCipher && options.q() != EncryptionMode.DevartCipher1 && options.q() != EncryptionMode.DevartCipher2 && options.q() != EncryptionMode.DevartCipher3 && options.q() != EncryptionMode.DevartCipher4 && options.q() != EncryptionMode.DevartCipher5 && options.q() != EncryptionMode.DevartCipher6 && options.q() != EncryptionMode.DevartCipher7)
+      if (options.GetEncryption() != EncryptionMode.See && options.GetEncryption() != EncryptionMode.SqliteCrypt && options.GetEncryption() != EncryptionMode.SqlCipher && options.GetEncryption() != EncryptionMode.DevartCipher1 && options.GetEncryption() != EncryptionMode.DevartCipher2 && options.GetEncryption() != EncryptionMode.DevartCipher3 && options.GetEncryption() != EncryptionMode.DevartCipher4 && options.GetEncryption() != EncryptionMode.DevartCipher5 && options.GetEncryption() != EncryptionMode.DevartCipher6 && options.GetEncryption() != EncryptionMode.DevartCipher7)
         throw new global::System.NotSupportedException("Password changing is supported only for Devart-encrypted, SEE-encrypted, " + "SQLCipher-encrypted or SQLiteCrypt-encrypted databases.");
       if (this.State != global::System.Data.ConnectionState.Open)
         throw new global::System.InvalidOperationException("Database must be opened before changing the password.");
       SqliteProviderConnection providerConnection = this.GetNativeConnection();
       if (providerConnection != null)
       {
-        if (options.q() == EncryptionMode.DevartCipher1 || options.q() == EncryptionMode.DevartCipher2 || options.q() == EncryptionMode.DevartCipher3 || options.q() == EncryptionMode.DevartCipher4 || options.q() == EncryptionMode.DevartCipher5 || options.q() == EncryptionMode.DevartCipher6 || options.q() == EncryptionMode.DevartCipher7)
+        if (options.GetEncryption() == EncryptionMode.DevartCipher1 || options.GetEncryption() == EncryptionMode.DevartCipher2 || options.GetEncryption() == EncryptionMode.DevartCipher3 || options.GetEncryption() == EncryptionMode.DevartCipher4 || options.GetEncryption() == EncryptionMode.DevartCipher5 || options.GetEncryption() == EncryptionMode.DevartCipher6 || options.GetEncryption() == EncryptionMode.DevartCipher7)
         {
           // For the Devart cipher modes, the encryption mode and the option value passed here are
           // applied before the new password is set. The new key is then written with that cipher.
-          providerConnection.SetEncryption(options.q());
-          providerConnection.GetStore().b(options.bmd());
-          providerConnection.GetStore().d(password);
+          providerConnection.SetEncryption(options.GetEncryption());
+          providerConnection.GetStore().SetPassword(options.GetPassword());
+          providerConnection.GetStore().ChangePassword(password);
         }
-        else if (options.q() == EncryptionMode.See)
-          providerConnection.GetStore().d(password);
-        else if (options.q() == EncryptionMode.SqliteCrypt)
+        else if (options.GetEncryption() == EncryptionMode.See)
+          providerConnection.GetStore().ChangePassword(password);
+        else if (options.GetEncryption() == EncryptionMode.SqliteCrypt)
           providerConnection.ChangeKey(password);
-        else if (options.q() == EncryptionMode.SqlCipher)
+        else if (options.GetEncryption() == EncryptionMode.SqlCipher)
           providerConnection.ChangeKey(password);
         // The new password is written back into the connection string so that a later reopen or
         // Clone uses the changed key.
@@ -481,10 +481,10 @@ namespace Devart.Data.SQLite
     /// </summary>
     public void ExportEncrypted(string fileName, string key)
     {
-      ConnectionOptions2 options = this.an() as ConnectionOptions2;
+      ConnectionOptions2 options = this.GetOptions() as ConnectionOptions2;
       if (options == null)
         return;
-      if (options.q() != EncryptionMode.SqlCipher)
+      if (options.GetEncryption() != EncryptionMode.SqlCipher)
         throw new global::System.NotSupportedException("Only the SQLCipher extension supports this operation.");
       // The export refuses to overwrite an existing file. If the file does not exist, ATTACH
       // creates it.
@@ -534,10 +534,10 @@ namespace Devart.Data.SQLite
     protected override global::System.Data.Common.DbCommand CreateDbCommand()
     {
       SQLiteDbCommand command = (SQLiteDbCommand)base.CreateDbCommand();
-      ConnectionOptions2 options = this.an() as ConnectionOptions2;
+      ConnectionOptions2 options = this.GetOptions() as ConnectionOptions2;
       // Each new command inherits the default command timeout from the connection options.
       if (options != null)
-        command.CommandTimeout = options.w();
+        command.CommandTimeout = options.GetDefaultCommandTimeout();
       return command;
     }
 
@@ -563,7 +563,7 @@ namespace Devart.Data.SQLite
     /// </summary>
     public string GetDataSource()
     {
-      return this.j();
+      return this.GetDataSourceCore();
     }
 
     /// <summary>
@@ -571,27 +571,27 @@ namespace Devart.Data.SQLite
     /// </summary>
     public void SetDataSource(string value)
     {
-      this.a(value);
+      this.SetDataSourceCore(value);
     }
 
-    protected override string j()
+    protected override string GetDataSourceCore()
     {
       // While the connection is open, the path comes from the native connection. Otherwise it
       // comes from the parsed options, or is empty if there are none.
-      SqliteProviderConnection providerConnection = this.ae() as SqliteProviderConnection;
+      SqliteProviderConnection providerConnection = this.GetProvider() as SqliteProviderConnection;
       if (providerConnection != null)
         return providerConnection.GetDatabaseFile();
-      ConnectionOptions2 options = this.an() as ConnectionOptions2;
+      ConnectionOptions2 options = this.GetOptions() as ConnectionOptions2;
       if (options == null)
         return "";
-      return options.ag();
+      return options.GetDataSource();
     }
 
-    protected override void a(string value)
+    protected override void SetDataSourceCore(string value)
     {
       // Setting the same path does nothing. On an open connection, a new path closes the
       // connection, rewrites the connection string and reopens it.
-      if (this.GetDataSource() != value)
+      if (this.GetDataSourceCore() != value)
       {
         if (this.State == global::System.Data.ConnectionState.Open)
         {
@@ -607,7 +607,7 @@ namespace Devart.Data.SQLite
     /// <summary>
     /// Gets the default database name.
     /// </summary>
-    public override string p()
+    public override string GetDatabase()
     {
       return "main";
     }
@@ -617,10 +617,10 @@ namespace Devart.Data.SQLite
     /// </summary>
     public bool GetUtf16()
     {
-      ConnectionOptions2 options = this.an() as ConnectionOptions2;
+      ConnectionOptions2 options = this.GetOptions() as ConnectionOptions2;
       if (options == null)
         return false;
-      return options.e();
+      return options.GetUtf16();
     }
 
     /// <summary>
@@ -658,13 +658,13 @@ namespace Devart.Data.SQLite
         this.SetConnectionStringValue("Connection Timeout", (object)value);
     }
 
-    protected override int h()
+    protected override int GetConnectionTimeout()
     {
-      ConnectionOptions2 options = this.an() as ConnectionOptions2;
+      ConnectionOptions2 options = this.GetOptions() as ConnectionOptions2;
       // Without parsed options, the timeout defaults to 15.
       if (options == null)
         return 15;
-      return options.aj();
+      return options.GetConnectionTimeout();
     }
 
     /// <summary>
@@ -678,7 +678,7 @@ namespace Devart.Data.SQLite
     /// <summary>
     /// Gets the string used to open the connection.
     /// </summary>
-    public override string x()
+    public override string GetConnectionString()
     {
       return base.ConnectionString;
     }
@@ -686,7 +686,7 @@ namespace Devart.Data.SQLite
     /// <summary>
     /// Sets the string used to open the connection.
     /// </summary>
-    public override void j(string value)
+    public override void SetConnectionString(string value)
     {
       base.ConnectionString = value;
     }
@@ -704,7 +704,7 @@ namespace Devart.Data.SQLite
 
     public void SetState(global::System.Data.ConnectionState state)
     {
-      base.b(state);
+      base.SetState(state);
     }
 
     /// <summary>
@@ -725,10 +725,10 @@ namespace Devart.Data.SQLite
 
     internal bool HasTransactionLock()
     {
-      ConnectionOptions2 options = this.an() as ConnectionOptions2;
+      ConnectionOptions2 options = this.GetOptions() as ConnectionOptions2;
       if (options == null)
         return false;
-      return options.h();
+      return options.GetTransactionScopeLocal();
     }
 
     internal SQLiteTransaction GetActiveTransaction()
@@ -741,7 +741,7 @@ namespace Devart.Data.SQLite
       this.activeTransaction = transaction;
     }
 
-    protected override global::System.Data.Common.DbProviderFactory w()
+    protected override global::System.Data.Common.DbProviderFactory GetProviderFactory()
     {
       return (global::System.Data.Common.DbProviderFactory)global::Devart.Data.SQLite.ProviderFactoryHolder.bmf;
     }
@@ -872,22 +872,22 @@ namespace Devart.Data.SQLite
 
     public string GetName()
     {
-      return base.g();
+      return base.GetName();
     }
 
     public void SetName(string value)
     {
-      base.b(value);
+      base.SetName(value);
     }
 
     public object GetOwner()
     {
-      return base.f();
+      return base.GetOwner();
     }
 
     public void SetOwner(object value)
     {
-      base.a(value);
+      base.SetOwner(value);
     }
 
     /// <summary>

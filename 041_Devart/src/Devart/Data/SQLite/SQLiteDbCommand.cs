@@ -95,17 +95,17 @@ namespace Devart.Data.SQLite
 
     protected override void AddCommand()
     {
-      GetConnection().b(this);
+      GetConnection().AddCommand(this);
     }
 
     protected override void RemoveCommand()
     {
-      ((ProxyConnection)GetConnection()).a(this);
+      ((ProxyConnection)GetConnection()).RemoveCommand(this);
     }
 
     protected override void AddDataReader(DbDataReader reader)
     {
-      ((ProxyConnection)GetConnection()).a(reader);
+      ((ProxyConnection)GetConnection()).AddDataReader(reader);
     }
 
     /// <summary>
@@ -401,14 +401,14 @@ namespace Devart.Data.SQLite
       SQLiteDbMonitor.TracePrepare(MonitorTracePoint.BeforeEvent, this, Sql);
       SalesforceConnection2 processor = new SalesforceConnection2(connection, GetPageSql(Sql, startRow, maxRows));
       if (this.CommandTimeout > 0)
-        processor.b(this.CommandTimeout);
-      processor.c(ParameterCheck);
+        processor.SetTimeout(this.CommandTimeout);
+      processor.SetParameterCheck(ParameterCheck);
 
       // Compiles the statement at once only when this is not an explicit Prepare.
       try
       {
         if (!isPrepare)
-          processor.f();
+          processor.Prepare();
 
         SQLiteDbMonitor.TracePrepare(MonitorTracePoint.AfterEvent, this, Sql);
       }
@@ -422,7 +422,7 @@ namespace Devart.Data.SQLite
         throw;
       }
 
-      processor.b(isPrepare);
+      processor.SetPrepared(isPrepare);
       return processor;
     }
 
@@ -440,31 +440,31 @@ namespace Devart.Data.SQLite
 
       try
       {
-        processor.a(sqlParamList);
+        processor.SetParameters(sqlParamList);
 
         // Statements that were already prepared skip this step, so a statement is only prepared
         // once.
-        if (!processor.n())
+        if (!processor.IsPrepared())
         {
-          processor.k();
-          processor.p();
+          processor.EnsureCommand();
+          processor.PrepareCommand();
         }
 
-        SQLiteDbMonitor.TraceExecute(MonitorTracePoint.BeforeEvent, this, processor.g(), -1);
+        SQLiteDbMonitor.TraceExecute(MonitorTracePoint.BeforeEvent, this, processor.GetCommandText(), -1);
 
         if (this.CommandTimeout > 0)
-          processor.b(this.CommandTimeout);
-        processor.c(ParameterCheck);
+          processor.SetTimeout(this.CommandTimeout);
+        processor.SetParameterCheck(ParameterCheck);
 
         reader = new SQLiteDataReader(this, processor, behavior);
 
-        processor.h();
+        processor.Execute();
         reader.Reset();
 
    	    // The value stored here is what GetLastInsertId returns.
-   	    this.rowsAffected = processor.l().o().i();
+   	    this.rowsAffected = processor.GetConnection().GetDatabase().GetLastInsertRowId();
 
-        SQLiteDbMonitor.TraceExecute(MonitorTracePoint.AfterEvent, this, processor.g(), -1);
+        SQLiteDbMonitor.TraceExecute(MonitorTracePoint.AfterEvent, this, processor.GetCommandText(), -1);
 
         return reader;
       }
@@ -685,10 +685,10 @@ namespace Devart.Data.SQLite
         // explicitly. The flag is then cleared so this default counts as unset.
         if (!commandTimeoutIsSetted && connection != null)
         {
-          ConnectionOptions2 options = connection.an() as ConnectionOptions2;
+          ConnectionOptions2 options = connection.GetOptions() as ConnectionOptions2;
           if (options != null)
           {
-            CommandTimeout = options.w();
+            CommandTimeout = options.GetDefaultCommandTimeout();
             commandTimeoutIsSetted = false;
           }
         }

@@ -51,11 +51,11 @@ namespace Devart.Data.SQLite
 		{
 			try
 			{
-				if(this.GetOptions().u() != 3)
+				if(this.GetOptions().GetVersion() != 3)
 					throw new NotSupportedException("Only SQLite Version 3 is supported at this time");
 				global::d.le.SqliteTrace.b(0);
 
-				this.dataSource = this.GetOptions().ag();
+				this.dataSource = this.GetOptions().GetDataSource();
 				// Any casing of ":memory:" is normalized to the exact lowercase form that the
 				// later exact comparisons test for; a null data source becomes an empty string so
 				// the string calls below never see null.
@@ -67,7 +67,7 @@ namespace Devart.Data.SQLite
 
 				try
 				{
-					this.database = new NativeDatabase(this.GetOptions().e(), this.GetOptions().am());
+					this.database = new NativeDatabase(this.GetOptions().GetUtf16(), this.GetOptions().GetDateTimeFormat());
 					bool isFileUri = this.dataSource.TrimStart(new char[] { ' ' }).StartsWith("file:", StringComparison.OrdinalIgnoreCase);
 					string fileName = this.dataSource;
 					// A database counts as in-memory for ":memory:", for "file::memory:" and for a
@@ -91,23 +91,23 @@ namespace Devart.Data.SQLite
 					// In this mode the name passed to the native open is prefixed with
 					// ":cerod:<key>:". A plain path uses the resolved path, and a URI keeps its
 					// URI form.
-					if (this.GetOptions().q() == EncryptionMode.j)
+					if (this.GetOptions().GetEncryption() == EncryptionMode.j)
 						if (!isFileUri)
-							fileName = string.Format(":cerod:{0}:", this.GetOptions().bmd()) + this.dataSource;
+							fileName = string.Format(":cerod:{0}:", this.GetOptions().GetPassword()) + this.dataSource;
 						else
-							fileName = string.Format(":cerod:{0}:", this.GetOptions().bmd()) + fileName;
+							fileName = string.Format(":cerod:{0}:", this.GetOptions().GetPassword()) + fileName;
 
 					// When this option is set, the file is first opened read-only with shared
 					// read/write access so that a missing or inaccessible file fails here with
 					// "Unable to open database file". The stream stays open during the native open
 					// and is released right after.
-					if (this.GetOptions().n() && !String.IsNullOrEmpty(this.dataSource) && !isMemoryDatabase)
+					if (this.GetOptions().GetFailIfMissing() && !String.IsNullOrEmpty(this.dataSource) && !isMemoryDatabase)
 					{
 						try
 						{
 							using (System.IO.FileStream f = new FileStream(this.dataSource, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
 							{
-								this.database.a(fileName, this.GetOptions().q(), this.GetOptions().bmd(), this.GetOptions().v());
+								this.database.Open(fileName, this.GetOptions().GetEncryption(), this.GetOptions().GetPassword(), this.GetOptions().GetReadOnly());
 							}
 						}
 						catch (Exception e)
@@ -117,62 +117,62 @@ namespace Devart.Data.SQLite
 					}
 					else
 					{
-						this.database.a(fileName, this.GetOptions().q(), this.GetOptions().bmd(), this.GetOptions().v());
+						this.database.Open(fileName, this.GetOptions().GetEncryption(), this.GetOptions().GetPassword(), this.GetOptions().GetReadOnly());
 					}
 
-					if (this.GetOptions().q() == EncryptionMode.b || this.GetOptions().q() == EncryptionMode.c || this.GetOptions().q() == EncryptionMode.d || this.GetOptions().q() == EncryptionMode.e || this.GetOptions().q() == EncryptionMode.f || this.GetOptions().q() == EncryptionMode.g || this.GetOptions().q() == EncryptionMode.h)
+					if (this.GetOptions().GetEncryption() == EncryptionMode.b || this.GetOptions().GetEncryption() == EncryptionMode.c || this.GetOptions().GetEncryption() == EncryptionMode.d || this.GetOptions().GetEncryption() == EncryptionMode.e || this.GetOptions().GetEncryption() == EncryptionMode.f || this.GetOptions().GetEncryption() == EncryptionMode.g || this.GetOptions().GetEncryption() == EncryptionMode.h)
 					{
-						if (this.GetOptions().bmd() != null)
+						if (this.GetOptions().GetPassword() != null)
 						{
 							global::d.le.SqliteTrace.b(2);
 							
-							this.SetEncryption(this.GetOptions().q());
-							this.database.b(this.GetOptions().bmd());
+							this.SetEncryption(this.GetOptions().GetEncryption());
+							this.database.SetPassword(this.GetOptions().GetPassword());
 						}
 					}
-					else if (this.GetOptions().q() == EncryptionMode.i)
+					else if (this.GetOptions().GetEncryption() == EncryptionMode.i)
 					{
-						if (this.GetOptions().bmd() != null)
-							this.database.b(this.GetOptions().bmd());
+						if (this.GetOptions().GetPassword() != null)
+							this.database.SetPassword(this.GetOptions().GetPassword());
 					}
-					else if (this.GetOptions().q() == EncryptionMode.k)
+					else if (this.GetOptions().GetEncryption() == EncryptionMode.k)
 					{
 						// An empty key is not sent. In mode k the key goes first and the license
 						// second; in mode l the cipher license goes before the key.
-						if (!string.IsNullOrEmpty(this.GetOptions().bmd()))
-							this.SetKey(this.GetOptions().bmd());
+						if (!string.IsNullOrEmpty(this.GetOptions().GetPassword()))
+							this.SetKey(this.GetOptions().GetPassword());
 						if (this.GetOptions().ad() != null)
 							this.SetLicense(this.GetOptions().ad());
 					}
-					else if (this.GetOptions().q() == EncryptionMode.l)
+					else if (this.GetOptions().GetEncryption() == EncryptionMode.l)
 					{
 						if (this.GetOptions().ad() != null)
 							this.SetCipherLicense(this.GetOptions().ad());
-						if (!string.IsNullOrEmpty(this.GetOptions().bmd()))
-							this.SetKey(this.GetOptions().bmd());
+						if (!string.IsNullOrEmpty(this.GetOptions().GetPassword()))
+							this.SetKey(this.GetOptions().GetPassword());
 					}
 
 					// The attach list is split on ';'. Empty entries and the reserved schema names
 					// "main" and "temp" are skipped. Each file is attached under its file name
 					// without extension, so two files with the same base name collide on one
 					// alias.
-					if (this.GetOptions().@as() != string.Empty)
+					if (this.GetOptions().GetAttach() != string.Empty)
 					{
-						string[] attachDatabases = this.GetOptions().@as().Split(new char[] { ';' });
+						string[] attachDatabases = this.GetOptions().GetAttach().Split(new char[] { ';' });
 						foreach (string fileNameElement in attachDatabases)
 						{
 							if (fileNameElement != string.Empty && String.Compare(fileNameElement, "main", StringComparison.OrdinalIgnoreCase) != 0 && String.Compare(fileNameElement, "temp", StringComparison.OrdinalIgnoreCase) != 0)
 							{
 								SalesforceConnection2 command = new SalesforceConnection2(this);
-								command.a(string.Format(CultureInfo.InvariantCulture, "ATTACH DATABASE '{0}' AS {1}", EscapeLiteral(fileNameElement), SqliteHelper.QuoteString(Path.GetFileNameWithoutExtension(fileNameElement))));
+								command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "ATTACH DATABASE '{0}' AS {1}", EscapeLiteral(fileNameElement), SqliteHelper.QuoteString(Path.GetFileNameWithoutExtension(fileNameElement))));
 								// In mode i, an attached file gets the same key as the main
 								// database through a KEY clause appended to the ATTACH text.
-								if (this.GetOptions().q() == EncryptionMode.i && !String.IsNullOrEmpty(this.GetOptions().bmd()))
-									command.a(command.g() + " KEY '" + EscapeLiteral(this.GetOptions().bmd()) + "'");
+								if (this.GetOptions().GetEncryption() == EncryptionMode.i && !String.IsNullOrEmpty(this.GetOptions().GetPassword()))
+									command.SetCommandText(command.GetCommandText() + " KEY '" + EscapeLiteral(this.GetOptions().GetPassword()) + "'");
 								
-								command.b(this.GetOptions().w());
+								command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 
-								command.e();
+								command.ExecuteNonQuery();
 								command.Dispose();
 							}
 						}
@@ -180,23 +180,23 @@ namespace Devart.Data.SQLite
 
 					// query_only is set only when both of these options hold and after the
 					// attaches, so the attach statements above are still allowed to run.
-					if (this.GetOptions().v() && this.GetOptions().e())
+					if (this.GetOptions().GetReadOnly() && this.GetOptions().GetUtf16())
 					{
 						SalesforceConnection2 command = new SalesforceConnection2(this);
-						command.a("PRAGMA query_only=True");
-						command.b(this.GetOptions().w());
-						command.e();
+						command.SetCommandText("PRAGMA query_only=True");
+						command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+						command.ExecuteNonQuery();
 						command.Dispose();
 					}
 
 					// Extension loading is switched on before each ';'-separated entry is loaded;
 					// empty entries are skipped.
-					if (!String.IsNullOrEmpty(this.GetOptions().k()) && this.GetOptions().ar())
+					if (!String.IsNullOrEmpty(this.GetOptions().GetLoadExtension()) && this.GetOptions().GetEnableLoadExtension())
 					{
-						this.database.a(true);
-						foreach (string funcDesc in this.GetOptions().k().Split(new char[] { ';' }))
+						this.database.EnableExtensions(true);
+						foreach (string funcDesc in this.GetOptions().GetLoadExtension().Split(new char[] { ';' }))
 							if (!String.IsNullOrEmpty(funcDesc))
-								this.database.a(funcDesc, null);
+								this.database.LoadExtension(funcDesc, null);
 					}
 
 					// The database name is the file name without extension; for an empty or
@@ -220,72 +220,72 @@ namespace Devart.Data.SQLite
 			try
 			{
 				SalesforceConnection2 command;
-				if (this.GetOptions().s() != 0)
+				if (this.GetOptions().GetAutoVacuum() != 0)
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA auto_vacuum={0}", (int)this.GetOptions().s()));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA auto_vacuum={0}", (int)this.GetOptions().GetAutoVacuum()));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().av() != 2000)
+				if (this.GetOptions().GetCacheSize() != 2000)
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA cache_size={0}", this.GetOptions().av()));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA cache_size={0}", this.GetOptions().GetCacheSize()));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().ap())
+				if (this.GetOptions().GetCaseSensitiveLike())
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA case_sensitive_like ={0}", Convert.ToInt32(this.GetOptions().ap())));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA case_sensitive_like ={0}", Convert.ToInt32(this.GetOptions().GetCaseSensitiveLike())));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().ah() > 0)
+				if (this.GetOptions().GetBusyTimeout() > 0)
 				{
-					this.GetStore().a(this.GetOptions().ah());
+					this.GetStore().SetBusyTimeout(this.GetOptions().GetBusyTimeout());
 				}
-				if (!this.GetOptions().ao())
+				if (!this.GetOptions().GetCountChanges())
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA count_changes={0}", Convert.ToInt32(!this.GetOptions().ao())));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA count_changes={0}", Convert.ToInt32(!this.GetOptions().GetCountChanges())));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().az())
+				if (this.GetOptions().GetFullColumnNames())
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA full_column_names={0}", Convert.ToInt32(this.GetOptions().az())));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA full_column_names={0}", Convert.ToInt32(this.GetOptions().GetFullColumnNames())));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().aa())
+				if (this.GetOptions().GetFullFsync())
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA fullfsync={0}", Convert.ToInt32(this.GetOptions().aa())));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA fullfsync={0}", Convert.ToInt32(this.GetOptions().GetFullFsync())));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
 				command = new SalesforceConnection2(this);
-				command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA legacy_file_format={0}", this.GetOptions().l() ? "ON" : "OFF"));
-				command.b(this.GetOptions().w());
-				command.e();
+				command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA legacy_file_format={0}", this.GetOptions().GetLegacyFileFormat() ? "ON" : "OFF"));
+				command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+				command.ExecuteNonQuery();
 				command.Dispose();
-				if (this.GetOptions().f() != 0)
+				if (this.GetOptions().GetLocking() != 0)
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA locking_mode={0}", (SqliteConnectionStringBuilder.FormatLockingMode(this.GetOptions().f()))));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA locking_mode={0}", (SqliteConnectionStringBuilder.FormatLockingMode(this.GetOptions().GetLocking()))));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().p() != 1024)
+				if (this.GetOptions().GetPageSize() != 1024)
 				{
 					// page_size is skipped for in-memory and empty data sources, using the same
 					// in-memory test as in OpenDatabase.
@@ -295,183 +295,183 @@ namespace Devart.Data.SQLite
 					if (this.dataSource != string.Empty && !isMemoryDatabase)
 					{
 						command = new SalesforceConnection2(this);
-						command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA page_size={0}", (this.GetOptions().p())));
-						command.b(this.GetOptions().w());
-						command.e();
+						command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA page_size={0}", (this.GetOptions().GetPageSize())));
+						command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+						command.ExecuteNonQuery();
 						command.Dispose();
 					}
 				}
-				if (this.GetOptions().al() != 0)
+				if (this.GetOptions().GetMaxPageCount() != 0)
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA max_page_count={0}", this.GetOptions().al()));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA max_page_count={0}", this.GetOptions().GetMaxPageCount()));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().ak())
+				if (this.GetOptions().GetReadUncommitted())
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA read_uncommitted={0}", Convert.ToInt32(this.GetOptions().ak())));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA read_uncommitted={0}", Convert.ToInt32(this.GetOptions().GetReadUncommitted())));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().i())
+				if (this.GetOptions().GetShortColumnNames())
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA short_column_names={0}", Convert.ToInt32(this.GetOptions().i())));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA short_column_names={0}", Convert.ToInt32(this.GetOptions().GetShortColumnNames())));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().x() != SynchronousMode.c)
+				if (this.GetOptions().GetSynchronous() != SynchronousMode.c)
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA synchronous={0}", SqliteConnectionStringBuilder.FormatSynchronousMode(this.GetOptions().x())));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA synchronous={0}", SqliteConnectionStringBuilder.FormatSynchronousMode(this.GetOptions().GetSynchronous())));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().ab() != 0)
+				if (this.GetOptions().GetTempStore() != 0)
 				{
 					command = new SalesforceConnection2(this);
 					if (String.Compare(this.ServerVersion(), "03.06") >= 0)
-						command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA temp_store={0}", SqliteConnectionStringBuilder.FormatTempStoreMode(this.GetOptions().ab())));
+						command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA temp_store={0}", SqliteConnectionStringBuilder.FormatTempStoreMode(this.GetOptions().GetTempStore())));
 					else
-						command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA temp_store={0}", SqliteConnectionStringBuilder.FormatTempStoreMode(this.GetOptions().ab())));
-					command.b(this.GetOptions().w());
-					command.e();
+						command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA temp_store={0}", SqliteConnectionStringBuilder.FormatTempStoreMode(this.GetOptions().GetTempStore())));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().a0() != string.Empty)
+				if (this.GetOptions().GetTempStoreDirectory() != string.Empty)
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA temp_store_directory='{0}'", EscapeLiteral(this.GetOptions().a0())));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA temp_store_directory='{0}'", EscapeLiteral(this.GetOptions().GetTempStoreDirectory())));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
 				// Extension loading is enabled again here, whatever the extension list holds.
-				if (this.GetOptions().ar())
-					this.database.a(true);
+				if (this.GetOptions().GetEnableLoadExtension())
+					this.database.EnableExtensions(true);
 
 
-				if (this.GetOptions().au() != 0)
+				if (this.GetOptions().GetJournalMode() != 0)
 				{
 					command = new SalesforceConnection2(this);
-					command.a(String.Format(CultureInfo.InvariantCulture, "PRAGMA journal_mode={0}", SqliteConnectionStringBuilder.FormatJournalMode(this.GetOptions().au()).ToUpper()));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(String.Format(CultureInfo.InvariantCulture, "PRAGMA journal_mode={0}", SqliteConnectionStringBuilder.FormatJournalMode(this.GetOptions().GetJournalMode()).ToUpper()));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 					// wal_autocheckpoint is sent only when WAL mode is chosen and the value is not
 					// 1000.
-					if (this.GetOptions().au() == JournalMode.g)
+					if (this.GetOptions().GetJournalMode() == JournalMode.g)
 					{
-						if (this.GetOptions().m() != 1000)
+						if (this.GetOptions().GetWalAutoCheckpoint() != 1000)
 						{
 							command = new SalesforceConnection2(this);
-							command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA wal_autocheckpoint={0}", this.GetOptions().m().ToString()));
-							command.b(this.GetOptions().w());
-							command.e();
+							command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA wal_autocheckpoint={0}", this.GetOptions().GetWalAutoCheckpoint().ToString()));
+							command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+							command.ExecuteNonQuery();
 							command.Dispose();
 						}
 					}
 				}
-				if (!this.GetOptions().an())
+				if (!this.GetOptions().GetAutomaticIndex())
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA automatic_index={0}", this.GetOptions().an().ToString()));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA automatic_index={0}", this.GetOptions().GetAutomaticIndex().ToString()));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().ax())
+				if (this.GetOptions().GetCheckpointFullFsync())
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA checkpoint_fullfsync={0}", this.GetOptions().ax().ToString()));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA checkpoint_fullfsync={0}", this.GetOptions().GetCheckpointFullFsync().ToString()));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().ac() != 0)
+				if (this.GetOptions().GetForeignKeyConstraints() != 0)
 				{
 					command = new SalesforceConnection2(this);
-					command.a(String.Format(CultureInfo.InvariantCulture, "PRAGMA foreign_keys={0}", SqliteConnectionStringBuilder.FormatForeignKeyMode(this.GetOptions().ac()).ToUpper()));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(String.Format(CultureInfo.InvariantCulture, "PRAGMA foreign_keys={0}", SqliteConnectionStringBuilder.FormatForeignKeyMode(this.GetOptions().GetForeignKeyConstraints()).ToUpper()));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().g())
+				if (this.GetOptions().GetIgnoreCheckConstraints())
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA ignore_check_constraints={0}", this.GetOptions().g().ToString()));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA ignore_check_constraints={0}", this.GetOptions().GetIgnoreCheckConstraints().ToString()));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().ae())
+				if (this.GetOptions().GetRecursiveTriggers())
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA recursive_triggers={0}", this.GetOptions().ae().ToString()));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA recursive_triggers={0}", this.GetOptions().GetRecursiveTriggers().ToString()));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().t())
+				if (this.GetOptions().GetReverseUnorderedSelects())
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA reverse_unordered_selects={0}", this.GetOptions().t().ToString()));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA reverse_unordered_selects={0}", this.GetOptions().GetReverseUnorderedSelects().ToString()));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().aw() != 0)
+				if (this.GetOptions().GetSecureDelete() != 0)
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA secure_delete={0}", SqliteConnectionStringBuilder.FormatSecureDeleteMode(this.GetOptions().aw())));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA secure_delete={0}", SqliteConnectionStringBuilder.FormatSecureDeleteMode(this.GetOptions().GetSecureDelete())));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().z())
+				if (this.GetOptions().GetWritableSchema())
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA writable_schema={0}", this.GetOptions().z().ToString()));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA writable_schema={0}", this.GetOptions().GetWritableSchema().ToString()));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().o())
+				if (this.GetOptions().GetCellSizeCheck())
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA cell_size_check={0}", this.GetOptions().o().ToString()));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA cell_size_check={0}", this.GetOptions().GetCellSizeCheck().ToString()));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (!this.GetOptions().at())
+				if (!this.GetOptions().GetCacheSpill())
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA cache_spill={0}", this.GetOptions().at().ToString()));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA cache_spill={0}", this.GetOptions().GetCacheSpill().ToString()));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().r() != -1)
+				if (this.GetOptions().GetJournalSizeLimit() != -1)
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA journal_size_limit={0}", this.GetOptions().r().ToString()));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA journal_size_limit={0}", this.GetOptions().GetJournalSizeLimit().ToString()));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().aq() != 0)
+				if (this.GetOptions().GetThreads() != 0)
 				{
 					command = new SalesforceConnection2(this);
-					command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA threads={0}", this.GetOptions().aq().ToString()));
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA threads={0}", this.GetOptions().GetThreads().ToString()));
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 					command.Dispose();
 				}
 			}
@@ -496,7 +496,7 @@ namespace Devart.Data.SQLite
 			{
 				try
 				{
-					this.database.h();
+					this.database.Close();
 				}
 				catch (Exception e)
 				{
@@ -573,9 +573,9 @@ namespace Devart.Data.SQLite
 
 				using (SalesforceConnection2 command = new SalesforceConnection2(this))
 				{ 
-					command.a(cmdText);
-					command.b(this.GetOptions().w());
-					command.e();
+					command.SetCommandText(cmdText);
+					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+					command.ExecuteNonQuery();
 				}
 
 				SQLiteDbMonitor.TraceExecute(Devart.Common.MonitorTracePoint.AfterEvent, new SQLiteDbCommand(cmdText, this.GetOwnerConnection()), cmdText, -1);
@@ -589,7 +589,7 @@ namespace Devart.Data.SQLite
 
 		protected override bool IsPoolingEnabled()
 		{
-			return this.GetOptions().d();
+			return this.GetOptions().GetPooling();
 		}
 
 		/// <summary>
@@ -629,27 +629,27 @@ namespace Devart.Data.SQLite
 		internal void SetEncryption(EncryptionMode x)
 		{
 			SalesforceConnection2 command = new SalesforceConnection2(this);
-			command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA encryption={0}", SqliteConnectionStringBuilder.FormatEncryptionMode(x)));
-			command.b(this.GetOptions().w());
-			command.e();
+			command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA encryption={0}", SqliteConnectionStringBuilder.FormatEncryptionMode(x)));
+			command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+			command.ExecuteNonQuery();
 			command.Dispose();
 		}
 		
 		internal void SetKey(string text)
 		{
 			SalesforceConnection2 command = new SalesforceConnection2(this);
-			command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA key='{0}'", EscapeLiteral(text)));
-			command.b(this.GetOptions().w());
-			command.e();
+			command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA key='{0}'", EscapeLiteral(text)));
+			command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+			command.ExecuteNonQuery();
 			command.Dispose();
 		}
 
 		internal void SetLicense(string text)
 		{
 			SalesforceConnection2 command = new SalesforceConnection2(this);
-			command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA lic='{0}'", EscapeLiteral(text)));
-			command.b(this.GetOptions().w());
-			command.e();
+			command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA lic='{0}'", EscapeLiteral(text)));
+			command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+			command.ExecuteNonQuery();
 			command.Dispose();
 		}
 
@@ -657,18 +657,18 @@ namespace Devart.Data.SQLite
 		{
 			SalesforceConnection2 command = new SalesforceConnection2(this);
 			// A null or empty new key sends rekey with an empty literal.
-			command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA rekey='{0}'", !string.IsNullOrEmpty(newKey) ? EscapeLiteral(newKey) : ""));
-			command.b(this.GetOptions().w());
-			command.e();
+			command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA rekey='{0}'", !string.IsNullOrEmpty(newKey) ? EscapeLiteral(newKey) : ""));
+			command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+			command.ExecuteNonQuery();
 			command.Dispose();
 		}
 
 		internal void SetCipherLicense(string kx)
 		{
 			SalesforceConnection2 command = new SalesforceConnection2(this);
-			command.a(string.Format(CultureInfo.InvariantCulture, "PRAGMA cipher_license='{0}'", EscapeLiteral(kx)));
-			command.b(this.GetOptions().w());
-			command.e();
+			command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA cipher_license='{0}'", EscapeLiteral(kx)));
+			command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
+			command.ExecuteNonQuery();
 			command.Dispose();
 		}
 
@@ -705,7 +705,7 @@ namespace Devart.Data.SQLite
 		private bool IsClosed()
 		{
 			if(this.database != null)
-				return this.database.k();
+				return this.database.IsClosed();
 			return true;
 		}
 
@@ -715,7 +715,7 @@ namespace Devart.Data.SQLite
 		public override string ClientVersion()
 		{
 			if(this.clientVersion == null)
-				this.clientVersion = NativeDatabase.c();
+				this.clientVersion = NativeDatabase.GetLibraryVersion();
 			return this.clientVersion;
 		}
 
@@ -734,17 +734,17 @@ namespace Devart.Data.SQLite
 
 		public DateTimeFormatMode GetEngineSettings()
 		{
-			return this.GetOptions().am();
+			return this.GetOptions().GetDateTimeFormat();
 		}
 
 		public bool IsSharedCacheEnabled()
 		{
-			return this.GetOptions().h();
+			return this.GetOptions().GetTransactionScopeLocal();
 		}
 
 		public string GetDatabaseFile()
 		{
-			return this.GetOptions().ag();
+			return this.GetOptions().GetDataSource();
 		}
 
 		public NativeDatabase GetStore()
@@ -753,7 +753,7 @@ namespace Devart.Data.SQLite
 		}
 		public bool IsLoaded()
 		{
-			return this.GetOptions().e();
+			return this.GetOptions().GetUtf16();
 		}
 	}
 }

@@ -433,7 +433,7 @@ namespace Devart.Data.SQLite
       // An untyped parameter takes its DbType from the runtime type of the value.
       if (cr == System.Data.DbType.Object)
         cr = ToDbType(theValue.GetType());
-      NativeDatabase sQLiteConnection = (da.GetNativeConnection()).o();
+      NativeDatabase sQLiteConnection = (da.GetNativeConnection()).GetDatabase();
       string format;
       switch (cr)
       {
