@@ -1,7 +1,7 @@
-// Own code: the members of the provider-connection base its SQLite subclass calls by their short names, written
-// from SqliteProviderConnection: the options (baz, ap), the owner proxy connection (p, v), the pool a connection
-// is given back to instead of being closed (ar, c, az, baq), the system transaction it is enlisted in (b, ae,
-// bax), and the open-time trace points (d.le.SqliteTrace).
+// Own code: the members of the provider-connection base its SQLite subclass calls, written from
+// SqliteProviderConnection: the options, the owner proxy connection, the pool a connection is given back to
+// instead of being closed, the system transaction it is enlisted in, and the open-time trace points
+// (d.le.SqliteTrace).
 using System;
 using Devart.Common;
 
@@ -10,84 +10,84 @@ namespace Devart.Common
 	internal enum ConnectionStatus
 	{
 		// The provider connection was given back to the pool.
-		bcc
+		ReturnedToPool
 	}
 
 	internal abstract partial class ProviderConnectionBase
 	{
-		internal Devart.Data.ConnectionOptions2 baz;
-		internal ProxyConnection p;
-		internal Guid bax;
-		internal WeakReference baq;
+		internal Devart.Data.ConnectionOptions2 options;
+		internal ProxyConnection ownerConnection;
+		internal Guid pendingTransactionId;
+		internal WeakReference ownerReference;
 		private object pool;
 		private bool pooled;
 		private object enlisted;
 
-		internal object ap()
+		internal object GetConnectionOptions()
 		{
-			return baz;
+			return options;
 		}
 
 		// Whether Guids are stored as 16-byte blobs (else as text).
-		internal bool u()
+		internal bool UsesBinaryGuid()
 		{
-			return baz.BinaryGuid();
+			return options.BinaryGuid();
 		}
 
-		internal ProxyConnection v()
+		internal ProxyConnection GetOwner()
 		{
-			return p;
+			return ownerConnection;
 		}
 
 		// Joins the owner proxy connection once the provider connection is open.
 		internal void Opened(ProxyConnection owner)
 		{
-			p = owner;
-			baq = new WeakReference(owner);
+			ownerConnection = owner;
+			ownerReference = new WeakReference(owner);
 			OnOpen();
 		}
 
 		// The pool the connection goes back to on close; the driver keeps none.
-		internal object ar()
+		internal object GetPool()
 		{
 			return pool;
 		}
 
 		// The state of the provider connection, told to its owner (Closed when it is disposed).
-		internal void a(System.Data.ConnectionState state)
+		internal void SetOwnerState(System.Data.ConnectionState state)
 		{
-			if (p != null)
-				p.SetState(state);
+			if (ownerConnection != null)
+				ownerConnection.SetState(state);
 		}
 
 		// Whether the connection lies in its pool.
-		internal void c(bool value)
+		internal void SetPooled(bool value)
 		{
 			pooled = value;
 		}
 
 
 		// A broken connection isn't given back to its pool.
-		internal void az()
+		internal void DetachFromPool()
 		{
 			pool = null;
 		}
 
 		// The connection enlisted in a system transaction.
-		internal void b(ProxyConnection connection)
+		internal void SetEnlisted(ProxyConnection connection)
 		{
 			enlisted = connection;
 		}
 
-		internal object ae()
+		internal object GetEnlisted()
 		{
 			return enlisted;
 		}
 
 		// The distributed transaction still pending on the connection (its id), if any.
-		internal object ah()
+		internal object GetPendingTransactionId()
 		{
-			return bax == Guid.Empty ? null : (object)bax;
+			return pendingTransactionId == Guid.Empty ? null : (object)pendingTransactionId;
 		}
 	}
 
@@ -105,13 +105,13 @@ namespace Devart.Common
 		}
 
 		// No failover for the local connections.
-		internal Devart.Data.SQLite.ILocalFailoverManager aq()
+		internal Devart.Data.SQLite.ILocalFailoverManager GetFailoverManager()
 		{
 			return null;
 		}
 
-		// The provider connection went back to its pool (status bcc): the proxy connection is closed.
-		internal void a(ConnectionStatus status, bool raiseEvents)
+		// The provider connection went back to its pool (status ReturnedToPool): the proxy connection is closed.
+		internal void OnProviderStatusChanged(ConnectionStatus status, bool raiseEvents)
 		{
 			if (raiseEvents)
 				SetState(System.Data.ConnectionState.Closed);
@@ -124,7 +124,7 @@ namespace Devart.Data.SQLite
 	internal static class y
 	{
 		// Registers a command with the connection it was first given at design time.
-		internal static void a(ProxyConnection connection, DbCommandBase command)
+		internal static void RegisterCommand(ProxyConnection connection, DbCommandBase command)
 		{
 			connection.AddCommand(command);
 		}

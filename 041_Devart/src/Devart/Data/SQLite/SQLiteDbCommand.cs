@@ -432,7 +432,7 @@ namespace Devart.Data.SQLite
 
       // Refuses to run while the connection still reports a transaction object that it no longer
       // treats as active.
-      if (connection.ar() == null && connection.ah() != null)
+      if (connection.GetPool() == null && connection.GetPendingTransactionId() != null)
         throw new InvalidOperationException(a.bch("TransactionNotDisposed"));
 
       SalesforceConnection2 processor = (SalesforceConnection2)executer;
@@ -615,7 +615,7 @@ namespace Devart.Data.SQLite
         connection = (SQLiteConnection)value;
         if (connection != null && designTimeVisible) 
         {
-          y.a(connection.ag().b(), (DbCommandBase)this);
+          y.RegisterCommand(connection.ag().b(), (DbCommandBase)this);
           designTimeVisible = false;
         }
       }
@@ -718,7 +718,7 @@ namespace Devart.Data.SQLite
 
     protected override ILocalFailoverManager FailoverManager
     {
-      get { return connection.aq(); }
+      get { return connection.GetFailoverManager(); }
     }
   }
 }

@@ -18,7 +18,7 @@ namespace Devart.Data.SQLite
 
 		public SqliteProviderConnection(ConnectionOptions2 what)
 		{
-			base.baz = what;
+			base.options = what;
 			if (this.IsClosed())
 				this.OpenDatabase();
 		}
@@ -32,7 +32,7 @@ namespace Devart.Data.SQLite
 			{
 				if(arg)
 				{
-					base.a(0);
+					base.SetOwnerState(0);
 					this.TerminateConnection();
 				}
 			}
@@ -489,8 +489,8 @@ namespace Devart.Data.SQLite
 		/// </summary>
 		internal void TerminateConnection()
 		{
-			if (base.p != null)
-				SQLiteDbMonitor.TraceDisconnect(Devart.Common.MonitorTracePoint.BeforeEvent, base.p);
+			if (base.ownerConnection != null)
+				SQLiteDbMonitor.TraceDisconnect(Devart.Common.MonitorTracePoint.BeforeEvent, base.ownerConnection);
 
 			if (!this.IsClosed())
 			{
@@ -504,8 +504,8 @@ namespace Devart.Data.SQLite
 				}
 			}
 
-			if (base.p != null)
-				SQLiteDbMonitor.TraceDisconnect(Devart.Common.MonitorTracePoint.AfterEvent, base.p);
+			if (base.ownerConnection != null)
+				SQLiteDbMonitor.TraceDisconnect(Devart.Common.MonitorTracePoint.AfterEvent, base.ownerConnection);
 		}
 
 		/// <summary>
@@ -514,10 +514,10 @@ namespace Devart.Data.SQLite
 		/// </summary>
 		private SQLiteConnection GetOwnerConnection()
 		{
-			SQLiteConnection ois = (SQLiteConnection)this.v();
+			SQLiteConnection ois = (SQLiteConnection)this.GetOwner();
 			if(ois == null)
 			{
-				if (!ReferenceEquals(ar(), null) == true)
+				if (!ReferenceEquals(GetPool(), null) == true)
 					return null;
 				throw new InvalidOperationException(Devart.Common.a.bch("InternalConnectionWithoutProxy"));
 			}
@@ -542,9 +542,9 @@ namespace Devart.Data.SQLite
 		/// </summary>
 		public override void BeginSystemTransaction(Guid id, System.Transactions.IsolationLevel level)
 		{
-			base.b(this.v());
+			base.SetEnlisted(this.GetOwner());
 			this.ExecuteCommand(level == System.Transactions.IsolationLevel.Serializable ? "BEGIN IMMEDIATE" : "BEGIN");
-			this.bax = Guid.Empty;
+			this.pendingTransactionId = Guid.Empty;
 		}
 		public override void RollbackTransaction()
 		{
@@ -557,7 +557,7 @@ namespace Devart.Data.SQLite
 
 		private ConnectionOptions2 GetOptions()
 		{
-			return (ConnectionOptions2)(this.ap());
+			return (ConnectionOptions2)(this.GetConnectionOptions());
 		}
 
 		/// <summary>
@@ -599,19 +599,19 @@ namespace Devart.Data.SQLite
 		/// </summary>
 		public override void Close()
 		{
-			ProxyConnection ois = (ProxyConnection)this.v();
+			ProxyConnection ois = (ProxyConnection)this.GetOwner();
 			if(ois == null)
 				return;
-			if (!ReferenceEquals(this.ar(), null) == true)
+			if (!ReferenceEquals(this.GetPool(), null) == true)
 			{
-				this.c(true);
-				ois.a(ConnectionStatus.bcc, true);
-				Devart.Common.Utils.SetWeakTarget(ref this.baq, null);
+				this.SetPooled(true);
+				ois.OnProviderStatusChanged(ConnectionStatus.ReturnedToPool, true);
+				Devart.Common.Utils.SetWeakTarget(ref this.ownerReference, null);
 			}
 			else
 			{
 				SQLiteConnection connection = (SQLiteConnection)(object)ois;
-				if((connection.GetActiveTransaction() != null) && (this.ae() != null))
+				if((connection.GetActiveTransaction() != null) && (this.GetEnlisted() != null))
 					connection.GetActiveTransaction().Rollback();
 				base.Close();
 			}
@@ -691,7 +691,7 @@ namespace Devart.Data.SQLite
 			{
 				if(SqliteTypeConverter.IsNullState(sqle))
 				{
-					this.az();
+					this.DetachFromPool();
 					this.Close(); // close connection
 					return true;
 				}

@@ -521,7 +521,7 @@ namespace Devart.Data.SQLite
         case DbType.Guid:
           // u() on the native connection decides whether Guids are stored as 16-byte blobs or as
           // quoted text.
-          if (da.GetNativeConnection().u())
+          if (da.GetNativeConnection().UsesBinaryGuid())
           {
             if (theValue is string)
               theValue = new Guid((string)theValue);
