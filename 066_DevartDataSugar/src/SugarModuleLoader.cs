@@ -207,7 +207,7 @@ namespace Devart.Data.Sugar
 						sugarType = this.GetSugarType(typeTag != null && typeTag.Type != JTokenType.Null ? Convert.ToString(typeTag).ToLowerInvariant() : "varchar", true);
 					}
 
-					cbColumn.d(sugarType);
+					cbColumn.SetPhysicalType(sugarType);
 				}
 				else
 				{
@@ -223,12 +223,12 @@ namespace Devart.Data.Sugar
 						|| cbColumn.w() == "created_by"
 						|| cbColumn.w() == "associated_user_id"
 						|| cbColumn.w() == "currency_id")
-						cbColumn.d(this.GetSugarType("id", true));
+						cbColumn.SetPhysicalType(this.GetSugarType("id", true));
 					else
 					{
 						if ((bl_table.aa() == "Users" || bl_table.aa() == "Teams" || bl_table.aa() == "Employees") && cbColumn.w().ToUpper() == "ID")
 						{
-							cbColumn.d(this.GetSugarType("id", true));
+							cbColumn.SetPhysicalType(this.GetSugarType("id", true));
 						}
 						else
 							if (bl_table.aa() == "InboundEmail" && cbColumn.w() == "group_id" ||
@@ -237,28 +237,28 @@ namespace Devart.Data.Sugar
 								(bl_table.aa() == "CampaignLog" && cbColumn.w() == "target_id") ||
 								(bl_table.aa() == "Contracts" && cbColumn.w() == "type"))
 						{
-							cbColumn.d(GetSugarType("id", true));
+							cbColumn.SetPhysicalType(GetSugarType("id", true));
 						}
 						else if (bl_table.aa() == "Bugs" && (cbColumn.w() == "fixed_in_release" || cbColumn.w() == "found_in_release") ||
 							(bl_table.aa() == "Cases" && cbColumn.w() == "account_id") ||
 							(bl_table.aa() == "Forecasts" && cbColumn.w() == "timeperiod_id"))
 						{
-							cbColumn.d(GetSugarType("id", true)) ;
+							cbColumn.SetPhysicalType(GetSugarType("id", true)) ;
 						}
 						else
 						{
                             if (cbColumn.w() == "email")
                             {
-                                cbColumn.d(11);
+                                cbColumn.SetPhysicalType(11);
 
                             }
                             else
-								cbColumn.d(this.GetSugarType((string)sugarField["type"], true));
+								cbColumn.SetPhysicalType(this.GetSugarType((string)sugarField["type"], true));
 						}
 					}
 				}
 
-				cbColumn.a(SugarDbTypeMapper.MapToDbType((SugarNativeType)cbColumn.ay()));
+				cbColumn.SetDbType(SugarDbTypeMapper.MapToDbType((SugarNativeType)cbColumn.ay()));
 
 
 				//длинные реалы превращаем в даблы
@@ -274,7 +274,7 @@ namespace Devart.Data.Sugar
 					{
 						if (prec > 7)
 						{
-							cbColumn.a(DbType.Double);
+							cbColumn.SetDbType(DbType.Double);
 						}
 					}
 				}
@@ -286,11 +286,11 @@ namespace Devart.Data.Sugar
 						int len = 0;
 						// A decimal with no parsable "len" gets SqlShimUtils.e() as its precision,
 						// and any larger value is clamped down to that same limit.
-						cbColumn.b(lenTag != null && lenTag.Type != JTokenType.Null && int.TryParse(lenTag.ToString(), out len) ? len : SqlShimUtils.e());
+						cbColumn.SetPrecision(lenTag != null && lenTag.Type != JTokenType.Null && int.TryParse(lenTag.ToString(), out len) ? len : SqlShimUtils.e());
 
 						if (cbColumn.av() > SqlShimUtils.e())
 						{
-							cbColumn.b(SqlShimUtils.e());
+							cbColumn.SetPrecision(SqlShimUtils.e());
 						}
 
 						var precTag = sugarField["precision"];
@@ -299,7 +299,7 @@ namespace Devart.Data.Sugar
 						// An explicit "precision" is used as the scale. Otherwise, a column at the
 						// maximum precision gets scale 19 and any other column keeps its current
 						// scale. The scale is then clamped to SqlShimUtils.d().
-						cbColumn.c(precTag != null && precTag.Type != JTokenType.Null && int.TryParse(precTag.ToString(), out prec)
+						cbColumn.SetScale(precTag != null && precTag.Type != JTokenType.Null && int.TryParse(precTag.ToString(), out prec)
 							? prec
 							: cbColumn.av() == SqlShimUtils.e()
 							? 19
@@ -308,7 +308,7 @@ namespace Devart.Data.Sugar
 
 						if (cbColumn.aw() > SqlShimUtils.d())
 						{
-							cbColumn.c(SqlShimUtils.d());
+							cbColumn.SetScale(SqlShimUtils.d());
 						}
 
 					}
@@ -321,30 +321,30 @@ namespace Devart.Data.Sugar
 							{
 
                                 if (cbColumn.w() == "site_user_id")
-                                    cbColumn.a(100);
+                                    cbColumn.SetSize(100);
                                 else
-								    cbColumn.a(50);
+								    cbColumn.SetSize(50);
 
 							}
 							else
 								if (cbColumn.w() == "email_addresses_non_primary" || cbColumn.w() == "team_name")
 								{
-									cbColumn.a(1000);
+									cbColumn.SetSize(1000);
 								}
 								else
 									if (cbColumn.w() == "description" && cbColumn.au() == 0)
 									{
-										cbColumn.a(Int32.MaxValue);
+										cbColumn.SetSize(Int32.MaxValue);
 									}
 									else
 										if (bl_table.aa() == "Calls" && cbColumn.w() == "invitees")
 										{
-											cbColumn.a(1000);
+											cbColumn.SetSize(1000);
 										}
 										else
 											if (cbColumn.w().EndsWith("_html"))
 											{
-												cbColumn.a(Int32.MaxValue);
+												cbColumn.SetSize(Int32.MaxValue);
 											}
 											else
 											{
@@ -364,13 +364,13 @@ namespace Devart.Data.Sugar
 												    || cbColumn.ay() == 58)
 													&& cbColumn.au() <= 0)
 												{
-													cbColumn.a(Int32.MaxValue);
+													cbColumn.SetSize(Int32.MaxValue);
 												}
 												else
 												{
 													int len = 0;
 
-													cbColumn.a(lenTag != null && lenTag.Type != JTokenType.Null && int.TryParse(lenTag.ToString(), out len) ? len : 1000);
+													cbColumn.SetSize(lenTag != null && lenTag.Type != JTokenType.Null && int.TryParse(lenTag.ToString(), out len) ? len : 1000);
 												}
 											}
 						}
@@ -492,7 +492,7 @@ namespace Devart.Data.Sugar
 						cbColumn.ab(cbColumn.ay() != 14);
 						cbColumn.ac(cbColumn.ay() == 14);
 						cbColumn.a(this.GetEnumValues(bl_table.aa(), cbColumn.w()));
-						cbColumn.a(cbColumn.aq() ? 4000 : 1000);
+						cbColumn.SetSize(cbColumn.aq() ? 4000 : 1000);
 					}
 					else
 					{

@@ -29,7 +29,7 @@ namespace Devart.Data.QuickBooks
 
 			// The JSON key is RequestKey when UseRequestKey is set, and the entity's default name
 			// otherwise.
-			string entityName = settings.UseRequestKey ? settings.RequestKey : settings.w();
+			string entityName = settings.UseRequestKey ? settings.RequestKey : settings.GetName();
 
 			while (rows.b())
 			{

@@ -14,56 +14,56 @@ namespace Devart.Data.QuickBooks
         /// </summary>
         private void a(ProviderSettings obj, bool idField = true)
         {
-            QuickBooksColumn field = (obj.n("Id") as QuickBooksColumn);
+            QuickBooksColumn field = (obj.GetOrAddColumn("Id") as QuickBooksColumn);
             field.ApiName = "Id";
-            field.d(1);
-            field.a(a(NativeType.String));
-            field.j(true);
-            field.k(true);
-            field.p(false);
-            field.q(false);
-            field.a(36);
-            field.i("0");
+            field.SetPhysicalType(1);
+            field.SetDbType(a(NativeType.String));
+            field.SetKey(true);
+            field.SetReadOnly(true);
+            field.SetAllowSorting(false);
+            field.SetNullable(false);
+            field.SetSize(36);
+            field.SetDefaultValue("0");
 
             if (idField)
             {
-                field = (obj.n("SyncToken") as QuickBooksColumn);
+                field = (obj.GetOrAddColumn("SyncToken") as QuickBooksColumn);
                 field.ApiName = "SyncToken";
-                field.d(1);
-                field.a(a(NativeType.String));
-                field.f(false);
-                field.m(false);
-                field.n(false);
-                field.p(false);
-                field.q(false);
-                field.a(20);
-                field.i("0");
+                field.SetPhysicalType(1);
+                field.SetDbType(a(NativeType.String));
+                field.SetRequired(false);
+                field.SetAvailable(false);
+                field.SetSupportsLike(false);
+                field.SetAllowSorting(false);
+                field.SetNullable(false);
+                field.SetSize(20);
+                field.SetDefaultValue("0");
             }
         }
 
         private void c(ProviderSettings obj)
         {
-            QuickBooksColumn field = (obj.n("MetaData_CreateTime") as QuickBooksColumn);
+            QuickBooksColumn field = (obj.GetOrAddColumn("MetaData_CreateTime") as QuickBooksColumn);
             field.ApiName = "MetaData.CreateTime";
             field.ParentFieldName = "MetaData";
             field.ChildFieldName = "CreateTime";
             field.ParentNodes = new string[] { "MetaData" };
-            field.d(4);
-            field.a(a(NativeType.Datetime));
-            field.p(false);
-            field.q(false);
+            field.SetPhysicalType(4);
+            field.SetDbType(a(NativeType.Datetime));
+            field.SetAllowSorting(false);
+            field.SetNullable(false);
 
-            field = (obj.n("MetaData_LastUpdatedTime") as QuickBooksColumn);
+            field = (obj.GetOrAddColumn("MetaData_LastUpdatedTime") as QuickBooksColumn);
             // Unlike CreateTime, LastUpdatedTime uses "*" as its API name while keeping the same
             // parent and child names.
             field.ApiName = "*";
             field.ParentFieldName = "MetaData";
             field.ChildFieldName = "LastUpdatedTime";
             field.ParentNodes = new string[] { "MetaData" };
-            field.d(4);
-            field.a(a(NativeType.Datetime));
-            field.p(false);
-            field.q(false);
+            field.SetPhysicalType(4);
+            field.SetDbType(a(NativeType.Datetime));
+            field.SetAllowSorting(false);
+            field.SetNullable(false);
         }
 
         /// <summary>
@@ -71,16 +71,16 @@ namespace Devart.Data.QuickBooks
         /// </summary>
         private QuickBooksColumn b(ProviderSettings obj)
         {
-            QuickBooksColumn field = (obj.n("Active") as QuickBooksColumn);
+            QuickBooksColumn field = (obj.GetOrAddColumn("Active") as QuickBooksColumn);
             field.ApiName = "Active";
-            field.d(2);
-            field.a(a(NativeType.Boolean));
-            field.p(false);
-            field.q(true);
-            field.f(false);
-            field.i(false);
-            field.n(true);
-            field.m(false);
+            field.SetPhysicalType(2);
+            field.SetDbType(a(NativeType.Boolean));
+            field.SetAllowSorting(false);
+            field.SetNullable(true);
+            field.SetRequired(false);
+            field.SetUpdatable(false);
+            field.SetSupportsLike(true);
+            field.SetAvailable(false);
             return field;
         }
 
@@ -134,41 +134,41 @@ namespace Devart.Data.QuickBooks
         /// <param name="apiName">Field name</param>
         private QuickBooksColumn a(ProviderSettings obj, string columnName, string apiName, string parentFieldName, string childFieldName, NativeType type, bool isRequired, bool notQueryable, bool customQueryable, bool fieldAvailable, int ordinal = 0)
         {
-            var field = (obj.n(columnName) as QuickBooksColumn);
+            var field = (obj.GetOrAddColumn(columnName) as QuickBooksColumn);
             field.ApiName = apiName;
             field.ParentFieldName = parentFieldName;
             field.ChildFieldName = childFieldName;
             if (!string.IsNullOrEmpty(parentFieldName))
                 field.ParentNodes = parentFieldName.Split(new char[] { '.' });
-            field.d((int)type);
-            field.a(a(type));
-            field.f(isRequired);
+            field.SetPhysicalType((int)type);
+            field.SetDbType(a(type));
+            field.SetRequired(isRequired);
             // A field is marked as a second flag only when neither t() nor y() is set on it.
-            field.i(!field.t() && !field.y());
+            field.SetUpdatable(!field.IsReadOnly() && !field.y());
             // A required field stays set here even when notQueryable is true; q() follows
             // notQueryable alone.
-            field.p(!notQueryable || isRequired);
-            field.q(!notQueryable);
-            field.n(customQueryable);
-            field.m(fieldAvailable);
-            field.a(ordinal);
+            field.SetAllowSorting(!notQueryable || isRequired);
+            field.SetNullable(!notQueryable);
+            field.SetSupportsLike(customQueryable);
+            field.SetAvailable(fieldAvailable);
+            field.SetSize(ordinal);
             // Decimal fields get fixed values 4 and 22.
-            if (field.ao() == System.Data.DbType.Decimal)
+            if (field.GetDbType() == System.Data.DbType.Decimal)
             {
-                field.c(4);
-                field.b(22);
+                field.SetScale(4);
+                field.SetPrecision(22);
             }
             // Only a field with no length yet gets a default: 36 for type code 7, 100 for type
             // code 8.
-            if (field.al() == 0)
+            if (field.GetSize() == 0)
             {
-                if (field.ap() == 7)
+                if (field.GetPhysicalType() == 7)
                 {
-                    field.a(36);
+                    field.SetSize(36);
                 }
-                else if (field.ap() == 8)
+                else if (field.GetPhysicalType() == 8)
                 {
-                    field.a(100);
+                    field.SetSize(100);
                 }
             }
             return field;
@@ -179,40 +179,40 @@ namespace Devart.Data.QuickBooks
             FieldMetadata columnInfo = null;
             EntityReferences objectInfo = null;
             string idField = "";
-            if (mapping.w().EndsWith("LineItem"))
+            if (mapping.GetName().EndsWith("LineItem"))
             {
                 // For a line-item table the parent key is the table name before "LineItem" plus
                 // "Id", e.g. "InvoiceLineItem" gives "InvoiceId"; other tables use an empty key.
-                idField = mapping.w().Substring(0, mapping.w().IndexOf("LineItem")) + "Id";
+                idField = mapping.GetName().Substring(0, mapping.GetName().IndexOf("LineItem")) + "Id";
             }
             else
             {
                 idField = "";
             }
-            foreach (FieldMetadata column in mapping.ag())
+            foreach (FieldMetadata column in mapping.GetProperties())
             {
                 // A column qualifies when its type code is 7, it ends in "RefId" and has no
                 // underscore (so nested fields are skipped), or when it is the line item's parent
                 // key.
-                if (column.am() == 7 && column.n().EndsWith("RefId") && !column.n().Contains("_") ||
-                    column.n() == idField)
+                if (column.GetPhysicalType() == 7 && column.GetName().EndsWith("RefId") && !column.GetName().Contains("_") ||
+                    column.GetName() == idField)
                 {
                     // "CurrencyRefId" never becomes a foreign key, even though it matches the
                     // pattern.
-                    if (column.n() != "CurrencyRefId")
+                    if (column.GetName() != "CurrencyRefId")
                     {
                         columnInfo = column;
                         // The object name strips "RefId" (5 chars) from normal columns, e.g.
                         // "CustomerRefId" gives "Customer", or "Id" (2 chars) from a line-item
                         // key, e.g. "InvoiceId" gives "Invoice".
-                        string objectName = (column.n() != idField ? column.n().Substring(0, column.n().Length - 5) : column.n().Substring(0, column.n().Length - 2));
+                        string objectName = (column.GetName() != idField ? column.GetName().Substring(0, column.GetName().Length - 5) : column.GetName().Substring(0, column.GetName().Length - 2));
                         string targetName = objectName;
                         switch (targetName)
                         {
                             // A "ParentRefId" column points back to the same entity, making a
                             // self-reference.
                             case "Parent":
-                                targetName = mapping.w();
+                                targetName = mapping.GetName();
                                 break;
                             case "SalesTerm":
                                 targetName = "Term";
@@ -248,13 +248,13 @@ namespace Devart.Data.QuickBooks
                         }
                         // The target name must match a table the mapper defines, or the link would
                         // refer to an unknown table.
-                        objectInfo = di.d(targetName);
+                        objectInfo = di.GetTable(targetName);
 
-                        ReferenceLink fk = mapping.o(objectName);
-                        fk.a(columnInfo);
-                        fk.b(objectInfo.a());
+                        ReferenceLink fk = mapping.AddReference(objectName);
+                        fk.SetColumn(columnInfo);
+                        fk.SetTargetTable(objectInfo.GetName());
                         // Every foreign key targets the "Id" column of the referenced table.
-                        fk.c("Id");
+                        fk.SetTargetColumn("Id");
                     }
                 }
             }
@@ -268,23 +268,23 @@ namespace Devart.Data.QuickBooks
         {
             // Starts empty so a table that matches nothing adds no link.
             FieldMetadata[] columnInfos = new FieldMetadata[0];
-            string idField = mapping.w() + "RefId";
+            string idField = mapping.GetName() + "RefId";
             string rIdField = "";
-            foreach (EntityReferences table in di.az())
+            foreach (EntityReferences table in di.GetTables())
             {
-                if (table.a() == mapping.w())
+                if (table.GetName() == mapping.GetName())
                 {
                     // On the entity's own table only "ParentRefId" counts, which gives the
                     // self-reference.
-                    columnInfos = (from column in table.k()
-                                   where column.am() == 7 && column.n() == "ParentRefId"
+                    columnInfos = (from column in table.GetProperties()
+                                   where column.GetPhysicalType() == 7 && column.GetName() == "ParentRefId"
                                    select column).ToArray();
                 }
                 else
                 {
-                    if (table.a().EndsWith("LineItem"))
+                    if (table.GetName().EndsWith("LineItem"))
                     {
-                        rIdField = mapping.w() + "Id";
+                        rIdField = mapping.GetName() + "Id";
                     }
                     else
                     {
@@ -292,24 +292,24 @@ namespace Devart.Data.QuickBooks
                     }
                     if (rIdField != "")
                     {
-                        columnInfos = (from column in table.k()
-                                       where column.n() == rIdField
+                        columnInfos = (from column in table.GetProperties()
+                                       where column.GetName() == rIdField
                                        select column).ToArray();
                     }
-                    else if (mapping.w() == "Account" || mapping.w() == "Term")
+                    else if (mapping.GetName() == "Account" || mapping.GetName() == "Term")
                     {
                         // Account and Term match any suffix, so prefixed columns such as
                         // "IncomeAccountRefId" or "SalesTermRefId" link too.
-                        columnInfos = (from column in table.k()
-                                       where column.am() == 7 && !column.n().Contains("_") && column.n().EndsWith(idField)
+                        columnInfos = (from column in table.GetProperties()
+                                       where column.GetPhysicalType() == 7 && !column.GetName().Contains("_") && column.GetName().EndsWith(idField)
                                        select column).ToArray();
 
                     }
                     else
                     {
                         // Other entities need an exact "<Entity>RefId" name.
-                        columnInfos = (from column in table.k()
-                                       where column.am() == 7 && !column.n().Contains("_") && column.n() == idField
+                        columnInfos = (from column in table.GetProperties()
+                                       where column.GetPhysicalType() == 7 && !column.GetName().Contains("_") && column.GetName() == idField
                                        select column).ToArray();
                     }
                 }
@@ -319,10 +319,10 @@ namespace Devart.Data.QuickBooks
                 {
                     foreach (FieldMetadata columnInfo in columnInfos)
                     {
-                        ReferenceLink link = mapping.p(table.a());
-                        link.a(mapping.m("Id"));
-                        link.b(table.a());
-                        link.c(columnInfo.n());
+                        ReferenceLink link = mapping.AddReferenceFrom(table.GetName());
+                        link.SetColumn(mapping.GetColumn("Id"));
+                        link.SetTargetTable(table.GetName());
+                        link.SetTargetColumn(columnInfo.GetName());
                     }
                 }
             }
@@ -335,7 +335,7 @@ namespace Devart.Data.QuickBooks
         private void a(ProviderSettings obj)
         {
             //Add fields to Sales object
-            if (obj.w() == "Invoice" || obj.w() == "SalesReceipt" || obj.w() == "RefundReceipt" || obj.w() == "CreditMemo" || obj.w() == "Estimate")
+            if (obj.GetName() == "Invoice" || obj.GetName() == "SalesReceipt" || obj.GetName() == "RefundReceipt" || obj.GetName() == "CreditMemo" || obj.GetName() == "Estimate")
             {
                 foreach (CustomFieldPreferences.CustomFieldValue field in iq.Session.SalesFields)
                 {
@@ -345,14 +345,14 @@ namespace Devart.Data.QuickBooks
                     column.ApiName = field.Value;
                     column.IsCustomField = true;
                     column.CustomFieldId = field.Index;
-                    column.a(31);
-                    column.n(false);
-                    column.o(false);
-                    column.m(false);
+                    column.SetSize(31);
+                    column.SetSupportsLike(false);
+                    column.SetAllowLike(false);
+                    column.SetAvailable(false);
                 }
 
             }
-            else if (obj.w() == "PurchaseOrder")
+            else if (obj.GetName() == "PurchaseOrder")
             {
                 // Add fields to PO
                 foreach (CustomFieldPreferences.CustomFieldValue field in iq.Session.PurchaseFields)
@@ -361,10 +361,10 @@ namespace Devart.Data.QuickBooks
                     column.ApiName = field.Value;
                     column.IsCustomField = true;
                     column.CustomFieldId = field.Index;
-                    column.a(31);
-                    column.n(false);
-                    column.o(false);
-                    column.m(false);
+                    column.SetSize(31);
+                    column.SetSupportsLike(false);
+                    column.SetAllowLike(false);
+                    column.SetAvailable(false);
                 }
             }
         }
@@ -382,11 +382,11 @@ namespace Devart.Data.QuickBooks
                 for (int i = 0; i < values.Length; i++)
                 {
                     fields[i] = new AllowedValue();
-                    fields[i].a(values[i]);
-                    fields[i].b(values[i]);
+                    fields[i].SetName(values[i]);
+                    fields[i].SetValue(values[i]);
                 }
-                tab.u(true);
-                tab.a(fields);
+                tab.SetHasAllowedValues(true);
+                tab.SetAllowedValues(fields);
             }
         }
 

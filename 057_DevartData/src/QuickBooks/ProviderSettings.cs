@@ -84,7 +84,7 @@ namespace Devart.Data.QuickBooks
 		/// <summary>
 		/// Fields of these entities are created as QuickBooksColumn.
 		/// </summary>
-		protected override FieldBase f()
+		protected override FieldBase CreateColumn()
 		{
 			return new QuickBooksColumn();
 		}

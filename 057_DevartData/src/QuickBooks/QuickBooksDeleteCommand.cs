@@ -21,9 +21,9 @@ namespace Devart.Data.QuickBooks
 		{
 			List<FieldMetadata> list = new List<FieldMetadata>(base.b(entity))
 			{
-				entity.b("SyncToken")
+				entity.GetColumn("SyncToken")
 			};
-			list.AddRange(entity.k().Where(field => ((QuickBooksColumn)field).RequiredForUpdate));
+			list.AddRange(entity.GetProperties().Where(field => ((QuickBooksColumn)field).RequiredForUpdate));
 			return list.ToArray();
 		}
 	}

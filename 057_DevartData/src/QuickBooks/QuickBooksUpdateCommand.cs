@@ -34,9 +34,9 @@ namespace Devart.Data.QuickBooks
 		{
 			List<FieldMetadata> list = new List<FieldMetadata>(base.b(entity))
 			{
-				entity.b("SyncToken")
+				entity.GetColumn("SyncToken")
 			};
-			list.AddRange(entity.k().Where(field => ((QuickBooksColumn)field).RequiredForUpdate));
+			list.AddRange(entity.GetProperties().Where(field => ((QuickBooksColumn)field).RequiredForUpdate));
 			return list.ToArray();
 		}
 		/// <summary>
@@ -49,47 +49,47 @@ namespace Devart.Data.QuickBooks
 			List<FieldMetadata> list = null;
 			// Changing any PrimaryAddr column on Employee pulls in every child field of
 			// PrimaryAddr, so the address goes out whole rather than as a single part.
-			if (entity.a() == "Employee" && ((SqlUpdate)statement).Columns.Find(column => column.Name.StartsWith("PrimaryAddr", StringComparison.InvariantCultureIgnoreCase)) != null)
+			if (entity.GetName() == "Employee" && ((SqlUpdate)statement).Columns.Find(column => column.Name.StartsWith("PrimaryAddr", StringComparison.InvariantCultureIgnoreCase)) != null)
 			{
 				list = new List<FieldMetadata>();
-				list.AddRange(entity.k().Where(field => ((QuickBooksColumn)field).ParentFieldName == "PrimaryAddr"));
+				list.AddRange(entity.GetProperties().Where(field => ((QuickBooksColumn)field).ParentFieldName == "PrimaryAddr"));
 			}
 			else
 			{
 				// Bill always carries VendorRefId, whatever columns the statement sets.
-				if (entity.a() == "Bill")
+				if (entity.GetName() == "Bill")
 				{
 					list = new List<FieldMetadata>();
-					list.Add(entity.b("VendorRefId"));
+					list.Add(entity.GetColumn("VendorRefId"));
 				}
 				else
 				{
 					// SubItem and ParentRefId go together whenever either one is set.
-					if (entity.a() == "Item" && ((SqlUpdate)statement).Columns.Find(column => column.Name.Equals("SubItem", StringComparison.InvariantCultureIgnoreCase) || column.Name.Equals("ParentRefId", StringComparison.InvariantCultureIgnoreCase)) != null)
+					if (entity.GetName() == "Item" && ((SqlUpdate)statement).Columns.Find(column => column.Name.Equals("SubItem", StringComparison.InvariantCultureIgnoreCase) || column.Name.Equals("ParentRefId", StringComparison.InvariantCultureIgnoreCase)) != null)
 					{
 						list = new List<FieldMetadata>();
-						list.Add(entity.b("SubItem"));
-						list.Add(entity.b("ParentRefId"));
+						list.Add(entity.GetColumn("SubItem"));
+						list.Add(entity.GetColumn("ParentRefId"));
 					}
 					else
 					{
 						// Setting NameOf, EmployeeRefId or VendorRefId sends both reference
 						// columns together.
-						if (entity.a() == "TimeActivity" && ((SqlUpdate)statement).Columns.Find(column => column.Name.Equals("NameOf", StringComparison.InvariantCultureIgnoreCase) || column.Name.Equals("EmployeeRefId", StringComparison.InvariantCultureIgnoreCase) || column.Name.Equals("VendorRefId", StringComparison.InvariantCultureIgnoreCase)) != null)
+						if (entity.GetName() == "TimeActivity" && ((SqlUpdate)statement).Columns.Find(column => column.Name.Equals("NameOf", StringComparison.InvariantCultureIgnoreCase) || column.Name.Equals("EmployeeRefId", StringComparison.InvariantCultureIgnoreCase) || column.Name.Equals("VendorRefId", StringComparison.InvariantCultureIgnoreCase)) != null)
 						{
 							list = new List<FieldMetadata>();
-							list.Add(entity.b("EmployeeRefId"));
-							list.Add(entity.b("VendorRefId"));
+							list.Add(entity.GetColumn("EmployeeRefId"));
+							list.Add(entity.GetColumn("VendorRefId"));
 						}
 						else
 						{
 							// Transfer always sends both accounts and the amount.
-							if (entity.a() == "Transfer")
+							if (entity.GetName() == "Transfer")
 							{
 								list = new List<FieldMetadata>();
-								list.Add(entity.b("FromAccountRefId"));
-								list.Add(entity.b("ToAccountRefId"));
-								list.Add(entity.b("Amount"));
+								list.Add(entity.GetColumn("FromAccountRefId"));
+								list.Add(entity.GetColumn("ToAccountRefId"));
+								list.Add(entity.GetColumn("Amount"));
 							}
 						}
 					}

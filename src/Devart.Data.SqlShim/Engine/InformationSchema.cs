@@ -61,7 +61,7 @@ CREATE TABLE INFORMATION_SCHEMA.REFERENTIAL_CONSTRAINTS (CONSTRAINT_NAME TEXT, T
 						for (int i = 0; i < reader.FieldCount; i++)
 						{
 							FieldBase field = new FieldBase { Name = reader.GetName(i) };
-							field.a(reader.GetDataTypeName(i) == "INTEGER" ? DbType.Int32 : DbType.String);
+							field.SetDbType(reader.GetDataTypeName(i) == "INTEGER" ? DbType.Int32 : DbType.String);
 							columns.Add(new SelectItem(field));
 						}
 						columns.Commit();

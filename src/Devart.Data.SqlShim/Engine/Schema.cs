@@ -18,8 +18,8 @@ namespace Devart.Data
 		internal string Name;
 		internal string Value;
 
-		internal void a(string name) { Name = name; }
-		internal void b(string value) { Value = value; }
+		internal void SetName(string name) { Name = name; }
+		internal void SetValue(string value) { Value = value; }
 	}
 
 	internal sealed class ReferenceLink
@@ -29,9 +29,9 @@ namespace Devart.Data
 		internal string TargetTable;
 		internal string TargetColumn;
 
-		internal void a(FieldBase column) { Column = column; }
-		internal void b(string table) { TargetTable = table; }
-		internal void c(string column) { TargetColumn = column; }
+		internal void SetColumn(FieldBase column) { Column = column; }
+		internal void SetTargetTable(string table) { TargetTable = table; }
+		internal void SetTargetColumn(string column) { TargetColumn = column; }
 	}
 
 	internal sealed class TableCollection : IEnumerable<EntityDefinition>
@@ -92,8 +92,7 @@ namespace Devart.Data
 			return Tables.Get(name);
 		}
 
-		internal EntityDefinition d(string name) { return GetTable(name); }
-		internal IEnumerable<EntityDefinition> az() { return Tables; }
+		internal IEnumerable<EntityDefinition> GetTables() { return Tables; }
 	}
 
 	internal class EntityDefinition
@@ -115,11 +114,7 @@ namespace Devart.Data
 		// A local table is not filtered, sorted or counted by the service.
 		public bool Local { get; set; }
 
-		internal string a() { return Name; }
-		internal string w() { return Name; }
 		public string GetName() { return Name; }
-		internal List<FieldBase> k() { return columns; }
-		internal List<FieldBase> ag() { return columns; }
 		public List<FieldBase> GetProperties() { return columns; }
 		public bool IsLocal() { return Local; }
 
@@ -135,21 +130,19 @@ namespace Devart.Data
 		}
 
 		public FieldBase this[string name] { get { return GetColumn(name); } }
-		internal FieldBase b(string name) { return GetColumn(name); }
-		internal FieldBase m(string name) { return GetColumn(name); }
 
-		protected virtual FieldBase f()
+		protected virtual FieldBase CreateColumn()
 		{
 			return new FieldBase();
 		}
 
-		// The column of that name, added (through f) when the table has none yet.
-		internal FieldBase n(string name)
+		// The column of that name, added (through CreateColumn) when the table has none yet.
+		internal FieldBase GetOrAddColumn(string name)
 		{
 			FieldBase column = columns.FirstOrDefault(c => c.Name == name);
 			if (column == null)
 			{
-				column = f();
+				column = CreateColumn();
 				column.Name = name;
 				column.Table = this;
 				column.Ordinal = columns.Count;
@@ -159,7 +152,7 @@ namespace Devart.Data
 		}
 
 		// A reference from a column of this table to another table.
-		internal ReferenceLink o(string name)
+		internal ReferenceLink AddReference(string name)
 		{
 			ReferenceLink link = new ReferenceLink { Name = name };
 			references.Add(link);
@@ -167,9 +160,9 @@ namespace Devart.Data
 		}
 
 		// A reference from another table's column to this table.
-		internal ReferenceLink p(string name)
+		internal ReferenceLink AddReferenceFrom(string name)
 		{
-			return o(name);
+			return AddReference(name);
 		}
 	}
 
@@ -219,31 +212,27 @@ namespace Devart.Data
 		public bool IsReadOnly() { return ReadOnly; }
 		public object GetValue() { return Value; }
 
-		internal string n() { return Name; }
-		internal int am() { return PhysicalType; }
-		internal int ap() { return PhysicalType; }
-		internal DbType ao() { return DbType; }
-		internal int al() { return Size; }
-		internal bool t() { return ReadOnly; }
+		internal int GetPhysicalType() { return PhysicalType; }
+		internal int GetSize() { return Size; }
 		internal bool y() { return IsKey; }
 
-		internal void d(int physicalType) { PhysicalType = physicalType; }
-		internal void a(DbType dbType) { DbType = dbType; }
-		internal void a(int size) { Size = size; }
-		internal void b(int precision) { Precision = precision; }
-		internal void c(int scale) { Scale = scale; }
-		internal void f(bool required) { IsRequired = required; }
-		internal void i(bool updatable) { Updatable = updatable; }
-		internal void i(string defaultValue) { DefaultValue = defaultValue; }
-		internal void j(bool key) { IsKey = key; }
-		internal void k(bool readOnly) { ReadOnly = readOnly; }
-		internal void m(bool available) { Available = available; }
-		internal void n(bool supportsLike) { SupportsLike = supportsLike; }
-		internal void o(bool allowLike) { AllowLike = allowLike; }
-		internal void p(bool allowSorting) { AllowSorting = allowSorting; }
-		internal void q(bool nullable) { Nullable = nullable; }
-		internal void u(bool hasAllowedValues) { HasAllowedValues = hasAllowedValues; }
-		internal void a(AllowedValue[] values) { AllowedValues = values; }
+		internal void SetPhysicalType(int physicalType) { PhysicalType = physicalType; }
+		internal void SetDbType(DbType dbType) { DbType = dbType; }
+		internal void SetSize(int size) { Size = size; }
+		internal void SetPrecision(int precision) { Precision = precision; }
+		internal void SetScale(int scale) { Scale = scale; }
+		internal void SetRequired(bool required) { IsRequired = required; }
+		internal void SetUpdatable(bool updatable) { Updatable = updatable; }
+		internal void SetDefaultValue(string defaultValue) { DefaultValue = defaultValue; }
+		internal void SetKey(bool key) { IsKey = key; }
+		internal void SetReadOnly(bool readOnly) { ReadOnly = readOnly; }
+		internal void SetAvailable(bool available) { Available = available; }
+		internal void SetSupportsLike(bool supportsLike) { SupportsLike = supportsLike; }
+		internal void SetAllowLike(bool allowLike) { AllowLike = allowLike; }
+		internal void SetAllowSorting(bool allowSorting) { AllowSorting = allowSorting; }
+		internal void SetNullable(bool nullable) { Nullable = nullable; }
+		internal void SetHasAllowedValues(bool hasAllowedValues) { HasAllowedValues = hasAllowedValues; }
+		internal void SetAllowedValues(AllowedValue[] values) { AllowedValues = values; }
 
 		public Type GetFieldType()
 		{

@@ -97,7 +97,7 @@ namespace Devart.Connectivity
       return selectable;
     }
 
-    protected override FieldBase f()
+    protected override FieldBase CreateColumn()
     {
       return new i();
     }
@@ -162,7 +162,7 @@ namespace Devart.Connectivity
 
     internal new i n(string name)
     {
-      return (i)base.n(name);
+      return (i)base.GetOrAddColumn(name);
     }
 
     internal new aa m(string name)
@@ -173,13 +173,13 @@ namespace Devart.Connectivity
     // A reference from a column of this table to another table.
     internal new k o(string name)
     {
-      return new k(base.o(name));
+      return new k(base.AddReference(name));
     }
 
     // A reference from another table's column to this table.
     internal new k p(string name)
     {
-      return new k(base.p(name));
+      return new k(base.AddReferenceFrom(name));
     }
   }
 
@@ -192,10 +192,10 @@ namespace Devart.Connectivity
       this.link = link;
     }
 
-    internal void a(aa column) { link.a(column); }
+    internal void a(aa column) { link.SetColumn(column); }
     internal void c(string name) { link.Name = name; }
-    internal void d(string table) { link.b(table); }
-    internal void e(string column) { link.c(column); }
+    internal void d(string table) { link.SetTargetTable(table); }
+    internal void e(string column) { link.SetTargetColumn(column); }
   }
 
   internal class aa : FieldBase
@@ -229,7 +229,7 @@ namespace Devart.Connectivity
   {
 
     internal ag[] ae() { return values; }
-    internal void a(ag[] values) { this.values = values; a(values != null && values.Length > 0 ? values.Select(v => new AllowedValue { Name = v.bi(), Value = v.bj() }).ToArray() : null); }
+    internal void a(ag[] values) { this.values = values; SetAllowedValues(values != null && values.Length > 0 ? values.Select(v => new AllowedValue { Name = v.bi(), Value = v.bj() }).ToArray() : null); }
   }
 
   // A column while the loader fills it.
@@ -243,29 +243,29 @@ namespace Devart.Connectivity
     private bool multiSelect;
 
     internal string w() { return Name; }
-    internal new void q(bool key) { j(key); }
+    internal new void q(bool key) { SetKey(key); }
     internal new void p(bool value) { autoIncrement = value; }
     internal bool ar() { return autoIncrement; }
     internal new void n(bool value) { computed = value; }
     internal new bool ad() { return computed; }
     internal void l(bool value) { custom = value; }
     internal new bool z() { return custom; }
-    internal new void o(bool nullable) { base.q(nullable); }
-    internal new void k(bool required) { f(required); }
-    internal void s(bool value) { filterable = value; u(value && HasAllowedValues); }
-    internal new void t(bool sortable) { base.p(sortable); }
+    internal new void o(bool nullable) { base.SetNullable(nullable); }
+    internal new void k(bool required) { SetRequired(required); }
+    internal void s(bool value) { filterable = value; SetHasAllowedValues(value && HasAllowedValues); }
+    internal new void t(bool sortable) { base.SetAllowSorting(sortable); }
     internal int ay() { return PhysicalType; }
     internal DbType ax() { return DbType; }
     internal int av() { return Precision; }
     internal int aw() { return Scale; }
     internal int au() { return Size; }
     internal void v(bool value) { insertable = value; }
-    internal new void w(bool updatable) { i(updatable); base.k(!updatable && !insertable); }
+    internal new void w(bool updatable) { SetUpdatable(updatable); base.SetReadOnly(!updatable && !insertable); }
     internal bool aj() { return insertable; }
     internal bool ak() { return Updatable; }
     internal void r(bool value) { hasDefault = value; }
     internal bool at() { return hasDefault; }
-    internal new void j(string defaultValue) { i(defaultValue); }
+    internal new void j(string defaultValue) { SetDefaultValue(defaultValue); }
     internal void ab(bool value) { singleSelect = value; }
     internal void ac(bool value) { multiSelect = value; }
     internal bool aq() { return multiSelect; }
@@ -299,7 +299,7 @@ namespace Devart.Connectivity
     {
       aa column = new aa();
       column.Name = name;
-      column.a(dbType);
+      column.SetDbType(dbType);
       Add(new SelectItem(column));
     }
 
