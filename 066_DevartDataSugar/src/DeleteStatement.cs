@@ -14,7 +14,7 @@ namespace Devart.Data.Sugar
     /// </summary>
     protected override Devart.Connectivity.m CreateExecutor(SqlDelete delete)
     {
-      return (Devart.Connectivity.m) new DeleteStatement.az(this.g(), delete);
+      return (Devart.Connectivity.m) new DeleteStatement.az(this.GetService(), delete);
     }
   }
 }

@@ -23,7 +23,7 @@ namespace Devart.Data.Sugar
 
 		protected override m CreateUpdateCommand(SqlUpdate update)
 		{
-			return new SqlUpdateBuilder.bn(base.g(), update);
+			return new SqlUpdateBuilder.bn(base.GetService(), update);
 		}
 
 		/// <summary>

@@ -363,12 +363,12 @@ namespace Devart.Data.QuickBooks
 			this.deactivate = deactivate;
 		}
 
-		protected override string WriteRow(p row)
+		protected override string WriteRow(IRow row)
 		{
 			JsonObject entity = new JsonObject();
 			foreach (ColumnAssignment assignment in Assignments)
 			{
-				object value = row.a(assignment.Parameter).Value;
+				object value = row.GetField(assignment.Parameter).Value;
 				if (value == null)
 					value = GetDefaultValue(assignment.Column);
 				if (value != null)

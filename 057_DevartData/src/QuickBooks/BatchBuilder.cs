@@ -20,7 +20,7 @@ namespace Devart.Data.QuickBooks
 			this.throwOnFault = throwOnFault;
 		}
 
-		public List<NameFlag> Build(DmlPlan plan, Devart.Data.q rows, string operation)
+		public List<NameFlag> Build(DmlPlan plan, Devart.Data.IRowSource rows, string operation)
 		{
 			List<NameFlag> result = new List<NameFlag>();
 
@@ -31,7 +31,7 @@ namespace Devart.Data.QuickBooks
 			// otherwise.
 			string entityName = settings.UseRequestKey ? settings.RequestKey : settings.GetName();
 
-			while (rows.b())
+			while (rows.MoveNext())
 			{
 				if (i > 0)
 				{
@@ -45,7 +45,7 @@ namespace Devart.Data.QuickBooks
 				// batch.
 				sb.Append("{\"bId\":\"" + i++ + "\"");
 				sb.Append(string.Format(",\"operation\":\"{0}\"", operation));
-				sb.Append(",\"" + entityName + "\":" + plan.d((Devart.Data.p)rows) + "}");
+				sb.Append(",\"" + entityName + "\":" + plan.GetRowJson((Devart.Data.IRow)rows) + "}");
 
 				if (i >= 25) //The maximum number of batch requests in a batch is 25 in Intuit API
 				{

@@ -104,13 +104,13 @@ namespace Devart.Data.QuickBooks
 		public override bool Equals(object obj)
 		{
 			QuickBooksConnectionStringBuilder2 other = obj as QuickBooksConnectionStringBuilder2;
-			return other != null && (base.b(obj) && this.companyId == other.companyId && this.accessToken == other.accessToken && this.accessTokenSecret == other.accessTokenSecret && this.consumerKey == other.consumerKey && this.consumerSecret == other.consumerSecret && this.sandbox == other.sandbox);
+			return other != null && (base.HasSameProxy(obj) && this.companyId == other.companyId && this.accessToken == other.accessToken && this.accessTokenSecret == other.accessTokenSecret && this.consumerKey == other.consumerKey && this.consumerSecret == other.consumerSecret && this.sandbox == other.sandbox);
 		}
 		public override string ToMaskedString(bool hidePassword)
 		{
-			if (hidePassword && !base.ag())
+			if (hidePassword && !base.HasNoPassword())
 			{
-				return new QuickBooksConnectionStringBuilder2(this).d("Password");
+				return new QuickBooksConnectionStringBuilder2(this).GetConnectionStringWithout("Password");
 			}
 			return base.ToString();
 		}
@@ -119,14 +119,14 @@ namespace Devart.Data.QuickBooks
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return base.ad() | this.companyId.GetHashCode() | this.accessToken.GetHashCode() | this.accessTokenSecret.GetHashCode() | this.consumerKey.GetHashCode() | this.consumerSecret.GetHashCode() | this.sandbox.GetHashCode();
+			return base.GetProxyHashCode() | this.companyId.GetHashCode() | this.accessToken.GetHashCode() | this.accessTokenSecret.GetHashCode() | this.consumerKey.GetHashCode() | this.consumerSecret.GetHashCode() | this.sandbox.GetHashCode();
 		}
 		static QuickBooksConnectionStringBuilder2()
 		{
 			// The keyword table maps each alias to its canonical key, for example "companyid" to
 			// "company id". Adding a key twice would throw, so aliases must be unique.
 			QuickBooksConnectionStringBuilder2.keywords = Utils.CreateHashtable(true);
-			ProviderConnection.a(QuickBooksConnectionStringBuilder2.keywords);
+			ProviderConnection.AddCommonKeywords(QuickBooksConnectionStringBuilder2.keywords);
 			QuickBooksConnectionStringBuilder2.keywords.Add("company id", "company id");
 			QuickBooksConnectionStringBuilder2.keywords.Add("companyid", "company id");
 			QuickBooksConnectionStringBuilder2.keywords.Add("access token", "access token");

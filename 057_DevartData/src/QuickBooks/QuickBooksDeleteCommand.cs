@@ -11,7 +11,7 @@ namespace Devart.Data.QuickBooks
 		}
 		protected override ba CreateDeleteCommand(SqlDelete statement)
 		{
-			return new QuickBooksDeleteCommand.bv(base.g(), statement);
+			return new QuickBooksDeleteCommand.bv(base.GetService(), statement);
 		}
 		/// <summary>
 		/// Delete uses the same column set as update: the base columns, SyncToken and the
@@ -19,7 +19,7 @@ namespace Devart.Data.QuickBooks
 		/// </summary>
 		protected override FieldMetadata[] GetDeleteColumns(EntityReferences entity)
 		{
-			List<FieldMetadata> list = new List<FieldMetadata>(base.b(entity))
+			List<FieldMetadata> list = new List<FieldMetadata>(base.GetKeyColumns(entity))
 			{
 				entity.GetColumn("SyncToken")
 			};

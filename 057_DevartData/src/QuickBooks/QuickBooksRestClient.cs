@@ -56,7 +56,7 @@ namespace Devart.Data.QuickBooks
 			int delay = 500;
 			while (repeatRequest && i < 120)
 			{
-				result = this.b<JsonObject>(delegate()
+				result = this.ExecuteWithRetry<JsonObject>(delegate()
 				{
 					return this.restClient.RequestJsonObject(id, "GET", null, authenticator);
 				});
@@ -133,7 +133,7 @@ namespace Devart.Data.QuickBooks
 				content.Write(bytes, 0, bytes.Length);
 				// The stream is rewound so the upload reads the body from its start.
 				content.Position = 0;
-				result = this.b<JsonObject>(delegate()
+				result = this.ExecuteWithRetry<JsonObject>(delegate()
 				{
 					return this.restClient.UploadJsonObject(contentUri, "POST", (Stream)content, "application/json;charset=\"utf-8\"", this.authenticator, null);
 				});
@@ -162,7 +162,7 @@ namespace Devart.Data.QuickBooks
 			{
 				content.Write(bytes, 0, bytes.Length);
 				content.Position = 0;
-				result = this.b<JsonObject>(delegate()
+				result = this.ExecuteWithRetry<JsonObject>(delegate()
 				{
 					return this.restClient.UploadJsonObject(contentUri, "POST", (Stream)content, "application/json;charset=\"utf-8\"", this.authenticator, null);
 				});
@@ -185,7 +185,7 @@ namespace Devart.Data.QuickBooks
 			// TaxAgency is never requested; an empty array is returned for it.
 			if (string.Compare(entityName, "TaxAgency", true) != 0)
 			{
-				JsonObject result = this.b<JsonObject>(delegate()
+				JsonObject result = this.ExecuteWithRetry<JsonObject>(delegate()
 				{
 					return this.restClient.RequestJsonObject(contentUri, "GET", null, authenticator);
 				});
@@ -244,7 +244,7 @@ namespace Devart.Data.QuickBooks
 				case SqlNodeType.StoredProcedure:
 					return new DeletedRecordsProcedure(this, (SqlStoredProcedure)node);
 			}
-			return base.b(node, flag);
+			return base.CreateUnsupportedCommand(node, flag);
 		}
 
 		/// <summary>
@@ -254,7 +254,7 @@ namespace Devart.Data.QuickBooks
 		protected override void OnOpen()
 		{
 			this.authenticator = new OAuthAuthenticator(connectionSettings.AccessToken, connectionSettings.AccessTokenSecret, connectionSettings.ConsumerKey, connectionSettings.ConsumerSecret);
-			this.restClient = new RestServiceClient(connectionSettings.af(), false, false);
+			this.restClient = new RestServiceClient(connectionSettings.GetProxy(), false, false);
 			if (connectionSettings.Sandbox)
 			{
 				baseUrl = "https://sandbox-quickbooks.api.intuit.com/v3";
@@ -322,7 +322,7 @@ namespace Devart.Data.QuickBooks
 				}
 			}
 
-			return this.e(exception);
+			return this.IsTimeout(exception);
 		}
 
 		/// <summary>

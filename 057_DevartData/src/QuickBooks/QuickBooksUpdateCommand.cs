@@ -23,7 +23,7 @@ namespace Devart.Data.QuickBooks
 		/// </summary>
 		protected override ba CreateUpdateCommand(SqlUpdate statement)
 		{
-			return new QuickBooksUpdateCommand.bu(base.g(), statement);
+			return new QuickBooksUpdateCommand.bu(base.GetService(), statement);
 		}
 		/// <summary>
 		/// The update sends the base columns plus SyncToken and every column flagged
@@ -32,7 +32,7 @@ namespace Devart.Data.QuickBooks
 		/// </summary>
 		protected override FieldMetadata[] GetUpdateColumns(EntityReferences entity)
 		{
-			List<FieldMetadata> list = new List<FieldMetadata>(base.b(entity))
+			List<FieldMetadata> list = new List<FieldMetadata>(base.GetKeyColumns(entity))
 			{
 				entity.GetColumn("SyncToken")
 			};

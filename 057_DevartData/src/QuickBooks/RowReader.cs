@@ -7,18 +7,18 @@ namespace Devart.Data.QuickBooks
 	/// Feeds rows from a dictionary into named fields. The dictionary keys are ignored; only the
 	/// values are read.
 	/// </summary>
-	internal sealed class RowReader : ReaderBase, Devart.Data.q, Devart.Data.p, IEnumerable<Devart.Data.o>
+	internal sealed class RowReader : ReaderBase, Devart.Data.IRowSource, Devart.Data.IRow, IEnumerable<Devart.Data.RowField>
 	{
 		private Dictionary<object, object[]> rows;
 		private IEnumerator<KeyValuePair<object, object[]>> enumerator;
 		private Dictionary<int, string> columnMap;
 		private int position;
 
-		internal RowReader(Devart.Data.p source, Dictionary<int, string> columnMap)
+		internal RowReader(Devart.Data.IRow source, Dictionary<int, string> columnMap)
 		{
 			position = 0;
 			this.columnMap = columnMap;
-			a0.a(source, this);
+			RowFields.CopyFields(source, this);
 		}
 
 		/// <summary>
@@ -42,7 +42,7 @@ namespace Devart.Data.QuickBooks
 					// Value positions that are absent from columnMap are skipped, so those fields
 					// keep whatever they held before.
 					if (this.columnMap.ContainsKey(i))
-						base.a(this.columnMap[i]).a(objArray1[i]);
+						base.GetField(this.columnMap[i]).SetValue(objArray1[i]);
 				}
 				position++;
 				return true;
@@ -50,7 +50,7 @@ namespace Devart.Data.QuickBooks
 			return false;
 		}
 
-		bool Devart.Data.q.b()
+		bool Devart.Data.IRowSource.MoveNext()
 		{
 			return ReadNext();
 		}

@@ -13,72 +13,72 @@ using Devart.Data.Expressions;
 namespace Devart.Data
 {
 	// A named value of a row (a field of a row source).
-	internal sealed class o
+	internal sealed class RowField
 	{
 		internal readonly string Name;
 		internal object Value;
 
-		internal o(string name)
+		internal RowField(string name)
 		{
 			Name = name;
 		}
 
-		internal void a(object value)
+		internal void SetValue(object value)
 		{
 			Value = value;
 		}
 	}
 
 	// A row: named fields.
-	internal interface p
+	internal interface IRow
 	{
-		o a(string name);
-		IEnumerable<o> Fields { get; }
+		RowField GetField(string name);
+		IEnumerable<RowField> Fields { get; }
 	}
 
-	// A row source: b() moves to the next row.
-	internal interface q : p
+	// A row source: MoveNext() moves to the next row.
+	internal interface IRowSource : IRow
 	{
-		bool b();
+		bool MoveNext();
 	}
 
-	internal static class a0
+	internal static class RowFields
 	{
 		// Gives the target the fields of the source (no values).
-		internal static void a(p source, ReaderBase target)
+		internal static void CopyFields(IRow source, ReaderBase target)
 		{
-			foreach (o field in source.Fields)
+			foreach (RowField field in source.Fields)
 				target.AddField(field.Name);
 		}
 	}
 
-	internal abstract class ReaderBase : IEnumerable<o>
+	internal abstract class ReaderBase : IEnumerable<RowField>
 	{
-		private readonly List<o> fields = new List<o>();
+		private readonly List<RowField> fields = new List<RowField>();
 
 		internal void AddField(string name)
 		{
-			fields.Add(new o(name));
+			fields.Add(new RowField(name));
 		}
 
-		public o a(string name)
+		public RowField GetField(string name)
 		{
-			o field = fields.FirstOrDefault(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
+			RowField field = fields.FirstOrDefault(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
 			if (field == null)
 				throw new InvalidOperationException(string.Format("Field '{0}' is not found.", name));
 			return field;
 		}
 
-		public IEnumerable<o> Fields { get { return fields; } }
+		public IEnumerable<RowField> Fields { get { return fields; } }
 
-		public IEnumerator<o> GetEnumerator() { return fields.GetEnumerator(); }
+		public IEnumerator<RowField> GetEnumerator() { return fields.GetEnumerator(); }
 		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
 
 	// A generated statement with its parameters, as a row whose fields are those parameters.
-	internal sealed class ProviderCommand : p
+	internal sealed class ProviderCommand : IRow
 	{
-		private readonly List<o> fields = new List<o>();
+		private readonly List<RowField> fields = new List<RowField>();
 
 		internal ProviderCommand(SqlExpression statement)
 		{
@@ -96,7 +96,7 @@ namespace Devart.Data
 			if (parameter != null)
 			{
 				if (parameter.Name != null && !fields.Any(f => f.Name == parameter.Name))
-					fields.Add(new o(parameter.Name));
+					fields.Add(new RowField(parameter.Name));
 				return;
 			}
 			SqlInsert insert = node as SqlInsert;
@@ -120,12 +120,12 @@ namespace Devart.Data
 			}
 		}
 
-		public o a(string name)
+		public RowField GetField(string name)
 		{
 			return fields.First(f => f.Name == name);
 		}
 
-		public IEnumerable<o> Fields { get { return fields; } }
+		public IEnumerable<RowField> Fields { get { return fields; } }
 	}
 
 	internal static class ProviderSqlGenerator
@@ -312,18 +312,18 @@ namespace Devart.Data
 		}
 
 		// The JSON object of one row: each assigned column with the row's value (or the assigned constant).
-		internal string d(p row)
+		internal string GetRowJson(IRow row)
 		{
 			return WriteRow(row);
 		}
 
-		protected virtual string WriteRow(p row)
+		protected virtual string WriteRow(IRow row)
 		{
 			StringBuilder sb = new StringBuilder("{");
 			bool first = true;
 			foreach (ColumnAssignment assignment in assignments)
 			{
-				object value = assignment.Parameter != null ? row.a(assignment.Parameter).Value : assignment.Constant;
+				object value = assignment.Parameter != null ? row.GetField(assignment.Parameter).Value : assignment.Constant;
 				string json = FormatJsonMember(assignment, value);
 				if (json == null)
 					continue;
@@ -437,14 +437,14 @@ namespace Devart.Data
 			this.statement = statement;
 		}
 
-		internal TConnection g() { return service; }
+		internal TConnection GetService() { return service; }
 		protected abstract bool AllowsBatching { get; }
 		protected abstract QueryCommand CreateUpdateCommand(SqlUpdate statement);
 		protected abstract FieldBase[] GetUpdateColumns(EntityDefinition entity);
 		protected abstract List<FieldBase> GetSpecialColumns(EntityDefinition entity, SqlDmlStatement statement);
 
 		// The key columns every update sends.
-		internal FieldBase[] b(EntityDefinition entity)
+		internal FieldBase[] GetKeyColumns(EntityDefinition entity)
 		{
 			return entity.Columns.Where(c => c.IsKey).ToArray();
 		}
@@ -472,11 +472,11 @@ namespace Devart.Data
 			this.statement = statement;
 		}
 
-		internal TConnection g() { return service; }
+		internal TConnection GetService() { return service; }
 		protected abstract QueryCommand CreateDeleteCommand(SqlDelete statement);
 		protected abstract FieldBase[] GetDeleteColumns(EntityDefinition entity);
 
-		internal FieldBase[] b(EntityDefinition entity)
+		internal FieldBase[] GetKeyColumns(EntityDefinition entity)
 		{
 			return entity.Columns.Where(c => c.IsKey).ToArray();
 		}

@@ -49,7 +49,7 @@ namespace Devart.Data
 		public abstract object Clone();
 
 		// The keywords every cloud connection takes.
-		internal static void a(Hashtable keywords)
+		internal static void AddCommonKeywords(Hashtable keywords)
 		{
 			keywords.Add("proxy host", "proxy host");
 			keywords.Add("proxyhost", "proxy host");
@@ -84,7 +84,7 @@ namespace Devart.Data
 		}
 
 		// The proxy the REST requests go through (none when no proxy host is given).
-		internal IWebProxy af()
+		internal IWebProxy GetProxy()
 		{
 			string host = ConvertValueToString("proxy host", "");
 			if (host == "")
@@ -97,13 +97,13 @@ namespace Devart.Data
 		}
 
 		// Whether the connection string holds no password.
-		internal bool ag()
+		internal bool HasNoPassword()
 		{
 			return values["password"] == null;
 		}
 
 		// The connection string without the given keys.
-		internal string d(params string[] keys)
+		internal string GetConnectionStringWithout(params string[] keys)
 		{
 			System.Data.Common.DbConnectionStringBuilder parser = new System.Data.Common.DbConnectionStringBuilder();
 			foreach (DictionaryEntry e in values)
@@ -112,13 +112,13 @@ namespace Devart.Data
 			return parser.ConnectionString;
 		}
 
-		internal bool b(object obj)
+		internal bool HasSameProxy(object obj)
 		{
 			ProviderConnection other = obj as ProviderConnection;
 			return other != null && other.GetType() == GetType() && ConvertValueToString("proxy host", "") == other.ConvertValueToString("proxy host", "");
 		}
 
-		internal int ad()
+		internal int GetProxyHashCode()
 		{
 			return ConvertValueToString("proxy host", "").GetHashCode();
 		}
@@ -236,11 +236,11 @@ namespace Devart.Data
 
 		protected virtual bool ShouldRetry(Exception exception)
 		{
-			return e(exception);
+			return IsTimeout(exception);
 		}
 
 		// The base rule: only a request that timed out is sent again.
-		internal bool e(Exception exception)
+		internal bool IsTimeout(Exception exception)
 		{
 			WebException web = exception.InnerException as WebException ?? exception as WebException;
 			return web != null && web.Status == WebExceptionStatus.Timeout;
@@ -248,14 +248,14 @@ namespace Devart.Data
 
 		public abstract QueryCommand CreateSqlCommand(SqlExpression node, bool flag = false);
 
-		internal QueryCommand b(SqlExpression node, bool flag)
+		internal QueryCommand CreateUnsupportedCommand(SqlExpression node, bool flag)
 		{
 			throw new NotSupportedException(string.Format("The '{0}' statement is not supported.", node.Type));
 		}
 
 		// Runs one request, sending it again while the provider's rule says so; a failure that stays comes back as
 		// the provider's exception.
-		internal T b<T>(Func<T> request)
+		internal T ExecuteWithRetry<T>(Func<T> request)
 		{
 			int attempt = 0;
 			while (true)

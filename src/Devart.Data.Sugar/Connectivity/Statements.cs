@@ -285,7 +285,7 @@ namespace Devart.Connectivity.Sql
 
     protected override QueryCommand CreateDeleteCommand(SqlDelete statement) { return CreateExecutor(statement); }
 
-    protected override FieldBase[] GetDeleteColumns(EntityDefinition entity) { return b(entity); }
+    protected override FieldBase[] GetDeleteColumns(EntityDefinition entity) { return GetKeyColumns(entity); }
   }
 
   // The layer's update base with the creation of the update's executor under another name (l names it
@@ -325,7 +325,7 @@ namespace Devart.Connectivity.Sql
 
     protected sealed override QueryCommand CreateUpdateExecutor(SqlUpdate update) { return CreateUpdateCommand(update); }
 
-    protected override FieldBase[] GetUpdateColumns(EntityDefinition entity) { return b(entity); }
+    protected override FieldBase[] GetUpdateColumns(EntityDefinition entity) { return GetKeyColumns(entity); }
 
     protected override List<FieldBase> GetSpecialColumns(EntityDefinition entity, SqlDmlStatement statement) { return null; }
   }

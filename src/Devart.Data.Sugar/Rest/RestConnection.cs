@@ -109,7 +109,7 @@ namespace Devart.Connectivity
     // Runs a request; when the session has expired it signs in again and runs the request once more.
     internal T ExecuteWithReconnect<T>(Func<T> request)
     {
-      return b(() =>
+      return ExecuteWithRetry(() =>
       {
         try
         {
@@ -127,7 +127,7 @@ namespace Devart.Connectivity
 
     internal QueryCommand CreateDefaultSqlCommand(SqlExpression node, bool option)
     {
-      return b(node, option);
+      return CreateUnsupportedCommand(node, option);
     }
   }
 }

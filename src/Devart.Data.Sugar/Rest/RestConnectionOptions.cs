@@ -42,7 +42,7 @@ namespace Devart.Connectivity
 
     internal ProxyOptions GetProxyOptions()
     {
-      return new ProxyOptions(af());
+      return new ProxyOptions(GetProxy());
     }
 
     internal int GetConnectionTimeout()
@@ -69,17 +69,17 @@ namespace Devart.Connectivity
     internal string RemoveKeyword(string keyword)
     {
       removedKeywords.Add(keyword);
-      return d(removedKeywords.ToArray());
+      return GetConnectionStringWithout(removedKeywords.ToArray());
     }
 
     internal bool OptionsEqual(object obj)
     {
-      return b(obj);
+      return HasSameProxy(obj);
     }
 
     internal int GetOptionsHashCode()
     {
-      return ad();
+      return GetProxyHashCode();
     }
 
     public virtual string ToString(bool hidePassword)
