@@ -39,7 +39,7 @@ namespace Devart.Data.Sugar
 
     public override string GetString(int ordinal)
     {
-      Devart.Connectivity.aa column = this.table.b(this.p()[ordinal].a());
+      Devart.Connectivity.aa column = this.table.b(this.p()[ordinal].GetName());
       // Type code 14 holds a JSON array; each element is converted alone, so one element comes
       // back bare and several come back as "[{a},{b}]".
       if (((Devart.Connectivity.y) column).ad() == 14)
@@ -55,7 +55,7 @@ namespace Devart.Data.Sugar
         return this.b((Devart.Connectivity.y) column, this.j(ordinal).ToString());
       // team_name may arrive as an array of team objects, returned here as their ids joined by
       // commas.
-      if (this.p()[ordinal].a() == "team_name" && this.j(ordinal).a1() == JTokenType.Array)
+      if (this.p()[ordinal].GetName() == "team_name" && this.j(ordinal).GetTokenType() == JTokenType.Array)
         return this.JoinTeamIds((JArray) this.j(ordinal));
       return base.v(ordinal);
     }
@@ -63,18 +63,18 @@ namespace Devart.Data.Sugar
     public override DateTime GetDateTime(int ordinal)
     {
       JToken jtoken = this.j(ordinal);
-      if (jtoken.a1() != JTokenType.Date)
+      if (jtoken.GetTokenType() != JTokenType.Date)
       {
         DateTime result;
         DateTime.TryParse(((object) jtoken).ToString(), (IFormatProvider) CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out result);
         return result;
       }
-      if (((JValue) jtoken).f() is DateTimeOffset)
-        return JToken.aj(jtoken).UtcDateTime;
-      if (((JValue) jtoken).f() is DateTime)
-        return JToken.q(jtoken).ToUniversalTime();
+      if (((JValue) jtoken).GetRawValue() is DateTimeOffset)
+        return JToken.ReadDateTimeOffset(jtoken).UtcDateTime;
+      if (((JValue) jtoken).GetRawValue() is DateTime)
+        return JToken.ReadDateTime(jtoken).ToUniversalTime();
       // Any other date value keeps its ticks and is only relabelled as UTC, with no conversion.
-      return new DateTime(JToken.q(jtoken).Ticks, DateTimeKind.Utc);
+      return new DateTime(JToken.ReadDateTime(jtoken).Ticks, DateTimeKind.Utc);
     }
 
     private string JoinTeamIds(JArray teams)
@@ -85,7 +85,7 @@ namespace Devart.Data.Sugar
         // Commas go only between ids, so two teams give "a,b" with no trailing comma.
         if (!string.IsNullOrEmpty(ids))
           ids = ids + ",";
-        ids = ids + JToken.i(team.n((object) "id"));
+        ids = ids + JToken.ToText(team.GetMember((object) "id"));
       }
       return ids;
     }
@@ -98,14 +98,14 @@ namespace Devart.Data.Sugar
       if (page != null)
       {
         // A negative next_offset means the last page; it also turns off further page reads.
-        this.offset = JToken.ab(page.c("next_offset"));
+        this.offset = JToken.ToInt32(page.Get("next_offset"));
         base.e = this.offset > -1;
         // A single record object is wrapped in an array so the row count and indexing below work
         // the same for one record as for many.
-        if ((object) page.c("records") is JObject)
-          base.a = new JArray((object) page.c("records"));
+        if ((object) page.Get("records") is JObject)
+          base.a = new JArray((object) page.Get("records"));
         else
-          base.a = (JArray) (object) page.c("records");
+          base.a = (JArray) (object) page.Get("records");
         base.c = ((Newtonsoft.Json.Linq.JsonToken) base.a).Count;
       }
       else

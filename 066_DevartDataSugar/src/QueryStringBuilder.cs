@@ -104,7 +104,7 @@ namespace Devart.Data.Sugar
           operands.Add(this.ToJson(((SqlBinary) node).Right));
           // AND and OR become {"$and":[left,right]} or {"$or":[left,right]}, nested to match the
           // tree.
-          logical.b(QueryStringWriter.GetLogicalOperator(((SqlBinary) node).Operation), (JToken) operands);
+          logical.Set(QueryStringWriter.GetLogicalOperator(((SqlBinary) node).Operation), (JToken) operands);
           return (JToken) logical;
         }
         JObject result = new JObject();
@@ -112,9 +112,9 @@ namespace Devart.Data.Sugar
         {
           SqlBinary sqlBinary = (SqlBinary) node;
           JObject condition = new JObject();
-          condition.b(QueryStringWriter.GetComparisonOperator(sqlBinary.Operation), this.ToValue(sqlBinary.Right, (SqlColumn) sqlBinary.Left));
+          condition.Set(QueryStringWriter.GetComparisonOperator(sqlBinary.Operation), this.ToValue(sqlBinary.Right, (SqlColumn) sqlBinary.Left));
           Devart.Connectivity.aa column = this.table.b(((SqlColumn) sqlBinary.Left).Name);
-          result.b(((Devart.Connectivity.z) column).a(), (JToken) condition);
+          result.Set(((Devart.Connectivity.z) column).a(), (JToken) condition);
           // An equality test on the boolean deleted column means the query asks about deleted
           // rows, so deleted=true is added to the request.
           if (((Devart.Connectivity.z) column).a() == "deleted" && ((Devart.Connectivity.y) column).ab() == DbType.Boolean && (sqlBinary.Operation == BinaryOperation.Equal || sqlBinary.Operation == BinaryOperation.NotEqual))
@@ -126,20 +126,20 @@ namespace Devart.Data.Sugar
           if (sqlUnary.Operation == UnaryOperation.IsNull)
           {
             JObject condition = new JObject();
-            condition.b("$is_null", JToken.b(""));
-            result.b(((Devart.Connectivity.z) this.table.b(((SqlColumn) sqlUnary.Argument).Name)).a(), (JToken) condition);
+            condition.Set("$is_null", JToken.FromText(""));
+            result.Set(((Devart.Connectivity.z) this.table.b(((SqlColumn) sqlUnary.Argument).Name)).a(), (JToken) condition);
           }
           else if (sqlUnary.Operation == UnaryOperation.IsNotNull)
           {
             JObject condition = new JObject();
-            condition.b("$not_null", JToken.b(""));
-            result.b(((Devart.Connectivity.z) this.table.b(((SqlColumn) sqlUnary.Argument).Name)).a(), (JToken) condition);
+            condition.Set("$not_null", JToken.FromText(""));
+            result.Set(((Devart.Connectivity.z) this.table.b(((SqlColumn) sqlUnary.Argument).Name)).a(), (JToken) condition);
           }
           else if (sqlUnary.Operation == UnaryOperation.Not)
           {
             // The only NOT form handled is NOT IN; any other operand makes the cast throw.
             SqlIn sqlIn = (SqlIn) sqlUnary.Argument;
-            result.b(((Devart.Connectivity.z) this.table.b(((SqlColumn) sqlIn.Argument).Name)).a(), (JToken) this.ToInFilter(sqlIn, true));
+            result.Set(((Devart.Connectivity.z) this.table.b(((SqlColumn) sqlIn.Argument).Name)).a(), (JToken) this.ToInFilter(sqlIn, true));
           }
         }
         else if (node.Type == SqlNodeType.Like)
@@ -151,19 +151,19 @@ namespace Devart.Data.Sugar
           // $ends, "%ab%" becomes $contains, and no % gives $equals. Inner wildcards are passed
           // through literally.
           if (input.EndsWith("%") && !input.StartsWith("%"))
-            condition.b("$starts", (JToken) new JValue(input.TrimEnd(new char[1]{ '%' })));
+            condition.Set("$starts", (JToken) new JValue(input.TrimEnd(new char[1]{ '%' })));
           else if (input.StartsWith("%") && !input.EndsWith("%"))
-            condition.b("$ends", (JToken) new JValue(input.TrimStart(new char[1]{ '%' })));
+            condition.Set("$ends", (JToken) new JValue(input.TrimStart(new char[1]{ '%' })));
           else if (input.StartsWith("%") && input.EndsWith("%"))
-            condition.b("$contains", (JToken) new JValue(input.Trim(new char[1]{ '%' })));
+            condition.Set("$contains", (JToken) new JValue(input.Trim(new char[1]{ '%' })));
           else
-            condition.b("$equals", (JToken) new JValue(input));
-          result.b(((Devart.Connectivity.z) this.table.b(((SqlColumn) sqlLike.Argument).Name)).a(), (JToken) condition);
+            condition.Set("$equals", (JToken) new JValue(input));
+          result.Set(((Devart.Connectivity.z) this.table.b(((SqlColumn) sqlLike.Argument).Name)).a(), (JToken) condition);
         }
         else if (node.Type == SqlNodeType.In)
         {
           SqlIn sqlIn = (SqlIn) node;
-          result.b(((Devart.Connectivity.z) this.table.b(((SqlColumn) sqlIn.Argument).Name)).a(), (JToken) this.ToInFilter(sqlIn, false));
+          result.Set(((Devart.Connectivity.z) this.table.b(((SqlColumn) sqlIn.Argument).Name)).a(), (JToken) this.ToInFilter(sqlIn, false));
         }
         return (JToken) result;
       }
@@ -174,7 +174,7 @@ namespace Devart.Data.Sugar
         for (int index = 0; index < sqlIn.Expressions.Count; ++index)
           values.Add(this.ToValue(sqlIn.Expressions[index], (SqlColumn) sqlIn.Argument));
         JObject condition = new JObject();
-        condition.b(negate ? "$not_in" : "$in", (JToken) values);
+        condition.Set(negate ? "$not_in" : "$in", (JToken) values);
         return condition;
       }
 
@@ -186,11 +186,11 @@ namespace Devart.Data.Sugar
           string name = ((SqlParameter) node).Name;
           // Parameter values are not inlined; a placeholder holding the parameter's name is
           // written instead.
-          return JToken.a((object) ("{<=" + this.parameters.b(name) + "=>}"));
+          return JToken.FromObject((object) ("{<=" + this.parameters.b(name) + "=>}"));
         }
         if (node.Type == SqlNodeType.Null)
-          return JToken.b("");
-        return JToken.a(QueryStringWriter.ConvertConstant((SqlConstant) node, field));
+          return JToken.FromText("");
+        return JToken.FromObject(QueryStringWriter.ConvertConstant((SqlConstant) node, field));
       }
 
       private static object ConvertConstant(SqlConstant constant, Devart.Connectivity.aa field)

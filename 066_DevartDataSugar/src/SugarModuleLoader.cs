@@ -286,11 +286,11 @@ namespace Devart.Data.Sugar
 						int len = 0;
 						// A decimal with no parsable "len" gets SqlShimUtils.e() as its precision,
 						// and any larger value is clamped down to that same limit.
-						cbColumn.SetPrecision(lenTag != null && lenTag.Type != JTokenType.Null && int.TryParse(lenTag.ToString(), out len) ? len : SqlShimUtils.e());
+						cbColumn.SetPrecision(lenTag != null && lenTag.Type != JTokenType.Null && int.TryParse(lenTag.ToString(), out len) ? len : SqlShimUtils.GetMaxDecimalPrecision());
 
-						if (cbColumn.av() > SqlShimUtils.e())
+						if (cbColumn.av() > SqlShimUtils.GetMaxDecimalPrecision())
 						{
-							cbColumn.SetPrecision(SqlShimUtils.e());
+							cbColumn.SetPrecision(SqlShimUtils.GetMaxDecimalPrecision());
 						}
 
 						var precTag = sugarField["precision"];
@@ -301,14 +301,14 @@ namespace Devart.Data.Sugar
 						// scale. The scale is then clamped to SqlShimUtils.d().
 						cbColumn.SetScale(precTag != null && precTag.Type != JTokenType.Null && int.TryParse(precTag.ToString(), out prec)
 							? prec
-							: cbColumn.av() == SqlShimUtils.e()
+							: cbColumn.av() == SqlShimUtils.GetMaxDecimalPrecision()
 							? 19
 							: cbColumn.aw());
 
 
-						if (cbColumn.aw() > SqlShimUtils.d())
+						if (cbColumn.aw() > SqlShimUtils.GetMaxDecimalScale())
 						{
-							cbColumn.SetScale(SqlShimUtils.d());
+							cbColumn.SetScale(SqlShimUtils.GetMaxDecimalScale());
 						}
 
 					}

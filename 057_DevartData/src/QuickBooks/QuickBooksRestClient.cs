@@ -62,7 +62,7 @@ namespace Devart.Data.QuickBooks
 				});
 				// A "status" member at the top level is treated as not ready yet, so the request
 				// is sent again.
-				repeatRequest = result == null || result.c("status") != null;
+				repeatRequest = result == null || result.Get("status") != null;
 				if (repeatRequest)
 				{
 					i++;
@@ -82,7 +82,7 @@ namespace Devart.Data.QuickBooks
 		/// </summary>
 		public string QueryString(string entityName, string body, bool useMinorVersion)
 		{
-			return (string)((Newtonsoft.Json.Linq.g)this.PostEntity(entityName, body, useMinorVersion, null).c(entityName).n("Id")).f();
+			return (string)((Newtonsoft.Json.Linq.JsonPrimitiveBase)this.PostEntity(entityName, body, useMinorVersion, null).Get(entityName).GetMember("Id")).GetRawValue();
 		}
 
 		/// <summary>
@@ -98,14 +98,14 @@ namespace Devart.Data.QuickBooks
 			int resultCount = 0;
 			if (!softDelete)
 			{
-				string id = (string)((Newtonsoft.Json.Linq.g)result.c(entityName).n("Id")).f();
-				string status = (string)((Newtonsoft.Json.Linq.g)result.c(entityName).n("status")).f();
+				string id = (string)((Newtonsoft.Json.Linq.JsonPrimitiveBase)result.Get(entityName).GetMember("Id")).GetRawValue();
+				string status = (string)((Newtonsoft.Json.Linq.JsonPrimitiveBase)result.Get(entityName).GetMember("status")).GetRawValue();
 				resultCount = !string.IsNullOrEmpty(id) && status == "Deleted" ? 1 : 0;
 			}
 			else
 			{
-				string id = (string)((Newtonsoft.Json.Linq.g)result.c(entityName).n("Id")).f();
-				bool enable = (bool)((Newtonsoft.Json.Linq.g)result.c(entityName).n("Active")).f();
+				string id = (string)((Newtonsoft.Json.Linq.JsonPrimitiveBase)result.Get(entityName).GetMember("Id")).GetRawValue();
+				bool enable = (bool)((Newtonsoft.Json.Linq.JsonPrimitiveBase)result.Get(entityName).GetMember("Active")).GetRawValue();
 				resultCount = !string.IsNullOrEmpty(id) && !enable ? 1 : 0;
 			}
 
@@ -191,28 +191,28 @@ namespace Devart.Data.QuickBooks
 				});
 				this.CheckResponse(result);
 
-				foreach (JsonObject oRaw in (JsonArray)result.c("CDCResponse"))
+				foreach (JsonObject oRaw in (JsonArray)result.Get("CDCResponse"))
 				{
 
-					foreach (JsonObject queryResponse in (JsonArray)oRaw.c("QueryResponse"))
+					foreach (JsonObject queryResponse in (JsonArray)oRaw.Get("QueryResponse"))
 					{
-						JsonArray objectsRaw = (JsonArray)queryResponse.c(entityName);
+						JsonArray objectsRaw = (JsonArray)queryResponse.Get(entityName);
 						if (objectsRaw != null)
 						{
 							foreach (JsonObject objRaw in objectsRaw)
 							{
 								// The timestamp is converted to UTC before it is compared, so
 								// changedBefore should also be given in UTC.
-								DateTime lastUpdate = DateTime.Parse(JsonValue.i(objRaw.c("MetaData").n("LastUpdatedTime")), CultureInfo.InvariantCulture).ToUniversalTime();
+								DateTime lastUpdate = DateTime.Parse(JsonValue.ToText(objRaw.Get("MetaData").GetMember("LastUpdatedTime")), CultureInfo.InvariantCulture).ToUniversalTime();
 								if (lastUpdate > changedBefore)
 								{
 									continue;
 								}
 
-								JsonValue status = objRaw.c("status");
-								if (status != null && JsonValue.i(status).ToLower() == "deleted")
+								JsonValue status = objRaw.Get("status");
+								if (status != null && JsonValue.ToText(status).ToLower() == "deleted")
 								{
-									resultList.Add(JsonValue.i(objRaw.c("Id")));
+									resultList.Add(JsonValue.ToText(objRaw.Get("Id")));
 								}
 							}
 						}
@@ -373,11 +373,11 @@ namespace Devart.Data.QuickBooks
 		/// </summary>
 		private void CheckResponse(JsonObject response)
 		{
-			if (response.c("CDCResponse") != null)
+			if (response.Get("CDCResponse") != null)
 			{
-				foreach (JsonObject oRaw in (JsonArray)response.c("CDCResponse"))
+				foreach (JsonObject oRaw in (JsonArray)response.Get("CDCResponse"))
 				{
-					foreach (JsonObject dr in (JsonArray)oRaw.c("QueryResponse"))
+					foreach (JsonObject dr in (JsonArray)oRaw.Get("QueryResponse"))
 					{
 						this.ThrowIfFault(dr);
 					}
@@ -396,12 +396,12 @@ namespace Devart.Data.QuickBooks
 		/// </summary>
 		private NameFlag[] ParseBatchResponse(JsonObject response, string entityName, bool throwOnFault)
 		{
-			JsonArray batchItems = (JsonArray)response.c("BatchItemResponse");
+			JsonArray batchItems = (JsonArray)response.Get("BatchItemResponse");
 			NameFlag[] actions = new NameFlag[((JsonToken)batchItems).Count];
 			for (int j = 0; j < ((JsonToken)batchItems).Count; j++)
 			{
-				JsonObject o = (JsonObject)batchItems.a(j);
-				if (o.c("Fault") != null)
+				JsonObject o = (JsonObject)batchItems.Get(j);
+				if (o.Get("Fault") != null)
 				{
 					if (throwOnFault)
 					{
@@ -409,12 +409,12 @@ namespace Devart.Data.QuickBooks
 					}
 					else
 					{
-						actions[j] = new NameFlag(GetFaultMessage((JsonObject)o.c("Fault")), false);
+						actions[j] = new NameFlag(GetFaultMessage((JsonObject)o.Get("Fault")), false);
 					}
 				}
 				else
 				{
-					actions[j] = new NameFlag((string)((Newtonsoft.Json.Linq.g)o.c(entityName).n("Id")).f(), true);
+					actions[j] = new NameFlag((string)((Newtonsoft.Json.Linq.JsonPrimitiveBase)o.Get(entityName).GetMember("Id")).GetRawValue(), true);
 				}
 
 
@@ -429,19 +429,19 @@ namespace Devart.Data.QuickBooks
 		/// </summary>
 		private void ThrowIfFault(JsonObject response)
 		{
-			if (response.c("Fault") != null)
+			if (response.Get("Fault") != null)
 			{
-				JsonObject faultObj = (JsonObject)response.c("Fault");
-				JsonArray errorsArr = (JsonArray)faultObj.c("Error");
+				JsonObject faultObj = (JsonObject)response.Get("Fault");
+				JsonArray errorsArr = (JsonArray)faultObj.Get("Error");
 				var errors = new QuickBooksErrorCollection();
 
-				string type = (string)((Newtonsoft.Json.Linq.g)faultObj.c("type")).f();
+				string type = (string)((Newtonsoft.Json.Linq.JsonPrimitiveBase)faultObj.Get("type")).GetRawValue();
 				foreach (JsonObject error in errorsArr)
 				{
-					string element = error.c("element") != null ? (string)((Newtonsoft.Json.Linq.g)error.c("element")).f() : null;
-					int code = int.Parse((string)((Newtonsoft.Json.Linq.g)error.c("code")).f());
-					string message = (string)((Newtonsoft.Json.Linq.g)error.c("Message")).f();
-					string detail = error.c("Detail") != null ? (string)((Newtonsoft.Json.Linq.g)error.c("Detail")).f() : "";
+					string element = error.Get("element") != null ? (string)((Newtonsoft.Json.Linq.JsonPrimitiveBase)error.Get("element")).GetRawValue() : null;
+					int code = int.Parse((string)((Newtonsoft.Json.Linq.JsonPrimitiveBase)error.Get("code")).GetRawValue());
+					string message = (string)((Newtonsoft.Json.Linq.JsonPrimitiveBase)error.Get("Message")).GetRawValue();
+					string detail = error.Get("Detail") != null ? (string)((Newtonsoft.Json.Linq.JsonPrimitiveBase)error.Get("Detail")).GetRawValue() : "";
 					errors.AddError(new QuickBooksError(code, message, detail, element));
 				}
 
@@ -456,12 +456,12 @@ namespace Devart.Data.QuickBooks
 		/// </summary>
 		private string GetFaultMessage(JsonObject fault)
 		{
-			JsonArray errorsArr = (JsonArray)fault.c("Error");
+			JsonArray errorsArr = (JsonArray)fault.Get("Error");
 
 			string message = "";
 			foreach (JsonObject error in errorsArr)
 			{
-				string buf = error.c("Detail") != null ? (string)((Newtonsoft.Json.Linq.g)error.c("Detail")).f() : (string)((Newtonsoft.Json.Linq.g)error.c("Message")).f();
+				string buf = error.Get("Detail") != null ? (string)((Newtonsoft.Json.Linq.JsonPrimitiveBase)error.Get("Detail")).GetRawValue() : (string)((Newtonsoft.Json.Linq.JsonPrimitiveBase)error.Get("Message")).GetRawValue();
 
 				if (message == string.Empty)
 				{

@@ -180,24 +180,24 @@ namespace Devart.Data.Rest
 		public JsonObject ParseJsonObject(HttpWebResponse response, bool throwOnError = true)
 		{
 			string str = base.ReadResponseText(response).Trim();
-			JsonObject jsonObject = this.ParseResponseText<JsonObject>(str, throwOnError, new Func<string, JsonObject>(JsonObject.a));
+			JsonObject jsonObject = this.ParseResponseText<JsonObject>(str, throwOnError, new Func<string, JsonObject>(JsonObject.ParseObject));
 			if (jsonObject == null && !throwOnError)
 			{
 				jsonObject = new JsonObject();
 				if (str == string.Empty)
 				{
-					jsonObject.b("status", JsonValue.b("ok"));
+					jsonObject.Set("status", JsonValue.FromText("ok"));
 				}
 				else
 				{
-					jsonObject.b("status", JsonValue.b(str));
+					jsonObject.Set("status", JsonValue.FromText(str));
 				}
 			}
 			return jsonObject;
 		}
 		public JsonArray ParseJsonArray(HttpWebResponse response, bool throwOnError = true)
 		{
-			return this.ParseResponse<JsonArray>(response, throwOnError, new Func<string, JsonArray>(JsonArray.a));
+			return this.ParseResponse<JsonArray>(response, throwOnError, new Func<string, JsonArray>(JsonArray.Parse));
 		}
 		public JsonToken ParseJsonToken(HttpWebResponse response, bool throwOnError = true)
 		{
@@ -206,15 +206,15 @@ namespace Devart.Data.Rest
 				using (JsonTextReader reader = new JsonTextReader(new StringReader(text)))
 				{
 					// Only a top-level object or array yields a token; a bare scalar gives null.
-					if (reader.aw())
+					if (reader.Read())
 					{
-						if (reader.aq() == Newtonsoft.Json.JsonToken.StartObject)
+						if (reader.GetToken() == Newtonsoft.Json.JsonToken.StartObject)
 						{
-							return JsonObject.a((JsonReaderBase)reader);
+							return JsonObject.ReadObject((JsonReaderBase)reader);
 						}
-						if (reader.aq() == Newtonsoft.Json.JsonToken.StartArray)
+						if (reader.GetToken() == Newtonsoft.Json.JsonToken.StartArray)
 						{
-							return JsonArray.a((JsonReaderBase)reader);
+							return JsonArray.ReadArray((JsonReaderBase)reader);
 						}
 					}
 					return null;
@@ -227,15 +227,15 @@ namespace Devart.Data.Rest
 			{
 				using (JsonTextReader reader = new JsonTextReader(new StringReader(text)))
 				{
-					if (reader.aw())
+					if (reader.Read())
 					{
-						if (reader.aq() == Newtonsoft.Json.JsonToken.StartObject)
+						if (reader.GetToken() == Newtonsoft.Json.JsonToken.StartObject)
 						{
-							return JsonObject.a((JsonReaderBase)reader);
+							return JsonObject.ReadObject((JsonReaderBase)reader);
 						}
-						if (reader.aq() == Newtonsoft.Json.JsonToken.StartArray)
+						if (reader.GetToken() == Newtonsoft.Json.JsonToken.StartArray)
 						{
-							return JsonArray.a((JsonReaderBase)reader);
+							return JsonArray.ReadArray((JsonReaderBase)reader);
 						}
 					}
 					return null;

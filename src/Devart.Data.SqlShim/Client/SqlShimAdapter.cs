@@ -535,8 +535,8 @@ namespace Devart.Data
 	internal static class SqlShimUtils
 	{
 		// The largest precision and scale of a decimal column.
-		internal static int e() { return 38; }
-		internal static int d() { return 28; }
+		internal static int GetMaxDecimalPrecision() { return 38; }
+		internal static int GetMaxDecimalScale() { return 28; }
 
 		internal static ColumnCollection ToSelectColumns(IEnumerable<FieldBase> columns)
 		{

@@ -81,7 +81,7 @@ namespace Devart.Data
 		}
 
 		public string Name { get; set; }
-		internal string a() { return Name; }
+		internal string GetName() { return Name; }
 		public FieldBase Column { get; private set; }
 		public bool IsCountStar { get; private set; }
 
@@ -274,7 +274,7 @@ namespace Devart.Data
 			JsonValue value = GetColumnValue(i);
 			if (value == null)
 				return DBNull.Value;
-			object raw = value is g ? ((g)value).f() : value.ToString();
+			object raw = value is JsonPrimitiveBase ? ((JsonPrimitiveBase)value).GetRawValue() : value.ToString();
 			if (raw == null)
 				return DBNull.Value;
 			Type type = GetFieldType(i);

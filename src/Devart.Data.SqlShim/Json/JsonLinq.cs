@@ -29,12 +29,12 @@ namespace Newtonsoft.Json.Linq
 			get { return JTokenType.None; }
 		}
 
-		internal JTokenType a1()
+		internal JTokenType GetTokenType()
 		{
 			return Type;
 		}
 
-		internal JsonValue n(object key)
+		internal JsonValue GetMember(object key)
 		{
 			return this[(string)key];
 		}
@@ -46,7 +46,7 @@ namespace Newtonsoft.Json.Linq
 
 		private static T ConvertTo<T>(JsonValue value)
 		{
-			object raw = value is g ? ((g)value).f() : value;
+			object raw = value is JsonPrimitiveBase ? ((JsonPrimitiveBase)value).GetRawValue() : value;
 			if (raw == null)
 				return default(T);
 			if (raw is T)
@@ -70,29 +70,24 @@ namespace Newtonsoft.Json.Linq
 			return new JsonPrimitive(value);
 		}
 
-		internal static JsonValue a(object value)
-		{
-			return FromObject(value);
-		}
-
-		internal static int ab(JsonValue value)
+		internal static int ToInt32(JsonValue value)
 		{
 			return ConvertTo<int>(value);
 		}
 
-		internal static DateTime q(JsonValue value)
+		internal static DateTime ReadDateTime(JsonValue value)
 		{
 			return ToDateTime(value);
 		}
 
-		internal static DateTimeOffset aj(JsonValue value)
+		internal static DateTimeOffset ReadDateTimeOffset(JsonValue value)
 		{
 			return ToDateTimeOffset(value);
 		}
 
 		private static DateTime ToDateTime(JsonValue value)
 		{
-			object raw = ((g)value).f();
+			object raw = ((JsonPrimitiveBase)value).GetRawValue();
 			if (raw is DateTime)
 				return (DateTime)raw;
 			if (raw is DateTimeOffset)
@@ -102,7 +97,7 @@ namespace Newtonsoft.Json.Linq
 
 		private static DateTimeOffset ToDateTimeOffset(JsonValue value)
 		{
-			object raw = ((g)value).f();
+			object raw = ((JsonPrimitiveBase)value).GetRawValue();
 			if (raw is DateTimeOffset)
 				return (DateTimeOffset)raw;
 			if (raw is DateTime)
@@ -111,13 +106,13 @@ namespace Newtonsoft.Json.Linq
 		}
 	}
 
-	internal partial class g
+	internal partial class JsonPrimitiveBase
 	{
 		public override JTokenType Type
 		{
 			get
 			{
-				object v = f();
+				object v = GetRawValue();
 				if (v == null || v is DBNull)
 					return JTokenType.Null;
 				if (v is string || v is char || v is Guid)
@@ -134,10 +129,10 @@ namespace Newtonsoft.Json.Linq
 
 		public object Value
 		{
-			get { return f(); }
+			get { return GetRawValue(); }
 		}
 
-		public static g CreateString(string value)
+		public static JsonPrimitiveBase CreateString(string value)
 		{
 			return new JsonPrimitive(value);
 		}
@@ -163,7 +158,7 @@ namespace Newtonsoft.Json.Linq
 
 		internal override void Write(System.Text.StringBuilder sb)
 		{
-			g.WriteString(sb, Name);
+			JsonPrimitiveBase.WriteString(sb, Name);
 			sb.Append(':');
 			JsonValue.Write(sb, Value);
 		}

@@ -28,13 +28,13 @@ namespace Newtonsoft.Json
 
 	internal abstract class JsonReaderBase : IDisposable
 	{
-		internal abstract bool aw();
-		internal abstract JsonToken aq();
+		internal abstract bool Read();
+		internal abstract JsonToken GetToken();
 		internal abstract object Value { get; }
 		public abstract void Dispose();
 	}
 
-	// Reads a JSON text token by token: aw() moves to the next token, aq() gives its kind, Value its value.
+	// Reads a JSON text token by token: Read() moves to the next token, GetToken() gives its kind, Value its value.
 	internal sealed class JsonTextReader : JsonReaderBase
 	{
 		private readonly TextReader reader;
@@ -46,7 +46,7 @@ namespace Newtonsoft.Json
 			this.reader = reader;
 		}
 
-		internal override JsonToken aq() { return token; }
+		internal override JsonToken GetToken() { return token; }
 		internal override object Value { get { return value; } }
 
 		private void SkipSpaces()
@@ -61,7 +61,7 @@ namespace Newtonsoft.Json
 			}
 		}
 
-		internal override bool aw()
+		internal override bool Read()
 		{
 			SkipSpaces();
 			int c = reader.Peek();

@@ -25,18 +25,18 @@ namespace Newtonsoft.Json.Linq
 			get { throw new InvalidOperationException("Cannot index a JSON value that is not an array."); }
 		}
 
-		internal JsonValue n(string name)
+		internal JsonValue GetMember(string name)
 		{
 			return this[name];
 		}
 
 		// Text of a value (null stays null).
-		internal static string i(JsonValue value)
+		internal static string ToText(JsonValue value)
 		{
 			return (string)value;
 		}
 
-		internal static JsonValue b(string text)
+		internal static JsonValue FromText(string text)
 		{
 			return new JsonPrimitive(text);
 		}
@@ -47,10 +47,10 @@ namespace Newtonsoft.Json.Linq
 				return null;
 			using (JsonTextReader reader = new JsonTextReader(new StringReader(text)))
 			{
-				if (!reader.aw())
+				if (!reader.Read())
 					return null;
 				JsonValue value = Read(reader);
-				if (reader.aw())
+				if (reader.Read())
 					throw new JsonParseException("Additional text after the JSON value.");
 				return value;
 			}
@@ -59,20 +59,20 @@ namespace Newtonsoft.Json.Linq
 		// Reads the value at the reader's current token.
 		internal static JsonValue Read(JsonReaderBase reader)
 		{
-			switch (reader.aq())
+			switch (reader.GetToken())
 			{
 				case Newtonsoft.Json.JsonToken.StartObject:
 					JsonObject obj = new JsonObject();
 					while (true)
 					{
-						if (!reader.aw())
+						if (!reader.Read())
 							throw new JsonParseException("Unterminated JSON object.");
-						if (reader.aq() == Newtonsoft.Json.JsonToken.EndObject)
+						if (reader.GetToken() == Newtonsoft.Json.JsonToken.EndObject)
 							return obj;
-						if (reader.aq() != Newtonsoft.Json.JsonToken.PropertyName)
+						if (reader.GetToken() != Newtonsoft.Json.JsonToken.PropertyName)
 							throw new JsonParseException("A property name expected.");
 						string name = (string)reader.Value;
-						if (!reader.aw())
+						if (!reader.Read())
 							throw new JsonParseException("A property value expected.");
 						obj[name] = Read(reader);
 					}
@@ -80,9 +80,9 @@ namespace Newtonsoft.Json.Linq
 					JsonArray array = new JsonArray();
 					while (true)
 					{
-						if (!reader.aw())
+						if (!reader.Read())
 							throw new JsonParseException("Unterminated JSON array.");
-						if (reader.aq() == Newtonsoft.Json.JsonToken.EndArray)
+						if (reader.GetToken() == Newtonsoft.Json.JsonToken.EndArray)
 							return array;
 						array.Add(Read(reader));
 					}
@@ -94,7 +94,7 @@ namespace Newtonsoft.Json.Linq
 				case Newtonsoft.Json.JsonToken.Boolean:
 					return new JsonPrimitive(reader.Value);
 			}
-			throw new JsonParseException("Unexpected JSON token " + reader.aq() + ".");
+			throw new JsonParseException("Unexpected JSON token " + reader.GetToken() + ".");
 		}
 
 		internal abstract void Write(StringBuilder sb);
@@ -123,8 +123,8 @@ namespace Newtonsoft.Json.Linq
 
 		private static object Raw(JsonValue value)
 		{
-			g p = value as g;
-			return p == null ? null : p.f();
+			JsonPrimitiveBase p = value as JsonPrimitiveBase;
+			return p == null ? null : p.GetRawValue();
 		}
 
 		public static explicit operator string(JsonValue value)
@@ -132,7 +132,7 @@ namespace Newtonsoft.Json.Linq
 			if (value == null)
 				return null;
 			object raw = Raw(value);
-			if (!(value is g))
+			if (!(value is JsonPrimitiveBase))
 				return value.ToString();
 			if (raw == null)
 				return null;
@@ -156,16 +156,16 @@ namespace Newtonsoft.Json.Linq
 	}
 
 	// A scalar value: f() gives the value read (string, long, decimal, bool) or set.
-	internal partial class g : JsonValue
+	internal partial class JsonPrimitiveBase : JsonValue
 	{
 		private readonly object value;
 
-		internal g(object value)
+		internal JsonPrimitiveBase(object value)
 		{
 			this.value = value;
 		}
 
-		internal object f()
+		internal object GetRawValue()
 		{
 			return value;
 		}
@@ -211,13 +211,13 @@ namespace Newtonsoft.Json.Linq
 		}
 	}
 
-	internal sealed class JsonPrimitive : g
+	internal sealed class JsonPrimitive : JsonPrimitiveBase
 	{
 		public JsonPrimitive(object value) : base(value) { }
 
 		public object Value
 		{
-			get { return f(); }
+			get { return GetRawValue(); }
 		}
 	}
 
@@ -261,12 +261,12 @@ namespace Newtonsoft.Json.Linq
 			}
 		}
 
-		internal JsonValue c(string name)
+		internal JsonValue Get(string name)
 		{
 			return this[name];
 		}
 
-		internal void b(string name, JsonValue value)
+		internal void Set(string name, JsonValue value)
 		{
 			this[name] = value;
 		}
@@ -300,7 +300,7 @@ namespace Newtonsoft.Json.Linq
 			return current;
 		}
 
-		internal static JsonObject a(string text)
+		internal static JsonObject ParseObject(string text)
 		{
 			JsonValue value = JsonValue.Parse(text);
 			if (value != null && !(value is JsonObject))
@@ -308,7 +308,7 @@ namespace Newtonsoft.Json.Linq
 			return (JsonObject)value;
 		}
 
-		internal static JsonObject a(JsonReaderBase reader)
+		internal static JsonObject ReadObject(JsonReaderBase reader)
 		{
 			return (JsonObject)JsonValue.Read(reader);
 		}
@@ -330,7 +330,7 @@ namespace Newtonsoft.Json.Linq
 			{
 				if (i > 0)
 					sb.Append(',');
-				g.WriteString(sb, members[i].Key);
+				JsonPrimitiveBase.WriteString(sb, members[i].Key);
 				sb.Append(':');
 				JsonValue.Write(sb, members[i].Value);
 			}
@@ -361,7 +361,7 @@ namespace Newtonsoft.Json.Linq
 			get { return items[index]; }
 		}
 
-		internal JsonValue a(int index)
+		internal JsonValue Get(int index)
 		{
 			return items[index];
 		}
@@ -379,12 +379,7 @@ namespace Newtonsoft.Json.Linq
 			return (JsonArray)value;
 		}
 
-		internal static JsonArray a(string text)
-		{
-			return Parse(text);
-		}
-
-		internal static JsonArray a(JsonReaderBase reader)
+		internal static JsonArray ReadArray(JsonReaderBase reader)
 		{
 			return (JsonArray)JsonValue.Read(reader);
 		}

@@ -60,8 +60,8 @@ namespace Devart.Connectivity
       JsonValue value = CurrentValue(i);
       if (value == null || value.Type == JTokenType.Null)
         return DBNull.Value;
-      if (value is g)
-        return ((g)value).f();
+      if (value is JsonPrimitiveBase)
+        return ((JsonPrimitiveBase)value).GetRawValue();
       return value.ToString();
     }
   }
