@@ -171,7 +171,7 @@ namespace Devart.Data.Salesforce
 			return session;
 		}
 
-		internal IService h()
+		internal IService GetService()
 		{
 			return GetApi();
 		}

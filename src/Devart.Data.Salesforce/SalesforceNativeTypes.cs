@@ -10,7 +10,7 @@ namespace Devart.Data.Salesforce
 	{
 		public static DbType GetDbType(string nativeType)
 		{
-			return NameQuoting.crw(nativeType);
+			return NameQuoting.GetDbType(nativeType);
 		}
 
 		public static SalesforceType GetProviderType(DbType type)
@@ -20,7 +20,7 @@ namespace Devart.Data.Salesforce
 
 		public static Type GetFrameworkType(DbType type)
 		{
-			return Type.GetType(NameQuoting.crw(type));
+			return Type.GetType(NameQuoting.GetTypeName(type));
 		}
 
 		// A name is quoted when it is not a plain name (letters, digits, underscores) or is a reserved word.

@@ -17,7 +17,7 @@ namespace Devart.Data.Salesforce
 		internal static readonly DateTime InitialDateTimeValue = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
 		// A SOQL string literal.
-		internal static string a(string value)
+		internal static string ToSoqlString(string value)
 		{
 			if (value == null)
 				return "null";
@@ -38,13 +38,13 @@ namespace Devart.Data.Salesforce
 		}
 
 		// A SOQL date-time literal (UTC).
-		internal static string b(DateTime value)
+		internal static string ToSoqlDateTime(DateTime value)
 		{
 			return value.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture);
 		}
 
 		// A SOQL date literal.
-		internal static string c(DateTime value)
+		internal static string ToSoqlDate(DateTime value)
 		{
 			return value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 		}
@@ -58,13 +58,8 @@ namespace Devart.Data.Salesforce
 			return query;
 		}
 
-		internal static string a(SqlExpression where, ParameterInfo[] parameters, string objectName)
-		{
-			return Compose(where, parameters, objectName);
-		}
-
 		// The text of a value as the SOAP API takes it in a record's field.
-		internal static string a(DbType type, object value)
+		internal static string ToSoapText(DbType type, object value)
 		{
 			if (value == null || value == DBNull.Value)
 				return null;
@@ -73,11 +68,11 @@ namespace Devart.Data.Salesforce
 				case DbType.Boolean:
 					return Convert.ToBoolean(value, CultureInfo.InvariantCulture) ? "true" : "false";
 				case DbType.Date:
-					return c(Convert.ToDateTime(value, CultureInfo.InvariantCulture));
+					return ToSoqlDate(Convert.ToDateTime(value, CultureInfo.InvariantCulture));
 				case DbType.DateTime:
 				case DbType.DateTime2:
 				case DbType.DateTimeOffset:
-					return b(Convert.ToDateTime(value, CultureInfo.InvariantCulture));
+					return ToSoqlDateTime(Convert.ToDateTime(value, CultureInfo.InvariantCulture));
 				case DbType.Time:
 					return value is TimeSpan ? ((TimeSpan)value).ToString("hh\\:mm\\:ss\\.fff", CultureInfo.InvariantCulture) + "Z" : Convert.ToDateTime(value, CultureInfo.InvariantCulture).ToString("HH:mm:ss.fff", CultureInfo.InvariantCulture) + "Z";
 				case DbType.Binary:
@@ -93,7 +88,7 @@ namespace Devart.Data.Salesforce
 		}
 
 		// The DbType of a constant of the SQL text.
-		internal static DbType a(SqlDataType type)
+		internal static DbType GetConstantDbType(SqlDataType type)
 		{
 			switch (type)
 			{
@@ -121,7 +116,7 @@ namespace Devart.Data.Salesforce
 
 		internal static string SerializeDate(DateTime value)
 		{
-			return b(value);
+			return ToSoqlDateTime(value);
 		}
 
 		// A parameter value as a SOQL literal.
@@ -134,18 +129,18 @@ namespace Devart.Data.Salesforce
 				case DbType.StringFixedLength:
 				case DbType.AnsiStringFixedLength:
 				case DbType.Guid:
-					return a(Convert.ToString(value, CultureInfo.InvariantCulture));
+					return ToSoqlString(Convert.ToString(value, CultureInfo.InvariantCulture));
 				case DbType.Date:
-					return c(Convert.ToDateTime(value, CultureInfo.InvariantCulture));
+					return ToSoqlDate(Convert.ToDateTime(value, CultureInfo.InvariantCulture));
 				case DbType.DateTime:
 				case DbType.DateTime2:
 				case DbType.DateTimeOffset:
 				case DbType.Time:
-					return b(Convert.ToDateTime(value, CultureInfo.InvariantCulture));
+					return ToSoqlDateTime(Convert.ToDateTime(value, CultureInfo.InvariantCulture));
 				case DbType.Boolean:
 					return Convert.ToBoolean(value, CultureInfo.InvariantCulture) ? "true" : "false";
 				default:
-					return value is string ? a((string)value) : Convert.ToString(value, CultureInfo.InvariantCulture);
+					return value is string ? ToSoqlString((string)value) : Convert.ToString(value, CultureInfo.InvariantCulture);
 			}
 		}
 
@@ -199,12 +194,12 @@ namespace Devart.Data.Salesforce
 		};
 
 		// SOQL compares names and keywords without regard to case.
-		internal static StringComparison a()
+		internal static StringComparison GetNameComparison()
 		{
 			return StringComparison.OrdinalIgnoreCase;
 		}
 
-		internal static IEnumerable<string> crw()
+		internal static IEnumerable<string> GetReservedWords()
 		{
 			return reservedWords;
 		}
@@ -235,7 +230,7 @@ namespace Devart.Data.Salesforce
 		}
 
 		// The DbType of a type name of the metadata (the SalesforceType names).
-		internal static DbType crw(string typeName)
+		internal static DbType GetDbType(string typeName)
 		{
 			SalesforceType type;
 			if (!Enum.TryParse(typeName, true, out type))
@@ -244,7 +239,7 @@ namespace Devart.Data.Salesforce
 		}
 
 		// The .NET type name of a DbType.
-		internal static string crw(DbType type)
+		internal static string GetTypeName(DbType type)
 		{
 			switch (type)
 			{
@@ -261,11 +256,6 @@ namespace Devart.Data.Salesforce
 				case DbType.Binary: return typeof(byte[]).FullName;
 				default: return typeof(string).FullName;
 			}
-		}
-
-		internal static SalesforceType a(DbType type)
-		{
-			return ToSalesforceType(type);
 		}
 
 		internal static DbType ToDbType(SalesforceType type)

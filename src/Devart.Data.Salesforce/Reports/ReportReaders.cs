@@ -8,11 +8,6 @@ namespace Devart.Data.Salesforce
 {
 	internal sealed partial class ObjectInfoCache
 	{
-		internal IObjectInfo c(string reportId)
-		{
-			return GetObjectInfo(reportId);
-		}
-
 		private void LoadReport(string reportId)
 		{
 			JObject describe = service.DescribeReport("/" + reportId);

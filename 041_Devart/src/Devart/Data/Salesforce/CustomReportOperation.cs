@@ -37,7 +37,7 @@ namespace Devart.Data.Salesforce
         case "getcustomreport":
           reportName = (string) values[0];
           filterJson = null;
-          objectInfo = this.connection.GetServiceContext().c(reportName);
+          objectInfo = this.connection.GetServiceContext().GetObjectInfo(reportName);
           // A null or empty second argument means no filter, so the report runs unfiltered.
           bool hasFilter = values.Length > 1 && !string.IsNullOrEmpty((string) values[1]);
           if (hasFilter)

@@ -30,7 +30,7 @@ internal sealed class CustomStatementOperation : IOperation {
  /// </summary>
  private static SalesforceResultSet.ColumnRef[] ParseColumns(string query) {
   query = query.Trim();
-  int fromIndex = query.IndexOf(" FROM ", 6, NameQuoting.a());
+  int fromIndex = query.IndexOf(" FROM ", 6, NameQuoting.GetNameComparison());
   string selectList = query.Substring(6, fromIndex - 6).Trim();
   // Empty items from doubled or trailing commas are dropped, so the column count equals the number
   // of non-empty items.

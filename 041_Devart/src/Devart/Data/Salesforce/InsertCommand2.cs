@@ -50,7 +50,7 @@ internal sealed class InsertCommand2 : DmlOperation {
   // Id, in slot 0, is passed to the base.
   if (this.requery) {
    // cacheQuery ends with "Id = ", so the appended Id literal completes the WHERE clause.
-   string query = this.cacheQuery + SchemaHelper.a(this.insertedId);
+   string query = this.cacheQuery + SchemaHelper.ToSoqlString(this.insertedId);
    using (QueryResultReader reader = new QueryResultReader(ObjectName, Service, cacheFields, Service.Query(query))) {
     if (reader.Read()) {
      // The order of cacheValues matches cacheFields: unset fields first, then the insert columns.
@@ -75,7 +75,7 @@ internal sealed class InsertCommand2 : DmlOperation {
    if (this.returnsIdOnly)
     return new SingleValueResultSet(this.returningFields, this.insertedId, recordsAffected);
    else {
-    string query = this.returningQuery + SchemaHelper.a(this.insertedId);
+    string query = this.returningQuery + SchemaHelper.ToSoqlString(this.insertedId);
     return new QueryResultReader(ObjectName, Service, this.returningFields, Service.Query(query), recordsAffected);
    }
   }

@@ -71,12 +71,12 @@ namespace Devart.Data.Salesforce {
 			string tag = statement.Tag as string;
 			// The tag is compared with the comparison that NameQuoting.a() returns; a tag that is
 			// not a string becomes null and reaches the exception below.
-			if (string.Equals("local", tag, NameQuoting.a()))
+			if (string.Equals("local", tag, NameQuoting.GetNameComparison()))
 			{
 				return new CustomStatementOperation2(this.connection, statement, parameters);
 			}
 
-			if (string.Equals("soql", tag, NameQuoting.a()))
+			if (string.Equals("soql", tag, NameQuoting.GetNameComparison()))
 			{
 				return new CustomStatementOperation(this.connection, statement, behaviorFlag);
 			}
@@ -165,7 +165,7 @@ namespace Devart.Data.Salesforce {
 			table.Locale = CultureInfo.InvariantCulture;
 			table.Columns.Add(System.Data.Common.DbMetaDataColumnNames.ReservedWord, typeof(string));
 			table.BeginLoadData();
-			foreach (string word in NameQuoting.crw())
+			foreach (string word in NameQuoting.GetReservedWords())
 			{
 				System.Data.DataRow row = table.NewRow();
 				row[0] = word;
@@ -191,11 +191,11 @@ namespace Devart.Data.Salesforce {
 				// The upper-case enum name is used as the type name, and the DbType and provider
 				// type are worked out again from that name.
 				string typeName = type.ToString().ToUpperInvariant();
-				System.Data.DbType dbType = NameQuoting.crw(typeName);
-				SalesforceType providerType = NameQuoting.a(dbType);
+				System.Data.DbType dbType = NameQuoting.GetDbType(typeName);
+				SalesforceType providerType = NameQuoting.ToSalesforceType(dbType);
 				row[System.Data.Common.DbMetaDataColumnNames.TypeName] = typeName;
 				row[System.Data.Common.DbMetaDataColumnNames.ProviderDbType] = (int)providerType;
-				row[System.Data.Common.DbMetaDataColumnNames.DataType] = NameQuoting.crw(dbType);
+				row[System.Data.Common.DbMetaDataColumnNames.DataType] = NameQuoting.GetTypeName(dbType);
 				row[System.Data.Common.DbMetaDataColumnNames.IsConcurrencyType] = false;
 				table.Rows.Add(row);
 			}

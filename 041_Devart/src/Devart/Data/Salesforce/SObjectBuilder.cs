@@ -47,7 +47,7 @@ internal sealed class SObjectBuilder {
     foreach (FieldBinding binding in this.parameterBindings) {
      // Patches the cached object in place. Every call returns the same instance, so an earlier
      // result changes too.
-     this.cached.Any[binding.XmlIndex].InnerText = SchemaHelper.a(binding.DbType, binding.Value);
+     this.cached.Any[binding.XmlIndex].InnerText = SchemaHelper.ToSoapText(binding.DbType, binding.Value);
     }
    }
   }
@@ -87,7 +87,7 @@ internal sealed class SObjectBuilder {
     binding.ParamIndex = -1;
     binding.isNull = false;
     binding.Value = constant.Value;
-    binding.DbType = SchemaHelper.a(constant.ValueType);
+    binding.DbType = SchemaHelper.GetConstantDbType(constant.ValueType);
    }
    else if (value.Type == Expr.SqlExpressionType.Null) {
     binding.ParamIndex = -1;
@@ -132,7 +132,7 @@ internal sealed class SObjectBuilder {
     if (binding.DbType == DbType.String || binding.DbType == DbType.StringFixedLength)
      element.InnerText = binding.Value.ToString();
     else
-     element.InnerText = SchemaHelper.a(binding.DbType, binding.Value);
+     element.InnerText = SchemaHelper.ToSoapText(binding.DbType, binding.Value);
     elements.Add(element);
     // XmlIndex counts only non-null elements, so it can differ from the column index.
     binding.XmlIndex = elementIndex++;

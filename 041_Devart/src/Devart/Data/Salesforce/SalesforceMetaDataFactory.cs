@@ -22,7 +22,7 @@ namespace Devart.Data.Salesforce
         {
             // The cast requires the inner connection to be a SalesforceInternalConnection; any
             // other type throws InvalidCastException.
-            IService service = ((SalesforceInternalConnection)innerConnection).h();
+            IService service = ((SalesforceInternalConnection)innerConnection).GetService();
 
             // No collection name, so return the names of the collections available
             if (string.IsNullOrEmpty(collectionName))

@@ -130,7 +130,7 @@ namespace Devart.Data.Salesforce {
         while (count > 0) {
           for (int i = 0; i < count; i++, offset++) {
             if (i > 0) idList.Append(", ");
-            idList.Append(SchemaHelper.a(this.updatedIds[offset]));
+            idList.Append(SchemaHelper.ToSoqlString(this.updatedIds[offset]));
           }
           // cacheQueryPrefix ends with "IN (", so this closes the id list.
           idList.Append(")");
@@ -195,7 +195,7 @@ namespace Devart.Data.Salesforce {
       }
       // With a null WHERE clause this still produces the id query, which then selects all rows of
       // the object.
-      this.whereQuery = SchemaHelper.a(where, parameters, objectInfo.ApiName);
+      this.whereQuery = SchemaHelper.Compose(where, parameters, objectInfo.ApiName);
       this.hasReturning = update.HasReturning;
       // Parameter conversion is set up only when there are parameters. Otherwise whereQuery is
       // sent without formatting.

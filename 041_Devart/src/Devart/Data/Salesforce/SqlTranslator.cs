@@ -208,15 +208,15 @@ namespace Devart.Data.Salesforce
 				// literals. Any other value is written with its invariant-culture string form.
 				if (constant.ValueType == Devart.Data.Expressions.SqlDataType.String)
 				{
-					this.builder.Append(SchemaHelper.a((string)constant.Value));
+					this.builder.Append(SchemaHelper.ToSoqlString((string)constant.Value));
 				}
 				else if (constant.ValueType == Devart.Data.Expressions.SqlDataType.DateTime || constant.ValueType == Devart.Data.Expressions.SqlDataType.Time)
 				{
-					this.builder.Append(SchemaHelper.b((System.DateTime)constant.Value));
+					this.builder.Append(SchemaHelper.ToSoqlDateTime((System.DateTime)constant.Value));
 				}
 				else if (constant.ValueType == Devart.Data.Expressions.SqlDataType.Date)
 				{
-					this.builder.Append(SchemaHelper.c((System.DateTime)constant.Value));
+					this.builder.Append(SchemaHelper.ToSoqlDate((System.DateTime)constant.Value));
 				}
 				else
 				{
