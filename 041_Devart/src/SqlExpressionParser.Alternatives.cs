@@ -17,7 +17,7 @@ internal partial class SqlExpressionParser : BaseParser {
         int start = ((ITokenStream)Input).Mark();
         BacktrackLog.BeginPredicate("synpred260", start, BacktrackingLevel);
         try {
-            b0();
+            ParseCondition();
         } catch (RecognitionException re) {
             Console.Error.WriteLine("impossible: "+re);
         }
@@ -37,7 +37,7 @@ internal partial class SqlExpressionParser : BaseParser {
         int start = ((ITokenStream)Input).Mark();
         BacktrackLog.BeginPredicate("synpred210", start, BacktrackingLevel);
         try {
-            b6();
+            ParseCondition();
         } catch (RecognitionException re) {
             Console.Error.WriteLine("impossible: "+re);
         }
@@ -54,7 +54,7 @@ internal partial class SqlExpressionParser : BaseParser {
         int start = ((ITokenStream)Input).Mark();
         BacktrackLog.BeginPredicate("synpred257", start, BacktrackingLevel);
         try {
-            eu();
+            ParseCondition();
         } catch (RecognitionException re) {
             Console.Error.WriteLine("impossible: "+re);
         }
@@ -71,7 +71,7 @@ internal partial class SqlExpressionParser : BaseParser {
         int start = ((ITokenStream)Input).Mark();
         BacktrackLog.BeginPredicate("synpred256", start, BacktrackingLevel);
         try {
-            bt();
+            ParseCondition();
         } catch (RecognitionException re) {
             Console.Error.WriteLine("impossible: "+re);
         }
@@ -88,7 +88,7 @@ internal partial class SqlExpressionParser : BaseParser {
         int start = ((ITokenStream)Input).Mark();
         BacktrackLog.BeginPredicate("synpred449", start, BacktrackingLevel);
         try {
-            dl();
+            ParseCondition();
         } catch (RecognitionException re) {
             Console.Error.WriteLine("impossible: "+re);
         }
@@ -105,7 +105,7 @@ internal partial class SqlExpressionParser : BaseParser {
         int start = ((ITokenStream)Input).Mark();
         BacktrackLog.BeginPredicate("synpred259", start, BacktrackingLevel);
         try {
-            cm();
+            ParseCondition();
         } catch (RecognitionException re) {
             Console.Error.WriteLine("impossible: "+re);
         }
@@ -122,7 +122,7 @@ internal partial class SqlExpressionParser : BaseParser {
         int start = ((ITokenStream)Input).Mark();
         BacktrackLog.BeginPredicate("synpred258", start, BacktrackingLevel);
         try {
-            ea();
+            ParseCondition();
         } catch (RecognitionException re) {
             Console.Error.WriteLine("impossible: "+re);
         }
@@ -143,7 +143,7 @@ internal partial class SqlExpressionParser : BaseParser {
 
     protected internal int ComputeSpecialTransition(ParserDfa dfa, int s, ITokenStream input) {
         int start = s;
-        // State 0 is the only state resolved here: the trial from fp() picks 4 on a match, 2
+        // State 0 is the only state resolved here: the trial from TestValueAlternative() picks 4 on a match, 2
         // otherwise.
         if (s == 0) {
             int lookahead = input.LA(1);
@@ -151,7 +151,7 @@ internal partial class SqlExpressionParser : BaseParser {
             // The consumed token is restored by seeking back to index before returning.
             input.Consume();
             s = -1;
-            if (fp()) {
+            if (TestValueAlternative()) {
                 s = 4;
             }
             else {

@@ -40,7 +40,7 @@ internal partial class SqlExpressionParser : BaseParser
             if (alt34 == 1)
             {
                 ((IRecognizer)this).PushFollow(jv);
-                name = ai();
+                name = ParseObjectName();
                 this.RecordFollow(-1, jv);
                 FollowStackPointer--;
                 // Each sub-rule call is wrapped by a push and by a pop with FollowStackPointer decremented, and
@@ -225,7 +225,7 @@ internal partial class SqlExpressionParser : BaseParser
             if (alt39 == 1)
             {
                 ((IRecognizer)this).PushFollow(j3);
-                az();
+                ParseSourceClause();
                 this.RecordFollow(-1, j3);
                 FollowStackPointer--;
                 if (base.Failed) return;
@@ -302,7 +302,7 @@ internal partial class SqlExpressionParser : BaseParser
         SqlExpression res = null;
 
         if (BacktrackingLevel == 0)
-            this.Raise(ParserEvent.BeginStatement, new object[] { Devart.Data.Internal.Parser.i.b });
+            this.Raise(ParserEvent.BeginStatement, new object[] { StatementKind.Select });
 
         try
         {
@@ -404,7 +404,7 @@ internal partial class SqlExpressionParser : BaseParser
         SqlExpression res = null;
 
         if (BacktrackingLevel == 0)
-            this.Raise(ParserEvent.BeginStatement, new object[] { Devart.Data.Internal.Parser.i.b });
+            this.Raise(ParserEvent.BeginStatement, new object[] { StatementKind.Select });
 
         try
         {
@@ -462,7 +462,7 @@ internal partial class SqlExpressionParser : BaseParser
             if (alt44 == 1)
             {
                 ((IRecognizer)this).PushFollow(kf);
-                k();
+                ParseTrailingClause();
                 this.RecordFollow(-1, kf);
                 FollowStackPointer--;
                 if (base.Failed) return;
@@ -724,7 +724,7 @@ internal partial class SqlExpressionParser : BaseParser
             if (base.Failed) return;
 
             if (BacktrackingLevel == 0)
-                this.Raise(ParserEvent.AddNode, new object[] { NodeKind.b, item });
+                this.Raise(ParserEvent.AddNode, new object[] { NodeKind.SelectColumn, item });
 
             // The loop ends at the first token that is not 95. A trailing 95 with no expression
             // after it is an error.
@@ -751,7 +751,7 @@ internal partial class SqlExpressionParser : BaseParser
                 if (base.Failed) return;
 
                 if (BacktrackingLevel == 0)
-                    this.Raise(ParserEvent.AddNode, new object[] { NodeKind.b, item });
+                    this.Raise(ParserEvent.AddNode, new object[] { NodeKind.SelectColumn, item });
             }
         }
         catch (RecognitionException re)
@@ -888,7 +888,7 @@ internal partial class SqlExpressionParser : BaseParser
                     break;
                 case 2:
                     ((IRecognizer)this).PushFollow(kw);
-                    val = dp();
+                    val = ParseOrCondition();
                     this.RecordFollow(-1, kw);
                     FollowStackPointer--;
                     if (base.Failed) return res;
@@ -918,7 +918,7 @@ internal partial class SqlExpressionParser : BaseParser
 
             // When no alias was parsed, alias is passed as null.
             if (BacktrackingLevel == 0)
-                res = this.Do<SqlExpression>(ParserEvent.CreateNode, new object[] { NodeKind.b, val, alias });
+                res = this.Do<SqlExpression>(ParserEvent.CreateNode, new object[] { NodeKind.SelectColumn, val, alias });
         }
         catch (RecognitionException re)
         {
@@ -933,7 +933,7 @@ internal partial class SqlExpressionParser : BaseParser
     }
 
     /// <summary>
-    /// Requires token 30 and then whatever ee() consumes.
+    /// Requires token 30 and then whatever ParseCondition() consumes.
     /// </summary>
     public void ParseKeywordOperand()
     {
@@ -943,7 +943,7 @@ internal partial class SqlExpressionParser : BaseParser
             if (base.Failed) return;
 
             ((IRecognizer)this).PushFollow(kz);
-            ee();
+            ParseCondition();
             this.RecordFollow(-1, kz);
             FollowStackPointer--;
             if (base.Failed) return;
@@ -973,7 +973,7 @@ internal partial class SqlExpressionParser : BaseParser
             int alt60 = 2;
             int LA60_0 = ((ITokenStream)Input).LA(1);
             this.Expect(-1, SkipExpectations ? null : new int[] { 34 }, true);
-            // Matching against b(1, new int[0]) decides whether the qualifier is present;
+            // Matching against PredictToken(1, new int[0]) decides whether the qualifier is present;
             // otherwise only token 48 is expected.
             if (LA60_0 == PredictToken(1, new int[0]))
                 alt60 = 1;
@@ -996,11 +996,11 @@ internal partial class SqlExpressionParser : BaseParser
 
             if (BacktrackingLevel == 0)
             {
-                Devart.Data.Internal.Parser.h name = new Devart.Data.Internal.Parser.h();
+                Devart.Data.Internal.Parser.QualifiedNameParts name = new Devart.Data.Internal.Parser.QualifiedNameParts();
                 // Without a qualifier the name holds only "*".
                 if (g != null)
-                    name.a(g.GetText());
-                name.a("*");
+                    name.Add(g.GetText());
+                name.Add("*");
                 res = this.Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Column, name });
             }
         }
@@ -1130,7 +1130,7 @@ internal partial class SqlExpressionParser : BaseParser
             int LA57_0 = ((ITokenStream)Input).LA(1);
             this.Expect(-1, SkipExpectations ? null : new int[] { 30, 34 }, true);
 
-            // The result of b(1, new int[] { 30 }) is checked first, so when it equals 30 the dh()
+            // The result of PredictToken(1, new int[] { 30 }) is checked first, so when it equals 30 the dh()
             // branch wins over the plain token 30.
             if (LA57_0 == PredictToken(1, new int[] { 30 }))
             {

@@ -35,7 +35,7 @@ internal partial class SqlExpressionParser : BaseParser
                 switch (alternative) {
                 case 1:
                     ((IRecognizer)this).PushFollow(OrOperatorSet);
-                    operand = l();
+                    operand = ParseOperandText();
                     this.RecordFollow(-1, OrOperatorSet);
                     FollowStackPointer--;
                     if (base.Failed) return;
@@ -85,7 +85,7 @@ internal partial class SqlExpressionParser : BaseParser
                         break;
                     case 2:
                         ((IRecognizer)this).PushFollow(ConcatenationSet);
-                        b5();
+                        ParseBracketedExpression();
                         this.RecordFollow(-1, ConcatenationSet);
                         FollowStackPointer--;
                         if (base.Failed) return;
@@ -230,7 +230,7 @@ internal partial class SqlExpressionParser : BaseParser
         try {
             try {
                 ((IRecognizer)this).PushFollow(AdditiveOperandSet);
-                operand = cv();
+                operand = ParseOperandText();
                 this.RecordFollow(-1, AdditiveOperandSet);
                 FollowStackPointer--;
                 if (base.Failed) return;
@@ -238,7 +238,7 @@ internal partial class SqlExpressionParser : BaseParser
                     this.Raise(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Binary, operand });
                 }
                 ((IRecognizer)this).PushFollow(MultiplicativeSet);
-                b5();
+                ParseBracketedExpression();
                 this.RecordFollow(-1, MultiplicativeSet);
                 FollowStackPointer--;
                 if (base.Failed) return;
@@ -400,13 +400,13 @@ internal partial class SqlExpressionParser : BaseParser
                             alternative = 1;
                             break;
                         // Three 68 tokens in a row cannot be told apart by lookahead alone. The
-                        // syntactic predicate bm() is tried first, and when SkipExpectations is set branch 2 is
-                        // taken without evaluating c9().
+                        // syntactic predicate TestQueryAlternative() is tried first, and when SkipExpectations is set branch 2 is
+                        // taken without evaluating TestListAlternative().
                         case 68:
                             tokens.LA(4);
-                            if (bm()) {
+                            if (TestQueryAlternative()) {
                                 alternative = 1;
-                            } else if (SkipExpectations || c9()) {
+                            } else if (SkipExpectations || TestListAlternative()) {
                                 alternative = 2;
                             } else {
                                 RecognitionException noPredicateAlternative = new NoViableAltException("", 22, 5, tokens);
@@ -596,7 +596,7 @@ internal partial class SqlExpressionParser : BaseParser
                     this.Raise(ParserEvent.EnterScope, new object[] { "nested" });
                 }
                 ((IRecognizer)this).PushFollow(BetweenLowSet);
-                lower = dp();
+                lower = ParseOrCondition();
                 this.RecordFollow(-1, BetweenLowSet);
                 FollowStackPointer--;
                 if (base.Failed) return;
@@ -609,7 +609,7 @@ internal partial class SqlExpressionParser : BaseParser
                     this.Raise(ParserEvent.EnterScope, new object[] { "nested" });
                 }
                 ((IRecognizer)this).PushFollow(BetweenHighSet);
-                upper = dp();
+                upper = ParseOrCondition();
                 this.RecordFollow(-1, BetweenHighSet);
                 FollowStackPointer--;
                 if (base.Failed) return;
@@ -658,7 +658,7 @@ internal partial class SqlExpressionParser : BaseParser
                     this.Raise(ParserEvent.EnterScope, new object[] { "nested" });
                 }
                 ((IRecognizer)this).PushFollow(LikePatternSet);
-                pattern = dp();
+                pattern = ParseOrCondition();
                 this.RecordFollow(-1, LikePatternSet);
                 FollowStackPointer--;
                 if (base.Failed) return;
@@ -678,7 +678,7 @@ internal partial class SqlExpressionParser : BaseParser
                         this.Raise(ParserEvent.EnterScope, new object[] { "nested" });
                     }
                     ((IRecognizer)this).PushFollow(EscapeSet);
-                    escape = dp();
+                    escape = ParseOrCondition();
                     this.RecordFollow(-1, EscapeSet);
                     FollowStackPointer--;
                     if (base.Failed) return;

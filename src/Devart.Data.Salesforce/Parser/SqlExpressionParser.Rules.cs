@@ -69,7 +69,7 @@ internal partial class SqlExpressionParser
 			if (input.LA(1) == 198)
 			{
 				Match(input, 198, FollowRuleToken);
-				SqlExpression condition = dp();
+				SqlExpression condition = ParseOrCondition();
 				if (failed) return res;
 				AddClause(NodeKind.Where, condition, null);
 			}
@@ -89,7 +89,7 @@ internal partial class SqlExpressionParser
 				if (IsWord(1, "HAVING"))
 				{
 					ConsumeToken();
-					SqlExpression having = dp();
+					SqlExpression having = ParseOrCondition();
 					if (failed) return res;
 					AddClause(NodeKind.Having, having, null);
 				}
@@ -103,7 +103,7 @@ internal partial class SqlExpressionParser
 				{
 					if (input.LA(1) == 95)
 						ConsumeToken();
-					SqlExpression item = dp();
+					SqlExpression item = ParseOrCondition();
 					if (failed) return res;
 					string direction = null;
 					if (input.LA(1) == 73 || input.LA(1) == 74)
@@ -173,7 +173,7 @@ internal partial class SqlExpressionParser
 			{
 				if (input.LA(1) == 95)
 					ConsumeToken();
-				SqlExpression value = dp();
+				SqlExpression value = ParseOrCondition();
 				if (failed) return;
 				AddClause(NodeKind.Value, value, null);
 			}
@@ -209,7 +209,7 @@ internal partial class SqlExpressionParser
 				ParseTargetColumn();
 				Match(input, 45, FollowRuleToken);
 				if (failed) return;
-				SqlExpression value = dp();
+				SqlExpression value = ParseOrCondition();
 				if (failed) return;
 				AddClause(NodeKind.AssignmentValue, value, null);
 			}
@@ -290,7 +290,7 @@ internal partial class SqlExpressionParser
 		if (failed || input.LA(1) != 198)
 			return;
 		Match(input, 198, FollowRuleToken);
-		SqlExpression condition = dp();
+		SqlExpression condition = ParseOrCondition();
 		if (!failed)
 			AddClause(NodeKind.Where, condition, null);
 	}
@@ -344,11 +344,6 @@ internal partial class SqlExpressionParser
 		return ParseName();
 	}
 
-	public string ai()
-	{
-		return ParseName();
-	}
-
 	public void dh()
 	{
 		ParseName();
@@ -385,7 +380,7 @@ internal partial class SqlExpressionParser
 	}
 
 	// A value: a condition of comparisons joined by AND and OR (AND binds first), a comparison of sums.
-	public SqlExpression dp()
+	public SqlExpression ParseOrCondition()
 	{
 		SqlExpression res = null;
 		try
@@ -580,7 +575,7 @@ internal partial class SqlExpressionParser
 		{
 			Match(input, 68, FollowRuleToken);
 			if (failed) return res;
-			res = dp();
+			res = ParseOrCondition();
 			if (failed) return res;
 			Match(input, 69, FollowRuleToken);
 		}
@@ -654,7 +649,7 @@ internal partial class SqlExpressionParser
 			{
 				if (input.LA(1) == 95)
 					ConsumeToken();
-				args.Add(dp());
+				args.Add(ParseOrCondition());
 				if (failed) return null;
 			}
 			while (input.LA(1) == 95);
@@ -671,29 +666,22 @@ internal partial class SqlExpressionParser
 		return Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.CoreFunction, name, args });
 	}
 
-	public void ParseValueExpression() { dp(); }
-	public void ParseNestedExpression() { dp(); }
-	public void ParseSearchCondition() { dp(); }
-	public void ParseCondition() { dp(); }
-	public void ParseLogicalExpression() { dp(); }
-	public void ParseBitwiseExpression() { dp(); }
+	public void ParseValueExpression() { ParseOrCondition(); }
+	public void ParseNestedExpression() { ParseOrCondition(); }
+	public void ParseSearchCondition() { ParseOrCondition(); }
+	public void ParseCondition() { ParseOrCondition(); }
+	public void ParseLogicalExpression() { ParseOrCondition(); }
+	public void ParseBitwiseExpression() { ParseOrCondition(); }
 	public void ParsePrimaryExpression() { ParseValueOperand(); }
 	public void ParseAtom() { ParseValueOperand(); }
-	public void ee() { dp(); }
-	public SqlExpression ParseBracketedExpression() { return dp(); }
-	public SqlExpression b5() { return dp(); }
+	public SqlExpression ParseBracketedExpression() { return ParseOrCondition(); }
 
 	// An operand whose text the caller keeps.
-	public string l()
+	public string ParseOperandText()
 	{
 		string text = GetTokenText(1);
-		dp();
+		ParseOrCondition();
 		return text;
-	}
-
-	public string cv()
-	{
-		return l();
 	}
 
 	// An aggregate's argument: '*' or a value.
@@ -704,7 +692,7 @@ internal partial class SqlExpressionParser
 			Match(input, 48, FollowRuleToken);
 			return null;
 		}
-		return dp();
+		return ParseOrCondition();
 	}
 
 	public SqlExpression ParseFunctionName()
@@ -736,7 +724,7 @@ internal partial class SqlExpressionParser
 		while (input.LA(1) == 95)
 		{
 			Match(input, 95, FollowRuleToken);
-			dp();
+			ParseOrCondition();
 			if (failed) return;
 		}
 	}
@@ -763,17 +751,12 @@ internal partial class SqlExpressionParser
 		ParseFromTarget();
 	}
 
-	public void az()
-	{
-		ParseFromTarget();
-	}
-
 	// A trailing clause: its keyword, then a value.
-	public void k()
+	public void ParseTrailingClause()
 	{
 		Match(input, 93, FollowRuleToken);
 		if (failed) return;
-		dp();
+		ParseOrCondition();
 	}
 
 	// A type name: the type's word, then an optional size in brackets.
@@ -824,9 +807,9 @@ internal partial class SqlExpressionParser
 	public bool TestSetAlternative() { return Speculate("synpred_set", () => ParseSetExpression()); }
 	public bool TestSetAlternative2() { return Speculate("synpred_set2", () => ParseSetExpression()); }
 	public bool TestSelectAlternative() { return Speculate("synpred_select", ParseSelectClause); }
-	public bool bm() { return Speculate("synpred_query", ParseBracketedQuery); }
-	public bool c9() { return Speculate("synpred_list", () => ParseFunctionSuffix()); }
-	public bool fp() { return Speculate("synpred_value", () => dp()); }
+	public bool TestQueryAlternative() { return Speculate("synpred_query", ParseBracketedQuery); }
+	public bool TestListAlternative() { return Speculate("synpred_list", () => ParseFunctionSuffix()); }
+	public bool TestValueAlternative() { return Speculate("synpred_value", () => ParseOrCondition()); }
 
 	private void ParseBracketedQuery()
 	{
@@ -836,13 +819,4 @@ internal partial class SqlExpressionParser
 		if (failed) return;
 		Match(input, 69, FollowRuleToken);
 	}
-
-	// The fragments the Test*Alternative predicates try.
-	public void b0() { dp(); }
-	public void b6() { dp(); }
-	public void eu() { dp(); }
-	public void bt() { dp(); }
-	public void dl() { dp(); }
-	public void cm() { dp(); }
-	public void ea() { dp(); }
 }

@@ -11,19 +11,9 @@ using Devart.Data.Expressions;
 
 namespace Devart.Data.Internal.Parser
 {
-	// The statement kind that BeginStatement names in the obfuscated rules.
-	internal enum i
-	{
-		b = StatementKind.Select
-	}
-
 	// A qualified name built part by part.
-	internal sealed class h : List<string>
+	internal sealed class QualifiedNameParts : List<string>
 	{
-		public void a(string part)
-		{
-			Add(part);
-		}
 	}
 
 	internal sealed class SqlParser

@@ -33,10 +33,6 @@ namespace Devart.Data.Internal.Parser
 		QualifierList,
 		Returning,
 		ProcArgument,
-		// The spellings of the obfuscated rules: a select column with its alias, the RETURNING list, LIMIT.
-		b = SelectColumn,
-		e = Returning,
-		i = Limit
 	}
 
 	internal abstract class StatementBuilder

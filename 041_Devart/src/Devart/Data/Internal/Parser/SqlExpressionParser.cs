@@ -17,7 +17,7 @@ internal partial class SqlExpressionParser : BaseParser {
             // any operand is read or any node is built.
             Match(Input, 202, ExpressionEntrySet); if (Failed) { return; }
             ((IRecognizer)this).PushFollow(AddOperatorSet);
-            add = b5();
+            add = ParseBracketedExpression();
             RecordFollow(-1, AddOperatorSet);
             // FollowStackPointer is decremented after each nested call in this file, so every push made just
             // before a sub-parse is paired with one decrement.
@@ -26,8 +26,8 @@ internal partial class SqlExpressionParser : BaseParser {
             // The node is built and reported only when BacktrackingLevel is zero. When BacktrackingLevel is non-zero, the
             // expression is still consumed from the stream but no node is created.
             if (BacktrackingLevel == 0) {
-                SqlExpression col = Do<SqlExpression>(ParserEvent.CreateNode, new object[] { NodeKind.e, add });
-                Raise(ParserEvent.AddNode, new object[] { NodeKind.e, col });
+                SqlExpression col = Do<SqlExpression>(ParserEvent.CreateNode, new object[] { NodeKind.Returning, add });
+                Raise(ParserEvent.AddNode, new object[] { NodeKind.Returning, col });
             }
         }
         catch (RecognitionException re)
@@ -61,7 +61,7 @@ internal partial class SqlExpressionParser : BaseParser {
         try {
             Match(Input, 203, AndEntrySet); if (Failed) { return; }
             ((IRecognizer)this).PushFollow(AndOperandSet);
-            add = b5();
+            add = ParseBracketedExpression();
             RecordFollow(-1, AndOperandSet);
             FollowStackPointer--;
             if (Failed) { return; }
@@ -110,7 +110,7 @@ internal partial class SqlExpressionParser : BaseParser {
                         break;
                 }
                 ((IRecognizer)this).PushFollow(AndRightOperandSet);
-                and = b5();
+                and = ParseBracketedExpression();
                 RecordFollow(-1, AndRightOperandSet);
                 FollowStackPointer--;
                 if (Failed) { return; }
@@ -124,10 +124,10 @@ internal partial class SqlExpressionParser : BaseParser {
                 // When no joining token was read, and stays null. The node is then built with
                 // (add, null).
                 if (bool_correct || and == null)
-                    or_expr = Do<SqlExpression>(ParserEvent.CreateNode, new object[] { NodeKind.i, add, and });
+                    or_expr = Do<SqlExpression>(ParserEvent.CreateNode, new object[] { NodeKind.Limit, add, and });
                 else
-                    or_expr = Do<SqlExpression>(ParserEvent.CreateNode, new object[] { NodeKind.i, and, add });
-                Raise(ParserEvent.AddNode, new object[] { NodeKind.i, or_expr });
+                    or_expr = Do<SqlExpression>(ParserEvent.CreateNode, new object[] { NodeKind.Limit, and, add });
+                Raise(ParserEvent.AddNode, new object[] { NodeKind.Limit, or_expr });
             }
         }
         catch (RecognitionException re)
