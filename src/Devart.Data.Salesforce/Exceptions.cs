@@ -62,16 +62,16 @@ namespace Devart.Data.SQLite
 		}
 
 		// The primary SQLite result code.
-		internal ck a()
+		internal SqliteResultCode GetPrimaryResultCode()
 		{
-			return (ck)(ErrorCode & 0xFF);
+			return (SqliteResultCode)(ErrorCode & 0xFF);
 		}
 	}
 
-	// SQLite result codes by the names the converter tests them: l is SQLITE_CORRUPT (the database file is
+	// SQLite result codes by the names the converter tests them: Corrupt is SQLITE_CORRUPT (the database file is
 	// malformed; the connection is closed).
-	internal enum ck
+	internal enum SqliteResultCode
 	{
-		l = 11
+		Corrupt = 11
 	}
 }

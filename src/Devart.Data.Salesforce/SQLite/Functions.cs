@@ -24,12 +24,12 @@ namespace Devart.Data.SQLite
 			this.argumentCount = argumentCount;
 		}
 
-		internal string c()
+		internal string GetName()
 		{
 			return name;
 		}
 
-		internal int b()
+		internal int GetArgumentCount()
 		{
 			return argumentCount;
 		}

@@ -13,7 +13,7 @@ namespace Devart.Data.SQLite
 		// Binds a scalar function (scalar given) or an aggregate (step and final given) under its name and
 		// argument count; with none of them, the function is unbound. The callbacks belong to the
 		// connection's NativeCallbackBinding, whose function is called with .NET values.
-		public void a(string name, int argumentCount, NativeScalarCallback scalar, NativeScalarCallback step, NativeFinalCallback final)
+		public void BindFunction(string name, int argumentCount, NativeScalarCallback scalar, NativeScalarCallback step, NativeFinalCallback final)
 		{
 			if (scalar == null && step == null)
 			{
@@ -27,7 +27,7 @@ namespace Devart.Data.SQLite
 		}
 
 		// Binds a collation (its UTF-16 compare callback is called with the two strings), or unbinds it.
-		public void a(string name, NativeDestroyCallback compareUtf8, NativeDestroyCallback compareUtf16)
+		public void BindCollation(string name, NativeDestroyCallback compareUtf8, NativeDestroyCallback compareUtf16)
 		{
 			SDS.SQLiteFunctionAttribute attribute = new SDS.SQLiteFunctionAttribute(name, -1, SDS.FunctionType.Collation);
 			if (compareUtf16 == null)
@@ -40,7 +40,7 @@ namespace Devart.Data.SQLite
 
 		// The progress handler, called about every instructions virtual machine instructions; false stops the
 		// statement.
-		public void a(ProgressHandler handler, int instructions)
+		public void SetProgressHandler(ProgressHandler handler, int instructions)
 		{
 			if (progressHandler == null && handler != null)
 				connection.Progress += OnProgress;
@@ -58,25 +58,25 @@ namespace Devart.Data.SQLite
 		}
 
 		// Interrupts the statement running on the database.
-		public void j()
+		public void Interrupt()
 		{
 			connection.Cancel();
 		}
 
 		// The served client has no encryption: a key can't be applied to an attached database.
-		public void c(string databaseName)
+		public void SetAttachedDatabaseKey(string databaseName)
 		{
 			throw new NotSupportedException("Encryption is not supported by the SQLite library in use.");
 		}
 
 		// Starts a backup of sourceName into destinationName of the destination connection.
-		public BackupHandle a(SQLiteConnection destination, string destinationName, string sourceName)
+		public BackupHandle StartBackup(SQLiteConnection destination, string destinationName, string sourceName)
 		{
 			return new BackupHandle(connection, destination.GetNativeConnection().GetStore().Connection, destinationName, sourceName);
 		}
 
 		// Copies pages pages (-1: all) of the backup; the SQLite result code: 101 (done), 5 or 6 (busy or locked).
-		public int a(BackupHandle backup, int pages)
+		public int StepBackup(BackupHandle backup, int pages)
 		{
 			try
 			{
@@ -152,7 +152,7 @@ namespace Devart.Data.SQLite
 		public string DestinationName { get; private set; }
 		public string SourceName { get; private set; }
 
-		public void b()
+		public void Release()
 		{
 			Source = null;
 			Destination = null;

@@ -28,7 +28,7 @@ namespace Devart.Data.SQLite
 		public bool IsNull { get { return isNull; } }
 
 		// Parses SQLite date-time text in any of the formats, or ticks.
-		internal static SQLiteText a(string text)
+		internal static SQLiteText Parse(string text)
 		{
 			DateTime result;
 			if (DateTime.TryParseExact(text, bjc, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out result))
@@ -40,36 +40,37 @@ namespace Devart.Data.SQLite
 		}
 
 		// The date and time.
-		internal DateTime e()
+		internal DateTime GetDateTime()
 		{
 			return value;
 		}
 
 		// The time of day.
-		internal TimeSpan c()
+		internal TimeSpan GetTimeOfDay()
 		{
 			return value.TimeOfDay;
 		}
 
-		// Whether the milliseconds need three digits (o), or one digit is enough (p); else two are written.
-		internal bool o()
+		// Whether the milliseconds need three digits (NeedsThreeMillisecondDigits), or one digit is enough
+		// (NeedsOneMillisecondDigit); else two are written.
+		internal bool NeedsThreeMillisecondDigits()
 		{
 			return value.Millisecond % 10 != 0;
 		}
 
-		internal bool p()
+		internal bool NeedsOneMillisecondDigit()
 		{
 			return value.Millisecond % 100 == 0;
 		}
 
-		internal string b(string format)
+		internal string Format(string format)
 		{
 			return value.ToString(format, CultureInfo.InvariantCulture);
 		}
 
 		public override string ToString()
 		{
-			return isNull ? string.Empty : b(bjc[0]);
+			return isNull ? string.Empty : Format(bjc[0]);
 		}
 	}
 

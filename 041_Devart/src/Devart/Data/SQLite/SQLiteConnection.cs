@@ -230,7 +230,7 @@ namespace Devart.Data.SQLite
     /// </summary>
     public bool HasFunction(FunctionBase function)
     {
-      return this.HasFunction(function.c(), function.b());
+      return this.HasFunction(function.GetName(), function.GetArgumentCount());
     }
 
     /// <summary>
@@ -259,14 +259,14 @@ namespace Devart.Data.SQLite
       // code may call them.
       NativeCallbackBinding binding = new NativeCallbackBinding(this, function, isBuiltIn);
       if (function is SQLiteScalarFunctionBase)
-        providerConnection.GetStore().a(function.c(), function.b(), binding.ReadDelegate, (NativeScalarCallback)null, (NativeFinalCallback)null);
+        providerConnection.GetStore().BindFunction(function.GetName(), function.GetArgumentCount(), binding.ReadDelegate, (NativeScalarCallback)null, (NativeFinalCallback)null);
       else if (function is AggregateFunction2)
-        providerConnection.GetStore().a(function.c(), function.b(), (NativeScalarCallback)null, binding.WriteDelegate, binding.CloseDelegate);
+        providerConnection.GetStore().BindFunction(function.GetName(), function.GetArgumentCount(), (NativeScalarCallback)null, binding.WriteDelegate, binding.CloseDelegate);
       else if (function is SQLiteCollation)
-        providerConnection.GetStore().a(function.c(), binding.ReadRowsDelegate, binding.WriteRowsDelegate);
-      string name = function.c();
+        providerConnection.GetStore().BindCollation(function.GetName(), binding.ReadRowsDelegate, binding.WriteRowsDelegate);
+      string name = function.GetName();
       string separator = " : ";
-      int argumentsCount = function.b();
+      int argumentsCount = function.GetArgumentCount();
       // The registry key joins the name and the argument count, for example "sum2 : 3". The same
       // name can therefore hold one entry per arity. Collations are removed under the count -1, so
       // for them to match, c() and b() of a collation must give that form.
@@ -296,7 +296,7 @@ namespace Devart.Data.SQLite
         throw new global::System.InvalidOperationException("Database should be opened before registering a progress handler.");
       SqliteProviderConnection providerConnection = this.GetNativeConnection();
       if (providerConnection.GetStore() != null)
-        providerConnection.GetStore().a(handler, numberOfVirtualMachineInstructions);
+        providerConnection.GetStore().SetProgressHandler(handler, numberOfVirtualMachineInstructions);
     }
 
     /// <summary>
@@ -351,10 +351,10 @@ namespace Devart.Data.SQLite
         return;
       if (isCollation)
       {
-        providerConnection.GetStore().a(name, (NativeDestroyCallback)null, (NativeDestroyCallback)null);
+        providerConnection.GetStore().BindCollation(name, (NativeDestroyCallback)null, (NativeDestroyCallback)null);
         return;
       }
-      providerConnection.GetStore().a(name, argumentsCount, (NativeScalarCallback)null, (NativeScalarCallback)null, (NativeFinalCallback)null);
+      providerConnection.GetStore().BindFunction(name, argumentsCount, (NativeScalarCallback)null, (NativeScalarCallback)null, (NativeFinalCallback)null);
     }
 
     /// <summary>
@@ -364,10 +364,10 @@ namespace Devart.Data.SQLite
     {
       if (function is SQLiteCollation)
       {
-        this.RemoveFunction(function.c());
+        this.RemoveFunction(function.GetName());
         return;
       }
-      this.RemoveFunction(function.c(), function.b());
+      this.RemoveFunction(function.GetName(), function.GetArgumentCount());
     }
 
     /// <summary>
@@ -431,12 +431,12 @@ namespace Devart.Data.SQLite
 
     internal void ApplyKey(string databaseName)
     {
-      this.GetNativeConnection().GetStore().c(databaseName);
+      this.GetNativeConnection().GetStore().SetAttachedDatabaseKey(databaseName);
     }
 
     internal void ApplyMainKey()
     {
-      this.GetNativeConnection().GetStore().c("main");
+      this.GetNativeConnection().GetStore().SetAttachedDatabaseKey("main");
     }
 
     /// <summary>
@@ -823,10 +823,10 @@ namespace Devart.Data.SQLite
       uint startTicks = (uint)global::System.Environment.TickCount;
       try
       {
-        backup = providerConnection.GetStore().a(destination, destinationName, sourceName);
+        backup = providerConnection.GetStore().StartBackup(destination, destinationName, sourceName);
         do
         {
-          int result = providerConnection.GetStore().a(backup, pageCount);
+          int result = providerConnection.GetStore().StepBackup(backup, pageCount);
           // Result 101 is SQLite's DONE code: every page has been copied, so the loop ends and the
           // finally block releases the handle.
           if (result == 101)
@@ -854,7 +854,7 @@ namespace Devart.Data.SQLite
         // The backup handle is released even when a step throws, so the source and destination are
         // not left locked by an unfinished backup.
         if (backup != null)
-          backup.b();
+          backup.Release();
       }
     }
 

@@ -523,7 +523,7 @@ namespace Devart.Data.SQLite
     {
       try
       {
-        connection.GetNativeConnection().GetStore().j();
+        connection.GetNativeConnection().GetStore().Interrupt();
       }
       catch (Exception ae)
       {

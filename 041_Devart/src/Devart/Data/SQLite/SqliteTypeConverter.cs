@@ -316,7 +316,7 @@ namespace Devart.Data.SQLite
         // The value is turned into a date-time wrapper first, and c() then produces the time
         // value.
         case 11: // SQLiteStorageType.Time:
-          return ConvertToDateTime(value).c();
+          return ConvertToDateTime(value).GetTimeOfDay();
         case 40: // SQLiteStorageType.Guid:
           return ConvertToGuid(value);
       }
@@ -338,7 +338,7 @@ namespace Devart.Data.SQLite
       if (value.GetType() == typeof(SQLiteText))
         return (SQLiteText)value;
       if (value.GetType() == typeof(string))
-        return SQLiteText.a((String)value);
+        return SQLiteText.Parse((String)value);
       // Exact type matches only, so subclasses and other date types such as DateTimeOffset throw
       // here.
       throw new ArgumentException(CErrors.GetMessage("CannotConvert"));
@@ -412,7 +412,7 @@ namespace Devart.Data.SQLite
 
     internal static bool IsNullState(SQLiteException dually)
     {
-      if (dually.a() == ck.l)
+      if (dually.GetPrimaryResultCode() == SqliteResultCode.Corrupt)
         return true;
       return false;
     }
@@ -443,13 +443,13 @@ namespace Devart.Data.SQLite
           {
             // A SQLiteText value picks one of three formats from bjc, at index 3, 5 or 4,
             // depending on o() and p().
-            if (((SQLiteText)theValue).o())
+            if (((SQLiteText)theValue).NeedsThreeMillisecondDigits())
               format = SQLiteText.bjc[3];
-            else if (((SQLiteText)theValue).p())
+            else if (((SQLiteText)theValue).NeedsOneMillisecondDigit())
               format = SQLiteText.bjc[5];
             else
               format = SQLiteText.bjc[4];
-            theValue = ((SQLiteText)theValue).b(format);
+            theValue = ((SQLiteText)theValue).Format(format);
           }
           else if (theValue is TimeSpan)
             theValue = ((SqliteValueFormatter)sQLiteConnection).DateTimeToText(new DateTime() + (TimeSpan)theValue);
@@ -463,7 +463,7 @@ namespace Devart.Data.SQLite
           if (theValue is SQLiteText)
           {
             format = SQLiteText.bjc[10];
-            theValue = ((SQLiteText)theValue).b(format);
+            theValue = ((SQLiteText)theValue).Format(format);
           }
           else
           {

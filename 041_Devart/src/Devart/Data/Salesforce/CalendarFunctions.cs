@@ -76,7 +76,7 @@ namespace Devart.Data.Salesforce
                 // DateTime.MinValue for DAY_ONLY, not SQL NULL.
                 if (string.IsNullOrEmpty(value))
                     return default(T);
-                return this.ComputeFromDate(SQLiteText.a(value).e());
+                return this.ComputeFromDate(SQLiteText.Parse(value).GetDateTime());
             }
 
             protected abstract T ComputeFromDate(DateTime date);
