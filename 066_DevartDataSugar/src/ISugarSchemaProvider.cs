@@ -10,7 +10,7 @@ namespace Devart.Data.Sugar
   /// </summary>
   internal interface ISugarSchemaProvider : Devart.Data.d, IDisposable, af, Devart.Connectivity.e
   {
-    PagedDataReader CreateCommand(string commandText, Devart.Connectivity.v options, Devart.Connectivity.bd context);
+    PagedDataReader CreateCommand(string commandText, Devart.Connectivity.SqlInfoTable options, Devart.Connectivity.ResultSchema context);
 
     string GetTableName(string objectName, string ownerName);
 

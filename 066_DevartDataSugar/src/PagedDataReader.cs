@@ -16,9 +16,9 @@ namespace Devart.Data.Sugar
     private string query;
     private int offset;
     private int pageSize;
-    private Devart.Connectivity.v table;
+    private Devart.Connectivity.SqlInfoTable table;
 
-    internal PagedDataReader(string query, ISugarSchemaProvider provider, Devart.Connectivity.v table, Devart.Connectivity.bd columns)
+    internal PagedDataReader(string query, ISugarSchemaProvider provider, Devart.Connectivity.SqlInfoTable table, Devart.Connectivity.ResultSchema columns)
       : base(columns, 0, (string) null)
     {
       this.connection = (SugarConnection2) provider;
@@ -39,20 +39,20 @@ namespace Devart.Data.Sugar
 
     public override string GetString(int ordinal)
     {
-      Devart.Connectivity.aa column = this.table.b(this.p()[ordinal].GetName());
+      Devart.Connectivity.SqlColumnInfo column = this.table.GetColumn(this.p()[ordinal].GetName());
       // Type code 14 holds a JSON array; each element is converted alone, so one element comes
       // back bare and several come back as "[{a},{b}]".
-      if (((Devart.Connectivity.y) column).ad() == 14)
+      if (((Devart.Connectivity.PickListColumnInfo) column).GetNativeType() == 14)
       {
         List<string> list = new List<string>();
         foreach (JToken jtoken in (JArray) this.j(ordinal))
-          list.Add(this.b((Devart.Connectivity.y) column, jtoken.ToString()));
+          list.Add(this.b((Devart.Connectivity.PickListColumnInfo) column, jtoken.ToString()));
         if (list.Count == 1)
           return list[0];
         return "[" + string.Join(",", list.Select<string, string>((Func<string, string>) (t => "{" + t + "}")).ToArray<string>()) + "]";
       }
-      if (((Devart.Connectivity.y) column).ad() == 13 || ((Devart.Connectivity.y) column).ad() == 15)
-        return this.b((Devart.Connectivity.y) column, this.j(ordinal).ToString());
+      if (((Devart.Connectivity.PickListColumnInfo) column).GetNativeType() == 13 || ((Devart.Connectivity.PickListColumnInfo) column).GetNativeType() == 15)
+        return this.b((Devart.Connectivity.PickListColumnInfo) column, this.j(ordinal).ToString());
       // team_name may arrive as an array of team objects, returned here as their ids joined by
       // commas.
       if (this.p()[ordinal].GetName() == "team_name" && this.j(ordinal).GetTokenType() == JTokenType.Array)

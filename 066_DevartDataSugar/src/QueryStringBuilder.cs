@@ -12,7 +12,7 @@ namespace Devart.Data.Sugar
   /// </summary>
   internal static class QueryStringBuilder
   {
-    internal static string BuildQueryString(Devart.Connectivity.v table, SqlSelect select, Devart.Data.a parameters)
+    internal static string BuildQueryString(Devart.Connectivity.SqlInfoTable table, SqlSelect select, Devart.Data.SqlInfoManagerBase parameters)
     {
       QueryStringBuilder.QueryStringWriter writer = new QueryStringBuilder.QueryStringWriter(parameters, table);
       writer.WriteSelect(select);
@@ -22,11 +22,11 @@ namespace Devart.Data.Sugar
     private sealed class QueryStringWriter
     {
       private StringBuilder builder;
-      private Devart.Data.a parameters;
-      private Devart.Connectivity.v table;
+      private Devart.Data.SqlInfoManagerBase parameters;
+      private Devart.Connectivity.SqlInfoTable table;
       private bool includeDeleted;
 
-      internal QueryStringWriter(Devart.Data.a parameters, Devart.Connectivity.v table)
+      internal QueryStringWriter(Devart.Data.SqlInfoManagerBase parameters, Devart.Connectivity.SqlInfoTable table)
       {
         this.builder = new StringBuilder();
         this.parameters = parameters;
@@ -41,7 +41,7 @@ namespace Devart.Data.Sugar
       internal void WriteSelect(SqlSelect select)
       {
         this.builder = new StringBuilder();
-        this.builder.Append("/" + this.table.a());
+        this.builder.Append("/" + this.table.GetName());
         // The /filter path is added only when there is a WHERE clause; the filter parameter below
         // depends on the same condition.
         if (select.Where != null)
@@ -50,19 +50,19 @@ namespace Devart.Data.Sugar
         StringBuilder fields = new StringBuilder();
         for (int index = 0; index < select.Columns.Count; ++index)
         {
-          fields.Append(((Devart.Connectivity.z) this.table.b(select.Columns[index].Name)).a());
+          fields.Append(((Devart.Connectivity.NamedColumnInfo) this.table.GetColumn(select.Columns[index].Name)).GetName());
           if (index < select.Columns.Count - 1)
             fields.Append(",");
         }
         this.builder.Append(separator + "fields=");
-        this.builder.Append(Devart.Connectivity.by.e(fields.ToString()));
+        this.builder.Append(Devart.Connectivity.ColumnUtils.EscapeQueryText(fields.ToString()));
         separator = "&";
         if (select.Where != null)
         {
           this.builder.Append(separator + "filter=");
           // Parameter placeholders "{<=name=>}" are URL-encoded along with the rest of the filter.
           // They are put back after encoding so they can be recognised and replaced later.
-          this.builder.Append(Devart.Connectivity.by.e(this.ToFilter(select.Where)).Replace("%7B%3C%3D", "{").Replace("%3D%3E%7D", "}"));
+          this.builder.Append(Devart.Connectivity.ColumnUtils.EscapeQueryText(this.ToFilter(select.Where)).Replace("%7B%3C%3D", "{").Replace("%3D%3E%7D", "}"));
           // includeDeleted is set while ToFilter runs, so this check must come after the filter
           // has been built.
           if (this.includeDeleted)
@@ -74,16 +74,16 @@ namespace Devart.Data.Sugar
           StringBuilder orderBy = new StringBuilder();
           for (int index = 0; index < select.OrderBy.Count; ++index)
           {
-            orderBy.Append(((Devart.Connectivity.z) this.table.b(((SqlColumn) select.OrderBy[index].Argument).Name)).a() + ":" + (select.OrderBy[index].Ascending ? "ASC" : "DESC"));
+            orderBy.Append(((Devart.Connectivity.NamedColumnInfo) this.table.GetColumn(((SqlColumn) select.OrderBy[index].Argument).Name)).GetName() + ":" + (select.OrderBy[index].Ascending ? "ASC" : "DESC"));
             if (index < select.OrderBy.Count - 1)
               orderBy.Append(",");
           }
-          this.builder.Append(Devart.Connectivity.by.e(orderBy.ToString()));
+          this.builder.Append(Devart.Connectivity.ColumnUtils.EscapeQueryText(orderBy.ToString()));
           return;
         }
         // Without an ORDER BY, results are sorted by id when the table has one, which gives a
         // stable order from page to page.
-        if (!this.table.a("id"))
+        if (!this.table.HasColumn("id"))
           return;
         this.builder.Append(separator + "order_by=id");
       }
@@ -113,11 +113,11 @@ namespace Devart.Data.Sugar
           SqlBinary sqlBinary = (SqlBinary) node;
           JObject condition = new JObject();
           condition.Set(QueryStringWriter.GetComparisonOperator(sqlBinary.Operation), this.ToValue(sqlBinary.Right, (SqlColumn) sqlBinary.Left));
-          Devart.Connectivity.aa column = this.table.b(((SqlColumn) sqlBinary.Left).Name);
-          result.Set(((Devart.Connectivity.z) column).a(), (JToken) condition);
+          Devart.Connectivity.SqlColumnInfo column = this.table.GetColumn(((SqlColumn) sqlBinary.Left).Name);
+          result.Set(((Devart.Connectivity.NamedColumnInfo) column).GetName(), (JToken) condition);
           // An equality test on the boolean deleted column means the query asks about deleted
           // rows, so deleted=true is added to the request.
-          if (((Devart.Connectivity.z) column).a() == "deleted" && ((Devart.Connectivity.y) column).ab() == DbType.Boolean && (sqlBinary.Operation == BinaryOperation.Equal || sqlBinary.Operation == BinaryOperation.NotEqual))
+          if (((Devart.Connectivity.NamedColumnInfo) column).GetName() == "deleted" && ((Devart.Connectivity.PickListColumnInfo) column).GetDbType() == DbType.Boolean && (sqlBinary.Operation == BinaryOperation.Equal || sqlBinary.Operation == BinaryOperation.NotEqual))
             this.includeDeleted = true;
         }
         else if (node.Type == SqlNodeType.Unary)
@@ -127,19 +127,19 @@ namespace Devart.Data.Sugar
           {
             JObject condition = new JObject();
             condition.Set("$is_null", JToken.FromText(""));
-            result.Set(((Devart.Connectivity.z) this.table.b(((SqlColumn) sqlUnary.Argument).Name)).a(), (JToken) condition);
+            result.Set(((Devart.Connectivity.NamedColumnInfo) this.table.GetColumn(((SqlColumn) sqlUnary.Argument).Name)).GetName(), (JToken) condition);
           }
           else if (sqlUnary.Operation == UnaryOperation.IsNotNull)
           {
             JObject condition = new JObject();
             condition.Set("$not_null", JToken.FromText(""));
-            result.Set(((Devart.Connectivity.z) this.table.b(((SqlColumn) sqlUnary.Argument).Name)).a(), (JToken) condition);
+            result.Set(((Devart.Connectivity.NamedColumnInfo) this.table.GetColumn(((SqlColumn) sqlUnary.Argument).Name)).GetName(), (JToken) condition);
           }
           else if (sqlUnary.Operation == UnaryOperation.Not)
           {
             // The only NOT form handled is NOT IN; any other operand makes the cast throw.
             SqlIn sqlIn = (SqlIn) sqlUnary.Argument;
-            result.Set(((Devart.Connectivity.z) this.table.b(((SqlColumn) sqlIn.Argument).Name)).a(), (JToken) this.ToInFilter(sqlIn, true));
+            result.Set(((Devart.Connectivity.NamedColumnInfo) this.table.GetColumn(((SqlColumn) sqlIn.Argument).Name)).GetName(), (JToken) this.ToInFilter(sqlIn, true));
           }
         }
         else if (node.Type == SqlNodeType.Like)
@@ -158,12 +158,12 @@ namespace Devart.Data.Sugar
             condition.Set("$contains", (JToken) new JValue(input.Trim(new char[1]{ '%' })));
           else
             condition.Set("$equals", (JToken) new JValue(input));
-          result.Set(((Devart.Connectivity.z) this.table.b(((SqlColumn) sqlLike.Argument).Name)).a(), (JToken) condition);
+          result.Set(((Devart.Connectivity.NamedColumnInfo) this.table.GetColumn(((SqlColumn) sqlLike.Argument).Name)).GetName(), (JToken) condition);
         }
         else if (node.Type == SqlNodeType.In)
         {
           SqlIn sqlIn = (SqlIn) node;
-          result.Set(((Devart.Connectivity.z) this.table.b(((SqlColumn) sqlIn.Argument).Name)).a(), (JToken) this.ToInFilter(sqlIn, false));
+          result.Set(((Devart.Connectivity.NamedColumnInfo) this.table.GetColumn(((SqlColumn) sqlIn.Argument).Name)).GetName(), (JToken) this.ToInFilter(sqlIn, false));
         }
         return (JToken) result;
       }
@@ -180,7 +180,7 @@ namespace Devart.Data.Sugar
 
       private JToken ToValue(SqlNode node, SqlColumn column)
       {
-        Devart.Connectivity.aa field = this.table.a(column.Name) ? this.table.b(column.Name) : (Devart.Connectivity.aa) null;
+        Devart.Connectivity.SqlColumnInfo field = this.table.HasColumn(column.Name) ? this.table.GetColumn(column.Name) : (Devart.Connectivity.SqlColumnInfo) null;
         if (node.Type == SqlNodeType.Parameter)
         {
           string name = ((SqlParameter) node).Name;
@@ -193,27 +193,27 @@ namespace Devart.Data.Sugar
         return JToken.FromObject(QueryStringWriter.ConvertConstant((SqlConstant) node, field));
       }
 
-      private static object ConvertConstant(SqlConstant constant, Devart.Connectivity.aa field)
+      private static object ConvertConstant(SqlConstant constant, Devart.Connectivity.SqlColumnInfo field)
       {
         // For type codes 13 and 15 with a value list, a quoted match of the first entry value is
         // replaced by its second value. An unmatched value is passed through with its quotes
         // removed.
-        if ((((Devart.Connectivity.y) field).ad() == 13 || ((Devart.Connectivity.y) field).ad() == 15) && (!string.IsNullOrEmpty(constant.Value as string) && ((Devart.Connectivity.y) field).ae() != null))
+        if ((((Devart.Connectivity.PickListColumnInfo) field).GetNativeType() == 13 || ((Devart.Connectivity.PickListColumnInfo) field).GetNativeType() == 15) && (!string.IsNullOrEmpty(constant.Value as string) && ((Devart.Connectivity.PickListColumnInfo) field).GetValues() != null))
         {
           string value = ((string) constant.Value).Trim().TrimStart(new char[1]{ '"' }).TrimEnd(new char[1]{ '"' });
-          for (int index = 0; index < ((Devart.Connectivity.y) field).ae().Length; ++index)
+          for (int index = 0; index < ((Devart.Connectivity.PickListColumnInfo) field).GetValues().Length; ++index)
           {
-            if (((Devart.Connectivity.y) field).ae()[index].bi() == value)
+            if (((Devart.Connectivity.PickListColumnInfo) field).GetValues()[index].GetText() == value)
             {
-              value = ((Devart.Connectivity.y) field).ae()[index].bj();
+              value = ((Devart.Connectivity.PickListColumnInfo) field).GetValues()[index].GetValue();
               break;
             }
           }
           return (object) value;
         }
-        if (field != null && ((Devart.Connectivity.y) field).ab() == DbType.Date)
+        if (field != null && ((Devart.Connectivity.PickListColumnInfo) field).GetDbType() == DbType.Date)
           return (object) ((DateTime) constant.Value).ToString("yyyy-MM-dd");
-        if (field != null && ((Devart.Connectivity.y) field).ab() == DbType.Decimal)
+        if (field != null && ((Devart.Connectivity.PickListColumnInfo) field).GetDbType() == DbType.Decimal)
         {
           string text = constant.Value as string;
           // Decimal text is parsed with the invariant culture, so "1.5" reads the same whatever

@@ -27,7 +27,7 @@ namespace Devart.Data.Sugar
 		/// dropWhereIfNeeded set, a rejected query is retried once without its WHERE clause, and
 		/// only when FROM is a plain table.
 		/// </summary>
-		internal static SqlSelect RewriteSelect(Devart.Connectivity.q schema, SqlSelect select, bool dropWhereIfNeeded)
+		internal static SqlSelect RewriteSelect(Devart.Connectivity.NamedTableSchema schema, SqlSelect select, bool dropWhereIfNeeded)
 		{
 			if (!dropWhereIfNeeded)
 			{
@@ -68,13 +68,13 @@ namespace Devart.Data.Sugar
 
 		private sealed class FlatSelectRewriter : SqlRewriter
 		{
-			private Devart.Connectivity.q schema;
+			private Devart.Connectivity.NamedTableSchema schema;
 
-			private v table;
+			private SqlInfoTable table;
 
 			private bool hasOr;
 
-			internal FlatSelectRewriter(Devart.Connectivity.q schema)
+			internal FlatSelectRewriter(Devart.Connectivity.NamedTableSchema schema)
 			{
 				this.schema = schema;
 			}
@@ -129,8 +129,8 @@ namespace Devart.Data.Sugar
 				}
 				// Resolved before columns and WHERE are visited, because the comparison checks
 				// below look columns up on this table.
-				this.table = this.schema.a(((SqlTable)sqlSelect.From).Name);
-				if (!this.table.g())
+				this.table = this.schema.FindTable(((SqlTable)sqlSelect.From).Name);
+				if (!this.table.IsSelectable())
 				{
 					return null;
 				}
@@ -257,7 +257,7 @@ namespace Devart.Data.Sugar
 				case SqlNodeType.Column:
 					// Only columns that pass the schema check may be compared; anything else
 					// rejects the filter.
-					if (!this.table.b(((SqlColumn)binary.Left).Name).@as())
+					if (!this.table.GetColumn(((SqlColumn)binary.Left).Name).IsFilterable())
 					{
 						return null;
 					}
@@ -280,12 +280,12 @@ namespace Devart.Data.Sugar
 					if (this.hasOr)
 					{
 						SqlColumn sqlColumn = (SqlColumn)binary.Left;
-						aa column = this.table.b(sqlColumn.Name);
+						SqlColumnInfo column = this.table.GetColumn(sqlColumn.Name);
 						if (column.ao())
 						{
 							return null;
 						}
-						if (column != null && column.ab() == DbType.Decimal)
+						if (column != null && column.GetDbType() == DbType.Decimal)
 						{
 							try
 							{
@@ -405,10 +405,10 @@ namespace Devart.Data.Sugar
 				{
 					return null;
 				}
-				aa column = this.table.b(sqlColumn.Name);
+				SqlColumnInfo column = this.table.GetColumn(sqlColumn.Name);
 				// The column must pass the schema check, and columns whose ad() is 13, 14 or 15
 				// cannot take LIKE.
-				if (!column.@as() || column.ad() == 13 || column.ad() == 14 || column.ad() == 15)
+				if (!column.IsFilterable() || column.GetNativeType() == 13 || column.GetNativeType() == 14 || column.GetNativeType() == 15)
 				{
 					return null;
 				}
@@ -443,7 +443,7 @@ namespace Devart.Data.Sugar
 				}
 				else if (unary.Argument.Type == SqlNodeType.Column)
 				{
-					if (!this.table.b(((SqlColumn)unary.Argument).Name).@as())
+					if (!this.table.GetColumn(((SqlColumn)unary.Argument).Name).IsFilterable())
 					{
 						return null;
 					}
@@ -472,7 +472,7 @@ namespace Devart.Data.Sugar
 				{
 					return null;
 				}
-				if (!this.table.b(sqlColumn.Name).@as())
+				if (!this.table.GetColumn(sqlColumn.Name).IsFilterable())
 				{
 					return null;
 				}

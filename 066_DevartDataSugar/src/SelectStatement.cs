@@ -5,12 +5,12 @@ namespace Devart.Data.Sugar
   internal sealed partial class SelectStatement : Devart.Connectivity.Sql.h<ISugarSchemaProvider, JsonUpdateBuilder>
   {
     internal SelectStatement(ISugarSchemaProvider provider, SqlUnion union, bool flag)
-      : base(provider, union, flag, (Devart.Connectivity.q) null)
+      : base(provider, union, flag, (Devart.Connectivity.NamedTableSchema) null)
     {
     }
 
     internal SelectStatement(ISugarSchemaProvider provider, SqlSelect select, bool flag)
-      : base(provider, select, flag, (Devart.Connectivity.q) null)
+      : base(provider, select, flag, (Devart.Connectivity.NamedTableSchema) null)
     {
     }
 

@@ -86,9 +86,9 @@ namespace Devart.Data.Sugar
           // The provider's GetConnectionString result is returned as the single Id value of a
           // one-row result.
           sql = this.provider.GetConnectionString();
-          Devart.Connectivity.bd column = new Devart.Connectivity.bd();
-          column.a("Id", (string) null, (string) null, System.Data.DbType.String);
-          column.b();
+          Devart.Connectivity.ResultSchema column = new Devart.Connectivity.ResultSchema();
+          column.AddColumn("Id", (string) null, (string) null, System.Data.DbType.String);
+          column.Commit();
           return new Devart.Connectivity.ba<string>(column, 0, new string[1]
           {
             sql
@@ -111,12 +111,12 @@ namespace Devart.Data.Sugar
         string excludedUserId = (string) null;
         if (this.argumentNames.Length > 5 && context.a(this.argumentNames[5]).c() != null)
           excludedUserId = context.a(this.argumentNames[5]).c().ToString();
-        Devart.Connectivity.v table = ((Devart.Data.d) this.provider).a().a(tableName);
+        Devart.Connectivity.SqlInfoTable table = ((Devart.Data.d) this.provider).a().FindTable(tableName);
         // Single throws if the table has no key column or has more than one.
-        Devart.Connectivity.aa keyColumn = Enumerable.Single<Devart.Connectivity.aa>((IEnumerable<Devart.Connectivity.aa>) table.l(), (Func<Devart.Connectivity.aa, bool>) (t => t.ao()));
+        Devart.Connectivity.SqlColumnInfo keyColumn = Enumerable.Single<Devart.Connectivity.SqlColumnInfo>((IEnumerable<Devart.Connectivity.SqlColumnInfo>) table.GetColumns(), (Func<Devart.Connectivity.SqlColumnInfo, bool>) (t => t.ao()));
         // A table without a deleted column gives an empty result that has only the key column.
-        if (!table.a("deleted"))
-          return new Devart.Connectivity.ba<string>(Devart.Connectivity.by.a((IEnumerable<Devart.Connectivity.aa>) new Devart.Connectivity.aa[1]
+        if (!table.HasColumn("deleted"))
+          return new Devart.Connectivity.ba<string>(Devart.Connectivity.ColumnUtils.ToSelectColumns((IEnumerable<Devart.Connectivity.SqlColumnInfo>) new Devart.Connectivity.SqlColumnInfo[1]
           {
             keyColumn
           }), 0, new string[0]);
@@ -125,7 +125,7 @@ namespace Devart.Data.Sugar
           Left = (SqlNode) new SqlColumn()
           {
             Name = "deleted",
-            TableName = table.a()
+            TableName = table.GetName()
           },
           Right = (SqlNode) new SqlConstant()
           {
@@ -135,7 +135,7 @@ namespace Devart.Data.Sugar
         };
         // Records last modified by the excluded user are left out only when the table has
         // modified_user_id.
-        if (!string.IsNullOrEmpty(excludedUserId) && table.a("modified_user_id"))
+        if (!string.IsNullOrEmpty(excludedUserId) && table.HasColumn("modified_user_id"))
         {
           SqlBinary left = sqlBinary;
           SqlBinary right = new SqlBinary(BinaryOperation.NotEqual)
@@ -143,7 +143,7 @@ namespace Devart.Data.Sugar
             Left = (SqlNode) new SqlColumn()
             {
               Name = "modified_user_id",
-              TableName = table.a()
+              TableName = table.GetName()
             },
             Right = (SqlNode) new SqlConstant()
             {
@@ -167,7 +167,7 @@ namespace Devart.Data.Sugar
             Left = (SqlNode) new SqlColumn()
             {
               Name = "date_modified",
-              TableName = table.a()
+              TableName = table.GetName()
             },
             Right = (SqlNode) new SqlConstant()
             {
@@ -189,7 +189,7 @@ namespace Devart.Data.Sugar
             Left = (SqlNode) new SqlColumn()
             {
               Name = "date_modified",
-              TableName = table.a()
+              TableName = table.GetName()
             },
             Right = (SqlNode) new SqlConstant()
             {
@@ -205,12 +205,12 @@ namespace Devart.Data.Sugar
         }
         SqlSelect select = new SqlSelect()
         {
-          From = new SqlTable(table.a()),
+          From = new SqlTable(table.GetName()),
           Columns = new List<SqlColumn>()
           {
             new SqlColumn()
             {
-              Name = ((Devart.Connectivity.z) keyColumn).a()
+              Name = ((Devart.Connectivity.NamedColumnInfo) keyColumn).GetName()
             }
           },
           Where = (SqlNode) sqlBinary

@@ -10,11 +10,11 @@ namespace Devart.Data.Sugar
 	/// <summary>
 	/// Provides methods of obtaining metadata information from a SugarCRM database server.
 	/// </summary>
-	internal sealed class SugarModuleLoader : Devart.Connectivity.ai
+	internal sealed class SugarModuleLoader : Devart.Connectivity.ModuleMetadataProvider
 	{
 		#region Construction
 
-		internal SugarModuleLoader(SugarConnection2 connection, Devart.Connectivity.r schema)
+		internal SugarModuleLoader(SugarConnection2 connection, Devart.Connectivity.MetadataContext schema)
 			: base(schema)
 		{
 			this.connection = connection;
@@ -55,11 +55,11 @@ namespace Devart.Data.Sugar
 						// Missing info or a missing flag counts as enabled.
 						if (tableInfo == null || tableInfo["enabled"] == null || (bool)tableInfo["enabled"])
 						{
-							Devart.Connectivity.l item = base.u(tableNameProp.Name);
-							item.q(true);
-							item.r(true);
-							item.s(true);
-							item.t(true);
+							Devart.Connectivity.LoadingTable item = base.AddModuleTable(tableNameProp.Name);
+							item.SetInsertable(true);
+							item.SetUpdatable(true);
+							item.SetDeletable(true);
+							item.SetSelectable(true);
 						}
 					}
 				}
@@ -79,18 +79,18 @@ namespace Devart.Data.Sugar
 		/// that exist in the data source and their properties.
 		/// </summary>
 		/// <param name="bl_table">Table object to fill up with columns.</param>
-		protected override void LoadModuleFields(Devart.Connectivity.l bl_table)
+		protected override void LoadModuleFields(Devart.Connectivity.LoadingTable bl_table)
 		{
-			var query = string.Concat("/metadata?type_filter=modules,relationships&module_filter=", bl_table.aa());
+			var query = string.Concat("/metadata?type_filter=modules,relationships&module_filter=", bl_table.GetName());
 
 			JObject metadataResult = (JObject) connection.GetResource(query);
 
 			// Throws if the response has no entry for this module under "modules" or no "fields"
 			// inside it.
-			JObject fields = (JObject)((JObject)metadataResult["modules"][bl_table.aa()])["fields"];
+			JObject fields = (JObject)((JObject)metadataResult["modules"][bl_table.GetName()])["fields"];
 
 			JObject relationships = (JObject)metadataResult["relationships"];
-			var filteredRelations = relationships.Properties().Where(rel => rel.Name != "_hash" && ((string)((JObject)rel.Value)["rhs_module"] != bl_table.aa() && (string)((JObject)rel.Value)["lhs_module"] != bl_table.aa())).ToArray();
+			var filteredRelations = relationships.Properties().Where(rel => rel.Name != "_hash" && ((string)((JObject)rel.Value)["rhs_module"] != bl_table.GetName() && (string)((JObject)rel.Value)["lhs_module"] != bl_table.GetName())).ToArray();
 
 			// Columns are filled before the keys are built, because the key builders look columns
 			// up by name.
@@ -100,7 +100,7 @@ namespace Devart.Data.Sugar
 			
 		}
 
-		private void FillTableColumns(Devart.Connectivity.l bl_table, JObject fields)
+		private void FillTableColumns(Devart.Connectivity.LoadingTable bl_table, JObject fields)
 		{
 
 			foreach (JProperty item in fields.Properties())
@@ -136,65 +136,65 @@ namespace Devart.Data.Sugar
 
 			
 
-				if (bl_table.aa() == "Leads" && (item.Name == "webtolead_email1" || item.Name == "webtolead_email2" || item.Name == "webtolead_email_opt_out" || item.Name == "webtolead_invalid_email"))
+				if (bl_table.GetName() == "Leads" && (item.Name == "webtolead_email1" || item.Name == "webtolead_email2" || item.Name == "webtolead_email_opt_out" || item.Name == "webtolead_invalid_email"))
 					continue;
-				if (bl_table.aa() == "Employees" && (item.Name == "employee_status"))
+				if (bl_table.GetName() == "Employees" && (item.Name == "employee_status"))
 					continue;
-				if (bl_table.aa() == "Contracts" && (item.Name == "parent_name"))
+				if (bl_table.GetName() == "Contracts" && (item.Name == "parent_name"))
 					continue;
-				if (bl_table.aa() == "DataSets" && (item.Name == "child_name"))
+				if (bl_table.GetName() == "DataSets" && (item.Name == "child_name"))
 					continue;
-				if (bl_table.aa() == "Subscriptions" && sugarField["link"] != null)
+				if (bl_table.GetName() == "Subscriptions" && sugarField["link"] != null)
 					continue;
 
 				if (sugarField["type"] != null && string.Equals((string)sugarField["type"], "nestedset"))
 					continue;
 
 
-				Devart.Connectivity.i cbColumn = bl_table.n(item.Name);
+				Devart.Connectivity.LoadingColumnInfo cbColumn = bl_table.GetOrAddColumn(item.Name);
 
 				// A column named "id" in any letter case is marked as the key.
-				cbColumn.q(cbColumn.w().ToUpper() == "ID");
+				cbColumn.SetKey(cbColumn.GetName().ToUpper() == "ID");
 
-				cbColumn.p(cbColumn.w().ToUpper() == "ID");
+				cbColumn.SetAutoIncrement(cbColumn.GetName().ToUpper() == "ID");
 
 
-				cbColumn.n(sugarField["source"] != null && sugarField["source"].Type != JTokenType.Null ? Convert.ToString(sugarField["source"]).ToLowerInvariant() == "function" : false);
-				cbColumn.l(sugarField["source"] != null && sugarField["source"].Type != JTokenType.Null ? Convert.ToString(sugarField["source"]).ToLowerInvariant() == "custom_fields" : false);
+				cbColumn.SetComputed(sugarField["source"] != null && sugarField["source"].Type != JTokenType.Null ? Convert.ToString(sugarField["source"]).ToLowerInvariant() == "function" : false);
+				cbColumn.SetCustom(sugarField["source"] != null && sugarField["source"].Type != JTokenType.Null ? Convert.ToString(sugarField["source"]).ToLowerInvariant() == "custom_fields" : false);
 
 				// Ownership and audit user columns, plus the listed module-specific ones, are
 				// always nullable and never required, whatever the metadata says. Other columns
 				// take "isnull" when present, and otherwise are nullable unless computed.
-				if (cbColumn.w() == "assigned_user_id" || cbColumn.w() == "created_by" || cbColumn.w() == "modified_user_id" ||
-					(bl_table.aa() == "Trackers" && cbColumn.w() == "item_summary") ||
-					(bl_table.aa() == "SugarFavorites" && cbColumn.w() == "name") ||
-					(bl_table.aa() == "Users" && (cbColumn.w() == "email1" || cbColumn.w() == "email")) ||
-                    (bl_table.aa() == "Bugs" && cbColumn.w() == "fixed_in_release_name"))
+				if (cbColumn.GetName() == "assigned_user_id" || cbColumn.GetName() == "created_by" || cbColumn.GetName() == "modified_user_id" ||
+					(bl_table.GetName() == "Trackers" && cbColumn.GetName() == "item_summary") ||
+					(bl_table.GetName() == "SugarFavorites" && cbColumn.GetName() == "name") ||
+					(bl_table.GetName() == "Users" && (cbColumn.GetName() == "email1" || cbColumn.GetName() == "email")) ||
+                    (bl_table.GetName() == "Bugs" && cbColumn.GetName() == "fixed_in_release_name"))
 				{
-					cbColumn.o(true);
+					cbColumn.SetNullable(true);
 				}
 				else
 				{
 					if (sugarField["isnull"] != null && sugarField["isnull"].Type != JTokenType.Null)
-						cbColumn.o(this.ParseBool((object)((JValue)sugarField["isnull"]).Value, true));
+						cbColumn.SetNullable(this.ParseBool((object)((JValue)sugarField["isnull"]).Value, true));
 					else
-						cbColumn.o(!cbColumn.ad());
+						cbColumn.SetNullable(!cbColumn.IsComputed());
 
 					if (sugarField["importable"] != null && sugarField["importable"].Type != JTokenType.Null && Convert.ToString(sugarField["importable"]).ToLowerInvariant() == "required")
-						cbColumn.k(true);
+						cbColumn.SetRequired(true);
 				}
 
 				
 
 				// These aggregate columns get two of their flags cleared. Their length is set
 				// further down.
-				if (cbColumn.w() == "email_addresses_non_primary" || cbColumn.w() == "team_name" || cbColumn.w() == "email")
+				if (cbColumn.GetName() == "email_addresses_non_primary" || cbColumn.GetName() == "team_name" || cbColumn.GetName() == "email")
 				{
-					cbColumn.s(false);
-					cbColumn.t(false);
+					cbColumn.SetFilterable(false);
+					cbColumn.SetAllowSorting(false);
 				}
 
-				if (cbColumn.z())
+				if (cbColumn.IsCustom())
 				{
 					// Computed columns are looked up by "type" without throwing. When the type is
 					// unknown, "dbType" is tried, then "varchar", and only that second lookup
@@ -214,40 +214,40 @@ namespace Devart.Data.Sugar
 					// Columns holding references to users, teams or currencies are forced to the
 					// "id" type whatever their declared type is. The module-specific cases below
 					// are forced the same way.
-					if (cbColumn.w() == "team_set_id"
-						|| cbColumn.w() == "team_id"
-						|| cbColumn.w() == "default_team"
-						|| cbColumn.w() == "user_id"
-						|| cbColumn.w() == "assigned_user_id"
-						|| cbColumn.w() == "modified_user_id"
-						|| cbColumn.w() == "created_by"
-						|| cbColumn.w() == "associated_user_id"
-						|| cbColumn.w() == "currency_id")
+					if (cbColumn.GetName() == "team_set_id"
+						|| cbColumn.GetName() == "team_id"
+						|| cbColumn.GetName() == "default_team"
+						|| cbColumn.GetName() == "user_id"
+						|| cbColumn.GetName() == "assigned_user_id"
+						|| cbColumn.GetName() == "modified_user_id"
+						|| cbColumn.GetName() == "created_by"
+						|| cbColumn.GetName() == "associated_user_id"
+						|| cbColumn.GetName() == "currency_id")
 						cbColumn.SetPhysicalType(this.GetSugarType("id", true));
 					else
 					{
-						if ((bl_table.aa() == "Users" || bl_table.aa() == "Teams" || bl_table.aa() == "Employees") && cbColumn.w().ToUpper() == "ID")
+						if ((bl_table.GetName() == "Users" || bl_table.GetName() == "Teams" || bl_table.GetName() == "Employees") && cbColumn.GetName().ToUpper() == "ID")
 						{
 							cbColumn.SetPhysicalType(this.GetSugarType("id", true));
 						}
 						else
-							if (bl_table.aa() == "InboundEmail" && cbColumn.w() == "group_id" ||
-								(bl_table.aa() == "Trackers" && cbColumn.w() == "item_id") ||
-								(bl_table.aa() == "Users" && cbColumn.w() == "reports_to_id") ||
-								(bl_table.aa() == "CampaignLog" && cbColumn.w() == "target_id") ||
-								(bl_table.aa() == "Contracts" && cbColumn.w() == "type"))
+							if (bl_table.GetName() == "InboundEmail" && cbColumn.GetName() == "group_id" ||
+								(bl_table.GetName() == "Trackers" && cbColumn.GetName() == "item_id") ||
+								(bl_table.GetName() == "Users" && cbColumn.GetName() == "reports_to_id") ||
+								(bl_table.GetName() == "CampaignLog" && cbColumn.GetName() == "target_id") ||
+								(bl_table.GetName() == "Contracts" && cbColumn.GetName() == "type"))
 						{
 							cbColumn.SetPhysicalType(GetSugarType("id", true));
 						}
-						else if (bl_table.aa() == "Bugs" && (cbColumn.w() == "fixed_in_release" || cbColumn.w() == "found_in_release") ||
-							(bl_table.aa() == "Cases" && cbColumn.w() == "account_id") ||
-							(bl_table.aa() == "Forecasts" && cbColumn.w() == "timeperiod_id"))
+						else if (bl_table.GetName() == "Bugs" && (cbColumn.GetName() == "fixed_in_release" || cbColumn.GetName() == "found_in_release") ||
+							(bl_table.GetName() == "Cases" && cbColumn.GetName() == "account_id") ||
+							(bl_table.GetName() == "Forecasts" && cbColumn.GetName() == "timeperiod_id"))
 						{
 							cbColumn.SetPhysicalType(GetSugarType("id", true)) ;
 						}
 						else
 						{
-                            if (cbColumn.w() == "email")
+                            if (cbColumn.GetName() == "email")
                             {
                                 cbColumn.SetPhysicalType(11);
 
@@ -258,11 +258,11 @@ namespace Devart.Data.Sugar
 					}
 				}
 
-				cbColumn.SetDbType(SugarDbTypeMapper.MapToDbType((SugarNativeType)cbColumn.ay()));
+				cbColumn.SetDbType(SugarDbTypeMapper.MapToDbType((SugarNativeType)cbColumn.GetPhysicalType()));
 
 
 				//длинные реалы превращаем в даблы
-				if (cbColumn.ax() == System.Data.DbType.Single)
+				if (cbColumn.GetDbType() == System.Data.DbType.Single)
 				{
 					var precTag = sugarField["precision"];
 
@@ -279,7 +279,7 @@ namespace Devart.Data.Sugar
 					}
 				}
 				else
-					if (cbColumn.ax() == System.Data.DbType.Decimal)
+					if (cbColumn.GetDbType() == System.Data.DbType.Decimal)
 					{
 						var lenTag = sugarField["len"];
 
@@ -288,7 +288,7 @@ namespace Devart.Data.Sugar
 						// and any larger value is clamped down to that same limit.
 						cbColumn.SetPrecision(lenTag != null && lenTag.Type != JTokenType.Null && int.TryParse(lenTag.ToString(), out len) ? len : SqlShimUtils.GetMaxDecimalPrecision());
 
-						if (cbColumn.av() > SqlShimUtils.GetMaxDecimalPrecision())
+						if (cbColumn.GetPrecision() > SqlShimUtils.GetMaxDecimalPrecision())
 						{
 							cbColumn.SetPrecision(SqlShimUtils.GetMaxDecimalPrecision());
 						}
@@ -301,48 +301,48 @@ namespace Devart.Data.Sugar
 						// scale. The scale is then clamped to SqlShimUtils.d().
 						cbColumn.SetScale(precTag != null && precTag.Type != JTokenType.Null && int.TryParse(precTag.ToString(), out prec)
 							? prec
-							: cbColumn.av() == SqlShimUtils.GetMaxDecimalPrecision()
+							: cbColumn.GetPrecision() == SqlShimUtils.GetMaxDecimalPrecision()
 							? 19
-							: cbColumn.aw());
+							: cbColumn.GetScale());
 
 
-						if (cbColumn.aw() > SqlShimUtils.GetMaxDecimalScale())
+						if (cbColumn.GetScale() > SqlShimUtils.GetMaxDecimalScale())
 						{
 							cbColumn.SetScale(SqlShimUtils.GetMaxDecimalScale());
 						}
 
 					}
 					else
-						if (cbColumn.ax() == System.Data.DbType.String)
+						if (cbColumn.GetDbType() == System.Data.DbType.String)
 						{
-							if (cbColumn.ay() == 24
-							    || string.Equals(cbColumn.w(), "id") || cbColumn.w().EndsWith("_id") || cbColumn.w().EndsWith("_ida") || cbColumn.w() == "default_team" || cbColumn.w() == "created_by"
-							    || cbColumn.w() == "fixed_in_release" || cbColumn.w() == "found_in_release")
+							if (cbColumn.GetPhysicalType() == 24
+							    || string.Equals(cbColumn.GetName(), "id") || cbColumn.GetName().EndsWith("_id") || cbColumn.GetName().EndsWith("_ida") || cbColumn.GetName() == "default_team" || cbColumn.GetName() == "created_by"
+							    || cbColumn.GetName() == "fixed_in_release" || cbColumn.GetName() == "found_in_release")
 							{
 
-                                if (cbColumn.w() == "site_user_id")
+                                if (cbColumn.GetName() == "site_user_id")
                                     cbColumn.SetSize(100);
                                 else
 								    cbColumn.SetSize(50);
 
 							}
 							else
-								if (cbColumn.w() == "email_addresses_non_primary" || cbColumn.w() == "team_name")
+								if (cbColumn.GetName() == "email_addresses_non_primary" || cbColumn.GetName() == "team_name")
 								{
 									cbColumn.SetSize(1000);
 								}
 								else
-									if (cbColumn.w() == "description" && cbColumn.au() == 0)
+									if (cbColumn.GetName() == "description" && cbColumn.GetSize() == 0)
 									{
 										cbColumn.SetSize(Int32.MaxValue);
 									}
 									else
-										if (bl_table.aa() == "Calls" && cbColumn.w() == "invitees")
+										if (bl_table.GetName() == "Calls" && cbColumn.GetName() == "invitees")
 										{
 											cbColumn.SetSize(1000);
 										}
 										else
-											if (cbColumn.w().EndsWith("_html"))
+											if (cbColumn.GetName().EndsWith("_html"))
 											{
 												cbColumn.SetSize(Int32.MaxValue);
 											}
@@ -355,14 +355,14 @@ namespace Devart.Data.Sugar
 												// Int32.MaxValue. Any other type takes the metadata
 												// "len", falling back to 1000 when it is absent or
 												// not an integer.
-												if ((cbColumn.ay() == 9
-												    || cbColumn.ay() == 8
-												    || cbColumn.ay() == 10
-												    || cbColumn.ay() == 11
-												    || cbColumn.ay() == 51
-												    || cbColumn.ay() == 52
-												    || cbColumn.ay() == 58)
-													&& cbColumn.au() <= 0)
+												if ((cbColumn.GetPhysicalType() == 9
+												    || cbColumn.GetPhysicalType() == 8
+												    || cbColumn.GetPhysicalType() == 10
+												    || cbColumn.GetPhysicalType() == 11
+												    || cbColumn.GetPhysicalType() == 51
+												    || cbColumn.GetPhysicalType() == 52
+												    || cbColumn.GetPhysicalType() == 58)
+													&& cbColumn.GetSize() <= 0)
 												{
 													cbColumn.SetSize(Int32.MaxValue);
 												}
@@ -375,14 +375,14 @@ namespace Devart.Data.Sugar
 											}
 						}
 
-				bool allowsInsert = bl_table.ad();
-				bool allowsUpdate = bl_table.ae();
+				bool allowsInsert = bl_table.IsInsertable();
+				bool allowsUpdate = bl_table.IsUpdatable();
 
 				// Type codes 16 and 10 and the readOnlyFields entries are always read-only. A null
 				// key in readOnlyFields applies that field name to every module.
-				if (cbColumn.ay() == 16
-					|| cbColumn.ay() == 10
-					|| readOnlyFields.Any(field => string.Equals(field.Value, cbColumn.w()) && (field.Key == null || string.Equals(field.Key, bl_table.aa())))
+				if (cbColumn.GetPhysicalType() == 16
+					|| cbColumn.GetPhysicalType() == 10
+					|| readOnlyFields.Any(field => string.Equals(field.Value, cbColumn.GetName()) && (field.Key == null || string.Equals(field.Key, bl_table.GetName())))
 					)
 				{
 					allowsInsert = false;
@@ -394,7 +394,7 @@ namespace Devart.Data.Sugar
 
 					// A computed column, or one marked "duplicate_on_record_copy": "no", is
 					// neither insertable nor updatable.
-					if (cbColumn.ad() || (dupe != null && dupe.Type != JTokenType.Null && string.Equals(Convert.ToString(dupe).ToLowerInvariant(), "no")))
+					if (cbColumn.IsComputed() || (dupe != null && dupe.Type != JTokenType.Null && string.Equals(Convert.ToString(dupe).ToLowerInvariant(), "no")))
 					{
 						allowsInsert = false;
 						allowsUpdate = false;
@@ -402,7 +402,7 @@ namespace Devart.Data.Sugar
 					else
 						if ((sugarField["join_name"] != null && sugarField["join_name"].Type != JTokenType.Null) ||
 						( sugarField["id_name"] != null && sugarField["id_name"].Type != JTokenType.Null)
-							&& !string.Equals(cbColumn.w(), Convert.ToString(sugarField["id_name"]))
+							&& !string.Equals(cbColumn.GetName(), Convert.ToString(sugarField["id_name"]))
 							)
 						{
 							allowsInsert = false;
@@ -412,13 +412,13 @@ namespace Devart.Data.Sugar
 						{
 						    // On Leads, Contacts and Accounts the email columns stay writable even
 						    // if the metadata rules below would block them.
-						    if ((cbColumn.w() == "email1" || cbColumn.w() == "email") &&
-						        (bl_table.aa() == "Leads" || bl_table.aa() == "Contacts" || bl_table.aa() == "Accounts"))
+						    if ((cbColumn.GetName() == "email1" || cbColumn.GetName() == "email") &&
+						        (bl_table.GetName() == "Leads" || bl_table.GetName() == "Contacts" || bl_table.GetName() == "Accounts"))
 						    {
 						        allowsInsert = true;
 						        allowsUpdate = true;
 						    }
-                            else if (cbColumn.w() == "status" && (bl_table.aa() == "Employees"))
+                            else if (cbColumn.GetName() == "status" && (bl_table.GetName() == "Employees"))
 						    {
 						        allowsInsert = false;
 						        allowsUpdate = false;
@@ -442,25 +442,25 @@ namespace Devart.Data.Sugar
 						}
 				}
 
-				cbColumn.v(allowsInsert);
-				cbColumn.w(allowsUpdate);
+				cbColumn.SetInsertable(allowsInsert);
+				cbColumn.ApplyUpdatable(allowsUpdate);
 
 				// A column that can be neither inserted nor updated cannot be required.
-				if (!cbColumn.aj() && !cbColumn.ak())
+				if (!cbColumn.IsInsertable() && !cbColumn.IsUpdatable())
 				{
-					cbColumn.k(false);
+					cbColumn.SetRequired(false);
 				}
 
 				// For Employees the required flag is overwritten for every column: only last_name
 				// and the email columns are required.
-				if (bl_table.aa() == "Employees")
+				if (bl_table.GetName() == "Employees")
 				{
-					cbColumn.k(cbColumn.w() == "last_name" || cbColumn.w() == "email1" || cbColumn.w() == "email");
+					cbColumn.SetRequired(cbColumn.GetName() == "last_name" || cbColumn.GetName() == "email1" || cbColumn.GetName() == "email");
 				}
 
-				if (bl_table.aa() == "Contacts" && cbColumn.w() == "denorm_account_name")
+				if (bl_table.GetName() == "Contacts" && cbColumn.GetName() == "denorm_account_name")
 				{
-					cbColumn.k(false);
+					cbColumn.SetRequired(false);
 				}
 
 			
@@ -468,16 +468,16 @@ namespace Devart.Data.Sugar
 
 				if (defaultTag != null && defaultTag.Type != JTokenType.Null)
 				{
-					cbColumn.r(true);
+					cbColumn.SetHasDefault(true);
 
 					//чтоб не приводить тут отдельно int, decimal, bool и тд, проще преобразовать в строку как обычно,
 					//а потом при приведении типов все заработает
-					cbColumn.j(Convert.ToString(defaultTag));
+					cbColumn.SetDefaultValue(Convert.ToString(defaultTag));
 				}
 
-				if (cbColumn.ay() == 25 || cbColumn.ay() == 14 || cbColumn.ay() == 21 || cbColumn.ay() == 19 || cbColumn.ay() == 41)
+				if (cbColumn.GetPhysicalType() == 25 || cbColumn.GetPhysicalType() == 14 || cbColumn.GetPhysicalType() == 21 || cbColumn.GetPhysicalType() == 19 || cbColumn.GetPhysicalType() == 41)
 				{
-					cbColumn.t(false);
+					cbColumn.SetAllowSorting(false);
 				}
 
 
@@ -486,17 +486,17 @@ namespace Devart.Data.Sugar
 					// Code 14 is the multi-select kind. 13 and 15 are single-select. Multi-select
 					// columns get a length of 4000 to hold several joined values, single-select
 					// columns 1000.
-					if (cbColumn.ay() == 13 || cbColumn.ay() == 15 ||
-					    cbColumn.ay() == 14)
+					if (cbColumn.GetPhysicalType() == 13 || cbColumn.GetPhysicalType() == 15 ||
+					    cbColumn.GetPhysicalType() == 14)
 					{
-						cbColumn.ab(cbColumn.ay() != 14);
-						cbColumn.ac(cbColumn.ay() == 14);
-						cbColumn.a(this.GetEnumValues(bl_table.aa(), cbColumn.w()));
-						cbColumn.SetSize(cbColumn.aq() ? 4000 : 1000);
+						cbColumn.SetSingleSelect(cbColumn.GetPhysicalType() != 14);
+						cbColumn.SetMultiSelect(cbColumn.GetPhysicalType() == 14);
+						cbColumn.SetValues(this.GetEnumValues(bl_table.GetName(), cbColumn.GetName()));
+						cbColumn.SetSize(cbColumn.IsMultiSelect() ? 4000 : 1000);
 					}
 					else
 					{
-						cbColumn.a(new Devart.Connectivity.ag[0]);
+						cbColumn.SetValues(new Devart.Connectivity.PickListValue[0]);
 					}
 				}
 				catch (Exception ex)
@@ -506,7 +506,7 @@ namespace Devart.Data.Sugar
 					// propagates.
 					if (ex.Message == "options not found" || ex.Message == "field not found")
 					{
-						cbColumn.a(new Devart.Connectivity.ag[0]);
+						cbColumn.SetValues(new Devart.Connectivity.PickListValue[0]);
 					}
 					else
 						throw;
@@ -548,7 +548,7 @@ namespace Devart.Data.Sugar
 		/// <param name="sugarTableName">Module name</param>
 		/// <param name="fieldName">Enum field name</param>
 		/// <returns>Possible values of the enum field</returns>
-		private Devart.Connectivity.ag[] GetEnumValues(string sugarTableName, string fieldName)
+		private Devart.Connectivity.PickListValue[] GetEnumValues(string sugarTableName, string fieldName)
 		{
 			// Returns null when the server gives a non-empty object or array with no usable
 			// entries, or a different JSON kind. A null response, though, gives an empty array.
@@ -556,24 +556,24 @@ namespace Devart.Data.Sugar
 				connection.GetResource(string.Format("/{0}/enum/{1}", sugarTableName, fieldName));
 
 			if (jsonResult == null)
-				return new Devart.Connectivity.ag[0];
+				return new Devart.Connectivity.PickListValue[0];
 
-			List<Devart.Connectivity.ag> l_values = null;
+			List<Devart.Connectivity.PickListValue> l_values = null;
 
 			// An object response maps each property name to its display text.
 			if (jsonResult is JObject)
 			{
 				if (((JObject) jsonResult).Count > 0)
 				{
-					l_values = new List<Devart.Connectivity.ag>();
+					l_values = new List<Devart.Connectivity.PickListValue>();
 
 					foreach (JProperty item in ((JObject) jsonResult).Properties())
 					{
-						var f_item = new Devart.Connectivity.f();
-						f_item.a((string)item.Value);
-						f_item.b(item.Name);
+						var f_item = new Devart.Connectivity.PickListEntry();
+						f_item.SetText((string)item.Value);
+						f_item.SetKey(item.Name);
 
-						if (!string.IsNullOrEmpty(f_item.a()))
+						if (!string.IsNullOrEmpty(f_item.GetText()))
 							l_values.Add(f_item);
 					}
 				}
@@ -582,7 +582,7 @@ namespace Devart.Data.Sugar
 			{
 				if (((JArray) jsonResult).Count > 0)
 				{
-					l_values = new List<Devart.Connectivity.ag>();
+					l_values = new List<Devart.Connectivity.PickListValue>();
 
 					int radioCounter = 0;
 					// In an array response, an object element contributes only its first property.
@@ -596,22 +596,22 @@ namespace Devart.Data.Sugar
 							{
 								var innerProp = ((JObject) item).Properties().First();
 
-								var f_item = new Devart.Connectivity.f();
-								f_item.a((string)innerProp.Value);
-								f_item.b(innerProp.Name);
+								var f_item = new Devart.Connectivity.PickListEntry();
+								f_item.SetText((string)innerProp.Value);
+								f_item.SetKey(innerProp.Name);
 
-								if (!string.IsNullOrEmpty(f_item.a()))
+								if (!string.IsNullOrEmpty(f_item.GetText()))
 									l_values.Add(f_item);
 							}
 						}
 						else
 						{
-							var f_item = new Devart.Connectivity.f();
-							f_item.a((string)item);
-							f_item.b(radioCounter.ToString());
+							var f_item = new Devart.Connectivity.PickListEntry();
+							f_item.SetText((string)item);
+							f_item.SetKey(radioCounter.ToString());
 							radioCounter++;
 
-							if (!string.IsNullOrEmpty(f_item.a()))
+							if (!string.IsNullOrEmpty(f_item.GetText()))
 								l_values.Add(f_item);
 						}
 					}
@@ -624,7 +624,7 @@ namespace Devart.Data.Sugar
 			return l_values.ToArray();
 		}
 
-		private void FillTableMultiConstraints(Devart.Connectivity.l bl_table, JObject relationships)
+		private void FillTableMultiConstraints(Devart.Connectivity.LoadingTable bl_table, JObject relationships)
 		{
 
 			this.FillTableOneToMany(bl_table, relationships);
@@ -632,83 +632,83 @@ namespace Devart.Data.Sugar
 
 			// These modules get explicit keys from their modified_user_id and created_by columns
 			// to Users.id, added only when the column exists.
-			if (bl_table.aa()=="WorkFlow" || bl_table.aa()=="TaxRates" || bl_table.aa()=="Roles" || bl_table.aa()=="ContractTypes" || bl_table.aa()=="ACLRoles")
+			if (bl_table.GetName()=="WorkFlow" || bl_table.GetName()=="TaxRates" || bl_table.GetName()=="Roles" || bl_table.GetName()=="ContractTypes" || bl_table.GetName()=="ACLRoles")
 			{
-				if (bl_table.l("modified_user_id"))
+				if (bl_table.HasColumn("modified_user_id"))
 				{
-					var modBasePK = bl_table.m("modified_user_id");
+					var modBasePK = bl_table.GetColumn("modified_user_id");
 
-					var modUserFK = bl_table.o(string.Format("{0}_{1}_{2}",bl_table.aa().ToString(), "users","modified_user_id"));
+					var modUserFK = bl_table.AddReference(string.Format("{0}_{1}_{2}",bl_table.GetName().ToString(), "users","modified_user_id"));
 
-					modUserFK.a(modBasePK);
-					modUserFK.d("Users");
-					modUserFK.e("id");
+					modUserFK.SetColumn(modBasePK);
+					modUserFK.SetTargetTable("Users");
+					modUserFK.SetTargetColumn("id");
 				}
 
-				if (bl_table.l("created_by"))
+				if (bl_table.HasColumn("created_by"))
 				{
-					var crBasePK = bl_table.m("created_by");
+					var crBasePK = bl_table.GetColumn("created_by");
 
-					var crUserFK = bl_table.o(String.Format("{0}_{1}_{2}",bl_table.aa().ToString(), "users","created_by"));
+					var crUserFK = bl_table.AddReference(String.Format("{0}_{1}_{2}",bl_table.GetName().ToString(), "users","created_by"));
 
-					crUserFK.a(crBasePK);
-					crUserFK.d("Users");
-					crUserFK.e("id");
+					crUserFK.SetColumn(crBasePK);
+					crUserFK.SetTargetTable("Users");
+					crUserFK.SetTargetColumn("id");
 				}
 
 			}
 
-			if (bl_table.aa()=="Trackers")
+			if (bl_table.GetName()=="Trackers")
 			{
 				// Unlike the block above, this assumes Trackers always has user_id and team_id
 				// columns.
-				var baseUserPK = bl_table.m("user_id");
+				var baseUserPK = bl_table.GetColumn("user_id");
 
-				var userFK = bl_table.o(String.Format("{0}_{1}_{2}",bl_table.aa().ToString(), "users","user_id"));
+				var userFK = bl_table.AddReference(String.Format("{0}_{1}_{2}",bl_table.GetName().ToString(), "users","user_id"));
 
-				userFK.a(baseUserPK);
-				userFK.d("Users");
-				userFK.e("id");
+				userFK.SetColumn(baseUserPK);
+				userFK.SetTargetTable("Users");
+				userFK.SetTargetColumn("id");
 
-				baseUserPK = bl_table.m("team_id");
+				baseUserPK = bl_table.GetColumn("team_id");
 
-				var teamFK = bl_table.o(String.Format("{0}_{1}_{2}",bl_table.aa().ToString(), "teams","team_id"));
-				teamFK.a(baseUserPK);
-				teamFK.d("Teams");
-				teamFK.e("id");
+				var teamFK = bl_table.AddReference(String.Format("{0}_{1}_{2}",bl_table.GetName().ToString(), "teams","team_id"));
+				teamFK.SetColumn(baseUserPK);
+				teamFK.SetTargetTable("Teams");
+				teamFK.SetTargetColumn("id");
 			}
 
 			// The accounts_contacts link is added by hand on both sides: as a reference from
 			// Accounts and as a foreign key from Contacts.account_id.
-			if (bl_table.aa()=="Accounts")
+			if (bl_table.GetName()=="Accounts")
 			{
-				var baseAccPk = bl_table.m("id");
+				var baseAccPk = bl_table.GetColumn("id");
 
-				var manyXref = bl_table.p("accounts_contacts");
-				manyXref.a(baseAccPk);
-				manyXref.d("Contacts");
-				manyXref.e("account_id");
+				var manyXref = bl_table.AddReferenceFrom("accounts_contacts");
+				manyXref.SetColumn(baseAccPk);
+				manyXref.SetTargetTable("Contacts");
+				manyXref.SetTargetColumn("account_id");
 			}
 
-			if (bl_table.aa()=="Contacts")
+			if (bl_table.GetName()=="Contacts")
 			{
-				var baseConPk = bl_table.m("account_id");
+				var baseConPk = bl_table.GetColumn("account_id");
 
-				var oneFK = bl_table.o("accounts_contacts");
-				oneFK.a(baseConPk);
-				oneFK.d("Accounts");
-				oneFK.e("id");
+				var oneFK = bl_table.AddReference("accounts_contacts");
+				oneFK.SetColumn(baseConPk);
+				oneFK.SetTargetTable("Accounts");
+				oneFK.SetTargetColumn("id");
 			}
 		}
 
-		private void FillTableOneToMany(Devart.Connectivity.l bl_table, JObject relationships)
+		private void FillTableOneToMany(Devart.Connectivity.LoadingTable bl_table, JObject relationships)
 		{
-			Devart.Connectivity.aa basePrimaryKey = null;
+			Devart.Connectivity.SqlColumnInfo basePrimaryKey = null;
 
 			// A foreign key is built from each one-to-many relationship where this module is the
 			// right-hand side and the left-hand key is "id". Relationships whose left-hand module
 			// is not loaded, or whose right-hand key column is absent, are skipped.
-			var foreignKeys = relationships.Properties().Where(rel => rel.Name != "_hash" &&( (string)((JObject) rel.Value)["relationship_type"] == "one-to-many" && (string)((JObject) rel.Value)["rhs_module"] == bl_table.aa() &&
+			var foreignKeys = relationships.Properties().Where(rel => rel.Name != "_hash" &&( (string)((JObject) rel.Value)["relationship_type"] == "one-to-many" && (string)((JObject) rel.Value)["rhs_module"] == bl_table.GetName() &&
 				(string)((JObject) rel.Value)["lhs_key"] == "id")).ToArray();
 
 
@@ -716,41 +716,41 @@ namespace Devart.Data.Sugar
 			foreach (JProperty manyRelation in foreignKeys)
 			{
 
-				if (!base.p((string)((JObject) manyRelation.Value)["lhs_module"]))
+				if (!base.HasTable((string)((JObject) manyRelation.Value)["lhs_module"]))
 					continue;
 
 
 
 				string rName = (string)((JObject)manyRelation.Value)["name"];
 				// For these two relationships the local column is fixed, not taken from rhs_key.
-				if (bl_table.aa() == "Quotes" && rName == "taxrate_quotes")
-					basePrimaryKey = bl_table.m("id");
-                else if (bl_table.aa() == "Opportunities" && rName == "accounts_opportunities")
-               		basePrimaryKey = bl_table.m("account_id");					
+				if (bl_table.GetName() == "Quotes" && rName == "taxrate_quotes")
+					basePrimaryKey = bl_table.GetColumn("id");
+                else if (bl_table.GetName() == "Opportunities" && rName == "accounts_opportunities")
+               		basePrimaryKey = bl_table.GetColumn("account_id");					
 				else
 				{
 					string rKey = (string)((JObject)manyRelation.Value)["rhs_key"];
-					if (!bl_table.l(rKey))
+					if (!bl_table.HasColumn(rKey))
 						continue;
 
-					basePrimaryKey = bl_table.m(rKey);
+					basePrimaryKey = bl_table.GetColumn(rKey);
 				}
 
 			   // CampaignLog.target_id is polymorphic, so it is never given a foreign key.
-			   if (bl_table.aa() == "CampaignLog" && ((Devart.Connectivity.z)basePrimaryKey).a() == "target_id")
+			   if (bl_table.GetName() == "CampaignLog" && ((Devart.Connectivity.NamedColumnInfo)basePrimaryKey).GetName() == "target_id")
 				   continue;
 
-			   if (bl_table.aa() == "CampaignLog" && rName == "cases_first_response_user")
+			   if (bl_table.GetName() == "CampaignLog" && rName == "cases_first_response_user")
 				   continue;
 
 
-				Devart.Connectivity.k fk = bl_table.o((string)((JObject) manyRelation.Value)["name"]);
+				Devart.Connectivity.ReferenceBuilder fk = bl_table.AddReference((string)((JObject) manyRelation.Value)["name"]);
 
-				fk.c(rName);
+				fk.SetName(rName);
 
-				fk.a(basePrimaryKey);
-				fk.d((string)((JObject) manyRelation.Value)["lhs_module"]);
-				fk.e((string)((JObject) manyRelation.Value)["lhs_key"]);
+				fk.SetColumn(basePrimaryKey);
+				fk.SetTargetTable((string)((JObject) manyRelation.Value)["lhs_module"]);
+				fk.SetTargetColumn((string)((JObject) manyRelation.Value)["lhs_key"]);
 			}
 
 			// Many-to-many relationships whose true type is one-to-many are treated as foreign
@@ -758,46 +758,46 @@ namespace Devart.Data.Sugar
 			var manyXrefs = relationships.Properties().Where(rel => rel.Name != "_hash" &&
 					(string)((JObject) rel.Value)["relationship_type"] == "many-to-many" &&
 				(string)((JObject) rel.Value)["true_relationship_type"] == "one-to-many" &&
-				 (string)((JObject)rel.Value)["rhs_module"] == bl_table.aa() &&
+				 (string)((JObject)rel.Value)["rhs_module"] == bl_table.GetName() &&
 					(string)((JObject) rel.Value)["lhs_key"] == "id").ToArray();
 
 			foreach (JProperty manyXref in manyXrefs)
 			{
-				if (!base.p((string)((JObject) manyXref.Value)["lhs_module"]))
+				if (!base.HasTable((string)((JObject) manyXref.Value)["lhs_module"]))
 					continue;
 
-				if (!bl_table.l((string)((JObject) manyXref.Value)["join_key_lhs"]))
+				if (!bl_table.HasColumn((string)((JObject) manyXref.Value)["join_key_lhs"]))
 					continue;
 
-				basePrimaryKey = bl_table.m((string)((JObject) manyXref.Value)["join_key_lhs"]);
+				basePrimaryKey = bl_table.GetColumn((string)((JObject) manyXref.Value)["join_key_lhs"]);
 
-				if (bl_table.aa() == "CampaignLog" && ((Devart.Connectivity.z)basePrimaryKey).a() == "target_id")
+				if (bl_table.GetName() == "CampaignLog" && ((Devart.Connectivity.NamedColumnInfo)basePrimaryKey).GetName() == "target_id")
 				   continue;
 
-				Devart.Connectivity.k xref = bl_table.o((string)((JObject) manyXref.Value)["name"]);
+				Devart.Connectivity.ReferenceBuilder xref = bl_table.AddReference((string)((JObject) manyXref.Value)["name"]);
 
-				xref.c((string)((JObject) manyXref.Value)["name"]);
-				xref.a(basePrimaryKey);
-				xref.d((string)((JObject) manyXref.Value)["lhs_module"]);
-				xref.e((string)((JObject) manyXref.Value)["lhs_key"]);
+				xref.SetName((string)((JObject) manyXref.Value)["name"]);
+				xref.SetColumn(basePrimaryKey);
+				xref.SetTargetTable((string)((JObject) manyXref.Value)["lhs_module"]);
+				xref.SetTargetColumn((string)((JObject) manyXref.Value)["lhs_key"]);
 			}
 		}
 
-		private void FillTableManyToMany(Devart.Connectivity.l bl_table, JObject relationships)
+		private void FillTableManyToMany(Devart.Connectivity.LoadingTable bl_table, JObject relationships)
 		{
-			Devart.Connectivity.aa basePrimaryKey = null;
+			Devart.Connectivity.SqlColumnInfo basePrimaryKey = null;
 
 			// This is the reverse side of the relationships above: for each one-to-many
 			// relationship where this module is the left-hand side, a reference is added to the
 			// right-hand module's key.
-			var refTables = relationships.Properties().Where(rel => rel.Name != "_hash" && (string)((JObject)rel.Value)["relationship_type"] == "one-to-many" && (string)((JObject)rel.Value)["lhs_module"] == bl_table.aa() &&
+			var refTables = relationships.Properties().Where(rel => rel.Name != "_hash" && (string)((JObject)rel.Value)["relationship_type"] == "one-to-many" && (string)((JObject)rel.Value)["lhs_module"] == bl_table.GetName() &&
 				(string)((JObject)rel.Value)["lhs_key"] == "id").ToArray();
 
 
 			foreach (JProperty oneToMany in refTables)
 			{
 
-				if (!base.p((string)((JObject) oneToMany.Value)["rhs_module"]))
+				if (!base.HasTable((string)((JObject) oneToMany.Value)["rhs_module"]))
 					continue;
 
 				if ((string)((JObject) oneToMany.Value)["rhs_module"] == "CampaignLog" &&
@@ -806,19 +806,19 @@ namespace Devart.Data.Sugar
 
 
 
-				basePrimaryKey = bl_table.m((string)((JObject) oneToMany.Value)["lhs_key"]);
+				basePrimaryKey = bl_table.GetColumn((string)((JObject) oneToMany.Value)["lhs_key"]);
 
-				Devart.Connectivity.k xref = bl_table.p((string)((JObject) oneToMany.Value)["name"]);
+				Devart.Connectivity.ReferenceBuilder xref = bl_table.AddReferenceFrom((string)((JObject) oneToMany.Value)["name"]);
 
 				var rName = (string)((JObject) oneToMany.Value)["name"];
 
-				xref.c(rName);
+				xref.SetName(rName);
 
-				xref.a(basePrimaryKey);
-				xref.d((string)((JObject) oneToMany.Value)["rhs_module"]);
+				xref.SetColumn(basePrimaryKey);
+				xref.SetTargetTable((string)((JObject) oneToMany.Value)["rhs_module"]);
 				// The Accounts to Opportunities reference uses account_id, matching the local
 				// column forced on the Opportunities side.
-				xref.e(bl_table.aa() == "Accounts" && rName == "accounts_opportunities" ? "account_id" : (string)((JObject) oneToMany.Value)["rhs_key"]);
+				xref.SetTargetColumn(bl_table.GetName() == "Accounts" && rName == "accounts_opportunities" ? "account_id" : (string)((JObject) oneToMany.Value)["rhs_key"]);
 			}
 		}
 

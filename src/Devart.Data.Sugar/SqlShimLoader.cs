@@ -10,7 +10,7 @@ namespace Devart.Data.Sugar
 {
   public abstract class SqlShimLoader : Devart.Data.SqlShimLoader
   {
-    private v execInfo;
+    private SqlInfoTable execInfo;
     internal List<LoaderResult> FLoadRowResults;
     // Set once Open has prepared the load.
     internal bool FInitialize;
@@ -20,7 +20,7 @@ namespace Devart.Data.Sugar
     {
     }
 
-    internal v fExecInfo
+    internal SqlInfoTable fExecInfo
     {
       get { return execInfo; }
       set
@@ -34,12 +34,12 @@ namespace Devart.Data.Sugar
     public int BufferSize { get; set; }
 
     // The table must take rows in the mode (insert, update or delete).
-    internal void CheckMode(v table, LoaderMode mode)
+    internal void CheckMode(SqlInfoTable table, LoaderMode mode)
     {
-      l module = table as l;
+      LoadingTable module = table as LoadingTable;
       if (module == null)
         return;
-      bool allowed = mode == LoaderMode.lmUpdate ? module.ae() : mode == LoaderMode.lmDelete ? module.af() : module.ad();
+      bool allowed = mode == LoaderMode.lmUpdate ? module.IsUpdatable() : mode == LoaderMode.lmDelete ? module.IsDeletable() : module.IsInsertable();
       if (!allowed)
         throw new InvalidOperationException(string.Format("Table '{0}' does not allow the '{1}' mode.", table.Name, mode));
     }

@@ -13,9 +13,9 @@ namespace Devart.Data.Sugar
 {
   internal static class StatementExecution
   {
-    internal static v GetTable(ISugarSchemaProvider provider, string name)
+    internal static SqlInfoTable GetTable(ISugarSchemaProvider provider, string name)
     {
-      v table = ((Devart.Data.d)provider).a().a(name);
+      SqlInfoTable table = ((Devart.Data.d)provider).a().FindTable(name);
       if (table == null)
         throw new InvalidOperationException(string.Format("Table '{0}' does not exist.", name));
       return table;
@@ -36,9 +36,9 @@ namespace Devart.Data.Sugar
 
     internal static bb Ids(params string[] ids)
     {
-      bd columns = new bd();
-      columns.a("id", null, null, System.Data.DbType.String);
-      columns.b();
+      ResultSchema columns = new ResultSchema();
+      columns.AddColumn("id", null, null, System.Data.DbType.String);
+      columns.Commit();
       return new ba<string>(columns, 0, ids.Where(id => id != null).ToArray());
     }
   }
@@ -71,15 +71,15 @@ namespace Devart.Data.Sugar
 
       public override bb Execute(an context)
       {
-        v table = StatementExecution.GetTable(provider, ((SqlTable)select.From).Name);
-        Devart.Data.a parameters = new Devart.Data.a(context.Values);
+        SqlInfoTable table = StatementExecution.GetTable(provider, ((SqlTable)select.From).Name);
+        Devart.Data.SqlInfoManagerBase parameters = new Devart.Data.SqlInfoManagerBase(context.Values);
         string query = QueryStringBuilder.BuildQueryString(table, select, parameters);
         for (int i = 0; i < context.Values.Count; i++)
         {
           ParameterValue parameter = context.Values.GetParameter(i);
           query = query.Replace("{" + parameter.Name + "}", Uri.EscapeDataString(StatementExecution.QueryText(parameter.Value)));
         }
-        bd columns = by.a(select.Columns.Select(c => table.b(c.Name)));
+        ResultSchema columns = ColumnUtils.ToSelectColumns(select.Columns.Select(c => table.GetColumn(c.Name)));
         return provider.CreateCommand(query, table, columns);
       }
     }
@@ -100,14 +100,14 @@ namespace Devart.Data.Sugar
 
       public override bb Execute(an context)
       {
-        v table = StatementExecution.GetTable(provider, insert.Table.Name);
+        SqlInfoTable table = StatementExecution.GetTable(provider, insert.Table.Name);
         // The rows read back are the new records' ids, so RETURNING may name the id only.
         if (insert.Returning != null && insert.Returning.Columns.Any(c => !string.Equals(c.Name, "id", StringComparison.OrdinalIgnoreCase)))
           throw new NotSupportedException("INSERT ... RETURNING returns the id of the new record only.");
-        Devart.Data.a parameters = new Devart.Data.a(context.Values);
+        Devart.Data.SqlInfoManagerBase parameters = new Devart.Data.SqlInfoManagerBase(context.Values);
         string id;
         string body = new JsonUpdateBuilder(parameters, table, insert).BuildJson(parameters, out id);
-        return StatementExecution.Ids(provider.GetTableName(table.a(), body));
+        return StatementExecution.Ids(provider.GetTableName(table.GetName(), body));
       }
     }
   }
@@ -127,13 +127,13 @@ namespace Devart.Data.Sugar
 
       public override bb Execute(an context)
       {
-        v table = StatementExecution.GetTable(provider, update.Table.Name);
-        Devart.Data.a parameters = new Devart.Data.a(context.Values);
+        SqlInfoTable table = StatementExecution.GetTable(provider, update.Table.Name);
+        Devart.Data.SqlInfoManagerBase parameters = new Devart.Data.SqlInfoManagerBase(context.Values);
         string id;
         string body = new JsonUpdateBuilder(parameters, table, update).BuildJson(parameters, out id);
         if (string.IsNullOrEmpty(id))
           return StatementExecution.Ids();
-        return StatementExecution.Ids(provider.BuildQuery(table.a(), id, body));
+        return StatementExecution.Ids(provider.BuildQuery(table.GetName(), id, body));
       }
     }
   }
@@ -154,13 +154,13 @@ namespace Devart.Data.Sugar
 
       public override bb Execute(an context)
       {
-        v table = StatementExecution.GetTable(provider, delete.Table.Name);
+        SqlInfoTable table = StatementExecution.GetTable(provider, delete.Table.Name);
         SqlBinary where = delete.Where as SqlBinary;
         if (where == null || where.Operation != BinaryOperation.Equal || !(where.Left is SqlColumn)
           || !string.Equals(((SqlColumn)where.Left).Name, "id", StringComparison.OrdinalIgnoreCase))
           throw new NotSupportedException("DELETE takes a WHERE clause of the form id = value.");
         object id = where.Right is SqlParameter ? context.a(((SqlParameter)where.Right).Name).c() : ((SqlConstant)where.Right).Value;
-        if (provider.GetColumnCount(table.a(), Convert.ToString(id, CultureInfo.InvariantCulture)) == 0)
+        if (provider.GetColumnCount(table.GetName(), Convert.ToString(id, CultureInfo.InvariantCulture)) == 0)
           return StatementExecution.Ids();
         return StatementExecution.Ids(Convert.ToString(id, CultureInfo.InvariantCulture));
       }

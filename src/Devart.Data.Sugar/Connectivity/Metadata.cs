@@ -11,41 +11,41 @@ using Devart.Data;
 namespace Devart.Connectivity
 {
   // The context a metadata load runs in.
-  internal class r
+  internal class MetadataContext
   {
   }
 
   // A schema whose tables are found by name.
-  internal abstract class q : SchemaProvider
+  internal abstract class NamedTableSchema : SchemaProvider
   {
     // The table of that name (null when the service has none).
-    internal v a(string name)
+    internal SqlInfoTable FindTable(string name)
     {
-      return (v)Tables.Find(name);
+      return (SqlInfoTable)Tables.Find(name);
     }
   }
 
   // The metadata of a service: its tables are added by LoadModules, then each table's fields by LoadModuleFields.
-  internal abstract class MetadataProvider : q
+  internal abstract class MetadataProvider : NamedTableSchema
   {
-    private readonly r context;
+    private readonly MetadataContext context;
 
-    protected MetadataProvider(r context)
+    protected MetadataProvider(MetadataContext context)
     {
       this.context = context;
     }
 
-    internal new v GetTable(string name)
+    internal new SqlInfoTable GetTable(string name)
     {
-      return (v)base.GetTable(name);
+      return (SqlInfoTable)base.GetTable(name);
     }
   }
 
-  internal abstract class ai : MetadataProvider
+  internal abstract class ModuleMetadataProvider : MetadataProvider
   {
-    private readonly List<l> added = new List<l>();
+    private readonly List<LoadingTable> added = new List<LoadingTable>();
 
-    protected ai(r context)
+    protected ModuleMetadataProvider(MetadataContext context)
       : base(context)
     {
     }
@@ -54,21 +54,21 @@ namespace Devart.Connectivity
 
     protected abstract void LoadModules();
 
-    protected abstract void LoadModuleFields(l table);
+    protected abstract void LoadModuleFields(LoadingTable table);
 
     protected override void Fill()
     {
       if (!IsEnabled)
         return;
       LoadModules();
-      foreach (l table in added)
+      foreach (LoadingTable table in added)
         LoadModuleFields(table);
     }
 
     // Adds a table of that name.
-    internal l u(string name)
+    internal LoadingTable AddModuleTable(string name)
     {
-      l table = new l(this);
+      LoadingTable table = new LoadingTable(this);
       table.Name = name;
       added.Add(table);
       AddTable(table);
@@ -76,164 +76,141 @@ namespace Devart.Connectivity
     }
 
     // Whether a table of that name was added.
-    internal bool p(string name)
+    internal bool HasTable(string name)
     {
       return added.Any(t => string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase));
     }
   }
 
-  internal class v : EntityDefinition
+  internal class SqlInfoTable : EntityDefinition
   {
     protected bool selectable;
 
-    internal v(SchemaProvider schema)
+    internal SqlInfoTable(SchemaProvider schema)
       : base(schema)
     {
     }
 
     // Whether the service gives the rows of the table.
-    internal bool g()
+    internal bool IsSelectable()
     {
       return selectable;
     }
 
     protected override FieldBase CreateColumn()
     {
-      return new i();
-    }
-
-    internal new string a()
-    {
-      return Name;
+      return new LoadingColumnInfo();
     }
 
     // Whether the table has a column of that name.
-    internal bool a(string name)
+    internal bool HasColumn(string name)
     {
       return Columns.Any(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
     }
 
-    internal new aa b(string name)
+    public new SqlColumnInfo GetColumn(string name)
     {
-      return (aa)GetColumn(name);
+      return (SqlColumnInfo)base.GetColumn(name);
     }
 
-    public new aa GetColumn(string name)
+    public IEnumerable<SqlColumnInfo> ColumnCollection
     {
-      return (aa)base.GetColumn(name);
+      get { return GetColumns(); }
     }
 
-    public IEnumerable<aa> ColumnCollection
+    internal IEnumerable<SqlColumnInfo> GetColumns()
     {
-      get { return l(); }
-    }
-
-    internal IEnumerable<aa> l()
-    {
-      return Columns.Cast<aa>();
-    }
-
-    internal bool l(string name)
-    {
-      return a(name);
+      return Columns.Cast<SqlColumnInfo>();
     }
   }
 
   // A table while the loader fills it: what the service allows on it, its columns and references.
-  internal sealed class l : v
+  internal sealed class LoadingTable : SqlInfoTable
   {
     private bool insertable;
     private bool updatable;
     private bool deletable;
 
-    internal l(SchemaProvider schema)
+    internal LoadingTable(SchemaProvider schema)
       : base(schema)
     {
     }
 
-    internal string aa() { return Name; }
-    internal void q(bool value) { insertable = value; }
-    internal void r(bool value) { updatable = value; }
-    internal void s(bool value) { deletable = value; }
-    internal void t(bool value) { selectable = value; }
-    internal bool ad() { return insertable; }
-    internal bool ae() { return updatable; }
-    internal bool af() { return deletable; }
+    internal void SetInsertable(bool value) { insertable = value; }
+    internal void SetUpdatable(bool value) { updatable = value; }
+    internal void SetDeletable(bool value) { deletable = value; }
+    internal void SetSelectable(bool value) { selectable = value; }
+    internal bool IsInsertable() { return insertable; }
+    internal bool IsUpdatable() { return updatable; }
+    internal bool IsDeletable() { return deletable; }
 
-    internal new i n(string name)
+    internal new LoadingColumnInfo GetOrAddColumn(string name)
     {
-      return (i)base.GetOrAddColumn(name);
-    }
-
-    internal new aa m(string name)
-    {
-      return b(name);
+      return (LoadingColumnInfo)base.GetOrAddColumn(name);
     }
 
     // A reference from a column of this table to another table.
-    internal new k o(string name)
+    internal new ReferenceBuilder AddReference(string name)
     {
-      return new k(base.AddReference(name));
+      return new ReferenceBuilder(base.AddReference(name));
     }
 
     // A reference from another table's column to this table.
-    internal new k p(string name)
+    internal new ReferenceBuilder AddReferenceFrom(string name)
     {
-      return new k(base.AddReferenceFrom(name));
+      return new ReferenceBuilder(base.AddReferenceFrom(name));
     }
   }
 
-  internal sealed class k
+  internal sealed class ReferenceBuilder
   {
     private readonly ReferenceLink link;
 
-    internal k(ReferenceLink link)
+    internal ReferenceBuilder(ReferenceLink link)
     {
       this.link = link;
     }
 
-    internal void a(aa column) { link.SetColumn(column); }
-    internal void c(string name) { link.Name = name; }
-    internal void d(string table) { link.SetTargetTable(table); }
-    internal void e(string column) { link.SetTargetColumn(column); }
+    internal void SetColumn(SqlColumnInfo column) { link.SetColumn(column); }
+    internal void SetName(string name) { link.Name = name; }
+    internal void SetTargetTable(string table) { link.SetTargetTable(table); }
+    internal void SetTargetColumn(string column) { link.SetTargetColumn(column); }
   }
 
-  internal class aa : FieldBase
+  internal class SqlColumnInfo : FieldBase
   {
     protected bool filterable = true;
 
     // Whether the column is the key of its table.
     internal new bool ao() { return IsKey; }
-    internal DbType ab() { return DbType; }
     // The service's field type (SugarNativeType).
-    internal int ad() { return PhysicalType; }
+    internal int GetNativeType() { return PhysicalType; }
     // Whether the service filters by the column.
-    internal bool @as() { return filterable; }
+    internal bool IsFilterable() { return filterable; }
 
-    protected ag[] values;
+    protected PickListValue[] values;
     protected bool autoIncrement;
 
     public string PropName { get { return Name; } }
     public int NativeType { get { return PhysicalType; } }
     public new DbType DataType { get { return DbType; } }
-    public ag[] Values { get { return values; } }
+    public PickListValue[] Values { get { return values; } }
     public bool AutoIncrement { get { return autoIncrement; } }
   }
 
-  internal class z : aa
+  internal class NamedColumnInfo : SqlColumnInfo
   {
-    internal string a() { return Name; }
   }
 
-  internal class y : z
+  internal class PickListColumnInfo : NamedColumnInfo
   {
 
-    internal ag[] ae() { return values; }
-    internal void a(ag[] values) { this.values = values; SetAllowedValues(values != null && values.Length > 0 ? values.Select(v => new AllowedValue { Name = v.bi(), Value = v.bj() }).ToArray() : null); }
+    internal PickListValue[] GetValues() { return values; }
+    internal void SetValues(PickListValue[] values) { this.values = values; SetAllowedValues(values != null && values.Length > 0 ? values.Select(v => new AllowedValue { Name = v.GetText(), Value = v.GetValue() }).ToArray() : null); }
   }
 
   // A column while the loader fills it.
-  internal sealed class i : y
+  internal sealed class LoadingColumnInfo : PickListColumnInfo
   {
     private bool computed;
     private bool custom;
@@ -242,86 +219,72 @@ namespace Devart.Connectivity
     private bool singleSelect;
     private bool multiSelect;
 
-    internal string w() { return Name; }
-    internal new void q(bool key) { SetKey(key); }
-    internal new void p(bool value) { autoIncrement = value; }
-    internal bool ar() { return autoIncrement; }
-    internal new void n(bool value) { computed = value; }
-    internal new bool ad() { return computed; }
-    internal void l(bool value) { custom = value; }
-    internal new bool z() { return custom; }
-    internal new void o(bool nullable) { base.SetNullable(nullable); }
-    internal new void k(bool required) { SetRequired(required); }
-    internal void s(bool value) { filterable = value; SetHasAllowedValues(value && HasAllowedValues); }
-    internal new void t(bool sortable) { base.SetAllowSorting(sortable); }
-    internal int ay() { return PhysicalType; }
-    internal DbType ax() { return DbType; }
-    internal int av() { return Precision; }
-    internal int aw() { return Scale; }
-    internal int au() { return Size; }
-    internal void v(bool value) { insertable = value; }
-    internal new void w(bool updatable) { SetUpdatable(updatable); base.SetReadOnly(!updatable && !insertable); }
-    internal bool aj() { return insertable; }
-    internal bool ak() { return Updatable; }
-    internal void r(bool value) { hasDefault = value; }
-    internal bool at() { return hasDefault; }
-    internal new void j(string defaultValue) { SetDefaultValue(defaultValue); }
-    internal void ab(bool value) { singleSelect = value; }
-    internal void ac(bool value) { multiSelect = value; }
-    internal bool aq() { return multiSelect; }
+    internal void SetAutoIncrement(bool value) { autoIncrement = value; }
+    internal bool IsAutoIncrement() { return autoIncrement; }
+    internal void SetComputed(bool value) { computed = value; }
+    internal bool IsComputed() { return computed; }
+    internal void SetCustom(bool value) { custom = value; }
+    internal bool IsCustom() { return custom; }
+    internal void SetFilterable(bool value) { filterable = value; SetHasAllowedValues(value && HasAllowedValues); }
+    internal int GetPrecision() { return Precision; }
+    internal int GetScale() { return Scale; }
+    internal void SetInsertable(bool value) { insertable = value; }
+    internal void ApplyUpdatable(bool updatable) { SetUpdatable(updatable); base.SetReadOnly(!updatable && !insertable); }
+    internal bool IsInsertable() { return insertable; }
+    internal bool IsUpdatable() { return Updatable; }
+    internal void SetHasDefault(bool value) { hasDefault = value; }
+    internal bool HasDefaultValue() { return hasDefault; }
+    internal void SetSingleSelect(bool value) { singleSelect = value; }
+    internal void SetMultiSelect(bool value) { multiSelect = value; }
+    internal bool IsMultiSelect() { return multiSelect; }
   }
 
-  // A value of a pick-list field: the text shown (bi) and the value the service keeps (bj).
-  internal abstract class ag
+  // A value of a pick-list field: the text shown (GetText) and the value the service keeps (GetValue).
+  internal abstract class PickListValue
   {
-    internal abstract string bi();
-    internal abstract string bj();
+    internal abstract string GetText();
+    internal abstract string GetValue();
 
-    public string Text { get { return bi(); } }
-    public string Value { get { return bj(); } }
+    public string Text { get { return GetText(); } }
+    public string Value { get { return GetValue(); } }
   }
 
-  internal sealed class f : ag
+  internal sealed class PickListEntry : PickListValue
   {
     private string text;
     private string key;
 
-    internal string a() { return text; }
-    internal void a(string text) { this.text = text; }
-    internal void b(string key) { this.key = key; }
-    internal override string bi() { return text; }
-    internal override string bj() { return key; }
+    internal void SetText(string text) { this.text = text; }
+    internal void SetKey(string key) { this.key = key; }
+    internal override string GetText() { return text; }
+    internal override string GetValue() { return key; }
   }
 
-  internal sealed class bd : ColumnCollection
+  internal sealed class ResultSchema : ColumnCollection
   {
-    internal void a(string name, string table, string alias, DbType dbType)
+    internal void AddColumn(string name, string table, string alias, DbType dbType)
     {
-      aa column = new aa();
+      SqlColumnInfo column = new SqlColumnInfo();
       column.Name = name;
       column.SetDbType(dbType);
       Add(new SelectItem(column));
     }
 
-    internal void b()
-    {
-      Commit();
-    }
   }
 
-  internal static class by
+  internal static class ColumnUtils
   {
-    internal static bd a(IEnumerable<aa> columns)
+    internal static ResultSchema ToSelectColumns(IEnumerable<SqlColumnInfo> columns)
     {
-      bd result = new bd();
-      foreach (aa column in columns)
+      ResultSchema result = new ResultSchema();
+      foreach (SqlColumnInfo column in columns)
         result.Add(new SelectItem(column));
-      result.b();
+      result.Commit();
       return result;
     }
 
     // The text as a part of a URL's query.
-    internal static string e(string text)
+    internal static string EscapeQueryText(string text)
     {
       return Uri.EscapeDataString(text);
     }

@@ -68,7 +68,7 @@ namespace Devart.Connectivity
 
   internal abstract class be : bc
   {
-    protected be(bd columns, int rowCount, string rowsToken)
+    protected be(ResultSchema columns, int rowCount, string rowsToken)
       : base(columns)
     {
     }
@@ -92,14 +92,14 @@ namespace Devart.Connectivity
     }
 
     // The text a pick-list field shows for a stored value (the value itself when the list has none for it).
-    internal string b(y column, string value)
+    internal string b(PickListColumnInfo column, string value)
     {
       string key = value.Trim().Trim('"');
-      ag[] values = column.ae();
+      PickListValue[] values = column.GetValues();
       if (values != null)
-        foreach (ag item in values)
-          if (item.bj() == key)
-            return item.bi();
+        foreach (PickListValue item in values)
+          if (item.GetValue() == key)
+            return item.GetText();
       return key;
     }
 
@@ -118,11 +118,11 @@ namespace Devart.Connectivity
 namespace Devart.Data
 {
   // The parameter values of one execution, as the translators of 066 read them.
-  internal sealed class a
+  internal sealed class SqlInfoManagerBase
   {
     private readonly ParameterValues values;
 
-    internal a(ParameterValues values)
+    internal SqlInfoManagerBase(ParameterValues values)
     {
       this.values = values ?? new ParameterValues();
     }

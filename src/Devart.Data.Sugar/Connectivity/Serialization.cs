@@ -9,9 +9,9 @@ namespace Devart.Connectivity
 {
   internal abstract class SerializationOptions
   {
-    private readonly Devart.Data.a parameters;
+    private readonly Devart.Data.SqlInfoManagerBase parameters;
 
-    protected SerializationOptions(Devart.Data.a parameters)
+    protected SerializationOptions(Devart.Data.SqlInfoManagerBase parameters)
     {
       this.parameters = parameters;
     }
@@ -21,10 +21,10 @@ namespace Devart.Connectivity
     internal abstract string DateTimeFormat { get; }
     internal abstract string DateFormat { get; }
 
-    internal abstract string FormatValue(DbType dataType, object value, aa columnInfo = null);
+    internal abstract string FormatValue(DbType dataType, object value, SqlColumnInfo columnInfo = null);
 
     // A value of that type as text: dates in the formats of the service, other values in the invariant culture.
-    internal string ConvertToString(DbType dataType, object value, aa columnInfo)
+    internal string ConvertToString(DbType dataType, object value, SqlColumnInfo columnInfo)
     {
       if (value == null || value is DBNull)
         return "";

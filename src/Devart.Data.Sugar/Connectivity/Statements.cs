@@ -153,18 +153,18 @@ namespace Devart.Connectivity.Sql
   // with its own executor type).
   internal abstract class SelectStatementBase<TProvider, TFormat> : SqlVisitorBase<TProvider, TFormat> where TProvider : class
   {
-    private readonly q schema;
+    private readonly NamedTableSchema schema;
 
-    protected SelectStatementBase(TProvider provider, SqlExpression statement, bool requiresUniqueRows, q schema)
+    protected SelectStatementBase(TProvider provider, SqlExpression statement, bool requiresUniqueRows, NamedTableSchema schema)
       : base(provider, statement, requiresUniqueRows, schema)
     {
       this.schema = schema;
     }
 
     // The schema of the provider's service.
-    internal q h()
+    internal NamedTableSchema h()
     {
-      return schema ?? (q)Schema;
+      return schema ?? (NamedTableSchema)Schema;
     }
 
     internal TProvider g()
@@ -180,12 +180,12 @@ namespace Devart.Connectivity.Sql
   // A SELECT (or UNION) the service runs once the provider has rewritten it into the form the service takes.
   internal abstract class h<TProvider, TFormat> : SelectStatementBase<TProvider, TFormat> where TProvider : class
   {
-    protected h(TProvider provider, SqlUnion union, bool requiresUniqueRows, q schema)
+    protected h(TProvider provider, SqlUnion union, bool requiresUniqueRows, NamedTableSchema schema)
       : base(provider, union, requiresUniqueRows, schema)
     {
     }
 
-    protected h(TProvider provider, SqlSelect select, bool requiresUniqueRows, q schema)
+    protected h(TProvider provider, SqlSelect select, bool requiresUniqueRows, NamedTableSchema schema)
       : base(provider, select, requiresUniqueRows, schema)
     {
     }

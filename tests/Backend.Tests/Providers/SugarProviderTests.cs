@@ -98,10 +98,10 @@ namespace Backend.Tests.Providers
             {
                 var sugar = (SugarConnection2)connection.GetInternalConnection().GetProviderConnection();
                 Assert.IsType<SugarModuleLoader>(sugar.ConnectionInfo);
-                Devart.Connectivity.v accounts = sugar.ConnectionInfo.GetTable("Accounts");
-                Devart.Connectivity.v contacts = sugar.ConnectionInfo.GetTable("Contacts");
-                Assert.True(accounts.b("id").ao());
-                Assert.Equal(new[] { "Banking", "Energy", "Retail" }, accounts.b("industry").Values.Select(v => v.Text));
+                Devart.Connectivity.SqlInfoTable accounts = sugar.ConnectionInfo.GetTable("Accounts");
+                Devart.Connectivity.SqlInfoTable contacts = sugar.ConnectionInfo.GetTable("Contacts");
+                Assert.True(accounts.GetColumn("id").ao());
+                Assert.Equal(new[] { "Banking", "Energy", "Retail" }, accounts.GetColumn("industry").Values.Select(v => v.Text));
                 Assert.Contains(contacts.References, r => r.Name == "accounts_contacts" && r.TargetTable == "Accounts" && r.Column.Name == "account_id");
             }
         }
