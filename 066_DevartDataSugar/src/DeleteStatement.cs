@@ -12,9 +12,9 @@ namespace Devart.Data.Sugar
     /// <summary>
     /// Deletes run through the nested executor that is built for the provider.
     /// </summary>
-    protected override Devart.Connectivity.m CreateExecutor(SqlDelete delete)
+    protected override Devart.Connectivity.StatementExecutor CreateExecutor(SqlDelete delete)
     {
-      return (Devart.Connectivity.m) new DeleteStatement.az(this.GetService(), delete);
+      return (Devart.Connectivity.StatementExecutor) new DeleteStatement.az(this.GetService(), delete);
     }
   }
 }

@@ -9,9 +9,9 @@ namespace Devart.Data.Sugar
     {
     }
 
-    protected override Devart.Connectivity.m CreateExecutor(SqlInsert insert)
+    protected override Devart.Connectivity.StatementExecutor CreateExecutor(SqlInsert insert)
     {
-      return (Devart.Connectivity.m) new InsertStatement.bf(this.g(), insert);
+      return (Devart.Connectivity.StatementExecutor) new InsertStatement.bf(this.g(), insert);
     }
 
     /// <summary>

@@ -281,7 +281,7 @@ namespace Devart.Data.Sugar
 					{
 						SqlColumn sqlColumn = (SqlColumn)binary.Left;
 						SqlColumnInfo column = this.table.GetColumn(sqlColumn.Name);
-						if (column.ao())
+						if (column.IsKeyColumn())
 						{
 							return null;
 						}

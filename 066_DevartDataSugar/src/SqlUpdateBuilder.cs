@@ -21,7 +21,7 @@ namespace Devart.Data.Sugar
 		{
 		}
 
-		protected override m CreateUpdateCommand(SqlUpdate update)
+		protected override StatementExecutor CreateUpdateCommand(SqlUpdate update)
 		{
 			return new SqlUpdateBuilder.bn(base.GetService(), update);
 		}

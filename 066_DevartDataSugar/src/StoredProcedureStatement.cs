@@ -18,50 +18,50 @@ namespace Devart.Data.Sugar
     {
     }
 
-    protected override List<Devart.Connectivity.ac> GetProcedureColumns(string name)
+    protected override List<Devart.Connectivity.ProcedureParameterBase> GetProcedureColumns(string name)
     {
       string lower = name.ToLower();
       if (lower == GetUserIdProcedure)
         return Devart.Connectivity.Sql.c<ISugarSchemaProvider>.a;
       if (lower == GetDeletedProcedure)
       {
-        List<Devart.Connectivity.ac> parameters = new List<Devart.Connectivity.ac>();
-        Devart.Connectivity.h tableName = new Devart.Connectivity.h();
-        tableName.a(System.Data.DbType.String);
-        parameters.Add((Devart.Connectivity.ac) tableName);
-        Devart.Connectivity.h fromDate = new Devart.Connectivity.h();
-        fromDate.a(System.Data.DbType.DateTime);
-        parameters.Add((Devart.Connectivity.ac) fromDate);
-        Devart.Connectivity.h toDate = new Devart.Connectivity.h();
-        toDate.a(System.Data.DbType.DateTime);
-        parameters.Add((Devart.Connectivity.ac) toDate);
-        Devart.Connectivity.h includeFromDate = new Devart.Connectivity.h();
-        includeFromDate.a(System.Data.DbType.Boolean);
+        List<Devart.Connectivity.ProcedureParameterBase> parameters = new List<Devart.Connectivity.ProcedureParameterBase>();
+        Devart.Connectivity.ProcedureParameter tableName = new Devart.Connectivity.ProcedureParameter();
+        tableName.SetDbType(System.Data.DbType.String);
+        parameters.Add((Devart.Connectivity.ProcedureParameterBase) tableName);
+        Devart.Connectivity.ProcedureParameter fromDate = new Devart.Connectivity.ProcedureParameter();
+        fromDate.SetDbType(System.Data.DbType.DateTime);
+        parameters.Add((Devart.Connectivity.ProcedureParameterBase) fromDate);
+        Devart.Connectivity.ProcedureParameter toDate = new Devart.Connectivity.ProcedureParameter();
+        toDate.SetDbType(System.Data.DbType.DateTime);
+        parameters.Add((Devart.Connectivity.ProcedureParameterBase) toDate);
+        Devart.Connectivity.ProcedureParameter includeFromDate = new Devart.Connectivity.ProcedureParameter();
+        includeFromDate.SetDbType(System.Data.DbType.Boolean);
         // By default the lower date bound is inclusive (>=) and the upper bound exclusive (<), so
         // back-to-back ranges do not overlap.
-        includeFromDate.b("true");
-        includeFromDate.a(true);
-        parameters.Add((Devart.Connectivity.ac) includeFromDate);
-        Devart.Connectivity.h includeToDate = new Devart.Connectivity.h();
-        includeToDate.a(System.Data.DbType.Boolean);
-        includeToDate.b("false");
-        includeToDate.a(true);
-        parameters.Add((Devart.Connectivity.ac) includeToDate);
-        Devart.Connectivity.h excludedUserId = new Devart.Connectivity.h();
-        excludedUserId.a(System.Data.DbType.String);
-        excludedUserId.a(true);
-        parameters.Add((Devart.Connectivity.ac) excludedUserId);
+        includeFromDate.SetDefaultValue("true");
+        includeFromDate.SetOptional(true);
+        parameters.Add((Devart.Connectivity.ProcedureParameterBase) includeFromDate);
+        Devart.Connectivity.ProcedureParameter includeToDate = new Devart.Connectivity.ProcedureParameter();
+        includeToDate.SetDbType(System.Data.DbType.Boolean);
+        includeToDate.SetDefaultValue("false");
+        includeToDate.SetOptional(true);
+        parameters.Add((Devart.Connectivity.ProcedureParameterBase) includeToDate);
+        Devart.Connectivity.ProcedureParameter excludedUserId = new Devart.Connectivity.ProcedureParameter();
+        excludedUserId.SetDbType(System.Data.DbType.String);
+        excludedUserId.SetOptional(true);
+        parameters.Add((Devart.Connectivity.ProcedureParameterBase) excludedUserId);
         return parameters;
       }
-      return (List<Devart.Connectivity.ac>) null;
+      return (List<Devart.Connectivity.ProcedureParameterBase>) null;
     }
 
-    protected override Devart.Connectivity.m CreateExecutor(SqlStoredProcedure procedure)
+    protected override Devart.Connectivity.StatementExecutor CreateExecutor(SqlStoredProcedure procedure)
     {
-      return (Devart.Connectivity.m) new StoredProcedureStatement.ProcedureExecutor(this.g(), procedure);
+      return (Devart.Connectivity.StatementExecutor) new StoredProcedureStatement.ProcedureExecutor(this.g(), procedure);
     }
 
-    private sealed class ProcedureExecutor : Devart.Connectivity.p
+    private sealed class ProcedureExecutor : Devart.Connectivity.NonQueryExecutor
     {
       private ISugarSchemaProvider provider;
       private string procedureName;
@@ -77,7 +77,7 @@ namespace Devart.Data.Sugar
           throw new NotSupportedException(string.Format("Stored procedure '{0}' clause is not supported.", (object) this.procedureName));
       }
 
-      public override Devart.Connectivity.bb Execute(Devart.Connectivity.an context)
+      public override Devart.Connectivity.StatementReader Execute(Devart.Connectivity.ExecutionParameters context)
       {
         string str = this.procedureName;
         string sql;
@@ -89,34 +89,34 @@ namespace Devart.Data.Sugar
           Devart.Connectivity.ResultSchema column = new Devart.Connectivity.ResultSchema();
           column.AddColumn("Id", (string) null, (string) null, System.Data.DbType.String);
           column.Commit();
-          return new Devart.Connectivity.ba<string>(column, 0, new string[1]
+          return new Devart.Connectivity.SingleColumnReader<string>(column, 0, new string[1]
           {
             sql
           });
         }
         if (!(str == GetDeletedProcedure))
           throw new InvalidOperationException(this.procedureName);
-        string tableName = (string) context.a(this.argumentNames[0]).c();
+        string tableName = (string) context.GetParameter(this.argumentNames[0]).GetValue();
         DateTime? fromDate = new DateTime?();
         // A null date argument leaves that side of the range open.
-        if (context.a(this.argumentNames[1]).c() != null)
-          fromDate = new DateTime?(Convert.ToDateTime(context.a(this.argumentNames[1]).c()));
+        if (context.GetParameter(this.argumentNames[1]).GetValue() != null)
+          fromDate = new DateTime?(Convert.ToDateTime(context.GetParameter(this.argumentNames[1]).GetValue()));
         DateTime? toDate = new DateTime?();
-        if (context.a(this.argumentNames[2]).c() != null)
-          toDate = new DateTime?(Convert.ToDateTime(context.a(this.argumentNames[2]).c()));
+        if (context.GetParameter(this.argumentNames[2]).GetValue() != null)
+          toDate = new DateTime?(Convert.ToDateTime(context.GetParameter(this.argumentNames[2]).GetValue()));
         // Trailing arguments may be left out; the flags then fall back to the same defaults as the
         // declared parameters.
-        bool includeFromDate = Enumerable.Count<string>((IEnumerable<string>) this.argumentNames) > 3 ? Convert.ToBoolean(context.a(this.argumentNames[3]).c()) : true;
-        bool includeToDate = Enumerable.Count<string>((IEnumerable<string>) this.argumentNames) > 4 ? Convert.ToBoolean(context.a(this.argumentNames[4]).c()) : false;
+        bool includeFromDate = Enumerable.Count<string>((IEnumerable<string>) this.argumentNames) > 3 ? Convert.ToBoolean(context.GetParameter(this.argumentNames[3]).GetValue()) : true;
+        bool includeToDate = Enumerable.Count<string>((IEnumerable<string>) this.argumentNames) > 4 ? Convert.ToBoolean(context.GetParameter(this.argumentNames[4]).GetValue()) : false;
         string excludedUserId = (string) null;
-        if (this.argumentNames.Length > 5 && context.a(this.argumentNames[5]).c() != null)
-          excludedUserId = context.a(this.argumentNames[5]).c().ToString();
+        if (this.argumentNames.Length > 5 && context.GetParameter(this.argumentNames[5]).GetValue() != null)
+          excludedUserId = context.GetParameter(this.argumentNames[5]).GetValue().ToString();
         Devart.Connectivity.SqlInfoTable table = ((Devart.Data.d) this.provider).a().FindTable(tableName);
         // Single throws if the table has no key column or has more than one.
-        Devart.Connectivity.SqlColumnInfo keyColumn = Enumerable.Single<Devart.Connectivity.SqlColumnInfo>((IEnumerable<Devart.Connectivity.SqlColumnInfo>) table.GetColumns(), (Func<Devart.Connectivity.SqlColumnInfo, bool>) (t => t.ao()));
+        Devart.Connectivity.SqlColumnInfo keyColumn = Enumerable.Single<Devart.Connectivity.SqlColumnInfo>((IEnumerable<Devart.Connectivity.SqlColumnInfo>) table.GetColumns(), (Func<Devart.Connectivity.SqlColumnInfo, bool>) (t => t.IsKeyColumn()));
         // A table without a deleted column gives an empty result that has only the key column.
         if (!table.HasColumn("deleted"))
-          return new Devart.Connectivity.ba<string>(Devart.Connectivity.ColumnUtils.ToSelectColumns((IEnumerable<Devart.Connectivity.SqlColumnInfo>) new Devart.Connectivity.SqlColumnInfo[1]
+          return new Devart.Connectivity.SingleColumnReader<string>(Devart.Connectivity.ColumnUtils.ToSelectColumns((IEnumerable<Devart.Connectivity.SqlColumnInfo>) new Devart.Connectivity.SqlColumnInfo[1]
           {
             keyColumn
           }), 0, new string[0]);
@@ -217,7 +217,7 @@ namespace Devart.Data.Sugar
         };
         // The generated SELECT returns only the key column and is run through the normal select
         // path with the flag set to true.
-        return new SelectStatement(this.provider, select, true).a((Devart.Connectivity.an) null, default(Devart.Connectivity.Sql.ag));
+        return new SelectStatement(this.provider, select, true).a((Devart.Connectivity.ExecutionParameters) null, default(Devart.Connectivity.Sql.ag));
       }
 
       protected override void Dispose(bool disposing)

@@ -34,22 +34,22 @@ namespace Devart.Data.Sugar
       return json.Substring(1, json.Length - 2);
     }
 
-    internal static bb Ids(params string[] ids)
+    internal static StatementReader Ids(params string[] ids)
     {
       ResultSchema columns = new ResultSchema();
       columns.AddColumn("id", null, null, System.Data.DbType.String);
       columns.Commit();
-      return new ba<string>(columns, 0, ids.Where(id => id != null).ToArray());
+      return new SingleColumnReader<string>(columns, 0, ids.Where(id => id != null).ToArray());
     }
   }
 
   // An executor whose rows are the ids of the records it changed: their count is the count of rows changed.
-  internal abstract class RecordChange : Devart.Connectivity.p
+  internal abstract class RecordChange : Devart.Connectivity.NonQueryExecutor
   {
     public override int ExecuteNonQuery(ParameterValues values)
     {
       int count = 0;
-      using (bb reader = Execute(new an(values)))
+      using (StatementReader reader = Execute(new ExecutionParameters(values)))
         while (reader.Read())
           count++;
       return count;
@@ -69,7 +69,7 @@ namespace Devart.Data.Sugar
         this.select = select;
       }
 
-      public override bb Execute(an context)
+      public override StatementReader Execute(ExecutionParameters context)
       {
         SqlInfoTable table = StatementExecution.GetTable(provider, ((SqlTable)select.From).Name);
         Devart.Data.SqlInfoManagerBase parameters = new Devart.Data.SqlInfoManagerBase(context.Values);
@@ -98,7 +98,7 @@ namespace Devart.Data.Sugar
         this.insert = insert;
       }
 
-      public override bb Execute(an context)
+      public override StatementReader Execute(ExecutionParameters context)
       {
         SqlInfoTable table = StatementExecution.GetTable(provider, insert.Table.Name);
         // The rows read back are the new records' ids, so RETURNING may name the id only.
@@ -125,7 +125,7 @@ namespace Devart.Data.Sugar
         this.update = update;
       }
 
-      public override bb Execute(an context)
+      public override StatementReader Execute(ExecutionParameters context)
       {
         SqlInfoTable table = StatementExecution.GetTable(provider, update.Table.Name);
         Devart.Data.SqlInfoManagerBase parameters = new Devart.Data.SqlInfoManagerBase(context.Values);
@@ -152,14 +152,14 @@ namespace Devart.Data.Sugar
         this.delete = delete;
       }
 
-      public override bb Execute(an context)
+      public override StatementReader Execute(ExecutionParameters context)
       {
         SqlInfoTable table = StatementExecution.GetTable(provider, delete.Table.Name);
         SqlBinary where = delete.Where as SqlBinary;
         if (where == null || where.Operation != BinaryOperation.Equal || !(where.Left is SqlColumn)
           || !string.Equals(((SqlColumn)where.Left).Name, "id", StringComparison.OrdinalIgnoreCase))
           throw new NotSupportedException("DELETE takes a WHERE clause of the form id = value.");
-        object id = where.Right is SqlParameter ? context.a(((SqlParameter)where.Right).Name).c() : ((SqlConstant)where.Right).Value;
+        object id = where.Right is SqlParameter ? context.GetParameter(((SqlParameter)where.Right).Name).GetValue() : ((SqlConstant)where.Right).Value;
         if (provider.GetColumnCount(table.GetName(), Convert.ToString(id, CultureInfo.InvariantCulture)) == 0)
           return StatementExecution.Ids();
         return StatementExecution.Ids(Convert.ToString(id, CultureInfo.InvariantCulture));

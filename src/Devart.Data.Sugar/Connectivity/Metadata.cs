@@ -182,7 +182,7 @@ namespace Devart.Connectivity
     protected bool filterable = true;
 
     // Whether the column is the key of its table.
-    internal new bool ao() { return IsKey; }
+    internal bool IsKeyColumn() { return IsKey; }
     // The service's field type (SugarNativeType).
     internal int GetNativeType() { return PhysicalType; }
     // Whether the service filters by the column.

@@ -8,7 +8,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Devart.Connectivity
 {
-  internal abstract class bc : bb
+  internal abstract class bc : StatementReader
   {
     // The records of the current page, their count, the current one and whether another page follows.
     protected JsonArray a;

@@ -1,7 +1,7 @@
 // Own code: the statement executors 066's SQL statements derive from, joined to the layer's QueryCommand and its
 // select/insert/update/delete/procedure bases: a statement rewrites or translates its SQL and hands it to an
-// executor (m) that runs it against the service; values come from the command's parameters (an) and rows come
-// back as a reader (bb) (written from the callers).
+// executor (StatementExecutor) that runs it against the service; values come from the command's parameters
+// (ExecutionParameters) and rows come back as a reader (StatementReader) (written from the callers).
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -19,55 +19,55 @@ namespace Devart.Connectivity
   }
 
   // The parameter values of one execution.
-  internal sealed class an
+  internal sealed class ExecutionParameters
   {
     private readonly ParameterValues values;
 
-    internal an(ParameterValues values)
+    internal ExecutionParameters(ParameterValues values)
     {
       this.values = values ?? new ParameterValues();
     }
 
     internal ParameterValues Values { get { return values; } }
 
-    internal ak a(string name)
+    internal ExecutionParameter GetParameter(string name)
     {
-      return new ak(values.GetParameter(name));
+      return new ExecutionParameter(values.GetParameter(name));
     }
   }
 
-  internal sealed class ak
+  internal sealed class ExecutionParameter
   {
     private readonly ParameterValue value;
 
-    internal ak(ParameterValue value)
+    internal ExecutionParameter(ParameterValue value)
     {
       this.value = value;
     }
 
-    internal object c()
+    internal object GetValue()
     {
       return value == null ? null : value.Value;
     }
   }
 
   // Rows a statement gives.
-  internal abstract class bb : ShimDataReader
+  internal abstract class StatementReader : ShimDataReader
   {
-    protected bb(ColumnCollection columns)
+    protected StatementReader(ColumnCollection columns)
       : base(columns)
     {
     }
   }
 
   // Rows held in a list: one column of values.
-  internal sealed class ba<T> : bb
+  internal sealed class SingleColumnReader<T> : StatementReader
   {
     private readonly int column;
     private readonly T[] values;
     private int row = -1;
 
-    internal ba(ColumnCollection columns, int column, T[] values)
+    internal SingleColumnReader(ColumnCollection columns, int column, T[] values)
       : base(columns)
     {
       this.column = column;
@@ -90,13 +90,13 @@ namespace Devart.Connectivity
   }
 
   // The executor of one statement against the service.
-  internal abstract class m : QueryCommand
+  internal abstract class StatementExecutor : QueryCommand
   {
-    public abstract bb Execute(an context);
+    public abstract StatementReader Execute(ExecutionParameters context);
 
     public override ShimDataReader Execute(ParameterValues values, ReaderBehavior behavior)
     {
-      return Execute(new an(values));
+      return Execute(new ExecutionParameters(values));
     }
 
     protected virtual void Dispose(bool disposing)
@@ -110,29 +110,29 @@ namespace Devart.Connectivity
   }
 
   // An executor that changes rows: it answers the count of rows changed.
-  internal abstract class p : m
+  internal abstract class NonQueryExecutor : StatementExecutor
   {
     public override int ExecuteNonQuery(ParameterValues values)
     {
-      using (bb reader = Execute(new an(values)))
+      using (StatementReader reader = Execute(new ExecutionParameters(values)))
         while (reader.Read()) { }
       return -1;
     }
   }
 
   // A parameter a stored procedure takes.
-  internal abstract class ac
+  internal abstract class ProcedureParameterBase
   {
     internal DbType DbType { get; private set; }
     internal string DefaultValue { get; private set; }
     internal bool Optional { get; private set; }
 
-    internal void a(DbType dbType) { DbType = dbType; }
-    internal void b(string defaultValue) { DefaultValue = defaultValue; }
-    internal void a(bool optional) { Optional = optional; }
+    internal void SetDbType(DbType dbType) { DbType = dbType; }
+    internal void SetDefaultValue(string defaultValue) { DefaultValue = defaultValue; }
+    internal void SetOptional(bool optional) { Optional = optional; }
   }
 
-  internal sealed class h : ac
+  internal sealed class ProcedureParameter : ProcedureParameterBase
   {
   }
 }
@@ -145,7 +145,7 @@ namespace Devart.Connectivity.Sql
   }
 
   // The executor of a SELECT.
-  internal abstract class b : Devart.Connectivity.m
+  internal abstract class b : Devart.Connectivity.StatementExecutor
   {
   }
 
@@ -198,9 +198,9 @@ namespace Devart.Connectivity.Sql
     protected override SqlSelect AddActiveCondition(SqlSelect expression) { return RewriteSelectIncludingDeleted(expression); }
     protected sealed override QueryCommand CreateSelectCommand(SqlSelect select) { return CreateCommand(select); }
 
-    internal Devart.Connectivity.bb a(Devart.Connectivity.an context, ag behavior)
+    internal Devart.Connectivity.StatementReader a(Devart.Connectivity.ExecutionParameters context, ag behavior)
     {
-      return (Devart.Connectivity.bb)Execute(context == null ? null : context.Values, ReaderBehavior.Default);
+      return (Devart.Connectivity.StatementReader)Execute(context == null ? null : context.Values, ReaderBehavior.Default);
     }
   }
 
@@ -232,7 +232,7 @@ namespace Devart.Connectivity.Sql
       return CreateExecutor(insert).Execute(values, behavior);
     }
 
-    protected abstract Devart.Connectivity.m CreateExecutor(SqlInsert insert);
+    protected abstract Devart.Connectivity.StatementExecutor CreateExecutor(SqlInsert insert);
     protected abstract bool SupportsIdentityReturn();
 
     protected override bool IsBatchSupported { get { return false; } }
@@ -251,9 +251,9 @@ namespace Devart.Connectivity.Sql
   // Runs a DML executor for the layer's insert base.
   internal sealed class ExecutorFormatter : ProviderFormatter
   {
-    private readonly Devart.Connectivity.m executor;
+    private readonly Devart.Connectivity.StatementExecutor executor;
 
-    internal ExecutorFormatter(Devart.Connectivity.m executor)
+    internal ExecutorFormatter(Devart.Connectivity.StatementExecutor executor)
     {
       this.executor = executor;
     }
@@ -281,7 +281,7 @@ namespace Devart.Connectivity.Sql
       return CreateExecutor(delete).Execute(values, behavior);
     }
 
-    protected abstract Devart.Connectivity.m CreateExecutor(SqlDelete delete);
+    protected abstract Devart.Connectivity.StatementExecutor CreateExecutor(SqlDelete delete);
 
     protected override QueryCommand CreateDeleteCommand(SqlDelete statement) { return CreateExecutor(statement); }
 
@@ -318,7 +318,7 @@ namespace Devart.Connectivity.Sql
       return CreateUpdateCommand(update).Execute(values, behavior);
     }
 
-    protected new abstract Devart.Connectivity.m CreateUpdateCommand(SqlUpdate update);
+    protected new abstract Devart.Connectivity.StatementExecutor CreateUpdateCommand(SqlUpdate update);
     protected abstract bool UsesOutputParameters { get; }
 
     protected override bool AllowsBatching { get { return false; } }
@@ -334,7 +334,7 @@ namespace Devart.Connectivity.Sql
   internal abstract class c<TProvider> : QueryCommand where TProvider : class
   {
     // The parameters of a procedure that takes none.
-    internal static readonly List<Devart.Connectivity.ac> a = new List<Devart.Connectivity.ac>();
+    internal static readonly List<Devart.Connectivity.ProcedureParameterBase> a = new List<Devart.Connectivity.ProcedureParameterBase>();
 
     private readonly TProvider provider;
     private readonly SqlStoredProcedure procedure;
@@ -345,21 +345,21 @@ namespace Devart.Connectivity.Sql
       this.procedure = procedure;
     }
 
-    protected abstract List<Devart.Connectivity.ac> GetProcedureColumns(string name);
-    protected abstract Devart.Connectivity.m CreateExecutor(SqlStoredProcedure procedure);
+    protected abstract List<Devart.Connectivity.ProcedureParameterBase> GetProcedureColumns(string name);
+    protected abstract Devart.Connectivity.StatementExecutor CreateExecutor(SqlStoredProcedure procedure);
 
     internal TProvider g() { return provider; }
 
     public override ShimDataReader Execute(ParameterValues values, ReaderBehavior behavior)
     {
-      List<Devart.Connectivity.ac> parameters = GetProcedureColumns(procedure.Name);
+      List<Devart.Connectivity.ProcedureParameterBase> parameters = GetProcedureColumns(procedure.Name);
       if (parameters == null)
         throw new NotSupportedException(string.Format("Stored procedure '{0}' is not supported.", procedure.Name));
       int arguments = procedure.Arguments == null ? 0 : procedure.Arguments.Count;
       int required = parameters.Count(p => !p.Optional);
       if (arguments < required || arguments > parameters.Count)
         throw new ArgumentException(string.Format("Stored procedure '{0}' takes {1} to {2} arguments.", procedure.Name, required, parameters.Count));
-      using (Devart.Connectivity.m executor = CreateExecutor(procedure))
+      using (Devart.Connectivity.StatementExecutor executor = CreateExecutor(procedure))
         return executor.Execute(values, behavior);
     }
   }

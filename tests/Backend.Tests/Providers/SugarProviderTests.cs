@@ -100,7 +100,7 @@ namespace Backend.Tests.Providers
                 Assert.IsType<SugarModuleLoader>(sugar.ConnectionInfo);
                 Devart.Connectivity.SqlInfoTable accounts = sugar.ConnectionInfo.GetTable("Accounts");
                 Devart.Connectivity.SqlInfoTable contacts = sugar.ConnectionInfo.GetTable("Contacts");
-                Assert.True(accounts.GetColumn("id").ao());
+                Assert.True(accounts.GetColumn("id").IsKeyColumn());
                 Assert.Equal(new[] { "Banking", "Energy", "Retail" }, accounts.GetColumn("industry").Values.Select(v => v.Text));
                 Assert.Contains(contacts.References, r => r.Name == "accounts_contacts" && r.TargetTable == "Accounts" && r.Column.Name == "account_id");
             }
