@@ -10,7 +10,7 @@ namespace Devart.Data.Sugar
   /// Reads a query result page by page: each page is fetched with the stored offset, and the
   /// next_offset the service returns decides whether another page follows.
   /// </summary>
-  internal class PagedDataReader : Devart.Connectivity.be
+  internal class PagedDataReader : Devart.Connectivity.PagedReaderBase
   {
     private SugarConnection2 connection;
     private string query;
@@ -34,35 +34,35 @@ namespace Devart.Data.Sugar
     protected override void Dispose(bool disposing)
     {
       this.connection = (SugarConnection2) null;
-      base.b(disposing);
+      base.DisposeBase(disposing);
     }
 
     public override string GetString(int ordinal)
     {
-      Devart.Connectivity.SqlColumnInfo column = this.table.GetColumn(this.p()[ordinal].GetName());
+      Devart.Connectivity.SqlColumnInfo column = this.table.GetColumn(this.GetColumns()[ordinal].GetName());
       // Type code 14 holds a JSON array; each element is converted alone, so one element comes
       // back bare and several come back as "[{a},{b}]".
       if (((Devart.Connectivity.PickListColumnInfo) column).GetNativeType() == 14)
       {
         List<string> list = new List<string>();
-        foreach (JToken jtoken in (JArray) this.j(ordinal))
-          list.Add(this.b((Devart.Connectivity.PickListColumnInfo) column, jtoken.ToString()));
+        foreach (JToken jtoken in (JArray) this.GetJsonValue(ordinal))
+          list.Add(this.GetPickListText((Devart.Connectivity.PickListColumnInfo) column, jtoken.ToString()));
         if (list.Count == 1)
           return list[0];
         return "[" + string.Join(",", list.Select<string, string>((Func<string, string>) (t => "{" + t + "}")).ToArray<string>()) + "]";
       }
       if (((Devart.Connectivity.PickListColumnInfo) column).GetNativeType() == 13 || ((Devart.Connectivity.PickListColumnInfo) column).GetNativeType() == 15)
-        return this.b((Devart.Connectivity.PickListColumnInfo) column, this.j(ordinal).ToString());
+        return this.GetPickListText((Devart.Connectivity.PickListColumnInfo) column, this.GetJsonValue(ordinal).ToString());
       // team_name may arrive as an array of team objects, returned here as their ids joined by
       // commas.
-      if (this.p()[ordinal].GetName() == "team_name" && this.j(ordinal).GetTokenType() == JTokenType.Array)
-        return this.JoinTeamIds((JArray) this.j(ordinal));
-      return base.v(ordinal);
+      if (this.GetColumns()[ordinal].GetName() == "team_name" && this.GetJsonValue(ordinal).GetTokenType() == JTokenType.Array)
+        return this.JoinTeamIds((JArray) this.GetJsonValue(ordinal));
+      return base.GetValueText(ordinal);
     }
 
     public override DateTime GetDateTime(int ordinal)
     {
-      JToken jtoken = this.j(ordinal);
+      JToken jtoken = this.GetJsonValue(ordinal);
       if (jtoken.GetTokenType() != JTokenType.Date)
       {
         DateTime result;
@@ -93,28 +93,28 @@ namespace Devart.Data.Sugar
     protected override bool Read()
     {
       // Resets the row position so reading starts again at the first record of the new page.
-      base.d = -1;
+      base.currentIndex = -1;
       JObject page = this.FetchPage(this.offset, this.pageSize);
       if (page != null)
       {
         // A negative next_offset means the last page; it also turns off further page reads.
         this.offset = JToken.ToInt32(page.Get("next_offset"));
-        base.e = this.offset > -1;
+        base.hasMorePages = this.offset > -1;
         // A single record object is wrapped in an array so the row count and indexing below work
         // the same for one record as for many.
         if ((object) page.Get("records") is JObject)
-          base.a = new JArray((object) page.Get("records"));
+          base.records = new JArray((object) page.Get("records"));
         else
-          base.a = (JArray) (object) page.Get("records");
-        base.c = ((Newtonsoft.Json.Linq.JsonToken) base.a).Count;
+          base.records = (JArray) (object) page.Get("records");
+        base.recordCount = ((Newtonsoft.Json.Linq.JsonToken) base.records).Count;
       }
       else
       {
-        base.c = 0;
-        base.e = false;
+        base.recordCount = 0;
+        base.hasMorePages = false;
       }
       // Returns false when the page is empty or no page came back.
-      return base.c > 0;
+      return base.recordCount > 0;
     }
 
     private JObject FetchPage(int pageOffset, int count)

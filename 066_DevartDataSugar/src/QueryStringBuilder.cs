@@ -186,7 +186,7 @@ namespace Devart.Data.Sugar
           string name = ((SqlParameter) node).Name;
           // Parameter values are not inlined; a placeholder holding the parameter's name is
           // written instead.
-          return JToken.FromObject((object) ("{<=" + this.parameters.b(name) + "=>}"));
+          return JToken.FromObject((object) ("{<=" + this.parameters.GetPlaceholderName(name) + "=>}"));
         }
         if (node.Type == SqlNodeType.Null)
           return JToken.FromText("");

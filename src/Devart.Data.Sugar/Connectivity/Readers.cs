@@ -8,15 +8,15 @@ using Newtonsoft.Json.Linq;
 
 namespace Devart.Connectivity
 {
-  internal abstract class bc : StatementReader
+  internal abstract class PageReader : StatementReader
   {
     // The records of the current page, their count, the current one and whether another page follows.
-    protected JsonArray a;
-    protected int c;
-    protected int d = -1;
-    protected bool e;
+    protected JsonArray records;
+    protected int recordCount;
+    protected int currentIndex = -1;
+    protected bool hasMorePages;
 
-    protected bc(ColumnCollection columns)
+    protected PageReader(ColumnCollection columns)
       : base(columns)
     {
     }
@@ -26,23 +26,23 @@ namespace Devart.Connectivity
 
     public override bool HasRows
     {
-      get { return c > 0; }
+      get { return recordCount > 0; }
     }
 
     public override bool Read()
     {
-      if (d + 1 < c)
+      if (currentIndex + 1 < recordCount)
       {
-        d++;
+        currentIndex++;
         return true;
       }
-      while (e)
+      while (hasMorePages)
       {
         if (!NextPage())
           return false;
-        if (d + 1 < c)
+        if (currentIndex + 1 < recordCount)
         {
-          d++;
+          currentIndex++;
           return true;
         }
       }
@@ -51,7 +51,7 @@ namespace Devart.Connectivity
 
     protected JsonValue CurrentValue(int ordinal)
     {
-      JsonObject record = (JsonObject)a[d];
+      JsonObject record = (JsonObject)records[currentIndex];
       return record[Columns[ordinal].Name];
     }
 
@@ -66,9 +66,9 @@ namespace Devart.Connectivity
     }
   }
 
-  internal abstract class be : bc
+  internal abstract class PagedReaderBase : PageReader
   {
-    protected be(ResultSchema columns, int rowCount, string rowsToken)
+    protected PagedReaderBase(ResultSchema columns, int rowCount, string rowsToken)
       : base(columns)
     {
     }
@@ -81,18 +81,18 @@ namespace Devart.Connectivity
       return Read();
     }
 
-    internal ColumnCollection p()
+    internal ColumnCollection GetColumns()
     {
       return Columns;
     }
 
-    internal JsonValue j(int ordinal)
+    internal JsonValue GetJsonValue(int ordinal)
     {
       return CurrentValue(ordinal);
     }
 
     // The text a pick-list field shows for a stored value (the value itself when the list has none for it).
-    internal string b(PickListColumnInfo column, string value)
+    internal string GetPickListText(PickListColumnInfo column, string value)
     {
       string key = value.Trim().Trim('"');
       PickListValue[] values = column.GetValues();
@@ -103,12 +103,12 @@ namespace Devart.Connectivity
       return key;
     }
 
-    internal string v(int ordinal)
+    internal string GetValueText(int ordinal)
     {
       return Convert.ToString(GetValue(ordinal), CultureInfo.InvariantCulture);
     }
 
-    internal void b(bool disposing)
+    internal void DisposeBase(bool disposing)
     {
       base.Dispose(disposing);
     }
@@ -136,7 +136,7 @@ namespace Devart.Data
     }
 
     // The name a placeholder of the parameter carries.
-    internal string b(string name)
+    internal string GetPlaceholderName(string name)
     {
       return GetParam(name).Name;
     }
