@@ -2,7 +2,7 @@ using Devart.Data.Expressions;
 
 namespace Devart.Data.Sugar
 {
-  internal sealed partial class DeleteStatement : Devart.Connectivity.Sql.d<ISugarSchemaProvider, JsonUpdateBuilder>
+  internal sealed partial class DeleteStatement : Devart.Connectivity.Sql.ServiceDeleteStatement<ISugarSchemaProvider, JsonUpdateBuilder>
   {
     internal DeleteStatement(ISugarSchemaProvider provider, SqlDelete delete)
       : base(provider, delete)

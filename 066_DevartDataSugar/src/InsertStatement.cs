@@ -2,7 +2,7 @@ using Devart.Data.Expressions;
 
 namespace Devart.Data.Sugar
 {
-  internal sealed partial class InsertStatement : Devart.Connectivity.Sql.g<ISugarSchemaProvider, JsonUpdateBuilder>
+  internal sealed partial class InsertStatement : Devart.Connectivity.Sql.ServiceInsertStatement<ISugarSchemaProvider, JsonUpdateBuilder>
   {
     internal InsertStatement(ISugarSchemaProvider provider, SqlInsert insert)
       : base(provider, insert)
@@ -11,7 +11,7 @@ namespace Devart.Data.Sugar
 
     protected override Devart.Connectivity.StatementExecutor CreateExecutor(SqlInsert insert)
     {
-      return (Devart.Connectivity.StatementExecutor) new InsertStatement.bf(this.g(), insert);
+      return (Devart.Connectivity.StatementExecutor) new InsertStatement.bf(this.GetProvider(), insert);
     }
 
     /// <summary>

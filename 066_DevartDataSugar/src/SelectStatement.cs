@@ -2,7 +2,7 @@ using Devart.Data.Expressions;
 
 namespace Devart.Data.Sugar
 {
-  internal sealed partial class SelectStatement : Devart.Connectivity.Sql.h<ISugarSchemaProvider, JsonUpdateBuilder>
+  internal sealed partial class SelectStatement : Devart.Connectivity.Sql.ServiceSelectStatement<ISugarSchemaProvider, JsonUpdateBuilder>
   {
     internal SelectStatement(ISugarSchemaProvider provider, SqlUnion union, bool flag)
       : base(provider, union, flag, (Devart.Connectivity.NamedTableSchema) null)
@@ -20,17 +20,17 @@ namespace Devart.Data.Sugar
     /// </summary>
     protected override SqlSelect RewriteSelect(SqlSelect select)
     {
-      return SelectRewriter.RewriteSelect(this.h(), select, false);
+      return SelectRewriter.RewriteSelect(this.GetSchema(), select, false);
     }
 
     protected override SqlSelect RewriteSelectIncludingDeleted(SqlSelect select)
     {
-      return SelectRewriter.RewriteSelect(this.h(), select, true);
+      return SelectRewriter.RewriteSelect(this.GetSchema(), select, true);
     }
 
-    protected override Devart.Connectivity.Sql.b CreateCommand(SqlSelect select)
+    protected override Devart.Connectivity.Sql.SelectExecutor CreateCommand(SqlSelect select)
     {
-      return (Devart.Connectivity.Sql.b) new SelectStatement.bh(this.g(), select);
+      return (Devart.Connectivity.Sql.SelectExecutor) new SelectStatement.bh(this.GetProvider(), select);
     }
   }
 }

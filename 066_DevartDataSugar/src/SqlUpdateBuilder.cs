@@ -15,7 +15,7 @@ namespace Devart.Data.Sugar
     /// Builds update commands for the service, using the schema provider and producing JSON update
     /// payloads.
     /// </summary>
-    internal sealed partial class SqlUpdateBuilder : Devart.Connectivity.Sql.l<ISugarSchemaProvider, JsonUpdateBuilder>
+    internal sealed partial class SqlUpdateBuilder : Devart.Connectivity.Sql.ServiceUpdateStatement<ISugarSchemaProvider, JsonUpdateBuilder>
 	{
 		internal SqlUpdateBuilder(ISugarSchemaProvider provider, SqlUpdate update) : base(provider, update)
 		{

@@ -8,7 +8,7 @@ namespace Devart.Data.Sugar
   /// <summary>
   /// Supports two procedures: getuserid and getdeleted. Names are compared in lower case.
   /// </summary>
-  internal sealed class StoredProcedureStatement : Devart.Connectivity.Sql.c<ISugarSchemaProvider>
+  internal sealed class StoredProcedureStatement : Devart.Connectivity.Sql.ServiceProcedureStatement<ISugarSchemaProvider>
   {
     private const string GetUserIdProcedure = "getuserid";
     private const string GetDeletedProcedure = "getdeleted";
@@ -22,7 +22,7 @@ namespace Devart.Data.Sugar
     {
       string lower = name.ToLower();
       if (lower == GetUserIdProcedure)
-        return Devart.Connectivity.Sql.c<ISugarSchemaProvider>.a;
+        return Devart.Connectivity.Sql.ServiceProcedureStatement<ISugarSchemaProvider>.NoParameters;
       if (lower == GetDeletedProcedure)
       {
         List<Devart.Connectivity.ProcedureParameterBase> parameters = new List<Devart.Connectivity.ProcedureParameterBase>();
@@ -58,7 +58,7 @@ namespace Devart.Data.Sugar
 
     protected override Devart.Connectivity.StatementExecutor CreateExecutor(SqlStoredProcedure procedure)
     {
-      return (Devart.Connectivity.StatementExecutor) new StoredProcedureStatement.ProcedureExecutor(this.g(), procedure);
+      return (Devart.Connectivity.StatementExecutor) new StoredProcedureStatement.ProcedureExecutor(this.GetProvider(), procedure);
     }
 
     private sealed class ProcedureExecutor : Devart.Connectivity.NonQueryExecutor
@@ -217,7 +217,7 @@ namespace Devart.Data.Sugar
         };
         // The generated SELECT returns only the key column and is run through the normal select
         // path with the flag set to true.
-        return new SelectStatement(this.provider, select, true).a((Devart.Connectivity.ExecutionParameters) null, default(Devart.Connectivity.Sql.ag));
+        return new SelectStatement(this.provider, select, true).ExecuteStatement((Devart.Connectivity.ExecutionParameters) null, default(Devart.Connectivity.Sql.StatementBehavior));
       }
 
       protected override void Dispose(bool disposing)

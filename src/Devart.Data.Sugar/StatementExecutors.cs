@@ -58,7 +58,7 @@ namespace Devart.Data.Sugar
 
   internal sealed partial class SelectStatement
   {
-    private sealed class bh : Devart.Connectivity.Sql.b
+    private sealed class bh : Devart.Connectivity.Sql.SelectExecutor
     {
       private readonly ISugarSchemaProvider provider;
       private readonly SqlSelect select;

@@ -139,18 +139,18 @@ namespace Devart.Connectivity
 
 namespace Devart.Connectivity.Sql
 {
-  internal enum ag
+  internal enum StatementBehavior
   {
     Default
   }
 
   // The executor of a SELECT.
-  internal abstract class b : Devart.Connectivity.StatementExecutor
+  internal abstract class SelectExecutor : Devart.Connectivity.StatementExecutor
   {
   }
 
-  // The layer's select base with the creation of the select's executor under another name (h names it CreateCommand
-  // with its own executor type).
+  // The layer's select base with the creation of the select's executor under another name (ServiceSelectStatement
+  // names it CreateCommand with its own executor type).
   internal abstract class SelectStatementBase<TProvider, TFormat> : SqlVisitorBase<TProvider, TFormat> where TProvider : class
   {
     private readonly NamedTableSchema schema;
@@ -162,12 +162,12 @@ namespace Devart.Connectivity.Sql
     }
 
     // The schema of the provider's service.
-    internal NamedTableSchema h()
+    internal NamedTableSchema GetSchema()
     {
       return schema ?? (NamedTableSchema)Schema;
     }
 
-    internal TProvider g()
+    internal TProvider GetProvider()
     {
       return Connection;
     }
@@ -178,27 +178,27 @@ namespace Devart.Connectivity.Sql
   }
 
   // A SELECT (or UNION) the service runs once the provider has rewritten it into the form the service takes.
-  internal abstract class h<TProvider, TFormat> : SelectStatementBase<TProvider, TFormat> where TProvider : class
+  internal abstract class ServiceSelectStatement<TProvider, TFormat> : SelectStatementBase<TProvider, TFormat> where TProvider : class
   {
-    protected h(TProvider provider, SqlUnion union, bool requiresUniqueRows, NamedTableSchema schema)
+    protected ServiceSelectStatement(TProvider provider, SqlUnion union, bool requiresUniqueRows, NamedTableSchema schema)
       : base(provider, union, requiresUniqueRows, schema)
     {
     }
 
-    protected h(TProvider provider, SqlSelect select, bool requiresUniqueRows, NamedTableSchema schema)
+    protected ServiceSelectStatement(TProvider provider, SqlSelect select, bool requiresUniqueRows, NamedTableSchema schema)
       : base(provider, select, requiresUniqueRows, schema)
     {
     }
 
     protected abstract SqlSelect RewriteSelect(SqlSelect select);
     protected abstract SqlSelect RewriteSelectIncludingDeleted(SqlSelect select);
-    protected new abstract b CreateCommand(SqlSelect select);
+    protected new abstract SelectExecutor CreateCommand(SqlSelect select);
 
     protected override SqlSelect ApplyActiveFilter(SqlSelect expression) { return RewriteSelect(expression); }
     protected override SqlSelect AddActiveCondition(SqlSelect expression) { return RewriteSelectIncludingDeleted(expression); }
     protected sealed override QueryCommand CreateSelectCommand(SqlSelect select) { return CreateCommand(select); }
 
-    internal Devart.Connectivity.StatementReader a(Devart.Connectivity.ExecutionParameters context, ag behavior)
+    internal Devart.Connectivity.StatementReader ExecuteStatement(Devart.Connectivity.ExecutionParameters context, StatementBehavior behavior)
     {
       return (Devart.Connectivity.StatementReader)Execute(context == null ? null : context.Values, ReaderBehavior.Default);
     }
@@ -211,14 +211,14 @@ namespace Devart.Connectivity.Sql
     {
     }
 
-    internal TProvider g() { return Provider; }
+    internal TProvider GetProvider() { return Provider; }
   }
 
-  internal abstract class g<TProvider, TFormat> : InsertStatementBase<TProvider, TFormat> where TProvider : class
+  internal abstract class ServiceInsertStatement<TProvider, TFormat> : InsertStatementBase<TProvider, TFormat> where TProvider : class
   {
     private readonly SqlInsert insert;
 
-    protected g(TProvider provider, SqlInsert insert)
+    protected ServiceInsertStatement(TProvider provider, SqlInsert insert)
       : base(provider, insert)
     {
       this.insert = insert;
@@ -265,11 +265,11 @@ namespace Devart.Connectivity.Sql
     }
   }
 
-  internal abstract class d<TProvider, TFormat> : DeleteCommandBase<TProvider, TFormat> where TProvider : class
+  internal abstract class ServiceDeleteStatement<TProvider, TFormat> : DeleteCommandBase<TProvider, TFormat> where TProvider : class
   {
     private readonly SqlDelete delete;
 
-    protected d(TProvider provider, SqlDelete delete)
+    protected ServiceDeleteStatement(TProvider provider, SqlDelete delete)
       : base(provider, delete)
     {
       this.delete = delete;
@@ -288,8 +288,8 @@ namespace Devart.Connectivity.Sql
     protected override FieldBase[] GetDeleteColumns(EntityDefinition entity) { return GetKeyColumns(entity); }
   }
 
-  // The layer's update base with the creation of the update's executor under another name (l names it
-  // CreateUpdateCommand with its own executor type).
+  // The layer's update base with the creation of the update's executor under another name (ServiceUpdateStatement
+  // names it CreateUpdateCommand with its own executor type).
   internal abstract class UpdateStatementBase<TProvider, TFormat> : UpdateCommandBase<TProvider, TFormat> where TProvider : class
   {
     protected UpdateStatementBase(TProvider provider, SqlUpdate update)
@@ -302,11 +302,11 @@ namespace Devart.Connectivity.Sql
     protected override QueryCommand CreateUpdateCommand(SqlUpdate statement) { return CreateUpdateExecutor(statement); }
   }
 
-  internal abstract class l<TProvider, TFormat> : UpdateStatementBase<TProvider, TFormat> where TProvider : class
+  internal abstract class ServiceUpdateStatement<TProvider, TFormat> : UpdateStatementBase<TProvider, TFormat> where TProvider : class
   {
     private readonly SqlUpdate update;
 
-    protected l(TProvider provider, SqlUpdate update)
+    protected ServiceUpdateStatement(TProvider provider, SqlUpdate update)
       : base(provider, update)
     {
       this.update = update;
@@ -331,15 +331,15 @@ namespace Devart.Connectivity.Sql
   }
 
   // A stored procedure the service answers: the provider names the parameters each procedure takes.
-  internal abstract class c<TProvider> : QueryCommand where TProvider : class
+  internal abstract class ServiceProcedureStatement<TProvider> : QueryCommand where TProvider : class
   {
     // The parameters of a procedure that takes none.
-    internal static readonly List<Devart.Connectivity.ProcedureParameterBase> a = new List<Devart.Connectivity.ProcedureParameterBase>();
+    internal static readonly List<Devart.Connectivity.ProcedureParameterBase> NoParameters = new List<Devart.Connectivity.ProcedureParameterBase>();
 
     private readonly TProvider provider;
     private readonly SqlStoredProcedure procedure;
 
-    protected c(TProvider provider, SqlStoredProcedure procedure)
+    protected ServiceProcedureStatement(TProvider provider, SqlStoredProcedure procedure)
     {
       this.provider = provider;
       this.procedure = procedure;
@@ -348,7 +348,7 @@ namespace Devart.Connectivity.Sql
     protected abstract List<Devart.Connectivity.ProcedureParameterBase> GetProcedureColumns(string name);
     protected abstract Devart.Connectivity.StatementExecutor CreateExecutor(SqlStoredProcedure procedure);
 
-    internal TProvider g() { return provider; }
+    internal TProvider GetProvider() { return provider; }
 
     public override ShimDataReader Execute(ParameterValues values, ReaderBehavior behavior)
     {
