@@ -6,11 +6,11 @@ namespace Devart.Data.QuickBooks
 {
 	internal sealed partial class EntityFieldMapper
 	{
-		private readonly QuickBooksRestClient iq;
+		private readonly QuickBooksRestClient restClient;
 
 		internal EntityFieldMapper(QuickBooksRestClient client)
 		{
-			iq = client;
+			restClient = client;
 		}
 
 		private ProviderSettings Entity(string name, bool nameList)
@@ -19,8 +19,8 @@ namespace Devart.Data.QuickBooks
 			table.Name = name;
 			// Name-list entities are deactivated (Active = false) rather than deleted.
 			table.UseBatch = nameList;
-			a(table, true);
-			c(table);
+			AddIdColumns(table, true);
+			AddMetaDataColumns(table);
 			AddTable(table);
 			return table;
 		}
@@ -28,47 +28,47 @@ namespace Devart.Data.QuickBooks
 		protected override void Fill()
 		{
 			ProviderSettings account = Entity("Account", true);
-			a(account, "Name", NativeType.String, true);
-			a(account, "AccountType", NativeType.String, true);
-			a(account, "CurrentBalance", NativeType.Double, false, true);
-			b(account);
+			AddColumn(account, "Name", NativeType.String, true);
+			AddColumn(account, "AccountType", NativeType.String, true);
+			AddColumn(account, "CurrentBalance", NativeType.Double, false, true);
+			AddActiveColumn(account);
 
 			ProviderSettings customer = Entity("Customer", true);
-			a(customer, "DisplayName", NativeType.String, true);
-			a(customer, "CompanyName", NativeType.String, false);
-			a(customer, "GivenName", NativeType.String, false);
-			a(customer, "FamilyName", NativeType.String, false);
-			a(customer, "PrimaryEmailAddr_Address", "PrimaryEmailAddr.Address", "PrimaryEmailAddr", "Address", NativeType.String, false, true);
-			a(customer, "Balance", NativeType.Double, false, true);
-			b(customer);
+			AddColumn(customer, "DisplayName", NativeType.String, true);
+			AddColumn(customer, "CompanyName", NativeType.String, false);
+			AddColumn(customer, "GivenName", NativeType.String, false);
+			AddColumn(customer, "FamilyName", NativeType.String, false);
+			AddColumn(customer, "PrimaryEmailAddr_Address", "PrimaryEmailAddr.Address", "PrimaryEmailAddr", "Address", NativeType.String, false, true);
+			AddColumn(customer, "Balance", NativeType.Double, false, true);
+			AddActiveColumn(customer);
 
 			ProviderSettings vendor = Entity("Vendor", true);
-			a(vendor, "DisplayName", NativeType.String, true);
-			a(vendor, "CompanyName", NativeType.String, false);
-			a(vendor, "Balance", NativeType.Double, false, true);
-			b(vendor);
+			AddColumn(vendor, "DisplayName", NativeType.String, true);
+			AddColumn(vendor, "CompanyName", NativeType.String, false);
+			AddColumn(vendor, "Balance", NativeType.Double, false, true);
+			AddActiveColumn(vendor);
 
 			ProviderSettings item = Entity("Item", true);
-			a(item, "Name", NativeType.String, true);
-			a(item, "Description", NativeType.String, false);
-			a(item, "Type", NativeType.String, false);
-			a(item, "UnitPrice", NativeType.Double, false);
-			a(item, "IncomeAccountRefId", "IncomeAccountRef.value", "IncomeAccountRef", "value", NativeType.Reference, false);
-			b(item);
+			AddColumn(item, "Name", NativeType.String, true);
+			AddColumn(item, "Description", NativeType.String, false);
+			AddColumn(item, "Type", NativeType.String, false);
+			AddColumn(item, "UnitPrice", NativeType.Double, false);
+			AddColumn(item, "IncomeAccountRefId", "IncomeAccountRef.value", "IncomeAccountRef", "value", NativeType.Reference, false);
+			AddActiveColumn(item);
 
 			ProviderSettings invoice = Entity("Invoice", false);
-			a(invoice, "DocNumber", NativeType.String, false);
-			a(invoice, "TxnDate", NativeType.Date, false);
-			a(invoice, "CustomerRefId", "CustomerRef.value", "CustomerRef", "value", NativeType.Reference, true);
-			a(invoice, "TotalAmt", NativeType.Double, false, true);
-			QuickBooksColumn line = a(invoice, "Line", NativeType.Array, true, false, false, true);
+			AddColumn(invoice, "DocNumber", NativeType.String, false);
+			AddColumn(invoice, "TxnDate", NativeType.Date, false);
+			AddColumn(invoice, "CustomerRefId", "CustomerRef.value", "CustomerRef", "value", NativeType.Reference, true);
+			AddColumn(invoice, "TotalAmt", NativeType.Double, false, true);
+			QuickBooksColumn line = AddColumn(invoice, "Line", NativeType.Array, true, false, false, true);
 			line.ArrayObject = "";
-			a((ProviderSettings)invoice);
+			AddCustomFields((ProviderSettings)invoice);
 
 			foreach (ProviderSettings table in Tables.Cast<ProviderSettings>().ToList())
 			{
-				a(this, (EntityDefinition)table);
-				a((EntityMapperBase)this, (EntityDefinition)table);
+				AddReferences(this, (EntityDefinition)table);
+				AddReverseReferences((EntityMapperBase)this, (EntityDefinition)table);
 			}
 		}
 	}

@@ -12,12 +12,12 @@ namespace Devart.Data.QuickBooks
         /// Sets up the "Id" column with length 36; "SyncToken" (length 20) is set up only when
         /// idField is true.
         /// </summary>
-        private void a(ProviderSettings obj, bool idField = true)
+        private void AddIdColumns(ProviderSettings obj, bool idField = true)
         {
             QuickBooksColumn field = (obj.GetOrAddColumn("Id") as QuickBooksColumn);
             field.ApiName = "Id";
             field.SetPhysicalType(1);
-            field.SetDbType(a(NativeType.String));
+            field.SetDbType(ToDbType(NativeType.String));
             field.SetKey(true);
             field.SetReadOnly(true);
             field.SetAllowSorting(false);
@@ -30,7 +30,7 @@ namespace Devart.Data.QuickBooks
                 field = (obj.GetOrAddColumn("SyncToken") as QuickBooksColumn);
                 field.ApiName = "SyncToken";
                 field.SetPhysicalType(1);
-                field.SetDbType(a(NativeType.String));
+                field.SetDbType(ToDbType(NativeType.String));
                 field.SetRequired(false);
                 field.SetAvailable(false);
                 field.SetSupportsLike(false);
@@ -41,7 +41,7 @@ namespace Devart.Data.QuickBooks
             }
         }
 
-        private void c(ProviderSettings obj)
+        private void AddMetaDataColumns(ProviderSettings obj)
         {
             QuickBooksColumn field = (obj.GetOrAddColumn("MetaData_CreateTime") as QuickBooksColumn);
             field.ApiName = "MetaData.CreateTime";
@@ -49,7 +49,7 @@ namespace Devart.Data.QuickBooks
             field.ChildFieldName = "CreateTime";
             field.ParentNodes = new string[] { "MetaData" };
             field.SetPhysicalType(4);
-            field.SetDbType(a(NativeType.Datetime));
+            field.SetDbType(ToDbType(NativeType.Datetime));
             field.SetAllowSorting(false);
             field.SetNullable(false);
 
@@ -61,7 +61,7 @@ namespace Devart.Data.QuickBooks
             field.ChildFieldName = "LastUpdatedTime";
             field.ParentNodes = new string[] { "MetaData" };
             field.SetPhysicalType(4);
-            field.SetDbType(a(NativeType.Datetime));
+            field.SetDbType(ToDbType(NativeType.Datetime));
             field.SetAllowSorting(false);
             field.SetNullable(false);
         }
@@ -69,12 +69,12 @@ namespace Devart.Data.QuickBooks
         /// <summary>
         /// Sets up the "Active" boolean column and returns it so callers can change it further.
         /// </summary>
-        private QuickBooksColumn b(ProviderSettings obj)
+        private QuickBooksColumn AddActiveColumn(ProviderSettings obj)
         {
             QuickBooksColumn field = (obj.GetOrAddColumn("Active") as QuickBooksColumn);
             field.ApiName = "Active";
             field.SetPhysicalType(2);
-            field.SetDbType(a(NativeType.Boolean));
+            field.SetDbType(ToDbType(NativeType.Boolean));
             field.SetAllowSorting(false);
             field.SetNullable(true);
             field.SetRequired(false);
@@ -89,9 +89,9 @@ namespace Devart.Data.QuickBooks
         /// </summary>
         /// <param name="obj">Object goes ahead the fields</param>
         /// <param name="apiName">Field name</param>
-        private QuickBooksColumn a(ProviderSettings obj, string apiName, NativeType type, bool isRequired, int ordinal = 0)
+        private QuickBooksColumn AddColumn(ProviderSettings obj, string apiName, NativeType type, bool isRequired, int ordinal = 0)
         {
-            return a(obj, apiName, type, isRequired, false, ordinal);
+            return AddColumn(obj, apiName, type, isRequired, false, ordinal);
         }
 
         /// <summary>
@@ -99,9 +99,9 @@ namespace Devart.Data.QuickBooks
         /// </summary>
         /// <param name="obj">Object goes ahead the fields</param>
         /// <param name="apiName">Field name</param>
-        private QuickBooksColumn a(ProviderSettings obj, string apiName, NativeType type, bool isRequired, bool notUpdatable, int ordinal = 0)
+        private QuickBooksColumn AddColumn(ProviderSettings obj, string apiName, NativeType type, bool isRequired, bool notUpdatable, int ordinal = 0)
         {
-            return a(obj, apiName, type, isRequired, notUpdatable, true, true, ordinal);
+            return AddColumn(obj, apiName, type, isRequired, notUpdatable, true, true, ordinal);
         }
 
         /// <summary>
@@ -109,21 +109,21 @@ namespace Devart.Data.QuickBooks
         /// </summary>
         /// <param name="obj">Object goes ahead the fields</param>
         /// <param name="apiName">Field name</param>
-        private QuickBooksColumn a(ProviderSettings obj, string apiName, NativeType type, bool isRequired, bool notUpdatable, bool customQueryable, bool fieldAvailable, int ordinal = 0)
+        private QuickBooksColumn AddColumn(ProviderSettings obj, string apiName, NativeType type, bool isRequired, bool notUpdatable, bool customQueryable, bool fieldAvailable, int ordinal = 0)
         {
             // With no parent, the column name equals the API name and parent and child names are
             // empty.
-            return a(obj, apiName, apiName, "", "", type, isRequired, notUpdatable, customQueryable, fieldAvailable, ordinal);
+            return AddColumn(obj, apiName, apiName, "", "", type, isRequired, notUpdatable, customQueryable, fieldAvailable, ordinal);
         }
 
-        private QuickBooksColumn a(ProviderSettings obj, string columnName, string apiName, string parentFieldName, string childFieldName, NativeType type, bool isRequired, int ordinal = 0)
+        private QuickBooksColumn AddColumn(ProviderSettings obj, string columnName, string apiName, string parentFieldName, string childFieldName, NativeType type, bool isRequired, int ordinal = 0)
         {
-            return a(obj, columnName, apiName, parentFieldName, childFieldName, type, isRequired, false, ordinal);
+            return AddColumn(obj, columnName, apiName, parentFieldName, childFieldName, type, isRequired, false, ordinal);
         }
 
-        private QuickBooksColumn a(ProviderSettings obj, string columnName, string apiName, string parentFieldName, string childFieldName, NativeType type, bool isRequired, bool notQueryable, int ordinal = 0)
+        private QuickBooksColumn AddColumn(ProviderSettings obj, string columnName, string apiName, string parentFieldName, string childFieldName, NativeType type, bool isRequired, bool notQueryable, int ordinal = 0)
         {
-            return a(obj, columnName, apiName, parentFieldName, childFieldName, type, isRequired, notQueryable, true, true, ordinal);
+            return AddColumn(obj, columnName, apiName, parentFieldName, childFieldName, type, isRequired, notQueryable, true, true, ordinal);
         }
 
         /// <summary>
@@ -132,7 +132,7 @@ namespace Devart.Data.QuickBooks
         /// <param name="obj">Object goes ahead the fields</param>
         /// <param name="columnName">Name to be displayed</param>
         /// <param name="apiName">Field name</param>
-        private QuickBooksColumn a(ProviderSettings obj, string columnName, string apiName, string parentFieldName, string childFieldName, NativeType type, bool isRequired, bool notQueryable, bool customQueryable, bool fieldAvailable, int ordinal = 0)
+        private QuickBooksColumn AddColumn(ProviderSettings obj, string columnName, string apiName, string parentFieldName, string childFieldName, NativeType type, bool isRequired, bool notQueryable, bool customQueryable, bool fieldAvailable, int ordinal = 0)
         {
             var field = (obj.GetOrAddColumn(columnName) as QuickBooksColumn);
             field.ApiName = apiName;
@@ -141,7 +141,7 @@ namespace Devart.Data.QuickBooks
             if (!string.IsNullOrEmpty(parentFieldName))
                 field.ParentNodes = parentFieldName.Split(new char[] { '.' });
             field.SetPhysicalType((int)type);
-            field.SetDbType(a(type));
+            field.SetDbType(ToDbType(type));
             field.SetRequired(isRequired);
             // A field is marked as a second flag only when neither t() nor y() is set on it.
             field.SetUpdatable(!field.IsReadOnly() && !field.y());
@@ -174,7 +174,7 @@ namespace Devart.Data.QuickBooks
             return field;
         }
 
-        private void a(EntityFieldMapper di, EntityDefinition mapping)
+        private void AddReferences(EntityFieldMapper di, EntityDefinition mapping)
         {
             FieldMetadata columnInfo = null;
             EntityReferences objectInfo = null;
@@ -264,7 +264,7 @@ namespace Devart.Data.QuickBooks
         /// Builds the reverse links: for each table, finds the columns that refer to this entity
         /// and adds a link from this entity's "Id" to them.
         /// </summary>
-        private void a(EntityMapperBase di, EntityDefinition mapping)
+        private void AddReverseReferences(EntityMapperBase di, EntityDefinition mapping)
         {
             // Starts empty so a table that matches nothing adds no link.
             FieldMetadata[] columnInfos = new FieldMetadata[0];
@@ -332,16 +332,16 @@ namespace Devart.Data.QuickBooks
         /// Adds one string column per custom field in the session, for the sales documents and for
         /// purchase orders only.
         /// </summary>
-        private void a(ProviderSettings obj)
+        private void AddCustomFields(ProviderSettings obj)
         {
             //Add fields to Sales object
             if (obj.GetName() == "Invoice" || obj.GetName() == "SalesReceipt" || obj.GetName() == "RefundReceipt" || obj.GetName() == "CreditMemo" || obj.GetName() == "Estimate")
             {
-                foreach (CustomFieldPreferences.CustomFieldValue field in iq.Session.SalesFields)
+                foreach (CustomFieldPreferences.CustomFieldValue field in restClient.Session.SalesFields)
                 {
                     // The column name joins the prefix, index and value, e.g. index 2, value
                     // "Color" gives "SalesCustom2_Color"; the API name is the value alone.
-                    var column = a(obj, ("SalesCustom" + field.Index + "_" + field.Value), NativeType.String, false);
+                    var column = AddColumn(obj, ("SalesCustom" + field.Index + "_" + field.Value), NativeType.String, false);
                     column.ApiName = field.Value;
                     column.IsCustomField = true;
                     column.CustomFieldId = field.Index;
@@ -355,9 +355,9 @@ namespace Devart.Data.QuickBooks
             else if (obj.GetName() == "PurchaseOrder")
             {
                 // Add fields to PO
-                foreach (CustomFieldPreferences.CustomFieldValue field in iq.Session.PurchaseFields)
+                foreach (CustomFieldPreferences.CustomFieldValue field in restClient.Session.PurchaseFields)
                 {
-                    var column = a(obj, ("PurchaseCustom" + field.Index + "_" + field.Value), NativeType.String, false);
+                    var column = AddColumn(obj, ("PurchaseCustom" + field.Index + "_" + field.Value), NativeType.String, false);
                     column.ApiName = field.Value;
                     column.IsCustomField = true;
                     column.CustomFieldId = field.Index;
@@ -373,7 +373,7 @@ namespace Devart.Data.QuickBooks
         /// Splits a comma list into allowed values, using each value as both members; empty entries
         /// are dropped, and an empty list leaves the field unchanged.
         /// </summary>
-        private void a(FieldBase tab, string items)
+        private void SetAllowedValueList(FieldBase tab, string items)
         {
             string[] values = items.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             if (values.Length > 0)
@@ -394,7 +394,7 @@ namespace Devart.Data.QuickBooks
         /// Maps native types to DbType; Double maps to Decimal, and reference, attribute, array and
         /// enum map to String. Any other value throws NotSupportedException.
         /// </summary>
-        private static System.Data.DbType a(NativeType objectIn)
+        private static System.Data.DbType ToDbType(NativeType objectIn)
         {
             switch (objectIn)
             {
