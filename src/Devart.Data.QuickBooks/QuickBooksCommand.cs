@@ -134,7 +134,7 @@ namespace Devart.Data.QuickBooks
 	internal static class QuickBooksInitializer
 	{
 		// The service takes TLS 1.2 connections only.
-		internal static void dm()
+		internal static void EnableTls12()
 		{
 			System.Net.ServicePointManager.SecurityProtocol |= System.Net.SecurityProtocolType.Tls12;
 		}

@@ -277,12 +277,12 @@ namespace Devart.Data.QuickBooks
 	internal sealed partial class QuickBooksUpdateCommand
 	{
 		// An UPDATE as a sparse post of each selected entity (its Id, SyncToken and the set fields).
-		internal sealed class bu : QueryCommand
+		internal sealed class SparseUpdateCommand : QueryCommand
 		{
 			private readonly IQuickBooksService service;
 			private readonly SqlUpdate statement;
 
-			internal bu(IQuickBooksService service, SqlUpdate statement)
+			internal SparseUpdateCommand(IQuickBooksService service, SqlUpdate statement)
 			{
 				this.service = service;
 				this.statement = statement;
@@ -316,12 +316,12 @@ namespace Devart.Data.QuickBooks
 	internal sealed partial class QuickBooksDeleteCommand
 	{
 		// A DELETE: name-list entities are deactivated, the others deleted.
-		internal sealed class bv : QueryCommand
+		internal sealed class DeleteOrDeactivateCommand : QueryCommand
 		{
 			private readonly IQuickBooksService service;
 			private readonly SqlDelete statement;
 
-			internal bv(IQuickBooksService service, SqlDelete statement)
+			internal DeleteOrDeactivateCommand(IQuickBooksService service, SqlDelete statement)
 			{
 				this.service = service;
 				this.statement = statement;

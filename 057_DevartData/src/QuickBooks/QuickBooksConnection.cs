@@ -18,7 +18,7 @@ namespace Devart.Data.QuickBooks
 	{
 		static QuickBooksConnection()
 		{
-			QuickBooksInitializer.dm();
+			QuickBooksInitializer.EnableTls12();
 		}
 
 		public QuickBooksConnection()

@@ -11,7 +11,7 @@ namespace Devart.Data.QuickBooks
 		}
 		protected override ba CreateDeleteCommand(SqlDelete statement)
 		{
-			return new QuickBooksDeleteCommand.bv(base.GetService(), statement);
+			return new QuickBooksDeleteCommand.DeleteOrDeactivateCommand(base.GetService(), statement);
 		}
 		/// <summary>
 		/// Delete uses the same column set as update: the base columns, SyncToken and the

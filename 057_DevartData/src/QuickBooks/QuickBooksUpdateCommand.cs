@@ -23,7 +23,7 @@ namespace Devart.Data.QuickBooks
 		/// </summary>
 		protected override ba CreateUpdateCommand(SqlUpdate statement)
 		{
-			return new QuickBooksUpdateCommand.bu(base.GetService(), statement);
+			return new QuickBooksUpdateCommand.SparseUpdateCommand(base.GetService(), statement);
 		}
 		/// <summary>
 		/// The update sends the base columns plus SyncToken and every column flagged
