@@ -14,7 +14,7 @@ namespace Devart.Data.Sugar
     /// </summary>
     protected override Devart.Connectivity.StatementExecutor CreateExecutor(SqlDelete delete)
     {
-      return (Devart.Connectivity.StatementExecutor) new DeleteStatement.az(this.GetService(), delete);
+      return (Devart.Connectivity.StatementExecutor) new DeleteStatement.DeleteRecordChange(this.GetService(), delete);
     }
   }
 }

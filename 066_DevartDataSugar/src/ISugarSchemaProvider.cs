@@ -8,7 +8,7 @@ namespace Devart.Data.Sugar
   /// This combines several base interfaces with the members below and is disposable, so an
   /// implementation must be released when finished.
   /// </summary>
-  internal interface ISugarSchemaProvider : Devart.Data.d, IDisposable, af, Devart.Connectivity.e
+  internal interface ISugarSchemaProvider : Devart.Data.IMetadataHolder, IDisposable, af, Devart.Connectivity.e
   {
     PagedDataReader CreateCommand(string commandText, Devart.Connectivity.SqlInfoTable options, Devart.Connectivity.ResultSchema context);
 

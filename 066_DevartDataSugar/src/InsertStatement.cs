@@ -11,7 +11,7 @@ namespace Devart.Data.Sugar
 
     protected override Devart.Connectivity.StatementExecutor CreateExecutor(SqlInsert insert)
     {
-      return (Devart.Connectivity.StatementExecutor) new InsertStatement.bf(this.GetProvider(), insert);
+      return (Devart.Connectivity.StatementExecutor) new InsertStatement.InsertRecordChange(this.GetProvider(), insert);
     }
 
     /// <summary>

@@ -30,7 +30,7 @@ namespace Devart.Data.Sugar
 
     protected override Devart.Connectivity.Sql.SelectExecutor CreateCommand(SqlSelect select)
     {
-      return (Devart.Connectivity.Sql.SelectExecutor) new SelectStatement.bh(this.GetProvider(), select);
+      return (Devart.Connectivity.Sql.SelectExecutor) new SelectStatement.SelectRecordsExecutor(this.GetProvider(), select);
     }
   }
 }

@@ -23,7 +23,7 @@ namespace Devart.Data.Sugar
 
 		protected override StatementExecutor CreateUpdateCommand(SqlUpdate update)
 		{
-			return new SqlUpdateBuilder.bn(base.GetService(), update);
+			return new SqlUpdateBuilder.UpdateRecordChange(base.GetService(), update);
 		}
 
 		/// <summary>

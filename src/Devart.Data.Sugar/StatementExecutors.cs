@@ -15,7 +15,7 @@ namespace Devart.Data.Sugar
   {
     internal static SqlInfoTable GetTable(ISugarSchemaProvider provider, string name)
     {
-      SqlInfoTable table = ((Devart.Data.d)provider).a().FindTable(name);
+      SqlInfoTable table = ((Devart.Data.IMetadataHolder)provider).GetMetadata().FindTable(name);
       if (table == null)
         throw new InvalidOperationException(string.Format("Table '{0}' does not exist.", name));
       return table;
@@ -58,12 +58,12 @@ namespace Devart.Data.Sugar
 
   internal sealed partial class SelectStatement
   {
-    private sealed class bh : Devart.Connectivity.Sql.SelectExecutor
+    private sealed class SelectRecordsExecutor : Devart.Connectivity.Sql.SelectExecutor
     {
       private readonly ISugarSchemaProvider provider;
       private readonly SqlSelect select;
 
-      internal bh(ISugarSchemaProvider provider, SqlSelect select)
+      internal SelectRecordsExecutor(ISugarSchemaProvider provider, SqlSelect select)
       {
         this.provider = provider;
         this.select = select;
@@ -87,12 +87,12 @@ namespace Devart.Data.Sugar
 
   internal sealed partial class InsertStatement
   {
-    private sealed class bf : RecordChange
+    private sealed class InsertRecordChange : RecordChange
     {
       private readonly ISugarSchemaProvider provider;
       private readonly SqlInsert insert;
 
-      internal bf(ISugarSchemaProvider provider, SqlInsert insert)
+      internal InsertRecordChange(ISugarSchemaProvider provider, SqlInsert insert)
       {
         this.provider = provider;
         this.insert = insert;
@@ -114,12 +114,12 @@ namespace Devart.Data.Sugar
 
   internal sealed partial class SqlUpdateBuilder
   {
-    private sealed class bn : RecordChange
+    private sealed class UpdateRecordChange : RecordChange
     {
       private readonly ISugarSchemaProvider provider;
       private readonly SqlUpdate update;
 
-      internal bn(ISugarSchemaProvider provider, SqlUpdate update)
+      internal UpdateRecordChange(ISugarSchemaProvider provider, SqlUpdate update)
       {
         this.provider = provider;
         this.update = update;
@@ -141,12 +141,12 @@ namespace Devart.Data.Sugar
   internal sealed partial class DeleteStatement
   {
     // Deletes the record whose id the WHERE clause names (id = :parameter or id = 'value').
-    private sealed class az : RecordChange
+    private sealed class DeleteRecordChange : RecordChange
     {
       private readonly ISugarSchemaProvider provider;
       private readonly SqlDelete delete;
 
-      internal az(ISugarSchemaProvider provider, SqlDelete delete)
+      internal DeleteRecordChange(ISugarSchemaProvider provider, SqlDelete delete)
       {
         this.provider = provider;
         this.delete = delete;

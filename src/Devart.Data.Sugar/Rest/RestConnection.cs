@@ -23,7 +23,7 @@ namespace Devart.Connectivity
   {
   }
 
-  internal abstract class RestConnection : ConnectionBase, IQuickBooksMetadata, Devart.Data.d
+  internal abstract class RestConnection : ConnectionBase, IQuickBooksMetadata, Devart.Data.IMetadataHolder
   {
     // Sessions of closed connections, by the hash of the options they were opened with.
     private static readonly Dictionary<int, Dictionary<string, string>> sessions = new Dictionary<int, Dictionary<string, string>>();
@@ -65,7 +65,7 @@ namespace Devart.Connectivity
       return new MemoryStream(Encoding.UTF8.GetBytes(data));
     }
 
-    MetadataProvider Devart.Data.d.a()
+    MetadataProvider Devart.Data.IMetadataHolder.GetMetadata()
     {
       return (MetadataProvider)Schema;
     }
@@ -135,8 +135,8 @@ namespace Devart.Connectivity
 namespace Devart.Data
 {
   // A connection that holds the metadata of its service.
-  internal interface d
+  internal interface IMetadataHolder
   {
-    Devart.Connectivity.MetadataProvider a();
+    Devart.Connectivity.MetadataProvider GetMetadata();
   }
 }
