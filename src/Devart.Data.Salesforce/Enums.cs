@@ -71,8 +71,7 @@ namespace Devart.Data.SQLite
 		// The numbering SqliteTypeConverter switches on (0 unknown, 1 Int64, 2 Double, 4 Blob, 5 Null, 10 DateTime,
 		// 11 Time, 20 Int32, 30 Int16, 40 Guid), shared with SQLiteDbType.
 		Unknown = 0, Integer = 1, Double = 2, Text = 3, Blob = 4, Null = 5, DateTime = 10, Time = 11, Int32 = 20, Int16 = 30, Guid = 40,
-		NVarChar = Text,
-		a = Unknown, b = Integer, c = Double, d = Text, e = Blob, f = Null, g = DateTime, h = Time, i = Int32, j = Int16, k = Guid
+		NVarChar = Text
 	}
 
 	// Numbered as SqliteStorageType, which the reader converts it to and from.
@@ -82,13 +81,12 @@ namespace Devart.Data.SQLite
 	{
 		None, AES128, AES192, AES256, Blowfish, Cast128, RC4, TripleDES, SEE, CEROD, SQLiteCrypt, SQLCipher,
 		DevartCipher1 = AES128, DevartCipher2 = AES192, DevartCipher3 = AES256, DevartCipher4 = Blowfish,
-		DevartCipher5 = Cast128, DevartCipher6 = RC4, DevartCipher7 = TripleDES, See = SEE, SqliteCrypt = SQLiteCrypt, SqlCipher = SQLCipher,
-		b = AES128, c = AES192, d = AES256, e = Blowfish, f = Cast128, g = RC4, h = TripleDES, i = SEE, j = CEROD, k = SQLiteCrypt, l = SQLCipher
+		DevartCipher5 = Cast128, DevartCipher6 = RC4, DevartCipher7 = TripleDES, See = SEE, SqliteCrypt = SQLiteCrypt, SqlCipher = SQLCipher
 	}
 
-	internal enum JournalMode { Default, Delete, Truncate, Persist, Memory, Off, Wal, g = Wal }
+	internal enum JournalMode { Default, Delete, Truncate, Persist, Memory, Off, Wal }
 
-	internal enum SynchronousMode { Off, Full, Normal, Extra, c = Normal }
+	internal enum SynchronousMode { Off, Full, Normal, Extra }
 
 	internal enum DateTimeFormatMode { ISO8601, Ticks }
 

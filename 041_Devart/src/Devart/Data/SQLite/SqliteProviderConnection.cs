@@ -91,7 +91,7 @@ namespace Devart.Data.SQLite
 					// In this mode the name passed to the native open is prefixed with
 					// ":cerod:<key>:". A plain path uses the resolved path, and a URI keeps its
 					// URI form.
-					if (this.GetOptions().GetEncryption() == EncryptionMode.j)
+					if (this.GetOptions().GetEncryption() == EncryptionMode.CEROD)
 						if (!isFileUri)
 							fileName = string.Format(":cerod:{0}:", this.GetOptions().GetPassword()) + this.dataSource;
 						else
@@ -120,7 +120,7 @@ namespace Devart.Data.SQLite
 						this.database.Open(fileName, this.GetOptions().GetEncryption(), this.GetOptions().GetPassword(), this.GetOptions().GetReadOnly());
 					}
 
-					if (this.GetOptions().GetEncryption() == EncryptionMode.b || this.GetOptions().GetEncryption() == EncryptionMode.c || this.GetOptions().GetEncryption() == EncryptionMode.d || this.GetOptions().GetEncryption() == EncryptionMode.e || this.GetOptions().GetEncryption() == EncryptionMode.f || this.GetOptions().GetEncryption() == EncryptionMode.g || this.GetOptions().GetEncryption() == EncryptionMode.h)
+					if (this.GetOptions().GetEncryption() == EncryptionMode.AES128 || this.GetOptions().GetEncryption() == EncryptionMode.AES192 || this.GetOptions().GetEncryption() == EncryptionMode.AES256 || this.GetOptions().GetEncryption() == EncryptionMode.Blowfish || this.GetOptions().GetEncryption() == EncryptionMode.Cast128 || this.GetOptions().GetEncryption() == EncryptionMode.RC4 || this.GetOptions().GetEncryption() == EncryptionMode.TripleDES)
 					{
 						if (this.GetOptions().GetPassword() != null)
 						{
@@ -130,12 +130,12 @@ namespace Devart.Data.SQLite
 							this.database.SetPassword(this.GetOptions().GetPassword());
 						}
 					}
-					else if (this.GetOptions().GetEncryption() == EncryptionMode.i)
+					else if (this.GetOptions().GetEncryption() == EncryptionMode.SEE)
 					{
 						if (this.GetOptions().GetPassword() != null)
 							this.database.SetPassword(this.GetOptions().GetPassword());
 					}
-					else if (this.GetOptions().GetEncryption() == EncryptionMode.k)
+					else if (this.GetOptions().GetEncryption() == EncryptionMode.SQLiteCrypt)
 					{
 						// An empty key is not sent. In mode k the key goes first and the license
 						// second; in mode l the cipher license goes before the key.
@@ -144,7 +144,7 @@ namespace Devart.Data.SQLite
 						if (this.GetOptions().ad() != null)
 							this.SetLicense(this.GetOptions().ad());
 					}
-					else if (this.GetOptions().GetEncryption() == EncryptionMode.l)
+					else if (this.GetOptions().GetEncryption() == EncryptionMode.SQLCipher)
 					{
 						if (this.GetOptions().ad() != null)
 							this.SetCipherLicense(this.GetOptions().ad());
@@ -167,7 +167,7 @@ namespace Devart.Data.SQLite
 								command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "ATTACH DATABASE '{0}' AS {1}", EscapeLiteral(fileNameElement), SqliteHelper.QuoteString(Path.GetFileNameWithoutExtension(fileNameElement))));
 								// In mode i, an attached file gets the same key as the main
 								// database through a KEY clause appended to the ATTACH text.
-								if (this.GetOptions().GetEncryption() == EncryptionMode.i && !String.IsNullOrEmpty(this.GetOptions().GetPassword()))
+								if (this.GetOptions().GetEncryption() == EncryptionMode.SEE && !String.IsNullOrEmpty(this.GetOptions().GetPassword()))
 									command.SetCommandText(command.GetCommandText() + " KEY '" + EscapeLiteral(this.GetOptions().GetPassword()) + "'");
 								
 								command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
@@ -325,7 +325,7 @@ namespace Devart.Data.SQLite
 					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				if (this.GetOptions().GetSynchronous() != SynchronousMode.c)
+				if (this.GetOptions().GetSynchronous() != SynchronousMode.Normal)
 				{
 					command = new SalesforceConnection2(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA synchronous={0}", SqliteConnectionStringBuilder.FormatSynchronousMode(this.GetOptions().GetSynchronous())));
@@ -366,7 +366,7 @@ namespace Devart.Data.SQLite
 					command.Dispose();
 					// wal_autocheckpoint is sent only when WAL mode is chosen and the value is not
 					// 1000.
-					if (this.GetOptions().GetJournalMode() == JournalMode.g)
+					if (this.GetOptions().GetJournalMode() == JournalMode.Wal)
 					{
 						if (this.GetOptions().GetWalAutoCheckpoint() != 1000)
 						{

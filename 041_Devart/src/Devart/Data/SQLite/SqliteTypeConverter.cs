@@ -194,27 +194,27 @@ namespace Devart.Data.SQLite
     {
       switch (t)
       {
-        case SqliteStorageType.a:
+        case SqliteStorageType.Unknown:
           return null;
-        case SqliteStorageType.j:
+        case SqliteStorageType.Int16:
           return typeof(short);
-        case SqliteStorageType.i:
+        case SqliteStorageType.Int32:
           return typeof(int);
-        case SqliteStorageType.b:
+        case SqliteStorageType.Integer:
           return typeof(long);
-        case SqliteStorageType.c:
+        case SqliteStorageType.Double:
           return typeof(double);
-        case SqliteStorageType.d:
+        case SqliteStorageType.Text:
           return typeof(string);
-        case SqliteStorageType.e:
+        case SqliteStorageType.Blob:
           return typeof(byte[]);
-        case SqliteStorageType.f://null
+        case SqliteStorageType.Null://null
           return typeof(DBNull);
-        case SqliteStorageType.g:
+        case SqliteStorageType.DateTime:
           return typeof(DateTime);
-        case SqliteStorageType.h:
+        case SqliteStorageType.Time:
           return typeof(TimeSpan);
-        case SqliteStorageType.k:
+        case SqliteStorageType.Guid:
           return typeof(Guid);
       }
       throw new NotSupportedException();
@@ -228,27 +228,27 @@ namespace Devart.Data.SQLite
     {
       switch (t)
       {
-        case SqliteStorageType.a:
+        case SqliteStorageType.Unknown:
           return null;
-        case SqliteStorageType.j:
+        case SqliteStorageType.Int16:
           return typeof(short);
-        case SqliteStorageType.i:
+        case SqliteStorageType.Int32:
           return typeof(int);
-        case SqliteStorageType.b:
+        case SqliteStorageType.Integer:
           return typeof(long);
-        case SqliteStorageType.c:
+        case SqliteStorageType.Double:
           return typeof(double);
-        case SqliteStorageType.d:
+        case SqliteStorageType.Text:
           return typeof(SqliteText);
-        case SqliteStorageType.e:
+        case SqliteStorageType.Blob:
           return typeof(SqliteBlob);
-        case SqliteStorageType.f://null
+        case SqliteStorageType.Null://null
           return typeof(DBNull);
-        case SqliteStorageType.g:
+        case SqliteStorageType.DateTime:
           return typeof(SQLiteText);
-        case SqliteStorageType.h:
+        case SqliteStorageType.Time:
           return typeof(TimeSpan);
-        case SqliteStorageType.k:
+        case SqliteStorageType.Guid:
           return typeof(Guid);
       }
       throw new NotSupportedException();
@@ -268,10 +268,10 @@ namespace Devart.Data.SQLite
       if (value == null)
         switch (storageType)
         {
-          case SqliteStorageType.e: return SqliteBlob.NullBlob;
-          case SqliteStorageType.d: return SqliteText.NullText;
-          case SqliteStorageType.g: return SQLiteText.bji;
-          case SqliteStorageType.f: return DBNull.Value;
+          case SqliteStorageType.Blob: return SqliteBlob.NullBlob;
+          case SqliteStorageType.Text: return SqliteText.NullText;
+          case SqliteStorageType.DateTime: return SQLiteText.bji;
+          case SqliteStorageType.Null: return DBNull.Value;
           default:
             return null;
         }
@@ -279,7 +279,7 @@ namespace Devart.Data.SQLite
         return DBNull.Value;
       // Text storage is handled before the empty-string check, so "" stays an empty SqliteText.
       // For every other storage type, "" becomes null.
-      if (storageType == SqliteStorageType.d)
+      if (storageType == SqliteStorageType.Text)
         return new SqliteText(Convert.ToString(value, CultureInfo.InvariantCulture));
       if (value is string && (string)value == "")
         return null;
