@@ -13,7 +13,7 @@ namespace Devart.Data.SQLite
 		// the first connection is made. The machine's libsqlite3 is not loaded for it: Mono loads a native library
 		// into the process' global scope, where its sqlite3_* entries would take the place of those of another SQLite
 		// build loaded later (the EF Core client's e_sqlite3), which then fails.
-		internal static void b()
+		internal static void LoadEngine()
 		{
 			GC.KeepAlive(System.Data.SQLite.SQLiteConnection.SQLiteVersion);
 		}

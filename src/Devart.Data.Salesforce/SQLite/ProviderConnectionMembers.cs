@@ -93,7 +93,7 @@ namespace Devart.Common
 
 	internal abstract partial class ProxyConnection
 	{
-		// The connection a command given to it at design time is registered with (y.a).
+		// The connection a command given to it at design time is registered with (DesignTimeCommandRegistry.RegisterCommand).
 		internal ProxyConnection ag()
 		{
 			return this;
@@ -121,7 +121,7 @@ namespace Devart.Common
 
 namespace Devart.Data.SQLite
 {
-	internal static class y
+	internal static class DesignTimeCommandRegistry
 	{
 		// Registers a command with the connection it was first given at design time.
 		internal static void RegisterCommand(ProxyConnection connection, DbCommandBase command)
@@ -136,7 +136,7 @@ namespace d.le
 	// The steps of opening an internal SQLite database (0: opening the file, 2: applying its encryption).
 	internal static class SqliteTrace
 	{
-		internal static void b(int step)
+		internal static void TraceOpenStep(int step)
 		{
 			System.Diagnostics.Trace.WriteLine("SQLite open step " + step);
 		}

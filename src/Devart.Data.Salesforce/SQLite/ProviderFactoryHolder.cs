@@ -21,9 +21,9 @@ namespace Devart.Data.SQLite
 
 namespace Devart.Common
 {
-	internal static class a
+	internal static class ResourceText
 	{
-		internal static string bch(string key)
+		internal static string GetString(string key)
 		{
 			return ResourceStrings.GetString(key);
 		}

@@ -39,7 +39,7 @@ namespace Devart.Data.SQLite
 			get { return connection; }
 		}
 
-		internal SQLiteConnection b()
+		internal SQLiteConnection GetConnection()
 		{
 			return Connection;
 		}

@@ -1,20 +1,20 @@
-// Own code: the members the SQLite text and blob values of 041 (SqliteText.cs) call by short names: l() is
-// whether the value is null, ab.a() the encoding of text read from XML.
+// Own code: the members the SQLite text and blob values of 041 (SqliteText.cs) call: IsNullValue() is whether
+// the value is null, XmlTextEncoding.GetEncoding() the encoding of text read from XML.
 using System.Text;
 
 namespace Devart.Data.SQLite
 {
 	internal partial class SqliteBlob
 	{
-		internal bool l()
+		internal bool IsNullValue()
 		{
 			return isNull;
 		}
 	}
 
-	internal static class ab
+	internal static class XmlTextEncoding
 	{
-		internal static Encoding a()
+		internal static Encoding GetEncoding()
 		{
 			return Encoding.UTF8;
 		}

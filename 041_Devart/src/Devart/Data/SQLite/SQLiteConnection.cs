@@ -28,7 +28,7 @@ namespace Devart.Data.SQLite
       // Function keys are compared case-insensitively in the invariant culture, so "MyFunc : 2"
       // and "myfunc : 2" name the same entry.
       this.functions = new global::System.Collections.Generic.Dictionary<string, NativeCallbackBinding>(global::System.StringComparer.InvariantCultureIgnoreCase);
-      NativeMethods.b();
+      NativeMethods.LoadEngine();
     }
 
     internal SQLiteConnection(SQLiteConnection connection)
@@ -57,7 +57,7 @@ namespace Devart.Data.SQLite
       {
         SqliteProviderConnection providerConnection = this.GetProvider() as SqliteProviderConnection;
         if (providerConnection == null)
-          throw new global::System.InvalidOperationException(Devart.Common.a.bch("ConnMustOpen"));
+          throw new global::System.InvalidOperationException(Devart.Common.ResourceText.GetString("ConnMustOpen"));
         return providerConnection;
       }
     }

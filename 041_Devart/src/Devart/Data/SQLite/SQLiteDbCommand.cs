@@ -66,7 +66,7 @@ namespace Devart.Data.SQLite
     {
       this.designTimeVisible = true;
       this.CommandText = commandText;
-      SetConnection(transaction.b());
+      SetConnection(transaction.GetConnection());
       this.Transaction = transaction;
       this.UpdatedRowSource = UpdateRowSource.None;
     }
@@ -433,7 +433,7 @@ namespace Devart.Data.SQLite
       // Refuses to run while the connection still reports a transaction object that it no longer
       // treats as active.
       if (connection.GetPool() == null && connection.GetPendingTransactionId() != null)
-        throw new InvalidOperationException(a.bch("TransactionNotDisposed"));
+        throw new InvalidOperationException(ResourceText.GetString("TransactionNotDisposed"));
 
       SalesforceConnection2 processor = (SalesforceConnection2)executer;
       SQLiteDataReader reader = null;
@@ -615,7 +615,7 @@ namespace Devart.Data.SQLite
         connection = (SQLiteConnection)value;
         if (connection != null && designTimeVisible) 
         {
-          y.RegisterCommand(connection.ag().b(), (DbCommandBase)this);
+          DesignTimeCommandRegistry.RegisterCommand(connection.ag().b(), (DbCommandBase)this);
           designTimeVisible = false;
         }
       }

@@ -73,10 +73,10 @@ namespace Devart.Data.SQLite
     {
       if (value == null)
         throw new ArgumentException(
-          string.Format(a.bch("ParameterNull"), typeof(SQLiteParameter).ToString()));
+          string.Format(ResourceText.GetString("ParameterNull"), typeof(SQLiteParameter).ToString()));
       if (!(value is SQLiteParameter))
         throw new ArgumentException(
-          string.Format(a.bch("InvalidParameterType"), typeof(SQLiteParameter).ToString()));
+          string.Format(ResourceText.GetString("InvalidParameterType"), typeof(SQLiteParameter).ToString()));
     }
 
     public SQLiteParameter ParameterAt(int index)

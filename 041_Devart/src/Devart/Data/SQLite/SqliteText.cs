@@ -90,7 +90,7 @@ namespace Devart.Data.SQLite
 			}
 
   	public override string ToString() {
-      if (!this.l())
+      if (!this.IsNullValue())
 			  return this.GetBuffer();
       else
         return "";
@@ -105,9 +105,9 @@ namespace Devart.Data.SQLite
         return base.Equals(obj);
 
       SqliteText bits = (SqliteText)obj;
-      if (this.l() || bits.l())
+      if (this.IsNullValue() || bits.IsNullValue())
       {
-        if (this.l() && bits.l())
+        if (this.IsNullValue() && bits.IsNullValue())
           return true;
         else
           return (false);
@@ -121,7 +121,7 @@ namespace Devart.Data.SQLite
     /// </summary>
     public override int GetHashCode()
     {
-      return this.l() ? 0 : this.GetBuffer().GetHashCode();
+      return this.IsNullValue() ? 0 : this.GetBuffer().GetHashCode();
     }
 
     XmlSchema IXmlSerializable.GetSchema() 
@@ -139,7 +139,7 @@ namespace Devart.Data.SQLite
 
       // The XML text is encoded with ab.a() and stored in the buffer while textValue is left
       // untouched, so a textValue that is already set still takes priority in GetBuffer.
-      byte[] bytes = ab.a().GetBytes(reader.ReadElementString());
+      byte[] bytes = XmlTextEncoding.GetEncoding().GetBytes(reader.ReadElementString());
       base.buffer = new MemoryStream(bytes, 0, bytes.Length, true, true);
       base.isNull = false;
     }
@@ -147,7 +147,7 @@ namespace Devart.Data.SQLite
 
     void IXmlSerializable.WriteXml(XmlWriter writer) 
     {
-      if (this.l())
+      if (this.IsNullValue())
         SqliteHelper.WriteNilAttribute(writer);
       else
         writer.WriteString(this.GetBuffer());
@@ -183,8 +183,8 @@ namespace Devart.Data.SQLite
     /// with culture-sensitive string.CompareTo.
     /// </summary>
     public int CompareValues(SqliteText obj1) {
-      if(this.l()) {
-        if(!obj1.l())
+      if(this.IsNullValue()) {
+        if(!obj1.IsNullValue())
           return -1;
         else
           return 0;
@@ -406,7 +406,7 @@ namespace Devart.Data.SQLite
 
     void IXmlSerializable.WriteXml(XmlWriter writer) 
     {
-      if (this.l())
+      if (this.IsNullValue())
         SqliteHelper.WriteNilAttribute(writer);
       else
         writer.WriteString(Convert.ToBase64String(this.GetBuffer(), 0, (int)this.Length));
