@@ -144,7 +144,7 @@ namespace Devart.Data.QuickBooks
             field.SetDbType(ToDbType(type));
             field.SetRequired(isRequired);
             // A field is marked as a second flag only when neither t() nor y() is set on it.
-            field.SetUpdatable(!field.IsReadOnly() && !field.y());
+            field.SetUpdatable(!field.IsReadOnly() && !field.IsKeyField());
             // A required field stays set here even when notQueryable is true; q() follows
             // notQueryable alone.
             field.SetAllowSorting(!notQueryable || isRequired);

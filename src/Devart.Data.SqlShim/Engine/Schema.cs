@@ -214,7 +214,7 @@ namespace Devart.Data
 
 		internal int GetPhysicalType() { return PhysicalType; }
 		internal int GetSize() { return Size; }
-		internal bool y() { return IsKey; }
+		internal bool IsKeyField() { return IsKey; }
 
 		internal void SetPhysicalType(int physicalType) { PhysicalType = physicalType; }
 		internal void SetDbType(DbType dbType) { DbType = dbType; }
