@@ -15,7 +15,7 @@ namespace Devart.Data.SQLite
 
 	internal static class ProviderFactoryHolder
 	{
-		internal static readonly SQLiteProviderFactory bmf = new SQLiteProviderFactory();
+		internal static readonly SQLiteProviderFactory Instance = new SQLiteProviderFactory();
 	}
 }
 

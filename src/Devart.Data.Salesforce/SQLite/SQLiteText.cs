@@ -7,10 +7,10 @@ namespace Devart.Data.SQLite
 {
 	internal sealed class SQLiteText : System.Data.SqlTypes.INullable
 	{
-		internal static readonly string[] bjc = SqliteValueFormatter.DateTimeFormats;
+		internal static readonly string[] DateTimeFormats = SqliteValueFormatter.DateTimeFormats;
 
 		// The typed null.
-		internal static readonly SQLiteText bji = new SQLiteText();
+		internal static readonly SQLiteText Null = new SQLiteText();
 
 		private readonly DateTime value;
 		private readonly bool isNull;
@@ -31,7 +31,7 @@ namespace Devart.Data.SQLite
 		internal static SQLiteText Parse(string text)
 		{
 			DateTime result;
-			if (DateTime.TryParseExact(text, bjc, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out result))
+			if (DateTime.TryParseExact(text, DateTimeFormats, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out result))
 				return new SQLiteText(result);
 			long ticks;
 			if (long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out ticks))
@@ -70,7 +70,7 @@ namespace Devart.Data.SQLite
 
 		public override string ToString()
 		{
-			return isNull ? string.Empty : Format(bjc[0]);
+			return isNull ? string.Empty : Format(DateTimeFormats[0]);
 		}
 	}
 

@@ -743,7 +743,7 @@ namespace Devart.Data.SQLite
 
     protected override global::System.Data.Common.DbProviderFactory GetProviderFactory()
     {
-      return (global::System.Data.Common.DbProviderFactory)global::Devart.Data.SQLite.ProviderFactoryHolder.bmf;
+      return (global::System.Data.Common.DbProviderFactory)global::Devart.Data.SQLite.ProviderFactoryHolder.Instance;
     }
 
     /// <summary>

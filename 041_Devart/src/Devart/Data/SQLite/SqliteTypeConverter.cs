@@ -270,7 +270,7 @@ namespace Devart.Data.SQLite
         {
           case SqliteStorageType.Blob: return SqliteBlob.NullBlob;
           case SqliteStorageType.Text: return SqliteText.NullText;
-          case SqliteStorageType.DateTime: return SQLiteText.bji;
+          case SqliteStorageType.DateTime: return SQLiteText.Null;
           case SqliteStorageType.Null: return DBNull.Value;
           default:
             return null;
@@ -441,14 +441,14 @@ namespace Devart.Data.SQLite
         case DbType.DateTime:
           if (theValue is SQLiteText)
           {
-            // A SQLiteText value picks one of three formats from bjc, at index 3, 5 or 4,
+            // A SQLiteText value picks one of three formats from DateTimeFormats, at index 3, 5 or 4,
             // depending on o() and p().
             if (((SQLiteText)theValue).NeedsThreeMillisecondDigits())
-              format = SQLiteText.bjc[3];
+              format = SQLiteText.DateTimeFormats[3];
             else if (((SQLiteText)theValue).NeedsOneMillisecondDigit())
-              format = SQLiteText.bjc[5];
+              format = SQLiteText.DateTimeFormats[5];
             else
-              format = SQLiteText.bjc[4];
+              format = SQLiteText.DateTimeFormats[4];
             theValue = ((SQLiteText)theValue).Format(format);
           }
           else if (theValue is TimeSpan)
@@ -462,7 +462,7 @@ namespace Devart.Data.SQLite
         case System.Data.DbType.Time:
           if (theValue is SQLiteText)
           {
-            format = SQLiteText.bjc[10];
+            format = SQLiteText.DateTimeFormats[10];
             theValue = ((SQLiteText)theValue).Format(format);
           }
           else
