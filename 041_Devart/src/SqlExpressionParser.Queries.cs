@@ -39,9 +39,9 @@ internal partial class SqlExpressionParser : BaseParser
             // GetTokenText(-1), so both parts end up in res.
             if (alt34 == 1)
             {
-                ((IRecognizer)this).PushFollow(jv);
+                ((IRecognizer)this).PushFollow(AliasFollow01);
                 name = ParseObjectName();
-                this.RecordFollow(-1, jv);
+                this.RecordFollow(-1, AliasFollow01);
                 FollowStackPointer--;
                 // Each sub-rule call is wrapped by a push and by a pop with FollowStackPointer decremented, and
                 // the method returns as soon as base.Failed is set. Keep this order in every call site
@@ -50,7 +50,7 @@ internal partial class SqlExpressionParser : BaseParser
             }
 
             // Token 34 is always matched, whether or not the name branch ran.
-            Match((ITokenStream)Input, 34, jw);
+            Match((ITokenStream)Input, 34, AliasFollow02);
             if (base.Failed) return res;
 
             // With no name, string.Concat treats the null as empty, so res holds only the text
@@ -82,7 +82,7 @@ internal partial class SqlExpressionParser : BaseParser
 
         try
         {
-            Match((ITokenStream)Input, 146, jx);
+            Match((ITokenStream)Input, 146, SelectClause3Follow01);
             if (base.Failed) return;
 
             int alt35 = 2;
@@ -96,9 +96,9 @@ internal partial class SqlExpressionParser : BaseParser
 
             if (alt35 == 1)
             {
-                ((IRecognizer)this).PushFollow(jy);
+                ((IRecognizer)this).PushFollow(SelectClause3Follow02);
                 distinct = ParseDistinctQuantifier();
-                this.RecordFollow(-1, jy);
+                this.RecordFollow(-1, SelectClause3Follow02);
                 FollowStackPointer--;
                 if (base.Failed) return;
             }
@@ -121,11 +121,11 @@ internal partial class SqlExpressionParser : BaseParser
 
             if (alt36 == 1)
             {
-                ((IRecognizer)this).PushFollow(jz);
+                ((IRecognizer)this).PushFollow(SelectClause3Follow03);
                 // When token 242 is present, ParseAliasedExpression runs before the list and does
                 // not replace it.
                 ParseAliasedExpression();
-                this.RecordFollow(-1, jz);
+                this.RecordFollow(-1, SelectClause3Follow03);
                 FollowStackPointer--;
                 if (base.Failed) return;
             }
@@ -340,11 +340,11 @@ internal partial class SqlExpressionParser : BaseParser
                 if (base.Failed) return res;
             }
 
-            ((IRecognizer)this).PushFollow(ka);
+            ((IRecognizer)this).PushFollow(QueryExpressionFollow01);
             // Trailing clauses come after any combined query, so in a chain the innermost query
             // reads them first.
             ParseTrailingClauses();
-            this.RecordFollow(-1, ka);
+            this.RecordFollow(-1, QueryExpressionFollow01);
             FollowStackPointer--;
             if (base.Failed) return res;
 
@@ -372,15 +372,15 @@ internal partial class SqlExpressionParser : BaseParser
     {
         try
         {
-            ((IRecognizer)this).PushFollow(kb);
+            ((IRecognizer)this).PushFollow(CombinedQueryFollow01);
             ParseComparisonOperator();
-            this.RecordFollow(-1, kb);
+            this.RecordFollow(-1, CombinedQueryFollow01);
             FollowStackPointer--;
             if (base.Failed) return;
 
-            ((IRecognizer)this).PushFollow(kc);
+            ((IRecognizer)this).PushFollow(CombinedQueryFollow02);
             ParseQueryExpression();
-            this.RecordFollow(-1, kc);
+            this.RecordFollow(-1, CombinedQueryFollow02);
             FollowStackPointer--;
             if (base.Failed) return;
         }
@@ -408,15 +408,15 @@ internal partial class SqlExpressionParser : BaseParser
 
         try
         {
-            ((IRecognizer)this).PushFollow(kd);
+            ((IRecognizer)this).PushFollow(SetExpressionFollow01);
             ParseUnaryPredicate();
-            this.RecordFollow(-1, kd);
+            this.RecordFollow(-1, SetExpressionFollow01);
             FollowStackPointer--;
             if (base.Failed) return res;
 
-            ((IRecognizer)this).PushFollow(ke);
+            ((IRecognizer)this).PushFollow(SetExpressionFollow02);
             ParseTrailingClauses();
-            this.RecordFollow(-1, ke);
+            this.RecordFollow(-1, SetExpressionFollow02);
             FollowStackPointer--;
             if (base.Failed) return res;
 
@@ -461,9 +461,9 @@ internal partial class SqlExpressionParser : BaseParser
 
             if (alt44 == 1)
             {
-                ((IRecognizer)this).PushFollow(kf);
+                ((IRecognizer)this).PushFollow(TrailingClausesFollow01);
                 ParseTrailingClause();
-                this.RecordFollow(-1, kf);
+                this.RecordFollow(-1, TrailingClausesFollow01);
                 FollowStackPointer--;
                 if (base.Failed) return;
             }
@@ -484,9 +484,9 @@ internal partial class SqlExpressionParser : BaseParser
 
             if (alt45 == 1)
             {
-                ((IRecognizer)this).PushFollow(kg);
+                ((IRecognizer)this).PushFollow(TrailingClausesFollow02);
                 ParseLogicalChain();
-                this.RecordFollow(-1, kg);
+                this.RecordFollow(-1, TrailingClausesFollow02);
                 FollowStackPointer--;
                 if (base.Failed) return;
             }
@@ -512,9 +512,9 @@ internal partial class SqlExpressionParser : BaseParser
                 if (alt46 != 1)
                     break;
 
-                ((IRecognizer)this).PushFollow(kh);
+                ((IRecognizer)this).PushFollow(TrailingClausesFollow03);
                 ParseComparisonTail();
-                this.RecordFollow(-1, kh);
+                this.RecordFollow(-1, TrailingClausesFollow03);
                 FollowStackPointer--;
                 if (base.Failed) return;
             }
@@ -537,9 +537,9 @@ internal partial class SqlExpressionParser : BaseParser
 
             if (alt47 == 1)
             {
-                ((IRecognizer)this).PushFollow(ki);
+                ((IRecognizer)this).PushFollow(TrailingClausesFollow04);
                 ParseUnaryTail();
-                this.RecordFollow(-1, ki);
+                this.RecordFollow(-1, TrailingClausesFollow04);
                 FollowStackPointer--;
                 if (base.Failed) return;
             }
@@ -560,9 +560,9 @@ internal partial class SqlExpressionParser : BaseParser
 
             if (alt48 == 1)
             {
-                ((IRecognizer)this).PushFollow(kj);
+                ((IRecognizer)this).PushFollow(TrailingClausesFollow05);
                 ParseBracketList();
-                this.RecordFollow(-1, kj);
+                this.RecordFollow(-1, TrailingClausesFollow05);
                 FollowStackPointer--;
                 if (base.Failed) return;
             }
@@ -609,22 +609,22 @@ internal partial class SqlExpressionParser : BaseParser
             switch (alt49)
             {
                 case 1:
-                    ((IRecognizer)this).PushFollow(kk);
+                    ((IRecognizer)this).PushFollow(UnaryPredicateFollow01);
                     ParseQueryBlock();
-                    this.RecordFollow(-1, kk);
+                    this.RecordFollow(-1, UnaryPredicateFollow01);
                     FollowStackPointer--;
                     if (base.Failed) return;
                     break;
                 case 2:
-                    Match((ITokenStream)Input, 68, kl);
+                    Match((ITokenStream)Input, 68, UnaryPredicateFollow02);
                     if (base.Failed) return;
-                    ((IRecognizer)this).PushFollow(km);
+                    ((IRecognizer)this).PushFollow(UnaryPredicateFollow03);
                     ParseUnaryPredicate();
-                    this.RecordFollow(-1, km);
+                    this.RecordFollow(-1, UnaryPredicateFollow03);
                     FollowStackPointer--;
                     if (base.Failed) return;
                     // The closing token 69 must follow the inner rule, otherwise the match fails.
-                    Match((ITokenStream)Input, 69, kn);
+                    Match((ITokenStream)Input, 69, UnaryPredicateFollow04);
                     if (base.Failed) return;
                     break;
             }
@@ -641,9 +641,9 @@ internal partial class SqlExpressionParser : BaseParser
 
             if (alt50 == 1)
             {
-                ((IRecognizer)this).PushFollow(ko);
+                ((IRecognizer)this).PushFollow(UnaryPredicateFollow05);
                 ParseComparisonSuffix();
-                this.RecordFollow(-1, ko);
+                this.RecordFollow(-1, UnaryPredicateFollow05);
                 FollowStackPointer--;
                 if (base.Failed) return;
             }
@@ -667,9 +667,9 @@ internal partial class SqlExpressionParser : BaseParser
     {
         try
         {
-            ((IRecognizer)this).PushFollow(kp);
+            ((IRecognizer)this).PushFollow(QueryBlockFollow01);
             ParseSelectClause3();
-            this.RecordFollow(-1, kp);
+            this.RecordFollow(-1, QueryBlockFollow01);
             FollowStackPointer--;
             if (base.Failed) return;
 
@@ -683,16 +683,16 @@ internal partial class SqlExpressionParser : BaseParser
 
             if (alt51 == 1)
             {
-                ((IRecognizer)this).PushFollow(kq);
+                ((IRecognizer)this).PushFollow(QueryBlockFollow02);
                 ParseKeywordPredicate();
-                this.RecordFollow(-1, kq);
+                this.RecordFollow(-1, QueryBlockFollow02);
                 FollowStackPointer--;
                 if (base.Failed) return;
             }
 
-            ((IRecognizer)this).PushFollow(kr);
+            ((IRecognizer)this).PushFollow(QueryBlockFollow03);
             ParseFromWhereClauses();
-            this.RecordFollow(-1, kr);
+            this.RecordFollow(-1, QueryBlockFollow03);
             FollowStackPointer--;
             if (base.Failed) return;
         }
@@ -717,9 +717,9 @@ internal partial class SqlExpressionParser : BaseParser
 
         try
         {
-            ((IRecognizer)this).PushFollow(ks);
+            ((IRecognizer)this).PushFollow(ExpressionList2Follow01);
             item = ParseExpression();
-            this.RecordFollow(-1, ks);
+            this.RecordFollow(-1, ExpressionList2Follow01);
             FollowStackPointer--;
             if (base.Failed) return;
 
@@ -741,12 +741,12 @@ internal partial class SqlExpressionParser : BaseParser
                 if (alt52 != 1)
                     break;
 
-                Match((ITokenStream)Input, 95, kt);
+                Match((ITokenStream)Input, 95, ExpressionList2Follow02);
                 if (base.Failed) return;
 
-                ((IRecognizer)this).PushFollow(ku);
+                ((IRecognizer)this).PushFollow(ExpressionList2Follow03);
                 item = ParseExpression();
-                this.RecordFollow(-1, ku);
+                this.RecordFollow(-1, ExpressionList2Follow03);
                 FollowStackPointer--;
                 if (base.Failed) return;
 
@@ -880,16 +880,16 @@ internal partial class SqlExpressionParser : BaseParser
             switch (alt54)
             {
                 case 1:
-                    ((IRecognizer)this).PushFollow(kv);
+                    ((IRecognizer)this).PushFollow(ExpressionFollow01);
                     val = ParseStarColumn();
-                    this.RecordFollow(-1, kv);
+                    this.RecordFollow(-1, ExpressionFollow01);
                     FollowStackPointer--;
                     if (base.Failed) return res;
                     break;
                 case 2:
-                    ((IRecognizer)this).PushFollow(kw);
+                    ((IRecognizer)this).PushFollow(ExpressionFollow02);
                     val = ParseOrCondition();
-                    this.RecordFollow(-1, kw);
+                    this.RecordFollow(-1, ExpressionFollow02);
                     FollowStackPointer--;
                     if (base.Failed) return res;
 
@@ -907,9 +907,9 @@ internal partial class SqlExpressionParser : BaseParser
 
                     if (alt53 == 1)
                     {
-                        ((IRecognizer)this).PushFollow(kx);
+                        ((IRecognizer)this).PushFollow(ExpressionFollow03);
                         alias = ParseOptionalQualifiedName();
-                        this.RecordFollow(-1, kx);
+                        this.RecordFollow(-1, ExpressionFollow03);
                         FollowStackPointer--;
                         if (base.Failed) return res;
                     }
@@ -939,12 +939,12 @@ internal partial class SqlExpressionParser : BaseParser
     {
         try
         {
-            Match((ITokenStream)Input, 30, ky);
+            Match((ITokenStream)Input, 30, KeywordOperandFollow01);
             if (base.Failed) return;
 
-            ((IRecognizer)this).PushFollow(kz);
+            ((IRecognizer)this).PushFollow(KeywordOperandFollow02);
             ParseCondition();
-            this.RecordFollow(-1, kz);
+            this.RecordFollow(-1, KeywordOperandFollow02);
             FollowStackPointer--;
             if (base.Failed) return;
         }
@@ -1151,14 +1151,14 @@ internal partial class SqlExpressionParser : BaseParser
             switch (alt57)
             {
                 case 1:
-                    ((IRecognizer)this).PushFollow(la);
+                    ((IRecognizer)this).PushFollow(KeywordPredicateFollow02);
                     dh();
-                    this.RecordFollow(-1, la);
+                    this.RecordFollow(-1, KeywordPredicateFollow02);
                     FollowStackPointer--;
                     if (base.Failed) return;
                     break;
                 case 2:
-                    Match((ITokenStream)Input, 30, lb);
+                    Match((ITokenStream)Input, 30, KeywordPredicateFollow01);
                     if (base.Failed) return;
                     break;
             }
