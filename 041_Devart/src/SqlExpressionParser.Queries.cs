@@ -1117,7 +1117,7 @@ internal partial class SqlExpressionParser : BaseParser
     }
 
     /// <summary>
-    /// Requires token 151, then either dh() or a lone token 30.
+    /// Requires token 151, then either ParseObjectName() or a lone token 30.
     /// </summary>
     public void ParseKeywordPredicate()
     {
@@ -1130,7 +1130,7 @@ internal partial class SqlExpressionParser : BaseParser
             int LA57_0 = ((ITokenStream)Input).LA(1);
             this.Expect(-1, SkipExpectations ? null : new int[] { 30, 34 }, true);
 
-            // The result of PredictToken(1, new int[] { 30 }) is checked first, so when it equals 30 the dh()
+            // The result of PredictToken(1, new int[] { 30 }) is checked first, so when it equals 30 the ParseObjectName()
             // branch wins over the plain token 30.
             if (LA57_0 == PredictToken(1, new int[] { 30 }))
             {
@@ -1152,7 +1152,7 @@ internal partial class SqlExpressionParser : BaseParser
             {
                 case 1:
                     ((IRecognizer)this).PushFollow(KeywordPredicateFollow02);
-                    dh();
+                    ParseObjectName();
                     this.RecordFollow(-1, KeywordPredicateFollow02);
                     FollowStackPointer--;
                     if (base.Failed) return;

@@ -344,11 +344,6 @@ internal partial class SqlExpressionParser
 		return ParseName();
 	}
 
-	public void dh()
-	{
-		ParseName();
-	}
-
 	// A name list: name { ',' name }.
 	public void ParseColumnList()
 	{
