@@ -113,7 +113,7 @@ namespace Devart.Data.Sugar
           excludedUserId = context.GetParameter(this.argumentNames[5]).GetValue().ToString();
         Devart.Connectivity.SqlInfoTable table = ((Devart.Data.IMetadataHolder) this.provider).GetMetadata().FindTable(tableName);
         // Single throws if the table has no key column or has more than one.
-        Devart.Connectivity.SqlColumnInfo keyColumn = Enumerable.Single<Devart.Connectivity.SqlColumnInfo>((IEnumerable<Devart.Connectivity.SqlColumnInfo>) table.GetColumns(), (Func<Devart.Connectivity.SqlColumnInfo, bool>) (t => t.IsKeyColumn()));
+        Devart.Connectivity.SqlColumnInfo keyColumn = Enumerable.Single<Devart.Connectivity.SqlColumnInfo>(table.GetColumns(), (Func<Devart.Connectivity.SqlColumnInfo, bool>) (t => t.IsKeyColumn()));
         // A table without a deleted column gives an empty result that has only the key column.
         if (!table.HasColumn("deleted"))
           return new Devart.Connectivity.SingleColumnReader<string>(Devart.Connectivity.ColumnUtils.ToSelectColumns((IEnumerable<Devart.Connectivity.SqlColumnInfo>) new Devart.Connectivity.SqlColumnInfo[1]

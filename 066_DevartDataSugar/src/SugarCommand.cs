@@ -150,7 +150,7 @@ namespace Devart.Data.Sugar
     public new SugarDataReader ExecuteReader()
     {
       // Goes through the typed overload so both entry points return a SugarDataReader.
-      return (SugarDataReader)ExecuteReader(CommandBehavior.Default);
+      return ExecuteReader(CommandBehavior.Default);
     }
 
     public new SugarDataReader ExecuteReader(CommandBehavior behavior)

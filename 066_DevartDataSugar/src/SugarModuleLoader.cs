@@ -176,7 +176,7 @@ namespace Devart.Data.Sugar
 				else
 				{
 					if (sugarField["isnull"] != null && sugarField["isnull"].Type != JTokenType.Null)
-						cbColumn.SetNullable(this.ParseBool((object)((JValue)sugarField["isnull"]).Value, true));
+						cbColumn.SetNullable(this.ParseBool(((JValue)sugarField["isnull"]).Value, true));
 					else
 						cbColumn.SetNullable(!cbColumn.IsComputed());
 
@@ -437,7 +437,7 @@ namespace Devart.Data.Sugar
 						            : allowsInsert;
 
 						        var ro = sugarField["readonly"];
-						        allowsUpdate = ro != null && ro.Type != JTokenType.Null ? !this.ParseBool((object) ((JValue) ro).Value, false) : allowsUpdate;
+						        allowsUpdate = ro != null && ro.Type != JTokenType.Null ? !this.ParseBool(((JValue) ro).Value, false) : allowsUpdate;
 						    }
 						}
 				}

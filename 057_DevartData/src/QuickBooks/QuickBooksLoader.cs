@@ -118,7 +118,7 @@ namespace Devart.Data.QuickBooks
 			}
 			for (int i = 0; i < Columns.Count; i++)
 			{
-				columnProperties.Add((QuickBooksColumn)table.GetColumn(((DbLoaderColumn)Columns[i]).Name));
+				columnProperties.Add((QuickBooksColumn)table.GetColumn(Columns[i].Name));
 				if (Mode != LoaderMode.Create)
 				{
 					if (remainingKeyColumns.Contains((FieldMetadata)columnProperties[i]))

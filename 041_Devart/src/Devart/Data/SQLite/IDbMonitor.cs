@@ -370,7 +370,7 @@ namespace Devart.Data.SQLite
                     catch
                     {
                         throw new InvalidCastException(string.Format("Cannot convert parameter value of type '{0}' to SQLite type '{1}.{2}'.",
-                                ((object)Value).GetType(), dbType.GetType().Name, (object)dbType));
+                                Value.GetType(), dbType.GetType().Name, (object)dbType));
                     }
                 }
                 CoercedValue = value;

@@ -599,7 +599,7 @@ namespace Devart.Data.SQLite
 		/// </summary>
 		public override void Close()
 		{
-			ProxyConnection ois = (ProxyConnection)this.GetOwner();
+			ProxyConnection ois = this.GetOwner();
 			if(ois == null)
 				return;
 			if (!ReferenceEquals(this.GetPool(), null) == true)

@@ -198,7 +198,7 @@ internal sealed class InsertCommand2 : DmlOperation {
 
  private void PrepareCachedReturning(Expr.SqlSelect returning, IObjectInfo objectInfo) {
   returningCache = Service.GetCacheSession().CreateCustomStatementResult();
-  ((ITempTableHost)returningCache).AddRef();
+  returningCache.AddRef();
   Expr.SqlSelect select = (Expr.SqlSelect)returning.Clone();
   Expr.SqlColumn idColumn = new Expr.SqlColumn();
   idColumn.TableName = objectInfo.Name;

@@ -114,7 +114,7 @@ namespace Devart.Data.Salesforce
         public UserInfo GetUserInfo()
         {
             SalesforceInternalConnection connection = GetInnerConnection();
-            return ((BulkApi) connection.GetApi()).GetUserInfo();
+            return connection.GetApi().GetUserInfo();
         }
         
         /// <summary>
@@ -124,7 +124,7 @@ namespace Devart.Data.Salesforce
         /// </summary>
         public PicklistColumn[] GetPicklistColumns(string tableName)
         {
-            BulkApi api = (BulkApi) GetInnerConnection().GetApi();
+            BulkApi api = GetInnerConnection().GetApi();
             IObjectInfo objInfo = api.GetMetaData().DescribeTable(tableName);
             System.Collections.Generic.List<PicklistColumn> list = new System.Collections.Generic.List<PicklistColumn>();
 
@@ -150,7 +150,7 @@ namespace Devart.Data.Salesforce
         /// </summary>
         public string[] GetUpdatedIds(string tableName, DateTime startDate, DateTime endDate)
         {
-            BulkApi api = (BulkApi) GetInnerConnection().GetApi();
+            BulkApi api = GetInnerConnection().GetApi();
             string name = api.GetMetaData().DescribeTable(tableName).ApiName;
             DateTime lastDate;
             return api.GetUpdated(name, startDate, endDate, out lastDate);
@@ -158,7 +158,7 @@ namespace Devart.Data.Salesforce
 
         public string[] GetDeletedIds(string tableName, DateTime startDate, DateTime endDate)
         {
-            BulkApi api = (BulkApi) GetInnerConnection().GetApi();
+            BulkApi api = GetInnerConnection().GetApi();
             string name = api.GetMetaData().DescribeTable(tableName).ApiName;
             DateTime lastDate;
             return api.GetDeleted(name, startDate, endDate, out lastDate);
@@ -455,7 +455,7 @@ namespace Devart.Data.Salesforce
             get
             {
                 if(cache == null)
-                    cache = new SalesforceCache((BulkApi) GetInnerConnection().GetApi());
+                    cache = new SalesforceCache(GetInnerConnection().GetApi());
                 return cache;
             }
         }

@@ -333,7 +333,7 @@ namespace Devart.Data.Salesforce
             if (((ConnectionSettings)Connection.ConnectionOptions).IsReadOnly())
                 throw new InvalidOperationException(CoreStrings.GetString("Loader_ReadonlySource"));
 
-            _socker = (BulkApi)Connection.GetInnerConnection().GetBulkApi();
+            _socker = Connection.GetInnerConnection().GetBulkApi();
             // Columns are built from object metadata only when none were defined, and never
             // through the proxy, which has no metadata lookup here.
             if (Columns.Count == 0 && !_socker.IsBulkApiProxy())
@@ -775,7 +775,7 @@ namespace Devart.Data.Salesforce
             CheckTableName();
             CheckConnection();
 
-            _socker = (BulkApi)Connection.GetInnerConnection().GetBulkApi();
+            _socker = Connection.GetInnerConnection().GetBulkApi();
 
             var so = GetSfObject();
 

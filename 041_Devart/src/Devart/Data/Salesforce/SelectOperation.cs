@@ -155,7 +155,7 @@ namespace Devart.Data.Salesforce
         TableNameRewriter.RenameTables(statement, activeMap.GetSchemaTableMap());
         selectInfoSchema = true;
         operation = cache.CreateTempTableHost();
-        ((ITempTableHost)operation).Initialize();
+        operation.Initialize();
         operation.Prepare(statement, parameters);
       }
       else
@@ -163,7 +163,7 @@ namespace Devart.Data.Salesforce
       {
         selectObjectInfo = true;
         operation = cache.CreateTempTableHost();
-        ((ITempTableHost)operation).Initialize();
+        operation.Initialize();
         operation.Prepare(statement, parameters);
       }
       else
@@ -228,7 +228,7 @@ namespace Devart.Data.Salesforce
     private void FilterTables(SqlSelect statement, IObjectInfo[] objects, ParameterInfo[] parameters)
     {
       this.operation = this.cache.CreateTempTableHost();
-      ((ITempTableHost)operation).Initialize();
+      operation.Initialize();
 
       List<IObjectInfo> uncachedTables = null;
       Dictionary<string, string> tableNameMap = new Dictionary<string, string>(objects.Length);

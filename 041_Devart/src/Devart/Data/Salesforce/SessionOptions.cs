@@ -321,7 +321,7 @@ namespace Devart.Data.Salesforce {
     /// </summary>
     private void PrepareReturningTable(Devart.Data.Expressions.SqlExpression where, Devart.Data.Expressions.SqlSelect returning, IObjectInfo objectInfo) {
       this.returningTable = this.Service.GetCacheSession().CreateCustomStatementResult();
-      ((ITempTableHost)this.returningTable).AddRef();
+      this.returningTable.AddRef();
       Devart.Data.Expressions.SqlSelect select = (Devart.Data.Expressions.SqlSelect)returning.Clone();
       if (where != null) select.Where = where;
       this.returningTable.Prepare(select, this.returningParameters);

@@ -108,7 +108,7 @@ namespace Devart.Data.Salesforce
         {
           object[] values = recordsData[r];
           for (int i = 0; i < values.Length; i++)
-            ((DbParameter)statement.GetParameters()[i]).Value = values[i];
+            statement.GetParameters()[i].Value = values[i];
           statement.ExecuteNonQuery();
         }
         t.Commit();
