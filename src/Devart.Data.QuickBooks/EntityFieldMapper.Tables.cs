@@ -63,7 +63,7 @@ namespace Devart.Data.QuickBooks
 			AddColumn(invoice, "TotalAmt", NativeType.Double, false, true);
 			QuickBooksColumn line = AddColumn(invoice, "Line", NativeType.Array, true, false, false, true);
 			line.ArrayObject = "";
-			AddCustomFields((ProviderSettings)invoice);
+			AddCustomFields(invoice);
 
 			foreach (ProviderSettings table in Tables.Cast<ProviderSettings>().ToList())
 			{

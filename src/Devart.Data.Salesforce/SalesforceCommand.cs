@@ -115,7 +115,7 @@ namespace Devart.Data.Salesforce
 				values[i] = parameter.Value;
 			}
 
-			BulkApi api = (BulkApi)Connection.GetInnerConnection().GetApi();
+			BulkApi api = Connection.GetInnerConnection().GetApi();
 			SalesforceMonitor.NotifyExecute(MonitorTracePoint.BeforeEvent, this, CommandText, -1);
 			IOperation operation = null;
 			try

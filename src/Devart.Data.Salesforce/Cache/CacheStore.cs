@@ -248,7 +248,7 @@ namespace Devart.Data.Salesforce
 				while (rows.Read())
 				{
 					for (int i = 0; i < record.FieldCount; i++)
-						((DbParameter)command.GetParameters()[i]).Value = record.IsDBNull(i) ? DBNull.Value : record.GetValue(i);
+						command.GetParameters()[i].Value = record.IsDBNull(i) ? DBNull.Value : record.GetValue(i);
 					command.ExecuteNonQuery();
 				}
 			}
