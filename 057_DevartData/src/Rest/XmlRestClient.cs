@@ -74,15 +74,13 @@ namespace Devart.Data.Rest
     public XDocument ExecuteWithBody(string resource, string method, Stream inputStream, System.Collections.Generic.Dictionary<string, string> headers = null, IRequestAuthenticator authenticator = null, int? queryRequestTimeout = null)
     {
       var response = SendRequest(resource, method, inputStream, null, headers, authenticator, queryRequestTimeout);
-      var result = ParseXmlResponse(response);
-      return result;
+      return ParseXmlResponse(response);
     }
 
     public XDocument ExecuteWithoutBody(string resource, string method, IRequestAuthenticator authenticator = null, int? queryRequestTimeout = null)
     {
       var response = SendRequest(resource, method, null, null, null, authenticator, queryRequestTimeout);
-      var result = ParseXmlResponse(response);
-      return result;
+      return ParseXmlResponse(response);
     }
 
     /// <returns>

@@ -97,8 +97,7 @@ namespace Devart.Data.SQLite
 
       // The length is in bytes; halving it gives UTF-16 characters, and an odd final byte is
       // dropped.
-      var s = System.Runtime.InteropServices.Marshal.PtrToStringUni(ptr, length / 2);
-      return s;
+      return System.Runtime.InteropServices.Marshal.PtrToStringUni(ptr, length / 2);
     }
 
     public static byte[] PtrToBytes(nint ptr, int length)

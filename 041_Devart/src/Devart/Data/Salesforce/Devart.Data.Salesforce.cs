@@ -615,8 +615,7 @@ namespace Devart.Data.Salesforce
                     return null;
 
                 Expressions.SqlExpression expression = Visit(sqlCoreFunction.Arguments[0]);
-                Expressions.SqlCoreFunction newCoreFunction = new Expressions.SqlCoreFunction(sqlCoreFunction.Name, new List<Devart.Data.Expressions.SqlExpression>() { expression });
-                return newCoreFunction;
+                return new Expressions.SqlCoreFunction(sqlCoreFunction.Name, new List<Devart.Data.Expressions.SqlExpression>() { expression });
             }
 
             protected override Expressions.SqlExpression VisitBinary(Expressions.SqlBinary binary)

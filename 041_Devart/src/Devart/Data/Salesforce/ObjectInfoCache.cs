@@ -108,9 +108,7 @@ namespace Devart.Data.Salesforce
       /// </summary>
       public bool FieldExists(string name)
       {
-        var result = fields.ContainsKey(name.ToUpper());
-        
-        return result;
+        return fields.ContainsKey(name.ToUpper());
       }
 
       /// <summary>

@@ -450,8 +450,7 @@ namespace Devart.Data.Salesforce
 
             // The original WHERE tree is written out, since the mapper changed its column nodes in
             // place.
-            string adapted = SqlTranslator.ToSql(sqlSelect.Where);
-            return adapted;
+            return SqlTranslator.ToSql(sqlSelect.Where);
         }
 
         private sealed class ColumnNameMapper : Devart.Data.Expressions.SqlBlankVisitor, IDisposable

@@ -495,9 +495,7 @@ namespace Devart.Data.Salesforce
       {
         response = (HttpWebResponse)request.GetResponse();
 
-        var result = ParseJsonObject(response, true);
-
-        return result;
+        return ParseJsonObject(response, true);
       }
       catch (WebException webExc)
       {
@@ -552,8 +550,7 @@ namespace Devart.Data.Salesforce
         stream = new GZipStream(stream, CompressionMode.Decompress);
       using (StreamReader reader = new StreamReader(stream))
       {
-        string result = reader.ReadToEnd().Trim();
-        return result;
+        return reader.ReadToEnd().Trim();
       }
     }
 
@@ -1094,8 +1091,7 @@ namespace Devart.Data.Salesforce
       if (result.deletedRecords == null)
         return null;
 
-      string[] ids = result.deletedRecords.Select(rec => rec.id).ToArray();
-      return ids;
+      return result.deletedRecords.Select(rec => rec.id).ToArray();
     }
 
     public QueryResult RetrieveRecords(string fieldList, string objectName, string[] ids)

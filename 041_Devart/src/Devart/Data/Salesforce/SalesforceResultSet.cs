@@ -104,8 +104,7 @@ internal sealed class SalesforceResultSet : IResultSet, IDataRecord {
 
  public DateTime GetDateTime(int ordinal) {
   string text = GetText(ordinal);
-  DateTime value = DateTime.Parse(text, CultureInfo.InvariantCulture, dateStyles);
-  return value;
+  return DateTime.Parse(text, CultureInfo.InvariantCulture, dateStyles);
  }
 
  public decimal GetDecimal(int ordinal) {
@@ -155,13 +154,11 @@ internal sealed class SalesforceResultSet : IResultSet, IDataRecord {
  }
 
  public string GetString(int ordinal) {
-  string text = GetText(ordinal);
-  return text;
+  return GetText(ordinal);
  }
 
  public object GetValue(int ordinal) {
-  string text = GetText(ordinal);
-  return text;
+  return GetText(ordinal);
  }
 
  public int GetValues(object[] values) {

@@ -539,8 +539,7 @@ namespace Devart.Data.Salesforce {
     internal override System.DateTime ToDateTime(object value) {
       if (this.dbType == System.Data.DbType.Time) {
         try {
-          System.DateTime time = System.DateTime.Parse(value.ToString(), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal);
-          return time;
+          return System.DateTime.Parse(value.ToString(), System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal);
         } catch (System.FormatException) {
           return System.DateTime.MinValue;
         }

@@ -162,8 +162,7 @@ namespace Devart.Data.Internal.Parser
   	
     public virtual int ReadToken()
     {      
-      int tokenTag = ReadAcceptedToken();
-      return tokenTag;
+      return ReadAcceptedToken();
     }
   	
     public virtual int PeekToken()
