@@ -10,9 +10,9 @@ namespace Devart.Data.Internal.Parser
 	}
 
 	// A text span of the source: its start and end column and line.
-	internal struct SalesforceConnection2
+	internal struct TextSpan
 	{
-		public SalesforceConnection2(int startColumn, int startLine, int endColumn, int endLine)
+		public TextSpan(int startColumn, int startLine, int endColumn, int endLine)
 		{
 			StartColumn = startColumn;
 			StartLine = startLine;

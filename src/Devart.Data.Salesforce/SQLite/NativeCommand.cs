@@ -1,5 +1,5 @@
 // Own code: the native command of the internal SQLite classes (the type SqliteProviderConnection, SQLiteDbCommand
-// and SQLiteDataReader name SalesforceConnection2 in this namespace) and its statement, written from their calls.
+// and SQLiteDataReader use) and its statement, written from their calls.
 // A command holds one SQL text for the provider connection's database; running it steps the first row at once
 // (the reader's first Read only marks that row current); each further result of a multi-statement text is taken
 // with ProcessNextResult. It runs through the served SQLite client.
@@ -11,7 +11,7 @@ using Served = System.Data.SQLite;
 
 namespace Devart.Data.SQLite
 {
-	internal sealed partial class SalesforceConnection2 : IDisposable
+	internal sealed partial class NativeCommand : IDisposable
 	{
 		private readonly SqliteProviderConnection connection;
 		private string sql;
@@ -24,12 +24,12 @@ namespace Devart.Data.SQLite
 		private NativeStatement statement;
 		private int recordsAffected;
 
-		public SalesforceConnection2(SqliteProviderConnection connection)
+		public NativeCommand(SqliteProviderConnection connection)
 		{
 			this.connection = connection;
 		}
 
-		public SalesforceConnection2(SqliteProviderConnection connection, string sql) : this(connection)
+		public NativeCommand(SqliteProviderConnection connection, string sql) : this(connection)
 		{
 			this.sql = sql;
 		}

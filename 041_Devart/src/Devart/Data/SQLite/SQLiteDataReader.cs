@@ -15,7 +15,7 @@ internal class SQLiteDataReader : DbDataReaderBase, IDataReader, IEnumerable
 
 		private SqliteProviderConnection nativeConnection;
 
-		private SalesforceConnection2 result;
+		private NativeCommand result;
 
 		private ArrayList messages;
 
@@ -35,7 +35,7 @@ internal class SQLiteDataReader : DbDataReaderBase, IDataReader, IEnumerable
 
 		private MyKeyValuePair<SQLiteDbType, object>[] fieldTypes;
 
-		internal SQLiteDataReader(SQLiteDbCommand command, SalesforceConnection2 result, CommandBehavior commandBehavior)
+		internal SQLiteDataReader(SQLiteDbCommand command, NativeCommand result, CommandBehavior commandBehavior)
 			: base(commandBehavior)
 		{
 			this.commandText = command.CommandText;
@@ -48,7 +48,7 @@ internal class SQLiteDataReader : DbDataReaderBase, IDataReader, IEnumerable
 			validResult = -1;
 		}
 
-		internal SQLiteDataReader(SqliteProviderConnection connection, SalesforceConnection2 result)
+		internal SQLiteDataReader(SqliteProviderConnection connection, NativeCommand result)
 			: base(CommandBehavior.Default)
 		{
 			this.result = result;
@@ -126,7 +126,7 @@ internal class SQLiteDataReader : DbDataReaderBase, IDataReader, IEnumerable
 			return conn;
 		}
 
-		internal SalesforceConnection2 GetCursor()
+		internal NativeCommand GetCursor()
 		{
 			return result;
 		}

@@ -399,7 +399,7 @@ namespace Devart.Data.SQLite
         CreateSql();
 
       SQLiteDbMonitor.TracePrepare(MonitorTracePoint.BeforeEvent, this, Sql);
-      SalesforceConnection2 processor = new SalesforceConnection2(connection, GetPageSql(Sql, startRow, maxRows));
+      NativeCommand processor = new NativeCommand(connection, GetPageSql(Sql, startRow, maxRows));
       if (this.CommandTimeout > 0)
         processor.SetTimeout(this.CommandTimeout);
       processor.SetParameterCheck(ParameterCheck);
@@ -435,7 +435,7 @@ namespace Devart.Data.SQLite
       if (connection.GetPool() == null && connection.GetPendingTransactionId() != null)
         throw new InvalidOperationException(ResourceText.GetString("TransactionNotDisposed"));
 
-      SalesforceConnection2 processor = (SalesforceConnection2)executer;
+      NativeCommand processor = (NativeCommand)executer;
       SQLiteDataReader reader = null;
 
       try

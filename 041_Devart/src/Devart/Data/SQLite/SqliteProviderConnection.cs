@@ -163,7 +163,7 @@ namespace Devart.Data.SQLite
 						{
 							if (fileNameElement != string.Empty && String.Compare(fileNameElement, "main", StringComparison.OrdinalIgnoreCase) != 0 && String.Compare(fileNameElement, "temp", StringComparison.OrdinalIgnoreCase) != 0)
 							{
-								SalesforceConnection2 command = new SalesforceConnection2(this);
+								NativeCommand command = new NativeCommand(this);
 								command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "ATTACH DATABASE '{0}' AS {1}", EscapeLiteral(fileNameElement), SqliteHelper.QuoteString(Path.GetFileNameWithoutExtension(fileNameElement))));
 								// In mode i, an attached file gets the same key as the main
 								// database through a KEY clause appended to the ATTACH text.
@@ -182,7 +182,7 @@ namespace Devart.Data.SQLite
 					// attaches, so the attach statements above are still allowed to run.
 					if (this.GetOptions().GetReadOnly() && this.GetOptions().GetUtf16())
 					{
-						SalesforceConnection2 command = new SalesforceConnection2(this);
+						NativeCommand command = new NativeCommand(this);
 						command.SetCommandText("PRAGMA query_only=True");
 						command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 						command.ExecuteNonQuery();
@@ -219,10 +219,10 @@ namespace Devart.Data.SQLite
 		{
 			try
 			{
-				SalesforceConnection2 command;
+				NativeCommand command;
 				if (this.GetOptions().GetAutoVacuum() != 0)
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA auto_vacuum={0}", (int)this.GetOptions().GetAutoVacuum()));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -230,7 +230,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetCacheSize() != 2000)
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA cache_size={0}", this.GetOptions().GetCacheSize()));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -238,7 +238,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetCaseSensitiveLike())
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA case_sensitive_like ={0}", Convert.ToInt32(this.GetOptions().GetCaseSensitiveLike())));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -250,7 +250,7 @@ namespace Devart.Data.SQLite
 				}
 				if (!this.GetOptions().GetCountChanges())
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA count_changes={0}", Convert.ToInt32(!this.GetOptions().GetCountChanges())));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -258,7 +258,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetFullColumnNames())
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA full_column_names={0}", Convert.ToInt32(this.GetOptions().GetFullColumnNames())));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -266,20 +266,20 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetFullFsync())
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA fullfsync={0}", Convert.ToInt32(this.GetOptions().GetFullFsync())));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
 					command.Dispose();
 				}
-				command = new SalesforceConnection2(this);
+				command = new NativeCommand(this);
 				command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA legacy_file_format={0}", this.GetOptions().GetLegacyFileFormat() ? "ON" : "OFF"));
 				command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 				command.ExecuteNonQuery();
 				command.Dispose();
 				if (this.GetOptions().GetLocking() != 0)
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA locking_mode={0}", (SqliteConnectionStringBuilder.FormatLockingMode(this.GetOptions().GetLocking()))));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -294,7 +294,7 @@ namespace Devart.Data.SQLite
 						(this.dataSource.TrimStart(new char[] { ' ' }).StartsWith("file:", StringComparison.OrdinalIgnoreCase) && this.dataSource.Replace(" ", "").IndexOf("mode=memory", StringComparison.OrdinalIgnoreCase) >= 0));
 					if (this.dataSource != string.Empty && !isMemoryDatabase)
 					{
-						command = new SalesforceConnection2(this);
+						command = new NativeCommand(this);
 						command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA page_size={0}", (this.GetOptions().GetPageSize())));
 						command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 						command.ExecuteNonQuery();
@@ -303,7 +303,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetMaxPageCount() != 0)
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA max_page_count={0}", this.GetOptions().GetMaxPageCount()));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -311,7 +311,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetReadUncommitted())
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA read_uncommitted={0}", Convert.ToInt32(this.GetOptions().GetReadUncommitted())));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -319,7 +319,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetShortColumnNames())
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA short_column_names={0}", Convert.ToInt32(this.GetOptions().GetShortColumnNames())));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -327,7 +327,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetSynchronous() != SynchronousMode.Normal)
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA synchronous={0}", SqliteConnectionStringBuilder.FormatSynchronousMode(this.GetOptions().GetSynchronous())));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -335,7 +335,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetTempStore() != 0)
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					if (String.Compare(this.ServerVersion(), "03.06") >= 0)
 						command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA temp_store={0}", SqliteConnectionStringBuilder.FormatTempStoreMode(this.GetOptions().GetTempStore())));
 					else
@@ -346,7 +346,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetTempStoreDirectory() != string.Empty)
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA temp_store_directory='{0}'", EscapeLiteral(this.GetOptions().GetTempStoreDirectory())));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -359,7 +359,7 @@ namespace Devart.Data.SQLite
 
 				if (this.GetOptions().GetJournalMode() != 0)
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(String.Format(CultureInfo.InvariantCulture, "PRAGMA journal_mode={0}", SqliteConnectionStringBuilder.FormatJournalMode(this.GetOptions().GetJournalMode()).ToUpper()));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -370,7 +370,7 @@ namespace Devart.Data.SQLite
 					{
 						if (this.GetOptions().GetWalAutoCheckpoint() != 1000)
 						{
-							command = new SalesforceConnection2(this);
+							command = new NativeCommand(this);
 							command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA wal_autocheckpoint={0}", this.GetOptions().GetWalAutoCheckpoint().ToString()));
 							command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 							command.ExecuteNonQuery();
@@ -380,7 +380,7 @@ namespace Devart.Data.SQLite
 				}
 				if (!this.GetOptions().GetAutomaticIndex())
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA automatic_index={0}", this.GetOptions().GetAutomaticIndex().ToString()));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -388,7 +388,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetCheckpointFullFsync())
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA checkpoint_fullfsync={0}", this.GetOptions().GetCheckpointFullFsync().ToString()));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -396,7 +396,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetForeignKeyConstraints() != 0)
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(String.Format(CultureInfo.InvariantCulture, "PRAGMA foreign_keys={0}", SqliteConnectionStringBuilder.FormatForeignKeyMode(this.GetOptions().GetForeignKeyConstraints()).ToUpper()));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -404,7 +404,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetIgnoreCheckConstraints())
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA ignore_check_constraints={0}", this.GetOptions().GetIgnoreCheckConstraints().ToString()));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -412,7 +412,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetRecursiveTriggers())
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA recursive_triggers={0}", this.GetOptions().GetRecursiveTriggers().ToString()));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -420,7 +420,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetReverseUnorderedSelects())
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA reverse_unordered_selects={0}", this.GetOptions().GetReverseUnorderedSelects().ToString()));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -428,7 +428,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetSecureDelete() != 0)
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA secure_delete={0}", SqliteConnectionStringBuilder.FormatSecureDeleteMode(this.GetOptions().GetSecureDelete())));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -436,7 +436,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetWritableSchema())
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA writable_schema={0}", this.GetOptions().GetWritableSchema().ToString()));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -444,7 +444,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetCellSizeCheck())
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA cell_size_check={0}", this.GetOptions().GetCellSizeCheck().ToString()));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -452,7 +452,7 @@ namespace Devart.Data.SQLite
 				}
 				if (!this.GetOptions().GetCacheSpill())
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA cache_spill={0}", this.GetOptions().GetCacheSpill().ToString()));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -460,7 +460,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetJournalSizeLimit() != -1)
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA journal_size_limit={0}", this.GetOptions().GetJournalSizeLimit().ToString()));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -468,7 +468,7 @@ namespace Devart.Data.SQLite
 				}
 				if (this.GetOptions().GetThreads() != 0)
 				{
-					command = new SalesforceConnection2(this);
+					command = new NativeCommand(this);
 					command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA threads={0}", this.GetOptions().GetThreads().ToString()));
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 					command.ExecuteNonQuery();
@@ -571,7 +571,7 @@ namespace Devart.Data.SQLite
 			{ 
 				SQLiteDbMonitor.TraceExecute(Devart.Common.MonitorTracePoint.BeforeEvent, new SQLiteDbCommand(cmdText, this.GetOwnerConnection()), cmdText, -1);
 
-				using (SalesforceConnection2 command = new SalesforceConnection2(this))
+				using (NativeCommand command = new NativeCommand(this))
 				{ 
 					command.SetCommandText(cmdText);
 					command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
@@ -628,7 +628,7 @@ namespace Devart.Data.SQLite
 		}
 		internal void SetEncryption(EncryptionMode x)
 		{
-			SalesforceConnection2 command = new SalesforceConnection2(this);
+			NativeCommand command = new NativeCommand(this);
 			command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA encryption={0}", SqliteConnectionStringBuilder.FormatEncryptionMode(x)));
 			command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 			command.ExecuteNonQuery();
@@ -637,7 +637,7 @@ namespace Devart.Data.SQLite
 		
 		internal void SetKey(string text)
 		{
-			SalesforceConnection2 command = new SalesforceConnection2(this);
+			NativeCommand command = new NativeCommand(this);
 			command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA key='{0}'", EscapeLiteral(text)));
 			command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 			command.ExecuteNonQuery();
@@ -646,7 +646,7 @@ namespace Devart.Data.SQLite
 
 		internal void SetLicense(string text)
 		{
-			SalesforceConnection2 command = new SalesforceConnection2(this);
+			NativeCommand command = new NativeCommand(this);
 			command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA lic='{0}'", EscapeLiteral(text)));
 			command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 			command.ExecuteNonQuery();
@@ -655,7 +655,7 @@ namespace Devart.Data.SQLite
 
 		internal void ChangeKey(string newKey)
 		{
-			SalesforceConnection2 command = new SalesforceConnection2(this);
+			NativeCommand command = new NativeCommand(this);
 			// A null or empty new key sends rekey with an empty literal.
 			command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA rekey='{0}'", !string.IsNullOrEmpty(newKey) ? EscapeLiteral(newKey) : ""));
 			command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
@@ -665,7 +665,7 @@ namespace Devart.Data.SQLite
 
 		internal void SetCipherLicense(string kx)
 		{
-			SalesforceConnection2 command = new SalesforceConnection2(this);
+			NativeCommand command = new NativeCommand(this);
 			command.SetCommandText(string.Format(CultureInfo.InvariantCulture, "PRAGMA cipher_license='{0}'", EscapeLiteral(kx)));
 			command.SetTimeout(this.GetOptions().GetDefaultCommandTimeout());
 			command.ExecuteNonQuery();

@@ -38,13 +38,13 @@ namespace Devart.Data.Internal.Parser
 			}
 		}
 
-		public SalesforceConnection2 Span
+		public TextSpan Span
 		{
 			get
 			{
 				// A new value is created on every call. Argument order is column, line, column,
 				// line.
-				return new SalesforceConnection2(this.startColumn, this.startLine, this.endColumn, this.endLine);
+				return new TextSpan(this.startColumn, this.startLine, this.endColumn, this.endLine);
 			}
 		}
 
