@@ -1,7 +1,7 @@
 // Own code: the members of the provider-connection base its SQLite subclass calls, written from
 // SqliteProviderConnection: the options, the owner proxy connection, the pool a connection is given back to
 // instead of being closed, the system transaction it is enlisted in, and the open-time trace points
-// (d.le.SqliteTrace).
+// (SqliteTrace).
 using System;
 using Devart.Common;
 
@@ -131,7 +131,7 @@ namespace Devart.Data.SQLite
 	}
 }
 
-namespace d.le
+namespace Devart.Data.SQLite
 {
 	// The steps of opening an internal SQLite database (0: opening the file, 2: applying its encryption).
 	internal static class SqliteTrace

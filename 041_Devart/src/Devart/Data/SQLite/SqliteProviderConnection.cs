@@ -53,7 +53,7 @@ namespace Devart.Data.SQLite
 			{
 				if(this.GetOptions().GetVersion() != 3)
 					throw new NotSupportedException("Only SQLite Version 3 is supported at this time");
-				global::d.le.SqliteTrace.TraceOpenStep(0);
+				global::Devart.Data.SQLite.SqliteTrace.TraceOpenStep(0);
 
 				this.dataSource = this.GetOptions().GetDataSource();
 				// Any casing of ":memory:" is normalized to the exact lowercase form that the
@@ -124,7 +124,7 @@ namespace Devart.Data.SQLite
 					{
 						if (this.GetOptions().GetPassword() != null)
 						{
-							global::d.le.SqliteTrace.TraceOpenStep(2);
+							global::Devart.Data.SQLite.SqliteTrace.TraceOpenStep(2);
 							
 							this.SetEncryption(this.GetOptions().GetEncryption());
 							this.database.SetPassword(this.GetOptions().GetPassword());
