@@ -56,9 +56,9 @@ namespace Devart.Data.Salesforce
       if (keywords == null)
       {
         keywords = new HashSet<string>(
-          from tt in Devart.Data.Internal.Parser.Sql92Tokens.Tokens.Keys
-          where char.IsLetter(tt[0])
-          select tt);
+          from token in Devart.Data.Internal.Parser.Sql92Tokens.Tokens.Keys
+          where char.IsLetter(token[0])
+          select token);
       }
       return keywords;
     }
