@@ -86,7 +86,7 @@ internal partial class SqlExpressionParser : BaseParser
 					// jt is set only when a kind keyword was matched, so a null token means the
 					// bare join keyword and defaults to "inner".
 					ParserToken token = (object)jt as ParserToken;
-					join = (token != null) ? token.GetText().ToLowerInvariant() : "inner";
+					join = (token != null) ? token.Text.ToLowerInvariant() : "inner";
 				}
 			}
 			catch (RecognitionException e)

@@ -101,7 +101,7 @@ internal partial class SqlExpressionParser : BaseParser
 					if (name != null)
 						expr = Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Column, name });
 					else if (parameterToken != null)
-						expr = Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Parameter, parameterToken.GetText() });
+						expr = Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Parameter, parameterToken.Text });
 				}
 			}
 			catch (RecognitionException re)
@@ -165,8 +165,8 @@ internal partial class SqlExpressionParser : BaseParser
 					// NameParts is built only after both matches succeed, so a failed second part
 					// returns null and never a one-part name.
 					name = new NameParts();
-					if (first != null) name.Add(first.GetText());
-					if (second != null) name.Add(second.GetText());
+					if (first != null) name.Add(first.Text);
+					if (second != null) name.Add(second.Text);
 				}
 			}
 			catch (RecognitionException re)

@@ -999,7 +999,7 @@ internal partial class SqlExpressionParser : BaseParser
                 Devart.Data.Internal.Parser.QualifiedNameParts name = new Devart.Data.Internal.Parser.QualifiedNameParts();
                 // Without a qualifier the name holds only "*".
                 if (g != null)
-                    name.Add(g.GetText());
+                    name.Add(g.Text);
                 name.Add("*");
                 res = this.Do<SqlExpression>(ParserEvent.CreateExpression, new object[] { SqlExpressionType.Column, name });
             }

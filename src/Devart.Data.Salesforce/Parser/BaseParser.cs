@@ -84,12 +84,6 @@ namespace Devart.Data.Internal.Parser
 		}
 	}
 
-	// The ANTLR stream and DFA calls under the names the generated rules use.
-	internal static class RecognizerNames
-	{
-		public static string GetText(this IToken token) { return token.Text; }
-	}
-
 	// The expected-token log of code completion: the tokens expected at each backtracking level, kept when the
 	// level's alternative is taken (Commit) and dropped when it is not (Pop); the state of a syntactic predicate
 	// is saved when it begins and put back when it ends.
