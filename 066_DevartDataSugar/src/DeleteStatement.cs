@@ -2,7 +2,7 @@ using Devart.Data.Expressions;
 
 namespace Devart.Data.Sugar
 {
-  internal sealed partial class DeleteStatement : Devart.Connectivity.Sql.d<ISugarSchemaProvider, JsonUpdateBuilder>
+  internal sealed partial class DeleteStatement : Devart.Connectivity.Sql.ServiceDeleteStatement<ISugarSchemaProvider, JsonUpdateBuilder>
   {
     internal DeleteStatement(ISugarSchemaProvider provider, SqlDelete delete)
       : base(provider, delete)
@@ -12,9 +12,9 @@ namespace Devart.Data.Sugar
     /// <summary>
     /// Deletes run through the nested executor that is built for the provider.
     /// </summary>
-    protected override Devart.Connectivity.m CreateExecutor(SqlDelete delete)
+    protected override Devart.Connectivity.StatementExecutor CreateExecutor(SqlDelete delete)
     {
-      return (Devart.Connectivity.m) new DeleteStatement.az(this.g(), delete);
+      return (Devart.Connectivity.StatementExecutor) new DeleteStatement.DeleteRecordChange(this.GetService(), delete);
     }
   }
 }

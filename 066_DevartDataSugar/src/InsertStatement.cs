@@ -2,16 +2,16 @@ using Devart.Data.Expressions;
 
 namespace Devart.Data.Sugar
 {
-  internal sealed partial class InsertStatement : Devart.Connectivity.Sql.g<ISugarSchemaProvider, JsonUpdateBuilder>
+  internal sealed partial class InsertStatement : Devart.Connectivity.Sql.ServiceInsertStatement<ISugarSchemaProvider, JsonUpdateBuilder>
   {
     internal InsertStatement(ISugarSchemaProvider provider, SqlInsert insert)
       : base(provider, insert)
     {
     }
 
-    protected override Devart.Connectivity.m CreateExecutor(SqlInsert insert)
+    protected override Devart.Connectivity.StatementExecutor CreateExecutor(SqlInsert insert)
     {
-      return (Devart.Connectivity.m) new InsertStatement.bf(this.g(), insert);
+      return (Devart.Connectivity.StatementExecutor) new InsertStatement.InsertRecordChange(this.GetProvider(), insert);
     }
 
     /// <summary>

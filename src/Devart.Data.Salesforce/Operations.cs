@@ -1,5 +1,5 @@
 // Own code: the contracts of the statement operations, their result sets and the schema provider, and the field
-// list a result set describes, written from their implementations (041's *Operation, *ResultSet, D3.cs) and callers.
+// list a result set describes, written from their implementations (041's *Operation, *ResultSet, OperationFactory2.cs) and callers.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -82,11 +82,6 @@ namespace Devart.Data.Salesforce
 			return field;
 		}
 
-		internal FieldInfo a(string name, string table, string alias, DbType dbType)
-		{
-			return Add(name, table, alias, dbType);
-		}
-
 		internal void RemoveAt(int index)
 		{
 			items.RemoveAt(index);
@@ -95,11 +90,6 @@ namespace Devart.Data.Salesforce
 		internal void Init()
 		{
 			items.TrimExcess();
-		}
-
-		internal void b()
-		{
-			Init();
 		}
 	}
 }

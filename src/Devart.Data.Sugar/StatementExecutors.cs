@@ -13,9 +13,9 @@ namespace Devart.Data.Sugar
 {
   internal static class StatementExecution
   {
-    internal static v GetTable(ISugarSchemaProvider provider, string name)
+    internal static SqlInfoTable GetTable(ISugarSchemaProvider provider, string name)
     {
-      v table = ((Devart.Data.d)provider).a().a(name);
+      SqlInfoTable table = ((Devart.Data.IMetadataHolder)provider).GetMetadata().FindTable(name);
       if (table == null)
         throw new InvalidOperationException(string.Format("Table '{0}' does not exist.", name));
       return table;
@@ -34,22 +34,22 @@ namespace Devart.Data.Sugar
       return json.Substring(1, json.Length - 2);
     }
 
-    internal static bb Ids(params string[] ids)
+    internal static StatementReader Ids(params string[] ids)
     {
-      bd columns = new bd();
-      columns.a("id", null, null, System.Data.DbType.String);
-      columns.b();
-      return new ba<string>(columns, 0, ids.Where(id => id != null).ToArray());
+      ResultSchema columns = new ResultSchema();
+      columns.AddColumn("id", null, null, System.Data.DbType.String);
+      columns.Commit();
+      return new SingleColumnReader<string>(columns, 0, ids.Where(id => id != null).ToArray());
     }
   }
 
   // An executor whose rows are the ids of the records it changed: their count is the count of rows changed.
-  internal abstract class RecordChange : Devart.Connectivity.p
+  internal abstract class RecordChange : Devart.Connectivity.NonQueryExecutor
   {
     public override int ExecuteNonQuery(ParameterValues values)
     {
       int count = 0;
-      using (bb reader = Execute(new an(values)))
+      using (StatementReader reader = Execute(new ExecutionParameters(values)))
         while (reader.Read())
           count++;
       return count;
@@ -58,28 +58,28 @@ namespace Devart.Data.Sugar
 
   internal sealed partial class SelectStatement
   {
-    private sealed class bh : Devart.Connectivity.Sql.b
+    private sealed class SelectRecordsExecutor : Devart.Connectivity.Sql.SelectExecutor
     {
       private readonly ISugarSchemaProvider provider;
       private readonly SqlSelect select;
 
-      internal bh(ISugarSchemaProvider provider, SqlSelect select)
+      internal SelectRecordsExecutor(ISugarSchemaProvider provider, SqlSelect select)
       {
         this.provider = provider;
         this.select = select;
       }
 
-      public override bb Execute(an context)
+      public override StatementReader Execute(ExecutionParameters context)
       {
-        v table = StatementExecution.GetTable(provider, ((SqlTable)select.From).Name);
-        Devart.Data.a parameters = new Devart.Data.a(context.Values);
+        SqlInfoTable table = StatementExecution.GetTable(provider, ((SqlTable)select.From).Name);
+        Devart.Data.SqlInfoManagerBase parameters = new Devart.Data.SqlInfoManagerBase(context.Values);
         string query = QueryStringBuilder.BuildQueryString(table, select, parameters);
         for (int i = 0; i < context.Values.Count; i++)
         {
           ParameterValue parameter = context.Values.GetParameter(i);
           query = query.Replace("{" + parameter.Name + "}", Uri.EscapeDataString(StatementExecution.QueryText(parameter.Value)));
         }
-        bd columns = by.a(select.Columns.Select(c => table.b(c.Name)));
+        ResultSchema columns = ColumnUtils.ToSelectColumns(select.Columns.Select(c => table.GetColumn(c.Name)));
         return provider.CreateCommand(query, table, columns);
       }
     }
@@ -87,53 +87,53 @@ namespace Devart.Data.Sugar
 
   internal sealed partial class InsertStatement
   {
-    private sealed class bf : RecordChange
+    private sealed class InsertRecordChange : RecordChange
     {
       private readonly ISugarSchemaProvider provider;
       private readonly SqlInsert insert;
 
-      internal bf(ISugarSchemaProvider provider, SqlInsert insert)
+      internal InsertRecordChange(ISugarSchemaProvider provider, SqlInsert insert)
       {
         this.provider = provider;
         this.insert = insert;
       }
 
-      public override bb Execute(an context)
+      public override StatementReader Execute(ExecutionParameters context)
       {
-        v table = StatementExecution.GetTable(provider, insert.Table.Name);
+        SqlInfoTable table = StatementExecution.GetTable(provider, insert.Table.Name);
         // The rows read back are the new records' ids, so RETURNING may name the id only.
         if (insert.Returning != null && insert.Returning.Columns.Any(c => !string.Equals(c.Name, "id", StringComparison.OrdinalIgnoreCase)))
           throw new NotSupportedException("INSERT ... RETURNING returns the id of the new record only.");
-        Devart.Data.a parameters = new Devart.Data.a(context.Values);
+        Devart.Data.SqlInfoManagerBase parameters = new Devart.Data.SqlInfoManagerBase(context.Values);
         string id;
         string body = new JsonUpdateBuilder(parameters, table, insert).BuildJson(parameters, out id);
-        return StatementExecution.Ids(provider.GetTableName(table.a(), body));
+        return StatementExecution.Ids(provider.GetTableName(table.GetName(), body));
       }
     }
   }
 
   internal sealed partial class SqlUpdateBuilder
   {
-    private sealed class bn : RecordChange
+    private sealed class UpdateRecordChange : RecordChange
     {
       private readonly ISugarSchemaProvider provider;
       private readonly SqlUpdate update;
 
-      internal bn(ISugarSchemaProvider provider, SqlUpdate update)
+      internal UpdateRecordChange(ISugarSchemaProvider provider, SqlUpdate update)
       {
         this.provider = provider;
         this.update = update;
       }
 
-      public override bb Execute(an context)
+      public override StatementReader Execute(ExecutionParameters context)
       {
-        v table = StatementExecution.GetTable(provider, update.Table.Name);
-        Devart.Data.a parameters = new Devart.Data.a(context.Values);
+        SqlInfoTable table = StatementExecution.GetTable(provider, update.Table.Name);
+        Devart.Data.SqlInfoManagerBase parameters = new Devart.Data.SqlInfoManagerBase(context.Values);
         string id;
         string body = new JsonUpdateBuilder(parameters, table, update).BuildJson(parameters, out id);
         if (string.IsNullOrEmpty(id))
           return StatementExecution.Ids();
-        return StatementExecution.Ids(provider.BuildQuery(table.a(), id, body));
+        return StatementExecution.Ids(provider.BuildQuery(table.GetName(), id, body));
       }
     }
   }
@@ -141,26 +141,26 @@ namespace Devart.Data.Sugar
   internal sealed partial class DeleteStatement
   {
     // Deletes the record whose id the WHERE clause names (id = :parameter or id = 'value').
-    private sealed class az : RecordChange
+    private sealed class DeleteRecordChange : RecordChange
     {
       private readonly ISugarSchemaProvider provider;
       private readonly SqlDelete delete;
 
-      internal az(ISugarSchemaProvider provider, SqlDelete delete)
+      internal DeleteRecordChange(ISugarSchemaProvider provider, SqlDelete delete)
       {
         this.provider = provider;
         this.delete = delete;
       }
 
-      public override bb Execute(an context)
+      public override StatementReader Execute(ExecutionParameters context)
       {
-        v table = StatementExecution.GetTable(provider, delete.Table.Name);
+        SqlInfoTable table = StatementExecution.GetTable(provider, delete.Table.Name);
         SqlBinary where = delete.Where as SqlBinary;
         if (where == null || where.Operation != BinaryOperation.Equal || !(where.Left is SqlColumn)
           || !string.Equals(((SqlColumn)where.Left).Name, "id", StringComparison.OrdinalIgnoreCase))
           throw new NotSupportedException("DELETE takes a WHERE clause of the form id = value.");
-        object id = where.Right is SqlParameter ? context.a(((SqlParameter)where.Right).Name).c() : ((SqlConstant)where.Right).Value;
-        if (provider.GetColumnCount(table.a(), Convert.ToString(id, CultureInfo.InvariantCulture)) == 0)
+        object id = where.Right is SqlParameter ? context.GetParameter(((SqlParameter)where.Right).Name).GetValue() : ((SqlConstant)where.Right).Value;
+        if (provider.GetColumnCount(table.GetName(), Convert.ToString(id, CultureInfo.InvariantCulture)) == 0)
           return StatementExecution.Ids();
         return StatementExecution.Ids(Convert.ToString(id, CultureInfo.InvariantCulture));
       }

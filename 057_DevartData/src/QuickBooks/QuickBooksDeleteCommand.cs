@@ -11,7 +11,7 @@ namespace Devart.Data.QuickBooks
 		}
 		protected override ba CreateDeleteCommand(SqlDelete statement)
 		{
-			return new QuickBooksDeleteCommand.bv(base.g(), statement);
+			return new QuickBooksDeleteCommand.DeleteOrDeactivateCommand(base.GetService(), statement);
 		}
 		/// <summary>
 		/// Delete uses the same column set as update: the base columns, SyncToken and the
@@ -19,11 +19,11 @@ namespace Devart.Data.QuickBooks
 		/// </summary>
 		protected override FieldMetadata[] GetDeleteColumns(EntityReferences entity)
 		{
-			List<FieldMetadata> list = new List<FieldMetadata>(base.b(entity))
+			List<FieldMetadata> list = new List<FieldMetadata>(base.GetKeyColumns(entity))
 			{
-				entity.b("SyncToken")
+				entity.GetColumn("SyncToken")
 			};
-			list.AddRange(entity.k().Where(field => ((QuickBooksColumn)field).RequiredForUpdate));
+			list.AddRange(entity.GetProperties().Where(field => ((QuickBooksColumn)field).RequiredForUpdate));
 			return list.ToArray();
 		}
 	}

@@ -10,9 +10,9 @@ namespace Devart.Data.Internal.Parser
 	}
 
 	// A text span of the source: its start and end column and line.
-	internal struct SalesforceConnection2
+	internal struct TextSpan
 	{
-		public SalesforceConnection2(int startColumn, int startLine, int endColumn, int endLine)
+		public TextSpan(int startColumn, int startLine, int endColumn, int endLine)
 		{
 			StartColumn = startColumn;
 			StartLine = startLine;
@@ -33,8 +33,8 @@ namespace Devart.Data.Internal.Parser
 	}
 
 	// The prediction DFA of the generated parser; its special transitions take the parser's token stream.
-	internal class xa : DFA
+	internal class ParserDfa : DFA
 	{
-		public delegate int ym(xa dfa, int s, ITokenStream input);
+		public delegate int SpecialTransitionHandler(ParserDfa dfa, int s, ITokenStream input);
 	}
 }

@@ -1,5 +1,5 @@
 // Own code: the native command of the internal SQLite classes (the type SqliteProviderConnection, SQLiteDbCommand
-// and SQLiteDataReader name SalesforceConnection2 in this namespace) and its statement, written from their calls.
+// and SQLiteDataReader use) and its statement, written from their calls.
 // A command holds one SQL text for the provider connection's database; running it steps the first row at once
 // (the reader's first Read only marks that row current); each further result of a multi-statement text is taken
 // with ProcessNextResult. It runs through the served SQLite client.
@@ -11,7 +11,7 @@ using Served = System.Data.SQLite;
 
 namespace Devart.Data.SQLite
 {
-	internal sealed partial class SalesforceConnection2 : IDisposable
+	internal sealed partial class NativeCommand : IDisposable
 	{
 		private readonly SqliteProviderConnection connection;
 		private string sql;
@@ -24,12 +24,12 @@ namespace Devart.Data.SQLite
 		private NativeStatement statement;
 		private int recordsAffected;
 
-		public SalesforceConnection2(SqliteProviderConnection connection)
+		public NativeCommand(SqliteProviderConnection connection)
 		{
 			this.connection = connection;
 		}
 
-		public SalesforceConnection2(SqliteProviderConnection connection, string sql) : this(connection)
+		public NativeCommand(SqliteProviderConnection connection, string sql) : this(connection)
 		{
 			this.sql = sql;
 		}
@@ -39,25 +39,25 @@ namespace Devart.Data.SQLite
 		public int RecordsAffected { get { return recordsAffected; } }
 
 		// The SQL text, the timeout in seconds, whether parameters are checked, the parameters.
-		public void a(string text) { sql = text; }
-		public string g() { return sql; }
-		public void b(int seconds) { timeout = seconds; }
-		public void c(bool check) { parameterCheck = check; }
-		public void a(ArrayList values) { parameters = values; }
-		public SqliteProviderConnection l() { return connection; }
+		public void SetCommandText(string text) { sql = text; }
+		public string GetCommandText() { return sql; }
+		public void SetTimeout(int seconds) { timeout = seconds; }
+		public void SetParameterCheck(bool check) { parameterCheck = check; }
+		public void SetParameters(ArrayList values) { parameters = values; }
+		public SqliteProviderConnection GetConnection() { return connection; }
 
 		// Prepared: the statement is compiled and kept for later runs.
-		public void b(bool isPrepared) { prepared = isPrepared; }
-		public bool n() { return prepared; }
+		public void SetPrepared(bool isPrepared) { prepared = isPrepared; }
+		public bool IsPrepared() { return prepared; }
 
 		// Compiles the statement.
-		public void f()
+		public void Prepare()
 		{
-			k();
+			EnsureCommand();
 			command.Prepare();
 		}
 
-		public void k()
+		public void EnsureCommand()
 		{
 			if (command != null)
 				return;
@@ -66,23 +66,23 @@ namespace Devart.Data.SQLite
 				command.CommandTimeout = timeout;
 		}
 
-		public void p()
+		public void PrepareCommand()
 		{
 			command.Prepare();
 		}
 
 		// Runs the statement and steps its first row.
-		public void h()
+		public void Execute()
 		{
-			k();
+			EnsureCommand();
 			BindParams();
 			firstResultPending = true;
 		}
 
 		// Runs a statement that returns no rows.
-		public void e()
+		public void ExecuteNonQuery()
 		{
-			k();
+			EnsureCommand();
 			recordsAffected = command.ExecuteNonQuery();
 		}
 
@@ -97,7 +97,7 @@ namespace Devart.Data.SQLite
 
 		public void BindParams()
 		{
-			k();
+			EnsureCommand();
 			command.Parameters.Clear();
 			if (parameters != null)
 				foreach (SQLiteParameter parameter in parameters)
@@ -107,7 +107,7 @@ namespace Devart.Data.SQLite
 
 		private void Run()
 		{
-			k();
+			EnsureCommand();
 			if (statement != null)
 				statement.Dispose();
 			Served.SQLiteDataReader reader = command.ExecuteReader();

@@ -15,15 +15,15 @@ namespace Devart.Data.SQLite
 
 	internal static class ProviderFactoryHolder
 	{
-		internal static readonly SQLiteProviderFactory bmf = new SQLiteProviderFactory();
+		internal static readonly SQLiteProviderFactory Instance = new SQLiteProviderFactory();
 	}
 }
 
 namespace Devart.Common
 {
-	internal static class a
+	internal static class ResourceText
 	{
-		internal static string bch(string key)
+		internal static string GetString(string key)
 		{
 			return ResourceStrings.GetString(key);
 		}

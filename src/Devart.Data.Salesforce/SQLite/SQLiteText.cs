@@ -7,10 +7,10 @@ namespace Devart.Data.SQLite
 {
 	internal sealed class SQLiteText : System.Data.SqlTypes.INullable
 	{
-		internal static readonly string[] bjc = SqliteValueFormatter.DateTimeFormats;
+		internal static readonly string[] DateTimeFormats = SqliteValueFormatter.DateTimeFormats;
 
 		// The typed null.
-		internal static readonly SQLiteText bji = new SQLiteText();
+		internal static readonly SQLiteText Null = new SQLiteText();
 
 		private readonly DateTime value;
 		private readonly bool isNull;
@@ -28,10 +28,10 @@ namespace Devart.Data.SQLite
 		public bool IsNull { get { return isNull; } }
 
 		// Parses SQLite date-time text in any of the formats, or ticks.
-		internal static SQLiteText a(string text)
+		internal static SQLiteText Parse(string text)
 		{
 			DateTime result;
-			if (DateTime.TryParseExact(text, bjc, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out result))
+			if (DateTime.TryParseExact(text, DateTimeFormats, CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces, out result))
 				return new SQLiteText(result);
 			long ticks;
 			if (long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out ticks))
@@ -40,36 +40,37 @@ namespace Devart.Data.SQLite
 		}
 
 		// The date and time.
-		internal DateTime e()
+		internal DateTime GetDateTime()
 		{
 			return value;
 		}
 
 		// The time of day.
-		internal TimeSpan c()
+		internal TimeSpan GetTimeOfDay()
 		{
 			return value.TimeOfDay;
 		}
 
-		// Whether the milliseconds need three digits (o), or one digit is enough (p); else two are written.
-		internal bool o()
+		// Whether the milliseconds need three digits (NeedsThreeMillisecondDigits), or one digit is enough
+		// (NeedsOneMillisecondDigit); else two are written.
+		internal bool NeedsThreeMillisecondDigits()
 		{
 			return value.Millisecond % 10 != 0;
 		}
 
-		internal bool p()
+		internal bool NeedsOneMillisecondDigit()
 		{
 			return value.Millisecond % 100 == 0;
 		}
 
-		internal string b(string format)
+		internal string Format(string format)
 		{
 			return value.ToString(format, CultureInfo.InvariantCulture);
 		}
 
 		public override string ToString()
 		{
-			return isNull ? string.Empty : b(bjc[0]);
+			return isNull ? string.Empty : Format(DateTimeFormats[0]);
 		}
 	}
 

@@ -8,15 +8,15 @@ using Newtonsoft.Json.Linq;
 
 namespace Devart.Connectivity
 {
-  internal abstract class bc : bb
+  internal abstract class PageReader : StatementReader
   {
     // The records of the current page, their count, the current one and whether another page follows.
-    protected JsonArray a;
-    protected int c;
-    protected int d = -1;
-    protected bool e;
+    protected JsonArray records;
+    protected int recordCount;
+    protected int currentIndex = -1;
+    protected bool hasMorePages;
 
-    protected bc(ColumnCollection columns)
+    protected PageReader(ColumnCollection columns)
       : base(columns)
     {
     }
@@ -26,23 +26,23 @@ namespace Devart.Connectivity
 
     public override bool HasRows
     {
-      get { return c > 0; }
+      get { return recordCount > 0; }
     }
 
     public override bool Read()
     {
-      if (d + 1 < c)
+      if (currentIndex + 1 < recordCount)
       {
-        d++;
+        currentIndex++;
         return true;
       }
-      while (e)
+      while (hasMorePages)
       {
         if (!NextPage())
           return false;
-        if (d + 1 < c)
+        if (currentIndex + 1 < recordCount)
         {
-          d++;
+          currentIndex++;
           return true;
         }
       }
@@ -51,7 +51,7 @@ namespace Devart.Connectivity
 
     protected JsonValue CurrentValue(int ordinal)
     {
-      JsonObject record = (JsonObject)a[d];
+      JsonObject record = (JsonObject)records[currentIndex];
       return record[Columns[ordinal].Name];
     }
 
@@ -60,15 +60,15 @@ namespace Devart.Connectivity
       JsonValue value = CurrentValue(i);
       if (value == null || value.Type == JTokenType.Null)
         return DBNull.Value;
-      if (value is g)
-        return ((g)value).f();
+      if (value is JsonPrimitiveBase)
+        return ((JsonPrimitiveBase)value).GetRawValue();
       return value.ToString();
     }
   }
 
-  internal abstract class be : bc
+  internal abstract class PagedReaderBase : PageReader
   {
-    protected be(bd columns, int rowCount, string rowsToken)
+    protected PagedReaderBase(ResultSchema columns, int rowCount, string rowsToken)
       : base(columns)
     {
     }
@@ -81,34 +81,34 @@ namespace Devart.Connectivity
       return Read();
     }
 
-    internal ColumnCollection p()
+    internal ColumnCollection GetColumns()
     {
       return Columns;
     }
 
-    internal JsonValue j(int ordinal)
+    internal JsonValue GetJsonValue(int ordinal)
     {
       return CurrentValue(ordinal);
     }
 
     // The text a pick-list field shows for a stored value (the value itself when the list has none for it).
-    internal string b(y column, string value)
+    internal string GetPickListText(PickListColumnInfo column, string value)
     {
       string key = value.Trim().Trim('"');
-      ag[] values = column.ae();
+      PickListValue[] values = column.GetValues();
       if (values != null)
-        foreach (ag item in values)
-          if (item.bj() == key)
-            return item.bi();
+        foreach (PickListValue item in values)
+          if (item.GetValue() == key)
+            return item.GetText();
       return key;
     }
 
-    internal string v(int ordinal)
+    internal string GetValueText(int ordinal)
     {
       return Convert.ToString(GetValue(ordinal), CultureInfo.InvariantCulture);
     }
 
-    internal void b(bool disposing)
+    internal void DisposeBase(bool disposing)
     {
       base.Dispose(disposing);
     }
@@ -118,11 +118,11 @@ namespace Devart.Connectivity
 namespace Devart.Data
 {
   // The parameter values of one execution, as the translators of 066 read them.
-  internal sealed class a
+  internal sealed class SqlInfoManagerBase
   {
     private readonly ParameterValues values;
 
-    internal a(ParameterValues values)
+    internal SqlInfoManagerBase(ParameterValues values)
     {
       this.values = values ?? new ParameterValues();
     }
@@ -136,7 +136,7 @@ namespace Devart.Data
     }
 
     // The name a placeholder of the parameter carries.
-    internal string b(string name)
+    internal string GetPlaceholderName(string name)
     {
       return GetParam(name).Name;
     }

@@ -23,7 +23,7 @@ namespace Devart.Connectivity
   {
   }
 
-  internal abstract class RestConnection : ConnectionBase, IQuickBooksMetadata, Devart.Data.d
+  internal abstract class RestConnection : ConnectionBase, IQuickBooksMetadata, Devart.Data.IMetadataHolder
   {
     // Sessions of closed connections, by the hash of the options they were opened with.
     private static readonly Dictionary<int, Dictionary<string, string>> sessions = new Dictionary<int, Dictionary<string, string>>();
@@ -65,7 +65,7 @@ namespace Devart.Connectivity
       return new MemoryStream(Encoding.UTF8.GetBytes(data));
     }
 
-    MetadataProvider Devart.Data.d.a()
+    MetadataProvider Devart.Data.IMetadataHolder.GetMetadata()
     {
       return (MetadataProvider)Schema;
     }
@@ -109,7 +109,7 @@ namespace Devart.Connectivity
     // Runs a request; when the session has expired it signs in again and runs the request once more.
     internal T ExecuteWithReconnect<T>(Func<T> request)
     {
-      return b(() =>
+      return ExecuteWithRetry(() =>
       {
         try
         {
@@ -127,7 +127,7 @@ namespace Devart.Connectivity
 
     internal QueryCommand CreateDefaultSqlCommand(SqlExpression node, bool option)
     {
-      return b(node, option);
+      return CreateUnsupportedCommand(node, option);
     }
   }
 }
@@ -135,8 +135,8 @@ namespace Devart.Connectivity
 namespace Devart.Data
 {
   // A connection that holds the metadata of its service.
-  internal interface d
+  internal interface IMetadataHolder
   {
-    Devart.Connectivity.MetadataProvider a();
+    Devart.Connectivity.MetadataProvider GetMetadata();
   }
 }

@@ -194,27 +194,27 @@ namespace Devart.Data.SQLite
     {
       switch (t)
       {
-        case SqliteStorageType.a:
+        case SqliteStorageType.Unknown:
           return null;
-        case SqliteStorageType.j:
+        case SqliteStorageType.Int16:
           return typeof(short);
-        case SqliteStorageType.i:
+        case SqliteStorageType.Int32:
           return typeof(int);
-        case SqliteStorageType.b:
+        case SqliteStorageType.Integer:
           return typeof(long);
-        case SqliteStorageType.c:
+        case SqliteStorageType.Double:
           return typeof(double);
-        case SqliteStorageType.d:
+        case SqliteStorageType.Text:
           return typeof(string);
-        case SqliteStorageType.e:
+        case SqliteStorageType.Blob:
           return typeof(byte[]);
-        case SqliteStorageType.f://null
+        case SqliteStorageType.Null://null
           return typeof(DBNull);
-        case SqliteStorageType.g:
+        case SqliteStorageType.DateTime:
           return typeof(DateTime);
-        case SqliteStorageType.h:
+        case SqliteStorageType.Time:
           return typeof(TimeSpan);
-        case SqliteStorageType.k:
+        case SqliteStorageType.Guid:
           return typeof(Guid);
       }
       throw new NotSupportedException();
@@ -228,27 +228,27 @@ namespace Devart.Data.SQLite
     {
       switch (t)
       {
-        case SqliteStorageType.a:
+        case SqliteStorageType.Unknown:
           return null;
-        case SqliteStorageType.j:
+        case SqliteStorageType.Int16:
           return typeof(short);
-        case SqliteStorageType.i:
+        case SqliteStorageType.Int32:
           return typeof(int);
-        case SqliteStorageType.b:
+        case SqliteStorageType.Integer:
           return typeof(long);
-        case SqliteStorageType.c:
+        case SqliteStorageType.Double:
           return typeof(double);
-        case SqliteStorageType.d:
+        case SqliteStorageType.Text:
           return typeof(SqliteText);
-        case SqliteStorageType.e:
+        case SqliteStorageType.Blob:
           return typeof(SqliteBlob);
-        case SqliteStorageType.f://null
+        case SqliteStorageType.Null://null
           return typeof(DBNull);
-        case SqliteStorageType.g:
+        case SqliteStorageType.DateTime:
           return typeof(SQLiteText);
-        case SqliteStorageType.h:
+        case SqliteStorageType.Time:
           return typeof(TimeSpan);
-        case SqliteStorageType.k:
+        case SqliteStorageType.Guid:
           return typeof(Guid);
       }
       throw new NotSupportedException();
@@ -268,10 +268,10 @@ namespace Devart.Data.SQLite
       if (value == null)
         switch (storageType)
         {
-          case SqliteStorageType.e: return SqliteBlob.NullBlob;
-          case SqliteStorageType.d: return SqliteText.NullText;
-          case SqliteStorageType.g: return SQLiteText.bji;
-          case SqliteStorageType.f: return DBNull.Value;
+          case SqliteStorageType.Blob: return SqliteBlob.NullBlob;
+          case SqliteStorageType.Text: return SqliteText.NullText;
+          case SqliteStorageType.DateTime: return SQLiteText.Null;
+          case SqliteStorageType.Null: return DBNull.Value;
           default:
             return null;
         }
@@ -279,7 +279,7 @@ namespace Devart.Data.SQLite
         return DBNull.Value;
       // Text storage is handled before the empty-string check, so "" stays an empty SqliteText.
       // For every other storage type, "" becomes null.
-      if (storageType == SqliteStorageType.d)
+      if (storageType == SqliteStorageType.Text)
         return new SqliteText(Convert.ToString(value, CultureInfo.InvariantCulture));
       if (value is string && (string)value == "")
         return null;
@@ -316,7 +316,7 @@ namespace Devart.Data.SQLite
         // The value is turned into a date-time wrapper first, and c() then produces the time
         // value.
         case 11: // SQLiteStorageType.Time:
-          return ConvertToDateTime(value).c();
+          return ConvertToDateTime(value).GetTimeOfDay();
         case 40: // SQLiteStorageType.Guid:
           return ConvertToGuid(value);
       }
@@ -338,7 +338,7 @@ namespace Devart.Data.SQLite
       if (value.GetType() == typeof(SQLiteText))
         return (SQLiteText)value;
       if (value.GetType() == typeof(string))
-        return SQLiteText.a((String)value);
+        return SQLiteText.Parse((String)value);
       // Exact type matches only, so subclasses and other date types such as DateTimeOffset throw
       // here.
       throw new ArgumentException(CErrors.GetMessage("CannotConvert"));
@@ -412,7 +412,7 @@ namespace Devart.Data.SQLite
 
     internal static bool IsNullState(SQLiteException dually)
     {
-      if (dually.a() == ck.l)
+      if (dually.GetPrimaryResultCode() == SqliteResultCode.Corrupt)
         return true;
       return false;
     }
@@ -433,7 +433,7 @@ namespace Devart.Data.SQLite
       // An untyped parameter takes its DbType from the runtime type of the value.
       if (cr == System.Data.DbType.Object)
         cr = ToDbType(theValue.GetType());
-      NativeDatabase sQLiteConnection = (da.GetNativeConnection()).o();
+      NativeDatabase sQLiteConnection = (da.GetNativeConnection()).GetDatabase();
       string format;
       switch (cr)
       {
@@ -441,15 +441,15 @@ namespace Devart.Data.SQLite
         case DbType.DateTime:
           if (theValue is SQLiteText)
           {
-            // A SQLiteText value picks one of three formats from bjc, at index 3, 5 or 4,
+            // A SQLiteText value picks one of three formats from DateTimeFormats, at index 3, 5 or 4,
             // depending on o() and p().
-            if (((SQLiteText)theValue).o())
-              format = SQLiteText.bjc[3];
-            else if (((SQLiteText)theValue).p())
-              format = SQLiteText.bjc[5];
+            if (((SQLiteText)theValue).NeedsThreeMillisecondDigits())
+              format = SQLiteText.DateTimeFormats[3];
+            else if (((SQLiteText)theValue).NeedsOneMillisecondDigit())
+              format = SQLiteText.DateTimeFormats[5];
             else
-              format = SQLiteText.bjc[4];
-            theValue = ((SQLiteText)theValue).b(format);
+              format = SQLiteText.DateTimeFormats[4];
+            theValue = ((SQLiteText)theValue).Format(format);
           }
           else if (theValue is TimeSpan)
             theValue = ((SqliteValueFormatter)sQLiteConnection).DateTimeToText(new DateTime() + (TimeSpan)theValue);
@@ -462,8 +462,8 @@ namespace Devart.Data.SQLite
         case System.Data.DbType.Time:
           if (theValue is SQLiteText)
           {
-            format = SQLiteText.bjc[10];
-            theValue = ((SQLiteText)theValue).b(format);
+            format = SQLiteText.DateTimeFormats[10];
+            theValue = ((SQLiteText)theValue).Format(format);
           }
           else
           {
@@ -521,7 +521,7 @@ namespace Devart.Data.SQLite
         case DbType.Guid:
           // u() on the native connection decides whether Guids are stored as 16-byte blobs or as
           // quoted text.
-          if (da.GetNativeConnection().u())
+          if (da.GetNativeConnection().UsesBinaryGuid())
           {
             if (theValue is string)
               theValue = new Guid((string)theValue);

@@ -86,7 +86,7 @@ internal partial class SqlExpressionParser : BaseParser
 					// jt is set only when a kind keyword was matched, so a null token means the
 					// bare join keyword and defaults to "inner".
 					ParserToken token = (object)jt as ParserToken;
-					join = (token != null) ? token.GetText().ToLowerInvariant() : "inner";
+					join = (token != null) ? token.Text.ToLowerInvariant() : "inner";
 				}
 			}
 			catch (RecognitionException e)
@@ -613,7 +613,7 @@ internal partial class SqlExpressionParser : BaseParser
 		}
 	}
 
-#if SALESFORCE_PARSER_COPIES // left out: ParseAssignment is built from SqlExpressionParser.6.cs (the fuller copy)
+#if SALESFORCE_PARSER_COPIES // left out: ParseAssignment is built from SqlExpressionParser.DmlAndPredicates.cs (the fuller copy)
 	public void ParseAssignment()
 	{
 		try
