@@ -37,7 +37,7 @@ namespace Devart.Data.MySql
 
         public new MySqlTransaction BeginTransaction(IsolationLevel isolationLevel)
         {
-            CommonUtils.a(this);
+            CommonUtils.CheckConnectionOpen(this);
             if (transaction != null)
                 throw new InvalidOperationException("There is already an open transaction on this connection.");
             transaction = new MySqlTransaction(this, isolationLevel);
@@ -245,7 +245,7 @@ namespace Devart.Data.MySql
         private void End(TransactionEvent action, string sql)
         {
             CheckNotCompleted();
-            CommonUtils.a(connection);
+            CommonUtils.CheckConnectionOpen(connection);
             TraceBefore(action, connection);
             connection.Execute(sql);
             TraceAfter(action, connection);
@@ -271,7 +271,7 @@ namespace Devart.Data.MySql
         private void OnSavepoint(string sql, string name)
         {
             CheckNotCompleted();
-            CommonUtils.a(connection);
+            CommonUtils.CheckConnectionOpen(connection);
             connection.Execute(sql + MySqlUtils.QuoteIfNeed(name));
         }
 

@@ -36,7 +36,7 @@ namespace Devart.Data.PostgreSql
 
         public new PgSqlTransaction BeginTransaction(IsolationLevel isolationLevel)
         {
-            CommonUtils.a(this);
+            CommonUtils.CheckConnectionOpen(this);
             if (transaction != null)
                 throw new InvalidOperationException("There is already an open transaction on this connection.");
             return new PgSqlTransaction(this, isolationLevel);

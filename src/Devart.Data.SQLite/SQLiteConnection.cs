@@ -37,7 +37,7 @@ namespace Devart.Data.SQLite
 
         public new SQLiteTransaction BeginTransaction(IsolationLevel isolationLevel)
         {
-            CommonUtils.a(this);
+            CommonUtils.CheckConnectionOpen(this);
             if (transaction != null)
                 throw new InvalidOperationException("There is already an open transaction on this connection.");
             transaction = new SQLiteTransaction(this, isolationLevel);
@@ -209,7 +209,7 @@ namespace Devart.Data.SQLite
         private void End(TransactionEvent action, string sql)
         {
             CheckNotCompleted();
-            CommonUtils.a(connection);
+            CommonUtils.CheckConnectionOpen(connection);
             TraceBefore(action, connection);
             connection.Execute(sql);
             TraceAfter(action, connection);
@@ -235,7 +235,7 @@ namespace Devart.Data.SQLite
         private void OnSavepoint(string sql, string name)
         {
             CheckNotCompleted();
-            CommonUtils.a(connection);
+            CommonUtils.CheckConnectionOpen(connection);
             connection.Execute(sql + SQLiteUtils.QuoteIfNeed(name));
         }
 

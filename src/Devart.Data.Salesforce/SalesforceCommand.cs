@@ -101,7 +101,7 @@ namespace Devart.Data.Salesforce
 
 		private IResultSet Run(CommandBehavior behavior)
 		{
-			CommonUtils.a(Connection);
+			CommonUtils.CheckConnectionOpen(Connection);
 			if (!parameterCheck)
 				FillParameterInfo();
 			SqlExpression statement = (SqlExpression)ResolveStatement();

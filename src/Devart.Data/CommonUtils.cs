@@ -22,7 +22,7 @@ namespace Devart.Common
         }
 
         // The connection must be open for the call.
-        internal static void a(DbConnection connection)
+        internal static void CheckConnectionOpen(DbConnection connection)
         {
             if (connection == null || connection.State != ConnectionState.Open)
                 throw new InvalidOperationException(MessageResources.a("ConnectionMustBeOpen"));

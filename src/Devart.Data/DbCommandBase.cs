@@ -120,13 +120,13 @@ namespace Devart.Common
 
         public override void Prepare()
         {
-            CommonUtils.a(connection);
+            CommonUtils.CheckConnectionOpen(connection);
         }
 
         // The served client's command for one execution.
         private DbCommand CreateInner()
         {
-            CommonUtils.a(connection);
+            CommonUtils.CheckConnectionOpen(connection);
             DbCommand inner = connection.InnerConnection.CreateCommand();
             inner.CommandText = commandType == CommandType.Text ? PrepareCommandText(commandText) : commandText;
             inner.CommandType = commandType;

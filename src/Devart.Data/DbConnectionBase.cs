@@ -103,7 +103,7 @@ namespace Devart.Common
         {
             get
             {
-                CommonUtils.a(this);
+                CommonUtils.CheckConnectionOpen(this);
                 return context.Inner;
             }
         }

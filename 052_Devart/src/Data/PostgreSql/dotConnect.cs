@@ -84,7 +84,7 @@ namespace Devart.Data.PostgreSql {
 
 		public override void Commit() {
 			this.CheckNotCompleted();
-			global::Devart.Common.CommonUtils.a(this.connection);
+			global::Devart.Common.CommonUtils.CheckConnectionOpen(this.connection);
 			this.TraceBefore(global::Devart.Common.TransactionEvent.Commit, this.connection);
 			this.connection.ExecuteCommit();
 			this.TraceAfter(global::Devart.Common.TransactionEvent.Commit, this.connection);
@@ -96,7 +96,7 @@ namespace Devart.Data.PostgreSql {
 
 		public override void Rollback() {
 			this.CheckNotCompleted();
-			global::Devart.Common.CommonUtils.a(this.connection);
+			global::Devart.Common.CommonUtils.CheckConnectionOpen(this.connection);
 			this.TraceBefore(global::Devart.Common.TransactionEvent.Rollback, this.connection);
 			this.connection.ExecuteRollback();
 			this.TraceAfter(global::Devart.Common.TransactionEvent.Rollback, this.connection);
@@ -107,7 +107,7 @@ namespace Devart.Data.PostgreSql {
 
 		public void Savepoint(string name) {
 			this.CheckNotCompleted();
-			global::Devart.Common.CommonUtils.a(this.connection);
+			global::Devart.Common.CommonUtils.CheckConnectionOpen(this.connection);
 			// The name goes through QuoteIfNeed before it is joined into the SQL text.
 			new PgSqlCommand("SAVEPOINT " + PgSqlUtils.QuoteIfNeed(name), connection) {
 				CommandTimeout = 0
@@ -116,7 +116,7 @@ namespace Devart.Data.PostgreSql {
 
 		public void RollbackToSavepoint(string name) {
 			this.CheckNotCompleted();
-			global::Devart.Common.CommonUtils.a(this.connection);
+			global::Devart.Common.CommonUtils.CheckConnectionOpen(this.connection);
 			new PgSqlCommand("ROLLBACK TO SAVEPOINT " + PgSqlUtils.QuoteIfNeed(name), connection) {
 				CommandTimeout = 0
 			}.ExecuteNonQuery();
@@ -124,7 +124,7 @@ namespace Devart.Data.PostgreSql {
 
 		public void ReleaseSavepoint(string name) {
 			this.CheckNotCompleted();
-			global::Devart.Common.CommonUtils.a(this.connection);
+			global::Devart.Common.CommonUtils.CheckConnectionOpen(this.connection);
 			new PgSqlCommand("RELEASE SAVEPOINT " + PgSqlUtils.QuoteIfNeed(name), connection) {
 				CommandTimeout = 0
 			}.ExecuteNonQuery();
