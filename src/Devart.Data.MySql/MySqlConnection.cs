@@ -179,7 +179,7 @@ namespace Devart.Data.MySql
             return new MySqlCommandBuilder();
         }
 
-        protected override ConnectionContext CreateConnection(ConnectionOptions options, object poolGroup, cd owner)
+        protected override ConnectionContext CreateConnection(ConnectionOptions options, object poolGroup, IConnectionOwner owner)
         {
             return new MySqlPhysicalConnection((MySqlOptions)options, owner as MySqlConnection);
         }

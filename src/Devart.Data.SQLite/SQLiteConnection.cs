@@ -158,7 +158,7 @@ namespace Devart.Data.SQLite
             return new SQLiteCommandBuilder();
         }
 
-        protected override ConnectionContext CreateConnection(ConnectionOptions options, object poolGroup, cd owner)
+        protected override ConnectionContext CreateConnection(ConnectionOptions options, object poolGroup, IConnectionOwner owner)
         {
             return new SQLitePhysicalConnection((SQLiteOptions)options, owner as SQLiteConnection);
         }

@@ -107,7 +107,7 @@ namespace Devart.Data.Salesforce
 			return new SalesforceCommandBuilder();
 		}
 
-		protected override ConnectionContext CreateConnection(ConnectionOptions options, object poolGroup, cd owner)
+		protected override ConnectionContext CreateConnection(ConnectionOptions options, object poolGroup, IConnectionOwner owner)
 		{
 			return new SalesforceContext((ConnectionSettings)options, owner);
 		}
@@ -135,7 +135,7 @@ namespace Devart.Data.Salesforce
 		{
 			private readonly SalesforceInternalConnection inner;
 
-			internal SalesforceContext(ConnectionSettings settings, cd owner)
+			internal SalesforceContext(ConnectionSettings settings, IConnectionOwner owner)
 				: base(settings, owner)
 			{
 				inner = new SalesforceInternalConnection(settings);

@@ -5,7 +5,7 @@ using System.Data.Common;
 namespace Devart.Common
 {
     // The owner of a physical connection (a provider's connection object).
-    internal interface cd
+    internal interface IConnectionOwner
     {
     }
 
@@ -46,14 +46,14 @@ namespace Devart.Common
     // A physical connection: the wire connection of the served client under a provider's connection.
     internal abstract class ConnectionContext
     {
-        protected ConnectionContext(ConnectionOptions options, cd owner)
+        protected ConnectionContext(ConnectionOptions options, IConnectionOwner owner)
         {
             Options = options;
             Owner = owner;
         }
 
         internal ConnectionOptions Options { get; private set; }
-        internal cd Owner { get; private set; }
+        internal IConnectionOwner Owner { get; private set; }
         internal ConnectionInfo Info { get; set; }
 
         // The wire connection commands run on.
@@ -111,7 +111,7 @@ namespace Devart.Common
 
         protected abstract CommandBuilder CreateAdapter(ConnectionContext context);
 
-        protected abstract ConnectionContext CreateConnection(ConnectionOptions options, object poolGroup, cd owner);
+        protected abstract ConnectionContext CreateConnection(ConnectionOptions options, object poolGroup, IConnectionOwner owner);
 
         internal abstract m Tracer { get; }
 
@@ -127,7 +127,7 @@ namespace Devart.Common
         }
 
         // A new open physical connection for owner.
-        internal ConnectionContext OpenConnection(ConnectionOptions options, cd owner)
+        internal ConnectionContext OpenConnection(ConnectionOptions options, IConnectionOwner owner)
         {
             ConnectionContext context = CreateConnection(options, null, owner);
             context.Info = CreateConnectionInfo(options);

@@ -25,7 +25,7 @@ namespace Devart.Common
 
     // The base of the providers' connections: keeps the connection string and state and the physical
     // connection its factory opens.
-    public abstract class DbConnectionBase : DbConnection, cd
+    public abstract class DbConnectionBase : DbConnection, IConnectionOwner
     {
         private string connectionString = "";
         private ConnectionState state = ConnectionState.Closed;

@@ -183,7 +183,7 @@ namespace Devart.Data.PostgreSql {
 			return new PgSqlCommandBuilder(context.GetOwnerConnection(), context.GetQuoteIdentifiers());
 		}
 
-		protected override global::Devart.Common.ConnectionContext CreateConnection(global::Devart.Common.ConnectionOptions options, object poolGroup, global::Devart.Common.cd owner) {
+		protected override global::Devart.Common.ConnectionContext CreateConnection(global::Devart.Common.ConnectionOptions options, object poolGroup, global::Devart.Common.IConnectionOwner owner) {
 			return new PgSqlPhysicalConnection((PgSqlConnectionOptions) options, owner as PgSqlConnection);
 		}
 
