@@ -154,7 +154,7 @@ namespace Devart.Data.MySql
     internal class MySqlConnectionFactory : ConnectionFactoryBase
     {
         internal static readonly MySqlConnectionFactory Instance = new MySqlConnectionFactory();
-        private static readonly m tracer = new m("MySql");
+        private static readonly ProviderTracer tracer = new ProviderTracer("MySql");
 
         protected override ConnectionOptions CreateOptions(string connectionString, ConnectionOptions previous)
         {
@@ -184,7 +184,7 @@ namespace Devart.Data.MySql
             return new MySqlPhysicalConnection((MySqlOptions)options, owner as MySqlConnection);
         }
 
-        internal override m Tracer
+        internal override ProviderTracer Tracer
         {
             get { return tracer; }
         }

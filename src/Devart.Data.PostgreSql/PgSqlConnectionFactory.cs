@@ -101,9 +101,9 @@ namespace Devart.Data.PostgreSql
 
     internal static class TraceRegistry
     {
-        private static readonly m tracer = new m("PgSql");
+        private static readonly ProviderTracer tracer = new ProviderTracer("PgSql");
 
-        internal static m GetTracer()
+        internal static ProviderTracer GetTracer()
         {
             return tracer;
         }

@@ -136,7 +136,7 @@ namespace Devart.Data.SQLite
     internal class SQLiteConnectionFactory : ConnectionFactoryBase
     {
         internal static readonly SQLiteConnectionFactory Instance = new SQLiteConnectionFactory();
-        private static readonly m tracer = new m("SQLite");
+        private static readonly ProviderTracer tracer = new ProviderTracer("SQLite");
 
         protected override ConnectionOptions CreateOptions(string connectionString, ConnectionOptions previous)
         {
@@ -163,7 +163,7 @@ namespace Devart.Data.SQLite
             return new SQLitePhysicalConnection((SQLiteOptions)options, owner as SQLiteConnection);
         }
 
-        internal override m Tracer
+        internal override ProviderTracer Tracer
         {
             get { return tracer; }
         }

@@ -84,7 +84,7 @@ namespace Devart.Data.Salesforce
 	{
 		internal static readonly SalesforceDriver SingletonInstance = new SalesforceDriver();
 
-		private readonly m tracer = new m("Salesforce");
+		private readonly ProviderTracer tracer = new ProviderTracer("Salesforce");
 
 		protected override ConnectionOptions CreateOptions(string connectionString, ConnectionOptions previous)
 		{
@@ -112,7 +112,7 @@ namespace Devart.Data.Salesforce
 			return new SalesforceContext((ConnectionSettings)options, owner);
 		}
 
-		internal override m Tracer
+		internal override ProviderTracer Tracer
 		{
 			get { return tracer; }
 		}

@@ -85,11 +85,11 @@ namespace Devart.Common
     }
 
     // Writes what a provider does to the monitor.
-    internal class m
+    internal class ProviderTracer
     {
         private readonly string name;
 
-        internal m(string name)
+        internal ProviderTracer(string name)
         {
             this.name = name;
         }
@@ -113,7 +113,7 @@ namespace Devart.Common
 
         protected abstract ConnectionContext CreateConnection(ConnectionOptions options, object poolGroup, IConnectionOwner owner);
 
-        internal abstract m Tracer { get; }
+        internal abstract ProviderTracer Tracer { get; }
 
         protected internal abstract bool IsConnected(ConnectionContext context);
 

@@ -187,7 +187,7 @@ namespace Devart.Data.PostgreSql {
 			return new PgSqlPhysicalConnection((PgSqlConnectionOptions) options, owner as PgSqlConnection);
 		}
 
-		internal override global::Devart.Common.m Tracer {
+		internal override global::Devart.Common.ProviderTracer Tracer {
 			get {
 				return TraceRegistry.GetTracer();
 			}
