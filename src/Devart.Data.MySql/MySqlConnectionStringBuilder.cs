@@ -46,7 +46,7 @@ namespace Devart.Data.MySql
         {
             string name;
             if (!keywords.TryGetValue(keyword, out name))
-                throw new ArgumentException(MessageResources.a("KeywordNotSupported", keyword));
+                throw new ArgumentException(MessageResources.GetString("KeywordNotSupported", keyword));
             return name;
         }
 

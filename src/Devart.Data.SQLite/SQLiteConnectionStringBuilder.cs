@@ -52,7 +52,7 @@ namespace Devart.Data.SQLite
         {
             string name;
             if (!keywords.TryGetValue(keyword, out name))
-                throw new ArgumentException(MessageResources.a("KeywordNotSupported", keyword));
+                throw new ArgumentException(MessageResources.GetString("KeywordNotSupported", keyword));
             return name;
         }
 

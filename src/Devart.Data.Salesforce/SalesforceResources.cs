@@ -3,6 +3,6 @@ namespace Devart.Data.Salesforce
 {
 	internal static class SalesforceResources
 	{
-		internal static string KeywordNotSupported { get { return Devart.Common.MessageResources.a("KeywordNotSupported"); } }
+		internal static string KeywordNotSupported { get { return Devart.Common.MessageResources.GetString("KeywordNotSupported"); } }
 	}
 }

@@ -25,7 +25,7 @@ namespace Devart.Common
         internal static void CheckConnectionOpen(DbConnection connection)
         {
             if (connection == null || connection.State != ConnectionState.Open)
-                throw new InvalidOperationException(MessageResources.a("ConnectionMustBeOpen"));
+                throw new InvalidOperationException(MessageResources.GetString("ConnectionMustBeOpen"));
         }
 
         internal static bool StringEquals(string left, string right, bool ignoreCase)
@@ -73,7 +73,7 @@ namespace Devart.Common
                 case "":
                     return false;
             }
-            throw new ArgumentException(MessageResources.a("InvalidBoolean", ToStringValue(value)));
+            throw new ArgumentException(MessageResources.GetString("InvalidBoolean", ToStringValue(value)));
         }
 
         public static int ToInt32(object value)

@@ -71,7 +71,7 @@ namespace Devart.Common
             set
             {
                 if (state != ConnectionState.Closed)
-                    throw new InvalidOperationException(MessageResources.a("ConnectionStringChange"));
+                    throw new InvalidOperationException(MessageResources.GetString("ConnectionStringChange"));
                 options = ConnectionFactory.ParseOptions(value ?? "");
                 connectionString = value ?? "";
             }

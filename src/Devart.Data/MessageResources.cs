@@ -31,7 +31,7 @@ namespace Devart.Common
             { "DataReaderNoData", "Invalid attempt to read when no data is present." },
         };
 
-        internal static string a(string key, params object[] args)
+        internal static string GetString(string key, params object[] args)
         {
             string text;
             if (!messages.TryGetValue(key, out text))

@@ -17,7 +17,7 @@ namespace Devart.Common
 
         public override string Description
         {
-            get { return MessageResources.a(Key); }
+            get { return MessageResources.GetString(Key); }
         }
     }
 }

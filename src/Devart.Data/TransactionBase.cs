@@ -28,7 +28,7 @@ namespace Devart.Common
         internal void CheckNotCompleted()
         {
             if (isCompleted)
-                throw new InvalidOperationException(MessageResources.a("TransactionCompleted"));
+                throw new InvalidOperationException(MessageResources.GetString("TransactionCompleted"));
         }
 
         internal void TraceBefore(TransactionEvent action, DbConnection connection)

@@ -273,7 +273,7 @@ namespace Devart.Common
 			set
 			{
 				if (state != ConnectionState.Closed)
-					throw new InvalidOperationException(MessageResources.a("ConnectionStringChange"));
+					throw new InvalidOperationException(MessageResources.GetString("ConnectionStringChange"));
 				connectionString = value ?? "";
 				options = null;
 			}

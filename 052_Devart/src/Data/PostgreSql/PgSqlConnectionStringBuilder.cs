@@ -224,7 +224,7 @@ namespace Devart.Data.PostgreSql
         case PgSqlConnectionStringBuilder.Keywords.ForceIPv4:
           return this.ForceIPv4;
       }
-      throw new NotSupportedException(MessageResources.a("KeywordNotSupported", PgSqlConnectionStringBuilder.validKeywords[(int)index]));
+      throw new NotSupportedException(MessageResources.GetString("KeywordNotSupported", PgSqlConnectionStringBuilder.validKeywords[(int)index]));
     }
 
     private Attribute[] GetAttributeArrayFromCollection(AttributeCollection collection)
@@ -242,7 +242,7 @@ namespace Devart.Data.PostgreSql
       {
         return (PgSqlConnectionStringBuilder.Keywords)obj;
       }
-      throw new NotSupportedException(MessageResources.a("KeywordNotSupported", keyword));
+      throw new NotSupportedException(MessageResources.GetString("KeywordNotSupported", keyword));
     }
 
     protected override void GetProperties(Hashtable propertyDescriptors)
@@ -458,7 +458,7 @@ namespace Devart.Data.PostgreSql
           this.forceIPv4 = false;
           return;
       }
-      throw new NotSupportedException(MessageResources.a("KeywordNotSupported", PgSqlConnectionStringBuilder.validKeywords[(int)index]));
+      throw new NotSupportedException(MessageResources.GetString("KeywordNotSupported", PgSqlConnectionStringBuilder.validKeywords[(int)index]));
     }
 
     public override bool ShouldSerialize(string keyword)
@@ -525,7 +525,7 @@ namespace Devart.Data.PostgreSql
         case "ver30":
           return ProtocolVersion.Ver30;
       }
-      throw new ArgumentException(MessageResources.a("InvalidProtocol"));
+      throw new ArgumentException(MessageResources.GetString("InvalidProtocol"));
     }
 
     internal static string ProtocolToString(ProtocolVersion value)
@@ -537,7 +537,7 @@ namespace Devart.Data.PostgreSql
         {
           if (value != ProtocolVersion.Undefined)
           {
-            throw new ArgumentException(MessageResources.a("InvalidProtocolValue"));
+            throw new ArgumentException(MessageResources.GetString("InvalidProtocolValue"));
           }
           result = "";
         }
@@ -666,7 +666,7 @@ namespace Devart.Data.PostgreSql
         case "require":
           return SslMode.Require;
       }
-      throw new ArgumentException(MessageResources.a("InvalidSslMode"));
+      throw new ArgumentException(MessageResources.GetString("InvalidSslMode"));
     }
 
     internal static string SslModeToString(SslMode value)
@@ -687,7 +687,7 @@ namespace Devart.Data.PostgreSql
           result = "Require";
           break;
         default:
-          throw new ArgumentException(MessageResources.a("InvalidSslModeValue"));
+          throw new ArgumentException(MessageResources.GetString("InvalidSslModeValue"));
       }
       return result;
     }
@@ -710,7 +710,7 @@ namespace Devart.Data.PostgreSql
         case "keyboardinteractive":
           return SshAuthenticationType.KeyboardInteractive;
       }
-      throw new ArgumentException(MessageResources.a("InvalidSshAuthenticationType"));
+      throw new ArgumentException(MessageResources.GetString("InvalidSshAuthenticationType"));
     }
 
     public override object this[string keyword]
@@ -889,7 +889,7 @@ namespace Devart.Data.PostgreSql
               this.ForceIPv4 = ValueConverter.ToBooleanValue(value);
               return;
           }
-          throw new NotSupportedException(MessageResources.a("KeywordNotSupported", keyword));
+          throw new NotSupportedException(MessageResources.GetString("KeywordNotSupported", keyword));
         }
         this.Remove(keyword);
       }

@@ -488,7 +488,7 @@ namespace Devart.Data.SQLite
         default:
           // The message uses the canonical keyword for the key, not the spelling the caller
           // supplied.
-          throw new NotSupportedException(MessageResources.a("KeywordNotSupported", _validKeywords[(int) keyword]));
+          throw new NotSupportedException(MessageResources.GetString("KeywordNotSupported", _validKeywords[(int) keyword]));
       }
     }
 
@@ -511,7 +511,7 @@ namespace Devart.Data.SQLite
       if (Utils.TryGetValue(_hash, keyword, out value))
         return (SettingKey) value;
 
-      throw new NotSupportedException(MessageResources.a("KeywordNotSupported", keyword));
+      throw new NotSupportedException(MessageResources.GetString("KeywordNotSupported", keyword));
     }
 
     /// <summary>
@@ -740,7 +740,7 @@ namespace Devart.Data.SQLite
           _walAutoCheckpoint = 1000;
           break;
         default:
-          throw new NotSupportedException(MessageResources.a("KeywordNotSupported", _validKeywords[(int) keyword]));
+          throw new NotSupportedException(MessageResources.GetString("KeywordNotSupported", _validKeywords[(int) keyword]));
       }
     }
 
@@ -991,7 +991,7 @@ namespace Devart.Data.SQLite
               SetShortColumnNames(ValueConverter.ToBoolean(value));
               break;
             default:
-              throw new NotSupportedException(MessageResources.a("KeywordNotSupported", keyword));
+              throw new NotSupportedException(MessageResources.GetString("KeywordNotSupported", keyword));
           }
         }
       }
@@ -1020,7 +1020,7 @@ namespace Devart.Data.SQLite
         case "ticks":
           return DateTimeFormatMode.Ticks;
         default:
-          throw new ArgumentException(MessageResources.a("InvalidDateTimeFormat"));
+          throw new ArgumentException(MessageResources.GetString("InvalidDateTimeFormat"));
       }
     }
 
@@ -1045,7 +1045,7 @@ namespace Devart.Data.SQLite
         case "memory":
           return TempStoreMode.Memory;
         default:
-          throw new ArgumentException(MessageResources.a("InvalidTempStore"));
+          throw new ArgumentException(MessageResources.GetString("InvalidTempStore"));
       }
     }
 
@@ -1085,7 +1085,7 @@ namespace Devart.Data.SQLite
           return JournalMode.Wal;
         default:
           // The message resource used here is the temp-store one, not a journal-specific one.
-          throw new ArgumentException(MessageResources.a("InvalidTempStore"));
+          throw new ArgumentException(MessageResources.GetString("InvalidTempStore"));
       }
     }
 
@@ -1139,7 +1139,7 @@ namespace Devart.Data.SQLite
         case "sqlcipher":
           return EncryptionMode.SQLCipher;
         default:
-          throw new ArgumentException(MessageResources.a("InvalidEncryption"));
+          throw new ArgumentException(MessageResources.GetString("InvalidEncryption"));
       }
     }
 
@@ -1168,7 +1168,7 @@ namespace Devart.Data.SQLite
         case "off":
           return SynchronousMode.Off;
         default:
-          throw new ArgumentException(MessageResources.a("InvalidSynchronous"));
+          throw new ArgumentException(MessageResources.GetString("InvalidSynchronous"));
       }
     }
 
@@ -1193,7 +1193,7 @@ namespace Devart.Data.SQLite
         case "off":
           return ForeignKeyMode.Off;
         default:
-          throw new ArgumentException(MessageResources.a("InvalidForeignKeyConstraints"));
+          throw new ArgumentException(MessageResources.GetString("InvalidForeignKeyConstraints"));
       }
     }
 
@@ -1220,7 +1220,7 @@ namespace Devart.Data.SQLite
         case "off":
           return SecureDeleteMode.Off;
         default:
-          throw new ArgumentException(MessageResources.a("InvalidSecureDelete"));
+          throw new ArgumentException(MessageResources.GetString("InvalidSecureDelete"));
       }
     }
 
@@ -1242,7 +1242,7 @@ namespace Devart.Data.SQLite
         case "exclusive":
           return LockingMode.Exclusive;
         default:
-          throw new ArgumentException(MessageResources.a("InvalidLocking"));
+          throw new ArgumentException(MessageResources.GetString("InvalidLocking"));
       }
     }
 
@@ -1267,7 +1267,7 @@ namespace Devart.Data.SQLite
         case "incremental":
           return AutoVacuumMode.Incremental;
         default:
-          throw new ArgumentException(MessageResources.a("InvalidAutoVacuum"));
+          throw new ArgumentException(MessageResources.GetString("InvalidAutoVacuum"));
       }
     }
 
@@ -1285,7 +1285,7 @@ namespace Devart.Data.SQLite
         case DateTimeFormatMode.ISO8601:
           return "ISO8601";
         default:
-          throw new ArgumentException(MessageResources.a("InvalidDateTimeFormat"));
+          throw new ArgumentException(MessageResources.GetString("InvalidDateTimeFormat"));
       }
     }
 
@@ -1300,7 +1300,7 @@ namespace Devart.Data.SQLite
         case TempStoreMode.Memory:
           return "Memory";
         default:
-          throw new ArgumentException(MessageResources.a("InvalidTempStore"));
+          throw new ArgumentException(MessageResources.GetString("InvalidTempStore"));
       }
     }
 
@@ -1326,7 +1326,7 @@ namespace Devart.Data.SQLite
           return "WAL";
         default:
           // As in the parser, the message resource used here is the temp-store one.
-          throw new ArgumentException(MessageResources.a("InvalidTempStore"));
+          throw new ArgumentException(MessageResources.GetString("InvalidTempStore"));
       }
     }
 
@@ -1343,7 +1343,7 @@ namespace Devart.Data.SQLite
         case SynchronousMode.Off:
           return "Off";
         default:
-          throw new ArgumentException(MessageResources.a("InvalidSynchronous"));
+          throw new ArgumentException(MessageResources.GetString("InvalidSynchronous"));
       }
     }
 
@@ -1356,7 +1356,7 @@ namespace Devart.Data.SQLite
         case LockingMode.Exclusive:
           return "Exclusive";
         default:
-          throw new ArgumentException(MessageResources.a("InvalidLocking"));
+          throw new ArgumentException(MessageResources.GetString("InvalidLocking"));
       }
     }
 
@@ -1389,7 +1389,7 @@ namespace Devart.Data.SQLite
         case EncryptionMode.SQLCipher:
           return "SQLCipher";
         default:
-          throw new ArgumentException(MessageResources.a("InvalidEncryption"));
+          throw new ArgumentException(MessageResources.GetString("InvalidEncryption"));
       }
     }
 
@@ -1404,7 +1404,7 @@ namespace Devart.Data.SQLite
         case AutoVacuumMode.Full:
           return "Full";
         default:
-          throw new ArgumentException(MessageResources.a("InvalidAutoVacuum"));
+          throw new ArgumentException(MessageResources.GetString("InvalidAutoVacuum"));
       }
     }
 
@@ -1419,7 +1419,7 @@ namespace Devart.Data.SQLite
         case ForeignKeyMode.Off:
           return "Off";
         default:
-          throw new ArgumentException(MessageResources.a("InvalidForeignKeyConstraints"));
+          throw new ArgumentException(MessageResources.GetString("InvalidForeignKeyConstraints"));
       }
     }
 
@@ -1438,7 +1438,7 @@ namespace Devart.Data.SQLite
         case SecureDeleteMode.Off:
           return "false";
         default:
-          throw new ArgumentException(MessageResources.a("InvalidSecureDelete"));
+          throw new ArgumentException(MessageResources.GetString("InvalidSecureDelete"));
       }
     }
 

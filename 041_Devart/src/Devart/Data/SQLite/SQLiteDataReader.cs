@@ -605,7 +605,7 @@ internal class SQLiteDataReader : DbDataReaderBase, IDataReader, IEnumerable
 		{
 			if (closed)
 			{
-				throw new InvalidOperationException(string.Format(MessageResources.a("DataReaderClosed"), new object[1] { "access column" }));
+				throw new InvalidOperationException(string.Format(MessageResources.GetString("DataReaderClosed"), new object[1] { "access column" }));
 			}
 			// Rejects an index outside the statement's columns, and also rejects every index when
 			// there is no statement.
@@ -619,7 +619,7 @@ internal class SQLiteDataReader : DbDataReaderBase, IDataReader, IEnumerable
 		{
 			if (closed)
 			{
-				throw new InvalidOperationException(string.Format(MessageResources.a("DataReaderClosed"), new object[1] { operation }));
+				throw new InvalidOperationException(string.Format(MessageResources.GetString("DataReaderClosed"), new object[1] { operation }));
 			}
 			if (result == null || result.Statement.GetFieldCount() <= index || index < 0)
 			{
@@ -628,7 +628,7 @@ internal class SQLiteDataReader : DbDataReaderBase, IDataReader, IEnumerable
 			// Typed getters also need a current row; only name and type lookups work before Read.
 			if (result == null || !IsValidRow)
 			{
-				throw new InvalidOperationException(MessageResources.a("DataReaderNoData"));
+				throw new InvalidOperationException(MessageResources.GetString("DataReaderNoData"));
 			}
 		}
 

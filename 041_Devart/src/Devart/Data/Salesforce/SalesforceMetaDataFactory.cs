@@ -66,7 +66,7 @@ namespace Devart.Data.Salesforce
                     return service.MetaDataProvider.GetForeignKeyColumns(restrictions);
             }
             // Any name not listed here, even one that looks valid, ends in this ArgumentException.
-            throw new ArgumentException(MessageResources.a("RequestedCollectionNotDefined", (object)collectionName));
+            throw new ArgumentException(MessageResources.GetString("RequestedCollectionNotDefined", (object)collectionName));
         }
     }
 

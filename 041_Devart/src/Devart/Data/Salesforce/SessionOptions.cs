@@ -355,47 +355,47 @@ namespace Devart.Data.Salesforce {
     }
 
     internal virtual bool ToBoolean(object value) {
-      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.a("ConvertFailed"), this.dbType, typeof(System.Boolean)));
+      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.GetString("ConvertFailed"), this.dbType, typeof(System.Boolean)));
     }
 
     internal virtual byte ToByte(object value) {
-      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.a("ConvertFailed"), this.dbType, typeof(System.Byte)));
+      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.GetString("ConvertFailed"), this.dbType, typeof(System.Byte)));
     }
 
     internal virtual char ToChar(object value) {
-      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.a("ConvertFailed"), this.dbType, typeof(System.Char)));
+      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.GetString("ConvertFailed"), this.dbType, typeof(System.Char)));
     }
 
     internal virtual System.DateTime ToDateTime(object value) {
-      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.a("ConvertFailed"), this.dbType, typeof(System.DateTime)));
+      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.GetString("ConvertFailed"), this.dbType, typeof(System.DateTime)));
     }
 
     internal virtual decimal ToDecimal(object value) {
-      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.a("ConvertFailed"), this.dbType, typeof(System.Decimal)));
+      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.GetString("ConvertFailed"), this.dbType, typeof(System.Decimal)));
     }
 
     internal virtual double ToDouble(object value) {
-      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.a("ConvertFailed"), this.dbType, typeof(System.Double)));
+      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.GetString("ConvertFailed"), this.dbType, typeof(System.Double)));
     }
 
     internal virtual float ToSingle(object value) {
-      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.a("ConvertFailed"), this.dbType, typeof(System.Single)));
+      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.GetString("ConvertFailed"), this.dbType, typeof(System.Single)));
     }
 
     internal virtual System.Guid ToGuid(object value) {
-      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.a("ConvertFailed"), this.dbType, typeof(System.Guid)));
+      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.GetString("ConvertFailed"), this.dbType, typeof(System.Guid)));
     }
 
     internal virtual short ToInt16(object value) {
-      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.a("ConvertFailed"), this.dbType, typeof(System.Int16)));
+      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.GetString("ConvertFailed"), this.dbType, typeof(System.Int16)));
     }
 
     internal virtual int ToInt32(object value) {
-      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.a("ConvertFailed"), this.dbType, typeof(System.Int32)));
+      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.GetString("ConvertFailed"), this.dbType, typeof(System.Int32)));
     }
 
     internal virtual long ToInt64(object value) {
-      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.a("ConvertFailed"), this.dbType, typeof(System.Int64)));
+      throw new System.InvalidOperationException(string.Format(Devart.Common.MessageResources.GetString("ConvertFailed"), this.dbType, typeof(System.Int64)));
     }
 
     internal virtual string ToText(object value) {
