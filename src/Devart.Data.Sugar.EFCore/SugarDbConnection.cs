@@ -15,7 +15,7 @@ namespace Devart.Common.Entity
 
     protected ProviderConnection(DbConnection inner)
     {
-      GuardHelper.a(inner, "inner");
+      GuardHelper.CheckArgumentNotNull(inner, "inner");
       this.inner = inner;
       inner.StateChange += (sender, e) => OnStateChange(e);
     }
@@ -66,7 +66,7 @@ namespace Devart.Common.Entity
 
   internal static class GuardHelper
   {
-    internal static void a(object value, string name)
+    internal static void CheckArgumentNotNull(object value, string name)
     {
       if (value == null)
         throw new System.ArgumentNullException(name);

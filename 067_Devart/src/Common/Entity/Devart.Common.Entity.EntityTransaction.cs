@@ -14,8 +14,8 @@ namespace Devart.Common.Entity
 
     public EntityTransaction(ProviderConnection connection, DbTransaction internalTransaction)
     {
-      GuardHelper.a((object) connection, nameof (connection));
-      GuardHelper.a((object) internalTransaction, nameof (internalTransaction));
+      GuardHelper.CheckArgumentNotNull((object) connection, nameof (connection));
+      GuardHelper.CheckArgumentNotNull((object) internalTransaction, nameof (internalTransaction));
       this.connection = connection;
       this.InternalTransaction = internalTransaction;
     }
