@@ -37,7 +37,7 @@ namespace Devart.Data.MySql
 
         public new MySqlTransaction BeginTransaction(IsolationLevel isolationLevel)
         {
-            CommonUtils.a(this);
+            CommonUtils.CheckConnectionOpen(this);
             if (transaction != null)
                 throw new InvalidOperationException("There is already an open transaction on this connection.");
             transaction = new MySqlTransaction(this, isolationLevel);
@@ -154,7 +154,7 @@ namespace Devart.Data.MySql
     internal class MySqlConnectionFactory : ConnectionFactoryBase
     {
         internal static readonly MySqlConnectionFactory Instance = new MySqlConnectionFactory();
-        private static readonly m tracer = new m("MySql");
+        private static readonly ProviderTracer tracer = new ProviderTracer("MySql");
 
         protected override ConnectionOptions CreateOptions(string connectionString, ConnectionOptions previous)
         {
@@ -179,12 +179,12 @@ namespace Devart.Data.MySql
             return new MySqlCommandBuilder();
         }
 
-        protected override ConnectionContext CreateConnection(ConnectionOptions options, object poolGroup, cd owner)
+        protected override ConnectionContext CreateConnection(ConnectionOptions options, object poolGroup, IConnectionOwner owner)
         {
             return new MySqlPhysicalConnection((MySqlOptions)options, owner as MySqlConnection);
         }
 
-        internal override m Tracer
+        internal override ProviderTracer Tracer
         {
             get { return tracer; }
         }
@@ -245,7 +245,7 @@ namespace Devart.Data.MySql
         private void End(TransactionEvent action, string sql)
         {
             CheckNotCompleted();
-            CommonUtils.a(connection);
+            CommonUtils.CheckConnectionOpen(connection);
             TraceBefore(action, connection);
             connection.Execute(sql);
             TraceAfter(action, connection);
@@ -271,7 +271,7 @@ namespace Devart.Data.MySql
         private void OnSavepoint(string sql, string name)
         {
             CheckNotCompleted();
-            CommonUtils.a(connection);
+            CommonUtils.CheckConnectionOpen(connection);
             connection.Execute(sql + MySqlUtils.QuoteIfNeed(name));
         }
 

@@ -37,7 +37,7 @@ namespace Devart.Data.SQLite
 
         public new SQLiteTransaction BeginTransaction(IsolationLevel isolationLevel)
         {
-            CommonUtils.a(this);
+            CommonUtils.CheckConnectionOpen(this);
             if (transaction != null)
                 throw new InvalidOperationException("There is already an open transaction on this connection.");
             transaction = new SQLiteTransaction(this, isolationLevel);
@@ -136,7 +136,7 @@ namespace Devart.Data.SQLite
     internal class SQLiteConnectionFactory : ConnectionFactoryBase
     {
         internal static readonly SQLiteConnectionFactory Instance = new SQLiteConnectionFactory();
-        private static readonly m tracer = new m("SQLite");
+        private static readonly ProviderTracer tracer = new ProviderTracer("SQLite");
 
         protected override ConnectionOptions CreateOptions(string connectionString, ConnectionOptions previous)
         {
@@ -158,12 +158,12 @@ namespace Devart.Data.SQLite
             return new SQLiteCommandBuilder();
         }
 
-        protected override ConnectionContext CreateConnection(ConnectionOptions options, object poolGroup, cd owner)
+        protected override ConnectionContext CreateConnection(ConnectionOptions options, object poolGroup, IConnectionOwner owner)
         {
             return new SQLitePhysicalConnection((SQLiteOptions)options, owner as SQLiteConnection);
         }
 
-        internal override m Tracer
+        internal override ProviderTracer Tracer
         {
             get { return tracer; }
         }
@@ -209,7 +209,7 @@ namespace Devart.Data.SQLite
         private void End(TransactionEvent action, string sql)
         {
             CheckNotCompleted();
-            CommonUtils.a(connection);
+            CommonUtils.CheckConnectionOpen(connection);
             TraceBefore(action, connection);
             connection.Execute(sql);
             TraceAfter(action, connection);
@@ -235,7 +235,7 @@ namespace Devart.Data.SQLite
         private void OnSavepoint(string sql, string name)
         {
             CheckNotCompleted();
-            CommonUtils.a(connection);
+            CommonUtils.CheckConnectionOpen(connection);
             connection.Execute(sql + SQLiteUtils.QuoteIfNeed(name));
         }
 

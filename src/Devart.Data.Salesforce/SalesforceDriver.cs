@@ -84,7 +84,7 @@ namespace Devart.Data.Salesforce
 	{
 		internal static readonly SalesforceDriver SingletonInstance = new SalesforceDriver();
 
-		private readonly m tracer = new m("Salesforce");
+		private readonly ProviderTracer tracer = new ProviderTracer("Salesforce");
 
 		protected override ConnectionOptions CreateOptions(string connectionString, ConnectionOptions previous)
 		{
@@ -107,12 +107,12 @@ namespace Devart.Data.Salesforce
 			return new SalesforceCommandBuilder();
 		}
 
-		protected override ConnectionContext CreateConnection(ConnectionOptions options, object poolGroup, cd owner)
+		protected override ConnectionContext CreateConnection(ConnectionOptions options, object poolGroup, IConnectionOwner owner)
 		{
 			return new SalesforceContext((ConnectionSettings)options, owner);
 		}
 
-		internal override m Tracer
+		internal override ProviderTracer Tracer
 		{
 			get { return tracer; }
 		}
@@ -135,7 +135,7 @@ namespace Devart.Data.Salesforce
 		{
 			private readonly SalesforceInternalConnection inner;
 
-			internal SalesforceContext(ConnectionSettings settings, cd owner)
+			internal SalesforceContext(ConnectionSettings settings, IConnectionOwner owner)
 				: base(settings, owner)
 			{
 				inner = new SalesforceInternalConnection(settings);

@@ -25,7 +25,7 @@ namespace Devart.Common
 
     // The base of the providers' connections: keeps the connection string and state and the physical
     // connection its factory opens.
-    public abstract class DbConnectionBase : DbConnection, cd
+    public abstract class DbConnectionBase : DbConnection, IConnectionOwner
     {
         private string connectionString = "";
         private ConnectionState state = ConnectionState.Closed;
@@ -71,7 +71,7 @@ namespace Devart.Common
             set
             {
                 if (state != ConnectionState.Closed)
-                    throw new InvalidOperationException(MessageResources.a("ConnectionStringChange"));
+                    throw new InvalidOperationException(MessageResources.GetString("ConnectionStringChange"));
                 options = ConnectionFactory.ParseOptions(value ?? "");
                 connectionString = value ?? "";
             }
@@ -103,7 +103,7 @@ namespace Devart.Common
         {
             get
             {
-                CommonUtils.a(this);
+                CommonUtils.CheckConnectionOpen(this);
                 return context.Inner;
             }
         }
