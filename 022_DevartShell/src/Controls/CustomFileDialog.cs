@@ -344,9 +344,9 @@ namespace Devart.Shell.Controls
           {
             foreach (string str in strArray[index].Split(';'))
             {
-              int num = str.LastIndexOf('.');
-              if (num >= 0)
-                list.Add(str.Substring(num + 1, str.Length - (num + 1)));
+              int dotIndex = str.LastIndexOf('.');
+              if (dotIndex >= 0)
+                list.Add(str.Substring(dotIndex + 1, str.Length - (dotIndex + 1)));
             }
           }
         }
@@ -464,12 +464,12 @@ namespace Devart.Shell.Controls
         // Non-NT platforms take a structure 12 bytes shorter, without the trailing fields.
         if (Environment.OSVersion.Platform != PlatformID.Win32NT)
           openfilename.lStructSize -= 12;
-        bool flag = false;
+        bool accepted = false;
         if (this.fileDialogType == FileDialogType.SaveFile)
-          flag = UnsafeNativeMethods.GetSaveFileName(ref openfilename);
+          accepted = UnsafeNativeMethods.GetSaveFileName(ref openfilename);
         else
-          flag = UnsafeNativeMethods.GetOpenFileName(ref openfilename);
-        if (!flag)
+          accepted = UnsafeNativeMethods.GetOpenFileName(ref openfilename);
+        if (!accepted)
         {
           // A false result with error 0 means the user cancelled; any other code is a real failure
           // and is reported.
@@ -566,7 +566,7 @@ namespace Devart.Shell.Controls
               IntPtr hWnd2 = UnsafeNativeMethods.GetDlgItem(parent, 1089);
               // The dialog's font handle is reused so the new controls match the native ones; 0
               // means none is set.
-              uint num = (uint) UnsafeNativeMethods.SendMessage(hWnd2, 49, 0, 0);
+              uint fontHandle = (uint) UnsafeNativeMethods.SendMessage(hWnd2, 49, 0, 0);
               UnsafeNativeMethods.GetWindowRect(hWnd2, ref rc2);
               Point point2 = new Point();
               point2.X = rc2.left;
@@ -576,7 +576,7 @@ namespace Devart.Shell.Controls
               point3.X = rc2.right;
               point3.Y = rc2.top;
               UnsafeNativeMethods.ScreenToClient(parent, ref point3);
-              this.CreateEncodingLabel(parent, point2, new Size(point3.X - point2.X, point2.Y - point3.Y), num);
+              this.CreateEncodingLabel(parent, point2, new Size(point3.X - point2.X, point2.Y - point3.Y), fontHandle);
               IntPtr hWndInsertAfter = UnsafeNativeMethods.GetDlgItem(parent, 1136);
               rc2 = new NativeMethods.RECT();
               UnsafeNativeMethods.GetWindowRect(hWndInsertAfter, ref rc2);
@@ -595,7 +595,7 @@ namespace Devart.Shell.Controls
               point3.X = rc2.right;
               point3.Y = rc2.top;
               UnsafeNativeMethods.ScreenToClient(parent, ref point3);
-              this.CreateEncodingCombo(parent, new Point(point2.X, point2.Y + 6), new Size(point3.X - point2.X, 100), num);
+              this.CreateEncodingCombo(parent, new Point(point2.X, point2.Y + 6), new Size(point3.X - point2.X, 100), fontHandle);
               UnsafeNativeMethods.SetWindowPos(this.cbEncoding.Handle, this.lbEncoding.Handle, this.cbEncoding.Left, this.cbEncoding.Top, this.cbEncoding.Width, this.cbEncoding.Height, 0U);
               break;
             }
@@ -669,14 +669,14 @@ namespace Devart.Shell.Controls
       if (this.cbEncoding == null || this.FileDialogType == FileDialogType.SaveFile)
         return;
       CharBuffer charBuffer = CharBuffer.CreateBuffer(BufferLength);
-      IntPtr num = this.charBuffer.AllocCoTaskMem();
+      IntPtr pathBuffer = this.charBuffer.AllocCoTaskMem();
       try
       {
         // A negative result means the path could not be retrieved, so the picker is left as it is.
-        if (UnsafeNativeMethods.SendMessage(hwnd, 1125, BufferLength, num.ToInt32()) < 0)
+        if (UnsafeNativeMethods.SendMessage(hwnd, 1125, BufferLength, pathBuffer.ToInt32()) < 0)
           return;
         Thread.MemoryBarrier();
-        charBuffer.PutCoTaskMem(num);
+        charBuffer.PutCoTaskMem(pathBuffer);
         string[] multiselectFileNames = null;
         if (this.Multiselect)
           multiselectFileNames = this.GetMultiselectFiles(charBuffer);
@@ -705,8 +705,8 @@ namespace Devart.Shell.Controls
       finally
       {
         charBuffer = null;
-        if (num != IntPtr.Zero)
-          Marshal.FreeCoTaskMem(num);
+        if (pathBuffer != IntPtr.Zero)
+          Marshal.FreeCoTaskMem(pathBuffer);
         Thread.MemoryBarrier();
       }
     }
