@@ -136,9 +136,9 @@ namespace Devart.Shell
     {
       // ImagesCode is the hash of assembly plus icon name, or of the extension once a fallback has
       // occurred.
-      object obj = itemImageTable[itemInfo.ImagesCode];
-      if (obj != null)
-        return (ImagePair)obj;
+      object cachedImages = itemImageTable[itemInfo.ImagesCode];
+      if (cachedImages != null)
+        return (ImagePair)cachedImages;
 
       Icon resIcon = null;
       if (!string.IsNullOrEmpty(itemInfo.IconResourceAssembly) && !string.IsNullOrEmpty(itemInfo.IconResourceName))
@@ -190,9 +190,9 @@ namespace Devart.Shell
         // with that extension.
         itemInfo.ImagesCode = itemImageCode;
 
-        obj = itemImageTable[itemImageCode];
-        if (obj != null)
-          return (ImagePair)obj;
+        cachedImages = itemImageTable[itemImageCode];
+        if (cachedImages != null)
+          return (ImagePair)cachedImages;
 
         icon16 = MiscUtils.ExtractAssociatedIcon(itemExt, true);
         icon32 = MiscUtils.ExtractAssociatedIcon(itemExt, false);

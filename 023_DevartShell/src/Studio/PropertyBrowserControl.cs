@@ -198,10 +198,10 @@ namespace Devart.Shell.Studio
           // With no site or an empty container, the selected objects themselves become the
           // drop-down items, with no stored type text.
           if (site == null || site.Container.Components.Count == 0)
-            foreach (object obj in newSelectedObjects)
+            foreach (object selectedObject in newSelectedObjects)
             {
-              componentList.Add(obj, null);
-              cbComponents.Items.Add(obj);
+              componentList.Add(selectedObject, null);
+              cbComponents.Items.Add(selectedObject);
             }
 
           // An item is selected only for a single selection; with several, no item is selected and
