@@ -904,7 +904,7 @@ namespace Devart.Shell.Vs
 			string extension = Devart.Shell.Utils.FileUtils.GetExtension(moniker).ToLower();
 
 			string originalName = null;
-			int num = 1;
+			int nameNumber = 1;
 
 			if (createNew && extension != string.Empty)
 			{
@@ -919,7 +919,7 @@ namespace Devart.Shell.Vs
 						nameLength--;
 					if (nameLength != extendPosition)
 					{
-						num = int.Parse(moniker.Substring(nameLength, extendPosition - nameLength));
+						nameNumber = int.Parse(moniker.Substring(nameLength, extendPosition - nameLength));
 						moniker = moniker.Remove(nameLength, extendPosition - nameLength).Insert(nameLength, "<name>");
 					}
 					index = nameLength;
@@ -960,7 +960,7 @@ namespace Devart.Shell.Vs
 						// counter, so repeated new documents get increasing numbers; otherwise the
 						// parsed number is used and bumped on each taken name.
 						moniker = moniker_in.Replace("<name>", fixNumber ?
-							ndt.GetNextName() : string.Format(format, num));
+							ndt.GetNextName() : string.Format(format, nameNumber));
 
 						Microsoft.VisualStudio.Shell.Interop.IVsRunningDocumentTable rdt = (Microsoft.VisualStudio.Shell.Interop.IVsRunningDocumentTable)
 							this.serviceProvider.GetService(typeof(Microsoft.VisualStudio.Shell.Interop.SVsRunningDocumentTable));
@@ -1006,7 +1006,7 @@ namespace Devart.Shell.Vs
 											// passed on.
 											if (!System.IO.File.Exists(moniker) || moniker == moniker_in)
 												throw;
-											num++;
+											nameNumber++;
 											continue;
 										}
 										break;
@@ -1014,7 +1014,7 @@ namespace Devart.Shell.Vs
 								}
 							}
 						}
-						num++;
+						nameNumber++;
 					}
 				}
 				// Set only on the create-new path, so the rename, save and new flag below apply
