@@ -73,7 +73,7 @@ namespace Devart.Shell.Vs {
     }
     public static T CreateInstance<T>(Guid clsid) {
       IVsServiceProvider sp = (IVsServiceProvider)ServiceManager.Globals[Constants.ServiceProvider];
-      IntPtr obj = IntPtr.Zero;
+      IntPtr instancePointer = IntPtr.Zero;
       ILocalRegistry3 localRegistry = sp.GetService(typeof(SLocalRegistry)) as ILocalRegistry3;
       Type itemType = typeof(T);
       // The requested interface is T's GUID. For object this is replaced with IUnknown, since
@@ -81,14 +81,14 @@ namespace Devart.Shell.Vs {
       Guid iid = itemType.GUID;
       if(itemType == typeof(object))
         iid = VSConstants.IID_IUnknown;
-      int hres = localRegistry.CreateInstance(clsid, null, ref iid, (uint)Microsoft.VisualStudio.OLE.Interop.CLSCTX.CLSCTX_INPROC_SERVER, out obj);
+      int hres = localRegistry.CreateInstance(clsid, null, ref iid, (uint)Microsoft.VisualStudio.OLE.Interop.CLSCTX.CLSCTX_INPROC_SERVER, out instancePointer);
       // A failing HRESULT is raised as a managed exception rather than returned.
       if(hres < 0)
         Marshal.ThrowExceptionForHR(hres);
-      T typedResult = (T)Marshal.GetTypedObjectForIUnknown(obj, itemType);
+      T typedResult = (T)Marshal.GetTypedObjectForIUnknown(instancePointer, itemType);
       // The runtime wrapper holds its own reference, so the pointer returned by CreateInstance is
       // released to keep the count balanced.
-      Marshal.Release(obj);
+      Marshal.Release(instancePointer);
       return typedResult;
     }
   }
