@@ -25,11 +25,11 @@ namespace MSHelpControls
                         this.Init();
                     }
                     IHxIndexViewEvents_SinkHelper helper1 = new IHxIndexViewEvents_SinkHelper();
-                    int num1 = 0;
+                    int cookie = 0;
                     // Advise hands back the cookie that Unadvise needs later, so the helper keeps
                     // it.
-                    this.m_ConnectionPoint.Advise(helper1, out num1);
-                    helper1.m_dwCookie = num1;
+                    this.m_ConnectionPoint.Advise(helper1, out cookie);
+                    helper1.m_dwCookie = cookie;
                     // Only this event's delegate is set and the other stays null, so removing an
                     // ItemSelect handler skips this helper.
                     helper1.m_ItemClickDelegate = value;
@@ -40,29 +40,29 @@ namespace MSHelpControls
             remove {
                 object obj1 = this;
                 lock (obj1) {
-                    int num = (this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count;
-                    int num2 = 0;
-                    if ((0 >= num)) {
+                    int helperCount = (this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count;
+                    int index = 0;
+                    if ((0 >= helperCount)) {
                         return;
                     }
                     while (true) {
-                        IHxIndexViewEvents_SinkHelper helper1 = ((IHxIndexViewEvents_SinkHelper)(this.m_aEventSinkHelpers[num2]));
+                        IHxIndexViewEvents_SinkHelper helper1 = ((IHxIndexViewEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         // Handlers are matched with delegate Equals. One call removes only the
                         // first match, so a handler added twice needs two removals.
                         if (((helper1.m_ItemClickDelegate != null) 
                                     && helper1.m_ItemClickDelegate.Equals(value))) {
-                            this.m_aEventSinkHelpers.RemoveAt(num2);
+                            this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper1.m_dwCookie);
-                            // num is the count taken before RemoveAt, so this holds when the last
+                            // helperCount is the count taken before RemoveAt, so this holds when the last
                             // helper goes. Both fields are reset so the next add calls Init again.
-                            if ((num <= 1)) {
+                            if ((helperCount <= 1)) {
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                             }
                         }
                         else {
-                            num2++;
-                            if ((num2 < num)) {
+                            index++;
+                            if ((index < helperCount)) {
                                 continue;
                             }
                         }
@@ -80,9 +80,9 @@ namespace MSHelpControls
                         this.Init();
                     }
                     IHxIndexViewEvents_SinkHelper helper1 = new IHxIndexViewEvents_SinkHelper();
-                    int num1 = 0;
-                    this.m_ConnectionPoint.Advise(helper1, out num1);
-                    helper1.m_dwCookie = num1;
+                    int cookie = 0;
+                    this.m_ConnectionPoint.Advise(helper1, out cookie);
+                    helper1.m_dwCookie = cookie;
                     helper1.m_ItemSelectDelegate = value;
                     this.m_aEventSinkHelpers.Add(helper1);
                 }
@@ -91,25 +91,25 @@ namespace MSHelpControls
             remove {
                 object obj1 = this;
                 lock (obj1) {
-                    int num = (this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count;
-                    int num2 = 0;
-                    if ((0 >= num)) {
+                    int helperCount = (this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count;
+                    int index = 0;
+                    if ((0 >= helperCount)) {
                         return;
                     }
                     while (true) {
-                        IHxIndexViewEvents_SinkHelper helper1 = ((IHxIndexViewEvents_SinkHelper)(this.m_aEventSinkHelpers[num2]));
+                        IHxIndexViewEvents_SinkHelper helper1 = ((IHxIndexViewEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper1.m_ItemSelectDelegate != null) 
                                     && helper1.m_ItemSelectDelegate.Equals(value))) {
-                            this.m_aEventSinkHelpers.RemoveAt(num2);
+                            this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper1.m_dwCookie);
-                            if ((num <= 1)) {
+                            if ((helperCount <= 1)) {
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                             }
                         }
                         else {
-                            num2++;
-                            if ((num2 < num)) {
+                            index++;
+                            if ((index < helperCount)) {
                                 continue;
                             }
                         }
@@ -135,19 +135,19 @@ namespace MSHelpControls
                     if ((this.m_ConnectionPoint == null)) {
                         return;
                     }
-                    int num = this.m_aEventSinkHelpers.Count;
-                    int num2 = 0;
-                    if ((0 >= num)) {
+                    int helperCount = this.m_aEventSinkHelpers.Count;
+                    int index = 0;
+                    if ((0 >= helperCount)) {
                         return;
                     }
                     do {
-                        IHxIndexViewEvents_SinkHelper helper1 = ((IHxIndexViewEvents_SinkHelper)(this.m_aEventSinkHelpers[num2]));
+                        IHxIndexViewEvents_SinkHelper helper1 = ((IHxIndexViewEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         // Helpers stay in the list after Unadvise. A failed Unadvise is swallowed,
                         // so Dispose does not throw, even when the finalizer runs it.
                         this.m_ConnectionPoint.Unadvise(helper1.m_dwCookie);
-                        num2++;
+                        index++;
                     }
-                    while ((num2 < num));
+                    while ((index < helperCount));
                 }
                 catch (Exception) {
                     return;

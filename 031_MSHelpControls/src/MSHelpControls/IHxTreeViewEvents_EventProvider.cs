@@ -25,11 +25,11 @@ namespace MSHelpControls
                         this.Init();
                     }
                     IHxTreeViewEvents_SinkHelper helper1 = new IHxTreeViewEvents_SinkHelper();
-                    int num1 = 0;
+                    int cookie = 0;
                     // The cookie from Advise is stored on the helper because Unadvise takes it to
                     // end this one subscription.
-                    this.m_ConnectionPoint.Advise(helper1, out num1);
-                    helper1.m_dwCookie = num1;
+                    this.m_ConnectionPoint.Advise(helper1, out cookie);
+                    helper1.m_dwCookie = cookie;
                     // Only the NodeClick slot is filled, so NodeRightClick removal passes over
                     // this helper.
                     helper1.m_NodeClickDelegate = value;
@@ -40,29 +40,29 @@ namespace MSHelpControls
             remove {
                 object obj1 = this;
                 lock (obj1) {
-                    int num = (this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count;
-                    int num2 = 0;
-                    if ((0 >= num)) {
+                    int helperCount = (this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count;
+                    int index = 0;
+                    if ((0 >= helperCount)) {
                         return;
                     }
                     while (true) {
-                        IHxTreeViewEvents_SinkHelper helper1 = ((IHxTreeViewEvents_SinkHelper)(this.m_aEventSinkHelpers[num2]));
+                        IHxTreeViewEvents_SinkHelper helper1 = ((IHxTreeViewEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         // Delegates are compared with Equals. Each call removes just the first
                         // matching helper and then stops.
                         if (((helper1.m_NodeClickDelegate != null) 
                                     && helper1.m_NodeClickDelegate.Equals(value))) {
-                            this.m_aEventSinkHelpers.RemoveAt(num2);
+                            this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper1.m_dwCookie);
-                            // num counts helpers before RemoveAt, so this is true when the list
+                            // helperCount counts helpers before RemoveAt, so this is true when the list
                             // held one. Clearing both fields makes the next add run Init.
-                            if ((num <= 1)) {
+                            if ((helperCount <= 1)) {
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                             }
                         }
                         else {
-                            num2++;
-                            if ((num2 < num)) {
+                            index++;
+                            if ((index < helperCount)) {
                                 continue;
                             }
                         }
@@ -80,9 +80,9 @@ namespace MSHelpControls
                         this.Init();
                     }
                     IHxTreeViewEvents_SinkHelper helper1 = new IHxTreeViewEvents_SinkHelper();
-                    int num1 = 0;
-                    this.m_ConnectionPoint.Advise(helper1, out num1);
-                    helper1.m_dwCookie = num1;
+                    int cookie = 0;
+                    this.m_ConnectionPoint.Advise(helper1, out cookie);
+                    helper1.m_dwCookie = cookie;
                     helper1.m_NodeRightClickDelegate = value;
                     this.m_aEventSinkHelpers.Add(helper1);
                 }
@@ -91,25 +91,25 @@ namespace MSHelpControls
             remove {
                 object obj1 = this;
                 lock (obj1) {
-                    int num = (this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count;
-                    int num2 = 0;
-                    if ((0 >= num)) {
+                    int helperCount = (this.m_aEventSinkHelpers == null) ? 0 : this.m_aEventSinkHelpers.Count;
+                    int index = 0;
+                    if ((0 >= helperCount)) {
                         return;
                     }
                     while (true) {
-                        IHxTreeViewEvents_SinkHelper helper1 = ((IHxTreeViewEvents_SinkHelper)(this.m_aEventSinkHelpers[num2]));
+                        IHxTreeViewEvents_SinkHelper helper1 = ((IHxTreeViewEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         if (((helper1.m_NodeRightClickDelegate != null) 
                                     && helper1.m_NodeRightClickDelegate.Equals(value))) {
-                            this.m_aEventSinkHelpers.RemoveAt(num2);
+                            this.m_aEventSinkHelpers.RemoveAt(index);
                             this.m_ConnectionPoint.Unadvise(helper1.m_dwCookie);
-                            if ((num <= 1)) {
+                            if ((helperCount <= 1)) {
                                 this.m_ConnectionPoint = null;
                                 this.m_aEventSinkHelpers = null;
                             }
                         }
                         else {
-                            num2++;
-                            if ((num2 < num)) {
+                            index++;
+                            if ((index < helperCount)) {
                                 continue;
                             }
                         }
@@ -134,19 +134,19 @@ namespace MSHelpControls
                     if ((this.m_ConnectionPoint == null)) {
                         return;
                     }
-                    int num = this.m_aEventSinkHelpers.Count;
-                    int num2 = 0;
-                    if ((0 >= num)) {
+                    int helperCount = this.m_aEventSinkHelpers.Count;
+                    int index = 0;
+                    if ((0 >= helperCount)) {
                         return;
                     }
                     do {
-                        IHxTreeViewEvents_SinkHelper helper1 = ((IHxTreeViewEvents_SinkHelper)(this.m_aEventSinkHelpers[num2]));
+                        IHxTreeViewEvents_SinkHelper helper1 = ((IHxTreeViewEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
                         // Every stored cookie is unadvised, but the list is not cleared.
                         // Exceptions are caught so Dispose and the finalizer do not throw.
                         this.m_ConnectionPoint.Unadvise(helper1.m_dwCookie);
-                        num2++;
+                        index++;
                     }
-                    while ((num2 < num));
+                    while ((index < helperCount));
                 }
                 catch (Exception) {
                     return;
