@@ -262,11 +262,11 @@ namespace EntityDeveloper.DataAccess
       }
       else if (instance is System.Collections.IEnumerable)
       {
-        foreach (object obj in (System.Collections.IEnumerable)instance)
+        foreach (object selectedObject in (System.Collections.IEnumerable)instance)
         {
-          if (obj is Property)
+          if (selectedObject is Property)
           {
-            list.Add((Property)obj);
+            list.Add((Property)selectedObject);
           }
           else
           {
