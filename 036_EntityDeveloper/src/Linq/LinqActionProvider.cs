@@ -20,13 +20,13 @@ namespace EntityDeveloper.Linq {
 		/// point at the source's database objects.
 		/// </summary>
 		protected override void ClearCopedStorage(CopiedObjectInfo[] deserializedObjects) {
-			foreach (var obj in deserializedObjects.Where(i => i.ModelObject is BaseClass).Select(i => i.ModelObject)) {
-				if (obj is LinqClass) {
-					((LinqClass)obj).Source = String.Empty;
+			foreach (var pastedObject in deserializedObjects.Where(i => i.ModelObject is BaseClass).Select(i => i.ModelObject)) {
+				if (pastedObject is LinqClass) {
+					((LinqClass)pastedObject).Source = String.Empty;
 				}
 				// Every property of a pasted class is assumed to be a LinqProperty; any other kind
 				// fails the cast.
-				foreach (LinqProperty prop in ((BaseClass)obj).Properties) {
+				foreach (LinqProperty prop in ((BaseClass)pastedObject).Properties) {
 					prop.Source = String.Empty;
 					prop.ServerDataType = String.Empty;
 				}
