@@ -263,9 +263,9 @@ namespace Devart.Data.MySql.DurableInstancing
         Guid key;
         // An unparsable id leaves key as Guid.Empty, so such rows collapse onto one entry.
         Guid.TryParse(reader.GetString(0), out key);
-        bool flag = reader.GetBoolean(1);
+        bool isAssociated = reader.GetBoolean(1);
         InstanceEncodingOption encodingOption = (InstanceEncodingOption) reader.GetByte(2);
-        Dictionary<Guid, IDictionary<XName, InstanceValue>> dictionary = flag ? associated : completed;
+        Dictionary<Guid, IDictionary<XName, InstanceValue>> dictionary = isAssociated ? associated : completed;
         if (!reader.IsDBNull(3))
         {
           dictionary[key] = SerializationUtilities.DeserializeKeyMetadata((byte[]) reader.GetValue(3), encodingOption);
