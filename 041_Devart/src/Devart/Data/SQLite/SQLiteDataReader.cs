@@ -365,37 +365,37 @@ internal class SQLiteDataReader : DbDataReaderBase, IDataReader, IEnumerable
 								}
 								if (!reader.IsDBNull(4))
 								{
-									object obj = reader[4];
-									if (obj != null && obj != DBNull.Value)
+									object defaultValue = reader[4];
+									if (defaultValue != null && defaultValue != DBNull.Value)
 									{
 										StringComparison comparisonType = StringComparison.InvariantCultureIgnoreCase;
-										string text2 = obj as string;
+										string defaultText = defaultValue as string;
 										// A default written as the literal NULL is treated as
 										// having no default.
-										if (!(text2 != null && string.Equals(text2, "NULL", comparisonType)))
+										if (!(defaultText != null && string.Equals(defaultText, "NULL", comparisonType)))
 										{
 											if (binaryGuid)
 											{
-												string text3 = obj as string;
-												if (text3 != null)
+												string guidText = defaultValue as string;
+												if (guidText != null)
 												{
 													// A text default that does not parse as the column's
 													// storage class is dropped, and the search for the
 													// column ends.
-													if (!IsValidGuidStr(text3, columnMapping))
+													if (!IsValidGuidStr(guidText, columnMapping))
 													{
 														break;
 													}
-													dataRow[SchemaTableOptionalColumn.DefaultValue] = obj;
+													dataRow[SchemaTableOptionalColumn.DefaultValue] = defaultValue;
 												}
 												else
 												{
-													dataRow[SchemaTableOptionalColumn.DefaultValue] = obj;
+													dataRow[SchemaTableOptionalColumn.DefaultValue] = defaultValue;
 												}
 											}
 											else
 											{
-												dataRow[SchemaTableOptionalColumn.DefaultValue] = obj;
+												dataRow[SchemaTableOptionalColumn.DefaultValue] = defaultValue;
 											}
 										}
 									}
@@ -760,18 +760,18 @@ internal class SQLiteDataReader : DbDataReaderBase, IDataReader, IEnumerable
 		{
 			base.AssertReaderIsOpen("GetValues");
 			base.AssertReaderHasData();
-			int num = FieldCount;
+			int count = FieldCount;
 			// Fills at most as many slots as the array has and returns the count; extra columns
 			// are left out.
-			if (values.Length < num)
+			if (values.Length < count)
 			{
-				num = values.Length;
+				count = values.Length;
 			}
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < count; i++)
 			{
 				values[i] = GetValue(i);
 			}
-			return num;
+			return count;
 		}
 
 		public override byte GetByte(int i)
@@ -1005,16 +1005,16 @@ internal class SQLiteDataReader : DbDataReaderBase, IDataReader, IEnumerable
 		{
 			base.AssertReaderIsOpen("GetProviderSpecificValues");
 			base.AssertReaderHasData();
-			int num = FieldCount;
-			if (values.Length < num)
+			int count = FieldCount;
+			if (values.Length < count)
 			{
-				num = values.Length;
+				count = values.Length;
 			}
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < count; i++)
 			{
 				values[i] = GetProviderSpecificValue(i);
 			}
-			return num;
+			return count;
 		}
 
 		public SQLiteDbType GetStorageClass(int index)

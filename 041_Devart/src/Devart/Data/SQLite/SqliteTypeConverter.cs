@@ -423,11 +423,11 @@ namespace Devart.Data.SQLite
     /// </summary>
     internal static string FormatSqlLiteral(SQLiteConnection da, System.Data.DbType cr, object theValue)
     {
-      bool flag = System.Convert.IsDBNull(theValue);
+      bool isDbNull = System.Convert.IsDBNull(theValue);
       // Null, DBNull and SqlTypes nulls all render as the keyword NULL. This check must stay ahead
       // of any use of theValue.GetType().
       if (theValue == null ||
-          flag ||
+          isDbNull ||
           (theValue is System.Data.SqlTypes.INullable && ((System.Data.SqlTypes.INullable)theValue).IsNull))
         return "NULL";
       // An untyped parameter takes its DbType from the runtime type of the value.

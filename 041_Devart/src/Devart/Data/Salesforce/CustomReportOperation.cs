@@ -76,15 +76,15 @@ namespace Devart.Data.Salesforce
       switch (procedure.Name.ToLower())
       {
         case "getcustomreport":
-          bool flag = procedure.Arguments.Count >= 1 && procedure.Arguments.Count <= 2;
-          if (!flag)
+          bool isValidArgumentCount = procedure.Arguments.Count >= 1 && procedure.Arguments.Count <= 2;
+          if (!isValidArgumentCount)
           {
             throw new InvalidOperationException(string.Format("Stored procedure '{0}' does not take {1} arguments.", procedure.Name, procedure.Arguments.Count));
           }
           this.argumentValues = new object[procedure.Arguments.Count];
           Dictionary<string, int> dictionary = new Dictionary<string, int>();
-          bool flag2 = parameters != null && parameters.Length > 0;
-          if (flag2)
+          bool hasParameters = parameters != null && parameters.Length > 0;
+          if (hasParameters)
           {
             for (int i = 0; i < parameters.Length; i++)
             {
@@ -94,8 +94,8 @@ namespace Devart.Data.Salesforce
             }
           }
           this.parameterIndexes = new Dictionary<int, int>();
-          bool flag3 = procedure.Arguments.Count > 0;
-          if (flag3)
+          bool hasArguments = procedure.Arguments.Count > 0;
+          if (hasArguments)
           {
             for (int j = 0; j < procedure.Arguments.Count; j++)
             {
@@ -116,8 +116,8 @@ namespace Devart.Data.Salesforce
                   {
                     this.argumentValues[j] = null;
                     string name = (procedure.Arguments[j] as SqlParameter).Name;
-                    bool flag4 = !dictionary.ContainsKey(name.ToUpper());
-                    if (flag4)
+                    bool isUnknownParameter = !dictionary.ContainsKey(name.ToUpper());
+                    if (isUnknownParameter)
                     {
                       throw new InvalidOperationException(string.Format("Stored procedure '{0}' has a parameter with the name '{1}' that is not present in the Parameters collection.", procedure.Name, name));
                     }
@@ -144,13 +144,13 @@ namespace Devart.Data.Salesforce
     /// </summary>
     private object[] BindParameters(object[] parameterValues)
     {
-      bool flag = parameterValues != null && parameterValues.Length > 0;
-      if (flag)
+      bool hasParameterValues = parameterValues != null && parameterValues.Length > 0;
+      if (hasParameterValues)
       {
         for (int i = 0; i < this.argumentValues.Length; i++)
         {
-          bool flag2 = this.parameterIndexes.ContainsKey(i);
-          if (flag2)
+          bool isBoundArgument = this.parameterIndexes.ContainsKey(i);
+          if (isBoundArgument)
           {
             // An index past the end of parameterValues throws; the caller must pass values in the
             // same order as the parameters array given at construction.

@@ -1414,19 +1414,19 @@ namespace Devart.Data.Salesforce
 			// display name. Only "Integrated Security" is marked browsable. Every other property
 			// is skipped, and base.GetProperties runs afterwards.
 			bool isbrowsable = false;
-			bool flag2 = false;
+			bool isReadOnly = false;
 			string displayName = null;
 			foreach (PropertyDescriptor descriptor in TypeDescriptor.GetProperties(this, true))
 			{
 				isbrowsable = false;
-				flag2 = false;
+				isReadOnly = false;
 				displayName = descriptor.DisplayName;
 				// For "Integrated Security", the new descriptor keeps the read-only state of the
 				// original. "Password" and "User Id" are forced to writable and not browsable.
 				if ("Integrated Security" == displayName)
 				{
 					isbrowsable = true;
-					flag2 = descriptor.IsReadOnly;
+					isReadOnly = descriptor.IsReadOnly;
 				}
 				else
 				{
@@ -1435,12 +1435,12 @@ namespace Devart.Data.Salesforce
 					{
 						continue;
 					}
-					flag2 = false;
+					isReadOnly = false;
 				}
 				// The attributes are copied into a new array so that the replacement descriptor
 				// does not share the original collection.
 				Attribute[] attributes = CopyToAttributeArray(descriptor.Attributes);
-				ConnectionStringPropertyDescriptor descriptor2 = new ConnectionStringPropertyDescriptor(descriptor.Name, descriptor.ComponentType, descriptor.PropertyType, flag2, attributes);
+				ConnectionStringPropertyDescriptor descriptor2 = new ConnectionStringPropertyDescriptor(descriptor.Name, descriptor.ComponentType, descriptor.PropertyType, isReadOnly, attributes);
 				descriptor2.SetIsBrowsable(isbrowsable);
 				propertyDescriptors[displayName] = descriptor2;
 			}

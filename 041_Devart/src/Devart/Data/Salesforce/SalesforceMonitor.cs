@@ -47,9 +47,9 @@ namespace Devart.Data.Salesforce
             set
             {
                 SalesforceMonitor current;
-                bool flag = (current = SalesforceMonitor.SingletonInstance) == this;
+                bool isActive = (current = SalesforceMonitor.SingletonInstance) == this;
                 // Skips the work when the requested state is already in effect.
-                if (flag == value)
+                if (isActive == value)
                     return;
                 // Toggles monitoring before the singleton is updated. Activating this instance
                 // replaces any other active one, and deactivating clears the slot.

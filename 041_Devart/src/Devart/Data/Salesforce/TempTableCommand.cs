@@ -25,13 +25,13 @@ namespace Devart.Data.Salesforce
 			// the two forms match.
 			string text = "_";
 			System.Guid guid = System.Guid.NewGuid();
-			string text2 = text + guid.ToString("N").ToUpper();
-			string commandText = SqliteTableHelper.BuildCreateTempTableSql(text2, fields);
+			string tableName = text + guid.ToString("N").ToUpper();
+			string commandText = SqliteTableHelper.BuildCreateTempTableSql(tableName, fields);
 			this.GetTransaction().ExecuteCommand(commandText, new object[0]);
 			// False means the table has been created but not yet filled. FillTemporaryTable sets
 			// it to true.
-			this.tempTables.Add(text2, false);
-			return text2;
+			this.tempTables.Add(tableName, false);
+			return tableName;
 		}
 
 		public void FillTemporaryTable(string tableName, IResultSet resultSet)

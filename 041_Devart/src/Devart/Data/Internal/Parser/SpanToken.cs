@@ -61,11 +61,11 @@ namespace Devart.Data.Internal.Parser
 			for(var i = this.startLine; i <= this.endLine; i++)
 			{
 				var text = this.lines.GetLine(i);
-				var num = i == this.startLine ? this.GetStartOffset() : 0;
+				var startOffset = i == this.startLine ? this.GetStartOffset() : 0;
 				// The end offset counts from the start of its line. That is why the start offset
 				// is subtracted only when the span starts and ends on the same line.
-				var num2 = i == this.endLine ? this.GetEndOffset() - num : text.Length - num;
-				this.cachedText = this.cachedText + text.Substring(num, num2) + (i < this.endLine ? System.Environment.NewLine : "");
+				var length = i == this.endLine ? this.GetEndOffset() - startOffset : text.Length - startOffset;
+				this.cachedText = this.cachedText + text.Substring(startOffset, length) + (i < this.endLine ? System.Environment.NewLine : "");
 			}
 			return this.cachedText;
 		}
