@@ -362,12 +362,12 @@ namespace EntityDeveloper
             {
                 StringBuilder arrayText = new StringBuilder(256);
 
-                foreach (object obj in (Array)value)
+                foreach (object element in (Array)value)
                 {
-                    if (obj == null)
+                    if (element == null)
                         arrayText.Append("(null)");
                     else
-                        arrayText.Append(obj.ToString());
+                        arrayText.Append(element.ToString());
                     
                     arrayText.Append("; ");
                 }

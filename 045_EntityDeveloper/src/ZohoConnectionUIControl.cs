@@ -121,16 +121,16 @@ namespace EntityDeveloper
 
         private void cbTimeZone_SelectedIndexChanged(object sender, EventArgs e)
         {
-            var obj = cbTimeZone.Items[cbTimeZone.SelectedIndex];
+            var selectedItem = cbTimeZone.Items[cbTimeZone.SelectedIndex];
 
-            if (obj is TimeZoneInfo)
+            if (selectedItem is TimeZoneInfo)
             {
-                var timeZoneInfo = (TimeZoneInfo)obj;
+                var timeZoneInfo = (TimeZoneInfo)selectedItem;
                 // Stores StandardName, not Id. LoadProperties matches it back against all three
                 // names.
                 SetProperty("Zoho Time Zone", timeZoneInfo.StandardName);
             }
-            else if (obj is string && (string)obj == LocalTimeZone)
+            else if (selectedItem is string && (string)selectedItem == LocalTimeZone)
             {
                 SetProperty("Zoho Time Zone", string.Empty);
             }

@@ -357,21 +357,21 @@ namespace EntityDeveloper.EditorDialogs
       {
         IListMembers members = CreateListMembers();
         IListMember member;
-        IEnumerable enumerator;
+        IEnumerable completionItems;
 
         if (hasMethodBlocks && 
             (position.Y > methodBlockStartPosition.Y || 
               (position.Y == methodBlockStartPosition.Y && 
                 position.X > methodBlockStartPosition.X)))
         {
-          enumerator = t4CodeCompletion.Methods;
+          completionItems = t4CodeCompletion.Methods;
         }
         else
         {
-          enumerator = t4CodeCompletion.MainMethod;
+          completionItems = t4CodeCompletion.MainMethod;
         }
 
-        foreach (T4DirectiveCodeCompletionItem item in enumerator)
+        foreach (T4DirectiveCodeCompletionItem item in completionItems)
         {
           member = members.CreateListMember();
           member.Name = item.Text.Substring(1);

@@ -394,18 +394,18 @@ namespace EntityDeveloper.DbMetaData.Specific
 						generatedNames.Add(foundedName + ":1");
 					}
 
-					int num = 2;
+					int overloadNumber = 2;
 					// Takes the lowest suffix not yet used, starting at 2.
-					while (generatedNames.Contains(foundedName + ":" + num.ToString()))
-						num ++;
+					while (generatedNames.Contains(foundedName + ":" + overloadNumber.ToString()))
+						overloadNumber ++;
 
 					// Update generated unique name
 					if (proc.Name.IndexOf(":") != -1)
 						proc.Name = "\"" + proc.Name + "\"";
-					string strNum = num.ToString();
+					string strNum = overloadNumber.ToString();
 					proc.Name = proc.Name + ":" + strNum;
 					proc.OverloadVersion = strNum;
-					generatedNames.Add(foundedName + ":" + num.ToString());
+					generatedNames.Add(foundedName + ":" + overloadNumber.ToString());
 				}
 				else
 					generatedNames.Add(foundedName);
