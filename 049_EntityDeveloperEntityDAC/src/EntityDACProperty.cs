@@ -820,9 +820,9 @@ namespace EntityDeveloper.EntityDAC {
 			if (instance is Property) {
 				props.Add((Property)instance);
 			} else if (instance is IEnumerable) {
-				foreach (object obj in (IEnumerable)instance) {
-					if (obj is Property)
-						props.Add((Property)obj);
+				foreach (object selectedObject in (IEnumerable)instance) {
+					if (selectedObject is Property)
+						props.Add((Property)selectedObject);
 					else
 						return false;
 				}
