@@ -47,14 +47,14 @@ namespace EntityDeveloper.NetShell
 
 		public void NavigateToError(IError error)
 		{
-			var obj = error.Tag;
-			if (obj != null)
+			var errorObject = error.Tag;
+			if (errorObject != null)
 			{
 				// select object 
-				EntityDeveloper.Services.GetSelectionService(this.Model).SelectObject(null, obj);
+				EntityDeveloper.Services.GetSelectionService(this.Model).SelectObject(null, errorObject);
 
 				// activate model explorer 
-				if (obj is StorageModelObjectBase)
+				if (errorObject is StorageModelObjectBase)
 				{
 					// Storage objects additionally bring the model explorer forward.
 					EntityDeveloperModule.ActivateModelExplorerToolWindow();
