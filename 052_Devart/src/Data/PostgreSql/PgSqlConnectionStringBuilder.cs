@@ -237,10 +237,10 @@ namespace Devart.Data.PostgreSql
     private PgSqlConnectionStringBuilder.Keywords GetIndex(string keyword)
     {
       CommonUtils.CheckArgumentNotNull(keyword, "keyword");
-      object obj;
-      if (CommonUtils.TryGetValue(PgSqlConnectionStringBuilder.keywords, keyword, out obj))
+      object keywordIndex;
+      if (CommonUtils.TryGetValue(PgSqlConnectionStringBuilder.keywords, keyword, out keywordIndex))
       {
-        return (PgSqlConnectionStringBuilder.Keywords)obj;
+        return (PgSqlConnectionStringBuilder.Keywords)keywordIndex;
       }
       throw new NotSupportedException(MessageResources.GetString("KeywordNotSupported", keyword));
     }
@@ -276,12 +276,12 @@ namespace Devart.Data.PostgreSql
     public override bool Remove(string keyword)
     {
       CommonUtils.CheckArgumentNotNull(keyword, "keyword");
-      object obj;
+      object keywordIndex;
       bool result;
-      if (CommonUtils.TryGetValue(PgSqlConnectionStringBuilder.keywords, keyword, out obj))
+      if (CommonUtils.TryGetValue(PgSqlConnectionStringBuilder.keywords, keyword, out keywordIndex))
       {
-        base.Remove(PgSqlConnectionStringBuilder.validKeywords[(int)obj]);
-        this.Reset((PgSqlConnectionStringBuilder.Keywords)obj);
+        base.Remove(PgSqlConnectionStringBuilder.validKeywords[(int)keywordIndex]);
+        this.Reset((PgSqlConnectionStringBuilder.Keywords)keywordIndex);
         result = true;
       }
       else
@@ -464,17 +464,17 @@ namespace Devart.Data.PostgreSql
     public override bool ShouldSerialize(string keyword)
     {
       CommonUtils.CheckArgumentNotNull(keyword, "keyword");
-      object obj;
-      return CommonUtils.TryGetValue(PgSqlConnectionStringBuilder.keywords, keyword, out obj) && base.ShouldSerialize(PgSqlConnectionStringBuilder.validKeywords[(int)obj]);
+      object keywordIndex;
+      return CommonUtils.TryGetValue(PgSqlConnectionStringBuilder.keywords, keyword, out keywordIndex) && base.ShouldSerialize(PgSqlConnectionStringBuilder.validKeywords[(int)keywordIndex]);
     }
 
     public override bool TryGetValue(string keyword, out object value)
     {
-      object obj;
+      object keywordIndex;
       bool result;
-      if (CommonUtils.TryGetValue(PgSqlConnectionStringBuilder.keywords, keyword, out obj))
+      if (CommonUtils.TryGetValue(PgSqlConnectionStringBuilder.keywords, keyword, out keywordIndex))
       {
-        value = this.GetAt((PgSqlConnectionStringBuilder.Keywords)obj);
+        value = this.GetAt((PgSqlConnectionStringBuilder.Keywords)keywordIndex);
         result = true;
       }
       else
