@@ -66,12 +66,12 @@ namespace EntityDeveloper
         instances.Add((AttributedModelObject)context.Instance);
       else if (context.Instance is IEnumerable)
       {
-        foreach (object obj in (IEnumerable)context.Instance)
+        foreach (object selectedObject in (IEnumerable)context.Instance)
         {
           // One non-attributed object in a multi-selection cancels editing for the whole
           // selection.
-          if (obj is AttributedModelObject)
-            instances.Add((AttributedModelObject)obj);
+          if (selectedObject is AttributedModelObject)
+            instances.Add((AttributedModelObject)selectedObject);
           else
             return base.EditValue(context, provider, value);
         }
@@ -99,9 +99,9 @@ namespace EntityDeveloper
       else if (context.Instance is IEnumerable)
       {
         // Only the first element decides the style; an empty selection gives None.
-        foreach (object obj in (IEnumerable)context.Instance)
+        foreach (object selectedObject in (IEnumerable)context.Instance)
         {
-          if (obj is AttributedModelObject)
+          if (selectedObject is AttributedModelObject)
             return UITypeEditorEditStyle.Modal;
           else
             return UITypeEditorEditStyle.None;
