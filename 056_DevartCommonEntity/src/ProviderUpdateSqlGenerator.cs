@@ -116,7 +116,7 @@ namespace Devart.Common.Entity
       // Requires more characters than the newline itself, so a lone newline is never removed.
       if (commandStringBuilder.Length > Environment.NewLine.Length)
       {
-        bool flag = true;
+        bool endsWithNewLine = true;
         for (int i = 0; i < Environment.NewLine.Length; i++)
         {
           char c1 = Environment.NewLine[i];
@@ -126,11 +126,11 @@ namespace Devart.Common.Entity
                   + i];
           if (c1 != c2)
           {
-            flag = false;
+            endsWithNewLine = false;
             break;
           }
         }
-        if (flag)
+        if (endsWithNewLine)
           commandStringBuilder.Length -= Environment.NewLine.Length;
       }
 
