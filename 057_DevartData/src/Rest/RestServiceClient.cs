@@ -147,10 +147,10 @@ namespace Devart.Data.Rest
 					}
 					if (httpWebResponse.ContentType != null && (httpWebResponse.ContentType.Contains("html") || httpWebResponse.ContentType.Contains("text/plain")))
 					{
-						string text2 = base.ReadResponseText(httpWebResponse);
-						if (!string.IsNullOrEmpty(text2))
+						string bodyText = base.ReadResponseText(httpWebResponse);
+						if (!string.IsNullOrEmpty(bodyText))
 						{
-							text = text2;
+							text = bodyText;
 						}
 						throw new JsonRestException(text, ex, httpWebResponse.StatusCode, null);
 					}
