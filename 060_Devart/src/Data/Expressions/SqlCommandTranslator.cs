@@ -278,24 +278,24 @@ namespace Devart.Data.Expressions
         // owner.
         if (expression.Instance == null)
           return (SqlExpression) sqlColumn;
-        int num = -1;
+        int pathIndex = -1;
         DbExpression instance = expression.Instance;
         // Walks from the column outward through nested properties. For x.A.Id the path becomes
-        // ["A", "x"] and num ends at 1.
+        // ["A", "x"] and pathIndex ends at 1.
         while (instance.ExpressionKind == DbExpressionKind.Property)
         {
           DbPropertyExpression dbPropertyExpression = (DbPropertyExpression) instance;
-          this.path[++num] = dbPropertyExpression.Property.Name;
+          this.path[++pathIndex] = dbPropertyExpression.Property.Name;
           instance = dbPropertyExpression.Instance;
         }
         if (instance.ExpressionKind == DbExpressionKind.VariableReference)
-          this.path[++num] = ((DbVariableReferenceExpression) instance).VariableName;
+          this.path[++pathIndex] = ((DbVariableReferenceExpression) instance).VariableName;
         else
           throw new InvalidOperationException ();
-        // num == 0 means the column hangs directly off a variable, for example x.Id.
-        if (num == 0)
+        // pathIndex == 0 means the column hangs directly off a variable, for example x.Id.
+        if (pathIndex == 0)
         {
-          SqlInput sqlInput = this.scope.Find (this.path[num]);
+          SqlInput sqlInput = this.scope.Find (this.path[pathIndex]);
           if (sqlInput != null)
           {
             // An unscoped select is only a wrapper, so the column belongs to whatever that select
@@ -316,9 +316,9 @@ namespace Devart.Data.Expressions
           int index = -1;
           // Walks the path from the variable inward and stops at the first scoped input, which
           // supplies the owner alias.
-          for (; num >= 0; --num)
+          for (; pathIndex >= 0; --pathIndex)
           {
-            SqlInput sqlInput = this.scope.Find (this.path[num]);
+            SqlInput sqlInput = this.scope.Find (this.path[pathIndex]);
             if (sqlInput == null || !sqlInput.Scoped)
             {
               // The first unscoped select that is met is remembered as a fallback owner, in case
@@ -326,7 +326,7 @@ namespace Devart.Data.Expressions
               if (sqlSelect == null && sqlInput != null && sqlInput.Type == SqlExpressionType.Select)
               {
                 sqlSelect = (SqlSelect) sqlInput;
-                index = num;
+                index = pathIndex;
               }
             }
             else
@@ -341,13 +341,13 @@ namespace Devart.Data.Expressions
               // For a scoped select, the inner path entries name the original owners. Owner plus
               // column is looked up to pick up a name that changed while columns were collected,
               // for example "Extent1"+"Id" becoming "Id0".
-              if (sqlInput.Type != SqlExpressionType.Select || num <= 0 ||
+              if (sqlInput.Type != SqlExpressionType.Select || pathIndex <= 0 ||
                   !this.columnAliases.TryGetValue (sqlInput, out dictionary))
                 break;
-              --num;
-              for (; num >= 0; --num)
+              --pathIndex;
+              for (; pathIndex >= 0; --pathIndex)
               {
-                string upper = (this.path[num] + sqlColumn.Name).ToUpper ();
+                string upper = (this.path[pathIndex] + sqlColumn.Name).ToUpper ();
                 string str;
                 if (dictionary.TryGetValue (upper, out str))
                 {
@@ -897,14 +897,14 @@ namespace Devart.Data.Expressions
           sqlColumn.Name = edmMember.Name;
           sqlColumn.OwnerAlias = ((SqlInput) table).Alias;
           sqlColumn.TableName = table.Name;
-          int num = 0;
+          int suffix = 0;
           string alias = sqlColumn.Name;
           // Duplicates get the counter appended: the second "Id" becomes "Id0" and the third
           // "Id01", because the suffix is added to the name already extended. The check ignores
           // case.
           while (columns.ContainsKey (alias.ToUpper ()))
           {
-            alias += num++;
+            alias += suffix++;
             renamed = true;
           }
           sqlColumn.Alias = alias;
@@ -931,11 +931,11 @@ namespace Devart.Data.Expressions
               // An alias, when present, takes priority as the outward name of a column.
               sqlColumn.Name = column.Alias ?? column.Name;
               sqlColumn.OwnerAlias = ((SqlInput) union).Alias;
-              int num = 0;
+              int suffix = 0;
               string alias = sqlColumn.Name;
               while (columns.ContainsKey (alias.ToUpper ()))
               {
-                alias += num++;
+                alias += suffix++;
                 renamed = true;
               }
               sqlColumn.Alias = alias;
@@ -958,11 +958,11 @@ namespace Devart.Data.Expressions
             SqlColumn sqlColumn = new SqlColumn ();
             sqlColumn.Name = column.Alias ?? column.Name;
             sqlColumn.OwnerAlias = ((SqlInput) select).Alias;
-            int num = 0;
+            int suffix = 0;
             string alias = sqlColumn.Name;
             while (columns.ContainsKey (alias.ToUpper ()))
             {
-              alias += num++;
+              alias += suffix++;
               renamed = true;
             }
             sqlColumn.Alias = alias;

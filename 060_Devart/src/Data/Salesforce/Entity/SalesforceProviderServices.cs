@@ -36,7 +36,7 @@ namespace Devart.Data.Salesforce.Entity
       int maximumLength = 0;
       bool isUnicode = true;
       bool isFixedLength = false;
-      bool flag;
+      bool hasNoMaxLength;
       // Each case returns, so maximumLength, isUnicode and isFixedLength matter only for string
       // and binary.
       switch (index1)
@@ -50,10 +50,10 @@ namespace Devart.Data.Salesforce.Entity
         case "string":
           // When no length facet is read, the string usage is left without a maximum length;
           // otherwise that length is applied.
-          flag = !FacetReader.TryGetMaxLength(storeType, out maximumLength);
+          hasNoMaxLength = !FacetReader.TryGetMaxLength(storeType, out maximumLength);
           isUnicode = true;
           isFixedLength = false;
-          if (flag)
+          if (hasNoMaxLength)
             return TypeUsage.CreateStringTypeUsage(edmPrimitiveType, isUnicode, isFixedLength);
           return TypeUsage.CreateStringTypeUsage(edmPrimitiveType, isUnicode, isFixedLength, maximumLength);
         case "time":
@@ -63,9 +63,9 @@ namespace Devart.Data.Salesforce.Entity
           return TypeUsage.CreateDateTimeTypeUsage(edmPrimitiveType, null);
         case "binary":
           // Binary follows the same rule as string: a length is applied only when one is read.
-          flag = !FacetReader.TryGetMaxLength(storeType, out maximumLength);
+          hasNoMaxLength = !FacetReader.TryGetMaxLength(storeType, out maximumLength);
           isFixedLength = false;
-          if (flag)
+          if (hasNoMaxLength)
             return TypeUsage.CreateBinaryTypeUsage(edmPrimitiveType, isFixedLength);
           return TypeUsage.CreateBinaryTypeUsage(edmPrimitiveType, isFixedLength, maximumLength);
         default:
@@ -86,11 +86,11 @@ namespace Devart.Data.Salesforce.Entity
           Facet facet1 = facets[FacetNames.MaxLength];
           // An unbounded or null length, or one over 8000, becomes an unsized binary; e.g. 9000
           // gives no length, 100 gives length 100.
-          bool flag1 = facet1.IsUnbounded || facet1.Value == null || (int) facet1.Value > 8000;
+          bool isUnsizedBinary = facet1.IsUnbounded || facet1.Value == null || (int) facet1.Value > 8000;
           // int.MaxValue is never used, because the unbounded branch returns before length is
           // read.
-          int length = flag1 ? int.MaxValue : (int) facet1.Value;
-          if (flag1)
+          int length = isUnsizedBinary ? int.MaxValue : (int) facet1.Value;
+          if (isUnsizedBinary)
             return TypeUsage.CreateBinaryTypeUsage(this.StoreTypeNameToStorePrimitiveType["binary"], false);
           return TypeUsage.CreateBinaryTypeUsage(this.StoreTypeNameToStorePrimitiveType["binary"], false, length);
         case PrimitiveTypeKind.Boolean:
@@ -120,9 +120,9 @@ namespace Devart.Data.Salesforce.Entity
         case PrimitiveTypeKind.String:
           Facet facet2 = facets[FacetNames.MaxLength];
           // Strings use the same 8000 cutoff as binary and are always Unicode and variable length.
-          bool flag2 = facet2.IsUnbounded || facet2.Value == null || (int) facet2.Value > 8000;
-          int length1 = flag2 ? int.MaxValue : (int) facet2.Value;
-          if (flag2)
+          bool isUnsizedString = facet2.IsUnbounded || facet2.Value == null || (int) facet2.Value > 8000;
+          int length1 = isUnsizedString ? int.MaxValue : (int) facet2.Value;
+          if (isUnsizedString)
             return TypeUsage.CreateStringTypeUsage(this.StoreTypeNameToStorePrimitiveType["string"], true, false);
           return TypeUsage.CreateStringTypeUsage(this.StoreTypeNameToStorePrimitiveType["string"], true, false, length1);
         default:
