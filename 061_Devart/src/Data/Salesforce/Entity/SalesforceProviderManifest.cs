@@ -67,7 +67,7 @@ namespace Devart.Data.Salesforce.Entity
       }
       PrimitiveType storeType2 = base.StoreTypeNameToEdmPrimitiveType[identity];
       int maxLength = 0;
-      bool flag = true;
+      bool isUnicode = true;
       bool fixedLength = false;
       switch (identity)
       {
@@ -81,15 +81,15 @@ namespace Devart.Data.Salesforce.Entity
           // Without a MaxLength facet the string is unbounded. Strings are always Unicode and of
           // variable length.
           bool unboundedFacetValue = !FacetReader.TryGetMaxLength(storeType, out maxLength);
-          flag = true;
+          isUnicode = true;
           fixedLength = false;
           if (unboundedFacetValue)
           {
-            return TypeUsage.CreateStringTypeUsage(storeType2, flag, fixedLength);
+            return TypeUsage.CreateStringTypeUsage(storeType2, isUnicode, fixedLength);
           }
           else
           {
-            return TypeUsage.CreateStringTypeUsage(storeType2, flag, fixedLength, maxLength);
+            return TypeUsage.CreateStringTypeUsage(storeType2, isUnicode, fixedLength, maxLength);
           }
         case StoreTypeNames.TimeType:
         case StoreTypeNames.DateType:
