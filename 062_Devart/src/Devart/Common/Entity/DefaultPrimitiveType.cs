@@ -48,8 +48,8 @@ using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 
 		public override void SetTypeKind(PrimitiveTypeKind structuralType)
 		{
-			bool flag = this.PrimitiveTypeKind != structuralType;
-			if (flag)
+			bool isKindChanged = this.PrimitiveTypeKind != structuralType;
+			if (isKindChanged)
 			{
 				switch (structuralType)
 				{
@@ -63,8 +63,8 @@ using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 				    Type type = ClrTypeMapper.GetClrType(structuralType);
 					// The override is replaced only when absent or when its underlying type
 					// differs, so an existing nullable form of the same type is kept.
-					bool flag2 = this.clrTypeOverride == null || ClrTypeMapper.GetUnderlyingType(this.clrTypeOverride) != type;
-					if (flag2)
+					bool replacesOverride = this.clrTypeOverride == null || ClrTypeMapper.GetUnderlyingType(this.clrTypeOverride) != type;
+					if (replacesOverride)
 					{
 						this.clrTypeOverride = type;
 					}
