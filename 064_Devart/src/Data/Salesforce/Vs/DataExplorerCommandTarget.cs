@@ -88,12 +88,12 @@ namespace Devart.Data.Salesforce.Vs
           Guid prevGuid = VsDataExplorerToolWindowGuid;
           if (shell.FindToolWindow((uint)__VSFINDTOOLWIN.FTW_fFindFirst, ref prevGuid, out frame) == VSConstants.S_OK)
           {
-            object obj = null;
+            object docView = null;
             // Property id -3001 of the tool window frame yields its hierarchy window, cast to
             // IVsUIHierarchyWindow below.
-            if (frame.GetProperty(-3001, out obj) == VSConstants.S_OK)
+            if (frame.GetProperty(-3001, out docView) == VSConstants.S_OK)
             {
-              IVsUIHierarchyWindow hierWnd = (IVsUIHierarchyWindow)obj;
+              IVsUIHierarchyWindow hierWnd = (IVsUIHierarchyWindow)docView;
               var dataConnection = getSelectedConnection(hierWnd);
 
               // Only connections whose provider is DataExplorerClsId are recorded and forwarded;

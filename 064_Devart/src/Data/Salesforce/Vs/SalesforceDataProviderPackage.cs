@@ -150,11 +150,11 @@ namespace Devart.Data.Salesforce.Vs
         // 768 and 3072 are the underlying values of Tls11 and Tls12. Checking which values the
         // runtime's enum actually defines means each flag is added only if it exists, so the
         // result is Tls plus whichever of the two are present, and Ssl3 is dropped.
-        foreach (int num in typeof (SecurityProtocolType).GetEnumValues())
+        foreach (int protocolValue in typeof (SecurityProtocolType).GetEnumValues())
         {
-          if (num == 768)
+          if (protocolValue == 768)
             securityProtocolType |= System.Net.SecurityProtocolType.Tls11;
-          else if (num == 3072)
+          else if (protocolValue == 3072)
             securityProtocolType |= System.Net.SecurityProtocolType.Tls12;
         }
         System.Net.ServicePointManager.SecurityProtocol = securityProtocolType;
