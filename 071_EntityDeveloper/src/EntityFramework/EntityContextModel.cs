@@ -760,8 +760,8 @@ namespace EntityDeveloper.EntityFramework
       List<ModelObjectBase> list = new List<ModelObjectBase>();
       // Method parameters are matched to the storage parameter by name and direction.
       if (parameter.Function != null)
-        foreach (var obj in GetStorageFunctionMappedObjects(parameter.Function))
-          list.AddRange(((Method)obj).Parameters.Where(p => p.Name == parameter.Name && p.Direction == parameter.Direction).OfType<ModelObjectBase>());
+        foreach (var mappedObject in GetStorageFunctionMappedObjects(parameter.Function))
+          list.AddRange(((Method)mappedObject).Parameters.Where(p => p.Name == parameter.Name && p.Direction == parameter.Direction).OfType<ModelObjectBase>());
 
       return list;
     }

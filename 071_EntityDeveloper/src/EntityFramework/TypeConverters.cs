@@ -154,9 +154,9 @@ namespace EntityDeveloper.EntityFramework
             // An empty selection yields true, since no element fails the check.
             if (instance is IEnumerable)
             {
-                foreach (object obj in (IEnumerable)instance)
+                foreach (object selectedObject in (IEnumerable)instance)
                 {
-                    if (!(obj is EntityMethod) || !IsModelDefined((EntityMethod)obj))
+                    if (!(selectedObject is EntityMethod) || !IsModelDefined((EntityMethod)selectedObject))
                         return false;
                 }
                 return true;
@@ -203,9 +203,9 @@ namespace EntityDeveloper.EntityFramework
             
             if (instance is IEnumerable)
             {
-                foreach (object obj in (IEnumerable)instance)
+                foreach (object selectedObject in (IEnumerable)instance)
                 {
-                    if (!(obj is EntityMethod) || !IsModelDefined((EntityMethod)obj))
+                    if (!(selectedObject is EntityMethod) || !IsModelDefined((EntityMethod)selectedObject))
                         return false;
                 }
                 return true;

@@ -1450,10 +1450,10 @@ namespace EntityDeveloper.EntityFramework.UpdatingServices
       // the name is valid, for example "id", "id1", "id2".
       if (!string.IsNullOrEmpty(currentName) && s == currentName)
         return currentName;
-      int num = 1;
+      int suffix = 1;
       string str = s;
       while (!NamesValidator.IsValidParameterName(method, str))
-        str = s + num++.ToString();
+        str = s + suffix++.ToString();
       return str;
     }
 

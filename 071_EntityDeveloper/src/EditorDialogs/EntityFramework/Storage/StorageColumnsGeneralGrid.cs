@@ -141,10 +141,10 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework.Storage
 
 		private void StorageColumnsGeneralGrid_AfterFocusNode(object sender, NodeEventArgs e)
 		{
-			var obj = e.Node.GetValue(this.CHK) as StorageColumn;
+			var focusedColumn = e.Node.GetValue(this.CHK) as StorageColumn;
 			// Locks the Nullable cell for key columns. This runs only when focus moves, so the
 			// lock follows the focused row, not the row being drawn.
-			tlcNullable.OptionsColumn.AllowEdit = (obj == null || !obj.PrimaryKey);
+			tlcNullable.OptionsColumn.AllowEdit = (focusedColumn == null || !focusedColumn.PrimaryKey);
 		}
 
 		private void riCheck_CheckedChanged(object sender, EventArgs e)
