@@ -109,10 +109,10 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 		{
 			base.SetColumnsEditable(edit);
 
-			PropertyMappingsDataSource obj = edit as PropertyMappingsDataSource;
+			PropertyMappingsDataSource mappingSource = edit as PropertyMappingsDataSource;
 			// The primary key column is editable only for properties declared in the class being
 			// shown, not inherited ones.
-			if (obj != null && obj.Property.ParentClass == this.DataSource)
+			if (mappingSource != null && mappingSource.Property.ParentClass == this.DataSource)
 				this.tlcEntityKey.OptionsColumn.AllowEdit = true;
 		}
 
@@ -122,19 +122,19 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 			{
 				EntityColumn column = (EntityColumn)((IColumnEdit)columnValue).GetSource();
 
-				PropertyMappingsDataSource obj = columnValue as PropertyMappingsDataSource;
-				if (obj != null)
+				PropertyMappingsDataSource mappingSource = columnValue as PropertyMappingsDataSource;
+				if (mappingSource != null)
 				{
 					if (column == null)
 						return "<not mapped>";
 
-					EntityProperty prop = (EntityProperty)obj.Property;
+					EntityProperty prop = (EntityProperty)mappingSource.Property;
 					// With a mapping path, the default column name follows the first path member:
 					// the table-per-type key column for inheritance, or a name combined with the
 					// owning property's name.
-					if (obj.PropertyKeyMapping.PropertyPath.Count > 0)
+					if (mappingSource.PropertyKeyMapping.PropertyPath.Count > 0)
 					{
-						object member = obj.PropertyKeyMapping.PropertyPath.First();
+						object member = mappingSource.PropertyKeyMapping.PropertyPath.First();
 						if (member is EntityInheritance)
 							return ((EntityInheritance)member).GetTptPrimaryKeyColumnName(prop.Name);
 						if (member is Property)
@@ -186,21 +186,21 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 
 				EntityColumnFrame dialog = new EntityColumnFrame() { Model = Model };
 
-				PropertyMappingsDataSource obj = prop as PropertyMappingsDataSource;
+				PropertyMappingsDataSource mappingSource = prop as PropertyMappingsDataSource;
 				PropertyMappingValue mappingValue = null;
 				bool externalMapping = false;
-				if (obj != null)
-					dialog.DefaultNotNull = !obj.Property.Nullable;
+				if (mappingSource != null)
+					dialog.DefaultNotNull = !mappingSource.Property.Nullable;
 
 
-				if (obj != null && obj.PropertyKeyMapping.PropertyPath.Count > 0)
+				if (mappingSource != null && mappingSource.PropertyKeyMapping.PropertyPath.Count > 0)
 				{
 					// A path-specific mapping that does not exist yet is created here but added to
 					// the property's mappings only when the dialog is accepted.
-					mappingValue = obj.MapableProperty.PropertyMapping.SpecificSource[obj.PropertyKeyMapping];
+					mappingValue = mappingSource.MapableProperty.PropertyMapping.SpecificSource[mappingSource.PropertyKeyMapping];
 					if (mappingValue == null)
 					{
-						mappingValue = new PropertyMappingValue(obj.PropertyKeyMapping, (Class)obj.MappedClass, obj.MapableProperty);
+						mappingValue = new PropertyMappingValue(mappingSource.PropertyKeyMapping, (Class)mappingSource.MappedClass, mappingSource.MapableProperty);
 						externalMapping = true;
 					}
 					dialog.MappingValue = mappingValue;
@@ -218,7 +218,7 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 					}
 					else if (externalMapping)
 					{
-						obj.MapableProperty.PropertyMapping.SpecificSource.Add(mappingValue);
+						mappingSource.MapableProperty.PropertyMapping.SpecificSource.Add(mappingValue);
 					}
 
 					string colName = "";

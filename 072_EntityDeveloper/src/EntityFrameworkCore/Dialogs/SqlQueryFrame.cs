@@ -218,15 +218,15 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 
 			ServerInfoBase serverInfo = Services.GetVendor(this.Model).ServerInfo;
 			StringBuilder sql = new StringBuilder("SELECT ");
-			bool flag = true;
+			bool isFirstColumn = true;
 			// Builds a readable default query, e.g. properties mapped to Id and Name on table T in
 			// schema S give "SELECT Id, Name" then "  FROM S.T", each identifier quoted only when
 			// the server needs it.
 			foreach (string columnName in entity.Properties.OfType<EntityProperty>().Select(p => p.GetColumn(null).GetUsedName()))
 			{
-				if (flag)
+				if (isFirstColumn)
 				{
-					flag = false;
+					isFirstColumn = false;
 				}
 				else
 				{

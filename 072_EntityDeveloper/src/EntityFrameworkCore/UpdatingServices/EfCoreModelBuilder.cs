@@ -548,13 +548,13 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 		/// </summary>
 		public bool CanConvertDefaultValue(string defaultValue, Type type)
 		{
-			bool flag;
+			bool canConvert;
 			try
 			{
 				if (type == typeof(DateTime))
 				{
 					DateTime now;
-					flag = DateTime.TryParse(defaultValue, out now);
+					canConvert = DateTime.TryParse(defaultValue, out now);
 				}
 				else if (type == typeof(string))
 				{
@@ -582,7 +582,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 					{
 						return true;
 					}
-					flag = false;
+					canConvert = false;
 				}
 				else if (type == typeof(bool))
 				{
@@ -601,21 +601,21 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 						return true;
 					}
 					bool parsedValue;
-					flag = bool.TryParse(defaultValue, out parsedValue);
+					canConvert = bool.TryParse(defaultValue, out parsedValue);
 				}
 				else
 				{
 					// Any other type is tried with an invariant-culture conversion; a throw means
 					// it cannot be converted.
 					Convert.ChangeType(defaultValue, type, CultureInfo.InvariantCulture);
-					flag = true;
+					canConvert = true;
 				}
 			}
 			catch
 			{
-				flag = false;
+				canConvert = false;
 			}
-			return flag;
+			return canConvert;
 		}
 
 		protected override void ConvertForeignKey(DbForeignKey foreignKey, Association association)
@@ -833,14 +833,14 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 			StringBuilder stringBuilder = new StringBuilder();
 			// The name is built as schema.package.procedure; each part is quoted only when needed,
 			// and the schema is kept only when PreserveSchemaName is on.
-			bool flag = this.TargetServer.IsPackagesSupported && procedure.Package != null &&
+			bool hasPackage = this.TargetServer.IsPackagesSupported && procedure.Package != null &&
 			            !string.IsNullOrEmpty(procedure.Package.Name);
 			if (this.TargetServer.IsSchemasSupported && !string.IsNullOrEmpty(procedure.Schema.Name) &&
 			    this.GetEntityModel().Settings.PreserveSchemaName)
 			{
 				stringBuilder.Append(this.TargetServer.QuoteIfNeed(procedure.Schema.Name) + ".");
 			}
-			if (flag)
+			if (hasPackage)
 			{
 				stringBuilder.Append(this.TargetServer.QuoteIfNeed(procedure.Package.Name) + ".");
 			}

@@ -149,15 +149,15 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 
     private void GeneratePropertyMapping(EntityProperty entityProperty, string changedAttribute, PropertyMappingKey key)
     {
-      bool flag = string.IsNullOrEmpty(changedAttribute);
-      if (flag || changedAttribute == "Name")
+      bool isAttributeEmpty = string.IsNullOrEmpty(changedAttribute);
+      if (isAttributeEmpty || changedAttribute == "Name")
         entityProperty.Column.Name = this.ServerInfo.QuoteIfNeed(this.GetDbObjectName(entityProperty.Name, this.ModelFirstSettings.DbObjectMemberRules));
       ComplexType type = entityProperty.Type as ComplexType;
       if (type == null)
       {
                 // Only a blank change or one of the listed column-affecting attributes rebuilds
                 // the SQL type; any other attribute change leaves the column untouched.
-                if (!(flag || changedAttribute == "Type") && !(changedAttribute == "MaxLength") && (!(changedAttribute == "Scale") && !(changedAttribute == "Precision")) && (!(changedAttribute == "Unicode") && !(changedAttribute == "FixedLength") && (!(changedAttribute == "DefaultValue") && !(changedAttribute == "Nullable")) && !(changedAttribute == "Generated")))
+                if (!(isAttributeEmpty || changedAttribute == "Type") && !(changedAttribute == "MaxLength") && (!(changedAttribute == "Scale") && !(changedAttribute == "Precision")) && (!(changedAttribute == "Unicode") && !(changedAttribute == "FixedLength") && (!(changedAttribute == "DefaultValue") && !(changedAttribute == "Nullable")) && !(changedAttribute == "Generated")))
                     return;
 
                 this.GeneratePropertyMapping(entityProperty, key);
@@ -166,7 +166,7 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
       {
                 // A complex-typed property is expanded into its members only on a full
                 // regeneration (blank attribute), never on a single-attribute change.
-                if (!flag)
+                if (!isAttributeEmpty)
                     return;
                 // Extends the mapping key's path with this property so nested complex-type members
                 // are keyed by the full path from the owning class.
