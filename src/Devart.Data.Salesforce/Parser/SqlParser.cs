@@ -170,9 +170,9 @@ namespace Devart.Data.Internal.Parser
 			decimal number;
 			if (decimal.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
 				return new SqlConstant(number, SqlDataType.Decimal);
-			bool flag;
-			if (bool.TryParse(text, out flag))
-				return new SqlConstant(flag, SqlDataType.Boolean);
+			bool boolean;
+			if (bool.TryParse(text, out boolean))
+				return new SqlConstant(boolean, SqlDataType.Boolean);
 			return new SqlConstant(text);
 		}
 
