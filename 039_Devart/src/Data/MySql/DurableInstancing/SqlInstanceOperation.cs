@@ -101,26 +101,26 @@ namespace Devart.Data.MySql.DurableInstancing
           cmd.Parameters.Add("p_properties", keys[0].BinaryData.Array == null ? (object) DBNull.Value : keys[0].BinaryData.Array.ToArray());
           cmd.ExecuteNonQuery();
         }
-        using (MySqlCommand command2 = new MySqlCommand("AssociateKeys", connection))
+        using (MySqlCommand associateKeysCommand = new MySqlCommand("AssociateKeys", connection))
         {
-          command2.CommandType = CommandType.StoredProcedure;
-          command2.Parameters.Add("p_surrogateInstanceId", surrogateInstanceId);
-          command2.Parameters.Add("p_encodingOption", encodingOption);
-          command2.Parameters.Add("p_singleKeyId", keyId);
+          associateKeysCommand.CommandType = CommandType.StoredProcedure;
+          associateKeysCommand.Parameters.Add("p_surrogateInstanceId", surrogateInstanceId);
+          associateKeysCommand.Parameters.Add("p_encodingOption", encodingOption);
+          associateKeysCommand.Parameters.Add("p_singleKeyId", keyId);
           if (keys[0].BinaryData.Array != null)
           {
-            command2.Parameters.Add("p_keysToAssociateData", keys[0].BinaryData.Array.ToArray());
+            associateKeysCommand.Parameters.Add("p_keysToAssociateData", keys[0].BinaryData.Array.ToArray());
           }
           else
           {
-            command2.Parameters.Add("p_keysToAssociateData", DBNull.Value);
+            associateKeysCommand.Parameters.Add("p_keysToAssociateData", DBNull.Value);
           }
           // The procedure's return value is the result code, cast to int and handed back as the
           // load result.
           MySqlParameter returnValue = new MySqlParameter();
           returnValue.Direction = ParameterDirection.ReturnValue;
-          command2.Parameters.Add(returnValue);
-          command2.ExecuteNonQuery();
+          associateKeysCommand.Parameters.Add(returnValue);
+          associateKeysCommand.ExecuteNonQuery();
           return (int) returnValue.Value;
         }
       }
@@ -239,14 +239,14 @@ namespace Devart.Data.MySql.DurableInstancing
         foreach (KeyValuePair<XName, InstanceValue> pair in SerializationUtilities.DeserializeMetadataPropertyBag(serializedChange, encodingOption))
         {
           XName key = pair.Key;
-          InstanceValue value2 = pair.Value;
-          if (value2.Value is DeletedMetadataValue)
+          InstanceValue instanceValue = pair.Value;
+          if (instanceValue.Value is DeletedMetadataValue)
           {
             metadata.Remove(key);
           }
           else
           {
-            metadata[key] = value2;
+            metadata[key] = instanceValue;
           }
         }
       }
@@ -312,7 +312,7 @@ namespace Devart.Data.MySql.DurableInstancing
           isInitialized = reader.GetBoolean(8);
         }
       }
-      LoadWorkflowByInstanceKeyCommand command2 = base.InstancePersistenceCommand as LoadWorkflowByInstanceKeyCommand;
+      LoadWorkflowByInstanceKeyCommand loadByKeyCommand = base.InstancePersistenceCommand as LoadWorkflowByInstanceKeyCommand;
       // Each binding is made only if not already present, so a handle bound on an earlier load is
       // left as is.
       if (!base.InstancePersistenceContext.InstanceView.IsBoundToInstance)
@@ -350,24 +350,24 @@ namespace Devart.Data.MySql.DurableInstancing
           }
         }
       }
-      else if (command2 != null)
+      else if (loadByKeyCommand != null)
       {
-        foreach (KeyValuePair<Guid, IDictionary<XName, InstanceValue>> pair in command2.InstanceKeysToAssociate)
+        foreach (KeyValuePair<Guid, IDictionary<XName, InstanceValue>> pair in loadByKeyCommand.InstanceKeysToAssociate)
         {
           // Add throws on a duplicate key id.
           this.associatedKeys.Add(pair.Key, pair.Value);
         }
-        if (!this.associatedKeys.ContainsKey(command2.LookupInstanceKey))
+        if (!this.associatedKeys.ContainsKey(loadByKeyCommand.LookupInstanceKey))
         {
-          base.InstancePersistenceContext.AssociatedInstanceKey(command2.LookupInstanceKey);
-          this.associatedKeys.Add(command2.LookupInstanceKey, new Dictionary<XName, InstanceValue>());
+          base.InstancePersistenceContext.AssociatedInstanceKey(loadByKeyCommand.LookupInstanceKey);
+          this.associatedKeys.Add(loadByKeyCommand.LookupInstanceKey, new Dictionary<XName, InstanceValue>());
         }
       }
       // Every key the command asked to associate is reported to the context with its metadata
       // values, whether or not the instance is completed.
-      if (command2 != null)
+      if (loadByKeyCommand != null)
       {
-        foreach (KeyValuePair<Guid, IDictionary<XName, InstanceValue>> pair2 in command2.InstanceKeysToAssociate)
+        foreach (KeyValuePair<Guid, IDictionary<XName, InstanceValue>> pair2 in loadByKeyCommand.InstanceKeysToAssociate)
         {
           base.InstancePersistenceContext.AssociatedInstanceKey(pair2.Key);
           if (pair2.Value != null)
