@@ -647,17 +647,17 @@ namespace Devart.Shell.Controls
     {
       this.shownEncodings = FileUtils.GetSystemEncodings(true);
       int count = this.shownEncodings.Count;
-      int index1 = 0;
-      for (int index2 = 0; index2 < count; ++index2)
+      int selectedIndex = 0;
+      for (int index = 0; index < count; ++index)
       {
-        EncodingInfo shownEncoding = this.shownEncodings[index2];
+        EncodingInfo shownEncoding = this.shownEncodings[index];
         // Preselects the current Encoding; with no match or a null Encoding the first item stays
         // selected.
         if (this.encoding != null && shownEncoding.CodePage == this.encoding.CodePage)
-          index1 = index2;
+          selectedIndex = index;
         this.cbEncoding.Items.Add(string.Format("{0} - Codepage {1}", shownEncoding.DisplayName, shownEncoding.CodePage));
       }
-      this.cbEncoding.SelectedIndex = index1;
+      this.cbEncoding.SelectedIndex = selectedIndex;
     }
 
     /// <summary>
