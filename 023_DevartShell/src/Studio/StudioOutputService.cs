@@ -390,11 +390,11 @@ namespace Devart.Shell.Studio {
         // Keys are collected first, because removing from the dictionary while enumerating its
         // Keys throws.
         ArrayList removeErrors = new ArrayList();
-        foreach (int key1 in ((StudioOutputPane)this.panes[key]).Errors.Keys)
-          if (e.Errors.Contains(((StudioOutputPane)this.panes[key]).Errors[key1]))
-            removeErrors.Add(key1);
-        foreach (int key1 in removeErrors)
-          ((StudioOutputPane)this.panes[key]).Errors.Remove(key1);
+        foreach (int errorKey in ((StudioOutputPane)this.panes[key]).Errors.Keys)
+          if (e.Errors.Contains(((StudioOutputPane)this.panes[key]).Errors[errorKey]))
+            removeErrors.Add(errorKey);
+        foreach (int errorKey in removeErrors)
+          ((StudioOutputPane)this.panes[key]).Errors.Remove(errorKey);
       }
     }
 
