@@ -651,21 +651,21 @@ namespace Devart.Data.Expressions
             sqlColumn1.Expression = sqlExpression;
           result.AddColumn (sqlColumn1);
         }
-        int index1 = 0;
+        int aggregateIndex = 0;
         // Aggregate aliases start after the keys. With 2 keys, aggregate 0 uses property 2.
-        int index2 = expression.Keys.Count;
-        while (index1 < expression.Aggregates.Count)
+        int propertyIndex = expression.Keys.Count;
+        while (aggregateIndex < expression.Aggregates.Count)
         {
-          DbFunctionAggregate functionAggregate = expression.Aggregates[index1] as DbFunctionAggregate;
+          DbFunctionAggregate functionAggregate = expression.Aggregates[aggregateIndex] as DbFunctionAggregate;
           if (functionAggregate == null)
             throw new NotSupportedException (
-              string.Format ("Unsupported aggregate type '{0}'", (object) expression.Aggregates[index1].GetType ()));
+              string.Format ("Unsupported aggregate type '{0}'", (object) expression.Aggregates[aggregateIndex].GetType ()));
           SqlColumn sqlColumn = new SqlColumn ();
           sqlColumn.Expression = this.CreateAggregate (functionAggregate);
-          sqlColumn.Alias = rowType.Properties[index2].Name;
+          sqlColumn.Alias = rowType.Properties[propertyIndex].Name;
           result.AddColumn (sqlColumn);
-          ++index1;
-          ++index2;
+          ++aggregateIndex;
+          ++propertyIndex;
         }
         return (SqlExpression) result;
       }

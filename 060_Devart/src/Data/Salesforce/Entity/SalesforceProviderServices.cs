@@ -28,18 +28,18 @@ namespace Devart.Data.Salesforce.Entity
     {
       if (storeType == null)
         throw new ArgumentNullException("storeType");
-      string index1 = storeType.EdmType.Name.ToLowerInvariant();
+      string storeTypeName = storeType.EdmType.Name.ToLowerInvariant();
       // Names missing from the lookup table are rejected here, before the switch is reached.
-      if (!this.StoreTypeNameToEdmPrimitiveType.ContainsKey(index1))
-        throw new NotSupportedException(string.Format("The underlying provider does not support the type '{0}'.", index1));
-      PrimitiveType edmPrimitiveType = this.StoreTypeNameToEdmPrimitiveType[index1];
+      if (!this.StoreTypeNameToEdmPrimitiveType.ContainsKey(storeTypeName))
+        throw new NotSupportedException(string.Format("The underlying provider does not support the type '{0}'.", storeTypeName));
+      PrimitiveType edmPrimitiveType = this.StoreTypeNameToEdmPrimitiveType[storeTypeName];
       int maximumLength = 0;
       bool isUnicode = true;
       bool isFixedLength = false;
       bool hasNoMaxLength;
       // Each case returns, so maximumLength, isUnicode and isFixedLength matter only for string
       // and binary.
-      switch (index1)
+      switch (storeTypeName)
       {
         case "boolean":
         case "byte":
@@ -69,7 +69,7 @@ namespace Devart.Data.Salesforce.Entity
             return TypeUsage.CreateBinaryTypeUsage(edmPrimitiveType, isFixedLength);
           return TypeUsage.CreateBinaryTypeUsage(edmPrimitiveType, isFixedLength, maximumLength);
         default:
-          throw new NotSupportedException(string.Format("The underlying provider does not support the type '{0}'.", index1));
+          throw new NotSupportedException(string.Format("The underlying provider does not support the type '{0}'.", storeTypeName));
       }
     }
 
