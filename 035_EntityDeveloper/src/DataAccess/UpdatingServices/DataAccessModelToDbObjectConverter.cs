@@ -276,11 +276,11 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
 			if (!columnToColumnInfo.ContainsKey(column))
 				return false;
 			DataAccessColumn dataAccessColumn = columnToColumnInfo[column].Column;
-			KeyPair<DbCursor, DataAccessColumn> key1 = new KeyPair<DbCursor, DataAccessColumn>(cursor, dataAccessColumn);
+			KeyPair<DbCursor, DataAccessColumn> cursorAndColumn = new KeyPair<DbCursor, DataAccessColumn>(cursor, dataAccessColumn);
 			// The first column registered for a cursor and mapped column wins. Later duplicates
 			// never replace it in the lookup.
-			if (!this.cursorAndColumnToColumn.ContainsKey(key1))
-				cursorAndColumnToColumn.Add(key1, column);
+			if (!this.cursorAndColumnToColumn.ContainsKey(cursorAndColumn))
+				cursorAndColumnToColumn.Add(cursorAndColumn, column);
 
 			if (isPropertyPrimaryKey)
 			{
