@@ -187,9 +187,9 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 			else if (isFullPass)
 			{
 				PropertyMappingKey propertyMappingKey = new PropertyMappingKey(mappingKey.PropertyPath, property);
-				foreach (HibernateProperty property2 in complexType.Properties)
+				foreach (HibernateProperty memberProperty in complexType.Properties)
 				{
-					this.ModifyProperty(property2, "", propertyMappingKey);
+					this.ModifyProperty(memberProperty, "", propertyMappingKey);
 				}
 			}
 		}
