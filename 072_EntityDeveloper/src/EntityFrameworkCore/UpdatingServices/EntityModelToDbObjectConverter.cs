@@ -212,8 +212,8 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices {
       // their own prefixed column names.
       key = new PropertyMappingKey(key.PropertyPath, property);
       List<DbColumn> columns = new List<DbColumn>();
-      foreach (EntityProperty property2 in type.Properties) {
-        columns.AddRange(this.GetDbColumns(table, property2, key, processPrimaryKey));
+      foreach (EntityProperty memberProperty in type.Properties) {
+        columns.AddRange(this.GetDbColumns(table, memberProperty, key, processPrimaryKey));
       }
       return columns;
     }
