@@ -69,10 +69,9 @@ namespace Devart.Shell.Controls
 		
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
-			// The base handler, which raises Click, runs only when the button is released over the
-			// control, so dragging off cancels the click.
-			if (this.ClientRectangle.Contains(e.Location))
-				base.OnMouseUp(e);
+			// The base handler raises Click only when the button is released over the control, so
+			// dragging off cancels the click.
+			base.OnMouseUp(e);
 			// Returns to the hover look after release.
 			OnMouseEnter(e);
 		}

@@ -105,6 +105,26 @@ namespace Backend.Tests.Shell
             });
         }
 
+        // Pressed on a button in the window, dragged off and released outside: no click, but the
+        // button's MouseUp subscribers hear the release.
+        [Fact]
+        public void CustomButton_DraggedOffAndReleased_RaisesMouseUpButNoClick()
+        {
+            ShellRunner.Run(mainForm =>
+            {
+                Devart.Shell.Controls.CustomButton button = new Devart.Shell.Controls.CustomButton();
+                ((Form)mainForm).Controls.Add(button);
+                int clicks = 0, ups = 0;
+                button.Click += delegate { clicks++; };
+                button.MouseUp += delegate { ups++; };
+                foreach (int[] m in new[] { new[] { 0x201, 1, 5, 5 }, new[] { 0x200, 1, 300, 300 }, new[] { 0x202, 0, 300, 300 } })
+                    typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(button, new object[] { Message.Create(button.Handle, m[0], (IntPtr)m[1], (IntPtr)(m[3] << 16 | m[2])) });
+                Assert.Equal(0, clicks);
+                Assert.Equal(1, ups);
+            });
+        }
+
         [Fact]
         public void Layout_SavedOnExit_RestoredOnNextStart()
         {
