@@ -86,9 +86,9 @@ namespace Devart.Shell.Studio
               break;
           }
           if (toolbarInContext)
-            visibility = Visibility.Visible;
-          else
             visibility = Visibility.VisibleByUIContext;
+          else
+            visibility = Visibility.Visible;
         }
       }
     }

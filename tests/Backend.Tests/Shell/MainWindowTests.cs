@@ -105,6 +105,26 @@ namespace Backend.Tests.Shell
             });
         }
 
+        // A toolbar the user shows that no active context lists is marked visible by the user; one
+        // the active Diagram context lists is marked shown by that context.
+        [Fact]
+        public void ToolbarShownByUser_MarkedVisible_UnlessAnActiveContextListsIt()
+        {
+            ShellRunner.Run(mainForm =>
+            {
+                BarCollection bars = ((BarManager)mainForm.BarManager).Bars;
+                ServiceManager.UIContexts.SetUIContextActive("Diagram", true);
+                foreach (string name in new[] { "ToolbarStandard", "EdDiagramToolbar" })
+                {
+                    bars[name].Visible = false;
+                    bars[name].Visible = true;
+                }
+                Assert.Equal(Visibility.Visible, ServiceManager.CommandBars["ToolbarStandard"].Visibility);
+                Assert.Equal(Visibility.VisibleByUIContext, ServiceManager.CommandBars["EdDiagramToolbar"].Visibility);
+                ServiceManager.UIContexts.SetUIContextActive("Diagram", false);
+            });
+        }
+
         // Pressed on a button in the window, dragged off and released outside: no click, but the
         // button's MouseUp subscribers hear the release.
         [Fact]
