@@ -91,7 +91,7 @@ namespace Devart.Shell
             hexFormatter.DataFormatDone += new EventHandler(DataFormatted);
             hexFormatter.PageFormatDone += new EventHandler(PageFormatted);
 
-            TextChanged += new EventHandler<TextChangedEventArgs>(HexEditor_TextChanged);
+            base.TextChanged += new EventHandler(HexEditor_TextChanged);
         }
 
         public bool IsEmpty
@@ -811,10 +811,10 @@ namespace Devart.Shell
             Text = hexFormatter.FormattedText;
         }
 
-        private void HexEditor_TextChanged(object sender, TextChangedEventArgs args)
+        private void HexEditor_TextChanged(object sender, EventArgs args)
         {
             if (TextChanged != null)
-                TextChanged(sender, args);
+                TextChanged(sender, new TextChangedEventArgs());
         }
 
         private void HexEditor_MouseUp(object sender, MouseEventArgs e)

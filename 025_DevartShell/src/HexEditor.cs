@@ -74,7 +74,7 @@ namespace Devart.Shell
       MouseUp += new MouseEventHandler(HexEditor_MouseUp);
       SelectionChanged += new EventHandler(HexEditor_SelectionChanged);
 
-      TextChanged += new EventHandler<TextChangedEventArgs>(HexEditor_TextChanged);
+      base.TextChanged += new EventHandler(HexEditor_TextChanged);
     }
     #endregion
 
@@ -368,11 +368,11 @@ namespace Devart.Shell
       Text = hexFormatter.FormattedText;
     }
 
-    private void HexEditor_TextChanged(object sender, TextChangedEventArgs args)
+    private void HexEditor_TextChanged(object sender, EventArgs args)
     {
       if (TextChanged != null)
       {
-        TextChanged(sender, args);
+        TextChanged(sender, new TextChangedEventArgs());
       }
     }
 

@@ -231,6 +231,8 @@ namespace Backend.Tests.Shell
                 }
 
                 ITextEditor hex = editors.CreateEditor(TextEditorType.Hex);
+                int changes = 0;
+                ((Control)hex).Controls.OfType<IHexEditor>().Single().TextChanged += delegate { changes++; };
                 ((IHexEditor)hex).Data = new byte[] { 0x41, 0x42 };
                 for (int i = 0; i < 200 && hex.IsEmpty; i++)
                 {
@@ -239,6 +241,7 @@ namespace Backend.Tests.Shell
                 }
                 Assert.Contains("41 42", hex.Text);
                 Assert.EndsWith("AB", hex.Text.TrimEnd());
+                Assert.True(changes > 0);
             });
         }
 
