@@ -474,17 +474,17 @@ namespace Devart.Data.SQLite.Entity
     #region Julianday
 
     /// <summary>
-    /// Declared as a nullable long result, so the value is read back into a long. Any fractional
-    /// part the engine returns depends on how the provider converts the column.
+    /// Declared as a nullable double result, so the fractional part the engine returns for the
+    /// time of day is kept.
     /// </summary>
     [EdmFunction("Devart.Data.SQLite", "julianday")]
-    public static long? Julianday(string ts1)
+    public static double? Julianday(string ts1)
     {
       throw NewNotSupportedException();
     }
 
     [EdmFunction("Devart.Data.SQLite", "julianday")]
-    public static long? Julianday(string ts1, string ts2)
+    public static double? Julianday(string ts1, string ts2)
     {
       throw NewNotSupportedException();
     }

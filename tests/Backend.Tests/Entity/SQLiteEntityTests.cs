@@ -120,6 +120,7 @@ namespace Backend.Tests.Entity
                     Assert.Equal("desk", gadgets.OrderByDescending(g => g.Price).First().Name);
                     Assert.Equal(new[] { "lamp", "pen" }, gadgets.OrderBy(g => g.Name).Skip(1).Take(2).Select(g => g.Name).ToArray());
                     Assert.Equal(new[] { "LAMP" }, gadgets.Where(g => SQLiteFunctions.Like(g.Name, "l%")).Select(g => SQLiteFunctions.Upper(g.Name)).ToArray());
+                    Assert.Equal(2451545.25, (double)gadgets.Where(g => g.Name == "desk").Select(g => SQLiteFunctions.Julianday("2000-01-01 18:00:00")).Single());
                     Assert.Equal(3, gadgets.Count());
                     Assert.Equal(new[] { "desk:99.00" }, (from a in gadgets join b in gadgets on a.Id equals b.Id where b.Price > 50 select new { a.Name, b.Price }).AsEnumerable().Select(x => x.Name + ":" + x.Price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture)).ToArray());
                     Assert.Equal(new[] { "d:1", "l:1", "p:1" }, gadgets.GroupBy(g => g.Name.Substring(0, 1)).OrderBy(g => g.Key).Select(g => new { g.Key, Count = g.Count() }).AsEnumerable().Select(g => g.Key + ":" + g.Count).ToArray());
