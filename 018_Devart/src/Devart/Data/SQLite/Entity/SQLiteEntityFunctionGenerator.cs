@@ -370,28 +370,36 @@ namespace Devart.Data.SQLite.Entity
     }
 
     /// <summary>
-    /// Same reversed argument order as Truncate; keep both in step if one changes.
+    /// Same reversed argument order as Truncate when a second argument is given; keep both in step
+    /// if one changes. The canonical Floor has only the value argument.
     /// </summary>
     private static IRelationalCommandBuilder HandleFloorFunction(EntitySqlGenerator visitor, DbFunctionExpression expression)
     {
       IRelationalCommandBuilder sqlBuilder = CreateSqlBuilder(visitor);
       sqlBuilder.Append("floor(");
-      Accept(expression.Arguments[1], visitor, sqlBuilder);
-      sqlBuilder.Append(EntityConfig.SqlFormatting.Comma);
+      if (expression.Arguments.Count > 1)
+      {
+        Accept(expression.Arguments[1], visitor, sqlBuilder);
+        sqlBuilder.Append(EntityConfig.SqlFormatting.Comma);
+      }
       Accept(expression.Arguments[0], visitor, sqlBuilder);
       sqlBuilder.Append(SQLiteFormatter.RightParenthesis);
       return sqlBuilder;
     }
 
     /// <summary>
-    /// Same reversed argument order as Truncate and Floor.
+    /// Same reversed argument order as Truncate and Floor; like Floor, the canonical Ceiling has
+    /// only the value argument.
     /// </summary>
     private static IRelationalCommandBuilder HandleCeilingFunction(EntitySqlGenerator visitor, DbFunctionExpression expression)
     {
       IRelationalCommandBuilder sqlBuilder = CreateSqlBuilder(visitor);
       sqlBuilder.Append(SQLiteSystemFunctions.Ceiling);
-      Accept(expression.Arguments[1], visitor, sqlBuilder);
-      sqlBuilder.Append(EntityConfig.SqlFormatting.Comma);
+      if (expression.Arguments.Count > 1)
+      {
+        Accept(expression.Arguments[1], visitor, sqlBuilder);
+        sqlBuilder.Append(EntityConfig.SqlFormatting.Comma);
+      }
       Accept(expression.Arguments[0], visitor, sqlBuilder);
       sqlBuilder.Append(SQLiteFormatter.RightParenthesis);
       return sqlBuilder;
