@@ -204,25 +204,25 @@ namespace Devart.Data.SQLite
 
 
     /// <summary>
-    /// First prefix match wins, so "INT" also matches "INTEGER" and "INT UNSIGNED", giving Int32;
-    /// "BIGINT UNSIGNED" resolves to Int64 and "TIMESTAMP" is reached only because "TIME" is tested
-    /// later, not before it.
+    /// First prefix match wins, so "INT" also matches "INTEGER", giving Int32; the unsigned names,
+    /// "DATETIME" and "TIMESTAMP" are reached only because they are tested before the shorter
+    /// names they start with.
     /// </summary>
     static type_name[] typeNames = new type_name[]
     {
-      new type_name("INT",                    DbType.Int32),
-      new type_name("SMALLINT",               DbType.Int16),
-      new type_name("BIGINT",                 DbType.Int64),
-      new type_name("TINYINT",                DbType.SByte),
       new type_name("SMALLINT UNSIGNED",      DbType.UInt16),
       new type_name("INT UNSIGNED",           DbType.UInt32),
       new type_name("BIGINT UNSIGNED",        DbType.UInt64),
       new type_name("TINYINT UNSIGNED",       DbType.Byte),
+      new type_name("INT",                    DbType.Int32),
+      new type_name("SMALLINT",               DbType.Int16),
+      new type_name("BIGINT",                 DbType.Int64),
+      new type_name("TINYINT",                DbType.SByte),
 
-      new type_name("DATE",                   DbType.Date),
       new type_name("DATETIME",               DbType.DateTime),
-      new type_name("TIME",                   DbType.Time),
+      new type_name("DATE",                   DbType.Date),
       new type_name("TIMESTAMP",              DbType.DateTime),
+      new type_name("TIME",                   DbType.Time),
       new type_name("YEAR",                   DbType.Int16),
 
       new type_name("BINARY",                 DbType.Binary),
