@@ -699,14 +699,14 @@ namespace EntityDeveloper.DbMetaData
 				if (leftSideTable == null)
 					continue;
 
-				DbForeignKey key = leftSideTable.AddNewForeignKey();
-
-				key.Name = record.ConstraintName;
-
 				DbTable referencingTable = relationSchema.Tables.Find(t => t.Name == record.RelationTableName);
 
 				if (referencingTable == null)
 					continue;
+
+				DbForeignKey key = leftSideTable.AddNewForeignKey();
+
+				key.Name = record.ConstraintName;
 
 				key.ReferencedTable = referencingTable;
 

@@ -98,11 +98,17 @@ namespace Backend.Tests.Core
                     "ALTER TABLE customers ADD CONSTRAINT uq_customers_name UNIQUE (name);" +
                     "CREATE VIEW big_orders AS SELECT id, total FROM orders WHERE total > 100;" +
                     "CREATE FUNCTION order_count(customer int) RETURNS bigint LANGUAGE sql AS 'SELECT count(*) FROM orders WHERE customer_id = customer';" +
-                    "CREATE PROCEDURE add_order(o int, c int) LANGUAGE sql AS 'INSERT INTO orders (id, customer_id) VALUES (o, c)';");
+                    "CREATE PROCEDURE add_order(o int, c int) LANGUAGE sql AS 'INSERT INTO orders (id, customer_id) VALUES (o, c)';" +
+                    "CREATE SCHEMA geo; CREATE TABLE geo.regions (id int, yr int, PRIMARY KEY (id, yr)) PARTITION BY RANGE (yr);" +
+                    "CREATE TABLE geo.regions_2020 PARTITION OF geo.regions FOR VALUES FROM (2020) TO (2021);" +
+                    "CREATE SCHEMA sales; CREATE TABLE sales.shops (id int PRIMARY KEY, region_id int, region_yr int, FOREIGN KEY (region_id, region_yr) REFERENCES geo.regions (id, yr));");
                 Assert.Equal(ServerType.PostgreSQL, vendor.ServerType);
 
                 DbObjectsProvider.ShowExceptions = true;
                 var source = new LazyDbDataSource(vendor, true);
+                // A key to a table the schema doesn't list (here a partitioned one) is left out, not kept empty.
+                DbTable shops = source.Schemas.Single(s => s.Name == "sales").Tables.Single();
+                Assert.Equal("regions_2020", Assert.Single(shops.ForeignKeys).ReferencedTable.Name);
                 DbSchema schema = Assert.Single(source.Schemas, s => s.Name == "public");
                 Assert.Equal(new[] { "customers", "orders" }, schema.Tables.Select(t => t.Name).OrderBy(n => n));
                 Assert.Equal("big_orders", Assert.Single(schema.Views).Name);
