@@ -86,7 +86,6 @@ namespace EntityDeveloper.DbMetaData.Specific
       item.Name = reader.GetString(1);
       item.ServerDataType = !reader.IsDBNull(4) ? reader.GetString(4) : string.Empty;
       item.MaxLength = !reader.IsDBNull(5) ? reader.GetInt32(5) : -1;
-      item.DataType = GetTypeFromServerType(item.ServerDataType, item.MaxLength, item.Precision, item.Scale, false);
       item.DefaultValue = !reader.IsDBNull(10) ? reader.GetString(10) : null;
       if (!string.IsNullOrEmpty(item.DefaultValue))
       {
@@ -107,6 +106,7 @@ namespace EntityDeveloper.DbMetaData.Specific
       // Precision is read as a byte, so column 6 must come back as a byte-typed value.
       item.Precision = !reader.IsDBNull(6) ? reader.GetByte(6) : -1;
       item.Scale = !reader.IsDBNull(7) ? reader.GetInt32(7) : -1;
+      item.DataType = GetTypeFromServerType(item.ServerDataType, item.MaxLength, item.Precision, item.Scale, false);
       // Unicode is set only when column 8 equals "UNICODE" exactly, case included.
       item.Unicode = String.Compare(Convert.ToString(reader[8]), "UNICODE") == 0;
       item.IsRowVersion = false;

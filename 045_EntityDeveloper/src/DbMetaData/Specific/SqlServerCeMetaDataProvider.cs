@@ -103,9 +103,6 @@ namespace EntityDeveloper.DbMetaData.Specific
             column.ServerDataType = reader.GetString(Syntax.COLUMN_DATA_TYPE_INDEX);
             // A null character length, which applies to non-character types, is stored as -1.
             column.MaxLength = reader.IsDBNull(Syntax.COLUMN_LENGTH_INDEX) ? -1 : reader.GetInt32(Syntax.COLUMN_LENGTH_INDEX);
-            // Precision and Scale are assigned only further down, so the type lookup sees their
-            // initial values.
-            column.DataType = GetTypeFromServerType(column.ServerDataType, column.MaxLength, column.Precision, column.Scale, false);
             column.DefaultValue = reader.IsDBNull(Syntax.COLUMN_DEFAULT_INDEX) ? null : reader.GetString(Syntax.COLUMN_DEFAULT_INDEX);
             column.IsIdentity = ConvertToBool(reader[Syntax.COLUMN_IDENTITY_INDEX].ToString());
             column.Nullable = ConvertToBool(reader[Syntax.COLUMN_IS_NULLABLE_INDEX].ToString());
@@ -115,6 +112,7 @@ namespace EntityDeveloper.DbMetaData.Specific
 
             column.Precision = reader.IsDBNull(Syntax.COLUMN_PRECISION_INDEX) ? -1 : reader.GetInt16(Syntax.COLUMN_PRECISION_INDEX);
             column.Scale = reader.IsDBNull(Syntax.COLUMN_SCALE_INDEX) ? -1 : reader.GetInt16(Syntax.COLUMN_SCALE_INDEX);
+            column.DataType = GetTypeFromServerType(column.ServerDataType, column.MaxLength, column.Precision, column.Scale, false);
 
             if (column.DataType == typeof(string))
             {
