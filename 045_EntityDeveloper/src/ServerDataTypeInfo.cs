@@ -36,9 +36,7 @@ namespace EntityDeveloper
 			IsIdentity = column.IsIdentity;
 			IsUnsigned = column.IsUnsigned;
 
-			// Any positive length counts as fixed length, so variable-length columns with a set
-			// length are also marked fixed.
-			IsFixedLength = column.MaxLength > 0;
+			IsFixedLength = column.IsFixedLength;
 		}
 
 		/// <summary>
