@@ -93,12 +93,12 @@ namespace Devart.Data.SqlServer.Linq.Engine
 			ServerMethod cm;
 			if (ignoreCase)
 			{
-				cm = new ServerMethod(delegate (SqlFactory f, IList<SqlExpression> e, Type t) { return f.MakeBinary(negation ? SqlNodeType.Like : SqlNodeType.NotLike, e[0], MakeConstant(pattern.ToUpper(), f)); });
+				cm = new ServerMethod(delegate (SqlFactory f, IList<SqlExpression> e, Type t) { return f.MakeBinary(negation ? SqlNodeType.NotLike : SqlNodeType.Like, e[0], MakeConstant(pattern.ToUpper(), f)); });
 				cm.Overs(Args(SqlProviderType.TheVarChar, SqlProviderType.TheVarChar)).Overs(Args(SqlProviderType.TheChar, SqlProviderType.TheChar));
 			}						   
 			else
 			{
-				cm = new ServerMethod(delegate (SqlFactory f, IList<SqlExpression> e, Type t) { return f.MakeBinary(negation ? SqlNodeType.Like : SqlNodeType.NotLike, e[0], MakeConstant(pattern, f)); });
+				cm = new ServerMethod(delegate (SqlFactory f, IList<SqlExpression> e, Type t) { return f.MakeBinary(negation ? SqlNodeType.NotLike : SqlNodeType.Like, e[0], MakeConstant(pattern, f)); });
 				cm.Overs(Args(SqlProviderType.TheVarChar, SqlProviderType.TheVarChar)).Overs(Args(SqlProviderType.TheChar, SqlProviderType.TheChar));
 			}
 			cmList.Add(cm);
