@@ -144,6 +144,29 @@ namespace Backend.Tests.Entity
                     {
                         Devart.Common.Entity.ProviderSettings.DmlOptions.BatchUpdates.Enabled = false;
                     }
+
+                    // A rollback waits for an asynchronous batch still being sent, then undoes it.
+                    context.ExecuteStoreCommand("CREATE FUNCTION slow_update() RETURNS trigger AS 'BEGIN PERFORM pg_sleep(1); RETURN NEW; END' LANGUAGE plpgsql; CREATE TRIGGER slow_update BEFORE UPDATE ON gadgets FOR EACH ROW EXECUTE PROCEDURE slow_update()");
+                    Devart.Common.Entity.BatchUpdatesSettings batching = Devart.Common.Entity.ProviderSettings.DmlOptions.BatchUpdates;
+                    batching.Enabled = batching.AsynchronousBatch = true;
+                    batching.BatchSize = 1;
+                    try
+                    {
+                        context.Connection.Open();
+                        using (var transaction = context.Connection.BeginTransaction())
+                        {
+                            rows[0].Price = 4.80m;
+                            context.SaveChanges();
+                            System.Threading.Thread.Sleep(200);
+                            transaction.Rollback();
+                        }
+                        context.Connection.Close();
+                    }
+                    finally
+                    {
+                        batching.Enabled = batching.AsynchronousBatch = false;
+                        batching.BatchSize = 30;
+                    }
                 }
                 using (var context = new GadgetEntities(builder.ConnectionString))
                 {

@@ -143,8 +143,9 @@ namespace Devart.Common.Entity
 		private void DiscardBatch()
 		{
 			this.Unsubscribe();
-			// Pending commands are not cleared here. Removing the controller from the manager is
-			// what drops them.
+			// A send still running in the background is awaited first. Pending commands are not
+			// cleared here. Removing the controller from the manager is what drops them.
+			this.batch.EndPendingFlush();
 			this.GetEntityBatch(this.Connection);
 		}
 

@@ -132,6 +132,24 @@ namespace Devart.Common.Entity
 			}
 		}
 
+		/// <summary>
+		/// Waits for a background send whose transaction is being rolled back or closed. Its
+		/// commands are undone with the transaction, so an error it raised is not passed on.
+		/// </summary>
+		public void EndPendingFlush()
+		{
+			if (this.pendingResult != null)
+			{
+				try
+				{
+					this.EndFlush();
+				}
+				catch (Exception)
+				{
+				}
+			}
+		}
+
 		private BatchCommand ExecuteBatch(BatchCommand batch)
 		{
 			batch.Run();
