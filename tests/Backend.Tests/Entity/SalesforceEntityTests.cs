@@ -19,6 +19,13 @@ namespace Backend.Tests.Entity
         public int NumberOfEmployees { get; set; }
     }
 
+    public class SalesforceEfContact
+    {
+        public string Id { get; set; }
+        public string LastName { get; set; }
+        public string AccountId { get; set; }
+    }
+
     // The EF6 Salesforce provider (part 061). No licence is installed: a DbContext's first use clones its connection
     // through the provider factory, which refuses; the model is built and the query translated behind it, on an
     // object context over the connection as given (never opened: only the command text is generated).
@@ -80,6 +87,21 @@ namespace Backend.Tests.Entity
                 }
                 using (ObjectContext context = builder.Build(connection).Compile().CreateObjectContext<ObjectContext>(connection))
                     Assert.Equal(new[] { acme.Id + " Acme 60" }, context.CreateObjectSet<SalesforceEfAccount>().ToList().Select(a => a.Id + " " + a.Name + " " + a.NumberOfEmployees));
+
+                // A join runs over each object's rows; an OR with the other object's condition narrows neither.
+                builder.Entity<SalesforceEfContact>().ToTable("Contact").Property(c => c.Id).HasDatabaseGeneratedOption(DatabaseGeneratedOption.Identity);
+                using (ObjectContext context = builder.Build(connection).Compile().CreateObjectContext<ObjectContext>(connection))
+                {
+                    var bolt = new SalesforceEfAccount { Name = "Bolt", NumberOfEmployees = 5 };
+                    context.CreateObjectSet<SalesforceEfAccount>().AddObject(bolt);
+                    context.SaveChanges();
+                    context.CreateObjectSet<SalesforceEfContact>().AddObject(new SalesforceEfContact { LastName = "Jones", AccountId = acme.Id });
+                    context.CreateObjectSet<SalesforceEfContact>().AddObject(new SalesforceEfContact { LastName = "Smith", AccountId = bolt.Id });
+                    context.SaveChanges();
+                    var names = from c in context.CreateObjectSet<SalesforceEfContact>() join a in context.CreateObjectSet<SalesforceEfAccount>() on c.AccountId equals a.Id
+                                where a.Name == "Acme" || c.LastName == "Smith" orderby a.Name select a.Name;
+                    Assert.Equal(new[] { "Acme", "Bolt" }, names.ToList());
+                }
             }
         }
     }

@@ -149,7 +149,8 @@ namespace Devart.Data.Salesforce {
       }
       /// <summary>
       /// Only the six ordering and equality comparisons are treated as filters. AND, OR, LIKE and
-      /// others are visited for columns only.
+      /// others are visited for columns only; OrDepth counts enclosing ORs, under which, as under a
+      /// NOT, AddConstantFilter drops the filter.
       /// </summary>
       protected override void VisitBinary(Devart.Data.Expressions.SqlBinary binary) {
         bool isComparison = false;
@@ -192,7 +193,9 @@ namespace Devart.Data.Salesforce {
           // column, nothing happens.
           if (binary.Left.Type == Devart.Data.Expressions.SqlExpressionType.Column) if (binary.Right.Type == Devart.Data.Expressions.SqlExpressionType.Constant) this.AddConstantFilter((Devart.Data.Expressions.SqlColumn)binary.Left, (Devart.Data.Expressions.SqlConstant)binary.Right, binary.Operation); else this.ClearFilter((Devart.Data.Expressions.SqlColumn)binary.Left, binary.Right, binary.Operation); else if (binary.Right.Type == Devart.Data.Expressions.SqlExpressionType.Column) if (binary.Left.Type == Devart.Data.Expressions.SqlExpressionType.Constant) this.AddConstantFilter((Devart.Data.Expressions.SqlColumn)binary.Right, (Devart.Data.Expressions.SqlConstant)binary.Left, binary.Operation); else this.ClearFilter((Devart.Data.Expressions.SqlColumn)binary.Right, binary.Left, binary.Operation);
         }
+        if (operation == Devart.Data.Expressions.BinaryOperation.Or) this.state.OrDepth++;
         base.VisitBinary(binary);
+        if (operation == Devart.Data.Expressions.BinaryOperation.Or) this.state.OrDepth--;
       }
       /// <summary>
       /// Registering an object name twice throws, because selectsByTable.Add rejects duplicate
@@ -216,8 +219,8 @@ namespace Devart.Data.Salesforce {
       private void AddConstantFilter(Devart.Data.Expressions.SqlColumn column, Devart.Data.Expressions.SqlConstant constant, Devart.Data.Expressions.BinaryOperation operation) {
         if (!string.IsNullOrEmpty(column.TableName)) {
           Devart.Data.Expressions.SqlSelect select;
-          // Under a NOT, the object's filter is removed for good, so that select returns all rows.
-          if (this.selectsByTable.TryGetValue(column.TableName.ToUpper(), out select) && !this.unfilteredSelects.Contains(select)) if (this.state.NotDepth > 0) {
+          // Under a NOT or an OR, the object's filter is removed for good, so that select returns all rows.
+          if (this.selectsByTable.TryGetValue(column.TableName.ToUpper(), out select) && !this.unfilteredSelects.Contains(select)) if (this.state.NotDepth > 0 || this.state.OrDepth > 0) {
             if (this.unfilteredSelects.Add(select)) select.Where = null;
           } else {
             // The comparison is rebuilt from fresh nodes, so later changes to the source tree do
@@ -275,6 +278,7 @@ namespace Devart.Data.Salesforce {
       /// </summary>
       private sealed class VisitState {
         internal int NotDepth;
+        internal int OrDepth;
         internal bool InJoinCondition;
         public VisitState() {
         }
