@@ -321,6 +321,15 @@ namespace Backend.Tests.Providers
                 Assert.Equal(BatchState.Completed, sent.GetState());
                 Assert.Equal(2, sent.GetRecordsProcessed());
                 Assert.Equal(new[] { "Fir", "Pine" }, Column(connection, "SELECT Name FROM Account ORDER BY Name"));
+
+                // A null reference is written in the shape of a set one: the type only for a polymorphic reference.
+                var written = new MemoryStream();
+                var writer = new BulkXmlWriter((HttpWebRequest)WebRequest.Create(server.Url), written, "Contact", new[] { new BulkColumn("Account", SalesforceType.String, "Account", "Id", false), new BulkColumn("Owner", SalesforceType.String, "User", "Id", true) }, false);
+                writer.WriteValues(new[] { new BulkValue { IsSet = true }, new BulkValue { IsSet = true } });
+                writer.Complete();
+                string xml = System.Text.Encoding.UTF8.GetString(written.ToArray());
+                Assert.Contains("<Account><sObject><Id xsi:nil=\"true\" /></sObject></Account>", xml);
+                Assert.Contains("<Owner><sObject><type>User</type><Id xsi:nil=\"true\" /></sObject></Owner>", xml);
             }
         }
 

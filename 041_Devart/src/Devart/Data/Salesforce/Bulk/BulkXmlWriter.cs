@@ -180,9 +180,9 @@ namespace Devart.Data.Salesforce.Bulk
                 {
                     if(f.IsReference)
                         if(f.IsExternalId)
-                            this.writer.WriteLine(string.Format("<{0}><sObject><{1} xsi:nil=\"true\" /></sObject></{0}>", f.Name, f.ReferencedColumn));
-                        else
                             this.writer.WriteLine(string.Format("<{0}><sObject><type>{1}</type><{2} xsi:nil=\"true\" /></sObject></{0}>", f.Name, f.ReferencedTable, f.ReferencedColumn));
+                        else
+                            this.writer.WriteLine(string.Format("<{0}><sObject><{1} xsi:nil=\"true\" /></sObject></{0}>", f.Name, f.ReferencedColumn));
                     else
                         this.writer.WriteLine(string.Format("<{0} xsi:nil=\"true\" />", f.Name));
                     continue;
