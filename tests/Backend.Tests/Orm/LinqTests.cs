@@ -433,6 +433,19 @@ namespace Backend.Tests.Orm
         inheritance.DerivedClass = student;
         Edit(() => dialogs.ShowInheritanceEditor(inheritance, true, null, true), f => Find<ComboBox>(f, "cbInheritenceType").SelectedIndex = 1);
         Assert.Equal(InheritanceType.TPT, inheritance.Type);
+        // Equal discriminator values are refused before anything is written, TPT mappings included.
+        inheritance.TPTColumnMappings.Add(new InheritanceColumnMapping((LinqConnectProperty)person.Properties[0], "PersonId"));
+        Edit(() => dialogs.ShowInheritanceEditor(inheritance, true, null, true), f =>
+        {
+          Find<ComboBox>(f, "cbInheritenceType").SelectedIndex = 0;
+          Enter(f, "cbBaseDiscrValue", "1");
+          Enter(f, "cbDerivDiscrValue", "1");
+          Assert.Throws<EDApplicationException>(() => Find<EntityDeveloper.EditorDialogs.BaseDialogFrame>(f, "LinqConnectInheritanceFrame").AcceptChanges());
+          Assert.Single(inheritance.TPTColumnMappings);
+          Assert.Null(inheritance.BaseClassDiscriminatorValue);
+          Enter(f, "cbDerivDiscrValue", "2");
+        });
+        Assert.Equal("2", inheritance.DerivedClassDiscriminatorValue);
 
         Method method = model.CreateNewMethod();
         model.AddMethod(method);
@@ -478,6 +491,20 @@ namespace Backend.Tests.Orm
         inheritance.DerivedClass = order;
         Edit(() => dialogs.ShowInheritanceEditor(inheritance, true, null, true), f => { });
         Assert.Equal(InheritanceType.TPH, inheritance.Type);
+        // A value that does not convert to the chosen discriminator property's type is refused
+        // before the property or the values are written.
+        Edit(() => dialogs.ShowInheritanceEditor(inheritance, true, null, true), f =>
+        {
+          Find<ComboBox>(f, "cbDiscrProp").SelectedIndex = 0;
+          Enter(f, "cbBaseDiscrValue", "1");
+          Enter(f, "cbDerivDiscrValue", "a");
+          Assert.Throws<EDApplicationException>(() => Find<EntityDeveloper.EditorDialogs.BaseDialogFrame>(f, "LinqInheritanceFrame").AcceptChanges());
+          Assert.Null(inheritance.DiscriminatorProperty);
+          Assert.Null(inheritance.BaseClassDiscriminatorValue);
+          Enter(f, "cbDerivDiscrValue", "2");
+        });
+        Assert.Same(customer.Properties[0], inheritance.DiscriminatorProperty);
+        Assert.Equal("2", inheritance.DerivedClassDiscriminatorValue);
 
         Method method = model.CreateNewMethod();
         model.AddMethod(method);

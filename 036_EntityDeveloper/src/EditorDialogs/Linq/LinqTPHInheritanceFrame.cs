@@ -46,6 +46,8 @@ namespace EntityDeveloper.EditorDialogs.Linq {
     }
 
     public void AcceptChanges() {
+      CheckInheritanceValue(tbBaseDiscrValue);
+      CheckInheritanceValue(tbDerivDiscrValue);
       // The default is matched by name, so an empty or unknown name stores null.
       inheritance.InheritanceDefault = CurrentContext.Classes.FirstOrDefault(cls => cls.Name == cbInheritDefault.Text) as LinqClass;
       inheritance.DiscriminatorProperty = cbDiscrProp.SelectedItem as LinqProperty;
@@ -56,10 +58,6 @@ namespace EntityDeveloper.EditorDialogs.Linq {
       if (CurrentContext.Inheritances.Contains(inheritance)) {
         LinqInheritance.PropagateDiscriminatorSettings(inheritance);
       }
-      // Validation runs after the values are written, so a thrown error leaves the new values
-      // assigned on the inheritance.
-      CheckInheritanceValue(tbBaseDiscrValue);
-      CheckInheritanceValue(tbDerivDiscrValue);
     }
 
     /// <summary>
@@ -128,8 +126,9 @@ namespace EntityDeveloper.EditorDialogs.Linq {
         }
         // Only a type stored as a name string that Type.GetType can resolve is checked; any other
         // value is accepted unchecked.
-        if (inheritance.DiscriminatorProperty != null && inheritance.DiscriminatorProperty.Type != null && inheritance.DiscriminatorProperty.Type is string) {
-          Type prop = Type.GetType(inheritance.DiscriminatorProperty.Type as string);
+        LinqProperty discrProp = cbDiscrProp.SelectedItem as LinqProperty;
+        if (discrProp != null && discrProp.Type != null && discrProp.Type is string) {
+          Type prop = Type.GetType(discrProp.Type as string);
           if (prop != null) {
             try {
               // Guid is handled apart because Convert.ChangeType cannot convert a string to Guid.
@@ -139,7 +138,7 @@ namespace EntityDeveloper.EditorDialogs.Linq {
                 Convert.ChangeType(value, prop);
               }
             } catch {
-              throw new EDApplicationException(string.Format("Value '{0}' is not valid for property '{1}' in inheritance relation.", value, inheritance.DiscriminatorProperty.Name));
+              throw new EDApplicationException(string.Format("Value '{0}' is not valid for property '{1}' in inheritance relation.", value, discrProp.Name));
             }
           }
         }

@@ -16,8 +16,8 @@ namespace EntityDeveloper.EditorDialogs.Linq
       switch (TypeFromText((string)cbInheritenceType.SelectedItem))
       {
         case InheritanceType.TPH:
-          ((LinqConnectInheritance)ModifiedInheritance).TPTColumnMappings.Clear();
           TPHInheritanceFrame.AcceptChanges();
+          ((LinqConnectInheritance)ModifiedInheritance).TPTColumnMappings.Clear();
           break;
         case InheritanceType.TPT:
           // TPT uses no discriminator, so all discriminator values and the default are cleared
