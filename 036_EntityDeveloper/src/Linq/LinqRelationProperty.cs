@@ -121,9 +121,9 @@ namespace EntityDeveloper.Linq
                 return Multiplicity.Many;
             }
             // Setting a side rewrites the shared cardinality from this value and the opposite
-            // side's. Many against Many gives ManyToMany, against One/Optional gives OneToMany;
-            // One or Optional against Many gives OneToMany, against One/Optional gives OneToOne.
-            // Without an opposite property the value is ignored.
+            // side's. Many against Many, or Many on the parent side, gives ManyToMany, else
+            // OneToMany; One or Optional on the parent side against Many gives OneToMany, else
+            // OneToOne. Without an opposite property the value is ignored.
             set
             {
                 if (OppositeRelationProperty != null)
@@ -131,14 +131,14 @@ namespace EntityDeveloper.Linq
                     switch (value)
                     {
                         case Multiplicity.Many:
-                            if (OppositeRelationProperty.Multiplicity == Multiplicity.Many)
+                            if (OppositeRelationProperty.Multiplicity == Multiplicity.Many || Association.Parent == this)
                                 ((LinqAssociation)Association).Cardinality = LinqCardinality.ManyToMany;
                             else
                                 ((LinqAssociation)Association).Cardinality = LinqCardinality.OneToMany;
                             break;
                         case Multiplicity.Optional:
                         case Multiplicity.One:
-                            if (OppositeRelationProperty.Multiplicity == Multiplicity.Many)
+                            if (OppositeRelationProperty.Multiplicity == Multiplicity.Many && Association.Parent == this)
                               ((LinqAssociation)Association).Cardinality = LinqCardinality.OneToMany;
                             else
                                 ((LinqAssociation)Association).Cardinality = LinqCardinality.OneToOne;

@@ -170,6 +170,12 @@ namespace Backend.Tests.Orm
         Assert.Equal("student_course", loadedAssociation.JoinTable);
         Assert.Equal(new[] { "student_id" }, loadedAssociation.Parent.LinkColumns);
         Assert.Equal(new[] { "course_id" }, loadedAssociation.Child.LinkColumns);
+
+        // Each side reads back the multiplicity set on it.
+        association.Child.Multiplicity = Multiplicity.One;
+        Assert.Equal(Multiplicity.One, association.Child.Multiplicity);
+        association.Parent.Multiplicity = Multiplicity.Many;
+        Assert.Equal(Multiplicity.Many, association.Parent.Multiplicity);
       }
       finally
       {
