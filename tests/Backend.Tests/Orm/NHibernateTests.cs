@@ -523,6 +523,41 @@ namespace Backend.Tests.Orm
             });
         }
 
+        // Moving Order's relation to Customer into the complex type of Order.ShipTo leaves a column
+        // override of Order.Id that the relation has no part in as it was, once.
+        [Fact]
+        public void RelationMappingMoveKeepsOtherOverridesOnce()
+        {
+            HibernateContextModel model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+            HibernateClass order = (HibernateClass)model.CreateNewClass(), customer = (HibernateClass)model.CreateNewClass(), bigOrder = (HibernateClass)model.CreateNewClass();
+            model.AddClass(order);
+            model.AddClass(customer);
+            model.AddClass(bigOrder);
+            HibernateProperty id = (HibernateProperty)model.CreateNewProperty();
+            order.AddProperty(id);
+            id.Name = "Id";
+            id.Type = HibernateType.Int32;
+            id.PrimaryKey = true;
+            ComplexType address = model.CreateNewComplexType();
+            model.AddComplexType(address);
+            HibernateProperty shipTo = (HibernateProperty)model.CreateNewProperty();
+            order.AddProperty(shipTo);
+            shipTo.Name = "ShipTo";
+            shipTo.Type = address;
+            Association association = model.CreateNewAssociation();
+            association.Parent.RelationClass = customer;
+            association.Child.RelationClass = order;
+            association.Child.Multiplicity = Multiplicity.Many;
+            model.AddAssociation(association);
+            Inheritance inheritance = model.CreateNewInheritance();
+            inheritance.BaseClass = order;
+            inheritance.DerivedClass = bigOrder;
+            id.SetColumn(new HibernateColumn(), new EntityDeveloper.Mapping.PropertyMappingKey(new object[] { inheritance }), order);
+
+            ((HibernateRelationProperty)association.Parent).RelationPropertyMapping.MovePropertyMapping(shipTo);
+            Assert.Same(inheritance, id.PropertyMapping.SpecificSource.Single().MappingKey.PropertyPath.Single());
+        }
+
         // Database First on a join table gives one many-to-many (its class and one-to-manys go); New Association
         // from the Model menu with its first end Many (the ends' names are the editor's, from the classes) and New
         // Enum Type and New Complex Type (used by no class): all of them survive Save, Close Model and Open, and the reopened diagram's connectors run from

@@ -106,9 +106,9 @@ namespace EntityDeveloper.NHibernate.Mapping {
               mappingKeyList.Insert(index > 0 ? index - 1 : 0, parentProperty);
               specificSource.MappingKey = new PropertyMappingKey(mappingKeyList);
             } else {
-              ((HibernateProperty)property).PropertyMapping.SpecificSource.Add(new PropertyMappingValue(specificSource.MappingKey, specificSource.Owner, specificSource.Property, specificSource.Column));
               index = specificSource.MappingKey.PropertyPath.IndexOf(fProperty);
               if (index >= 0) {
+                ((HibernateProperty)property).PropertyMapping.SpecificSource.Add(new PropertyMappingValue(specificSource.MappingKey, specificSource.Owner, specificSource.Property, specificSource.Column));
                 List<object> mappingKeyList = new List<object>(specificSource.MappingKey.PropertyPath);
                 mappingKeyList[index] = fProperty;
                 mappingKeyList.Insert(index > 0 ? index - 1 : 0, parentProperty);
