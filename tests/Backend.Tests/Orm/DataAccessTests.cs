@@ -614,6 +614,45 @@ namespace Backend.Tests.Orm
             }
         }
 
+        // The column editor of a column override, left with Cancel after No mapping is chosen in
+        // it, leaves the override's mapping mode as it was.
+        [Fact]
+        public void ColumnEditorCancelKeepsMappingMode()
+        {
+            ShellRunner.Run(main =>
+            {
+                DataAccessContextModel model = (DataAccessContextModel)CreateDescriptor().CreateContextModel();
+                Class order = model.CreateNewClass();
+                model.AddClass(order);
+                ComplexType address = model.CreateNewComplexType();
+                model.AddComplexType(address);
+                MapableProperty street = (MapableProperty)model.CreateNewProperty();
+                address.AddProperty(street);
+                street.Name = "Street";
+                Property shipTo = model.CreateNewProperty();
+                order.AddProperty(shipTo);
+                shipTo.Name = "ShipTo";
+                shipTo.Type = address;
+                var value = new EntityDeveloper.Mapping.PropertyMappingValue(new EntityDeveloper.Mapping.PropertyMappingKey(new object[] { shipTo }), order, street, new DataAccessColumn());
+                street.PropertyMapping.SpecificSource.Add(value);
+                var frame = new EntityDeveloper.DataAccess.Dialogs.DataAccessColumnFrame { Model = model, MappingValue = value };
+                Timer timer = new Timer { Interval = 50 };
+                timer.Tick += delegate
+                {
+                    Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                    if (form == null)
+                        return;
+                    timer.Stop();
+                    Find<ComboBox>(form, "cbMappingMode").SelectedIndex = 2;
+                    form.Close();
+                };
+                timer.Start();
+                try { Assert.False(Services.GetDialogProvider(model).ShowDialog(frame, "Column edit", true)); }
+                finally { timer.Dispose(); }
+                Assert.Equal(EntityDeveloper.Mapping.ColumnMappingState.Custom, value.MappingState);
+            });
+        }
+
         // A many-to-many association's editor accepts a map row whose property is left
         // blank, and keeps the mapped properties.
         [Fact]

@@ -523,6 +523,45 @@ namespace Backend.Tests.Orm
             });
         }
 
+        // The column editor of a column override, left with Cancel after No mapping is chosen in
+        // it, leaves the override's mapping mode as it was.
+        [Fact]
+        public void ColumnEditorCancelKeepsMappingMode()
+        {
+            ShellRunner.Run(main =>
+            {
+                HibernateContextModel model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+                HibernateClass order = (HibernateClass)model.CreateNewClass();
+                model.AddClass(order);
+                ComplexType address = model.CreateNewComplexType();
+                model.AddComplexType(address);
+                HibernateProperty street = (HibernateProperty)model.CreateNewProperty();
+                address.AddProperty(street);
+                street.Name = "Street";
+                HibernateProperty shipTo = (HibernateProperty)model.CreateNewProperty();
+                order.AddProperty(shipTo);
+                shipTo.Name = "ShipTo";
+                shipTo.Type = address;
+                street.SetColumn(new HibernateColumn(), new EntityDeveloper.Mapping.PropertyMappingKey(new object[] { shipTo }), order);
+                EntityDeveloper.Mapping.PropertyMappingValue value = street.PropertyMapping.SpecificSource.Single();
+                var frame = new EntityDeveloper.NHibernate.Dialogs.HibernateColumnFrame { Model = model, MappingValue = value };
+                Timer timer = new Timer { Interval = 50 };
+                timer.Tick += delegate
+                {
+                    Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                    if (form == null)
+                        return;
+                    timer.Stop();
+                    Find<ComboBox>(form, "cbMappingMode").SelectedIndex = 2;
+                    form.Close();
+                };
+                timer.Start();
+                try { Assert.False(Services.GetDialogProvider(model).ShowDialog(frame, "Column edit", true)); }
+                finally { timer.Dispose(); }
+                Assert.Equal(EntityDeveloper.Mapping.ColumnMappingState.Custom, value.MappingState);
+            });
+        }
+
         // Moving Order's relation to Customer into the complex type of Order.ShipTo leaves a column
         // override of Order.Id that the relation has no part in as it was, once.
         [Fact]

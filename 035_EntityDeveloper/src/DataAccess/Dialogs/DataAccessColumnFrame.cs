@@ -498,8 +498,8 @@ namespace EntityDeveloper.DataAccess.Dialogs
 
         /// <summary>
         /// Combo indexes follow ColumnMappingState: custom (0) is Mapped, 1 Default, 2 none. Mode
-        /// changes go straight into the mapping value without waiting for AcceptChanges, and the
-        /// edited column switches to the explicit column, the property mapping's source, or none.
+        /// changes reach the mapping value only in AcceptChanges; here the edited column switches
+        /// to the explicit column, the property mapping's source, or none.
         /// </summary>
         private void cbMappingMode_SelectedIndexChanged(object sender, System.EventArgs e)
         {
@@ -508,7 +508,6 @@ namespace EntityDeveloper.DataAccess.Dialogs
             
             if (fMappingValue != null)
             {
-                fMappingValue.MappingState = index;
                 switch (index)
                 {
                     case ColumnMappingState.Custom:

@@ -501,11 +501,8 @@ namespace EntityDeveloper.NHibernate.Dialogs
         {
             var mappingMode = (ColumnMappingState)cbMappingMode.SelectedIndex;
             pnSource.Enabled = mappingMode == ColumnMappingState.Custom;
-            // Setting MappingState here makes the change take effect before AcceptChanges, even if
-            // the dialog is not accepted.
             if (_mappingValue != null)
             {
-                _mappingValue.MappingState = mappingMode;
                 switch (mappingMode)
                 {
                     case ColumnMappingState.Custom:

@@ -520,8 +520,6 @@ namespace EntityDeveloper.EntityFrameworkCore.Dialogs
 
       if (mappingValue != null)
       {
-        mappingValue.MappingState = mode;
-
         switch (mode)
         {
           case ColumnMappingState.Custom:
