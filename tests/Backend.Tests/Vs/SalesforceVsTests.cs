@@ -84,6 +84,24 @@ namespace Backend.Tests.Vs
             Assert.Equal(DbType.Double, ServerExplorerHost.MapToConcept(connection, "ProviderDbType", "double"));
             Assert.Equal(typeof(DateTime), ServerExplorerHost.MapToConcept(connection, "FrameworkDataType", "datetime"));
             Assert.Equal((int)salesforce::Devart.Data.Salesforce.SalesforceType.Int, ServerExplorerHost.MapToConcept(connection, "ProviderDataType", "int"));
+
+            // A connection that is made but fails to open leaves the connection unlocked: the next enumeration, on
+            // another thread, fails to open as well instead of waiting for ever.
+            var enumerator = new SalesforceDataObjectEnumerator { Connection = new DataConnection(new MadeConnectionSupport()) };
+            Assert.Throws<salesforce::Devart.Data.Salesforce.SalesforceException>(() => enumerator.EnumerateObjects("Table", null, null, null, null));
+            var again = System.Threading.Tasks.Task.Run(() => Record.Exception(() => enumerator.EnumerateObjects("Table", null, null, null, null)));
+            Assert.True(again.Wait(10000));
+            Assert.IsType<salesforce::Devart.Data.Salesforce.SalesforceException>(again.Result);
+        }
+
+        // Connection support whose connection is made without the provider factory (whose licence check refuses).
+        private sealed class MadeConnectionSupport : Microsoft.VisualStudio.Data.AdoDotNet.AdoDotNetConnectionSupport
+        {
+            private readonly object connection = new salesforce::Devart.Data.Salesforce.SalesforceConnection("User Id=admin;Password=secret");
+
+            public MadeConnectionSupport() : base("Devart.Data.Salesforce") { }
+
+            public override object ProviderObject { get { return connection; } }
         }
 
         // Identifier resolution: the connection's converter right-aligns a name into the type's parts and

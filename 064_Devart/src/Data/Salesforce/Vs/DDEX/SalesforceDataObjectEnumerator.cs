@@ -19,11 +19,11 @@ namespace Devart.Data.Salesforce.Vs.DDEX
 
       SalesforceConnection conn = this.Connection.GetLockedProviderObject() as SalesforceConnection;
 
-      if (conn.State != ConnectionState.Open)
-        (base.Connection).ConnectionSupport.Open(true);
-
       try
       {
+        if (conn.State != ConnectionState.Open)
+          (base.Connection).ConnectionSupport.Open(true);
+
         // Cached metadata is refreshed only when RemovePendingConnectionString returns true for
         // this connection.
         if (DataExplorerCommandTarget.RemovePendingConnectionString(Connection.EncryptedConnectionString))
