@@ -20,8 +20,8 @@ namespace EntityDeveloper.EntityFramework
 		#region ClassInheritance Members
 
 		/// <summary>
-		/// Joining a derived class clears the key and nullable flags on all its properties, since
-		/// the key comes from the base class.
+		/// Joining a derived class clears the key flag on its key properties, which stay
+		/// non-nullable, since the key comes from the base class.
 		/// </summary>
 		public EntityInheritance(EntityClass baseClass, EntityClass derivedClass) : this()
 		{
@@ -32,8 +32,11 @@ namespace EntityDeveloper.EntityFramework
 			{
 				foreach (EntityProperty p in derivedClass.Properties)
 				{
-					p.PrimaryKey = false;
-					p.Nullable = false;
+					if (p.PrimaryKey)
+					{
+						p.PrimaryKey = false;
+						p.Nullable = false;
+					}
 				}
 			}
 		}

@@ -55,12 +55,27 @@ namespace Backend.Tests.Orm
                 order.AddProperty(id);
                 id.Name = "Id";
                 id.Type = EntityDataType.Int32;
+                Class bigOrder = model.CreateNewClass();
+                model.AddClass(bigOrder);
+                bigOrder.Name = "BigOrder";
+                model.AddInheritance(new EntityInheritance((EntityClass)order, (EntityClass)bigOrder));
+                Property note = model.CreateNewProperty();
+                bigOrder.AddProperty(note);
+                note.Name = "Note";
+                note.Type = EntityDataType.String;
+                note.Nullable = true;
                 Services.GetModelSerializer(model).Save(file);
                 XNamespace edmx = "http://schemas.microsoft.com/ado/2009/11/edmx";
-                XElement runtime = XDocument.Load(file).Root.Element(edmx + "Runtime");
+                XDocument saved = XDocument.Load(file);
+                XElement runtime = saved.Root.Element(edmx + "Runtime");
                 Assert.NotNull(runtime.Element(edmx + "StorageModels"));
                 Assert.Contains(runtime.Element(edmx + "ConceptualModels").Descendants(), e => e.Name.LocalName == "EntityType" && (string)e.Attribute("Name") == "Order");
                 Assert.NotNull(runtime.Element(edmx + "Mappings"));
+                // A file may declare a derived type before its base: the derived type keeps its nullable property.
+                XElement orderType = runtime.Element(edmx + "ConceptualModels").Descendants().Single(e => e.Name.LocalName == "EntityType" && (string)e.Attribute("Name") == "Order");
+                orderType.Remove();
+                runtime.Element(edmx + "ConceptualModels").Descendants().Single(e => e.Name.LocalName == "EntityType" && (string)e.Attribute("Name") == "BigOrder").AddAfterSelf(orderType);
+                saved.Save(file);
 
                 EntityContextModel loaded = (EntityContextModel)descriptor.CreateContextModel();
                 Services.GetModelSerializer(loaded).Load(file);
@@ -69,6 +84,7 @@ namespace Backend.Tests.Orm
                 Property idLoaded = loaded.Classes.Single(c => c.Name == "Order").Properties.Single();
                 Assert.Equal("Id", idLoaded.Name);
                 Assert.Equal(EntityDataType.Int32, idLoaded.Type);
+                Assert.True(loaded.Classes.Single(c => c.Name == "BigOrder").Properties.Single().Nullable);
             }
             finally
             {
