@@ -89,11 +89,10 @@ namespace EntityDeveloper.EntityFramework
 			{
 				EntityModelMapper mapper = new EntityModelMapper(StorageModel.EntityContextModel);
 
-				// The comparison returns 1 when the first item is a Class and the second is of
-				// another type, and 0 otherwise, so it never returns -1 and is not a consistent
-				// ordering; List.Sort uses an unstable sort, so the resulting order of mixed items
-				// is not guaranteed by this line.
-				modelObjects.Sort((p1, p2) => p1.GetType() != p2.GetType() && p1 is Class ? 1 : 0);
+				// Classes come first, so a class is mapped with all its properties before an
+				// association or property of it would map the class on its own. List.Sort is
+				// unstable, so the order within classes and within the other objects may change.
+				modelObjects.Sort((p1, p2) => (p2 is Class).CompareTo(p1 is Class));
 
 				List<ModelObjectBase> mappedObjects = new List<ModelObjectBase>();
 				foreach (ModelObjectBase modelObject in modelObjects)
@@ -210,6 +209,9 @@ namespace EntityDeveloper.EntityFramework
 								continue;
 							mapper.RemovePropertyMapping(prop);
 						}
+						// A property whose class was mapped above, in this run, has its column already.
+						else if (FindStorageObjects(prop).Count > 0)
+							continue;
 						if (((Class)prop.ParentClass).IsAbstract)
 						{
 							if (modelObjects.Count > 1)

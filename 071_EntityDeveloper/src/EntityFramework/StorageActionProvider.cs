@@ -91,20 +91,12 @@ namespace EntityDeveloper.EntityFramework
 			{
 				EntityModelMapper mapper = new EntityModelMapper(this.GetStorageModel().EntityContextModel);
 
-				// The comparer returns 1 only when the first operand is a Class of a different
-				// type. For the reverse pair it returns 0, so the ordering it defines is not
-				// consistent. List.Sort is also unstable, so the final order of classes against
-				// other objects is not guaranteed.
+				// Classes come first, so a class is mapped with all its properties before an
+				// association or property of it would map the class on its own. List.Sort is
+				// unstable, so the order within classes and within the other objects may change.
 				modelObjects.Sort(delegate(ModelObjectBase o1, ModelObjectBase o2)
 				{
-					if (o1.GetType() != o2.GetType())
-					{
-						if (o1 is Class)
-						{
-							return 1;
-						}
-					}
-					return 0;
+					return (o2 is Class).CompareTo(o1 is Class);
 				});
 
 				// Holds the classes, associations and properties that already have storage
@@ -274,6 +266,11 @@ namespace EntityDeveloper.EntityFramework
 									continue;
 								}
 								mapper.RemovePropertyMapping(property);
+							}
+							// A property whose class was mapped above, in this run, has its column already.
+							else if (FindStorageObjects(property).Count > 0)
+							{
+								continue;
 							}
 
 							if (property.ParentClass.IsAbstract)

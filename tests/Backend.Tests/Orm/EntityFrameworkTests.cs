@@ -552,6 +552,20 @@ namespace Backend.Tests.Orm
                     Assert.Empty(answers);
                     Assert.Contains(model.StorageModel.Entities, t => t.Name == "customers");
                     Assert.Same(model.StorageModel.Entities.Single(t => t.Name == "customers"), ((EntityClass)customers).ClassMapping.GetDefaultStorageEntity());
+                    // A class without storage, chosen with one of its properties, gets a table with a column for each property.
+                    Class note = model.CreateNewClass();
+                    model.AddClass(note);
+                    note.Name = "Note";
+                    foreach (string name in new[] { "Id", "Text", "Done" })
+                    {
+                        Property property = model.CreateNewProperty();
+                        note.AddProperty(property);
+                        property.Name = name;
+                        property.Type = name == "Text" ? EntityDataType.String : EntityDataType.Int32;
+                        property.PrimaryKey = name == "Id";
+                    }
+                    model.StorageModel.ActionProvider.CreateStorageAndMapping(new List<ModelObjectBase> { note, note.Properties[1] });
+                    Assert.Equal(new[] { "Id", "Text", "Done" }, ((EntityClass)note).ClassMapping.GetDefaultStorageEntity().Columns.Select(c => c.Name));
                 });
             }
             finally
