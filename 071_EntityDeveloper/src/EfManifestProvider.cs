@@ -609,7 +609,8 @@ namespace EntityDeveloper
 
         /// <summary>
         /// A null default is always valid. Dates must parse under the current culture, strings must
-        /// be wrapped in single quotes, and other kinds must convert under the invariant culture.
+        /// be wrapped in single quotes, binary values must be hexadecimal, times must take the
+        /// storage schema's form, and other kinds must convert under the invariant culture.
         /// </summary>
         public bool IsValidDefaultValue(EntityStorageColumnBase storageColumn, StoragePrimitiveType primitiveType)
         {
@@ -633,6 +634,28 @@ namespace EntityDeveloper
                         return true;
                     else
                         return false;
+                }
+                else if (type == typeof(byte[]))
+                {
+                    // Binary defaults are written as hexadecimal, for example 0x0A1B.
+                    return System.Text.RegularExpressions.Regex.IsMatch(defaultValue, "^0[xX][0-9a-fA-F]+$");
+                }
+                else if (type == typeof(Guid))
+                {
+                    Guid guid;
+                    return Guid.TryParseExact(defaultValue, "D", out guid);
+                }
+                else if (type == typeof(DateTimeOffset))
+                {
+                    DateTimeOffset dateTimeOffset;
+                    return DateTimeOffset.TryParse(defaultValue, out dateTimeOffset);
+                }
+                else if (type == typeof(TimeSpan))
+                {
+                    // Time defaults take the form the storage schema reads, for example 12:30:00.0000000Z.
+                    DateTime time;
+                    return DateTime.TryParseExact(defaultValue, @"HH\:mm\:ss.fffffffZ", CultureInfo.InvariantCulture,
+                        DateTimeStyles.NoCurrentDateDefault | DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out time);
                 }
                 else
                 {

@@ -184,6 +184,11 @@ namespace Backend.Tests.Orm
                     Assert.Equal(EntityDataType.String, typeof(char).ToEntityDataType(false));
                     Assert.True(order.Properties[0].PrimaryKey);
                     Assert.Single(model.Associations);
+                    // A well-formed default of a Guid, binary, time or date-time-with-offset column is a value, not a database function.
+                    ModelBuilder builder = model.GetModelBuilder();
+                    foreach (object[] typeAndDefault in new[] { new object[] { typeof(Guid), "6f9619ff-8b86-d011-b42d-00c04fc964ff" }, new object[] { typeof(byte[]), "0x0A1B" },
+                        new object[] { typeof(TimeSpan), "12:30:00" }, new object[] { typeof(DateTimeOffset), "2020-01-02 03:04:05+02:00" } })
+                        Assert.True((bool)builder.GetType().GetMethod("CanConvertDefaultValue").Invoke(builder, new[] { typeAndDefault[1], typeAndDefault[0] }), typeAndDefault[0].ToString());
                 });
             }
             finally

@@ -78,7 +78,8 @@ namespace Backend.Tests.Orm
         }
 
         // The store types the MySQL Connector/NET manifest gives the server: its "tinyint" (an SByte property) is a signed
-        // tinyint, its "utinyint" (a Byte property) an unsigned one.
+        // tinyint, its "utinyint" (a Byte property) an unsigned one. Well-formed defaults of PostgreSQL's uuid, bytea, time
+        // and timestamptz columns are valid.
         [Fact]
         public void MySqlConnectorTinyintTypes()
         {
@@ -90,6 +91,10 @@ namespace Backend.Tests.Orm
                 new MySQLConnectorManifestProvider().DemanifestizeStorageItem(ref serverType, ref precision, ref scale, ref maxLength, ref unsigned, ref defaultValue);
                 Assert.Equal("tinyint " + (type == "utinyint"), serverType + " " + unsigned);
             }
+            NpgsqlManifestProvider pg = new NpgsqlManifestProvider();
+            foreach (string[] typeAndDefault in new[] { new[] { "uuid", "6f9619ff-8b86-d011-b42d-00c04fc964ff" }, new[] { "bytea", "0x0A1B" },
+                new[] { "time", "12:30:00.0000000Z" }, new[] { "timestamptz", "2020-01-02 03:04:05+02:00" } })
+                Assert.True(pg.IsValidDefaultValue(new EntityDeveloper.EntityFramework.Storage.StorageColumn { DefaultValue = typeAndDefault[1] }, pg.GetEdmPrimitiveType(typeAndDefault[0], -1, -1)), typeAndDefault[0]);
         }
 
         private static readonly PropertyInfo CanNext = typeof(WizardPage).GetProperty("CanNext", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);

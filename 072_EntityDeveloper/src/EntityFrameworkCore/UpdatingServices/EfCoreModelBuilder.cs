@@ -603,6 +603,17 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
 					bool parsedValue;
 					canConvert = bool.TryParse(defaultValue, out parsedValue);
 				}
+				else if (type == typeof(byte[]))
+				{
+					// Binary defaults are written as hexadecimal, for example 0x0A1B.
+					canConvert = System.Text.RegularExpressions.Regex.IsMatch(defaultValue, "^0[xX][0-9a-fA-F]+$");
+				}
+				else if (type == typeof(Guid) || type == typeof(TimeSpan) || type == typeof(DateTimeOffset))
+				{
+					// Convert.ChangeType cannot make these types from a string; their type converters can.
+					System.ComponentModel.TypeDescriptor.GetConverter(type).ConvertFromInvariantString(defaultValue);
+					canConvert = true;
+				}
 				else
 				{
 					// Any other type is tried with an invariant-culture conversion; a throw means

@@ -552,6 +552,17 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
           }
         }
 
+        // Binary defaults are written as hexadecimal, for example 0x0A1B.
+        if (dataType == typeof(byte[]))
+          return System.Text.RegularExpressions.Regex.IsMatch(defaultValue, "^0[xX][0-9a-fA-F]+$");
+
+        // Convert.ChangeType cannot make these types from a string; their type converters can.
+        if (dataType == typeof(Guid) || dataType == typeof(TimeSpan) || dataType == typeof(DateTimeOffset))
+        {
+          System.ComponentModel.TypeDescriptor.GetConverter(dataType).ConvertFromInvariantString(defaultValue);
+          return true;
+        }
+
         Convert.ChangeType(defaultValue, dataType, System.Globalization.CultureInfo.InvariantCulture);
         return true;
       }
