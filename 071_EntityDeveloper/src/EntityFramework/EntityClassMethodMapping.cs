@@ -169,7 +169,8 @@ namespace EntityDeveloper.EntityFramework
 			// Only input parameters take part in automatic mapping.
 			List<StorageParameter> functionParameters = function.Parameters.Where(p => p.Direction == ParameterDirection.Input).Cast<StorageParameter>().ToList();
 			List<EntityFuctionMappingArgument> parameterMappings = new List<EntityFuctionMappingArgument>(functionParameters.Count);
-			// With dataSubset true, update mappings leave out identity and computed properties.
+			// With dataSubset true, insert and update mappings leave out identity and computed
+			// properties, except the key properties of an update.
 			// Properties are removed from this list as they are matched, so each one binds at most
 			// one parameter.
 			List<KeyValuePair<Property, List<Property>>> properties = this.GetTopLevelProperties(true);
@@ -253,12 +254,13 @@ namespace EntityDeveloper.EntityFramework
 			if (!property.IsComplexType)
 			{
 				EntityProperty entityProperty = (EntityProperty)property;
-				// Identity and computed values are filtered out only for update mappings and only
-				// when dataSubset is set.
-				if (dataSubset && this.Behavior == ClassMethodMappingBehavior.Update)
+				// Identity and computed values are filtered out for insert and update mappings, and
+				// only when dataSubset is set; update keeps them on the key, which finds the row.
+				if (dataSubset && this.Behavior != ClassMethodMappingBehavior.Delete)
 				{
 					// do not add identity or computed properties to the list
-					if (entityProperty.StoreGeneratedPattern == StoreGeneratedPattern.Identity || entityProperty.StoreGeneratedPattern == StoreGeneratedPattern.Computed)
+					if ((entityProperty.StoreGeneratedPattern == StoreGeneratedPattern.Identity || entityProperty.StoreGeneratedPattern == StoreGeneratedPattern.Computed)
+						&& (this.Behavior == ClassMethodMappingBehavior.Insert || !property.PrimaryKey))
 						return;
 				}
 				// return property and it's parents structure

@@ -747,6 +747,19 @@ namespace Backend.Tests.Orm
                     model.AddMethod(method);
                     Edit(() => dialogs.ShowMethodEditor(method, true, false), f => SetText(f, "tbMethodName", "FindOrders"));
                     Assert.Equal("FindOrders", method.Name);
+                    // Stored procedure mapping binds an update procedure's parameters to an identity key by name, and an
+                    // insert procedure's one parameter, by position, to the property the key's identity leaves.
+                    ((EntityProperty)customer.Properties.Single(p => p.Name == "id")).StoreGeneratedPattern = StoreGeneratedPattern.Identity;
+                    foreach (var procedure in new[] { new { Mapping = (EntityClassMethodMapping)customer.UpdateMethodMapping, Parameters = new[] { "id", "name" } },
+                        new { Mapping = (EntityClassMethodMapping)customer.InsertMethodMapping, Parameters = new[] { "text" } } })
+                    {
+                        var function = new EntityDeveloper.EntityFramework.Storage.StorageFunction { Name = "set_customer" };
+                        foreach (string parameter in procedure.Parameters)
+                            function.InsertParameter(function.Parameters.Count, new EntityDeveloper.EntityFramework.Storage.StorageParameter(parameter));
+                        procedure.Mapping.Function = function;
+                        typeof(EntityClassMethodMapping).GetMethod("MapArguments", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(procedure.Mapping, null);
+                        Assert.Equal(procedure.Parameters.Length == 1 ? "text name" : "id id,name name", string.Join(",", procedure.Mapping.ArgumentMappings.Select(a => a.Parameter.Name + " " + a.Property?.Name)));
+                    }
                 });
             }
             finally
