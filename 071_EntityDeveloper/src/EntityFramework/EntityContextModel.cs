@@ -629,7 +629,7 @@ namespace EntityDeveloper.EntityFramework
 
       string metadata = string.Empty;
 
-      if (MetadataArtifactProcessing == MetadataArtifactProcessing.CopyToOutputDirectory)
+      if (MetadataArtifactProcessing == MetadataArtifactProcessing.EmbedInOutputAssembly)
       {
         // Embedded resources are addressed from the resource root. The model's folder relative to
         // the project is appended when it can be worked out.

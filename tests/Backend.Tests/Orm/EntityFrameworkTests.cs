@@ -69,6 +69,11 @@ namespace Backend.Tests.Orm
                 Property idLoaded = loaded.Classes.Single(c => c.Name == "Order").Properties.Single();
                 Assert.Equal("Id", idLoaded.Name);
                 Assert.Equal(EntityDataType.Int32, idLoaded.Type);
+                // The connection string names the embedded resources when the metadata is embedded, the files when it is copied.
+                loaded.MetadataArtifactProcessing = MetadataArtifactProcessing.EmbedInOutputAssembly;
+                Assert.StartsWith("metadata=res://*/", loaded.FormatConnectionString(ModelLanguage.CS));
+                loaded.MetadataArtifactProcessing = MetadataArtifactProcessing.CopyToOutputDirectory;
+                Assert.DoesNotContain("res://", loaded.FormatConnectionString(ModelLanguage.CS));
             }
             finally
             {
