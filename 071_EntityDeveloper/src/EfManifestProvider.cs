@@ -178,6 +178,9 @@ namespace EntityDeveloper
                             }
                             else if (tag == ProviderManifestTag.Types)
                             {
+                                // A self-closing last Type produced no EndElement, so it is stored here.
+                                if (type != null)
+                                    types.Add(type.Name, type);
                                 // Copies the sorted values so callers get a list they can change
                                 // without touching the dictionary.
                                 List<StoragePrimitiveType> manifestTypes = new List<StoragePrimitiveType>();

@@ -83,8 +83,8 @@ namespace Backend.Tests.Orm
         }
 
         // The store types the MySQL Connector/NET manifest gives the server: its "tinyint" (an SByte property) is a signed
-        // tinyint, its "utinyint" (a Byte property) an unsigned one. Well-formed defaults of PostgreSQL's uuid, bytea, time
-        // and timestamptz columns are valid.
+        // tinyint, its "utinyint" (a Byte property) an unsigned one. A store-type catalogue whose last type is self-closing
+        // keeps that type, and well-formed defaults of PostgreSQL's uuid, bytea, time and timestamptz columns are valid.
         [Fact]
         public void MySqlConnectorTinyintTypes()
         {
@@ -96,10 +96,22 @@ namespace Backend.Tests.Orm
                 new MySQLConnectorManifestProvider().DemanifestizeStorageItem(ref serverType, ref precision, ref scale, ref maxLength, ref unsigned, ref defaultValue);
                 Assert.Equal("tinyint " + (type == "utinyint"), serverType + " " + unsigned);
             }
+            Assert.Equal(new[] { "int", "uuid" }, new Catalogue { Text = "<ProviderManifest><Types><Type Name=\"int\" PrimitiveTypeKind=\"Int32\"></Type>" +
+                "<Type Name=\"uuid\" PrimitiveTypeKind=\"Guid\" /></Types></ProviderManifest>" }.EdmPrimitiveTypes.Select(t => t.Name));
             NpgsqlManifestProvider pg = new NpgsqlManifestProvider();
             foreach (string[] typeAndDefault in new[] { new[] { "uuid", "6f9619ff-8b86-d011-b42d-00c04fc964ff" }, new[] { "bytea", "0x0A1B" },
                 new[] { "time", "12:30:00.0000000Z" }, new[] { "timestamptz", "2020-01-02 03:04:05+02:00" } })
                 Assert.True(pg.IsValidDefaultValue(new EntityDeveloper.EntityFramework.Storage.StorageColumn { DefaultValue = typeAndDefault[1] }, pg.GetEdmPrimitiveType(typeAndDefault[0], -1, -1)), typeAndDefault[0]);
+        }
+
+        // A store-type catalogue given as text.
+        private class Catalogue : EfManifestProvider
+        {
+            public string Text;
+            public override string InvariantProviderName { get { return ""; } }
+            public override string DefaultProviderManifestToken { get { return ""; } }
+            protected override string ProviderManifestText { get { return Text; } }
+            public override List<StoragePrimitiveType> EdmPrimitiveTypes { get { return ParseProviderManifest(); } }
         }
 
         private static readonly PropertyInfo CanNext = typeof(WizardPage).GetProperty("CanNext", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
