@@ -85,6 +85,11 @@ namespace Backend.Tests.Orm
                 Assert.Equal("Id", idLoaded.Name);
                 Assert.Equal(EntityDataType.Int32, idLoaded.Type);
                 Assert.True(loaded.Classes.Single(c => c.Name == "BigOrder").Properties.Single().Nullable);
+                // The connection string names the embedded resources when the metadata is embedded, the files when it is copied.
+                loaded.MetadataArtifactProcessing = MetadataArtifactProcessing.EmbedInOutputAssembly;
+                Assert.StartsWith("metadata=res://*/", loaded.FormatConnectionString(ModelLanguage.CS));
+                loaded.MetadataArtifactProcessing = MetadataArtifactProcessing.CopyToOutputDirectory;
+                Assert.DoesNotContain("res://", loaded.FormatConnectionString(ModelLanguage.CS));
             }
             finally
             {
@@ -94,7 +99,8 @@ namespace Backend.Tests.Orm
         }
 
         // The store types the MySQL Connector/NET manifest gives the server: its "tinyint" (an SByte property) is a signed
-        // tinyint, its "utinyint" (a Byte property) an unsigned one.
+        // tinyint, its "utinyint" (a Byte property) an unsigned one. A store-type catalogue whose last type is self-closing
+        // keeps that type, and well-formed defaults of PostgreSQL's uuid, bytea, time and timestamptz columns are valid.
         [Fact]
         public void MySqlConnectorTinyintTypes()
         {
@@ -106,6 +112,22 @@ namespace Backend.Tests.Orm
                 new MySQLConnectorManifestProvider().DemanifestizeStorageItem(ref serverType, ref precision, ref scale, ref maxLength, ref unsigned, ref defaultValue);
                 Assert.Equal("tinyint " + (type == "utinyint"), serverType + " " + unsigned);
             }
+            Assert.Equal(new[] { "int", "uuid" }, new Catalogue { Text = "<ProviderManifest><Types><Type Name=\"int\" PrimitiveTypeKind=\"Int32\"></Type>" +
+                "<Type Name=\"uuid\" PrimitiveTypeKind=\"Guid\" /></Types></ProviderManifest>" }.EdmPrimitiveTypes.Select(t => t.Name));
+            NpgsqlManifestProvider pg = new NpgsqlManifestProvider();
+            foreach (string[] typeAndDefault in new[] { new[] { "uuid", "6f9619ff-8b86-d011-b42d-00c04fc964ff" }, new[] { "bytea", "0x0A1B" },
+                new[] { "time", "12:30:00.0000000Z" }, new[] { "timestamptz", "2020-01-02 03:04:05+02:00" } })
+                Assert.True(pg.IsValidDefaultValue(new EntityDeveloper.EntityFramework.Storage.StorageColumn { DefaultValue = typeAndDefault[1] }, pg.GetEdmPrimitiveType(typeAndDefault[0], -1, -1)), typeAndDefault[0]);
+        }
+
+        // A store-type catalogue given as text.
+        private class Catalogue : EfManifestProvider
+        {
+            public string Text;
+            public override string InvariantProviderName { get { return ""; } }
+            public override string DefaultProviderManifestToken { get { return ""; } }
+            protected override string ProviderManifestText { get { return Text; } }
+            public override List<StoragePrimitiveType> EdmPrimitiveTypes { get { return ParseProviderManifest(); } }
         }
 
         private static readonly PropertyInfo CanNext = typeof(WizardPage).GetProperty("CanNext", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
@@ -568,6 +590,20 @@ namespace Backend.Tests.Orm
                     Assert.Empty(answers);
                     Assert.Contains(model.StorageModel.Entities, t => t.Name == "customers");
                     Assert.Same(model.StorageModel.Entities.Single(t => t.Name == "customers"), ((EntityClass)customers).ClassMapping.GetDefaultStorageEntity());
+                    // A class without storage, chosen with one of its properties, gets a table with a column for each property.
+                    Class note = model.CreateNewClass();
+                    model.AddClass(note);
+                    note.Name = "Note";
+                    foreach (string name in new[] { "Id", "Text", "Done" })
+                    {
+                        Property property = model.CreateNewProperty();
+                        note.AddProperty(property);
+                        property.Name = name;
+                        property.Type = name == "Text" ? EntityDataType.String : EntityDataType.Int32;
+                        property.PrimaryKey = name == "Id";
+                    }
+                    model.StorageModel.ActionProvider.CreateStorageAndMapping(new List<ModelObjectBase> { note, note.Properties[1] });
+                    Assert.Equal(new[] { "Id", "Text", "Done" }, ((EntityClass)note).ClassMapping.GetDefaultStorageEntity().Columns.Select(c => c.Name));
                 });
             }
             finally
@@ -744,6 +780,19 @@ namespace Backend.Tests.Orm
                     model.AddMethod(method);
                     Edit(() => dialogs.ShowMethodEditor(method, true, false), f => SetText(f, "tbMethodName", "FindOrders"));
                     Assert.Equal("FindOrders", method.Name);
+                    // Stored procedure mapping binds an update procedure's parameters to an identity key by name, and an
+                    // insert procedure's one parameter, by position, to the property the key's identity leaves.
+                    ((EntityProperty)customer.Properties.Single(p => p.Name == "id")).StoreGeneratedPattern = StoreGeneratedPattern.Identity;
+                    foreach (var procedure in new[] { new { Mapping = (EntityClassMethodMapping)customer.UpdateMethodMapping, Parameters = new[] { "id", "name" } },
+                        new { Mapping = (EntityClassMethodMapping)customer.InsertMethodMapping, Parameters = new[] { "text" } } })
+                    {
+                        var function = new EntityDeveloper.EntityFramework.Storage.StorageFunction { Name = "set_customer" };
+                        foreach (string parameter in procedure.Parameters)
+                            function.InsertParameter(function.Parameters.Count, new EntityDeveloper.EntityFramework.Storage.StorageParameter(parameter));
+                        procedure.Mapping.Function = function;
+                        typeof(EntityClassMethodMapping).GetMethod("MapArguments", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(procedure.Mapping, null);
+                        Assert.Equal(procedure.Parameters.Length == 1 ? "text name" : "id id,name name", string.Join(",", procedure.Mapping.ArgumentMappings.Select(a => a.Parameter.Name + " " + a.Property?.Name)));
+                    }
                 });
             }
             finally
