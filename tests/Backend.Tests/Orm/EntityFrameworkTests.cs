@@ -719,6 +719,7 @@ namespace Backend.Tests.Orm
                     Property note = order.Properties.Single(p => p.Name == "note");
                     Edit(() => dialogs.ShowPropertyEditor(note, true, false), f => SetText(f, "tbName", "Remark"));
                     Assert.Equal("Remark", note.Name);
+                    Assert.Equal(50, ((EntityProperty)note).MaxLength);
                     // Mapping details: the note column is unmapped by choosing (None) for it in the column grid.
                     Edit(() => { dialogs.ShowMappingDetailsDialog(order); return true; }, f =>
                     {

@@ -670,7 +670,7 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
         void nudPrecision_ValueChanged(object sender, EventArgs e)
         {
             // These handlers are wired to TextChanged, so they also run when TypeChanged sets the
-            // text.
+            // text; they read that text, since the box's Value need not follow it yet.
             if (ModifiedProperty.PrecisionCanBeEdit)
             {
                 // An empty box writes -1, the same "unset" value that TypeChanged shows as blank.
@@ -678,8 +678,8 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
                 // is not editable for the current type.
                 if (String.IsNullOrEmpty(nudPrecision.Text))
                     ModifiedProperty.Precision = -1;
-                else
-                    ModifiedProperty.Precision = (int)nudPrecision.Value;
+                else if (int.TryParse(nudPrecision.Text, out int precision))
+                    ModifiedProperty.Precision = precision;
             }
         }
 
@@ -689,8 +689,8 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
             {
                 if (String.IsNullOrEmpty(nudScale.Text))
                     ModifiedProperty.Scale = -1;
-                else
-                    ModifiedProperty.Scale = (int)nudScale.Value;
+                else if (int.TryParse(nudScale.Text, out int scale))
+                    ModifiedProperty.Scale = scale;
             }
         }
 
@@ -700,8 +700,8 @@ namespace EntityDeveloper.EditorDialogs.EntityFramework
             {
                 if (String.IsNullOrEmpty(nudMaxLength.Text))
                     ModifiedProperty.MaxLength = -1;
-                else
-                    ModifiedProperty.MaxLength = (int)nudMaxLength.Value;
+                else if (int.TryParse(nudMaxLength.Text, out int maxLength))
+                    ModifiedProperty.MaxLength = maxLength;
             }
         }
 
