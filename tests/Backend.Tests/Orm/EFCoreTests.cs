@@ -410,6 +410,9 @@ namespace Backend.Tests.Orm
                     model.FullFileName = Path.Combine(dir, "Shop.efml");
                     model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
                     model.Connection.ConnectionString = cs;
+                    // A .NET 8 model with its connection string named in the app's config, as Model > Settings saves it.
+                    model.Settings.TargetFramework = TargetFramework.Net8;
+                    model.Settings.AppConnectionStringName = "ShopConnectionString";
                     Class order = model.CreateNewClass();
                     model.AddClass(order);
                     order.Name = "Order";
