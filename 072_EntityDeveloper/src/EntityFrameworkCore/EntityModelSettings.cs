@@ -32,7 +32,7 @@ namespace EntityDeveloper.EntityFrameworkCore
       // Defaults apply to every new model; a saved model's values presumably replace them on load,
       // so changing these affects only newly created models.
       entityFrameworkCoreVersion = EntityFrameworkCoreVersion.Version8;
-      TargetFramework = EntityDeveloper.TargetFramework.Framework4_6;
+      TargetFramework = EntityDeveloper.TargetFramework.Net8;
       // Both store-generated options start off, so store-generated columns get neither read-only
       // properties nor constructor parameters unless a user opts in.
       storeGeneratedAsReadOnlyProperty = false;

@@ -580,10 +580,10 @@ namespace Backend.Tests.Orm
                 Assert.Equal("Location", model.ComplexTypes.Single().Name);
                 Edit(() => dialogs.ShowMethodEditor(model.Methods.Single(), true, false), f => text(f, "tbMethodName", "FindOrders"));
                 Assert.Equal("FindOrders", model.Methods.Single().Name);
-                // Model > Settings: the General page is the plug-in's frame (an EF Core 8 model targets .NET 8).
-                model.Settings.TargetFramework = TargetFramework.Net8;
+                // Model > Settings: the General page is the plug-in's frame; a new model's EF Core 8 and its target (.NET 8) are kept.
                 Edit(() => dialogs.ShowModelSettingsDialog(), f => text(f, "tbContextNamespace", "Shop.Data"));
                 Assert.Equal("Shop.Data", model.ContextNamespace);
+                Assert.Equal(TargetFramework.Net8, model.Settings.TargetFramework);
                 // An EF Core 3 model: a TPC inheritance keeps its type through OK, and a TPH inheritance given a base
                 // whose own inheritance is TPT takes TPT, though its type list held TPH only.
                 model.Settings.EntityFrameworkCoreVersion = EntityFrameworkCoreVersion.Version3;
