@@ -130,6 +130,20 @@ namespace Backend.Tests.Orm
                 model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
                 Assert.Empty(((HibernateActionProvider)Services.GetActionProvider(model)).ImportMappingFiles(new[] { file }).Childs);
                 Assert.Equal(HibernateCollectionType.Map, ((HibernateRelationProperty)model.Associations.Single().Child).CollectionType);
+
+                // Relations declared on one side only keep their kind: the end the mapping implies is a collection for a
+                // many-to-one, and a single object for a one-to-one and a one-to-many.
+                File.WriteAllText(file,
+                    "<hibernate-mapping xmlns=\"urn:nhibernate-mapping-2.2\" namespace=\"Shop\" assembly=\"Shop\">" +
+                    "<class name=\"Order\"><id name=\"Id\" type=\"Int64\" /><one-to-one name=\"Invoice\" class=\"Invoice\" />" +
+                    "<many-to-one name=\"Customer\" class=\"Customer\" column=\"customer_id\" />" +
+                    "<set name=\"Notes\"><key column=\"order_id\" /><one-to-many class=\"Note\" /></set></class>" +
+                    "<class name=\"Invoice\"><id name=\"Id\" type=\"Int64\" /></class><class name=\"Customer\"><id name=\"Id\" type=\"Int64\" /></class>" +
+                    "<class name=\"Note\"><id name=\"Id\" type=\"Int64\" /></class></hibernate-mapping>");
+                model = (HibernateContextModel)new HibernateModelDescriptor().CreateContextModel();
+                Assert.Empty(((HibernateActionProvider)Services.GetActionProvider(model)).ImportMappingFiles(new[] { file }).Childs);
+                Assert.Equal(new[] { "/Notes ZeroOrOne ZeroOrMore", "Customer/ One ZeroOrMore", "Invoice/ One ZeroOrOne" },
+                    model.Associations.Select(a => a.Parent.Name + "/" + a.Child.Name + " " + a.Parent.Multiplicity + " " + a.Child.Multiplicity).OrderBy(n => n, StringComparer.Ordinal));
             }
             finally
             {

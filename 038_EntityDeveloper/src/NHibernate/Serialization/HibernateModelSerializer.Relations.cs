@@ -489,14 +489,14 @@ namespace EntityDeveloper.NHibernate.Serialization
 
 		/// <summary>
 		/// Builds the implied opposite end when the mapping file declares only one side. It is not
-		/// generated, and its multiplicity mirrors this side: one-to-one and one-to-many give Many,
+		/// generated, and its multiplicity mirrors this side: many-to-one and many-to-many give Many,
 		/// any other type gives ZeroOne.
 		/// </summary>
 		private HibernateRelationProperty CreateRelationProperty(PendingComponent relationMapping)
 		{
 			var result = new HibernateRelationProperty(null);
 			result.Generate = false;
-			if(relationMapping.relationType == RelationType.OneToOne || relationMapping.relationType == RelationType.OneToMany)
+			if(relationMapping.relationType == RelationType.ManyToOne || relationMapping.relationType == RelationType.ManyToMany)
 			{
 				result.Multiplicity = Multiplicity.Many;
 			}
