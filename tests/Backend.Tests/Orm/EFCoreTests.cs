@@ -415,6 +415,9 @@ namespace Backend.Tests.Orm
                     model.FullFileName = Path.Combine(dir, "Shop.efml");
                     model.Connection.ProviderName = ProvidersManager.SQLiteDPInvariantName;
                     model.Connection.ConnectionString = cs;
+                    // A .NET 8 model with its connection string named in the app's config, as Model > Settings saves it.
+                    model.Settings.TargetFramework = TargetFramework.Net8;
+                    model.Settings.AppConnectionStringName = "ShopConnectionString";
                     Class order = model.CreateNewClass();
                     model.AddClass(order);
                     order.Name = "Order";
@@ -582,10 +585,10 @@ namespace Backend.Tests.Orm
                 Assert.Equal("Location", model.ComplexTypes.Single().Name);
                 Edit(() => dialogs.ShowMethodEditor(model.Methods.Single(), true, false), f => text(f, "tbMethodName", "FindOrders"));
                 Assert.Equal("FindOrders", model.Methods.Single().Name);
-                // Model > Settings: the General page is the plug-in's frame (an EF Core 8 model targets .NET 8).
-                model.Settings.TargetFramework = TargetFramework.Net8;
+                // Model > Settings: the General page is the plug-in's frame; a new model's EF Core 8 and its target (.NET 8) are kept.
                 Edit(() => dialogs.ShowModelSettingsDialog(), f => text(f, "tbContextNamespace", "Shop.Data"));
                 Assert.Equal("Shop.Data", model.ContextNamespace);
+                Assert.Equal(TargetFramework.Net8, model.Settings.TargetFramework);
                 // An EF Core 3 model: a TPC inheritance keeps its type through OK, and a TPH inheritance given a base
                 // whose own inheritance is TPT takes TPT, though its type list held TPH only.
                 model.Settings.EntityFrameworkCoreVersion = EntityFrameworkCoreVersion.Version3;
