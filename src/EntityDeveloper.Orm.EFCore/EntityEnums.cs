@@ -1,7 +1,7 @@
 namespace EntityDeveloper.EntityFrameworkCore
 {
   // Target EF Core version of a model; the number is the major version (code compares "(int)version >= 2").
-  // A model whose file names no version gets the new-model default (EntityModelSettings: Version8), which the settings serializer leaves unwritten.
+  // Default is the version the settings serializer leaves unwritten: a file that names no version reads as Version3.
   public enum EntityFrameworkCoreVersion
   {
     Version1 = 1,
@@ -11,7 +11,7 @@ namespace EntityDeveloper.EntityFrameworkCore
     Version6 = 6,
     Version7 = 7,
     Version8 = 8,
-    Default = Version8,
+    Default = Version3,
     // The spellings the add-item wizard of the VS integration uses.
     V1_1 = Version1,
     V2_2 = Version2,

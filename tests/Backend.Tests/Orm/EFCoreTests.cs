@@ -95,6 +95,12 @@ namespace Backend.Tests.Orm
                 Assert.Equal(EntityDataType.Int32, idLoaded.Type);
                 Assert.False(loaded.Classes.Single(c => c.Name == "Order").Properties[1].Nullable);
                 Assert.Contains(loaded.Inheritances, i => i.DerivedClass.Name == "SpecialOrder");
+                // A new model's version, EF Core 8, is kept too.
+                model.Settings.EntityFrameworkCoreVersion = ((EntityContextModel)descriptor.CreateContextModel()).Settings.EntityFrameworkCoreVersion;
+                Services.GetModelSerializer(model).Save(file);
+                loaded = (EntityContextModel)descriptor.CreateContextModel();
+                Services.GetModelSerializer(loaded).Load(file);
+                Assert.Equal(EntityFrameworkCoreVersion.Version8, loaded.Settings.EntityFrameworkCoreVersion);
             }
             finally
             {
