@@ -1,5 +1,6 @@
 extern alias salesforce;
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Data.Entity;
 using System.Data.Entity.Core.Objects;
@@ -7,6 +8,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using salesforce::Devart.Data.Salesforce;
+using Devart.Data.Expressions;
 using Devart.Data.Salesforce.Entity;
 using Xunit;
 
@@ -101,6 +103,18 @@ namespace Backend.Tests.Entity
                     var names = from c in context.CreateObjectSet<SalesforceEfContact>() join a in context.CreateObjectSet<SalesforceEfAccount>() on c.AccountId equals a.Id
                                 where a.Name == "Acme" || c.LastName == "Smith" orderby a.Name select a.Name;
                     Assert.Equal(new[] { "Acme", "Bolt" }, names.ToList());
+
+                    // An inner join's comparison of two objects leaves each its own filter.
+                    IMetadataSource map = connection.GetInnerConnection().GetBulkApi().GetMetadata();
+                    var join = new SqlJoin { JoinType = SqlJoinType.Inner, Left = new SqlTable { Name = "Contact" }, Right = new SqlTable { Name = "Account" },
+                        Condition = new SqlBinary { Operation = BinaryOperation.Equals, Left = new SqlColumn { Name = "AccountId", TableName = "Contact" }, Right = new SqlColumn { Name = "Id", TableName = "Account" } } };
+                    var joined = new SqlSelect { From = join, Where = new SqlBinary { Operation = BinaryOperation.Equals, Left = new SqlColumn { Name = "LastName", TableName = "Contact" }, Right = new SqlConstant { Value = "Jones" } } };
+                    Assert.Equal(new[] { "SELECT AccountId, LastName FROM Contact WHERE LastName = 'Jones'", "SELECT Id FROM Account" },
+                        SelectFieldCollector.CollectSelectFields(map, joined, new List<IObjectInfo> { map.GetObject("Contact"), map.GetObject("Account") }).Select(p => SqlTranslator.ToSql(p.Key)));
+                    // A left join's condition on the kept object narrows none of its rows.
+                    Assert.Equal(new[] { "Acme:Jones", "Bolt:" }, (from a in context.CreateObjectSet<SalesforceEfAccount>() join c in context.CreateObjectSet<SalesforceEfContact>()
+                        on new { Id = a.Id, Staff = a.NumberOfEmployees } equals new { Id = c.AccountId, Staff = 60 } into contacts from c in contacts.DefaultIfEmpty()
+                        orderby a.Name select new { a.Name, c.LastName }).AsEnumerable().Select(r => r.Name + ":" + r.LastName));
                 }
             }
         }

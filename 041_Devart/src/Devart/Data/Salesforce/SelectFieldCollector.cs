@@ -123,14 +123,14 @@ namespace Devart.Data.Salesforce {
         this.state = saved;
       }
       /// <summary>
-      /// Right then left, then the condition. InJoinCondition is set around the condition, but the
-      /// filter helpers do not read it.
+      /// Right then left, then the condition. InJoinCondition is set around an outer join's
+      /// condition, where ClearFilter keeps clearing the object of a cross-object comparison.
       /// </summary>
       protected override void VisitJoin(Devart.Data.Expressions.SqlJoin join) {
         this.Visit(join.Right);
         this.Visit(join.Left);
         if (join.Condition != null) {
-          this.state.InJoinCondition = true;
+          this.state.InJoinCondition = join.JoinType != Devart.Data.Expressions.SqlJoinType.Inner;
           this.Visit(join.Condition);
           this.state.InJoinCondition = false;
         }
@@ -256,10 +256,11 @@ namespace Devart.Data.Salesforce {
             bool clear = true;
             Devart.Data.Expressions.SqlSelect otherSelect = null;
             if (other.Type == Devart.Data.Expressions.SqlExpressionType.Column) {
-              // comparedColumn is the same node as column, so the table names are always equal.
-              // The cross-object branch is never taken, and clear stays true.
-              Devart.Data.Expressions.SqlColumn comparedColumn = column;
-              if (!string.IsNullOrEmpty(comparedColumn.TableName) && !string.Equals(column.TableName, comparedColumn.TableName, System.StringComparison.CurrentCultureIgnoreCase)) clear = !this.selectsByTable.TryGetValue(comparedColumn.TableName.ToUpper(), out otherSelect) && operation == Devart.Data.Expressions.BinaryOperation.Equals;
+              // A comparison with another object of the split clears neither. In an outer join's
+              // condition clear stays true: the column's object, the preserved one whose key the
+              // join writes on the left, fetches all its rows.
+              Devart.Data.Expressions.SqlColumn comparedColumn = (Devart.Data.Expressions.SqlColumn)other;
+              if (!this.state.InJoinCondition && !string.IsNullOrEmpty(comparedColumn.TableName) && !string.Equals(column.TableName, comparedColumn.TableName, System.StringComparison.CurrentCultureIgnoreCase)) clear = !this.selectsByTable.TryGetValue(comparedColumn.TableName.ToUpper(), out otherSelect) && operation == Devart.Data.Expressions.BinaryOperation.Equals;
             }
             if (clear) {
               this.unfilteredSelects.Add(select);
