@@ -360,6 +360,10 @@ namespace Backend.Tests.Providers
                 Assert.Equal(0L, Convert.ToInt64(new SQLiteDbCommand("SELECT ROW_COUNT() FROM t WHERE a > 5", connection).ExecuteScalar()));
                 Assert.Equal(0L, Convert.ToInt64(new SQLiteDbCommand("SELECT TOTAL_OF(a) FROM t WHERE a > 5", connection).ExecuteScalar()));
                 Assert.Equal(3L, Convert.ToInt64(new SQLiteDbCommand("SELECT TOTAL_OF(a) FROM t", connection).ExecuteScalar()));
+                // A time is written as a time of day; a span of a day or more, or a negative one, is refused, not cut.
+                Assert.Equal("'10:20:30.400000'", SqliteTypeConverter.FormatSqlLiteral(connection, DbType.Time, new TimeSpan(0, 10, 20, 30, 400)));
+                Assert.Throws<OverflowException>(() => SqliteTypeConverter.FormatSqlLiteral(connection, DbType.Time, new TimeSpan(1, 2, 3, 4)));
+                Assert.Throws<OverflowException>(() => SqliteTypeConverter.FormatSqlLiteral(connection, DbType.Time, TimeSpan.FromMinutes(-90)));
             }
         }
 
