@@ -1140,13 +1140,13 @@ namespace Devart.Data.MySql.Entity
 		}
         
 		[EdmFunction("Devart.Data.MySql", "time_format")]
-		public static DateTime? TimeFormat(DateTime? time, DateTime? format) 
+		public static string TimeFormat(DateTime? time, string format) 
 		{
 			throw new NotSupportedException("This function can only be invoked from LINQ to Entities.");
 		}
 		
 		[EdmFunction("Devart.Data.MySql", "time_format")]
-		public static DateTime? TimeFormat(string time, string format) 
+		public static string TimeFormat(string time, string format) 
 		{
 			throw new NotSupportedException("This function can only be invoked from LINQ to Entities.");
 		}
