@@ -1043,7 +1043,7 @@ namespace Devart.Data.MySql.Entity
 		}
 
 		[EdmFunction("Devart.Data.MySql", "sec_to_time")]
-		public static DateTime? SecToTime(int? arg) 
+		public static TimeSpan? SecToTime(int? arg) 
 		{
 			throw new NotSupportedException("This function can only be invoked from LINQ to Entities.");
 		}
@@ -1092,25 +1092,25 @@ namespace Devart.Data.MySql.Entity
 		}
 		
 		[EdmFunction("Devart.Data.MySql", "time")]
-		public static DateTime? Time(DateTime? arg) 
+		public static TimeSpan? Time(DateTime? arg) 
 		{
 			throw new NotSupportedException("This function can only be invoked from LINQ to Entities.");
 		}
 		
 		[EdmFunction("Devart.Data.MySql", "time")]
-		public static DateTime? Time(string arg) 
+		public static TimeSpan? Time(string arg) 
 		{
 			throw new NotSupportedException("This function can only be invoked from LINQ to Entities.");
 		}
 		
 		[EdmFunction("Devart.Data.MySql", "timediff")]
-		public static DateTime? Timediff(DateTime? expr1, DateTime? expr2) 
+		public static TimeSpan? Timediff(DateTime? expr1, DateTime? expr2) 
 		{
 			throw new NotSupportedException("This function can only be invoked from LINQ to Entities.");
 		}
 		
 		[EdmFunction("Devart.Data.MySql", "timediff")]
-		public static DateTime? Timediff(string expr1, string expr2) 
+		public static TimeSpan? Timediff(string expr1, string expr2) 
 		{
 			throw new NotSupportedException("This function can only be invoked from LINQ to Entities.");
 		}
@@ -1215,7 +1215,7 @@ namespace Devart.Data.MySql.Entity
 		}
 
 		[EdmFunction("Devart.Data.MySql", "utc_time")]
-		public static DateTime? UtcTime() 
+		public static TimeSpan? UtcTime() 
 		{
 			throw new NotSupportedException("This function can only be invoked from LINQ to Entities.");
 		}

@@ -129,6 +129,8 @@ namespace Backend.Tests.Entity
                     Assert.Equal("**desk", context.Books.Where(b => MySqlFunctions.Reverse(b.Title) == "ksed" && MySqlFunctions.Like(b.Title, "d%")).Select(b => MySqlFunctions.Lpad(b.Title, 6, "*")).Single());
                     DateTime stamp = new DateTime(2020, 1, 2, 3, 4, 5).AddTicks(1234560);
                     Assert.Equal("123456", context.Books.Select(b => MySqlFunctions.Microsecond(stamp)).First().ToString());
+                    Assert.Equal("01:00:05 03:04:05.1234560 00:00:00", context.Books.Select(b => new { Span = MySqlFunctions.SecToTime(3605), Time = MySqlFunctions.Time(stamp), Difference = MySqlFunctions.Timediff(stamp, stamp), Now = MySqlFunctions.UtcTime() })
+                        .AsEnumerable().Select(t => t.Span + " " + t.Time + " " + t.Difference + (t.Now.HasValue ? "" : "?")).First());
                     Assert.Equal("03:04 AM|01 PM", context.Books.Select(b => MySqlFunctions.TimeFormat(stamp, "%h:%i %p") + "|" + MySqlFunctions.TimeFormat("13:04:05", "%h %p")).First());
                     Assert.Equal(new[] { "3:pen:1.20", "4:desk:111.50" }, context.Books.GroupBy(b => b.Title.Length).Select(g => new { g.Key, First = MySqlAggregateFunctions.Min(g.Select(b => b.Title)), Total = MySqlAggregateFunctions.Sum(g.Select(b => b.Price)) })
                         .OrderBy(g => g.Key).AsEnumerable().Select(g => g.Key + ":" + g.First + ":" + g.Total.Value.ToString(System.Globalization.CultureInfo.InvariantCulture)).ToArray());
