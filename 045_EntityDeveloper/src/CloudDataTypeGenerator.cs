@@ -140,9 +140,9 @@ namespace EntityDeveloper
 					}
 				case "STRING":
 					{
-						// A length of 0 or 1 gives a bare STRING, so a single-character column
-						// carries no size.
-						if (maxLength > 1)
+						// A length of 0 or less gives a bare STRING; a single-character column
+						// keeps its size, STRING(1).
+						if (maxLength > 0)
 						{
 							commonTypeNameBuilder.Append("(");
 							commonTypeNameBuilder.Append(maxLength);

@@ -66,6 +66,7 @@ namespace Backend.Tests.Core
             Assert.Equal("NUMERIC(31)", db2.GetServerTypeName("System.UInt64", new ServerDataTypeInfo(-1, -1, -1), ServerDataTypeGenerationBehaviour.GenerateDimensions));
             Assert.Equal("CHAR(254)", db2.GetServerTypeName("System.String", new ServerDataTypeInfo(-1, -1, -1) { IsFixedLength = true }, ServerDataTypeGenerationBehaviour.GenerateDimensions));
             Assert.Equal("SHORT", new CloudDataTypeGenerator(new Version(1, 0)).GetServerTypeName("System.Int16", new ServerDataTypeInfo(-1, -1, -1), ServerDataTypeGenerationBehaviour.GenerateDimensions));
+            Assert.Equal("STRING(1)", new CloudDataTypeGenerator(new Version(1, 0)).GetServerTypeName("System.Char", new ServerDataTypeInfo(1, -1, -1), ServerDataTypeGenerationBehaviour.GenerateDimensions));
         }
 
             // SQLite alters no column in place: the optimizer makes the table anew, in one step.
