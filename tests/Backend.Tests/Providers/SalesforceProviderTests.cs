@@ -348,6 +348,15 @@ namespace Backend.Tests.Providers
                     Assert.True(reader.Read());
                     Assert.Equal(2L, Convert.ToInt64(reader.GetValue(0)));
                 }
+                // A clone of a blob is a copy: writing to it leaves the original as read.
+                using (var reader = new SQLiteDbCommand("SELECT x'0102'", connection).ExecuteReader(CommandBehavior.Default))
+                {
+                    Assert.True(reader.Read());
+                    SqliteBlob blob = reader.GetSQLiteBlob(0), copy = (SqliteBlob)blob.Clone();
+                    copy.Position = 0;
+                    copy.Write(new byte[] { 9 }, 0, 1);
+                    Assert.Equal(new byte[] { 1, 2 }, blob.GetBuffer().Take((int)blob.Length));
+                }
                 SqliteSelectStatement statement = SqliteSelectStatement.Parse("SELECT a FROM t ORDER BY a LIMIT 5", ParserBehavior.All);
                 statement.Limit.SetLimit(100);
                 Assert.Equal("SELECT a FROM t ORDER BY a LIMIT 100", statement.ToString());

@@ -333,11 +333,16 @@ namespace Devart.Data.SQLite
     }
     
     /// <summary>
-    /// This returns the same instance, so the clone shares the buffer and the position with the
-    /// original.
+    /// The clone has its own copy of the buffer, at the same position as the original.
     /// </summary>
     public object Clone() {
-      return this;
+      SqliteBlob clone = (SqliteBlob)MemberwiseClone();
+      if (buffer != null) {
+        clone.buffer = new MemoryStream();
+        buffer.WriteTo(clone.buffer);
+        clone.buffer.Position = buffer.Position;
+      }
+      return clone;
     }
 
     public override void Close() {
