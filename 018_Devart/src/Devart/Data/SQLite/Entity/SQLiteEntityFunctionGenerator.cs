@@ -355,23 +355,22 @@ namespace Devart.Data.SQLite.Entity
     }
 
     /// <summary>
-    /// The arguments are emitted in reverse order: the second query argument comes first inside the
-    /// call and the first one second.
+    /// The value comes first and the number of digits second, as in Round.
     /// </summary>
     private static IRelationalCommandBuilder HandleTruncateFunction(EntitySqlGenerator visitor, DbFunctionExpression expression)
     {
       IRelationalCommandBuilder sqlBuilder = CreateSqlBuilder(visitor);
       sqlBuilder.Append("trunc(");
-      Accept(expression.Arguments[1], visitor, sqlBuilder);
-      sqlBuilder.Append(EntityConfig.SqlFormatting.Comma);
       Accept(expression.Arguments[0], visitor, sqlBuilder);
+      sqlBuilder.Append(EntityConfig.SqlFormatting.Comma);
+      Accept(expression.Arguments[1], visitor, sqlBuilder);
       sqlBuilder.Append(SQLiteFormatter.RightParenthesis);
       return sqlBuilder;
     }
 
     /// <summary>
-    /// Same reversed argument order as Truncate when a second argument is given; keep both in step
-    /// if one changes. The canonical Floor has only the value argument.
+    /// A second argument, when given, is emitted before the value. The canonical Floor has only the
+    /// value argument.
     /// </summary>
     private static IRelationalCommandBuilder HandleFloorFunction(EntitySqlGenerator visitor, DbFunctionExpression expression)
     {
@@ -388,8 +387,7 @@ namespace Devart.Data.SQLite.Entity
     }
 
     /// <summary>
-    /// Same reversed argument order as Truncate and Floor; like Floor, the canonical Ceiling has
-    /// only the value argument.
+    /// Same argument order as Floor; like Floor, the canonical Ceiling has only the value argument.
     /// </summary>
     private static IRelationalCommandBuilder HandleCeilingFunction(EntitySqlGenerator visitor, DbFunctionExpression expression)
     {
