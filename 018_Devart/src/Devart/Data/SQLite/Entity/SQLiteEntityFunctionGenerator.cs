@@ -219,7 +219,7 @@ namespace Devart.Data.SQLite.Entity
     private static IRelationalCommandBuilder HandleCurrentDateTimeFunction(EntitySqlGenerator visitor, DbFunctionExpression expression)
     {
       IRelationalCommandBuilder sqlBuilder = CreateSqlBuilder(visitor);
-      sqlBuilder.Append("statement_timestamp()");
+      sqlBuilder.Append("datetime('now', 'localtime')");
       return sqlBuilder;
     }
 
