@@ -263,13 +263,13 @@ namespace Devart.Shell
       }
       catch (System.OutOfMemoryException ex)
       {
-        // OutOfMemoryException is rethrown as the application's message exception on the UI
-        // thread; left on the worker thread it would end the process.
+        // OutOfMemoryException goes to the application's exception handler on the UI thread as a
+        // message exception, which shows its message; thrown on the worker thread it would end the process.
         MessageException error = new MessageException(ErrorsRes.OutOfMemoryMessage, ex);
         if (ServiceManager.SyncInvoke.InvokeRequired)
-          ServiceManager.SyncInvoke.BeginInvoke(new ThreadStart(delegate { throw error; }), null);
+          ServiceManager.SyncInvoke.BeginInvoke(new ThreadStart(delegate { ServiceManager.HandleException(this, error); }), null);
         else
-          throw error;
+          ServiceManager.HandleException(this, error);
       }
     }
 

@@ -294,13 +294,13 @@ namespace Devart.Shell
         formattedText = outputText.ToString();
         OnDataFormatted(EventArgs.Empty);
       } catch (OutOfMemoryException ex) {
-        // Out-of-memory while building a large dump is rethrown on the UI thread as a message
-        // exception with a user-facing text.
+        // Out-of-memory while building a large dump is handed to the exception handler on the UI
+        // thread as a message exception with a user-facing text.
         MessageException error = new MessageException(ErrorsRes.OutOfMemoryMessage, ex);
         if (ServiceManager.SyncInvoke.InvokeRequired)
-          ServiceManager.SyncInvoke.BeginInvoke(new ThreadStart(delegate { throw error; }), null);
+          ServiceManager.SyncInvoke.BeginInvoke(new ThreadStart(delegate { ServiceManager.HandleException(this, error); }), null);
         else
-          throw error;
+          ServiceManager.HandleException(this, error);
       }
     }
     /// <summary>
