@@ -91,13 +91,13 @@ namespace Devart.Shell.Vs
     }
 
     /// <summary>
-    /// Gives no tip and an empty span for sources without a moniker.
+    /// Gives no tip and an empty span for buffers without a source and sources without a moniker.
     /// </summary>
     public override string GetDataTipText( int line, int col, out Microsoft.VisualStudio.TextManager.Interop.TextSpan span )
     {
-      lock ( source )
+      lock ( ( object )source ?? this )
       {
-        if ( !string.IsNullOrEmpty( source.Moniker ) )
+        if ( source != null && !string.IsNullOrEmpty( source.Moniker ) )
         {
           TextSpan sp;
           string text = source.GetTipText( new System.Drawing.Point( col, line ), out sp );

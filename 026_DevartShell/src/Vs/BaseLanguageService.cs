@@ -755,9 +755,10 @@ namespace Devart.Shell.Vs
 
 		public override string GetDataTipText(int line, int col, out TextSpan span)
 		{
-			lock (source)
+			// A buffer without a source gets no tip, as a source without a moniker does.
+			lock ((object)source ?? this)
 			{
-				if (!string.IsNullOrEmpty(source.Moniker))
+				if (source != null && !string.IsNullOrEmpty(source.Moniker))
 				{
 					Devart.Shell.TextSpan textSpan;
 					string tipText = source.GetTipText(new Point(col, line), out textSpan);
