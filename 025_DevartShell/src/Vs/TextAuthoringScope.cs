@@ -197,9 +197,9 @@ namespace Devart.Shell.Vs
     }
 
     /// <summary>
-    /// Searches back from the character before the caret for an opening bracket and remembers which
-    /// kind it is, then searches forward for its partner of the same kind. Each search reads at
-    /// most 1000 characters.
+    /// Searches back from the character before the caret for an opening bracket of the kind of the
+    /// first bracket met, then searches forward for its partner of the same kind. Each search reads
+    /// at most 1000 characters.
     /// </summary>
     private void GetMatchBraces( ParseRequest req )
     {
@@ -293,9 +293,9 @@ namespace Devart.Shell.Vs
 
     /// <summary>
     /// Steps through the stream one character at a time, for at most maxSymbols characters. A
-    /// targetSymbolIndex of -1 is filled with the first symbol found. Each matchSymbol of the same
-    /// kind after the first adds one skip, so nested pairs are passed over. On return, line and col
-    /// hold the position where the scan stopped, even when nothing was found.
+    /// targetSymbolIndex of -1 is filled with the first symbol or matchSymbol met. Each matchSymbol
+    /// of the same kind after the first adds one skip, so nested pairs are passed over. On return,
+    /// line and col hold the position where the scan stopped, even when nothing was found.
     /// </summary>
     private bool FindSymbol( ref int line, ref int col, char[] symbols, char[] matchSymbols, int skips, 
       int maxSymbols, bool searchBackward, ref int targetSymbolIndex )
@@ -349,6 +349,8 @@ namespace Devart.Shell.Vs
             }
             else if ( GetSymbolIndex( ch, matchSymbols, out index ) )
             {
+              if ( targetSymbolIndex == -1 )
+                targetSymbolIndex = index;
               if ( targetSymbolIndex == index )
               {
                 if ( first )

@@ -1003,9 +1003,9 @@ namespace Devart.Shell.Vs
 					if (GetSymbolIndex(ch, symbols, out symbolIndex))
 					{
 						// A targetSymbolIndex of -1 means any symbol in the set may match, and the
-						// first one met fixes which bracket kind is being paired. The caller
-						// passes that index into the second search so the partner search looks for
-						// the same kind.
+						// first bracket met, here or in matchSymbols below, fixes which bracket kind
+						// is being paired. The caller passes that index into the second search so
+						// the partner search looks for the same kind.
 						if (targetSymbolIndex == -1)
 							targetSymbolIndex = symbolIndex;
 
@@ -1022,6 +1022,8 @@ namespace Devart.Shell.Vs
 					}
 					else if (GetSymbolIndex(ch, matchSymbols, out symbolIndex))
 					{
+						if (targetSymbolIndex == -1)
+							targetSymbolIndex = symbolIndex;
 						if (targetSymbolIndex == symbolIndex)
 						{
 							if (foundFirst) foundFirst = false;

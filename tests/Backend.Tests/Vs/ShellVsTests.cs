@@ -57,6 +57,11 @@ namespace Backend.Tests.Vs
             // A buffer without the shell's source: no data tip.
             TextSpan span;
             Assert.Equal("", Parse(null, 0, ParseReason.QuickInfo, null).GetDataTipText(0, 0, out span));
+
+            // The caret right after the outer ")" of "(a(b))": the outer pair.
+            RecordingSink sink = new RecordingSink(ParseReason.HighlightBraces, 6);
+            Parse("(a(b))", 6, ParseReason.HighlightBraces, sink);
+            Assert.Equal("0-1 5-6", sink.Log);
         }
 
         // The editor's side: the view's buffer is text lines, text stream and user data in one; its source's parser
