@@ -294,8 +294,8 @@ namespace Devart.Shell.Vs
     /// <summary>
     /// Steps through the stream one character at a time, for at most maxSymbols characters. A
     /// targetSymbolIndex of -1 is filled with the first symbol or matchSymbol met. Each matchSymbol
-    /// of the same kind after the first adds one skip, so nested pairs are passed over. On return,
-    /// line and col hold the position where the scan stopped, even when nothing was found.
+    /// of the same kind but one at the start adds one skip, so nested pairs are passed over. On
+    /// return, line and col hold the position where the scan stopped, even when nothing was found.
     /// </summary>
     private bool FindSymbol( ref int line, ref int col, char[] symbols, char[] matchSymbols, int skips, 
       int maxSymbols, bool searchBackward, ref int targetSymbolIndex )
@@ -353,9 +353,7 @@ namespace Devart.Shell.Vs
                 targetSymbolIndex = index;
               if ( targetSymbolIndex == index )
               {
-                if ( first )
-                  first = false;
-                else
+                if ( !first )
                   skips++;
               }
             }
@@ -365,6 +363,7 @@ namespace Devart.Shell.Vs
               if ( --maxSymbols == 0 )
                 break;
             }
+            first = false;
             position += increment;
           }
 

@@ -984,7 +984,7 @@ namespace Devart.Shell.Vs
 				hr = textStream.GetSize(out streamSymbols);
 				Marshal.ThrowExceptionForHR(hr);
 
-				// The first partner character met is not counted as a nesting level, because the
+				// A partner character at the start is not counted as a nesting level, because the
 				// search normally starts on the brace the caller already holds. For example, a
 				// forward search from "(" for ")" over "(a(b))" skips the inner pair and stops at
 				// the last ")".
@@ -1026,8 +1026,7 @@ namespace Devart.Shell.Vs
 							targetSymbolIndex = symbolIndex;
 						if (targetSymbolIndex == symbolIndex)
 						{
-							if (foundFirst) foundFirst = false;
-							else skips++;
+							if (!foundFirst) skips++;
 						}
 					}
 
@@ -1035,6 +1034,7 @@ namespace Devart.Shell.Vs
 					{
 						break;
 					}
+					foundFirst = false;
 					idx += step;
 				}
 

@@ -62,6 +62,11 @@ namespace Backend.Tests.Vs
             RecordingSink sink = new RecordingSink(ParseReason.HighlightBraces, 6);
             Parse("(a(b))", 6, ParseReason.HighlightBraces, sink);
             Assert.Equal("0-1 5-6", sink.Log);
+
+            // A method tip after "f(a,g(b)," in "f(a,g(b),c)": the parentheses and commas of f's call, not g's.
+            sink = new RecordingSink(ParseReason.MethodTip, 9);
+            Parse("f(a,g(b),c)", 9, ParseReason.MethodTip, sink);
+            Assert.Equal("f 1-10 (1 ,3 ,8 )10", sink.Log);
         }
 
         // The editor's side: the view's buffer is text lines, text stream and user data in one; its source's parser
