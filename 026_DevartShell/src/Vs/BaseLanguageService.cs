@@ -755,9 +755,10 @@ namespace Devart.Shell.Vs
 
 		public override string GetDataTipText(int line, int col, out TextSpan span)
 		{
-			lock (source)
+			// A buffer without a source gets no tip, as a source without a moniker does.
+			lock ((object)source ?? this)
 			{
-				if (!string.IsNullOrEmpty(source.Moniker))
+				if (source != null && !string.IsNullOrEmpty(source.Moniker))
 				{
 					Devart.Shell.TextSpan textSpan;
 					string tipText = source.GetTipText(new Point(col, line), out textSpan);
@@ -983,7 +984,7 @@ namespace Devart.Shell.Vs
 				hr = textStream.GetSize(out streamSymbols);
 				Marshal.ThrowExceptionForHR(hr);
 
-				// The first partner character met is not counted as a nesting level, because the
+				// A partner character at the start is not counted as a nesting level, because the
 				// search normally starts on the brace the caller already holds. For example, a
 				// forward search from "(" for ")" over "(a(b))" skips the inner pair and stops at
 				// the last ")".
@@ -1002,9 +1003,9 @@ namespace Devart.Shell.Vs
 					if (GetSymbolIndex(ch, symbols, out symbolIndex))
 					{
 						// A targetSymbolIndex of -1 means any symbol in the set may match, and the
-						// first one met fixes which bracket kind is being paired. The caller
-						// passes that index into the second search so the partner search looks for
-						// the same kind.
+						// first bracket met, here or in matchSymbols below, fixes which bracket kind
+						// is being paired. The caller passes that index into the second search so
+						// the partner search looks for the same kind.
 						if (targetSymbolIndex == -1)
 							targetSymbolIndex = symbolIndex;
 
@@ -1021,10 +1022,11 @@ namespace Devart.Shell.Vs
 					}
 					else if (GetSymbolIndex(ch, matchSymbols, out symbolIndex))
 					{
+						if (targetSymbolIndex == -1)
+							targetSymbolIndex = symbolIndex;
 						if (targetSymbolIndex == symbolIndex)
 						{
-							if (foundFirst) foundFirst = false;
-							else skips++;
+							if (!foundFirst) skips++;
 						}
 					}
 
@@ -1032,6 +1034,7 @@ namespace Devart.Shell.Vs
 					{
 						break;
 					}
+					foundFirst = false;
 					idx += step;
 				}
 
