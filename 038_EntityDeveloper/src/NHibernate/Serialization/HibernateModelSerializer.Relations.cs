@@ -541,9 +541,9 @@ namespace EntityDeveloper.NHibernate.Serialization
 			{
 				HibernateInheritance inheritance = pair.Key;
 				InheritanceInfo node = pair.Value;
-				// Only Discriminator inheritances receive key columns here. Other types keep the
-				// columns they already have.
-				if (inheritance.Type == InheritanceType.Discriminator)
+				// Only joined-subclass (TablePerType) inheritances receive key columns here. Other
+				// types keep the columns they already have.
+				if (inheritance.Type == InheritanceType.TablePerType)
 				{
 					inheritance.SetKeyColumns(node.keyColumns);
 				}
