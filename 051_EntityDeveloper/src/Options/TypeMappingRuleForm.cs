@@ -485,6 +485,7 @@ namespace EntityDeveloper.Options
       this.tbLengthFrom.Properties.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.Numeric;
       this.tbLengthFrom.Properties.Mask.EditMask = "n0";
       this.tbLengthFrom.Properties.AllowNullInput = DevExpress.Utils.DefaultBoolean.True;
+      this.tbLengthFrom.ParseEditValue += new DevExpress.XtraEditors.Controls.ConvertEditValueEventHandler(this.tbNullableTextBoxes_ParseEditValue);
       this.tbLengthFrom.Location = new System.Drawing.Point(47, 20);
       this.tbLengthFrom.Name = "tbLengthFrom";
       this.tbLengthFrom.Size = new System.Drawing.Size(60, 21);
@@ -529,6 +530,7 @@ namespace EntityDeveloper.Options
       this.tbScaleTo.Properties.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.Numeric;
       this.tbScaleTo.Properties.Mask.EditMask = "n0";
       this.tbScaleTo.Properties.AllowNullInput = DevExpress.Utils.DefaultBoolean.True;
+      this.tbScaleTo.ParseEditValue += new DevExpress.XtraEditors.Controls.ConvertEditValueEventHandler(this.tbNullableTextBoxes_ParseEditValue);
       this.tbScaleTo.Location = new System.Drawing.Point(47, 47);
       this.tbScaleTo.Name = "tbScaleTo";
       this.tbScaleTo.Size = new System.Drawing.Size(60, 21);
@@ -540,6 +542,7 @@ namespace EntityDeveloper.Options
       this.tbScaleFrom.Properties.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.Numeric;
       this.tbScaleFrom.Properties.Mask.EditMask = "n0";
       this.tbScaleFrom.Properties.AllowNullInput = DevExpress.Utils.DefaultBoolean.True;
+      this.tbScaleFrom.ParseEditValue += new DevExpress.XtraEditors.Controls.ConvertEditValueEventHandler(this.tbNullableTextBoxes_ParseEditValue);
       this.tbScaleFrom.Location = new System.Drawing.Point(47, 20);
       this.tbScaleFrom.Name = "tbScaleFrom";
       this.tbScaleFrom.Size = new System.Drawing.Size(60, 21);

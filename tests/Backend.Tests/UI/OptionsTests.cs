@@ -111,6 +111,13 @@ namespace Backend.Tests.UI
                         Find<ComboBoxEdit>(dialog, "cbNetType").Text = "String";
                         Find<ComboBoxEdit>(dialog, "cbServerType").Text = "varchar";
                         Find<TextEdit>(dialog, "tbLengthTo").Text = "1,000";
+                        // A cleared length or scale box holds no value ("Any") again, as the precision boxes do.
+                        foreach (string box in new[] { "tbLengthFrom", "tbScaleFrom", "tbScaleTo" })
+                        {
+                            Find<TextEdit>(dialog, box).Text = "5";
+                            Find<TextEdit>(dialog, box).Text = "";
+                            Assert.Null(Find<TextEdit>(dialog, box).EditValue);
+                        }
                         Find<Button>(dialog, "btOk").PerformClick();
                     });
                     Find<Button>(form, "btAddRule").PerformClick();
