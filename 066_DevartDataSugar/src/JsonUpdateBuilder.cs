@@ -265,22 +265,23 @@ namespace Devart.Data.Sugar
       if (value == null)
         return "";
 
-      // Every date and time type is converted to UTC; DbType.Date keeps only the date, and the
-      // other types become ISO text ending in Z.
+      // DbType.Date keeps only the date as given (a DateTimeOffset's UTC date), with no shift to
+      // UTC, which would move a local midnight east of UTC to the day before; the other types are
+      // converted to UTC and become ISO text ending in Z.
       if (columnInfo.DataType == DbType.Date || columnInfo.DataType == DbType.DateTime || columnInfo.DataType == DbType.DateTime2 || columnInfo.DataType == DbType.DateTimeOffset || columnInfo.DataType == DbType.Time)
       {
         DateTime dt;
         if (value is DateTimeOffset)
           dt = ((DateTimeOffset)value).UtcDateTime;
         else if (value is string)
-          dt = DateTime.Parse((string)value).ToUniversalTime();
+          dt = DateTime.Parse((string)value);
         else
-          dt = ((DateTime)value).ToUniversalTime();
+          dt = (DateTime)value;
 
         if (columnInfo.DataType == DbType.Date)
           return dt.ToString("yyyy-MM-dd");
         else
-          return dt.ToString("yyyy-MM-ddTHH:mm:ssZ");
+          return dt.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ");
       }
 
       // Booleans are written in lower case, "true" or "false", as JSON expects.

@@ -88,6 +88,15 @@ namespace Backend.Tests.Providers
                 Assert.Equal(new[] { "Birch" }, Names(connection, "SELECT name FROM Accounts WHERE industry = 'Energy'"));
                 Assert.Contains(server.Log, l => l.StartsWith("PUT /rest/v10/Accounts/" + alder));
                 Assert.Contains(server.Log, l => l.StartsWith("GET /rest/v10/Accounts/filter?fields=name&filter="));
+
+                // A date alone is sent with its own day on a machine east of UTC.
+                var day = new Devart.Connectivity.LoadingColumnInfo();
+                day.SetDbType(DbType.Date);
+                string zone = Environment.GetEnvironmentVariable("TZ");
+                Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+                TimeZoneInfo.ClearCachedData();
+                try { Assert.Equal(new[] { "2024-05-01", "2024-05-01" }, new object[] { new DateTime(2024, 5, 1), "2024-05-01" }.Select(v => JsonUpdateBuilder.FormatJsonValue(day, v))); }
+                finally { Environment.SetEnvironmentVariable("TZ", zone); TimeZoneInfo.ClearCachedData(); }
             }
         }
 
