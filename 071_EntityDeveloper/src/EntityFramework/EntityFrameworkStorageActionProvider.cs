@@ -835,14 +835,15 @@ namespace EntityDeveloper.EntityFramework
 				foreach (StorageColumn column in columns)
 				{
 					// Removing the columns first can shorten the list, so an index past the end
-					// would throw on Insert; in that case the column is appended instead.
-					if (index <= table.Columns.Count)
+					// would throw on Insert; in that case, as for a negative index, the column is
+					// appended instead.
+					if (index >= 0 && index <= table.Columns.Count)
 						table.Columns.Insert(index, column);
 					else
 						table.Columns.Add(column);
 
-					// A negative index is left unchanged, so every column is reinserted at that
-					// index; otherwise the index advances by one so the moved columns keep their
+					// A negative index is left unchanged, so every column is appended at the end;
+					// otherwise the index advances by one so the moved columns keep their
 					// relative order. For example, moving A and B to index 2 puts A at 2 and then
 					// B at 3.
 					index = index < 0 ? index : index = index + 1;

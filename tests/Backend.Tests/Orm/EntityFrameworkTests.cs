@@ -604,6 +604,10 @@ namespace Backend.Tests.Orm
                     }
                     model.StorageModel.ActionProvider.CreateStorageAndMapping(new List<ModelObjectBase> { note, note.Properties[1] });
                     Assert.Equal(new[] { "Id", "Text", "Done" }, ((EntityClass)note).ClassMapping.GetDefaultStorageEntity().Columns.Select(c => c.Name));
+                    // Columns moved to index -1 go to the end, in their order.
+                    var noteColumns = ((EntityClass)note).ClassMapping.GetDefaultStorageEntity().Columns;
+                    model.StorageModel.ActionProvider.MoveColumns(noteColumns.Take(2).ToList(), -1);
+                    Assert.Equal(new[] { "Done", "Id", "Text" }, noteColumns.Select(c => c.Name));
                 });
             }
             finally
