@@ -281,7 +281,8 @@ namespace Backend.Tests.Orm
         }
 
         // Update Database From Model on a model-first Data Access model creates its table in
-        // SQLite, then adds the column of a new property and keeps the other table.
+        // SQLite, then adds the columns of new properties and keeps the other table; the model-first
+        // mapper writes a column default into the property's SQL type as it stands.
         [Fact]
         public void UpdateDatabaseFromModel()
         {
@@ -312,8 +313,13 @@ namespace Backend.Tests.Orm
                     Assert.Equal(new[] { "Other", "Products" }, Tables(cs));
                     Assert.Equal(new[] { "Id", "Name" }, Table(cs, "Products").Columns.Select(c => c.Name));
                     add("Price", DataAccessType.Decimal).Nullable = true;
+                    model.Settings.ModelFirstSettings.TargetServerInfo.TargetServer = SQLiteServerInfo.Instance;
+                    DataAccessProperty stock = add("Stock", DataAccessType.Int32);
+                    stock.Column.Default = "0";
+                    CreateDescriptor().CreateModelMapper(model).AddPropertyMapping(stock);
+                    Assert.Equal("int DEFAULT 0", stock.Column.SqlType);
                     ClickThrough(model, UpdateWizardMode.UpdateToDatabase);
-                    Assert.Equal(new[] { "Id", "Name", "Price" }, Table(cs, "Products").Columns.Select(c => c.Name));
+                    Assert.Equal(new[] { "Id", "Name", "Price", "Stock" }, Table(cs, "Products").Columns.Select(c => c.Name));
                     Assert.NotNull(Table(cs, "Other"));
                 });
             }

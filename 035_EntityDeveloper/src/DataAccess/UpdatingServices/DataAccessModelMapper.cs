@@ -224,8 +224,8 @@ namespace EntityDeveloper.DataAccess.UpdatingServices
             dTypeInfo.IsUnicode = unicode;
             // An explicit NotNull on the column overrides the property's Nullable flag.
             dTypeInfo.IsNullable = property.Column.NotNull.HasValue ? !property.Column.NotNull.Value : property.Nullable;
-            // Empty defaults pass through as they are; only non-empty ones are quoted.
-            dTypeInfo.DefaultValue = String.IsNullOrEmpty(property.Column.Default) ? property.Column.Default : ServerInfo.QuoteIfNeed(property.Column.Default);
+            // The default is an SQL expression, not a name, so it is handed on as it stands.
+            dTypeInfo.DefaultValue = property.Column.Default;
 
             property.Column.SqlType = ModelFirstSettings.TargetServerInfo.DataTypeGenerator.GetServerTypeName(
                 propertyType.ToString(), 

@@ -227,9 +227,8 @@ namespace EntityDeveloper.NHibernate.UpdatingServices
 			// Only the Insert generation mode counts as identity; other Generated values leave
 			// IsIdentity false.
 			serverDataTypeInfo.IsIdentity = (property.Generated == HibernatePropertyGenerated.Insert);
-			// An empty or null default is passed through as it stands, so only a real default text
-			// goes through QuoteIfNeed.
-			serverDataTypeInfo.DefaultValue = (string.IsNullOrEmpty(property.Column.Default) ? property.Column.Default : base.ServerInfo.QuoteIfNeed(property.Column.Default));
+			// The default is an SQL expression, not a name, so it is handed on as it stands.
+			serverDataTypeInfo.DefaultValue = property.Column.Default;
 			property.Column.SqlType = base.ModelFirstSettings.TargetServerInfo.DataTypeGenerator.GetServerTypeName(type.ToString(), serverDataTypeInfo, ServerDataTypeGenerationBehaviour.CheckSequenceNotExist);
 		}
 	}

@@ -214,9 +214,8 @@ namespace EntityDeveloper.EntityFrameworkCore.UpdatingServices
           // An explicit NotNull on the column overrides the property's Nullable; NotNull true
           // gives a non-nullable type even if the property allows null.
           typeInfo.IsNullable = (entityProperty.Column).NotNull.HasValue ? !(entityProperty.Column).NotNull.Value : entityProperty.Nullable ;
-          // Only a non-empty default is passed through QuoteIfNeed; null or empty is handed on as
-          // it stands.
-          typeInfo.DefaultValue = string.IsNullOrEmpty((entityProperty.Column).Default) ? (entityProperty.Column).Default : this.ServerInfo.QuoteIfNeed((entityProperty.Column).Default);
+          // The default is an SQL expression, not a name, so it is handed on as it stands.
+          typeInfo.DefaultValue = (entityProperty.Column).Default;
 
           serverDataTypeString = (ModelFirstSettings.TargetServerInfo.DataTypeGenerator.GetServerTypeName(
               netType.ToString(),
