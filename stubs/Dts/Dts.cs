@@ -78,7 +78,10 @@ namespace Microsoft.SqlServer.Dts.Runtime
         {
           if (type == null)
             continue;
-          var attribute = (DtsConnectionAttribute)System.Attribute.GetCustomAttribute(type, typeof(DtsConnectionAttribute));
+          DtsConnectionAttribute attribute;
+          // A type whose attributes need an assembly that isn't here (e.g. WPF's, under Mono) is no connection manager.
+          try { attribute = (DtsConnectionAttribute)System.Attribute.GetCustomAttribute(type, typeof(DtsConnectionAttribute)); }
+          catch (System.IO.FileNotFoundException) { continue; }
           if (attribute != null && attribute.ConnectionType == creationName)
           {
             var manager = new ConnectionManager(creationName + " " + (items.Count + 1), System.Activator.CreateInstance(type));
