@@ -264,7 +264,7 @@ namespace Devart.Shell
       catch (System.OutOfMemoryException ex)
       {
         // OutOfMemoryException goes to the application's exception handler on the UI thread as a
-        // message exception, which shows its message; thrown on the worker thread it would end the process.
+        // message exception, which shows its message.
         MessageException error = new MessageException(ErrorsRes.OutOfMemoryMessage, ex);
         if (ServiceManager.SyncInvoke.InvokeRequired)
           ServiceManager.SyncInvoke.BeginInvoke(new ThreadStart(delegate { ServiceManager.HandleException(this, error); }), null);

@@ -265,8 +265,7 @@ namespace Devart.Data.Sugar
       if (value == null)
         return "";
 
-      // DbType.Date keeps only the date as given (a DateTimeOffset's UTC date), with no shift to
-      // UTC, which would move a local midnight east of UTC to the day before; the other types are
+      // DbType.Date keeps only the date as given (a DateTimeOffset's UTC date); the other types are
       // converted to UTC and become ISO text ending in Z.
       if (columnInfo.DataType == DbType.Date || columnInfo.DataType == DbType.DateTime || columnInfo.DataType == DbType.DateTime2 || columnInfo.DataType == DbType.DateTimeOffset || columnInfo.DataType == DbType.Time)
       {

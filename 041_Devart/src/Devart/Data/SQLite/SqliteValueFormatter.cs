@@ -185,7 +185,7 @@ namespace Devart.Data.SQLite
       if (this.StorageFormat == DateTimeFormatMode.Ticks)
         return value.Ticks.ToString(System.Globalization.CultureInfo.InvariantCulture);
       // The text is a time of day, as a Time is read back; a span outside [0, 1 day) is refused as
-      // SqliteTypeConverter refuses it, not written without its days.
+      // SqliteTypeConverter refuses it.
       else if (value < System.TimeSpan.Zero || value.Days != 0)
         throw new System.OverflowException("Value was either too large or too small for a Time.");
       else
